@@ -1,0 +1,45 @@
+namespace ERPWeb.App_Start
+{
+    using Models.Base;
+    using System;
+    using System.Net;
+    using System.Net.Http;
+    using System.Web;
+    using System.Web.Helpers;
+    using System.Web.Mvc;
+
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Method, AllowMultiple = false, Inherited = true)]
+    public sealed class ValidateHeaderAntiForgeryToken : FilterAttribute, IAuthorizationFilter
+    {
+        public void OnAuthorization(AuthorizationContext filterContext)
+        {
+            if (filterContext == null)
+                throw new ArgumentNullException(nameof(filterContext));
+
+            var httpContext = filterContext.HttpContext;
+
+            if (httpContext.Request.HttpMethod == "GET")
+                return;
+
+            try
+            {
+                if (httpContext.Request.Headers["__RequestVerificationToken"] != null)
+                {
+                    var cookieToken = httpContext.Request.Cookies[AntiForgeryConfig.CookieName];
+                    AntiForgery.Validate(cookieToken?.Value, httpContext.Request.Headers["__RequestVerificationToken"]);
+                }
+                else
+                {
+                    var cookieToken = httpContext.Request.Cookies[AntiForgeryConfig.CookieName];
+                    AntiForgery.Validate(cookieToken?.Value, httpContext.Request.Form["__RequestVerificationToken"]);
+                }
+            }
+            catch (Exception)
+            {
+                filterContext.Result = new HttpStatusCodeResult(
+                    HttpStatusCode.BadRequest, "Invalid anti-forgery token");
+            }
+        }
+    }
+
+}

@@ -1,0 +1,212 @@
+using ERPWeb.Helper;
+using Models.AdminComm;
+using Models.Base;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Web;
+using Telerik.Reporting;
+using Telerik.Reporting.Cache.File;
+using Telerik.Reporting.Cache.Interfaces;
+using Telerik.Reporting.Drawing;
+using Telerik.Reporting.Services;
+using Telerik.Reporting.Services.Engine;
+using Telerik.Reporting.Services.WebApi;
+using Telerik.Reporting.XmlSerialization;
+
+namespace ERPWeb.Areas.AdminComm.Controllers
+{
+    /// <summary>
+    /// Report service endpoint for the semi-annual statistics; every instance shares one
+    /// configuration built once in the static constructor.
+    /// </summary>
+    public class RereportTransAuthSemiAnnuallyServiceController : ReportsControllerBase
+    {
+        #region Public Ctors
+        static RereportTransAuthSemiAnnuallyServiceController()
+        {
+            ConfigurationInstance = new ReportServiceConfiguration
+            {
+                HostAppId = "Html5DemoApp",
+                Storage = new FileStorage(),
+                ReportResolver = new MyResolverTransAuthSemiAnnuallyStatistics()
+            };
+        }
+
+        public RereportTransAuthSemiAnnuallyServiceController()
+        {
+            this.ReportServiceConfiguration = ConfigurationInstance;
+        }
+        #endregion
+
+        #region Private Fields
+
+        private static readonly ReportServiceConfiguration ConfigurationInstance;
+
+        #endregion
+    }
+
+    public class MyResolverTransAuthSemiAnnuallyStatistics : IReportResolver
+    {
+        /// <summary>
+        /// Expects "&lt;report
+        /// file&gt;?&lt;name&gt;=&lt;l&gt;+&lt;cc&gt;+&lt;f&gt;+&lt;t&gt;+&lt;e&gt;[+&lt;lang&gt;]";
+        /// a missing '?', '=' or '+' part throws IndexOutOfRangeException, and a non-numeric cc or
+        /// e throws FormatException.
+        /// </summary>
+        public ReportSource Resolve(string report)
+        {
+            string Report = report.Split('?')[0];
+            string path = Path.Combine(CommonHelper.ApplicationPath, Report);
+            // Rejects any report path that resolves outside the application folder before the file
+            // is opened.
+            string fullPath = GetPathWithinBase(CommonHelper.ApplicationPath, path);
+            Telerik.Reporting.Report m;
+            using (var fs = new FileStream(fullPath, FileMode.Open, FileAccess.Read))
+            {
+                var reportPackager = new Telerik.Reporting.XmlSerialization.ReportXmlSerializer();
+                m = (Telerik.Reporting.Report)reportPackager.Deserialize(fs);
+            }
+            string s;
+
+            s = report.Split('?')[1];
+            string p = s.Split('&')[0].Split('=')[1];
+            string l = p.Split('+')[0];
+            int cc = Convert.ToInt32(p.Split('+')[1]);
+            string f = p.Split('+')[2];
+            string t = p.Split('+')[3];
+            int e = Convert.ToInt32(p.Split('+')[4]);
+            Languages ieLanguageIdentifier;
+            // Mode 1 is the table report and takes its language from an "_AR" marker in the file
+            // path; any other mode reads a sixth '+' field, where only "AR" gives Arabic.
+            if (e == 1)
+            {
+                ieLanguageIdentifier = path.Contains("_AR") ? Languages.Arabic : Languages.English;
+            }
+            else
+                ieLanguageIdentifier = p.Split('+')[5] == "AR" ? Languages.Arabic : Languages.English;
+
+            string[] strBranchIds = l.Split(',');
+            List<int> BranchIds = new List<int>();
+            // The last comma-split item is skipped, so id lists must end with a trailing comma:
+            // "3,7," gives [3, 7], while "3,7" gives only [3].
+            for (int i = 0; i < strBranchIds.Length - 1; i++)
+                BranchIds.Add(Convert.ToInt32(strBranchIds[i]));
+            string[] strDepIds = f.Split(',');
+            List<int> DepIds = new List<int>();
+            for (int i = 0; i < strDepIds.Length - 1; i++)
+                DepIds.Add(Convert.ToInt32(strDepIds[i]));
+            string[] strAuthIds = t.Split(',');
+            List<int> AuthIds = new List<int>();
+            for (int i = 0; i < strAuthIds.Length - 1; i++)
+                AuthIds.Add(Convert.ToInt32(strAuthIds[i]));
+
+            // Authority ids are sorted before the query, and the chart below uses their count as
+            // its month count.
+            AuthIds.Sort();
+            BLL.AdminComm.TransactionAuthoritiesReportRepository transactionAuthoritiesReportRepository = new BLL.AdminComm.TransactionAuthoritiesReportRepository(CommonHelper.BranchAppConnection, ieLanguageIdentifier);
+            List<TransactionAuthoritiesMonthsReportModel> reportmodel = transactionAuthoritiesReportRepository.GetTransactionAuthStatisticsQuarterlyAndSemiAnnually(BranchIds, cc, DepIds, AuthIds, 26);
+
+            #region for report
+            if (e == 1)
+            {
+                m.DataSource = reportmodel;
+            }
+            #endregion
+            #region for chart
+            if (e == 2)
+            {
+                // Two selected authorities give CountOfMonths = 2; the count of authorities stands
+                // in for the number of months.
+                int CountOfMonths = AuthIds.Count;
+                List<TransactionAuthoritiesMonthsReportModel> modelchart = transactionAuthoritiesReportRepository.GetTransactionAuthStatisticQuarterlyAndSemiAnnuallyChart(reportmodel,CountOfMonths);
+
+                #region graphchart
+                Graph g = new Graph()
+                {
+                    Name = "graph1",
+                    Size = new SizeU(Unit.Cm(22), Unit.Cm(8)),
+                    Location = new PointU(Unit.Cm(0), Unit.Cm(0)),
+                    DataSource = modelchart
+                };
+
+                // Group along X axis by month
+                GraphGroup categoryGroup1 = new GraphGroup()
+                {
+                    Name = "categoryGroup1",
+                    Groupings = { new Grouping("=Fields.MonthName") },
+                };
+                g.CategoryGroups.Add(categoryGroup1);
+
+                // Separate bar Series
+                GraphGroup seriesGroup1 = new GraphGroup()
+                {
+                    Name = "seriesGroup1",
+                    Groupings = { new Grouping("=Fields.MonthName") },
+                };
+                g.SeriesGroups.Add(seriesGroup1);
+
+                // Cartesian coordinate system with two axes - category and numerical
+                GraphAxis XAxis = new GraphAxis
+                {
+                    Name = "GraphAxis1",
+                    Scale = new CategoryScale(),
+                    Size = new Unit(70)
+                };
+                GraphAxis YAxis = new GraphAxis
+                {
+                    Name = "GraphAxis2",
+                    Scale = new NumericalScale(),
+                    Size = new Unit(70)
+                };
+                CartesianCoordinateSystem coordinateSystemStackedBarSeries = new CartesianCoordinateSystem()
+                {
+                    Name = "cartesianCoordinateSystem1",
+                    XAxis = XAxis,
+                    YAxis = YAxis
+                };
+                g.CoordinateSystems.Add(coordinateSystemStackedBarSeries);
+
+                BarSeries barSeries = new BarSeries()
+                {
+                    CategoryGroup = categoryGroup1,
+                    CoordinateSystem = coordinateSystemStackedBarSeries,
+                    SeriesGroup = seriesGroup1,
+                    Y = "=Fields.MonthCount",
+                    DataPointLabelAlignment = BarDataPointLabelAlignment.OutsideEnd,
+                    ColorPalette = new Telerik.Reporting.Drawing.ColorPalette(Color.Blue),
+                    DataPointLabelOffset = Telerik.Reporting.Drawing.Unit.FromPixels(100, UnitType.Point),
+                    ArrangeByAxis = new GraphAxis() { Size = new Unit(20) }
+                };
+                g.Series.Add(barSeries);
+                g.Legend.Style.Visible = false;
+                #endregion
+                // The graph goes into the third top-level item of the loaded report, so the report
+                // layout must have at least three items, the third able to hold children.
+                m.Items[2].Items.Add(g);
+            }
+
+
+            #endregion
+            InstanceReportSource instanceReportSource = new InstanceReportSource { ReportDocument = m };
+            return instanceReportSource;
+        }
+
+        /// <summary>
+        /// Appends a trailing separator to the base so a sibling such as "App2" does not pass a
+        /// prefix check against "App"; the comparison ignores case.
+        /// </summary>
+        private static string GetPathWithinBase(string basePath, string path)
+        {
+            string baseFull = Path.GetFullPath(string.IsNullOrEmpty(basePath) ? "." : basePath);
+            if (!baseFull.EndsWith(Path.DirectorySeparatorChar.ToString()) && !baseFull.EndsWith(Path.AltDirectorySeparatorChar.ToString()))
+                baseFull += Path.DirectorySeparatorChar;
+            string full = Path.GetFullPath(path);
+            if (!full.StartsWith(baseFull, StringComparison.OrdinalIgnoreCase))
+                throw new UnauthorizedAccessException("The requested report is outside the application folder.");
+            return full;
+        }
+    }
+}

@@ -1,0 +1,136 @@
+using BLL.Base;
+using ERPWeb.Controllers;
+using ERPWeb.Helper;
+using Kendo.Mvc.UI;
+using Models.AdminComm;
+using Models.Budget;
+using Models.Budget.Resources;
+using DALTATOArchitectureBase.Paging;
+using DALTATO.Integration.Dto;
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using System.Web.Mvc;
+using Models.Base;
+using Models.Base.Resources;
+
+namespace ERPWeb.Areas.Budget.Controllers
+{
+    /// <summary>
+    /// Manages budget item categories and supplies the full list for other screens.
+    /// </summary>
+    public class BudgetItemCategoryController : BaseController
+    {
+        private readonly IApiBudgetService _apiBudgetService;
+
+        public BudgetItemCategoryController(IApiBudgetService apiBudgetService)
+        {
+            _apiBudgetService = apiBudgetService;
+        }
+
+        [DALTATOAuthorizationActionFilterBefore]
+        [Audit]
+        public ActionResult Index()
+        {
+            return View();
+        }
+
+        [DALTATOAuthorizationActionFilterBefore]
+        public async Task<ActionResult> BudgetItemCategory_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel search)
+        {
+            search.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
+            WebApiResponse<PagingResult<BudgetItemCategoryModel>> response = await _apiBudgetService.GetBudgetItemCategory_Read(search);
+            if (!response.IsSucceded) return ResponseFailedMessage<BudgetItemCategoryRes>(response.Message, response.StatusCode);
+            return Json(ConvertPagingResultToDataSourceResult(response.Response), JsonRequestBehavior.AllowGet);
+        }
+
+        [DALTATOAuthorizationActionFilterBefore]
+        public async Task<ActionResult> Save(int? id)
+        {
+            DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
+            BudgetItemCategoryModel model;
+            if (id != null)
+            {
+                WebApiResponse<BudgetItemCategoryModel> response = await _apiBudgetService.GetBudgetItemCategory(id);
+                if (!response.IsSucceded) return ResponseFailedMessage<BudgetItemCategoryRes>(response.Message, response.StatusCode);
+                model = response.Response;
+                // The edit form gets modification audit values now, and they are posted back with
+                // the model unchanged.
+                model.Audit.ModificationDate = clientDateTime;
+                model.Audit.ModificationDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime);
+                model.Audit.ModifiedBy = CurrentUser.UserCode;
+            }
+            else
+            {
+                // The nested Audit initializer fills the model's own Audit object with creation
+                // values.
+                model = new BudgetItemCategoryModel
+                {
+                    Audit =
+                    {
+                        CreationDate = clientDateTime,
+                        CreationDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime),
+                        CreatedBy = CurrentUser.UserCode
+                    }
+                };
+            }
+            // Ajax callers get a partial for a popup, and other callers get the full page.
+            return Request.IsAjaxRequest() ? PartialView(model) : View(model);
+        }
+
+        [DALTATOAuthorizationActionFilterBefore]
+        [HttpPost]
+        public async Task<ActionResult> Save(BudgetItemCategoryModel model)
+        {
+            try
+            {
+                // Save does no audit stamping here; the model is posted with the values the Save
+                // form was given.
+                if (!ModelState.IsValid) return Json(new { success = false, message = GetModelError() });
+
+                WebApiResponse<BudgetItemCategoryModel> response;
+                // A null BudgetItemCategoryCode means add, and any value means edit that category.
+                if (model.BudgetItemCategoryCode != null)
+                {
+                    response = await _apiBudgetService.EditBudgetItemCategory(model, model.BudgetItemCategoryCode);
+                }
+                else
+                {
+                    response = await _apiBudgetService.AddBudgetItemCategory(model);
+                }
+                return response.IsSucceded ? Json(new { success = true, message = ValidationMessageRes.SaveSuccess }) : ResponseFailedMessage<BudgetItemCategoryRes>(response.Message, response.StatusCode); ;
+            }
+            catch (Exception ex)
+            {
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Uncategorized, "Save Budget Head Error");
+            }
+            return Json(new { success = false, message = ValidationMessageRes.GeneralError });
+        }
+
+        [HttpPost]
+        [DALTATOAuthorizationActionFilterBefore]
+        public async Task<ActionResult> Delete(int id)
+        {
+            try
+            {
+                WebApiResponse<bool> response = await _apiBudgetService.RemoveBudgetItemCategory(id);
+                return response.IsSucceded ? Json(new { success = true, message = ValidationMessageRes.SaveSuccess }) : ResponseFailedMessage<BudgetItemCategoryRes>(response.Message, response.StatusCode); ;
+            }
+            catch (Exception ex)
+            {
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Uncategorized, "Delete Budget Head Error");
+            }
+            return Json(new { success = false, message = ValidationMessageRes.GeneralError });
+        }
+
+        /// <summary>
+        /// Returns every category unpaged as raw models, not as lookup pairs.
+        /// </summary>
+        public async Task<ActionResult> GetBudgetItemCategory()
+        {
+            WebApiResponse<IList<BudgetItemCategoryModel>> response = await _apiBudgetService.GetBudgetItemCategory();
+            if (!response.IsSucceded) return ResponseFailedMessage<BudgetHeadRes>(response.Message, response.StatusCode);
+            return Json(response.Response, JsonRequestBehavior.AllowGet);
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using System.Web.Mvc;
+
+namespace ERPWeb.Areas.ConsolidatedDashboard
+{
+    public class ConsolidatedDashboardAreaRegistration : AreaRegistration 
+    {
+        public override string AreaName 
+        {
+            get 
+            {
+                return "ConsolidatedDashboard";
+            }
+        }
+
+        public override void RegisterArea(AreaRegistrationContext context) 
+        {
+            context.MapRoute(
+                "ConsolidatedDashboard_default",
+                "ConsolidatedDashboard/{controller}/{action}/{id}",
+                new { action = "Index", id = UrlParameter.Optional }
+            );
+        }
+    }
+}

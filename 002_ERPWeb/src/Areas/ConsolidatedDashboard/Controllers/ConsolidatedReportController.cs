@@ -1,0 +1,26 @@
+using System.Web;
+using System.Web.Mvc;
+using Kendo.Mvc.UI;
+using Kendo.Mvc.Extensions;
+using ERPWeb.Controllers;
+using Models.Base;
+using BLL.ConsolidatedDashboard;
+using Models.ConsolidatedDashboard;
+using ERPWeb.MvcHelper.Attributes;
+using System;
+
+namespace ERPWeb.Areas.ConsolidatedDashboard.Controllers
+{
+    public class ConsolidatedReportController : BaseController
+    {
+        public ActionResult Index()
+        {
+             if (!CheckAuthorization((int)ConsolidatedDashboardPrivileges.ConsolidatedReportPage))
+                return View(UnAuthorized);
+
+            var date =GetClientDateTime( DateTime.UtcNow);
+            ViewBag.Month = date.Month;
+            return View();
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using System;
+using System.Web;
+using System.Web.Mvc;
+using Kendo.Mvc.UI;
+using Kendo.Mvc.Extensions;
+using ERPWeb.Controllers;
+using Models.Base;
+using BLL.ConsolidatedDashboard;
+using Models.ConsolidatedDashboard;
+using ERPWeb.MvcHelper.Attributes;
+
+namespace ERPWeb.Areas.ConsolidatedDashboard.Controllers
+{
+    public class ContractEmployeeStatisticsController : BaseController
+    {
+        // GET: ContractEmployeeStatistics
+        [Audit]
+        [HttpGet]
+        public ActionResult Index()
+        {
+            if (!CheckAuthorization((int)ConsolidatedDashboardPrivileges.ContractEmployeeStatisticsPage))
+                return View(UnAuthorized);
+            var date = GetClientDateTime(DateTime.UtcNow);
+            ViewBag.Month = date.Month;
+            return View();
+        }
+
+        
+
+    }
+}

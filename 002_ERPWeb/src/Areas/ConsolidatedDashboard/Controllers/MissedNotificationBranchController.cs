@@ -1,0 +1,127 @@
+using BLL.AdminComm;
+using BLL.Base;
+using BLL.Common;
+using BLL.ConsolidatedDashboard;
+using BLL.ConsolidatedDashboard.Personnel;
+using BLL.Personal;
+using ERPWeb.Helper;
+using Kendo.Mvc.Extensions;
+using Kendo.Mvc.UI;
+using Models.Base;
+using Models.Base.Resources;
+using Models.Common;
+using Models.ConsolidatedDashboard;
+using Models.ConsolidatedDashboard.Personnel;
+using Models.Dashboard.Personnel;
+using Models.DALTATOWebClients;
+using SharedKernel;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Mail;
+using System.Web.Mvc;
+using System.Web.Profile;
+using static BLL.Base.LogInterface;
+
+namespace ERPWeb.Areas.ConsolidatedDashboard.Controllers
+{
+    public class MissedNotificationBranchController : ERPWeb.Controllers.BaseController
+    {
+        [Audit]
+        public ActionResult Index(ExpiryNotificationSearch model)
+        {
+            if (!CommonHelper.CheckAuthorization((int)ScreenSecurity.ExpiryNotification))
+                return View(UnAuthorized);
+            //-------filltr(MissedNotificationsCategories)-----
+            ViewBag.MissedNotificationsCategories = CommonHelper.GetMissedNotificationsCategories();
+
+            //-------filltr(Branch)-----
+            var branchRepo = (new BranchRepository(AppConnectionString, ClientCode, CurrentLanguage));
+            var branch = branchRepo.GetById(model.BranchCode);
+            model.BranchName = branch.DCenterFolderName;
+            
+            return PartialView(model);
+        }
+
+        public ActionResult MissedNotifications_Read([DataSourceRequest] DataSourceRequest request,
+        ExpiryNotificationSearch search)
+        {
+            if (String.IsNullOrEmpty(search.SectionCodes))
+                search.SectionCodes = string.Join(",", CurrentUser.UserSections);
+
+            search.EmployeeCodes = string.Join(",", CurrentUser.UserEmployees);
+            var expiryObj = new ExpiryNotificationsRepository(AppConnectionString, ConnectionString, ClientCode,
+                CurrentLanguage);
+            var list = expiryObj.GetMissedNotifications(search, CurrentCountry);
+
+            return Json(list.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
+        }
+
+        [HttpPost]
+        public ActionResult SendEmail(ExpiryNotificationModel model)
+        {
+            if (!CommonHelper.CheckAuthorization((int)ScreenSecurity.ExpiryNotification))
+                return View(UnAuthorized);
+
+            try
+            {
+                //get branch
+                var branchRepo = (new BranchRepository(AppConnectionString, ClientCode, CurrentLanguage));
+                var branch = branchRepo.GetById(model.BranchCode);
+                var gpConn = ConnectionStringData.GetConnectionString(null, branch.PayrollServerName, branch.PayrollDataBaseName);
+                var employeesObj = new EmployeeRepository(gpConn, CurrentLanguage);
+                var emp = employeesObj.GetEmployeeName(model.EmployeeCode);
+
+                var emailRepo = new EmailTemplateRepository(ConnectionString, CurrentLanguage);
+                var email = emailRepo.GetEmailTemplate((int)EmailTemplate.MissedRequiredDocumentNotification, emp.LevelCode ?? default(byte));
+
+                var expiryName = CommonHelper.GetMissedNotificationsCategories().FirstOrDefault(p => p.LookupCode == model.ExpiryNotificationCode)?.LookupName;
+
+                var messageFields = new EmployeeRequiredDocumentFields
+                {
+                    EmployeeCode = emp.EmployeeCode.ToString(),
+                    EmployeeName = emp.English_Name,
+                    EmployeeNameAr = emp.Arabic_Name,
+                    DepartmentName = emp.DepartmentName,
+                    DepartmentNameAr = emp.DepartmentNameAr,
+                    SectionName = emp.SectionName,
+                    SectionNameAr = emp.SectionNameAr,
+                    DirectManagerName = emp.DirectManagerName,
+                    DirectManagerNameAr = emp.DirectManagerNameAr,
+                    RequiredDocumentName = expiryName,
+                    RequiredDocumentNameAR = expiryName
+                };
+
+                email.Body = email.Body.RazorParse(messageFields);
+
+                var isSent = true;
+                var errorMsg = string.Empty;
+                if (IsValidEmailAddress(emp.EMail))
+                {
+                    var to = new List<MailAddress>
+                    {
+                        new MailAddress(emp.EMail, emp.Name)
+                    };
+                    SendMailWithEmbeddedImagesAsync(ConnectionString, to, null, null, email.Subject, email.Body,
+                                Server.MapPath(CommonHelper.SelectedBranch.EmailFilesFolder ?? ""),
+                                "MissedRequiredDocumentNotificationBranch", model.ExpiryNotificationCode,
+                                9);
+
+                }
+                else
+                {
+                    isSent = false;
+                    errorMsg = ValidationMessageRes.UserDoesNotHaveEmail;
+                }
+
+                return Json(new { Success = isSent, Error = errorMsg });
+
+            }
+            catch (Exception ex)
+            {
+                WriteLog(ex.ToString(), LogCategory.Error, "Send Email Error", false);
+                return Json(new { Success = false, Error = ValidationMessageRes.GeneralError });
+            }
+        }
+    }
+}

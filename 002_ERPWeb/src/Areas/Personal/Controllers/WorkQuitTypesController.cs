@@ -1,0 +1,152 @@
+using ERPWeb.Areas.Personal.IServices;
+using ERPWeb.Areas.Personal.IServices.ApiPersonalService;
+using ERPWeb.Attribute;
+using ERPWeb.Controllers;
+using ERPWeb.Helper;
+using Kendo.Mvc.UI;
+using Models.Base;
+using Models.Base.AuthorizeModel;
+using Models.Base.Resources;
+using Models.BasicData.Resources;
+using Models.Personal;
+using System;
+using System.Threading.Tasks;
+using System.Web;
+using System.Web.Mvc;
+
+namespace ERPWeb.Areas.Personal.Controllers
+{
+    public class WorkQuitTypesController : BaseController
+    {
+        private readonly IApiPersonalService _apiPersonlaService;
+
+        public WorkQuitTypesController(IApiPersonalService apiPersonlaService)
+        {
+            _apiPersonlaService = apiPersonlaService;
+        }
+
+
+        #region Index 
+
+        [Audit]
+        [DALTATOAuthorizationActionFilterBefore]
+        public ActionResult Index()
+        {
+            if (!CheckAuthorization((int)PersonalPrivileges.WorkLeaveTypes_View)) return View(UnAuthorized);
+
+            return View();
+        }
+
+        #endregion
+
+        #region Read
+
+        [DALTATOAuthorizationActionFilterBefore]
+        public async Task<ActionResult> WorkQuitTypes_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel searchModel)
+        {
+            searchModel.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
+            var response = await _apiPersonlaService.WorkQuitTypes_Read(searchModel);
+            var result = response.Response;
+            if (result == null)
+            {
+                result = new DALTATOArchitectureBase.Paging.PagingResult<WorkQuitTypesModel>();
+            }
+            return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
+        }
+
+
+        #endregion
+
+        #region Add Partial && Edit Partial
+
+        [DALTATOAuthorizationActionFilterBefore]
+        public async Task<ActionResult> Save(int? id)
+        {
+            var privilegeCode = id.HasValue ? PersonalPrivileges.WorkLeaveTypes_Edit : PersonalPrivileges.WorkLeaveTypes_Add;
+            if (!CommonHelper.CheckAuthorization((int)privilegeCode)) return View(UnAuthorized);
+            if (!id.HasValue)
+            {
+                var Serial = await _apiPersonlaService.GetWorkQuitTypesNextSerial();
+                var workQuitTypesModel = new WorkQuitTypesModel();
+                workQuitTypesModel.Serial = Serial.Response.ToString();
+                return PartialView(workQuitTypesModel);
+            }
+            var response = await _apiPersonlaService.GetWorkQuitTypes(id);
+            if (!response.IsSucceded) return ResponseFailedMessage<CommonRes>(response.Message, response.StatusCode);
+            return PartialView(response.Response);
+        }
+
+        #endregion
+
+        #region Save
+
+        [HttpPost]
+        [DALTATOAuthorizationActionFilterBefore]
+        public async Task<ActionResult> Save(WorkQuitTypesModel model)
+        {
+            if (!CommonHelper.CheckAuthorization((int)PersonalPrivileges.WorkLeaveTypes_Save)) return View(UnAuthorized);
+            try
+            {
+                if (!ModelState.IsValid) return Json(new { success = false, error = GetModelError() });
+                var date = GetClientDateTime(DateTime.UtcNow);
+                DALTATO.Integration.Dto.WebApiResponse<WorkQuitTypesModel> response;
+                if (model.WorkQuitTypeCode != null)
+                {
+                    response = await _apiPersonlaService.EditWorkQuitType(model, model.WorkQuitTypeCode);
+                }
+                else
+                {
+                    response = await _apiPersonlaService.AddWorkQuitType(model);
+                }
+
+                if (!response.IsSucceded && response.Message == "priorityExist")
+                {
+                    return Json(new { success = false, error = ResourceMessage<CommonRes>(response.Message) }, JsonRequestBehavior.AllowGet);
+                }
+
+                return response.IsSucceded ? Json(new { success = true, message = ValidationMessageRes.SaveSuccess }) : ResponseFailedMessage<CommonRes>(response.Message, response.StatusCode);
+            }
+            catch (Exception ex)
+            {
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Exception, "Save  Work Quit Types Error");
+            }
+            return Json(new { success = false, error = ValidationMessageRes.GeneralError });
+        }
+
+        #endregion
+
+        #region Delete
+
+        [HttpPost]
+        [DALTATOAuthorizationActionFilterBefore]
+        public async Task<ActionResult> Delete(int id)
+        {
+            if (!CommonHelper.CheckAuthorization((int)PersonalPrivileges.WorkLeaveTypes_Delete)) return View(UnAuthorized);
+            try
+            {
+                var response = await _apiPersonlaService.RemoveWorkQuitTypes(id);
+                return response.IsSucceded ? Json(new { success = true, message = ValidationMessageRes.DeleteSuccess }) : ResponseFailedMessage<OrganizationCategoryRes>(response.Message, response.StatusCode);
+            }
+            catch (Exception ex)
+            {
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Exception, "Delete Work Quit Types  Error");
+            }
+
+            return Json(new { success = false, error = ValidationMessageRes.GeneralError });
+        }
+
+        #endregion
+
+        #region GetWorkQuitTypes
+
+        [OutputCache(Duration = 60)]
+        public async Task<JsonResult> GetWorkQuitTypes()
+        {
+            var response = await _apiPersonlaService.GetWorkQuitTypesList();
+            var result = response.Response;
+
+            return Json(result, JsonRequestBehavior.AllowGet);
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,46 @@
+using BLL.Recruitment.IRepository;
+using BLL.Recruitment.Services;
+using ERPWeb.Controllers;
+using Kendo.Mvc.Extensions;
+using Kendo.Mvc.UI;
+using Models.Base;
+using Models.Recruitment;
+using SST.Integration;
+using System.Collections.Generic;
+using System.Web;
+using System.Web.Mvc;
+
+namespace ERPWeb.Areas.Recruitment.Controllers
+{
+    public class DashboardCandidatesHaveOfferController : BaseController
+    {
+        private readonly IRecDashboardService _recDashboardService;
+
+        public DashboardCandidatesHaveOfferController(IRecDashboardService recDashboardService)
+        {
+            _recDashboardService = recDashboardService;
+        }
+
+        public ActionResult Index(int fieldCode, int? recruitJobCode)
+        {
+            bool isAuthorize = CheckAuthorization((int)Menu.CandidatesHaveJobOffer);
+            if (!isAuthorize)
+            {
+                return View(UnAuthorized);
+            }
+            ViewBag.FieldCode = fieldCode;
+            ViewBag.RecruitJobCode = recruitJobCode ?? 0;
+            if (Request.IsAjaxRequest())
+            {
+                return PartialView();
+            }
+            return View();
+        }
+
+        public ActionResult CandidatesHaveJobOffer_Read([DataSourceRequest] DataSourceRequest request, int? srchRecruitJobCode, int srchFieldCode)
+        {
+            List<RecruitJobCandidatesModel> lstRecruitJobCandidates = _recDashboardService.GetCandidateHvaeJobOffer(CurrentLanguage, srchFieldCode, srchRecruitJobCode);
+            return Json(lstRecruitJobCandidates.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using BLL.Common;
+using BLL.Sys;
+using ERPWeb;
+using ERPWeb.Controllers;
+using ERPWeb.Helper;
+using ERPWeb.Models.ViewModels.Sys;
+using Models.Common;
+using Models.Sys;
+using SSTArchitectureBase.Core.FileManager.FilesOperation;
+using System;
+using System.Web;
+using System.Web.Mvc;
+
+namespace ERPWeb.Areas.WFAcademic.Controllers
+{
+    public class PublicationRequestReportController : BaseController
+    {
+        public ActionResult Index()
+        {
+            if (!CheckAuthorization(15305))
+            {
+                return View(UnAuthorized);
+            }
+            return View();
+        }
+    }
+}

@@ -1,0 +1,73 @@
+using BLL.Common;
+using DataAccessLayer;
+using ERPWeb.Helper;
+using Models.Common;
+using System;
+using System.IO;
+using System.Web;
+using System.Web.UI;
+
+
+namespace ERPWeb.Areas.WFAcademic
+{
+    public partial class CrystalReport : System.Web.UI.Page
+    {
+        private void Page_Init(object sender, EventArgs e)
+        {
+        }
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            if (!IsPostBack)
+            {
+                string reportUrl = "DisplayPrint.aspx?" +
+                    "reportName=" + Request.QueryString["ReportName"] +
+                    "&selectionFormula=" + Request.QueryString["SelectionFormula"];
+                                                             
+                ifrmPrintReport.Attributes.Add("src", reportUrl);
+            }
+        }
+
+        CrystalDecisions.CrystalReports.Engine.ReportDocument GetReportDocument()
+        {
+
+            string ReportName = Request.QueryString["ReportName"];
+            string selectionFormula = Request.QueryString["SelectionFormula"];
+
+          
+            string reportsFolder = Path.GetFullPath(Path.Combine(System.Web.HttpContext.Current.Server.MapPath("~/"), "Areas/WFAcademic/Reports/"));
+         
+            string reportPath = Path.GetFullPath(Path.Combine(reportsFolder, ReportName ?? string.Empty));
+            if (!reportPath.StartsWith(reportsFolder, StringComparison.OrdinalIgnoreCase))
+            {
+                throw new HttpException(400, "Invalid report name.");
+            }
+            SSTWeb.Helper.FormulaFieldModel formulaF = new SSTWeb.Helper.FormulaFieldModel();
+
+            formulaF.Company = "'" + CommonHelper.BranchNameAr + "'";
+            formulaF.UserName = "'" + CommonHelper.CurrentUser.UserName + "'";
+            formulaF.SecurityUserLogin = CommonHelper.CurrentUser.UserCode;
+
+            return CrystalReportHelper.ConfigureCrystalReport(reportPath, selectionFormula, formulaF);
+
+        }
+
+       
+        protected void ExportToExcel_Click(object sender, ImageClickEventArgs e)
+        {
+
+            string ReportName = Request.QueryString["ReportName"];
+            ReportName = ReportName.Remove(ReportName.Length - 4);
+
+            var rptDoc = GetReportDocument();
+            rptDoc.ExportToHttpResponse(CrystalDecisions.Shared.ExportFormatType.ExcelWorkbook, Response, true, ReportName);
+        }
+        protected void ExportToWord_Click(object sender, ImageClickEventArgs e)
+        {
+            string ReportName = Request.QueryString["ReportName"];
+            ReportName = ReportName.Remove(ReportName.Length - 4);
+
+            var rptDoc = GetReportDocument();
+            rptDoc.ExportToHttpResponse(CrystalDecisions.Shared.ExportFormatType.WordForWindows, Response, true, ReportName);
+        }
+    }
+}

@@ -1,0 +1,336 @@
+using BLL.AdminComm;
+using BLL.Common;
+using BLL.Personal;
+using BLL.WorkFlow;
+using ERPWeb.Helper;
+using Kendo.Mvc.UI;
+using Models.AdminComm;
+using Models.AdminComm.Resources;
+using Models.Base;
+using Models.Base.Constants;
+using Models.Base.Resources;
+using Models.Common;
+using Models.Common.Resources;
+using Models.Personal;
+using Models.WorkFlow;
+using Models.WorkFlow.ApiDto;
+using Models.WorkFlow.Resources;
+using Models.WorkFlow.Resources.ValidationRes;
+using DALTATO.Integration;
+using DALTATO.Integration.Dto;
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using System.Web.Mvc;
+
+namespace ERPWeb.Areas.WorkFlow.Controllers
+{
+    public class ChangeSectionDepartRequestController : WorkFlowBaseController
+    {
+        private const RequestType RequestTypeEnum = RequestType.AcademicDepartChange;
+        private const int RequestTypeInt = 44;
+        private readonly IApiWorkFlowService _apiWFService;
+
+
+        public ChangeSectionDepartRequestController(IApiWorkFlowService apiWFService)
+        {
+            _apiWFService = apiWFService;
+            _apiWFService._integrationManager.HeaderData = HeaderData.CreateHeaderData(RequestTypeInt);
+        }
+
+        #region Views
+
+        [DALTATOAuthorizationActionFilterBefore]
+        public ActionResult Index()
+        {
+            return View();
+        }
+
+
+
+        #endregion
+
+        #region Get Methods
+
+        [DALTATOAuthorizationActionFilterBefore]
+        public async Task<ActionResult> ChangeSectionDepartRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
+        {
+            searchModel.SrchUserId = CurrentUser.UserCode;
+            searchModel.SrchRequestType = RequestTypeInt;
+            searchModel.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
+
+            var response = await _apiWFService.GetSearchChangeSectionDepartRequest(searchModel);
+            var result = response.Response ?? new DALTATOArchitectureBase.Paging.PagingResult<ChangeSectionDepartRequestOutPutGridModel>();
+
+            return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
+        }
+        #region Save
+
+        [DALTATOAuthorizationActionFilterBefore]
+        public async Task<ActionResult> Save(int? id)
+        {
+            DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
+            ApiMasterRequestsModel model;
+            if (id.HasValue)
+            {
+                var response = await _apiWFService.GetChangeSectionDepartRequest(id.GetValueOrDefault());
+                model = response.Response;
+                model.SetFactoryBeforeEdit(CurrentUser.UserCode, clientDateTime, DateUtilities.ConvertDateToHijri(clientDateTime), CurrentLanguage);
+            }
+            else
+            {
+                model = ApiMasterRequestsModel.CreateFactory(CurrentUser.UserCode, CurrentUser.EmployeeCode, clientDateTime, DateUtilities.ConvertDateToHijri(clientDateTime));
+                if (!CurrentUser.EmployeeCode.HasValue) return PartialView(model);
+                EmployeeTrackModel employeeTrack = new EmployeeTrackRepository(ConnectionString, CurrentLanguage).GetEmployeeTrack(CurrentUser.EmployeeCode.GetValueOrDefault(), (int)RequestTypeEnum, false);
+                if (employeeTrack == null) return PartialView(model);
+
+                model.TrackName = employeeTrack.TrackName;
+                model.TrackCode = employeeTrack.TrackId.GetValueOrDefault();
+            }
+            return PartialView(model);
+        }
+
+        [HttpPost]
+        [DALTATOAuthorizationActionFilterBefore]
+        public async Task<ActionResult> Save(ApiMasterRequestsModel model)
+        {
+            if (model.MasterRequestCode.HasValue)
+            {
+                var storedResponse = await _apiWFService.GetChangeSectionDepartRequest(model.MasterRequestCode.GetValueOrDefault());
+                ApiMasterRequestsModel storedModel = storedResponse.Response;
+                if (storedModel == null || storedModel.HaveAnyApproval || storedModel.MainType != 0 || storedModel.CreatedBy != CurrentUser.UserCode)
+                {
+                    return Json(new { status = false, message = WFCommonRes.MsgCantEditRequestHaveAction });
+                }
+            }
+
+            string message = String.Empty;
+            List<EmployeeModel> toMailingList = new List<EmployeeModel>();
+            bool isAdd = !model.MasterRequestCode.HasValue;
+
+            model.RequestTypeCode = RequestTypeInt;
+
+            WebApiResponse<MasterRequestPostResponseModel> response;
+            if (model.MasterRequestCode.HasValue)
+            {
+                response = await _apiWFService.EditChangeSectionDepartRequest(model, model.MasterRequestCode);
+            }
+            else
+            {
+                response = await _apiWFService.AddChangeSectionDepartRequest(model);
+            }
+
+
+            if (!response.IsSucceded)
+            {
+                return Json(new { status = false, message = response.Message });
+            }
+
+            message = ValidationMessageRes.SaveSuccessWithSendingEmail;
+
+            if (isAdd)
+                StartWorkFlowHub(RequestTypeEnum);
+
+            return Json(new { status = response.IsSucceded, message = message });
+        }
+
+        #region Email Template
+
+        private async Task<EmailTemplateModel> GetEmailTemplateForRequest(ApiMasterRequestsModel model, EmailTemplateCodes emailTemplateCodes, List<EmployeeModel> lstMailAddresses)
+        {
+            EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
+            EmployeeModel currentEmployee = empRepository.GetEmployeeName(CurrentUser.EmployeeCode.GetValueOrDefault());
+
+            EmailTemplateRepository emailTemplateRepo = new EmailTemplateRepository(ConnectionString, CurrentLanguage);
+            EmailTemplateModel emailTemplate = emailTemplateRepo.GetEmailTemplate((int)emailTemplateCodes, currentEmployee.LevelCode.GetValueOrDefault());
+
+            //Default Value
+            string receiverUserNameAr;
+            string receiverUserNameEn;
+
+            if (lstMailAddresses.Count > 1)
+            {
+                receiverUserNameAr = "جميعاً";
+                receiverUserNameEn = "All";
+            }
+            else
+            {
+                receiverUserNameAr = lstMailAddresses[0].Arabic_Name;
+                receiverUserNameEn = lstMailAddresses[0].English_Name;
+            }
+
+            var response = await _apiWFService.GetChangeSectionDepartRequest(model.MasterRequestCode.GetValueOrDefault());
+            ApiMasterRequestsModel request = response.Response;
+            ChangeSectionDepartRequestFields templateFields = new ChangeSectionDepartRequestFields();
+
+            // Emp Depart
+            if (request.ChangeSectionDepartRequest.OldDivisionCodeNavigation != null)
+            {
+                templateFields.OldDivisionAr = request.ChangeSectionDepartRequest.OldDivisionCodeNavigation.ArabicName;
+                templateFields.OldDivisionEn = request.ChangeSectionDepartRequest.OldDivisionCodeNavigation.Name;
+
+            }
+            // New Depart
+            if (request.ChangeSectionDepartRequest.NewDivisionCodeNavigation != null)
+            {
+                templateFields.NewDivisionAr = request.ChangeSectionDepartRequest.NewDivisionCodeNavigation.ArabicName;
+                templateFields.NewDivisionEn = request.ChangeSectionDepartRequest.NewDivisionCodeNavigation.Name;
+            }
+
+            if (request.ChangeSectionDepartRequest.OldDepartmentCodeNavigation != null)
+            {
+                templateFields.OldDepartmentAr = request.ChangeSectionDepartRequest.OldDepartmentCodeNavigation.Arabic_Name;
+                templateFields.OldDepartmentEn = request.ChangeSectionDepartRequest.OldDepartmentCodeNavigation.Name;
+            }
+            if (string.IsNullOrEmpty(request.ChangeSectionDepartRequest.SectionCode))
+            {
+                if (request.ChangeSectionDepartRequest.NewDepartmentCodeNavigation != null && request.ChangeSectionDepartRequest.SectionCodeNavigation != null)
+                {
+                    templateFields.NewDepartmentAr = request.ChangeSectionDepartRequest.NewDepartmentCodeNavigation.Arabic_Name;
+                    templateFields.NewDepartmentEn = request.ChangeSectionDepartRequest.NewDepartmentCodeNavigation.Name;
+
+                    templateFields.SectionNameAr = request.ChangeSectionDepartRequest.SectionCodeNavigation.ArabicName;
+                    templateFields.SectionNameEn = request.ChangeSectionDepartRequest.SectionCodeNavigation.Name;
+                }
+            }
+
+            templateFields.RequestDate = model.RequestDate.GetValueOrDefault().ToString("yyyy-MM-dd");
+            templateFields.SignatoryName = currentEmployee.English_Name;
+            templateFields.SignatoryNameAr = currentEmployee.Arabic_Name;
+            templateFields.ReceiverUserNameAr = receiverUserNameAr;
+            templateFields.ReceiverUserNameEn = receiverUserNameEn;
+
+            emailTemplate.Body = emailTemplate.Body.RazorParse(templateFields);
+
+            if (emailTemplate.SubjectAppendCode == null) return emailTemplate;
+
+            string appendedText = String.Empty;
+
+            switch ((SubjectAppendItems)emailTemplate.SubjectAppendCode.Value)
+            {
+                case SubjectAppendItems.ArabicFullName:
+                    appendedText = currentEmployee.Arabic_Name;
+                    break;
+
+                case SubjectAppendItems.EnglishFullName:
+                    appendedText = currentEmployee.English_Name;
+                    break;
+            }
+
+            emailTemplate.Subject += " " + appendedText;
+
+
+            return emailTemplate;
+        }
+
+        #endregion
+
+        #endregion
+        #endregion
+
+        #region Post Methods
+
+        #region Delete
+
+        [HttpPost]
+        [DALTATOAuthorizationActionFilterBefore]
+        public async Task<ActionResult> Delete(int id)
+        {
+            bool status;
+            string message;
+            try
+            {
+                var response = await _apiWFService.RemoveChangeSectionDepartRequest(id);
+                if (response.IsSucceded)
+                {
+                    status = true;
+                    message = ValidationMessageRes.DeleteSuccess;
+                }
+                else
+                {
+                    status = false;
+                    message = ValidationMessageRes.DeleteFailed;
+                }
+            }
+            catch (Exception ex)
+            {
+                status = false;
+                message = ValidationMessageRes.GeneralError;
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Delete Change Section Depart Request Error");
+            }
+            if (status)
+                StartWorkFlowHub(RequestTypeEnum);
+            return Json(new { status, message });
+        }
+
+        #endregion
+
+        #region Cancel
+
+        [HttpPost]
+        [DALTATOAuthorizationActionFilterBefore]
+        public async Task<ActionResult> Cancel(int id)
+        {
+            bool status = false;
+            string message = string.Empty;
+            DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
+            try
+            {
+                List<EmployeeModel> toMailingList = new List<EmployeeModel>();
+                var getrequestByIdresponse = await _apiWFService.GetChangeSectionDepartWithOutSigById(id);
+                ApiMasterRequestsModel model =getrequestByIdresponse.Response;
+                ApiMasterRequestsModel ChangeSectionDepartRequest = new ApiMasterRequestsModel();
+                ChangeSectionDepartRequest.CreateFactoryForCancelRequest(id, CurrentUser.UserCode, clientDateTime,
+                                                                     DateUtilities.ConvertDateToHijri(clientDateTime));
+
+                var toMailingListsponse = await _apiWFService.CancelRequest(ChangeSectionDepartRequest);
+                toMailingList = toMailingListsponse.Response;
+                if (toMailingListsponse.IsSucceded)
+                {
+                    message = WFCommonRes.RequestCancelSaveSuccessWithSendingEmail;
+                    status = true;
+                }
+            }
+            catch (Exception ex)
+            {
+                status = false;
+                message = ValidationMessageRes.GeneralError;
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Cancel Change Section Depart Request Error");
+            }
+
+            if (status)
+                StartWorkFlowHub(RequestTypeEnum);
+
+            return Json(new { status, message });
+        }
+
+        #endregion
+
+        #region Related To Details Screen
+
+        public async Task<ActionResult> RequestSignaturesStatus(int id)
+        {
+            var response = await _apiWFService.GetMasterRequestsSignatures(id);
+            List<ApiMasterRequestsSignatureModel> requestSignatures = response.Response;
+            return PartialView("_RequestSignaturesStatus", requestSignatures);
+        }
+
+        public async Task<ActionResult> Details(int id)
+        {
+            var response = await _apiWFService.GetChangeSectionDepartRequestDetails(id);
+            ApiMasterRequestsModel model = response.Response;
+            if (model != null && (model.MainType > 0))
+            {
+                model.ChangeSectionDepartRequest = model.ParentRequestNavigation.ChangeSectionDepartRequest;
+                model.ParentRequestNavigation = null;
+            }
+
+            return PartialView(model);
+        }
+        #endregion
+        #endregion
+
+    }
+
+
+}

@@ -1,0 +1,199 @@
+namespace ERPWeb.Areas.WorkFlow.Controllers {
+    using BLL.Base;
+    using Kendo.Mvc.Extensions;
+    using Kendo.Mvc.UI;
+    using Models.Base;
+    using Models.Base.Resources;
+    using Models.Personal;
+    using Models.WorkFlow;
+    using Models.WorkFlow.ApiDto;
+    using DALTATO.Integration.Dto;
+    using System;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Threading.Tasks;
+    using System.Web;
+    using System.Web.Mvc;
+
+    using static ERPWeb.Helper.CommonHelper;
+    using static ERPWeb.Helper.DateUtilities;
+
+    public class OverTimeSymphonyRequestSignatureApiController : WorkFlowBaseController
+    {
+        #region Fields
+
+        private const RequestType RequestTypeEnum = RequestType.OverTimeSymphoneyRequest;
+        private const int RequestTypeInt = (int)RequestTypeEnum;
+        private readonly IApiWorkFlowService _apiWfService;
+
+        #endregion
+
+        #region Ctor
+
+        public OverTimeSymphonyRequestSignatureApiController(IApiWorkFlowService apiWfService)
+        {
+            _apiWfService = apiWfService;
+        }
+
+        #endregion
+
+        #region Actions
+
+        [DALTATOAuthorizationActionFilterBefore]
+        public async Task<ActionResult> Index(int? requestId)
+        {
+            var requestTypeResponse = await _apiWfService.GetRequestType(RequestTypeInt);
+            var requestType = requestTypeResponse.Response;
+            ViewBag.SignatureRefusedComentMandatory = requestType.SignatureRefusedComentMandatory;
+            ViewBag.SignatureApprovedComentMandatory = requestType.SignatureApprovedCommentMandatory;
+            ViewBag.RequestEmployeeTypes = GetEmployeeOverTimeRequestType();
+
+            if (requestId.HasValue)
+            {
+                ViewBag.RequestId = requestId;
+            }
+
+            return View();
+        }
+
+        [DALTATOAuthorizationActionFilterBefore]
+        public async Task<ActionResult> OverTimeRequest_Read([DataSourceRequest]DataSourceRequest request, RequestSearch searchModel, bool? isSearch)
+        {
+            var result = new List<OverTimeSymphonyRequestSignatureGridModel>();
+
+            if (request.Page == 1 || isSearch == true)
+            {
+                searchModel.SrchUserId = CurrentUser.UserCode;
+                searchModel.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
+                var response = await _apiWfService.GetOverTimeSymphonyRequestSignaturesByUser(searchModel);
+                result = response.Response;
+            }
+
+            if (result == null)
+                result = new List<OverTimeSymphonyRequestSignatureGridModel>();
+
+            return Json(result.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
+        }
+
+        [DALTATOAuthorizationActionFilterBefore]
+        public async Task<ActionResult> Save(string strId, string strRequestId)
+        {
+            var id = Convert.ToInt32(EncryptionManager.DecryptUrl(strId));
+            var requestId = Convert.ToInt32(EncryptionManager.DecryptUrl(strRequestId));
+
+            var response = await _apiWfService.GetForSaveOverTimeSymphonySignature(id, requestId);
+
+            var result = response.Response;
+
+            var employeeModel = result.Employee;
+
+            if (result.OverTimeRequest.RequestTypeCode == (int)OverTimeSymphoneyType.Employee)
+            {
+                employeeModel.UserImage = await GetEmployeeImage(result.EmployeeId.GetValueOrDefault());
+                ViewBag.EmployeeModel = employeeModel;
+            }
+
+            ViewBag.OverTimeRequest = result.OverTimeRequest;
+            ViewBag.SignatureRefusedComentMandatory = result.SignatureRefusedComentMandatory;
+            ViewBag.SignatureApprovedComentMandatory = result.SignatureApprovedComentMandatory;
+
+            return PartialView(new OverTimeSymphonyRequestSignatureModel()
+            {
+                OverTimeRequestSignatureId = id,
+                OverTimeRequestId = requestId,
+                RequestFileName = result.RequestFileName,
+                EmployeeCode = result.OverTimeRequest.EmployeeId.GetValueOrDefault()
+            });
+
+        }
+
+        public async Task<ActionResult> Details(int requestId)
+        {
+            var overTimeRequestResponse = await _apiWfService.GetDetailsOverTimeSymphonyRequestSignature(requestId);
+            var overTimeRequest = overTimeRequestResponse.Response;
+            var overTimeEmpRequests = overTimeRequest.OverTimeEmpRequests;
+
+
+            ViewBag.RequestEmployeeTypes = GetEmployeeOverTimeRequestType();
+            ViewBag.GenderType = GetGender();
+            ViewBag.Positions = overTimeRequest.PositionList;
+            ViewBag.SectionNameRequest = overTimeRequest.SectionNameRequest;
+            ViewBag.Budget = overTimeRequest.Budget;
+            ViewBag.Actual = overTimeRequest.Actual;
+            return Request.IsAjaxRequest() ? PartialView(overTimeEmpRequests) : View(overTimeEmpRequests);
+        }
+
+        [HttpPost, DALTATOAuthorizationActionFilterBefore, JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<OverTimeSymphonyRequestSignatureModel>))]
+        public async Task<ActionResult> Save(List<OverTimeSymphonyRequestSignatureModel> lstRequestSignatureModel)
+        {
+            var anyException = false;
+            var status = false;
+            var message = string.Empty;
+
+            foreach (var requestSignatureModel in lstRequestSignatureModel)
+            {
+                try
+                {
+                    if (requestSignatureModel.Approved != 0)
+                    {
+                        var serverDateTime = GetClientDateTime(DateTime.UtcNow);
+                        requestSignatureModel.SignatureDate = serverDateTime;
+                        requestSignatureModel.SignatureTime = serverDateTime.ToString("HH:mm:ss");
+                        requestSignatureModel.SignatureDateHijri = ConvertDateToHijri(serverDateTime);
+                        requestSignatureModel.Turn = 1;
+                        requestSignatureModel.UserId = CurrentUser.UserCode;
+
+                        var response = await _apiWfService.SaveOverTimeSymphonyRequestSignature(requestSignatureModel);
+                        var result = response.Response;
+
+                        status = response.IsSucceded;
+                        message = response.Message;
+
+                        if (status)
+                            message = String.IsNullOrEmpty(response.Message) ? ValidationMessageRes.SaveSuccessWithSendingEmail : response.Message;
+
+                        else
+                        {
+                            anyException = true;
+                        }
+                    }
+                }
+                catch (Exception ex)
+                {
+                    anyException = true;
+                    LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.SystemException, "Save Overtime Request Signature Error");
+                }
+            }
+            if (anyException && lstRequestSignatureModel.Count == 1)
+                return Json(new { status = false, message = ValidationMessageRes.SaveFailed });
+            StartWorkFlowHub(RequestType.OverTimeSymphoneyRequest);
+            if (anyException)
+                return Json(new { status = true, message = ValidationMessageRes.SaveSuccessWithEmailAndErrorinSomeRows });
+            return Json(new { status = true, message = ValidationMessageRes.SaveSuccessWithSendingEmail });
+        }
+
+        public ActionResult ShowRequstFile(int code, string filePath)
+        {
+            try
+            {
+                var uploadPath = Path.Combine(Server.MapPath(SelectedBranch.WorkFlowFolder + "/OverTimeSymphonyRequest/"), $"{code:0000000}");
+                var basePath = Path.GetFullPath(uploadPath).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+                var getFileUrl = Path.GetFullPath(Path.Combine(uploadPath, filePath));
+                if (!getFileUrl.StartsWith(basePath, StringComparison.OrdinalIgnoreCase))
+                    return Content(string.Empty);
+                Response.AppendHeader("content-disposition", "inline; filename=" + filePath);
+                var file = new FileContentResult(System.IO.File.ReadAllBytes(getFileUrl), MimeMapping.GetMimeMapping(filePath));
+                return file;
+            }
+            catch (Exception ex)
+            {
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.SystemException,
+                    "Show Requst OverTime File Error");
+            }
+
+            return Content(string.Empty);
+        }
+        #endregion
+
+    }
+}

@@ -1,0 +1,21 @@
+using Telerik.Reporting.Cache.File;
+using Telerik.Reporting.Services;
+using Telerik.Reporting.Services.WebApi;
+
+namespace ERPWeb.Areas.WorkFlow.Controllers
+{
+    public class ReportResignationRequestDetailsController : ReportsControllerBase
+    {
+        static readonly ReportServiceConfiguration ConfigurationInstance =
+            new ReportServiceConfiguration
+            {
+                HostAppId = "Html5DemoApp",
+                Storage = new FileStorage(),
+                ReportResolver = new MyResolvReportResignationRequest()
+            };
+        public ReportResignationRequestDetailsController()
+        {
+            this.ReportServiceConfiguration = ConfigurationInstance;
+        }
+    }
+}

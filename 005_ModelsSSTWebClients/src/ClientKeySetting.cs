@@ -1,0 +1,17 @@
+namespace Models.SSTWebClients
+{
+    public enum ClientKeySetting
+    {
+        /// <summary>
+        /// Numbering starts at 1, so EmployeePicPath is 7 and 0 matches no key.
+        /// </summary>
+        AuditingActionEnabled = 1,
+        AuditingDataEnabled,
+        CountryCode,
+        ClientHaveLogo,
+        DefaultDate,
+        BackupAndRestoreDir,
+        EmployeePicPath
+
+    }
+}
