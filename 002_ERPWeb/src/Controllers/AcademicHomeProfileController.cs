@@ -1,10 +1,10 @@
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Kendo.Mvc.UI.Fluent;
-using DALTATOArchitectureBase;
+using SSTArchitectureBase;
 using System;
 using System.Web.Mvc;
-using DALTATOWeb.Helper;
+using ERPWeb.Helper;
 using ERPWeb.Models;
 using BLL.Common;
 using System.Collections.Generic;
@@ -17,7 +17,7 @@ using Models.WorkFlow;
 using ERPWeb.Areas.WFAcademic;
 using Models.WorkFlow.AcademicDto;
 using Models.WorkFlow.ApiDto;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 
 
 namespace ERPWeb.Controllers
@@ -37,7 +37,7 @@ namespace ERPWeb.Controllers
         /// <summary>
         /// Get Main Page
         /// </summary>
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)EnumSecPriv.SecurityPrivilegeIDs.AcademicResearchProfileType })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)EnumSecPriv.SecurityPrivilegeIDs.AcademicResearchProfileType })]
         public async Task<ActionResult> ResearchProfileType()
         {
             if (!CheckAuthorization((int)EnumSecPriv.SecurityPrivilegeIDs.AcademicResearchProfileType)) return View(UnAuthorized);
@@ -112,7 +112,7 @@ namespace ERPWeb.Controllers
         /// <summary>
         /// Get Main Page
         /// </summary>
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)EnumSecPriv.SecurityPrivilegeIDs.AcademicPublicationTypes })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)EnumSecPriv.SecurityPrivilegeIDs.AcademicPublicationTypes })]
         public async Task<ActionResult> PublicationTypes()
         {
             if (!CheckAuthorization((int)EnumSecPriv.SecurityPrivilegeIDs.AcademicResearchProfileType)) return View(UnAuthorized);
@@ -178,7 +178,7 @@ namespace ERPWeb.Controllers
         /// <summary>
         /// Get Main Page
         /// </summary>
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)EnumSecPriv.SecurityPrivilegeIDs.AcademicScientificActivityTypes })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)EnumSecPriv.SecurityPrivilegeIDs.AcademicScientificActivityTypes })]
         public async Task<ActionResult> ScientificActivityTypes()
         {
             if (!CheckAuthorization((int)EnumSecPriv.SecurityPrivilegeIDs.AcademicScientificActivityTypes)) return View(UnAuthorized);
@@ -226,7 +226,7 @@ namespace ERPWeb.Controllers
         /// <summary>
         /// Get Main Page
         /// </summary>
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)EnumSecPriv.SecurityPrivilegeIDs.AcademicCommitteeTypes })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)EnumSecPriv.SecurityPrivilegeIDs.AcademicCommitteeTypes })]
         public async Task<ActionResult> CommitteeTypes()
         {
             if (!CheckAuthorization((int)EnumSecPriv.SecurityPrivilegeIDs.AcademicCommitteeTypes)) return View(UnAuthorized);
@@ -271,7 +271,7 @@ namespace ERPWeb.Controllers
         /// <summary>
         /// Get Main Page
         /// </summary>
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)EnumSecPriv.SecurityPrivilegeIDs.AcademicProfDevCommServiceTypes })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)EnumSecPriv.SecurityPrivilegeIDs.AcademicProfDevCommServiceTypes })]
         public async Task<ActionResult> ProfDevCommunityServiceTypes()
         {
             if (!CheckAuthorization((int)EnumSecPriv.SecurityPrivilegeIDs.AcademicProfDevCommServiceTypes)) return View(UnAuthorized);
@@ -322,7 +322,7 @@ namespace ERPWeb.Controllers
         /// <summary>
         /// Get Main Page
         /// </summary>
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)EnumSecPriv.SecurityPrivilegeIDs.AcademicAwardTypes })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)EnumSecPriv.SecurityPrivilegeIDs.AcademicAwardTypes })]
         public async Task<ActionResult> AwardTypes()
         {
             if (!CheckAuthorization((int)EnumSecPriv.SecurityPrivilegeIDs.AcademicAwardTypes)) return View(UnAuthorized);
@@ -372,7 +372,7 @@ namespace ERPWeb.Controllers
         /// <summary>
         /// Get Main Page
         /// </summary>
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)EnumSecPriv.SecurityPrivilegeIDs.AcademicSponserFundStatus })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)EnumSecPriv.SecurityPrivilegeIDs.AcademicSponserFundStatus })]
         public async Task<ActionResult> SponserFundStatus()
         {
             if (!CheckAuthorization((int)EnumSecPriv.SecurityPrivilegeIDs.AcademicSponserFundStatus)) return View(UnAuthorized);
@@ -418,7 +418,7 @@ namespace ERPWeb.Controllers
         /// <summary>
         /// Get Main Page
         /// </summary>
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)EnumSecPriv.SecurityPrivilegeIDs.AcademicCurricularActivityTypes })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)EnumSecPriv.SecurityPrivilegeIDs.AcademicCurricularActivityTypes })]
         public async Task<ActionResult> CoExtraCurricularActivityTypes()
         {
             if (!CheckAuthorization((int)EnumSecPriv.SecurityPrivilegeIDs.AcademicCurricularActivityTypes)) return View(UnAuthorized);
@@ -467,7 +467,7 @@ namespace ERPWeb.Controllers
         /// <summary>
         /// Get Main Page
         /// </summary>
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)EnumSecPriv.SecurityPrivilegeIDs.AcademicPGSupervisionInstitutes })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)EnumSecPriv.SecurityPrivilegeIDs.AcademicPGSupervisionInstitutes })]
         public async Task<ActionResult> PGSupervisionInstitutes()
         {
             if (!CheckAuthorization((int)EnumSecPriv.SecurityPrivilegeIDs.AcademicPGSupervisionInstitutes)) return View(UnAuthorized);
@@ -521,7 +521,7 @@ namespace ERPWeb.Controllers
         /// <summary>
         /// Get Main Page
         /// </summary>
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)EnumSecPriv.SecurityPrivilegeIDs.AcademicStructInstCapBuildExpansionActivityTypes })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)EnumSecPriv.SecurityPrivilegeIDs.AcademicStructInstCapBuildExpansionActivityTypes })]
         public async Task<ActionResult> StructInstCapBuildExpansionActivityTypes()
         {
             if (!CheckAuthorization((int)EnumSecPriv.SecurityPrivilegeIDs.AcademicStructInstCapBuildExpansionActivityTypes)) return View(UnAuthorized);

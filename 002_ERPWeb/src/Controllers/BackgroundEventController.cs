@@ -37,7 +37,7 @@ namespace ERPWeb.Controllers
         }
 
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] {(int)CommonPrivileges.SearchBackgroundEvent})]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] {(int)CommonPrivileges.SearchBackgroundEvent})]
         public ActionResult BackgroundEvent_Read([DataSourceRequest] DataSourceRequest request)
         {
             var bll = new BackgroundEventRepository(ConnectionString, CurrentLanguage);

@@ -24,7 +24,7 @@ using Models.Personal;
 using Models.Recruitment;
 using Models.SSTWebClients;
 using Models.Training;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 
 namespace ERPWeb.Controllers
 {

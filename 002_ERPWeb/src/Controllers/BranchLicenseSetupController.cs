@@ -8,7 +8,7 @@ using Models.Base;
 using Models.Base.Resources;
 using Models.SSTWebClients;
 using SSTWebClients;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using Kendo.Mvc.Extensions;
 using Models.Common;
 using BLL.Common;

@@ -5,7 +5,7 @@ using Kendo.Mvc.UI;
 using Kendo.Mvc.Extensions;
 using Models.Base;
 using Models.Common;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using System;
 using System.Collections.Generic;
 using System.Transactions;

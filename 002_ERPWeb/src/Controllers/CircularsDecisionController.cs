@@ -27,7 +27,7 @@ namespace ERPWeb.Controllers
         [Audit]
 
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { (int)CommonPrivileges.SearchCircularsDecision })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)CommonPrivileges.SearchCircularsDecision })]
         public ActionResult Index()
         {
             return View();
@@ -36,7 +36,7 @@ namespace ERPWeb.Controllers
 
 
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { (int)CommonPrivileges.SearchCircularsDecision })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)CommonPrivileges.SearchCircularsDecision })]
         public async Task<ActionResult> CircularsDecision_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel search)
         {
             var response = await _apiWorkFlowService.CircularsDecision_Read(search);
@@ -47,7 +47,7 @@ namespace ERPWeb.Controllers
 
 
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { (int)CommonPrivileges.AddEditCircularsDecision })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)CommonPrivileges.AddEditCircularsDecision })]
         public async Task<ActionResult> Save(int? id)
         {
             var now = GetClientDateTime(DateTime.UtcNow);
@@ -70,7 +70,7 @@ namespace ERPWeb.Controllers
         }
 
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { (int)CommonPrivileges.DraftCircularsDecision })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)CommonPrivileges.DraftCircularsDecision })]
         public async Task<ActionResult> Save(CircularsDecisionModel model)
         {
             try
@@ -106,7 +106,7 @@ namespace ERPWeb.Controllers
         }
 
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)CommonPrivileges.DeleteCircularsDecision })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)CommonPrivileges.DeleteCircularsDecision })]
         public async Task<ActionResult> Delete(int id)
         {
             try
@@ -127,7 +127,7 @@ namespace ERPWeb.Controllers
         }
 
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)CommonPrivileges.SearchCircularsDecision })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)CommonPrivileges.SearchCircularsDecision })]
         public async Task<ActionResult> ResendEMail(int id)
         {
             try

@@ -26,7 +26,7 @@ namespace ERPWeb.Controllers
          [Audit]
         
         
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)CommonPrivileges.SearchMyCircularsDecisions })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)CommonPrivileges.SearchMyCircularsDecisions })]
         public ActionResult Index()
         {
             return View();
@@ -35,7 +35,7 @@ namespace ERPWeb.Controllers
 
 
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)CommonPrivileges.SearchMyCircularsDecisions })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)CommonPrivileges.SearchMyCircularsDecisions })]
         public async Task<ActionResult> CircularsDecisionEmployee_Read([DataSourceRequest] DataSourceRequest request, CircularsDecisionEmployee search)
         {
             if (CurrentUser.EmployeeCode == null)

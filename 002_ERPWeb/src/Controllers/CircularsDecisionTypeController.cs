@@ -25,7 +25,7 @@ namespace ERPWeb.Controllers
          [Audit]
         
         
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)CommonPrivileges.SearchCircularsDecisionType })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)CommonPrivileges.SearchCircularsDecisionType })]
         public ActionResult Index()
         {
             return View();
@@ -34,7 +34,7 @@ namespace ERPWeb.Controllers
 
 
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)CommonPrivileges.SearchCircularsDecisionType })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)CommonPrivileges.SearchCircularsDecisionType })]
         public async Task<ActionResult> CircularsDecisionType_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel search)
         {
             var response = await _apiWorkFlowService.CircularsDecisionType_Read(search);
@@ -45,7 +45,7 @@ namespace ERPWeb.Controllers
 
 
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)CommonPrivileges.AddEditCircularsDecisionType })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)CommonPrivileges.AddEditCircularsDecisionType })]
         public async Task<ActionResult> Save(int? id)
         {
             var now = GetClientDateTime(DateTime.UtcNow);
@@ -64,7 +64,7 @@ namespace ERPWeb.Controllers
         }
 
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 1430 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 1430 })]
         public async Task<ActionResult> Save(CircularsDecisionTypeModel model)
         {
             try
@@ -88,7 +88,7 @@ namespace ERPWeb.Controllers
         }
 
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)CommonPrivileges.DeleteCircularsDecisionType })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)CommonPrivileges.DeleteCircularsDecisionType })]
         public async Task<ActionResult> Delete(int id)
         {
             try

@@ -13,7 +13,7 @@ using BLL.Common;
 using BLL.Logging;
 using BLL.WorkFlow;
 using System.IO;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using ERPWeb.Helper;
 using BLL.Personal;
 using SST.Integration;

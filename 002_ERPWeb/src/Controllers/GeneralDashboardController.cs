@@ -6,7 +6,7 @@ using ERPWeb.Models;
 using Models.Dashboard;
 using Models.Dashboard.Resources;
 using Models.WorkFlow;
-using DALTATOArchitectureBase.ExtensionMethods;
+using SSTArchitectureBase.ExtensionMethods;
 using System;
 using System.Web;
 using System.Web.Mvc;

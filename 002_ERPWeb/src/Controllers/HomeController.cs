@@ -625,7 +625,7 @@ namespace ERPWeb.Controllers
             return age;
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.Contract })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.Contract })]
         public ActionResult Contract()
         {
             bool showEmployeesSubContracts = Convert.ToBoolean(CommonHelper.GetConfigParameter("ShowEmployeesSubContracts").ConfigValue);
@@ -643,7 +643,7 @@ namespace ERPWeb.Controllers
             }
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.EmployeeHealthCard })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.EmployeeHealthCard })]
         public ActionResult GetEmployeeHealthCard()
         {
             EmployeeRepository repository = new EmployeeRepository(ConnectionString, CurrentLanguage);
@@ -653,7 +653,7 @@ namespace ERPWeb.Controllers
             return PartialView("_EmployeeHealthCard", healthCard);
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.EmployeeComprehensiveInsurance })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.EmployeeComprehensiveInsurance })]
         public ActionResult GetComprehensiveHealthInsuranceData()
         {
             EmployeeRepository repository = new EmployeeRepository(ConnectionString, CurrentLanguage);
@@ -664,7 +664,7 @@ namespace ERPWeb.Controllers
         }
 
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.Contract })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.Contract })]
         public ActionResult EmployeesSubContractsView_Read([DataSourceRequest] DataSourceRequest request)
         {
             EmployeeRepository repository = new EmployeeRepository(ConnectionString, CurrentLanguage);
@@ -672,7 +672,7 @@ namespace ERPWeb.Controllers
             return Json(employeesSubContracts.ToDataSourceResult(request), JsonRequestBehavior.DenyGet);
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { (int)SecurityPrivilege.EmployeePromotions })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)SecurityPrivilege.EmployeePromotions })]
         public ActionResult Promotion()
         {
             ViewBag.EmployeeCode = CurrentEmployeeCode;
@@ -689,7 +689,7 @@ namespace ERPWeb.Controllers
             return Json(employeesPromotionsData.ToDataSourceResult(request), JsonRequestBehavior.DenyGet);
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { (int)SecurityPrivilege.EmployeeQualification })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)SecurityPrivilege.EmployeeQualification })]
         public ActionResult Qualification()
         {
             ViewBag.EmployeeCode = CurrentEmployeeCode;
@@ -704,7 +704,7 @@ namespace ERPWeb.Controllers
             return Json(employeesQualificationsData.ToDataSourceResult(request), JsonRequestBehavior.DenyGet);
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { (int)SecurityPrivilege.EmployeePermissions })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)SecurityPrivilege.EmployeePermissions })]
         public ActionResult Permission()
         {
             string dateHijri = DateUtilities.ConvertDateToHijri(DateTime.UtcNow, 0); ;
@@ -721,7 +721,7 @@ namespace ERPWeb.Controllers
             return Json(employeesPermissionsView.ToDataSourceResult(request), JsonRequestBehavior.DenyGet);
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.SalaryInfo })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.SalaryInfo })]
         public ActionResult SalaryDetails()
         {
             EmployeeRepository repository = new EmployeeRepository(ConnectionString, CurrentLanguage);
@@ -731,7 +731,7 @@ namespace ERPWeb.Controllers
             return PartialView("_SalaryDetails");
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { (int)SecurityPrivilege.SalarySheet })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)SecurityPrivilege.SalarySheet })]
         public ActionResult MonthlySalary()
         {
             BLL.WorkFlow.CommonRepository commonRepository = new BLL.WorkFlow.CommonRepository(ConnectionString, CurrentLanguage);
@@ -745,7 +745,7 @@ namespace ERPWeb.Controllers
             return PartialView("_MonthlySalary");
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.EmployeeSocialInsurance })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.EmployeeSocialInsurance })]
         public ActionResult SocialInsurance()
         {
             EmployeeRepository repository = new EmployeeRepository(ConnectionString, CurrentLanguage);
@@ -755,7 +755,7 @@ namespace ERPWeb.Controllers
 
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.EmployeeHealthInsurance })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.EmployeeHealthInsurance })]
         public ActionResult GetMedicalInsurance()
         {
             EmployeeRepository repository = new EmployeeRepository(ConnectionString, CurrentLanguage);
@@ -764,7 +764,7 @@ namespace ERPWeb.Controllers
         }
 
         [HttpGet]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.BalanceCheck })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.BalanceCheck })]
         public ActionResult GetBalanceCheck(int? year)
         {
             EmployeeRepository repository = new EmployeeRepository(ConnectionString, CurrentLanguage);
@@ -784,7 +784,7 @@ namespace ERPWeb.Controllers
         }
 
         [HttpGet]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.EmployeeTasks })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.EmployeeTasks })]
         public ActionResult EmployeeTask()
         {
             if (!CheckAuthorization(SecurityPrivilege.EmployeeTasks))
@@ -795,7 +795,7 @@ namespace ERPWeb.Controllers
             return PartialView("EmployeeTask");
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.MyAttendance })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.MyAttendance })]
         public ActionResult GetMyAttendance()
         {
             ConfigParameterModel startPeriod = CommonHelper.GetConfigParameter("WFStartPeriodTransaction");
@@ -816,7 +816,7 @@ namespace ERPWeb.Controllers
             return PartialView("_MyAttendance", medicalInsuranceData);
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.SalaryInfo })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.SalaryInfo })]
         public ActionResult GetAttendancePureData()
         {
             MyProfileModel data = new MyProfileModel();
@@ -845,7 +845,7 @@ namespace ERPWeb.Controllers
             return Json(employeeAttendancePureData.ToDataSourceResult(request), JsonRequestBehavior.DenyGet);
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.MedicalCare })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.MedicalCare })]
         public ActionResult GetMedicalCareData()
         {
             var data = new MyProfileModel();
@@ -881,7 +881,7 @@ namespace ERPWeb.Controllers
             return PartialView("_Attendance", data);
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.AbsenceAndVacation })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.AbsenceAndVacation })]
         public ActionResult GetVacations()
         {
             int enDate = Convert.ToInt32(CommonHelper.GetConfigParameter("WFMonthOfEndYear").ConfigValue);
@@ -1067,7 +1067,7 @@ namespace ERPWeb.Controllers
 
         #region User Settings
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.UserSettings })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.UserSettings })]
         public ActionResult UserSettings()
         {
             if (!CheckAuthorization(SecurityPrivilege.UserSettings))
@@ -1152,7 +1152,7 @@ namespace ERPWeb.Controllers
             return View(model);
         }
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)((int)SecurityPrivilege.UserSettings + 1) })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)((int)SecurityPrivilege.UserSettings + 1) })]
         public ActionResult UserSettings(UserSettingsModel model)
         {
             if (!ModelState.IsValid)

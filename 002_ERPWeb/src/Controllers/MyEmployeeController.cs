@@ -63,7 +63,7 @@ namespace ERPWeb.Controllers
         #region Vacation
 
         [HttpGet]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPermissions.ShowMyVacation })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPermissions.ShowMyVacation })]
         public ActionResult GetVacations()
         {
             int closingDay = Convert.ToInt32(CommonHelper.GetConfigParameter(CommonConfigParameters.WFMonthOfEndYear).ConfigValue);
@@ -156,7 +156,7 @@ namespace ERPWeb.Controllers
                     {
                         int year = endDateOfPeriod.Year;
                         int month = endDateOfPeriod.Month;
-                        CommonFunctions.GetYearMonthFromDate(DALTATOWeb.Helper.AppBranchProperties.IsHijri, endDateOfPeriod, dateAsStr, out year, out month);
+                        CommonFunctions.GetYearMonthFromDate(ERPWeb.Helper.AppBranchProperties.IsHijri, endDateOfPeriod, dateAsStr, out year, out month);
                         VacationDueModel balances = vacationDueRepository.GetVacationDue(employeeCode, year);
 
                         double open = balances.Open_Balanc ?? 0;
@@ -439,7 +439,7 @@ namespace ERPWeb.Controllers
         #endregion
 
         #region Permission
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPermissions.ShowMyAttendance })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPermissions.ShowMyAttendance })]
         public ActionResult GetAttendance()
         {
             MyProfileModel myProfileModel = new MyProfileModel();
@@ -452,7 +452,7 @@ namespace ERPWeb.Controllers
         }
 
         [HttpGet]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPermissions.ShowMyLeave })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPermissions.ShowMyLeave })]
         public ActionResult GetBalanceCheck(int? employeeCode, int? year)
         {
 
@@ -480,7 +480,7 @@ namespace ERPWeb.Controllers
             }
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPermissions.ShowMyPermission })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPermissions.ShowMyPermission })]
         public ActionResult Permission()
         {
             var dateAsStr = DateUtilities.ConvertDateToHijri(DateTime.UtcNow, 0);
@@ -506,7 +506,7 @@ namespace ERPWeb.Controllers
         #region Employee Tasks
 
         [HttpGet]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPermissions.ShowMyTasks })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPermissions.ShowMyTasks })]
         public ActionResult EmployeeTask()
         {
             if (!CheckAuthorization((int)SecurityPermissions.ShowMyTasks))
@@ -563,7 +563,7 @@ namespace ERPWeb.Controllers
         #endregion
 
         #region Promotion
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPermissions.ShowMyPromotion })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPermissions.ShowMyPromotion })]
         public ActionResult Promotion()
         {
             ViewBag.EmployeeCode = CurrentEmployeeCode;
@@ -587,7 +587,7 @@ namespace ERPWeb.Controllers
 
         #region Qualifications
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPermissions.ShowMyQualifications })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPermissions.ShowMyQualifications })]
         public ActionResult Qualification()
         {
             ViewBag.EmployeeCode = CurrentEmployeeCode;
@@ -611,7 +611,7 @@ namespace ERPWeb.Controllers
 
         #region Sub Contracts
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPermissions.ShowMyContracts })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPermissions.ShowMyContracts })]
         public ActionResult EmployeesSubContract()
         {
             return PartialView("_MyEmployeesSubContracts", CurrentEmployeeCode);
@@ -621,7 +621,7 @@ namespace ERPWeb.Controllers
 
         #region MyHealth
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPermissions.ShowMyHealth })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPermissions.ShowMyHealth })]
         public ActionResult MedicalCare()
         {
 
@@ -665,7 +665,7 @@ namespace ERPWeb.Controllers
 
         #region MyTeamWork
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPermissions.TeamWork })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPermissions.TeamWork })]
         public ActionResult GetMyTeamWork()
         {
             BLL.Common.VacationTypeRepository vacationTypeRepository = new BLL.Common.VacationTypeRepository(ConnectionString, CurrentLanguage);
@@ -712,7 +712,7 @@ namespace ERPWeb.Controllers
         #endregion
 
         #region Attendance Statistics
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPermissions.ShowAttendanceStatistics })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPermissions.ShowAttendanceStatistics })]
         public ActionResult AttendanceStatistics()
         {
             var dateAsStr = DateUtilities.ConvertDateToHijri(DateTime.UtcNow, 0);
@@ -814,7 +814,7 @@ namespace ERPWeb.Controllers
         #endregion
 
         #region Salary
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPermissions.ShowMySalarydetail })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPermissions.ShowMySalarydetail })]
         public ActionResult SalaryDetails()
         {
             CommonRepository commonRepository = new CommonRepository(ConnectionString, CurrentLanguage);
@@ -855,7 +855,7 @@ namespace ERPWeb.Controllers
 
         #region SendPaySlip
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPermissions.SendSalarySlip })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPermissions.SendSalarySlip })]
         public ActionResult OpenSendSalaryNotification()
         {
             CommonRepository commonRepository = new CommonRepository(ConnectionString, CurrentLanguage);
@@ -1056,7 +1056,7 @@ namespace ERPWeb.Controllers
         #endregion
 
         #region Employee Health Card
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPermissions.OpenMyHealthCard })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPermissions.OpenMyHealthCard })]
         public ActionResult GetEmployeeHealthCard()
         {
             EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
@@ -1078,7 +1078,7 @@ namespace ERPWeb.Controllers
         #endregion
 
         #region Employee Cooperation Health Insurance
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPermissions.OpenMyComprehensiveHealthInsurance })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPermissions.OpenMyComprehensiveHealthInsurance })]
         public ActionResult OpenComprehensiveHealthInsurance()
         {
             return PartialView("_ComprehensiveHealthInsurance");

@@ -10,7 +10,7 @@ using Kendo.Mvc.UI;
 using Models.Base;
 using Models.Base.Resources;
 using Models.Common;
-using DALTATOArchitectureBase.Classes;
+using SSTArchitectureBase.Classes;
 using System;
 using System.Collections.Generic;
 using System.Threading;

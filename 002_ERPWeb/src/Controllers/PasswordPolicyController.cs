@@ -28,7 +28,7 @@ namespace ERPWeb.Controllers
             return View();
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)CommonPrivileges.Read })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)CommonPrivileges.Read })]
 
         public ActionResult PasswordPolicy_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel search)
         {
@@ -39,7 +39,7 @@ namespace ERPWeb.Controllers
             return Json(repository.GetAll(search).ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)CommonPrivileges.Add, (int)CommonPrivileges.Edit })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)CommonPrivileges.Add, (int)CommonPrivileges.Edit })]
         public ActionResult Save(int? id)
         {
             // One action serves both rights: a missing id asks for the Add right, and an id asks

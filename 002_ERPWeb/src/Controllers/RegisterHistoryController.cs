@@ -12,20 +12,20 @@ namespace ERPWeb.Controllers
     public class RegisterHistoryController : BaseController
     {
         // GET: RegisterHistory
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilegeIDs.RegisterHistory })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilegeIDs.RegisterHistory })]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilegeIDs.RegisterHistory })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilegeIDs.RegisterHistory })]
         public ActionResult RegisterHistory_Read([DataSourceRequest] DataSourceRequest request, AuditActionModel search, QuickSearchModel quickSearch)
         {
             var repository = new SecurityLoginLogRepository(ConnectionString, CurrentLanguage);
             var result = repository.GetAllSecurityLoginLog(search, quickSearch.IsQuickSearch, quickSearch.SrchQuickSearch, ConvertDataSourceRequestToPagingRequest(request));
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
         }
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilegeIDs.RegisterHistory })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilegeIDs.RegisterHistory })]
         public ActionResult RegisterHistoryLastLogin_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel quickSearch)
         {
             var repository = new SecurityLoginLogRepository(ConnectionString, CurrentLanguage);

@@ -17,7 +17,7 @@ using BLL.Recruitment;
 using Models.AdminComm;
 using SSTWebClients;
 using Models.SSTWebClients;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 
 
 namespace ERPWeb.Controllers

@@ -12,7 +12,7 @@ using Models.Common;
 using Models.Common.Resources;
 using Models.Base;
 using Models.Base.Resources;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 
 namespace ERPWeb.Controllers
 {

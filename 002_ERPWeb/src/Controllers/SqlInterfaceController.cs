@@ -3,7 +3,7 @@ using BLL.Common;
 using Models.Base;
 using Models.Common;
 using Models.Common.Resources;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using System.Data;
 using System.Data.SqlClient;
 using System.Web.Mvc;

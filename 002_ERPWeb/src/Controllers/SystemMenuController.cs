@@ -490,7 +490,7 @@ namespace ERPWeb.Controllers
                         /// 3- EndPoint and Enum class 
                         if (model.AddDALTATOAuthorizationActionFilterBefore && lstSecurityPrivilegeActions.Count > 0)
                         {
-                            file.Write("\r\n-- DALTATOAuthorizationActionFilterBefore (script only not added in db Check it and run if you want) \r\n");
+                            file.Write("\r\n-- SSTAuthorizationActionFilterBefore (script only not added in db Check it and run if you want) \r\n");
 
                             foreach (SecurityPrivilegeActionModel item in lstSecurityPrivilegeActions)
                             {
@@ -881,7 +881,7 @@ namespace ERPWeb.Controllers
                         #region SecurityPrivilegeActionsScript  after gennerate all menu
                         if (model.AddDALTATOAuthorizationActionFilterBefore && lstSecurityPrivilegeActions.Count > 0)
                         {
-                            file.Write("\r\n-- DALTATOAuthorizationActionFilterBefore (script only not added in db Check it and run if you want) \r\n");
+                            file.Write("\r\n-- SSTAuthorizationActionFilterBefore (script only not added in db Check it and run if you want) \r\n");
                             foreach (SecurityPrivilegeActionModel item in lstSecurityPrivilegeActions)
                             {
                                 file.Write("\r\nINSERT [dbo].[SecurityPrivilegeActions] ([ID], [AreaName], [ControllerName], [ActionName], [ActionType], [HTTPMethod], [SecurityPrivilegeID]) VALUES("

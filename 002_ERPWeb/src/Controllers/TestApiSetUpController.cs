@@ -1,6 +1,6 @@
 using BLL.Common;
 using Models.Base;
-using Models.DALTATOWebClients;
+using Models.SSTWebClients;
 using System;
 using System.Collections.Generic;
 using System.Linq;

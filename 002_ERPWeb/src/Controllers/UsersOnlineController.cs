@@ -6,7 +6,7 @@ using Microsoft.IdentityModel.Tokens;
 using Models.Base;
 using Models.Common;
 using Models.Common.Resources;
-using Models.DALTATOWebClients;
+using Models.SSTWebClients;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,14 +20,14 @@ namespace ERPWeb.Controllers
     {
         #region List
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { (int)CommonPrivileges.OnlineUsers})]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)CommonPrivileges.OnlineUsers})]
         public ActionResult Index()
         {
             return View();
         }
 
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { (int)CommonPrivileges.OnlineUsers})]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)CommonPrivileges.OnlineUsers})]
         public ActionResult UsersOnline_Read([DataSourceRequest]DataSourceRequest request)
         {
             var onlineUsers = OnlineUsersHelper.GetOnlineUsers();

@@ -1,7 +1,7 @@
 using Azure;
 using Azure.Storage.Files.Shares;
 using Azure.Storage.Files.Shares.Models;
-using DALTATOArchitectureBase.ExtensionMethods;
+using SSTArchitectureBase.ExtensionMethods;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -34,8 +34,8 @@ using Models.NotificationService.Resources;
 using Models.Recruitment.Resources;
 using Models.WorkFlow.AcademicResources;
 using Models.Archive.Resources;
-using Models.DALTATOWebClients;
-using DALTATOWeb.Helper;
+using Models.SSTWebClients;
+using ERPWeb.Helper;
 
 namespace ERPWeb.Helper
 {

@@ -1,7 +1,7 @@
 using CrystalDecisions.CrystalReports.Engine;
 using CrystalDecisions.Shared;
 using SharedKernel;
-using DALTATOWeb.Helper;
+using ERPWeb.Helper;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-using DALTATOArchitectureBase.ExtensionMethods;
+using SSTArchitectureBase.ExtensionMethods;
 using System;
 using System.Collections.Generic;
 using System.IO;

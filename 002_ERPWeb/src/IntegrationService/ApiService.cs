@@ -1,6 +1,6 @@
 using Models.Common;
 using Newtonsoft.Json;
-using DALTATOWeb.Helper;
+using ERPWeb.Helper;
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -15,7 +15,7 @@ namespace ERPWeb.IntegrationService
     }
     public class ApiService
     {
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<string>> GetUserApiToken(int userCode, int clientCode, string url)
+        public async Task<SST.Integration.Dto.WebApiResponse<string>> GetUserApiToken(int userCode, int clientCode, string url)
         {
             HttpClient client = new HttpClient();
             client.DefaultRequestHeaders.Accept.Clear();
@@ -23,7 +23,7 @@ namespace ERPWeb.IntegrationService
             var urlWithUserCode = url + "/" + userCode + "/" + clientCode;
             HttpResponseMessage response = await client.GetAsync(urlWithUserCode);
             var data = await response.Content.ReadAsStringAsync();
-            DALTATO.Integration.Dto.WebApiResponse<string> webApiResponse = new DALTATO.Integration.Dto.WebApiResponse<string>() { IsSucceded = response.IsSuccessStatusCode, StatusCode = response.StatusCode };
+            SST.Integration.Dto.WebApiResponse<string> webApiResponse = new SST.Integration.Dto.WebApiResponse<string>() { IsSucceded = response.IsSuccessStatusCode, StatusCode = response.StatusCode };
             try
             {
                 webApiResponse.Response = data;
@@ -34,7 +34,7 @@ namespace ERPWeb.IntegrationService
             }
             return webApiResponse;
         }
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<LoggedUser>> Login(LoggedUser loginUser, string url)
+        public async Task<SST.Integration.Dto.WebApiResponse<LoggedUser>> Login(LoggedUser loginUser, string url)
         {
 
             try
@@ -60,7 +60,7 @@ namespace ERPWeb.IntegrationService
                         HttpResponseMessage response = await client.SendAsync(request).ConfigureAwait(continueOnCapturedContext: false);
                         var data = await response.Content.ReadAsStringAsync();
                         var loggedUser = JsonConvert.DeserializeObject<LoggedUser>(data);
-                        DALTATO.Integration.Dto.WebApiResponse<LoggedUser> webApiResponse = new DALTATO.Integration.Dto.WebApiResponse<LoggedUser>() { IsSucceded = response.IsSuccessStatusCode, StatusCode = response.StatusCode };
+                        SST.Integration.Dto.WebApiResponse<LoggedUser> webApiResponse = new SST.Integration.Dto.WebApiResponse<LoggedUser>() { IsSucceded = response.IsSuccessStatusCode, StatusCode = response.StatusCode };
                         webApiResponse.Response = loggedUser;
                         return webApiResponse;
                     }
@@ -78,7 +78,7 @@ namespace ERPWeb.IntegrationService
         }
 
 
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<bool>> GetOkFromApi(LoggedUser loginUser, string url)
+        public async Task<SST.Integration.Dto.WebApiResponse<bool>> GetOkFromApi(LoggedUser loginUser, string url)
         {
             try
             {
@@ -104,7 +104,7 @@ namespace ERPWeb.IntegrationService
                         HttpResponseMessage response = await client.SendAsync(request).ConfigureAwait(continueOnCapturedContext: false);
                         var data = await response.Content.ReadAsStringAsync();
                         var loggedUser = JsonConvert.DeserializeObject<bool>(data);
-                        DALTATO.Integration.Dto.WebApiResponse<bool> webApiResponse = new DALTATO.Integration.Dto.WebApiResponse<bool>() { IsSucceded = response.IsSuccessStatusCode, StatusCode = response.StatusCode };
+                        SST.Integration.Dto.WebApiResponse<bool> webApiResponse = new SST.Integration.Dto.WebApiResponse<bool>() { IsSucceded = response.IsSuccessStatusCode, StatusCode = response.StatusCode };
                         webApiResponse.Response = loggedUser;
                         return webApiResponse;
                     }

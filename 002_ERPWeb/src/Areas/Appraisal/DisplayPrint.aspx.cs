@@ -2,7 +2,7 @@ using CrystalDecisions.CrystalReports.Engine;
 using CrystalDecisions.Shared;
 using ERPWeb.Helper;
 using Models.Base;
-using DALTATOWeb.Helper;
+using ERPWeb.Helper;
 using System;
 using System.IO;
 using System.Web;

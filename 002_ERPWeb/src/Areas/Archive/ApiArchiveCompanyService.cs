@@ -3,10 +3,10 @@ using System.Threading.Tasks;
 using ERPWeb.Helper;
 using Models.Archive;
 using Models.Common;
-using Models.DALTATOWebClients;
-using DALTATO.Integration;
-using DALTATO.Integration.Dto;
-using DALTATOArchitectureBase.Paging;
+using Models.SSTWebClients;
+using SST.Integration;
+using SST.Integration.Dto;
+using SSTArchitectureBase.Paging;
 
 namespace ERPWeb.Areas.Archive
 {

@@ -57,7 +57,7 @@ namespace ERPWeb.Areas.WFAcademic
                 throw new HttpException(400, "Invalid report name.");
             }
 
-            SSTWeb.Helper.FormulaFieldModel formulaF = new SSTWeb.Helper.FormulaFieldModel();
+            ERPWeb.Helper.FormulaFieldModel formulaF = new ERPWeb.Helper.FormulaFieldModel();
 
             formulaF.Company = "'" + CommonHelper.BranchNameAr + "'";
             formulaF.UserName = "'" + CommonHelper.CurrentUser.UserName + "'";

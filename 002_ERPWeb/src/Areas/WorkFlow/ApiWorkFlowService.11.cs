@@ -7,7 +7,7 @@ using SST.Integration.Dto;
 using System.Web;
 using Models.Common;
 using BLL.Common;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using Unity;
 using ERPWeb.Helper;
 using ERPWeb.Helper.GlobalResource;

@@ -1,10 +1,10 @@
 using ERPWeb.Helper;
 using Models.Base;
-using Models.DALTATOWebClients;
+using Models.SSTWebClients;
 using Models.WorkFlow;
-using DALTATO.Integration;
-using DALTATO.Integration.Dto;
-using DALTATOArchitectureBase.Paging;
+using SST.Integration;
+using SST.Integration.Dto;
+using SSTArchitectureBase.Paging;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

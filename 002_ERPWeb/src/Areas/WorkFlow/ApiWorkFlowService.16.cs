@@ -11,12 +11,12 @@ using System.Web.Mvc;
 using BLL.Common;
 using Models.Common;
 using Models.Personal;
-using Models.DALTATOWebClients;
+using Models.SSTWebClients;
 using Models.WorkFlow;
-using DALTATO.Integration;
-using DALTATO.Integration.Dto;
+using SST.Integration;
+using SST.Integration.Dto;
 using DALTATOWebClient;
-using DALTATOArchitectureBase.Paging;
+using SSTArchitectureBase.Paging;
 using Models.WorkFlow.ApiDto;
 using ERPWeb.Helper;
 

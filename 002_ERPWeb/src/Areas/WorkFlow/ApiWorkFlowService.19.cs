@@ -1,15 +1,15 @@
 using Models.Attendance;
 using Models.WorkFlow.ApiDto;
-using DALTATOArchitectureBase.Paging;
+using SSTArchitectureBase.Paging;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Models.WorkFlow;
 using Models.Common;
-using Models.DALTATOWebClients;
+using Models.SSTWebClients;
 using Models.Base;
-using DALTATO.Integration;
-using DALTATO.Integration.Dto;
+using SST.Integration;
+using SST.Integration.Dto;
 
 namespace ERPWeb.Areas.WorkFlow
 {

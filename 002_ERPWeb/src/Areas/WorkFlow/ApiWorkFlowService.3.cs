@@ -9,7 +9,7 @@ using Models.WorkFlow.WfInquiries;
 using SST.Integration;
 using SST.Integration.Dto;
 using SSTArchitectureBase.Paging;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.Eventing.Reader;

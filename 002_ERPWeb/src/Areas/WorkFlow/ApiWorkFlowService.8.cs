@@ -1,12 +1,12 @@
 #region
 
-using Models.DALTATOWebClients;
+using Models.SSTWebClients;
 using ERPWeb.Helper;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
-using DALTATO.Integration;
-using DALTATO.Integration.Dto;
-using DALTATOArchitectureBase.Paging;
+using SST.Integration;
+using SST.Integration.Dto;
+using SSTArchitectureBase.Paging;
 using System;
 using System.Collections.Generic;
 using System.Net.Http.Headers;

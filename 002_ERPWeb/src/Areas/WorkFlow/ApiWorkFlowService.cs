@@ -1,11 +1,11 @@
 using Models.ERP.INV;
 using ERPWeb.Helper;
-using Models.DALTATOWebClients;
+using Models.SSTWebClients;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
-using DALTATOArchitectureBase.Paging;
-using DALTATO.Integration;
-using DALTATO.Integration.Dto;
+using SSTArchitectureBase.Paging;
+using SST.Integration;
+using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -21,7 +21,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
     using BLL.Personal;
     using BLL.Base;
     using System.Threading;
-    using DALTATOWeb.Helper;
+    using ERPWeb.Helper;
 
     #endregion
 

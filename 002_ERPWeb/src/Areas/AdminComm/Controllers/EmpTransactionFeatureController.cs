@@ -9,7 +9,7 @@ using global::Models.Base.Resources;
 using global::Models.Common;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using System;
 using System.Collections.Generic;
 using System.IO;

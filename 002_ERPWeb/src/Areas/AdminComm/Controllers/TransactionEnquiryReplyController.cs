@@ -13,7 +13,7 @@ using Models.AdminComm;
 using ERPWeb.Controllers;
 using ERPWeb.Models;
 using ERPWeb.Helper;
-using DALTATOArchitectureBase.Paging;
+using SSTArchitectureBase.Paging;
 using Models.Logging;
 using ERPWeb.Hubs;
 using System.Collections.Generic;

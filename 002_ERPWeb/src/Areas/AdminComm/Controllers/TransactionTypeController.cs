@@ -12,7 +12,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
 
     using Models.Base;
     using Models.AdminComm;
-    using DALTATOArchitectureBase.Paging;
+    using SSTArchitectureBase.Paging;
     using Kendo.Mvc.UI;
     using System.Collections.Generic;
     using ERPWeb.Filters;

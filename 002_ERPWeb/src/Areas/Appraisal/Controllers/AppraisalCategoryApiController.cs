@@ -3,7 +3,7 @@ using ERPWeb.Controllers;
 using Kendo.Mvc.UI;
 using Models.Appraisal;
 using Models.Base;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using System;
 using System.Threading.Tasks;
 using System.Web;

@@ -16,7 +16,7 @@ using Models.Appraisal.Resources;
 using Models.Base;
 using Models.Base.Resources;
 using Models.Common;
-using DALTATOArchitectureBase.CustomExceptions.ForController;
+using SSTArchitectureBase.CustomExceptions.ForController;
 
 #endregion
 

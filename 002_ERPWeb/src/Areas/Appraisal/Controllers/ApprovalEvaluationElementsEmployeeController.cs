@@ -12,7 +12,7 @@ using Models.Base;
 using Models.Base.Resources;
 using Models.Common;
 using Models.WorkFlow;
-using DALTATO.Integration.Email;
+using SST.Integration.Email;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -17,8 +17,8 @@ namespace ERPWeb.Areas.Appraisal.Controllers
 	using Models.Base;
 	using Models.Base.Resources;
 	using Models.Common;
-	using Models.DALTATOWebClients;
-	using DALTATOArchitectureBase.Paging;
+	using Models.SSTWebClients;
+	using SSTArchitectureBase.Paging;
 
 	public class EvaluationPeriodController : BaseController
 	{

@@ -312,7 +312,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
                 int yearFrom = evaluationPeriodModel.PeriodFromDate.GetValueOrDefault().Year;
                 int yearTo = evaluationPeriodModel.PeriodToDate.GetValueOrDefault().Year;
 
-                var calendarType = CommonHelper.SelectedBranch.GetAppSettingByKey(Models.DALTATOWebClients.ClientKeySetting.Calendars).ToUpper();
+                var calendarType = CommonHelper.SelectedBranch.GetAppSettingByKey(Models.SSTWebClients.ClientKeySetting.Calendars).ToUpper();
                 if (calendarType != "G")
                 {
                     yearFrom = Convert.ToInt16(evaluationPeriodModel.PeriodFromDateHijri.Substring(0, 4));

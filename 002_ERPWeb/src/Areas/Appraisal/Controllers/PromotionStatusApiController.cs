@@ -11,7 +11,7 @@ using ERPWeb.Controllers;
 using BLL.Base;
 using BLL.Appraisal;
 using Models.Base.Resources;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 
 namespace ERPWeb.Areas.Appraisal.Controllers
 {

@@ -3,9 +3,9 @@ namespace ERPWeb.Areas.Appraisal.IServices
     using Models.Appraisal;
     using Models.Base;
 
-    using DALTATOArchitectureBase.Paging;
+    using SSTArchitectureBase.Paging;
 
-    using DALTATO.Integration.Dto;
+    using SST.Integration.Dto;
 
     using System.Collections.Generic;
     using System.Threading.Tasks;

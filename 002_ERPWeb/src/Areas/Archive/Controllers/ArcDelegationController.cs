@@ -7,7 +7,7 @@ using ERPWeb.ViewModels;
 using Models.Archive.Resources;
 using Models.Archive;
 using Models.Base;
-using DALTATOWeb.Helper;
+using ERPWeb.Helper;
 using System.Web;
 using System.Collections.Generic;
 using Models.Base.Resources;

@@ -10,7 +10,7 @@ using Models.Attendance;
 using Models.Base.Resources;
 using Models.Common;
 using SSTArchitectureBase.Paging;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,7 +3,7 @@ using ERPWeb.Helper;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.Archive;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Web.Mvc;

@@ -8,14 +8,14 @@ using Models.Archive;
 using Models.Base;
 using Models.Base.Resources;
 using Models.Common;
-using DALTATOWeb.Helper;
+using ERPWeb.Helper;
 using System;
 using System.Collections.Generic;
 using System.Web.Mvc;
 using System.Web.UI;
-using DALTATO.Integration.Api.Interface;
+using SST.Integration.Api.Interface;
 using System.Threading.Tasks;
-using DALTATO.Integration;
+using SST.Integration;
 namespace ERPWeb.Areas.Archive.Controllers
 {
     public class CategoryController : BaseController
@@ -27,19 +27,19 @@ namespace ERPWeb.Areas.Archive.Controllers
             _apiService = apiPMSService;
         }
         #region Index
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)ArchivePrivileges.CategoriesView })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)ArchivePrivileges.CategoriesView })]
         public ActionResult Index()
         {
             return View();
         }
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)ArchivePrivileges.CategoriesView })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)ArchivePrivileges.CategoriesView })]
         public async Task<ActionResult> Category_Read([DataSourceRequest] DataSourceRequest request, ArchiveCompanyCommonSearchModel search)
         {
             search.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
 
             var response = await _apiService.GetCategorys_Read(search);
 
-            var result = response.Response ?? new DALTATOArchitectureBase.Paging.PagingResult<CategoryGridModel>();
+            var result = response.Response ?? new SSTArchitectureBase.Paging.PagingResult<CategoryGridModel>();
 
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
 
@@ -47,7 +47,7 @@ namespace ERPWeb.Areas.Archive.Controllers
         #endregion
 
         #region Save
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)ArchivePrivileges.CategoriesAdd, (int)ArchivePrivileges.CategoriesEdit })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)ArchivePrivileges.CategoriesAdd, (int)ArchivePrivileges.CategoriesEdit })]
         public async Task<ActionResult> Save(int? id)
         {
             var model = new CategoryModel();
@@ -79,7 +79,7 @@ namespace ERPWeb.Areas.Archive.Controllers
 
         }
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)ArchivePrivileges.CategoriesSave, (int)ArchivePrivileges.CategoriesEdit })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)ArchivePrivileges.CategoriesSave, (int)ArchivePrivileges.CategoriesEdit })]
         public async Task<ActionResult> Save(CategoryModel model)
         {
 
@@ -116,7 +116,7 @@ namespace ERPWeb.Areas.Archive.Controllers
         #endregion
         #region Delete
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)ArchivePrivileges.CategoriesDelete })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)ArchivePrivileges.CategoriesDelete })]
         public async Task<ActionResult> Delete(int id)
         {
 

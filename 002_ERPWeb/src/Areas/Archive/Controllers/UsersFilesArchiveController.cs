@@ -17,7 +17,7 @@ using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.Archive;
 using Models.Base;
-using DALTATOArchitectureBase.ExtensionMethods;
+using SSTArchitectureBase.ExtensionMethods;
 using re = Models.Archive.Resources.UsersFilesArchiveRes;
 using rv = Models.Base.Resources.ValidationMessageRes;
 

@@ -12,7 +12,7 @@ using Models.Base.Resources;
 using Models.Common;
 using Models.Personal;
 using Models.WorkFlow;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

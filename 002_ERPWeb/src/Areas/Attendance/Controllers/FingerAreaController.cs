@@ -39,7 +39,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
         #region FingerArea
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
@@ -52,7 +52,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
             return Json(_FingerArea.GetAll(searchModel).ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Save(int? id)
         {
             var AllEmployees = new List<EmployeeModel>();
@@ -80,7 +80,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
             return View(FingerArea);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [HttpPost]
         public ActionResult Save(FingerAreaModel FingerArea)
         {
@@ -145,7 +145,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
             return Json(new { success = false, message = ValidationMessageRes.GeneralError });
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [HttpPost]
         public ActionResult Delete(int id)
         {

@@ -9,7 +9,7 @@ using Models.Base;
 using Models.Base.Resources;
 using Models.WorkFlow;
 using Models.WorkFlow.Resources;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using System;
 using System.Collections.Generic;
 using System.IO;

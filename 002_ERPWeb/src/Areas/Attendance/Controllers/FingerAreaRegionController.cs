@@ -7,7 +7,7 @@ using Models.Base.Resources;
 using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.Resources;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using System;
 using System.Collections.Generic;
 using System.Web.Mvc;

@@ -7,8 +7,8 @@ using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.Attendance;
 using Models.WorkFlow;
-using DALTATO.Integration.Dto;
-using DALTATOArchitectureBase.Paging;
+using SST.Integration.Dto;
+using SSTArchitectureBase.Paging;
 using System;
 using System.Threading.Tasks;
 using System.Web.Hosting;
@@ -23,7 +23,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
         {
             _apiWorkFlowService = apiWorkFlowService;
         }
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] {
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] {
          (int)ERPWeb.Models.SecurityPrivilegeIDs.ViewListFingerprintsinandoutProjects,
         })]
         public ActionResult Index()
@@ -49,7 +49,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
             return Json(this.ConvertPagingResultToDataSourceResult<EmployeeFingerAreaPointModel>(result), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] {
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] {
         (int)ERPWeb.Models.SecurityPrivilegeIDs.AddFingerInandOutEmployeesProject,
         (int)ERPWeb.Models.SecurityPrivilegeIDs.LogOutFingerInandOutEmployeesProject,
         })]
@@ -72,7 +72,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
                 return View(model);
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] {
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] {
          (int)ERPWeb.Models.SecurityPrivilegeIDs.EditFingerInandOutEmployeesProject,
         })]
         [HttpPost]
@@ -98,7 +98,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
         }
 
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] {
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] {
          (int)ERPWeb.Models.SecurityPrivilegeIDs.DeleteFingerInandOutEmployeesProject,
         })]
         public async Task<ActionResult> Delete(int id)
@@ -128,7 +128,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
             return Json(new { success = false, message = Models.Base.Resources.ValidationMessageRes.GeneralError });
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] {
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] {
          (int)ERPWeb.Models.SecurityPrivilegeIDs.AddFingerInandOutEmployeesProject,
         (int)ERPWeb.Models.SecurityPrivilegeIDs.LogOutFingerInandOutEmployeesProject,
         })]
@@ -143,7 +143,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
                 return View(model);
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] {
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] {
         (int)ERPWeb.Models.SecurityPrivilegeIDs.EditFingerInandOutEmployeesProject,
         })]
         [HttpPost]

@@ -5,7 +5,7 @@ using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.Attendance;
 using Models.Common;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;
 using System.Linq;

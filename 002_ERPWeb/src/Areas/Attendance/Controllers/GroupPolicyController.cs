@@ -13,7 +13,7 @@ using Models.Attendance.Policy;
 using Models.Attendance.Resources;
 using Models.Base.Resources;
 
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 
 namespace ERPWeb.Areas.Attendance.Controllers
 {
@@ -34,7 +34,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
 
         #region - Index
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore()]
+        [SSTAuthorizationActionFilterBefore()]
         public ActionResult Index()
         {
             return View();
@@ -44,7 +44,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
         #region - Actions
 
         #region - GroupPolicy Search
-        [DALTATOAuthorizationActionFilterBefore()]
+        [SSTAuthorizationActionFilterBefore()]
         public async Task<ActionResult> GroupPolicy_Read([DataSourceRequest] DataSourceRequest request)
         {
             // The grid reads the whole list from the service and lets ToDataSourceResult apply the
@@ -57,7 +57,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
         #endregion
 
         #region - Save (Details)
-        [DALTATOAuthorizationActionFilterBefore()]
+        [SSTAuthorizationActionFilterBefore()]
         public async Task<ActionResult> Save(int? id)
         {
             GroupPolicyModel model;
@@ -83,7 +83,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore()]
+        [SSTAuthorizationActionFilterBefore()]
         public async Task<ActionResult> Save(GroupPolicyModel model)
         {
             // Validation errors are sent back as a failure message rather than re-rendering the
@@ -121,7 +121,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
 
         #region - Delete
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore()]
+        [SSTAuthorizationActionFilterBefore()]
         public async Task<ActionResult> Delete(int id)
         {
             try

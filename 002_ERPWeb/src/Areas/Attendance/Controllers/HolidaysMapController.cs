@@ -27,7 +27,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
         }
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             // Both lookups fill ViewBag so the page's nationality and religion filters have their
@@ -39,7 +39,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> HolidaysMap_Read(
             [DataSourceRequest] DataSourceRequest request,
             SearchAttendance searchModel, 
@@ -59,7 +59,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
                 : Json(response.Response.ToDataSourceResult(request), JsonRequestBehavior.AllowGet); 
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             HolidaysMapModel model;
@@ -89,7 +89,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(HolidaysMapModel model)
         {
             // An edit changes one stored day, so the range fields are not validated. An add posts
@@ -189,7 +189,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

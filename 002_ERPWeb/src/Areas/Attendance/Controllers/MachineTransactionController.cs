@@ -38,7 +38,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
             }
         }
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {            
             return View();

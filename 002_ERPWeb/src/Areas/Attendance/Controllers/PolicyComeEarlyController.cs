@@ -13,7 +13,7 @@ using Models.Attendance.Policy;
 using Models.Attendance.Resources;
 using Models.Base.Resources;
 
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 
 namespace ERPWeb.Areas.Attendance.Controllers
 {
@@ -33,7 +33,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
 
         #region - Index
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore()]
+        [SSTAuthorizationActionFilterBefore()]
         public ActionResult Index()
         {
             return View();
@@ -43,7 +43,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
         #region - Actions
 
         #region - PolicyComeEarly Search
-        [DALTATOAuthorizationActionFilterBefore()]
+        [SSTAuthorizationActionFilterBefore()]
         public async Task<ActionResult> PolicyComeEarly_Read([DataSourceRequest] DataSourceRequest request)
         {
             var response = await _policyService.GetPolicyComeEarly();
@@ -54,7 +54,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
         #endregion
 
         #region - Save (Details)
-        [DALTATOAuthorizationActionFilterBefore()]
+        [SSTAuthorizationActionFilterBefore()]
         public async Task<ActionResult> Save(int? id)
         {
             PolicyComeEarlyModel model;
@@ -85,7 +85,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore()]
+        [SSTAuthorizationActionFilterBefore()]
         public async Task<ActionResult> Save(PolicyComeEarlyModel model)
         {
             if (!ModelState.IsValid)
@@ -153,7 +153,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
 
         #region - Delete
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore()]
+        [SSTAuthorizationActionFilterBefore()]
         public async Task<ActionResult> Delete(int id)
         {
             try

@@ -22,13 +22,13 @@ namespace ERPWeb.Areas.Attendance.Controllers
         }
 
         [Audit]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 15555 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 15555 })]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 15555 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 15555 })]
         public async Task<ActionResult> WifiNetworks_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel search)
         {
             var response = await _apiAttendanceService.GetWifiNetwork_Read(search);
@@ -40,7 +40,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
         /// <summary>
         /// Holding either privilege is enough for this action.
         /// </summary>
-        [DALTATOPermissionAction(
+        [SSTPermissionAction(
             SecurityPrivilegeIDs = new int[]
                 { 15557, 15556 })]
         public async Task<ActionResult> Save(int? id)
@@ -66,7 +66,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
         }
 
         [HttpPost]
-        [DALTATOPermissionAction(
+        [SSTPermissionAction(
             SecurityPrivilegeIDs = new int[] { 15557, 15556 })]
         public async Task<ActionResult> Save(WifiNetworkModel WifiNetworks)
         {
@@ -116,7 +116,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
         }
 
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 15558 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 15558 })]
         public async Task<ActionResult> Delete(int id)
         {
             try

@@ -1,7 +1,7 @@
 using BLL.Base;
 using ERPWeb.Controllers;
 using Models.BasicData.Resources;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using System;
 using System.Threading.Tasks;
 using System.Web.Mvc;

@@ -1,4 +1,4 @@
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using BLL.Base;
 using ERPWeb.Controllers;
 using Kendo.Mvc.UI;
@@ -34,7 +34,7 @@ namespace ERPWeb.Areas.BasicData.Controllers
         /// Returns page
         /// </summary>
         /// <returns>Page</returns>
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
@@ -45,7 +45,7 @@ namespace ERPWeb.Areas.BasicData.Controllers
         /// </summary>
         /// <param name="request"></param>
         /// <returns>Json</returns>
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> ContractShowConfiguration_Read([DataSourceRequest] DataSourceRequest request)
         {
             WebApiResponse<List<ContractModel>> response =
@@ -62,7 +62,7 @@ namespace ERPWeb.Areas.BasicData.Controllers
         /// </summary>
         /// <param name="contractCodeList"></param>
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [JsonFilter(Param = nameof(contractCodeList), JsonDataType = typeof(List<ContractModel>))]
         public async Task<ActionResult> Save(List<ContractModel> contractCodeList)
         {
@@ -97,7 +97,7 @@ namespace ERPWeb.Areas.BasicData.Controllers
         /// </summary>
         /// <returns>Page</returns>
         [HttpGet]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> SaveProjectContracts(byte contractCode)
         {
             ContractModel model = new ContractModel();
@@ -121,7 +121,7 @@ namespace ERPWeb.Areas.BasicData.Controllers
         /// </summary>
         /// <param name="projectsContract"></param>
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> SaveProjectContracts(ContractModel projectsContract)
         {
             try

@@ -4,7 +4,7 @@ using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.Base.Resources;
 using Models.BasicData;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;
 using System.Web.Mvc;
@@ -33,7 +33,7 @@ namespace ERPWeb.Areas.BasicData.Controllers
 
         /// <returns>Page</returns>
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
@@ -44,7 +44,7 @@ namespace ERPWeb.Areas.BasicData.Controllers
         /// </summary>
         /// <param name="request">Data source request coming from the grid request of latest telrik library.</param>
         /// <returns>Json with record to show on views</returns>>
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Guest_Read([DataSourceRequest] DataSourceRequest request)
         {
             WebApiResponse<IList<GuestModel>> response = await _apiBasicDataService.GetGuest();
@@ -66,7 +66,7 @@ namespace ERPWeb.Areas.BasicData.Controllers
         /// </summary>
         /// <param name="id">Id may of value or not.</param>
         /// <returns>Model and view</returns>
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             GuestModel model;
@@ -94,7 +94,7 @@ namespace ERPWeb.Areas.BasicData.Controllers
         /// <param name="model">Param of type GuestModel.</param>
         /// <returns>Json result with success or error.</returns>
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(GuestModel model)
         {
             if (!CheckAuthorization(4029))
@@ -138,7 +138,7 @@ namespace ERPWeb.Areas.BasicData.Controllers
         /// <param name="id">Param of type int.</param>
         /// <returns>Json with success or error.</returns>
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             if (!CheckAuthorization(4028))

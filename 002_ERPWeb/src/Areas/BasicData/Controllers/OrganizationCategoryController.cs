@@ -9,8 +9,8 @@ using System.Web.Mvc;
 using Kendo.Mvc.UI;
 using Models.BasicData;
 using Models.BasicData.Resources;
-using DALTATOArchitectureBase.Paging;
-using DALTATO.Integration.Dto;
+using SSTArchitectureBase.Paging;
+using SST.Integration.Dto;
 
 namespace ERPWeb.Areas.BasicData.Controllers
 {

@@ -8,7 +8,7 @@ using Models.Base;
 using Models.Base.Resources;
 using Models.BasicData;
 using Models.BasicData.Resources;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 
 namespace ERPWeb.Areas.BasicData.Controllers
 {

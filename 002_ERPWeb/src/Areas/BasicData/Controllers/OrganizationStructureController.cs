@@ -7,7 +7,7 @@ using Models.Base;
 using Models.Base.Resources;
 using ERPWeb.Controllers;
 using ERPWeb.Helper;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;
 using System.Linq;

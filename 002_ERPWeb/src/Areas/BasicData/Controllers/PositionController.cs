@@ -8,7 +8,7 @@ using Models.Base.Resources;
 using Models.Base;
 using BLL.Recruitment;
 using Models.Recruitment;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;
 using System.Linq;

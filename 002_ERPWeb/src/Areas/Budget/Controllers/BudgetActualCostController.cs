@@ -7,8 +7,8 @@ using Models.Base;
 using Models.Base.Resources;
 using Models.Budget;
 using Models.Budget.Resources;
-using DALTATOArchitectureBase.Paging;
-using DALTATO.Integration.Dto;
+using SSTArchitectureBase.Paging;
+using SST.Integration.Dto;
 using System;
 using System.Threading.Tasks;
 using System.Web.Mvc;
@@ -28,14 +28,14 @@ namespace ERPWeb.Areas.Budget.Controllers
             _apiBudgetService = apiBudgetService;
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [Audit]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> BudgetActualCost_Read([DataSourceRequest] DataSourceRequest request, SearchBudgetActualCost search)
         {
             // The grid's paging, sorting and filtering are turned into the service's paging
@@ -46,7 +46,7 @@ namespace ERPWeb.Areas.Budget.Controllers
             return Json(ConvertPagingResultToDataSourceResult(response.Response), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -80,7 +80,7 @@ namespace ERPWeb.Areas.Budget.Controllers
             return Request.IsAjaxRequest() ? PartialView(model) : View(model);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [HttpPost]
         public async Task<ActionResult> Save(BudgetActualCostModel model)
         {
@@ -120,7 +120,7 @@ namespace ERPWeb.Areas.Budget.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

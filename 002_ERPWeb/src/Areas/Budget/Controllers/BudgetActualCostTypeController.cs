@@ -7,8 +7,8 @@ using Models.Base;
 using Models.Base.Resources;
 using Models.Budget;
 using Models.Budget.Resources;
-using DALTATOArchitectureBase.Paging;
-using DALTATO.Integration.Dto;
+using SSTArchitectureBase.Paging;
+using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -30,14 +30,14 @@ namespace ERPWeb.Areas.Budget.Controllers
             _apiBudgetService = apiBudgetService;
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [Audit]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> BudgetActualCostType_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel search)
         {
             search.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
@@ -46,7 +46,7 @@ namespace ERPWeb.Areas.Budget.Controllers
             return Json(ConvertPagingResultToDataSourceResult(response.Response), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             // With no id an empty model is returned; audit data is only filled in on post.
@@ -57,7 +57,7 @@ namespace ERPWeb.Areas.Budget.Controllers
             return PartialView(response.Response);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [HttpPost]
         public async Task<ActionResult> Save(BudgetActualCostTypeModel model)
         {
@@ -93,7 +93,7 @@ namespace ERPWeb.Areas.Budget.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

@@ -8,8 +8,8 @@ using Models.Base;
 using Models.Base.Resources;
 using Models.Budget;
 using Models.Budget.Resources;
-using DALTATOArchitectureBase.Paging;
-using DALTATO.Integration.Dto;
+using SSTArchitectureBase.Paging;
+using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -39,7 +39,7 @@ namespace ERPWeb.Areas.Budget.Controllers
             _apiBudgetService = apiBudgetService;
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index(int? budgetHeadCode)
         {
             // 0 stands for no budget head chosen, so the view always has a number.
@@ -47,7 +47,7 @@ namespace ERPWeb.Areas.Budget.Controllers
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> BudgetExpectedEmployeeDetails_Read([DataSourceRequest] DataSourceRequest request, int? budgetNumericBudgetCode)
         {
             // Until a numeric budget is picked the grid gets null rather than calling the service.
@@ -61,7 +61,7 @@ namespace ERPWeb.Areas.Budget.Controllers
             return Json(response.Response.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             // New and existing items both get the stored months count, since the API model does
@@ -76,7 +76,7 @@ namespace ERPWeb.Areas.Budget.Controllers
             return PartialView("_Item", model);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [HttpPost]
         public async Task<ActionResult> Save(BudgetExpectedEmployeeModel model)
         {
@@ -120,7 +120,7 @@ namespace ERPWeb.Areas.Budget.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

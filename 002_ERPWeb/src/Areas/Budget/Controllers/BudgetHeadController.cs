@@ -6,7 +6,7 @@ using Models.Base;
 using Models.Base.Resources;
 using Models.Budget;
 using Models.Budget.Resources;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Web.Mvc;
@@ -35,14 +35,14 @@ namespace ERPWeb.Areas.Budget.Controllers
 
         #region Actions
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [Audit]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> BudgetHead_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel search)
         {
             // Kendo's paging, sorting and filtering are converted into the service's paging
@@ -54,7 +54,7 @@ namespace ERPWeb.Areas.Budget.Controllers
             return response.IsSucceded ? Json(ConvertPagingResultToDataSourceResult(response.Response), JsonRequestBehavior.AllowGet) : ResponseFailedMessage<BudgetHeadRes>(response.Message, response.StatusCode);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             // A single timestamp in client time, taken once so the Gregorian and Hijri audit dates
@@ -94,7 +94,7 @@ namespace ERPWeb.Areas.Budget.Controllers
             return View(model);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [HttpPost]
         public async Task<ActionResult> Save(BudgetHeadModel model)
         {
@@ -125,7 +125,7 @@ namespace ERPWeb.Areas.Budget.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try
@@ -142,7 +142,7 @@ namespace ERPWeb.Areas.Budget.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> OpenCloseBudget(int id)
         {
             try
@@ -161,7 +161,7 @@ namespace ERPWeb.Areas.Budget.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> CancelUnCancelBudget(int id)
         {
             try
@@ -180,7 +180,7 @@ namespace ERPWeb.Areas.Budget.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> AddBudgetSalaryDetails(int id)
         {
             try
@@ -197,7 +197,7 @@ namespace ERPWeb.Areas.Budget.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> AddBudgetNumericBudgets(int id)
         {
             try
@@ -214,7 +214,7 @@ namespace ERPWeb.Areas.Budget.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> CopyBudgetHead(int id)
         {
             try

@@ -5,8 +5,8 @@ using Kendo.Mvc.UI;
 using Models.AdminComm;
 using Models.Budget;
 using Models.Budget.Resources;
-using DALTATOArchitectureBase.Paging;
-using DALTATO.Integration.Dto;
+using SSTArchitectureBase.Paging;
+using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -28,14 +28,14 @@ namespace ERPWeb.Areas.Budget.Controllers
             _apiBudgetService = apiBudgetService;
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [Audit]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> BudgetItemCategory_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel search)
         {
             search.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
@@ -44,7 +44,7 @@ namespace ERPWeb.Areas.Budget.Controllers
             return Json(ConvertPagingResultToDataSourceResult(response.Response), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -78,7 +78,7 @@ namespace ERPWeb.Areas.Budget.Controllers
             return Request.IsAjaxRequest() ? PartialView(model) : View(model);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [HttpPost]
         public async Task<ActionResult> Save(BudgetItemCategoryModel model)
         {
@@ -108,7 +108,7 @@ namespace ERPWeb.Areas.Budget.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

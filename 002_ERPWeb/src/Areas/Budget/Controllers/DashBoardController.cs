@@ -11,7 +11,7 @@ using Kendo.Mvc.UI;
 using Models.Base;
 using Models.Budget;
 using Models.Budget.Resources;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using ERPWeb.Helper;
 using ERPWeb.Models.Common;
 using Models.Common;

@@ -15,7 +15,7 @@ using Models.Budget;
 using Models.Budget.Resources;
 using Models.Common;
 using Telerik.Reporting.Services;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using ERPWeb.Models.Common;
 using SST.Integration.Dto;
 

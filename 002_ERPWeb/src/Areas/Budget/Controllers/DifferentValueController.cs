@@ -17,7 +17,7 @@ using Models.Budget;
 using Models.Budget.Resources;
 using Models.Common;
 using SST.Integration.Dto;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 
 namespace ERPWeb.Areas.Budget.Controllers;
 

@@ -4,7 +4,7 @@ using ERPWeb.Controllers;
 using ERPWeb.Helper;
 using Models.Base;
 using Models.Base.Resources;
-using Models.DALTATOWebClients;
+using Models.SSTWebClients;
 using System;
 using System.Collections.Generic;
 using System.Web;

@@ -9,7 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Web;
 using System.Web.Mvc;
-using Models.DALTATOWebClients;
+using Models.SSTWebClients;
 
 namespace ERPWeb.Areas.ConsolidatedDashboard.Controllers
 {

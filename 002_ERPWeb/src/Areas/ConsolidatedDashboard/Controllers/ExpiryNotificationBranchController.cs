@@ -12,7 +12,7 @@ using Models.Base.Resources;
 using Models.Common;
 using Models.ConsolidatedDashboard;
 using Models.ConsolidatedDashboard.Personnel;
-using Models.DALTATOWebClients;
+using Models.SSTWebClients;
 using SharedKernel;
 using System;
 using System.Collections.Generic;

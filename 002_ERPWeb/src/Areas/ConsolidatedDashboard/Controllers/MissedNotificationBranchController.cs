@@ -13,7 +13,7 @@ using Models.Common;
 using Models.ConsolidatedDashboard;
 using Models.ConsolidatedDashboard.Personnel;
 using Models.Dashboard.Personnel;
-using Models.DALTATOWebClients;
+using Models.SSTWebClients;
 using SharedKernel;
 using System;
 using System.Collections.Generic;

@@ -4,7 +4,7 @@ using ERPWeb.Helper;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.ConsolidatedDashboard;
-using Models.DALTATOWebClients;
+using Models.SSTWebClients;
 using System;
 using System.Web;
 using System.Web.Mvc;

@@ -3,7 +3,7 @@ using BLL.ConsolidatedDashboard.Payroll;
 using ERPWeb.Helper;
 using Models.ConsolidatedDashboard;
 using Models.ConsolidatedDashboard.Payroll;
-using DALTATOWeb.Helper;
+using ERPWeb.Helper;
 using System;
 using System.Collections.Generic;
 using System.Web;

@@ -33,7 +33,7 @@ namespace ERPWeb.Areas.GenerlLedger.Controllers
         }
 
         [Audit]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 23156 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 23156 })]
         public async Task<ActionResult> Index()
         {
             var customerGroups = await _apiGenerlLedgerService.GetCustomerGroup();
@@ -44,7 +44,7 @@ namespace ERPWeb.Areas.GenerlLedger.Controllers
             return View();
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 23156 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 23156 })]
         public async Task<ActionResult> Customer_Read([DataSourceRequest] DataSourceRequest request,
             SupplierSearch searchModel)
         {
@@ -58,7 +58,7 @@ namespace ERPWeb.Areas.GenerlLedger.Controllers
                 : Json(ConvertPagingResultToDataSourceResult(response.Response), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 23157, 23158 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 23157, 23158 })]
         public async Task<ActionResult> Save(int? id)
         {
             SupplierModel model;
@@ -92,7 +92,7 @@ namespace ERPWeb.Areas.GenerlLedger.Controllers
         }
 
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 23157, 23158, 23160 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 23157, 23158, 23160 })]
         public async Task<ActionResult> Save(SupplierModel model)
         {
             if (!ModelState.IsValid)
@@ -136,7 +136,7 @@ namespace ERPWeb.Areas.GenerlLedger.Controllers
         }
 
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 23159 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 23159 })]
         public async Task<ActionResult> Delete(int id)
         {
             try

@@ -34,7 +34,7 @@ namespace ERPWeb.Areas.GenerlLedger.Controllers
         }
 
         [Audit]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14061 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14061 })]
         public async Task<ActionResult> Index()
         {
             var supplierGroups = await _apiGenerlLedgerService.GetSupplierGroup();
@@ -44,7 +44,7 @@ namespace ERPWeb.Areas.GenerlLedger.Controllers
             return View();
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14061 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14061 })]
         public async Task<ActionResult> Supplier_Read([DataSourceRequest] DataSourceRequest request,
             SupplierSearch searchModel)
         {
@@ -58,7 +58,7 @@ namespace ERPWeb.Areas.GenerlLedger.Controllers
                 : Json(ConvertPagingResultToDataSourceResult(response.Response), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14062, 14063 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14062, 14063 })]
         public async Task<ActionResult> Save(int? id)
         {
             SupplierModel model;
@@ -92,7 +92,7 @@ namespace ERPWeb.Areas.GenerlLedger.Controllers
         }
 
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14062, 14063, 14065 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14062, 14063, 14065 })]
         public async Task<ActionResult> Save(SupplierModel model)
         {
             if (!ModelState.IsValid)
@@ -135,7 +135,7 @@ namespace ERPWeb.Areas.GenerlLedger.Controllers
         }
 
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14064 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14064 })]
         public async Task<ActionResult> Delete(int id)
         {
             try

@@ -6,7 +6,7 @@ using Models.Base;
 using Models.Base.Resources;
 using Models.ERP.INV;
 using Models.ERP.Resources.INV;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -27,7 +27,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         #region Bill Material
 
         [Audit]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { 14055 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { 14055 })]
         public async Task<ActionResult> Index()
         {
             var itemUnits = await _apiInventoryService.GetItemUnit();
@@ -39,7 +39,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             return View();
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { 14055 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { 14055 })]
         public async Task<ActionResult> BillMaterial_Read([DataSourceRequest] DataSourceRequest request, InventorySearchModel searchModel)
         {
             // The grid's paging, sorting and filtering request is converted into the service's
@@ -54,7 +54,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             return Json(ConvertPagingResultToDataSourceResult(response.Response), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { 14056, 14057 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { 14056, 14057 })]
         public async Task<ActionResult> Save(int? id)
         {
             var clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -109,7 +109,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         }
 
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { 14056, 14057, 14059 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { 14056, 14057, 14059 })]
         public async Task<ActionResult> Save(BillMaterialModel model)
         {
             if (!ModelState.IsValid)
@@ -166,7 +166,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         }
 
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { 14058 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { 14058 })]
         public async Task<ActionResult> Delete(int id)
         {
             try

@@ -27,13 +27,13 @@ namespace ERPWeb.Areas.Inventory.Controllers
 
         #region Main
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> ComparePurchaseQuotation_Read([DataSourceRequest] DataSourceRequest request, int? id)
         {
             if (id.HasValue)

@@ -7,7 +7,7 @@ using Models.ERP.INV;
 using Models.ERP.Resources.INV;
 using Models.WorkFlow;
 using OfficeOpenXml;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -37,7 +37,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         }
 
         [Audit]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14043 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14043 })]
         public async Task<ActionResult> Index()
         {
             var natureItem = await _apiInventoryService.GetNatureItem();
@@ -54,7 +54,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
 
         #region ItemCard
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14043 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14043 })]
         public async Task<ActionResult> ItemCard_Read([DataSourceRequest] DataSourceRequest request, ItemCardSearch searchModel)
         {
             searchModel.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
@@ -64,7 +64,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
                 : ResponseFailedMessage<InventoryCommonRes>(response.Message, response.StatusCode);
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14044, 14045 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14044, 14045 })]
         public async Task<ActionResult> Save(int? id)
         {
             ItemCardModel model;
@@ -92,7 +92,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         }
 
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14044, 14045, 14047 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14044, 14045, 14047 })]
         public async Task<ActionResult> Save(ItemCardModel model)
         {
             if (model.ItemCardUnitBarCode.Count()>0)
@@ -149,7 +149,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         }
 
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14046 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14046 })]
         public async Task<ActionResult> Delete(int id)
         {
             try
@@ -294,7 +294,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             return PartialView();
         }
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14044, 14047 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14044, 14047 })]
         public async Task<ActionResult> ImportFromFile(string fileName)
         {
             try

@@ -11,10 +11,10 @@ using Models.Base.Resources;
 using Models.ERP.INV;
 using Models.ERP.Resources.INV;
 using DALTATOWebClients.DALTATOIntegration.Services;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using ERPWeb.Areas.Inventory.IServices;
 using ERPWeb.Controllers;
-using DALTATOArchitectureBase.Paging;
+using SSTArchitectureBase.Paging;
 
 namespace ERPWeb.Areas.Inventory.Controllers
 {
@@ -38,7 +38,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         /// </summary>
         /// <returns></returns>
         [Audit]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14013 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14013 })]
         public ActionResult Index()
         {
             return View();
@@ -50,7 +50,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         /// <param name="request">Grid Request</param>
         /// <param name="search">Search model</param>
         /// <returns></returns>
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14013 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14013 })]
         public async Task<ActionResult> ItemCategory_Read([DataSourceRequest]DataSourceRequest request, QuickSearchModel search)
         {
             search.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
@@ -73,7 +73,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         /// </summary>
         /// <param name="id">ItemCategoryCode</param>
         /// <returns></returns>
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14014, 14015 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14014, 14015 })]
         public async Task<ActionResult> Save(int? id)
         {
             ItemCategoryModel model;
@@ -98,7 +98,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         /// <param name="model">View content</param>
         /// <returns></returns>
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14014, 14015, 14017 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14014, 14015, 14017 })]
         public async Task<ActionResult> Save(ItemCategoryModel model)
         {
             if (!ModelState.IsValid)
@@ -143,7 +143,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         /// <param name="id">ItemCategoryCode</param>
         /// <returns></returns>
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14016 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14016 })]
         public async Task<ActionResult> Delete(int id)
         {
             try

@@ -39,7 +39,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
 
         #region - Index -
         [Audit]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { 14031 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { 14031 })]
         public ActionResult Index()
         {
             return View();
@@ -47,7 +47,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         #endregion
 
         #region - ItemGroup_Read -
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { 14031 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { 14031 })]
         public async Task<ActionResult> ItemGroup_Read([DataSourceRequest] DataSourceRequest request, int? id, int? sortFoldersBy)
         {
             var response = await _apiInventoryService.GetItemGroup();
@@ -136,7 +136,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         #endregion
 
         #region - Save -
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { 14032, 14033 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { 14032, 14033 })]
         public async Task<ActionResult> Save(int? id, int? parentId)
         {
             ItemGroupModel model;
@@ -166,7 +166,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         }
 
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { 14032, 14033, 14035 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { 14032, 14033, 14035 })]
         public async Task<ActionResult> Save(ItemGroupModel model)
         {
             if (!ModelState.IsValid) return Json(new { Success = false, Message = GetModelError() });
@@ -197,7 +197,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
 
         #region - Delete -
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { 14034 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { 14034 })]
         public async Task<ActionResult> Delete(int id)
         {
             try

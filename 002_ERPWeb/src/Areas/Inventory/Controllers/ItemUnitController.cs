@@ -20,7 +20,7 @@ using Models.Base;
 using Models.ERP.INV;
 using Models.ERP.Resources.GL;
 using AutoMapper;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using Models.ERP.Resources.INV;
 using LogInterface = BLL.Base.LogInterface;
 
@@ -42,7 +42,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
 
         #region - Index -
         [Audit]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { 14025 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { 14025 })]
         public ActionResult Index()
         {
             return View();
@@ -51,7 +51,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         #endregion
 
         #region - ItemUnit_Read -
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { 14025 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { 14025 })]
         public async Task<ActionResult> ItemUnit_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel search)
         {
             // The Kendo grid paging, sorting and filtering are converted into the service's paging
@@ -64,7 +64,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         #endregion
 
         #region - Save -
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { 14026, 14027 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { 14026, 14027 })]
         public async Task<ActionResult> Save(int? id)
         {
             ItemUnitModel model;
@@ -86,7 +86,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         }
 
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { 14026, 14027, 14029 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { 14026, 14027, 14029 })]
         public async Task<ActionResult> Save(ItemUnitModel model)
         {
             if (!ModelState.IsValid) return Json(new { Success = false, Message = GetModelError() });
@@ -115,7 +115,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
 
         #region - Delete -
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { 14028 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { 14028 })]
         public async Task<ActionResult> Delete(int id)
         {
             try
@@ -132,7 +132,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         #endregion
 
         #region -DownloadTemplateFile -
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { 14026 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { 14026 })]
         public async Task<ActionResult> DownloadTemplateFile()
         {
             try
@@ -164,7 +164,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
 
         #region - ImportFromFile -
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { 14026, 14029 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { 14026, 14029 })]
         public async Task<ActionResult> ImportFromFile(string fileName)
         {
             try

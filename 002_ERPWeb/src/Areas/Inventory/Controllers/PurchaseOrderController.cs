@@ -7,8 +7,8 @@ using Models.Base.Resources;
 using Models.Inventory;
 using Models.Inventory.Resources;
 using Models.WorkFlow;
-using DALTATO.Integration.Dto;
-using DALTATOWeb.Helper;
+using SST.Integration.Dto;
+using ERPWeb.Helper;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -38,14 +38,14 @@ namespace ERPWeb.Areas.Inventory.Controllers
 
         // GET: Inventory/PurchaseOrder
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
 
         // GET: Inventory/PurchaseOrder/PurchaseOrder_Read
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> PurchaseOrder_Read([DataSourceRequest] DataSourceRequest request, SearchPurchasesOrderModel search)
         {
             search.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
@@ -134,7 +134,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             }
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             var clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -165,7 +165,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
 
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(PurchasesOrderModel model)
         {
             try
@@ -231,7 +231,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         // Direct Purchases Order
         // GET: Inventory/PurchaseOrder/SaveDirectPurchasesOrder
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> SaveDirectPurchasesOrder(int? id)
         {
             var clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -277,7 +277,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> SaveDirectPurchasesOrder(PurchasesOrderModel model)
         {
             try
@@ -334,7 +334,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
 
         // POST: Inventory/PurchaseOrder/Delete/5
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id,int conslidatedPurchasesRequestCode)
         {
             try

@@ -5,7 +5,7 @@ using ERPWeb.Areas.Inventory.IServices;
 using ERPWeb.Controllers;
 using Models.Base.Resources;
 using Models.Inventory;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using System;
 using System.Threading.Tasks;
 using System.Web;
@@ -23,14 +23,14 @@ namespace ERPWeb.Areas.Inventory.Controllers
         }
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int id)
         {
             var response = await _apiInventoryService.GetPurchasesOrder(id);
@@ -44,7 +44,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
 
         [Audit]
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(PurchaseOrderSignatureModel model)
         {
             if (!ModelState.IsValid)

@@ -8,12 +8,12 @@ using ERPWeb.Utility.MessageHadling.Base;
 using ERPWeb.Controllers;
 using ERPWeb.Areas.Inventory.IServices;
 using System;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using System.Collections.Generic;
 using Models.ERP.INV;
 using Kendo.Mvc.Extensions;
 using ERPWeb.Utility.Common;
-using DALTATOArchitectureBase.Paging;
+using SSTArchitectureBase.Paging;
 using Models.Base.Resources;
 using System.Collections;
 
@@ -30,7 +30,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
 
         #region Stocktaking
         [Audit]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.StockTaking_View })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.StockTaking_View })]
         public async Task<ActionResult> Index()
         {
             WebApiResponse<IList<StoreModel>> responseStoreList = await _apiInventoryService.GetStore();
@@ -41,7 +41,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         }
         #endregion Stocktaking
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.StockTaking_View })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.StockTaking_View })]
         public async Task<ActionResult> Stocktaking_Read([DataSourceRequest] DataSourceRequest request, SearchStockTakingModel search)
         {
             search.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
@@ -83,7 +83,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             return Json(dsResult, JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.StockTaking_Add })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.StockTaking_Add })]
         public async Task<ActionResult> Save(int? id)
         {
             StocktakingMasterModel model;
@@ -114,7 +114,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         }
 
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.StockTaking_Add, (int)SecurityPrivilege.StockTaking_Edit })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.StockTaking_Add, (int)SecurityPrivilege.StockTaking_Edit })]
         public async Task<ActionResult> Save(StocktakingMasterModel model)
         {
             if (!ModelState.IsValid)
@@ -153,7 +153,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         }
 
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.StockTaking_Delete })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.StockTaking_Delete })]
         public async Task<ActionResult> Delete(int id)
         {
             try

@@ -10,9 +10,9 @@ using Models.Base.Resources;
 using Models.Common;
 using Models.ERP.INV;
 using Models.ERP.Resources.INV;
-using Models.DALTATOWebClients;
-using DALTATO.Integration.Dto;
-using DALTATOWebClients;
+using Models.SSTWebClients;
+using SST.Integration.Dto;
+using SSTWebClients;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,13 +44,13 @@ namespace ERPWeb.Areas.Inventory.Controllers
         #region Methods
 
         [Audit]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { 14049 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { 14049 })]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { 14049 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { 14049 })]
         public async Task<ActionResult> Store_Read([DataSourceRequest] DataSourceRequest request, int? id, int? sortFoldersBy)
         {
 
@@ -149,7 +149,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             return Json(new OperationResult<bool>(true), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { 14050, 14051 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { 14050, 14051 })]
         public async Task<ActionResult> Save(int? id, int? parentId)
         {
             StoreModel model;
@@ -188,7 +188,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         }
 
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { 14050, 14051, 14053 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { 14050, 14051, 14053 })]
         public async Task<ActionResult> Save(StoreModel model)
         {
             if (!ModelState.IsValid)
@@ -251,7 +251,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         }
 
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { 14052 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { 14052 })]
         public async Task<ActionResult> Delete(int id)
         {
             try

@@ -4,7 +4,7 @@ using ERPWeb.Helper;
 using Kendo.Mvc.UI;
 using Models.Common;
 using Models.ERP.GL;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -32,7 +32,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         #region Grid
 
         [Audit]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14061 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14061 })]
         public async Task<ActionResult> Index()
         {
             var supplierGroups = await _apiInventoryService.GetSupplierGroup();
@@ -44,7 +44,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             return View();
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14061 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14061 })]
         public async Task<ActionResult> Supplier_Read([DataSourceRequest] DataSourceRequest request, Models.ERP.Common.SupplierSearch searchModel)
         {
             // Kendo's paging, sorting and filtering are translated into the service's own request,
@@ -62,7 +62,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
 
         #region Save/Edit
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14062, 14063 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14062, 14063 })]
         public async Task<ActionResult> Save(int? id)
         {
             Models.ERP.Common.SupplierModel model;
@@ -95,7 +95,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         }
 
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14062, 14063,14065 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14062, 14063,14065 })]
         public async Task<ActionResult> Save(Models.ERP.Common.SupplierModel model)
         {
             if (!ModelState.IsValid)
@@ -142,7 +142,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         #region Delete
 
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14064 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14064 })]
         public async Task<ActionResult> Delete(int id)
         {
             try

@@ -11,10 +11,10 @@ using Models.Base.Resources;
 using Models.ERP.Common;
 using Models.ERP.Resources.INV;
 using DALTATOWebClients.DALTATOIntegration.Services;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using ERPWeb.Areas.Inventory.IServices;
 using ERPWeb.Controllers;
-using DALTATOArchitectureBase.Paging;
+using SSTArchitectureBase.Paging;
 
 namespace ERPWeb.Areas.Inventory.Controllers
 {
@@ -38,7 +38,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         /// </summary>
         /// <returns></returns>
         [Audit]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14019 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14019 })]
         public ActionResult Index()
         {
             return View();
@@ -50,7 +50,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         /// <param name="request">Grid Request</param>
         /// <param name="search">Search model</param>
         /// <returns></returns>
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14019 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14019 })]
         public async Task<ActionResult> SupplierGroup_Read([DataSourceRequest]DataSourceRequest request, QuickSearchModel search)
         {
             search.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
@@ -73,7 +73,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         /// </summary>
         /// <param name="id">SupplierGroupCode</param>
         /// <returns></returns>
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14020, 14021 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14020, 14021 })]
         public async Task<ActionResult> Save(int? id)
         {
             SupplierGroupModel model;
@@ -98,7 +98,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         /// <param name="model">View content</param>
         /// <returns></returns>
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14020, 14021, 14023 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14020, 14021, 14023 })]
         public async Task<ActionResult> Save(SupplierGroupModel model)
         {
             if (!ModelState.IsValid)
@@ -144,7 +144,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         /// <param name="id">SupplierGroupCode</param>
         /// <returns></returns>
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14022 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14022 })]
         public async Task<ActionResult> Delete(int id)
         {
             try

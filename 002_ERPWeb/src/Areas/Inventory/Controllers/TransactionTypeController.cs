@@ -2,7 +2,7 @@ using ERPWeb.Areas.Inventory.IServices;
 using Kendo.Mvc.UI;
 using Models.Base;
 using Models.ERP.INV;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using System;
 using System.Threading.Tasks;
 using System.Web.Mvc;
@@ -25,7 +25,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         #region Grid 
 
         [Audit]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14169 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14169 })]
         public async Task<ActionResult> Index()
         {
             var indicatorTypes = await _apiInventoryService.GetIndicatorType();
@@ -44,7 +44,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             return View();
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14169 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14169 })]
         public async Task<ActionResult> TransactionType_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel search)
         {
             search.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
@@ -62,7 +62,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
 
         #region Save/Edit   
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14170, 14171 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14170, 14171 })]
         public async Task<ActionResult> Save(int? id)
         {
             // The form needs indicator types whether adding or editing, so they are loaded before
@@ -97,7 +97,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         }
 
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14170, 14171, 14173 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14170, 14171, 14173 })]
         public async Task<ActionResult> Save(TransactionTypeModel model)
         {
             if (!ModelState.IsValid)
@@ -136,7 +136,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         #region Delete   
 
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14172 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14172 })]
         public async Task<ActionResult> Delete(int id)
         {
             try

@@ -2,7 +2,7 @@ using ERPWeb.Areas.Inventory.IServices;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.ERP.INV;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -25,7 +25,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         #region Actions   
 
         [Audit]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14178 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14178 })]
         public async Task<ActionResult> Index()
         {
 
@@ -35,7 +35,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             return View();
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14178 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14178 })]
         public async Task<ActionResult> TransactionTypePrivilege_Read([DataSourceRequest] DataSourceRequest request, int? userId)
         {
             var response = await _apiInventoryService.TransactionTypePrivilege(userId.GetValueOrDefault());
@@ -49,7 +49,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             return Json(response.Response.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 14179 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 14179 })]
         [AcceptVerbs(HttpVerbs.Post)]
         [JsonFilter(Param = "transactionTypePrivilegeList", JsonDataType = typeof(List<TransactionTypeUserPrivilegeModel>))]
         public async Task<ActionResult> Save(List<TransactionTypeUserPrivilegeModel> transactionTypePrivilegeList, int? userCode)

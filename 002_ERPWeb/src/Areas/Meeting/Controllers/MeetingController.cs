@@ -43,13 +43,13 @@ namespace ERPWeb.Areas.Meeting.Controllers
             _apiMeetingService = apiWorkFlowAcademicService;
         }
 
-        [Audit, DALTATOAuthorizationActionFilterBefore]
+        [Audit, SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
 
             return View();
         }
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Meeting_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel search)
         {
             search.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
@@ -60,7 +60,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
         }
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             MeetingModel model;
@@ -95,7 +95,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
             return View(model);
         }
 
-        [HttpPost, DALTATOAuthorizationActionFilterBefore]
+        [HttpPost, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(MeetingModel model)
         {
             if (!ModelState.IsValid)
@@ -128,7 +128,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
 
         }
 
-        [HttpPost, DALTATOAuthorizationActionFilterBefore]
+        [HttpPost, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

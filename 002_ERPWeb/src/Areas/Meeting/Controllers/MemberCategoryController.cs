@@ -39,13 +39,13 @@ namespace ERPWeb.Areas.Meeting.Controllers
         #region Public Methods and Operators
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> MemberCategory_Read([DataSourceRequest] DataSourceRequest request,
             QuickSearchModel search)
         {
@@ -62,7 +62,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
             return Json(ConvertPagingResultToDataSourceResult(response.Response), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             MemberCategoryModel model;
@@ -94,7 +94,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(MemberCategoryModel model)
         {
             if (!ModelState.IsValid)
@@ -128,7 +128,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

@@ -38,13 +38,13 @@ namespace ERPWeb.Areas.Meeting.Controllers
         #region Public Methods and Operators
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> MemberType_Read([DataSourceRequest] DataSourceRequest request,
             QuickSearchModel search)
         {
@@ -60,7 +60,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
             return Json(ConvertPagingResultToDataSourceResult(response.Response), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             MemberTypeModel model;
@@ -90,7 +90,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(MemberTypeModel model)
         {
             if (!ModelState.IsValid)
@@ -124,7 +124,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

@@ -41,13 +41,13 @@ namespace ERPWeb.Areas.Meeting.Controllers
         #region Public Methods and Operators
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Topic_Read([DataSourceRequest] DataSourceRequest request,
             QuickSearchModel search)
         {
@@ -61,7 +61,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
             return Json(ConvertPagingResultToDataSourceResult(response.Response), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id, bool isFromMeeting = false)
         {
             TopicModel model;
@@ -91,7 +91,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(TopicModel model)
         {
             if (!ModelState.IsValid)
@@ -142,7 +142,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

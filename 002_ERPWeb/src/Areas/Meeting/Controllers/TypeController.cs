@@ -40,13 +40,13 @@ namespace ERPWeb.Areas.Meeting.Controllers
         #region Public Methods and Operators
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Type_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel search)
         {
             // The Kendo request is turned into a PagingRequest so the service returns only the
@@ -61,7 +61,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
             return Json(ConvertPagingResultToDataSourceResult(response.Response), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             TypeModel model;
@@ -90,7 +90,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(TypeModel model)
         {
             if (!ModelState.IsValid)
@@ -123,7 +123,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

@@ -24,7 +24,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
         }
 
 
-        [Audit, DALTATOAuthorizationActionFilterBefore]
+        [Audit, SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
 
@@ -33,7 +33,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
 
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Branch_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel search)
         {
             search.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
@@ -45,7 +45,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
 
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             // The type is fully qualified, as it is in the POST Save below.
@@ -73,7 +73,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
             return View(model);
         }
 
-        [HttpPost, DALTATOAuthorizationActionFilterBefore]
+        [HttpPost, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(Models.Meeting.BranchModel model)
         {
             if (!ModelState.IsValid)
@@ -106,7 +106,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
 
         }
 
-        [HttpPost, DALTATOAuthorizationActionFilterBefore]
+        [HttpPost, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

@@ -27,13 +27,13 @@ namespace ERPWeb.Areas.Meeting.Controllers
             _apiMeetingService = apiWorkFlowAcademicService;
         }
 
-        [Audit, DALTATOAuthorizationActionFilterBefore]
+        [Audit, SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
 
             return View();
         }
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Member_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel search)
         {
             search.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
@@ -44,7 +44,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
         }
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id ,bool isFromMeeting=false)
         {
             MemberModel model;
@@ -70,7 +70,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
             return View(model);
         }
       
-        [HttpPost, DALTATOAuthorizationActionFilterBefore]
+        [HttpPost, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(MemberModel model)
         {
             if (!ModelState.IsValid)
@@ -110,7 +110,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
 
         }
 
-        [HttpPost, DALTATOAuthorizationActionFilterBefore]
+        [HttpPost, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

@@ -20,13 +20,13 @@ namespace ERPWeb.Areas.NotificationService.Controllers
     /// </summary>
     public class EmailEmployeesGroupController : ERPWeb.Controllers.BaseController
     {
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult EmailEmployeesGroup_Read([DataSourceRequest] DataSourceRequest request)
         {
             NotifEmployeesGroupRepository notifEmployeesGroupRepository = new NotifEmployeesGroupRepository(ConnectionString, CurrentLanguage);
@@ -53,7 +53,7 @@ namespace ERPWeb.Areas.NotificationService.Controllers
         /// Serves both create (no id) and edit; an Ajax request gets the partial view for a dialog,
         /// otherwise the full page.
         /// </summary>
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Save(int? id)
         {
             NotifEmployeesGroupRepository rep = new NotifEmployeesGroupRepository(ConnectionString, CurrentLanguage);
@@ -78,7 +78,7 @@ namespace ERPWeb.Areas.NotificationService.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Save(NotifEmployeesGroupModel model)
         {
             if (!ModelState.IsValid)
@@ -117,7 +117,7 @@ namespace ERPWeb.Areas.NotificationService.Controllers
 
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Delete(int id)
         {
             try

@@ -7,7 +7,7 @@ using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.NotificationService;
 using BLL.NotificationService;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using System.IO;
 using System;
 using Models.Base;

@@ -14,7 +14,7 @@ using BLL.Base;
 using ERPWeb.Controllers;
 using ERPWeb.Helper;
 using ERPWeb.Models;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using System.Linq;
 
 namespace ERPWeb.Areas.NotificationService.Controllers

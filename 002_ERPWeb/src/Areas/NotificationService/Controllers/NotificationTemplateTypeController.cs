@@ -26,7 +26,7 @@ namespace ERPWeb.Areas.NotificationService.Controllers
     {
         #region actionMethod
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
@@ -37,14 +37,14 @@ namespace ERPWeb.Areas.NotificationService.Controllers
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult NotificationTemplateTypes_Read([DataSourceRequest] DataSourceRequest request)
         {
             NotificationTemplateTypeRepository notificationTemplateTypeRepository = new NotificationTemplateTypeRepository(ConnectionString, CurrentLanguage);
             return Json(notificationTemplateTypeRepository.GetAll().ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Save(int id)
         {
             NotificationTemplateTypeRepository notificationTemplateTypeRepository = new NotificationTemplateTypeRepository(ConnectionString, CurrentLanguage);
@@ -56,7 +56,7 @@ namespace ERPWeb.Areas.NotificationService.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Save(NotificationTemplateTypeModel model)
         {
             bool status;
@@ -329,7 +329,7 @@ namespace ERPWeb.Areas.NotificationService.Controllers
             try
             {
                 string body = "Test WhatsApp Settings For Notification Template Type";
-                string response = await DALTATOWeb.Helper.WhatsAppNotificationHandler.SendWhatsAppMessage(
+                string response = await ERPWeb.Helper.WhatsAppNotificationHandler.SendWhatsAppMessage(
                             Convert.ToInt32(CommonHelper.GetConfigParameter("SendWhatsAppMessageSetting").ConfigValue),
                             mobileNo,
                             body, CurrentUser.SelectedBranch.ClientCode);

@@ -13,7 +13,7 @@ using Models.ERP.INV;
 using Models.ERP.PUR;
 using Models.ERP.Resources.PUR;
 using Models.WorkFlow.ApiDto;
-using DALTATOArchitectureBase;
+using SSTArchitectureBase;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -36,13 +36,13 @@ namespace ERPWeb.Areas.PUR.Controllers
         }
 
         [Common.Filters.Audit]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { (int)PurchaseOrderPrivilege.View })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)PurchaseOrderPrivilege.View })]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { (int)PurchaseOrderPrivilege.View })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)PurchaseOrderPrivilege.View })]
         public async System.Threading.Tasks.Task<ActionResult> PurchaseOrder_Read([DataSourceRequest] DataSourceRequest request, Models.ERP.PUR.SearchPurchasesOrderModel search)
         {
             search.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
@@ -124,7 +124,7 @@ namespace ERPWeb.Areas.PUR.Controllers
             }
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { (int)PurchaseOrderPrivilege.Add, (int)PurchaseOrderPrivilege.Edit })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)PurchaseOrderPrivilege.Add, (int)PurchaseOrderPrivilege.Edit })]
         public async System.Threading.Tasks.Task<ActionResult> Save(int? id)
         {
             var clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -166,7 +166,7 @@ namespace ERPWeb.Areas.PUR.Controllers
         #region CRUD
 
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { (int)PurchaseOrderPrivilege.Add, (int)PurchaseOrderPrivilege.Edit, (int)PurchaseOrderPrivilege.Approve })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)PurchaseOrderPrivilege.Add, (int)PurchaseOrderPrivilege.Edit, (int)PurchaseOrderPrivilege.Approve })]
         public async System.Threading.Tasks.Task<ActionResult> Save(PurchasesOrderModel model)
         {
             try
@@ -234,7 +234,7 @@ namespace ERPWeb.Areas.PUR.Controllers
             });
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { (int)PurchaseOrderPrivilege.DirectPurchasesOrderAdd, (int)PurchaseOrderPrivilege.DirectPurchasesOrderEdit })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)PurchaseOrderPrivilege.DirectPurchasesOrderAdd, (int)PurchaseOrderPrivilege.DirectPurchasesOrderEdit })]
         public async System.Threading.Tasks.Task<ActionResult> SaveDirectPurchasesOrder(int? id)
         {
             var clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -288,7 +288,7 @@ namespace ERPWeb.Areas.PUR.Controllers
         }
 
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { (int)PurchaseOrderPrivilege.DirectPurchasesOrderAdd, (int)PurchaseOrderPrivilege.DirectPurchasesOrderEdit, (int)PurchaseOrderPrivilege.DirectPurchasesOrderApprove })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)PurchaseOrderPrivilege.DirectPurchasesOrderAdd, (int)PurchaseOrderPrivilege.DirectPurchasesOrderEdit, (int)PurchaseOrderPrivilege.DirectPurchasesOrderApprove })]
         public async System.Threading.Tasks.Task<ActionResult> SaveDirectPurchasesOrder(PurchasesOrderModel model)
         {
             try
@@ -347,7 +347,7 @@ namespace ERPWeb.Areas.PUR.Controllers
         }
 
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { (int)PurchaseOrderPrivilege.Delete })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)PurchaseOrderPrivilege.Delete })]
         public async System.Threading.Tasks.Task<ActionResult> Delete(int id, int conslidatedPurchasesRequestCode)
         {
             try

@@ -21,7 +21,7 @@ using Models.ERP.Resources.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -53,14 +53,14 @@ namespace ERPWeb.Areas.PUR.Controllers
         }
 
         #region "Purchase Quotation"
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)PrivilegeSecurityIds.PurchaseQuotationView })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)PrivilegeSecurityIds.PurchaseQuotationView })]
         [Audit]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)PrivilegeSecurityIds.PurchaseQuotationView })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)PrivilegeSecurityIds.PurchaseQuotationView })]
         public async Task<ActionResult> PurchaseQuotation_Read([DataSourceRequest] DataSourceRequest request, SearchPurchasesQuotationModel search)
         {
             search.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
@@ -74,7 +74,7 @@ namespace ERPWeb.Areas.PUR.Controllers
             return Json(result, JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)PrivilegeSecurityIds.PurchaseQuotationAdd, (int)PrivilegeSecurityIds.PurchaseQuotationEdit })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)PrivilegeSecurityIds.PurchaseQuotationAdd, (int)PrivilegeSecurityIds.PurchaseQuotationEdit })]
         public async Task<ActionResult> Save(int? id)
         {
             var clienteTimeNow = this.GetClientDateTime(DateTime.UtcNow);
@@ -102,7 +102,7 @@ namespace ERPWeb.Areas.PUR.Controllers
         }
 
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)PrivilegeSecurityIds.PurchaseQuotationAdd, (int)PrivilegeSecurityIds.PurchaseQuotationEdit, (int)PrivilegeSecurityIds.PurchaseQuotationSignature })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)PrivilegeSecurityIds.PurchaseQuotationAdd, (int)PrivilegeSecurityIds.PurchaseQuotationEdit, (int)PrivilegeSecurityIds.PurchaseQuotationSignature })]
         public async Task<ActionResult> Save(PurchasesQuotationModel model)
         {
             string message = string.Empty;
@@ -208,7 +208,7 @@ namespace ERPWeb.Areas.PUR.Controllers
             }
         }
       
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)PrivilegeSecurityIds.PurchaseQuotationDelete})]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)PrivilegeSecurityIds.PurchaseQuotationDelete})]
         public async Task<ActionResult> Delete(int id)
         {
             try

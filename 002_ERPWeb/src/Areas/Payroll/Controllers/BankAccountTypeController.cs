@@ -5,8 +5,8 @@ using ERPWeb.Infrastructure;
 using Kendo.Mvc.UI;
 using Models.Base;
 using Models.Base.Resources;
-using DALTATO.Integration.Dto;
-using DALTATOArchitectureBase.Paging;
+using SST.Integration.Dto;
+using SSTArchitectureBase.Paging;
 using System;
 using System.Threading.Tasks;
 using System.Web;
@@ -28,7 +28,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
             _apiPayrollService = apiPersonlaService;
         }
 
-        [Audit, DALTATOAuthorizationActionFilterBefore]
+        [Audit, SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             // The action filter runs first, but this page also needs the BankAccountTypes
@@ -39,7 +39,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> BankAccountType_Read([DataSourceRequest] DataSourceRequest request, Models.Base.QuickSearchModel searchModel)
         {
             // The Kendo grid's paging, sorting and filtering must be copied onto searchModel
@@ -52,7 +52,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             // The privilege depends on the mode: an id means viewing an existing record, no id
@@ -78,7 +78,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
             return !response.IsSucceded ? ResponseFailedMessage<CommonRes>(response.Message, response.StatusCode) : PartialView(response.Response);
         }
 
-        [HttpPost, DALTATOAuthorizationActionFilterBefore]
+        [HttpPost, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(Models.Payroll.BankAccountTypeModel model)
         {
             // Both adding and editing are gated by the same edit privilege.
@@ -128,7 +128,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
         }
 
 
-        [HttpPost, DALTATOAuthorizationActionFilterBefore]
+        [HttpPost, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             if (!CommonHelper.CheckAuthorization((int)PersonalPrivileges.DeleteBankAccountTypeRecord))

@@ -10,9 +10,9 @@ using Models.Base.Resources;
 using Models.Payroll;
 using System.Threading.Tasks;
 using Kendo.Mvc.UI;
-using DALTATOArchitectureBase.Paging;
+using SSTArchitectureBase.Paging;
 using Models.Base;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 
 namespace ERPWeb.Areas.Payroll.Controllers
 {
@@ -29,7 +29,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
         }
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             if (!CheckAuthorization((int)PersonalPrivileges.Bank))
@@ -37,7 +37,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Bank_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel searchModel)
         {
             // The grid request is turned into the service's paging request before the call, so
@@ -57,7 +57,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(byte? id)
         {
             // The id decides between the edit privilege (id present) and the add privilege (id
@@ -87,7 +87,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(BankModel model)
         {
 
@@ -139,7 +139,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(byte id)
         {
             if (!CommonHelper.CheckAuthorization((int)PersonalPrivileges.BankDelete))

@@ -9,11 +9,11 @@ using BLL.BasicData;
 using Models.BasicData.Resources;
 using Models.Base.Resources;
 using System.Threading.Tasks;
-using DALTATOArchitectureBase.Paging;
+using SSTArchitectureBase.Paging;
 using Kendo.Mvc.UI;
 using Models.Base;
 using global::Models.Payroll;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using global::ERPWeb.Areas.Payroll.IServices;
 
 namespace ERPWeb.Areas.Payroll.Controllers
@@ -32,7 +32,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
 
         // GET: Currency
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
 
@@ -50,7 +50,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Currency_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel searchModel)
         {
 
@@ -71,7 +71,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(byte? id)
         {
             // A present id means editing an existing currency and an absent id means adding one,
@@ -103,7 +103,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(CurrencyModel model)
         {
 
@@ -154,7 +154,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(byte id)
         {
             // This check runs before the try block, so an unauthorized request gets the

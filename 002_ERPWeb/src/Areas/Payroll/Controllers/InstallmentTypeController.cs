@@ -13,8 +13,8 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Web.Mvc;
 using static BLL.Base.LogInterface;
-using DALTATO.Integration.Dto;
-using DALTATOWeb.Helper;
+using SST.Integration.Dto;
+using ERPWeb.Helper;
 using ERPWeb.Helper;
 using ERPWeb.Controllers;
 
@@ -33,7 +33,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
         }
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             if (!CheckAuthorization((int)PersonalPrivileges.InstallmentTypeView)) return View(UnAuthorized);
@@ -42,7 +42,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
 
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> InstallmentType_Read([DataSourceRequest]DataSourceRequest request, QuickSearchModel searchModel)
         {
             // Kendo paging, sort and filter settings are mapped to the API paging request.
@@ -53,13 +53,13 @@ namespace ERPWeb.Areas.Payroll.Controllers
             // response.
             if (result is null)
             {
-                result = new DALTATOArchitectureBase.Paging.PagingResult<InstallmentTypeModel>();
+                result = new SSTArchitectureBase.Paging.PagingResult<InstallmentTypeModel>();
             }
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
         }
 
         #region Save
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             // The right required depends on the mode: create when no id is given, edit when one
@@ -85,7 +85,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(InstallmentTypeModel model)
         {
 
@@ -126,7 +126,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             if (!CommonHelper.CheckAuthorization((int)PersonalPrivileges.InstallmentTypeDelete)) return View(UnAuthorized);

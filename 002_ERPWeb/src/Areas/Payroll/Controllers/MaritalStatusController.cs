@@ -13,8 +13,8 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Web.Mvc;
 using static BLL.Base.LogInterface;
-using DALTATO.Integration.Dto;
-using DALTATOWeb.Helper;
+using SST.Integration.Dto;
+using ERPWeb.Helper;
 using ERPWeb.Helper;
 using ERPWeb.Controllers;
 
@@ -33,7 +33,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
         }
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             if (!CheckAuthorization((int)PersonalPrivileges.MaritalStatusView)) return View(UnAuthorized);
@@ -42,7 +42,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
 
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> MaritalStatus_Read([DataSourceRequest]DataSourceRequest request, QuickSearchModel searchModel)
         {
             // The grid request is converted into the API paging request, so server-side paging,
@@ -54,13 +54,13 @@ namespace ERPWeb.Areas.Payroll.Controllers
             // receive null.
             if (result is null)
             {
-                result = new DALTATOArchitectureBase.Paging.PagingResult<MaritalStatusModel>();
+                result = new SSTArchitectureBase.Paging.PagingResult<MaritalStatusModel>();
             }
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
         }
 
         #region Save
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(byte? id)
         {
             // Without an id the create right is checked, with an id the edit right.
@@ -83,7 +83,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(MaritalStatusModel model)
         {
 
@@ -125,7 +125,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(byte id)
         {
             if (!CommonHelper.CheckAuthorization((int)PersonalPrivileges.MaritalStatusDelete)) return View(UnAuthorized);

@@ -13,8 +13,8 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Web.Mvc;
 using static BLL.Base.LogInterface;
-using DALTATO.Integration.Dto;
-using DALTATOWeb.Helper;
+using SST.Integration.Dto;
+using ERPWeb.Helper;
 using ERPWeb.Helper;
 using ERPWeb.Controllers;
 
@@ -33,7 +33,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
         }
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             if (!CheckAuthorization((int)PersonalPrivileges.PayrollGroupView)) return View(UnAuthorized);
@@ -42,7 +42,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
 
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> PayrollGroup_Read([DataSourceRequest]DataSourceRequest request, QuickSearchModel searchModel)
         {
             searchModel.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
@@ -54,13 +54,13 @@ namespace ERPWeb.Areas.Payroll.Controllers
             // when the API returns nothing.
             if (result is null)
             {
-                result = new DALTATOArchitectureBase.Paging.PagingResult<PayrollGroupModel>();
+                result = new SSTArchitectureBase.Paging.PagingResult<PayrollGroupModel>();
             }
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
         }
 
         #region Save
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             // Creating and editing need different rights; which one applies depends on whether an
@@ -87,7 +87,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(PayrollGroupModel model)
         {
 
@@ -130,7 +130,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             if (!CommonHelper.CheckAuthorization((int)PersonalPrivileges.PayrollGroupDelete)) return View(UnAuthorized);

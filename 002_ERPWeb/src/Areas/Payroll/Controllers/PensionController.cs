@@ -13,8 +13,8 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Web.Mvc;
 using static BLL.Base.LogInterface;
-using DALTATO.Integration.Dto;
-using DALTATOWeb.Helper;
+using SST.Integration.Dto;
+using ERPWeb.Helper;
 using ERPWeb.Helper;
 using ERPWeb.Controllers;
 
@@ -34,7 +34,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
 
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index()
         {
             // View right is checked before anything is fetched, so an unauthorized user never
@@ -51,7 +51,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
 
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Pension_Read([DataSourceRequest]DataSourceRequest request, QuickSearchModel searchModel)
         {
             // The Kendo grid request (page, size, sort, filter) is turned into the API paging
@@ -63,13 +63,13 @@ namespace ERPWeb.Areas.Payroll.Controllers
             // of breaking on a null result.
             if (result is null)
             {
-                result = new DALTATOArchitectureBase.Paging.PagingResult<PensionModel>();
+                result = new SSTArchitectureBase.Paging.PagingResult<PensionModel>();
             }
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
         }
 
         #region Save
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             // No id means a new entry and needs the create right; an id means an existing entry
@@ -96,7 +96,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(PensionModel model)
         {
 
@@ -139,7 +139,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             if (!CommonHelper.CheckAuthorization((int)PersonalPrivileges.PensionDelete)) return View(UnAuthorized);

@@ -9,11 +9,11 @@ using Models.BasicData.Resources;
 using Models.Base.Resources;
 using Models.Payroll;
 using System.Threading.Tasks;
-using DALTATOArchitectureBase.Paging;
+using SSTArchitectureBase.Paging;
 using Kendo.Mvc.UI;
 using Models.Base;
 using BLL.Common;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 
 namespace ERPWeb.Areas.Payroll.Controllers
 {
@@ -30,7 +30,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
         }
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index()
         {
             if (!CheckAuthorization((int)PersonalPrivileges.TaxSheet))
@@ -45,7 +45,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> TaxSheet_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel searchModel)
         {
             // Kendo's paging and sort settings travel to the service in the search model.
@@ -63,7 +63,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             
@@ -92,7 +92,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(TaxSheetModel model)
         {
             // The save privilege covers both adding and editing, since both post to this action.
@@ -142,7 +142,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             if (!CommonHelper.CheckAuthorization((int)PersonalPrivileges.TaxSheetDelete))

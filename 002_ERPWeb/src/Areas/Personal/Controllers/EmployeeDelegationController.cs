@@ -14,7 +14,7 @@ using ERPWeb.Controllers;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.Personal;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using BLL.Base;
 using BLL.WorkFlow;
 using ERPWeb.Areas.WorkFlow;

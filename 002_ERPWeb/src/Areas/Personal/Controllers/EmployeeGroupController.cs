@@ -7,7 +7,7 @@ using Models.Base;
 using Models.Base.Resources;
 using Models.Personal;
 using BLL.Personal;
-using DALTATOArchitectureBase.Paging;
+using SSTArchitectureBase.Paging;
 using ERPWeb.Helper;
 using Kendo.Mvc.Extensions;
 

@@ -7,7 +7,7 @@ using System;
 using BLL.Base;
 using Kendo.Mvc.UI;
 using Models.Base;
-using DALTATO.Integration.Services.Common;
+using SST.Integration.Services.Common;
 using ERPWeb.Helper;
 using ERPWeb.Attribute;
 using System.Threading.Tasks;
@@ -29,7 +29,7 @@ namespace ERPWeb.Areas.Personal.Controllers
         }
         #region Index 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
@@ -42,7 +42,7 @@ namespace ERPWeb.Areas.Personal.Controllers
 
 
         #region Read
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> FineSpecialization_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel searchModel)
         {
             searchModel.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
@@ -50,7 +50,7 @@ namespace ERPWeb.Areas.Personal.Controllers
             var result = response.Response;
             if (result == null)
             {
-                result = new DALTATOArchitectureBase.Paging.PagingResult<FineSpecializationModel>();
+                result = new SSTArchitectureBase.Paging.PagingResult<FineSpecializationModel>();
             }
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
         }
@@ -60,7 +60,7 @@ namespace ERPWeb.Areas.Personal.Controllers
 
 
         #region Add Partial && Edit Partial
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
 
         public async Task<ActionResult> Save(int? id)
         {
@@ -81,7 +81,7 @@ namespace ERPWeb.Areas.Personal.Controllers
 
         #region Save
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
 
         public async Task<ActionResult> Save(FineSpecializationModel model)
         {
@@ -90,7 +90,7 @@ namespace ERPWeb.Areas.Personal.Controllers
             {
                 if (!ModelState.IsValid) return Json(new { success = false, error = GetModelError() });
                 var date = GetClientDateTime(DateTime.UtcNow);
-                DALTATO.Integration.Dto.WebApiResponse<FineSpecializationModel> response;
+                SST.Integration.Dto.WebApiResponse<FineSpecializationModel> response;
 
                 if (model.FineSpecializationCode != null)
                 {
@@ -120,7 +120,7 @@ namespace ERPWeb.Areas.Personal.Controllers
 
         #region Delete
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
 
         public async Task<ActionResult> Delete(int id)
         {

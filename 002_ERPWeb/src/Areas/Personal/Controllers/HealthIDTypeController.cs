@@ -2,10 +2,10 @@ using Kendo.Mvc.UI;
 using Models.Base;
 using Models.Base.Resources;
 using Models.Personal;
-using DALTATOArchitectureBase.Paging;
+using SSTArchitectureBase.Paging;
 using AutoMapper;
 using ERPWeb.Areas.Personal.IServices;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
@@ -52,7 +52,7 @@ namespace ERPWeb.Areas.Personal.Controllers
         /// read all 
         /// </summary>
         /// <returns>index page</returns>
-        [DALTATOAuthorizationActionFilterBefore()]
+        [SSTAuthorizationActionFilterBefore()]
         [Audit]
         public ActionResult Index()
         {
@@ -64,7 +64,7 @@ namespace ERPWeb.Areas.Personal.Controllers
         #endregion
 
         #region HealthIDType_Read
-        [DALTATOAuthorizationActionFilterBefore()]
+        [SSTAuthorizationActionFilterBefore()]
         public async Task<ActionResult> HealthIDType_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel searchModel)
         {
             searchModel.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
@@ -80,7 +80,7 @@ namespace ERPWeb.Areas.Personal.Controllers
         ///  view save page
         /// </summary>
         /// <returns>save page</returns>
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             PersonalPrivileges privilegeCode = id.HasValue ?
@@ -105,7 +105,7 @@ namespace ERPWeb.Areas.Personal.Controllers
         /// save model
         /// </summary>
         /// <param name="model">Save Model</param>
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [HttpPost]
         public async Task<ActionResult> Save(HealthIDTypeModel model)
         {
@@ -151,7 +151,7 @@ namespace ERPWeb.Areas.Personal.Controllers
         ///  delete entity
         /// </summary>
         /// <returns>true when delete with success </returns>
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [HttpPost]
         public async Task<ActionResult> Delete(int id)
         {

@@ -10,7 +10,7 @@ using Models.Base.AuthorizeModel;
 using Models.Base.Resources;
 using Models.BasicData.Resources;
 using Models.Personal.BasicData.Educational;
-using DALTATO.Integration.Services.Common;
+using SST.Integration.Services.Common;
 using System;
 using System.Threading.Tasks;
 using System.Web.Mvc;
@@ -29,7 +29,7 @@ namespace ERPWeb.Areas.Personal.Controllers
         #region Index 
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             if (!CheckAuthorization((int)PersonalPrivileges.Language_View)) return View(UnAuthorized);
@@ -41,7 +41,7 @@ namespace ERPWeb.Areas.Personal.Controllers
 
         #region Read
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Language_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel searchModel)
         {
             searchModel.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
@@ -49,7 +49,7 @@ namespace ERPWeb.Areas.Personal.Controllers
             var result = response.Response;
             if (result == null)
             {
-                result = new DALTATOArchitectureBase.Paging.PagingResult<LanguageModel>();
+                result = new SSTArchitectureBase.Paging.PagingResult<LanguageModel>();
             }
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
         }
@@ -58,7 +58,7 @@ namespace ERPWeb.Areas.Personal.Controllers
 
         #region Add Partial && Edit Partial
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             var privilegeCode = id.HasValue ? PersonalPrivileges.Language_Edit : PersonalPrivileges.Language_Add;
@@ -80,7 +80,7 @@ namespace ERPWeb.Areas.Personal.Controllers
         #region Save
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(LanguageModel model)
         {
             if (!CommonHelper.CheckAuthorization((int)PersonalPrivileges.Language_Save)) return View(UnAuthorized);
@@ -88,7 +88,7 @@ namespace ERPWeb.Areas.Personal.Controllers
             {
                 if (!ModelState.IsValid) return Json(new { success = false, error = GetModelError() });
                 var date = GetClientDateTime(DateTime.UtcNow);
-                DALTATO.Integration.Dto.WebApiResponse<LanguageModel> response;
+                SST.Integration.Dto.WebApiResponse<LanguageModel> response;
                 if (model.LanguageCode != null)
                 {
                     response = await _apiPersonlaService.EditLanguage(model, model.LanguageCode);
@@ -117,7 +117,7 @@ namespace ERPWeb.Areas.Personal.Controllers
         #region Delete
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             if (!CommonHelper.CheckAuthorization((int)PersonalPrivileges.Language_Delete)) return View(UnAuthorized);

@@ -28,7 +28,7 @@ namespace ERPWeb.Areas.Personal.Controllers
         #region Index
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             if (!CheckAuthorization((int)PersonalPrivileges.RelativeTypes_View)) return View(UnAuthorized);
@@ -40,7 +40,7 @@ namespace ERPWeb.Areas.Personal.Controllers
 
         #region Read
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> RelativeTypes_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel searchModel)
         {
             searchModel.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
@@ -48,7 +48,7 @@ namespace ERPWeb.Areas.Personal.Controllers
             var result = response.Response;
             if (result == null)
             {
-                result = new DALTATOArchitectureBase.Paging.PagingResult<RelativeTypesModel>();
+                result = new SSTArchitectureBase.Paging.PagingResult<RelativeTypesModel>();
             }
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
         }
@@ -57,7 +57,7 @@ namespace ERPWeb.Areas.Personal.Controllers
 
         #region Add || Edit Partial
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             var privilegeCode = id.HasValue ? PersonalPrivileges.RelativeTypes_Edit : PersonalPrivileges.RelativeTypes_Add;
@@ -79,7 +79,7 @@ namespace ERPWeb.Areas.Personal.Controllers
         #region Save
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(RelativeTypesModel model)
         {
             if (!CommonHelper.CheckAuthorization((int)PersonalPrivileges.RelativeTypes_Save)) return View(UnAuthorized);
@@ -87,7 +87,7 @@ namespace ERPWeb.Areas.Personal.Controllers
             {
                 if (!ModelState.IsValid) return Json(new { success = false, error = GetModelError() });
                 var date = GetClientDateTime(DateTime.UtcNow);
-                DALTATO.Integration.Dto.WebApiResponse<RelativeTypesModel> response;
+                SST.Integration.Dto.WebApiResponse<RelativeTypesModel> response;
                 if (model.RelativeTypeCode != null)
                 {
                     response = await _apiPersonlaService.EditRelativeType(model, model.RelativeTypeCode);
@@ -116,7 +116,7 @@ namespace ERPWeb.Areas.Personal.Controllers
         #region Delete
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             if (!CommonHelper.CheckAuthorization((int)PersonalPrivileges.RelativeTypes_Delete)) return View(UnAuthorized);

@@ -29,7 +29,7 @@ namespace ERPWeb.Areas.Personal.Controllers
         #region Index 
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             if (!CheckAuthorization((int)PersonalPrivileges.WorkLeaveTypes_View)) return View(UnAuthorized);
@@ -41,7 +41,7 @@ namespace ERPWeb.Areas.Personal.Controllers
 
         #region Read
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> WorkQuitTypes_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel searchModel)
         {
             searchModel.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
@@ -49,7 +49,7 @@ namespace ERPWeb.Areas.Personal.Controllers
             var result = response.Response;
             if (result == null)
             {
-                result = new DALTATOArchitectureBase.Paging.PagingResult<WorkQuitTypesModel>();
+                result = new SSTArchitectureBase.Paging.PagingResult<WorkQuitTypesModel>();
             }
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
         }
@@ -59,7 +59,7 @@ namespace ERPWeb.Areas.Personal.Controllers
 
         #region Add Partial && Edit Partial
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             var privilegeCode = id.HasValue ? PersonalPrivileges.WorkLeaveTypes_Edit : PersonalPrivileges.WorkLeaveTypes_Add;
@@ -81,7 +81,7 @@ namespace ERPWeb.Areas.Personal.Controllers
         #region Save
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(WorkQuitTypesModel model)
         {
             if (!CommonHelper.CheckAuthorization((int)PersonalPrivileges.WorkLeaveTypes_Save)) return View(UnAuthorized);
@@ -89,7 +89,7 @@ namespace ERPWeb.Areas.Personal.Controllers
             {
                 if (!ModelState.IsValid) return Json(new { success = false, error = GetModelError() });
                 var date = GetClientDateTime(DateTime.UtcNow);
-                DALTATO.Integration.Dto.WebApiResponse<WorkQuitTypesModel> response;
+                SST.Integration.Dto.WebApiResponse<WorkQuitTypesModel> response;
                 if (model.WorkQuitTypeCode != null)
                 {
                     response = await _apiPersonlaService.EditWorkQuitType(model, model.WorkQuitTypeCode);
@@ -118,7 +118,7 @@ namespace ERPWeb.Areas.Personal.Controllers
         #region Delete
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             if (!CommonHelper.CheckAuthorization((int)PersonalPrivileges.WorkLeaveTypes_Delete)) return View(UnAuthorized);

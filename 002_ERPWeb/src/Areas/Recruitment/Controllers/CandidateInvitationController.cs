@@ -4,7 +4,7 @@ using ERPWeb.Controllers;
 using Kendo.Mvc.UI;
 using Models.Recruitment;
 using Models.Recruitment.Resources;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using System;
 using System.Threading.Tasks;
 using System.Web;
@@ -36,13 +36,13 @@ namespace ERPWeb.Areas.Recruitment.Controllers
 
         #region Actions
 
-        [Audit, DALTATOAuthorizationActionFilterBefore]
+        [Audit, SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> CandidateInvitation_Read([DataSourceRequest] DataSourceRequest request, CandidateApplyingStagesSearch search)
         {
             search.StrUserCode = CurrentUser.UserCode.ToString();
@@ -51,7 +51,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             return GetJsonResultFromResponsePagingResult(response);
         }
 
-        [HttpGet, DALTATOAuthorizationActionFilterBefore]
+        [HttpGet, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> SendInvitation(string strJobApplyingStageCode, string strPersonalInterviewStageCode,string strForeignerUserCode)
         {
             int jobApplyingStageCode = GetDecryptedParam(strJobApplyingStageCode);
@@ -62,7 +62,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             return View(model);
         }
 
-        [HttpPost, DALTATOAuthorizationActionFilterBefore]
+        [HttpPost, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> SendInvitation(JobApplyingStageDetailModel model)
         {
             if (!ModelState.IsValid)
@@ -91,7 +91,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             return Json(new { url = url }, JsonRequestBehavior.AllowGet);
         }
 
-        [HttpGet, ValidateInput(false), DALTATOAuthorizationActionFilterBefore]
+        [HttpGet, ValidateInput(false), SSTAuthorizationActionFilterBefore]
         public ActionResult EmailInvitation(int personalInterviewStageCode)
         {
             PersonalInterviewStagesModel personalInterviewStages = new PersonalInterviewStagesModel { Subject = "", Body = "" };

@@ -1,5 +1,5 @@
 using Models.Common;
-using DALTATOArchitectureBase.ExtensionMethods;
+using SSTArchitectureBase.ExtensionMethods;
 using System;
 using System.Collections.Generic;
 using System.Data;

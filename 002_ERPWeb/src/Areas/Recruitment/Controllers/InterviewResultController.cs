@@ -20,7 +20,7 @@ using System.IO;
 using ERPWeb.Areas.Recruitment.RecruitmentService;
 using SST.Integration.Dto;
 using Models.Common;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 namespace ERPWeb.Areas.Recruitment.Controllers
 {
     public class InterviewResultController : BaseController

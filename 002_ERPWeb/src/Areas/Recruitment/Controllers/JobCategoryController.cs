@@ -3,8 +3,8 @@ using ERPWeb.Areas.Recruitment.IServices;
 using ERPWeb.Controllers;
 using Kendo.Mvc.UI;
 using DALTATOWeb.Authorization.Attributes;
-using DALTATO.Integration.Dto;
-using DALTATOArchitectureBase.Paging;
+using SST.Integration.Dto;
+using SSTArchitectureBase.Paging;
 using System;
 using System.Threading.Tasks;
 using System.Web.Mvc;
@@ -31,13 +31,13 @@ namespace ERPWeb.Areas.Recruitment.Controllers
 
         // GET: Recruitment/JobCategory
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> JobCategory_Read([DataSourceRequest]DataSourceRequest request, QuickSearchModel searchModel)
         {
             // The grid's page, sort and filter state is carried into the search model, so the
@@ -61,7 +61,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         }
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             JobCategoryModel model;
@@ -87,7 +87,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
 
         [Audit]
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(JobCategoryModel model)
         {
             if (!ModelState.IsValid)
@@ -138,7 +138,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
 
         [Audit]
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

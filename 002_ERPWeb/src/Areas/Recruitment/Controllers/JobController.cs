@@ -17,7 +17,7 @@ using BLL.Common;
 using Models.Base.Resources;
 using System.Threading.Tasks;
 using ERPWeb.Areas.Recruitment.ApiServices;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 
 namespace ERPWeb.Areas.Recruitment.Controllers
 {
@@ -32,20 +32,20 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         }
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Job_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel search)
         {
             var jobModels = _jobService.GetAll(CurrentLanguage, ConvertDataSourceRequestToPagingRequest(request), search);
             return Json(ConvertPagingResultToDataSourceResult(jobModels), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Edit(string id)
         {
             var data = _jobService.GetById(id, CurrentLanguage);
@@ -53,7 +53,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Edit(JobModel model)
         {
             if (ModelState.IsValid)
@@ -79,7 +79,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
                     || !IsWithinFolder(positionsDir, destFileDir)
                     || !IsWithinFolder(destFileDir, Path.Combine(destFileDir, model.JobDescriptionFileName)))
                     return;
-                DALTATOWeb.Helper.AttachmentHelper.SaveRequestFile(destFileDir, sourceFile, model.JobDescriptionFileName, true, false);
+                ERPWeb.Helper.AttachmentHelper.SaveRequestFile(destFileDir, sourceFile, model.JobDescriptionFileName, true, false);
             }
         }
 

@@ -13,7 +13,7 @@ using BLL.Recruitment.Services;
 using Models.Base.Resources;
 using Models.Personal;
 using Models.Recruitment.Resources;
-using DALTATO.Integration;
+using SST.Integration;
 using DALTATOWeb.Views.CommonFunction;
 
 namespace ERPWeb.Areas.Recruitment.Controllers

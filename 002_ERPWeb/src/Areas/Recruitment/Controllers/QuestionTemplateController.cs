@@ -8,7 +8,7 @@ using Models.Base.Extensions;
 using Models.Base.Resources;
 using Models.Common;
 using Models.Recruitment;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -41,7 +41,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         #endregion
 
         // GET: Recruitment/QuestionTemplate
-        [Audit, DALTATOAuthorizationActionFilterBefore]
+        [Audit, SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
@@ -54,14 +54,14 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         /// This action feeds the template grid. Its authorization filter is the same one used by
         /// the other actions in this controller.
         /// </summary>
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> QuestionTemplate_Read([DataSourceRequest] DataSourceRequest request, QuestionTemplateSearchModel search)
         {
             // The Kendo grid's paging, sorting and filtering request is copied onto the search
             // model, so the remote service does the paging and returns only the requested page.
             search.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
 
-            WebApiResponse<DALTATOArchitectureBase.Paging.PagingResult<QuestionTemplateModel>> response = await _recruitmentService.GetQuestionTemplates_Read(search);
+            WebApiResponse<SSTArchitectureBase.Paging.PagingResult<QuestionTemplateModel>> response = await _recruitmentService.GetQuestionTemplates_Read(search);
             // A failed service call is passed back with its own message and status code, so the
             // grid shows the service error and does not show an empty page.
             if (!response.IsSucceded)
@@ -95,7 +95,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         /// This action returns the edit form for one question type. It takes no id for a new
         /// template and the template's id for an existing one.
         /// </summary>
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> SaveQuestion(int? id, int questionType)
         {
             // This value is only the default menu selection for a new template. Every edit branch
@@ -177,7 +177,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         /// The five save actions share one shape: validate the model, then edit or add, then map
         /// the outcome to the response shape the script expects, { IsSucceded, Message }.
         /// </summary>
-        [HttpPost, DALTATOAuthorizationActionFilterBefore]
+        [HttpPost, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> SaveOpenQuestion(QuestionTemplateModel model)
         {
             // Model validation failures are returned as JSON with IsSucceded false instead of an
@@ -234,7 +234,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             });
         }
 
-        [HttpPost, DALTATOAuthorizationActionFilterBefore]
+        [HttpPost, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> SaveClosedQuestion(ClosedQuestionTemplateModel model)
         {
             if (!ModelState.IsValid)
@@ -283,7 +283,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             });
         }
 
-        [HttpPost, DALTATOAuthorizationActionFilterBefore]
+        [HttpPost, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> SaveNumRangeQuestion(NumRangeQuestionTemplateModel model)
         {
             if (!ModelState.IsValid)
@@ -332,7 +332,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             });
         }
 
-        [HttpPost, DALTATOAuthorizationActionFilterBefore]
+        [HttpPost, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> SaveDateRangeQuestion(DateRangeQuestionTemplateModel model)
         {
             if (!ModelState.IsValid)
@@ -381,7 +381,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             });
         }
 
-        [HttpPost, DALTATOAuthorizationActionFilterBefore]
+        [HttpPost, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> SaveMultiChoiceQuestion(MultiChoiceQuestionTemplateModel model)
         {
             if (!ModelState.IsValid)
@@ -430,7 +430,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             });
         }
 
-        [HttpPost, DALTATOAuthorizationActionFilterBefore]
+        [HttpPost, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

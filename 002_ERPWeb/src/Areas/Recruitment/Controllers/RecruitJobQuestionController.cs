@@ -15,8 +15,8 @@ namespace ERPWeb.Areas.Recruitment.Controllers
     using global::Models.Recruitment;
     using Kendo.Mvc.Extensions;
     using Kendo.Mvc.UI;
-    using DALTATO.Integration.Dto;
-    using DALTATOArchitectureBase.Paging;
+    using SST.Integration.Dto;
+    using SSTArchitectureBase.Paging;
     using Resources = global::Models.Base.Resources;
 
     public class RecruitJobQuestionController : BaseController
@@ -214,7 +214,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
 
         #region UpdateQuestionAnswer
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> UpdateQuestionAnswer(int recruitJobQuestionCode, int questionTemplateCode, int questionTypeCode)
         {
             this.ViewBag.RecruitJobQuestionCode = recruitJobQuestionCode;
@@ -352,7 +352,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         /// <param name="model"></param>
         /// <returns>Json Response</returns>
         [HttpPost()]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> UpdateQuestionAnswer(RecruitJobQuestionModel model)
         {
             if (!CheckAuthorization((int)RecruitmentPrivileges.EditRecruitJobQuestion))

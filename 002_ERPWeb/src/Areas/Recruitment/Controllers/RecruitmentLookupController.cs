@@ -10,7 +10,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
     using ERPWeb.Controllers;
     using global::Models.Base;
     using global::Models.Recruitment;
-    using DALTATO.Integration.Dto;
+    using SST.Integration.Dto;
 
     public class RecruitmentLookupController : BaseController
     {

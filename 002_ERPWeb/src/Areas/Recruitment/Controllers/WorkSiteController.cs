@@ -9,8 +9,8 @@ using Models.Recruitment;
 using Kendo.Mvc.UI;
 using DALTATOWeb.Authorization.Attributes;
 using System;
-using DALTATO.Integration.Dto;
-using DALTATOArchitectureBase.Paging;
+using SST.Integration.Dto;
+using SSTArchitectureBase.Paging;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Web.Mvc;
@@ -33,7 +33,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         }
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         // GET: Recruitment/WorkSite
         public ActionResult Index()
         {
@@ -41,7 +41,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         }
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> WorkSite_Read([DataSourceRequest]DataSourceRequest request, QuickSearchModel search)
         {
             search.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
@@ -63,7 +63,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         }
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             WorkSiteModel model;
@@ -95,7 +95,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
 
         [Audit]
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(WorkSiteModel model)
         {
             if (!ModelState.IsValid)
@@ -148,7 +148,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
 
         [Audit]
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

@@ -1,8 +1,8 @@
 using Models.Base;
 using Models.Common;
 using Models.Recruitment;
-using Models.DALTATOWebClients;
-using DALTATO.Integration;
+using Models.SSTWebClients;
+using SST.Integration;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -43,7 +43,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<CompanySizeModel>> AddCompanySize(CompanySizeModel model)
+        public async Task<SST.Integration.Dto.WebApiResponse<CompanySizeModel>> AddCompanySize(CompanySizeModel model)
         {
             // The base address is looked up through the current user's client on every call rather
             // than cached, so each request goes to the recruitment service configured for whoever
@@ -56,7 +56,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <param name="model"></param>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<CompanySizeModel>> EditCompanySize(CompanySizeModel model, object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<CompanySizeModel>> EditCompanySize(CompanySizeModel model, object key)
         {
             // The key argument is not used. The model's CompanySizeCode is sent as the resource
             // key, so the caller must set that code on the model before editing.
@@ -66,7 +66,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get CompanySize List
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<CompanySizeModel>>> GetCompanySizeList()
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<CompanySizeModel>>> GetCompanySizeList()
         {
             // GetCompanySizeList and GetCompanySizes both return the same element type but hit
             // different endpoints, so the two lists need not hold the same rows.
@@ -76,7 +76,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get CompanySizes
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<CompanySizeModel>>> GetCompanySizes()
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<CompanySizeModel>>> GetCompanySizes()
         {
             return await _integrationManager.Get<IList<CompanySizeModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.CompanySize);
         }
@@ -85,18 +85,18 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="search"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<DALTATOArchitectureBase.Paging.PagingResult<CompanySizeModel>>> GetCompanySizes_Read(QuickSearchModel search)
+        public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<CompanySizeModel>>> GetCompanySizes_Read(QuickSearchModel search)
         {
             // A search goes out as a POST body rather than query values, and the reply carries a
             // paging result instead of a plain list.
-            return await _integrationManager.Post<QuickSearchModel, DALTATOArchitectureBase.Paging.PagingResult<CompanySizeModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetCompanySizeSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<CompanySizeModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetCompanySizeSearch, search);
         }
         /// <summary>
         /// Get CompanySizes By Key[CompanySizeCode]
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<CompanySizeModel>> GetCompanySizes(object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<CompanySizeModel>> GetCompanySizes(object key)
         {
             // The key is passed through untyped. Its form and meaning are left entirely to the
             // remote endpoint.
@@ -107,7 +107,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<bool>> RemoveCompanySize(object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveCompanySize(object key)
         {
             // The reply holds a bool from the service. Whether a missing key gives false or an
             // error response is decided remotely.
@@ -120,7 +120,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <param name="toSize"></param>
         /// <param name="companySizeCode"></param>
         /// <returns>TRUE-Exist , FALSE-Not exist</returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<bool>> IsFromToExist(int fromSize, int toSize, int? companySizeCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<bool>> IsFromToExist(int fromSize, int toSize, int? companySizeCode)
         {
             // The dictionary keys are sent as the query parameter names, so they must match the
             // remote names exactly, including case. The companySizeCode value is placed in the
@@ -138,7 +138,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<CompanyDomainModel>> AddCompanyDomain(CompanyDomainModel model)
+        public async Task<SST.Integration.Dto.WebApiResponse<CompanyDomainModel>> AddCompanyDomain(CompanyDomainModel model)
         {
             // The model is posted whole, and the service's copy of the saved record comes back in
             // the response.
@@ -150,7 +150,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <param name="model"></param>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<CompanyDomainModel>> EditCompanyDomain(CompanyDomainModel model, object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<CompanyDomainModel>> EditCompanyDomain(CompanyDomainModel model, object key)
         {
             // The key argument is not used. The model's CompanyDomainCode is sent as the resource
             // key.
@@ -160,7 +160,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get CompanyDomain List
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<CompanyDomainModel>>> GetCompanyDomainList()
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<CompanyDomainModel>>> GetCompanyDomainList()
         {
             // This uses a separate list endpoint from GetCompanyDomains, so the two results may
             // differ.
@@ -170,7 +170,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get CompanyDomains
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<CompanyDomainModel>>> GetCompanyDomains()
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<CompanyDomainModel>>> GetCompanyDomains()
         {
             return await _integrationManager.Get<IList<CompanyDomainModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.CompanyDomain);
         }
@@ -179,16 +179,16 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="search"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<DALTATOArchitectureBase.Paging.PagingResult<CompanyDomainModel>>> GetCompanyDomains_Read(QuickSearchModel search)
+        public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<CompanyDomainModel>>> GetCompanyDomains_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, DALTATOArchitectureBase.Paging.PagingResult<CompanyDomainModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetCompanyDomainSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<CompanyDomainModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetCompanyDomainSearch, search);
         }
         /// <summary>
         /// Get CompanyDomains By Key[CompanyDomainCode]
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<CompanyDomainModel>> GetCompanyDomains(object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<CompanyDomainModel>> GetCompanyDomains(object key)
         {
             // Any key value goes through unchecked, so a wrong key type is only rejected remotely.
             return await _integrationManager.Get<CompanyDomainModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.CompanyDomain, key);
@@ -198,7 +198,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<bool>> RemoveCompanyDomain(object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveCompanyDomain(object key)
         {
             return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.CompanyDomain, key);
         }
@@ -207,7 +207,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<bool>> IsCompanyDomainExistinJobs(object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<bool>> IsCompanyDomainExistinJobs(object key)
         {
             // The key is handed to Get as it stands, not wrapped in a named parameter dictionary
             // like the other existence checks. The result is true when a job still refers to the
@@ -221,7 +221,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<EndorsementModel>> AddEndorsement(EndorsementModel model)
+        public async Task<SST.Integration.Dto.WebApiResponse<EndorsementModel>> AddEndorsement(EndorsementModel model)
         {
             return await _integrationManager.Post<EndorsementModel, EndorsementModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.Endorsement, model);
         }
@@ -231,7 +231,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <param name="model"></param>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<EndorsementModel>> EditEndorsement(EndorsementModel model, object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<EndorsementModel>> EditEndorsement(EndorsementModel model, object key)
         {
             // The key argument is not used. The model's EndorsementCode is sent as the resource
             // key.
@@ -241,7 +241,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get First Endorsement Record
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<EndorsementModel>> GetFirstEndorsement()
+        public async Task<SST.Integration.Dto.WebApiResponse<EndorsementModel>> GetFirstEndorsement()
         {
             // This takes no key. The service chooses which endorsement record counts as the first
             // one.
@@ -255,7 +255,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<EvaluationParameterModel>> AddEvaluationParameter(EvaluationParameterModel model)
+        public async Task<SST.Integration.Dto.WebApiResponse<EvaluationParameterModel>> AddEvaluationParameter(EvaluationParameterModel model)
         {
             return await _integrationManager.Post<EvaluationParameterModel, EvaluationParameterModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.EvaluationParameter, model);
         }
@@ -265,7 +265,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <param name="model"></param>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<EvaluationParameterModel>> EditEvaluationParameter(EvaluationParameterModel model, object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<EvaluationParameterModel>> EditEvaluationParameter(EvaluationParameterModel model, object key)
         {
             // The key argument is not used. The model's EvaluationParameterCode is sent as the
             // resource key.
@@ -275,7 +275,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get EvaluationParameter List
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<EvaluationParameterModel>>> GetEvaluationParameterList()
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<EvaluationParameterModel>>> GetEvaluationParameterList()
         {
             // This uses a list endpoint that is separate from both the plain collection endpoint
             // and the active-only one.
@@ -285,7 +285,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get EvaluationParameters
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<EvaluationParameterModel>>> GetEvaluationParameters()
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<EvaluationParameterModel>>> GetEvaluationParameters()
         {
             return await _integrationManager.Get<IList<EvaluationParameterModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.EvaluationParameter);
         }
@@ -294,16 +294,16 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="search"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<DALTATOArchitectureBase.Paging.PagingResult<EvaluationParameterModel>>> GetEvaluationParameters_Read(QuickSearchModel search)
+        public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<EvaluationParameterModel>>> GetEvaluationParameters_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, DALTATOArchitectureBase.Paging.PagingResult<EvaluationParameterModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetEvaluationParameterSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<EvaluationParameterModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetEvaluationParameterSearch, search);
         }
         /// <summary>
         /// Get EvaluationParameters By Key[EvaluationParameterCode]
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<EvaluationParameterModel>> GetEvaluationParameters(object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<EvaluationParameterModel>> GetEvaluationParameters(object key)
         {
             return await _integrationManager.Get<EvaluationParameterModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.EvaluationParameter, key);
         }
@@ -312,7 +312,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<bool>> RemoveEvaluationParameter(object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveEvaluationParameter(object key)
         {
             return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.EvaluationParameter, key);
         }
@@ -321,7 +321,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get Active EvaluationParameters
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<EvaluationParameterModel>>> GetActiveEvaluationParameters()
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<EvaluationParameterModel>>> GetActiveEvaluationParameters()
         {
             // The filtering to active parameters is done by the service, not here.
             return await _integrationManager.Get<IList<EvaluationParameterModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetActiveEvaluationParameters);
@@ -330,7 +330,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get EvaluationParameterForInterviewStage
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<EvaluationParameterModel>>> GetEvaluationParameterForInterviewStage()
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<EvaluationParameterModel>>> GetEvaluationParameterForInterviewStage()
         {
             // The service decides which parameters apply to interview stages. No stage is passed
             // in from this side.
@@ -340,7 +340,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get ParameterTypes
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<ParameterTypeModel>>> GetParameterTypes()
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<ParameterTypeModel>>> GetParameterTypes()
         {
             // Parameter types come from their own endpoint, separate from the evaluation
             // parameters themselves.
@@ -353,7 +353,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<JobCategoryModel>> AddJobCategory(JobCategoryModel model)
+        public async Task<SST.Integration.Dto.WebApiResponse<JobCategoryModel>> AddJobCategory(JobCategoryModel model)
         {
             return await _integrationManager.Post<JobCategoryModel, JobCategoryModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobCategory, model);
         }
@@ -363,7 +363,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <param name="model"></param>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<JobCategoryModel>> EditJobCategory(JobCategoryModel model, object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<JobCategoryModel>> EditJobCategory(JobCategoryModel model, object key)
         {
             // The key argument is not used. The model's JobCategoryCode is sent as the resource
             // key.
@@ -373,7 +373,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get JobCategorys
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<JobCategoryModel>>> GetJobCategorys()
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<JobCategoryModel>>> GetJobCategorys()
         {
             return await _integrationManager.Get<IList<JobCategoryModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobCategory);
         }
@@ -382,16 +382,16 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="search"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<DALTATOArchitectureBase.Paging.PagingResult<JobCategoryModel>>> GetJobCategorys_Read(QuickSearchModel search)
+        public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<JobCategoryModel>>> GetJobCategorys_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, DALTATOArchitectureBase.Paging.PagingResult<JobCategoryModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetJobCategorySearch, search);
+            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<JobCategoryModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetJobCategorySearch, search);
         }
         /// <summary>
         /// Get JobCategorys By Key[JobCategoryCode]
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<JobCategoryModel>> GetJobCategorys(object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<JobCategoryModel>> GetJobCategorys(object key)
         {
             return await _integrationManager.Get<JobCategoryModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobCategory, key);
         }
@@ -400,7 +400,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<bool>> RemoveJobCategory(object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveJobCategory(object key)
         {
             return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobCategory, key);
         }
@@ -408,7 +408,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get All Job New
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<JobModel>>> GetAllJobsList()
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<JobModel>>> GetAllJobsList()
         {
             // This sits in the job category region but returns job models from its own endpoint.
             return await _integrationManager.Get<IList<JobModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetAllJobsList);
@@ -417,7 +417,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get JobCategory List
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<JobCategoryModel>>> GetJobCategoryList()
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<JobCategoryModel>>> GetJobCategoryList()
         {
             return await _integrationManager.Get<IList<JobCategoryModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetJobCategoryList);
         }
@@ -429,7 +429,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<JobOfferParameterModel>> AddJobOfferParameter(JobOfferParameterModel model)
+        public async Task<SST.Integration.Dto.WebApiResponse<JobOfferParameterModel>> AddJobOfferParameter(JobOfferParameterModel model)
         {
             return await _integrationManager.Post<JobOfferParameterModel, JobOfferParameterModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobOfferParameter, model);
         }
@@ -439,7 +439,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <param name="model"></param>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<JobOfferParameterModel>> EditJobOfferParameter(JobOfferParameterModel model, object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<JobOfferParameterModel>> EditJobOfferParameter(JobOfferParameterModel model, object key)
         {
             // The key argument is not used. The model's JobOfferParameterCode is sent as the
             // resource key.
@@ -449,7 +449,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get JobOfferParameters
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<JobOfferParameterModel>>> GetJobOfferParameters()
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<JobOfferParameterModel>>> GetJobOfferParameters()
         {
             return await _integrationManager.Get<IList<JobOfferParameterModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobOfferParameter);
         }
@@ -458,16 +458,16 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="search"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<DALTATOArchitectureBase.Paging.PagingResult<JobOfferParameterModel>>> GetJobOfferParameters_Read(QuickSearchModel search)
+        public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<JobOfferParameterModel>>> GetJobOfferParameters_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, DALTATOArchitectureBase.Paging.PagingResult<JobOfferParameterModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetJobOfferParameterSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<JobOfferParameterModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetJobOfferParameterSearch, search);
         }
         /// <summary>
         /// Get JobOfferParameters By Key[JobOfferParameterCode]
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<JobOfferParameterModel>> GetJobOfferParameters(object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<JobOfferParameterModel>> GetJobOfferParameters(object key)
         {
             return await _integrationManager.Get<JobOfferParameterModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobOfferParameter, key);
         }
@@ -476,7 +476,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<bool>> RemoveJobOfferParameter(object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveJobOfferParameter(object key)
         {
             return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobOfferParameter, key);
         }
@@ -485,7 +485,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="jobOfferParameterGroupCode"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<int>> GetMaxOrderNo(int jobOfferParameterGroupCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<int>> GetMaxOrderNo(int jobOfferParameterGroupCode)
         {
             // The parameter name must match the remote query name exactly. The maximum is scoped
             // to the given group.
@@ -498,18 +498,18 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="searchSortingJobOfferParameterGroup"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<DALTATOArchitectureBase.Paging.PagingResult<JobOfferParameterModel>>> SortingJobGroupParameter_Read(SearchSortingJobOfferParameterGroup searchSortingJobOfferParameterGroup)
+        public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<JobOfferParameterModel>>> SortingJobGroupParameter_Read(SearchSortingJobOfferParameterGroup searchSortingJobOfferParameterGroup)
         {
             // The search model itself is the POST body, and the reply is paged like the other read
             // calls.
-            return await _integrationManager.Post<SearchSortingJobOfferParameterGroup, DALTATOArchitectureBase.Paging.PagingResult<JobOfferParameterModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.SortingJobGroupParameter_Read, searchSortingJobOfferParameterGroup);
+            return await _integrationManager.Post<SearchSortingJobOfferParameterGroup, SSTArchitectureBase.Paging.PagingResult<JobOfferParameterModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.SortingJobGroupParameter_Read, searchSortingJobOfferParameterGroup);
         }
         /// <summary>
         /// Update Job Parameter Sorting
         /// </summary>
         /// <param name="lstJobOfferParameter"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<int>> UpdateJobParameterSort(List<JobOfferParameterModel> lstJobOfferParameter)
+        public async Task<SST.Integration.Dto.WebApiResponse<int>> UpdateJobParameterSort(List<JobOfferParameterModel> lstJobOfferParameter)
         {
             // The whole list goes out in one POST. The int that comes back is whatever count or
             // status the service reports.
@@ -522,7 +522,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<JobOfferParameterGroupModel>> AddJobOfferParameterGroup(JobOfferParameterGroupModel model)
+        public async Task<SST.Integration.Dto.WebApiResponse<JobOfferParameterGroupModel>> AddJobOfferParameterGroup(JobOfferParameterGroupModel model)
         {
             return await _integrationManager.Post<JobOfferParameterGroupModel, JobOfferParameterGroupModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobOfferParameterGroup, model);
         }
@@ -532,7 +532,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <param name="model"></param>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<JobOfferParameterGroupModel>> EditJobOfferParameterGroup(JobOfferParameterGroupModel model, object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<JobOfferParameterGroupModel>> EditJobOfferParameterGroup(JobOfferParameterGroupModel model, object key)
         {
             // The key argument is not used. The model's JobOfferParameterGroupCode is sent as the
             // resource key.
@@ -542,7 +542,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get JobOfferParameterGroups
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<JobOfferParameterGroupModel>>> GetJobOfferParameterGroups()
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<JobOfferParameterGroupModel>>> GetJobOfferParameterGroups()
         {
             return await _integrationManager.Get<IList<JobOfferParameterGroupModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobOfferParameterGroup);
         }
@@ -551,16 +551,16 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="search"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<DALTATOArchitectureBase.Paging.PagingResult<JobOfferParameterGroupModel>>> GetJobOfferParameterGroups_Read(QuickSearchModel search)
+        public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<JobOfferParameterGroupModel>>> GetJobOfferParameterGroups_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, DALTATOArchitectureBase.Paging.PagingResult<JobOfferParameterGroupModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetJobOfferParameterGroupSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<JobOfferParameterGroupModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetJobOfferParameterGroupSearch, search);
         }
         /// <summary>
         /// Get JobOfferParameterGroups By Key[JobOfferParameterGroupCode]
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<JobOfferParameterGroupModel>> GetJobOfferParameterGroups(object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<JobOfferParameterGroupModel>> GetJobOfferParameterGroups(object key)
         {
             return await _integrationManager.Get<JobOfferParameterGroupModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobOfferParameterGroup, key);
         }
@@ -569,7 +569,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<bool>> RemoveJobOfferParameterGroup(object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveJobOfferParameterGroup(object key)
         {
             return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobOfferParameterGroup, key);
         }
@@ -580,7 +580,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<JobRoleModel>> AddJobRole(JobRoleModel model)
+        public async Task<SST.Integration.Dto.WebApiResponse<JobRoleModel>> AddJobRole(JobRoleModel model)
         {
             return await _integrationManager.Post<JobRoleModel, JobRoleModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobRole, model);
         }
@@ -590,7 +590,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <param name="model"></param>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<JobRoleModel>> EditJobRole(JobRoleModel model, object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<JobRoleModel>> EditJobRole(JobRoleModel model, object key)
         {
             // The key argument is not used. The model's JobRoleCode is sent as the resource key.
             return await _integrationManager.Put<JobRoleModel, JobRoleModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobRole, model, model.JobRoleCode);
@@ -599,7 +599,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get JobRoles
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<JobRoleModel>>> GetJobRoles()
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<JobRoleModel>>> GetJobRoles()
         {
             return await _integrationManager.Get<IList<JobRoleModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobRole);
         }
@@ -608,16 +608,16 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="search"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<DALTATOArchitectureBase.Paging.PagingResult<JobRoleModel>>> GetJobRoles_Read(QuickSearchModel search)
+        public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<JobRoleModel>>> GetJobRoles_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, DALTATOArchitectureBase.Paging.PagingResult<JobRoleModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetJobRoleSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<JobRoleModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetJobRoleSearch, search);
         }
         /// <summary>
         /// Get JobRoles By Key[JobRoleCode]
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<JobRoleModel>> GetJobRoles(object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<JobRoleModel>> GetJobRoles(object key)
         {
             return await _integrationManager.Get<JobRoleModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobRole, key);
         }
@@ -626,7 +626,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<bool>> RemoveJobRole(object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveJobRole(object key)
         {
             return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobRole, key);
         }
@@ -637,7 +637,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<JobTypeModel>> AddJobType(JobTypeModel model)
+        public async Task<SST.Integration.Dto.WebApiResponse<JobTypeModel>> AddJobType(JobTypeModel model)
         {
             return await _integrationManager.Post<JobTypeModel, JobTypeModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobType, model);
         }
@@ -647,7 +647,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <param name="model"></param>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<JobTypeModel>> EditJobType(JobTypeModel model, object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<JobTypeModel>> EditJobType(JobTypeModel model, object key)
         {
             // The key argument is not used. The model's JobTypeCode is sent as the resource key.
             return await _integrationManager.Put<JobTypeModel, JobTypeModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobType, model, model.JobTypeCode);
@@ -656,7 +656,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get JobTypes
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<JobTypeModel>>> GetJobTypes()
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<JobTypeModel>>> GetJobTypes()
         {
             return await _integrationManager.Get<IList<JobTypeModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobType);
         }
@@ -665,16 +665,16 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="search"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<DALTATOArchitectureBase.Paging.PagingResult<JobTypeModel>>> GetJobTypes_Read(QuickSearchModel search)
+        public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<JobTypeModel>>> GetJobTypes_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, DALTATOArchitectureBase.Paging.PagingResult<JobTypeModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetJobTypeSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<JobTypeModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetJobTypeSearch, search);
         }
         /// <summary>
         /// Get JobTypes By Key[JobTypeCode]
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<JobTypeModel>> GetJobTypes(object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<JobTypeModel>> GetJobTypes(object key)
         {
             return await _integrationManager.Get<JobTypeModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobType, key);
         }
@@ -683,7 +683,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<bool>> RemoveJobType(object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveJobType(object key)
         {
             return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobType, key);
         }
@@ -694,7 +694,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<RejectHiringModel>> AddReasonsRejectHiring(RejectHiringModel model)
+        public async Task<SST.Integration.Dto.WebApiResponse<RejectHiringModel>> AddReasonsRejectHiring(RejectHiringModel model)
         {
             return await _integrationManager.Post<RejectHiringModel, RejectHiringModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RejectHiring, model);
         }
@@ -704,7 +704,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <param name="model"></param>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<RejectHiringModel>> EditReasonsRejectHiring(RejectHiringModel model, object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<RejectHiringModel>> EditReasonsRejectHiring(RejectHiringModel model, object key)
         {
             // The key argument is not used. The model's RejectHiringCode is sent as the resource
             // key.
@@ -714,7 +714,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get ReasonsRejectHirings
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<RejectHiringModel>>> GetReasonsRejectHirings()
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<RejectHiringModel>>> GetReasonsRejectHirings()
         {
             return await _integrationManager.Get<IList<RejectHiringModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RejectHiring);
         }
@@ -723,16 +723,16 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="search"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<DALTATOArchitectureBase.Paging.PagingResult<RejectHiringModel>>> GetReasonsRejectHirings_Read(QuickSearchModel search)
+        public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<RejectHiringModel>>> GetReasonsRejectHirings_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, DALTATOArchitectureBase.Paging.PagingResult<RejectHiringModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetReasonsRejectHiringsSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<RejectHiringModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetReasonsRejectHiringsSearch, search);
         }
         /// <summary>
         /// Get ReasonsRejectHirings By Key[RejectHiringCode]
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<RejectHiringModel>> GetReasonsRejectHirings(object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<RejectHiringModel>> GetReasonsRejectHirings(object key)
         {
             return await _integrationManager.Get<RejectHiringModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RejectHiring, key);
         }
@@ -741,7 +741,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<bool>> RemoveReasonsRejectHiring(object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveReasonsRejectHiring(object key)
         {
             return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RejectHiring, key);
         }
@@ -752,7 +752,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<RecruitRequiredFileModel>> AddRecruitRequiredFiles(RecruitRequiredFileModel model)
+        public async Task<SST.Integration.Dto.WebApiResponse<RecruitRequiredFileModel>> AddRecruitRequiredFiles(RecruitRequiredFileModel model)
         {
             return await _integrationManager.Post<RecruitRequiredFileModel, RecruitRequiredFileModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RecruitRequiredFile, model);
         }
@@ -762,7 +762,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <param name="model"></param>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<RecruitRequiredFileModel>> EditRecruitRequiredFiles(RecruitRequiredFileModel model, object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<RecruitRequiredFileModel>> EditRecruitRequiredFiles(RecruitRequiredFileModel model, object key)
         {
             // The key argument is not used. The model's RecruitRequiredFileCode is sent as the
             // resource key.
@@ -772,7 +772,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get RecruitRequiredFiles
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<RecruitRequiredFileModel>>> GetRecruitRequiredFiles()
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<RecruitRequiredFileModel>>> GetRecruitRequiredFiles()
         {
             return await _integrationManager.Get<IList<RecruitRequiredFileModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RecruitRequiredFile);
         }
@@ -781,16 +781,16 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="search"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<DALTATOArchitectureBase.Paging.PagingResult<RecruitRequiredFileModel>>> GetRecruitRequiredFiless_Read(QuickSearchModel search)
+        public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<RecruitRequiredFileModel>>> GetRecruitRequiredFiless_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, DALTATOArchitectureBase.Paging.PagingResult<RecruitRequiredFileModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitRequiredFilesSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<RecruitRequiredFileModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitRequiredFilesSearch, search);
         }
         /// <summary>
         /// Get RecruitRequiredFiles By Key[RecruitRequiredFileCode]
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<RecruitRequiredFileModel>> GetRecruitRequiredFiles(object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<RecruitRequiredFileModel>> GetRecruitRequiredFiles(object key)
         {
             return await _integrationManager.Get<RecruitRequiredFileModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RecruitRequiredFile, key);
         }
@@ -799,7 +799,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<bool>> RemoveRecruitRequiredFiles(object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveRecruitRequiredFiles(object key)
         {
             return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RecruitRequiredFile, key);
         }
@@ -811,7 +811,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<VisaStatusModel>> AddVisaStatus(VisaStatusModel model)
+        public async Task<SST.Integration.Dto.WebApiResponse<VisaStatusModel>> AddVisaStatus(VisaStatusModel model)
         {
             return await _integrationManager.Post<VisaStatusModel, VisaStatusModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.VisaStatus, model);
         }
@@ -821,7 +821,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <param name="model"></param>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<VisaStatusModel>> EditVisaStatus(VisaStatusModel model, object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<VisaStatusModel>> EditVisaStatus(VisaStatusModel model, object key)
         {
             // The key argument is not used. The model's VisaStatusCode is sent as the resource
             // key.
@@ -831,7 +831,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get VisaStatus
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<VisaStatusModel>>> GetVisaStatus()
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<VisaStatusModel>>> GetVisaStatus()
         {
             // The list and the single-record lookup share the method name GetVisaStatus, and the
             // overload is chosen by whether a key is given.
@@ -842,16 +842,16 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="search"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<DALTATOArchitectureBase.Paging.PagingResult<VisaStatusModel>>> GetVisaStatuss_Read(QuickSearchModel search)
+        public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<VisaStatusModel>>> GetVisaStatuss_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, DALTATOArchitectureBase.Paging.PagingResult<VisaStatusModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetVisaStatusSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<VisaStatusModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetVisaStatusSearch, search);
         }
         /// <summary>
         /// Get VisaStatus By Key[VisaStatusCode]
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<VisaStatusModel>> GetVisaStatus(object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<VisaStatusModel>> GetVisaStatus(object key)
         {
             return await _integrationManager.Get<VisaStatusModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.VisaStatus, key);
         }
@@ -860,7 +860,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<bool>> RemoveVisaStatus(object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveVisaStatus(object key)
         {
             return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.VisaStatus, key);
         }
@@ -871,7 +871,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<WorkSiteModel>> AddWorkSite(WorkSiteModel model)
+        public async Task<SST.Integration.Dto.WebApiResponse<WorkSiteModel>> AddWorkSite(WorkSiteModel model)
         {
             return await _integrationManager.Post<WorkSiteModel, WorkSiteModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.WorkSite, model);
         }
@@ -881,7 +881,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <param name="model"></param>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<WorkSiteModel>> EditWorkSite(WorkSiteModel model, object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<WorkSiteModel>> EditWorkSite(WorkSiteModel model, object key)
         {
             // The key argument is not used. The model's WorkSiteCode is sent as the resource key.
             return await _integrationManager.Put<WorkSiteModel, WorkSiteModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.WorkSite, model, model.WorkSiteCode);
@@ -890,7 +890,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get WorkSite List
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<WorkSiteModel>>> GetWorkSiteList()
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<WorkSiteModel>>> GetWorkSiteList()
         {
             // This uses a separate list endpoint from GetWorkSites.
             return await _integrationManager.Get<IList<WorkSiteModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetWorkSiteList);
@@ -899,7 +899,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get WorkSites
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<WorkSiteModel>>> GetWorkSites()
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<WorkSiteModel>>> GetWorkSites()
         {
             return await _integrationManager.Get<IList<WorkSiteModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.WorkSite);
         }
@@ -908,16 +908,16 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="search"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<DALTATOArchitectureBase.Paging.PagingResult<WorkSiteModel>>> GetWorkSites_Read(QuickSearchModel search)
+        public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<WorkSiteModel>>> GetWorkSites_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, DALTATOArchitectureBase.Paging.PagingResult<WorkSiteModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetWorkSiteSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<WorkSiteModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetWorkSiteSearch, search);
         }
         /// <summary>
         /// Get WorkSites By Key[WorkSiteCode]
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<WorkSiteModel>> GetWorkSites(object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<WorkSiteModel>> GetWorkSites(object key)
         {
             return await _integrationManager.Get<WorkSiteModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.WorkSite, key);
         }
@@ -926,7 +926,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<bool>> RemoveWorkSite(object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveWorkSite(object key)
         {
             return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.WorkSite, key);
         }
@@ -937,7 +937,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<QuestionTemplateModel>> AddQuestionTemplate(QuestionTemplateModel model)
+        public async Task<SST.Integration.Dto.WebApiResponse<QuestionTemplateModel>> AddQuestionTemplate(QuestionTemplateModel model)
         {
             return await _integrationManager.Post<QuestionTemplateModel, QuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.QuestionTemplate, model);
         }
@@ -947,7 +947,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <param name="model"></param>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<QuestionTemplateModel>> EditQuestionTemplate(QuestionTemplateModel model, object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<QuestionTemplateModel>> EditQuestionTemplate(QuestionTemplateModel model, object key)
         {
             // The key argument is not used. The model's QuestionTemplateCode is sent as the
             // resource key.
@@ -957,7 +957,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get All QuestionTypes List
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<QuestionTypeModel>>> GetAllQuestionTypesList()
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<QuestionTypeModel>>> GetAllQuestionTypesList()
         {
             return await _integrationManager.Get<IList<QuestionTypeModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetAllQuestionTypesList);
         }
@@ -965,7 +965,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get QuestionTemplates
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<QuestionTemplateModel>>> GetQuestionTemplates()
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<QuestionTemplateModel>>> GetQuestionTemplates()
         {
             return await _integrationManager.Get<IList<QuestionTemplateModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.QuestionTemplate);
         }
@@ -974,18 +974,18 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="search"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<DALTATOArchitectureBase.Paging.PagingResult<QuestionTemplateModel>>> GetQuestionTemplates_Read(QuestionTemplateSearchModel search)
+        public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<QuestionTemplateModel>>> GetQuestionTemplates_Read(QuestionTemplateSearchModel search)
         {
             // Question templates are searched with their own search model instead of the shared
             // QuickSearchModel.
-            return await _integrationManager.Post<QuestionTemplateSearchModel, DALTATOArchitectureBase.Paging.PagingResult<QuestionTemplateModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetQuestionTemplatesSearch, search);
+            return await _integrationManager.Post<QuestionTemplateSearchModel, SSTArchitectureBase.Paging.PagingResult<QuestionTemplateModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetQuestionTemplatesSearch, search);
         }
         /// <summary>
         /// Get QuestionTemplates By Key[QuestionTemplateCode]
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<QuestionTemplateModel>> GetQuestionTemplates(object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<QuestionTemplateModel>> GetQuestionTemplates(object key)
         {
             return await _integrationManager.Get<QuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.QuestionTemplate, key);
         }
@@ -994,7 +994,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<bool>> RemoveQuestionTemplate(object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveQuestionTemplate(object key)
         {
             return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.QuestionTemplate, key);
         }
@@ -1003,7 +1003,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="id"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<ClosedQuestionTemplateModel>> GetClosedQuestion(int id)
+        public async Task<SST.Integration.Dto.WebApiResponse<ClosedQuestionTemplateModel>> GetClosedQuestion(int id)
         {
             // The id travels as a named query value called "id", not as a path key.
             Dictionary<string, object> param = new Dictionary<string, object> { { "id", id } };
@@ -1014,7 +1014,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<QuestionTemplateModel>> AddClosedQuestion(QuestionTemplateModel model)
+        public async Task<SST.Integration.Dto.WebApiResponse<QuestionTemplateModel>> AddClosedQuestion(QuestionTemplateModel model)
         {
             // Each question kind has its own add endpoint, while the request and reply types stay
             // the shared QuestionTemplateModel.
@@ -1026,7 +1026,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <param name="model"></param>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<QuestionTemplateModel>> EditClosedQuestion(QuestionTemplateModel model, object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<QuestionTemplateModel>> EditClosedQuestion(QuestionTemplateModel model, object key)
         {
             // The edit is sent as a POST to its own endpoint, not a PUT. The key argument is not
             // used, so the model must carry its own identifier.
@@ -1037,7 +1037,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="id"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<NumRangeQuestionTemplateModel>> GetNumRangeQuestion(int id)
+        public async Task<SST.Integration.Dto.WebApiResponse<NumRangeQuestionTemplateModel>> GetNumRangeQuestion(int id)
         {
             // The id travels as a named query value called "id".
             Dictionary<string, object> param = new Dictionary<string, object> { { "id", id } };
@@ -1048,7 +1048,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<QuestionTemplateModel>> AddNumRangeQuestion(QuestionTemplateModel model)
+        public async Task<SST.Integration.Dto.WebApiResponse<QuestionTemplateModel>> AddNumRangeQuestion(QuestionTemplateModel model)
         {
             return await _integrationManager.Post<QuestionTemplateModel, QuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.AddNumRangeQuestion, model);
         }
@@ -1058,7 +1058,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <param name="model"></param>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<QuestionTemplateModel>> EditNumRangeQuestion(QuestionTemplateModel model, object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<QuestionTemplateModel>> EditNumRangeQuestion(QuestionTemplateModel model, object key)
         {
             // The edit is sent as a POST to its own endpoint, and the key argument is not used.
             return await _integrationManager.Post<QuestionTemplateModel, QuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.EditNumRangeQuestion, model);
@@ -1068,7 +1068,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="id"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<DateRangeQuestionTemplateModel>> GetDateRangeQuestion(int id)
+        public async Task<SST.Integration.Dto.WebApiResponse<DateRangeQuestionTemplateModel>> GetDateRangeQuestion(int id)
         {
             // The id travels as a named query value called "id".
             Dictionary<string, object> param = new Dictionary<string, object> { { "id", id } };
@@ -1079,7 +1079,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<QuestionTemplateModel>> AddDateRangeQuestion(QuestionTemplateModel model)
+        public async Task<SST.Integration.Dto.WebApiResponse<QuestionTemplateModel>> AddDateRangeQuestion(QuestionTemplateModel model)
         {
             return await _integrationManager.Post<QuestionTemplateModel, QuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.AddDateRangeQuestion, model);
         }
@@ -1089,7 +1089,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <param name="model"></param>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<QuestionTemplateModel>> EditDateRangeQuestion(QuestionTemplateModel model, object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<QuestionTemplateModel>> EditDateRangeQuestion(QuestionTemplateModel model, object key)
         {
             // The edit is sent as a POST to its own endpoint, and the key argument is not used.
             return await _integrationManager.Post<QuestionTemplateModel, QuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.EditDateRangeQuestion, model);
@@ -1099,7 +1099,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="id"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<MultiChoiceQuestionTemplateModel>> GetMultiChoiceQuestion(int id)
+        public async Task<SST.Integration.Dto.WebApiResponse<MultiChoiceQuestionTemplateModel>> GetMultiChoiceQuestion(int id)
         {
             // The id travels as a named query value called "id".
             Dictionary<string, object> param = new Dictionary<string, object> { { "id", id } };
@@ -1110,7 +1110,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<QuestionTemplateModel>> AddMultiChoiceQuestion(QuestionTemplateModel model)
+        public async Task<SST.Integration.Dto.WebApiResponse<QuestionTemplateModel>> AddMultiChoiceQuestion(QuestionTemplateModel model)
         {
             return await _integrationManager.Post<QuestionTemplateModel, QuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.AddMultiChoiceQuestion, model);
         }
@@ -1120,7 +1120,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <param name="model"></param>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<QuestionTemplateModel>> EditMultiChoiceQuestion(QuestionTemplateModel model, object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<QuestionTemplateModel>> EditMultiChoiceQuestion(QuestionTemplateModel model, object key)
         {
             // The edit is sent as a POST to its own endpoint, and the key argument is not used.
             return await _integrationManager.Post<QuestionTemplateModel, QuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.EditMultiChoiceQuestion, model);
@@ -1132,7 +1132,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<PersonalInterviewStagesModel>> AddPersonalInterviewStage(PersonalInterviewStagesModel model)
+        public async Task<SST.Integration.Dto.WebApiResponse<PersonalInterviewStagesModel>> AddPersonalInterviewStage(PersonalInterviewStagesModel model)
         {
             // Interview stages are stored through the JobApplySteps endpoint, so the names in this
             // region do not match the endpoint names.
@@ -1144,7 +1144,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <param name="model"></param>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<PersonalInterviewStagesModel>> EditPersonalInterviewStage(PersonalInterviewStagesModel model, object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<PersonalInterviewStagesModel>> EditPersonalInterviewStage(PersonalInterviewStagesModel model, object key)
         {
             // The key argument is not used. The model's PersonalInterviewStageCode is sent as the
             // resource key.
@@ -1154,7 +1154,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get Personal Interview Stages
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<PersonalInterviewStagesModel>>> GetPersonalInterviewStages()
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<PersonalInterviewStagesModel>>> GetPersonalInterviewStages()
         {
             return await _integrationManager.Get<IList<PersonalInterviewStagesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobApplySteps);
         }
@@ -1163,17 +1163,17 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="search"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<DALTATOArchitectureBase.Paging.PagingResult<PersonalInterviewStagesModel>>> GetPersonalInterviewStages_Read(QuickSearchModel search)
+        public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<PersonalInterviewStagesModel>>> GetPersonalInterviewStages_Read(QuickSearchModel search)
         {
             // The search goes to the JobApplySteps search endpoint.
-            return await _integrationManager.Post<QuickSearchModel, DALTATOArchitectureBase.Paging.PagingResult<PersonalInterviewStagesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetJobApplyStepsSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<PersonalInterviewStagesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetJobApplyStepsSearch, search);
         }
         /// <summary>
         /// Get Personal Interview Stages By Key
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<PersonalInterviewStagesModel>> GetPersonalInterviewStages(object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<PersonalInterviewStagesModel>> GetPersonalInterviewStages(object key)
         {
             return await _integrationManager.Get<PersonalInterviewStagesModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobApplySteps, key);
         }
@@ -1182,7 +1182,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<bool>> RemovePersonalInterviewStage(object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemovePersonalInterviewStage(object key)
         {
             return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobApplySteps, key);
         }
@@ -1193,7 +1193,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get List Of Candidates
         /// </summary>
         /// <returns></returns> 
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<RecruitJobCandidatesModel>>> GetCandidates()
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<RecruitJobCandidatesModel>>> GetCandidates()
         {
             return await _integrationManager.Get<IList<RecruitJobCandidatesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetCandidates);
         }
@@ -1202,15 +1202,15 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="search"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<DALTATOArchitectureBase.Paging.PagingResult<RecruitJobCandidatesModel>>> Candidates_Read(RecruitJobCandidatesSearch search)
+        public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<RecruitJobCandidatesModel>>> Candidates_Read(RecruitJobCandidatesSearch search)
         {
-            return await _integrationManager.Post<RecruitJobCandidatesSearch, DALTATOArchitectureBase.Paging.PagingResult<RecruitJobCandidatesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.Candidates_Read, search);
+            return await _integrationManager.Post<RecruitJobCandidatesSearch, SSTArchitectureBase.Paging.PagingResult<RecruitJobCandidatesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.Candidates_Read, search);
         }
         /// <summary>
         /// Get Maximum Total Grade
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<int>> GetMaxTotalGrade(int recruitJobCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<int>> GetMaxTotalGrade(int recruitJobCode)
         {
             // The grade is scoped to a single job posting through the named query value.
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode } };
@@ -1220,7 +1220,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get Recruit Job Questions
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<List<RecruitJobQuestionModel>>> GetLstRecruitJobQuestion(int recruitJobCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<List<RecruitJobQuestionModel>>> GetLstRecruitJobQuestion(int recruitJobCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode } };
             return await _integrationManager.Get<List<RecruitJobQuestionModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetLstRecruitJobQuestion, param);
@@ -1229,7 +1229,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get Recruit Job Answer
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<List<JobQuestionAnswerModel>>> GetLstRecruitJobAnswer(int foreignerUserCode, int recruitJobCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<List<JobQuestionAnswerModel>>> GetLstRecruitJobAnswer(int foreignerUserCode, int recruitJobCode)
         {
             // Both values are needed, because the answers belong to one candidate on one posting.
             Dictionary<string, object> param = new Dictionary<string, object> { { "foreignerUserCode", foreignerUserCode }, { "recruitJobCode", recruitJobCode } };
@@ -1240,7 +1240,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="models"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<List<ApplyForJobApiModel>>> SaveEvaluationstatus(List<ApplyForJobApiModel> models)
+        public async Task<SST.Integration.Dto.WebApiResponse<List<ApplyForJobApiModel>>> SaveEvaluationstatus(List<ApplyForJobApiModel> models)
         {
             // The whole list of evaluations is posted to the candidates endpoint in one request,
             // and the saved list comes back.
@@ -1250,7 +1250,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Send Email Recruit For Evaluation
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<int>> SentEmailRecruitEvaluation(int foreignerUserCode, int applyForJobCode, byte? generalTypeCode, int evaluationStatus)
+        public async Task<SST.Integration.Dto.WebApiResponse<int>> SentEmailRecruitEvaluation(int foreignerUserCode, int applyForJobCode, byte? generalTypeCode, int evaluationStatus)
         {
             // generalTypeCode may be null, and it is still sent as a named value. The service
             // builds and sends the email; this side only passes the codes.
@@ -1261,7 +1261,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get Candidates Details by Id
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<RecruitEmployeeModel>> GetCandidateDetails(int foreignerUserCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<RecruitEmployeeModel>> GetCandidateDetails(int foreignerUserCode)
         {
             // The foreigner user code is sent under the name "id", so the remote parameter name
             // differs from the argument name.
@@ -1272,7 +1272,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get Candidate Invitation- Read
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<CandidateApplyingStagesModel>>> GetCandidateInvitation()
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<CandidateApplyingStagesModel>>> GetCandidateInvitation()
         {
             return await _integrationManager.Get<IList<CandidateApplyingStagesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetCandidateInvitation);
         }
@@ -1280,15 +1280,15 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get Candidate Invitation- Read
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<DALTATOArchitectureBase.Paging.PagingResult<CandidateApplyingStagesModel>>> GetCandidateInvitationSearch(CandidateApplyingStagesSearch search)
+        public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<CandidateApplyingStagesModel>>> GetCandidateInvitationSearch(CandidateApplyingStagesSearch search)
         {
-            return await _integrationManager.Post<CandidateApplyingStagesSearch, DALTATOArchitectureBase.Paging.PagingResult<CandidateApplyingStagesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetCandidateInvitationSearch, search);
+            return await _integrationManager.Post<CandidateApplyingStagesSearch, SSTArchitectureBase.Paging.PagingResult<CandidateApplyingStagesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetCandidateInvitationSearch, search);
         }
         /// <summary>
         /// Get SendInvitation By Id
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<JobApplyingStageDetailModel>> GetSendInvitation(int jobApplyingStageCode, int personalInterviewStageCode, int userCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<JobApplyingStageDetailModel>> GetSendInvitation(int jobApplyingStageCode, int personalInterviewStageCode, int userCode)
         {
             // The three codes together identify which stage invitation to load.
             Dictionary<string, object> param = new Dictionary<string, object> { { "jobApplyingStageCode", jobApplyingStageCode }, { "personalInterviewStageCode", personalInterviewStageCode }, { "userCode", userCode } };
@@ -1299,7 +1299,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<JobApplyingStageDetailModel>> PostSendInvitation(JobApplyingStageDetailModel model)
+        public async Task<SST.Integration.Dto.WebApiResponse<JobApplyingStageDetailModel>> PostSendInvitation(JobApplyingStageDetailModel model)
         {
             return await _integrationManager.Post<JobApplyingStageDetailModel, JobApplyingStageDetailModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.PostSendInvitation, model);
         }
@@ -1308,7 +1308,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<JobOfferModel>> SaveJobOffer(JobOfferModel model)
+        public async Task<SST.Integration.Dto.WebApiResponse<JobOfferModel>> SaveJobOffer(JobOfferModel model)
         {
             // The offer is posted whole, and the service's saved copy comes back.
             return await _integrationManager.Post<JobOfferModel, JobOfferModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.SaveJobOffer, model);
@@ -1319,7 +1319,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<JobOfferModel>> UpdateJobOfferSendEmail(JobOfferModel model)
+        public async Task<SST.Integration.Dto.WebApiResponse<JobOfferModel>> UpdateJobOfferSendEmail(JobOfferModel model)
         {
             // This goes to its own endpoint, separate from saving the offer, so that the email
             // state is updated on its own.
@@ -1332,7 +1332,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<bool>> CancelJobOffer(int model)
+        public async Task<SST.Integration.Dto.WebApiResponse<bool>> CancelJobOffer(int model)
         {
             // The int argument is sent as the delete key to the cancel endpoint, so cancelling is
             // done through an HTTP delete.
@@ -1343,16 +1343,16 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get Candidates For Hire
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<DALTATOArchitectureBase.Paging.PagingResult<RecruitJobCandidatesModel>>> GetCandidatesForHire(RecruitJobCandidatesSearch search)
+        public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<RecruitJobCandidatesModel>>> GetCandidatesForHire(RecruitJobCandidatesSearch search)
         {
-            return await _integrationManager.Post<RecruitJobCandidatesSearch, DALTATOArchitectureBase.Paging.PagingResult<RecruitJobCandidatesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetCandidatesForHire, search);
+            return await _integrationManager.Post<RecruitJobCandidatesSearch, SSTArchitectureBase.Paging.PagingResult<RecruitJobCandidatesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetCandidatesForHire, search);
         }
 
         /// <summary>
         /// Get ApplyForJob By Recruit Job Code and ForeignerUserCode
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<ApplyForJobApiModel>> GetByAppliedJob(int recruitJobCode, int foreignerUserCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<ApplyForJobApiModel>> GetByAppliedJob(int recruitJobCode, int foreignerUserCode)
         {
             // The recruit job code and the foreigner user code together pick out a single
             // application.
@@ -1364,7 +1364,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get Hiring Details
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<HirinigDetailsModel>> GetHiringDetails(int applyForJobCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<HirinigDetailsModel>> GetHiringDetails(int applyForJobCode)
         {
             // Hiring details are looked up by the application code, not by the candidate.
             Dictionary<string, object> param = new Dictionary<string, object> { { "applyForJobCode", applyForJobCode } };
@@ -1375,7 +1375,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<HirinigDetailsModel>> SaveHiringDetails(HirinigDetailsModel model)
+        public async Task<SST.Integration.Dto.WebApiResponse<HirinigDetailsModel>> SaveHiringDetails(HirinigDetailsModel model)
         {
             return await _integrationManager.Post<HirinigDetailsModel, HirinigDetailsModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.SaveHiringDetails, model);
         }
@@ -1385,7 +1385,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<int>> UpdateCandidateIsHired(ApplyForJobApiModel model)
+        public async Task<SST.Integration.Dto.WebApiResponse<int>> UpdateCandidateIsHired(ApplyForJobApiModel model)
         {
             // The reply is an int status or count from the service, not the updated model.
             return await _integrationManager.Post<ApplyForJobApiModel, int>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.UpdateCandidateIsHired, model);
@@ -1397,15 +1397,15 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get RecruitJob Search
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<DALTATOArchitectureBase.Paging.PagingResult<RecruitJobModel>>> GetRecruitJobDetialSearch(RecruitJobSearch search)
+        public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<RecruitJobModel>>> GetRecruitJobDetialSearch(RecruitJobSearch search)
         {
-            return await _integrationManager.Post<RecruitJobSearch, DALTATOArchitectureBase.Paging.PagingResult<RecruitJobModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitJobSearch, search);
+            return await _integrationManager.Post<RecruitJobSearch, SSTArchitectureBase.Paging.PagingResult<RecruitJobModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitJobSearch, search);
         }
         /// <summary>
         /// Get RecruitJob Details By Id
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<RecruitJobModel>> GetRecruitJob(object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<RecruitJobModel>> GetRecruitJob(object key)
         {
             return await _integrationManager.Get<RecruitJobModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RecruitJob, key);
         }
@@ -1413,7 +1413,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get ApplyForJob List By RecruitJobCode
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<ApplyForJobModel>>> GetApplyForJobListByRecruitJobCode(int recruitJobCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<ApplyForJobModel>>> GetApplyForJobListByRecruitJobCode(int recruitJobCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode } };
             return await _integrationManager.Get<IList<ApplyForJobModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetApplyForJobListByRecruitJobCode, param);
@@ -1422,7 +1422,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get Personal Interview Stages
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<RecruitJobStagesModel>>> GetPersonalInterviewStagesRecJob(int recruitJobCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<RecruitJobStagesModel>>> GetPersonalInterviewStagesRecJob(int recruitJobCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode } };
             return await _integrationManager.Get<IList<RecruitJobStagesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetPersonalInterviewStagesRecJob, param);
@@ -1432,7 +1432,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<RecruitJobModel>> AddRecruitJob(RecruitJobModel model)
+        public async Task<SST.Integration.Dto.WebApiResponse<RecruitJobModel>> AddRecruitJob(RecruitJobModel model)
         {
             return await _integrationManager.Post<RecruitJobModel, RecruitJobModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RecruitJob, model);
         }
@@ -1443,7 +1443,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <param name="model"></param>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<RecruitJobModel>> EditRecruitJob(RecruitJobModel model, object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<RecruitJobModel>> EditRecruitJob(RecruitJobModel model, object key)
         {
             // Unlike the lookup edits, this sends the caller's key argument as the resource key
             // instead of a code read from the model.
@@ -1454,7 +1454,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="recruitJobCode"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<int>> RecruitJobPublishOnline(int recruitJobCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<int>> RecruitJobPublishOnline(int recruitJobCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode } };
             // Publishing is triggered with a GET carrying the job code, so repeating the call asks
@@ -1465,7 +1465,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Active Job offer parameters
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<JobOfferParameterModel>>> GetActiveJobOfferParameters()
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<JobOfferParameterModel>>> GetActiveJobOfferParameters()
         {
             // Only parameters the service marks as active are returned. This call does not filter
             // anything itself.
@@ -1478,7 +1478,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<bool>> RemoveRecruitJob(object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveRecruitJob(object key)
         {
             return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RecruitJob, key);
         }
@@ -1487,7 +1487,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="recruitJobCode"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<string>> GetRecruitJobPositionName(int recruitJobCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<string>> GetRecruitJobPositionName(int recruitJobCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode } };
             // The result is the position name as a plain string.
@@ -1498,7 +1498,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="recruitJobCode"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<bool>> IsRecJobSubmitedInApplyForJob(int recruitJobCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<bool>> IsRecJobSubmitedInApplyForJob(int recruitJobCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode } };
             // The result is true when an application has already been submitted for this posting.
@@ -1510,7 +1510,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="recruitJobCode"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<RecruitJobOnlineColumnModel>>> GetRecruitJobOnlineColumns(int recruitJobCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<RecruitJobOnlineColumnModel>>> GetRecruitJobOnlineColumns(int recruitJobCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode } };
             return await _integrationManager.Get<IList<RecruitJobOnlineColumnModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitJobOnlineColumns, param);
@@ -1520,7 +1520,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="lstRecruitJobOnlineColumn"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<RecruitJobOnlineColumnModel>>> SaveFieldsDisplayOnline(IList<RecruitJobOnlineColumnModel> lstRecruitJobOnlineColumn)
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<RecruitJobOnlineColumnModel>>> SaveFieldsDisplayOnline(IList<RecruitJobOnlineColumnModel> lstRecruitJobOnlineColumn)
         {
             // All column settings go out in one POST, and the saved list comes back.
             return await _integrationManager.Post<IList<RecruitJobOnlineColumnModel>, IList<RecruitJobOnlineColumnModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.SaveFieldsDisplayOnline, lstRecruitJobOnlineColumn);
@@ -1530,7 +1530,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get Online Jobs
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<RecruitJobModel>>> GetOnlineJobs()
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<RecruitJobModel>>> GetOnlineJobs()
         {
             return await _integrationManager.Get<IList<RecruitJobModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetOnlineJobs);
         }
@@ -1542,7 +1542,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get Foreigner User
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<ForeignerUserModel>>> GetForeignerUser()
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<ForeignerUserModel>>> GetForeignerUser()
         {
             return await _integrationManager.Get<IList<ForeignerUserModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetForeignerUser);
         }
@@ -1550,7 +1550,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get Foreigner User From ForeignerUser Table By Code
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<ForeignerUserModel>> GetForeignerUserById(int foreignerUserId)
+        public async Task<SST.Integration.Dto.WebApiResponse<ForeignerUserModel>> GetForeignerUserById(int foreignerUserId)
         {
             // The id is passed straight as the key, not as a named query value.
             return await _integrationManager.Get<ForeignerUserModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetForeignerUserByCode, foreignerUserId);
@@ -1560,7 +1560,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary> 
         /// <param name="foreignerUserId"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<ApiForeignerUserAndCandidatesCustom>> GetForeignerUserAndDetailsById(int foreignerUserId)
+        public async Task<SST.Integration.Dto.WebApiResponse<ApiForeignerUserAndCandidatesCustom>> GetForeignerUserAndDetailsById(int foreignerUserId)
         {
             // The key is passed straight through, and the reply combines the user with the
             // candidate details.
@@ -1570,7 +1570,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get Applied User List By RecruitJobCode
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<ForeignerUserModel>>> GetForeignerUserByRecruitJobCode(int recruitJobCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<ForeignerUserModel>>> GetForeignerUserByRecruitJobCode(int recruitJobCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode } };
             return await _integrationManager.Get<IList<ForeignerUserModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetForeignerUserByRecruitJobCode, param);
@@ -1582,7 +1582,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// GetForeignerJobStage
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<IList<ForeignerJobStagesModel>>> GetForeignerJobStage(int recruitJobCode, int foreignerUserCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<IList<ForeignerJobStagesModel>>> GetForeignerJobStage(int recruitJobCode, int foreignerUserCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode }, { "foreignerUserCode", foreignerUserCode } };
             return await _integrationManager.Get<IList<ForeignerJobStagesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetForeignerJobStage, param);
@@ -1592,7 +1592,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="applyJobCode"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<ApplyForJobApiModel>> GetApplyForJobById(int applyJobCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<ApplyForJobApiModel>> GetApplyForJobById(int applyJobCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "applyJobCode", applyJobCode } };
             // The named query value is "applyJobCode", so it must match the remote name exactly.
@@ -1602,7 +1602,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// GetByAppliedRecruitJobCodeList
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<List<string>>> GetRecruitJobPositionCodeList(int recruitJobCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<List<string>>> GetRecruitJobPositionCodeList(int recruitJobCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode } };
             // The list holds position codes as strings.
@@ -1615,15 +1615,15 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get Candidates For Job Offer
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<DALTATOArchitectureBase.Paging.PagingResult<RecruitJobCandidatesModel>>> GetCandidatesForJobOffer(RecruitJobCandidatesSearch search)
+        public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<RecruitJobCandidatesModel>>> GetCandidatesForJobOffer(RecruitJobCandidatesSearch search)
         {
-            return await _integrationManager.Post<RecruitJobCandidatesSearch, DALTATOArchitectureBase.Paging.PagingResult<RecruitJobCandidatesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetCandidatesForJobOffer, search);
+            return await _integrationManager.Post<RecruitJobCandidatesSearch, SSTArchitectureBase.Paging.PagingResult<RecruitJobCandidatesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetCandidatesForJobOffer, search);
         }
         /// <summary>
         /// Get Job Offer By Id
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<List<JobOfferModel>>> GetJobOffer(int recruitJobCode, int foreignerUserCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<List<JobOfferModel>>> GetJobOffer(int recruitJobCode, int foreignerUserCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode }, { "foreignerUserCode", foreignerUserCode } };
             // Despite the single-record wording, this returns a list, since one candidate can hold
@@ -1634,7 +1634,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get Offer Details By JobOfferCode
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<JobOfferModel>> GetOfferDetailsById(int jobOfferCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<JobOfferModel>> GetOfferDetailsById(int jobOfferCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "jobOfferCode", jobOfferCode } };
             // The offer is looked up by its own offer code.
@@ -1644,7 +1644,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get Job Offer Parameters By RecruitJob
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<List<RecruitJobOfferParameterModel>>> GetJobOfferParametersByRecruitJobCode(int recruitJobCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<List<RecruitJobOfferParameterModel>>> GetJobOfferParametersByRecruitJobCode(int recruitJobCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode } };
             // This goes to the GetJobOfferParameters endpoint with a job code, unlike
@@ -1655,7 +1655,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get Candidate Offer Details
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<CandidateJobOfferDataDto>> GetCandidateJobOfferData(int recruitJobCode, int foreignerUserCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<CandidateJobOfferDataDto>> GetCandidateJobOfferData(int recruitJobCode, int foreignerUserCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode }, { "foreignerUserCode", foreignerUserCode } };
             return await _integrationManager.Get<CandidateJobOfferDataDto>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetCandidateJobOfferData, param);
@@ -1664,7 +1664,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get Max Job OfferCode
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<int>> GetMaxJobOfferCode(int recruitJobCode, int foreignerUserCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<int>> GetMaxJobOfferCode(int recruitJobCode, int foreignerUserCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode }, { "foreignerUserCode", foreignerUserCode } };
             // The maximum is scoped to one candidate on one posting. The service decides what
@@ -1679,15 +1679,15 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get Candidates For Interview Result
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<DALTATOArchitectureBase.Paging.PagingResult<CandidateApplyingStagesModel>>> GetCandidatesForInterviewResult(CandidateApplyingStagesSearch search)
+        public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<CandidateApplyingStagesModel>>> GetCandidatesForInterviewResult(CandidateApplyingStagesSearch search)
         {
-            return await _integrationManager.Post<CandidateApplyingStagesSearch, DALTATOArchitectureBase.Paging.PagingResult<CandidateApplyingStagesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetCandidatesForInterviewResult, search);
+            return await _integrationManager.Post<CandidateApplyingStagesSearch, SSTArchitectureBase.Paging.PagingResult<CandidateApplyingStagesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetCandidatesForInterviewResult, search);
         }
         /// <summary>
         /// Get Invitation Result
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<InvitationResultDataDtoModel>> GetInvitationResult(int jobApplyingStageCode, int userCode, int personalInterviewStageCode, int recruitJobCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<InvitationResultDataDtoModel>> GetInvitationResult(int jobApplyingStageCode, int userCode, int personalInterviewStageCode, int recruitJobCode)
         {
             // These query names are PascalCase, unlike the camelCase names used elsewhere. They
             // must stay exactly as the remote endpoint expects.
@@ -1698,7 +1698,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get Interview Details
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<InterviewDetailslModel>> GetInterviewDetails(int jobApplyingStageCode, int foreignerUserCode, int personalInterviewStageCode, int recruitJobCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<InterviewDetailslModel>> GetInterviewDetails(int jobApplyingStageCode, int foreignerUserCode, int personalInterviewStageCode, int recruitJobCode)
         {
             // This uses camelCase names and the foreigner user code, while GetInvitationResult
             // uses a user code with PascalCase names.
@@ -1709,7 +1709,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Save Interview Result
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<JobApplyingStageDetailModel>> SaveInterviewResult(JobApplyingStageDetailModel model)
+        public async Task<SST.Integration.Dto.WebApiResponse<JobApplyingStageDetailModel>> SaveInterviewResult(JobApplyingStageDetailModel model)
         {
             // The result is posted whole, and the saved stage detail comes back.
             return await _integrationManager.Post<JobApplyingStageDetailModel, JobApplyingStageDetailModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.SaveInterviewResult, model);
@@ -1722,16 +1722,16 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get RecruitJobQuestion Search
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<DALTATOArchitectureBase.Paging.PagingResult<RecruitJobQuestionModel>>> GetRecruitJobQuestionSearch(RecruitJobQuestionSearch search)
+        public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<RecruitJobQuestionModel>>> GetRecruitJobQuestionSearch(RecruitJobQuestionSearch search)
         {
-            return await _integrationManager.Post<RecruitJobQuestionSearch, DALTATOArchitectureBase.Paging.PagingResult<RecruitJobQuestionModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitJobQuestionSearch, search);
+            return await _integrationManager.Post<RecruitJobQuestionSearch, SSTArchitectureBase.Paging.PagingResult<RecruitJobQuestionModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitJobQuestionSearch, search);
         }
 
         /// <summary>
         /// Get Recruit Job Question
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<RecruitJobQuestionModel>> GetRecruitJobQuestion(object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<RecruitJobQuestionModel>> GetRecruitJobQuestion(object key)
         {
             // The key is passed straight through as the resource key.
             return await _integrationManager.Get<RecruitJobQuestionModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RecruitJobQuestion, key);
@@ -1741,7 +1741,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Check Recruit Job Question
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<bool>> CheckRecruitJobAnswerExist(int jobQuestionTypeCode, int recruitJobCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<bool>> CheckRecruitJobAnswerExist(int jobQuestionTypeCode, int recruitJobCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "jobQuestionTypeCode", jobQuestionTypeCode }, { "recruitJobCode", recruitJobCode } };
             // The result is true when answers already exist for this question type on this
@@ -1753,7 +1753,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get Question Template For RecruitJob
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<List<RecruitJobQuestionModel>>> GetQuestionTemplateForRecruitJob(int? questionTypeCode, int recruitJobCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<List<RecruitJobQuestionModel>>> GetQuestionTemplateForRecruitJob(int? questionTypeCode, int recruitJobCode)
         {
             // questionTypeCode may be null and is still sent as a named value. The service decides
             // how a null type filters the templates.
@@ -1765,7 +1765,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get ClosedQuestion For RecruitJob
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<ClosedQuestionTemplateModel>> GetRecruitJobClosedQuestion(int recruitJobQuestionCode, int questionTemplateCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<ClosedQuestionTemplateModel>> GetRecruitJobClosedQuestion(int recruitJobQuestionCode, int questionTemplateCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobQuestionCode", recruitJobQuestionCode }, { "questionTemplateCode", questionTemplateCode } };
             return await _integrationManager.Get<ClosedQuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitJobClosedQuestion, param);
@@ -1775,7 +1775,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get NumRangeQuestion For RecruitJob
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<NumRangeQuestionTemplateModel>> GetRecruitJobNumRangeQuestion(int recruitJobQuestionCode, int questionTemplateCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<NumRangeQuestionTemplateModel>> GetRecruitJobNumRangeQuestion(int recruitJobQuestionCode, int questionTemplateCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobQuestionCode", recruitJobQuestionCode }, { "questionTemplateCode", questionTemplateCode } };
             return await _integrationManager.Get<NumRangeQuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitJobNumRangeQuestion, param);
@@ -1785,7 +1785,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get DateRangeQuestion For RecruitJob
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<DateRangeQuestionTemplateModel>> GetRecruitJobDateRangeQuestion(int recruitJobQuestionCode, int questionTemplateCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<DateRangeQuestionTemplateModel>> GetRecruitJobDateRangeQuestion(int recruitJobQuestionCode, int questionTemplateCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobQuestionCode", recruitJobQuestionCode }, { "questionTemplateCode", questionTemplateCode } };
             return await _integrationManager.Get<DateRangeQuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitJobDateRangeQuestion, param);
@@ -1795,7 +1795,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get MultiChoiceQuestion For RecruitJob
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<MultiChoiceQuestionTemplateModel>> GetRecruitJobMultiChoiceQuestion(int recruitJobQuestionCode, int questionTemplateCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<MultiChoiceQuestionTemplateModel>> GetRecruitJobMultiChoiceQuestion(int recruitJobQuestionCode, int questionTemplateCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobQuestionCode", recruitJobQuestionCode }, { "questionTemplateCode", questionTemplateCode } };
             return await _integrationManager.Get<MultiChoiceQuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitJobMultiChoiceQuestion, param);
@@ -1806,7 +1806,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="models"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<List<RecruitJobQuestionModel>>> AddRecruitJobQuestions(List<RecruitJobQuestionModel> models)
+        public async Task<SST.Integration.Dto.WebApiResponse<List<RecruitJobQuestionModel>>> AddRecruitJobQuestions(List<RecruitJobQuestionModel> models)
         {
             // Several questions are added in one POST to the collection endpoint.
             return await _integrationManager.Post<List<RecruitJobQuestionModel>, List<RecruitJobQuestionModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RecruitJobQuestion, models);
@@ -1818,7 +1818,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <param name="model"></param>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<RecruitJobQuestionModel>> EditRecruitJobQuestion(RecruitJobQuestionModel model, object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<RecruitJobQuestionModel>> EditRecruitJobQuestion(RecruitJobQuestionModel model, object key)
         {
             // This sends the caller's key argument as the resource key, not a code read from the
             // model.
@@ -1830,7 +1830,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<bool>> RemoveRecruitJobQuestion(object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveRecruitJobQuestion(object key)
         {
             return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RecruitJobQuestion, key);
         }
@@ -1839,7 +1839,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get Recruit Job Question Count
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<int>> GetRecruitJobQuestionsCount(int recruitJobCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<int>> GetRecruitJobQuestionsCount(int recruitJobCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode } };
             return await _integrationManager.Get<int>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitJobQuestionsCount, param);
@@ -1849,7 +1849,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// GetForeignerJobStagesSearch
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<List<ForeignerJobStagesModel>>> GetForeignerJobStagesSearch(int recruitJobCode, int foreignerUserCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<List<ForeignerJobStagesModel>>> GetForeignerJobStagesSearch(int recruitJobCode, int foreignerUserCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode }, { "foreignerUserCode", foreignerUserCode } };
             // This takes the same arguments as GetForeignerJobStage but calls a different endpoint
@@ -1860,7 +1860,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Update Foreigner Job Stage
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<List<ForeignerJobStagesModel>>> UpdateForeignerJobStages(List<ForeignerJobStagesModel> model)
+        public async Task<SST.Integration.Dto.WebApiResponse<List<ForeignerJobStagesModel>>> UpdateForeignerJobStages(List<ForeignerJobStagesModel> model)
         {
             // All stage rows go out in one POST, and the saved list comes back.
             return await _integrationManager.Post<List<ForeignerJobStagesModel>, List<ForeignerJobStagesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.UpdateForeignerJobStages, model);
@@ -1870,9 +1870,9 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get Applied Jobs of Candidates
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<DALTATOArchitectureBase.Paging.PagingResult<ApplyForJobApiModel>>> GetCandidatesAppliedJobsByRecJob(RecruitJobCandidatesSearch search)
+        public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<ApplyForJobApiModel>>> GetCandidatesAppliedJobsByRecJob(RecruitJobCandidatesSearch search)
         {
-            return await _integrationManager.Post<RecruitJobCandidatesSearch, DALTATOArchitectureBase.Paging.PagingResult<ApplyForJobApiModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetCandidatesAppliedJobsByRecJob, search);
+            return await _integrationManager.Post<RecruitJobCandidatesSearch, SSTArchitectureBase.Paging.PagingResult<ApplyForJobApiModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetCandidatesAppliedJobsByRecJob, search);
         }
         #endregion Recruit Job Question
 
@@ -1882,16 +1882,16 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// GetCandidateApplyingStages
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<DALTATOArchitectureBase.Paging.PagingResult<CandidateApplyingStagesModel>>> GetCandidateApplyingStages(CandidateApplyingStagesSearch search)
+        public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<CandidateApplyingStagesModel>>> GetCandidateApplyingStages(CandidateApplyingStagesSearch search)
         {
-            return await _integrationManager.Post<CandidateApplyingStagesSearch, DALTATOArchitectureBase.Paging.PagingResult<CandidateApplyingStagesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetCandidateApplyingStages, search);
+            return await _integrationManager.Post<CandidateApplyingStagesSearch, SSTArchitectureBase.Paging.PagingResult<CandidateApplyingStagesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetCandidateApplyingStages, search);
         }
 
         /// <summary>
         /// Get Recruit Employee Contacts
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<List<RecruitEmployeeContactModel>>> GetRecruitEmployeeContacts(int employeeCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<List<RecruitEmployeeContactModel>>> GetRecruitEmployeeContacts(int employeeCode)
         {
             // Contacts are looked up by employee code, not by foreigner user code.
             Dictionary<string, object> param = new Dictionary<string, object> { { "employeeCode", employeeCode } };
@@ -1902,7 +1902,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get Recruit Employee References
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<List<RecruitEmployeeReferenceModel>>> GetRecruitEmployeeReferences(int employeeCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<List<RecruitEmployeeReferenceModel>>> GetRecruitEmployeeReferences(int employeeCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "employeeCode", employeeCode } };
             return await _integrationManager.Get<List<RecruitEmployeeReferenceModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitEmployeeReferences, param);
@@ -1912,7 +1912,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get Recruit Employee Experiances
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<List<RecruitEmployeeExperianceModel>>> GetRecruitEmployeeExperiances(int employeeCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<List<RecruitEmployeeExperianceModel>>> GetRecruitEmployeeExperiances(int employeeCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "employeeCode", employeeCode } };
             return await _integrationManager.Get<List<RecruitEmployeeExperianceModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitEmployeeExperiances, param);
@@ -1922,7 +1922,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get Recruit Employee Educations
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<List<RecruitEmployeeEducationModel>>> GetRecruitEmployeeEducations(int employeeCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<List<RecruitEmployeeEducationModel>>> GetRecruitEmployeeEducations(int employeeCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "employeeCode", employeeCode } };
             return await _integrationManager.Get<List<RecruitEmployeeEducationModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitEmployeeEducations, param);
@@ -1932,7 +1932,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get Recruit Employee Skills
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<List<RecruitEmployeeSkillModel>>> GetRecruitEmployeeSkills(int employeeCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<List<RecruitEmployeeSkillModel>>> GetRecruitEmployeeSkills(int employeeCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "employeeCode", employeeCode } };
             return await _integrationManager.Get<List<RecruitEmployeeSkillModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitEmployeeSkills, param);
@@ -1942,7 +1942,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get Recruit Employee Trainings
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<List<RecruitEmployeeTrainingModel>>> GetRecruitEmployeeTrainings(int employeeCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<List<RecruitEmployeeTrainingModel>>> GetRecruitEmployeeTrainings(int employeeCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "employeeCode", employeeCode } };
             return await _integrationManager.Get<List<RecruitEmployeeTrainingModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitEmployeeTrainings, param);
@@ -1952,7 +1952,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get Recruit Employee Certificates
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<List<RecruitEmployeeCertificateModel>>> GetRecruitEmployeeCertificates(int employeeCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<List<RecruitEmployeeCertificateModel>>> GetRecruitEmployeeCertificates(int employeeCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "employeeCode", employeeCode } };
             return await _integrationManager.Get<List<RecruitEmployeeCertificateModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitEmployeeCertificates, param);
@@ -1968,7 +1968,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <param name="model"></param>
         /// <param name="key"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<ForeignerUserModel>> EditForeignerUser(ForeignerUserModel model, object key)
+        public async Task<SST.Integration.Dto.WebApiResponse<ForeignerUserModel>> EditForeignerUser(ForeignerUserModel model, object key)
         {
             // This sends the caller's key argument as the resource key.
             return await _integrationManager.Put<ForeignerUserModel, ForeignerUserModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.EditForeignerUser, model, key);
@@ -1978,7 +1978,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// ForgotPassword
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<ForgotPasswordApiModel>> ForgotPassword(ForgotPasswordApiModel model)
+        public async Task<SST.Integration.Dto.WebApiResponse<ForgotPasswordApiModel>> ForgotPassword(ForgotPasswordApiModel model)
         {
             // The service handles the password reset flow and its reply. This side only forwards
             // the model.
@@ -1992,7 +1992,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get All RecruitEmployeeUndeclaredPositions
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<List<RecruitEmployeeUndeclaredPositionModel>>> GetAllRecruitEmployeeUndeclaredPosition(int recruitEmployeeCode)
+        public async Task<SST.Integration.Dto.WebApiResponse<List<RecruitEmployeeUndeclaredPositionModel>>> GetAllRecruitEmployeeUndeclaredPosition(int recruitEmployeeCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitEmployeeCode", recruitEmployeeCode } };
             return await _integrationManager.Get<List<RecruitEmployeeUndeclaredPositionModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetAllRecruitEmployeeUndeclaredPosition, param);
@@ -2002,16 +2002,16 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Candidates Undeclared Position
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<DALTATOArchitectureBase.Paging.PagingResult<RecruitEmployeeModel>>> CandidatesUndeclaredPosition(CandidatesUndeclaredPositionSearch search)
+        public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<RecruitEmployeeModel>>> CandidatesUndeclaredPosition(CandidatesUndeclaredPositionSearch search)
         {
-            return await _integrationManager.Post<CandidatesUndeclaredPositionSearch, DALTATOArchitectureBase.Paging.PagingResult<RecruitEmployeeModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.CandidatesUndeclaredPosition, search);
+            return await _integrationManager.Post<CandidatesUndeclaredPositionSearch, SSTArchitectureBase.Paging.PagingResult<RecruitEmployeeModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.CandidatesUndeclaredPosition, search);
         }
 
         /// <summary>
         /// Apply For Job Of Undeclared Position
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<CandidatesUndeclaredPositionSearch>> ApplyForJobOfUndeclaredPosition(CandidatesUndeclaredPositionSearch search)
+        public async Task<SST.Integration.Dto.WebApiResponse<CandidatesUndeclaredPositionSearch>> ApplyForJobOfUndeclaredPosition(CandidatesUndeclaredPositionSearch search)
         {
             // The search model itself is the request body, and the model returned by the service
             // comes back.
@@ -2025,7 +2025,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get Term And Condition
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<TermAndConditionModel>> GetTermAndCondition()
+        public async Task<SST.Integration.Dto.WebApiResponse<TermAndConditionModel>> GetTermAndCondition()
         {
             // No key is sent, so the service returns a single record for the current client.
             return await _integrationManager.Get<TermAndConditionModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetTermAndCondition);
@@ -2036,7 +2036,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<TermAndConditionModel>> EditRecruitmentTermAndCondition(TermAndConditionModel model)
+        public async Task<SST.Integration.Dto.WebApiResponse<TermAndConditionModel>> EditRecruitmentTermAndCondition(TermAndConditionModel model)
         {
             // The edit is a POST to its own endpoint with no key, because only one record is being
             // replaced.
@@ -2046,7 +2046,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// Get Approve Terms And Conditions
         /// </summary>
         /// <returns></returns>
-        public async Task<DALTATO.Integration.Dto.WebApiResponse<List<ForeignerUserModel>>> GetApproveTermsAndConditions()
+        public async Task<SST.Integration.Dto.WebApiResponse<List<ForeignerUserModel>>> GetApproveTermsAndConditions()
         {
             // This returns users, namely those the service reports as having approved the terms.
             return await _integrationManager.Get<List<ForeignerUserModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetApproveTermsAndConditions);

@@ -61,13 +61,13 @@ namespace ERPWeb.Areas.Training.Controllers
         /// </summary>
         /// <returns>the layout</returns>
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Course_Read([DataSourceRequest] DataSourceRequest request, SearchCourseModel search)
         {
             search.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
@@ -80,7 +80,7 @@ namespace ERPWeb.Areas.Training.Controllers
         /// This is the action returns the view of the course
         /// </summary>
         /// <returns>the course view</returns>
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             // Clears the stored outline so a course opened for edit or create does not inherit
@@ -133,7 +133,7 @@ namespace ERPWeb.Areas.Training.Controllers
         /// <param name="model">the course object</param>
         /// <returns>ture/false</returns>
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(CourseModel model)
         {
             if (!ModelState.IsValid) return Json(new { success = false, error = GetModelError() });
@@ -184,7 +184,7 @@ namespace ERPWeb.Areas.Training.Controllers
         /// <returns>ture/false</returns>
         [HttpPost]
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

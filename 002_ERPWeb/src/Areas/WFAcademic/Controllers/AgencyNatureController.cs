@@ -17,7 +17,7 @@ using Models.Base.Resources;
 using System.Web.Mvc.Filters;
 using Models.WorkFlow.AcademicResources;
 using BLL.Personal;
-using DALTATO.Integration.Dto;  
+using SST.Integration.Dto;  
 using Models.WorkFlow.ApiDto;
 namespace ERPWeb.Areas.WFAcademic.Controllers
 {
@@ -41,7 +41,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         /// </summary>
         /// <returns></returns>
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
@@ -56,7 +56,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async System.Threading.Tasks.Task<ActionResult> AcademicAgencyNature_Read([DataSourceRequest] DataSourceRequest request)
         {
             var response = await _apiWorkFlowAcademicService.GetAcademicAgencyNature();
@@ -71,7 +71,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         /// </summary>
         /// <param name="id"></param>
         /// <returns></returns>
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             AcademicAgencyNatureModel model;
@@ -99,7 +99,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         /// <param name="model"></param>
         /// <returns></returns>
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(AcademicAgencyNatureModel model)
         {
             if (!ModelState.IsValid)
@@ -137,7 +137,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         /// <param name="id"></param>
         /// <returns></returns>
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

@@ -17,7 +17,7 @@ using Models.Base.Resources;
 using System.Web.Mvc.Filters;
 using Models.WorkFlow.AcademicResources;
 using BLL.Personal;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using Models.WorkFlow.ApiDto;
 
 namespace ERPWeb.Areas.WFAcademic.Controllers
@@ -45,7 +45,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         /// </summary>
         /// <returns></returns>
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
@@ -60,7 +60,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async System.Threading.Tasks.Task<ActionResult> AcademicAgencyType_Read([DataSourceRequest] DataSourceRequest request)
         {
             var response = await _apiWorkFlowAcademicService.GetAcademicAgencyType();
@@ -75,7 +75,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         /// </summary>
         /// <param name="id"></param>
         /// <returns></returns>
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             AcademicAgencyTypeModel model;
@@ -103,7 +103,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         /// <param name="model"></param>
         /// <returns></returns>
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(AcademicAgencyTypeModel model)
         {
             if (!ModelState.IsValid)
@@ -141,7 +141,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         /// <param name="id"></param>
         /// <returns></returns>
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

@@ -11,10 +11,10 @@ using Kendo.Mvc.UI;
 using Kendo.Mvc.Extensions;
 using System.Web;
 using System.Net.Http.Headers;
-using DALTATO.Integration;
-using DALTATO.Integration.Dto;
+using SST.Integration;
+using SST.Integration.Dto;
 using ERPWeb.Helper.Services;
-using DALTATOArchitectureBase.Paging;
+using SSTArchitectureBase.Paging;
 using ERPWeb.Areas.WorkFlow.Controllers;
 using ERPWeb.Helper.Attributes;
 
@@ -73,14 +73,14 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             _apiWFAcademicService = apiWFAcademicService;
             // The integration header is bound to this request type for every API call this
             // controller makes through the service.
-            _apiWFAcademicService._integrationManager.HeaderData = DALTATO.Integration.Dto.HeaderData.CreateHeaderData(RequestTypeInt);
+            _apiWFAcademicService._integrationManager.HeaderData = SST.Integration.Dto.HeaderData.CreateHeaderData(RequestTypeInt);
         }
 
         #endregion
 
         #region Index
 
-        [Audit, DALTATOAuthorizationActionFilterBefore]
+        [Audit, SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             CoExtraCurricularActivityRequestTrackIsOrdered = false;
@@ -106,7 +106,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
         #region Save
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int id, int requestId)
         {
             var model = ApiMasterRequestsSignatureModel.CreateFactory(id, requestId);
@@ -136,7 +136,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             return PartialView(model);
         }
 
-        [HttpPost, DALTATOAuthorizationActionFilterBefore]
+        [HttpPost, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(ApiMasterRequestsSignatureModel model)
         {
             try
@@ -357,7 +357,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
         #region RequestSignature
 
-        [HttpPost, DALTATOAuthorizationActionFilterBefore, JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ApiMasterRequestsSignatureModel>))]
+        [HttpPost, SSTAuthorizationActionFilterBefore, JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ApiMasterRequestsSignatureModel>))]
         public async Task<ActionResult> SaveRequestSignatureLst(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {
             var anyException = false;

@@ -21,7 +21,7 @@ using System.Web.Mvc;
 using System.Threading.Tasks;
 using SSTArchitectureBase.Paging;
 using SSTWebClients;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 
 namespace ERPWeb.Areas.WFAcademic.Controllers
 {

@@ -15,8 +15,8 @@ using Models.WorkFlow.AcademicDto;
 using Models.WorkFlow.ApiDto;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
-using DALTATO.Integration.Dto;
-using DALTATOArchitectureBase.Paging;
+using SST.Integration.Dto;
+using SSTArchitectureBase.Paging;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -56,7 +56,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
         }
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             // Each visit to the index resets the ordered-track flag before any request is opened.
@@ -84,7 +84,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int id, int requestId)
         {
             var model = ApiMasterRequestsSignatureModel.CreateFactory(id, requestId);
@@ -116,7 +116,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
 
         public async Task<ActionResult> Save(ApiMasterRequestsSignatureModel model)
         {
@@ -385,7 +385,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ApiMasterRequestsSignatureModel>))]
         public async Task<ActionResult> SaveRequestSignatureLst(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {

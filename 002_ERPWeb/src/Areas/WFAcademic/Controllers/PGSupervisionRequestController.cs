@@ -16,7 +16,7 @@ using Models.WorkFlow.AcademicDto;
 using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.Resources;
 using SST.Integration.Dto;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using System;
 using System.Collections.Generic;
 using System.IO;

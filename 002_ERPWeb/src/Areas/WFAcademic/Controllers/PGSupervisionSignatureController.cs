@@ -13,7 +13,7 @@ using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.AcademicDto;
 using Models.WorkFlow.ApiDto;
-using DALTATOWeb.Helper;
+using ERPWeb.Helper;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -40,7 +40,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             _apiWFAcademicService = apiWFAcademicService;
             // Every call to the API service made by this controller carries header data for the
             // PGSupervision request type.
-            _apiWFAcademicService._integrationManager.HeaderData = DALTATO.Integration.Dto.HeaderData.CreateHeaderData(RequestTypeInt);
+            _apiWFAcademicService._integrationManager.HeaderData = SST.Integration.Dto.HeaderData.CreateHeaderData(RequestTypeInt);
         }
 
         #endregion
@@ -50,7 +50,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         #region Index
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
@@ -85,7 +85,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
         #region Save
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int id, int requestId)
         {
             ApiMasterRequestsSignatureModel model = ApiMasterRequestsSignatureModel.CreateFactory(id, requestId);
@@ -118,7 +118,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(ApiMasterRequestsSignatureModel model)
         {
             try
@@ -375,7 +375,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         #region SaveRequestSignatureLst
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ApiMasterRequestsSignatureModel>))]
         public async Task<ActionResult> SaveRequestSignatureLst(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {

@@ -25,7 +25,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             _apiWorkFlowAcademicService = apiWorkFlowAcademicService;
         }
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
@@ -33,7 +33,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         /// <summary>
         /// Fetches the whole list and lets Kendo page, sort and filter it here in memory.
         /// </summary>
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> AcademicPGSupervisionStatus_Read([DataSourceRequest] DataSourceRequest request)
         {
             var response = await _apiWorkFlowAcademicService.GetAcademicPGSupervisionStatus();
@@ -47,7 +47,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             // GET requests without it.
             return Json(response.Response.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             AcademicPGSupervisionStatusModel model;
@@ -75,7 +75,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(AcademicPGSupervisionStatusModel model)
         {
             if (!ModelState.IsValid)
@@ -112,7 +112,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

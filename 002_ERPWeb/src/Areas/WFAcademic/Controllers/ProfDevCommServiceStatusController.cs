@@ -26,7 +26,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
@@ -34,7 +34,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         /// <summary>
         /// Fetches the whole list and lets Kendo page, sort and filter it here in memory.
         /// </summary>
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> AcademicProfDevCommServiceStatus_Read([DataSourceRequest] DataSourceRequest request)
         {
             var response = await _apiWorkFlowAcademicService.GetAcademicProfDevCommServiceStatus();
@@ -48,7 +48,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             // GET requests without it.
             return Json(response.Response.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             AcademicProfDevCommServiceStatusModel model;
@@ -76,7 +76,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(AcademicProfDevCommServiceStatusModel model)
         {
             if (!ModelState.IsValid)
@@ -113,7 +113,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

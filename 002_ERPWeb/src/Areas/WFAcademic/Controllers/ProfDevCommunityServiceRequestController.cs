@@ -1,5 +1,5 @@
 using ERPWeb.Helper;
-using DALTATOWeb.Helper;
+using ERPWeb.Helper;
 
 using System;
 using System.Collections.Generic;
@@ -13,7 +13,7 @@ using BLL.WorkFlow;
 using ERPWeb.Areas.WorkFlow.Controllers;
 using Kendo.Mvc.UI;
 
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 
 using Models.Base.Resources;
 
@@ -46,13 +46,13 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         #endregion Constructor
 
         #region Actions
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> ProfDevCommunityServiceRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;
@@ -76,7 +76,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         /// Save record
         /// </summary>
         /// <param name="id">id</param>
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             var clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -112,7 +112,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         /// </summary>
         /// <param name="model"></param>
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(ApiMasterRequestsModel model)
         {
             if (!ModelState.IsValid)
@@ -260,7 +260,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(Int32 id)
         {
             Boolean status;
@@ -295,7 +295,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Cancel(Int32 id)
         {
             if (!(CheckAuthorization((int)RequestsAuthorizeCode.CancellationOfMasterRequest)))

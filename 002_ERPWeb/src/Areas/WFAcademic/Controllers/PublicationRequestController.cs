@@ -25,7 +25,7 @@ using Models.Base.Resources;
 
 using Kendo.Mvc.UI;
 
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using ERPWeb.APIClient;
 
 namespace ERPWeb.Areas.WFAcademic.Controllers
@@ -41,13 +41,13 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
         private readonly IApiWFAcademicService _apiWFAcademicService;
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> PublicationRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;
@@ -66,7 +66,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -97,7 +97,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             return PartialView(model);
         }
 
-        [HttpPost, DALTATOAuthorizationActionFilterBefore]
+        [HttpPost, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(ApiMasterRequestsModel model)
         {
             if (!ModelState.IsValid)
@@ -233,7 +233,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             return emailTemplate;
         }
 
-        [HttpPost, DALTATOAuthorizationActionFilterBefore]
+        [HttpPost, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             if (!CheckAuthorization(3841))
@@ -283,7 +283,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             });
         }
 
-        [HttpPost, DALTATOAuthorizationActionFilterBefore]
+        [HttpPost, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Cancel(int id)
         {
             if (!CheckAuthorization(3843))

@@ -26,7 +26,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
@@ -35,7 +35,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         /// Fetches the whole list and lets Kendo page, sort and filter it here in memory, so each
         /// grid request reloads every entry.
         /// </summary>
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> RelevanceType_Read([DataSourceRequest] DataSourceRequest request)
         {
             var response = await _apiWorkFlowAcademicService.GetAcademicRelevanceType();
@@ -51,7 +51,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             AcademicRelevanceTypeModel model;
@@ -79,7 +79,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(AcademicRelevanceTypeModel model)
         {
             if (!ModelState.IsValid)
@@ -116,7 +116,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

@@ -17,10 +17,10 @@ using Kendo.Mvc.Extensions;
 using DALTATOWeb;
 using BLL.Base;
 using BLL.Common;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.AcademicDto;
-using PagingRequest = DALTATOArchitectureBase.Paging.PagingRequest;
+using PagingRequest = SSTArchitectureBase.Paging.PagingRequest;
 using BLL.Personal;
 using ERPWeb.Helper;
 
@@ -50,13 +50,13 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         ///
         #region Public Actions
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index()
         {
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> ResearchProfileRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;
@@ -82,7 +82,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         /// </summary>
         /// <param name="id"></param>
         /// <returns></returns>
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             DateTime RequestClientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -128,7 +128,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         /// <param name="model"></param>
         /// <returns></returns>
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(ApiMasterRequestsModel model)
         {
             if (!ModelState.IsValid)
@@ -251,7 +251,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         /// <param name="id"></param>
         /// <returns></returns>
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             if (!CheckAuthorization(3584))
@@ -302,7 +302,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         /// <param name="id"></param>
         /// <returns></returns>
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Cancel(int id)
         {
             if (!CheckAuthorization(3828))

@@ -11,7 +11,7 @@ using System.Web;
 using System.Web.Mvc;
 using ERPWeb.Areas.WorkFlow.Controllers;
 using Models.Logging;
-using DALTATOWeb.Helper;
+using ERPWeb.Helper;
 using AutoMapper;
 using System.Threading.Tasks;
 using Models.WorkFlow;
@@ -39,12 +39,12 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             _apiWFAcademicService = apiWFAcademicService;
             // Header data carries the research-profile request type on every call made through the
             // integration manager.
-            _apiWFAcademicService._integrationManager.HeaderData = DALTATO.Integration.Dto.HeaderData.CreateHeaderData(RequestTypeInt);
+            _apiWFAcademicService._integrationManager.HeaderData = SST.Integration.Dto.HeaderData.CreateHeaderData(RequestTypeInt);
         }
 
         #region Traits
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
@@ -62,12 +62,12 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             var response = await _apiWFAcademicService.GetRequestSignaturesByUser(searchModel);
             // A missing response becomes an empty page so the grid binds to no rows instead of
             // failing.
-            var researchProfileSignaturesList = response.Response ?? new DALTATOArchitectureBase.Paging.PagingResult<Models.WorkFlow.ApiDto.ApiMasterRequestsSignatureModel>();
+            var researchProfileSignaturesList = response.Response ?? new SSTArchitectureBase.Paging.PagingResult<Models.WorkFlow.ApiDto.ApiMasterRequestsSignatureModel>();
 
             return Json(ConvertPagingResultToDataSourceResult(researchProfileSignaturesList), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int id, int requestId)
         {
             var model = ApiMasterRequestsSignatureModel.CreateFactory(id, requestId);
@@ -98,7 +98,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(ApiMasterRequestsSignatureModel model)
         {
             try
@@ -367,7 +367,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
         #region Multi Sign
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ApiMasterRequestsSignatureModel>))]
         public async Task<ActionResult> SaveRequestSignatureLst(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {

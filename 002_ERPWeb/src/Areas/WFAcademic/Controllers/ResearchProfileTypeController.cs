@@ -23,13 +23,13 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             _apiWorkFlowAcademicService = apiWorkFlowAcademicService;
         }
 
-        [Audit, DALTATOAuthorizationActionFilterBefore]
+        [Audit, SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> AcademicResearchProfileType_Read([DataSourceRequest] DataSourceRequest request)
         {
             var response = await _apiWorkFlowAcademicService.GetAcademicResearchProfileType();
@@ -41,7 +41,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             return Json(response.Response.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore()]
+        [SSTAuthorizationActionFilterBefore()]
         public async Task<ActionResult> Save(int? id)
         {
             AcademicResearchProfileTypeModel model;
@@ -64,7 +64,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             return View(model);
         }
 
-        [HttpPost, DALTATOAuthorizationActionFilterBefore]
+        [HttpPost, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(AcademicResearchProfileTypeModel model)
         {
             // Invalid input is reported as JSON with Success false, the same shape the client
@@ -94,7 +94,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             return Json(new { Success = false, ErrorMessage = ValidationMessageRes.GeneralError });
         }
 
-        [HttpPost, DALTATOAuthorizationActionFilterBefore]
+        [HttpPost, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

@@ -19,9 +19,9 @@ using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.AcademicDto;
 using Models.WorkFlow.Resources;
-using DALTATOArchitectureBase.Paging;
-using DALTATO.Integration.Dto;
-using DALTATOWeb.Helper;
+using SSTArchitectureBase.Paging;
+using SST.Integration.Dto;
+using ERPWeb.Helper;
 using ERPWeb.Helper;
 namespace ERPWeb.Areas.WFAcademic.Controllers
 {
@@ -44,7 +44,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         /// <summary>
         /// Index page which include all ScientificActivityRequest
         /// </summary>
-        [DALTATOAuthorizationActionFilterBeforeAttribute]
+        [SSTAuthorizationActionFilterBeforeAttribute]
         public async Task<ActionResult> Index()
         {
             var responseBeneficiaryType = await _apiWFAcademicService.GetAcademicBeneficiaryType();
@@ -56,7 +56,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         /// Return json of the paged ScientificActivityRequest list
         ///  For list grid
         /// </summary>
-        [DALTATOAuthorizationActionFilterBeforeAttribute]
+        [SSTAuthorizationActionFilterBeforeAttribute]
         public async Task<ActionResult> ScientificActivityRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;
@@ -73,7 +73,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBeforeAttribute]
+        [SSTAuthorizationActionFilterBeforeAttribute]
         public async Task<ActionResult> Save(int? id)
         {
             DateTime                clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -110,7 +110,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBeforeAttribute]
+        [SSTAuthorizationActionFilterBeforeAttribute]
         public async Task<ActionResult> Save(ApiMasterRequestsModel model)
         {
             if (!ModelState.IsValid)
@@ -291,7 +291,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBeforeAttribute]
+        [SSTAuthorizationActionFilterBeforeAttribute]
         public async Task<ActionResult> Delete(int id)
         {
             bool status;
@@ -331,7 +331,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBeforeAttribute]
+        [SSTAuthorizationActionFilterBeforeAttribute]
         public async Task<ActionResult> Cancel(int id)
         {
 

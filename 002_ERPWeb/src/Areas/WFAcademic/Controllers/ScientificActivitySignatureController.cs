@@ -16,7 +16,7 @@
     using Models.WorkFlow;
     using Models.WorkFlow.ApiDto;
     using Models.WorkFlow.AcademicDto;
-    using DALTATO.Integration.Dto;
+    using SST.Integration.Dto;
     using static BLL.Base.LogInterface;
 
 #endregion
@@ -50,7 +50,7 @@
             /// </summary>
             /// <returns></returns>
             [Audit]
-            [DALTATOAuthorizationActionFilterBefore]
+            [SSTAuthorizationActionFilterBefore]
             public ActionResult Index()
             {
                 return View();
@@ -74,7 +74,7 @@
                 var response = await _apiWFAcademicService.GetRequestSignaturesByUser(searchModel);
                 // A null API payload becomes an empty paging result, so the grid shows no rows
                 // instead of failing.
-                var ScientificActivitySignaturesList = response.Response ?? new DALTATOArchitectureBase.Paging.PagingResult<ApiMasterRequestsSignatureModel>();
+                var ScientificActivitySignaturesList = response.Response ?? new SSTArchitectureBase.Paging.PagingResult<ApiMasterRequestsSignatureModel>();
 
                 return Json(ConvertPagingResultToDataSourceResult(ScientificActivitySignaturesList),
                     JsonRequestBehavior.AllowGet);
@@ -86,7 +86,7 @@
             /// <param name="id"></param>
             /// <param name="requestId"></param>
             /// <returns></returns>
-            [DALTATOAuthorizationActionFilterBefore]
+            [SSTAuthorizationActionFilterBefore]
             public async Task<ActionResult> Save(int id, int requestId) 
             {
                 // Create new model
@@ -122,7 +122,7 @@
 
             // Save after make a signature
             [HttpPost]
-            [DALTATOAuthorizationActionFilterBefore]
+            [SSTAuthorizationActionFilterBefore]
             public async Task<ActionResult> Save(ApiMasterRequestsSignatureModel model)
             {
                 try
@@ -365,7 +365,7 @@
             /// <param name="lstRequestSignatureModel">List of request signatures</param>
             /// <returns></returns>
             [HttpPost]
-            [DALTATOAuthorizationActionFilterBefore]
+            [SSTAuthorizationActionFilterBefore]
             [JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ApiMasterRequestsSignatureModel>))]
             public async Task<ActionResult> SaveRequestSignatureLst(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel )
             {

@@ -26,7 +26,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
@@ -34,7 +34,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         /// <summary>
         /// Fetches the whole list and lets Kendo page, sort and filter it here in memory.
         /// </summary>
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> ScopusCategory_Read([DataSourceRequest] DataSourceRequest request)
         {
             var response = await _apiWorkFlowAcademicService.GetAcademicScopusCategory();
@@ -51,7 +51,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         /// <summary>
         /// Unlike the other editors this GET action has no Audit attribute.
         /// </summary>
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             AcademicScopusCategoryModel model;
@@ -79,7 +79,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(AcademicScopusCategoryModel model)
         {
             if (!ModelState.IsValid)
@@ -116,7 +116,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

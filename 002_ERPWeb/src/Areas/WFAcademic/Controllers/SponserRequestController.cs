@@ -13,18 +13,18 @@ using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.AcademicDto;
 using Models.WorkFlow.AcademicResources;
 using Models.WorkFlow.Resources;
-using DALTATO.Integration.Dto;
-using DALTATOWebClients;
+using SST.Integration.Dto;
+using SSTWebClients;
 using System;
 using System.Net.Http;
-using DALTATOWeb.Helper;
+using ERPWeb.Helper;
 using System.IO;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Web;
 using System.Web.Mvc;
-using DALTATOArchitectureBase.Paging;
+using SSTArchitectureBase.Paging;
 using Kendo.Mvc.UI;
 
 namespace ERPWeb.Areas.WFAcademic.Controllers
@@ -42,7 +42,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
 
@@ -50,7 +50,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> SponserRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;
@@ -72,7 +72,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
 
@@ -117,7 +117,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(ApiMasterRequestsModel model)
         {
             if (ModelState.IsValid == false)
@@ -303,7 +303,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             string message;
@@ -352,7 +352,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Cancel(int id)
         {
             bool status = false;

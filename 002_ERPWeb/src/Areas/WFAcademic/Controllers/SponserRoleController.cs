@@ -2,7 +2,7 @@ using ERPWeb.Controllers;
 using Models.Base.Resources;
 using Models.WorkFlow.AcademicDto;
 using Models.WorkFlow.AcademicResources;
-using DALTATOWebClients;
+using SSTWebClients;
 using System;
 using System.Threading.Tasks;
 using System.Web.Mvc;
@@ -25,14 +25,14 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> AcademicSponserRole_Read([DataSourceRequest] DataSourceRequest request)
         {
             var response = await _apiWorkFlowAcademicService.GetAcademicSponserRole();
@@ -43,7 +43,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             AcademicSponserRoleModel model;
@@ -67,7 +67,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(AcademicSponserRoleModel model)
         {
             if (!ModelState.IsValid) return Json(new { status = false, message = GetModelError() });
@@ -102,7 +102,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

@@ -6,7 +6,7 @@ using System.Web.Mvc;
 using BLL.Personal;
 using Kendo.Mvc.UI;
 using Models.WorkFlow.ApiDto;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using Models.WorkFlow.AcademicDto;
 using Models.Base;
 using Models.Personal;
@@ -52,7 +52,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         #region Actions
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             // Opening the page always resets the ordered-track flag before the grid loads.
@@ -68,7 +68,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             searchModel.SrchRequestType = RequestTypeInt;
             searchModel.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
 
-            WebApiResponse<DALTATOArchitectureBase.Paging.PagingResult<ApiMasterRequestsSignatureModel>> response = await _apiWFAcademicService.GetRequestSignaturesByUser(searchModel);
+            WebApiResponse<SSTArchitectureBase.Paging.PagingResult<ApiMasterRequestsSignatureModel>> response = await _apiWFAcademicService.GetRequestSignaturesByUser(searchModel);
             var SponserSignaturesList = response.Response;
 
 
@@ -76,13 +76,13 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             // than a null.
             if (SponserSignaturesList == null)
             {
-                SponserSignaturesList = new DALTATOArchitectureBase.Paging.PagingResult<ApiMasterRequestsSignatureModel>();
+                SponserSignaturesList = new SSTArchitectureBase.Paging.PagingResult<ApiMasterRequestsSignatureModel>();
             }
             return Json(ConvertPagingResultToDataSourceResult(SponserSignaturesList), JsonRequestBehavior.AllowGet);
         }
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int id, int requestId)
         {
             // The model holds only the two codes at this point. The step number and the view data
@@ -114,7 +114,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(ApiMasterRequestsSignatureModel model)
         {
             try
@@ -356,7 +356,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             return emailTemplate;
         }
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ApiMasterRequestsSignatureModel>))]
         public async Task<ActionResult> SaveRequestSignatureLst(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {

@@ -14,7 +14,7 @@ using Models.WorkFlow.Resources;
 using SST.Integration;
 using SST.Integration.Dto;
 using SSTArchitectureBase.Paging;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using System;
 using System.Collections.Generic;
 using System.Linq;

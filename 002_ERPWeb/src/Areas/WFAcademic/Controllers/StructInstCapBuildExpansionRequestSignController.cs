@@ -18,7 +18,7 @@ using Models.WorkFlow.Attachment;
 using Models.WorkFlow.Table;
 using NodaTime;
 using SSTArchitectureBase.Paging;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using System;
 using System.Collections.Generic;
 using System.Linq;

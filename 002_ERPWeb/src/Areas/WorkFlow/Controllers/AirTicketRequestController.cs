@@ -9,16 +9,16 @@ using ERPWeb.Helper;
 using Models.Base;
 using Models.WorkFlow;
 using Models.WorkFlow.Resources;
-using DALTATO.Integration.Dto;
-using DALTATOWeb.Helper.Attributes;
+using SST.Integration.Dto;
+using ERPWeb.Helper.Attributes;
 using Models.Personal;
 using Models.Base.Resources;
 using System.Threading.Tasks;
 using Models.WorkFlow.ApiDto;
 using BLL.Base.Exceptions;
 using Models.Common;
-using DALTATO.Integration;
-using DALTATOArchitectureBase.Paging;
+using SST.Integration;
+using SSTArchitectureBase.Paging;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
@@ -47,7 +47,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #region ActionMethods
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index()
         {
             var requestTypeResponse = await _apiWFService.GetRequestType(RequestTypeInt);
@@ -57,7 +57,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> AirTicketRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;
@@ -70,7 +70,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(string strId)
         {
             int id = 0;
@@ -149,7 +149,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(AirTicketRequestModel model)
         {
             if (!ModelState.IsValid) return Json(new { status = false, result = GetModelError() });
@@ -203,7 +203,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             bool status;
@@ -233,7 +233,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Cancel(int id)
         {
             bool status = false;

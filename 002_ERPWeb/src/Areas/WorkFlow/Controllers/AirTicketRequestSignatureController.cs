@@ -11,13 +11,13 @@ using Models.Base.Resources;
 using Models.ERP;
 using Models.Logging;
 using Models.Personal;
-using Models.DALTATOWebClients;
+using Models.SSTWebClients;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
-using DALTATO.Integration.Dto;
-using DALTATOArchitectureBase.Paging;
-using DALTATOArchitectureBase.Shared;
-using DALTATOWeb.Helper;
+using SST.Integration.Dto;
+using SSTArchitectureBase.Paging;
+using SSTArchitectureBase.Shared;
+using ERPWeb.Helper;
 using DALTATOWebClients.Clients.Personal;
 using System;
 using System.Collections.Generic;
@@ -55,7 +55,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #region Main Actions
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBeforeAttribute]
+        [SSTAuthorizationActionFilterBeforeAttribute]
         public async Task<ActionResult> Index(int? requestId)
         {
             var requestTypeResponse = await _apiWorkFlowService.GetRequestType((int)RequestType.AirTicket);
@@ -72,7 +72,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> AirTicketRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel, bool? isSearch)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;
@@ -93,7 +93,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #region Air Ticket Request Signature
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(string strId, string strRequestId, string strAirTicketConditionCode)
         {
             var id = Convert.ToInt32(EncryptionManager.DecryptUrl(strId));
@@ -164,7 +164,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(AirTicketRequestSignatureModel model)
         {
             var message = string.Empty;
@@ -226,7 +226,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> AirTicketOfferSave(int? id, int airTicketRequestCode, int airTicketConditionCode)
         {
             DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -270,7 +270,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return View(model);
         }
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> AirTicketOfferSave(AirTicketOfferModel model)
         {
             if (!ModelState.IsValid)
@@ -323,7 +323,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(new { status = false, message = ValidationMessageRes.GeneralError }, JsonRequestBehavior.AllowGet);
         }
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
 
         public async Task<ActionResult> AirTicketOfferDelete(int id)
         {
@@ -383,7 +383,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> AirTicketOfferRecommend(int id, bool isRecommended)
         {
             bool status;
@@ -417,7 +417,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
 
         // to select travel agenct offer to sholw for  employee
         public async Task<ActionResult> AirTicketOfferSelect(int id)

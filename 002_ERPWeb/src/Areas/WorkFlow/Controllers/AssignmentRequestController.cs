@@ -12,7 +12,7 @@ using System.IO;
 using System.Threading.Tasks;
 using System.Web.Mvc;
 
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 
 using BLL.WorkFlow.InterfacesAndMappers;
 
@@ -47,7 +47,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index()
         {
             WebApiResponse<ApiRequestTypeModel> requestTypeResponse = await _apiWFService.GetRequestType(RequestTypeInt);
@@ -59,7 +59,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         #region Assignment Request
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> AssignmentRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;
@@ -67,20 +67,20 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             searchModel.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
 
-            WebApiResponse<DALTATOArchitectureBase.Paging.PagingResult<AssignmentRequestOutPutGridModel>> response = await _apiWFService.GetSearchAssignmentRequest(searchModel);
+            WebApiResponse<SSTArchitectureBase.Paging.PagingResult<AssignmentRequestOutPutGridModel>> response = await _apiWFService.GetSearchAssignmentRequest(searchModel);
 
-            DALTATOArchitectureBase.Paging.PagingResult<AssignmentRequestOutPutGridModel> result = response.Response;
+            SSTArchitectureBase.Paging.PagingResult<AssignmentRequestOutPutGridModel> result = response.Response;
 
             if (result == null)
             {
-                result = new DALTATOArchitectureBase.Paging.PagingResult<AssignmentRequestOutPutGridModel>();
+                result = new SSTArchitectureBase.Paging.PagingResult<AssignmentRequestOutPutGridModel>();
             }
 
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
         }
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -107,7 +107,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(ApiMasterRequestsModel model)
         {
             DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -177,7 +177,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             bool status;
@@ -213,7 +213,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Cancel(int id)
         {
             bool status = false;

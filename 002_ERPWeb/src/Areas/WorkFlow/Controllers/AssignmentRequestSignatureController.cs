@@ -1,6 +1,6 @@
 using ERPWeb.Helper;
 using Kendo.Mvc.UI;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using Models.Base;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
@@ -43,7 +43,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index(int? requestId)
         {
 
@@ -67,7 +67,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> AssignmentRequestSignature_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
 
@@ -83,13 +83,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             // A null result is replaced by an empty paging result, so the grid shows no rows
             // instead of failing.
             if (AssignmentSignaturesList == null)
-                AssignmentSignaturesList = new DALTATOArchitectureBase.Paging.PagingResult<ApiMasterRequestsSignatureModel>();
+                AssignmentSignaturesList = new SSTArchitectureBase.Paging.PagingResult<ApiMasterRequestsSignatureModel>();
 
             return Json(ConvertPagingResultToDataSourceResult(AssignmentSignaturesList), JsonRequestBehavior.AllowGet);
         }
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(string strId, string strRequestId)
         {
 
@@ -128,7 +128,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [JsonFilter(Param = nameof(lstRequestSignatureModel), JsonDataType = typeof(List<ApiMasterRequestsSignatureModel>))]
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {

@@ -4,10 +4,10 @@ using Models.WorkFlow;
 using Models.Personal;
 using Models.Base.Resources;
 using Models.WorkFlow.ApiDto;
-using DALTATOArchitectureBase.Paging;
-using DALTATO.Integration.Dto;
-using DALTATO.Integration.Services;
-using DALTATO.Integration.Services.Interface;
+using SSTArchitectureBase.Paging;
+using SST.Integration.Dto;
+using SST.Integration.Services;
+using SST.Integration.Services.Interface;
 
 using System;
 using System.IO;
@@ -16,9 +16,9 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Web.Mvc;
 using ERPWeb.Helper;
-using DALTATOWeb.Helper;
+using ERPWeb.Helper;
 using Models.Base;
-using Models.DALTATOWebClients;
+using Models.SSTWebClients;
 using Models.WorkFlow.Resources;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers { 
@@ -36,7 +36,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers {
             this._apiWFService._integrationManager.HeaderData = HeaderData.CreateHeaderData(RequestTypeInt);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index()
         {
             WebApiResponse<int> response = await _apiWFService.GetRequestTypePrint(RequestTypeInt);
@@ -47,7 +47,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers {
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> BackToWorkRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;
@@ -66,7 +66,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers {
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -93,7 +93,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers {
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(ApiMasterRequestsModel model)
         {
 
@@ -151,7 +151,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers {
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             bool status;

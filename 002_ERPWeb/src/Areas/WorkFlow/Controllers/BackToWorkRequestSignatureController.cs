@@ -10,7 +10,7 @@ using Models.Common;
 using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -48,7 +48,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index(int? requestId)
         {
             WebApiResponse<ApiRequestTypeModel> requestTypeResponse = await _apiWorkFlowService.GetRequestType(RequestTypeInt);
@@ -70,7 +70,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> BackToWorkRequestSignature_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             // User and request type are always overwritten from the server side, so the grid lists
@@ -83,12 +83,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             // An empty paging result stands in for a missing response so the grid receives an
             // empty page rather than null.
             if (BackToWorkSignaturesList == null)
-                BackToWorkSignaturesList = new DALTATOArchitectureBase.Paging.PagingResult<ApiMasterRequestsSignatureModel>();
+                BackToWorkSignaturesList = new SSTArchitectureBase.Paging.PagingResult<ApiMasterRequestsSignatureModel>();
             return Json(ConvertPagingResultToDataSourceResult(BackToWorkSignaturesList), JsonRequestBehavior.AllowGet);
         }
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int id, int requestId)
         {
             // The request is fetched afresh by MasterRequestCode rather than trusted from the
@@ -124,7 +124,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ApiMasterRequestsSignatureModel>))]
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {

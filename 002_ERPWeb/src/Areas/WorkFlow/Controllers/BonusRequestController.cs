@@ -18,9 +18,9 @@ using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.Resources;
 using Models.Personal;
 using Microsoft.Web.Administration;
-using DALTATO.Integration.Dto;
-using DALTATO.Integration;
-using DALTATO.Integration.ApiHttpClient;
+using SST.Integration.Dto;
+using SST.Integration;
+using SST.Integration.ApiHttpClient;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
@@ -36,7 +36,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         #region Index
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
@@ -44,7 +44,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #endregion
 
         #region BonusRequest_Read
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> BonusRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;
@@ -52,14 +52,14 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             searchModel.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
             var response = await _apiWFService.GetSearchBonusRequest(searchModel);
-            var result = response.Response ?? new DALTATOArchitectureBase.Paging.PagingResult<BonusRequestOutPutGridModel>();
+            var result = response.Response ?? new SSTArchitectureBase.Paging.PagingResult<BonusRequestOutPutGridModel>();
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
 
         }
         #endregion
 
         #region Save Page
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id, bool addEmployees = false)
         {
             DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -93,7 +93,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #endregion
 
         #region Save
-        [HttpPost, DALTATOAuthorizationActionFilterBefore]
+        [HttpPost, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(ApiMasterRequestsModel model)
         {
             if (!ModelState.IsValid)
@@ -195,7 +195,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #endregion
 
         #region Delete
-        [HttpPost, DALTATOAuthorizationActionFilterBefore]
+        [HttpPost, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             bool status;
@@ -228,7 +228,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #endregion
 
         #region Cancel
-        [HttpPost, DALTATOAuthorizationActionFilterBefore]
+        [HttpPost, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Cancel(int id)
         {
             bool status = false;

@@ -12,7 +12,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Web.Mvc;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
@@ -35,7 +35,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         /// </summary>
         /// <returns>view of the search and result</returns>
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index(int? requestId)
         {
             // request type model
@@ -62,7 +62,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         /// <param name="request"></param>
         /// <param name="searchModel"></param>
         /// <returns></returns>
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> BonusRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             // The user and request type come from the server and overwrite any values in the
@@ -85,7 +85,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(string strId, string strRequestId)
         {
             // Both ids arrive encrypted in the URL; Convert.ToInt32 throws if the decrypted text
@@ -142,7 +142,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         /// <param name="lstRequestSignatureModel">signatures to save</param>
         /// <returns>success or fail messages</returns>
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ApiMasterRequestsSignatureModel>))]
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {

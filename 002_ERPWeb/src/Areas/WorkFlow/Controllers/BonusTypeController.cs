@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Web.Mvc;
 using BLL.Base;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using Kendo.Mvc.UI;
 using Kendo.Mvc.Extensions;
 using Models.Base;
@@ -29,13 +29,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             _apiWorkFlowService = apiWorkFlowService;
         }
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> BonusType_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel search)
         {
             WebApiResponse<List<BonusTypeModel>> response = await _apiWorkFlowService.BonusType_Read(search);
@@ -50,7 +50,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(((IEnumerable<BonusTypeModel>)result).ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
 
@@ -77,7 +77,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(BonusTypeModel model)
         {
             try
@@ -123,7 +123,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

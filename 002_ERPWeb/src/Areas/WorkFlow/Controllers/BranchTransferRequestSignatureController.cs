@@ -14,7 +14,7 @@ using Models.Dashboard.Models;
 using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -48,7 +48,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [Audit]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { (int)SecurityPrivilege.Request_BranchTransferRequestSignature })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)SecurityPrivilege.Request_BranchTransferRequestSignature })]
         public async Task<ActionResult> Index(int? requestId)
         {
 
@@ -77,7 +77,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return View();
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { (int)SecurityPrivilege.Request_BranchTransferRequestSignature })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)SecurityPrivilege.Request_BranchTransferRequestSignature })]
         public async Task<ActionResult> TransferRequestSignature_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
 
@@ -93,7 +93,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(transferRequestSignaturesList.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { (int)SecurityPrivilege.Request_BranchTransferRequestFromDepartmentsSignature })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)SecurityPrivilege.Request_BranchTransferRequestFromDepartmentsSignature })]
         public async Task<ActionResult> Save(string strId, string strRequestId, string strBranchId)
         {
             // All three ids arrive encrypted in the URL and are decrypted and parsed to int; input
@@ -136,7 +136,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         /// many requests at once.
         /// </summary>
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new[] { (int)SecurityPrivilege.Request_BranchTransferRequestFromDepartmentsSignature_Save })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)SecurityPrivilege.Request_BranchTransferRequestFromDepartmentsSignature_Save })]
         [JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ApiMasterRequestsSignatureModel>))]
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel, string costCenter)
 

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using System.Web.Mvc;
 using Models.Base.Resources;
 using Models.WorkFlow.WorkFlowEnums;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using BLL.Base;
 using System.Security.Cryptography;
 using System.Web;

@@ -6,9 +6,9 @@ using Models.ERP;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.Resources;
-using DALTATOWeb.Helper.Audit;
-using DALTATO.Integration.Client.WorkFlow.Iservice;
-using DALTATO.Integration.Dto;
+using ERPWeb.Helper.Audit;
+using SST.Integration.Client.WorkFlow.Iservice;
+using SST.Integration.Dto;
 using System;
 using System.Threading.Tasks;
 using System.Web.Mvc;
@@ -28,7 +28,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             _apiWFService._integrationManager.HeaderData = HeaderData.CreateHeaderData((int)RequestTypeEnum);
         }
               [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index()
         {
             return View();
@@ -38,10 +38,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             searchModel.SrchUserId = CurrentUser.UserCode;
             searchModel.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
             var result = (await _apiWFService.GetSearchChangeDayoffRequest(searchModel)).Response
-                             ?? new DALTATOArchitectureBase.Paging.PagingResult<ChangeDayOffRequestGridModel>();
+                             ?? new SSTArchitectureBase.Paging.PagingResult<ChangeDayOffRequestGridModel>();
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
         }
-              [DALTATOAuthorizationActionFilterBefore]
+              [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(long? id)
         {
             #region SetAddOrEditDefaultValues
@@ -89,7 +89,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return View(changeDayoffRequestDto);
         }
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(ChangeDayoffRequestModel changeDayoffRequest)
         {
             var message = string.Empty;
@@ -106,7 +106,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             StartWorkFlowHub((RequestType)RequestTypeInt);
             return Json(new { status = true, message = message });
         }
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [HttpPost]
         public async Task<ActionResult> Delete(long id)
         {
@@ -129,7 +129,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 StartWorkFlowHub((RequestType)RequestTypeInt);
             return Json(new { status, message });
         }
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [HttpPost]
         public async Task<ActionResult> Cancel(long id)
         {

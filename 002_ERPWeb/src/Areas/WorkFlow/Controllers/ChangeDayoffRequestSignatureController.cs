@@ -9,8 +9,8 @@ using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using DALTATO;
 using DALTATO.API;
-using DALTATO.Integration;
-using DALTATO.Integration.Dto;
+using SST.Integration;
+using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -58,7 +58,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index(int? requestId)
         {
             var requestTypeResponse = await _apiWFService.GetRequestType(RequestTypeInt);
@@ -81,7 +81,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> ChangeDayoffRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel, bool? isSearch)
         {
             // The grid data is fetched from the service only on page 1 or an explicit search, and
@@ -101,7 +101,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(string strId, string strRequestId)
         {
             int id = Convert.ToInt32(EncryptionManager.DecryptUrl(strId));
@@ -152,7 +152,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         [HttpPost]
         [JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ChangeDayoffRequestSignatureModel>))]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(List<ChangeDayoffRequestSignatureModel> lstRequestSignatureModel)
         {
             bool anyException = false;

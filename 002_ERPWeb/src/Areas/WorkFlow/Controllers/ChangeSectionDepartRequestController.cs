@@ -16,8 +16,8 @@ using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.Resources;
 using Models.WorkFlow.Resources.ValidationRes;
-using DALTATO.Integration;
-using DALTATO.Integration.Dto;
+using SST.Integration;
+using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -40,7 +40,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         #region Views
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
@@ -52,7 +52,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         #region Get Methods
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> ChangeSectionDepartRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;
@@ -60,13 +60,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             searchModel.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
 
             var response = await _apiWFService.GetSearchChangeSectionDepartRequest(searchModel);
-            var result = response.Response ?? new DALTATOArchitectureBase.Paging.PagingResult<ChangeSectionDepartRequestOutPutGridModel>();
+            var result = response.Response ?? new SSTArchitectureBase.Paging.PagingResult<ChangeSectionDepartRequestOutPutGridModel>();
 
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
         }
         #region Save
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -91,7 +91,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(ApiMasterRequestsModel model)
         {
             if (model.MasterRequestCode.HasValue)
@@ -233,7 +233,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #region Delete
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             bool status;
@@ -268,7 +268,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #region Cancel
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Cancel(int id)
         {
             bool status = false;

@@ -9,7 +9,7 @@ using Models.Common;
 using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -46,7 +46,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index()
         {
 
@@ -64,7 +64,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> ChangeSectionDepartRequestSignature_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             // The user and request type are forced on the server, so a client cannot list another
@@ -80,13 +80,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             // A null result becomes an empty paging result, so the grid shows no rows instead of
             // failing.
             if (ChangeSectionDepartSignaturesList == null) 
-                ChangeSectionDepartSignaturesList = new DALTATOArchitectureBase.Paging.PagingResult<ApiMasterRequestsSignatureModel>();
+                ChangeSectionDepartSignaturesList = new SSTArchitectureBase.Paging.PagingResult<ApiMasterRequestsSignatureModel>();
             
             return Json(ConvertPagingResultToDataSourceResult(ChangeSectionDepartSignaturesList), JsonRequestBehavior.AllowGet);
 
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int id, int requestId)
         {
             var model = ApiMasterRequestsSignatureModel.CreateFactory(id, requestId);
@@ -123,7 +123,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ApiMasterRequestsSignatureModel>))]
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {

@@ -7,7 +7,7 @@ using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.ClientRequestsDto;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using System;
 using System.Collections.Generic;
 using System.Linq;

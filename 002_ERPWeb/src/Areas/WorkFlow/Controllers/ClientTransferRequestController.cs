@@ -11,7 +11,7 @@ using BLL.Base;
 using ERPWeb.Helper;
 using Models.Base;
 using Models.Base.Resources;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using static BLL.Base.LogInterface;
 using Kendo.Mvc.Extensions;
 using Models.Personal;
@@ -34,7 +34,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #endregion
         #region ActionMethods
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
 
@@ -43,7 +43,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> ClientTransferRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;
@@ -55,7 +55,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(result.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
 
@@ -78,7 +78,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(ApiClientMasterRequestsModel model)
         {
             var miladyDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -129,7 +129,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             bool status;
@@ -166,7 +166,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Cancel(int id, string sectionCode)
         {
             bool status = false;

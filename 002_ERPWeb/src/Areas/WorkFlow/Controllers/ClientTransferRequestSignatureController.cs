@@ -15,7 +15,7 @@ using Models.Personal;
 using Models.Recruitment;
 using Models.WorkFlow;
 using Models.WorkFlow.Enums;
-using DALTATOWeb.Helper;
+using ERPWeb.Helper;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
@@ -63,12 +63,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             _apiWorkFlowService = apiWFService;
             // The integration header carries the transfer request type for every call this service
             // makes from this controller.
-            _apiWorkFlowService._integrationManager.HeaderData = DALTATO.Integration.Dto.HeaderData.CreateHeaderData(RequestTypeInt);
+            _apiWorkFlowService._integrationManager.HeaderData = SST.Integration.Dto.HeaderData.CreateHeaderData(RequestTypeInt);
         }
 
         #region
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index(int? requestId)
         {
             var requestTypeResponse = await _apiWorkFlowService.GetRequestType(RequestTypeInt);
@@ -93,7 +93,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> ClientTransferRequestSignature_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             // The user and request type are forced from the session and this controller,
@@ -113,7 +113,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(responseResult.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(string strId, string strRequestId)
         {
             // Both ids arrive encrypted in the URL. A value that does not decrypt to an integer
@@ -152,7 +152,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #region SaveOrUpdate
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ApiClientMasterRequestsSignatureModel>))]
         public async Task<ActionResult> Save(List<ApiClientMasterRequestsSignatureModel> lstRequestSignatureModel)
         {

@@ -14,7 +14,7 @@ using System.Threading.Tasks;
 using System.Web.Mvc;
 using DALTATOWeb.BLL;
 using ERPWeb.Helper;
-using ApiDto = DALTATO.Integration.Dto;
+using ApiDto = SST.Integration.Dto;
 using Resources = Models.Base.Resources;
 
 
@@ -57,7 +57,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> ClientVacationsRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel, bool? isSearch)
         {
             searchModel.SrchRequestType = RequestTypeInt;
@@ -71,7 +71,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(vacationRequestSignatures.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(string strId, string strRequestId, string strBranchId)
         {
             var id = Convert.ToInt32(EncryptionManager.DecryptUrl(strId));
@@ -119,7 +119,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ApiCombinedVacationsRequestSignatureModel>))]
         public async Task<ActionResult> Save(List<ApiCombinedVacationsRequestSignatureModel> lstRequestSignatureModel, bool fromSaveIndex)
         {

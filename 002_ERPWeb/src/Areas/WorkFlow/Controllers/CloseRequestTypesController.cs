@@ -20,13 +20,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [Audit]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilegeEnum.CloseRequestTypes_View })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilegeEnum.CloseRequestTypes_View })]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilegeEnum.CloseRequestTypes_View })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilegeEnum.CloseRequestTypes_View })]
         public async Task<ActionResult> CloseRequestTypes_Read([DataSourceRequest] DataSourceRequest request, bool isAffectOnHR = true)
         {
             var response = await _apiWorkFlowService.GetRequestTypesByIsAffectOnHR(isAffectOnHR);
@@ -36,7 +36,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilegeEnum.CloseRequestTypes_Action })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilegeEnum.CloseRequestTypes_Action })]
         [JsonFilter(Param = "models", JsonDataType = typeof(List<ApiRequestTypeModel>))]
         public async Task<ActionResult> Save(List<ApiRequestTypeModel> models)
         {

@@ -18,7 +18,7 @@ using Models.Logging;
 using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
-using DALTATOArchitectureBase.Paging;
+using SSTArchitectureBase.Paging;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -47,11 +47,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public CombinedVacationsRequestApiController(IApiWorkFlowService apiWFService)
         {
             _apiWFService = apiWFService;
-            _apiWFService._integrationManager.HeaderData = DALTATO.Integration.Dto.HeaderData.CreateHeaderData(RequestTypeInt);
+            _apiWFService._integrationManager.HeaderData = SST.Integration.Dto.HeaderData.CreateHeaderData(RequestTypeInt);
         }
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index()
         {
             var requestTypeResponse = await _apiWFService.GetRequestType(RequestTypeInt);
@@ -71,7 +71,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         //Get Search to Fill Data in View
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> CombinedVacationsRequest_Read([DataSourceRequest]DataSourceRequest request, RequestSearch searchModel)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;
@@ -101,7 +101,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return View(vacationRequest);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(long? id, bool showVacationTime, bool addEmployees = false, bool fromSig = false)
         {
             #region Rename addEmployees Parameter
@@ -144,7 +144,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> SaveRequest(ApiCombinedVacationsRequestModel vacationRequest)
         {
             #region ModelState Validation
@@ -288,7 +288,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         //Delete Request (Edit Option) By Id
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(long id)
         {
             bool status = false;
@@ -329,7 +329,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Cancel(long id)
         {
             string message = string.Empty;

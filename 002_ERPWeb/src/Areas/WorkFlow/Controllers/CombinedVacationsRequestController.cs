@@ -9,11 +9,11 @@ using Kendo.Mvc.UI;
 using Models.Personal;
 using Models.Recruitment.Enum;
 using Models.WorkFlow;
-using DALTATOArchitectureBase;
-using DALTATOArchitectureBase.Extension;
-using DALTATOArchitectureBase.ExtensionMethods;
-using DALTATOArchitectureBase.Paging;
-using DALTATOWeb.Helper;
+using SSTArchitectureBase;
+using SSTArchitectureBase.Extension;
+using SSTArchitectureBase.ExtensionMethods;
+using SSTArchitectureBase.Paging;
+using ERPWeb.Helper;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -245,12 +245,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 // في حالة كان شهر التسويات اللي هيول السنة
                 if (closingMonth == 12)
                 {
-                    ViewBag.Year = !DALTATOWeb.Helper.AppBranchProperties.IsHijri ? pYear + 1 : hijiriYear + 1;
+                    ViewBag.Year = !ERPWeb.Helper.AppBranchProperties.IsHijri ? pYear + 1 : hijiriYear + 1;
                     ViewBag.Months = CommonHelper.GetMonths();
                 }
                 else
                 {
-                    ViewBag.Year = !DALTATOWeb.Helper.AppBranchProperties.IsHijri ? pYear : hijiriYear;
+                    ViewBag.Year = !ERPWeb.Helper.AppBranchProperties.IsHijri ? pYear : hijiriYear;
                     ViewBag.Months = CommonHelper.GetMonths().Where(p => p.LookupCode > closingMonth);
                 }
             }

@@ -12,7 +12,7 @@ using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using ERPWeb.Helper;
 using Kendo.Mvc.Extensions;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using System.Threading.Tasks;
 using Models.WorkFlow.ViewModels;
 using Models.Base.Resources;

@@ -7,10 +7,10 @@ using Models.Common;
 using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
-using DALTATO.Integration.Dto;
-using DALTATOArchitectureBase.Paging;
-using DALTATOWeb.Helper;
-using DALTATOWebClients;
+using SST.Integration.Dto;
+using SSTArchitectureBase.Paging;
+using ERPWeb.Helper;
+using SSTWebClients;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -37,7 +37,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index(int? requestId)
         {
             ViewBag.AllowanceType = ERPWeb.Helper.CommonHelper.GetAllowanceType();
@@ -56,7 +56,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
           
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> CompensationRequestFinal_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel, bool? isSearch)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;
@@ -73,7 +73,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             return Json(ConvertPagingResultToDataSourceResult(CompensationRequestFinalDayRestSignature), JsonRequestBehavior.AllowGet);
         }
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(string strId, string strRequestId)
         {
             var id = Convert.ToInt32(EncryptionManager.DecryptUrl(strId));
@@ -105,7 +105,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [JsonFilter(Param = "lstCompensationRequestFinalModel", JsonDataType = typeof(List<CompensationRequestFinalDayRestSignatureApiModel>))]
         public async Task<ActionResult> Save(List<CompensationRequestFinalDayRestSignatureApiModel> lstCompensationRequestFinalModel, bool fromSaveIndex)
         {

@@ -16,8 +16,8 @@ using Models.Common;
 using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.Resources;
-using DALTATOArchitectureBase.ExtensionMethods;
-using DALTATOArchitectureBase.Paging;
+using SSTArchitectureBase.ExtensionMethods;
+using SSTArchitectureBase.Paging;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Web.Mvc;
 using BLL.Base;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using Kendo.Mvc.UI;
 using Kendo.Mvc.Extensions;
 using Models.Base;
@@ -29,31 +29,31 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             _apiWorkFlowService = apiWorkFlowService;
         }
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> CostCenter_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel search)
         {
             // The Kendo grid request becomes a service paging request, so paging is done by the
             // service and only one page comes back, unlike the in-memory paging of the bonus type
             // grid.
             search.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
-            WebApiResponse<DALTATOArchitectureBase.Paging.PagingResult<WFCostCenterModel>> response = await _apiWorkFlowService.CostCenter_Read(search);
+            WebApiResponse<SSTArchitectureBase.Paging.PagingResult<WFCostCenterModel>> response = await _apiWorkFlowService.CostCenter_Read(search);
             var result = response.Response;
             // A null result becomes an empty paging result, so the grid shows no rows rather than
             // failing.
             if (result == null)
             {
-                result = new DALTATOArchitectureBase.Paging.PagingResult<WFCostCenterModel>();
+                result = new SSTArchitectureBase.Paging.PagingResult<WFCostCenterModel>();
             }
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
 
@@ -86,7 +86,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(WFCostCenterModel model)
         {
             try
@@ -130,7 +130,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

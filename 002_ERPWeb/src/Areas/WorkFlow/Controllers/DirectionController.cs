@@ -21,7 +21,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
         #region Index
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
@@ -29,7 +29,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #endregion
 
         #region Direction_Read
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Direction_Read([DataSourceRequest] DataSourceRequest request,
             QuickSearchModel search)
         {
@@ -40,7 +40,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #endregion
 
         #region Save
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             DirectionModel direction;
@@ -62,7 +62,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #endregion
 
         #region Save
-        [HttpPost, DALTATOAuthorizationActionFilterBefore]
+        [HttpPost, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(DirectionModel direction)
         {
             if (!ModelState.IsValid)
@@ -104,7 +104,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #endregion
 
         #region Delete
-        [HttpPost, DALTATOAuthorizationActionFilterBefore]
+        [HttpPost, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

@@ -11,11 +11,11 @@ using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.Resources;
 
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 
-using DALTATOArchitectureBase.Paging;
+using SSTArchitectureBase.Paging;
 
-using DALTATOWeb.Helper;
+using ERPWeb.Helper;
 
 using System;
 using System.Collections.Generic;
@@ -49,7 +49,7 @@ public class DisclaimerRequestSignatureApiController : WorkFlowBaseController
     #region Saudi
 
     [Audit]
-    [DALTATOAuthorizationActionFilterBefore]
+    [SSTAuthorizationActionFilterBefore]
     public async Task<ActionResult> Index(int? requestId)
     {
         var requestTypeResponse = await _apiWfService.GetRequestType(RequestTypeInt);
@@ -64,7 +64,7 @@ public class DisclaimerRequestSignatureApiController : WorkFlowBaseController
         return View();
     }
 
-    [DALTATOAuthorizationActionFilterBefore]
+    [SSTAuthorizationActionFilterBefore]
     public async Task<ActionResult> DisclaimerRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel, bool? isSearch)
     {
         // The search is always limited to the signed-in user, overriding any user id sent by the
@@ -77,7 +77,7 @@ public class DisclaimerRequestSignatureApiController : WorkFlowBaseController
         return Json(ConvertPagingResultToDataSourceResult(requestSignatures), JsonRequestBehavior.AllowGet);
     }
 
-    [DALTATOAuthorizationActionFilterBefore]
+    [SSTAuthorizationActionFilterBefore]
     public async Task<ActionResult> Save(string strId
         , string strRequestId
         , string strequestTypeId
@@ -141,7 +141,7 @@ public class DisclaimerRequestSignatureApiController : WorkFlowBaseController
     }
 
     [HttpPost]
-    [DALTATOAuthorizationActionFilterBefore]
+    [SSTAuthorizationActionFilterBefore]
     [JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ApiDisclaimerRequestSignatureModel>))]
     public async Task<ActionResult> Save(List<ApiDisclaimerRequestSignatureModel> lstRequestSignatureModel)
     {

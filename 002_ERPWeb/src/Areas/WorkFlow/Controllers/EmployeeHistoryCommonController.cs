@@ -173,7 +173,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 // The integration header is set from the request type before the remote call, so
                 // the service gets the header for this type. It is set on the shared injected
                 // service instance.
-                appService._integrationManager.HeaderData = DALTATO.Integration.Dto.HeaderData.CreateHeaderData(searchHistoryModel.RequestType);
+                appService._integrationManager.HeaderData = SST.Integration.Dto.HeaderData.CreateHeaderData(searchHistoryModel.RequestType);
                 var requestSearch = new RequestSearch
                 {
                     FromRequestDate = searchHistoryModel.SrchHistoryFromDate,

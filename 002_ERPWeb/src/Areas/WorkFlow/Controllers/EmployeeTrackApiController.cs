@@ -17,7 +17,7 @@ using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.AcademicDto;
 using Models.WorkFlow.ApiDto;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
@@ -40,14 +40,14 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         #region Actions
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             ViewBag.CurrentCountry = CurrentCountry;
             ViewBag.IsSavedSearchCriteriaExisting = SavedSearchCriteria == null;
             return View(SavedSearchCriteria);
         }
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> EmployeeTrack_Read([DataSourceRequest] DataSourceRequest request, SerchEmpTrackModel employeeSearch)
         {
             employeeSearch.CurrentEmpSectionCode = CurrentUser.UserSections;
@@ -203,7 +203,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }, JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             var response = await _apiWfService.GetForSaveWfEmployeeTrack(id);
@@ -220,7 +220,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(List<ApiEmployeeTrackModel> employeeTracks, bool isAdd, int employeeCode)
         {
             if (!ModelState.IsValid) return Json(new { status = false, message = GetModelError() });
@@ -262,7 +262,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try
@@ -320,7 +320,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #region SaveBySection
 
         #region Actions
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> SaveBySection()
         {
             var repository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
@@ -330,7 +330,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> SaveBySection(List<ApiEmployeeTrackModel> employeeTracks, int statusId, string divisionCode, string departmentCode, string sectionCode)
         {
             if (!ModelState.IsValid)

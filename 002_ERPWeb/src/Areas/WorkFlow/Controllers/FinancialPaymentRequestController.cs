@@ -4,7 +4,7 @@ using Models.Base.Resources;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.Resources;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,7 +26,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             _apiWFService._integrationManager.HeaderData = HeaderData.CreateHeaderData(RequestTypeInt);
         }
 
-        [Audit(), DALTATOAuthorizationActionFilterBefore()]
+        [Audit(), SSTAuthorizationActionFilterBefore()]
         public async Task<ActionResult> Index()
         {
             WebApiResponse<ApiRequestTypeModel> requestTypeResponse =
@@ -40,27 +40,27 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore()]
+        [SSTAuthorizationActionFilterBefore()]
         public async Task<ActionResult> FinancialPaymentRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;
             searchModel.SrchRequestType = RequestTypeInt;
             searchModel.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
 
-            WebApiResponse<DALTATOArchitectureBase.Paging.PagingResult<WfFinancialPaymentRequestOutPutGridModel>>
+            WebApiResponse<SSTArchitectureBase.Paging.PagingResult<WfFinancialPaymentRequestOutPutGridModel>>
                 response = await _apiWFService.GetSearchFinancialPaymentRequest(searchModel);
 
-            DALTATOArchitectureBase.Paging.PagingResult<WfFinancialPaymentRequestOutPutGridModel> result = response.Response;
+            SSTArchitectureBase.Paging.PagingResult<WfFinancialPaymentRequestOutPutGridModel> result = response.Response;
 
             if (result is null)
             {
-                result = new DALTATOArchitectureBase.Paging.PagingResult<WfFinancialPaymentRequestOutPutGridModel>();
+                result = new SSTArchitectureBase.Paging.PagingResult<WfFinancialPaymentRequestOutPutGridModel>();
             }
 
             return Json(ConvertPagingResultToDataSourceResult<WfFinancialPaymentRequestOutPutGridModel>(result), JsonRequestBehavior.AllowGet);
         }
 
-        [Audit(), DALTATOAuthorizationActionFilterBefore()]
+        [Audit(), SSTAuthorizationActionFilterBefore()]
         public async Task<ActionResult> Save(int? id)
         {
             DateTime _now = base.GetClientDateTime(DateTime.UtcNow);
@@ -101,7 +101,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return PartialView(model);
         }
 
-        [HttpPost, Audit(), DALTATOAuthorizationActionFilterBefore()]
+        [HttpPost, Audit(), SSTAuthorizationActionFilterBefore()]
         public async Task<ActionResult> Save(ApiMasterRequestsModel model)
         {
             string message = string.Empty;
@@ -167,7 +167,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
         }
 
-        [HttpPost, DALTATOAuthorizationActionFilterBefore()]
+        [HttpPost, SSTAuthorizationActionFilterBefore()]
         public async Task<ActionResult> Delete(int id)
         {
             bool status;
@@ -202,7 +202,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(new { result = status, Message = message });
         }
 
-        [HttpPost, DALTATOAuthorizationActionFilterBefore()]
+        [HttpPost, SSTAuthorizationActionFilterBefore()]
         public async Task<ActionResult> Cancel(int id)
         {
             bool status = false;

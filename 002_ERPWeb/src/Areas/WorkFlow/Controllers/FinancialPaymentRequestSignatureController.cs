@@ -9,7 +9,7 @@ using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.RequestResult;
 using SSTArchitectureBase.Paging;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using SSTWebClients;
 using SSTWebClients.AdminComm;
 using SSTWebClients.WorkFlow;

@@ -16,8 +16,8 @@ using Models.Common;
 using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.Resources;
-using DALTATOArchitectureBase.ExtensionMethods;
-using DALTATOWeb.Helper;
+using SSTArchitectureBase.ExtensionMethods;
+using ERPWeb.Helper;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {

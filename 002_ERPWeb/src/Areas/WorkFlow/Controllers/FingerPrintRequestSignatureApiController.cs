@@ -1,4 +1,4 @@
-using DALTATOArchitectureBase.Paging;
+using SSTArchitectureBase.Paging;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -41,11 +41,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             _apiWFService = apiWFService;
             // The header is tied to the fingerprint request type once per controller instance, so
             // every service call made by this controller carries it.
-            _apiWFService._integrationManager.HeaderData = DALTATO.Integration.Dto.HeaderData.CreateHeaderData((int)RequestTypeEnum);
+            _apiWFService._integrationManager.HeaderData = SST.Integration.Dto.HeaderData.CreateHeaderData((int)RequestTypeEnum);
         }
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index(int? requestId)
         {
             var requestTypeResponse = await _apiWFService.GetRequestType(RequestTypeInt);
@@ -61,7 +61,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> FingerPrintRequest_Read([DataSourceRequest] Kendo.Mvc.UI.DataSourceRequest request, RequestSearch searchModel, bool? isSearch)
         {
             searchModel.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
@@ -78,7 +78,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(ConvertPagingResultToDataSourceResult(fingerPrintRequestSignatures), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(string strId, string strRequestId)
         {
             // Both ids arrive as encrypted URL tokens and are decrypted before parsing.
@@ -108,7 +108,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         [HttpPost]
         [JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ApiFingerPrintRequestSignatureModel>))]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(List<ApiFingerPrintRequestSignatureModel> lstRequestSignatureModel)
         {
             var status = false;

@@ -4,7 +4,7 @@ using ERPWeb.Controllers;
 using Models.Base;
 using Models.BasicData.Resources;
 using Models.WorkFlow;
-using DALTATO.Integration.Api;
+using SST.Integration.Api;
 using System;
 using System.Threading.Tasks;
 using System.Web.Mvc;
@@ -34,12 +34,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         #region Methods
 
-        [Audit, DALTATOAuthorizationActionFilterBefore]
+        [Audit, SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> FingerPrintType_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel search)
         {
             // Paging, sorting and filtering are passed to the API, so the result arrives already
@@ -48,11 +48,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var response = await _apiWorkFlowService.FingerPrintType_Read(search);
             // A null payload becomes an empty paging result, so the grid shows no rows and no
             // error.
-            var result = response.Response ?? new DALTATOArchitectureBase.Paging.PagingResult<FingerPrintTypeModel>();
+            var result = response.Response ?? new SSTArchitectureBase.Paging.PagingResult<FingerPrintTypeModel>();
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             FingerPrintTypeModel model;
@@ -74,14 +74,14 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     (ActionResult)View(model);
         }
 
-        [HttpPost, DALTATOAuthorizationActionFilterBefore]
+        [HttpPost, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(FingerPrintTypeModel model)
         {
             try
             {
                 if (!ModelState.IsValid) return Json(new { Status = false, Message = GetModelError() });
 
-                DALTATO.Integration.Dto.WebApiResponse<FingerPrintTypeModel> response;
+                SST.Integration.Dto.WebApiResponse<FingerPrintTypeModel> response;
                 // A code marks an existing record to edit; a null code adds a new one.
                 if (model.FingerPrintTypeCode != null)
                 {
@@ -109,7 +109,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(new { Status = false, Message = ValidationMessageRes.GeneralError });
         }
 
-        [HttpPost, DALTATOAuthorizationActionFilterBefore]
+        [HttpPost, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

@@ -16,7 +16,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Web.Mvc;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {

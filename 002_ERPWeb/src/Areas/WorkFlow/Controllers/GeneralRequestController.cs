@@ -9,7 +9,7 @@ using Models.Common;
 using Models.Logging;
 using Models.WorkFlow;
 using Models.WorkFlow.Resources;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,7 +22,7 @@ using Models.WorkFlow.ApiDto;
 using Kendo.Mvc.UI;
 using Models.Base.Resources;
 using Models.Personal;
-using DALTATOArchitectureBase.Paging;
+using SSTArchitectureBase.Paging;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
@@ -41,13 +41,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> GeneralRequest_Read([DataSourceRequest] DataSourceRequest request,
             RequestSearch searchModel)
         {
@@ -88,7 +88,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id, bool isFromSign = false)
         {
             var clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -128,7 +128,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(ApiMasterRequestsModel model)
         {
             var clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -187,7 +187,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         [HttpPost]
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             if (!CheckAuthorization(3345)) return View(UnAuthorized);
@@ -222,7 +222,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Cancel(int id)
         {
             if (!CheckAuthorization(3346)) return View(UnAuthorized);

@@ -18,8 +18,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
     using Models.Personal;
     using Models.WorkFlow;
     using Models.WorkFlow.ApiDto;
-    using DALTATO.Integration.Services.WorkFlow;
-    using DALTATOArchitectureBase.Paging;
+    using SST.Integration.Services.WorkFlow;
+    using SSTArchitectureBase.Paging;
 
     /// <summary>
     /// Controller class for GeneralRequest signature
@@ -44,7 +44,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             // call from this controller is tagged with the general-requests type.
             _apiWorkFlowService = apiWFService;
             //init header data
-            _apiWorkFlowService._integrationManager.HeaderData = DALTATO.Integration.Dto.HeaderData.CreateHeaderData(RequestTypeInt);
+            _apiWorkFlowService._integrationManager.HeaderData = SST.Integration.Dto.HeaderData.CreateHeaderData(RequestTypeInt);
         }
 
         /// <summary>
@@ -53,7 +53,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         /// <param name="requestId">Request Id</param>
         /// <returns>MVC view</returns>
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index(int? requestId)
         {
 
@@ -79,7 +79,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         /// Returns the signatures of the current user for the grid
         /// </summary>
         /// <returns>ActionResult (Json)</returns>
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> GeneralRequest_Read([Kendo.Mvc.UI.DataSourceRequestAttribute] Kendo.Mvc.UI.DataSourceRequest request, RequestSearch searchModel)
         {
             // The user and request type are always taken from the server side, overriding whatever
@@ -102,7 +102,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         /// <param name="strId">Signature Id (encrypted)</param>
         /// <param name="strRequestId">Request Id (encrypted)</param>
         /// <returns>MVC view</returns>
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(string strId, string strRequestId)
         {
             // Both ids arrive encrypted in the URL; Convert.ToInt32 throws if the decrypted text
@@ -144,7 +144,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         /// <param name="lstRequestSignatureModel">List of signature objects</param>
         /// <returns>ActionResult (Json)</returns>
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ApiMasterRequestsSignatureModel>))]
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {

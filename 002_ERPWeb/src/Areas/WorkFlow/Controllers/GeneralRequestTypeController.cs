@@ -6,7 +6,7 @@ using Kendo.Mvc.Extensions;
 using Models.Base;
 using Models.Logging;
 using Models.WorkFlow;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,13 +26,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async System.Threading.Tasks.Task<ActionResult> GeneralRequestType_Read(
             [DataSourceRequest] DataSourceRequest request, QuickSearchModel search)
         {
@@ -42,7 +42,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(result.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async System.Threading.Tasks.Task<ActionResult> Save(int? id)
         {
             GeneralRequestTypeModel generalRequestType;
@@ -61,7 +61,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async System.Threading.Tasks.Task<ActionResult> Save(GeneralRequestTypeModel generalRequestType)
         {
             if (!ModelState.IsValid)
@@ -109,7 +109,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async System.Threading.Tasks.Task<ActionResult> Delete(int id)
         {
             try

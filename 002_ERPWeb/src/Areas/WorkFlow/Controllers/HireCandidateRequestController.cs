@@ -13,7 +13,7 @@ using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.Resources;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -53,13 +53,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         #region =================== Actions ===================
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> HireCandidateRequest_Read([DataSourceRequest] DataSourceRequest request, 
                                                                         RequestSearch searchModel)
         {
@@ -72,13 +72,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var result = response.Response;
             if (result == null)
             {
-                result = new DALTATOArchitectureBase.Paging.PagingResult<HireCandidateRequestOutPutGridModel>();
+                result = new SSTArchitectureBase.Paging.PagingResult<HireCandidateRequestOutPutGridModel>();
             }
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
         }
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id, int? foreignerUserCode, int? newEmployeesRequestCode, string positionCode,  int? applyForJobCode)
         {
             DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -154,7 +154,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(ApiMasterRequestsModel model)
         {
             bool success = false;
@@ -205,7 +205,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #region ======Delete Action=========
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             bool status;
@@ -240,7 +240,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #region ======Cancel Action=========
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Cancel(int id)
         {
             bool status = false;

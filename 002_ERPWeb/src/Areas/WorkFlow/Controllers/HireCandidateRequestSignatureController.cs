@@ -10,7 +10,7 @@ using Models.Base.Resources;
 using Models.Common;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
-using DALTATOArchitectureBase.Paging;
+using SSTArchitectureBase.Paging;
 using WorkFlowBLL = BLL.WorkFlow;
 using Models.Personal;
 using System;
@@ -46,10 +46,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             _apiRECService = apiRECService;
             // Every integration call made through this service carries header data for request
             // type 53, the same value as RequestTypeInt and RequestTypeEnum.
-            _apiWFService._integrationManager.HeaderData = DALTATO.Integration.Dto.HeaderData.CreateHeaderData(RequestTypeInt);
+            _apiWFService._integrationManager.HeaderData = SST.Integration.Dto.HeaderData.CreateHeaderData(RequestTypeInt);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index(int? requestId)
         {
             var requestTypeResponse = await _apiWFService.GetRequestType(RequestTypeInt);
@@ -64,7 +64,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return CheckAuthorization(15210) ? View() : View(UnAuthorized);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> HireCandidateRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             // The user and request type are always overwritten here, so the grid only lists this
@@ -79,7 +79,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(ConvertPagingResultToDataSourceResult(HireCandidateRequestSignaturesList), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int id, int requestId)
         {
             var model = new ApiMasterRequestsSignatureModel
@@ -111,7 +111,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ApiMasterRequestsSignatureModel>))]
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {

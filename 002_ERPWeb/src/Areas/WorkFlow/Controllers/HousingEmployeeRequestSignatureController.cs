@@ -9,11 +9,11 @@ using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.Resources;
 using Newtonsoft.Json;
 using DALTATOArchitecture.Singleton;
-using DALTATOArchitectureBase.Paging;
-using DALTATO.Integration.Api.WorkFlow.Contracts.Services;
-using DALTATO.Integration.Dto;
-using DALTATO.Integration.Dto.WorkFlow;
-using DALTATOWebClients;
+using SSTArchitectureBase.Paging;
+using SST.Integration.Api.WorkFlow.Contracts.Services;
+using SST.Integration.Dto;
+using SST.Integration.Dto.WorkFlow;
+using SSTWebClients;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -53,7 +53,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #region Methods
 
         [Audit()]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index(int? requestId)
         {
             var requestTypeResponse = await _apiWorkFlowService.GetRequestType(RequestTypeInt);
@@ -77,7 +77,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         #region Json Request
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> HousingEmployeeRequestSignature_Read([DataSourceRequest]DataSourceRequest request
             , RequestSearch searchModel)
         {
@@ -97,7 +97,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #endregion
 
         #region Save
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(string strId, string strRequestId)
         {
             
@@ -141,7 +141,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #endregion
         #region Save list
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ApiMasterRequestsSignatureModel>))]
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel,string BuildingCode,string RoomTypeCode,string RoomNumber)
         {

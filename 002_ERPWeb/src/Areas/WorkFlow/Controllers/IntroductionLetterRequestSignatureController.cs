@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Web.Mvc;
 using Kendo.Mvc.UI;
-using DALTATOWeb.Helper;
+using ERPWeb.Helper;
 using BLL.Base;
 using BLL.Personal;
 using BLL.WorkFlow;
@@ -16,8 +16,8 @@ using System;
 using System.IO;
 using Models.WorkFlow.Resources;
 using DALTATOWeb.Controllers;
-using DALTATO.Integration.Dto;
-using DALTATO.Integration.Services.Abstract.WorkFlow;
+using SST.Integration.Dto;
+using SST.Integration.Services.Abstract.WorkFlow;
 using Models.Base.Resources;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
@@ -44,7 +44,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             _apiWorkFlowService._integrationManager.HeaderData = HeaderData.CreateHeaderData(RequestTypeInt);
         }
         #region MasterRequest
-        [Audit, DALTATOAuthorizationActionFilterBefore]
+        [Audit, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index(int? requestId)
         {
             // A null response from the request-type lookup shows the failure view instead of the
@@ -64,7 +64,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             return View();
         }
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> IntroductionLetterRequestSignature_Read(
             [DataSourceRequest] DataSourceRequest request,
             RequestSearch searchModel)
@@ -78,11 +78,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             var IntroductionLetterSignaturesList = response.Response;
             if (IntroductionLetterSignaturesList == null)
-                IntroductionLetterSignaturesList = new DALTATOArchitectureBase.Paging.PagingResult<ApiMasterRequestsSignatureModel>();
+                IntroductionLetterSignaturesList = new SSTArchitectureBase.Paging.PagingResult<ApiMasterRequestsSignatureModel>();
 
             return Json(ConvertPagingResultToDataSourceResult(IntroductionLetterSignaturesList), JsonRequestBehavior.AllowGet);
         }
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int id, int requestId)
         {
             //id = MasterRequestsSignatureCode Primary Key
@@ -115,7 +115,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             #endregion Details
             return PartialView(model);
         }
-        [HttpPost, DALTATOAuthorizationActionFilterBefore]
+        [HttpPost, SSTAuthorizationActionFilterBefore]
         [JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ApiMasterRequestsSignatureModel>))]
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {

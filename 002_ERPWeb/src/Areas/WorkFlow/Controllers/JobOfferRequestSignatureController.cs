@@ -12,7 +12,7 @@ using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using SSTArchitectureBase.Paging;
 using SST.Integration.Dto;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,7 +5,7 @@ using Kendo.Mvc.Extensions;
 using Models.Base;
 using Models.Logging;
 using Models.WorkFlow;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;
 using System.Web.Mvc;
@@ -23,13 +23,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             _apiWorkFlowService = apiWorkFlowService;
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async System.Threading.Tasks.Task<ActionResult> KeepingType_Read(
             [DataSourceRequest] DataSourceRequest request, QuickSearchModel search)
         {
@@ -44,7 +44,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(result.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async System.Threading.Tasks.Task<ActionResult> Save(int? id)
         {
             KeepingTypesModel model;
@@ -68,7 +68,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async System.Threading.Tasks.Task<ActionResult> Save(KeepingTypesModel model)
         {
             if (!ModelState.IsValid)
@@ -105,7 +105,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async System.Threading.Tasks.Task<ActionResult> Delete(int id)
         {
             try

@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 using System.Web.Mvc;
 using Models.Base.Resources;
 
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
     /// <summary>
@@ -26,13 +26,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             _apiWfService = apiWfService;
         }
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> LetterAuthority_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel search)
         {
             // The service applies the quick search, then ToDataSourceResult pages and sorts the
@@ -44,7 +44,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             // The client's local time is taken once and used as the audit stamp for either branch.
@@ -80,7 +80,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(LetterAuthorityModel LetterAuthority)
         {
             if (!ModelState.IsValid)
@@ -135,7 +135,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

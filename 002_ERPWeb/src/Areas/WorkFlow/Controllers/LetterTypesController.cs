@@ -12,7 +12,7 @@ using BLL.Base;
 using Models.Logging;
 using Models.Base.Resources;
 
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
     /// <summary>
@@ -27,13 +27,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             _apiWfService = apiWfService;
         }
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> letterTypes_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel search)
         {
             // Filtering by the quick search happens in the service; paging and sorting from the
@@ -49,7 +49,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         /// <summary>
         /// With an id the form edits the stored letter type; without one it starts a blank record.
         /// </summary>
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             letterTypeModel LetterTypesModel;
@@ -83,7 +83,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(letterTypeModel letterTypes)
         {
             // This failure shape uses Response and Text, not status and message, so the client
@@ -138,7 +138,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

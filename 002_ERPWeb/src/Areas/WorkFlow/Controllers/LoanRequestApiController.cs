@@ -14,7 +14,7 @@ using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.Resources;
 using SSTArchitectureBase.Paging;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using SST.Integration.Dto;
 using SSTWebClients.MVCServices;
 

@@ -1,6 +1,6 @@
 using ERPWeb.Helper;
 using ERPWeb.Models.ViewModels.WorkFlow;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using System;
 using SSTArchitectureBase.Paging;
 using SSTArchitectureBase.ExtensionMethods;

@@ -20,7 +20,7 @@ using Models.Personal.Resources;
 using Models.WorkFlow.Resources;
 using SST.Integration;
 using SSTArchitectureBase.Paging;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using SSTWebClients;
 using System;
 using System.Collections.Generic;

@@ -5,8 +5,8 @@ using Kendo.Mvc.UI;
 using Models.Base;
 using Models.Base.Resources;
 using Models.WorkFlow;
-using DALTATO.Integration.Dto;
-using DALTATOArchitectureBase.Paging;
+using SST.Integration.Dto;
+using SSTArchitectureBase.Paging;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,7 +24,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             _apiWorkFlowService = apiWorkFlowService;
         }
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore()]
+        [SSTAuthorizationActionFilterBefore()]
         public ActionResult Index()
         {
             return View();
@@ -32,7 +32,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         // -------------------------------------- Grid & dialogs ------------------------------------------------------------------
         #region Grid & dialogs
 
-        [DALTATOAuthorizationActionFilterBefore()]
+        [SSTAuthorizationActionFilterBefore()]
         public async Task<ActionResult> LoanType_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel search)
         {
             search.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
@@ -41,7 +41,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet); /* must use AllowGet here */
         }
         #endregion
-        [DALTATOAuthorizationActionFilterBefore()]
+        [SSTAuthorizationActionFilterBefore()]
         public async Task<ActionResult> Save(int? id)
         {
             LoanTypeRepository loanTypeRepository = new LoanTypeRepository(base.ConnectionString, CurrentLanguage);
@@ -71,7 +71,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore()]
+        [SSTAuthorizationActionFilterBefore()]
         public async Task<ActionResult> Save(LoanTypeModel loanType)
         {
             if (!ModelState.IsValid)
@@ -105,7 +105,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(new { success = false, message = ValidationMessageRes.GeneralError });
         }
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore()]
+        [SSTAuthorizationActionFilterBefore()]
         public async Task<ActionResult> Delete(int id)
         {
             try

@@ -6,10 +6,10 @@ using Models.Base.Resources;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.Resources;
-using DALTATO.Integration;
-using DALTATO.Integration.Dto;
-using DALTATOArchitectureBase.Paging;
-using DALTATOWeb.Helper;
+using SST.Integration;
+using SST.Integration.Dto;
+using SSTArchitectureBase.Paging;
+using ERPWeb.Helper;
 using System;
 using System.Threading.Tasks;
 using System.Web.Mvc;
@@ -27,13 +27,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 			_apiWFService._integrationManager.HeaderData = HeaderData.CreateHeaderData(RequestTypeInt);
 		}
 		[Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> MaintenanceRequest_Read([DataSourceRequestAttribute] DataSourceRequest request, RequestSearch searchModel)
         {
 			searchModel.SrchUserId = CurrentUser.UserCode;
@@ -64,7 +64,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return PartialView("_RequestSignaturesStatus", requestSignatures);
 		}
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
 			DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -91,7 +91,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
 		[HttpPost]
-		[DALTATOAuthorizationActionFilterBefore]
+		[SSTAuthorizationActionFilterBefore]
 		public async Task<ActionResult> Save(ApiMasterRequestsModel model)
 		{
 			if (model.MasterRequestCode.HasValue)
@@ -120,7 +120,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 		}
 
 		[HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
 			bool status;
@@ -151,7 +151,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
 		[HttpPost]
-		[DALTATOAuthorizationActionFilterBefore]
+		[SSTAuthorizationActionFilterBefore]
 		public async Task<ActionResult> Cancel(int id)
 		{
 			bool status = false;

@@ -7,7 +7,7 @@ using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.Resources;
 using BLL.WorkFlow;
-using DALTATOArchitectureBase.Paging;
+using SSTArchitectureBase.Paging;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -31,10 +31,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public MedicalInquiryRequestController(IApiWorkFlowService apiWFService)
         {
             _apiWFService = apiWFService;
-            _apiWFService._integrationManager.HeaderData = DALTATO.Integration.Dto.HeaderData.CreateHeaderData(RequestTypeInt);
+            _apiWFService._integrationManager.HeaderData = SST.Integration.Dto.HeaderData.CreateHeaderData(RequestTypeInt);
 
         }
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index()
         {
             var response = await _apiWFService.GetRequestTypePrint(RequestTypeInt);
@@ -45,7 +45,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> MedicalInquiryRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;
@@ -58,7 +58,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -98,7 +98,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(ApiMasterRequestsModel model)
         {
             if(model.MasterRequestCode.HasValue && !(!model.HaveAnyApproval && model.MainType == (int)MainRequestType.OriginalRequest &&
@@ -116,7 +116,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             bool isAdd = !model.MasterRequestCode.HasValue;
             model.RequestTypeCode = RequestTypeInt;
 
-            DALTATO.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel> response;
+            SST.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel> response;
             if (model.MasterRequestCode.HasValue)
             {
                 response = await _apiWFService.EditMedicalInquiryRequest(model, model.MasterRequestCode);
@@ -139,7 +139,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             bool status; string message;
@@ -172,7 +172,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Cancel(int id)
         {
             if (!(CheckAuthorization(15185))) return View(UnAuthorized);

@@ -15,7 +15,7 @@ using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.NotificationsDto;
 using Models.WorkFlow.Resources;
-using DALTATOArchitectureBase.Paging;
+using SSTArchitectureBase.Paging;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -50,11 +50,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             _apiWorkFlowService = apiWFService;
             // Every call through this service carries header data built for the medical inquiry
             // request type, so the instance must not be reused for another type.
-            _apiWorkFlowService._integrationManager.HeaderData = DALTATO.Integration.Dto.HeaderData.CreateHeaderData(RequestTypeInt);
+            _apiWorkFlowService._integrationManager.HeaderData = SST.Integration.Dto.HeaderData.CreateHeaderData(RequestTypeInt);
         }
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index(int? requestId)
         {
             var requestTypeResponse = await _apiWorkFlowService.GetRequestType(RequestTypeInt);
@@ -78,7 +78,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return CheckAuthorization((int)ScreenItems.MedicalInquiryRequestSignature) ? View() : View(UnAuthorized);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> MedicalInquiryRequestSignature_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             // User and request type are forced on the server, so whatever the grid posts for them
@@ -95,7 +95,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(ConvertPagingResultToDataSourceResult(MedicalInquirySignaturesList), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(string strId, string strRequestId)
         {
             // Both ids arrive encrypted in the URL; a value that does not decrypt to a number
@@ -128,7 +128,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ApiMasterRequestsSignatureModel>))]
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {

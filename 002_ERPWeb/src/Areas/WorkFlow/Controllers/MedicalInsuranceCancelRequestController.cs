@@ -21,8 +21,8 @@ using Models.Base;
 using Models.Base.Resources;
 using ERPWeb.Common.Notifications;
 using DALTATOWebClients.ApiServices;
-using DALTATO.Integration.Dto;
-using DALTATOArchitectureBase.Paging;
+using SST.Integration.Dto;
+using SSTArchitectureBase.Paging;
 using System.Net.Http;
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
@@ -36,12 +36,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             _apiWFService = apiWFService;
             _apiWFService._integrationManager.HeaderData = HeaderData.CreateHeaderData(RequestTypeInt);
         }
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> MedicalInsuranceCancelRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;
@@ -55,7 +55,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -89,7 +89,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return PartialView(model);
         }
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(ApiMasterRequestsModel model)
         {
             if (model.MasterRequestCode.HasValue &&
@@ -181,7 +181,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     var destinationPath =
                         GetWorkFlowPathAttachment(File.FileName, model.MasterRequestCode.GetValueOrDefault(),
                             (RequestType)RequestTypeInt, out var sourceFile);
-                    DALTATOWeb.Helper.AttachmentHelper.SaveRequestFile(destinationPath, sourceFile, File.FileName, false);
+                    ERPWeb.Helper.AttachmentHelper.SaveRequestFile(destinationPath, sourceFile, File.FileName, false);
                 }
                 string destinationFolderPath = Server.MapPath($"{CommonHelper.SelectedBranch.WorkFlowFolder}/{RequestTypeInt:000}/" + model.MasterRequestCode.GetValueOrDefault().ToString("0000000"));
                 var directory = new System.IO.DirectoryInfo(destinationFolderPath);
@@ -206,7 +206,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             bool status;
@@ -259,7 +259,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Cancel(int id)
         {
             bool status = false;

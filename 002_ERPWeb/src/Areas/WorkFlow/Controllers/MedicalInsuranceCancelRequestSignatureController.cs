@@ -23,9 +23,9 @@ using Models.WorkFlow.ApiDto;
 using Models.ERP;
 using System.Data;
 using System.Drawing.Imaging;
-using DALTATOArchitectureBase.Paging;
-using DALTATO.Integration;
-using DALTATO.Integration.Dto;
+using SSTArchitectureBase.Paging;
+using SST.Integration;
+using SST.Integration.Dto;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
@@ -54,14 +54,14 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             _apiWorkFlowService = apiWFService;
             // The integration header is tagged with this request type once per controller
             // instance, so every workflow API call below carries it.
-            _apiWorkFlowService._integrationManager.HeaderData = DALTATO.Integration.Dto.HeaderData.CreateHeaderData(RequestTypeInt);
+            _apiWorkFlowService._integrationManager.HeaderData = SST.Integration.Dto.HeaderData.CreateHeaderData(RequestTypeInt);
         }
 
         #endregion
 
         #region Index
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index()
         {
             // Comment-mandatory flags come from the workflow API here, while the Save dialog reads
@@ -94,7 +94,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #region Services
 
         #region Read Data For Grid
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> MedicalInsuranceCancelRequestSignature_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             // User and request type are overwritten server-side, so the grid only ever lists
@@ -114,7 +114,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
         #endregion
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(string strId, string strRequestId)
         {
 
@@ -170,7 +170,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ApiMasterRequestsSignatureModel>))]
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {

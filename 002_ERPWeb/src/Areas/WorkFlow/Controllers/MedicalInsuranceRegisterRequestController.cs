@@ -9,7 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Web.Mvc;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using ERPWeb.Resources.Common;
 using SST.Integration.Services.Interfaces;
 using BLL.Base;

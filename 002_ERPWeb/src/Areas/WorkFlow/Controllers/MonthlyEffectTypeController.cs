@@ -6,7 +6,7 @@ using Kendo.Mvc.Extensions;
 using Models.Base;
 using Models.BasicData.Resources;
 using Models.WorkFlow;
-using DALTATO.Integration.Api;
+using SST.Integration.Api;
 using System;
 using System.Threading.Tasks;
 using System.Web.Mvc;
@@ -33,7 +33,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         #region Methods
 
-        [Audit, DALTATOAuthorizationActionFilterBefore]
+        [Audit, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index()
         {
             var response = await _apiWfService.GetFactorTypeAndBandSalary();
@@ -52,7 +52,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> MonthlyEffectType_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel search)
         {
             // Unlike the fingerprint grid, the full list is fetched and Kendo pages, sorts and
@@ -63,7 +63,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(result.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             MonthlyEffectTypeApiModel model;
@@ -88,7 +88,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
         }
 
-        [HttpPost, DALTATOAuthorizationActionFilterBefore]
+        [HttpPost, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(MonthlyEffectTypeApiModel model)
         {
             // Validation runs before the try block, so model errors are returned without logging.
@@ -138,7 +138,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         }
 
-        [HttpPost, DALTATOAuthorizationActionFilterBefore]
+        [HttpPost, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try
@@ -177,7 +177,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         public async Task<JsonResult> GetMonthlyEffectTypeByRequestType(int requestTypeId)
         {
-            DALTATO.Integration.Dto.WebApiResponse<IList<MonthlyEffectTypeApiModel>> response = await _apiWfService.GetMonthlyEffectTypeByRequestType(requestTypeId);
+            SST.Integration.Dto.WebApiResponse<IList<MonthlyEffectTypeApiModel>> response = await _apiWfService.GetMonthlyEffectTypeByRequestType(requestTypeId);
             IList<MonthlyEffectTypeApiModel> result = response.Response;
             // A null payload becomes an empty list, so the dropdown receives [] rather than null.
             result = result ?? new List<MonthlyEffectTypeApiModel>();

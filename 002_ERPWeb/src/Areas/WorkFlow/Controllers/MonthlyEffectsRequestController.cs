@@ -12,7 +12,7 @@ using Models.WorkFlow;
 using SSTArchitectureBase;
 using SSTArchitectureBase.Paging;
 using SSTArchitectureBase.ExtensionMethods;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -9,7 +9,7 @@ using BLL.WorkFlow;
 using ERPWeb.Utilities;
 using Models.Base;
 using Models.WorkFlow;
-using DALTATOWeb.Helper;
+using ERPWeb.Helper;
 using Models.Base.Resources;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers

@@ -6,13 +6,13 @@ using Models.Base;
 using Models.Base.Resources;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
-using DALTATO.Integration.Services;
+using SST.Integration.Services;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Web.Hosting;
 using System.Web.Mvc;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
@@ -46,7 +46,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         #region Index
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index(int? requestId)
         {
             var requestTypeResponse = await _apiWorkFlowService.GetRequestType(RequestTypeInt);
@@ -86,7 +86,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #endregion
         #endregion
         #region Save
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(string strId, string strRequestId)
         {
             // Both identifiers arrive encrypted in the URL and must decrypt to integers, otherwise
@@ -117,7 +117,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #region SaveAll
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ApiMasterRequestsSignatureModel>))]
         [JsonFilter(Param = "monthlyEffectsHistory", JsonDataType = typeof(MonthlyEffectsHistoryModel))]
 

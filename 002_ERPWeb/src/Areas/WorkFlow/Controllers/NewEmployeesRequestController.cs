@@ -11,10 +11,10 @@ using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.Resources;
-using DALTATO.Integration;
-using DALTATO.Integration.Dto;
-using DALTATOArchitectureBase.Paging;
-using DALTATOWeb.Helper;
+using SST.Integration;
+using SST.Integration.Dto;
+using SSTArchitectureBase.Paging;
+using ERPWeb.Helper;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -38,7 +38,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             _appWfService._integrationManager.HeaderData= HeaderData.CreateHeaderData(RequestTypeInt);
         }
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index()
         {
             WebApiResponse<int> response = await this._appWfService.GetRequestTypePrint(RequestTypeInt);
@@ -49,7 +49,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> NewEmployeesRequest_Read([DataSourceRequestAttribute] DataSourceRequest request, RequestSearch searchModel)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;
@@ -60,7 +60,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             NewEmployeesRequestRepository repository = new NewEmployeesRequestRepository(ConnectionString, CurrentLanguage);
@@ -131,7 +131,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [HttpPost]
         public async Task<ActionResult> Save(NewEmployeesRequestModel model)
         {
@@ -186,7 +186,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             bool status;
@@ -216,7 +216,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Cancel(int id)
         {
             string message = string.Empty;

@@ -21,9 +21,9 @@ using Models.WorkFlow.Dto;
 using Models.WorkFlow.Dto.WorkFlowFiles;
 using Models.WorkFlow.Resources;
 using Resources;
-using DALTATOArchitectureBase.Paging;
-using DALTATO.Integration.Dto;
-using DALTATOWeb.Helper;
+using SSTArchitectureBase.Paging;
+using SST.Integration.Dto;
+using ERPWeb.Helper;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -46,13 +46,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [Audit()]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async System.Threading.Tasks.Task<ActionResult> NewHireRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;
@@ -111,7 +111,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpGet]
-        [DALTATOAuthorizationActionFilterBefore()]
+        [SSTAuthorizationActionFilterBefore()]
         public async System.Threading.Tasks.Task<ActionResult> Save(int? id, string pageRef)
         {
             var response = await _apiWFService.GetNewHireRequestPrepareSave(id, CurrentUser.LocationCode);
@@ -139,7 +139,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore()]
+        [SSTAuthorizationActionFilterBefore()]
         public async System.Threading.Tasks.Task<ActionResult> SaveRequest(ApiNewHireRequestModel model)
         {
             string message = string.Empty;
@@ -188,7 +188,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore()]
+        [SSTAuthorizationActionFilterBefore()]
         public async System.Threading.Tasks.Task<ActionResult> Delete(int id)
         {
             bool status;
@@ -212,7 +212,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore()]
+        [SSTAuthorizationActionFilterBefore()]
         public async System.Threading.Tasks.Task<ActionResult> Cancel(int id)
         {
             bool status;

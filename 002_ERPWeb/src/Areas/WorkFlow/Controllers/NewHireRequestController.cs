@@ -22,7 +22,7 @@ using Models.Base.Resources;
 
 using BLL.Base;
 using BLL.Common;
-using DALTATOArchitectureBase.ExtensionMethods;
+using SSTArchitectureBase.ExtensionMethods;
 using Microsoft.AspNet.SignalR;
 using ERPWeb.Areas.WorkFlow.Hubs;
 using Microsoft.AspNet.SignalR.Hubs;
@@ -769,7 +769,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 var employeeImage = Path.GetFileName(model.EmployeeImage);
                 var fileImage = GetEmployeeImagePathAttachment(employeeImage, model.NewHireRequestCode.GetValueOrDefault(), RequestType.NewHireRequest, out fileNam);
-                DALTATOWeb.Helper.AttachmentHelper.SaveRequestFile(fileImage, fileNam, employeeImage, true);
+                ERPWeb.Helper.AttachmentHelper.SaveRequestFile(fileImage, fileNam, employeeImage, true);
             }
 
             if (model.WF_NewHireRequestFiles != null)
@@ -786,7 +786,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                     var nameFile = item.DocumentsTypeCode > 0 ? item.DocumentsTypeCode + "_" + Path.GetFileNameWithoutExtension(item.FileName) + Path.GetExtension(item.FileName) : item.FileName;
                     sourceFile = nameFile;
-                    DALTATOWeb.Helper.AttachmentHelper.SaveRequestFile(fileImage, fileName, sourceFile);
+                    ERPWeb.Helper.AttachmentHelper.SaveRequestFile(fileImage, fileName, sourceFile);
                     item.FileName = sourceFile;
                 }
                 //if not Exist delete From Server

@@ -15,8 +15,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
     using Models.WorkFlow;
     using Models.WorkFlow.ApiDto;
     using Models.WorkFlow.Resources;
-    using DALTATO.Integration.Dto;
-    using DALTATOArchitectureBase.Paging;
+    using SST.Integration.Dto;
+    using SSTArchitectureBase.Paging;
     using BLLBaseLogInterface = BLL.Base.LogInterface;
 
     /// <summary>
@@ -43,7 +43,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         /// </summary>
         /// <returns>Index</returns>
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return this.View();
@@ -55,7 +55,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         /// <param name="request">Search parameters</param>
         /// <param name="searchModel">object of RequestSearch</param>
         /// <returns>Partial Action Result</returns>
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> NewJob_Read([DataSourceRequest]DataSourceRequest request, RequestSearch searchModel)
         {
             // create filter factory object in order to bring all records of the user, plus the records of the roles of the user to which he related, culture of both
@@ -77,7 +77,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         /// </summary>
         /// <param name="id">the id of the New Job Request</param>
         /// <returns>Partial Action Result</returns>
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             DateTime clientDateTime = this.GetClientDateTime(DateTime.UtcNow);
@@ -141,7 +141,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         /// <param name="model">of view Model</param>
         /// <returns>True or False</returns>
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(ApiMasterRequestsModel model)
         {
             string message = string.Empty;
@@ -195,7 +195,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         /// <param name="id">the id of the New Job Request</param>
         /// <returns>Successfully or not have been deleted</returns>
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             string message = string.Empty;
@@ -256,7 +256,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         /// <param name="id">A id of New Job Request object</param>
         /// <returns>Successfully or not have been deleted</returns>
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Cancel(int id)
         {
             bool status = false;

@@ -10,9 +10,9 @@ using Models.Common;
 using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
-using DALTATOArchitectureBase.Exceptions;
-using DALTATOArchitectureBase.Paging;
-using DALTATO.Integration.Dto;
+using SSTArchitectureBase.Exceptions;
+using SSTArchitectureBase.Paging;
+using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;
 using System.Dynamic;
@@ -40,7 +40,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index(int? requestId)
         {
             var requestTypeResponse = await _apiWorkFlowService.GetRequestType(RequestTypeInt);
@@ -60,7 +60,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> NewJobRequestSignature_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             // The search is always limited to the current user's signatures of this request type,
@@ -80,7 +80,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int id, int requestId)
         {
             var model = ApiMasterRequestsSignatureModel.CreateFactory(id, requestId);
@@ -114,7 +114,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [JsonFilter(Param = nameof(lstRequestSignatureModel), JsonDataType = typeof(List<Models.WorkFlow.ApiDto.ApiMasterRequestsSignatureModel>))]
         public async Task<ActionResult> Save(List<Models.WorkFlow.ApiDto.ApiMasterRequestsSignatureModel> lstRequestSignatureModel, string sectionCode)
         {

@@ -15,8 +15,8 @@ using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.Resources;
-using DALTATO.Integration;
-using DALTATO.Integration.Dto;
+using SST.Integration;
+using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -38,7 +38,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         #region Views
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             DepartmentRepository depart = new DepartmentRepository(ConnectionString, CurrentLanguage);
@@ -52,7 +52,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         #region Get Methods
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> NewSectionDepartRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;
@@ -66,7 +66,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
         #region Save
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -95,7 +95,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(ApiMasterRequestsModel model)
         {
             if (model.MasterRequestCode.HasValue)
@@ -229,7 +229,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #region Delete
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             bool status;
@@ -264,7 +264,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #region Cancel
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Cancel(int id)
         {
             if (!CheckAuthorization(15073))

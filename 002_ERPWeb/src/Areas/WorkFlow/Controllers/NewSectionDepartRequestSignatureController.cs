@@ -13,8 +13,8 @@ using Models.Base.Resources;
 using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
-using DALTATO.Integration.Dto;
-using DALTATOArchitectureBase.Paging;
+using SST.Integration.Dto;
+using SSTArchitectureBase.Paging;
 using BLL.Base;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
@@ -55,7 +55,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         #region Actions
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index()
         {
             var requestTypeResponse = await _apiWorkFlowService.GetRequestType(RequestTypeInt);
@@ -71,7 +71,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return CheckAuthorization((int)Privilege.NewSectionDepartRequestSignature) ? View() : View(UnAuthorized);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> NewSectionDepartRequestSignature_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             // The user and request type always come from the server, so the grid only shows this
@@ -84,12 +84,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             // An empty paging result stands in for a missing one, so the grid gets an empty list
             // instead of an error.
-            if (NewSectionDepartSignaturesList == null) NewSectionDepartSignaturesList = new DALTATOArchitectureBase.Paging.PagingResult<ApiMasterRequestsSignatureModel>();
+            if (NewSectionDepartSignaturesList == null) NewSectionDepartSignaturesList = new SSTArchitectureBase.Paging.PagingResult<ApiMasterRequestsSignatureModel>();
 
             return Json(ConvertPagingResultToDataSourceResult<ApiMasterRequestsSignatureModel>(NewSectionDepartSignaturesList), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(string strId, string strRequestId)
         {
             // Both ids arrive encrypted in the URL and must decrypt to integers, or Convert throws
@@ -124,7 +124,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ApiMasterRequestsSignatureModel>))]
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {

@@ -5,7 +5,7 @@ using Models.ERP;
 using Models.WorkFlow;
 using Models.WorkFlow.Resources;
 using ERPWeb.Helper;
-using DALTATOArchitectureBase.Paging;
+using SSTArchitectureBase.Paging;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
@@ -34,7 +34,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             _apiWFService = apiWFService;
             // Every integration call made through this service instance is tagged with the
             // overtime request type. This is set once, when the controller is constructed.
-            _apiWFService._integrationManager.HeaderData = DALTATO.Integration.Dto.HeaderData.CreateHeaderData((int)RequestType.OverTimeRequest);
+            _apiWFService._integrationManager.HeaderData = SST.Integration.Dto.HeaderData.CreateHeaderData((int)RequestType.OverTimeRequest);
         }
 
         #endregion
@@ -62,7 +62,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #region Generic
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             // Convert.ToBoolean accepts only "True" or "False" in any case. Any other config text
@@ -74,7 +74,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         #region [ReadData]
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> OverTimeRequest_Read([Kendo.Mvc.UI.DataSourceRequest] Kendo.Mvc.UI.DataSourceRequest request, RequestSearch searchModel)
         {
             // Resets the progress-bar counters kept in session before each grid read.
@@ -90,7 +90,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             searchModel.FromRequestDate = searchModel.SrchFromDate;
             searchModel.ToRequestDate = searchModel.SrchToDate;
 
-            DALTATO.Integration.Dto.WebApiResponse<PagingResult<OverTimeRequestGridModel>> response = await _apiWFService.GetSearchOverTimeRequest(searchModel);
+            SST.Integration.Dto.WebApiResponse<PagingResult<OverTimeRequestGridModel>> response = await _apiWFService.GetSearchOverTimeRequest(searchModel);
 
             // A missing response body is turned into an empty page, so the grid shows no rows
             // instead of failing.
@@ -103,7 +103,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #region [Details]
         public async Task<ActionResult> Details(long id)
         {
-            DALTATO.Integration.Dto.WebApiResponse<ApiOverTimeRequestModel> response = await _apiWFService.GetOverTimeRequestDetails(id);
+            SST.Integration.Dto.WebApiResponse<ApiOverTimeRequestModel> response = await _apiWFService.GetOverTimeRequestDetails(id);
 
             ApiOverTimeRequestModel overTimeRequests = response.Response;
 
@@ -119,7 +119,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         public async Task<ActionResult> OverTimeRequestSignatures(long id)
         {
-            DALTATO.Integration.Dto.WebApiResponse<List<ApiOverTimeRequestSignatureModel>> response = await _apiWFService.GetOverTimeRequestSignatures(id);
+            SST.Integration.Dto.WebApiResponse<List<ApiOverTimeRequestSignatureModel>> response = await _apiWFService.GetOverTimeRequestSignatures(id);
 
             List<ApiOverTimeRequestSignatureModel> overTimeRequest = response.Response;
 
@@ -133,7 +133,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         public async Task<ActionResult> OverTimeRequestFinalSignatures(long id)
         {
-            DALTATO.Integration.Dto.WebApiResponse<List<ApiOverTimeRequestFinalSignatureModel>> response = await _apiWFService.GetOverTimeRequestFinalSignatures(id);
+            SST.Integration.Dto.WebApiResponse<List<ApiOverTimeRequestFinalSignatureModel>> response = await _apiWFService.GetOverTimeRequestFinalSignatures(id);
 
             List<ApiOverTimeRequestFinalSignatureModel> overTimeSignatures = response.Response;
 
@@ -151,7 +151,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         public async Task<ActionResult> Save(long? id, bool addEmployees = false)
         {
-            DALTATO.Integration.Dto.WebApiResponse<ApiOverTimeRequestModel> response = await _apiWFService.PrepareOverTimeRequest(id);
+            SST.Integration.Dto.WebApiResponse<ApiOverTimeRequestModel> response = await _apiWFService.PrepareOverTimeRequest(id);
 
             var overTimeRequest = response.Response;
 
@@ -165,7 +165,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         public async Task<JsonResult> GetOvertimeType(int? employeecode, DateTime? overtimeDate, string stringTimeFrom, string stringTimeTo, bool isNextDay)
         {
-            DALTATO.Integration.Dto.WebApiResponse<OvertimeTypeModel> overTimeTypeResponse = await _apiWFService.GetOvertimeTypeByEmpCodeAndDate(employeecode, overtimeDate, stringTimeFrom, stringTimeTo, isNextDay);
+            SST.Integration.Dto.WebApiResponse<OvertimeTypeModel> overTimeTypeResponse = await _apiWFService.GetOvertimeTypeByEmpCodeAndDate(employeecode, overtimeDate, stringTimeFrom, stringTimeTo, isNextDay);
 
             OvertimeTypeModel overtimeType = overTimeTypeResponse.Response;
 
@@ -179,7 +179,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(ApiOverTimeRequestModel overTimeRequest)
         {
             var message = string.Empty;
@@ -197,7 +197,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 }
             }
 
-            DALTATO.Integration.Dto.WebApiResponse<ApiOverTimeRequestModel> response;
+            SST.Integration.Dto.WebApiResponse<ApiOverTimeRequestModel> response;
 
             // A request that already has an id is edited; one without an id is added as new.
             if (overTimeRequest.OverTimeRequestId.HasValue)
@@ -223,7 +223,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         #region [Delete and Cancel]
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(long id)
         {
             bool status = false;
@@ -233,7 +233,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 // Any exception from the service is logged and reported as a general error rather
                 // than propagated to the client.
-                DALTATO.Integration.Dto.WebApiResponse<bool> response = await _apiWFService.RemoveOverTimeRequest(id);
+                SST.Integration.Dto.WebApiResponse<bool> response = await _apiWFService.RemoveOverTimeRequest(id);
 
                 if (response.IsSucceded)
                 {
@@ -260,7 +260,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Cancel(long id)
         {
             string message = string.Empty;
@@ -268,7 +268,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             try
             {
-                DALTATO.Integration.Dto.WebApiResponse<bool> response = await _apiWFService.CancelOverTimeRequest(id);
+                SST.Integration.Dto.WebApiResponse<bool> response = await _apiWFService.CancelOverTimeRequest(id);
 
                 if (response.IsSucceded)
                 {
@@ -302,7 +302,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #region [GetEmployeeData]
         public async Task<JsonResult> GetEmployeeInfo(int employeeCode)
         {
-            DALTATO.Integration.Dto.WebApiResponse<Models.Personal.EmployeeInfoDataModel> response = await _apiWFService.GetEmployeeInfoCustomForOverTimeRequest(employeeCode);
+            SST.Integration.Dto.WebApiResponse<Models.Personal.EmployeeInfoDataModel> response = await _apiWFService.GetEmployeeInfoCustomForOverTimeRequest(employeeCode);
 
             var result = response.Response;
 
@@ -314,7 +314,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
         public async Task<JsonResult> GetEmployeeTrackOverTimeHoursCount(int employeeId)
         {
-            DALTATO.Integration.Dto.WebApiResponse<Models.Personal.EmployeeInfoDataModel> response = await _apiWFService.GetEmployeeTrackOverTimeHoursCount(employeeId);
+            SST.Integration.Dto.WebApiResponse<Models.Personal.EmployeeInfoDataModel> response = await _apiWFService.GetEmployeeTrackOverTimeHoursCount(employeeId);
 
             var result = response.Response;
 

@@ -20,14 +20,14 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         #region  Request
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
 
             ViewBag.RequestEmployeeTypes = CommonHelper.GetEmployeeOverTimeRequestType();
             return View();
         }
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> OverTimeRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;
@@ -37,7 +37,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             searchModel.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
             var response = await _apiWfService.GetSearchOverTimeSymphonyRequest(searchModel);
-            var result = response.Response ?? new DALTATOArchitectureBase.Paging.PagingResult<OverTimeSymphonyQueryGridModel>();
+            var result = response.Response ?? new SSTArchitectureBase.Paging.PagingResult<OverTimeSymphonyQueryGridModel>();
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
         }
         public async Task<ActionResult> Details(long id)
@@ -57,7 +57,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 return PartialView(overTimeRequests);
             return View(overTimeRequests);
         }
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(long? id)
         {
             var response = await _apiWfService.GetForSaveOverTimeSymphony(id);
@@ -67,7 +67,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return View(overTimeRequest);
         }
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(OverTimeSymphonyRequestModel overTimeRequest)
         {
 
@@ -90,7 +90,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             }
 
-            DALTATO.Integration.Dto.WebApiResponse<OverTimeSymphonyRequestModel> response = new DALTATO.Integration.Dto.WebApiResponse<OverTimeSymphonyRequestModel>();
+            SST.Integration.Dto.WebApiResponse<OverTimeSymphonyRequestModel> response = new SST.Integration.Dto.WebApiResponse<OverTimeSymphonyRequestModel>();
             if (overTimeRequest.OverTimeRequestId.HasValue)
             {
                 response = await _apiWfService.EditOverTimeSymphonyRequest(overTimeRequest, overTimeRequest.OverTimeRequestId);
@@ -112,7 +112,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(new { success, message });
         }
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(long id)
         {
 
@@ -137,7 +137,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(new { success = status, message });
         }
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Cancel(long id)
         {
             var message = string.Empty;
@@ -162,7 +162,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(new { success = status, message });
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Add()
         {
             var overTimeRequest = new OverTimeRequestAddingModel();
@@ -202,14 +202,14 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 Gender = gender
             }, JsonRequestBehavior.AllowGet);
         }
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [HttpPost]
         public async Task<ActionResult> Add(OverTimeRequestAddingModel overtimeRequest)
         {
             bool success = false;
             string message = string.Empty;
             OverTimeSymphonyRequestModel overtimeRequestModel = new OverTimeSymphonyRequestModel();
-            DALTATO.Integration.Dto.WebApiResponse<OverTimeSymphonyRequestModel> response = new DALTATO.Integration.Dto.WebApiResponse<OverTimeSymphonyRequestModel>();
+            SST.Integration.Dto.WebApiResponse<OverTimeSymphonyRequestModel> response = new SST.Integration.Dto.WebApiResponse<OverTimeSymphonyRequestModel>();
 
             foreach (var overtimeEmployee in overtimeRequest.OvertimeRequestEmployees)
             {

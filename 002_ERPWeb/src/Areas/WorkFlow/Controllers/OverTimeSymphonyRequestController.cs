@@ -19,12 +19,12 @@ using ERPWeb.Models;
 using BLL.Common;
 using Models.Personal;
 using Models.WorkFlow.Resources;
-using DALTATOWeb.Helper;
+using ERPWeb.Helper;
 using BLL.Base;
 using BLL.Personal;
 using System.Transactions;
 using System.Web.Configuration;
-using DALTATOWebClients;
+using SSTWebClients;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {

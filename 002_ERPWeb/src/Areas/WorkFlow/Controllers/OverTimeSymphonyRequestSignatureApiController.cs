@@ -7,7 +7,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers {
     using Models.Personal;
     using Models.WorkFlow;
     using Models.WorkFlow.ApiDto;
-    using DALTATO.Integration.Dto;
+    using SST.Integration.Dto;
     using System;
     using System.Collections.Generic;
     using System.IO;
@@ -39,7 +39,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers {
 
         #region Actions
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index(int? requestId)
         {
             var requestTypeResponse = await _apiWfService.GetRequestType(RequestTypeInt);
@@ -56,7 +56,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers {
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> OverTimeRequest_Read([DataSourceRequest]DataSourceRequest request, RequestSearch searchModel, bool? isSearch)
         {
             var result = new List<OverTimeSymphonyRequestSignatureGridModel>();
@@ -75,7 +75,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers {
             return Json(result.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(string strId, string strRequestId)
         {
             var id = Convert.ToInt32(EncryptionManager.DecryptUrl(strId));
@@ -123,7 +123,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers {
             return Request.IsAjaxRequest() ? PartialView(overTimeEmpRequests) : View(overTimeEmpRequests);
         }
 
-        [HttpPost, DALTATOAuthorizationActionFilterBefore, JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<OverTimeSymphonyRequestSignatureModel>))]
+        [HttpPost, SSTAuthorizationActionFilterBefore, JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<OverTimeSymphonyRequestSignatureModel>))]
         public async Task<ActionResult> Save(List<OverTimeSymphonyRequestSignatureModel> lstRequestSignatureModel)
         {
             var anyException = false;

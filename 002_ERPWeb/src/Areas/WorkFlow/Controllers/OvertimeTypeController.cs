@@ -11,7 +11,7 @@ using Models.Base.Resources;
 using Models.WorkFlow.Enums;
 using BLL.Core;
 using BLL.Base;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using ERPWeb.Filters;
 using SST.Integration.Dto;
 using ERPWeb.Controllers;

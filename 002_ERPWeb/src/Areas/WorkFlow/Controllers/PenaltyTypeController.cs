@@ -13,7 +13,7 @@ using Models.Base.Resources;
 using BLL.Personal;
 using Models.WorkFlow;
 using Models.Personal;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using BLL.Base;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
@@ -35,13 +35,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> PenaltyType_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel search)
         {
 
@@ -55,12 +55,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             // An empty paging result is used when the service returns none, so the grid still gets
             // a valid result.
-            if (result == null) result = new DALTATOArchitectureBase.Paging.PagingResult<Models.WorkFlow.PenaltiesListModel>();
+            if (result == null) result = new SSTArchitectureBase.Paging.PagingResult<Models.WorkFlow.PenaltiesListModel>();
             return Json(ConvertPagingResultToDataSourceResult<Models.WorkFlow.PenaltiesListModel>(result), JsonRequestBehavior.AllowGet);
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [JsonFilter(Param = "PenaltiesList", JsonDataType = typeof(List<Models.WorkFlow.PenaltiesListModel>))]
         public async Task<ActionResult> Save(List<Models.WorkFlow.PenaltiesListModel> PenaltiesList)
         {

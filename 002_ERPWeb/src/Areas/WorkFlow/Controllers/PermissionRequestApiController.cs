@@ -12,7 +12,7 @@ using Models.WorkFlow.APIModel;
 using Models.WorkFlow.APIModel.Dto;
 using Models.WorkFlow.APIModel.WorkFlowDto;
 using Newtonsoft.Json;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,7 +21,7 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Web;
 using System.Web.Mvc;
-using DALTATOArchitectureBase.Paging;
+using SSTArchitectureBase.Paging;
 using AppConstants = ERPWeb.Helper.AppConstants;
 using BLL.Personal;
 using Microsoft.AspNet.SignalR;
@@ -32,11 +32,11 @@ using LookupRepository = BLL.WorkFlow.LookupRepository;
 using System.Data.SqlClient;
 using Models.PMS;
 using System.Data;
-using DALTATO.Integration;
+using SST.Integration;
 using ERPWeb.Areas.WorkFlow.Controllers.Base;
 using Models.Recruitment.Resource;
-using DALTATO.Integration.Dto;
-using DALTATOWebClients;
+using SST.Integration.Dto;
+using SSTWebClients;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
@@ -52,7 +52,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             HeaderData.CreateHeaderData(2);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index()
         {
 
@@ -72,7 +72,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             return View();
         }
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> PermissionRequest_Read([DataSourceRequest]DataSourceRequest request
             , RequestSearch searchModel)
         {
@@ -120,7 +120,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return View(permissionRequest);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(long? id , bool addEmployees =false, byte? permissionTypeCode = null, bool isFromVacation = false)
         {
             var clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -198,12 +198,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                 if (closingMonth == 12)
                 {
-                    permissionRequest.PYear = !DALTATOWeb.Helper.AppBranchProperties.IsHijri ? Convert.ToInt16(closingYear + 1) : Convert.ToInt16(yearHijri + 1); ;
+                    permissionRequest.PYear = !ERPWeb.Helper.AppBranchProperties.IsHijri ? Convert.ToInt16(closingYear + 1) : Convert.ToInt16(yearHijri + 1); ;
                     ViewBag.Months = CommonHelper.GetMonths();
                 }
                 else
                 {
-                    permissionRequest.PYear = !DALTATOWeb.Helper.AppBranchProperties.IsHijri ? Convert.ToInt16(closingYear) : Convert.ToInt16(yearHijri); ;
+                    permissionRequest.PYear = !ERPWeb.Helper.AppBranchProperties.IsHijri ? Convert.ToInt16(closingYear) : Convert.ToInt16(yearHijri); ;
                     ViewBag.Months = CommonHelper.GetMonths().Where(p => p.LookupCode >= closingMonth);
                 }
             }
@@ -256,7 +256,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             string dateHijri = ERPWeb.Helper.DateUtilities.ConvertDateToHijri(closingDate, 0);
             int yearHijri = Convert.ToInt32(dateHijri.Substring(0, 4));
 
-            permissionRequest.PYear = !DALTATOWeb.Helper.AppBranchProperties.IsHijri ? (short)(closingMonth == 12 ? closingYear + 1 : closingYear) : (short)(closingMonth == 12 ? yearHijri + 1 : yearHijri);
+            permissionRequest.PYear = !ERPWeb.Helper.AppBranchProperties.IsHijri ? (short)(closingMonth == 12 ? closingYear + 1 : closingYear) : (short)(closingMonth == 12 ? yearHijri + 1 : yearHijri);
 
 
             ViewBag.Months = (closingMonth != 12) ? CommonHelper.GetMonths().Where(p => p.LookupCode > closingMonth) : CommonHelper.GetMonths();
@@ -346,7 +346,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(ApiPermissionRequestModel permissionRequest)
         {
             string message = "";
@@ -451,7 +451,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(long id)
         {
             var status = false;
@@ -483,7 +483,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Cancel(long id)
         {
             var message = string.Empty;

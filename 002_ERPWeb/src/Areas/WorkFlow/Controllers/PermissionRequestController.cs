@@ -12,7 +12,7 @@ using Models.Common;
 using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.Resources;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using System.Web.Mvc;
 using BLL.Base;
 using BLL.Logging;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using BLL.WorkFlow;
 using Models.WorkFlow;
 using BLL.WorkFlow.Models;
@@ -27,7 +27,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
@@ -72,7 +72,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(response.IsSucceded ? response.Response : null, JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> EditTimePermissionsType(TimePermissionsTypeModel permissionType)
         {
             bool status;

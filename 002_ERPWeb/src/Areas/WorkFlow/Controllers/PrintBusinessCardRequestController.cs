@@ -15,7 +15,7 @@ using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.Resources;
 using SharpCompress.Common;
-using DALTATOWeb.Helper;
+using ERPWeb.Helper;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,7 +25,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using static Azure.Core.HttpHeader;
 using IActionResult = System.Web.Mvc.ActionResult;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
@@ -41,14 +41,14 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             _apiWorkFlowService._integrationManager.HeaderData = HeaderData.CreateHeaderData(RequestTypeInt);
 
         }
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             ViewBag.CardLanguage = CommonHelper.GetCardLanguage();
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<IActionResult>  PrintBusinessCardRequest_Read([DataSourceRequest]DataSourceRequest request, RequestSearch searchModel)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;
@@ -60,7 +60,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(ConvertPagingResultToDataSourceResult(response.Response), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<IActionResult> Save(int? id)
         {
             var clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -82,7 +82,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return PartialView(model);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [HttpPostAttribute]
         public async Task<IActionResult> Save(ApiMasterRequestsModel model)
         {
@@ -118,7 +118,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(new { status = response.IsSucceded, message });
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [HttpPostAttribute]
         public async Task<ActionResult> Delete(int id)
         {
@@ -148,7 +148,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(new { status, message });
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [HttpPostAttribute]
         public async Task<ActionResult> Cancel(int id)
         {

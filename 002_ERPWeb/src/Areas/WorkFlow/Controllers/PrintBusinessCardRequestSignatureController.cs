@@ -12,7 +12,7 @@ using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.Resources;
-using DALTATO.Integration.Interface.WorkFlow;
+using SST.Integration.Interface.WorkFlow;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,7 +21,7 @@ using System.Web.Mvc;
 using System.Web.Security;
 using System.Runtime.CompilerServices;
 using ERPWeb.Models.Common;
-using DALTATOArchitectureBase.GeneralClasses;
+using SSTArchitectureBase.GeneralClasses;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
@@ -56,11 +56,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             _apiWorkFlowService = apiWorkFlowService;
             // The integration header is built once per controller instance from the request type,
             // so every service call made by this controller carries it.
-            _apiWorkFlowService._integrationManager.HeaderData = DALTATO.Integration.Dto.HeaderData.CreateHeaderData(RequestTypeInt);
+            _apiWorkFlowService._integrationManager.HeaderData = SST.Integration.Dto.HeaderData.CreateHeaderData(RequestTypeInt);
         }
 
         #region Views
-        [Audit, DALTATOAuthorizationActionFilterBefore]
+        [Audit, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index(int? requestId)
         {
             var requestTypeResponse = await _apiWorkFlowService.GetRequestType(RequestTypeInt);
@@ -95,11 +95,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var response = await _apiWorkFlowService.GetRequestSignaturesByUser(searchModel);
             // A missing page result becomes an empty page, so the grid shows no rows instead of
             // failing.
-            var PrintBusinessCardRequestSignaturesList = response.Response ?? new DALTATOArchitectureBase.Paging.PagingResult<ApiMasterRequestsSignatureModel>();
+            var PrintBusinessCardRequestSignaturesList = response.Response ?? new SSTArchitectureBase.Paging.PagingResult<ApiMasterRequestsSignatureModel>();
             return Json(ConvertPagingResultToDataSourceResult(PrintBusinessCardRequestSignaturesList), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(string strId, string strRequestId)
         {
             // Both ids come encrypted in the URL; a value that does not decrypt to a number makes
@@ -134,7 +134,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ApiMasterRequestsSignatureModel>))]
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {

@@ -8,7 +8,7 @@ using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using Newtonsoft.Json;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -40,7 +40,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #region Operations
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index(int? requestId)
         {            
             var requestTypeResponse = await _apiWFService.GetRequestType(RequestTypeInt);
@@ -63,7 +63,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> PromotionRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             // The user and request type always come from the server, so a search can only return
@@ -78,11 +78,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var promotionRequestSignaturesList = response.Response;
             // A missing result becomes an empty page, so the grid gets an empty data set instead
             // of failing on null.
-            promotionRequestSignaturesList ??= new DALTATOArchitectureBase.Paging.PagingResult<PromotionRequestSignatureGridModel>();
+            promotionRequestSignaturesList ??= new SSTArchitectureBase.Paging.PagingResult<PromotionRequestSignatureGridModel>();
             return Json(ConvertPagingResultToDataSourceResult(promotionRequestSignaturesList), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(string strId, string strRequestId)
         {
 
@@ -138,7 +138,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ApiPromotionRequestSignatureModel>))]
         public async Task<ActionResult> Save(List<ApiPromotionRequestSignatureModel> lstRequestSignatureModel)
         {

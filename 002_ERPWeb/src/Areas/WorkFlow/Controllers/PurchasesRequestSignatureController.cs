@@ -17,7 +17,7 @@ using System.Web.Mvc;
 using BLL.Common;
 using BLL.Personal;
 using SST.Integration.Services;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using ERPWeb.HubClasses;
 
 #endregion [ using ]

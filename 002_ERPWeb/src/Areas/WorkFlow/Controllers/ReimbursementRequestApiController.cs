@@ -3,7 +3,7 @@ using Models.Base;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using AutoMapper;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;
 using System.Linq;

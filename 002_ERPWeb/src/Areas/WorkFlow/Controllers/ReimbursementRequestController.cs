@@ -5,7 +5,7 @@ using Models.Base.Resources;
 using Models.Common;
 using Models.Personal;
 using Models.WorkFlow;
-using DALTATOArchitectureBase.Paging;
+using SSTArchitectureBase.Paging;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,7 +14,7 @@ using System.Web.Mvc;
 using static BLL.Base.LogInterface;
 using Models.WorkFlow.ApiDto;
 using System.Linq;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using DALTATOWeb.Security.Filters.ActionFilters;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
@@ -31,13 +31,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             _apiWFService = apiWorkFlowService;
             _apiWFService._integrationManager.HeaderData = HeaderData.CreateHeaderData(RequestTypeInt);
         }
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> ReimbursementRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;
@@ -66,7 +66,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -120,7 +120,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(ApiMasterRequestsModel model)
         {
             if (!(CheckAuthorization(15199))) return View(UnAuthorized);
@@ -184,7 +184,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             if (!(CheckAuthorization(15198))) return View(UnAuthorized);
@@ -221,7 +221,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Cancel(int id)
         {
             string message = string.Empty;

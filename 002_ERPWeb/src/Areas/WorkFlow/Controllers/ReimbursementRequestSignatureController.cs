@@ -6,9 +6,9 @@ using Models.Base;
 using Models.Base.Resources;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
-using DALTATO.Integration.Dto;
-using DALTATOArchitectureBase.Paging;
-using DALTATOWeb.Helper;
+using SST.Integration.Dto;
+using SSTArchitectureBase.Paging;
+using ERPWeb.Helper;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -43,7 +43,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index(int? requestId)
         {
             var response = await _apiWFService.GetRequestType(RequestTypeInt);
@@ -71,7 +71,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         /// <param name="request"></param>
         /// <param name="searchModel"></param>
         /// <returns></returns>
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> ReimbursementRequestSignature_Read(
             [DataSourceRequest] DataSourceRequest request,
             RequestSearch searchModel)
@@ -97,7 +97,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         /// <param name="strId"></param>
         /// <param name="strRequestId"></param>
         /// <returns></returns>
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(string strId, string strRequestId)
         {
             // Both ids arrive encrypted in the URL. A value that does not decrypt to digits makes
@@ -141,7 +141,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         /// <returns></returns>
         [HttpPost]
         [JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ApiMasterRequestsSignatureModel>))]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {
             bool anyException = false;

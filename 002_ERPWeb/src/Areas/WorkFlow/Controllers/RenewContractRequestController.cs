@@ -3,14 +3,14 @@ using System.IO;
 using System.Linq;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using DALTATOArchitectureBase.Paging;
+using SSTArchitectureBase.Paging;
 using System.Web.Mvc;
 using Kendo.Mvc.UI;
 using Models.Base;
 using Models.WorkFlow;
 using ERPWeb.Helper;
 using Models.WorkFlow.ApiDto;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using Models.WorkFlow.Resources;
 using BLL.Base;
 using BLL.Common;
@@ -35,7 +35,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             _apiWFService._integrationManager.HeaderData = HeaderData.CreateHeaderData(RequestTypeInt);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index()
         {
             var response = await _apiWFService.GetRequestTypePrint(RequestTypeInt);
@@ -53,7 +53,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> RenewContractRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             // The user and request type are always overwritten from the server side, so the grid
@@ -71,7 +71,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             var clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -96,7 +96,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(ApiMasterRequestsModel model)
         {
 
@@ -175,7 +175,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             bool status;
@@ -214,7 +214,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Cancel(int id)
         {
             // If the backend reports failure without throwing, the reply is success=false with an
@@ -260,7 +260,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return PartialView(model);
         }
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> DocumentContract(int id, bool isDocumented)
         {
             bool status = false; var message = ValidationMessageRes.SaveFailed;
@@ -299,13 +299,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return PartialView();
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 15364 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 15364 })]
         public ActionResult SaveEmployees()
         {
             return PartialView();
         }
 
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 15364 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 15364 })]
         public async Task<ActionResult> EmployeeRenewContract_Read([DataSourceRequest] DataSourceRequest request, GetEmployeesRenewContractModel search)
         {
             var result = await _apiWFService.SearchEmployeeRenewContract(search);
@@ -323,7 +323,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         [Audit]
         [HttpPost]
-        [DALTATOPermissionAction(SecurityPrivilegeIDs = new int[] { 15367 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 15367 })]
         public async Task<ActionResult> SaveEmployees(RenewContractRequestViewModel viewModel)
         {
             var clientDateTime = GetClientDateTime(DateTime.UtcNow);

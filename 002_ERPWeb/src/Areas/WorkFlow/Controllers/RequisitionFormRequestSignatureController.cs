@@ -12,14 +12,14 @@ using Models.Personal;
 using Models.Recruitment;
 using Models.WorkFlow;
 using Models.WorkFlow.Resources;
-using DALTATOArchitectureBase;
+using SSTArchitectureBase;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Web;
 using System.Web.Mvc;
-using DALTATO = DALTATO.Integration;
+using DALTATO = SST.Integration;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {

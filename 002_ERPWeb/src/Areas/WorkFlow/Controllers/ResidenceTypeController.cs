@@ -5,10 +5,10 @@ using Kendo.Mvc.UI;
 using Models.Base;
 using Models.Base.Resources;
 using Models.WorkFlow;
-using DALTATO.Integration.ApiRequestMetadata;
-using DALTATO.Integration.Dto;
-using DALTATO.Integration.Services;
-using DALTATO.Integration.Services.Api;
+using SST.Integration.ApiRequestMetadata;
+using SST.Integration.Dto;
+using SST.Integration.Services;
+using SST.Integration.Services.Api;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,14 +26,14 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         // GET: WorkFlow/ResidenceType
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
 
         // GET: WorkFlow/ResidenceType/ResidenceType_Read
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async System.Threading.Tasks.Task<ActionResult> ResidenceType_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel search)
         {
             var response = await _apiWFService.GetResidenceType_Read(search);
@@ -42,7 +42,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(result.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async System.Threading.Tasks.Task<ActionResult> Save(int? id)
         {
             var clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -68,7 +68,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async System.Threading.Tasks.Task<ActionResult> Save(ResidenceTypeModel residenceType)
         {
 
@@ -120,7 +120,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async System.Threading.Tasks.Task<ActionResult> Delete(int id)
         {
             bool status;

@@ -14,7 +14,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Web.Mvc;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {

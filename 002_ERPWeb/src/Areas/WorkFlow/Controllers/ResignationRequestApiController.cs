@@ -12,11 +12,11 @@ using Models.Base.Resources;
 using ERPWeb.CustomHelper;
 using Models.ERP;
 using Models.Personal;
-using DALTATO.Integration;
-using DALTATO.Integration.DataAccess;
-using DALTATO.Integration.Dto;
-using DALTATO.Integration.Servcie;
-using DALTATOArchitectureBase.Paging;
+using SST.Integration;
+using SST.Integration.DataAccess;
+using SST.Integration.Dto;
+using SST.Integration.Servcie;
+using SSTArchitectureBase.Paging;
 using Models.WorkFlow.ApiDto;
 using BLL.WorkFlow;
 using AutoMapper;
@@ -39,7 +39,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #region Actions
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index()
         {
             var response = await _apiWfService.GetRequestTypePrint(RequestTypeInt);
@@ -49,7 +49,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> ResignationRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;
@@ -64,7 +64,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             ApiResignationRequestModel model;
@@ -129,7 +129,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(ApiResignationRequestModel model)
         {
             if (!ModelState.IsValid)
@@ -184,7 +184,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             var status = false;
@@ -207,7 +207,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Cancel(int id)
         {
             var message = string.Empty;

@@ -16,8 +16,8 @@ using BLL.Personal;
 using Models.WorkFlow;
 using BLL.Recruitment;
 using Models.Common;
-using DALTATOArchitectureBase.ExtensionMethods;
-using DALTATOArchitectureBase.Paging;
+using SSTArchitectureBase.ExtensionMethods;
+using SSTArchitectureBase.Paging;
 using Models.Personal;
 
 

@@ -11,8 +11,8 @@ using Models.Base.Resources;
 using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
-using DALTATOArchitectureBase.Paging;
-using DALTATO.Integration.Dto;
+using SSTArchitectureBase.Paging;
+using SST.Integration.Dto;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
@@ -33,17 +33,17 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             set { TempData["resignationRequestSignatures"] = value; }
         }
 
-        public ResignationRequestSignatureApiController(IApiWorkFlowService apiWFService, DALTATO.Integration.IntegrationManager integrationManager)
+        public ResignationRequestSignatureApiController(IApiWorkFlowService apiWFService, SST.Integration.IntegrationManager integrationManager)
         {
             _apiWFService = apiWFService;
             // Every call made through the integration manager from this controller is tagged with
             // the resignation request type.
-            _apiWFService._integrationManager.HeaderData = DALTATO.Integration.Dto.HeaderData.CreateHeaderData(RequestTypeInt);
+            _apiWFService._integrationManager.HeaderData = SST.Integration.Dto.HeaderData.CreateHeaderData(RequestTypeInt);
         }
 
         #region Actions
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [Audit]
         public async Task<ActionResult> Index(int? requestId)
         {
@@ -61,7 +61,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> ResignationRequest_Read([DataSourceRequest]DataSourceRequest request, RequestSearch searchModel, bool? isSearch)
         {
             // The signer is always the logged-in user, whatever user id the client sent.
@@ -78,7 +78,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(string strId, string strRequestId)
         {
             // Both ids arrive encrypted in the URL; text that does not decrypt to a number makes
@@ -125,7 +125,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ApiResignationRequestSignatureModel>))]
         public async Task<ActionResult> Save(List<ApiResignationRequestSignatureModel> lstRequestSignatureModel)
         {

@@ -10,8 +10,8 @@ using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.Resources;
-using DALTATO.Integration.Dto;
-using DALTATOWeb.Helper;
+using SST.Integration.Dto;
+using ERPWeb.Helper;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -52,7 +52,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #region Index
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index()
         {
             var requestTypeResponse = await _apiWorkFlowService.GetRequestType(RequestTypeInt);
@@ -84,7 +84,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             searchModel.SrchRequestType = RequestTypeInt;
             searchModel.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
             var response = await _apiWorkFlowService.GetRequestSignaturesByUser(searchModel);
-            var ScholarshipRequestSignaturesList = response.Response ?? new DALTATOArchitectureBase.Paging.PagingResult<ApiMasterRequestsSignatureModel>();
+            var ScholarshipRequestSignaturesList = response.Response ?? new SSTArchitectureBase.Paging.PagingResult<ApiMasterRequestsSignatureModel>();
             return Json(ConvertPagingResultToDataSourceResult(ScholarshipRequestSignaturesList), JsonRequestBehavior.AllowGet);
         }
 
@@ -92,7 +92,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         #region Save
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(string strId, string strRequestId)
         {
             int id = Convert.ToInt32(EncryptionManager.DecryptUrl(strId));
@@ -133,7 +133,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         /// <param name="lstRequestSignatureModel"></param>
         /// <returns></returns>
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ApiMasterRequestsSignatureModel>))]
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {

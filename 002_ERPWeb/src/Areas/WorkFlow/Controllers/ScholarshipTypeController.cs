@@ -6,7 +6,7 @@ using Kendo.Mvc.UI;
 using Models.Base.Resources;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using System;
 using System.Threading.Tasks;
 using System.Web.Mvc;
@@ -26,14 +26,14 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #region عرض
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> ScholarshipType_Read([DataSourceRequest] DataSourceRequest request)
         {
             var response = await _apiWorkFlowService.GetScholarshipType();
@@ -51,7 +51,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             ScholarshipTypeModel model;
@@ -75,7 +75,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(ScholarshipTypeModel model)
         {
             if (!ModelState.IsValid) return Json(new { IsRedirect = false, ex = GetModelError() });
@@ -106,7 +106,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

@@ -22,11 +22,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public SocialCareRequestController(IApiWorkFlowService apiWFService)
         {
             _apiWFService = apiWFService;
-            _apiWFService._integrationManager.HeaderData = DALTATO.Integration.Dto.HeaderData.CreateHeaderData(RequestTypeInt);
+            _apiWFService._integrationManager.HeaderData = SST.Integration.Dto.HeaderData.CreateHeaderData(RequestTypeInt);
 
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index()
         {
             var response = await _apiWFService.GetSocialCareType();
@@ -37,19 +37,19 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> SocialCareRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;
             searchModel.SrchRequestType = RequestTypeInt;
             searchModel.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
             var response = await _apiWFService.GetSearchSocialCareRequest(searchModel);
-            var Data = response.Response ?? new DALTATOArchitectureBase.Paging.PagingResult<SocialCareRequestOutPutGridModel>();
+            var Data = response.Response ?? new SSTArchitectureBase.Paging.PagingResult<SocialCareRequestOutPutGridModel>();
 
             return Json(ConvertPagingResultToDataSourceResult(Data), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -82,7 +82,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(ApiMasterRequestsModel model)
         {
             DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -116,7 +116,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 });
             }
 
-            DALTATO.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel> response;
+            SST.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel> response;
             if (model.MasterRequestCode != null)
             {
                 response = await _apiWFService.EditSocialCareRequest(model, model.MasterRequestCode);
@@ -138,7 +138,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             bool status;
@@ -169,7 +169,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Cancel(int id)
         {
             bool status = false;

@@ -23,9 +23,9 @@ using Models.ERP.Resources.INV;
 using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.Resources;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using ERPWeb.Filters;
-using DALTATO.Integration.Interfaces;
+using SST.Integration.Interfaces;
 using Unity.Interception.Utilities;
 
 #endregion

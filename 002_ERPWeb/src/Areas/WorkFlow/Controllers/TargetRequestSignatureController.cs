@@ -7,9 +7,9 @@ using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.Resources;
-using DALTATOArchitectureBase.Paging;
-using DALTATO.Integration.Dto;
-using DALTATO.Integration.Services;
+using SSTArchitectureBase.Paging;
+using SST.Integration.Dto;
+using SST.Integration.Services;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -58,7 +58,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index(int? requestId)
         {
             var requestTypeResponse = await _apiWorkFlowService.GetRequestType(RequestTypeInt);
@@ -274,7 +274,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(string strId, string strRequestId)
         {
             int id = Convert.ToInt32(EncryptionManager.DecryptUrl(strId));
@@ -310,7 +310,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ApiMasterRequestsSignatureModel>))]
         [JsonFilter(Param = "lstEmployeeTarget", JsonDataType = typeof(List<EmployeeTargetModel>))]
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel, List<EmployeeTargetModel> lstEmployeeTarget, bool fromSaveIndex)

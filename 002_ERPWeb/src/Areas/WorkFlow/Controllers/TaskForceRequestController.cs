@@ -10,7 +10,7 @@ using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using SST.Integration.Dto;
 using SSTArchitectureBase.Paging;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

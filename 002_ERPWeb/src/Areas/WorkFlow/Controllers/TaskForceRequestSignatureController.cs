@@ -21,7 +21,7 @@ using Models.WorkFlow.ApiDto;
 using SST.Integration.Constants;
 using SST.Integration.Dto;
 using SSTArchitectureBase.Paging;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using System;
 using System.Collections.Generic;
 using System.Linq;

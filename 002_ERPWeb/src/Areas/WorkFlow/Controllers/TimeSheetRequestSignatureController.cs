@@ -13,7 +13,7 @@ using Models.WorkFlow.ApiDto;
 using BLL.WorkFlow;
 using ERPWeb.Helper;
 using ERPWeb.Filters;
-using static DALTATOWeb.Helper.MenuConfigHelper;
+using static ERPWeb.Helper.MenuConfigHelper;
 using Models.Common;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
@@ -43,7 +43,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             _apiWorkFlowService = apiWFService;
             // The header is set on the shared integration manager once per controller instance, so
             // every service call here is tagged with the timesheet request type.
-            _apiWorkFlowService._integrationManager.HeaderData = DALTATO.Integration.Dto.HeaderData.CreateHeaderData(RequestTypeInt);
+            _apiWorkFlowService._integrationManager.HeaderData = SST.Integration.Dto.HeaderData.CreateHeaderData(RequestTypeInt);
         }
         #endregion
 
@@ -51,7 +51,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         // GET: WorkFlow/TimeSheetRequestSignature
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index(int? requestId)
         {
             var requestTypeResponse = await _apiWorkFlowService.GetRequestType(RequestTypeInt);
@@ -78,7 +78,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return CheckAuthorization(15275) ? View() : View(UnAuthorized);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> TimeSheetRequestSignature_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             // User and request type are forced on the server, so a client can only list its own
@@ -87,7 +87,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             searchModel.SrchRequestType = RequestTypeInt;
             searchModel.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
             var response = await _apiWorkFlowService.GetRequestSignaturesByUser(searchModel);
-            var TimeSheetSignaturesList = response.Response ?? new DALTATOArchitectureBase.Paging.PagingResult<ApiMasterRequestsSignatureModel>();
+            var TimeSheetSignaturesList = response.Response ?? new SSTArchitectureBase.Paging.PagingResult<ApiMasterRequestsSignatureModel>();
             UpdateTimeSheetTotalAmount(TimeSheetSignaturesList);
             return Json(ConvertPagingResultToDataSourceResult(TimeSheetSignaturesList), JsonRequestBehavior.AllowGet);
         }
@@ -96,7 +96,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         /// Fills TimeSheetTotalAmount for each row of the current page. The two config values are
         /// read once per call, not once per row.
         /// </summary>
-        private void UpdateTimeSheetTotalAmount(DALTATOArchitectureBase.Paging.PagingResult<ApiMasterRequestsSignatureModel> TimeSheetSignaturesList)
+        private void UpdateTimeSheetTotalAmount(SSTArchitectureBase.Paging.PagingResult<ApiMasterRequestsSignatureModel> TimeSheetSignaturesList)
         {
             var monthlyWorkingDays = Convert.ToInt32(CommonHelper.GetConfigParameter("WFMonthelyWorkingDays").ConfigValue);
             var dailyWorkingHours = Convert.ToInt32(CommonHelper.GetConfigParameter("WFDailyWorkingHours").ConfigValue);
@@ -136,7 +136,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             });
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(string strId, string strRequestId)
         {
             // Both ids reach this action encrypted in the URL, so they are decrypted before
@@ -216,7 +216,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [JsonFilter(Param = nameof(lstRequestSignatureModel), JsonDataType = typeof(List<ApiMasterRequestsSignatureModel>))]
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel, List<ApiUpdateTimeSheetRequestDetailReqPropertyModel> lsttimeSheetRequestAmount)
         {

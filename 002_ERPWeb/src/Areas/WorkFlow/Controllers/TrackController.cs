@@ -6,8 +6,8 @@ using Models.Base;
 using Models.Common;
 using Models.WorkFlow;
 using Models.Personal;
-using DALTATOArchitectureBase.Paging;
-using DALTATOWeb.Helper.Attributes;
+using SSTArchitectureBase.Paging;
+using ERPWeb.Helper.Attributes;
 using System;
 using System.Linq;
 using System.Threading;
@@ -21,8 +21,8 @@ using BLL.Base;
 using ERPWeb.Controllers;
 using System.Data;
 using System.Transactions;
-using DALTATOWeb.Helper.State;
-using DALTATOWeb.Helper;
+using ERPWeb.Helper.State;
+using ERPWeb.Helper;
 
 
 

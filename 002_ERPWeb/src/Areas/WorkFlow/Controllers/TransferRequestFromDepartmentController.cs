@@ -9,7 +9,7 @@ using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.Resources;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -34,12 +34,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #region Transfer  request
         // GET: Transfer Request Form Department
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> TransferRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;
@@ -49,7 +49,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var result = response.Response ?? new();
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
         }
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             var clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -86,7 +86,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(ApiMasterRequestsModel model)
         {
             string message = string.Empty;
@@ -127,7 +127,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         }
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             if (!CheckAuthorization((int)Enums.ScreenCode.DelTransferRequestFromDepartment))
@@ -159,7 +159,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(new ApiResponse(status, message));
         }
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Cancel(int id)
         {
             bool status = false;

@@ -10,8 +10,8 @@ using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.Resources;
 using NodaTime;
-using DALTATO.Integration.Dto;
-using DALTATOArchitectureBase.Paging;
+using SST.Integration.Dto;
+using SSTArchitectureBase.Paging;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -41,13 +41,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #region General functions 
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
 
         }
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> VehicleRequest_Read([DataSourceRequest] DataSourceRequest request, global::Models.WorkFlow.RequestSearch searchModel)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;
@@ -83,7 +83,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -119,7 +119,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return PartialView(model);
         }
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(ApiMasterRequestsModel model)
         {
             DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -155,7 +155,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             bool status;
@@ -185,7 +185,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
         #endregion
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Cancel(int id)
         {
 

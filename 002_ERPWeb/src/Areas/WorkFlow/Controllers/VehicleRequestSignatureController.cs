@@ -10,8 +10,8 @@ using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using NodaTime;
-using DALTATO.Integration.Dto;
-using DALTATOArchitectureBase.Paging;
+using SST.Integration.Dto;
+using SSTArchitectureBase.Paging;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -43,7 +43,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #region General functions 
         // GET: WorkFlow/VehicleRequestSignature
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index(int? requestId)
         {
             var requestTypeResponse = await _apiWorkFlowService.GetRequestType(RequestTypeInt);
@@ -62,7 +62,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return CheckAuthorization((int)SecPagesEnum.WFVehicleRequestSignature) ? View() : View(UnAuthorized);
 
         }
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> VehicleRequest_Read([DataSourceRequest] DataSourceRequest request, global::Models.WorkFlow.RequestSearch searchModel)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;
@@ -73,7 +73,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             if (VehicleRequestSignaturesList == null) VehicleRequestSignaturesList = new PagingResult<ApiMasterRequestsSignatureModel>();
             return Json(ConvertPagingResultToDataSourceResult(VehicleRequestSignaturesList), JsonRequestBehavior.AllowGet);
         }
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int id, int requestId)
         {
             var model = ApiMasterRequestsSignatureModel.CreateFactory(id, requestId);
@@ -104,7 +104,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return PartialView(model);
         }
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         [JsonFilter(Param = nameof(lstRequestSignatureModel), JsonDataType = typeof(List<ApiMasterRequestsSignatureModel>))]
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel, double? vehicleCost)
         {

@@ -28,7 +28,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         /// </summary>
         /// <returns>view of the search and result</returns>
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
@@ -40,7 +40,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         /// <param name="request"></param>
         /// <param name="search"></param>
         /// <returns></returns>
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> VehicleType_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel search)
         {
             var response = await _apiWFService.GetVehicleType_Read(search);
@@ -55,7 +55,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         /// </summary>
         /// <param name="id"></param>
         /// <returns></returns>
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             VehicleTypeModel VehicleType;
@@ -86,7 +86,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         /// <param name="vehicleType">model to save its data</param>
         /// <returns>success or fail messages</returns>
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(VehicleTypeModel vehicleType)
         {
             var success = false;
@@ -131,7 +131,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         /// <param name="id"></param>
         /// <returns></returns>
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             // A service that refuses the delete gets delete-failed, while an exception is logged

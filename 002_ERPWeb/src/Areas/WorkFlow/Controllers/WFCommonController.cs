@@ -6,7 +6,7 @@ using Models.Base;
 using Models.Base.Resources;
 using Models.Common;
 using Models.Personal;
-using SSTWeb.Helper;
+using ERPWeb.Helper;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -11,7 +11,7 @@ using ERPWeb.Models;
 using Models.Common;
 using Models.Personal;
 using Models.WorkFlow;
-using DALTATO.Integration;
+using SST.Integration;
 
 
 namespace ERPWeb.Areas.WorkFlow.Controllers

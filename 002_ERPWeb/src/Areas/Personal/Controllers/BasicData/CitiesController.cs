@@ -5,7 +5,7 @@ using global::Models.Base;
 using global::Models.Base.Resources;
 using global::Models.Common;
 using global::Models.Personal;
-using DALTATO.Integration.Dto;
+using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -26,13 +26,13 @@ namespace ERPWeb.Areas.Personal.Controllers.BasicData
         }
 
         [Audit]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
             return View();
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Cities_Read([Kendo.Mvc.UI.DataSourceRequest] Kendo.Mvc.UI.DataSourceRequest request, QuickSearchModel searchModel)
         {
             searchModel.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
@@ -44,7 +44,7 @@ namespace ERPWeb.Areas.Personal.Controllers.BasicData
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
         }
 
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             // An id means editing an existing city and a missing id means adding one, so each case
@@ -75,7 +75,7 @@ namespace ERPWeb.Areas.Personal.Controllers.BasicData
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(CitiesModel model)
         {
             if (!ERPWeb.Helper.CommonHelper.CheckAuthorization((int)PersonalPrivileges.citySaveRequest)) return View(UnAuthorized);
@@ -121,7 +121,7 @@ namespace ERPWeb.Areas.Personal.Controllers.BasicData
         }
 
         [HttpPost]
-        [DALTATOAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             if (!ERPWeb.Helper.CommonHelper.CheckAuthorization((int)PersonalPrivileges.cityDeleteRequest)) return View(UnAuthorized);
