@@ -14,6 +14,8 @@ using System.Threading.Tasks;
 using BioMetrixCore;
 using BioMetrixCore.Info;
 using BioMetrixCore.Utilities;
+using BLL.Machine.Utilities;
+using MachineApp.Models;
 using Dapper;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

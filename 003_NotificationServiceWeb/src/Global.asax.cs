@@ -31,6 +31,7 @@ namespace NotificationServiceWeb
         {
               AreaRegistration.RegisterAllAreas();
 
+                FilterConfig.RegisterGlobalFilters(GlobalFilters.Filters);
                 RouteConfig.RegisterRoutes(RouteTable.Routes);
              
                    //Mappng configuration 

@@ -20,5 +20,10 @@ namespace Models.SSTWebClients
         Training,
         Personal,
         Payroll,
+        ERP,
+        MainAPI,
+        ERPReportsApi,
+        PsyPortal,
+        DistributionService,
     }
 }

@@ -11,7 +11,9 @@ namespace Models.SSTWebClients
         ClientHaveLogo,
         DefaultDate,
         BackupAndRestoreDir,
-        EmployeePicPath
+        EmployeePicPath,
+        CalendarType,
+        ApplicationPath
 
     }
 }

@@ -10,6 +10,7 @@ using Models.Common;
 using Models.Personal;
 using BLL.Base;
 using BLL.Machine.Utilities;
+using BioMetrixCore;
 using BLL.Common;
 using Models.Base;
 using Dapper;

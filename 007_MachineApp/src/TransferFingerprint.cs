@@ -13,6 +13,7 @@ using System.Net;
 using System.Text;
 using System.Xml;
 using BLL.Machine.MachineApp;
+using BLL.Machine.Utilities;
 using MachineApp.Helper;
 using MachineApp.Models;
 using Newtonsoft.Json;

@@ -8,6 +8,7 @@ using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using ERPWeb.Helper;
 
 namespace GoogleDriveUploader
 {
@@ -104,7 +105,7 @@ namespace GoogleDriveUploader
                     {
                         // The child path is built from the parent's path plus the item name, so
                         // recursion walks down one level per call.
-                        ShareDirectoryClient directoryClient = new ShareDirectoryClient(_azureServicePlanConnectionStringPlan, _clientCodeShareName, directory.Name + "/" + p.Name);
+                        ShareDirectoryClient directoryClient = new ShareDirectoryClient(_azureServicePlanConnectionStringPlan, _clientCodeShareName, directory.Path + "/" + p.Name);
                         DirectoryClient(directoryClient, curNode.Nodes);
                     }
                     else

@@ -469,7 +469,7 @@ namespace NotificationServiceBLL
         private void SendNotificationGroup(List<EmployeeModel> lstEmployees, EmailPaySlipModel model, EmailEmployeesGroupModel employeesGroup)
         {
             // Exactly one payslip template type must exist, and its first template is used.
-            EmailTemplateType emailTemplateType = this.dbContext.EmailTemplateTypes.Include(p => p.EmailTemplates).Include(p => p.EmailRecieverDetails).Single(p => p.EmailTemplateTypeCode == (byte)EmailTemplates.payslip);
+            EmailTemplateType emailTemplateType = this.dbContext.EmailTemplateTypes.Include(p => p.EmailTemplates).Include(p => p.EmailRecieverDetails).Single(p => p.EmailTemplateTypeCode == (byte)EmailTemplateTypes.PaySlip);
             EmailTemplate emailTemplate = emailTemplateType.EmailTemplates.First();
             if (emailTemplateType.HaveUserAccount)
             {
@@ -619,7 +619,7 @@ namespace NotificationServiceBLL
 
         private void SendNotification(List<EmployeeModel> lstEmployees, EmailPaySlipModel model)
         {
-            EmailTemplateType emailTemplateType = this.dbContext.EmailTemplateTypes.Include(p => p.EmailTemplates).Include(p => p.EmailRecieverDetails).Single(p => p.EmailTemplateTypeCode == (byte)EmailTemplates.payslip);
+            EmailTemplateType emailTemplateType = this.dbContext.EmailTemplateTypes.Include(p => p.EmailTemplates).Include(p => p.EmailRecieverDetails).Single(p => p.EmailTemplateTypeCode == (byte)EmailTemplateTypes.PaySlip);
             EmailTemplate emailTemplate = emailTemplateType.EmailTemplates.First();
             if (emailTemplateType.HaveUserAccount)
             {

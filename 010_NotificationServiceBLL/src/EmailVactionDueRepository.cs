@@ -432,7 +432,7 @@ namespace NotificationServiceBLL
             EmailTemplateType emailTemplateType = dbContext.EmailTemplateTypes
                                                            .Include(p => p.EmailTemplates)
                                                            .Include(p => p.EmailRecieverDetails)
-                                                           .Single(p => p.EmailTemplateTypeCode == (int)EmailEnums.EmailTemplateTypes.EmailVactionDue);
+                                                           .Single(p => p.EmailTemplateTypeCode == (int)EmailTemplateTypes.EmailVactionDue);
 
             EmailTemplate emailTemplate = emailTemplateType.EmailTemplates.First();
             if (emailTemplateType.HaveUserAccount)
@@ -577,7 +577,7 @@ namespace NotificationServiceBLL
             EmailTemplateType emailTemplateType = dbContext.EmailTemplateTypes
                                                             .Include(p => p.EmailTemplates)
                                                             .Include(p => p.EmailRecieverDetails)
-                                                            .Single(p => p.EmailTemplateTypeCode == (int)EmailEnums.EmailTemplateTypes.EmailVactionDue);
+                                                            .Single(p => p.EmailTemplateTypeCode == (int)EmailTemplateTypes.EmailVactionDue);
 
             EmailTemplate emailTemplate = emailTemplateType.EmailTemplates.First();
             if (emailTemplateType.HaveUserAccount)

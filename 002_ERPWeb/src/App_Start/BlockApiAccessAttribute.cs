@@ -10,9 +10,9 @@ namespace ERPWeb.App_Start
     using System.Web.Mvc;
     using System.Web;
 
-    using Models.Base;
-    using Models.Base.Resources;
-    using Models.AdminComm.Resources;
+    using global::Models.Base;
+    using global::Models.Base.Resources;
+    using global::Models.AdminComm.Resources;
 
     public class BlockApiAccessAttribute : ActionFilterAttribute
     {

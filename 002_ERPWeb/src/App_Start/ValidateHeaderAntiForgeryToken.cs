@@ -1,6 +1,6 @@
 namespace ERPWeb.App_Start
 {
-    using Models.Base;
+    using global::Models.Base;
     using System;
     using System.Net;
     using System.Net.Http;

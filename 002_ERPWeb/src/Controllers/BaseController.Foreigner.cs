@@ -9,16 +9,13 @@ using System.Web.Routing;
 using AutoMapper;
 using BLL.Base;
 using BLL.Common;
-using BLL.ConsolidatedDashboard;
 using BLL.Logging;
 using ERPWeb.Helper;
-using ERPWeb.Infrastructure;
 using Kendo.Mvc;
 using Models.Attendance;
 using Models.Base;
 using Models.Base.Resources;
 using Models.Common;
-using Models.ERP;
 using Models.Logging;
 using Models.Personal;
 using Models.Recruitment;
@@ -28,7 +25,7 @@ using ERPWeb.Helper;
 
 namespace ERPWeb.Controllers
 {
-    public class BaseForeignerController : SSTBaseController
+    public class BaseForeignerController : BaseController
     {
         protected ForeignerLoggedUser CurrentUser
         {

@@ -15,14 +15,14 @@ namespace ERPWeb.Controllers
 {
     /// <summary>
     /// Screens for viewing and saving configuration parameters. Every action except
-    /// GetConfigLookups requires CurrentUser.IsDALTATO, and most also require a permission check.
+    /// GetConfigLookups requires CurrentUser.IsSST, and most also require a permission check.
     /// </summary>
     public class ConfigParameterController : BaseController
     {
         [Audit]
         public ActionResult Index()
         {
-            if (!CheckAuthorization(1021) || !CurrentUser.IsDALTATO)
+            if (!CheckAuthorization(1021) || !CurrentUser.IsSST)
             {
                 return View(UnAuthorized);
             }
@@ -32,7 +32,7 @@ namespace ERPWeb.Controllers
         }
         public ActionResult SettingsReqest(int id)
         {
-            if (!CheckAuthorization(1117) || !CurrentUser.IsDALTATO)
+            if (!CheckAuthorization(1117) || !CurrentUser.IsSST)
                 return View(UnAuthorized);
 
             var ConfigParameterRepository = new ConfigParameterRepository(ConnectionString, CurrentLanguage);
@@ -43,7 +43,7 @@ namespace ERPWeb.Controllers
         }
         public ActionResult Settings(int id)
         {
-            if (!CheckAuthorization(1021) || !CurrentUser.IsDALTATO)
+            if (!CheckAuthorization(1021) || !CurrentUser.IsSST)
                 return View(UnAuthorized);
 
             var ConfigParameterRepository = new ConfigParameterRepository(ConnectionString, CurrentLanguage);
@@ -83,7 +83,7 @@ namespace ERPWeb.Controllers
         [HttpPost]
         public ActionResult Index(Dictionary<string, string> model)
         {
-            if (!CheckAuthorization(1022) || !CurrentUser.IsDALTATO)
+            if (!CheckAuthorization(1022) || !CurrentUser.IsSST)
             {
                 return View(UnAuthorized);
             }
@@ -125,7 +125,7 @@ namespace ERPWeb.Controllers
         }
         public ActionResult RestartApp()
         {
-            if (!CurrentUser.IsDALTATO)
+            if (!CurrentUser.IsSST)
                 return View(UnAuthorized);
 
             // Touching Web.config makes ASP.NET recycle the application, so this restarts the site

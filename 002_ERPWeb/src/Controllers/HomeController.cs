@@ -1280,7 +1280,7 @@ namespace ERPWeb.Controllers
 
         public ActionResult TestScanner()
         {
-            if (!CurrentUser.IsDALTATO)
+            if (!CurrentUser.IsSST)
             {
                 return View(UnAuthorized);
             }

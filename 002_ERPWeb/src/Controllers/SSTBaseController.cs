@@ -1,6 +1,5 @@
 using BLL.Base;
 using BLL.Common;
-using BLL.Dashboard;
 using BLL.Logging;
 using BLL.WorkFlow;
 using ERPWeb.App_Start;
@@ -23,11 +22,18 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Web;
 using System.Web.Mvc;
+using Kendo.Mvc.UI;
+using SSTArchitectureBase.Paging;
+using System.ComponentModel;
+using System.Net;
+using System.Reflection;
+using System.Resources;
+using System.Threading.Tasks;
 
 namespace ERPWeb.Controllers
 {
     [ValidateHeaderAntiForgeryToken]
-    public class SSTBaseController : Controller
+    public class BaseController : Controller
     {
         protected LoggedUser CurrentUser { get { return Session?["LoggedUser"] as LoggedUser; } }
         protected string UnAuthorized
@@ -466,6 +472,141 @@ namespace ERPWeb.Controllers
                 };
             else
                 return null;
+        }
+            protected string CurrentCountry
+        {
+            get { return AppBranchProperties.BranchCountryCode; }
+        }
+
+        /// <summary>
+        /// Folder of the signed-in user under the temp folders
+        /// </summary>
+        protected string CurrentUserFolderName
+        {
+            get { return CurrentUser.UserCode.ToString("00000000"); }
+        }
+
+        protected bool CheckAuthorization(int privilegeCode)
+        {
+            return AppBranchProperties.CheckAuthorization(privilegeCode);
+        }
+
+        protected bool IsAjaxRequest()
+        {
+            return Request.IsAjaxRequest();
+        }
+
+        protected PagingRequest ConvertDataSourceRequestToPagingRequest(DataSourceRequest request)
+        {
+            return new PagingRequest
+            {
+                Page = request.Page < 1 ? 1 : request.Page,
+                PageSize = request.PageSize,
+                Sort = request.Sorts?.Select(p => new SortObject
+                {
+                    ColumnName = p.Member,
+                    SortDirection = p.SortDirection == ListSortDirection.Descending ? SortDirection.Descending : SortDirection.Ascending
+                }).ToArray()
+            };
+        }
+
+        protected DataSourceResult ConvertPagingResultToDataSourceResult<T>(PagingResult<T> result)
+        {
+            return new DataSourceResult
+            {
+                Data = result?.Items ?? new List<T>(),
+                Total = result?.Count ?? 0
+            };
+        }
+
+        protected object BuildJsonResult(bool success, string message)
+        {
+            return new { Success = success, Message = message };
+        }
+
+        protected object BuildFailedJsonResult(string message)
+        {
+            return BuildJsonResult(false, message);
+        }
+
+        /// <summary>
+        /// The API answers a failure with a resource key: the text is looked up in TRes, else the key is shown as it came
+        /// </summary>
+        protected JsonResult ResponseFailedMessage<TRes>(string message, System.Net.HttpStatusCode statusCode)
+        {
+            string text = message;
+            if (!string.IsNullOrEmpty(message))
+            {
+                var resourceManager = typeof(TRes).GetProperty("ResourceManager", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static)?.GetValue(null) as ResourceManager;
+                text = resourceManager?.GetString(message, Thread.CurrentThread.CurrentUICulture) ?? message;
+            }
+            else if (statusCode == System.Net.HttpStatusCode.Unauthorized || statusCode == System.Net.HttpStatusCode.Forbidden)
+                text = Models.Base.Resources.ValidationMessageRes.UnAuthorized;
+            else
+                text = Models.Base.Resources.ValidationMessageRes.GeneralError;
+            return Json(BuildFailedJsonResult(text), JsonRequestBehavior.AllowGet);
+        }
+
+        /// <summary>
+        /// The employee's picture (BranchFolder/EmployeesImage/code/0.Png), else the anonymous one
+        /// </summary>
+        protected Task<string> GetEmployeeImage(int? employeeCode)
+        {
+            string userImageUrl = CurrentUser.SelectedBranch.BranchFolder + "/EmployeesImage/" + employeeCode.GetValueOrDefault() + "/0.Png";
+            string image = System.IO.File.Exists(Server.MapPath(userImageUrl)) ? userImageUrl : "~/Content/anymnousImage.png";
+            return Task.FromResult(Url.Content(image));
+        }
+
+        /// <summary>
+        /// Log a list of logging models of a screen in the logging database
+        /// </summary>
+        protected void LogAsync(HttpRequestBase request, int userCode, SystemMenus systemMenuCode, List<LoggingModel> loggingList, string connectionString,
+                 string loggingConnectionString)
+        {
+            try
+            {
+                var userRepository = new SecurityUserRepository(connectionString, CurrentLanguage);
+                var user = userRepository.GetById(userCode);
+
+                string ipAddress = "";
+                string hostname = "";
+                try
+                {
+                    ipAddress = request.ServerVariables["remote_addr"] ?? request.UserHostAddress;
+                    hostname = request.Browser.IsMobileDevice ? "Mobile" : Dns.GetHostName();
+                }
+                catch (Exception)
+                {
+                }
+
+                foreach (LoggingModel log in loggingList)
+                {
+                    var auditModel = new AuditDataModel
+                    {
+                        AuditType = log.AuditType,
+                        Remarks = log.Remarks,
+                        RemarksAr = log.RemarksAr,
+                        OldEntity = log.OldEntity,
+                        NewEntity = log.NewEntity,
+                        UserCode = userCode,
+                        MenuCode = (int)systemMenuCode,
+                        LogDate = GetClientDateTime(DateTime.UtcNow),
+                        UserDescription = user?.Name,
+                        UserDescriptionAr = user?.Arabic_Name,
+                        MenuDescription = systemMenuCode.ToString(),
+                        MenuDescriptionAr = systemMenuCode.ToString(),
+                        IPAddress = ipAddress,
+                        UserNameWin = hostname,
+                    };
+
+                    var auditingDataRepository = new AuditingDataRepository(loggingConnectionString, Languages.English);
+                    auditingDataRepository.Log(auditModel, (int)systemMenuCode);
+                }
+            }
+            catch (Exception ex)
+            {
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Log Async", false);
+            }
         }
     }
 }

@@ -98,9 +98,9 @@ namespace ERPWeb.Controllers
             if (model.IsDefault)
             {
                 SecurityGroupRepository repository = new SecurityGroupRepository(ConnectionString, CurrentLanguage);
-                return Json(new q<bool>(!repository.CheckDefaultGroup(model)));
+                return Json(new AjaxResult<bool>(!repository.CheckDefaultGroup(model)));
             }
-            return Json(new q<bool>(true));
+            return Json(new AjaxResult<bool>(true));
         }
         #endregion
 
@@ -115,7 +115,7 @@ namespace ERPWeb.Controllers
 
             if (!ModelState.IsValid)
             {
-                return Json(new b<bool, string>(false, GetModelError()));
+                return Json(new AjaxResult<bool, string>(false, GetModelError()));
             }
 
             SecurityGroupRepository repository = new SecurityGroupRepository(ConnectionString, CurrentLanguage);
@@ -144,7 +144,7 @@ namespace ERPWeb.Controllers
                     var duplicatedMsg = string.Format(Resources.MsgHaveDuplicatedLevelWithGeneralType,
                               level, genralType);
 
-                    return Json(new b<bool, string>(false, duplicatedMsg));
+                    return Json(new AjaxResult<bool, string>(false, duplicatedMsg));
                 }
 
                 if (isEdit)
@@ -173,14 +173,14 @@ namespace ERPWeb.Controllers
                     msg = ValidationMessageRes.SaveFailed;
                 }
 
-                return Json(new b<bool, string>(success, msg));
+                return Json(new AjaxResult<bool, string>(success, msg));
             }
             catch (Exception ex)
             {
                 LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save Security Group Error");
             }
 
-            return Json(new b<bool, string>(false, ValidationMessageRes.GeneralError));
+            return Json(new AjaxResult<bool, string>(false, ValidationMessageRes.GeneralError));
         }
 
         // Method to handle logging and insertion of Audit Data
@@ -264,14 +264,14 @@ namespace ERPWeb.Controllers
                     LogDataDelete(oldEntity);
                 }
 
-                return Json(new b<bool, string>(success, msg));
+                return Json(new AjaxResult<bool, string>(success, msg));
             }
             catch (Exception ex)
             {
                 LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Delete Security Group Error");
             }
 
-            return Json(new b<bool, string>(false, ValidationMessageRes.GeneralError));
+            return Json(new AjaxResult<bool, string>(false, ValidationMessageRes.GeneralError));
         }
 
         // Method to handle logging and insertion of Audit Data

@@ -55,7 +55,7 @@ namespace ERPWeb.Controllers
             var sections = (selectedSections == null || !selectedSections.Where(p => p.IsSelected).Any()) ? new List<string>() : selectedSections.Where(p => p.IsSelected).Select(p => p.SectionCode).ToList();
             if (selectedSections == null) return Json(new List<SecurityUserEmployeeModel>(), JsonRequestBehavior.AllowGet);
             var objRepository = new SecurityUserSectionRepository(ConnectionString, CurrentLanguage);
-            var empLstSelecteSections = objRepository.GetSecurityUserEmployees(locationCode, userId, sections, CurrentCountry, CurrentUser.IsDALTATO);
+            var empLstSelecteSections = objRepository.GetSecurityUserEmployees(locationCode, userId, sections, CurrentCountry, CurrentUser.IsSST);
             return Json(empLstSelecteSections.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
         [System.Web.Mvc.AcceptVerbs(HttpVerbs.Post)]
@@ -73,7 +73,7 @@ namespace ERPWeb.Controllers
                     oldUserSection = objUserSectionRepository.GetSecurityUserSectionsByUser(locationCode, userCode);
                     oldUserEmployees = objUserSectionRepository.GetSecurityUserEmployeesByUser(locationCode, userCode);
                 }
-                objUserSectionRepository.SaveUserSections(userSectionsList, userCode, locationCode, userEmployeesList, divisionCodes, CurrentCountry, CurrentUser.IsDALTATO);
+                objUserSectionRepository.SaveUserSections(userSectionsList, userCode, locationCode, userEmployeesList, divisionCodes, CurrentCountry, CurrentUser.IsSST);
                 var operationDone = false;
                 if (objUserSectionRepository.OperationResult > 0)
                 {

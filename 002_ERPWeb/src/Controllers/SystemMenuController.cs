@@ -27,7 +27,7 @@ namespace ERPWeb.Controllers
         [Audit]
         public ActionResult Index()
         {
-            if (!CheckAuthorization((int)CommonPrivileges.SystemMenu) || !CurrentUser.IsDALTATO)
+            if (!CheckAuthorization((int)CommonPrivileges.SystemMenu) || !CurrentUser.IsSST)
                 return View(UnAuthorized);
             AppModuleRepository appModuleRepository = new AppModuleRepository(ConnectionString, CurrentLanguage);
             List<AppModuleModel> lstLicAppModules = appModuleRepository.GetLicensedAppModules();

@@ -19,7 +19,7 @@ namespace ERPWeb.Controllers
         [Audit]
         public ActionResult Index()
         {
-            if (!CheckAuthorization((int)Enums.Permissions.SystemSecurityConfig_View) || !CurrentUser.IsDALTATO)
+            if (!CheckAuthorization((int)Enums.Permissions.SystemSecurityConfig_View) || !CurrentUser.IsSST)
             {
                 return View(UnAuthorized);
             }
@@ -38,7 +38,7 @@ namespace ERPWeb.Controllers
         [HttpPost]
         public ActionResult Save(Dictionary<string, string> model)
         {
-            if (!CheckAuthorization((int)Enums.Permissions.SystemSecurityConfig_Edit) || !CurrentUser.IsDALTATO)
+            if (!CheckAuthorization((int)Enums.Permissions.SystemSecurityConfig_Edit) || !CurrentUser.IsSST)
             {
                 return View(UnAuthorized);
 

@@ -1561,7 +1561,7 @@ namespace ERPWeb.Helper
         }
 
         /// <summary>
-        /// Refuse (code 1) is only offered to users flagged IsDALTATO, and it is added last, after
+        /// Refuse (code 1) is only offered to users flagged IsSST, and it is added last, after
         /// code 2.
         /// </summary>
         public static List<LookupModel> GetSignatureTurns()
@@ -1571,7 +1571,7 @@ namespace ERPWeb.Helper
                                 new LookupModel() { LookupCode = 2, LookupName = WFCommonRes.NotPending
                                 }
             };
-            if (CurrentUser.IsDALTATO)
+            if (CurrentUser.IsSST)
                 result.Add(new LookupModel() { LookupCode = 1, LookupName = WFCommonRes.Refuse });
             return result;
         }

@@ -15,6 +15,8 @@ using BLL.Machine.MachineApp;
 using Dapper;
 using MachineApp.Models;
 using MachineApp.Helper;
+using BLL.Machine.Utilities;
+using BioMetrixCore;
 
 namespace MachineApp.Helper
 {

@@ -13,10 +13,11 @@ using MachineApp.Models;
 using System.IO;
 using System.Threading;
 using BLL.Machine;
+using MachineApp.Helper;
 
-namespace MachineApp.Helper
+namespace BLL.Machine.Utilities
 {
-    public class DeviceManipulator
+    public partial class DeviceManipulator
     {
         /// <summary>
         /// Read on every access, so a changed app setting is picked up without a restart.

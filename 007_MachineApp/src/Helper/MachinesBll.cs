@@ -1,4 +1,5 @@
 using BioMetrixCore;
+using BLL.Machine.Utilities;
 using BLL.Machine.MachineApp;
 using Dapper;
 using MachineApp.Models;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 
-namespace MachineApp.Models
+namespace Models.Attendance
 {
     /// <summary>
     /// One stored check-in or check-out row; SerialAuto is null before insert.

@@ -11,10 +11,7 @@ namespace MachineApp.Models
         public int MachineNumber { get; set; }
         public string EnrollNumber { get; set; }
         public int EnrollNumberInt { get; set; }
-        /// <summary>
-        /// Typed as object, so any value type may be stored.
-        /// </summary>
-        public Object Name { get; set; }
+        public string Name { get; set; }
         public int FingerIndex { get; set; }
         public string TmpData { get; set; }
         public byte TmpDatabyte { get; set; }

@@ -8,6 +8,6 @@ namespace ERPWeb.Areas.Appraisal
 
         protected global::System.Web.UI.WebControls.ImageButton ImageButton2;
 
-        protected global::System.Web.UI.HtmlControls.HtmlIframe ifrmPrintReport;
+        protected global::System.Web.UI.HtmlControls.HtmlGenericControl ifrmPrintReport;
     }
 }

@@ -610,7 +610,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
 
         public ActionResult ClearTransactions()
         {
-            if (!CurrentUser.IsDALTATO)
+            if (!CurrentUser.IsSST)
             {
                 return View(UnAuthorized);
             }
@@ -621,7 +621,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
         [HttpPost]
         public ActionResult ClearTransactions(int id)
         {
-            if (!CurrentUser.IsDALTATO)
+            if (!CurrentUser.IsSST)
             {
                 return View(UnAuthorized);
             }

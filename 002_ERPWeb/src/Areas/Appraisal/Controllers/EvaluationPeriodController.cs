@@ -52,7 +52,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
 
 			SecurityUserRepository userRepository = new SecurityUserRepository(ConnectionString, Languages.English);
 			SecurityUserModel user = userRepository.GetById(CurrentUser.UserCode);
-			ViewBag.IsDALTATO = user.SecurityGroupCode == 1;
+			ViewBag.IsSST = user.SecurityGroupCode == 1;
 			ViewBag.PeriodMonthYear = "";
 			ViewBag.PeriodMonthNextYear = "";
 

@@ -21,7 +21,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
         [Audit]
         public ActionResult Index()
         {
-            if (!CheckAuthorization(1129) || !CurrentUser.IsDALTATO)
+            if (!CheckAuthorization(1129) || !CurrentUser.IsSST)
             {
                 return View(UnAuthorized);
             }
@@ -42,7 +42,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
         [HttpPost]
         public ActionResult Save(Dictionary<string, string> model)
         {
-            if (!CheckAuthorization(1130) || !CurrentUser.IsDALTATO) return View(UnAuthorized);
+            if (!CheckAuthorization(1130) || !CurrentUser.IsSST) return View(UnAuthorized);
             else
             {
                 using ConfigParameterRepository repo = new ConfigParameterRepository(ConnectionString, CurrentLanguage);

@@ -13,9 +13,9 @@ namespace ERPWeb.Areas.Attendance.Controllers
         [Audit]
         public ActionResult Index()
         {
-            // Both the privilege check and the IsDALTATO flag must pass. Either one failing
+            // Both the privilege check and the IsSST flag must pass. Either one failing
             // returns the unauthorized view.
-            if (!CheckAuthorization(1264) || !CurrentUser.IsDALTATO) return View(UnAuthorized);
+            if (!CheckAuthorization(1264) || !CurrentUser.IsSST) return View(UnAuthorized);
             var srv = new ConfigParameterRepository(ConnectionString, CurrentLanguage);
             var configPrms = srv.GetByCategory(12);
             // If the repository returns null, workSettings stays null and the view gets a null
@@ -29,7 +29,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
         [HttpPost]
         public ActionResult Save(Dictionary<string, string> model)
         {
-            if (!CheckAuthorization(1130) || !CurrentUser.IsDALTATO) return View(UnAuthorized);
+            if (!CheckAuthorization(1130) || !CurrentUser.IsSST) return View(UnAuthorized);
             using (var srv = new ConfigParameterRepository(ConnectionString, CurrentLanguage))
             {
                 var configParamsKeys = model.Keys.ToList();

@@ -24,7 +24,7 @@ namespace ERPWeb.Areas.BasicData.Controllers
         [Audit]
         public ActionResult Index()
         {
-            return !CurrentUser.IsDALTATO ? View(UnAuthorized) : View();
+            return !CurrentUser.IsSST ? View(UnAuthorized) : View();
         }
 
         /// <summary>

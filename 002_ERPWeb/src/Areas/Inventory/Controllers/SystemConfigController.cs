@@ -20,7 +20,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         [Audit]
         public ActionResult Index()
         {
-            if (!CheckAuthorization(1226) || !CurrentUser.IsDALTATO)
+            if (!CheckAuthorization(1226) || !CurrentUser.IsSST)
             {
                 return View(UnAuthorized);
             }
@@ -42,7 +42,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         [HttpPost]
         public ActionResult Save(Dictionary<string, string> model)
         {
-            if (!CheckAuthorization(1227) || !CurrentUser.IsDALTATO)
+            if (!CheckAuthorization(1227) || !CurrentUser.IsSST)
             {
                 return View(UnAuthorized);
             }

@@ -20,7 +20,7 @@ namespace ERPWeb.Areas.NotificationService.Controllers
         {
             // Requires both the view permission and a DALTATO user; either failing shows the
             // unauthorized view.
-            if (!CheckAuthorization(Enums.SystemPages.SystemConfigView) || !CurrentUser.IsDALTATO)
+            if (!CheckAuthorization(Enums.SystemPages.SystemConfigView) || !CurrentUser.IsSST)
             {
                 return View(UnAuthorized);
             }
@@ -41,7 +41,7 @@ namespace ERPWeb.Areas.NotificationService.Controllers
         [HttpPost]
         public ActionResult Save(Dictionary<string, string> model)
         {
-            if (!CheckAuthorization(Enums.SystemPages.SystemConfigEdit) || !CurrentUser.IsDALTATO)
+            if (!CheckAuthorization(Enums.SystemPages.SystemConfigEdit) || !CurrentUser.IsSST)
             {
                 return View(UnAuthorized);
             }

@@ -24,7 +24,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         [Audit]
         public ActionResult Index()
         {
-            if (!CheckAuthorization((int)ConfigurationPrivileges.Display) || !CurrentUser.IsDALTATO)
+            if (!CheckAuthorization((int)ConfigurationPrivileges.Display) || !CurrentUser.IsSST)
             {
                 return View(UnAuthorized);
             }
@@ -44,7 +44,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         public ActionResult Settings(int id)
         {
-            if (!CheckAuthorization((int)ConfigurationPrivileges.Display) || !CurrentUser.IsDALTATO)
+            if (!CheckAuthorization((int)ConfigurationPrivileges.Display) || !CurrentUser.IsSST)
             {
                 return View(UnAuthorized);
             }
@@ -62,7 +62,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         [HttpPost]
         public ActionResult Save(Dictionary<string, string> model)
         {
-            if (!CheckAuthorization((int)ConfigurationPrivileges.Manage) || !CurrentUser.IsDALTATO)
+            if (!CheckAuthorization((int)ConfigurationPrivileges.Manage) || !CurrentUser.IsSST)
             {
                 return View(UnAuthorized);
             }

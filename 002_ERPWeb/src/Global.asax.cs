@@ -1,0 +1,40 @@
+using System;
+using System.Configuration;
+using System.Globalization;
+using System.Threading;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
+using ERPWeb.Helper;
+using Models.Common;
+
+namespace ERPWeb
+{
+    public class MvcApplication : System.Web.HttpApplication
+    {
+        protected void Application_Start()
+        {
+            AreaRegistration.RegisterAllAreas();
+            FilterConfig.RegisterGlobalFilters(GlobalFilters.Filters);
+            RouteConfig.RegisterRoutes(RouteTable.Routes);
+            ModelBinders.Binders.Add(typeof(string), new TrimStringModelBinder());
+            Application["AppConnection"] = ConfigurationManager.ConnectionStrings["AppConnection"]?.ConnectionString;
+        }
+
+        /// <summary>
+        /// Each request runs in the language of the signed-in user (LoggedUser.Lang), else in the login language setting.
+        /// </summary>
+        protected void Application_AcquireRequestState(object sender, EventArgs e)
+        {
+            if (Context.Session == null)
+                return;
+            var user = Context.Session["LoggedUser"] as LoggedUser;
+            string lang = user?.Lang ?? ConfigurationManager.AppSettings["LoginLang"];
+            var cultureInfo = new CultureInfo(CultureHelper.GetImplementedCulture(lang));
+            cultureInfo.DateTimeFormat.Calendar = new GregorianCalendar();
+            cultureInfo.DateTimeFormat.ShortDatePattern = "dd/MM/yyyy";
+            Thread.CurrentThread.CurrentCulture = cultureInfo;
+            Thread.CurrentThread.CurrentUICulture = cultureInfo;
+        }
+    }
+}

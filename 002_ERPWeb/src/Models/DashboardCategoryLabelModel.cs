@@ -1,0 +1,7 @@
+namespace ERPWeb.Models
+{
+    /// <summary>A label of a dashboard category.</summary>
+    public class DashboardCategoryLabelModel
+    {
+    }
+}

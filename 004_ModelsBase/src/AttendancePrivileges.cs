@@ -1,0 +1,13 @@
+namespace Models.Base
+{
+    /// <summary>
+    /// Privilege codes: each number is the code of the privilege in the security tables. This module's
+    /// codes sit in the block from 15001.
+    /// </summary>
+    public enum AttendancePrivileges
+    {
+        AddFingerprintSpace = 15001,
+        EditFingerprintSpace = 15002,
+        EmployeeToArea = 15003
+    }
+}

@@ -1,0 +1,12 @@
+namespace Models.Base
+{
+    /// <summary>
+    /// Privilege codes: each number is the code of the privilege in the security tables. This module's
+    /// codes sit in the block from 13001.
+    /// </summary>
+    public enum ConfigurationPrivileges
+    {
+        Display = 13001,
+        Manage = 13002
+    }
+}

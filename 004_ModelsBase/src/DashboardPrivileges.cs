@@ -1,0 +1,13 @@
+namespace Models.Base
+{
+    /// <summary>
+    /// Privilege codes: each number is the code of the privilege in the security tables. This module's
+    /// codes sit in the block from 11001.
+    /// </summary>
+    public enum DashboardPrivileges
+    {
+        EmployeeStatisticsDashboard = 11001,
+        MissedNotificationsDashboard = 11002,
+        RequiredDocumentDashboard = 11003
+    }
+}

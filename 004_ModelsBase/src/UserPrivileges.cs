@@ -1,0 +1,14 @@
+namespace Models.Base
+{
+    /// <summary>
+    /// Privilege codes: each number is the code of the privilege in the security tables. This module's
+    /// codes sit in the block from 20001.
+    /// </summary>
+    public enum UserPrivileges
+    {
+        FinalOverTime_CalculateEmployeesOvertime = 20001,
+        FinalOverTime_Save = 20002,
+        FinalOverTime_SaveSignature = 20003,
+        FinalOverTime_ShowIndexPage = 20004
+    }
+}

@@ -1,0 +1,8 @@
+namespace SSTArchitectureBase.Paging
+{
+    public enum SortDirection
+    {
+        Ascending,
+        Descending
+    }
+}

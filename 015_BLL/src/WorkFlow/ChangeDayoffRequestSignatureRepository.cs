@@ -1,0 +1,13 @@
+using Models.Base;
+
+namespace BLL.WorkFlow
+{
+    public class ChangeDayoffRequestSignatureRepository : WorkFlowSignatureRepositoryBase
+    {
+        public ChangeDayoffRequestSignatureRepository(string connectionString, Languages language) : base(connectionString, language)
+        {
+        }
+
+        protected override string SignatureTable => "WF_ChangeDayoffRequestSignature";
+    }
+}

@@ -1,0 +1,13 @@
+using Models.Base;
+
+namespace BLL.WorkFlow
+{
+    public class LoanRequestSignatureRepository : WorkFlowSignatureRepositoryBase
+    {
+        public LoanRequestSignatureRepository(string connectionString, Languages language) : base(connectionString, language)
+        {
+        }
+
+        protected override string SignatureTable => "WF_LoanRequestSignature";
+    }
+}

@@ -1,0 +1,13 @@
+using Models.Base;
+
+namespace BLL.WorkFlow
+{
+    public class OverTimeRequestFinalSignatureRepository : WorkFlowSignatureRepositoryBase
+    {
+        public OverTimeRequestFinalSignatureRepository(string connectionString, Languages language) : base(connectionString, language)
+        {
+        }
+
+        protected override string SignatureTable => "WF_OverTimeRequestFinalSignature";
+    }
+}

@@ -1,0 +1,13 @@
+using Models.Base;
+
+namespace BLL.WorkFlow
+{
+    public class OverTimeSymphonyRequestSignatureRepository : WorkFlowSignatureRepositoryBase
+    {
+        public OverTimeSymphonyRequestSignatureRepository(string connectionString, Languages language) : base(connectionString, language)
+        {
+        }
+
+        protected override string SignatureTable => "WF_OverTimeSymphonyRequestSignature";
+    }
+}

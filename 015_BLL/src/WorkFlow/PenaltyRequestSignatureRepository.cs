@@ -1,0 +1,13 @@
+using Models.Base;
+
+namespace BLL.WorkFlow
+{
+    public class PenaltyRequestSignatureRepository : WorkFlowSignatureRepositoryBase
+    {
+        public PenaltyRequestSignatureRepository(string connectionString, Languages language) : base(connectionString, language)
+        {
+        }
+
+        protected override string SignatureTable => "WF_PenaltyRequestSignature";
+    }
+}

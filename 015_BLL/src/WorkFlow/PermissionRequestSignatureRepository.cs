@@ -1,0 +1,13 @@
+using Models.Base;
+
+namespace BLL.WorkFlow
+{
+    public class PermissionRequestSignatureRepository : WorkFlowSignatureRepositoryBase
+    {
+        public PermissionRequestSignatureRepository(string connectionString, Languages language) : base(connectionString, language)
+        {
+        }
+
+        protected override string SignatureTable => "WF_PermissionRequestSignature";
+    }
+}

@@ -1,0 +1,26 @@
+using System.Linq;
+using Models.Base;
+using SSTWebClients;
+
+namespace BLL.WorkFlow
+{
+    public class PromotionRequestSignatureRepository : WorkFlowSignatureRepositoryBase
+    {
+        public PromotionRequestSignatureRepository(string connectionString, Languages language) : base(connectionString, language)
+        {
+        }
+
+        protected override string SignatureTable => "WF_PromotionRequestSignature";
+
+        /// <summary>
+        /// For a general user: the signatures waiting for the user in the client's other branches
+        /// (the branches come from the fixed application database, each is counted in its own database).
+        /// </summary>
+        public int GetCountByUser(int userCode, string clientCode, int selectedBranchId, string appConnectionString)
+        {
+            var branches = new ErpClientRepository(appConnectionString).GetBranchListByClientCode(clientCode);
+            return branches.Where(b => b.BranchId != selectedBranchId && !string.IsNullOrEmpty(b.BranchAppConnection))
+                .Sum(b => new PromotionRequestSignatureRepository(b.BranchAppConnection, LanguageId).GetCountByUser(userCode, 0));
+        }
+    }
+}

@@ -1,0 +1,87 @@
+// Stand-in for Progress Telerik Reporting: Telerik.Reporting (report definitions and report sources).
+using System.Collections.ObjectModel;
+using Telerik.Reporting.Drawing;
+
+namespace Telerik.Reporting
+{
+    public interface IReportDocument
+    {
+        string Name { get; set; }
+    }
+
+    public abstract class ReportSource
+    {
+    }
+
+    public class InstanceReportSource : ReportSource
+    {
+        public IReportDocument ReportDocument { get; set; }
+    }
+
+    public class UriReportSource : ReportSource
+    {
+        public string Uri { get; set; }
+    }
+
+    public class ReportItemBase
+    {
+        public ReportItemBase()
+        {
+            Items = new ItemCollection();
+        }
+
+        public string Name { get; set; }
+
+        public ItemCollection Items { get; private set; }
+
+        /// <summary>The Value the definition gave an item the stand-in does not model (a text box's text).</summary>
+        internal string Text { get; set; }
+    }
+
+    public class ItemCollection : Collection<ReportItemBase>
+    {
+    }
+
+    public class ReportItem : ReportItemBase
+    {
+        public ReportItem()
+        {
+            Style = new Style();
+        }
+
+        public SizeU Size { get; set; }
+
+        public PointU Location { get; set; }
+
+        public Style Style { get; private set; }
+    }
+
+    public class Report : ReportItemBase, IReportDocument
+    {
+        public object DataSource { get; set; }
+    }
+
+    /// <summary>A band of the report (header, detail, footer) holding items.</summary>
+    public class ReportSection : ReportItemBase
+    {
+    }
+
+    public class PictureBox : ReportItem
+    {
+        public object Value { get; set; }
+    }
+
+    public class SubReport : ReportItem
+    {
+        public ReportSource ReportSource { get; set; }
+    }
+
+    public class SqlDataSource
+    {
+        public string Name { get; set; }
+
+        public string ConnectionString { get; set; }
+
+        public string SelectCommand { get; set; }
+    }
+}
