@@ -95,7 +95,7 @@ namespace ERPWeb
         public static string GetJobConditionButton(string codeProperty, string editWindowTitle, string editUrl, string windowsId, string anchorCssClass = "btn btn-minier shadow rounded", string anchorIconCssClass = "icon glyphicon glyphicon-list")
         {
             // The label is fixed to the job-conditions resource and cannot be overridden.
-            string button = "<a class='" + anchorCssClass + "' onclick=\"OpenSaveWindowCommon('#=" + codeProperty + "#' ,'" + editWindowTitle + "' ,'" + editUrl + "' ,'" + windowsId + "')\"><i class='" + anchorIconCssClass + "'>&nbsp;</i>" + Models.Recruitment.Resources.JobRes.JobConditionsLabel + "</a> ";
+            string button = "<a class='" + anchorCssClass + "' onclick=\"OpenSaveWindowCommon('#=" + codeProperty + "#' ,'" + editWindowTitle + "' ,'" + editUrl + "' ,'" + windowsId + "')\"><i class='" + anchorIconCssClass + "'>&nbsp;</i>" + global::Models.Recruitment.Resources.JobRes.JobConditionsLabel + "</a> ";
 
             return button;
         }

@@ -18,6 +18,7 @@ namespace ERPWeb
             FilterConfig.RegisterGlobalFilters(GlobalFilters.Filters);
             RouteConfig.RegisterRoutes(RouteTable.Routes);
             ModelBinders.Binders.Add(typeof(string), new TrimStringModelBinder());
+            UnityConfig.RegisterComponents();
             Application["AppConnection"] = ConfigurationManager.ConnectionStrings["AppConnection"]?.ConnectionString;
         }
 

@@ -863,7 +863,7 @@ namespace MachineApp
             exe_path = "";
             exe_path = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 
-            exe_path += "\\LogFile.txt";
+            exe_path += "/LogFile.txt";
             if (!File.Exists(exe_path))
             {
                 // Close releases the handle File.Create returns, so later appends and reads of the

@@ -76,8 +76,12 @@ namespace NotificationServiceBLL
         {
             var document = new PdfDocument();
             document.LoadFromStream(stream);
-            // TEMP-H3: waits for PdfDocument.Security / SaveToStream in stubs/Spire.Pdf
-            throw new NotSupportedException();
+            document.Security.Encrypt(password);
+            using (var output = new MemoryStream())
+            {
+                document.SaveToStream(output);
+                return output.ToArray();
+            }
         }
     }
 }

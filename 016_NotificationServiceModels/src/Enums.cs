@@ -60,9 +60,6 @@ namespace NotificationServiceModels
     {
         Employee = 1,
         DirectManager = 2,
-        SectionManager = 3,
-        DepartmentManager = 4,
-        DivisionManager = 5,
         ModuleDistributed = 6
     }
 }

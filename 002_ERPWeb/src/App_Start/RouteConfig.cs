@@ -5,6 +5,9 @@ namespace ERPWeb
 {
     public class RouteConfig
     {
+        /// <summary>Where a signed-in foreigner (online recruitment candidate) lands: the candidate's own record.</summary>
+        public static string DefaultForeignerRedirectPage => "~/Recruitment/RecruitEmployee/Index";
+
         public static void RegisterRoutes(RouteCollection routes)
         {
             routes.IgnoreRoute("{resource}.axd/{*pathInfo}");

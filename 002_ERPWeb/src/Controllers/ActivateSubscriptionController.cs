@@ -1,5 +1,6 @@
 using BLL.Base;
 using BLL.Common;
+using ERPWeb.Helper;
 using Models.Base;
 using Models.Common;
 using Models.Logging;

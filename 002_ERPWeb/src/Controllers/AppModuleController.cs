@@ -114,7 +114,7 @@ namespace ERPWeb.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.EXCEPTION, "Save  App Module Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Exception, "Save  App Module Error");
             }
             return Json(new { isSuccess = false, message = ValidationMessageRes.GeneralError });
         }

@@ -15,6 +15,7 @@ using BLL.Base;
 
 namespace ERPWeb.Controllers
 {
+    using Models = global::Models;
     public class BackUpController : BaseController
     {
         /// <summary>
@@ -48,7 +49,7 @@ namespace ERPWeb.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.EXCEPTION, " Error backup database ");
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Exception, " Error backup database ");
             }
 
             return View("Index");

@@ -16,7 +16,6 @@ using Models.Base;
 using Models.Base.Resources;
 using Models.Common;
 using Models.Common.Resources;
-using Models.ERP.Helper;
 
 namespace ERPWeb.Controllers
 {

@@ -13,6 +13,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Controllers
 {
+    using Models = global::Models;
     public class BandSalaryConfigurationController : BaseController
     {
         [Audit]
@@ -80,7 +81,7 @@ namespace ERPWeb.Controllers
             }
             catch (Exception e)
             {
-                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.ERROR, "Save Bands Code Error");
+                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.Error, "Save Bands Code Error");
                 return Json(new { result = false, message = Models.Base.Resources.ValidationMessageRes.GeneralError });
             }
 

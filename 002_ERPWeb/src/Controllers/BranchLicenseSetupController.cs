@@ -150,7 +150,7 @@ namespace ERPWeb.Controllers
                     return -1;
                 }
 
-                CustomerLicenseRepository _licenseRepo = new CustomerLicenseRepository(connString, Languages.ar);
+                CustomerLicenseRepository _licenseRepo = new CustomerLicenseRepository(connString, Languages.Arabic);
 
                 var result = _licenseRepo.GetCustomerLicenses(client.ClientCode.GetValueOrDefault());
 

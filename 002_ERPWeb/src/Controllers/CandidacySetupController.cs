@@ -15,6 +15,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Controllers
 {
+    using Models = global::Models;
     public class CandidacySetupController : BaseController
     {
         [Audit]

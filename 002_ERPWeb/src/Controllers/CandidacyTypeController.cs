@@ -15,6 +15,7 @@ using Kendo.Mvc;
 
 namespace ERPWeb.Controllers
 {
+    using Models = global::Models;
     public class CandidacyTypeController : BaseController
     {
         [Audit]

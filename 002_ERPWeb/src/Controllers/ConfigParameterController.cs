@@ -3,6 +3,7 @@ using BLL.Common;
 using BLL.WorkFlow;
 using ERPWeb.Helper;
 using Models.Base;
+using Models.Base.Enums;
 using Models.Base.Resources;
 using Models.Common;
 using Models.WorkFlow;
@@ -51,7 +52,7 @@ namespace ERPWeb.Controllers
             // The WorkFlow and AcademicRequests categories show a tab strip of request types
             // rather than a parameter list. Each tab then loads its parameters through
             // SettingsReqest.
-            if (id == (int)ConfigParameterCategories.WorkFlow)
+            if (id == (int)ConfigParameterCategory.WorkFlow)
             {
                 List<int?> WorkFlowRequestTypes = ConfigParameterRepository.GetRequestTypeIdz();
                 var ConfigRequestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
@@ -62,7 +63,7 @@ namespace ERPWeb.Controllers
                 return PartialView("_TabstripWorkFlow", RequestTypes);
             }
 
-            if (id == (int)ConfigParameterCategories.AcademicRequests)
+            if (id == (int)ConfigParameterCategory.AcademicRequests)
             {
                 List<int?> WorkFlowRequestTypes = ConfigParameterRepository.GetAcademicRequestTypeIdz();
 

@@ -12,7 +12,7 @@ using Models.Common;
 using Models.Logging;
 using ERPWeb.Helper;
 using BLL.Logging;
-using ERPWeb.Infrastructure;
+using Models.Base.Enums;
 using BLL.Common;
 
 namespace ERPWeb.Controllers

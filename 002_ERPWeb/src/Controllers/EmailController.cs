@@ -11,6 +11,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Controllers
 {
+    using Models = global::Models;
     public class EmailController : BaseController
     {
         [Audit]

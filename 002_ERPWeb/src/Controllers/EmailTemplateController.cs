@@ -200,7 +200,7 @@ namespace ERPWeb.Controllers
                 {
                     success = false;
                     message = ValidationMessageRes.GeneralError;
-                    LogInterface.WriteLog(exc.ToString(), LogInterface.LogCategory.ERROR, "Save Email Template Error");
+                    LogInterface.WriteLog(exc.ToString(), LogInterface.LogCategory.Error, "Save Email Template Error");
                 }
                 // The client always receives JSON with success and Message, whatever the outcome
                 // of the write.
@@ -300,7 +300,7 @@ namespace ERPWeb.Controllers
                     // On an exception, success stays false, so the audit step below is skipped.
                     success = false;
                     message = ValidationMessageRes.GeneralError;
-                    LogInterface.WriteLog(exc.ToString(), LogInterface.LogCategory.ERROR, "Delete Email Template Error");
+                    LogInterface.WriteLog(exc.ToString(), LogInterface.LogCategory.Error, "Delete Email Template Error");
                 }
 
                 // Removal is logged only after a confirmed delete. A failed or refused delete, or

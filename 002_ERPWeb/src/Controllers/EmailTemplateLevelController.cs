@@ -116,7 +116,7 @@ namespace ERPWeb.Controllers
             {
                 resultFlag = false;
                 msg = ValidationMessageRes.GeneralError;
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERR, "Save Email Templates of Level Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save Email Templates of Level Error");
             }
             return Json(new Tuple<bool, string>(resultFlag, msg));
         }

@@ -19,7 +19,7 @@ namespace ERPWeb.Controllers
         [Audit]
         public ActionResult Index()
         {
-            if (!Helper.CommonHelper.CheckAuthorization(SecurityPrivilegeIDs.EmployeeOrientation))
+            if (!Helper.CommonHelper.CheckAuthorization((int)SecurityPrivilegeIDs.EmployeeOrientation))
                 return View(UnAuthorized);
             return View();
         }
@@ -68,11 +68,11 @@ namespace ERPWeb.Controllers
                 }
                 catch (Exception e)
                 {
-                    LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.ERROR, "Save Job Question Answer Error", false);
+                    LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.Error, "Save Job Question Answer Error", false);
                 }
             }
 
-            return Json(new b<bool, string>(true, ValidationMessageRes.SaveSuccess));
+            return Json(new Tuple<bool, string>(true, ValidationMessageRes.SaveSuccess));
         }
 
         public ActionResult GetStreamMedia(string sourceFile)
@@ -111,7 +111,7 @@ namespace ERPWeb.Controllers
             // Second update employee orientation file
             EmployeOrientationRepository repository = new EmployeOrientationRepository(ConnectionString, CurrentLanguage);
             repository.setEmployeeOrientationRead(orientationCode, CurrentUser.EmployeeCode.GetValueOrDefault(),currentDate);
-            return Json(new b<bool, string>(true, ValidationMessageRes.SaveSuccess));
+            return Json(new Tuple<bool, string>(true, ValidationMessageRes.SaveSuccess));
         }
 
         public ActionResult ShowOrientationFile(int code, string filePath)
@@ -128,7 +128,7 @@ namespace ERPWeb.Controllers
             }
             catch (Exception e)
             {
-                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.ERROR, "Show Orientation File Error", false);
+                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.Error, "Show Orientation File Error", false);
             }
             return Content(string.Empty);
         }

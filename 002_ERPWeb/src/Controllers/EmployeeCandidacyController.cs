@@ -2,7 +2,6 @@ using BLL.Base;
 using BLL.Common;
 using ERPWeb.Helper;
 using Kendo.Mvc.UI;
-using Models.ERP;
 using Models.Base;
 using Models.Base.Resources;
 using SSTArchitectureBase.Paging;
@@ -19,6 +18,7 @@ using static BLL.Base.LogInterface;
 
 namespace ERPWeb.Controllers
 {
+    using Models = global::Models;
     public class EmployeeCandidacyController : BaseController
     {
         [Audit]

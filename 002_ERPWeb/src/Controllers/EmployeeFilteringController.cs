@@ -9,15 +9,15 @@ using System.Data.Common;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
-using DALTATOWeb.Authentication;
 using System.Transactions;
-using DALTATOWeb.Helpers;
+using ERPWeb.Helper;
 using BLL.Common;
 using BLL.Personal;
 using BLL.Base;
 
 namespace ERPWeb.Controllers
 {
+    using Models = global::Models;
     public class EmployeeFilteringController : BaseController
     {
         /// <summary>

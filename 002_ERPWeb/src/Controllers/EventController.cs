@@ -192,7 +192,7 @@ namespace ERPWeb.Controllers
             }
             catch (Exception e)
             {
-                BLL.Base.LogInterface.WriteLog(e.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Save Event Error");
+                BLL.Base.LogInterface.WriteLog(e.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Save Event Error");
             }
             return Json(new { Success = false, Message = ValidationMessageRes.GeneralError });
         }
@@ -347,7 +347,7 @@ namespace ERPWeb.Controllers
             }
             catch (Exception e)
             {
-                BLL.Base.LogInterface.WriteLog(e.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Delete Event Error");
+                BLL.Base.LogInterface.WriteLog(e.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Delete Event Error");
             }
             return Json(new { Success = false, Message = ValidationMessageRes.GeneralError });
 

@@ -13,6 +13,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Controllers
 {
+    using Models = global::Models;
     public class GeneralDashboardController : BaseController
     {
         public ClosingModel ClosingDate { get; set; }

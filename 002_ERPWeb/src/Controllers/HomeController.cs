@@ -64,7 +64,7 @@ namespace ERPWeb.Controllers
         public ActionResult Index(int? empCode)
         {
             if (CurrentUser == null)
-                return View(CommonHelper.LoginUrl);
+                return Redirect(CommonHelper.LoginUrl);
 
             CurrentEmployeeCode = CurrentUser.EmployeeCode.GetValueOrDefault();
 

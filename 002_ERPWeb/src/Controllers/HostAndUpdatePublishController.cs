@@ -146,15 +146,15 @@ namespace ERPWeb.Controllers
             foreach (var file in Directory.GetFiles(sourceDir))
             {
                 // removing readonly attribute
-                File.SetAttributes(file, FileAttributes.Normal);
+                System.IO.File.SetAttributes(file, FileAttributes.Normal);
 
                 // removing readonly attribute from target file
-                if (File.Exists( Path.Combine(targetDir,Path.GetFileName(file))))
+                if (System.IO.File.Exists( Path.Combine(targetDir,Path.GetFileName(file))))
                 {
-                    File.SetAttributes(Path.Combine(targetDir, Path.GetFileName(file)), FileAttributes.Normal);
+                    System.IO.File.SetAttributes(Path.Combine(targetDir, Path.GetFileName(file)), FileAttributes.Normal);
                 }
 
-                File.Copy(file, Path.Combine(targetDir, Path.GetFileName(file)), true);
+                System.IO.File.Copy(file, Path.Combine(targetDir, Path.GetFileName(file)), true);
             }
 
             foreach (var subDir in Directory.GetDirectories(sourceDir))

@@ -12,6 +12,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Controllers
 {
+    using Models = global::Models;
     public class LabelsNameController : BaseController
     {
         #region View LabelsName
@@ -111,7 +112,7 @@ namespace ERPWeb.Controllers
             }
             catch (Exception e)
             {
-                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.ERROR, "Save Labels Name Error");
+                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.Error, "Save Labels Name Error");
                 return Json(new { result = false, message = Models.Base.Resources.ValidationMessageRes.GeneralError });
             }
         }

@@ -946,7 +946,7 @@ namespace ERPWeb.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.DB, "Send Salary Notification");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Database, "Send Salary Notification");
                 return Json(new ResultModel<bool, string>(result: false, message: ValidationMessageRes.GeneralError));
             }
 

@@ -101,7 +101,7 @@ namespace ERPWeb.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Mark Notification as Read Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Mark Notification as Read Error");
             }
             return Json(new { success = false });
         }
@@ -123,7 +123,7 @@ namespace ERPWeb.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Mark All Notification Type as Read Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Mark All Notification Type as Read Error");
             }
             return Json(new { success = false });
         }
@@ -149,7 +149,7 @@ namespace ERPWeb.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Mark All Receiving TransactionAuthority Image Type as Read Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Mark All Receiving TransactionAuthority Image Type as Read Error");
             }
         }
         #endregion

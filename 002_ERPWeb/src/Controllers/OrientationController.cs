@@ -21,6 +21,7 @@ using System.Threading.Tasks;
 
 namespace ERPWeb.Controllers
 {
+    using Models = global::Models;
     public class OrientationController : BaseController
     {
         #region Action Methods
@@ -177,7 +178,7 @@ namespace ERPWeb.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Save Orientation  Type Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save Orientation  Type Error");
             }
 
             return Json(new { success = false, message = ValidationMessageRes.GeneralError });
@@ -258,7 +259,7 @@ namespace ERPWeb.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Delete Orientation Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Delete Orientation Error");
             }
             return Json(new { success = false, message = ValidationMessageRes.GeneralError });
         }
@@ -455,7 +456,7 @@ namespace ERPWeb.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Save Orientations Question  Type Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save Orientations Question  Type Error");
             }
 
             return Json(new { success = false, message = ValidationMessageRes.GeneralError });
@@ -484,7 +485,7 @@ namespace ERPWeb.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Show Orientation File Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Show Orientation File Error");
             }
             return Content(string.Empty);
         }
@@ -502,7 +503,7 @@ namespace ERPWeb.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Show  Orientation Subtitle Files Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Show  Orientation Subtitle Files Error");
             }
             return Content(string.Empty);
         }
@@ -574,7 +575,7 @@ namespace ERPWeb.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Save Orientations Question  Type Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save Orientations Question  Type Error");
             }
 
             return Json(new { success = false, message = ValidationMessageRes.GeneralError });

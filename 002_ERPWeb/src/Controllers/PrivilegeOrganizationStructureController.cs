@@ -12,6 +12,7 @@ using BLL.Base;
 
 namespace ERPWeb.Controllers
 {
+    using Models = global::Models;
     public class PrivilegeOrganizationStructureController : BaseController
     {
         #region Action Methods
@@ -87,7 +88,7 @@ namespace ERPWeb.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Save User Employee Organizations Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save User Employee Organizations Error");
             }
             return Json(new { result = false });
         }

@@ -125,7 +125,7 @@ namespace ERPWeb.Controllers
             {
                 // An exception is logged and then falls through to the general error reply below,
                 // so the client always gets a JSON result.
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Save Quality Standard Type Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save Quality Standard Type Error");
             }
             return Json(new AjaxResult(false, ValidationMessageRes.GeneralError));
         }
@@ -192,7 +192,7 @@ namespace ERPWeb.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Delete Qualit yStandard  Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Delete Qualit yStandard  Error");
             }
 
             return Json(new AjaxResult(false, ValidationMessageRes.GeneralError));

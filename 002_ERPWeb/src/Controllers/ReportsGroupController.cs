@@ -10,10 +10,10 @@ using System.Data.Common;
 using System.Threading;
 using System.Web;
 using System.Web.Mvc;
-using DALTATOWeb.Authentication;
 
 namespace ERPWeb.Controllers
 {
+    using Models = global::Models;
     public class ReportsGroupController : BaseController
     {
         [Audit]

@@ -413,7 +413,7 @@ namespace ERPWeb.Controllers
             if (string.IsNullOrWhiteSpace(emailAddress))
                 return false;
 
-            Regex emailValidationPatternRegex = new Regex(Models.Base.Resources.CommonPatternRes.Email);
+            Regex emailValidationPatternRegex = new Regex(global::Models.Base.Resources.CommonPatternRes.Email);
 
             return emailValidationPatternRegex.IsMatch(emailAddress);
         }
@@ -534,16 +534,12 @@ namespace ERPWeb.Controllers
         /// </summary>
         protected JsonResult ResponseFailedMessage<TRes>(string message, System.Net.HttpStatusCode statusCode)
         {
-            string text = message;
+            string text = global::Models.Base.Resources.ValidationMessageRes.GeneralError;
             if (!string.IsNullOrEmpty(message))
             {
                 var resourceManager = typeof(TRes).GetProperty("ResourceManager", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static)?.GetValue(null) as ResourceManager;
                 text = resourceManager?.GetString(message, Thread.CurrentThread.CurrentUICulture) ?? message;
             }
-            else if (statusCode == System.Net.HttpStatusCode.Unauthorized || statusCode == System.Net.HttpStatusCode.Forbidden)
-                text = Models.Base.Resources.ValidationMessageRes.UnAuthorized;
-            else
-                text = Models.Base.Resources.ValidationMessageRes.GeneralError;
             return Json(BuildFailedJsonResult(text), JsonRequestBehavior.AllowGet);
         }
 

@@ -169,7 +169,7 @@ namespace ERPWeb.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.DAL_SQl, "Inventory not exist in app Moduel table");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Database, "Inventory not exist in app Moduel table");
             }
             BranchLicenseSetupRepository _branchLicenseSetupRepository = new BranchLicenseSetupRepository(AppConnectionString);
             BranchModel licenseData = _branchLicenseSetupRepository.GetBranchLicenseByClientCode(ClientCode, CommonHelper.SelectedBranch.BranchId ?? default, isInventoryPlus);
@@ -432,7 +432,7 @@ namespace ERPWeb.Controllers
             }
             catch (Exception exception)
             {
-                LogInterface.WriteLog(exception.ToString(), LogInterface.LogCategory.DAL_SQl, "Save Security User Error");
+                LogInterface.WriteLog(exception.ToString(), LogInterface.LogCategory.Database, "Save Security User Error");
             }
             return Json(new { Success = false, Message = ValidationMessageRes.GeneralError });
         }
@@ -662,7 +662,7 @@ namespace ERPWeb.Controllers
             }
             catch (Exception Exception)
             {
-                LogInterface.WriteLog(Exception.ToString(), LogInterface.LogCategory.DAL_SQl, "Delete Security User Error");
+                LogInterface.WriteLog(Exception.ToString(), LogInterface.LogCategory.Database, "Delete Security User Error");
             }
 
             return Json(new { Success = false, Message = ValidationMessageRes.GeneralError });
@@ -880,7 +880,7 @@ namespace ERPWeb.Controllers
             }
             catch (Exception exception)
             {
-                LogInterface.WriteLog(exception.ToString(), LogInterface.LogCategory.DAL_SQl, "Activate Security User Error");
+                LogInterface.WriteLog(exception.ToString(), LogInterface.LogCategory.Database, "Activate Security User Error");
             }
             return Json(new { Success = false, Message = ValidationMessageRes.GeneralError });
         }
@@ -997,7 +997,7 @@ namespace ERPWeb.Controllers
             }
             catch (Exception exception)
             {
-                LogInterface.WriteLog(exception.ToString(), LogInterface.LogCategory.DAL_SQl, "Reset Device Id Error");
+                LogInterface.WriteLog(exception.ToString(), LogInterface.LogCategory.Database, "Reset Device Id Error");
             }
 
             return Json(new { Success = false, Message = ValidationMessageRes.GeneralError });
@@ -1126,7 +1126,7 @@ namespace ERPWeb.Controllers
             }
             catch (Exception exception)
             {
-                LogInterface.WriteLog(exception.ToString(), LogInterface.LogCategory.DAL_SQl, "Random Password");
+                LogInterface.WriteLog(exception.ToString(), LogInterface.LogCategory.Database, "Random Password");
             }
             return Json(new { Success = false, Message = ValidationMessageRes.GeneralError });
         }
@@ -1194,7 +1194,7 @@ namespace ERPWeb.Controllers
             }
             catch (Exception exception)
             {
-                LogInterface.WriteLog(exception.ToString(), LogInterface.LogCategory.DAL_SQl, "Reset Password All");
+                LogInterface.WriteLog(exception.ToString(), LogInterface.LogCategory.Database, "Reset Password All");
             }
             return Json(new { Success = false, Message = ValidationMessageRes.GeneralError });
         }
@@ -1248,7 +1248,7 @@ namespace ERPWeb.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLogThread(ex.ToString(), LogInterface.LogCategory.DAL_SQl, "Log Data Error From Menu: ResetPasswordAll",
+                LogInterface.WriteLogThread(ex.ToString(), LogInterface.LogCategory.Database, "Log Data Error From Menu: ResetPasswordAll",
                      sendEmailDataThread.ConnectionString, sendEmailDataThread.BranchId, sendEmailDataThread.UserCode);
             }
         }

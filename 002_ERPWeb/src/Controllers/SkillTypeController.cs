@@ -13,6 +13,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Controllers
 {
+    using Models = global::Models;
     public class SkillTypeController : BaseController
     {
         #region View SkillType
@@ -130,7 +131,7 @@ namespace ERPWeb.Controllers
             }
             catch (Exception e)
             {
-                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.ERROR, "Save Skill Type Error");
+                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.Error, "Save Skill Type Error");
                 return Json(new { result = false, message = Models.Base.Resources.ValidationMessageRes.GeneralError });
             }
         }
@@ -182,7 +183,7 @@ namespace ERPWeb.Controllers
             }
             catch (Exception e)
             {
-                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.ERROR, "Delete Skill Type Error");
+                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.Error, "Delete Skill Type Error");
                 return Json(new { result = false, message = Models.Base.Resources.ValidationMessageRes.GeneralError });
             }
         }

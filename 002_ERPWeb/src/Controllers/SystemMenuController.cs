@@ -87,7 +87,7 @@ namespace ERPWeb.Controllers
                 return View(UnAuthorized);
 
             if (!ModelState.IsValid)
-                return Json(new Result<bool, string>(false, GetModelError()));
+                return Json(new AjaxResult<bool, string>(false, GetModelError()));
             try
             {
                 SystemMenuRepository systemMenuRepository = new SystemMenuRepository(ConnectionString, CurrentLanguage);
@@ -118,13 +118,13 @@ namespace ERPWeb.Controllers
                     result = false;
                     message = ValidationMessageRes.SaveFailed;
                 }
-                return Json(new Result<bool, string>(result, message));
+                return Json(new AjaxResult<bool, string>(result, message));
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.DALException, "Save System Menu Error", false);
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Database, "Save System Menu Error", false);
             }
-            return Json(new Result<bool, string>(false, ValidationMessageRes.GeneralError));
+            return Json(new AjaxResult<bool, string>(false, ValidationMessageRes.GeneralError));
         }
 
         private void CreateAndUpdateScriptSystemMenuModelText(SystemMenuModel model, bool isAdd)
@@ -995,14 +995,14 @@ namespace ERPWeb.Controllers
                     result = false;
                     message = ValidationMessageRes.SaveFailed;
                 }
-                return Json(new Result<bool, string>(result, message));
+                return Json(new AjaxResult<bool, string>(result, message));
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.DALException, "Save Security Privilege Error", false);
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Database, "Save Security Privilege Error", false);
             }
 
-            return Json(new Result<bool, string>(false, ValidationMessageRes.GeneralError));
+            return Json(new AjaxResult<bool, string>(false, ValidationMessageRes.GeneralError));
         }
 
 
@@ -1094,7 +1094,7 @@ namespace ERPWeb.Controllers
         public ActionResult GenerateSecurityPrivilegeActionsApi(int systemMenueCode, string controllerName)
         {
             if (systemMenueCode == 0 || string.IsNullOrEmpty(controllerName))
-                return Json(new Result<bool, string>(false, SystemMenuRes.MsgEnterSystemMEnuAndController));
+                return Json(new AjaxResult<bool, string>(false, SystemMenuRes.MsgEnterSystemMEnuAndController));
 
             SecurityRepository securityRepository = new SecurityRepository(ConnectionString, CurrentLanguage);
             SecurityPrivilegeActionsApiRepository securityPrivilegeActionsApiRepository = new SecurityPrivilegeActionsApiRepository(ConnectionString, CurrentLanguage);
@@ -1103,12 +1103,12 @@ namespace ERPWeb.Controllers
 
             List<SecurityPrivilegeModel> lstSecurityPrivilege = securityRepository.GetPrivilegeByMenuCode(systemMenueCode);
 
-            return Json(new Result<bool, string>(true, string.Format(SystemMenuRes.MsgScriptAddSuccess, count))); ;
+            return Json(new AjaxResult<bool, string>(true, string.Format(SystemMenuRes.MsgScriptAddSuccess, count))); ;
         }
 
         public JsonResult GetSystemMenuByListModuelDetails()
         {
-            int AppModuleCode = (int)AppModules.WorkFlow;
+            int AppModuleCode = (int)AppModule.WorkFlow;
             int AppModuleCode2 = 16;
             List<int> lst = new List<int>();
             lst.Add(AppModuleCode);

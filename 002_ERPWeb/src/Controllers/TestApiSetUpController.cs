@@ -25,7 +25,7 @@ namespace ERPWeb.Controllers
 
         public async Task< ActionResult> Index()
         {
-            List<ClientAPIWithURLModel> clientApis = new List<ClientAPIWithURLModel>();
+            List<ClientAPIModel> clientApis = new List<ClientAPIModel>();
 
             CustomerLicenseRepository repository = new CustomerLicenseRepository(ConnectionString, CurrentLanguage);
             List<int> appModuleCodes = repository.GetAppModuleLicence(Convert.ToInt32(ClientCode));
@@ -33,7 +33,7 @@ namespace ERPWeb.Controllers
             if (appModuleCodes.Count > 0)
             {
                 CustomerLicenseRepository repo = new CustomerLicenseRepository(AppConnectionString, CurrentLanguage);
-                List<ClientAPIWithURLModel> allApis = repo.GetAllAPIsWithURL(Convert.ToInt32(ClientCode));
+                List<ClientAPIModel> allApis = repo.GetAllAPIsWithURL(Convert.ToInt32(ClientCode));
                 List<int> apiIdz = new List<int>();
 
                 appModuleCodes.ForEach(x => { var api = GetApiByModuel(x); if (api != null) apiIdz.Add((int)api); });

@@ -79,7 +79,7 @@ namespace ERPWeb.Controllers
             }
             catch(Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Users Online Error", false);
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Users Online Error", false);
             }
             return Json(new { success = false, msg = GeneralError });
 

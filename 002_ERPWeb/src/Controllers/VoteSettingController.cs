@@ -132,7 +132,7 @@ namespace ERPWeb.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Save  Vote Setting Error", false);
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Save  Vote Setting Error", false);
             }
             return Json(new { success = false, msg = ValidationMessageRes.GeneralError });
 

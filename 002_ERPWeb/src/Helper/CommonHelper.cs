@@ -2214,7 +2214,7 @@ namespace ERPWeb.Helper
             var result = new EmailSettings();
             if (isOnline)
             {
-                var configParameterRepository = new ConfigParameterRepository(connection, Languages.english);
+                var configParameterRepository = new ConfigParameterRepository(connection, Languages.English);
                 var configParameters = configParameterRepository.GetByCategory(1);
                 result.HostName = configParameters.Single(p => p.ConfigKey == "MailHost").ConfigValue;
                 result.FromAddress = configParameters.Single(p => p.ConfigKey == "FromAddress").ConfigValue;

@@ -35,7 +35,7 @@ namespace MachineApp.Helper
         }
 
         /// <summary>
-        /// Makes a grid of device records read-only: no added, deleted or resized rows.
+        /// Fixes the rows of a grid of device records: none added, deleted or resized; whole rows selected.
         /// </summary>
         public static void ChangeGridProperties(DataGridView dgvAllData)
         {

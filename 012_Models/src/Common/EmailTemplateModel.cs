@@ -6,7 +6,7 @@ namespace Models.Common
     /// </summary>
     public class EmailTemplateModel
     {
-        public int EmailTemplateCode { get; set; }
+        public int? EmailTemplateCode { get; set; }
         public int EmailTemplateTypeCode { get; set; }
         public string EmailTemplateTypeName { get; set; }
         public string Name { get; set; }

@@ -3,7 +3,7 @@ namespace Models.Common
     /// <summary>An outside user of the online recruitment (table ForeignerUser). The password is kept encrypted.</summary>
     public class ForeignerUserModel
     {
-        public int ForeignerUserCode { get; set; }
+        public int? ForeignerUserCode { get; set; }
         public string UserName { get; set; }
         public string Email { get; set; }
         public string Password { get; set; }

@@ -3,7 +3,7 @@ namespace Models.Common
     /// <summary>A user of the application (table SecurityUser). The password is kept encrypted.</summary>
     public class SecurityUserModel
     {
-        public int SecurityUserCode { get; set; }
+        public int? SecurityUserCode { get; set; }
         public int? ClientUserCode { get; set; }
         public string UserName { get; set; }
         public string Password { get; set; }
@@ -16,6 +16,9 @@ namespace Models.Common
         public int? DefaultBranchId { get; set; }
         public bool IsActive { get; set; }
         public bool IsGeneral { get; set; }
+        /// <summary>A user of human resources, who is told of the requests of every employee.</summary>
+        public bool IsHr { get; set; }
+        public int? LocationCode { get; set; }
         public bool IsEditable { get; set; }
         public bool RecieveEmailNotifications { get; set; }
         /// <summary>0 or 1: the password was chosen by the user; other values: a random password was sent (4: by e-mail).</summary>

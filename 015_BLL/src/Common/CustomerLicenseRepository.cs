@@ -28,7 +28,7 @@ namespace BLL.Common
             {
                 var client = connection.QueryFirstOrDefault<ClientModel>(
                     "SELECT ClientCode, LicenseByClient, EmployeesCountLicense, UsersCountLicense, ConcurrentUsersCountLicense, " +
-                    "InventoryBranchCountLicense, InventoryBranchAboveCount FROM CustomerLicense WHERE ClientCode = @clientCode", new { clientCode });
+                    "InventoryBranchCountLicense, InventoryBranchAboveCount, FtpApiUrl FROM CustomerLicense WHERE ClientCode = @clientCode", new { clientCode });
                 if (client == null) return null;
                 client.ClientModuleLicenses = connection.Query<AppModuleClientModel>(
                     "SELECT AppModuleCode, ClientCode, IsLicensed, LicenseNumber FROM CustomerModuleLicense WHERE ClientCode = @clientCode",
@@ -64,7 +64,19 @@ namespace BLL.Common
             using (var connection = new SqlConnection(ConnectionString))
             {
                 return connection.Query<ClientAPIModel>(
-                    "SELECT ApiId, Name, FileName, PortNo, AppModuleCode FROM ClientAPI ORDER BY ApiId").ToList();
+                    "SELECT ApiId, Name, FileName, ISNULL(PortNo, 0) AS PortNo, AppModuleCode FROM ClientAPI ORDER BY ApiId").ToList();
+            }
+        }
+
+        /// <summary>
+        /// The web API with this id, or null.
+        /// </summary>
+        public ClientAPIModel GetAPIById(int apiId)
+        {
+            using (var connection = new SqlConnection(ConnectionString))
+            {
+                return connection.QueryFirstOrDefault<ClientAPIModel>(
+                    "SELECT ApiId, Name, FileName, ISNULL(PortNo, 0) AS PortNo, AppModuleCode FROM ClientAPI WHERE ApiId = @apiId", new { apiId });
             }
         }
     }

@@ -31,7 +31,7 @@ namespace BLL.Common
             }
             if (user == null || !EncryptionManager.Verify(password, user.Password))
                 return null;
-            return new ForeignerLoggedUser { ForeignerUserCode = user.ForeignerUserCode, UserName = user.UserName, Email = user.Email, PersonalPhoto = user.PersonalPhoto };
+            return new ForeignerLoggedUser { ForeignerUserCode = user.ForeignerUserCode ?? 0, UserName = user.UserName, Email = user.Email, PersonalPhoto = user.PersonalPhoto };
         }
 
         public ForeignerUserModel GetForeignerById(int foreignerUserCode)
@@ -75,6 +75,31 @@ namespace BLL.Common
             {
                 OperationResult = connection.Execute("UPDATE ForeignerUser SET IsApproveTermsAndConditions = 1 WHERE ForeignerUserCode = @foreignerUserCode", new { foreignerUserCode });
                 return OperationResult;
+            }
+        }
+
+        /// <summary>
+        /// Sets the user's new password when the old one given is the user's; OperationResult is 1 when it was
+        /// changed, 0 when the user name or old password did not match.
+        /// </summary>
+        public void ChangePassword(ChangePasswordModel model)
+        {
+            using (var connection = new SqlConnection(ConnectionString))
+            {
+                var stored = connection.QueryFirstOrDefault<string>("SELECT Password FROM ForeignerUser WHERE UserName = @UserName", new { model.UserName });
+                OperationResult = stored != null && EncryptionManager.Verify(model.OldPassword, stored)
+                    ? connection.Execute("UPDATE ForeignerUser SET Password = @password WHERE UserName = @UserName", new { password = EncryptionManager.Encrypt(model.Password), model.UserName })
+                    : 0;
+            }
+        }
+
+        /// <summary>Stores the new password sent to the user with this user name and e-mail.</summary>
+        public void ForgotPassword(ForgotPasswordModel model)
+        {
+            using (var connection = new SqlConnection(ConnectionString))
+            {
+                OperationResult = connection.Execute("UPDATE ForeignerUser SET Password = @password WHERE UserName = @UserName AND Email = @Email",
+                    new { password = EncryptionManager.Encrypt(model.Password), model.UserName, model.Email });
             }
         }
 

@@ -1,4 +1,5 @@
-// Stand-in for Spire.PDF's PdfDocument: loads a PDF and turns a page into an image. The PDF renderer
+// Stand-in for Spire.PDF's PdfDocument: loads a PDF, turns a page into an image, and saves it again
+// (encrypted when Security.Encrypt was called: see PdfSecurity). The PDF renderer
 // is the vendor's: this stand-in draws a white page of the page's size (MediaBox, at 96 dpi) with
 // the plain text strings (Tj) of that page's uncompressed content, line by line; it draws no graphics.
 using System;
@@ -9,6 +10,7 @@ using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
 using Spire.Pdf.Graphics;
+using Spire.Pdf.Security;
 
 namespace Spire.Pdf
 {
@@ -20,6 +22,21 @@ namespace Spire.Pdf
         private static readonly Regex ShownText = new Regex(@"\(((?:\\.|[^\\)])*)\)\s*Tj");
 
         private string text;
+
+        public PdfDocument()
+        {
+            Security = new PdfSecurity();
+        }
+
+        public PdfSecurity Security { get; private set; }
+
+        public void SaveToStream(Stream stream)
+        {
+            if (text == null)
+                throw new InvalidOperationException("No document is loaded.");
+            var bytes = Security.OpenPassword == null ? Encoding.GetEncoding("ISO-8859-1").GetBytes(text) : Security.Apply(text);
+            stream.Write(bytes, 0, bytes.Length);
+        }
 
         public void LoadFromStream(Stream stream)
         {

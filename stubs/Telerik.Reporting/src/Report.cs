@@ -11,6 +11,11 @@ namespace Telerik.Reporting
 
     public abstract class ReportSource
     {
+        /// <summary>A report given where a report source is expected stands for that report's instance.</summary>
+        public static implicit operator ReportSource(Report report)
+        {
+            return report == null ? null : new InstanceReportSource { ReportDocument = report };
+        }
     }
 
     public class InstanceReportSource : ReportSource

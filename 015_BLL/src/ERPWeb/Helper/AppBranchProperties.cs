@@ -5,9 +5,11 @@ using System.Data.SqlClient;
 using System.Threading;
 using System.Web;
 using BLL.Common;
+using BLL.WorkFlow;
 using Models.Base;
 using Models.Common;
 using Models.SSTWebClients;
+using Models.WorkFlow;
 
 namespace ERPWeb.Helper
 {
@@ -60,6 +62,8 @@ namespace ERPWeb.Helper
         /// <summary>A branch counts in Hijri years unless its calendar setting is "G" (Gregorian).</summary>
         public static bool IsHijri => !string.Equals(CurrentUser?.SelectedBranch?.GetAppSettingByKey(ClientKeySetting.CalendarType) ?? "G", "G", StringComparison.OrdinalIgnoreCase);
 
+
+        public static List<RequestTypeModel> RequestTypeList => new RequestTypeRepository(BranchAppConnection, CurrentLanguage).GetAll();
 
         public static ConfigParameterModel GetConfigParameter(string configKey) => new ConfigParameterRepository(BranchAppConnection, CurrentLanguage).GetById(configKey);
 

@@ -1,0 +1,31 @@
+using System;
+using System.Globalization;
+
+namespace ERPWeb.Helper
+{
+    /// <summary>Date conversions of the application: Hijri (Umm al-Qura) dates as "yyyy/MM/dd" text, and the week starting on Saturday.</summary>
+    public static class DateUtilities
+    {
+        private static readonly Calendar HijriCalendar = new UmAlQuraCalendar();
+
+        /// <summary>The Hijri date as "yyyy/MM/dd"; a format other than 0 adds the time ("yyyy/MM/dd HH:mm").</summary>
+        public static string ConvertDateToHijri(DateTime date, int format)
+        {
+            string hijri = string.Format(CultureInfo.InvariantCulture, "{0:0000}/{1:00}/{2:00}",
+                HijriCalendar.GetYear(date), HijriCalendar.GetMonth(date), HijriCalendar.GetDayOfMonth(date));
+            return format == 0 ? hijri : hijri + date.ToString(" HH:mm", CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>The Hijri date as "yyyy/MM/dd".</summary>
+        public static string ConvertDateToHijri(DateTime date)
+        {
+            return ConvertDateToHijri(date, 0);
+        }
+
+        /// <summary>The day's number in the week that starts on Saturday (Saturday 1 ... Friday 7).</summary>
+        public static int GetDayOfWeek(DayOfWeek dayOfWeek)
+        {
+            return ((int)dayOfWeek + 1) % 7 + 1;
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using CrystalDecisions.CrystalReports.Engine;
+
+namespace ERPWeb.Reports.Rpt.Arabic
+{
+    /// <summary>The report class of Crystal_Report124_SafeBalance.rpt (the class Crystal's designer generates for a report file).</summary>
+    public class Crystal_Report124_SafeBalance : ReportClass
+    {
+        public override string ResourceName
+        {
+            get { return "Crystal_Report124_SafeBalance.rpt"; }
+            set { }
+        }
+
+        public override bool NewGenerator
+        {
+            get { return true; }
+            set { }
+        }
+
+        public override string FullResourceName
+        {
+            get { return "ERPWeb.Reports.Rpt.Arabic.Crystal_Report124_SafeBalance.rpt"; }
+            set { }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace SharedKernel
+{
+    /// <summary>A file sent to a web API: its content and extension.</summary>
+    public class PostedFileDataModel
+    {
+        public string FileName { get; set; }
+        public string FileExtension { get; set; }
+        public byte[] FileContent { get; set; }
+    }
+}

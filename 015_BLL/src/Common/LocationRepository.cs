@@ -1,0 +1,44 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.Linq;
+using BLL.Base;
+using Dapper;
+using Models.Base;
+
+namespace BLL.Common
+{
+    /// <summary>
+    /// The company's locations (table Location), read with Dapper. The class is partial: an area that needs
+    /// more of it adds its own part.
+    /// </summary>
+    public partial class LocationRepository : BaseRepository, IDisposable
+    {
+        public LocationRepository(string connectionString, Languages language) : base(connectionString, language)
+        {
+        }
+
+        /// <summary>The code of the main location, 0 when none is marked main.</summary>
+        public int GetMainLocation()
+        {
+            using (var connection = new SqlConnection(ConnectionString))
+            {
+                return connection.QueryFirstOrDefault<int?>("SELECT TOP 1 LocationCode FROM Location WHERE IsMain = 1 ORDER BY LocationCode") ?? 0;
+            }
+        }
+
+        /// <summary>Every location, its name in the repository's language after its code.</summary>
+        public List<LookupModel> GetLocationsWithCodes()
+        {
+            using (var connection = new SqlConnection(ConnectionString))
+            {
+                return connection.Query<LookupModel>("SELECT LocationCode AS LookupCode, CAST(LocationCode AS nvarchar(20)) + ' - ' + " +
+                    (LanguageId == Languages.Arabic ? "Arabic_Name" : "Name") + " AS LookupName FROM Location ORDER BY LocationCode").ToList();
+            }
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+}
