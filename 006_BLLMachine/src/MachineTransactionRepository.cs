@@ -13,6 +13,7 @@ using BLL.Machine.Utilities;
 using BioMetrixCore;
 using BLL.Common;
 using Models.Base;
+using Models.Base.Enums;
 using Dapper;
 using System.Data.SqlClient;
 
@@ -117,7 +118,7 @@ namespace BLL.Machine
         public int ProcessTransferMachineTransactionToday(int machineCode)
         {
             var configParameterRepository = new ConfigParameterRepository(this.ConnectionString, Models.Base.Languages.English);
-            var configParam = configParameterRepository.GetByCategory((int)ConfigParamCategory.MachineManagement);
+            var configParam = configParameterRepository.GetByCategory((int)ConfigParameterCategory.MachineManagement);
             // Single throws when the SyncSchedule key is missing or duplicated. This runs outside
             // the try, so the exception reaches the caller instead of becoming -3.
             var syncScheduleTableName = QuoteTableName(configParam.Single(p => p.ConfigKey == "SyncSchedule").ConfigValue);
@@ -253,7 +254,7 @@ namespace BLL.Machine
         public List<TimeCheckInOutPureDataModel> GetTimeCheckInOutPureData()
         {
             var configParameterRepository = new ConfigParameterRepository(this.ConnectionString, Models.Base.Languages.English);
-            var configParam = configParameterRepository.GetByCategory((int)ConfigParamCategory.MachineManagement);
+            var configParam = configParameterRepository.GetByCategory((int)ConfigParameterCategory.MachineManagement);
             var syncScheduleTableName = QuoteTableName(configParam.Single(p => p.ConfigKey == "SyncSchedule").ConfigValue);
 
             using (IDbConnection cnn = new SqlConnection(AppBranchProperties.PayrollAppConnection))
@@ -273,7 +274,7 @@ namespace BLL.Machine
         public int ProcessTransferMachineTransactionAll(int machineCode)
         {
             var configParameterRepository = new ConfigParameterRepository(this.ConnectionString, Models.Base.Languages.English);
-            var configParam = configParameterRepository.GetByCategory((int)ConfigParamCategory.MachineManagement);
+            var configParam = configParameterRepository.GetByCategory((int)ConfigParameterCategory.MachineManagement);
             var syncScheduleTableName = QuoteTableName(configParam.Single(p => p.ConfigKey == "SyncSchedule").ConfigValue);
   
             try

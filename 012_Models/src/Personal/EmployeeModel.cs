@@ -25,7 +25,7 @@ namespace Models.Personal
         public string ResidenceNumber { get; set; }
         public int? LevelCode { get; set; }
         public string LevelName { get; set; }
-        public int? PositionCode { get; set; }
+        public string PositionCode { get; set; }
         public string PositionName { get; set; }
         public string PositionNameAr { get; set; }
         public string SectionCode { get; set; }

@@ -5,6 +5,7 @@ using System.Linq;
 using BLL.Base;
 using Dapper;
 using Models.Base;
+using Models.Common;
 
 namespace BLL.Common
 {
@@ -27,13 +28,13 @@ namespace BLL.Common
             }
         }
 
-        /// <summary>Every location, its name in the repository's language after its code.</summary>
-        public List<LookupModel> GetLocationsWithCodes()
+        /// <summary>Every location, its code written before both its names.</summary>
+        public List<LocationModel> GetLocationsWithCodes()
         {
             using (var connection = new SqlConnection(ConnectionString))
             {
-                return connection.Query<LookupModel>("SELECT LocationCode AS LookupCode, CAST(LocationCode AS nvarchar(20)) + ' - ' + " +
-                    (LanguageId == Languages.Arabic ? "Arabic_Name" : "Name") + " AS LookupName FROM Location ORDER BY LocationCode").ToList();
+                return connection.Query<LocationModel>("SELECT LocationCode, CAST(LocationCode AS nvarchar(20)) + ' - ' + Name AS Name, " +
+                    "CAST(LocationCode AS nvarchar(20)) + ' - ' + Arabic_Name AS Arabic_Name FROM Location ORDER BY LocationCode").ToList();
             }
         }
 

@@ -5,6 +5,7 @@ using System.Linq;
 using BLL.Base;
 using Dapper;
 using Models.Base;
+using Models.Common;
 
 namespace BLL.Common
 {
@@ -18,29 +19,28 @@ namespace BLL.Common
         {
         }
 
-        /// <summary>The job levels (table Level), their text written as the kind asks.</summary>
-        public List<LookupModel> GetLevels(Languages language, DropDownTextKinds textKind)
+        /// <summary>
+        /// The job levels (table Level). Name holds the text the kind asks for: the code; the code and the name;
+        /// both names; or (the default) the name in the language. Arabic_Name is the Arabic name as stored.
+        /// </summary>
+        public List<LevelModel> GetLevels(Languages language, DropDownTextKinds textKind = DropDownTextKinds.None)
         {
             using (var connection = new SqlConnection(ConnectionString))
             {
-                return connection.Query<LookupModel>("SELECT LevelCode AS LookupCode, Name AS LookupName, Arabic_Name AS LookupNameAr FROM Level ORDER BY LevelCode")
-                    .Select(p => new LookupModel { LookupCode = p.LookupCode, LookupNameAr = p.LookupNameAr, LookupName = Text(p, language, textKind) })
+                return connection.Query<LevelModel>("SELECT LevelCode, Name, Arabic_Name FROM Level ORDER BY LevelCode")
+                    .Select(p => new LevelModel { LevelCode = p.LevelCode, Arabic_Name = p.Arabic_Name, Name = Text(p, language, textKind) })
                     .ToList();
             }
         }
 
-        /// <summary>
-        /// The text of a lookup item: its code; its code and name; both names; or its name in the language
-        /// (the default).
-        /// </summary>
-        private static string Text(LookupModel item, Languages language, DropDownTextKinds textKind)
+        private static string Text(LevelModel level, Languages language, DropDownTextKinds textKind)
         {
-            var name = language == Languages.Arabic ? item.LookupNameAr : item.LookupName;
+            var name = language == Languages.Arabic ? level.Arabic_Name : level.Name;
             switch (textKind)
             {
                 case DropDownTextKinds.Code:
                 case DropDownTextKinds.Codes:
-                    return item.LookupCode.ToString();
+                    return level.LevelCode.ToString();
                 case DropDownTextKinds.TextWithCode:
                 case DropDownTextKinds.NameWithCode:
                 case DropDownTextKinds.NameAndCode:
@@ -48,9 +48,9 @@ namespace BLL.Common
                 case DropDownTextKinds.IdAndName:
                 case DropDownTextKinds.FullTextId:
                 case DropDownTextKinds.ARWithCode:
-                    return item.LookupCode + " - " + name;
+                    return level.LevelCode + " - " + name;
                 case DropDownTextKinds.ArabicAndEnglish:
-                    return item.LookupNameAr + " / " + item.LookupName;
+                    return level.Arabic_Name + " / " + level.Name;
                 default:
                     return name;
             }
