@@ -1,16 +1,21 @@
 namespace Models.Common
 {
     /// <summary>
-    /// A subtitle file of an orientation's video, in one language.
+    /// A subtitle file of an orientation's video, in one language (IsSelected in the screen's language
+    /// list when the language has a file).
     /// </summary>
     public class OrientationsFilesSubtitleModel
     {
-        public int OrientationsFilesSubtitleCode { get; set; }
+        public int? FileTranslationCode { get; set; }
 
         public int OrientationFileCode { get; set; }
 
         public string FileName { get; set; }
 
-        public string LanguageCode { get; set; }
+        public int LanguageId { get; set; }
+
+        public string LanguageName { get; set; }
+
+        public bool IsSelected { get; set; }
     }
 }

@@ -37,16 +37,11 @@ namespace BLL.Common
         }
 
         /// <summary>
-        /// The subtitle files of an orientation's video.
+        /// The subtitle files of an orientation's video (the orientation screen's GetOrientationsFilesSubtitles).
         /// </summary>
         public List<OrientationsFilesSubtitleModel> GetOrientationSubtitledFiles(int orientationFileCode)
         {
-            using (var connection = new SqlConnection(ConnectionString))
-            {
-                return connection.Query<OrientationsFilesSubtitleModel>(
-                    "SELECT OrientationsFilesSubtitleCode, OrientationFileCode, FileName, LanguageCode FROM OrientationsFilesSubtitle " +
-                    "WHERE OrientationFileCode = @orientationFileCode ORDER BY OrientationsFilesSubtitleCode", new { orientationFileCode }).ToList();
-            }
+            return GetOrientationsFilesSubtitles(orientationFileCode);
         }
     }
 }

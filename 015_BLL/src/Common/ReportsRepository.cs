@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.Linq;
+using BLL.Base;
+using Dapper;
+using Models.Base;
+using Models.Common;
+
+namespace BLL.Common
+{
+    /// <summary>
+    /// The reports of the reports screen (table Reports), read and written with Dapper. The class is partial:
+    /// an area that needs more of it adds its own part.
+    /// </summary>
+    public partial class ReportsRepository : BaseRepository, IDisposable
+    {
+        public ReportsRepository(string connectionString, Languages language) : base(connectionString, language)
+        {
+        }
+
+        private const string Select = "SELECT ReportCode, ReportName, ReportNameEn, AppModuleCode, SecurityPrivilegeCode, AllClient, FixedFormulaKey, OtherReportStyles FROM Reports ";
+
+        public List<ReportsModel> GetAll()
+        {
+            using (var connection = new SqlConnection(ConnectionString))
+            {
+                return connection.Query<ReportsModel>(Select + "ORDER BY ReportCode").ToList();
+            }
+        }
+
+        /// <summary>The reports of an application module.</summary>
+        public List<ReportsModel> GetReports(int appModuleCode)
+        {
+            using (var connection = new SqlConnection(ConnectionString))
+            {
+                return connection.Query<ReportsModel>(Select + "WHERE AppModuleCode = @appModuleCode ORDER BY ReportCode", new { appModuleCode }).ToList();
+            }
+        }
+
+        public ReportsModel GetById(int reportCode)
+        {
+            using (var connection = new SqlConnection(ConnectionString))
+            {
+                return connection.QueryFirstOrDefault<ReportsModel>(Select + "WHERE ReportCode = @reportCode", new { reportCode });
+            }
+        }
+
+        /// <summary>-1 when another report already has the Arabic or the English name, else null.</summary>
+        public int? CheckValidate(ReportsModel model)
+        {
+            using (var connection = new SqlConnection(ConnectionString))
+            {
+                var taken = connection.ExecuteScalar<int>(
+                    "SELECT COUNT(1) FROM Reports WHERE (ReportName = @ReportName OR ReportNameEn = @ReportNameEn) AND (@ReportCode IS NULL OR ReportCode <> @ReportCode)", model);
+                return taken > 0 ? -1 : (int?)null;
+            }
+        }
+
+        /// <summary>Adds the report and returns its new code.</summary>
+        public int Add(ReportsModel model)
+        {
+            using (var connection = new SqlConnection(ConnectionString))
+            {
+                int code = connection.ExecuteScalar<int>(
+                    "INSERT INTO Reports (ReportName, ReportNameEn, AppModuleCode, SecurityPrivilegeCode, AllClient, FixedFormulaKey, OtherReportStyles) " +
+                    "VALUES (@ReportName, @ReportNameEn, @AppModuleCode, @SecurityPrivilegeCode, @AllClient, @FixedFormulaKey, @OtherReportStyles); SELECT CAST(SCOPE_IDENTITY() AS int);", model);
+                OperationResult = code > 0 ? 1 : 0;
+                return code;
+            }
+        }
+
+        public void Edit(ReportsModel model)
+        {
+            using (var connection = new SqlConnection(ConnectionString))
+            {
+                OperationResult = connection.Execute(
+                    "UPDATE Reports SET ReportName = @ReportName, ReportNameEn = @ReportNameEn, AppModuleCode = @AppModuleCode, SecurityPrivilegeCode = @SecurityPrivilegeCode, " +
+                    "AllClient = @AllClient, FixedFormulaKey = @FixedFormulaKey, OtherReportStyles = @OtherReportStyles WHERE ReportCode = @ReportCode", model);
+            }
+        }
+
+        public void Delete(int reportCode)
+        {
+            using (var connection = new SqlConnection(ConnectionString))
+            {
+                OperationResult = connection.Execute("DELETE FROM Reports WHERE ReportCode = @reportCode", new { reportCode });
+            }
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+}
