@@ -1,0 +1,12 @@
+namespace Models.Common
+{
+    /// <summary>A category of the conditions and qualifications a position asks for (table ConditionCategory).</summary>
+    public class ConditionCategoryModel
+    {
+        public int? ConditioncategoryCode { get; set; }
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
+        /// <summary>The name in the repository's language.</summary>
+        public string DisplayName { get; set; }
+    }
+}
