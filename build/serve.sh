@@ -48,7 +48,7 @@ mkdir -p "$run/logs" "$run/tmp"
 # The application: fastcgi-mono-server4 on a unix socket in the temp dir.
 export MONO_IOMAP=all
 nohup fastcgi-mono-server4 --applications="/:$site" --socket="unix:$run/fastcgi.sock" \
-  --printlog --loglevels=Standard --verbose >"$run/logs/fastcgi.log" 2>&1 &
+  --printlog --loglevels=Standard >"$run/logs/fastcgi.log" 2>&1 &
 echo $! >"$run/fastcgi.pid"
 for _ in $(seq 1 60); do [ -S "$run/fastcgi.sock" ] && break; sleep 0.5; done
 [ -S "$run/fastcgi.sock" ] || { echo "$name: fastcgi-mono-server4 did not start, see $run/logs/fastcgi.log" >&2; cat "$run/logs/fastcgi.log" >&2; stop; exit 1; }

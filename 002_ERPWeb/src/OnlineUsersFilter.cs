@@ -1,4 +1,5 @@
 using BLL.Base;
+using Models.Base;
 using ERPWeb.Helper;
 using Models.Common;
 using System;

@@ -90,6 +90,17 @@ namespace Models.Base
         TransferRequest = 85,
         TransferRequestFromDepartment = 86,
         VacationRequests = 87,
-        VehicleRequest = 88
+        VehicleRequest = 88,
+        PermissionRequests = 89,
+        OverTimeRequests = 90,
+        NewHireRequests = 91,
+        FingerPrintRequests = 92,
+        ResignationRequests = 93,
+        CombinedVacationsRequests = 94,
+        PenaltyRequests = 95,
+        NewEmployeesRequests = 96,
+        DisclaimerRequests = 97,
+        ChangeDayOff = 98,
+        CompensationRequestFinalDayRestRequests = 99
     }
 }

@@ -3,7 +3,7 @@ namespace Models.WorkFlow
     /// <summary>A workflow request type and its settings (table WF_RequestType).</summary>
     public class RequestTypeModel
     {
-        public int RequestTypeId { get; set; }
+        public int? RequestTypeId { get; set; }
         public string RequestTypeName { get; set; }
         public string RequestTypeNameEn { get; set; }
         /// <summary>The name in the repository's language.</summary>
@@ -22,5 +22,11 @@ namespace Models.WorkFlow
         public int RequestTypeRepoPrint { get; set; }
         public bool WorkedByDefaultContract { get; set; }
         public bool WorkedByAssignmentContract { get; set; }
+        /// <summary>Requests of this type are signed through the master requests' signatures.</summary>
+        public bool? IsMasterRequest { get; set; }
+        /// <summary>Where the side notification of pending signatures of this type links to.</summary>
+        public string NotifSignCountAction { get; set; }
+        public string NotifSignCountController { get; set; }
+        public string NotifSignCountArea { get; set; }
     }
 }

@@ -58,7 +58,7 @@ namespace HRSuite.Tests
                 string connectionString = $"DefaultEndpointsProtocol=http;AccountName=devacct;AccountKey={Convert.ToBase64String(new byte[32])};FileEndpoint=http://127.0.0.1:{port}/devacct";
                 // A bare node's collection: a TreeView would need a display.
                 var parent = new TreeNode();
-                new AzureStorageManagement(AzureServicePlanEnum.Plan1).DirectoryClient(new ShareDirectoryClient(connectionString, "customerbackup", directoryPath), parent.Nodes);
+                new GoogleDriveUploader.AzureStorageManagement(AzureServicePlanEnum.Plan1).DirectoryClient(new ShareDirectoryClient(connectionString, "customerbackup", directoryPath), parent.Nodes);
                 return parent.Nodes;
             }
             finally

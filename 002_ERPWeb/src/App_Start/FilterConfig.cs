@@ -1,4 +1,5 @@
 using System.Web.Mvc;
+using ERPWeb.App_Start;
 
 namespace ERPWeb
 {
@@ -7,6 +8,8 @@ namespace ERPWeb
         public static void RegisterGlobalFilters(GlobalFilterCollection filters)
         {
             filters.Add(new HandleErrorAttribute());
+            filters.Add(new BlockApiAccessAttribute());
+            filters.Add(new OnlineUsersFilter());
         }
     }
 }

@@ -13,6 +13,14 @@ namespace ERPWeb
             routes.IgnoreRoute("{resource}.axd/{*pathInfo}");
             routes.IgnoreRoute("{resource}.ashx/{*pathInfo}");
 
+            // CommonHelper.LoginUrl is "~/login/": the controller's name is given as written, as view folders are looked up case-sensitively here.
+            routes.MapRoute(
+                name: "Login",
+                url: "login/{action}/{id}",
+                defaults: new { controller = "Login", action = "Index", id = UrlParameter.Optional },
+                namespaces: new[] { "ERPWeb.Controllers" }
+            );
+
             routes.MapRoute(
                 name: "Default",
                 url: "{controller}/{action}/{id}",

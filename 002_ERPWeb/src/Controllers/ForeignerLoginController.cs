@@ -11,7 +11,6 @@ using SSTWebClients;
 using System;
 using System.Configuration;
 using System.Threading.Tasks;
-using ERPWeb.Security;
 
 namespace ERPWeb.Controllers
 {
@@ -92,7 +91,7 @@ namespace ERPWeb.Controllers
             }
             else
             {
-                ModelState.AddModelError(string.Empty, Models.Base.Resources.ValidationMessageRes.MsgInvalidUserNameOrPassword);
+                ModelState.AddModelError(string.Empty, global::Models.Base.Resources.ValidationMessageRes.MsgInvalidUserNameOrPassword);
                 return View(loginUser);
             }
 
@@ -191,7 +190,7 @@ namespace ERPWeb.Controllers
             {
                 LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Is First Login", false);
             }
-            return Json(new { Status = false, Message = Models.Base.Resources.ValidationMessageRes.GeneralError });
+            return Json(new { Status = false, Message = global::Models.Base.Resources.ValidationMessageRes.GeneralError });
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Web.Mvc;
 using BLL.Base;
 using ERPWeb.Helper;
 using Models.Base;
+using Models.Common;
 
 namespace ERPWeb
 {

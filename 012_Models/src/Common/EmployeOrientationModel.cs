@@ -24,5 +24,9 @@ namespace Models.Common
         public bool Closed { get; set; }
 
         public decimal TotalGrade { get; set; }
+
+        public string UserFullName { get; set; }
+
+        public string UserImage { get; set; }
     }
 }

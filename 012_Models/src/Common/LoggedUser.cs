@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
 using Models.Base;
 using Models.SSTWebClients;
 
@@ -12,7 +13,10 @@ namespace Models.Common
     {
         public int UserCode { get; set; }
         public int? ClientUserCode { get; set; }
+        [Required(ErrorMessageResourceType = typeof(Models.Base.Resources.ValidationMessageRes), ErrorMessageResourceName = "MsgUserNameRequired")]
         public string UserName { get; set; }
+        [Required(ErrorMessageResourceType = typeof(Models.Base.Resources.ValidationMessageRes), ErrorMessageResourceName = "MsgPasswordRequired")]
+        [DataType(DataType.Password)]
         public string Password { get; set; }
         public bool RememberMe { get; set; }
         public string Name { get; set; }

@@ -3,7 +3,7 @@ namespace Models.Common
     /// <summary>A group of users sharing privileges (table SecurityGroup).</summary>
     public class SecurityGroupModel
     {
-        public int SecurityGroupCode { get; set; }
+        public int? SecurityGroupCode { get; set; }
         public string Name { get; set; }
         public string Arabic_Name { get; set; }
         /// <summary>The name in the repository's language.</summary>

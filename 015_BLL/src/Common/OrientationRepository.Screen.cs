@@ -258,7 +258,7 @@ namespace BLL.Common
             using (var connection = new SqlConnection(ConnectionString))
             {
                 return connection.Query<OrientationsFilesSubtitleModel>(
-                    "SELECT OrientationsFilesSubtitleCode AS FileTranslationCode, OrientationFileCode, FileName, LanguageId FROM OrientationsFilesSubtitle " +
+                    "SELECT FileTranslationCode, OrientationFileCode, FileName, LanguageId FROM OrientationsFilesSubtitle " +
                     "WHERE OrientationFileCode = @orientationFileCode ORDER BY LanguageId", new { orientationFileCode }).ToList();
             }
         }

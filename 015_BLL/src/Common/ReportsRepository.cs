@@ -19,7 +19,8 @@ namespace BLL.Common
         {
         }
 
-        private const string Select = "SELECT ReportCode, ReportName, ReportNameEn, AppModuleCode, SecurityPrivilegeCode, AllClient, FixedFormulaKey, OtherReportStyles FROM Reports ";
+        private const string Select = "SELECT ReportCode, ReportName, ReportNameEn, AppModuleCode, SecurityPrivilegeCode, AllClient, FixedFormulaKey, OtherReportStyles, " +
+            "DependOnFinancialPrivilege, ShowGroup, DefaultTableGroupPrefix, Sortable, ShowMonthAndYear, ShowMonthAndYear2, FixedFormula FROM Reports ";
 
         public List<ReportsModel> GetAll()
         {
@@ -42,7 +43,11 @@ namespace BLL.Common
         {
             using (var connection = new SqlConnection(ConnectionString))
             {
-                return connection.QueryFirstOrDefault<ReportsModel>(Select + "WHERE ReportCode = @reportCode", new { reportCode });
+                var report = connection.QueryFirstOrDefault<ReportsModel>(Select + "WHERE ReportCode = @reportCode", new { reportCode });
+                if (report != null)
+                    report.ReportsFormulas = connection.Query<ReportsFormulaModel>(
+                        "SELECT ReportCode, ReportVariableFormulaCode FROM ReportsFormula WHERE ReportCode = @reportCode", new { reportCode }).ToList();
+                return report;
             }
         }
 

@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
+using System.Web.SessionState;
+using ERPWeb.Controllers;
+using Kendo.Mvc.UI;
+using Models.Base;
+using Models.Common;
+using Models.Common.Resources;
+using Xunit;
+
+namespace HRSuite.Tests
+{
+    /// <summary>
+    /// 002_ERPWeb root controllers (second half): the privilege checks and rules that run before any SQL Server call.
+    /// </summary>
+    public class Part002Controllers8Tests
+    {
+        private const string UnAuthorized = "Security/UnAuthorized";
+
+        /// <summary>
+        /// Puts the controller in a request of its own whose session holds the user (none when null), as the
+        /// sign-in leaves it; HttpContext.Current is that request too, for the helpers that read it.
+        /// </summary>
+        private static T InRequest<T>(T controller, LoggedUser user) where T : Controller
+        {
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("h8", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            context.Session["BranchAppConnection"] = "Data Source=127.0.0.1;Initial Catalog=HR;Connect Timeout=1";
+            if (user != null)
+                context.Session["LoggedUser"] = user;
+            HttpContext.Current = context;
+            controller.ControllerContext = new ControllerContext(new HttpContextWrapper(context), new RouteData(), controller);
+            return controller;
+        }
+
+        private static LoggedUser User(params int[] privileges)
+        {
+            return new LoggedUser { UserCode = 7, UserName = "hr", UserPrivileges = new List<int>(privileges) };
+        }
+
+        [Fact]
+        public void QualityStandardFormAsksTheAddOrTheEditPrivilege()
+        {
+            var adder = User((int)CommonPrivileges.View_Quality_standard_List, (int)CommonPrivileges.Add_Quality_standard);
+
+            var list = (ViewResult)InRequest(new QualityStandardController(), adder).Index();
+            Assert.Equal("", list.ViewName);
+
+            var blank = (ViewResult)InRequest(new QualityStandardController(), adder).Save((int?)null);
+            Assert.IsType<QualityStandardModel>(blank.Model);
+            Assert.Null(((QualityStandardModel)blank.Model).QualityStandardCode);
+
+            var edit = (ViewResult)InRequest(new QualityStandardController(), adder).Save(5);
+            Assert.Equal(UnAuthorized, edit.ViewName);
+
+            var nobody = (ViewResult)InRequest(new QualityStandardController(), null).Index();
+            Assert.Equal(UnAuthorized, nobody.ViewName);
+        }
+
+        [Fact]
+        public void SqlInterfaceRefusesAnUpdateOrDeleteWithoutARealCondition()
+        {
+            var controller = InRequest(new SqlInterfaceController(), User((int)CommonPrivileges.PvSqlInterface));
+
+            foreach (var query in new[] { "DELETE FROM Employee", "update Employee set Name = 'x'", "delete from Employee where EmployeeCode=EmployeeCode" })
+            {
+                var result = (PartialViewResult)controller.RunQuary(query);
+                Assert.Equal("_Error", result.ViewName);
+                Assert.Equal(SqlInterfaceRes.MsgCantRunUpdateQueryWithoutWhere, result.Model);
+            }
+        }
+
+        [Fact]
+        public void SystemSecurityConfigIsForTheSupportUserOnly()
+        {
+            var holder = User((int)ERPWeb.Enums.Permissions.SystemSecurityConfig_View, (int)ERPWeb.Enums.Permissions.SystemSecurityConfig_Edit);
+
+            var index = (ViewResult)InRequest(new SystemSecurityConfigController(), holder).Index();
+            Assert.Equal(UnAuthorized, index.ViewName);
+
+            var save = (ViewResult)InRequest(new SystemSecurityConfigController(), holder).Save(new Dictionary<string, string> { { "SessionTimeOut", "30" } });
+            Assert.Equal(UnAuthorized, save.ViewName);
+        }
+
+        [Fact]
+        public void OrganizationPrivilegeGridIsEmptyUntilAUserIsChosen()
+        {
+            var controller = InRequest(new PrivilegeOrganizationStructureController(), User());
+
+            var result = (JsonResult)controller.UserEmployeeOrganization_Read(new DataSourceRequest { Page = 1, PageSize = 10 }, new PrivilegeOrganizationSearch());
+
+            var grid = Assert.IsType<DataSourceResult>(result.Data);
+            Assert.Equal(0, grid.Total);
+        }
+
+    }
+}
