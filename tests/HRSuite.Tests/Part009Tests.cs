@@ -58,7 +58,9 @@ namespace HRSuite.Tests
                 string connectionString = $"DefaultEndpointsProtocol=http;AccountName=devacct;AccountKey={Convert.ToBase64String(new byte[32])};FileEndpoint=http://127.0.0.1:{port}/devacct";
                 // A bare node's collection: a TreeView would need a display.
                 var parent = new TreeNode();
-                new GoogleDriveUploader.AzureStorageManagement(AzureServicePlanEnum.Plan1).DirectoryClient(new ShareDirectoryClient(connectionString, "customerbackup", directoryPath), parent.Nodes);
+                new GoogleDriveUploader.AzureStorageManagement(AzureServicePlanEnum.Plan1).DirectoryClient(new ShareDirectoryClient(connectionString, "customerbackup", directoryPath,
+                    // HttpClient, not WebRequest: once another test has started System.Web, WebRequest reads the web configuration.
+                    new ShareClientOptions { Transport = new Azure.Core.Pipeline.HttpClientTransport() }), parent.Nodes);
                 return parent.Nodes;
             }
             finally

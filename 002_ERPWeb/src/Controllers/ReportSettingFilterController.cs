@@ -13,7 +13,6 @@ using System.Threading;
 using ERPWeb.Helper;
 using BLL.WorkFlow;
 using Models.Recruitment;
-using BLL.Recruitment;
 using Models.AdminComm;
 using SSTWebClients;
 using Models.SSTWebClients;

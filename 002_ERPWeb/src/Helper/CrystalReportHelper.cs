@@ -233,7 +233,7 @@ namespace ERPWeb.Helper
                     var parameterName = columnName.Split('.')[1];
 
                     var param = parameters.Where(x => x.ParameterName == parameterName).FirstOrDefault();
-                    string newFormula = (param == null) ? column : column.Replace("{" + columnName + "}", (isEn ? param.DescriptionEn : param.DescriptionAr));
+                    string newFormula = (param == null) ? column : column.Replace("{" + columnName + "}", (isEn ? param.Name : param.Arabic_Name));
 
                     //apply cond to the order from and to is {column name} _valuefrom _valueto
                     if (newFormula.Contains("in") && newFormula.Contains("to"))

@@ -10,6 +10,8 @@ namespace Models.Common
         public string DisplayName { get; set; }
         /// <summary>The rank of the group; a user sees the groups at or below the rank of the user's own group.</summary>
         public int SecurityLevel { get; set; }
+
+        public int? GeneralType { get; set; }
         public bool IsDefault { get; set; }
         public bool IsEditable { get; set; }
     }

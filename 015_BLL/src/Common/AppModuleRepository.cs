@@ -13,7 +13,7 @@ namespace BLL.Common
     /// The AppModule table of a branch database on SQL Server, read and written with Dapper: the modules
     /// and the licence state copied from the client's licences.
     /// </summary>
-    public class AppModuleRepository : BaseRepository
+    public partial class AppModuleRepository : BaseRepository
     {
         public AppModuleRepository(string connectionString, Languages language) : base(connectionString, language)
         {

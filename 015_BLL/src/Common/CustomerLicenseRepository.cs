@@ -12,7 +12,7 @@ namespace BLL.Common
     /// The licence server's database (basic data) on SQL Server, read with Dapper: the licences bought by
     /// each customer and each of its branches, and the web APIs customers may host.
     /// </summary>
-    public class CustomerLicenseRepository : BaseRepository
+    public partial class CustomerLicenseRepository : BaseRepository
     {
         public CustomerLicenseRepository(string connectionString, Languages language) : base(connectionString, language)
         {

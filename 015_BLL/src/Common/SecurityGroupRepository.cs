@@ -20,7 +20,7 @@ namespace BLL.Common
         }
 
         private string Select => "SELECT g.SecurityGroupCode, g.Name, g.Arabic_Name, " + (LanguageId == Languages.Arabic ? "g.Arabic_Name" : "g.Name") +
-            " AS DisplayName, g.SecurityLevel, g.IsDefault, g.IsEditable FROM SecurityGroup g ";
+            " AS DisplayName, g.SecurityLevel, g.GeneralType, g.IsDefault, g.IsEditable FROM SecurityGroup g ";
 
         public List<SecurityGroupModel> GetAll()
         {
