@@ -88,6 +88,17 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void PrivilegeChangesAreSeenAgainstTheListFirstShown()
+        {
+            var controller = InRequest(new SecurityPrivilegeController(), User(1018, 1019));
+            controller.ChangePrivilege("12-40,41,42");
+
+            Assert.False((bool)((JsonResult)controller.CheckChangePrivilege("42,41,12-40")).Data);
+            Assert.True((bool)((JsonResult)controller.CheckChangePrivilege("12-40,41")).Data);
+            Assert.True((bool)((JsonResult)controller.CheckChangePrivilege("12-40,41,42,43")).Data);
+        }
+
+        [Fact]
         public void OrganizationPrivilegeGridIsEmptyUntilAUserIsChosen()
         {
             var controller = InRequest(new PrivilegeOrganizationStructureController(), User());
@@ -98,5 +109,21 @@ namespace HRSuite.Tests
             Assert.Equal(0, grid.Total);
         }
 
+        [Fact]
+        public void OnlineUserIsLoggedOutByCodeAndSession()
+        {
+            var controller = InRequest(new UsersOnlineController(), User((int)CommonPrivileges.OnlineUsers));
+            ERPWeb.Helper.OnlineUsersHelper.SetOnlineUsers(new Dictionary<string, OnlineUsersModel>
+            {
+                { "9_s1", new OnlineUsersModel { SecurityUserCode = 9, UserSessionID = "s1", Status = true } },
+                { "9_s2", new OnlineUsersModel { SecurityUserCode = 9, UserSessionID = "s2", Status = true } }
+            });
+
+            controller.LogOutOnline(9, "s1");
+
+            var users = ERPWeb.Helper.OnlineUsersHelper.GetOnlineUsers();
+            Assert.False(users["9_s1"].Status);
+            Assert.True(users["9_s2"].Status);
+        }
     }
 }

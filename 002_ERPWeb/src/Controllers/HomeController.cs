@@ -9,6 +9,7 @@ using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
 using AutoMapper;
+using BLL.AdminComm;
 using BLL.Base;
 using BLL.Common;
 using BLL.Logging;

@@ -138,7 +138,7 @@ namespace ERPWeb.Controllers
             try
             {
                 var notification = _NotificationRepository.GetNotificationByCode(NotificationCode);
-                if (notification.NotificationTypeCode == (int)NotificationType.Receive_Transaction_Items)
+                if (notification.NotificationTypeCode == (int)NotificationTypes.Receive_Transaction_Items)
                 {
                     var clientDate = GetClientDateTime(DateTime.UtcNow);
                     TransactionAuthorityRepository transactionAuthorityRepository = new TransactionAuthorityRepository(ConnectionString, CurrentLanguage);

@@ -33,7 +33,7 @@ using System.Threading.Tasks;
 namespace ERPWeb.Controllers
 {
     [ValidateHeaderAntiForgeryToken]
-    public class BaseController : Controller
+    public partial class BaseController : Controller
     {
         protected LoggedUser CurrentUser { get { return Session?["LoggedUser"] as LoggedUser; } }
         protected string UnAuthorized

@@ -52,6 +52,7 @@ namespace Models.Common
         public List<UserLocationModel> UserLocations { get; set; } = new List<UserLocationModel>();
         public List<UserAuthorityModel> UserAuthorities { get; set; }
         public List<UserAuthorityModel> UserAuthorityLst { get; set; }
+        public List<SecurityUserFavoriteMenuModel> UserFavoriteMenus { get; set; }
         public List<int> UserPrivileges { get; set; } = new List<int>();
 
         public int? MainMenuCode { get; set; }

@@ -15,6 +15,7 @@ namespace Models.Common
         Required = 10,
         ToCeo = 11,
         ToRelevant = 12,
-        TransactionEnquiry = 13
+        TransactionEnquiry = 13,
+        Receive_Transaction_Items = 14
     }
 }

@@ -29,5 +29,8 @@ namespace Models.Common
         public string MobileLang { get; set; }
         /// <summary>The device the user's mobile sign-in is bound to.</summary>
         public string UserId { get; set; }
+        /// <summary>The application database, from which the user's other branches are read.</summary>
+        public string AppConnectionString { get; set; }
+        public System.Collections.Generic.List<SecurityUserFavoriteMenuModel> UserFavoriteMenus { get; set; }
     }
 }

@@ -43,6 +43,14 @@ namespace BLL.Common
         }
 
         /// <summary>
+        /// The employee's skills, as the employee's profile shows them.
+        /// </summary>
+        public List<EmployeeSkillModel> GetEmployeeSkillByEmployeeCode(int employeeCode)
+        {
+            return Query("WHERE s.EmployeeCode = @employeeCode ORDER BY s.EmployeeSkillCode DESC", new { employeeCode });
+        }
+
+        /// <summary>
         /// The skills the user recorded.
         /// </summary>
         public List<EmployeeSkillModel> GetAllBycurentUser(int userCode)

@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+namespace Models.Personal
+{
+    /// <summary>A vacation type (table VacationType).</summary>
+    public class VacationTypeModel
+    {
+        public int VacationCode { get; set; }
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
+        public string DisplayName { get; set; }
+    }
+}
