@@ -8,7 +8,7 @@ namespace Models.SSTWebClients
         public string ApiUrl { get; set; }
         public bool IsActive { get; set; }
         public string FileName { get; set; }
-        public int? PortNo { get; set; }
+        public int PortNo { get; set; }
         public int? AppModuleCode { get; set; }
     }
 }

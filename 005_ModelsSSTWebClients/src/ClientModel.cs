@@ -21,6 +21,8 @@ namespace Models.SSTWebClients
         public List<AppModuleClientModel> ClientModuleLicenses { get; set; }
         public bool HasWhatsAppService { get; set; }
         public int ExceededLoginErrorTryAfterMinutes { get; set; }
+        /// <summary>The FTP folder the API packages are downloaded from.</summary>
+        public string FtpApiUrl { get; set; }
         public List<ClientAPIModel> ClientApis { get; set; } = new List<ClientAPIModel>();
 
         /// <summary>The base address of the client's active API of this kind, or null when it has none.</summary>

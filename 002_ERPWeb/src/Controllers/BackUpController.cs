@@ -37,7 +37,7 @@ namespace ERPWeb.Controllers
         {
             try
             {
-                var backUpPath = CommonHelper.SelectedBranch.GetAppSettingByKey(Models.SSTWebClients.ClientKeySetting.DataBaseBackUpPath);
+                var backUpPath = CommonHelper.SelectedBranch.GetAppSettingByKey(Models.SSTWebClients.ClientKeySetting.BackupAndRestoreDir);
                 if (!System.IO.Directory.Exists(backUpPath))
                 {
                     System.IO.Directory.CreateDirectory(backUpPath);

@@ -1,13 +1,15 @@
 using System;
 using System.IO;
 using System.Web.Mvc;
-using Newtonsoft.Json;
+using System.Text;
+using Newtonsoft.Json.Linq;
 
 namespace ERPWeb
 {
     /// <summary>
     /// Binds the action parameter named Param from a JSON request body, as JsonDataType (lists of models that the
-    /// default binder can't read from a posted JSON array).
+    /// default binder can't read from a posted JSON array). Where the body is an object holding a member named
+    /// Param (an action with several JSON parameters), that member is bound; else the whole body.
     /// </summary>
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true, Inherited = true)]
     public class JsonFilterAttribute : ActionFilterAttribute
@@ -22,9 +24,11 @@ namespace ERPWeb
             {
                 string inputContent;
                 request.InputStream.Position = 0;
-                using (var reader = new StreamReader(request.InputStream))
+                using (var reader = new StreamReader(request.InputStream, Encoding.UTF8, true, 1024, true))
                     inputContent = reader.ReadToEnd();
-                filterContext.ActionParameters[Param] = JsonConvert.DeserializeObject(inputContent, JsonDataType);
+                var body = string.IsNullOrWhiteSpace(inputContent) ? null : JToken.Parse(inputContent);
+                var member = (body as JObject)?.GetValue(Param, StringComparison.OrdinalIgnoreCase);
+                filterContext.ActionParameters[Param] = (member ?? body)?.ToObject(JsonDataType);
             }
             base.OnActionExecuting(filterContext);
         }

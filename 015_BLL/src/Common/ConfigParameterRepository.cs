@@ -84,6 +84,15 @@ namespace BLL.Common
             }
         }
 
+        /// <summary>Every category, each with its visible parameters.</summary>
+        public List<ConfigCategoryModel> GetAllConfigCategoriesByIdz()
+        {
+            using (var connection = new SqlConnection(ConnectionString))
+            {
+                return GetAllConfigCategoriesByIdz(connection.Query<int>("SELECT ConfigCategoryCode FROM ConfigCategory").ToList());
+            }
+        }
+
         /// <summary>The categories asked for, each with its visible parameters.</summary>
         public List<ConfigCategoryModel> GetAllConfigCategoriesByIdz(List<int> configCategoryCodes)
         {
