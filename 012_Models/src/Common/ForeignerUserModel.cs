@@ -14,5 +14,11 @@ namespace Models.Common
         public int? EmployeeCode { get; set; }
         public bool IsActive { get; set; }
         public bool IsApproveTermsAndConditions { get; set; }
+        /// <summary>The registration form's captcha: the image (a data URL), its text as issued, and the text the user typed.</summary>
+        public string CapImage { get; set; }
+        public string CapImageText { get; set; }
+        public string CaptchaCodeText { get; set; }
+        /// <summary>The longest name allowed (setting RecForeignerNameLength).</summary>
+        public int NameLength { get; set; }
     }
 }

@@ -26,7 +26,8 @@ namespace BLL.Base
             WorkFlow,
             Service,
             Performance,
-            General
+            General,
+            Go
         }
 
         public class LogEntry
