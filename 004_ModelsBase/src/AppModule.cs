@@ -17,6 +17,8 @@ namespace Models.Base
         Security = 30,
         Common = 31,
         Dashboard = 32,
-        AdminComm = 33
+        AdminComm = 33,
+        Inventory = 34,
+        Budget = 35
     }
 }

@@ -49,6 +49,10 @@ namespace Models.Base
         public string ConcurrentUsersCountLicense { get; set; }
         public string InventoryBranchCountLicense { get; set; }
         public string InventoryBranchCountAboveLicense { get; set; }
+        /// <summary>The users that may be added past UsersCountLicense, each such addition being mailed to the licence holder.</summary>
+        public string PermissionUsersCountLicense { get; set; }
+        /// <summary>The branch's active users, as counted when the licence is read.</summary>
+        public int ActiveUserCount { get; set; }
         public List<AppModuleClientModel> BranchModuleLicenses { get; set; }
 
         /// <summary>The branch's own settings, by key.</summary>

@@ -19,6 +19,8 @@ namespace SST.Integration
 
         Task<WebApiResponse<TResult>> Post<TBody, TResult>(string client, string endpoint, TBody body, bool addTokenToHeaders = false, bool pIsNetworkCall = false, bool checksUser = false, int? customTimeOut = null);
 
+        Task<WebApiResponse<TResult>> Post<TBody, TResult>(string client, string endpoint, TBody body, object key, bool addTokenToHeaders = false, bool pIsNetworkCall = false, bool checksUser = false, int? customTimeOut = null);
+
         Task<WebApiResponse<TResult>> Put<TBody, TResult>(string client, string endpoint, TBody body, object key = null, bool addTokenToHeaders = false, bool pIsNetworkCall = false, bool checksUser = false, int? customTimeOut = null);
 
         Task<WebApiResponse<T>> Delete<T>(string client, string endpoint, object key, bool addTokenToHeaders = false, bool pIsNetworkCall = false, bool checksUser = false, int? customTimeOut = null);

@@ -41,6 +41,11 @@ namespace SST.Integration
             return Send<TResult>(HttpMethod.Post, BuildUrl(client, endpoint, null), body, addTokenToHeaders, pIsNetworkCall, checksUser, customTimeOut);
         }
 
+        public Task<WebApiResponse<TResult>> Post<TBody, TResult>(string client, string endpoint, TBody body, object key, bool addTokenToHeaders = false, bool pIsNetworkCall = false, bool checksUser = false, int? customTimeOut = null)
+        {
+            return Send<TResult>(HttpMethod.Post, BuildUrl(client, endpoint, key), body, addTokenToHeaders, pIsNetworkCall, checksUser, customTimeOut);
+        }
+
         public Task<WebApiResponse<TResult>> Put<TBody, TResult>(string client, string endpoint, TBody body, object key = null, bool addTokenToHeaders = false, bool pIsNetworkCall = false, bool checksUser = false, int? customTimeOut = null)
         {
             return Send<TResult>(HttpMethod.Put, BuildUrl(client, endpoint, key), body, addTokenToHeaders, pIsNetworkCall, checksUser, customTimeOut);

@@ -19,6 +19,7 @@ using static BLL.Base.LogInterface;
 
 namespace ERPWeb.Controllers
 {
+    using Models = global::Models;
     public class RebootSystemController : BaseController
     {
         #region Fields
@@ -84,7 +85,7 @@ namespace ERPWeb.Controllers
                 using (TransactionScope transactionScope = new TransactionScope(TransactionScopeOption.Required, new TimeSpan(0, 60, 0)))
                 {
                     BLL.Common.RebootApiDatatRepository rebootApiDatatRepository = new BLL.Common.RebootApiDatatRepository(ConnectionString);
-                    if (appModuleCode == (int)AppModuleCodes.AdminComm)
+                    if (appModuleCode == (int)Models.Base.AppModule.AdminComm)
                     {
                         TransactionRepository transactionService =
                        new TransactionRepository(
@@ -115,7 +116,7 @@ namespace ERPWeb.Controllers
                         }
 
                     }
-                    else if (appModuleCode == (int)AppModuleCodes.Recruitment)
+                    else if (appModuleCode == (int)Models.Base.AppModule.Recruitment)
                     {
                         this._recruitJobervice.DeleteAllRecruitJobs();
                         if (this._recruitJobervice.OperationResult > 0)
@@ -131,7 +132,7 @@ namespace ERPWeb.Controllers
                             result = true;
                         }
                     }
-                    else if (appModuleCode == (int)AppModuleCodes.WorkFlow)
+                    else if (appModuleCode == (int)Models.Base.AppModule.WorkFlow)
                     {
                         RebootWorkflowDatatRepository rebootWorkflowDatatRepository = new RebootWorkflowDatatRepository(
                            this.ConnectionString, this.CurrentLanguage);
@@ -159,7 +160,7 @@ namespace ERPWeb.Controllers
                             result = true;
                         }
                     }
-                    else if (appModuleCode == (int)AppModuleCodes.Appraisal)
+                    else if (appModuleCode == (int)Models.Base.AppModule.Appraisal)
                     {
                         var appraisalDeleted = _DeleteAppraisalDomainService.DeleteAllAppraisal();
                         if (appraisalDeleted > 0)
@@ -176,7 +177,7 @@ namespace ERPWeb.Controllers
                         }
 
                     }
-                    else if (appModuleCode == (int)AppModuleCodes.Inventory)
+                    else if (appModuleCode == (int)Models.Base.AppModule.Inventory)
                     {
                         var inventoryDataDeleted = rebootApiDatatRepository.DeleteApiInventoryData();
                         if (inventoryDataDeleted > 0)
@@ -185,7 +186,7 @@ namespace ERPWeb.Controllers
                         }
                     }
 
-                    else if (appModuleCode == (int)AppModuleCodes.Budget)
+                    else if (appModuleCode == (int)Models.Base.AppModule.Budget)
                     {
                         var rowsDeleted = rebootApiDatatRepository.DeleteApiBudgetData();
                         if (rowsDeleted > 0)

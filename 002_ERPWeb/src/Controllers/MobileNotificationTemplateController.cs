@@ -157,7 +157,7 @@ namespace ERPWeb.Controllers
 
 
 
-                BaseController.LogAsync(request, userCode, SystemMenus.Mobile_Notification_Template_Screen, new List<LoggingModel> { log }, connectionString, loggingConnectionString, null);
+                LogAsync(request, userCode, SystemMenus.Mobile_Notification_Template_Screen, new List<LoggingModel> { log }, connectionString, loggingConnectionString, null);
             });
 
             th.IsBackground = true;

@@ -47,7 +47,7 @@ namespace ERPWeb.Controllers
             securityUserSearch.SrchUserCode = CurrentUser.UserCode;
             securityUserSearch.SrchIsAdmin = (int)CurrentUser.IsAdmin;
             securityUserSearch.SrchIsActive = securityUserSearch.SrchIsActive ?? 1;
-            securityUserSearch.SrchLocationCodeList = new List<byte>();
+            securityUserSearch.SrchLocationCodeList = new List<int>();
             if (securityUserSearch.SrchLocationCode == null)
                 CurrentUser.UserLocations.ForEach(item => securityUserSearch.SrchLocationCodeList.Add(item.LocationCode));
             else
@@ -326,7 +326,7 @@ namespace ERPWeb.Controllers
                 if (!CheckIsDefaultPassword(model.Password))
                 {
                     int passwordCount;
-                    int checkValidationPassword = CheckValidationPassword(model.Password, model.SecurityGroupCode, out passwordCount);
+                    int checkValidationPassword = CheckValidationPassword(model.Password, model.SecurityGroupCode.GetValueOrDefault(), out passwordCount);
                     if (checkValidationPassword == -1)
                     {
                         return Json(new { Success = false, Message = string.Format(SecurityUserRes.MsgPasswordCount, passwordCount) });
@@ -448,7 +448,7 @@ namespace ERPWeb.Controllers
             EmailTemplateRepository emailTemplateRepository = new EmailTemplateRepository(
                                           ConnectionString, CurrentLanguage);
             EmailTemplateModel emailTemplate = emailTemplateRepository
-                .GetEmailTemplate(emailTemplateCode: (int)emailTemplateCode);
+                .GetEmailTemplate(emailTemplateTypeCode: (int)emailTemplateCode);
 
             SendEmailToUserFields emailFields = new SendEmailToUserFields();
             emailFields.UserNameEn = securityUser.Name;
@@ -530,7 +530,7 @@ namespace ERPWeb.Controllers
 
         int CheckValidationPassword(string strPassword, int securityGroupCode, out int passwordCount)
         {
-            SecurityRepository _securityRepository = new SecurityRepository(ConnectionString, Languages.arabic);
+            SecurityRepository _securityRepository = new SecurityRepository(ConnectionString, Languages.Arabic);
             PasswordPolicyModel passwordPolicyModel = _securityRepository.GetUserPasswordPolicyToChangePassword(securityGroupCode);
             passwordCount = passwordPolicyModel.SecurityPasswordCount;
             if (strPassword.Length < passwordPolicyModel.SecurityPasswordCount)
@@ -1154,7 +1154,7 @@ namespace ERPWeb.Controllers
 
                 securityUserSearch.SrchLocationCodeList = securityUserSearch.SrchLocationCode == null ?
                     CurrentUser.UserLocations.Select(loc => loc.LocationCode).ToList()
-                    : new List<byte> {securityUserSearch.SrchLocationCode.Value };
+                    : new List<int> {securityUserSearch.SrchLocationCode.Value };
 
                 securityUserSearch.SrchUserSections = CurrentUser.UserSections;
                 securityUserSearch.SrchUserEmployees = CurrentUser.UserEmployees.Cast<int?>().ToList();

@@ -12,7 +12,7 @@ namespace SSTWebClients
     /// The licence view of the application database's branches on SQL Server (Dapper). Licence counts are
     /// stored encrypted; they are only read here, never written.
     /// </summary>
-    public class BranchLicenseSetupRepository
+    public partial class BranchLicenseSetupRepository
     {
         private readonly string _connectionString;
 

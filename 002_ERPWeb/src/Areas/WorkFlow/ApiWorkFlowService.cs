@@ -12,6 +12,7 @@ using System.Threading.Tasks;
 
 namespace ERPWeb.Areas.WorkFlow
 {
+    using Models = global::Models;
     public partial class ApiWorkFlowService : IApiWorkFlowService
     {
         /// <summary>

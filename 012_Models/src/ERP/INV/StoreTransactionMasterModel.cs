@@ -1,0 +1,8 @@
+namespace Models.ERP.INV
+{
+    /// <summary>A store transaction (its header), sent to and read from the workflow web API.</summary>
+    public class StoreTransactionMasterModel
+    {
+        public int? StoreTransactionMasterCode { get; set; }
+    }
+}

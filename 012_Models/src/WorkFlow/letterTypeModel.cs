@@ -1,0 +1,8 @@
+namespace Models.WorkFlow
+{
+    /// <summary>A kind of letter employees may request, kept by the ERP web API.</summary>
+    public class letterTypeModel
+    {
+        public int? letterTypeCode { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace BLL.Recruitment.Services
+{
+    /// <summary>The recruitment jobs with their candidates.</summary>
+    public interface IRecruitJobService
+    {
+        int OperationResult { get; }
+
+        void DeleteAllRecruitJobs();
+    }
+}
