@@ -25,9 +25,5 @@ namespace Models.SSTWebClients
         ERPReportsApi,
         PsyPortal,
         DistributionService,
-        // Other names the files use for the same APIs (aliases: they add no number).
-        ApiERP = ERP,
-        WorkFlowApi = Workflow,
-        DALTATOEmployeeApi = Personal,
     }
 }

@@ -75,7 +75,8 @@ namespace HRSuite.Tests
             Assert.Equal(SecurityUserRes.RandomPasswordCannotForEmployeesMsg, MessageOf(controller.ResetPasswordAll(new SecurityUserSearch { SrchRandomPasswordStatus = 2 })));
             Assert.Equal(SecurityUserRes.NotAuthorizedToSetRandomPasswordEmployeesMsg, MessageOf(controller.ResetPasswordAll(new SecurityUserSearch())));
         }
-            [Fact]
+
+        [Fact]
         public void LayoutCircularsAreEmptyForAUserWithoutEmployeeOrWhenTheApiFails()
         {
             var noEmployee = InRequest(new SharedLayoutController(null), User());

@@ -20,7 +20,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<BonusTypeModel>> AddBonusType(BonusTypeModel model)
         {
-            return await _integrationManager.Post<BonusTypeModel, BonusTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.BonusType, model, true, true,false,null);
+            return await _integrationManager.Post<BonusTypeModel, BonusTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.BonusType, model, true, true,false,null);
         }
 
         /// <summary>
@@ -29,7 +29,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<BonusTypeModel>> EditBonusType(BonusTypeModel model, object key)
         {
-            return await _integrationManager.Put<BonusTypeModel, BonusTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.BonusType, model, model.BonusTypeCode, true, true, false, null);
+            return await _integrationManager.Put<BonusTypeModel, BonusTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.BonusType, model, model.BonusTypeCode, true, true, false, null);
         }
 
         /// <summary>
@@ -38,7 +38,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<bool>> RemoveBonusType(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.BonusType, key, true,true, false);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.BonusType, key, true,true, false);
         }
 
         #region Bonus Type
@@ -48,7 +48,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<List<BonusTypePenaltyModel>>> GetBonusTypePenalty(int? bonusTypeCode)
         {
-            return await _integrationManager.Get<List<BonusTypePenaltyModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.GetBonusTypePenalty, bonusTypeCode);
+            return await _integrationManager.Get<List<BonusTypePenaltyModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetBonusTypePenalty, bonusTypeCode);
         }
         #endregion
 
@@ -60,7 +60,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<IList<CircularsDecisionTypeModel>>> GetCircularsDecisionTypeList()
         {
-            return await _integrationManager.Get<IList<CircularsDecisionTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.CircularsDecisionType);
+            return await _integrationManager.Get<IList<CircularsDecisionTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.CircularsDecisionType);
         }
         /// <summary>
         /// Searches go out as POST with the QuickSearchModel in the body rather than as
@@ -68,15 +68,15 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<List<CircularsDecisionTypeModel>>> CircularsDecisionType_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, List<CircularsDecisionTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.GetCircularsDecisionTypeSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, List<CircularsDecisionTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetCircularsDecisionTypeSearch, search);
         }
         public async Task<WebApiResponse<CircularsDecisionTypeModel>> GetCircularsDecisionType(object key)
         {
-            return await _integrationManager.Get<CircularsDecisionTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.CircularsDecisionType, key);
+            return await _integrationManager.Get<CircularsDecisionTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.CircularsDecisionType, key);
         }
         public async Task<WebApiResponse<CircularsDecisionTypeModel>> AddCircularsDecisionType(CircularsDecisionTypeModel model)
         {
-            return await _integrationManager.Post<CircularsDecisionTypeModel, CircularsDecisionTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.CircularsDecisionType, model);
+            return await _integrationManager.Post<CircularsDecisionTypeModel, CircularsDecisionTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.CircularsDecisionType, model);
         }
         /// <summary>
         /// As with every Edit method here, the key parameter is unused and the record is addressed
@@ -84,38 +84,38 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<CircularsDecisionTypeModel>> EditCircularsDecisionType(CircularsDecisionTypeModel model, object key)
         {
-            return await _integrationManager.Put<CircularsDecisionTypeModel, CircularsDecisionTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.CircularsDecisionType, model, model.CircularsDecisionTypeCode);
+            return await _integrationManager.Put<CircularsDecisionTypeModel, CircularsDecisionTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.CircularsDecisionType, model, model.CircularsDecisionTypeCode);
         }
         public async Task<WebApiResponse<bool>> RemoveCircularsDecisionType(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.CircularsDecisionType, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.CircularsDecisionType, key);
         }
         #endregion
 
         #region CircularsDecision
         public async Task<WebApiResponse<List<CircularsDecisionModel>>> CircularsDecision_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, List<CircularsDecisionModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.GetCircularsDecisionSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, List<CircularsDecisionModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetCircularsDecisionSearch, search);
         }
         public async Task<WebApiResponse<List<CircularsDecisionModel>>> CircularsDecisionEmployee_Read(CircularsDecisionEmployee search)
         {
-            return await _integrationManager.Post<CircularsDecisionEmployee, List<CircularsDecisionModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.GetCircularsDecisionEmployee, search);
+            return await _integrationManager.Post<CircularsDecisionEmployee, List<CircularsDecisionModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetCircularsDecisionEmployee, search);
         }
         public async Task<WebApiResponse<CircularsDecisionModel>> GetCircularsDecision(object key)
         {
-            return await _integrationManager.Get<CircularsDecisionModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.CircularsDecision, key);
+            return await _integrationManager.Get<CircularsDecisionModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.CircularsDecision, key);
         }
         public async Task<WebApiResponse<CircularsDecisionModel>> AddCircularsDecision(CircularsDecisionModel model)
         {
-            return await _integrationManager.Post<CircularsDecisionModel, CircularsDecisionModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.CircularsDecision, model);
+            return await _integrationManager.Post<CircularsDecisionModel, CircularsDecisionModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.CircularsDecision, model);
         }
         public async Task<WebApiResponse<CircularsDecisionModel>> EditCircularsDecision(CircularsDecisionModel model, object key)
         {
-            return await _integrationManager.Put<CircularsDecisionModel, CircularsDecisionModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.CircularsDecision, model, model.CircularsDecisionCode);
+            return await _integrationManager.Put<CircularsDecisionModel, CircularsDecisionModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.CircularsDecision, model, model.CircularsDecisionCode);
         }
         public async Task<WebApiResponse<bool>> RemoveCircularsDecision(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.CircularsDecision, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.CircularsDecision, key);
         }
         /// <summary>
         /// The parameter name in the dictionary must match the server's query parameter name
@@ -132,11 +132,11 @@ namespace ERPWeb.Areas.WorkFlow
                 }
             };
             // Resending is issued as a GET that returns a bool success flag from the server.
-            return await _integrationManager.Get<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.ResendEmailCircularsDecision, param);
+            return await _integrationManager.Get<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.ResendEmailCircularsDecision, param);
         }
         public async Task<WebApiResponse<List<CircularsDecisionEmployeeModel>>> GetCircularsDecisionEmployeesSearch(CircularsDecisionEmployeeSearch search)
         {
-            return await _integrationManager.Post<CircularsDecisionEmployeeSearch, List<CircularsDecisionEmployeeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.GetCircularsDecisionEmployeesSearch, search);
+            return await _integrationManager.Post<CircularsDecisionEmployeeSearch, List<CircularsDecisionEmployeeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetCircularsDecisionEmployeesSearch, search);
         }
         /// <summary>
         /// Takes no argument; which notifications come back depends on the server identifying the
@@ -144,7 +144,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<CircularsDecisionNotificationModel>> GetCircularsDecisionNotifications()
         {
-            return await _integrationManager.Get<CircularsDecisionNotificationModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.GetCircularsDecisionNotifications);
+            return await _integrationManager.Get<CircularsDecisionNotificationModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetCircularsDecisionNotifications);
         }
         /// <summary>
         /// Marking a decision as read is also done through a GET with a named parameter, the same
@@ -158,14 +158,14 @@ namespace ERPWeb.Areas.WorkFlow
                 }
             };
             // The bool result reports the server's answer; this method does not check it.
-            return await _integrationManager.Get<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.MarkIsRead, param);
+            return await _integrationManager.Get<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.MarkIsRead, param);
         }
         #endregion
 
         #region MonthlyEffectType
         public async Task<WebApiResponse<IList<MonthlyEffectTypeApiModel>>> GetMonthlyEffectType()
         {
-            return await _integrationManager.Get<IList<MonthlyEffectTypeApiModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.MonthlyEffectType);
+            return await _integrationManager.Get<IList<MonthlyEffectTypeApiModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.MonthlyEffectType);
         }
         /// <summary>
         /// This and the next two list calls differ only in endpoint; any filtering, such as
@@ -173,11 +173,11 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<IList<MonthlyEffectTypeApiModel>>> GetMonthlyEffectTypeRequest()
         {
-            return await _integrationManager.Get<IList<MonthlyEffectTypeApiModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.GetMonthlyEffectTypeRequest);
+            return await _integrationManager.Get<IList<MonthlyEffectTypeApiModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetMonthlyEffectTypeRequest);
         }
         public async Task<WebApiResponse<IList<MonthlyEffectTypeApiModel>>> GetMonthlyEffectTypeRequestWithOutClosing()
         {
-            return await _integrationManager.Get<IList<MonthlyEffectTypeApiModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.GetMonthlyEffectTypeRequestWithOutClosing);
+            return await _integrationManager.Get<IList<MonthlyEffectTypeApiModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetMonthlyEffectTypeRequestWithOutClosing);
         }
         /// <summary>
         /// requestType is sent as a named query parameter "requestType"; the string must stay in
@@ -190,7 +190,7 @@ namespace ERPWeb.Areas.WorkFlow
                     "requestType", requestType
                 }
             };
-            return await _integrationManager.Get<IList<MonthlyEffectTypeApiModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.GetMonthlyEffectTypeByRequestType, param);
+            return await _integrationManager.Get<IList<MonthlyEffectTypeApiModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetMonthlyEffectTypeByRequestType, param);
         }
         /// <summary>
         /// Overload of the list method above: supplying a key switches from the full list to a
@@ -198,32 +198,32 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<MonthlyEffectTypeApiModel>> GetMonthlyEffectType(object key)
         {
-            return await _integrationManager.Get<MonthlyEffectTypeApiModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.MonthlyEffectType, key);
+            return await _integrationManager.Get<MonthlyEffectTypeApiModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.MonthlyEffectType, key);
         }
 
         public async Task<WebApiResponse<FactorTypeAndBandSalaryModel>> GetFactorTypeAndBandSalary()
         {
-            return await _integrationManager.Get<FactorTypeAndBandSalaryModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.GetFactorTypeAndBandSalary);
+            return await _integrationManager.Get<FactorTypeAndBandSalaryModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetFactorTypeAndBandSalary);
         }
 
         public async Task<WebApiResponse<List<MonthlyEffectTypeApiModel>>> GetMonthlyEffectType_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, List<MonthlyEffectTypeApiModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.GetMonthlyEffectTypeSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, List<MonthlyEffectTypeApiModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetMonthlyEffectTypeSearch, search);
         }
         public async Task<WebApiResponse<MonthlyEffectTypeApiModel>> AddMonthlyEffectType(MonthlyEffectTypeApiModel model)
         {
-            return await _integrationManager.Post<MonthlyEffectTypeApiModel, MonthlyEffectTypeApiModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.MonthlyEffectType, model);
+            return await _integrationManager.Post<MonthlyEffectTypeApiModel, MonthlyEffectTypeApiModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.MonthlyEffectType, model);
         }
         /// <summary>
         /// The record is addressed by model.MonthlyEffectTypeCode, not by key.
         /// </summary>
         public async Task<WebApiResponse<MonthlyEffectTypeApiModel>> EditMonthlyEffectType(MonthlyEffectTypeApiModel model, object key)
         {
-            return await _integrationManager.Put<MonthlyEffectTypeApiModel, MonthlyEffectTypeApiModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.MonthlyEffectType, model, model.MonthlyEffectTypeCode);
+            return await _integrationManager.Put<MonthlyEffectTypeApiModel, MonthlyEffectTypeApiModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.MonthlyEffectType, model, model.MonthlyEffectTypeCode);
         }
         public async Task<WebApiResponse<bool>> RemoveMonthlyEffectType(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.MonthlyEffectType, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.MonthlyEffectType, key);
         }
         #endregion
 
@@ -235,30 +235,30 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<IList<letterTypeModel>>> GetLetterType()
         {
-            return await _integrationManager.Get<IList<letterTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.LetterType);
+            return await _integrationManager.Get<IList<letterTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.LetterType);
         }
         public async Task<WebApiResponse<letterTypeModel>> GetLetterType(object key)
         {
-            return await _integrationManager.Get<letterTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.LetterType, key);
+            return await _integrationManager.Get<letterTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.LetterType, key);
         }
         public async Task<WebApiResponse<List<letterTypeModel>>> GetLetterType_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, List<letterTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.GetLetterTypeSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, List<letterTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetLetterTypeSearch, search);
         }
         public async Task<WebApiResponse<letterTypeModel>> AddLetterType(letterTypeModel model)
         {
-            return await _integrationManager.Post<letterTypeModel, letterTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.LetterType, model);
+            return await _integrationManager.Post<letterTypeModel, letterTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.LetterType, model);
         }
         /// <summary>
         /// The record is addressed by model.letterTypeCode, not by key.
         /// </summary>
         public async Task<WebApiResponse<letterTypeModel>> EditLetterType(letterTypeModel model, object key)
         {
-            return await _integrationManager.Put<letterTypeModel, letterTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.LetterType, model, model.letterTypeCode);
+            return await _integrationManager.Put<letterTypeModel, letterTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.LetterType, model, model.letterTypeCode);
         }
         public async Task<WebApiResponse<bool>> RemoveLetterType(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.LetterType, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.LetterType, key);
         }
         #endregion
 
@@ -266,27 +266,27 @@ namespace ERPWeb.Areas.WorkFlow
 
         public async Task<WebApiResponse<IList<LetterAuthorityModel>>> GetLetterAuthority()
         {
-            return await _integrationManager.Get<IList<LetterAuthorityModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.LetterAuthority);
+            return await _integrationManager.Get<IList<LetterAuthorityModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.LetterAuthority);
         }
         public async Task<WebApiResponse<LetterAuthorityModel>> GetLetterAuthority(object key)
         {
-            return await _integrationManager.Get<LetterAuthorityModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.LetterAuthority, key);
+            return await _integrationManager.Get<LetterAuthorityModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.LetterAuthority, key);
         }
         public async Task<WebApiResponse<List<LetterAuthorityModel>>> GetLetterAuthority_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, List<LetterAuthorityModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.GetLetterAuthoritySearch, search);
+            return await _integrationManager.Post<QuickSearchModel, List<LetterAuthorityModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetLetterAuthoritySearch, search);
         }
         public async Task<WebApiResponse<LetterAuthorityModel>> AddLetterAuthority(LetterAuthorityModel model)
         {
-            return await _integrationManager.Post<LetterAuthorityModel, LetterAuthorityModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.LetterAuthority, model);
+            return await _integrationManager.Post<LetterAuthorityModel, LetterAuthorityModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.LetterAuthority, model);
         }
         public async Task<WebApiResponse<LetterAuthorityModel>> EditLetterAuthority(LetterAuthorityModel model, object key)
         {
-            return await _integrationManager.Put<LetterAuthorityModel, LetterAuthorityModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.LetterAuthority, model, model.LetterAuthorityCode);
+            return await _integrationManager.Put<LetterAuthorityModel, LetterAuthorityModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.LetterAuthority, model, model.LetterAuthorityCode);
         }
         public async Task<WebApiResponse<bool>> RemoveLetterAuthority(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.LetterAuthority, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.LetterAuthority, key);
         }
         #endregion
 
@@ -294,27 +294,27 @@ namespace ERPWeb.Areas.WorkFlow
         #region Mission Place
         public async Task<WebApiResponse<IList<MissionPlaceModel>>> GetMissionPlace()
         {
-            return await _integrationManager.Get<IList<MissionPlaceModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.MissionPlace);
+            return await _integrationManager.Get<IList<MissionPlaceModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.MissionPlace);
         }
         public async Task<WebApiResponse<MissionPlaceModel>> GetMissionPlace(object key)
         {
-            return await _integrationManager.Get<MissionPlaceModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.MissionPlace, key);
+            return await _integrationManager.Get<MissionPlaceModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.MissionPlace, key);
         }
         public async Task<WebApiResponse<List<MissionPlaceModel>>> GetMissionPlace_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, List<MissionPlaceModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.GetMissionPlaceSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, List<MissionPlaceModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetMissionPlaceSearch, search);
         }
         public async Task<WebApiResponse<MissionPlaceModel>> AddMissionPlace(MissionPlaceModel model)
         {
-            return await _integrationManager.Post<MissionPlaceModel, MissionPlaceModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.MissionPlace, model);
+            return await _integrationManager.Post<MissionPlaceModel, MissionPlaceModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.MissionPlace, model);
         }
         public async Task<WebApiResponse<MissionPlaceModel>> EditMissionPlace(MissionPlaceModel model, object key)
         {
-            return await _integrationManager.Put<MissionPlaceModel, MissionPlaceModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.MissionPlace, model, model.MissionPlaceCode);
+            return await _integrationManager.Put<MissionPlaceModel, MissionPlaceModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.MissionPlace, model, model.MissionPlaceCode);
         }
         public async Task<WebApiResponse<bool>> RemoveMissionPlace(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.MissionPlace, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.MissionPlace, key);
         }
         /// <summary>
         /// employeeCode is passed as the single positional key, not as a named parameter, unlike
@@ -322,7 +322,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<IList<MissionPlaceModel>>> GetMissionPlaceByLevel(int employeeCode)
         {
-            return await _integrationManager.Get<IList<MissionPlaceModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.GetMissionPlaceByLevel, employeeCode);
+            return await _integrationManager.Get<IList<MissionPlaceModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetMissionPlaceByLevel, employeeCode);
         }
         /// <summary>
         /// Both codes travel as named parameters; their order in the dictionary does not matter,
@@ -337,7 +337,7 @@ namespace ERPWeb.Areas.WorkFlow
                     "employeeCode", employeeCode
                 }
             };
-            return await _integrationManager.Get<MissionPlaceLevelModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.GetMissionPlaceLevelByLevel, param);
+            return await _integrationManager.Get<MissionPlaceLevelModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetMissionPlaceLevelByLevel, param);
         }
         /// <summary>
         /// default(Dictionary&lt;string, object&gt;) is a null of the dictionary type, passed
@@ -346,7 +346,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<MissionPlaceLookUpDto>> GetMissionPlaceLookUp()
         {
-            return await _integrationManager.Get<MissionPlaceLookUpDto>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.GetMissionPlaceLookUp, default(Dictionary<string, object>));
+            return await _integrationManager.Get<MissionPlaceLookUpDto>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetMissionPlaceLookUp, default(Dictionary<string, object>));
         }
         #endregion
 
@@ -355,7 +355,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<IList<ResidenceTypeModel>>> GetResidenceType()
         {
-            return await _integrationManager.Get<IList<ResidenceTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ApiERP), ApiEndPoints.ResidenceTypeList);
+            return await _integrationManager.Get<IList<ResidenceTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.ResidenceTypeList);
         }
     }
 }

@@ -24,7 +24,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> AddTransferRequestFromDepartment(ApiMasterRequestsModel model)
         {
-            return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+            return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.TransferRequestFromDepartment, body: model);
         }
 
@@ -34,7 +34,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditTransferRequestFromDepartment(ApiMasterRequestsModel model, object key)
         {
-            return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+            return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.TransferRequestFromDepartment, body: model, key: model.MasterRequestCode);
         }
         /// <summary>
@@ -43,7 +43,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetTransferRequestFromDepartmentWithOutSigById(object key)
         {
-            return await _integrationManager.Get<ApiMasterRequestsModel>(client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+            return await _integrationManager.Get<ApiMasterRequestsModel>(client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.GetTransferRequestFromDepartmentWithOutSigById, queryParameter: key);
         }
 
@@ -53,7 +53,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<bool>> RemoveTransferRequestFromDepartment(object key)
         {
-            return await _integrationManager.Delete<bool>(client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+            return await _integrationManager.Delete<bool>(client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.TransferRequestFromDepartment, key: key);
         }
 
@@ -62,7 +62,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetTransferRequestFromDepartmentDetails(int id)
         {
-            return await _integrationManager.Get<ApiMasterRequestsModel>(client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+            return await _integrationManager.Get<ApiMasterRequestsModel>(client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
             apiAction: ApiEndPoints.TransferRequestFromDepartmentGetDetails, queryParameter: id);
         }
         /// <summary>
@@ -70,7 +70,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<IList<Models.WorkFlow.MasterRequestsConditionModel>>> GetRequestsConditionById(int masterRequestCode)
         {
-            return await _integrationManager.Get<IList<Models.WorkFlow.MasterRequestsConditionModel>>(client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+            return await _integrationManager.Get<IList<Models.WorkFlow.MasterRequestsConditionModel>>(client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
             apiAction: ApiEndPoints.GetRequestsConditionById, queryParameter: masterRequestCode);
         }
 
@@ -88,7 +88,7 @@ namespace ERPWeb.Areas.WorkFlow
                 {nameof(masterRequestCode), masterRequestCode},
             };
 
-            return await _integrationManager.Get<IList<Models.WorkFlow.MasterRequestsConditionModel>>(client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+            return await _integrationManager.Get<IList<Models.WorkFlow.MasterRequestsConditionModel>>(client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.GetPositionConditionRead, requestParameter: queryParameters);
         }
         /// <summary>
@@ -102,7 +102,7 @@ namespace ERPWeb.Areas.WorkFlow
                 {nameof(employeeCode), employeeCode},
                 {nameof(requestTypeId), requestTypeId},
             };
-            return await _integrationManager.Get<ApiMasterRequestsModel>(client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+            return await _integrationManager.Get<ApiMasterRequestsModel>(client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.GetRequestDataEmpInfoAndTrack, requestParameter: queryParameters);
         }
 
@@ -111,7 +111,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<List<PromotionReasonModel>>> GetTransferReasons()
         {
-            return await _integrationManager.Get<List<PromotionReasonModel>>(client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+            return await _integrationManager.Get<List<PromotionReasonModel>>(client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.GetTransferReasons);
         }
         #endregion
@@ -125,7 +125,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<List<ApiClientMasterRequestsModel>>> GetSearchClientTransferRequest(Models.WorkFlow.RequestSearch searchModel) =>
             await _integrationManager.Post<Models.WorkFlow.RequestSearch, List<ApiClientMasterRequestsModel>>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.SearchClientTransferRequest,
                 body: searchModel
             );
@@ -137,7 +137,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<ApiClientMasterRequestsModel>> GetClientTransferRequest(object key) =>
             await _integrationManager.Get<ApiClientMasterRequestsModel>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.ClientTransferRequest,
                 queryParameter: key
             );
@@ -148,7 +148,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> AddClientTransferRequest(ApiClientMasterRequestsModel model) =>
             await _integrationManager.Post<ApiClientMasterRequestsModel, MasterRequestPostResponseModel>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.ClientTransferRequest,
                 body: model
 
@@ -160,7 +160,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditClientTransferRequest(ApiClientMasterRequestsModel model, object ke) =>
             await _integrationManager.Put<ApiClientMasterRequestsModel, MasterRequestPostResponseModel>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.ClientTransferRequest,
                 body: model,
                 key: model.MasterRequestCode
@@ -172,7 +172,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<bool>> RemoveClientTransferRequest(object key) =>
             await _integrationManager.Delete<bool>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.ClientTransferRequest,
                 key: key
             );
@@ -183,7 +183,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<ApiClientMasterRequestsModel>> GetClientTransferRequestDetails(int id) =>
             await _integrationManager.Get<ApiClientMasterRequestsModel>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.ClientTransferRequestGetDetails,
                 queryParameter: id
             );
@@ -193,7 +193,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<ApiClientMasterRequestsModel>> GetClientTransferRequestWithOutSigById(object key) =>
            await _integrationManager.Get<ApiClientMasterRequestsModel>
            (
-               client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+               client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                apiAction: ApiEndPoints.GetClientTransferRequestWithOutSigById,
                queryParameter: key
            );
@@ -204,7 +204,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<List<Models.Personal.EmployeeModel>>> CancelClientRequest(ApiClientMasterRequestsModel model) =>
             await _integrationManager.Post<ApiClientMasterRequestsModel, List<Models.Personal.EmployeeModel>>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.CancelClientMasterRequest,
                 body: model
             );
@@ -216,7 +216,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<List<ApiClientMasterRequestsSignatureModel>>> GetClientRequestSignaturesByUser(Models.WorkFlow.RequestSearch searchModel) =>
             await _integrationManager.Post<Models.WorkFlow.RequestSearch, List<ApiClientMasterRequestsSignatureModel>>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.GetClientMasterRequestSignaturesByUser,
                 body: searchModel
             );
@@ -227,7 +227,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<int>> SaveClientMasterRequestSignature(ApiClientMasterRequestsSignatureModel Model) =>
             await _integrationManager.Post<ApiClientMasterRequestsSignatureModel, int>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.SaveClientMasterSignature,
                 body: Model
             );
@@ -238,7 +238,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<ApiClientMasterRequestsSignatureModel>> GetClientMasterRequestsSignaturesById(int id) =>
             await _integrationManager.Get<ApiClientMasterRequestsSignatureModel>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.GetClientRequestSignatureById,
                 queryParameter: id
             );
@@ -249,7 +249,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<List<ApiClientMasterRequestsSignatureModel>>> GetClientMasterRequestsSignatures(int id) =>
             await _integrationManager.Get<List<ApiClientMasterRequestsSignatureModel>>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.GetClientMasterRequestsSignatures,
                 queryParameter: id
             );
@@ -268,7 +268,7 @@ namespace ERPWeb.Areas.WorkFlow
             };
             return await _integrationManager.Get<bool>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.CheckClientMasterRequestHaveAnySignatureDone,
                 requestParameter: Dictionary
             );
@@ -285,7 +285,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<List<ApiClientMasterRequestsModel>>> GetSearchClientTaskForceRequest(Models.WorkFlow.RequestSearch searchModel) =>
             await _integrationManager.Post<Models.WorkFlow.RequestSearch, List<ApiClientMasterRequestsModel>>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.SearchClientTaskForceRequest,
                 body: searchModel
             );
@@ -296,7 +296,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<ApiClientMasterRequestsModel>> GetClientTaskForceRequest(object key) =>
             await _integrationManager.Get<ApiClientMasterRequestsModel>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.ClientTaskForceRequest,
                 queryParameter: key
             );
@@ -307,7 +307,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> AddClientTaskForceRequest(ApiClientMasterRequestsModel model) =>
             await _integrationManager.Post<ApiClientMasterRequestsModel, MasterRequestPostResponseModel>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.ClientTaskForceRequest,
                 body: model
 
@@ -319,7 +319,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditClientTaskForceRequest(ApiClientMasterRequestsModel model, object ke) =>
             await _integrationManager.Put<ApiClientMasterRequestsModel, MasterRequestPostResponseModel>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.ClientTaskForceRequest,
                 body: model,
                 key: model.MasterRequestCode
@@ -331,7 +331,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<bool>> RemoveClientTaskForceRequest(object key) =>
             await _integrationManager.Delete<bool>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.ClientTaskForceRequest,
                 key: key
             );
@@ -342,7 +342,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<ApiClientMasterRequestsModel>> GetClientTaskForceRequestDetails(int id) =>
             await _integrationManager.Get<ApiClientMasterRequestsModel>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.ClientTaskForceRequestGetDetails,
                 queryParameter: id
             );
@@ -352,7 +352,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<ApiClientMasterRequestsModel>> GetClientTaskForceRequestWithOutSigById(object key) =>
            await _integrationManager.Get<ApiClientMasterRequestsModel>
            (
-               client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+               client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                apiAction: ApiEndPoints.GetClientTaskForceRequestWithOutSigById,
                queryParameter: key
            );
@@ -373,7 +373,7 @@ namespace ERPWeb.Areas.WorkFlow
 
             return await _integrationManager.Post<object, int>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.cancelNewEmployeeRequest,
                 actionParameter: null,
                 requestParameter: requestParameter
@@ -385,7 +385,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<List<Models.WorkFlow.NewEmployeesRequestSignatureGridModel>>> GetNewEmployeesRequestSignaturesByUser(Models.WorkFlow.RequestSearch searchModel) =>
             await _integrationManager.Post<Models.WorkFlow.RequestSearch, List<Models.WorkFlow.NewEmployeesRequestSignatureGridModel>>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.GetNewEmployeesRequestSignaturesSignaturesByUser,
                 body: searchModel
             );
@@ -396,7 +396,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<int>> SaveNewEmployeesRequestSignature(Models.WorkFlow.NewEmployeesRequestSignatureModel Model) =>
             await _integrationManager.Post<Models.WorkFlow.NewEmployeesRequestSignatureModel, int>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.SaveNewEmployeesRequestSignature,
                 body: Model
             );
@@ -407,7 +407,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<Models.WorkFlow.NewEmployeesRequestSignatureModel>> GetNewEmployeesRequestsSignaturesById(int id) =>
             await _integrationManager.Get<Models.WorkFlow.NewEmployeesRequestSignatureModel>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.GetNewEmployeesRequestsSignaturesById,
                 queryParameter: id
             );
@@ -418,7 +418,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<List<Models.WorkFlow.NewEmployeesRequestSignatureModel>>> GetNewEmployeesRequestsSignatures(int id) =>
             await _integrationManager.Get<List<Models.WorkFlow.NewEmployeesRequestSignatureModel>>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.GetClientMasterRequestsSignatures,
                 queryParameter: id
             );
@@ -434,7 +434,7 @@ namespace ERPWeb.Areas.WorkFlow
             };
             return await _integrationManager.Get<bool>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.CheckClientMasterRequestHaveAnySignatureDone,
                 requestParameter: Dictionary
             );
@@ -449,7 +449,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<PagingResult<Models.WorkFlow.ChangeDayOffRequestGridModel>>> GetSearchChangeDayoffRequest(Models.WorkFlow.RequestSearch searchModel) =>
              await _integrationManager.Post<Models.WorkFlow.RequestSearch, PagingResult<Models.WorkFlow.ChangeDayOffRequestGridModel>>
              (
-                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                  apiAction: ApiEndPoints.SearchChangeDayOffRequest,
                  body: searchModel
              );
@@ -458,7 +458,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<Models.WorkFlow.ChangeDayoffRequestModel>> ChangeDayoffRequestGetDetails(long id)
         {
-            return await _integrationManager.Get<Models.WorkFlow.ChangeDayoffRequestModel>(client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+            return await _integrationManager.Get<Models.WorkFlow.ChangeDayoffRequestModel>(client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.ChangeDayOffRequestDetails, queryParameter: id);
         }
         /// <summary>
@@ -467,7 +467,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<Models.WorkFlow.ChangeDayoffRequestModel>> GetChangeDayoffRequest(object key)
         {
-            return await _integrationManager.Get<Models.WorkFlow.ChangeDayoffRequestModel>(client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+            return await _integrationManager.Get<Models.WorkFlow.ChangeDayoffRequestModel>(client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.ChangeDayOffRequest, queryParameter: key);
         }
 
@@ -478,7 +478,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<Models.WorkFlow.ChangeDayoffRequestModel>> AddChangeDayoffRequest(Models.WorkFlow.ChangeDayoffRequestModel model) =>
             await _integrationManager.Post<Models.WorkFlow.ChangeDayoffRequestModel, Models.WorkFlow.ChangeDayoffRequestModel>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.ChangeDayOffRequest,
                 body: model
             );
@@ -490,7 +490,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<Models.WorkFlow.ChangeDayoffRequestModel>> EditChangeDayoffRequest(Models.WorkFlow.ChangeDayoffRequestModel model, object key) =>
             await _integrationManager.Put<Models.WorkFlow.ChangeDayoffRequestModel, Models.WorkFlow.ChangeDayoffRequestModel>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.ChangeDayOffRequest,
                 body: model,
                 key: model.ChangeDayoffRequestId
@@ -502,7 +502,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<bool>> RemoveChangeDayoffRequest(object key) =>
             await _integrationManager.Delete<bool>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.ChangeDayOffRequest,
                 key: key
             );
@@ -512,7 +512,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<Models.WorkFlow.ChangeDayoffRequestModel>> GetChangeDayoffRequestWithOutSigById(object key) =>
             await _integrationManager.Get<Models.WorkFlow.ChangeDayoffRequestModel>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.GetChangeDayOffRequestWithOutSigById,
                 queryParameter: key
             );
@@ -529,7 +529,7 @@ namespace ERPWeb.Areas.WorkFlow
             };
             return await _integrationManager.Get<bool>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.CancelChangeDayOffRequest,
                 requestParameter: Dictionary
             );
@@ -541,7 +541,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<List<Models.WorkFlow.ChangeDayoffRequestSignatureGridModel>>> GetChangeDayOffRequestSignaturesByUser(Models.WorkFlow.RequestSearch searchModel) =>
             await _integrationManager.Post<Models.WorkFlow.RequestSearch, List<Models.WorkFlow.ChangeDayoffRequestSignatureGridModel>>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.GetChangeDayOffRequestSignaturesByUser,
                 body: searchModel
             );
@@ -552,7 +552,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<int>> SaveChangeDayOffRequestSignature(Models.WorkFlow.ChangeDayoffRequestSignatureModel Model) =>
             await _integrationManager.Post<Models.WorkFlow.ChangeDayoffRequestSignatureModel, int>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.SaveChangeDayOffRequestSignature,
                 body: Model
             );
@@ -563,7 +563,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<Models.WorkFlow.ChangeDayoffRequestSignatureModel>> GetChangeDayOffRequestSignaturesById(int id) =>
             await _integrationManager.Get<Models.WorkFlow.ChangeDayoffRequestSignatureModel>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.GetChangeDayOffRequestsSignaturesById,
                 queryParameter: id
             );
@@ -574,7 +574,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<List<Models.WorkFlow.ChangeDayoffRequestSignatureModel>>> GetChangeDayOffRequestsSignatures(long id) =>
             await _integrationManager.Get<List<Models.WorkFlow.ChangeDayoffRequestSignatureModel>>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.GetChangeDayOffRequestSignatures,
                 queryParameter: id
             );
@@ -587,7 +587,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetEmployeeDelegationRequest(object key) =>
             await _integrationManager.Get<ApiMasterRequestsModel>
             (
-                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlowApi),
+                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
                 apiAction: ApiEndPoints.EmployeeDelegationRequest,
                 queryParameter: key
             );

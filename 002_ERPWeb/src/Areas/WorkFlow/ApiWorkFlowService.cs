@@ -39,7 +39,7 @@ namespace ERPWeb.Areas.WorkFlow
         {
             // This ping goes to the employee API, not the workflow API, so it only shows that the
             // employee service answers.
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.DALTATOEmployeeApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Personal);
 
             var uri = "WfCommon/GetTrue";
             return await _integrationManager.Get<bool>(url, uri, true);
@@ -51,7 +51,7 @@ namespace ERPWeb.Areas.WorkFlow
             // Inventory calls resolve the workflow API address per call from
             // CommonHelper.CurrentUser, so each request reaches the back end of the current user's
             // organisation; with no signed-in user these calls cannot build an address.
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlowApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow);
             var uri = ApiEndPoints.ItemCard;
             return await _integrationManager.Get<IList<ItemCardModel>>(url, uri, true);
         }
@@ -62,7 +62,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<IList<ItemCardModel>>> GetItemCarForRequest(int? srchNatureItemCode, int? srchItemCategoryCode, int? srchItemGroupCode, int? srchItemTypeCode)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlowApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow);
             var uri = ApiEndPoints.GetItemCarForRequest;
             var dict = new Dictionary<string, object>
             {
@@ -76,7 +76,7 @@ namespace ERPWeb.Areas.WorkFlow
 
         public async Task<WebApiResponse<IList<ItemUnitModel>>> GetItemUnit()
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlowApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow);
             var uri = ApiEndPoints.ItemUnit;
             return await _integrationManager.Get<IList<ItemUnitModel>>(url, uri, true);
         }
@@ -87,21 +87,21 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<ItemUnitModel>> GetItemUnit(object key)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlowApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow);
             var uri = ApiEndPoints.ItemUnit;
             return await _integrationManager.Get<ItemUnitModel>(url, uri, key, true);
         }
 
         public async Task<WebApiResponse<ItemCardModel>> GetItemCard(object key)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlowApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow);
             var uri = ApiEndPoints.ItemCard;
             return await _integrationManager.Get<ItemCardModel>(url, uri, key, true);
         }
 
         public async Task<WebApiResponse<IList<ItemUnitModel>>> GetItemUnitByCard(int itemCardCode)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlowApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow);
             var uri = ApiEndPoints.GetItemUnitByCard;
             var dict = new Dictionary<string, object>
             {
@@ -115,14 +115,14 @@ namespace ERPWeb.Areas.WorkFlow
 
         public async Task<WebApiResponse<IList<StoreModel>>> GetStore()
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlowApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow);
             var uri = ApiEndPoints.Store;
             return await _integrationManager.Get<IList<StoreModel>>(url, uri, true);
         }
 
         public async Task<WebApiResponse<StoreModel>> GetStore(object key)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlowApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow);
             var uri = ApiEndPoints.Store;
             return await _integrationManager.Get<StoreModel>(url, uri, key, true);
         }
@@ -133,7 +133,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<List<int>>> GetStoreIdz(int userCode)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlowApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow);
             var uri = ApiEndPoints.GetUserPrivilegeStoreIdz;
             var dict = new Dictionary<string, object>
             {
@@ -147,7 +147,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<List<int>>> GetStoreUserIdz(int storeCode)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlowApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow);
             var uri = ApiEndPoints.GetStoreUserIdz;
             var dict = new Dictionary<string, object>
             {
@@ -161,7 +161,7 @@ namespace ERPWeb.Areas.WorkFlow
 
         public async Task<WebApiResponse<TransactionTypeModel>> GetTransactionType(object key)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlowApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow);
             var uri = ApiEndPoints.TransactionType;
             return await _integrationManager.Get<TransactionTypeModel>(url, uri, key, true);
         }
@@ -171,7 +171,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<TransactionTypeUserPrivilegeModel>> GetTransactionTypeUserPrivilege(int transactionTypeCode, int userCode)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlowApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow);
             var uri = ApiEndPoints.GetTransactionTypeUserPrivilege;
             var dict = new Dictionary<string, object>
             {
@@ -188,7 +188,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<int>> GetTransactionSerialNo(int storeCode, int transactionTypeCode)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlowApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow);
             var uri = ApiEndPoints.GetStoreTransactionSerialNo;
             var dict = new Dictionary<string, object>
             {
@@ -200,14 +200,14 @@ namespace ERPWeb.Areas.WorkFlow
 
         public async Task<WebApiResponse<StoreTransactionMasterModel>> AddStoreTransaction(StoreTransactionMasterModel model)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlowApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow);
             var uri = ApiEndPoints.StoreTransaction;
             return await _integrationManager.Post<StoreTransactionMasterModel, StoreTransactionMasterModel>(url, uri, model);
         }
 
         public async Task<WebApiResponse<StoreTransactionMasterModel>> EditStoreTransaction(StoreTransactionMasterModel model, object key)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlowApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow);
             var uri = ApiEndPoints.StoreTransaction;
             // The key sent with the PUT is the model's own StoreTransactionMasterCode; the key
             // argument passed to this method is not read, so the code inside the model decides
@@ -217,7 +217,7 @@ namespace ERPWeb.Areas.WorkFlow
 
         public async Task<WebApiResponse<StoreTransactionMasterModel>> GetStoreTransaction(object key)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlowApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow);
             var uri = ApiEndPoints.StoreTransaction;
             return await _integrationManager.Get<StoreTransactionMasterModel>(url, uri, key, true);
         }
@@ -229,7 +229,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<PagingResult<StoreTransactionMasterModel>>> GetStoreTransactionPaged(SearchStoreTransactionModel searchModel)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlowApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow);
             var uri = ApiEndPoints.SearchStoreTransaction;
             return await _integrationManager.Post<SearchStoreTransactionModel, PagingResult<StoreTransactionMasterModel>>(url, uri, searchModel, true, true, false, null);
         }
@@ -240,7 +240,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<IList<StoreTransactionMasterModel>>> GetStoreTransaction(SearchStoreTransactionModel searchModel)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlowApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow);
             var uri = ApiEndPoints.SearchStoreTransactionList;
             return await _integrationManager.Post<SearchStoreTransactionModel, IList<StoreTransactionMasterModel>>(url, uri, searchModel, true, true, false, null);
         }
@@ -250,7 +250,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<StoreTransactionMasterModel>> SaveStoreTransactionSignature(StoreTransactionSignatureModel model)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlowApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow);
             var uri = ApiEndPoints.SaveStoreTransactionSignature;
             return await _integrationManager.Post<StoreTransactionSignatureModel, StoreTransactionMasterModel>(url, uri, model, true);
         }
@@ -263,28 +263,28 @@ namespace ERPWeb.Areas.WorkFlow
         {
             // All request, signature and scholarship calls below go to the employee API, not the
             // workflow API used for inventory.
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.DALTATOEmployeeApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Personal);
             var uri = ApiEndPoints.SearchNewSectionDepartRequest;
             return await _integrationManager.Post<RequestSearch, PagingResult<NewSectionDepartRequestPutPutGridModel>>(url, uri, searchModel, true);
         }
 
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetNewSectionDepartRequest(object key)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.DALTATOEmployeeApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Personal);
             var uri = ApiEndPoints.NewSectionDepartRequest;
             return await _integrationManager.Get<ApiMasterRequestsModel>(url, uri, key, true);
         }
 
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> AddNewSectionDepartRequest(ApiMasterRequestsModel model)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.DALTATOEmployeeApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Personal);
             var uri = ApiEndPoints.NewSectionDepartRequest;
             return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(url, uri, model, true);
         }
 
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditNewSectionDepartRequest(ApiMasterRequestsModel model, object ke)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.DALTATOEmployeeApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Personal);
             var uri = ApiEndPoints.NewSectionDepartRequest;
             // The PUT key comes from model.MasterRequestCode and the ke argument is not read, so
             // callers must set MasterRequestCode on the model before editing.
@@ -293,7 +293,7 @@ namespace ERPWeb.Areas.WorkFlow
 
         public async Task<WebApiResponse<bool>> RemoveNewSectionDepartRequest(object key)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.DALTATOEmployeeApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Personal);
             var uri = ApiEndPoints.NewSectionDepartRequest;
             return await _integrationManager.Delete<bool>(url, uri, key, true);
         }
@@ -305,7 +305,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetNewSectionDepartRequestDetails(int id)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.DALTATOEmployeeApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Personal);
             var uri = ApiEndPoints.NewSectionDepartRequestGetDetails;
             return await _integrationManager.Get<ApiMasterRequestsModel>(url, uri, id);
         }
@@ -313,7 +313,7 @@ namespace ERPWeb.Areas.WorkFlow
         // get  records section and department without signatures
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetNewSectionDepartWithOutSigById(object key)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.DALTATOEmployeeApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Personal);
             var uri = ApiEndPoints.GetNewSectionDepartWithOutSigById;
             return await _integrationManager.Get<ApiMasterRequestsModel>(url, uri, key, true);
         }
@@ -321,28 +321,28 @@ namespace ERPWeb.Areas.WorkFlow
         // Requests
         public async Task<WebApiResponse<PagingResult<ChangeSectionDepartRequestOutPutGridModel>>> GetSearchChangeSectionDepartRequest(RequestSearch searchModel)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.DALTATOEmployeeApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Personal);
             var uri = ApiEndPoints.SearchChangeSectionDepartRequest;
             return await _integrationManager.Post<RequestSearch, PagingResult<ChangeSectionDepartRequestOutPutGridModel>>(url, uri, searchModel, true);
         }
 
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetChangeSectionDepartRequest(object key)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.DALTATOEmployeeApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Personal);
             var uri = ApiEndPoints.ChangeSectionDepartRequest;
             return await _integrationManager.Get<ApiMasterRequestsModel>(url, uri, key, true);
         }
 
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> AddChangeSectionDepartRequest(ApiMasterRequestsModel model)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.DALTATOEmployeeApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Personal);
             var uri = ApiEndPoints.ChangeSectionDepartRequest;
             return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(url, uri, model, true);
         }
 
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditChangeSectionDepartRequest(ApiMasterRequestsModel model, object ke)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.DALTATOEmployeeApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Personal);
             var uri = ApiEndPoints.ChangeSectionDepartRequest;
             // As with new section requests, the record edited is the one named by
             // model.MasterRequestCode, not by the ke argument.
@@ -351,21 +351,21 @@ namespace ERPWeb.Areas.WorkFlow
 
         public async Task<WebApiResponse<bool>> RemoveChangeSectionDepartRequest(object key)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.DALTATOEmployeeApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Personal);
             var uri = ApiEndPoints.ChangeSectionDepartRequest;
             return await _integrationManager.Delete<bool>(url, uri, key, true);
         }
 
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetChangeSectionDepartRequestDetails(int id)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.DALTATOEmployeeApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Personal);
             var uri = ApiEndPoints.ChangeSectionDepartRequestGetDetails;
             return await _integrationManager.Get<ApiMasterRequestsModel>(url, uri, id);
         }
         // get  records change section and department without signatures
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetChangeSectionDepartWithOutSigById(object key)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.DALTATOEmployeeApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Personal);
             var uri = ApiEndPoints.GetChangeSectionDepartWithOutSigById;
             return await _integrationManager.Get<ApiMasterRequestsModel>(url, uri, key, true);
         }
@@ -376,7 +376,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<List<ApiMasterRequestsSignatureModel>>> GetBranchRequestSignaturesByUser(RequestSearch searchModel)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.DALTATOEmployeeApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Personal);
             var uri = ApiEndPoints.GetBranchRequestSignaturesByUser;
             return await _integrationManager.Post<RequestSearch, List<ApiMasterRequestsSignatureModel>>(url, uri, searchModel, true);
         }
@@ -386,7 +386,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetRequestWithBusinessDetails(int requestId, int branchId)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.DALTATOEmployeeApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Personal);
             var uri = ApiEndPoints.GetRequestWithBusiness;
             var dict = new Dictionary<string, object>
             {
@@ -403,14 +403,14 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<List<Models.Personal.EmployeeModel>>> CancelRequest(ApiMasterRequestsModel model)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.DALTATOEmployeeApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Personal);
             var uri = ApiEndPoints.CancelRequest;
             return await _integrationManager.Post<ApiMasterRequestsModel, List<Models.Personal.EmployeeModel>>(url, uri, model);
         }
 
         public async Task<WebApiResponse<PagingResult<ApiMasterRequestsSignatureModel>>> GetRequestSignaturesByUser(RequestSearch searchModel)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.DALTATOEmployeeApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Personal);
             var uri = ApiEndPoints.GetRequestSignaturesByUser;
             return await _integrationManager.Post<RequestSearch, PagingResult<ApiMasterRequestsSignatureModel>>(url, uri, searchModel, true);
         }
@@ -420,14 +420,14 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<int>> SaveSignature(ApiMasterRequestsSignatureModel Model)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.DALTATOEmployeeApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Personal);
             var uri = ApiEndPoints.SaveSignature;
             return await _integrationManager.Post<ApiMasterRequestsSignatureModel, int>(url, uri, Model, true);
         }
 
         public async Task<WebApiResponse<List<ApiMasterRequestsSignatureModel>>> GetMasterRequestsSignatures(int id)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.DALTATOEmployeeApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Personal);
             var uri = ApiEndPoints.GetMasterRequestsSignatures;
             return await _integrationManager.Get<List<ApiMasterRequestsSignatureModel>>(url, uri, id, true);
         }
@@ -436,7 +436,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<bool>> CheckHaveAnySignatureDone(int masterRequestCode)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.DALTATOEmployeeApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Personal);
             var uri = ApiEndPoints.CheckHaveAnySignatureDone;
             var dic = new Dictionary<string, object>
             {
@@ -447,7 +447,7 @@ namespace ERPWeb.Areas.WorkFlow
         // get  Signatures Has request Done     
         public async Task<WebApiResponse<ApiMasterRequestsSignatureModel>> GetPreviousSignatureDone(int masterRequestCode)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.DALTATOEmployeeApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Personal);
             var uri = ApiEndPoints.GetMasterRequestsPrevSignaturesById;
             var dic = new Dictionary<string, object>
             {
@@ -461,7 +461,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<bool>> RemoveAndAddSignature(int masterRequestCode)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.DALTATOEmployeeApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Personal);
             var uri = ApiEndPoints.RemoveAndAddSignature;
             var dic = new Dictionary<string, object>
             {
@@ -478,21 +478,21 @@ namespace ERPWeb.Areas.WorkFlow
 
         public async Task<WebApiResponse<IList<ScholarshipTypeModel>>> GetScholarshipType()
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.DALTATOEmployeeApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Personal);
             var uri = ApiEndPoints.ScholarshipType;
             return await _integrationManager.Get<IList<ScholarshipTypeModel>>(url, uri, true);
         }
 
         public async Task<WebApiResponse<ScholarshipTypeModel>> GetScholarshipType(object key)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.DALTATOEmployeeApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Personal);
             var uri = ApiEndPoints.ScholarshipType;
             return await _integrationManager.Get<ScholarshipTypeModel>(url, uri, key, true);
         }
 
         public async Task<WebApiResponse<ScholarshipTypeModel>> AddScholarshipType(ScholarshipTypeModel model)
         {
-            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.DALTATOEmployeeApi);
+            var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Personal);
             var uri = ApiEndPoints.ScholarshipType;
             // No trailing flag is passed here, unlike the scholarship-type GETs, so the
             // integration manager's default for that argument applies.
