@@ -121,6 +121,7 @@ namespace Models.Base
         VacationRequestApprovalNotification = 115,
         VacationRequestNotification = 116,
         VacationRequestRejectNotification = 117,
-        WaitingCompensationRequestForADayOfRest = 118
+        WaitingCompensationRequestForADayOfRest = 118,
+        SendSalaryNotification = 119
     }
 }

@@ -370,7 +370,7 @@ namespace ERPWeb.Controllers
             if (timeAttendanceList.Count == 0)
                 return Json(new EmployeeAttandanceProfile());
 
-            LookupRepository rep = new LookupRepository(ConnectionString, CurrentLanguage);
+            BLL.WorkFlow.LookupRepository rep = new BLL.WorkFlow.LookupRepository(ConnectionString, CurrentLanguage);
             List<VacationTypeModel> vacationTypes = rep.GetAllVacationTypes();
             List<TimePermissionsTypeModel> timePermissionsTypes = rep.GetTimePermissionsType();
 
@@ -522,7 +522,7 @@ namespace ERPWeb.Controllers
                 return Json(new List<TaskModel>(), JsonRequestBehavior.AllowGet);
             }
 
-            BLL.Common.TaskRepository taskReposatory = new BLL.Common.TaskRepository(ConnectionString, CurrentLanguage);
+            BLL.Personal.TaskRepository taskReposatory = new BLL.Personal.TaskRepository(ConnectionString, CurrentLanguage);
             List<CategoryTaskModel> categoryTaskModel = taskReposatory.GetCategoryTask(employeeCode.GetValueOrDefault(), dtTaskFromDate.GetValueOrDefault(), dtTaskToDate.GetValueOrDefault());
             return Json(categoryTaskModel.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
@@ -555,7 +555,7 @@ namespace ERPWeb.Controllers
                 return Json(new List<TaskModel>(), JsonRequestBehavior.AllowGet);
             }
 
-            BLL.Common.TaskRepository taskReposatory = new BLL.Common.TaskRepository(ConnectionString, CurrentLanguage);
+            BLL.Personal.TaskRepository taskReposatory = new BLL.Personal.TaskRepository(ConnectionString, CurrentLanguage);
             List<TaskModel> taskModel = taskReposatory.GetEmployeeCategoryTask(employeeCode.GetValueOrDefault(), dtTaskFromDate.GetValueOrDefault(), dtTaskToDate.GetValueOrDefault(), categoryTaskCode.GetValueOrDefault(), sortType);
             return Json(taskModel.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
@@ -731,7 +731,7 @@ namespace ERPWeb.Controllers
                 return Json(employeesAttendanceStatisticsView);
 
 
-            LookupRepository rep = new LookupRepository(ConnectionString, CurrentLanguage);
+            BLL.WorkFlow.LookupRepository rep = new BLL.WorkFlow.LookupRepository(ConnectionString, CurrentLanguage);
             List<VacationTypeModel> vacationTypes = rep.GetAllVacationTypes();
             List<TimePermissionsTypeModel> timePermissionsTypes = rep.GetTimePermissionsType();
             List<EmployeeModel> empModels = employeeRepository.GetByIdz(employeeCodes);

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Models.Personal
 {
     /// <summary>The month's attendance summed up for the profile: days present, absent, late, on vacation, by type.</summary>
-    public class EmployeeAttandanceProfile
+    public partial class EmployeeAttandanceProfile
     {
         public int AttendanceDays { get; set; }
         public int AbsenceDays { get; set; }

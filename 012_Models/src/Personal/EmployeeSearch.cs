@@ -27,7 +27,7 @@ namespace Models.Personal
         public List<string> DivisionCode { get; set; }
         public List<int> UserEmployees { get; set; }
         public List<int> UserEmployeesFullOption { get; set; }
-        public List<byte> SrchUserLocations { get; set; }
+        public List<int> SrchUserLocations { get; set; }
         public string SrcCountry { get; set; }
         public string SrcPositionCode { get; set; }
         public string SrchDivisionCode { get; set; }

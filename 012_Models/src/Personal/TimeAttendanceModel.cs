@@ -4,9 +4,9 @@ using System.Collections.Generic;
 namespace Models.Personal
 {
     /// <summary>One day of the employee's attendance (table TimeAttendance); Status is filled by EmployeeAttendanceStatus.</summary>
-    public class TimeAttendanceModel
+    public partial class TimeAttendanceModel
     {
-        public int EmployeeCode { get; set; }
+        public int? EmployeeCode { get; set; }
         public DateTime? AttendanceDate { get; set; }
         public string TimeIn { get; set; }
         public string TimeOut { get; set; }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Models.Personal
 {
     /// <summary>The employee's vacation balance in a year (table VacationDue).</summary>
-    public class VacationDueModel
+    public partial class VacationDueModel
     {
         public int EmployeeCode { get; set; }
         public int? Year { get; set; }

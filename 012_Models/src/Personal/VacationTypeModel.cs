@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Models.Personal
 {
     /// <summary>A vacation type (table VacationType).</summary>
-    public class VacationTypeModel
+    public partial class VacationTypeModel
     {
         public int VacationCode { get; set; }
         public string Name { get; set; }

@@ -153,6 +153,7 @@ namespace BLL.Personal
                 int count = days.Count(d => d.TimePermissionTypeCode == type.TimePermissionTypeCode);
                 if (count > 0) profile.PermissionDays[type.DisplayName ?? type.Name] = count;
             }
+            FillWorkingHours(profile, days);
             return profile;
         }
 

@@ -80,7 +80,7 @@ namespace BLL.Personal
         /// <summary>The active employees of these locations.</summary>
         public List<EmployeeModel> GetEmployeesByLocations(List<byte?> locationCodes, string country)
         {
-            var codes = (locationCodes ?? new List<byte?>()).Where(p => p.HasValue).Select(p => p.Value).ToList();
+            var codes = (locationCodes ?? new List<byte?>()).Where(p => p.HasValue).Select(p => (int)p.Value).ToList();
             return codes.Count == 0 ? new List<EmployeeModel>() : Search(new EmployeeSearch { SrchUserLocations = codes }, true, null, null, 0, 0);
         }
 
