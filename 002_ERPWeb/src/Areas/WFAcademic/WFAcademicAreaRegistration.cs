@@ -3,7 +3,6 @@ using System.Web.Http;
 using System.Web.Mvc;
 using BLL.Base;
 using BLL.Common;
-using DataAccessLayer;
 using ERPWeb.Helper;
 using Models.Common;
 
