@@ -38,6 +38,8 @@ namespace Models.Base
         public string CompanyRegulationFolder { get; set; }
         public string EmployeesImageFolder { get; set; }
         public string MeetingFolder { get; set; }
+        public string DcRootFolder { get; set; }
+        public string DCenterFolderName { get; set; }
         public string RecruitmentFolder { get; set; }
         public string ReportsArabicFolder { get; set; }
         public string ReportsEnglishFolder { get; set; }

@@ -296,7 +296,7 @@ namespace ERPWeb.Controllers
         public JsonResult GetEmployeeGrade()
         {
             BLL.WorkFlow.LookupRepository lookupRepository = new BLL.WorkFlow.LookupRepository(ConnectionString, CurrentLanguage);
-            List<LookUpModel> res = lookupRepository.GetEmployeeGrade();
+            List<LookupModel> res = lookupRepository.GetEmployeeGrade();
             return Json(res, JsonRequestBehavior.AllowGet);
         }
 
@@ -397,7 +397,7 @@ namespace ERPWeb.Controllers
 
         public JsonResult GetFilterSectionUsersByLocation(string filter, byte? LocationCode = null)
         {
-            byte currentLocationCode = LocationCode != null ? LocationCode.Value : CurrentUser.LocationCode;
+            byte currentLocationCode = LocationCode != null ? LocationCode.Value : (byte)CurrentUser.LocationCode;
             SecurityUserSectionRepository _securityUserSectionRepository = new SecurityUserSectionRepository(ConnectionString, CurrentLanguage);
             var result = _securityUserSectionRepository.GetSectionsByUser(CurrentUser.UserCode,
                                                                        currentLocationCode,
@@ -819,7 +819,7 @@ namespace ERPWeb.Controllers
 
         public JsonResult GetFilterSecurityUserByLocation(string filter, byte? locationCode = null)
         {
-            byte currentLocationCode = locationCode == null ? CurrentUser.LocationCode : locationCode.GetValueOrDefault();
+            byte currentLocationCode = locationCode == null ? (byte)CurrentUser.LocationCode : locationCode.GetValueOrDefault();
             BLL.AdminComm.SecurityUserAuthorityRepository _securityUserAuthorityRepository = new BLL.AdminComm.SecurityUserAuthorityRepository(ConnectionString, CurrentLanguage);
             var res = _securityUserAuthorityRepository.GetSecurityUserByLocation(currentLocationCode, filter);
             return Json(res, JsonRequestBehavior.AllowGet);
@@ -829,7 +829,7 @@ namespace ERPWeb.Controllers
         {
 
             BLL.AdminComm.SecurityUserAuthorityRepository _securityUserAuthorityRepository = new BLL.AdminComm.SecurityUserAuthorityRepository(ConnectionString, CurrentLanguage);
-            var res = _securityUserAuthorityRepository.GetSecurityUserByLocation(CurrentUser.LocationCode, filter);
+            var res = _securityUserAuthorityRepository.GetSecurityUserByLocation((byte)CurrentUser.LocationCode, filter);
             return Json(res, JsonRequestBehavior.AllowGet);
         }
 
@@ -924,7 +924,7 @@ namespace ERPWeb.Controllers
 
             res = res.Where(x =>
                 x.EmployeeCode == CurrentUser.EmployeeCode ||
-                levelCodes.Contains(x.LevelCode.Value)).ToList();
+                levelCodes.Contains((byte)x.LevelCode.Value)).ToList();
             return Json(res, JsonRequestBehavior.AllowGet);
         }
 
@@ -1114,10 +1114,10 @@ namespace ERPWeb.Controllers
 
             else if (Convert.ToByte(configParam) == 67)
             {
-                EmployeeSearch.SrchUserLocations = new List<byte>();
+                EmployeeSearch.SrchUserLocations = new List<int>();
                 searchByLocation = true;
                 List<byte> locations = _EmployeeRepository.GetEmpLocations(employeeCode.GetValueOrDefault(), EmployeeSearch.LocationCode.GetValueOrDefault());
-                EmployeeSearch.SrchUserLocations.AddRange(locations);
+                EmployeeSearch.SrchUserLocations.AddRange(locations.Select(p => (int)p));
             }          
 
 
@@ -1700,7 +1700,7 @@ namespace ERPWeb.Controllers
         public JsonResult GetReligion()
         {
             BLL.Common.LookupRepository lookupRepository = new BLL.Common.LookupRepository(ConnectionString, CurrentLanguage);
-            List<LookUpModel> res = lookupRepository.GetReligion();
+            List<LookupModel> res = lookupRepository.GetReligion();
             return Json(res, JsonRequestBehavior.AllowGet);
         }
         [OutputCache(Duration = 60, VaryByParam = "*")]
@@ -1849,7 +1849,7 @@ namespace ERPWeb.Controllers
         public JsonResult GetTrainingCourses()
         {
             BLL.Common.LookupRepository lookupRepository = new BLL.Common.LookupRepository(ConnectionString, CurrentLanguage);
-            List<LookUpModel> res = lookupRepository.GetTrainingCourses();
+            List<LookupModel> res = lookupRepository.GetTrainingCourses();
             return Json(res, JsonRequestBehavior.AllowGet);
         }
 
@@ -2588,7 +2588,7 @@ namespace ERPWeb.Controllers
         public JsonResult GetEstablishment()
         {
             BLL.WorkFlow.CommonRepository lookupRepository = new BLL.WorkFlow.CommonRepository(ConnectionString, CurrentLanguage);
-            List<LookUpModel> res = lookupRepository.GetEstablishment();
+            List<LookupModel> res = lookupRepository.GetEstablishment();
             return Json(res, JsonRequestBehavior.AllowGet);
         }
 

@@ -17,6 +17,7 @@ namespace ERPWeb.Controllers
     using SSTArchitectureBase.Paging;
     using Resources = global::Models.Common.Resources.SecurityGroupRes;
     using ValidationMessageRes = global::Models.Base.Resources.ValidationMessageRes;
+    using LookupRepository = BLL.Common.LookupRepository;
 
     /// <summary>
     /// Provides functionality for SecurityGroup

@@ -22,6 +22,14 @@ namespace ERPWeb.Helper
             return ConvertDateToHijri(date, 0);
         }
 
+        /// <summary>The Gregorian date of a Hijri "yyyy/MM/dd" date, as "MM/dd/yyyy" text that a script's Date reads.</summary>
+        public static string ConvertDateToGregorianJS(string hijriDate)
+        {
+            string[] parts = hijriDate.Split('/', '-');
+            DateTime date = HijriCalendar.ToDateTime(int.Parse(parts[0]), int.Parse(parts[1]), int.Parse(parts[2].Substring(0, 2)), 0, 0, 0, 0);
+            return date.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
+        }
+
         /// <summary>The day's number in the week that starts on Saturday (Saturday 1 ... Friday 7).</summary>
         public static int GetDayOfWeek(DayOfWeek dayOfWeek)
         {

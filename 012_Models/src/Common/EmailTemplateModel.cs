@@ -21,5 +21,7 @@ namespace Models.Common
         public int? AppModuleCode { get; set; }
         public int? RequestTypeCode { get; set; }
         public int? JobTypeCode { get; set; }
+        /// <summary>The template's type (module and request type), filled by GetById.</summary>
+        public EmailTemplateTypeModel EmailTemplateType { get; set; }
     }
 }

@@ -14,5 +14,7 @@ namespace Models.Common
         public bool IsEditable { get; set; }
 
         public int? AppModuleCode { get; set; }
+
+        public int? RequestTypeCode { get; set; }
     }
 }

@@ -44,6 +44,12 @@ namespace Models.Personal
         public string CostCenterCode { get; set; }
         public int? CurrencyCode { get; set; }
         public string NationalityName { get; set; }
+        public int? ManagerCode { get; set; }
+        public DateTime? ContractDate { get; set; }
+        public string ContractName { get; set; }
+        public int? ContractCode { get; set; }
+        public double? TotalSalary { get; set; }
+        public int? BankCode { get; set; }
         public int? UserId { get; set; }
         public string UserName { get; set; }
         public string UserImage { get; set; }

@@ -1,7 +1,7 @@
 namespace Models.WorkFlow
 {
     /// <summary>The search for requests sent to the workflow web API.</summary>
-    public class RequestSearch
+    public partial class RequestSearch
     {
     }
 }

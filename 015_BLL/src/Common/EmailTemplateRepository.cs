@@ -37,21 +37,21 @@ namespace BLL.Common
                         "SELECT " + Columns + " FROM EmailTemplate t INNER JOIN EmailTemplateLevel l ON l.EmailTemplateCode = t.EmailTemplateCode " +
                         "WHERE t.EmailTemplateTypeCode = @emailTemplateTypeCode AND l.LevelCode = @levelCode", new { emailTemplateTypeCode, levelCode });
                 if (template == null && jobTypeCode.HasValue)
-                    template = GetEmailTemplateJobType(emailTemplateTypeCode, jobTypeCode.Value);
+                    template = GetEmailTemplateJobType(emailTemplateTypeCode, jobTypeCode.Value).FirstOrDefault();
                 return template ?? connection.QueryFirstOrDefault<EmailTemplateModel>(
                     "SELECT " + Columns + " FROM EmailTemplate t WHERE t.EmailTemplateTypeCode = @emailTemplateTypeCode ORDER BY t.IsDefault DESC, t.EmailTemplateCode",
                     new { emailTemplateTypeCode });
             }
         }
 
-        /// <summary>The type's template for this job type, or null.</summary>
-        public EmailTemplateModel GetEmailTemplateJobType(int emailTemplateTypeCode, int jobTypeCode)
+        /// <summary>The type's templates for this job type (the template screen counts them).</summary>
+        public List<EmailTemplateModel> GetEmailTemplateJobType(int emailTemplateTypeCode, int jobTypeCode)
         {
             using (var connection = new SqlConnection(ConnectionString))
             {
-                return connection.QueryFirstOrDefault<EmailTemplateModel>(
+                return connection.Query<EmailTemplateModel>(
                     "SELECT " + Columns + " FROM EmailTemplate t WHERE t.EmailTemplateTypeCode = @emailTemplateTypeCode AND t.JobTypeCode = @jobTypeCode",
-                    new { emailTemplateTypeCode, jobTypeCode });
+                    new { emailTemplateTypeCode, jobTypeCode }).ToList();
             }
         }
 
@@ -59,8 +59,10 @@ namespace BLL.Common
         {
             using (var connection = new SqlConnection(ConnectionString))
             {
-                return connection.QueryFirstOrDefault<EmailTemplateModel>("SELECT " + Columns + " FROM EmailTemplate t WHERE t.EmailTemplateCode = @emailTemplateCode",
-                    new { emailTemplateCode });
+                return connection.Query<EmailTemplateModel, EmailTemplateTypeModel, EmailTemplateModel>("SELECT " + Columns +
+                    ", y.IsEditable, y.EmailTemplateTypeCode, y.AppModuleCode, y.RequestTypeCode FROM EmailTemplate t " +
+                    "INNER JOIN EmailTemplateType y ON y.EmailTemplateTypeCode = t.EmailTemplateTypeCode WHERE t.EmailTemplateCode = @emailTemplateCode",
+                    (t, y) => { t.EmailTemplateType = y; return t; }, new { emailTemplateCode }, splitOn: "IsEditable").FirstOrDefault();
             }
         }
 

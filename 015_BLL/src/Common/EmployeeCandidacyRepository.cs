@@ -14,7 +14,7 @@ namespace BLL.Common
     /// The employees put forward in the candidacy setups (tables EmployeeCandidacy and
     /// EmployeeCandidacyQuality) on SQL Server, read and written with Dapper.
     /// </summary>
-    public class EmployeeCandidacyRepository : BaseRepository, IRepository<EmployeeCandidacyModel, int>
+    public partial class EmployeeCandidacyRepository : BaseRepository, IRepository<EmployeeCandidacyModel, int>
     {
         public EmployeeCandidacyRepository(string connectionString, Languages language) : base(connectionString, language)
         {

@@ -1,0 +1,13 @@
+namespace Models.WorkFlow
+{
+    /// <summary>A unit of the fifth level of the organisation (table Org5), under its father, for the drop-down lists.</summary>
+    public partial class Org5Model
+    {
+        public int Org5Code { get; set; }
+        public string FatherCode { get; set; }
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
+        /// <summary>The name in the user's language.</summary>
+        public string DisplayName { get; set; }
+    }
+}

@@ -1,0 +1,71 @@
+using System.ComponentModel.DataAnnotations;
+using Models.Common.Resources;
+
+namespace Models.Common
+{
+    /// <summary>
+    /// The merge fields of the committee request e-mail templates (@Model.X in the template body).
+    /// </summary>
+    public class CommitteeRequestFields
+    {
+        [Display(Name = "CommitteeTypeAr", ResourceType = typeof(TransRepResources))]
+        public string CommitteeTypeAr { get; set; }
+
+        [Display(Name = "CommitteeTypeEn", ResourceType = typeof(TransRepResources))]
+        public string CommitteeTypeEn { get; set; }
+
+        [Display(Name = "BudgetAmount", ResourceType = typeof(TransRepResources))]
+        public string BudgetAmount { get; set; }
+
+        [Display(Name = "TotalWorkHoursDuration", ResourceType = typeof(TransRepResources))]
+        public string TotalWorkHoursDuration { get; set; }
+
+        [Display(Name = "CouncilTitle", ResourceType = typeof(TransRepResources))]
+        public string CouncilTitle { get; set; }
+
+        [Display(Name = "Title", ResourceType = typeof(TransRepResources))]
+        public string Title { get; set; }
+
+        [Display(Name = "EmployeeName", ResourceType = typeof(TransRepResources))]
+        public string EmployeeName { get; set; }
+
+        [Display(Name = "EmployeeNameAr", ResourceType = typeof(TransRepResources))]
+        public string EmployeeNameAr { get; set; }
+
+        [Display(Name = "DepartmentNameLabel", ResourceType = typeof(TransRepResources))]
+        public string DepartmentName { get; set; }
+
+        [Display(Name = "DepartmentNameLabelAr", ResourceType = typeof(TransRepResources))]
+        public string DepartmentNameAr { get; set; }
+
+        [Display(Name = "SectionNameLabel", ResourceType = typeof(TransRepResources))]
+        public string SectionName { get; set; }
+
+        [Display(Name = "SectionNameLabelAr", ResourceType = typeof(TransRepResources))]
+        public string SectionNameAr { get; set; }
+
+        [Display(Name = "RequestDate", ResourceType = typeof(TransRepResources))]
+        public string RequestDate { get; set; }
+
+        [Display(Name = "PositionName", ResourceType = typeof(TransRepResources))]
+        public string PositionName { get; set; }
+
+        [Display(Name = "PositionNameAr", ResourceType = typeof(TransRepResources))]
+        public string PositionNameAr { get; set; }
+
+        [Display(Name = "EmployeeCode", ResourceType = typeof(TransRepResources))]
+        public string EmployeeCode { get; set; }
+
+        [Display(Name = "SignatoryName", ResourceType = typeof(TransRepResources))]
+        public string SignatoryName { get; set; }
+
+        [Display(Name = "SignatoryNameAr", ResourceType = typeof(TransRepResources))]
+        public string SignatoryNameAr { get; set; }
+
+        [Display(Name = "ReceiverUserNameAr", ResourceType = typeof(TransRepResources))]
+        public string ReceiverUserNameAr { get; set; }
+
+        [Display(Name = "ReceiverUserNameEn", ResourceType = typeof(TransRepResources))]
+        public string ReceiverUserNameEn { get; set; }
+    }
+}

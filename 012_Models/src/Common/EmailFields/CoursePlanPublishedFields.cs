@@ -1,0 +1,32 @@
+using System.ComponentModel.DataAnnotations;
+using Models.Common.Resources;
+
+namespace Models.Common
+{
+    /// <summary>
+    /// The merge fields of the course plan published e-mail templates (@Model.X in the template body).
+    /// </summary>
+    public class CoursePlanPublishedFields
+    {
+        [Display(Name = "EmployeeCode", ResourceType = typeof(TransRepResources))]
+        public string EmployeeCode { get; set; }
+
+        [Display(Name = "EmployeeName", ResourceType = typeof(TransRepResources))]
+        public string EmployeeName { get; set; }
+
+        [Display(Name = "EmployeeNameAr", ResourceType = typeof(TransRepResources))]
+        public string EmployeeNameAr { get; set; }
+
+        [Display(Name = "DepartmentNameLabel", ResourceType = typeof(TransRepResources))]
+        public string DepartmentName { get; set; }
+
+        [Display(Name = "DepartmentNameLabelAr", ResourceType = typeof(TransRepResources))]
+        public string DepartmentNameAr { get; set; }
+
+        [Display(Name = "SectionNameLabel", ResourceType = typeof(TransRepResources))]
+        public string SectionName { get; set; }
+
+        [Display(Name = "SectionNameLabelAr", ResourceType = typeof(TransRepResources))]
+        public string SectionNameAr { get; set; }
+    }
+}

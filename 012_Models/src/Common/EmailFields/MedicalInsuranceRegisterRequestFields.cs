@@ -1,0 +1,32 @@
+using System.ComponentModel.DataAnnotations;
+using Models.Common.Resources;
+
+namespace Models.Common
+{
+    /// <summary>
+    /// The merge fields of the medical insurance register request e-mail templates (@Model.X in the template body).
+    /// </summary>
+    public class MedicalInsuranceRegisterRequestFields
+    {
+        [Display(Name = "MedicalInsuranceRequestStatusAr", ResourceType = typeof(TransRepResources))]
+        public string MedicalInsuranceRequestStatusAr { get; set; }
+
+        [Display(Name = "MedicalInsuranceRequestStatusEn", ResourceType = typeof(TransRepResources))]
+        public string MedicalInsuranceRequestStatusEn { get; set; }
+
+        [Display(Name = "RequestDate", ResourceType = typeof(TransRepResources))]
+        public string RequestDate { get; set; }
+
+        [Display(Name = "SignatoryName", ResourceType = typeof(TransRepResources))]
+        public string SignatoryName { get; set; }
+
+        [Display(Name = "SignatoryNameAr", ResourceType = typeof(TransRepResources))]
+        public string SignatoryNameAr { get; set; }
+
+        [Display(Name = "ReceiverUserNameEn", ResourceType = typeof(TransRepResources))]
+        public string ReceiverUserNameEn { get; set; }
+
+        [Display(Name = "ReceiverUserNameAr", ResourceType = typeof(TransRepResources))]
+        public string ReceiverUserNameAr { get; set; }
+    }
+}

@@ -1,0 +1,44 @@
+using System.ComponentModel.DataAnnotations;
+using Models.Common.Resources;
+
+namespace Models.Dashboard.Personnel
+{
+    /// <summary>
+    /// The merge fields of the employee required document e-mail templates (@Model.X in the template body).
+    /// </summary>
+    public class EmployeeRequiredDocumentFields
+    {
+        [Display(Name = "EmployeeCode", ResourceType = typeof(TransRepResources))]
+        public string EmployeeCode { get; set; }
+
+        [Display(Name = "EmployeeName", ResourceType = typeof(TransRepResources))]
+        public string EmployeeName { get; set; }
+
+        [Display(Name = "EmployeeNameAr", ResourceType = typeof(TransRepResources))]
+        public string EmployeeNameAr { get; set; }
+
+        [Display(Name = "DepartmentNameLabel", ResourceType = typeof(TransRepResources))]
+        public string DepartmentName { get; set; }
+
+        [Display(Name = "DepartmentNameLabelAr", ResourceType = typeof(TransRepResources))]
+        public string DepartmentNameAr { get; set; }
+
+        [Display(Name = "SectionNameLabel", ResourceType = typeof(TransRepResources))]
+        public string SectionName { get; set; }
+
+        [Display(Name = "SectionNameLabelAr", ResourceType = typeof(TransRepResources))]
+        public string SectionNameAr { get; set; }
+
+        [Display(Name = "DirectManagerName", ResourceType = typeof(TransRepResources))]
+        public string DirectManagerName { get; set; }
+
+        [Display(Name = "DirectManagerNameAr", ResourceType = typeof(TransRepResources))]
+        public string DirectManagerNameAr { get; set; }
+
+        [Display(Name = "RequiredDocumentName", ResourceType = typeof(TransRepResources))]
+        public string RequiredDocumentName { get; set; }
+
+        [Display(Name = "RequiredDocumentNameAR", ResourceType = typeof(TransRepResources))]
+        public string RequiredDocumentNameAR { get; set; }
+    }
+}

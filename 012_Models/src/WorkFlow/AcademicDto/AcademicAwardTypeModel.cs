@@ -1,0 +1,8 @@
+namespace Models.WorkFlow.AcademicDto
+{
+    /// <summary>An award type as the academic workflow web API returns it.</summary>
+    public class AcademicAwardTypeModel
+    {
+        public int? AwardTypeCode { get; set; }
+    }
+}

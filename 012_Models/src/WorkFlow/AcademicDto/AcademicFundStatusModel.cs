@@ -1,0 +1,8 @@
+namespace Models.WorkFlow.AcademicDto
+{
+    /// <summary>A sponsoring fund status as the academic workflow web API returns it.</summary>
+    public class AcademicFundStatusModel
+    {
+        public int? FundStatusCode { get; set; }
+    }
+}

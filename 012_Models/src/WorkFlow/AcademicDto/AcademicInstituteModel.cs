@@ -1,0 +1,8 @@
+namespace Models.WorkFlow.AcademicDto
+{
+    /// <summary>An institute of a post-graduate supervision as the academic workflow web API returns it.</summary>
+    public class AcademicInstituteModel
+    {
+        public int? InstituteCode { get; set; }
+    }
+}

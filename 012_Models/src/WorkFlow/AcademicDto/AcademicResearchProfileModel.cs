@@ -1,0 +1,10 @@
+namespace Models.WorkFlow.AcademicDto
+{
+    /// <summary>The research profile part of a request, with the employee's publication totals.</summary>
+    public class AcademicResearchProfileModel
+    {
+        public int TotalNoOfPublishedJournals { get; set; }
+        public int TotalNoOfPublishedConferences { get; set; }
+        public decimal TotalImpactTactors { get; set; }
+    }
+}

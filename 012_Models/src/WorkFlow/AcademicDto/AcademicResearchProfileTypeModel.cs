@@ -1,0 +1,8 @@
+namespace Models.WorkFlow.AcademicDto
+{
+    /// <summary>A research profile type as the academic workflow web API returns it.</summary>
+    public class AcademicResearchProfileTypeModel
+    {
+        public int? ResearchProfileTypeCode { get; set; }
+    }
+}

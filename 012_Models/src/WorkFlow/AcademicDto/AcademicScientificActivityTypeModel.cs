@@ -1,0 +1,8 @@
+namespace Models.WorkFlow.AcademicDto
+{
+    /// <summary>A scientific activity type as the academic workflow web API returns it.</summary>
+    public class AcademicScientificActivityTypeModel
+    {
+        public int? ScientificActivityTypeCode { get; set; }
+    }
+}
