@@ -27,7 +27,6 @@ using Kendo.Mvc.UI;
 using SSTArchitectureBase.Paging;
 using SSTArchitectureBase.ExtensionMethods;
 using Models.WorkFlow;
-using SSTArchitectureBase.Sorting;
 using Telerik.Reporting;
 using Models.SSTWebClients;
 using BLL.ConsolidatedDashboard;
