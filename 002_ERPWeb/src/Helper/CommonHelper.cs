@@ -77,7 +77,7 @@ namespace ERPWeb.Helper
 
         public static string ClientCode => Convert.ToString(System.Configuration.ConfigurationManager.AppSettings["ClientCode"]);
         public static string LoginUrl => "~/login/";
-        public static string BasicDbConnection => SharedKernel.ConnectionStringData.GetConnectionString(null, "tcp:workflow-sql.example,1433", "DALTATOBasicData");
+        public static string BasicDbConnection => SharedKernel.ConnectionStringData.GetConnectionString(null, ConfigurationManager.AppSettings["BasicDbServer"], "DALTATOBasicData");
         public static string ExceptionsLoggingDataUrl => ConfigurationManager.AppSettings["ExceptionsLoggingDataUrl"];
         public static string ExceptionsLoggingDataEndPoint => ConfigurationManager.AppSettings["ExceptionsLoggingDataEndPoint"];
         public static string ApplicationPath => HttpContext.Current.Server.MapPath("~/");
