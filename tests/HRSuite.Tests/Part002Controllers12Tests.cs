@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
@@ -66,36 +63,22 @@ namespace HRSuite.Tests
         [Fact]
         public void CircularsAreReadFromTheClientsErpApiAndMyCircularsNeedAnEmployee()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            string asked = null;
+            var prefix = LocalApi.FreePrefix();
             using (var listener = new HttpListener())
             {
-                listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+                listener.Prefixes.Add(prefix);
                 listener.Start();
-                var server = new Thread(() =>
-                {
-                    var ctx = listener.GetContext();
-                    asked = ctx.Request.HttpMethod + " " + ctx.Request.Url.AbsolutePath;
-                    var body = Encoding.UTF8.GetBytes("[{\"CircularsDecisionCode\":5},{\"CircularsDecisionCode\":6}]");
-                    ctx.Response.ContentType = "application/json";
-                    ctx.Response.ContentLength64 = body.Length;
-                    ctx.Response.OutputStream.Write(body, 0, body.Length);
-                    ctx.Response.Close();
-                }) { IsBackground = true };
-                server.Start();
+                var served = LocalApi.ServeOnce(listener, 200, "[{\"CircularsDecisionCode\":5},{\"CircularsDecisionCode\":6}]");
 
                 var user = User(false);
                 user.Client = new ClientModel();
-                user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.ERP, ApiUrl = $"http://127.0.0.1:{port}/", IsActive = true });
+                user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.ERP, ApiUrl = prefix, IsActive = true });
                 var service = new ApiWorkFlowService(new IntegrationManager(), null);
                 var controller = Open(new CircularsDecisionController(service), user);
                 var result = controller.CircularsDecision_Read(new DataSourceRequest { Page = 1, PageSize = 10 }, new QuickSearchModel()).Result;
-                server.Join(5000);
+                var asked = served.Result;
 
-                Assert.Equal("POST /CircularsDecision/GetCircularsDecisionSearch", asked);
+                Assert.Equal("POST /CircularsDecision/GetCircularsDecisionSearch", asked.Method + " " + asked.Path);
                 Assert.Equal(2, Assert.IsType<DataSourceResult>(Assert.IsType<JsonResult>(result).Data).Total);
 
                 // No employee behind the user: an empty list, and no call to the API.

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
@@ -44,34 +41,20 @@ namespace HRSuite.Tests
             var refused = Open(new LoggedUser { UserCode = 7, UserPrivileges = new List<int>() }).AwardTypes().Result;
             Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(refused).ViewName);
 
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            string asked = null;
+            var prefix = LocalApi.FreePrefix();
             using (var listener = new HttpListener())
             {
-                listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+                listener.Prefixes.Add(prefix);
                 listener.Start();
-                var server = new Thread(() =>
-                {
-                    var ctx = listener.GetContext();
-                    asked = ctx.Request.HttpMethod + " " + ctx.Request.Url.AbsolutePath;
-                    var body = Encoding.UTF8.GetBytes("[{\"AwardTypeCode\":3},{\"AwardTypeCode\":4}]");
-                    ctx.Response.ContentType = "application/json";
-                    ctx.Response.ContentLength64 = body.Length;
-                    ctx.Response.OutputStream.Write(body, 0, body.Length);
-                    ctx.Response.Close();
-                }) { IsBackground = true };
-                server.Start();
+                var served = LocalApi.ServeOnce(listener, 200, "[{\"AwardTypeCode\":3},{\"AwardTypeCode\":4}]");
 
                 var user = new LoggedUser { UserCode = 7, UserPrivileges = new List<int> { (int)Models.Base.EnumSecPriv.SecurityPrivilegeIDs.AcademicAwardTypes } };
                 user.Client = new ClientModel();
-                user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.PsyPortal, ApiUrl = $"http://127.0.0.1:{port}/", IsActive = true });
+                user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.PsyPortal, ApiUrl = prefix, IsActive = true });
                 var result = Assert.IsType<PartialViewResult>(Open(user).AwardTypes().Result);
-                server.Join(5000);
+                var asked = served.Result;
 
-                Assert.Equal("GET /AcademicAwardType", asked);
+                Assert.Equal("GET /AcademicAwardType", asked.Method + " " + asked.Path);
                 Assert.Equal("_AwardTypes", result.ViewName);
                 var types = Assert.IsAssignableFrom<IList<AcademicAwardTypeModel>>(result.Model);
                 Assert.Equal(new int?[] { 3, 4 }, new[] { types[0].AwardTypeCode, types[1].AwardTypeCode });

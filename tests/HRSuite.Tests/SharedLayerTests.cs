@@ -1,8 +1,5 @@
 using System;
-using System.Collections.Specialized;
 using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using System.Threading.Tasks;
 using ERPWeb.IntegrationService;
 using Models.Base;
@@ -15,28 +12,6 @@ namespace HRSuite.Tests
     /// <summary>The web application's API service against an HTTP listener on 127.0.0.1.</summary>
     public class SharedLayerTests
     {
-        private static string FreePrefix()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return "http://127.0.0.1:" + port + "/";
-        }
-
-        /// <summary>Answers one request with the status and body given, and hands back what was asked.</summary>
-        private static async Task<(string Url, NameValueCollection Headers)> ServeOnce(HttpListener listener, int status, string body)
-        {
-            var context = await listener.GetContextAsync();
-            var asked = (context.Request.RawUrl, context.Request.Headers);
-            var bytes = Encoding.UTF8.GetBytes(body);
-            context.Response.StatusCode = status;
-            context.Response.ContentType = "application/json";
-            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-            context.Response.Close();
-            return asked;
-        }
-
         private static LoggedUser SignIn(string userName, string password) => new LoggedUser
         {
             UserName = userName,
@@ -47,12 +22,12 @@ namespace HRSuite.Tests
         [Fact]
         public async Task LoginSendsTheBranchAndReadsTheUserWithItsClientApis()
         {
-            var prefix = FreePrefix();
+            var prefix = LocalApi.FreePrefix();
             using (var listener = new HttpListener())
             {
                 listener.Prefixes.Add(prefix);
                 listener.Start();
-                var served = ServeOnce(listener, 200,
+                var served = LocalApi.ServeOnce(listener, 200,
                     "{\"UserCode\":12,\"Name\":\"Sara\",\"UserPrivileges\":[5],\"Client\":{\"ClientCode\":7,\"ClientApis\":[" +
                     "{\"ApiId\":14,\"ApiUrl\":\"http://127.0.0.1:9/old\",\"IsActive\":false},{\"ApiId\":14,\"ApiUrl\":\"http://127.0.0.1:9/erp\",\"IsActive\":true}]}," +
                     "\"SelectedBranch\":{\"BranchId\":3,\"AppSettings\":{\"CountryCode\":\"EG\"}}}");
@@ -77,12 +52,12 @@ namespace HRSuite.Tests
         [Fact]
         public async Task TokenRequestCarriesUserAndClientAndReportsARefusal()
         {
-            var prefix = FreePrefix();
+            var prefix = LocalApi.FreePrefix();
             using (var listener = new HttpListener())
             {
                 listener.Prefixes.Add(prefix);
                 listener.Start();
-                var served = ServeOnce(listener, 401, "\"no\"");
+                var served = LocalApi.ServeOnce(listener, 401, "\"no\"");
 
                 var response = await new ApiService().GetUserApiToken(12, 7, prefix + "Authentication");
                 var asked = await served;
@@ -96,7 +71,7 @@ namespace HRSuite.Tests
         [Fact]
         public async Task LoginGivesNothingWhenTheApiCannotBeReached()
         {
-            var response = await new ApiService().Login(SignIn("sara", "x"), FreePrefix() + "Login/Login");
+            var response = await new ApiService().Login(SignIn("sara", "x"), LocalApi.FreePrefix() + "Login/Login");
 
             Assert.Null(response);
         }
