@@ -31,7 +31,7 @@ namespace ERPWeb
                 return;
             var user = Context.Session["LoggedUser"] as LoggedUser;
             string lang = user?.Lang ?? ConfigurationManager.AppSettings["LoginLang"];
-            var cultureInfo = new CultureInfo(CultureHelper.GetImplementedCulture(lang));
+            var cultureInfo = CultureHelper.CreateCulture(lang);
             cultureInfo.DateTimeFormat.Calendar = new GregorianCalendar();
             cultureInfo.DateTimeFormat.ShortDatePattern = "dd/MM/yyyy";
             Thread.CurrentThread.CurrentCulture = cultureInfo;

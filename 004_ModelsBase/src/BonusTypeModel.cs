@@ -1,7 +1,7 @@
 namespace Models.Base
 {
     /// <summary>A kind of bonus, kept by the ERP web API (used by the workflow and payroll areas alike).</summary>
-    public class BonusTypeModel
+    public partial class BonusTypeModel
     {
         public int? BonusTypeCode { get; set; }
     }

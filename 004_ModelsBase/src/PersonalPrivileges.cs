@@ -179,6 +179,10 @@ namespace Models.Base
         WorkLeaveTypes_View = 2171,
         WriteGender = 2172,
         WriteIDDocumentG = 2173,
-        WriteNormalStopG = 2174
+        WriteNormalStopG = 2174,
+        cityAddRequest = 2175,
+        cityEditRequest = 2176,
+        citySaveRequest = 2177,
+        cityDeleteRequest = 2178
     }
 }

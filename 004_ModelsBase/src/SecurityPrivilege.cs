@@ -28,5 +28,11 @@ namespace Models.Base
         public const int MyAttendance = 24019;
         public const int MedicalCare = 24020;
         public const int AbsenceAndVacation = 24021;
+        public const int Request_BranchTransferRequestSignature = 24022;
+        public const int Request_BranchTransferRequestFromDepartmentsSignature = 24023;
+        public const int Request_BranchTransferRequestFromDepartmentsSignature_Save = 24024;
+        public const int WorkflowClientPromotionsRequestsSignatures = 24025;
+        public const int WorkflowClientPromotionsRequestsSignaturesApproval = 24026;
+        public const int WorkflowClientPromotionsRequestsSignaturesApprovalSave = 24027;
     }
 }

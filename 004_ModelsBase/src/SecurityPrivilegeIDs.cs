@@ -20,6 +20,11 @@ namespace Models.Base
         INV_ViewItemType = 1972,
         LogOutFingerInandOutEmployeesProject = 1973,
         ViewEmployeeDistance = 1974,
-        ViewListFingerprintsinandoutProjects = 1975
+        ViewListFingerprintsinandoutProjects = 1975,
+        CloseRequestTypes_View = 1976,
+        CloseRequestTypes_Action = 1977,
+        CloseRequestsExceptions_View = 1978,
+        CloseRequestsExceptions_Add = 1979,
+        CloseRequestsExceptions_Remove = 1980
     }
 }

@@ -19,7 +19,8 @@ namespace Models.SSTWebClients
         public string InventoryBranchAboveCount { get; set; }
         public int OnlineUsersCount { get; set; }
         public List<AppModuleClientModel> ClientModuleLicenses { get; set; }
-        public bool HasWhatsAppService { get; set; }
+        /// <summary>Encrypted "True"/"False" (EncryptionManager); empty when the client has no WhatsApp service.</summary>
+        public string HasWhatsAppService { get; set; }
         public int ExceededLoginErrorTryAfterMinutes { get; set; }
         /// <summary>The FTP folder the API packages are downloaded from.</summary>
         public string FtpApiUrl { get; set; }

@@ -7,7 +7,7 @@ namespace Models.WorkFlow
         public int EmployeeCode { get; set; }
         public int RequestTypeId { get; set; }
         public string RequestTypeName { get; set; }
-        public int TrackId { get; set; }
+        public int? TrackId { get; set; }
         /// <summary>The track's name in the repository's language.</summary>
         public string TrackName { get; set; }
     }

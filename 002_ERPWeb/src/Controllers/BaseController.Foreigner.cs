@@ -84,7 +84,7 @@ namespace ERPWeb.Controllers
             var cookie = System.Web.HttpContext.Current.Request.Cookies["ForeignerLang"];
             string sysDate = cookie != null ? cookie.Value : "ar";
 
-            var cultureInfo = new CultureInfo(CultureHelper.GetImplementedCulture(sysDate));
+            var cultureInfo = CultureHelper.CreateCulture(sysDate);
             cultureInfo.DateTimeFormat.Calendar = new GregorianCalendar();
             cultureInfo.DateTimeFormat.ShortDatePattern = "dd/MM/yyyy";
             cultureInfo.DateTimeFormat.AMDesignator = "AM";

@@ -9,23 +9,15 @@ using System.Text.RegularExpressions;
 
 namespace ERPWeb.Helper
 {
-    /// <summary>The branch's mail server settings (config parameters Mail*), and the sending of a notification mail.</summary>
-    public class EmailSettings
+    /// <summary>The sending of a notification mail with the mail server settings (Models.Base.EmailSettings).</summary>
+    public static partial class ExtentionMethods
     {
-        public string HostName { get; set; }
-        public string FromAddress { get; set; }
-        public string UserName { get; set; }
-        public string Password { get; set; }
-        public int PortNumber { get; set; }
-        public string DisplayName { get; set; }
-        public bool EnableSsl { get; set; }
-
         /// <summary>
         /// Sends one HTML mail over SMTP; images the body names as "cid:file.png" are embedded from imagePhysicalPath.
         /// canWorkBy465 sends over port 465 with SSL instead of the configured port. Returns false, with the reason in
         /// errorMessage, when the mail could not be sent.
         /// </summary>
-        public bool SendMailWithEmbeddedImages(List<MailAddress> to, List<MailAddress> bcc, List<MailAddress> cc, List<Attachment> attachments,
+        public static bool SendMailWithEmbeddedImages(this global::Models.Base.EmailSettings settings, List<MailAddress> to, List<MailAddress> bcc, List<MailAddress> cc, List<Attachment> attachments,
             string subject, string mailBody, string imagePhysicalPath, bool canWorkBy465, out string errorMessage)
         {
             errorMessage = null;
@@ -33,7 +25,7 @@ namespace ERPWeb.Helper
             {
                 using (var message = new MailMessage())
                 {
-                    message.From = new MailAddress(FromAddress, DisplayName);
+                    message.From = new MailAddress(settings.FromAddress, settings.DisplayName);
                     to.ForEach(message.To.Add);
                     bcc?.ForEach(message.Bcc.Add);
                     cc?.ForEach(message.CC.Add);
@@ -52,11 +44,11 @@ namespace ERPWeb.Helper
                         if (attachment != null)
                             message.Attachments.Add(attachment);
 
-                    using (var client = new SmtpClient(HostName, canWorkBy465 ? 465 : PortNumber))
+                    using (var client = new SmtpClient(settings.HostName, canWorkBy465 ? 465 : settings.PortNumber))
                     {
-                        client.EnableSsl = canWorkBy465 || EnableSsl;
-                        if (!string.IsNullOrEmpty(UserName))
-                            client.Credentials = new NetworkCredential(UserName, Password);
+                        client.EnableSsl = canWorkBy465 || settings.EnableSsl;
+                        if (!string.IsNullOrEmpty(settings.UserName))
+                            client.Credentials = new NetworkCredential(settings.UserName, settings.Password);
                         client.Send(message);
                     }
                 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Net.Mail;
+using Models.Base;
 using Models.Common;
 
 namespace ERPWeb.Helper

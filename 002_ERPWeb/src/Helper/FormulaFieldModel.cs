@@ -1,7 +1,7 @@
 namespace ERPWeb.Helper
 {
     /// <summary>The values written into a Crystal report's formula fields (each a formula text, e.g. "'text'" or "{Table.Column}").</summary>
-    public class FormulaFieldModel
+    public partial class FormulaFieldModel
     {
         public string Company { get; set; }
         public string GroupBy { get; set; }

@@ -8,6 +8,7 @@ namespace Models.Base.Enums
         Dashboard,
         WorkFlow,
         AcademicRequests,
-        MachineManagement
+        MachineManagement,
+        Appraisal
     }
 }

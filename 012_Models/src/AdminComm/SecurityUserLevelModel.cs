@@ -1,7 +1,7 @@
 namespace Models.AdminComm
 {
     /// <summary>A level of the administrative communications that a user may act on (table AC_SecurityUserLevel).</summary>
-    public class SecurityUserLevelModel
+    public partial class SecurityUserLevelModel
     {
         public int LevelCode { get; set; }
         public string Name { get; set; }

@@ -1,7 +1,7 @@
 namespace Models.AdminComm
 {
     /// <summary>An administrative communications transaction (incoming or outgoing).</summary>
-    public class TransactionModel
+    public partial class TransactionModel
     {
         public long TransactionCode { get; set; }
         public string TransactionNo { get; set; }

@@ -1,7 +1,7 @@
 namespace Models.Common
 {
     /// <summary>A location of the company (table Location).</summary>
-    public class LocationModel
+    public partial class LocationModel
     {
         public byte LocationCode { get; set; }
         public string Name { get; set; }

@@ -9,7 +9,7 @@ namespace Models.Common
     /// The signed-in user, kept in the session under "LoggedUser": who the user is, the branch and client
     /// chosen at sign-in, and what the user may see (employees, sections, locations, authorities, privileges).
     /// </summary>
-    public class LoggedUser
+    public partial class LoggedUser
     {
         public int UserCode { get; set; }
         public int? ClientUserCode { get; set; }

@@ -6,7 +6,7 @@ namespace Models.Common
     /// The text of a mobile (push) notification of one kind, for one request type (table MobileNotificationTemplate).
     /// Body and Arabic_Body are Razor templates filled from the request's fields before the notification is sent.
     /// </summary>
-    public class MobileNotificationTemplateModel
+    public partial class MobileNotificationTemplateModel
     {
         public int? MobileNotificationTemplateCode { get; set; }
 

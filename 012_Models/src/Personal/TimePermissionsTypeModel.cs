@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Models.Personal
 {
     /// <summary>A time permission type (table TimePermissionsType).</summary>
-    public class TimePermissionsTypeModel
+    public partial class TimePermissionsTypeModel
     {
         public byte TimePermissionTypeCode { get; set; }
         public string Name { get; set; }

@@ -1,7 +1,7 @@
 namespace Models.WorkFlow
 {
     /// <summary>A factor type with its band salary, as the ERP web API returns it.</summary>
-    public class FactorTypeAndBandSalaryModel
+    public partial class FactorTypeAndBandSalaryModel
     {
     }
 }

@@ -1,7 +1,7 @@
 namespace Models.WorkFlow
 {
     /// <summary>An authority a letter may be addressed to, kept by the ERP web API.</summary>
-    public class LetterAuthorityModel
+    public partial class LetterAuthorityModel
     {
         public int? LetterAuthorityCode { get; set; }
     }

@@ -1,7 +1,7 @@
 namespace Models.WorkFlow
 {
     /// <summary>A mission place for a drop-down list, as the ERP web API returns it.</summary>
-    public class MissionPlaceLookUpDto
+    public partial class MissionPlaceLookUpDto
     {
     }
 }

@@ -1,7 +1,7 @@
 namespace Models.WorkFlow
 {
     /// <summary>A place employees are sent on missions to, kept by the ERP web API.</summary>
-    public class MissionPlaceModel
+    public partial class MissionPlaceModel
     {
         public int? MissionPlaceCode { get; set; }
     }

@@ -8,7 +8,7 @@ namespace Models.WorkFlow
         public bool DeptAccepted { get; set; }
         public int SrchUserId { get; set; }
         public int? SrchEmployeeId { get; set; }
-        public byte SrchMainType { get; set; }
+        public byte? SrchMainType { get; set; }
         public int SrchRequestType { get; set; }
         public PagingRequest PagingRequest { get; set; }
 

@@ -1,7 +1,7 @@
 namespace Models.WorkFlow
 {
     /// <summary>A kind of residence, kept by the ERP web API.</summary>
-    public class ResidenceTypeModel
+    public partial class ResidenceTypeModel
     {
     }
 }

@@ -1,7 +1,7 @@
 namespace Models.WorkFlow
 {
     /// <summary>A kind of scholarship, kept by the employee web API.</summary>
-    public class ScholarshipTypeModel
+    public partial class ScholarshipTypeModel
     {
     }
 }

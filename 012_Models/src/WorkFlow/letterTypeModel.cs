@@ -1,7 +1,7 @@
 namespace Models.WorkFlow
 {
     /// <summary>A kind of letter employees may request, kept by the ERP web API.</summary>
-    public class letterTypeModel
+    public partial class letterTypeModel
     {
         public int? letterTypeCode { get; set; }
     }

@@ -9,7 +9,7 @@ using Models.Base;
 namespace BLL.AdminComm
 {
     /// <summary>The administrative communications dashboard.</summary>
-    public class ACDashboardRepository : BaseRepository
+    public partial class ACDashboardRepository : BaseRepository
     {
         public ACDashboardRepository(string connectionString, Languages language) : base(connectionString, language)
         {

@@ -37,7 +37,7 @@ namespace ERPWeb.Areas.Archive
         {
             // The same endpoint path serves the full list here, the single-item get, add, edit and
             // delete; the HTTP verb and the presence of a key decide which one the service runs.
-            return await _integrationManager.Get<IList<EmpDocumentTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.ApiArchive), ApiEndPoints.ArcEmpDocumentType);
+            return await _integrationManager.Get<IList<EmpDocumentTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.ArchiveApi), ApiEndPoints.ArcEmpDocumentType);
         }
         /// <summary>
         /// Get Emp Document Type Read
@@ -47,7 +47,7 @@ namespace ERPWeb.Areas.Archive
 
         public async Task<WebApiResponse<PagingResult<EmpDocumentTypeModel>>> GetArcEmpDocumentType_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, PagingResult<EmpDocumentTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.ApiArchive), ApiEndPoints.GetArcEmpDocumentTypeSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, PagingResult<EmpDocumentTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.ArchiveApi), ApiEndPoints.GetArcEmpDocumentTypeSearch, search);
         }
         /// <summary>
         /// Get Arc Emp Document Type Details
@@ -56,7 +56,7 @@ namespace ERPWeb.Areas.Archive
         /// <returns></returns>
         public async Task<WebApiResponse<EmpDocumentTypeModel>> GetArcEmpDocumentType(object key)
         {
-            return await _integrationManager.Get<EmpDocumentTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.ApiArchive), ApiEndPoints.ArcEmpDocumentType, key);
+            return await _integrationManager.Get<EmpDocumentTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.ArchiveApi), ApiEndPoints.ArcEmpDocumentType, key);
         }
         /// <summary>
         /// Add Arc Emp Document Type
@@ -66,7 +66,7 @@ namespace ERPWeb.Areas.Archive
 
         public async Task<WebApiResponse<EmpDocumentTypeModel>> AddArcEmpDocumentType(EmpDocumentTypeModel model)
         {
-            return await _integrationManager.Post<EmpDocumentTypeModel, EmpDocumentTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.ApiArchive), ApiEndPoints.ArcEmpDocumentType, model);
+            return await _integrationManager.Post<EmpDocumentTypeModel, EmpDocumentTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.ArchiveApi), ApiEndPoints.ArcEmpDocumentType, model);
         }
         /// <summary>
         /// Edit Arc Emp Document Type
@@ -79,7 +79,7 @@ namespace ERPWeb.Areas.Archive
             // The key parameter is not sent; the resource key comes from model.DocumentTypeCode,
             // so a caller must set that code on the model or the wrong record, or none, is
             // targeted.
-            return await _integrationManager.Put<EmpDocumentTypeModel, EmpDocumentTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.ApiArchive), ApiEndPoints.ArcEmpDocumentType, model, model.DocumentTypeCode);
+            return await _integrationManager.Put<EmpDocumentTypeModel, EmpDocumentTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.ArchiveApi), ApiEndPoints.ArcEmpDocumentType, model, model.DocumentTypeCode);
         }
         /// <summary>
         /// Remove ArcEmpDocumentType
@@ -90,7 +90,7 @@ namespace ERPWeb.Areas.Archive
         {
             // Returns whether the archive service reported the deletion; the response wrapper
             // carries the outcome rather than an exception.
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.ApiArchive), ApiEndPoints.ArcEmpDocumentType, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.ArchiveApi), ApiEndPoints.ArcEmpDocumentType, key);
         }
         #endregion
 
@@ -103,7 +103,7 @@ namespace ERPWeb.Areas.Archive
 
         public async Task<WebApiResponse<PagingResult<ArcEmpRequestModel>>> GetArcEmpRequest(ArcEmpRequestSearch searchModel)
         {
-            return await _integrationManager.Post<ArcEmpRequestSearch, PagingResult<ArcEmpRequestModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.ApiArchive), ApiEndPoints.ArcEmpRequestSearch, searchModel);
+            return await _integrationManager.Post<ArcEmpRequestSearch, PagingResult<ArcEmpRequestModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.ArchiveApi), ApiEndPoints.ArcEmpRequestSearch, searchModel);
         }
         /// <summary>
         /// Posts the search model as the body so paging and filter values travel together; the
@@ -111,7 +111,7 @@ namespace ERPWeb.Areas.Archive
         /// </summary>
         public async Task<WebApiResponse<PagingResult<ArcEmpDocumentGridModel>>> GetEmpDocument(ArcEmpDocumentSearch searchModel)
         {
-            return await _integrationManager.Post<ArcEmpDocumentSearch, PagingResult<ArcEmpDocumentGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.ApiArchive), ApiEndPoints.ArcEmpDocumentSearch, searchModel);
+            return await _integrationManager.Post<ArcEmpDocumentSearch, PagingResult<ArcEmpDocumentGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.ArchiveApi), ApiEndPoints.ArcEmpDocumentSearch, searchModel);
         }
         #endregion
 
@@ -132,7 +132,7 @@ namespace ERPWeb.Areas.Archive
                 {"showDocumentNotAvailable", showDocumentNotAvailable }
             };
 
-            return await _integrationManager.Get<List<EmpDocumentModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.ApiArchive), ApiEndPoints.ArcEmpDocument, param);
+            return await _integrationManager.Get<List<EmpDocumentModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.ArchiveApi), ApiEndPoints.ArcEmpDocument, param);
         }
         /// <summary>
         /// Like GetArcEmpDocument, but also sends client code and branch id and name, so the
@@ -151,7 +151,7 @@ namespace ERPWeb.Areas.Archive
                 {"showDocumentNotAvailable", showDocumentNotAvailable}
             };
 
-            return await _integrationManager.Get<List<EmpDocumentModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.ApiArchive), ApiEndPoints.GetForEmployeeProfile, param);
+            return await _integrationManager.Get<List<EmpDocumentModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.ArchiveApi), ApiEndPoints.GetForEmployeeProfile, param);
         }
         /// <summary>
         /// Get Arc Emp Document
@@ -169,7 +169,7 @@ namespace ERPWeb.Areas.Archive
                 { "branchId", branchId },
                 { "branchName", branchName }
             };
-            return await _integrationManager.Get<EmpDocumentModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.ApiArchive), ApiEndPoints.ArcEmpDocumentGetById, param);
+            return await _integrationManager.Get<EmpDocumentModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.ArchiveApi), ApiEndPoints.ArcEmpDocumentGetById, param);
         }
         /// <summary>
         /// Add Arc Emp Document
@@ -179,7 +179,7 @@ namespace ERPWeb.Areas.Archive
 
         public async Task<WebApiResponse<EmpDocumentModel>> AddArcEmpDocument(EmpDocumentModel model)
         {
-            return await _integrationManager.Post<EmpDocumentModel, EmpDocumentModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.ApiArchive), ApiEndPoints.ArcEmpDocument, model);
+            return await _integrationManager.Post<EmpDocumentModel, EmpDocumentModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.ArchiveApi), ApiEndPoints.ArcEmpDocument, model);
         }
         /// <summary>
         /// Sends the whole list in one post to the add-list endpoint; the typed response is a
@@ -187,7 +187,7 @@ namespace ERPWeb.Areas.Archive
         /// </summary>
         public async Task<WebApiResponse<EmpDocumentModel>> AddArcEmpDocumentList(List<EmpDocumentModel> empDocumentList)
         {
-            return await _integrationManager.Post<List<EmpDocumentModel>, EmpDocumentModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.ApiArchive), ApiEndPoints.ArcEmpDocumentAddList, empDocumentList);
+            return await _integrationManager.Post<List<EmpDocumentModel>, EmpDocumentModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.ArchiveApi), ApiEndPoints.ArcEmpDocumentAddList, empDocumentList);
         }
         /// <summary>
         /// Edit Arc Emp Document
@@ -199,7 +199,7 @@ namespace ERPWeb.Areas.Archive
         {
             // As with document types, the key argument is ignored and model.DocumentCode addresses
             // the record being updated.
-            return await _integrationManager.Put<EmpDocumentModel, EmpDocumentModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.ApiArchive), ApiEndPoints.ArcEmpDocument, model, model.DocumentCode);
+            return await _integrationManager.Put<EmpDocumentModel, EmpDocumentModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.ArchiveApi), ApiEndPoints.ArcEmpDocument, model, model.DocumentCode);
         }
         /// <summary>
         /// Remove ArcEmpDocument
@@ -217,7 +217,7 @@ namespace ERPWeb.Areas.Archive
                 { "branchId", branchId },
                 { "branchName", branchName }
             };
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.ApiArchive), ApiEndPoints.ArcEmpDocument, param);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.ArchiveApi), ApiEndPoints.ArcEmpDocument, param);
         }
         #endregion
     }

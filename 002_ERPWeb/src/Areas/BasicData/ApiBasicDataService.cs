@@ -12,6 +12,7 @@ using SSTArchitectureBase.Paging;
 
 namespace ERPWeb.Areas.BasicData
 {
+    using Models = global::Models;
     /// <summary>
     /// Each method here makes one call to the remote service and returns its response unchanged.
     /// Nothing is checked, retried or unwrapped, so callers must inspect the WebApiResponse
@@ -43,7 +44,7 @@ namespace ERPWeb.Areas.BasicData
             // method therefore depends on a current user with a configured client existing at the
             // time of the call.
             result = await _integrationManager.Get<IList<OrganizationStructureModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.OrganizationStructure);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.OrganizationStructure);
 
             return result;
         }
@@ -57,7 +58,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<OrganizationStructureModel> result = null;
 
             result = await _integrationManager.Get<OrganizationStructureModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.OrganizationStructure, key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.OrganizationStructure, key);
 
             return result;
         }
@@ -71,7 +72,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<OrganizationStructureModel> result = null;
 
             result = await _integrationManager.Post<OrganizationStructureModel, OrganizationStructureModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.OrganizationStructure, model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.OrganizationStructure, model);
 
             return result;
         }
@@ -84,7 +85,7 @@ namespace ERPWeb.Areas.BasicData
             // key parameter. Callers must set the id on the model for the update to reach the
             // right record.
             result = await _integrationManager.Put<OrganizationStructureModel, OrganizationStructureModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.OrganizationStructure, model, model.OrganizationStructureId);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.OrganizationStructure, model, model.OrganizationStructureId);
 
             return result;
         }
@@ -98,7 +99,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<bool> result = null;
 
             result = await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.OrganizationStructure, key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.OrganizationStructure, key);
 
             return result;
         }
@@ -114,7 +115,7 @@ namespace ERPWeb.Areas.BasicData
             var query = new Dictionary<string, object>() { { "parentId", parentId } };
 
             result = await _integrationManager.Get<int>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.GetNextCodeByParent, queryParams: query);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.GetNextCodeByParent, key: query);
 
             return result;
         }
@@ -132,7 +133,7 @@ namespace ERPWeb.Areas.BasicData
             var query = new Dictionary<string, object>() { { "organizationStructureId", organizationStructureId }, { "newParentCode", newParentCode } };
 
             result = await _integrationManager.Get<int>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.ChangeParentOrganizationStructure, queryParams: query);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.ChangeParentOrganizationStructure, key: query);
 
             return result;
         }
@@ -150,7 +151,7 @@ namespace ERPWeb.Areas.BasicData
             var query = new Dictionary<string, object>() { { "organizationStructureId", organizationStructureId }, { "groupId", groupId } };
 
             result = await _integrationManager.Get<IList<OrganizationStructureModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.GetOrganizationStructureChart, queryParams: query);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.GetOrganizationStructureChart, key: query);
 
             return result;
         }
@@ -166,7 +167,7 @@ namespace ERPWeb.Areas.BasicData
             var query = new Dictionary<string, object>() { { "organizationStructureId", organizationStructureId } };
 
             result = await _integrationManager.Get<int>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.GetCategoryToNextStructure, queryParams: query);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.GetCategoryToNextStructure, key: query);
 
             return result;
         }
@@ -182,7 +183,7 @@ namespace ERPWeb.Areas.BasicData
             var query = new Dictionary<string, object>() { { "groupId", groupId } };
 
             result = await _integrationManager.Get<IList<OrganizationStructureModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.GetOrganizationStructureWithGroups, queryParams: query);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.GetOrganizationStructureWithGroups, key: query);
 
             return result;
         }
@@ -197,7 +198,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<IList<CountryModel>> result = null;
 
             result = await _integrationManager.Get<IList<CountryModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.Country);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.Country);
 
             return result;
         }
@@ -207,7 +208,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<CountryModel> result = null;
 
             result = await _integrationManager.Get<CountryModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.Country, key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.Country, key);
 
             return result;
         }
@@ -217,7 +218,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<CountryModel> result = null;
 
             result = await _integrationManager.Post<CountryModel, CountryModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.Country, model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.Country, model);
 
             return result;
         }
@@ -229,7 +230,7 @@ namespace ERPWeb.Areas.BasicData
             // The URL key is model.CountryCode, read from the model rather than from the key
             // parameter.
             result = await _integrationManager.Put<CountryModel, CountryModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.Country, model, model.CountryCode);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.Country, model, model.CountryCode);
 
             return result;
         }
@@ -239,7 +240,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<bool> result = null;
 
             result = await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.Country, key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.Country, key);
 
             return result;
         }
@@ -254,7 +255,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<IList<CityModel>> result = null;
 
             result = await _integrationManager.Get<IList<CityModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.City);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.City);
 
             return result;
         }
@@ -264,7 +265,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<CityModel> result = null;
 
             result = await _integrationManager.Get<CityModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.City, key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.City, key);
 
             return result;
         }
@@ -274,7 +275,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<CityModel> result = null;
 
             result = await _integrationManager.Post<CityModel, CityModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.City, model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.City, model);
 
             return result;
         }
@@ -286,7 +287,7 @@ namespace ERPWeb.Areas.BasicData
             // The URL key is model.CityCode, read from the model rather than from the key
             // parameter.
             result = await _integrationManager.Put<CityModel, CityModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.City, model, model.CityCode);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.City, model, model.CityCode);
 
             return result;
         }
@@ -296,7 +297,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<bool> result = null;
 
             result = await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.City, key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.City, key);
 
             return result;
         }
@@ -308,7 +309,7 @@ namespace ERPWeb.Areas.BasicData
             // Uses the plain City endpoint with countryCode in the key position but expects a list
             // back. Whether the server returns a list there is decided on the service side.
             result = await _integrationManager.Get<IList<CityModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.City, countryCode);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.City, countryCode);
 
             return result;
         }
@@ -320,7 +321,7 @@ namespace ERPWeb.Areas.BasicData
             // Uses the dedicated CityByCountryCode endpoint, with countryCode passed as the key
             // segment rather than as a query value.
             result = await _integrationManager.Get<IList<CityModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.CityByCountryCode, countryCode);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.CityByCountryCode, countryCode);
 
             return result;
         }
@@ -332,7 +333,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<IList<ConditionCategoryModel>> result = null;
 
             result = await _integrationManager.Get<IList<ConditionCategoryModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.ConditionCategory);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.ConditionCategory);
 
             return result;
         }
@@ -342,7 +343,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<ConditionCategoryModel> result = null;
 
             result = await _integrationManager.Get<ConditionCategoryModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.ConditionCategory, key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.ConditionCategory, key);
 
             return result;
         }
@@ -352,7 +353,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<ConditionCategoryModel> result = null;
 
             result = await _integrationManager.Post<ConditionCategoryModel, ConditionCategoryModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.ConditionCategory, model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.ConditionCategory, model);
 
             return result;
         }
@@ -364,7 +365,7 @@ namespace ERPWeb.Areas.BasicData
             // The URL key is model.ConditioncategoryCode, read from the model rather than from the
             // key parameter. The property name is used as it stands.
             result = await _integrationManager.Put<ConditionCategoryModel, ConditionCategoryModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.ConditionCategory, model, model.ConditioncategoryCode);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.ConditionCategory, model, model.ConditioncategoryCode);
 
             return result;
         }
@@ -374,7 +375,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<bool> result = null;
 
             result = await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.ConditionCategory, key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.ConditionCategory, key);
 
             return result;
         }
@@ -386,7 +387,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<IList<ConditionModel>> result = null;
 
             result = await _integrationManager.Get<IList<ConditionModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.Condition);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.Condition);
 
             return result;
         }
@@ -396,7 +397,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<ConditionModel> result = null;
 
             result = await _integrationManager.Get<ConditionModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.Condition, key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.Condition, key);
 
             return result;
         }
@@ -406,7 +407,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<ConditionModel> result = null;
 
             result = await _integrationManager.Post<ConditionModel, ConditionModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.Condition, model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.Condition, model);
 
             return result;
         }
@@ -418,7 +419,7 @@ namespace ERPWeb.Areas.BasicData
             // The URL key is model.ConditionCode, read from the model rather than from the key
             // parameter.
             result = await _integrationManager.Put<ConditionModel, ConditionModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.Condition, model, model.ConditionCode);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.Condition, model, model.ConditionCode);
 
             return result;
         }
@@ -428,7 +429,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<bool> result = null;
 
             result = await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.Condition, key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.Condition, key);
 
             return result;
         }
@@ -441,7 +442,7 @@ namespace ERPWeb.Areas.BasicData
             var query = new Dictionary<string, object>() { { "categoryCode", categoryCode } };
 
             result = await _integrationManager.Get<IList<ConditionModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.ConditionsByCategoryCode, queryParams: query);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.ConditionsByCategoryCode, key: query);
 
             return result;
         }
@@ -456,7 +457,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<IList<LocationModel>> result = null;
 
             result = await _integrationManager.Get<IList<LocationModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.Location);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.Location);
 
             return result;
         }
@@ -466,7 +467,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<LocationModel> result = null;
 
             result = await _integrationManager.Get<LocationModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.Location, key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.Location, key);
 
             return result;
         }
@@ -478,7 +479,7 @@ namespace ERPWeb.Areas.BasicData
             // The URL key is model.LocationCode, read from the model rather than from the key
             // parameter.
             result = await _integrationManager.Put<LocationModel, LocationModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.Location, model, model.LocationCode);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.Location, model, model.LocationCode);
 
             return result;
         }
@@ -492,7 +493,7 @@ namespace ERPWeb.Areas.BasicData
             var query = new Dictionary<string, object>() { { "locationCodes", locationCodes } };
 
             result = await _integrationManager.Get<IList<LocationModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.GetLocationsAccess, queryParams: query);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.GetLocationsAccess, key: query);
 
             return result;
         }
@@ -507,7 +508,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<IList<PositionModel>> result = null;
 
             result = await _integrationManager.Get<IList<PositionModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.Position);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.Position);
 
             return result;
         }
@@ -517,7 +518,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<PositionModel> result = null;
 
             result = await _integrationManager.Get<PositionModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.Position, key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.Position, key);
 
             return result;
         }
@@ -529,7 +530,7 @@ namespace ERPWeb.Areas.BasicData
             // The URL key is model.PositionCode, read from the model rather than from the key
             // parameter.
             result = await _integrationManager.Put<PositionModel, PositionModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.Position, model, model.PositionCode);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.Position, model, model.PositionCode);
 
             return result;
         }
@@ -542,7 +543,7 @@ namespace ERPWeb.Areas.BasicData
             var query = new Dictionary<string, object>() { { "jobCategoryCode", jobCategoryCode } };
 
             result = await _integrationManager.Get<IList<PositionModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.GetJobsByCategory, queryParams: query);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.GetJobsByCategory, key: query);
 
             return result;
         }
@@ -555,7 +556,7 @@ namespace ERPWeb.Areas.BasicData
             var query = new Dictionary<string, object>() { { "positionCode", positionCode }, { "conditionCategoryIdz", conditionCategoryIdz } };
 
             result = await _integrationManager.Get<IList<PositionConditionModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.GetPositionCondition, queryParams: query);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.GetPositionCondition, key: query);
 
             return result;
         }
@@ -568,7 +569,7 @@ namespace ERPWeb.Areas.BasicData
             var query = new Dictionary<string, object>() { { "positionCode", positionCode } };
 
             result = await _integrationManager.Get<IList<ConditionCategoryModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.GetAllConditionCategoryByPositionCode, queryParams: query);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.GetAllConditionCategoryByPositionCode, key: query);
 
             return result;
         }
@@ -586,7 +587,7 @@ namespace ERPWeb.Areas.BasicData
             var query = new Dictionary<string, object>() { { "strConditionCategoryIdz", strConditionCategoryIdz } };
 
             result = await _integrationManager.Post<IList<PositionConditionModel>, string>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.PositionCondition, lstPositionCondition, queryParams: query);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.PositionCondition, lstPositionCondition, key: query);
 
             return result;
         }
@@ -603,7 +604,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<PagingResult<OrganizationCategoryModel>> result = null;
 
             result = await _integrationManager.Post<QuickSearchModel, PagingResult<OrganizationCategoryModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.SearchOrganizationCategory, search);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.SearchOrganizationCategory, search);
 
             return result;
         }
@@ -616,7 +617,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<IList<OrganizationCategoryModel>> result = null;
 
             result = await _integrationManager.Get<IList<OrganizationCategoryModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.OrganizationCategory);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.OrganizationCategory);
 
             return result;
         }
@@ -626,7 +627,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<OrganizationCategoryModel> result = null;
 
             result = await _integrationManager.Get<OrganizationCategoryModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.OrganizationCategory, key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.OrganizationCategory, key);
 
             return result;
         }
@@ -636,7 +637,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<OrganizationCategoryModel> result = null;
 
             result = await _integrationManager.Post<OrganizationCategoryModel, OrganizationCategoryModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.OrganizationCategory, model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.OrganizationCategory, model);
 
             return result;
         }
@@ -648,7 +649,7 @@ namespace ERPWeb.Areas.BasicData
             // The URL key is model.OrganizationCategoryCode, read from the model rather than from
             // the key parameter.
             result = await _integrationManager.Put<OrganizationCategoryModel, OrganizationCategoryModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.OrganizationCategory, model, model.OrganizationCategoryCode);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.OrganizationCategory, model, model.OrganizationCategoryCode);
 
             return result;
         }
@@ -658,7 +659,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<bool> result = null;
 
             result = await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.OrganizationCategory, key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.OrganizationCategory, key);
 
             return result;
         }
@@ -674,7 +675,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<PagingResult<OrganizationGroupModel>> result = null;
 
             result = await _integrationManager.Post<QuickSearchModel, PagingResult<OrganizationGroupModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.SearchOrganizationGroup, search);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.SearchOrganizationGroup, search);
 
             return result;
         }
@@ -687,7 +688,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<IList<OrganizationGroupModel>> result = null;
 
             result = await _integrationManager.Get<IList<OrganizationGroupModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.OrganizationGroup);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.OrganizationGroup);
 
             return result;
         }
@@ -697,7 +698,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<OrganizationGroupModel> result = null;
 
             result = await _integrationManager.Get<OrganizationGroupModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.OrganizationGroup, key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.OrganizationGroup, key);
 
             return result;
         }
@@ -707,7 +708,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<OrganizationGroupModel> result = null;
 
             result = await _integrationManager.Post<OrganizationGroupModel, OrganizationGroupModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.OrganizationGroup, model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.OrganizationGroup, model);
 
             return result;
         }
@@ -719,7 +720,7 @@ namespace ERPWeb.Areas.BasicData
             // The URL key is model.OrganizationGroupCode, read from the model rather than from the
             // key parameter.
             result = await _integrationManager.Put<OrganizationGroupModel, OrganizationGroupModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.OrganizationGroup, model, model.OrganizationGroupCode);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.OrganizationGroup, model, model.OrganizationGroupCode);
 
             return result;
         }
@@ -729,7 +730,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<bool> result = null;
 
             result = await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.OrganizationGroup, key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.OrganizationGroup, key);
 
             return result;
         }
@@ -748,7 +749,7 @@ namespace ERPWeb.Areas.BasicData
                 {"country", country } };
 
             result = await _integrationManager.Get<IList<OrgStructureUserEmployeeModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.GetOrganizationStructureUserEmployees, queryParams: query);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.GetOrganizationStructureUserEmployees, key: query);
 
             return result;
         }
@@ -763,7 +764,7 @@ namespace ERPWeb.Areas.BasicData
             var query = new Dictionary<string, object>() { { "userId", userId } };
 
             result = await _integrationManager.Get<IList<int>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.GetOrganizationStructureIdz, queryParams: query);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.GetOrganizationStructureIdz, key: query);
 
             return result;
         }
@@ -776,7 +777,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<OrgStructureUserEmployeeModel> result = null;
 
             result = await _integrationManager.Post<OrgStructureUserEmployeeModel, OrgStructureUserEmployeeModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.OrganizationStructureUserPrivilege, model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.OrganizationStructureUserPrivilege, model);
 
             return result;
         }
@@ -802,7 +803,7 @@ namespace ERPWeb.Areas.BasicData
             // waitTime is passed as customTimeOut rather than as a query value, so it only bounds
             // how long this client waits for this one call. The server never receives it.
             result = await _integrationManager.Get<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.AddOrganizationStructure, queryParams: query, customTimeOut: waitTime);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.AddOrganizationStructure, key: query, customTimeOut: (int)waitTime.TotalSeconds);
 
             return result;
         }
@@ -817,7 +818,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<IList<ReligionModel>> result = null;
 
             result = await _integrationManager.Get<IList<ReligionModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.Religion);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.Religion);
 
             return result;
         }
@@ -827,7 +828,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<ReligionModel> result = null;
 
             result = await _integrationManager.Get<ReligionModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.Religion, key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.Religion, key);
 
             return result;
         }
@@ -837,7 +838,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<ReligionModel> result = null;
 
             result = await _integrationManager.Post<ReligionModel, ReligionModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.Religion, model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.Religion, model);
 
             return result;
         }
@@ -849,7 +850,7 @@ namespace ERPWeb.Areas.BasicData
             // The URL key is model.ReligionCode, read from the model rather than from the key
             // parameter.
             result = await _integrationManager.Put<ReligionModel, ReligionModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.Religion, model, model.ReligionCode);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.Religion, model, model.ReligionCode);
 
             return result;
         }
@@ -859,7 +860,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<bool> result = null;
 
             result = await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevBasicData), ApiEndPoints.Religion, key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.Religion, key);
 
             return result;
         }
@@ -877,7 +878,7 @@ namespace ERPWeb.Areas.BasicData
             // this class. Moving this entity to the basic-data API would change which service
             // receives the request.
             result = await _integrationManager.Get<IList<GuestModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevSecurity), ApiEndPoints.Guest);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Authentication), ApiEndPoints.Guest);
 
             return result;
         }
@@ -887,7 +888,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<GuestModel> result = null;
 
             result = await _integrationManager.Get<GuestModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevSecurity), ApiEndPoints.Guest, key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Authentication), ApiEndPoints.Guest, key);
 
             return result;
         }
@@ -897,7 +898,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<GuestModel> result = null;
 
             result = await _integrationManager.Post<GuestModel, GuestModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevSecurity), ApiEndPoints.Guest, model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Authentication), ApiEndPoints.Guest, model);
 
             return result;
         }
@@ -909,7 +910,7 @@ namespace ERPWeb.Areas.BasicData
             // The URL key is model.GuestCode, read from the model rather than from the key
             // parameter.
             result = await _integrationManager.Put<GuestModel, GuestModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevSecurity), ApiEndPoints.Guest, model, model.GuestCode);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Authentication), ApiEndPoints.Guest, model, model.GuestCode);
 
             return result;
         }
@@ -919,7 +920,7 @@ namespace ERPWeb.Areas.BasicData
             SST.Integration.Dto.WebApiResponse<bool> result = null;
 
             result = await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.DevSecurity), ApiEndPoints.Guest, key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Authentication), ApiEndPoints.Guest, key);
 
             return result;
         }

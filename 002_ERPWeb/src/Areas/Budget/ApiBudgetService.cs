@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 
 namespace ERPWeb.Areas.Budget
 {
+    using Models = global::Models;
     /// <summary>
     /// Thin client for the budgeting endpoints of the main back-end API. Each method makes one
     /// request through the integration manager and returns its response wrapper as is, with no

@@ -1,9 +1,10 @@
 namespace ERPWeb.Areas.Meeting
 {
 	using ERPWeb.Helper;
-	using Models.Base;
-	using Models.Meeting;
-	using Models.SSTWebClients;
+	using global::Models.Base;
+	using global::Models.Meeting;
+	using BranchModel = global::Models.Meeting.BranchModel;
+	using global::Models.SSTWebClients;
 	using SST.Integration;
 	using SST.Integration.Dto;
 	using SSTArchitectureBase.Paging;

@@ -1,5 +1,4 @@
 using BLL.Common;
-using DataAccessLayer;
 using ERPWeb.Helper;
 using Models.Common;
 using System;

@@ -17,9 +17,9 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetMonthlyEffectsWithOutSigById(object key)
         {
             // Every call in this class resolves its base address per request from the current
-            // user's client entry for ClientApi.ForWorkFlowDb. If CommonHelper.CurrentUser or its
+            // user's client entry for ClientApi.Workflow. If CommonHelper.CurrentUser or its
             // Client is not set, the call fails before any request is sent.
-            return await _integrationManager.Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                          ApiEndPoints.GetMonthlyEffectsWithOutSigById,
                                                                          key);
         }
@@ -37,7 +37,7 @@ namespace ERPWeb.Areas.WorkFlow
             {
                 {"employeeCodes",  employeeCodesStr}
             };
-            return await _integrationManager.Get<List<MonthlyEffectEmployeesModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Get<List<MonthlyEffectEmployeesModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                          ApiEndPoints.GetMonthlyEffectEmployees,
                                                                          parameters);
         }
@@ -50,19 +50,19 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<PagingResult<PenaltyRequestGridModel>>> GetSearchPenaltyRequest(RequestSearch searchModel)
         {
-            return await _integrationManager.Post<RequestSearch, PagingResult<PenaltyRequestGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Post<RequestSearch, PagingResult<PenaltyRequestGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                                                 ApiEndPoints.SearchPenaltyRequest,
                                                                                                 searchModel);
         }
         public async Task<WebApiResponse<ApiPenaltyRequestModel>> GetPenaltyRequest(object key)
         {
-            return await _integrationManager.Get<ApiPenaltyRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Get<ApiPenaltyRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                          ApiEndPoints.PenaltyRequest,
                                                                          key);
         }
         public async Task<WebApiResponse<ApiPenaltyRequestModel>> AddPenaltyRequest(ApiPenaltyRequestModel model)
         {
-            return await _integrationManager.Post<ApiPenaltyRequestModel, ApiPenaltyRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Post<ApiPenaltyRequestModel, ApiPenaltyRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                                                                         ApiEndPoints.PenaltyRequest,
                                                                                                                         model);
         }
@@ -72,7 +72,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<ApiPenaltyRequestModel>> EditPenaltyRequest(ApiPenaltyRequestModel model, object key)
         {
-            return await _integrationManager.Put<ApiPenaltyRequestModel, ApiPenaltyRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Put<ApiPenaltyRequestModel, ApiPenaltyRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                   ApiEndPoints.PenaltyRequest,
                                                                   model,
                                                                   model.PenaltyRequestCode);
@@ -83,7 +83,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<ApiPenaltyRequestModel>> GetPenaltyRequestWithOutSigById(object key)
         {
-            return await _integrationManager.Get<ApiPenaltyRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Get<ApiPenaltyRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                          ApiEndPoints.GetPenaltyRequestWithOutSigById,
                                                                          key);
         }
@@ -93,13 +93,13 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<bool>> RemovePenaltyRequest(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                     ApiEndPoints.PenaltyRequest,
                                                                     key);
         }
         public async Task<WebApiResponse<ApiPenaltyRequestModel>> GetPenaltyRequestDetails(int id)
         {
-            return await _integrationManager.Get<ApiPenaltyRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Get<ApiPenaltyRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                          ApiEndPoints.PenaltyRequestGetDetails,
                                                                          id);
         }
@@ -109,7 +109,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<PenaltyRequestWithDiscountCust>> GetPenaltyRequestDetailsWithDiscountNav(int id)
         {
-            return await _integrationManager.Get<PenaltyRequestWithDiscountCust>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Get<PenaltyRequestWithDiscountCust>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                          ApiEndPoints.GetPenaltyRequestDetailsWithDiscountNav,
                                                                          id);
         }
@@ -121,7 +121,7 @@ namespace ERPWeb.Areas.WorkFlow
             };
             // The cancel endpoint is posted with a null body. The request id travels only as the
             // "id" query parameter, so the parameter name must match the backend route.
-            return await _integrationManager.Post<object, bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Post<object, bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                         ApiEndPoints.CancelPenaltyRequest,
                                                                         null,
                                                                         parameters);
@@ -138,7 +138,7 @@ namespace ERPWeb.Areas.WorkFlow
                 {"employeeCode",  employeeCode},
                 {"penaltyRequestCode",  penaltyRequestCode},
             };
-            return await _integrationManager.Get<decimal>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Get<decimal>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                         ApiEndPoints.GetPenalitesDaysCountPerMonth,
                                                                         parameters);
         }
@@ -155,7 +155,7 @@ namespace ERPWeb.Areas.WorkFlow
                 {"employeeCode",  employeeCode},
                 {"requestTypeCode",  requestTypeId}
             };
-            return await _integrationManager.Get<ApiTrackModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Get<ApiTrackModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                         ApiEndPoints.GetSkippableMainTrack,
                                                                         parameters);
         }
@@ -174,7 +174,7 @@ namespace ERPWeb.Areas.WorkFlow
                 {"PenaltyCode",  PenaltyCode},
                 {"PenaltyRepeatType",  PenaltyRepeatType}
             };
-            return await _integrationManager.Get<PenaltyAmount>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Get<PenaltyAmount>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                         ApiEndPoints.CheckDiscount,
                                                                         parameters);
         }
@@ -196,7 +196,7 @@ namespace ERPWeb.Areas.WorkFlow
                 {"PenaltyCode",  PenaltyCode},
                 {"EmployeeCode",  EmployeeCode}
             };
-            return await _integrationManager.Get<int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Get<int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                         ApiEndPoints.PenaltyRepeat,
                                                                         parameters);
         }
@@ -207,7 +207,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<PagingResult<PenaltyRequestSignatureGridModel>>> GetPenaltyRequestSignaturesByUser(RequestSearch searchModel)
         {
-            return await _integrationManager.Post<RequestSearch, PagingResult<PenaltyRequestSignatureGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Post<RequestSearch, PagingResult<PenaltyRequestSignatureGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                                                 ApiEndPoints.GetPenaltyRequestSignaturesByUser,
                                                                                                 searchModel);
         }
@@ -218,13 +218,13 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<int>> SavePenaltyRequestSignature(ApiPenaltyRequestSignatureModel Model)
         {
-            return await _integrationManager.Post<ApiPenaltyRequestSignatureModel, int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Post<ApiPenaltyRequestSignatureModel, int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                                                                         ApiEndPoints.SavePenaltyRequestSignature,
                                                                                                                         Model);
         }
         public async Task<WebApiResponse<ApiPenaltyRequestSignatureModel>> GetPenaltyRequestSignaturesById(int id)
         {
-            return await _integrationManager.Get<ApiPenaltyRequestSignatureModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Get<ApiPenaltyRequestSignatureModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                                        ApiEndPoints.GetPenaltyRequestSignatureById,
                                                                                        id);
         }
@@ -234,7 +234,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<List<ApiPenaltyRequestSignatureModel>>> GetPenaltyRequestSignatures(int id)
         {
-            return await _integrationManager.Get<List<ApiPenaltyRequestSignatureModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Get<List<ApiPenaltyRequestSignatureModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                                        ApiEndPoints.GetPenaltyRequestSignatures,
                                                                                        id);
         }
@@ -242,19 +242,19 @@ namespace ERPWeb.Areas.WorkFlow
         #region FingerPrintRequest
         public async Task<WebApiResponse<PagingResult<FingerPrintRequestGridModel>>> GetSearchFingerPrintRequest(RequestSearch searchModel)
         {
-            return await _integrationManager.Post<RequestSearch, PagingResult<FingerPrintRequestGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Post<RequestSearch, PagingResult<FingerPrintRequestGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                                                 ApiEndPoints.SearchFingerPrintRequest,
                                                                                                 searchModel);
         }
         public async Task<WebApiResponse<ApiFingerPrintRequestModel>> GetFingerPrintRequest(object key)
         {
-            return await _integrationManager.Get<ApiFingerPrintRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Get<ApiFingerPrintRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                          ApiEndPoints.FingerPrintRequest,
                                                                          key);
         }
         public async Task<WebApiResponse<ApiFingerPrintRequestModel>> AddFingerPrintRequest(ApiFingerPrintRequestModel model)
         {
-            return await _integrationManager.Post<ApiFingerPrintRequestModel, ApiFingerPrintRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Post<ApiFingerPrintRequestModel, ApiFingerPrintRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                                                                         ApiEndPoints.FingerPrintRequest,
                                                                                                                         model);
         }
@@ -264,20 +264,20 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<ApiFingerPrintRequestModel>> EditFingerPrintRequest(ApiFingerPrintRequestModel model, object key)
         {
-            return await _integrationManager.Put<ApiFingerPrintRequestModel, ApiFingerPrintRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Put<ApiFingerPrintRequestModel, ApiFingerPrintRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                   ApiEndPoints.FingerPrintRequest,
                                                                   model,
                                                                   model.FingerPrintRequestId);
         }
         public async Task<WebApiResponse<ApiFingerPrintRequestModel>> GetFingerPrintRequestWithOutSigById(object key)
         {
-            return await _integrationManager.Get<ApiFingerPrintRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Get<ApiFingerPrintRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                          ApiEndPoints.GetFingerPrintRequestWithOutSigById,
                                                                          key);
         }
         public async Task<WebApiResponse<bool>> RemoveFingerPrintRequest(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                     ApiEndPoints.FingerPrintRequest,
                                                                     key);
         }
@@ -287,7 +287,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<ApiFingerPrintRequestModel>> GetFingerPrintRequestDetails(long id)
         {
-            return await _integrationManager.Get<ApiFingerPrintRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Get<ApiFingerPrintRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                          ApiEndPoints.FingerPrintRequestGetDetails,
                                                                          id);
         }
@@ -297,7 +297,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<FingerPrintTotalDetailsModelForFront>> GetFingerPrintRequestTotalDetailsWithNav(long id)
         {
-            return await _integrationManager.Get<FingerPrintTotalDetailsModelForFront>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Get<FingerPrintTotalDetailsModelForFront>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                          ApiEndPoints.GetFingerPrintRequestTotalDetailsWithNav,
                                                                          id);
         }
@@ -309,7 +309,7 @@ namespace ERPWeb.Areas.WorkFlow
             };
             // The same cancel pattern as for penalty requests applies here: null body and "id" as
             // a query parameter. Here the id is a long.
-            return await _integrationManager.Post<object, bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Post<object, bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                         ApiEndPoints.CancelFingerPrintRequest,
                                                                         null,
                                                                         parameters);
@@ -321,14 +321,14 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<PagingResult<FingerPrintRequestSignatureGridModel>>> GetFingerPrintRequestSignaturesByUser(RequestSearch searchModel)
         {
-            return await _integrationManager.Post<RequestSearch, PagingResult<FingerPrintRequestSignatureGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Post<RequestSearch, PagingResult<FingerPrintRequestSignatureGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                                                 ApiEndPoints.GetFingerPrintRequestSignaturesByUser,
                                                                                                 searchModel);
         }
 
         public async Task<WebApiResponse<int>> SaveFingerPrintRequestSignature(ApiFingerPrintRequestSignatureModel Model)
         {
-            return await _integrationManager.Post<ApiFingerPrintRequestSignatureModel, int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Post<ApiFingerPrintRequestSignatureModel, int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                                                                         ApiEndPoints.SaveFingerPrintRequestSignature,
                                                                                                                         Model);
         }
@@ -337,7 +337,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<ApiFingerPrintRequestSignatureModel>> GetFingerPrintRequestSignaturesById(int id)
         {
-            return await _integrationManager.Get<ApiFingerPrintRequestSignatureModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Get<ApiFingerPrintRequestSignatureModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                                        ApiEndPoints.GetFingerPrintRequestSignatureById,
                                                                                        id);
         }
@@ -346,7 +346,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<List<ApiFingerPrintRequestSignatureModel>>> GetFingerPrintRequestSignatures(long id)
         {
-            return await _integrationManager.Get<List<ApiFingerPrintRequestSignatureModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Get<List<ApiFingerPrintRequestSignatureModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                                        ApiEndPoints.GetFingerPrintRequestSignatures,
                                                                                        id);
         }
@@ -354,19 +354,19 @@ namespace ERPWeb.Areas.WorkFlow
         #region CompensationRequestForADayOfRest
         public async Task<WebApiResponse<PagingResult<CompensationRequestForADayOfRestGridModel>>> GetSearchCompensationRequestForADayOfRest(RequestSearch searchModel)
         {
-            return await _integrationManager.Post<RequestSearch, PagingResult<CompensationRequestForADayOfRestGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Post<RequestSearch, PagingResult<CompensationRequestForADayOfRestGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                                                 ApiEndPoints.SearchCompensationRequestForADayOfRest,
                                                                                                 searchModel);
         }
         public async Task<WebApiResponse<CompensationRequestForADayOfRestApiModel>> GetCompensationRequestForADayOfRest(object key)
         {
-            return await _integrationManager.Get<CompensationRequestForADayOfRestApiModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Get<CompensationRequestForADayOfRestApiModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                          ApiEndPoints.CompensationRequestForADayOfRest,
                                                                          key);
         }
         public async Task<WebApiResponse<CompensationRequestForADayOfRestApiModel>> AddCompensationRequestForADayOfRest(CompensationRequestForADayOfRestApiModel model)
         {
-            return await _integrationManager.Post<CompensationRequestForADayOfRestApiModel, CompensationRequestForADayOfRestApiModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Post<CompensationRequestForADayOfRestApiModel, CompensationRequestForADayOfRestApiModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                                                                         ApiEndPoints.CompensationRequestForADayOfRest,
                                                                                                                         model);
         }
@@ -376,26 +376,26 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<CompensationRequestForADayOfRestApiModel>> EditCompensationRequestForADayOfRest(CompensationRequestForADayOfRestApiModel model, object key)
         {
-            return await _integrationManager.Put<CompensationRequestForADayOfRestApiModel, CompensationRequestForADayOfRestApiModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Put<CompensationRequestForADayOfRestApiModel, CompensationRequestForADayOfRestApiModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                   ApiEndPoints.CompensationRequestForADayOfRest,
                                                                   model,
                                                                   model.CompensationRequestForADayOfRestId);
         }
         public async Task<WebApiResponse<CompensationRequestForADayOfRestApiModel>> GetCompensationRequestForADayOfRestWithOutSigById(object key)
         {
-            return await _integrationManager.Get<CompensationRequestForADayOfRestApiModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Get<CompensationRequestForADayOfRestApiModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                          ApiEndPoints.GetCompensationRequestForADayOfRestWithOutSigById,
                                                                          key);
         }
         public async Task<WebApiResponse<bool>> RemoveCompensationRequestForADayOfRest(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                     ApiEndPoints.CompensationRequestForADayOfRest,
                                                                     key);
         }
         public async Task<WebApiResponse<CompensationRequestForADayOfRestApiModel>> GetCompensationRequestForADayOfRestDetails(long id)
         {
-            return await _integrationManager.Get<CompensationRequestForADayOfRestApiModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Get<CompensationRequestForADayOfRestApiModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                          ApiEndPoints.CompensationRequestForADayOfRestGetDetails,
                                                                          id);
         }
@@ -407,7 +407,7 @@ namespace ERPWeb.Areas.WorkFlow
             };
             // Cancellation is posted with no body. The backend reads the id from the "id" query
             // parameter only.
-            return await _integrationManager.Post<object, bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Post<object, bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                         ApiEndPoints.CancelCompensationRequestForADayOfRest,
                                                                         null,
                                                                         parameters);
@@ -423,7 +423,7 @@ namespace ERPWeb.Areas.WorkFlow
             {
                 {"id",  id}
             };
-            return await _integrationManager.Post<object, bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Post<object, bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                         ApiEndPoints.TrySaveFinalSignature,
                                                                         null,
                                                                         parameters);
@@ -435,7 +435,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<PagingResult<CompensationRequestForADayOfRestSignatureGridModel>>> GetCompensationDayOfRequestSignaturesByUser(RequestSearch searchModel)
         {
-            return await _integrationManager.Post<RequestSearch, PagingResult<CompensationRequestForADayOfRestSignatureGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Post<RequestSearch, PagingResult<CompensationRequestForADayOfRestSignatureGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                                                 ApiEndPoints.GetCompensationDayOfRequestSignaturesByUser,
                                                                                                 searchModel);
         }
@@ -446,7 +446,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<int>> SaveCompensationDayOfRequestSignature(CompensationRequestForADayOfRestSignatureApiModel Model)
         {
-            return await _integrationManager.Post<CompensationRequestForADayOfRestSignatureApiModel, int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Post<CompensationRequestForADayOfRestSignatureApiModel, int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                                                                         ApiEndPoints.SaveCompensationDayOfRequestSignature,
                                                                                                                         Model);
         }
@@ -455,7 +455,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<List<CompensationRequestForADayOfRestSignatureApiModel>>> GetCompensationDayOfRequestSignatures(long id)
         {
-            return await _integrationManager.Get<List<CompensationRequestForADayOfRestSignatureApiModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Get<List<CompensationRequestForADayOfRestSignatureApiModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                                        ApiEndPoints.GetCompensationDayOfRequestSignatures,
                                                                                        id);
         }
@@ -466,7 +466,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<PagingResult<CompensationRequestFinalDayRestSignatureGridModel>>> GetCompensationRequestFinalDayRestSignatureByUser(RequestSearch searchModel)
         {
-            return await _integrationManager.Post<RequestSearch, PagingResult<CompensationRequestFinalDayRestSignatureGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Post<RequestSearch, PagingResult<CompensationRequestFinalDayRestSignatureGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                                                 ApiEndPoints.GetCompensationRequestFinalDayRestSignatureByUser,
                                                                                                 searchModel);
         }
@@ -477,7 +477,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<int>> SaveCompensationRequestFinalDayRestSignature(CompensationRequestFinalDayRestSignatureApiModel Model)
         {
-            return await _integrationManager.Post<CompensationRequestFinalDayRestSignatureApiModel, int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Post<CompensationRequestFinalDayRestSignatureApiModel, int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                                                                         ApiEndPoints.SaveCompensationRequestFinalDayRestSignature,
                                                                                                                         Model);
         }
@@ -488,7 +488,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<CompensationRequestFinalDayRestSignatureApiModel>> GetCompensationRequestFinalSigWithDetails(long id)
         {
-            return await _integrationManager.Get<CompensationRequestFinalDayRestSignatureApiModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ForWorkFlowDb),
+            return await _integrationManager.Get<CompensationRequestFinalDayRestSignatureApiModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                          ApiEndPoints.GetCompensationRequestFinalSigWithDetails,
                                                                          id);
         }

@@ -10,12 +10,10 @@ using BLL.Common;
 using ERPWeb.Helper;
 using Unity;
 using ERPWeb.Helper;
-using ERPWeb.Helper.GlobalResource;
 using AutoMapper;
 using Models.Dashboard;
 using SSTArchitectureBase.Paging;
 using Models.WorkFlow;
-using global::Models.Common.DtoArgs;
 using global::Models.WorkFlow;
 using global::ERPWeb.Areas.WorkFlow;
 #endregion
@@ -63,7 +61,7 @@ namespace ERPWeb.Areas.WorkFlow
         {
             // Create and fetch share the same endpoint; the verb decides the action, and the
             // created record is returned so callers can read its server-assigned values.
-            return await _integrationManager.Post<ApiResignationRequestModel, ApiResignationRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(global::Models.SSTWebClients.ClientApi.ERP), ApiEndPoints.ResignationRequest, Model: model);
+            return await _integrationManager.Post<ApiResignationRequestModel, ApiResignationRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(global::Models.SSTWebClients.ClientApi.ERP), ApiEndPoints.ResignationRequest, body: model);
         }
         #endregion
 
@@ -217,7 +215,7 @@ namespace ERPWeb.Areas.WorkFlow
         #region AddLoanRequest
         public async Task<WebApiResponse<LoanRequestApiModel>> AddLoanRequest(LoanRequestApiModel model)
         {
-            return await _integrationManager.Post<LoanRequestApiModel, LoanRequestApiModel>(CommonHelper.CurrentUser.Client.GetApiByKey(global::Models.SSTWebClients.ClientApi.ERP), ApiEndPoints.LoanRequest, Model: model);
+            return await _integrationManager.Post<LoanRequestApiModel, LoanRequestApiModel>(CommonHelper.CurrentUser.Client.GetApiByKey(global::Models.SSTWebClients.ClientApi.ERP), ApiEndPoints.LoanRequest, body: model);
         }
         #endregion
 
@@ -374,7 +372,7 @@ namespace ERPWeb.Areas.WorkFlow
         #region AddPermissionRequest
         public async Task<WebApiResponse<ApiPermissionRequestModel>> AddPermissionRequest(ApiPermissionRequestModel model)
         {
-            return await _integrationManager.Post<ApiPermissionRequestModel, ApiPermissionRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(global::Models.SSTWebClients.ClientApi.ERP), ApiEndPoints.PermissionRequest, Model: model);
+            return await _integrationManager.Post<ApiPermissionRequestModel, ApiPermissionRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(global::Models.SSTWebClients.ClientApi.ERP), ApiEndPoints.PermissionRequest, body: model);
         }
 
         public async Task<WebApiResponse<bool>> PermissionRequestIsOverloadBudget(ApiPermissionRequestModel model)
@@ -391,7 +389,7 @@ namespace ERPWeb.Areas.WorkFlow
             // The list is posted in one request and the response is a list, so callers should
             // match results to inputs by content rather than assume the server keeps count or
             // order.
-            return await _integrationManager.Post<List<ApiPermissionRequestModel>, List<ApiPermissionRequestModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(global::Models.SSTWebClients.ClientApi.ERP), ApiEndPoints.PostListPermissionRequest, Model: model);
+            return await _integrationManager.Post<List<ApiPermissionRequestModel>, List<ApiPermissionRequestModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(global::Models.SSTWebClients.ClientApi.ERP), ApiEndPoints.PostListPermissionRequest, body: model);
         }
         #endregion
 

@@ -7,13 +7,12 @@ using System.Threading.Tasks;
 using Models.WorkFlow.ApiDto;
 using SSTArchitectureBase.Paging;
 using Models.Personal;
-using Models.WorkFlow.AdditionalApiDto;
 using Models.Base;
-using Models.Psychometry;
-using Models.Recruitment.ApiDto;
+using Models.Common;
 
 namespace ERPWeb.Areas.WorkFlow
 {
+    using Models = global::Models;
     public partial class ApiWorkFlowService : IApiWorkFlowService
     {
         #region Vacation
@@ -35,9 +34,9 @@ namespace ERPWeb.Areas.WorkFlow
         /// Returns only the time-permission types flagged to appear on vacation screens, filtered
         /// by the API, not here.
         /// </summary>
-        public async Task<WebApiResponse<IList<Models.WorkFlow.TimePermissionsTypeModel>>> GetPermissionsTypesIsShowInVacations()
+        public async Task<WebApiResponse<IList<Models.Personal.TimePermissionsTypeModel>>> GetPermissionsTypesIsShowInVacations()
         {
-            return await _integrationManager.Get<IList<Models.WorkFlow.TimePermissionsTypeModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.GetPermissionsTypesIsShowInVacationsReq);
+            return await _integrationManager.Get<IList<Models.Personal.TimePermissionsTypeModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.GetPermissionsTypesIsShowInVacationsReq);
         }
         #endregion
         #region Time Permissions
@@ -420,7 +419,7 @@ namespace ERPWeb.Areas.WorkFlow
             // This call resolves the Personnel API by its client key, while every other call in
             // this class resolves the Workflow API, so the two base addresses decide where new
             // request types are created.
-            return await _integrationManager.Post<ApiRequestTypeModel, ApiRequestTypeModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Personnel), ApiEndPoints.RequestType, model);
+            return await _integrationManager.Post<ApiRequestTypeModel, ApiRequestTypeModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Personal), ApiEndPoints.RequestType, model);
         }
 
         #endregion

@@ -15,7 +15,6 @@ using Models.SSTWebClients;
 using Models.WorkFlow;
 using SST.Integration;
 using SST.Integration.Dto;
-using DALTATOWebClient;
 using SSTArchitectureBase.Paging;
 using Models.WorkFlow.ApiDto;
 using ERPWeb.Helper;
@@ -34,7 +33,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<ApiRequestTypeModel>> EditRequestType(ApiRequestTypeModel model, object key)
         {
             return await _integrationManager.Put<ApiRequestTypeModel, ApiRequestTypeModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.RequestType, model, model.RequestTypeId
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.RequestType, model, model.RequestTypeId
             );
         }
 
@@ -45,7 +44,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<bool>> RemoveRequestType(object key)
         {
             return await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.RequestType, key
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.RequestType, key
             );
         }
 
@@ -57,7 +56,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<IList<ApiRequestTypeModel>>> GetRequestTypeList()
         {
             return await _integrationManager.Get<IList<ApiRequestTypeModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.GetRequestTypeList
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetRequestTypeList
             );
         }
 
@@ -69,28 +68,28 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<IList<ApiRequestTypeModel>>> GetRequestTypesWithoutAcademic(object key)
         {
             return await _integrationManager.Get<IList<ApiRequestTypeModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.GetRequestTypeList, key
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetRequestTypeList, key
             );
         }
 
         public async Task<WebApiResponse<IList<ApiRequestTypeModel>>> GetRequestTypesAcademic()
         {
             return await _integrationManager.Get<IList<ApiRequestTypeModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.GetRequestTypesAcademic
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetRequestTypesAcademic
             );
         }
 
         public async Task<WebApiResponse<IList<ApiRequestTypeModel>>> GetRequestsSettings()
         {
             return await _integrationManager.Get<IList<ApiRequestTypeModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.GetRequestsSettings
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetRequestsSettings
             );
         }
 
         public async Task<WebApiResponse<ApiRequestTypeModel>> GetRequestType(object key)
         {
             return await _integrationManager.Get<ApiRequestTypeModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.RequestType, key
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.RequestType, key
             );
         }
 
@@ -101,7 +100,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<IList<ApiRequestTypeModel>>> SaveRequestsSettings(List<ApiRequestTypeModel> model)
         {
             return await _integrationManager.Post<IList<ApiRequestTypeModel>, IList<ApiRequestTypeModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.SaveRequestsSettings, model
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.SaveRequestsSettings, model
             );
         }
 
@@ -111,7 +110,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<SendEmailSetupModel>> SendNotificationEmailSetup(object key)
         {
             return await _integrationManager.Get<SendEmailSetupModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.SendNotificationEmailSetup, key
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.SendNotificationEmailSetup, key
             );
         }
         /// <summary>
@@ -120,14 +119,14 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<SendEmailSetupModel>> SaveSendNotificationEmailSetup(SendEmailSetupModel model)
         {
             return await _integrationManager.Post<SendEmailSetupModel, SendEmailSetupModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.SaveSendNotificationEmailSetup, model
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.SaveSendNotificationEmailSetup, model
             );
         }
 
         public async Task<WebApiResponse<IList<SubContractGroupModel>>> GetSubContractGroups()
         {
             return await _integrationManager.Get<IList<SubContractGroupModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.GetSubContractGroups
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetSubContractGroups
             );
         }
 
@@ -139,7 +138,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<IList<RequestTypeGroupModel>>> GetSubContractGroupsAll()
         {
             return await _integrationManager.Get<IList<RequestTypeGroupModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.GetSubContractGroupsAll
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetSubContractGroupsAll
             );
         }
 
@@ -150,7 +149,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<ApiRequestTypeModel>> TestSendEmailTo(ApiRequestTypeModel model)
         {
             return await _integrationManager.Post<ApiRequestTypeModel, ApiRequestTypeModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.TestSendEmailTo, model
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.TestSendEmailTo, model
             );
         }
 
@@ -167,7 +166,7 @@ namespace ERPWeb.Areas.WorkFlow
                     { "isAffectOnHR", isAffectOnHR }
                 };
             return await _integrationManager.Get<IList<ApiRequestTypeModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.GetRequestTypesByIsAffectOnHR, dictObj
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetRequestTypesByIsAffectOnHR, dictObj
             );
         }
 
@@ -177,7 +176,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<List<ApiRequestTypeModel>>> SaveRequestTypesClosingDate(List<ApiRequestTypeModel> models)
         {
             return await _integrationManager.Post<List<ApiRequestTypeModel>, List<ApiRequestTypeModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.SaveRequestTypesClosingDate, models
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.SaveRequestTypesClosingDate, models
             );
         }
 
@@ -187,14 +186,14 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<IList<DocumentsTypeModel>>> GetDocumentType()
         {
             return await _integrationManager.Get<IList<DocumentsTypeModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.DocumentType
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.DocumentType
             );
         }
 
         public async Task<WebApiResponse<List<DocumentsTypeModel>>> GetDocumentType_Read()
         {
             return await _integrationManager.Get<List<DocumentsTypeModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.GetGridDocumentTypes
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetGridDocumentTypes
             );
         }
 
@@ -205,7 +204,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<DocumentsTypeModel>> EditDocumentType(List<DocumentsTypeModel> DocumentsTypes)
         {
             return await _integrationManager.Post<List<DocumentsTypeModel>, DocumentsTypeModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.DocumentType, DocumentsTypes
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.DocumentType, DocumentsTypes
             );
         }
         #endregion
@@ -216,14 +215,14 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<IList<ContractModel>>> GetContractConfiguration()
         {
             return await _integrationManager.Get<IList<ContractModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.ContractConfiguration
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.ContractConfiguration
             );
         }
 
         public async Task<WebApiResponse<List<ContractModel>>> GetContractConfiguration_Read()
         {
             return await _integrationManager.Get<List<ContractModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.GetContractConfigurations
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetContractConfigurations
             );
         }
 
@@ -233,7 +232,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<ContractModel>> EditContractConfiguration(List<ContractModel> documentsTypes)
         {
             return await _integrationManager.Post<List<ContractModel>, ContractModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.ContractConfiguration, documentsTypes
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.ContractConfiguration, documentsTypes
             );
         }
 
@@ -247,7 +246,7 @@ namespace ERPWeb.Areas.WorkFlow
                     { "contractCode", contractCode }
                 };
             return await _integrationManager.Get<List<ProjectContractModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.GetProjectContractByContractCode, dictObj
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetProjectContractByContractCode, dictObj
             );
         }
 
@@ -258,7 +257,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<ProjectContractModel>> SaveProjectContracts(List<ProjectContractModel> projectContractList)
         {
             return await _integrationManager.Post<List<ProjectContractModel>, ProjectContractModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.SaveProjectContracts, projectContractList
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.SaveProjectContracts, projectContractList
             );
         }
         #endregion
@@ -273,7 +272,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<PagingResult<ApiEmployeeTrackModel>>> GetEmployeeTrack_Read(SerchEmpTrackModel search)
         {
             return await _integrationManager.Post<SerchEmpTrackModel, PagingResult<ApiEmployeeTrackModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.GetSearchWfEmployeeTrack, search
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetSearchWfEmployeeTrack, search
             );
         }
         /// <summary>
@@ -283,7 +282,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<List<ApiEmployeeTrackModel>>> GetTrackByRequestType(object requestTypeId)
         {
             return await _integrationManager.Get<List<ApiEmployeeTrackModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.GetTrackByRequestType, requestTypeId
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetTrackByRequestType, requestTypeId
             );
         }
 
@@ -301,7 +300,7 @@ namespace ERPWeb.Areas.WorkFlow
                 { "isOverLoadBudget", isOverLoadBudget }
             };
             return await _integrationManager.Get<ApiTrackModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.GetEmployeeTrackFromWfEmpTrack, dictObj
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetEmployeeTrackFromWfEmpTrack, dictObj
             );
         }
 
@@ -313,7 +312,7 @@ namespace ERPWeb.Areas.WorkFlow
                     { "requestTypeId", requestTypeId }
                 };
             return await _integrationManager.Get<ApiTrackModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.GetEmpTrackAndCostCenterFromWfEmpTrack, dictObj
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetEmpTrackAndCostCenterFromWfEmpTrack, dictObj
             );
         }
 
@@ -325,7 +324,7 @@ namespace ERPWeb.Areas.WorkFlow
                     { "requestTypeId", requestTypeId }
                 };
             return await _integrationManager.Get<WfEmpTrackGetCustomModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.GetEmployeeTrackWithCostCenterAndLevel, dictObj
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetEmployeeTrackWithCostCenterAndLevel, dictObj
             );
         }
 
@@ -343,7 +342,7 @@ namespace ERPWeb.Areas.WorkFlow
                     { "monthlyEffectTypeCode", monthlyEffectTypeCode }
                 };
             return await _integrationManager.Get<WfEmpTrackGetCustomModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.GetEmpTrackAndCostCenterForMonthlyEffectsReq, dictObj
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetEmpTrackAndCostCenterForMonthlyEffectsReq, dictObj
             );
         }
 
@@ -356,7 +355,7 @@ namespace ERPWeb.Areas.WorkFlow
                     { "monthlyEffectTypeCode", monthlyEffectTypeCode }
                 };
             return await _integrationManager.Get<WfEmpTrackGetCustomModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.GetMonthlyEffectsRequestTrackByType, dictObj
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetMonthlyEffectsRequestTrackByType, dictObj
             );
         }
 
@@ -374,7 +373,7 @@ namespace ERPWeb.Areas.WorkFlow
 
                 };
             return await _integrationManager.Get<WfEmpTrackGetCustomModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.GetPermissionRequestTrackByType, dictObj
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetPermissionRequestTrackByType, dictObj
             );
         }
 
@@ -389,7 +388,7 @@ namespace ERPWeb.Areas.WorkFlow
                 { "id", id }
             };
             return await _integrationManager.Get<CustomWfTrackEmpWithEmpDataModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.GetForSaveWfEmpTrack,dictObj
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetForSaveWfEmpTrack,dictObj
             );
         }
 
@@ -399,7 +398,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<List<bool>>> AddWfEmployeeTrack(List<ApiEmployeeTrackModel> model)
         {
             return await _integrationManager.Post<List<ApiEmployeeTrackModel>, List<bool>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.SaveWfEmployeeTrack, model
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.SaveWfEmployeeTrack, model
             );
         }
 
@@ -409,7 +408,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<bool>> RemoveWfEmployeeTrack(object key)
         {
             return await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.DeleteEmployeeTrack,key
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.DeleteEmployeeTrack,key
             );
         }
 
@@ -421,7 +420,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<bool>> AreThereEmployeesAssignedToTracks(EmpSearchWithReqCodeLst search)
         {
             return await _integrationManager.Post<EmpSearchWithReqCodeLst, bool>(
-                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.CheckEmployeesHaveTrack, search
+                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.CheckEmployeesHaveTrack, search
              );
         }
 
@@ -432,7 +431,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<List<bool>>> SaveEmpTrackBySection(EmpSearchAndemployeeTracksLst model)
         {
             return await _integrationManager.Post<EmpSearchAndemployeeTracksLst, List<bool>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.SaveWfEmpTrackBySection, model
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.SaveWfEmpTrackBySection, model
             );
         }
 
@@ -448,7 +447,7 @@ namespace ERPWeb.Areas.WorkFlow
 
                 };
             return await _integrationManager.Get<CustomWfTrackEmpWithEmpDataModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.RequestTypesDetails, dictObj
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.RequestTypesDetails, dictObj
             );
         }
 
@@ -460,7 +459,7 @@ namespace ERPWeb.Areas.WorkFlow
 
                 };
             return await _integrationManager.Get<CustomWfTrackEmpWithEmpDataModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.RequestTypesForSectionsDetails, dictObj
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.RequestTypesForSectionsDetails, dictObj
             );
         }
 
@@ -477,7 +476,7 @@ namespace ERPWeb.Areas.WorkFlow
                     { "isOverLoadBudget", isOverLoadBudget },
                 };
             return await _integrationManager.Get<EmployeeTrackModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.GetEmpTrackOverLoadBudget, dictObj
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetEmpTrackOverLoadBudget, dictObj
             );
         }
         #endregion
@@ -486,7 +485,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<IList<KeepingTypesModel>>> GetKeepingTypeList()
         {
             return await _integrationManager.Get<IList<KeepingTypesModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.KeepingType
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.KeepingType
             );
         }
 
@@ -496,21 +495,21 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<List<KeepingTypesModel>>> KeepingType_Read(QuickSearchModel search)
         {
             return await _integrationManager.Post<QuickSearchModel, List<KeepingTypesModel>>(
-                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.GetKeepingTypeSearch, search
+                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetKeepingTypeSearch, search
             );
         }
 
         public async Task<WebApiResponse<KeepingTypesModel>> GetKeepingType(object key)
         {
             return await _integrationManager.Get<KeepingTypesModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.KeepingType, key
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.KeepingType, key
             );
         }
 
         public async Task<WebApiResponse<KeepingTypesModel>> AddKeepingType(KeepingTypesModel model)
         {
             return await _integrationManager.Post<KeepingTypesModel, KeepingTypesModel>(
-                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.KeepingType, model
+                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.KeepingType, model
             );
         }
 
@@ -521,14 +520,14 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<KeepingTypesModel>> EditKeepingType(KeepingTypesModel model, object key)
         {
             return await _integrationManager.Put<KeepingTypesModel, KeepingTypesModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.KeepingType, model, model.KeepingTypeCode
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.KeepingType, model, model.KeepingTypeCode
             );
         }
 
         public async Task<WebApiResponse<bool>> RemoveKeepingType(object key)
         {
             return await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.KeepingType, key
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.KeepingType, key
             );
         }
         #endregion
@@ -540,7 +539,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<PagingResult<ApiNewHireRequestModel>>> GetSearchNewHireRequest(RequestSearch searchModel)
         {
             return await _integrationManager.Post<RequestSearch, PagingResult<ApiNewHireRequestModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.CoreApi), ApiEndPoints.SearchNewHireRequest, searchModel
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.SearchNewHireRequest, searchModel
             );
         }
         #endregion

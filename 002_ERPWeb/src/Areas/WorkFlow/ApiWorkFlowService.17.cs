@@ -21,7 +21,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<SST.Integration.Dto.WebApiResponse<global::Models.WorkFlow.ApiNewHireRequestModel>> GetNewHireRequest(object key)
         {
-            var res = await _integrationManager.Get<ApiNewHireRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.NewHireRequest, key, pIsNetworkCall: true);
+            var res = await _integrationManager.Get<ApiNewHireRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.NewHireRequest, key, pIsNetworkCall: true);
             return res;  
         }
         public async Task<SST.Integration.Dto.WebApiResponse<List<KeepingModel>>> GetNewHireRequestKeeping(int? newHireRequestCode)
@@ -33,7 +33,7 @@ namespace ERPWeb.Areas.WorkFlow
             {
                 { "newHireRequestCode", newHireRequestCode}
             };
-            return await _integrationManager.Get<List<KeepingModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.GetKeepingHireRequest, filtters, pIsNetworkCall: true);
+            return await _integrationManager.Get<List<KeepingModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetKeepingHireRequest, filtters, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<List<NewHireRequestConditionModel>>> GetNewHirePositionCondition(string positionCode, int? newHireRequestCode)
         {
@@ -43,7 +43,7 @@ namespace ERPWeb.Areas.WorkFlow
                 { "positionCode", positionCode},
                 { "newHireRequestCode", newHireRequestCode}
             };
-            return await _integrationManager.Get<List<NewHireRequestConditionModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.GetNewHirePositionCondition, filtters, pIsNetworkCall: true);
+            return await _integrationManager.Get<List<NewHireRequestConditionModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetNewHirePositionCondition, filtters, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<List<NewHireRequestFilesModel>>> GetNewHireDocumentsFiles(int? newHireRequestCode, bool isForDetail)
         {
@@ -54,34 +54,34 @@ namespace ERPWeb.Areas.WorkFlow
                 { "newHireRequestCode", newHireRequestCode},
                 { "isForDetail", isForDetail}
             };
-            return await _integrationManager.Get<List<NewHireRequestFilesModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.GetDocumentsFilesRead, filtters, pIsNetworkCall: true);
+            return await _integrationManager.Get<List<NewHireRequestFilesModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetDocumentsFilesRead, filtters, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<ApiNewHireRequestModel>> AddNewHireRequest(ApiNewHireRequestModel model)
         {
-            return await _integrationManager.Post<ApiNewHireRequestModel, ApiNewHireRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.NewHireRequest, model, pIsNetworkCall: true);
+            return await _integrationManager.Post<ApiNewHireRequestModel, ApiNewHireRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.NewHireRequest, model, pIsNetworkCall: true);
         }
 
         public async Task<SST.Integration.Dto.WebApiResponse<ApiNewHireRequestModel>> EditNewHireRequest(ApiNewHireRequestModel model, object key)
         {
             // The resource id sent with the PUT is model.NewHireRequestCode, so that field must
             // hold the request being edited before this is called.
-            return await _integrationManager.Put<ApiNewHireRequestModel, ApiNewHireRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.NewHireRequest, model, model.NewHireRequestCode, pIsNetworkCall: true);
+            return await _integrationManager.Put<ApiNewHireRequestModel, ApiNewHireRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.NewHireRequest, model, model.NewHireRequestCode, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<ApiNewHireRequestModel>> GetNewHireRequestWithOutSigById(object key)
         {
             // This uses a separate endpoint from GetNewHireRequest, so the two can return
             // different shapes of the same request.
-            var res = await _integrationManager.Get<ApiNewHireRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.GetNewHireRequestWithOutSigById, key, pIsNetworkCall: true);
+            var res = await _integrationManager.Get<ApiNewHireRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetNewHireRequestWithOutSigById, key, pIsNetworkCall: true);
             return res;
         }
         public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveNewHireRequest(object key)
         {
-            var res = await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.NewHireRequest, key, pIsNetworkCall: true);
+            var res = await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.NewHireRequest, key, pIsNetworkCall: true);
             return res;
         }
         public async Task<SST.Integration.Dto.WebApiResponse<NewHireRequestCustomDetailsModel>> GetNewHireRequestDetails(int id)
         {
-            return await _integrationManager.Get<NewHireRequestCustomDetailsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.NewHireRequestGetDetails, id , pIsNetworkCall: true);
+            return await _integrationManager.Get<NewHireRequestCustomDetailsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.NewHireRequestGetDetails, id , pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<bool>> CancelNewHireRequest(int id)
         {
@@ -91,13 +91,13 @@ namespace ERPWeb.Areas.WorkFlow
             };
             // The id travels as a filter value and the POST body is null, so the back end reads
             // the request to cancel only from the "id" entry.
-            return await _integrationManager.Post<object, bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.CancelNewHireRequest, null, filtters, true);
+            return await _integrationManager.Post<object, bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.CancelNewHireRequest, null, filtters, true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<List<ApiNewHireRequestSignatureModel>>> GetNewHireRequestSignatures(int id)
         {
             // This uses the same endpoint as GetNewHireRequestsSignatures and returns every
             // signature row for the request id.
-            var res = await _integrationManager.Get<List<ApiNewHireRequestSignatureModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.GetNewHireRequestSignatures, id, pIsNetworkCall: true);
+            var res = await _integrationManager.Get<List<ApiNewHireRequestSignatureModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetNewHireRequestSignatures, id, pIsNetworkCall: true);
             return res;
         }
         public async Task<SST.Integration.Dto.WebApiResponse<NewHireRequestPrepareSaveModel>> GetNewHireRequestPrepareSave(int? id, byte locationCode)
@@ -109,11 +109,11 @@ namespace ERPWeb.Areas.WorkFlow
                 { "newHireRequestCode", id},
                 { "locationCode", locationCode}
             };
-            return await _integrationManager.Get<NewHireRequestPrepareSaveModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.GetNewHireRequestPrepareSave,filtters, pIsNetworkCall: true);
+            return await _integrationManager.Get<NewHireRequestPrepareSaveModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetNewHireRequestPrepareSave,filtters, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<NewHireRequestLookupsModel>> GetNewHireRequestLookups()
         {
-            return await _integrationManager.Get<NewHireRequestLookupsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.GetNewHireRequestLookups, pIsNetworkCall: true);
+            return await _integrationManager.Get<NewHireRequestLookupsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetNewHireRequestLookups, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<NewHireRequestCustDetailForSignModel>> GetNewHireRequestForSaveSignature(int newHireRequestCode, int newHireRequestSignatureCode)
         {
@@ -124,7 +124,7 @@ namespace ERPWeb.Areas.WorkFlow
                 { "newHireRequestCode", newHireRequestCode},
                 { "newHireRequestSignatureCode", newHireRequestSignatureCode},
             };
-            return await _integrationManager.Get<NewHireRequestCustDetailForSignModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.GetNewHireRequestForSaveSignature,filtters, pIsNetworkCall: true);
+            return await _integrationManager.Get<NewHireRequestCustDetailForSignModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetNewHireRequestForSaveSignature,filtters, pIsNetworkCall: true);
         }
 
         
@@ -134,27 +134,27 @@ namespace ERPWeb.Areas.WorkFlow
         {  
             // This uses the same endpoint as GetBasisConfiguration, but without a key, so it asks
             // for the whole list instead of one item.
-            return await _integrationManager.Get<IList<BasisModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.BasisConfiguration, pIsNetworkCall: true);
+            return await _integrationManager.Get<IList<BasisModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.BasisConfiguration, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<List<BasisModel>>> BasisConfiguration_Read(BasisQuickSearchModel search)
         {
             // The search is sent as a POST body rather than as query filters, so every field of
             // the search model reaches the back end.
-            return await _integrationManager.Post<BasisQuickSearchModel, List<BasisModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.GetBandSalaryConfigurationSearch, search, pIsNetworkCall: true);
+            return await _integrationManager.Post<BasisQuickSearchModel, List<BasisModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetBandSalaryConfigurationSearch, search, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<BasisModel>> GetBasisConfiguration(object key)
         {
-            return await _integrationManager.Get<BasisModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.BasisConfiguration, key, pIsNetworkCall: true);
+            return await _integrationManager.Get<BasisModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.BasisConfiguration, key, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<List<BasisModel>>> EditListBandSalaryConfiguration(List<BasisModel> model)
         {
             // The whole list goes in a single request, and the back end returns the resulting
             // list.
-            return await _integrationManager.Post<List<BasisModel>, List<BasisModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.EditListBandSalaryConfiguration, model, pIsNetworkCall: true);
+            return await _integrationManager.Post<List<BasisModel>, List<BasisModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.EditListBandSalaryConfiguration, model, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<List<BasisModel>>> GetAssignmentRequestBandSalary()
         {
-            return await _integrationManager.Get<List<BasisModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.GetAssignmentRequestBandSalary, pIsNetworkCall: true);
+            return await _integrationManager.Get<List<BasisModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetAssignmentRequestBandSalary, pIsNetworkCall: true);
         }
 
 
@@ -164,7 +164,7 @@ namespace ERPWeb.Areas.WorkFlow
         {
             // The paging settings travel inside the search model, and the result comes back as a
             // PagingResult.
-            var res = await _integrationManager.Post<SerchEmpTrackModel, PagingResult<ApiOtherEmployeeTrackModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.GetOtherEmployeeTrackSearch, search, pIsNetworkCall: true);
+            var res = await _integrationManager.Post<SerchEmpTrackModel, PagingResult<ApiOtherEmployeeTrackModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetOtherEmployeeTrackSearch, search, pIsNetworkCall: true);
             return res;
         }
 
@@ -176,19 +176,19 @@ namespace ERPWeb.Areas.WorkFlow
             {
                 { "id", id}
             };
-            var res = await _integrationManager.Get<CustomOtherEmpTrackGetSaveModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.GetForSaveOtherEmployeeTrack, filtters, pIsNetworkCall: true);
+            var res = await _integrationManager.Get<CustomOtherEmpTrackGetSaveModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetForSaveOtherEmployeeTrack, filtters, pIsNetworkCall: true);
             return res;
         }
         public async Task<SST.Integration.Dto.WebApiResponse<List<bool>>> AddWfOtherEmployeeTrack(CustomSaveOtherEmployeeTrackModel model)
         {
             // The back end answers with a list of booleans rather than a single flag, so callers
             // must read the list.
-            var res = await _integrationManager.Post<CustomSaveOtherEmployeeTrackModel, List<bool>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.SaveTrackOtherEmployeeTrack, model, pIsNetworkCall: true);
+            var res = await _integrationManager.Post<CustomSaveOtherEmployeeTrackModel, List<bool>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.SaveTrackOtherEmployeeTrack, model, pIsNetworkCall: true);
             return res;
         }
         public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveOtherEmployeeTrack(object key)
         {
-            var res = await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.DeleteOtherEmployeeTrack, key, pIsNetworkCall: true);
+            var res = await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.DeleteOtherEmployeeTrack, key, pIsNetworkCall: true);
             return res;
         }
 
@@ -204,7 +204,7 @@ namespace ERPWeb.Areas.WorkFlow
                 { "otherCode", otherCode},
                 { "isOverloadBudget", isOverloadBudget}
             };
-            return await _integrationManager.Get<ApiEmployeeTrackWithExtraDetailModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.GetOtherEmployeeTrackFromOtherEmp, filtters, pIsNetworkCall: true);
+            return await _integrationManager.Get<ApiEmployeeTrackWithExtraDetailModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetOtherEmployeeTrackFromOtherEmp, filtters, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<ApiOtherEmployeeTrackModel>> GetVacationEmployeeTrack(int employeeId, int requestTypeId, byte? vacationCode)
         {
@@ -215,13 +215,13 @@ namespace ERPWeb.Areas.WorkFlow
                 { "requestTypeId", requestTypeId},
                 { "vacationCode", vacationCode}
             };
-            return await _integrationManager.Get<ApiOtherEmployeeTrackModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.GetVacationEmployeeTrack, filtters, pIsNetworkCall: true);
+            return await _integrationManager.Get<ApiOtherEmployeeTrackModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetVacationEmployeeTrack, filtters, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<bool>> CheckEmployeesHaveTrack(EmployeeSearch employeeSearch)
         {
             // This is a POST that returns a single flag for the whole employee search, not one
             // flag per employee.
-            var res = await _integrationManager.Post<EmployeeSearch, bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.CheckEmployeesHaveTrackOther, employeeSearch, pIsNetworkCall: true);
+            var res = await _integrationManager.Post<EmployeeSearch, bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.CheckEmployeesHaveTrackOther, employeeSearch, pIsNetworkCall: true);
             return res;
         }
 
@@ -230,7 +230,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<SST.Integration.Dto.WebApiResponse<List<ApiEmployeeTrackModel>>> GetAllUserTrack(int? userId)
         {
             // The nullable userId is passed as the key itself, not as a named filter.
-            var res = await _integrationManager.Get<List<ApiEmployeeTrackModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.GetAllUserTrack, userId, pIsNetworkCall: true);
+            var res = await _integrationManager.Get<List<ApiEmployeeTrackModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetAllUserTrack, userId, pIsNetworkCall: true);
             return res;
         }
         public async Task<SST.Integration.Dto.WebApiResponse<CustomUserTrackRequestGetSaveModel>> GetForSaveUserRequestTrack(int? id, int userId)
@@ -242,40 +242,40 @@ namespace ERPWeb.Areas.WorkFlow
                 { "id", id},
                 { "userId", userId}
             };
-            var res = await _integrationManager.Get<CustomUserTrackRequestGetSaveModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.GetForSaveUserRequestTrack, filtters, pIsNetworkCall: true);
+            var res = await _integrationManager.Get<CustomUserTrackRequestGetSaveModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetForSaveUserRequestTrack, filtters, pIsNetworkCall: true);
             return res;
         }
         public async Task<SST.Integration.Dto.WebApiResponse<bool>> AddUserRequestTrack(ApiEmployeeTrackModel model)
         {
-            var res = await _integrationManager.Post<ApiEmployeeTrackModel, bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.SaveUserRequestTrack, model, pIsNetworkCall: true);
+            var res = await _integrationManager.Post<ApiEmployeeTrackModel, bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.SaveUserRequestTrack, model, pIsNetworkCall: true);
             return res;
         }
         public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveUserRequestTrack(object key)
         {
-            var res = await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.DeleteUserRequestTrack, key, pIsNetworkCall: true);
+            var res = await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.DeleteUserRequestTrack, key, pIsNetworkCall: true);
             return res;
         }
         public async Task<SST.Integration.Dto.WebApiResponse<List<SecurityGroupModel>>> GetAllSecGroups(int userId)
         {
-            var res = await _integrationManager.Get<List<SecurityGroupModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.GetAllSecGroup, userId, pIsNetworkCall: true);
+            var res = await _integrationManager.Get<List<SecurityGroupModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetAllSecGroup, userId, pIsNetworkCall: true);
             return res;
         }
         public async Task<SST.Integration.Dto.WebApiResponse<PagingResult<ApiNewHireRequestModel>>> GetNewHireRequestSignaturesByUser(RequestSearch searchModel)
         {
             // The RequestSearch body carries the paging and filter values, and the result is a
             // paged list of requests.
-            var res = await _integrationManager.Post<RequestSearch, PagingResult<ApiNewHireRequestModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.GetNewHireRequestSignaturesByUser, searchModel, pIsNetworkCall: true);
+            var res = await _integrationManager.Post<RequestSearch, PagingResult<ApiNewHireRequestModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetNewHireRequestSignaturesByUser, searchModel, pIsNetworkCall: true);
             return res;
         }
         public async Task<SST.Integration.Dto.WebApiResponse<int>> SaveNewHireRequestSignature(ApiNewHireRequestSignatureModel Model)
         {
             // The back end returns an int, which the caller gets back inside WebApiResponse.
-            var res = await _integrationManager.Post<ApiNewHireRequestSignatureModel, int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.SaveNewHireRequestSignature, Model, pIsNetworkCall: true);
+            var res = await _integrationManager.Post<ApiNewHireRequestSignatureModel, int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.SaveNewHireRequestSignature, Model, pIsNetworkCall: true);
             return res;
         }
         public async Task<SST.Integration.Dto.WebApiResponse<ApiNewHireRequestSignatureModel>> GetNewHireRequestSignaturesById(int id)
         {
-            return await _integrationManager.Get<ApiNewHireRequestSignatureModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.GetNewHireRequestsSignaturesById, id, pIsNetworkCall: true);
+            return await _integrationManager.Get<ApiNewHireRequestSignatureModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetNewHireRequestsSignaturesById, id, pIsNetworkCall: true);
         }
         /// <summary>
         /// This uses the same endpoint as GetNewHireRequestSignatures but takes a long id where
@@ -283,38 +283,38 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<SST.Integration.Dto.WebApiResponse<List<ApiNewHireRequestSignatureModel>>> GetNewHireRequestsSignatures(long id)
         {
-            return await _integrationManager.Get<List<ApiNewHireRequestSignatureModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.GetNewHireRequestSignatures, id, pIsNetworkCall: true);
+            return await _integrationManager.Get<List<ApiNewHireRequestSignatureModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetNewHireRequestSignatures, id, pIsNetworkCall: true);
         }
        
         public async Task<SST.Integration.Dto.WebApiResponse<List<ReplacementEmployeeModel>>> GetReplacementEmployeesBySections(CustomReplacementEmployeeSearchModel search)
         {
             // The sections to search are carried in the search model, which is sent as the POST
             // body.
-            var res = await _integrationManager.Post<CustomReplacementEmployeeSearchModel, List<ReplacementEmployeeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.GetReplacementEmployeesBySections, search, pIsNetworkCall: true);
+            var res = await _integrationManager.Post<CustomReplacementEmployeeSearchModel, List<ReplacementEmployeeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetReplacementEmployeesBySections, search, pIsNetworkCall: true);
             return res;
         }
         public async Task<SST.Integration.Dto.WebApiResponse<bool>> SaveReplacementEmployee(List<ReplacementEmployeeModel> replacementEmployeeList)
         {
             // The whole replacement list is saved in one request, and a single bool comes back.
-            var res = await _integrationManager.Post<List<ReplacementEmployeeModel>, bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.SaveReplacementEmployee, replacementEmployeeList, pIsNetworkCall: true);
+            var res = await _integrationManager.Post<List<ReplacementEmployeeModel>, bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.SaveReplacementEmployee, replacementEmployeeList, pIsNetworkCall: true);
             return res;
         }
         public async Task<SST.Integration.Dto.WebApiResponse<List<string>>> GetReplacementSections(int? employeeCode)
         {
             // The nullable employeeCode is passed as the key, not as a named filter.
-            var res = await _integrationManager.Get<List<string>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.GetReplacementSections, employeeCode, pIsNetworkCall: true);
+            var res = await _integrationManager.Get<List<string>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetReplacementSections, employeeCode, pIsNetworkCall: true);
             return res;
         }
         public async Task<SST.Integration.Dto.WebApiResponse<PagingResult<OverTimeSymphonyQueryGridModel>>> GetSearchOverTimeSymphonyRequest(RequestSearch searchModel)
         {
             // This uses the same RequestSearch body type as the new-hire signature search, but a
             // different endpoint.
-            var res = await _integrationManager.Post<RequestSearch, PagingResult<OverTimeSymphonyQueryGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.SearchOverTimeSymphonyRequest, searchModel, pIsNetworkCall: true);
+            var res = await _integrationManager.Post<RequestSearch, PagingResult<OverTimeSymphonyQueryGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.SearchOverTimeSymphonyRequest, searchModel, pIsNetworkCall: true);
             return res;
         }
         public async Task<SST.Integration.Dto.WebApiResponse<OverTimeSymphonyQueryDetailModel>> GetOverTimeSymphonyRequestDetails(long id)
         {
-            return await _integrationManager.Get<OverTimeSymphonyQueryDetailModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.OverTimeSymphonyRequestGetDetails, id , pIsNetworkCall: true);
+            return await _integrationManager.Get<OverTimeSymphonyQueryDetailModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.OverTimeSymphonyRequestGetDetails, id , pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<OverTimeSymphonyRequestModel>> GetForSaveOverTimeSymphony(long? id)
         {
@@ -324,26 +324,26 @@ namespace ERPWeb.Areas.WorkFlow
             {
                 { "id", id}
             };
-            return await _integrationManager.Get<OverTimeSymphonyRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.GetForSaveOverTimeSymphonyRequest, filtters, pIsNetworkCall: true);
+            return await _integrationManager.Get<OverTimeSymphonyRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetForSaveOverTimeSymphonyRequest, filtters, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<OverTimeSymphonyRequestModel>> AddOverTimeSymphonyRequest(OverTimeSymphonyRequestModel model)
         {
             // The back end returns the saved model, which may carry values set on the server side.
-            return await _integrationManager.Post<OverTimeSymphonyRequestModel, OverTimeSymphonyRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.OverTimeSymphonyRequest, model, pIsNetworkCall: true);
+            return await _integrationManager.Post<OverTimeSymphonyRequestModel, OverTimeSymphonyRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.OverTimeSymphonyRequest, model, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<OverTimeSymphonyRequestModel>> EditOverTimeSymphonyRequest(OverTimeSymphonyRequestModel model, object key)
         {
             // The resource id sent with the PUT is model.OverTimeRequestId, so that field must be
             // set on the model before this is called.
-            return await _integrationManager.Put<OverTimeSymphonyRequestModel, OverTimeSymphonyRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.OverTimeSymphonyRequest, model, model.OverTimeRequestId, pIsNetworkCall: true);
+            return await _integrationManager.Put<OverTimeSymphonyRequestModel, OverTimeSymphonyRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.OverTimeSymphonyRequest, model, model.OverTimeRequestId, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<OverTimeRequestAddingModel>> GetForAddOverTimeSymphony()
         {
-            return await _integrationManager.Get<OverTimeRequestAddingModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.GetForAddOverTimeSymphonyRequest, pIsNetworkCall: true);
+            return await _integrationManager.Get<OverTimeRequestAddingModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetForAddOverTimeSymphonyRequest, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<List<OverTimeSymphonyRequestSignatureDetailModel>>> GetAllSigByOverTimeSymphonyRequest(long id)
         {
-            return await _integrationManager.Get<List<OverTimeSymphonyRequestSignatureDetailModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.GetAllSigByOverTimeSymphonyRequest, id, pIsNetworkCall: true);
+            return await _integrationManager.Get<List<OverTimeSymphonyRequestSignatureDetailModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetAllSigByOverTimeSymphonyRequest, id, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<BudgetModel>> GetBudgetDetailsBysectionCode(string sectionCode)
         {
@@ -352,7 +352,7 @@ namespace ERPWeb.Areas.WorkFlow
             {
                 { "sectionCode", sectionCode}
             };
-            return await _integrationManager.Get<BudgetModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.GetBudgetDetailsBysectionCode, filtters, pIsNetworkCall: true);
+            return await _integrationManager.Get<BudgetModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetBudgetDetailsBysectionCode, filtters, pIsNetworkCall: true);
         }
     }
 }

@@ -1,6 +1,4 @@
 using ERPWeb.Helper;
-using Models.DTO;
-using Models.ERP_WF.GetCombinedVacationRequestById;
 using Models.Personal;
 using Models.SSTWebClients;
 using Models.WorkFlow;
@@ -13,15 +11,10 @@ using System.Data.SqlClient;
 using System.Threading.Tasks;
 using System.Transactions;
 using System.Web.Mvc;
-using static Models.Personal.EmployeeVacationBalanceModel;
-using static Models.Personal.ExpectedVacationToTakeModel;
-using static Models.Personal.MonthlyVacationModel;
-using static Models.WorkFlow.ApiVacationBalanceModel;
-using static ERPWeb.Helper.AzureBlobHelper.AzureBlobFileManager;
-using ERPWeb.Helper.AzureBlobHelper;
 
 namespace ERPWeb.Areas.WorkFlow
 {
+    using Models = global::Models;
     public partial class ApiWorkFlowService : IApiWorkFlowService
     {
         #region OverTimeSymphonyRequest
@@ -38,7 +31,7 @@ namespace ERPWeb.Areas.WorkFlow
             // The body type is OverTimeSymphonyRequestModel but null is sent, so only the type
             // argument matters here; the response is the list of employees returned by the cancel
             // call.
-            var res = await _integrationManager.Post<OverTimeSymphonyRequestModel, List<EmployeeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.CancelOverTimeSymphonyRequest, null, queryParam, true);
+            var res = await _integrationManager.Post<OverTimeSymphonyRequestModel, List<EmployeeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.CancelOverTimeSymphonyRequest, null, queryParam, true);
             return res;
         }
 
@@ -46,13 +39,13 @@ namespace ERPWeb.Areas.WorkFlow
         {
             // The key is passed unchanged to Delete; its type must match what the
             // OverTimeSymphonyRequest endpoint expects.
-            var res = await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.OverTimeSymphonyRequest, key);
+            var res = await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.OverTimeSymphonyRequest, key);
             return res;
         }
 
         public async Task<WebApiResponse<double>> GetEmployeeBasicSalary(int employeeCode)
         {
-            var res = await _integrationManager.Get<double>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.GetEmployeeBasicSalary, employeeCode);
+            var res = await _integrationManager.Get<double>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetEmployeeBasicSalary, employeeCode);
             return res;
         }
 
@@ -62,13 +55,13 @@ namespace ERPWeb.Areas.WorkFlow
 
         public async Task<WebApiResponse<List<OverTimeSymphonyRequestSignatureGridModel>>> GetOverTimeSymphonyRequestSignaturesByUser(RequestSearch searchModel)
         {
-            var res = await _integrationManager.Post<RequestSearch, List<OverTimeSymphonyRequestSignatureGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.GetOverTimeSymphonyRequestSignaturesByUser, searchModel);
+            var res = await _integrationManager.Post<RequestSearch, List<OverTimeSymphonyRequestSignatureGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetOverTimeSymphonyRequestSignaturesByUser, searchModel);
             return res;
         }
 
         public async Task<WebApiResponse<OverTimeSymphonyRequestSigDetailsCustomModel>> GetDetailsOverTimeSymphonyRequestSignature(long id)
         {
-            var res = await _integrationManager.Get<OverTimeSymphonyRequestSigDetailsCustomModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.OverTimeSymphonyRequestSignatureDetails, id);
+            var res = await _integrationManager.Get<OverTimeSymphonyRequestSigDetailsCustomModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.OverTimeSymphonyRequestSignatureDetails, id);
             return res;
         }
 
@@ -81,13 +74,13 @@ namespace ERPWeb.Areas.WorkFlow
                 {"id", id},
                 {"requestId", requestId}
             };
-            var res = await _integrationManager.Get<OverTimeSymphonySigGetForSaveModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.GetForSaveOverTimeSymphonyRequestSignature, queryParam);
+            var res = await _integrationManager.Get<OverTimeSymphonySigGetForSaveModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetForSaveOverTimeSymphonyRequestSignature, queryParam);
             return res;
         }
 
         public async Task<WebApiResponse<int>> SaveOverTimeSymphonyRequestSignature(OverTimeSymphonyRequestSignatureModel Model)
         {
-            var res = await _integrationManager.Post<OverTimeSymphonyRequestSignatureModel, int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.SaveOverTimeSymphonyRequestSignature, Model);
+            var res = await _integrationManager.Post<OverTimeSymphonyRequestSignatureModel, int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SaveOverTimeSymphonyRequestSignature, Model);
             return res;
         }
 
@@ -97,7 +90,7 @@ namespace ERPWeb.Areas.WorkFlow
 
         public async Task<WebApiResponse<PagingResult<ApiCombinedVacationsRequestModel>>> GetSearchCombinedVacationRequest(RequestSearch searchModel)
         {
-            var res = await _integrationManager.Post<RequestSearch, PagingResult<ApiCombinedVacationsRequestModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.SearchVacationsRequest, searchModel);
+            var res = await _integrationManager.Post<RequestSearch, PagingResult<ApiCombinedVacationsRequestModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SearchVacationsRequest, searchModel);
             return res;
         }
 
@@ -107,13 +100,13 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<ApiCombinedVacationsRequestModel>> GetCombinedVacationRequest(object key)
         {
-            var res = await _integrationManager.Get<ApiCombinedVacationsRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.VacationsRequest, key);
+            var res = await _integrationManager.Get<ApiCombinedVacationsRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.VacationsRequest, key);
             return res;
         }
 
         public async Task<WebApiResponse<ApiCombinedVacationsRequestModel>> AddCombinedVacationRequest(ApiCombinedVacationsRequestModel model)
         {
-            var res = await _integrationManager.Post<ApiCombinedVacationsRequestModel, ApiCombinedVacationsRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.VacationsRequest, model);
+            var res = await _integrationManager.Post<ApiCombinedVacationsRequestModel, ApiCombinedVacationsRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.VacationsRequest, model);
             return res;
         }
 
@@ -122,7 +115,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<ApiCombinedVacationsRequestModel>> EditCombinedVacationRequest(ApiCombinedVacationsRequestModel model, object key)
         {
-            var res = await _integrationManager.Put<ApiCombinedVacationsRequestModel, ApiCombinedVacationsRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.VacationsRequest, model, key);
+            var res = await _integrationManager.Put<ApiCombinedVacationsRequestModel, ApiCombinedVacationsRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.VacationsRequest, model, key);
             return res;
         }
 
@@ -133,20 +126,20 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<ApiCombinedVacationsRequestModel>>GetCombinedVacationRequestWithOutSigById(object key)
         {
-            var res = await _integrationManager.Get<ApiCombinedVacationsRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.GetVacationsRequestWithOutSigById, key);
+            var res = await _integrationManager.Get<ApiCombinedVacationsRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetVacationsRequestWithOutSigById, key);
             return res;
         }
         #endregion
 
         public async Task<WebApiResponse<bool>> RemoveCombinedVacationRequest(object key)
         {
-            var res = await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.VacationsRequest, key);
+            var res = await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.VacationsRequest, key);
             return res;
         }
 
         public async Task<WebApiResponse<ApiCombinedVacationsRequestModel>> GetCombinedVacationRequestDetails(long id)
         {
-            var res = await _integrationManager.Get<ApiCombinedVacationsRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.VacationsRequestGetDetails, id);
+            var res = await _integrationManager.Get<ApiCombinedVacationsRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.VacationsRequestGetDetails, id);
             return res;
         }
 
@@ -161,7 +154,7 @@ namespace ERPWeb.Areas.WorkFlow
                 { "addEmployees", addEmployees },
                 { "fromSig", fromSig }
             };
-            var res = await _integrationManager.Get<PrepareVacationRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.PrepareVacationRequest, queryParam);
+            var res = await _integrationManager.Get<PrepareVacationRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.PrepareVacationRequest, queryParam);
             return res;
         }
 
@@ -173,7 +166,7 @@ namespace ERPWeb.Areas.WorkFlow
             };
             // Posts to CancelVacationsRequest, a different endpoint from CancelVacationRequest
             // used by CancelVacationRequest below; the two methods are not interchangeable.
-            return await _integrationManager.Post<object, bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.CancelVacationsRequest, null, queryParam, true);
+            return await _integrationManager.Post<object, bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.CancelVacationsRequest, null, queryParam, true);
         }
 
         public async Task<WebApiResponse<int>> GetVacationDayOffAndHoliday(int employeeId, DateTime fromDate, DateTime toDate)
@@ -190,7 +183,7 @@ namespace ERPWeb.Areas.WorkFlow
                 { "fromDate", srcFromDate },
                 { "toDate", srcToDate }
             };
-            return await _integrationManager.Get<int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.GetVacationDayOffAndHoliday, queryParam);
+            return await _integrationManager.Get<int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetVacationDayOffAndHoliday, queryParam);
         }
 
         public async Task<WebApiResponse<VacationConsumptionDto>> GetVacationConsumption(int employeeId, int? year)
@@ -203,7 +196,7 @@ namespace ERPWeb.Areas.WorkFlow
                 { "year", year }
             };
 
-            return await _integrationManager.Get<VacationConsumptionDto>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.GetVacationConsumption, queryParam);
+            return await _integrationManager.Get<VacationConsumptionDto>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetVacationConsumption, queryParam);
         }
 
         public async Task<WebApiResponse<ApiEmployeeVacationBalanceByType>> GetEmployeeVacationBalanceByType(int employeeCode, DateTime requestDate, DateTime minFromDate, DateTime maxToDate, int vacationCode)
@@ -222,7 +215,7 @@ namespace ERPWeb.Areas.WorkFlow
                 { "maxToDate", srcmaxToDate },
                 { "vacationCode", vacationCode }
             };
-            return await _integrationManager.Get<ApiEmployeeVacationBalanceByType>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.GetEmployeeVacationBalanceByType, queryParam);
+            return await _integrationManager.Get<ApiEmployeeVacationBalanceByType>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetEmployeeVacationBalanceByType, queryParam);
         }
 
         public async Task<WebApiResponse<EmployeeInfoAndVacationBalance>> GetEmployeeVacationBalance(int employeeCode, DateTime requestDate, DateTime minFromDate, DateTime maxToDate)
@@ -240,7 +233,7 @@ namespace ERPWeb.Areas.WorkFlow
                 { "minFromDate", srcminFromDate },
                 { "maxToDate", srcmaxToDate }
             };
-            return await _integrationManager.Get<EmployeeInfoAndVacationBalance>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.GetEmployeeVacationBalance, queryParam);
+            return await _integrationManager.Get<EmployeeInfoAndVacationBalance>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetEmployeeVacationBalance, queryParam);
         }
         public async Task<WebApiResponse<CombinedVacationMaxDaysPerMonthModel>> GetVacationToDateIfHaveMaxDaysPerMonth(int vacationTypeId, string fromDateStr)
         {
@@ -249,7 +242,7 @@ namespace ERPWeb.Areas.WorkFlow
                 { "vacationTypeId", vacationTypeId },
                 { "fromDateStr", fromDateStr }
             };
-            return await _integrationManager.Get<CombinedVacationMaxDaysPerMonthModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.GetVacationToDateIfHaveMaxDaysPerMonth, queryParam);
+            return await _integrationManager.Get<CombinedVacationMaxDaysPerMonthModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetVacationToDateIfHaveMaxDaysPerMonth, queryParam);
         }
 
         public async Task<WebApiResponse<byte>> GetVacationCollectCode(byte vacationCode)
@@ -259,7 +252,7 @@ namespace ERPWeb.Areas.WorkFlow
                 { "vacationCode", vacationCode },
             };
 
-            return await _integrationManager.Get<byte>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.GetVacationCollectCode, queryParam);
+            return await _integrationManager.Get<byte>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetVacationCollectCode, queryParam);
         }
 
         public async Task<WebApiResponse<bool>> CancelVacationRequest(long id)
@@ -270,12 +263,12 @@ namespace ERPWeb.Areas.WorkFlow
             };
             // Same shape as CancelCombinedVacationRequest but targets the CancelVacationRequest
             // endpoint.
-            return await _integrationManager.Post<object, bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.CancelVacationRequest, null, queryParam, true);
+            return await _integrationManager.Post<object, bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.CancelVacationRequest, null, queryParam, true);
         }
 
         public async Task<WebApiResponse<bool>> CheckEmpHaveFingerprint(ApiCombinedVacationsRequestModel model)
         {
-            WebApiResponse<bool> contextResult = await _integrationManager.Post<ApiCombinedVacationsRequestModel, bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.CheckEmpHaveFingerprint, model);
+            WebApiResponse<bool> contextResult = await _integrationManager.Post<ApiCombinedVacationsRequestModel, bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.CheckEmpHaveFingerprint, model);
             return contextResult;
         }
 
@@ -285,7 +278,7 @@ namespace ERPWeb.Areas.WorkFlow
 
         public async Task<WebApiResponse<List<ApiCombinedVacationsRequestModel>>> GetRequestSignatureByClientUser(RequestSearch searchModel)
         {
-            var res = await _integrationManager.Post<RequestSearch, List<ApiCombinedVacationsRequestModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.GetRequestSignatureByClientUser, searchModel);
+            var res = await _integrationManager.Post<RequestSearch, List<ApiCombinedVacationsRequestModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetRequestSignatureByClientUser, searchModel);
             return res;
         }
 
@@ -297,13 +290,13 @@ namespace ERPWeb.Areas.WorkFlow
                 {"unitNumber", unitNumber},
                 {"branchId", branchId}
             };
-            var res = await _integrationManager.Get<List<ApiCombinedVacationsRequestSignatureModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.GetCombinedVacationRequestSignaturesByBranch, queryParam);
+            var res = await _integrationManager.Get<List<ApiCombinedVacationsRequestSignatureModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetCombinedVacationRequestSignaturesByBranch, queryParam);
             return res;
         }
 
         public async Task<WebApiResponse<List<ApiCombinedVacationsRequestModel>>> GetClientVacationSearchHistoryRequest(RequestSearch searchModel)
         {
-            var res = await _integrationManager.Post<RequestSearch, List<ApiCombinedVacationsRequestModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.GetClientVacationRequestHistory, searchModel);
+            var res = await _integrationManager.Post<RequestSearch, List<ApiCombinedVacationsRequestModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetClientVacationRequestHistory, searchModel);
             return res;
         }
 
@@ -319,7 +312,7 @@ namespace ERPWeb.Areas.WorkFlow
                 {"unitNumber", unitNumber},
                 {"branchId", branchId}
             };
-            var res = await _integrationManager.Get<PrepareVacationRequestSignatureModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.PrepareClientVacationRequestSignature, queryParam);
+            var res = await _integrationManager.Get<PrepareVacationRequestSignatureModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.PrepareClientVacationRequestSignature, queryParam);
             return res;
         }
 
@@ -329,19 +322,19 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<int>> SaveClientVacationRequestSignature(ApiCombinedVacationsRequestSignatureModel Model)
         {
-            var res = await _integrationManager.Post<ApiCombinedVacationsRequestSignatureModel, int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.SaveClientVacationRequestSignature, Model);
+            var res = await _integrationManager.Post<ApiCombinedVacationsRequestSignatureModel, int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SaveClientVacationRequestSignature, Model);
             return res;
         }
 
         public async Task<WebApiResponse<PagingResult<ApiCombinedVacationsRequestModel>>> GetCombinedVacationRequestSignaturesByUser(RequestSearch searchModel)
         {
-            var res = await _integrationManager.Post<RequestSearch, PagingResult<ApiCombinedVacationsRequestModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.GetCombinedVacationRequestSignaturesByUser, searchModel);
+            var res = await _integrationManager.Post<RequestSearch, PagingResult<ApiCombinedVacationsRequestModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetCombinedVacationRequestSignaturesByUser, searchModel);
             return res;
         }
 
         public async Task<WebApiResponse<int>> SaveCombinedVacationRequestSignature(ApiCombinedVacationsRequestSignatureModel Model)
         {
-            var res = await _integrationManager.Post<ApiCombinedVacationsRequestSignatureModel, int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.SaveCombinedVacationRequestSignature, Model);
+            var res = await _integrationManager.Post<ApiCombinedVacationsRequestSignatureModel, int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SaveCombinedVacationRequestSignature, Model);
             return res;
         }
 
@@ -351,13 +344,13 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<ApiCombinedVacationsRequestSignatureModel>> GetCombinedVacationRequestSignaturesById(int id)
         {
-            var res = await _integrationManager.Get<ApiCombinedVacationsRequestSignatureModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.GetCombinedVacationRequestSignatureById, id);
+            var res = await _integrationManager.Get<ApiCombinedVacationsRequestSignatureModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetCombinedVacationRequestSignatureById, id);
             return res;
         }
 
         public async Task<WebApiResponse<List<ApiCombinedVacationsRequestSignatureModel>>> GetCombinedVacationRequestSignatures(long id)
         {
-            var res = await _integrationManager.Get<List<ApiCombinedVacationsRequestSignatureModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.GetCombinedVacationRequestSignatures, id);
+            var res = await _integrationManager.Get<List<ApiCombinedVacationsRequestSignatureModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetCombinedVacationRequestSignatures, id);
             return res;
         }
 
@@ -367,7 +360,7 @@ namespace ERPWeb.Areas.WorkFlow
 
         public async Task<WebApiResponse<PagingResult<ApiCombinedVacationsRequestModel>>> GetVacationRequest_ReadBridge(RequestSearch searchModel)
         {
-            WebApiResponse<PagingResult<ApiCombinedVacationsRequestModel>> contextResult = await _integrationManager.Post<RequestSearch, PagingResult<ApiCombinedVacationsRequestModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.VacationRequest_ReadBridge, searchModel);
+            WebApiResponse<PagingResult<ApiCombinedVacationsRequestModel>> contextResult = await _integrationManager.Post<RequestSearch, PagingResult<ApiCombinedVacationsRequestModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.VacationRequest_ReadBridge, searchModel);
             return contextResult;
         }
 
@@ -378,7 +371,7 @@ namespace ERPWeb.Areas.WorkFlow
                 {"signID", signID},
                 {"unitNumber", unitNumber}
             };
-            var res = await _integrationManager.Get<PrepareVacationRequestSignatureModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.PrepareVacationRequestSignature, queryParam);
+            var res = await _integrationManager.Get<PrepareVacationRequestSignatureModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.PrepareVacationRequestSignature, queryParam);
             return res;
         }
 
@@ -388,19 +381,19 @@ namespace ERPWeb.Areas.WorkFlow
 
         public async Task<WebApiResponse<PagingResult<ManpowerBudgetRequestOutPutGridModel>>> GetManpowerBudgetRequestSearch(RequestSearch searchModel)
         {
-            var res = await _integrationManager.Post<RequestSearch, PagingResult<ManpowerBudgetRequestOutPutGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.SearchManpowerBudgetRequest, searchModel);
+            var res = await _integrationManager.Post<RequestSearch, PagingResult<ManpowerBudgetRequestOutPutGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SearchManpowerBudgetRequest, searchModel);
             return res;
         }
 
         public async Task<WebApiResponse<Models.WorkFlow.ApiDto.ApiMasterRequestsModel>> GetManpowerBudgetRequest(object key)
         {
-            var res = await _integrationManager.Get<Models.WorkFlow.ApiDto.ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.ManpowerBudgetRequest, key);
+            var res = await _integrationManager.Get<Models.WorkFlow.ApiDto.ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.ManpowerBudgetRequest, key);
             return res;
         }
 
         public async Task<WebApiResponse<Models.WorkFlow.ApiDto.MasterRequestPostResponseModel>> AddManpowerBudgetRequest(Models.WorkFlow.ApiDto.ApiMasterRequestsModel model)
         {
-            var res = await _integrationManager.Post<Models.WorkFlow.ApiDto.ApiMasterRequestsModel, Models.WorkFlow.ApiDto.MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.ManpowerBudgetRequest, model);
+            var res = await _integrationManager.Post<Models.WorkFlow.ApiDto.ApiMasterRequestsModel, Models.WorkFlow.ApiDto.MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.ManpowerBudgetRequest, model);
             return res;
         }
 
@@ -410,19 +403,19 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<Models.WorkFlow.ApiDto.MasterRequestPostResponseModel>> EditManpowerBudgetRequest(Models.WorkFlow.ApiDto.ApiMasterRequestsModel model, object ke)
         {
-            var res = await _integrationManager.Put<Models.WorkFlow.ApiDto.ApiMasterRequestsModel, Models.WorkFlow.ApiDto.MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.ManpowerBudgetRequest, model, model.MasterRequestCode);
+            var res = await _integrationManager.Put<Models.WorkFlow.ApiDto.ApiMasterRequestsModel, Models.WorkFlow.ApiDto.MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.ManpowerBudgetRequest, model, model.MasterRequestCode);
             return res;
         }
 
         public async Task<WebApiResponse<bool>> RemoveManpowerBudgetRequest(object key)
         {
-            var res = await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.ManpowerBudgetRequest, key);
+            var res = await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.ManpowerBudgetRequest, key);
             return res;
         }
 
         public async Task<WebApiResponse<Models.WorkFlow.ApiDto.ApiMasterRequestsModel>> GetManpowerBudgetRequestDetails(int id)
         {
-            var res = await _integrationManager.Get<Models.WorkFlow.ApiDto.ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.ManpowerBudgetRequestGetDetails, id);
+            var res = await _integrationManager.Get<Models.WorkFlow.ApiDto.ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.ManpowerBudgetRequestGetDetails, id);
             return res;
         }
 
@@ -433,7 +426,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<Models.WorkFlow.ApiDto.ApiMasterRequestsModel>>GetManpowerBudgetRequestWithOutSigById(object key)
         {
-            var res = await _integrationManager.Get<Models.WorkFlow.ApiDto.ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.GetManpowerBudgetRequestWithOutSigById, key);
+            var res = await _integrationManager.Get<Models.WorkFlow.ApiDto.ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetManpowerBudgetRequestWithOutSigById, key);
             return res;
         }
         #endregion
@@ -449,7 +442,7 @@ namespace ERPWeb.Areas.WorkFlow
                 {"sectionCode", sectionCode},
                 {"masterRequestCode", masterRequestCode }
             };
-            var res = await _integrationManager.Get<List<BudgetPositionModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.GetPositionBudgetBySection, queryParam);
+            var res = await _integrationManager.Get<List<BudgetPositionModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetPositionBudgetBySection, queryParam);
             return res;
         }
 
@@ -461,7 +454,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<IList<VacationTypeModel>>> GetVacationTypeList()
         {
-            var contextResult = await _integrationManager.Get<IList<VacationTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WF), ApiEndPoints.GetVacationTypeInfo);
+            var contextResult = await _integrationManager.Get<IList<VacationTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetVacationTypeInfo);
             return contextResult;
         }
     }

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Models.WorkFlow;
 using Models.Common;
+using Models.Personal;
 using Models.SSTWebClients;
 using Models.Base;
 using SST.Integration;
@@ -31,20 +32,20 @@ namespace ERPWeb.Areas.WorkFlow
             // therefore depends on a logged-in user being available in the current request.
             return await this._integrationManager.Get<VacationTypeModel>(
                 client: ERPWeb.Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
-                endPoint: ApiEndPoints.GetVacationTypeInfo,
-                parameters: parameters);
+                endpoint: ApiEndPoints.GetVacationTypeInfo,
+                key: parameters);
         }
         public async Task<WebApiResponse<IList<VacationTypeModel>>> GetAllVacationTypesName()
         {
             return await this._integrationManager.Get<IList<VacationTypeModel>>(
                 client: ERPWeb.Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
-                endPoint: ApiEndPoints.GetAllVacationTypesName);
+                endpoint: ApiEndPoints.GetAllVacationTypesName);
         }
         public async Task<WebApiResponse<List<VacationTypeSettingModel>>> GetSearchVacationType(QuickSearchModel searchModel)
         {
             return await this._integrationManager.Post<QuickSearchModel, List<VacationTypeSettingModel>>(
                 client: ERPWeb.Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
-                endPoint: ApiEndPoints.SearchVacationType,
+                endpoint: ApiEndPoints.SearchVacationType,
                 body: searchModel);
         }
         /// <summary>
@@ -55,7 +56,7 @@ namespace ERPWeb.Areas.WorkFlow
         {
             return await this._integrationManager.Put<List<VacationTypeSettingModel>, List<VacationTypeSettingModel>>(
                 client: ERPWeb.Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
-                endPoint: ApiEndPoints.EditVacationType,
+                endpoint: ApiEndPoints.EditVacationType,
                 body: model, key: null);
         }
         /// <summary>
@@ -66,7 +67,7 @@ namespace ERPWeb.Areas.WorkFlow
         {
             return await this._integrationManager.Put<VacationTypeSettingModel, VacationTypeSettingModel>(
                 client: ERPWeb.Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
-                endPoint: ApiEndPoints.EditSingleVacationType,
+                endpoint: ApiEndPoints.EditSingleVacationType,
                 body: model,
                 key: key);
         }
@@ -77,7 +78,7 @@ namespace ERPWeb.Areas.WorkFlow
         {
             return await this._integrationManager.Get<IList<ResignationReasonModel>>(
               client: ERPWeb.Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
-              endPoint: ApiEndPoints.ResignationReason);
+              endpoint: ApiEndPoints.ResignationReason);
         }
         /// <summary>
         /// Sends the whole resignation reason list in one Put to the same endpoint used for reading
@@ -87,7 +88,7 @@ namespace ERPWeb.Areas.WorkFlow
         {
             return await this._integrationManager.Put<List<ResignationReasonModel>, List<ResignationReasonModel>>(
                client: ERPWeb.Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
-               endPoint: ApiEndPoints.ResignationReason,
+               endpoint: ApiEndPoints.ResignationReason,
                body: model, key: null);
         }
         #endregion
@@ -119,8 +120,8 @@ namespace ERPWeb.Areas.WorkFlow
             };
             return await this._integrationManager.Get<List<TimeCheckInOutPureDataModel>>(
                 client: ERPWeb.Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
-                endPoint: ApiEndPoints.GetTimeCheckInOutPureData,
-                parameters: parameters);
+                endpoint: ApiEndPoints.GetTimeCheckInOutPureData,
+                key: parameters);
         }
 
         /// <summary>
@@ -131,7 +132,7 @@ namespace ERPWeb.Areas.WorkFlow
         {
             return await this._integrationManager.Post<List<TimeCheckInOutPureDataModel>, bool>(
                 client: ERPWeb.Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
-                endPoint: ApiEndPoints.UpdateTimeCheckInOutPureData,
+                endpoint: ApiEndPoints.UpdateTimeCheckInOutPureData,
                 body: listModel);
         }
 
@@ -144,7 +145,7 @@ namespace ERPWeb.Areas.WorkFlow
         {
             return await this._integrationManager.Get<PrepareForFingerAreaEmployeeSignatureSaveModel>(
                 client: ERPWeb.Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
-                endPoint: ApiEndPoints.GetPrepareForFingerAreaEmployeeSignatureSave,
+                endpoint: ApiEndPoints.GetPrepareForFingerAreaEmployeeSignatureSave,
                 key: key);
         }
 
@@ -154,21 +155,21 @@ namespace ERPWeb.Areas.WorkFlow
         {
             return await this._integrationManager.Post<EmployeeFollowRequestSearch, List<FollowRequestVisaOutPutGridModel>>(
                 client: ERPWeb.Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
-                endPoint: ApiEndPoints.GetFollowRequesteVisaSearch,
+                endpoint: ApiEndPoints.GetFollowRequesteVisaSearch,
                 body: searchModel);
         }
         public async Task<WebApiResponse<List<FollowRequestAirTicketOutPutGridModel>>> GetSearchEmployeeAirTicket(EmployeeFollowRequestSearch searchModel)
         {
             return await this._integrationManager.Post<EmployeeFollowRequestSearch, List<FollowRequestAirTicketOutPutGridModel> >(
                 client: ERPWeb.Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
-                endPoint: ApiEndPoints.GetFollowRequesteAirTicketSearch,
+                endpoint: ApiEndPoints.GetFollowRequesteAirTicketSearch,
                 body: searchModel);
         }
         public async Task<WebApiResponse<List<FollowRequestSalaryAdvanceOutPutGridModel>>> GetSearchEmployeeSalaryAdvance(EmployeeFollowRequestSearch searchModel)
         {
             return await this._integrationManager.Post<EmployeeFollowRequestSearch, List<FollowRequestSalaryAdvanceOutPutGridModel>>(
                 client: ERPWeb.Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
-                endPoint: ApiEndPoints.GetFollowRequesteSalaryAdvanceSearch,
+                endpoint: ApiEndPoints.GetFollowRequesteSalaryAdvanceSearch,
                 body: searchModel);
         }
         /// <summary>
@@ -179,21 +180,21 @@ namespace ERPWeb.Areas.WorkFlow
         {
             return await this._integrationManager.Post<FollowRequestSearch, PagingResult<FollowRequestOutPutGridModel>>(
                 client: ERPWeb.Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
-                endPoint: ApiEndPoints.GetFollowRequestSearch,
+                endpoint: ApiEndPoints.GetFollowRequestSearch,
                 body: searchModel);
         }
         public async Task<WebApiResponse<FollowRequestModel>> GetFollowRequest(object key)
         {
             return await this._integrationManager.Get<FollowRequestModel>(
                 client: ERPWeb.Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
-                endPoint: ApiEndPoints.FollowRequest,
+                endpoint: ApiEndPoints.FollowRequest,
                 key: key);
         }
         public async Task<WebApiResponse<FollowRequestModel>> AddFollowRequest(FollowRequestModel model)
         {
             return await this._integrationManager.Post<FollowRequestModel, FollowRequestModel>(
                 client: ERPWeb.Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
-                endPoint: ApiEndPoints.FollowRequest,
+                endpoint: ApiEndPoints.FollowRequest,
                 body: model);
         }
         /// <summary>
@@ -204,7 +205,7 @@ namespace ERPWeb.Areas.WorkFlow
         {
             return await this._integrationManager.Put<FollowRequestModel, FollowRequestModel>(
                 client: ERPWeb.Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
-                endPoint: ApiEndPoints.FollowRequest,
+                endpoint: ApiEndPoints.FollowRequest,
                 body: model, key: model.FollowRequestCode);
         }
         /// <summary>
@@ -214,7 +215,7 @@ namespace ERPWeb.Areas.WorkFlow
         {
             return await this._integrationManager.Delete<bool>(
                 client: ERPWeb.Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
-                endPoint: ApiEndPoints.FollowRequest,
+                endpoint: ApiEndPoints.FollowRequest,
                 key: key);
         }
         /// <summary>
@@ -225,28 +226,28 @@ namespace ERPWeb.Areas.WorkFlow
         {
             return await this._integrationManager.Post<FollowRequestVisaModel, int>(
                 client: ERPWeb.Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
-                endPoint: ApiEndPoints.AddFollowRequestVisa,
+                endpoint: ApiEndPoints.AddFollowRequestVisa,
                 body: model);
         }
         public async Task<WebApiResponse<int>> AddFollowRequestAirTicket(FollowRequestAirTicketModel model)
         {
             return await this._integrationManager.Post<FollowRequestAirTicketModel, int>(
                 client: ERPWeb.Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
-                endPoint: ApiEndPoints.AddFollowRequestAirTicket,
+                endpoint: ApiEndPoints.AddFollowRequestAirTicket,
                 body: model);
         }
         public async Task<WebApiResponse<int>> AddFollowRequestSalaryAdvance(FollowRequestSalaryAdvanceModel model)
         {
             return await this._integrationManager.Post<FollowRequestSalaryAdvanceModel, int>(
                 client: ERPWeb.Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
-                endPoint: ApiEndPoints.AddFollowRequestSalaryAdvance,
+                endpoint: ApiEndPoints.AddFollowRequestSalaryAdvance,
                 body: model);
         }
         public async Task<WebApiResponse<int>> CloseFollowRequest(CloseFollowRequestModel model)
         {
             return await this._integrationManager.Post<CloseFollowRequestModel, int>(
                 client: ERPWeb.Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
-                endPoint: ApiEndPoints.CloseFollowRequest,
+                endpoint: ApiEndPoints.CloseFollowRequest,
                 body: model);
         }
         /// <summary>
@@ -257,7 +258,7 @@ namespace ERPWeb.Areas.WorkFlow
         {
             return await this._integrationManager.Get<PrepareForSalaryAdvanceSignatureSaveModel>(
                 client: ERPWeb.Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
-                endPoint: ApiEndPoints.GetPrepareForSalaryAdvanceSignatureSave,
+                endpoint: ApiEndPoints.GetPrepareForSalaryAdvanceSignatureSave,
                 key: key);
         }
         /// <summary>
@@ -268,7 +269,7 @@ namespace ERPWeb.Areas.WorkFlow
         {
             return await this._integrationManager.Get<List<ApiMasterRequestsSignatureModel>>(
                 client: ERPWeb.Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
-                endPoint: ApiEndPoints.GeFollowRequestsSignatures,
+                endpoint: ApiEndPoints.GeFollowRequestsSignatures,
                 key: id);
         }
 
@@ -279,7 +280,7 @@ namespace ERPWeb.Areas.WorkFlow
         {
             return await this._integrationManager.Get<RequestTypeClosingExceptionModel>(
                 client: ERPWeb.Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
-                endPoint: ApiEndPoints.RequestTypeClosingException,
+                endpoint: ApiEndPoints.RequestTypeClosingException,
                 key: key);
         }
         /// <summary>
@@ -290,7 +291,7 @@ namespace ERPWeb.Areas.WorkFlow
         {
             return await this._integrationManager.Post<QuickSearchModel, List<RequestTypeClosingExceptionModel>>(
                 client: ERPWeb.Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
-                endPoint: ApiEndPoints.GetRequestTypeClosingExceptionSearch,
+                endpoint: ApiEndPoints.GetRequestTypeClosingExceptionSearch,
                 body: search);
         }
         /// <summary>
@@ -301,7 +302,7 @@ namespace ERPWeb.Areas.WorkFlow
         {
             return await this._integrationManager.Post<RequestTypeClosingExceptionListModelDto, RequestTypeClosingExceptionListModelDto>(
                 client: ERPWeb.Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
-                endPoint: ApiEndPoints.RequestTypeClosingException,
+                endpoint: ApiEndPoints.RequestTypeClosingException,
                 body: dto);
         }
         /// <summary>
@@ -312,7 +313,7 @@ namespace ERPWeb.Areas.WorkFlow
         {
             return await this._integrationManager.Delete<bool>(
                client: ERPWeb.Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
-               endPoint: ApiEndPoints.RequestTypeClosingException,
+               endpoint: ApiEndPoints.RequestTypeClosingException,
                key: key);
         }
         #endregion

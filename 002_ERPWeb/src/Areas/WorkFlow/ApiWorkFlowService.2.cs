@@ -1,7 +1,6 @@
 using AutoMapper;
 using ERPWeb.Helper;
 using Microsoft.AspNet.SignalR.Hubs;
-using Microsoft.SqlServer.Management.Smo;
 using Models.Base;
 using Models.SSTWebClients;
 using SSTArchitectureBase.Paging;
@@ -19,6 +18,7 @@ using Models.WorkFlow.ApiDto;
 
 namespace ERPWeb.Areas.WorkFlow
 {
+    using Models = global::Models;
     public partial class ApiWorkFlowService: IApiWorkFlowService
     {
         /// <summary>
@@ -33,7 +33,7 @@ namespace ERPWeb.Areas.WorkFlow
             // back-to-work search. Dropping it changes how the integration manager treats this
             // call relative to the current user.
             return await _integrationManager.Put<ScholarshipTypeModel, ScholarshipTypeModel>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
             ApiEndPoints.ScholarshipType, model, model.ScholarshipTypeCode , checksUser: true);
         }
 
@@ -44,19 +44,19 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<bool>> RemoveScholarshipType(object key)
         {
             return await _integrationManager.Delete<bool>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
             ApiEndPoints.ScholarshipType, key);
         }
 
         /// <summary>
         /// Every call in this class resolves the base address per request from the current user's
-        /// client through ClientApi.AzureWorkFlow. A user without that API configured cannot reach
+        /// client through ClientApi.Workflow. A user without that API configured cannot reach
         /// any of these endpoints.
         /// </summary>
         public async Task<WebApiResponse<IList<TestTypeModel>>> GetAllTestType()
         {
             return await _integrationManager.Get<IList<TestTypeModel>>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
             ApiEndPoints.TestType);
         }
 
@@ -67,7 +67,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<TestTypeModel>> GEtTestType(object key)
         {
             return await _integrationManager.Get<TestTypeModel>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
             ApiEndPoints.TestType, key);
         }
 
@@ -78,7 +78,7 @@ namespace ERPWeb.Areas.WorkFlow
         (TestTypeModel model)
         {
             return await _integrationManager.Post<TestTypeModel, TestTypeModel>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow), 
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), 
             ApiEndPoints.TestType, model);
         }
         /// <summary>
@@ -89,7 +89,7 @@ namespace ERPWeb.Areas.WorkFlow
         (TestTypeModel model, object key)
         {
             return await _integrationManager.Put<TestTypeModel, TestTypeModel>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
             ApiEndPoints.TestType, model, model.TestTypeCode);
         }
 
@@ -99,7 +99,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<bool>> RemoveTestType(object key)
         {
             return await _integrationManager.Delete<bool>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
             ApiEndPoints.TestType, key);
         }
 
@@ -111,7 +111,7 @@ namespace ERPWeb.Areas.WorkFlow
             (RequestSearch searchModel)
         {
             return await _integrationManager.Post<RequestSearch, PagingResult<MedicalInsuranceRequestOutPutGridModel>>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                     ApiEndPoints.SearchMedicalInsuranceRegisterRequest, searchModel);
         }
 
@@ -122,7 +122,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetMedicalInsuranceRequest(object key)
         {
             return await _integrationManager.Get<ApiMasterRequestsModel>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
             ApiEndPoints.MedicalInsuranceRegisterRequest, key);
         }
 
@@ -134,7 +134,7 @@ namespace ERPWeb.Areas.WorkFlow
         (ApiMasterRequestsModel model)
         {
             return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow), 
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), 
             ApiEndPoints.MedicalInsuranceRegisterRequest, model);
         }
         /// <summary>
@@ -145,7 +145,7 @@ namespace ERPWeb.Areas.WorkFlow
         (ApiMasterRequestsModel model,object ke)
         {
             return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow), 
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), 
             ApiEndPoints.MedicalInsuranceRegisterRequest, model,model.MasterRequestCode);
         }
 
@@ -155,7 +155,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<bool>> RemoveMedicalInsuranceRequest(object key)
         {
             return await _integrationManager.Delete<bool>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
             ApiEndPoints.MedicalInsuranceRegisterRequest, key);
         }
         /// <summary>
@@ -166,7 +166,7 @@ namespace ERPWeb.Areas.WorkFlow
             (int id)
         {
             return await _integrationManager.Get<ApiMasterRequestsModel>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                     ApiEndPoints.MedicalInsuranceRegisterRequestGetDetails, id);
         }
 
@@ -177,7 +177,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetMedicalInsuranceWithOutSigById(object key)
         {
             return await _integrationManager.Get<ApiMasterRequestsModel>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
             ApiEndPoints.GetMedicalInsuranceRegisterWithOutSigById, key);
         }
 
@@ -188,7 +188,7 @@ namespace ERPWeb.Areas.WorkFlow
             GetMedicalInsuranceRequestStatus()
         {
             return await _integrationManager.Get<IList<MedicalInsuranceRequestStatusModel>>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                     ApiEndPoints.GetMedicalInsuranceRequestStatus);
         }
 
@@ -202,7 +202,7 @@ namespace ERPWeb.Areas.WorkFlow
             (RequestSearch searchModel)
         {
             return await _integrationManager.Post<RequestSearch, PagingResult<BackToWorkRequestGridModel>>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                     ApiEndPoints.SearchBackToWorkRequest, searchModel, checksUser: true);
         }
 
@@ -212,7 +212,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetBackToWorkRequest(object key)
         {
             return await _integrationManager.Get<ApiMasterRequestsModel>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
             ApiEndPoints.BackToWorkRequest, key);
         }
 
@@ -223,7 +223,7 @@ namespace ERPWeb.Areas.WorkFlow
         (ApiMasterRequestsModel model)
         {
             return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow), 
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), 
             ApiEndPoints.BackToWorkRequest, model);
         }
         /// <summary>
@@ -233,7 +233,7 @@ namespace ERPWeb.Areas.WorkFlow
         (ApiMasterRequestsModel model,object ke)
         {
             return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow), 
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), 
             ApiEndPoints.BackToWorkRequest, model, model.MasterRequestCode);
         }
 
@@ -243,7 +243,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<bool>> RemoveBackToWorkRequest(object key)
         {
             return await _integrationManager.Delete<bool>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
             ApiEndPoints.BackToWorkRequest, key);
         }
         /// <summary>
@@ -253,7 +253,7 @@ namespace ERPWeb.Areas.WorkFlow
             (int id)
         {
             return await _integrationManager.Get<ApiMasterRequestsModel>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                     ApiEndPoints.BackToWorkRequestGetDetails, id);
         }
         /// <summary>
@@ -262,7 +262,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetBackToWorkWithOutSigById(object key)
         {
             return await _integrationManager.Get<ApiMasterRequestsModel>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
             ApiEndPoints.GetBackToWorkWithOutSigById, key);
         }
 
@@ -273,7 +273,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetJobOfferRequest(object key)
         {
             return await _integrationManager.Get<ApiMasterRequestsModel>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
             ApiEndPoints.JobOfferRequest, key);
         }
 
@@ -288,7 +288,7 @@ namespace ERPWeb.Areas.WorkFlow
                 {"JobOfferCode", JobOfferCode}
             };
             return await _integrationManager.Get<int>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                 ApiEndPoints.GetJobOfferRequestId, data);
         }
 
@@ -299,7 +299,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetJobOfferRequestByMasterCode(int id)
         {
             return await _integrationManager.Get<ApiMasterRequestsModel>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                 ApiEndPoints.GetJobOfferByMasterCode, id);
         }
 
@@ -314,7 +314,7 @@ namespace ERPWeb.Areas.WorkFlow
                 {"JobOfferCode", JobOfferCode }
             };
             return await _integrationManager.Get<JobOfferRequestModel>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                 ApiEndPoints.GetRequestByJobOfferCode, data);
         }
 
@@ -325,7 +325,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<ApiMasterRequestsModel>> AddJobOfferRequest(ApiMasterRequestsModel model)
         {
             return await _integrationManager.Post<ApiMasterRequestsModel, ApiMasterRequestsModel>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
             ApiEndPoints.JobOfferRequest, model);
         }
 
@@ -340,7 +340,7 @@ namespace ERPWeb.Areas.WorkFlow
                 {"JobOfferCode", JobOfferCode }
             };
             return await _integrationManager.Get<int>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                 ApiEndPoints.UpdateDepartmentApproval, data);
         }
         /// <summary>
@@ -354,7 +354,7 @@ namespace ERPWeb.Areas.WorkFlow
                 {"JobOfferCode", JobOfferCode }
             };
             return await _integrationManager.Get<bool>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                 ApiEndPoints.CheckValidToCancel, data);
         }
 
@@ -368,7 +368,7 @@ namespace ERPWeb.Areas.WorkFlow
                 {"JobOfferCode", JobOfferCode }
             };
             return await _integrationManager.Get<bool>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                 ApiEndPoints.CheckDepartmentApproval, data);
         }
 
@@ -385,7 +385,7 @@ namespace ERPWeb.Areas.WorkFlow
                 {"sectionCode", sectionCode }
             };
             return await _integrationManager.Get<int>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                 ApiEndPoints.EditJobOfferRequest, data);
         }
 
@@ -397,7 +397,7 @@ namespace ERPWeb.Areas.WorkFlow
             (RequestSearch searchModel)
         {
             return await _integrationManager.Post<RequestSearch, PagingResult<IntroductionletterRequestOutPutGridModel>>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                     ApiEndPoints.SearchIntroductionLetterRequest, searchModel);
         }
 
@@ -407,7 +407,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetIntroductionLetterRequest(object key)
         {
             return await _integrationManager.Get<ApiMasterRequestsModel>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
             ApiEndPoints.IntroductionLetterRequest, key);
         }
 
@@ -418,7 +418,7 @@ namespace ERPWeb.Areas.WorkFlow
         (ApiMasterRequestsModel model)
         {
             return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow), 
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), 
             ApiEndPoints.IntroductionLetterRequest, model);
         }
         /// <summary>
@@ -428,7 +428,7 @@ namespace ERPWeb.Areas.WorkFlow
         (ApiMasterRequestsModel model, object ke)
         {
             return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow), 
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), 
             ApiEndPoints.IntroductionLetterRequest, model, model.MasterRequestCode);
         }
 
@@ -438,7 +438,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<bool>> RemoveIntroductionLetterRequest(object key)
         {
             return await _integrationManager.Delete<bool>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
             ApiEndPoints.IntroductionLetterRequest, key);
         }
         /// <summary>
@@ -448,7 +448,7 @@ namespace ERPWeb.Areas.WorkFlow
             (int id)
         {
             return await _integrationManager.Get<ApiMasterRequestsModel>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                     ApiEndPoints.IntroductionLetterRequestGetDetails, id);
         }
 
@@ -458,7 +458,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetIntroductionLetterWithOutSigById(object key)
         {
             return await _integrationManager.Get<ApiMasterRequestsModel>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
             ApiEndPoints.GetIntroductionLetterWithOutSigById, key);
         }
         /// <summary>
@@ -467,7 +467,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<IList<letterTypeModel>>> GetLetterTypes()
         {
             return await _integrationManager.Get<IList<letterTypeModel>>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                     ApiEndPoints.GetLetterTypes);
         }
         /// <summary>
@@ -476,7 +476,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<IList<LetterAuthorityModel>>> GetLetterAuthorities()
         {
             return await _integrationManager.Get<IList<LetterAuthorityModel>>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                     ApiEndPoints.GetLetterAuthorities);
         }
         /// <summary>
@@ -485,7 +485,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<IList<LetterAuthenticationModel>>> GetLetterAuthentications()
         {
             return await _integrationManager.Get<IList<LetterAuthenticationModel>>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                     ApiEndPoints.GetLetterAuthentications);
         }
         /// <summary>
@@ -499,7 +499,7 @@ namespace ERPWeb.Areas.WorkFlow
                 {"id",id }
             };
             return await _integrationManager.Get<bool>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                 ApiEndPoints.SendEmailAfterApprovingRequest, param);
         }
 
@@ -512,7 +512,7 @@ namespace ERPWeb.Areas.WorkFlow
             (RequestSearch searchModel)
         {
             return await _integrationManager.Post<RequestSearch, PagingResult<ApiMasterRequestsModel>>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                     ApiEndPoints.SearchScholarshipRequest, searchModel);
         }
 
@@ -522,7 +522,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetScholarshipRequest(object key)
         {
             return await _integrationManager.Get<ApiMasterRequestsModel>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
             ApiEndPoints.ScholarshipRequest, key);
         }
 
@@ -533,7 +533,7 @@ namespace ERPWeb.Areas.WorkFlow
         (ApiMasterRequestsModel model)
         {
             return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow), 
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), 
             ApiEndPoints.ScholarshipRequest, model);
         }
         /// <summary>
@@ -543,7 +543,7 @@ namespace ERPWeb.Areas.WorkFlow
         (ApiMasterRequestsModel model, object ke)
         {
             return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow), 
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), 
             ApiEndPoints.ScholarshipRequest, model, model.MasterRequestCode);
         }
 
@@ -553,7 +553,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<bool>> RemoveScholarshipRequest(object key)
         {
             return await _integrationManager.Delete<bool>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
             ApiEndPoints.ScholarshipRequest, key);
         }
         /// <summary>
@@ -563,7 +563,7 @@ namespace ERPWeb.Areas.WorkFlow
             (int id)
         {
             return await _integrationManager.Get<ApiMasterRequestsModel>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                     ApiEndPoints.ScholarshipRequestGetDetails, id);
         }
 
@@ -573,7 +573,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetScholarshipWithOutSigById(object key)
         {
             return await _integrationManager.Get<ApiMasterRequestsModel>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
             ApiEndPoints.GetScholarshipWithOutSigById, key);
         }
 
@@ -584,7 +584,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<List<TargetAchievementStatusModel>>> GetAchievementStatus()
         {
             return await _integrationManager.Get<List<TargetAchievementStatusModel>>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AzureWorkFlow),
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                     ApiEndPoints.GetAchievementStatus);
         }
     }

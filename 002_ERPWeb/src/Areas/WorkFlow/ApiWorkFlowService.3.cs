@@ -4,8 +4,6 @@ using Models.Common;
 using Models.SSTWebClients;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
-using Models.WorkFlow.WfConfig;
-using Models.WorkFlow.WfInquiries;
 using SST.Integration;
 using SST.Integration.Dto;
 using SSTArchitectureBase.Paging;
@@ -19,6 +17,7 @@ using System.Web;
 
 namespace ERPWeb.Areas.WorkFlow
 {
+    using Models = global::Models;
     public partial class ApiWorkFlowService : IApiWorkFlowService
     {
         public async Task<WebApiResponse<List<int>>> GetMeasureCategoryCodesByEmployee(int employeeCode)

@@ -9,10 +9,12 @@ using SSTArchitectureBase.Paging;
 using Models.Attendance;
 using Models.WorkFlow.ApiDto;
 using Models.Common;
+using Models.Personal;
 using Models.SSTWebClients;
 
 namespace ERPWeb.Areas.WorkFlow
 {
+    using Models = global::Models;
     public partial class ApiWorkFlowService : IApiWorkFlowService
     {
         #region Start General
@@ -28,7 +30,7 @@ namespace ERPWeb.Areas.WorkFlow
             {
                 {"employeeCode", employeeCode},
             };
-            return await _integrationManager.Get<TimeSheetRequestRelatedDataForSaveModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.GetTimeSheetReqRelatedDataForSave, param);
+            return await _integrationManager.Get<TimeSheetRequestRelatedDataForSaveModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetTimeSheetReqRelatedDataForSave, param);
         }
         #endregion End General
         #region Purchases Order Request
@@ -38,17 +40,17 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<PagingResult<ConslidatedPurchasesRequestOutPutGridModel>>> GetSearchConslidatedPurchasesRequest(RequestSearch searchModel)
         {
-            return await _integrationManager.Post<RequestSearch, PagingResult<ConslidatedPurchasesRequestOutPutGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.SearchConslidatedPurchasesRequest, searchModel);
+            return await _integrationManager.Post<RequestSearch, PagingResult<ConslidatedPurchasesRequestOutPutGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SearchConslidatedPurchasesRequest, searchModel);
         }
 
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetConslidatedPurchasesRequest(object key)
         {
-            return await _integrationManager.Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.ConslidatedPurchasesRequest, key);
+            return await _integrationManager.Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.ConslidatedPurchasesRequest, key);
         }
 
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> AddConslidatedPurchasesRequest(ApiMasterRequestsModel model)
         {
-            return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.ConslidatedPurchasesRequest, model);
+            return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.ConslidatedPurchasesRequest, model);
         }
         /// <summary>
         /// The id sent with the PUT is model.MasterRequestCode, not the key argument, so the model
@@ -56,7 +58,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditConslidatedPurchasesRequest(ApiMasterRequestsModel model, object key)
         {
-            return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.ConslidatedPurchasesRequest, model, model.MasterRequestCode);
+            return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.ConslidatedPurchasesRequest, model, model.MasterRequestCode);
         }
 
         /// <summary>
@@ -65,12 +67,12 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetConslidatedPurchasesRequestWithOutSigById(object key)
         {
-            return await _integrationManager.Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.GetConslidatedPurchasesRequestWithOutSigById, key);
+            return await _integrationManager.Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetConslidatedPurchasesRequestWithOutSigById, key);
         }
 
         public async Task<WebApiResponse<bool>> RemoveConslidatedPurchasesRequest(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.ConslidatedPurchasesRequest, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.ConslidatedPurchasesRequest, key);
         }
 
         /// <summary>
@@ -79,7 +81,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetConslidatedPurchasesRequestDetails(int id)
         {
-            return await _integrationManager.Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.ConslidatedPurchasesRequestGetDetails, id);
+            return await _integrationManager.Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.ConslidatedPurchasesRequestGetDetails, id);
         }
         /// <summary>
         /// A null code is still added to the dictionary, so the endpoint receives the parameter
@@ -91,7 +93,7 @@ namespace ERPWeb.Areas.WorkFlow
             {
                 {"conslidatedPurchasesRequestCode", constConslidatedPurchasesRequestCode},
             };
-            return await _integrationManager.Get<List<MasterRequestsModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.GetConslidatedPurchasesRequests, param);
+            return await _integrationManager.Get<List<MasterRequestsModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetConslidatedPurchasesRequests, param);
         }
 
         /// <summary>
@@ -103,7 +105,7 @@ namespace ERPWeb.Areas.WorkFlow
             {
                 {"conslidatedPurchasesRequestCode", conslidatedPurchasesRequestCode},
             };
-            return await _integrationManager.Get<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.GetHasPurchasesOrderForConslidatedPurchasesRequest, param);
+            return await _integrationManager.Get<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetHasPurchasesOrderForConslidatedPurchasesRequest, param);
         }
 
         /// <summary>
@@ -116,7 +118,7 @@ namespace ERPWeb.Areas.WorkFlow
             {
                 {"masterRequestCodes", string.Join(",", masterRequestCodes)},
             };
-            return await _integrationManager.Get<List<MasterRequestsModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.GetMasterRequestNumbersByIdz, param);
+            return await _integrationManager.Get<List<MasterRequestsModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetMasterRequestNumbersByIdz, param);
         }
 
 
@@ -128,7 +130,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<PagingResult<EmployeeFingerAreaPointModel>>> GetFingerPrintInOutProject(RequestSearch searchModel)
         {
-            return await _integrationManager.Post<RequestSearch, PagingResult<EmployeeFingerAreaPointModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.GetFingerPrintInOutProject, searchModel);
+            return await _integrationManager.Post<RequestSearch, PagingResult<EmployeeFingerAreaPointModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetFingerPrintInOutProject, searchModel);
         }
 
         /// <summary>
@@ -136,12 +138,12 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<int>> SaveFingerPrintInProject(FingerPrintInProjectModel model)
         {
-            return await _integrationManager.Post<FingerPrintInProjectModel, int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.SaveFingerPrintInProject, model);
+            return await _integrationManager.Post<FingerPrintInProjectModel, int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SaveFingerPrintInProject, model);
         }
 
         public async Task<WebApiResponse<int>> SaveFingerPrintOutProject(FingerPrintOutProjectModel model)
         {
-            return await _integrationManager.Post<FingerPrintOutProjectModel, int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.SaveFingerPrintOutProject, model);
+            return await _integrationManager.Post<FingerPrintOutProjectModel, int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SaveFingerPrintOutProject, model);
         }
 
         /// <summary>
@@ -150,11 +152,11 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<FingerPrintInProjectModel>> GetFingerPrintInProject(object key)
         {
-            return await _integrationManager.Get<FingerPrintInProjectModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.FingerPrintInOutProject, key);
+            return await _integrationManager.Get<FingerPrintInProjectModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.FingerPrintInOutProject, key);
         }
         public async Task<WebApiResponse<bool>> RemoveFingerPrintInProject(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.FingerPrintInOutProject, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.FingerPrintInOutProject, key);
         }
 
         /// <summary>
@@ -185,12 +187,12 @@ namespace ERPWeb.Areas.WorkFlow
                 {"srchDepartment", srchDepartment},
                 {"srchFingerAreaCode", srchFingerAreaCode},
             };
-            return await _integrationManager.Get<List<EmployeeFingerAreaPointModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.GetEmployeeFingerAreaPoint, param);
+            return await _integrationManager.Get<List<EmployeeFingerAreaPointModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetEmployeeFingerAreaPoint, param);
         }
 
         public async Task<WebApiResponse<PagingResult<EmployeeFingerAreaPointModel>>> GetEmployeeFingerPrintOutSideArea(RequestSearch searchModel)
         {
-            return await _integrationManager.Post<RequestSearch, PagingResult<EmployeeFingerAreaPointModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.GetEmployeeFingerPrintOutSideArea, searchModel);
+            return await _integrationManager.Post<RequestSearch, PagingResult<EmployeeFingerAreaPointModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetEmployeeFingerPrintOutSideArea, searchModel);
         }
 
         /// <summary>
@@ -199,7 +201,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<EmployeeFingerAreaPointModel>> EditEmployeeFingerPrintOutSideArea(EmployeeFingerAreaPointModel model, object key)
         {
-            return await _integrationManager.Put<EmployeeFingerAreaPointModel, EmployeeFingerAreaPointModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.FingerArea, model, model.EmployeeCode);
+            return await _integrationManager.Put<EmployeeFingerAreaPointModel, EmployeeFingerAreaPointModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.FingerArea, model, model.EmployeeCode);
         }
 
         /// <summary>
@@ -208,7 +210,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<List<EmployeeFingerAreaPointModel>>> EditEmployeeFingerPrintOutSideAreaList(List<EmployeeFingerAreaPointModel> model)
         {
-            return await _integrationManager.Put<List<EmployeeFingerAreaPointModel>, List<EmployeeFingerAreaPointModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.FingerArea, model, null);
+            return await _integrationManager.Put<List<EmployeeFingerAreaPointModel>, List<EmployeeFingerAreaPointModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.FingerArea, model, null);
         }
         /// <summary>
         /// A missing date is sent as null. A date that is present goes out as text in
@@ -226,7 +228,7 @@ namespace ERPWeb.Areas.WorkFlow
                 {"srchDate", checkDateTime},
             };
 
-            return await _integrationManager.Get<List<EmployeeFingerAreaPointModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.GetFingerprintsOutsideProject, param);
+            return await _integrationManager.Get<List<EmployeeFingerAreaPointModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetFingerprintsOutsideProject, param);
            
         }
 
@@ -236,28 +238,28 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<FingerAreaLogsModel>> UpdateFingerAreaLogInProjects(FingerAreaLogsModel model)
         {
-            return await _integrationManager.Post<FingerAreaLogsModel, FingerAreaLogsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.UpdateFingerAreaLogInProjects, model, null);
+            return await _integrationManager.Post<FingerAreaLogsModel, FingerAreaLogsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.UpdateFingerAreaLogInProjects, model, null);
         }
         public async Task<WebApiResponse<FingerAreaLogsModel>> GetFingerAreaLogById(int id)
         {
-            return await _integrationManager.Get<FingerAreaLogsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.GetFingerAreaLogById, id);
+            return await _integrationManager.Get<FingerAreaLogsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetFingerAreaLogById, id);
         }
         #endregion
 
         #region Assignment Request
         public async Task<WebApiResponse<PagingResult<AssignmentRequestOutPutGridModel>>> GetSearchAssignmentRequest(RequestSearch searchModel)
         {
-            return await _integrationManager.Post<RequestSearch, PagingResult<AssignmentRequestOutPutGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.SearchAssignmentRequest, searchModel);
+            return await _integrationManager.Post<RequestSearch, PagingResult<AssignmentRequestOutPutGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SearchAssignmentRequest, searchModel);
         }
 
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetAssignmentRequest(object key)
         {
-            return await _integrationManager.Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.AssignmentRequest, key);
+            return await _integrationManager.Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.AssignmentRequest, key);
         }
 
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> AddAssignmentRequest(ApiMasterRequestsModel model)
         {
-            return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.AssignmentRequest, model);
+            return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.AssignmentRequest, model);
         }
 
 
@@ -266,22 +268,22 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditAssignmentRequest(ApiMasterRequestsModel model, object ke)
         {
-            return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.AssignmentRequest, model, model.MasterRequestCode);
+            return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.AssignmentRequest, model, model.MasterRequestCode);
         }
 
         public async Task<WebApiResponse<bool>> RemoveAssignmentRequest(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.AssignmentRequest, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.AssignmentRequest, key);
         }
 
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetAssignmentRequestDetails(int id)
         {
-            return await _integrationManager.Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.AssignmentRequestGetDetails, id);
+            return await _integrationManager.Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.AssignmentRequestGetDetails, id);
         }
 
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetAssignmentWithOutSigById(object key)
         {
-            return await _integrationManager.Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.GetAssignmentWithOutSigById, key);
+            return await _integrationManager.Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetAssignmentWithOutSigById, key);
         }
         
         /// <summary>
@@ -290,24 +292,24 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<List<ContractModel>>> GetAssignmentRequestContracts()
         {
-            return await _integrationManager.Get<List<ContractModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.GetAssignmentRequestContracts);
+            return await _integrationManager.Get<List<ContractModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetAssignmentRequestContracts);
         }
         #endregion
 
         #region Renew Contract Request
         public async Task<WebApiResponse<PagingResult<RenewContractRequestOutPutGridModel>>> GetSearchRenewContractRequest(RequestSearch searchModel)
         {
-            return await _integrationManager.Post<RequestSearch, PagingResult<RenewContractRequestOutPutGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.SearchRenewContractRequest, searchModel);
+            return await _integrationManager.Post<RequestSearch, PagingResult<RenewContractRequestOutPutGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SearchRenewContractRequest, searchModel);
         }
 
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetRenewContractRequest(object key)
         {
-            return await _integrationManager.Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.RenewContractRequest, key);
+            return await _integrationManager.Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.RenewContractRequest, key);
         }
 
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> AddRenewContractRequest(ApiMasterRequestsModel model)
         {
-            return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.RenewContractRequest, model);
+            return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.RenewContractRequest, model);
         }
         
         /// <summary>
@@ -315,22 +317,22 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditRenewContractRequest(ApiMasterRequestsModel model, object ke)
         {
-            return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.RenewContractRequest, model, model.MasterRequestCode);
+            return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.RenewContractRequest, model, model.MasterRequestCode);
         }
 
         public async Task<WebApiResponse<bool>> RemoveRenewContractRequest(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.RenewContractRequest, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.RenewContractRequest, key);
         }
 
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetRenewContractRequestDetails(int id)
         {
-            return await _integrationManager.Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.RenewContractRequestGetDetails, id);
+            return await _integrationManager.Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.RenewContractRequestGetDetails, id);
         }
 
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetRenewContractWithOutSigById(object key)
         {
-            return await _integrationManager.Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.GetRenewContractWithOutSigById, key);
+            return await _integrationManager.Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetRenewContractWithOutSigById, key);
         }
 
         /// <summary>
@@ -343,7 +345,7 @@ namespace ERPWeb.Areas.WorkFlow
             {
                 {"id", masterRequestCode},
             };
-            return await _integrationManager.Get<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.DocumentContract, param);
+            return await _integrationManager.Get<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.DocumentContract, param);
         }
        
         #endregion
@@ -354,24 +356,24 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<List<ApiRenewContractRequestViewModel>>> SearchEmployeeRenewContract(GetEmployeesRenewContractModel search)
         {
-            return await _integrationManager.Post<GetEmployeesRenewContractModel, List<ApiRenewContractRequestViewModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.GetEmployeesRenewContract, search);
+            return await _integrationManager.Post<GetEmployeesRenewContractModel, List<ApiRenewContractRequestViewModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetEmployeesRenewContract, search);
         }
         #endregion
 
         #region Vehicle Request
         public async Task<WebApiResponse<PagingResult<WfVehiclesRequestGridModel>>> GetSearchVehicleRequest(RequestSearch searchModel)
         {
-            return await _integrationManager.Post<RequestSearch, PagingResult<WfVehiclesRequestGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.SearchVehicleRequest, searchModel);
+            return await _integrationManager.Post<RequestSearch, PagingResult<WfVehiclesRequestGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SearchVehicleRequest, searchModel);
         }
 
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetVehicleRequest(object key)
         {
-            return await _integrationManager.Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.VehicleRequest, key);
+            return await _integrationManager.Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.VehicleRequest, key);
         }
 
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> AddVehicleRequest(ApiMasterRequestsModel model)
         {
-            return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.VehicleRequest, model);
+            return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.VehicleRequest, model);
         }
 
 
@@ -381,7 +383,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditVehicleRequest(ApiMasterRequestsModel model, object ke)
         {
-            return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.VehicleRequest, model, model.MasterRequestCode);
+            return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.VehicleRequest, model, model.MasterRequestCode);
         }
 
         /// <summary>
@@ -389,12 +391,12 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<bool>> RemoveVehicleRequest(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.VehicleRequest, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.VehicleRequest, key);
         }
 
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetVehicleRequestDetails(int id)
         {
-            return await _integrationManager.Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.VehicleRequestGetDetails, id);
+            return await _integrationManager.Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.VehicleRequestGetDetails, id);
         }
         #endregion
     }

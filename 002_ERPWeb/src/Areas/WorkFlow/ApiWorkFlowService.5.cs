@@ -1,7 +1,6 @@
 using Models.Common;
 using Models.ERP;
 using Models.Logging;
-using Models.Personal.Delegation;
 using SST.Integration;
 using SST.Integration.Dto;
 using SSTArchitectureBase.Paging;
@@ -13,12 +12,12 @@ using ERPWeb.Areas.WorkFlow;
 using ERPWeb.Helper;
 using Models.SSTWebClients;
 using Models.WorkFlow;
-using Models.WorkFlow.Common;
 using Models.WorkFlow.ApiDto;
 using Models.Personal;
 
 namespace ERPWeb.Areas.WorkFlow
 {
+    using Models = global::Models;
     public partial class ApiWorkFlowService : IApiWorkFlowService
     {
 
@@ -26,7 +25,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetVehicleWithOutSigById(object key)
         {
             return await _integrationManager
-                .Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.GetVehicleWithOutSigById, key);
+                .Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetVehicleWithOutSigById, key);
         }
         #endregion
 
@@ -38,19 +37,19 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<PagingResult<MaintenancesRequestGridModel>>> GetSearchMaintenanceRequest(RequestSearch searchModel)
         {
             return await _integrationManager
-                .Post<RequestSearch, PagingResult<MaintenancesRequestGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.SearchMaintenanceRequest, searchModel);
+                .Post<RequestSearch, PagingResult<MaintenancesRequestGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.SearchMaintenanceRequest, searchModel);
         }
 
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetMaintenanceRequest(object key)
         {
             return await _integrationManager
-                .Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.MaintenanceRequest, key);
+                .Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.MaintenanceRequest, key);
         }
 
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> AddMaintenanceRequest(ApiMasterRequestsModel model)
         {
             return await _integrationManager
-                .Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.MaintenanceRequest, model);
+                .Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.MaintenanceRequest, model);
         }
         /// <summary>
         /// The key placed on the PUT comes from model.MasterRequestCode, not from the key argument.
@@ -59,7 +58,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditMaintenanceRequest(ApiMasterRequestsModel model, object key)
         {
             return await _integrationManager
-                .Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.MaintenanceRequest, model, model.MasterRequestCode);
+                .Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.MaintenanceRequest, model, model.MasterRequestCode);
         }
 
         /// <summary>
@@ -69,7 +68,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetMaintenanceRequestWithOutSigById(object key)
         {
             return await _integrationManager
-                .Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.GetMaintenanceRequestWithOutSigById, key);
+                .Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetMaintenanceRequestWithOutSigById, key);
         }
 
         /// <summary>
@@ -79,7 +78,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<bool>> RemoveMaintenanceRequest(object key)
         {
             return await _integrationManager
-                .Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.MaintenanceRequest, key);
+                .Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.MaintenanceRequest, key);
         }
 
         /// <summary>
@@ -88,7 +87,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetMaintenanceRequestDetails(int id)
         {
             return await _integrationManager
-                  .Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.MaintenanceRequestGetDetails, id);
+                  .Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.MaintenanceRequestGetDetails, id);
         }
 
         #endregion
@@ -96,19 +95,19 @@ namespace ERPWeb.Areas.WorkFlow
         #region General Requests
         public async Task<WebApiResponse<PagingResult<GeneralRequestOutPutGridModel>>> GetSearchGeneralRequest(RequestSearch searchModel)
         {
-            return await _integrationManager.Post<RequestSearch, PagingResult<GeneralRequestOutPutGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.SearchGeneralRequest, searchModel);
+            return await _integrationManager.Post<RequestSearch, PagingResult<GeneralRequestOutPutGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.SearchGeneralRequest, searchModel);
         }
 
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetGeneralRequest(object key)
         {
             return await _integrationManager
-                    .Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.GeneralRequest, key);
+                    .Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GeneralRequest, key);
         }
 
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> AddGeneralRequest(ApiMasterRequestsModel model)
         {
             return await _integrationManager
-                .Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.GeneralRequest, model);
+                .Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GeneralRequest, model);
         }
         /// <summary>
         /// The PUT is addressed by model.MasterRequestCode. The ke argument plays no part in the
@@ -117,23 +116,23 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditGeneralRequest(ApiMasterRequestsModel model, object ke)
         {
             return await _integrationManager
-                .Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.GeneralRequest, model, model.MasterRequestCode);
+                .Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GeneralRequest, model, model.MasterRequestCode);
         }
 
         public async Task<WebApiResponse<bool>> RemoveGeneralRequest(object key)
         {
             return await _integrationManager
-                .Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.GeneralRequest, key);
+                .Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GeneralRequest, key);
         }
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetGeneralRequestDetails(int id)
         {
             return await _integrationManager
-                   .Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.GeneralRequestGetDetails, id);
+                   .Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GeneralRequestGetDetails, id);
         }
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetGeneralWithOutSigById(object key)
         {
             return await _integrationManager
-                .Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.GetGeneralWithOutSigById, key);
+                .Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetGeneralWithOutSigById, key);
         }
 
         #endregion
@@ -142,12 +141,12 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<PagingResult<WfNewJobRequestOutPutGridModel>>> GetSearchNewJobRequest(RequestSearch searchModel)
         {
             return await _integrationManager
-                .Post<RequestSearch, PagingResult<WfNewJobRequestOutPutGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.SearchNewJobRequest, searchModel);
+                .Post<RequestSearch, PagingResult<WfNewJobRequestOutPutGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.SearchNewJobRequest, searchModel);
         }
         public async Task<WebApiResponse<ApiMasterRequestsModel>> NewJobRequestGetDetails(int id)
         {
             return await _integrationManager
-                .Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.NewJobRequestGetDetails, id);
+                .Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.NewJobRequestGetDetails, id);
         }
 
         /// <summary>
@@ -157,13 +156,13 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetNewJobRequest(object key)
         {
             return await _integrationManager
-                .Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.GetById, key);
+                .Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetById, key);
         }
 
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> AddNewJobRequest(ApiMasterRequestsModel model)
         {
             return await _integrationManager
-                .Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.NewJobRequest, model);
+                .Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.NewJobRequest, model);
         }
         /// <summary>
         /// The request is addressed by model.MasterRequestCode, so that code must be filled in
@@ -172,13 +171,13 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditNewJobRequest(ApiMasterRequestsModel model, object key)
         {
             return await _integrationManager
-                .Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.NewJobRequest, model, model.MasterRequestCode);
+                .Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.NewJobRequest, model, model.MasterRequestCode);
         }
 
         public async Task<WebApiResponse<bool>> RemoveNewJobRequest(object key)
         {
             return await _integrationManager
-                .Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.NewJobRequest, key);
+                .Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.NewJobRequest, key);
         }
 
         /// <summary>
@@ -188,7 +187,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<IList<NewJobRequestConditionModel>>> GetNewJobCondition(int? masterRequestCode)
         {
             return await _integrationManager
-                .Get<IList<NewJobRequestConditionModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api),
+                .Get<IList<NewJobRequestConditionModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                     ApiEndPoints.GetNewJobCondition, new Dictionary<string, object> { { nameof(masterRequestCode), masterRequestCode } });
         }
 
@@ -199,30 +198,30 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<PagingResult<ChangeEmployeeDataRequestOutPutGridModel>>> GetSearchChangeEmployeeDataRequest(RequestSearch searchModel)
         {
             return await _integrationManager
-                .Post<RequestSearch, PagingResult<ChangeEmployeeDataRequestOutPutGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.SearchChangeEmployeeDataRequest, searchModel);
+                .Post<RequestSearch, PagingResult<ChangeEmployeeDataRequestOutPutGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.SearchChangeEmployeeDataRequest, searchModel);
         }
 
         public async Task<WebApiResponse<ApiMasterRequestsModel>> ChangeEmployeeDataRequestGetDetails(int id)
         {
             return await _integrationManager
-                   .Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.ChangeEmployeeDataRequestDetails, id);
+                   .Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.ChangeEmployeeDataRequestDetails, id);
         }
 
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetChangeEmployeeDataRequest(object key)
         {
-            return await _integrationManager.Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.ChangeEmployeeDataRequest, key);
+            return await _integrationManager.Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.ChangeEmployeeDataRequest, key);
         }
         /// <summary>
         /// Reads the employee's current record, so it can be shown next to the requested changes.
         /// </summary>
         public async Task<WebApiResponse<EmployeeModel>> GetEmployeeOldData(object key)
         {
-            return await _integrationManager.Get<EmployeeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.GetEmployeeOldData, key);
+            return await _integrationManager.Get<EmployeeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetEmployeeOldData, key);
         }
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> AddChangeEmployeeDataRequest(ApiMasterRequestsModel model)
         {
             return await _integrationManager
-                .Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.ChangeEmployeeDataRequest, model);
+                .Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.ChangeEmployeeDataRequest, model);
         }
         /// <summary>
         /// The PUT key is model.MasterRequestCode rather than the key argument, so the model must
@@ -231,13 +230,13 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditChangeEmployeeDataRequest(ApiMasterRequestsModel model, object key)
         {
             return await _integrationManager
-                .Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.ChangeEmployeeDataRequest, model, model.MasterRequestCode);
+                .Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.ChangeEmployeeDataRequest, model, model.MasterRequestCode);
         }
 
         public async Task<WebApiResponse<bool>> RemoveChangeEmployeeDataRequest(object key)
         {
             return await _integrationManager
-                .Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.ChangeEmployeeDataRequest, key);
+                .Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.ChangeEmployeeDataRequest, key);
         }
 
         /// <summary>
@@ -246,12 +245,12 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<List<EmployeeDataTypeModel>>> GetEmployeeDataType()
         {
             return await _integrationManager
-                .Get<List<EmployeeDataTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.GetEmployeeDataType);
+                .Get<List<EmployeeDataTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetEmployeeDataType);
         }
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetChangeEmployeeDataWithOutSigById(object key)
         {
             return await _integrationManager
-                .Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.GetChangeEmployeeDataRequestWithOutSigById, key);
+                .Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetChangeEmployeeDataRequestWithOutSigById, key);
         }
         #endregion
 
@@ -260,7 +259,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<PagingResult<NewEmployeesRequestGridModel>>> GetSearchNewEmployeesRequest(RequestSearch searchModel)
         {
             return await _integrationManager
-                .Post<RequestSearch, PagingResult<NewEmployeesRequestGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.SearchNewEmployeesRequest, searchModel);
+                .Post<RequestSearch, PagingResult<NewEmployeesRequestGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.SearchNewEmployeesRequest, searchModel);
         }
          /// <summary>
          /// The details come back as NewEmployeesRequestModel, not as ApiMasterRequestsModel like
@@ -269,13 +268,13 @@ namespace ERPWeb.Areas.WorkFlow
          public async Task<WebApiResponse<NewEmployeesRequestModel>> GetNewEmployeesRequestDetails(int id)
         {
             return await _integrationManager
-                .Get<NewEmployeesRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.GetNewEmployeeRequestDetails, id);
+                .Get<NewEmployeesRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetNewEmployeeRequestDetails, id);
         }
 
         public async Task<WebApiResponse<NewEmployeesRequestModel>> GetNewEmployeesRequest(object key)
         {
             return await _integrationManager
-                .Get<NewEmployeesRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.NewEmployeesRequest, key);
+                .Get<NewEmployeesRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.NewEmployeesRequest, key);
         }
 
         /// <summary>
@@ -286,7 +285,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<List<ApiSecurityUserModel>>> FindUsersByGroup(int LocationCode, int UserCode, int? goupCode)
         {
             return await _integrationManager
-            .Get<List<ApiSecurityUserModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api),
+            .Get<List<ApiSecurityUserModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
             ApiEndPoints.FindUsersByGroup, new Dictionary<string, object> { { "locationCode", LocationCode }, { "userCode", UserCode }, { "groupCode", goupCode } });
         }
 
@@ -297,7 +296,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<BudgetModel>> GetPostionBudgetDetails(string positionCode, string sectionCode)
         {
             return await _integrationManager
-            .Get<BudgetModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api),
+            .Get<BudgetModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
             ApiEndPoints.GetPostionBudgetDetails, new Dictionary<string, object> { { nameof(positionCode), positionCode }, { nameof(sectionCode), sectionCode } });
         }
 
@@ -308,7 +307,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<int>> AddNewEmployeesRequest(NewEmployeesRequestModel model)
         {
             return await _integrationManager
-                .Post<NewEmployeesRequestModel, int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.NewEmployeesRequest, model);
+                .Post<NewEmployeesRequestModel, int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.NewEmployeesRequest, model);
         }
         /// <summary>
         /// This resource is keyed by model.NewEmployeesRequestCode, not MasterRequestCode, and the
@@ -317,13 +316,13 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<int>> EditNewEmployeesRequest(NewEmployeesRequestModel model, object key)
         {
             return await _integrationManager
-                .Put<NewEmployeesRequestModel, int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.NewEmployeesRequest, model, model.NewEmployeesRequestCode);
+                .Put<NewEmployeesRequestModel, int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.NewEmployeesRequest, model, model.NewEmployeesRequestCode);
         }
 
         public async Task<WebApiResponse<bool>> RemoveNewEmployeesRequest(object key)
         {
             return await _integrationManager
-                .Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.NewEmployeesRequest, key);
+                .Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.NewEmployeesRequest, key);
         }
         #endregion
 
@@ -331,25 +330,25 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<PagingResult<HousingEmployeeRequestOutPutGridModel>>> GetSearchHousingEmployeeRequest(RequestSearch searchModel)
         {
             return await _integrationManager
-                .Post<RequestSearch, PagingResult<HousingEmployeeRequestOutPutGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.GetSearchHousingEmployeeRequest, searchModel);
+                .Post<RequestSearch, PagingResult<HousingEmployeeRequestOutPutGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetSearchHousingEmployeeRequest, searchModel);
         }
 
         public async Task<WebApiResponse<ApiMasterRequestsModel>> HousingEmployeeRequestGetDetails(int id)
         {
             return await _integrationManager
-                .Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.HousingEmployeeRequestDetails, id);
+                .Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.HousingEmployeeRequestDetails, id);
         }
 
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetHousingEmployeeRequest(object key)
         {
             return await _integrationManager
-                .Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.HousingEmployeeRequest, key);
+                .Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.HousingEmployeeRequest, key);
         }
 
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> AddHousingEmployeeRequest(ApiMasterRequestsModel model)
         {
             return await _integrationManager
-                .Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.HousingEmployeeRequest, model);
+                .Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.HousingEmployeeRequest, model);
         }
         /// <summary>
         /// The PUT key is taken from model.MasterRequestCode, so it must be set on the model.
@@ -357,18 +356,18 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditHousingEmployeeRequest(ApiMasterRequestsModel model, object key)
         {
             return await _integrationManager
-                .Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.HousingEmployeeRequest, model, model.MasterRequestCode);
+                .Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.HousingEmployeeRequest, model, model.MasterRequestCode);
         }
 
         public async Task<WebApiResponse<bool>> RemoveHousingEmployeeRequest(object key)
         {
             return await _integrationManager
-                .Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.HousingEmployeeRequest, key);
+                .Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.HousingEmployeeRequest, key);
         }
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetHousingEmployeeRequestWithOutSigById(object key)
         {
             return await _integrationManager
-                .Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.GetHousingEmployeeRequestWithOutSigById, key);
+                .Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetHousingEmployeeRequestWithOutSigById, key);
         }
 
         #endregion
@@ -384,7 +383,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<bool>> CheckHaveAnySignatureDoneAndNotCanceled(int masterRequestCode)
         {
             return await _integrationManager
-                .Get<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.CheckHaveAnySignatureDoneAndNotCanceled, new Dictionary<string, object> { { nameof(masterRequestCode), masterRequestCode } });
+                .Get<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.CheckHaveAnySignatureDoneAndNotCanceled, new Dictionary<string, object> { { nameof(masterRequestCode), masterRequestCode } });
         }
         #endregion
 
@@ -392,7 +391,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<PagingResult<TransferRequestOutPutGridModel>>> GetSearchTransferRequestFromDepartment(RequestSearch searchModel)
         {
             return await _integrationManager
-          .Post<RequestSearch, PagingResult<TransferRequestOutPutGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.SearchTransferRequestFromDepartment, searchModel);
+          .Post<RequestSearch, PagingResult<TransferRequestOutPutGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.SearchTransferRequestFromDepartment, searchModel);
         }
         /// <summary>
         /// Only search and read are offered for department transfers. No add, edit or remove is
@@ -401,7 +400,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetTransferRequestFromDepartment(object key)
         {
             return await _integrationManager
-                  .Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Api), ApiEndPoints.TransferRequestFromDepartment, key);
+                  .Get<ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.TransferRequestFromDepartment, key);
         }
         #endregion
     }

@@ -13,6 +13,7 @@ using Models.Common;
 
 namespace ERPWeb.Areas.WorkFlow
 {
+    using Models = global::Models;
     public partial class ApiWorkFlowService : IApiWorkFlowService
     {
         #region Dep Transfer Request
@@ -25,7 +26,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> AddTransferRequestFromDepartment(ApiMasterRequestsModel model)
         {
             return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.TransferRequestFromDepartment, body: model);
+                endpoint: ApiEndPoints.TransferRequestFromDepartment, body: model);
         }
 
         /// <summary>
@@ -35,7 +36,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditTransferRequestFromDepartment(ApiMasterRequestsModel model, object key)
         {
             return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.TransferRequestFromDepartment, body: model, key: model.MasterRequestCode);
+                endpoint: ApiEndPoints.TransferRequestFromDepartment, body: model, key: model.MasterRequestCode);
         }
         /// <summary>
         /// Reads the request by key from its own endpoint, separate from the details read below.
@@ -44,7 +45,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetTransferRequestFromDepartmentWithOutSigById(object key)
         {
             return await _integrationManager.Get<ApiMasterRequestsModel>(client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.GetTransferRequestFromDepartmentWithOutSigById, queryParameter: key);
+                endpoint: ApiEndPoints.GetTransferRequestFromDepartmentWithOutSigById, key: key);
         }
 
         /// <summary>
@@ -54,7 +55,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<bool>> RemoveTransferRequestFromDepartment(object key)
         {
             return await _integrationManager.Delete<bool>(client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.TransferRequestFromDepartment, key: key);
+                endpoint: ApiEndPoints.TransferRequestFromDepartment, key: key);
         }
 
         /// <summary>
@@ -63,7 +64,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetTransferRequestFromDepartmentDetails(int id)
         {
             return await _integrationManager.Get<ApiMasterRequestsModel>(client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-            apiAction: ApiEndPoints.TransferRequestFromDepartmentGetDetails, queryParameter: id);
+            endpoint: ApiEndPoints.TransferRequestFromDepartmentGetDetails, key: id);
         }
         /// <summary>
         /// Returns the list of conditions recorded for one master request code.
@@ -71,7 +72,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<IList<Models.WorkFlow.MasterRequestsConditionModel>>> GetRequestsConditionById(int masterRequestCode)
         {
             return await _integrationManager.Get<IList<Models.WorkFlow.MasterRequestsConditionModel>>(client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-            apiAction: ApiEndPoints.GetRequestsConditionById, queryParameter: masterRequestCode);
+            endpoint: ApiEndPoints.GetRequestsConditionById, key: masterRequestCode);
         }
 
         /// <summary>
@@ -89,7 +90,7 @@ namespace ERPWeb.Areas.WorkFlow
             };
 
             return await _integrationManager.Get<IList<Models.WorkFlow.MasterRequestsConditionModel>>(client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.GetPositionConditionRead, requestParameter: queryParameters);
+                endpoint: ApiEndPoints.GetPositionConditionRead, key: queryParameters);
         }
         /// <summary>
         /// Sends employeeCode and requestTypeId as named query values. Renaming the parameters
@@ -103,7 +104,7 @@ namespace ERPWeb.Areas.WorkFlow
                 {nameof(requestTypeId), requestTypeId},
             };
             return await _integrationManager.Get<ApiMasterRequestsModel>(client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.GetRequestDataEmpInfoAndTrack, requestParameter: queryParameters);
+                endpoint: ApiEndPoints.GetRequestDataEmpInfoAndTrack, key: queryParameters);
         }
 
         /// <summary>
@@ -112,7 +113,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<List<PromotionReasonModel>>> GetTransferReasons()
         {
             return await _integrationManager.Get<List<PromotionReasonModel>>(client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.GetTransferReasons);
+                endpoint: ApiEndPoints.GetTransferReasons);
         }
         #endregion
 
@@ -126,7 +127,7 @@ namespace ERPWeb.Areas.WorkFlow
             await _integrationManager.Post<Models.WorkFlow.RequestSearch, List<ApiClientMasterRequestsModel>>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.SearchClientTransferRequest,
+                endpoint: ApiEndPoints.SearchClientTransferRequest,
                 body: searchModel
             );
 
@@ -138,8 +139,8 @@ namespace ERPWeb.Areas.WorkFlow
             await _integrationManager.Get<ApiClientMasterRequestsModel>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.ClientTransferRequest,
-                queryParameter: key
+                endpoint: ApiEndPoints.ClientTransferRequest,
+                key: key
             );
 
         /// <summary>
@@ -149,7 +150,7 @@ namespace ERPWeb.Areas.WorkFlow
             await _integrationManager.Post<ApiClientMasterRequestsModel, MasterRequestPostResponseModel>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.ClientTransferRequest,
+                endpoint: ApiEndPoints.ClientTransferRequest,
                 body: model
 
             );
@@ -161,7 +162,7 @@ namespace ERPWeb.Areas.WorkFlow
             await _integrationManager.Put<ApiClientMasterRequestsModel, MasterRequestPostResponseModel>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.ClientTransferRequest,
+                endpoint: ApiEndPoints.ClientTransferRequest,
                 body: model,
                 key: model.MasterRequestCode
             );
@@ -173,7 +174,7 @@ namespace ERPWeb.Areas.WorkFlow
             await _integrationManager.Delete<bool>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.ClientTransferRequest,
+                endpoint: ApiEndPoints.ClientTransferRequest,
                 key: key
             );
 
@@ -184,8 +185,8 @@ namespace ERPWeb.Areas.WorkFlow
             await _integrationManager.Get<ApiClientMasterRequestsModel>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.ClientTransferRequestGetDetails,
-                queryParameter: id
+                endpoint: ApiEndPoints.ClientTransferRequestGetDetails,
+                key: id
             );
         /// <summary>
         /// Reads the agreed transfer request through its own endpoint for reads without signatures.
@@ -194,8 +195,8 @@ namespace ERPWeb.Areas.WorkFlow
            await _integrationManager.Get<ApiClientMasterRequestsModel>
            (
                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-               apiAction: ApiEndPoints.GetClientTransferRequestWithOutSigById,
-               queryParameter: key
+               endpoint: ApiEndPoints.GetClientTransferRequestWithOutSigById,
+               key: key
            );
         /// <summary>
         /// Cancelling posts the whole request model. The server answers with a list of employees,
@@ -205,7 +206,7 @@ namespace ERPWeb.Areas.WorkFlow
             await _integrationManager.Post<ApiClientMasterRequestsModel, List<Models.Personal.EmployeeModel>>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.CancelClientMasterRequest,
+                endpoint: ApiEndPoints.CancelClientMasterRequest,
                 body: model
             );
 
@@ -217,7 +218,7 @@ namespace ERPWeb.Areas.WorkFlow
             await _integrationManager.Post<Models.WorkFlow.RequestSearch, List<ApiClientMasterRequestsSignatureModel>>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.GetClientMasterRequestSignaturesByUser,
+                endpoint: ApiEndPoints.GetClientMasterRequestSignaturesByUser,
                 body: searchModel
             );
 
@@ -228,7 +229,7 @@ namespace ERPWeb.Areas.WorkFlow
             await _integrationManager.Post<ApiClientMasterRequestsSignatureModel, int>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.SaveClientMasterSignature,
+                endpoint: ApiEndPoints.SaveClientMasterSignature,
                 body: Model
             );
 
@@ -239,8 +240,8 @@ namespace ERPWeb.Areas.WorkFlow
             await _integrationManager.Get<ApiClientMasterRequestsSignatureModel>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.GetClientRequestSignatureById,
-                queryParameter: id
+                endpoint: ApiEndPoints.GetClientRequestSignatureById,
+                key: id
             );
 
         /// <summary>
@@ -250,8 +251,8 @@ namespace ERPWeb.Areas.WorkFlow
             await _integrationManager.Get<List<ApiClientMasterRequestsSignatureModel>>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.GetClientMasterRequestsSignatures,
-                queryParameter: id
+                endpoint: ApiEndPoints.GetClientMasterRequestsSignatures,
+                key: id
             );
 
         /// <summary>
@@ -269,8 +270,8 @@ namespace ERPWeb.Areas.WorkFlow
             return await _integrationManager.Get<bool>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.CheckClientMasterRequestHaveAnySignatureDone,
-                requestParameter: Dictionary
+                endpoint: ApiEndPoints.CheckClientMasterRequestHaveAnySignatureDone,
+                key: Dictionary
             );
         }
 
@@ -286,7 +287,7 @@ namespace ERPWeb.Areas.WorkFlow
             await _integrationManager.Post<Models.WorkFlow.RequestSearch, List<ApiClientMasterRequestsModel>>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.SearchClientTaskForceRequest,
+                endpoint: ApiEndPoints.SearchClientTaskForceRequest,
                 body: searchModel
             );
 
@@ -297,8 +298,8 @@ namespace ERPWeb.Areas.WorkFlow
             await _integrationManager.Get<ApiClientMasterRequestsModel>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.ClientTaskForceRequest,
-                queryParameter: key
+                endpoint: ApiEndPoints.ClientTaskForceRequest,
+                key: key
             );
 
         /// <summary>
@@ -308,7 +309,7 @@ namespace ERPWeb.Areas.WorkFlow
             await _integrationManager.Post<ApiClientMasterRequestsModel, MasterRequestPostResponseModel>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.ClientTaskForceRequest,
+                endpoint: ApiEndPoints.ClientTaskForceRequest,
                 body: model
 
             );
@@ -320,7 +321,7 @@ namespace ERPWeb.Areas.WorkFlow
             await _integrationManager.Put<ApiClientMasterRequestsModel, MasterRequestPostResponseModel>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.ClientTaskForceRequest,
+                endpoint: ApiEndPoints.ClientTaskForceRequest,
                 body: model,
                 key: model.MasterRequestCode
             );
@@ -332,7 +333,7 @@ namespace ERPWeb.Areas.WorkFlow
             await _integrationManager.Delete<bool>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.ClientTaskForceRequest,
+                endpoint: ApiEndPoints.ClientTaskForceRequest,
                 key: key
             );
 
@@ -343,8 +344,8 @@ namespace ERPWeb.Areas.WorkFlow
             await _integrationManager.Get<ApiClientMasterRequestsModel>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.ClientTaskForceRequestGetDetails,
-                queryParameter: id
+                endpoint: ApiEndPoints.ClientTaskForceRequestGetDetails,
+                key: id
             );
         /// <summary>
         /// Reads the task-force request through its own endpoint for reads without signatures.
@@ -353,8 +354,8 @@ namespace ERPWeb.Areas.WorkFlow
            await _integrationManager.Get<ApiClientMasterRequestsModel>
            (
                client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-               apiAction: ApiEndPoints.GetClientTaskForceRequestWithOutSigById,
-               queryParameter: key
+               endpoint: ApiEndPoints.GetClientTaskForceRequestWithOutSigById,
+               key: key
            );
         #endregion
 
@@ -374,9 +375,9 @@ namespace ERPWeb.Areas.WorkFlow
             return await _integrationManager.Post<object, int>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.cancelNewEmployeeRequest,
-                actionParameter: null,
-                requestParameter: requestParameter
+                endpoint: ApiEndPoints.cancelNewEmployeeRequest,
+                body: (object)null,
+                key: requestParameter
             );
         }
         /// <summary>
@@ -386,7 +387,7 @@ namespace ERPWeb.Areas.WorkFlow
             await _integrationManager.Post<Models.WorkFlow.RequestSearch, List<Models.WorkFlow.NewEmployeesRequestSignatureGridModel>>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.GetNewEmployeesRequestSignaturesSignaturesByUser,
+                endpoint: ApiEndPoints.GetNewEmployeesRequestSignaturesSignaturesByUser,
                 body: searchModel
             );
 
@@ -397,7 +398,7 @@ namespace ERPWeb.Areas.WorkFlow
             await _integrationManager.Post<Models.WorkFlow.NewEmployeesRequestSignatureModel, int>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.SaveNewEmployeesRequestSignature,
+                endpoint: ApiEndPoints.SaveNewEmployeesRequestSignature,
                 body: Model
             );
 
@@ -408,8 +409,8 @@ namespace ERPWeb.Areas.WorkFlow
             await _integrationManager.Get<Models.WorkFlow.NewEmployeesRequestSignatureModel>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.GetNewEmployeesRequestsSignaturesById,
-                queryParameter: id
+                endpoint: ApiEndPoints.GetNewEmployeesRequestsSignaturesById,
+                key: id
             );
 
         /// <summary>
@@ -419,8 +420,8 @@ namespace ERPWeb.Areas.WorkFlow
             await _integrationManager.Get<List<Models.WorkFlow.NewEmployeesRequestSignatureModel>>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.GetClientMasterRequestsSignatures,
-                queryParameter: id
+                endpoint: ApiEndPoints.GetClientMasterRequestsSignatures,
+                key: id
             );
 
         /// <summary>
@@ -435,8 +436,8 @@ namespace ERPWeb.Areas.WorkFlow
             return await _integrationManager.Get<bool>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.CheckClientMasterRequestHaveAnySignatureDone,
-                requestParameter: Dictionary
+                endpoint: ApiEndPoints.CheckClientMasterRequestHaveAnySignatureDone,
+                key: Dictionary
             );
         }
         #endregion
@@ -450,7 +451,7 @@ namespace ERPWeb.Areas.WorkFlow
              await _integrationManager.Post<Models.WorkFlow.RequestSearch, PagingResult<Models.WorkFlow.ChangeDayOffRequestGridModel>>
              (
                  client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                 apiAction: ApiEndPoints.SearchChangeDayOffRequest,
+                 endpoint: ApiEndPoints.SearchChangeDayOffRequest,
                  body: searchModel
              );
         /// <summary>
@@ -459,7 +460,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<Models.WorkFlow.ChangeDayoffRequestModel>> ChangeDayoffRequestGetDetails(long id)
         {
             return await _integrationManager.Get<Models.WorkFlow.ChangeDayoffRequestModel>(client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.ChangeDayOffRequestDetails, queryParameter: id);
+                endpoint: ApiEndPoints.ChangeDayOffRequestDetails, key: id);
         }
         /// <summary>
         /// Reads one day-off change request by key from the endpoint shared with add, edit and
@@ -468,7 +469,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<WebApiResponse<Models.WorkFlow.ChangeDayoffRequestModel>> GetChangeDayoffRequest(object key)
         {
             return await _integrationManager.Get<Models.WorkFlow.ChangeDayoffRequestModel>(client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.ChangeDayOffRequest, queryParameter: key);
+                endpoint: ApiEndPoints.ChangeDayOffRequest, key: key);
         }
 
         /// <summary>
@@ -479,7 +480,7 @@ namespace ERPWeb.Areas.WorkFlow
             await _integrationManager.Post<Models.WorkFlow.ChangeDayoffRequestModel, Models.WorkFlow.ChangeDayoffRequestModel>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.ChangeDayOffRequest,
+                endpoint: ApiEndPoints.ChangeDayOffRequest,
                 body: model
             );
 
@@ -491,7 +492,7 @@ namespace ERPWeb.Areas.WorkFlow
             await _integrationManager.Put<Models.WorkFlow.ChangeDayoffRequestModel, Models.WorkFlow.ChangeDayoffRequestModel>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.ChangeDayOffRequest,
+                endpoint: ApiEndPoints.ChangeDayOffRequest,
                 body: model,
                 key: model.ChangeDayoffRequestId
             );
@@ -503,7 +504,7 @@ namespace ERPWeb.Areas.WorkFlow
             await _integrationManager.Delete<bool>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.ChangeDayOffRequest,
+                endpoint: ApiEndPoints.ChangeDayOffRequest,
                 key: key
             );
         /// <summary>
@@ -513,8 +514,8 @@ namespace ERPWeb.Areas.WorkFlow
             await _integrationManager.Get<Models.WorkFlow.ChangeDayoffRequestModel>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.GetChangeDayOffRequestWithOutSigById,
-                queryParameter: key
+                endpoint: ApiEndPoints.GetChangeDayOffRequestWithOutSigById,
+                key: key
             );
 
         /// <summary>
@@ -530,8 +531,8 @@ namespace ERPWeb.Areas.WorkFlow
             return await _integrationManager.Get<bool>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.CancelChangeDayOffRequest,
-                requestParameter: Dictionary
+                endpoint: ApiEndPoints.CancelChangeDayOffRequest,
+                key: Dictionary
             );
         }
 
@@ -542,7 +543,7 @@ namespace ERPWeb.Areas.WorkFlow
             await _integrationManager.Post<Models.WorkFlow.RequestSearch, List<Models.WorkFlow.ChangeDayoffRequestSignatureGridModel>>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.GetChangeDayOffRequestSignaturesByUser,
+                endpoint: ApiEndPoints.GetChangeDayOffRequestSignaturesByUser,
                 body: searchModel
             );
 
@@ -553,7 +554,7 @@ namespace ERPWeb.Areas.WorkFlow
             await _integrationManager.Post<Models.WorkFlow.ChangeDayoffRequestSignatureModel, int>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.SaveChangeDayOffRequestSignature,
+                endpoint: ApiEndPoints.SaveChangeDayOffRequestSignature,
                 body: Model
             );
 
@@ -564,8 +565,8 @@ namespace ERPWeb.Areas.WorkFlow
             await _integrationManager.Get<Models.WorkFlow.ChangeDayoffRequestSignatureModel>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.GetChangeDayOffRequestsSignaturesById,
-                queryParameter: id
+                endpoint: ApiEndPoints.GetChangeDayOffRequestsSignaturesById,
+                key: id
             );
 
         /// <summary>
@@ -575,8 +576,8 @@ namespace ERPWeb.Areas.WorkFlow
             await _integrationManager.Get<List<Models.WorkFlow.ChangeDayoffRequestSignatureModel>>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.GetChangeDayOffRequestSignatures,
-                queryParameter: id
+                endpoint: ApiEndPoints.GetChangeDayOffRequestSignatures,
+                key: id
             );
         #endregion
         #region EmployeeDelegation
@@ -588,8 +589,8 @@ namespace ERPWeb.Areas.WorkFlow
             await _integrationManager.Get<ApiMasterRequestsModel>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                apiAction: ApiEndPoints.EmployeeDelegationRequest,
-                queryParameter: key
+                endpoint: ApiEndPoints.EmployeeDelegationRequest,
+                key: key
             );
         #endregion
     }

@@ -1,5 +1,6 @@
 using ERPWeb.Helper;
 using Models.Base;
+using Models.Common;
 using Models.Personal;
 using Models.SSTWebClients;
 using Models.WorkFlow;
@@ -11,6 +12,7 @@ using System.Threading.Tasks;
 
 namespace ERPWeb.Areas.WorkFlow
 {
+    using Models = global::Models;
     public partial class ApiWorkFlowService : IApiWorkFlowService
     {
 
@@ -24,13 +26,13 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<SST.Integration.Dto.WebApiResponse<ApiMasterRequestsModel>> GetMasterRequestByDelegationId(object key)
         {
             return await _integrationManager.Get<ApiMasterRequestsModel>
-                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.GetMasterRequestByDelegationId, key, true);
+                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetMasterRequestByDelegationId, key, true);
         }
 
         public async Task<SST.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel>> AddEmployeeDelegationRequest(ApiMasterRequestsModel model)
         {
             return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>
-                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.EmployeeDelegationRequest, model, true);
+                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.EmployeeDelegationRequest, model, true);
         }
 
 
@@ -44,7 +46,7 @@ namespace ERPWeb.Areas.WorkFlow
             param.Add("delegationId", delegationId);
 
             return await _integrationManager.Get<List<ApiMasterRequestsSignatureModel>>
-                 (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.GetMasterRequestsSigsByDelegationId, param);
+                 (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetMasterRequestsSigsByDelegationId, param);
         }
         /// <summary>
         /// Deletion here is keyed by delegation id, on an endpoint separate from the other request
@@ -52,7 +54,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveDelegationRequest(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.DeleteRequestByDelegationId, key, true);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.DeleteRequestByDelegationId, key, true);
         }
 
 
@@ -65,7 +67,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<SST.Integration.Dto.WebApiResponse<PagingResult<WfFinancialPaymentRequestOutPutGridModel>>> GetSearchFinancialPaymentRequest(RequestSearch searchModel)
         {
             return await _integrationManager.Post<RequestSearch, PagingResult<WfFinancialPaymentRequestOutPutGridModel>>
-                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.SearchFinancialPaymentRequest, searchModel, true);
+                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SearchFinancialPaymentRequest, searchModel, true);
         }
 
         /// <summary>
@@ -75,13 +77,13 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<SST.Integration.Dto.WebApiResponse<ApiMasterRequestsModel>> GetFinancialPaymentRequest(object key)
         {
             return await _integrationManager.Get<ApiMasterRequestsModel>
-                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.FinancialPaymentRequest, key, true);
+                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.FinancialPaymentRequest, key, true);
         }
 
         public async Task<SST.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel>> AddFinancialPaymentRequest(ApiMasterRequestsModel model)
         {
             return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>
-                            (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.FinancialPaymentRequest, model, true);
+                            (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.FinancialPaymentRequest, model, true);
         }
 
         /// <summary>
@@ -92,20 +94,20 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<SST.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel>> EditFinancialPaymentRequest(ApiMasterRequestsModel model, object ke)
         {
             return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>
-                                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.FinancialPaymentRequest, model, model.MasterRequestCode, true);
+                                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.FinancialPaymentRequest, model, model.MasterRequestCode, true);
 
         }
 
         public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveFinancialPaymentRequest(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.FinancialPaymentRequest, key, true);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.FinancialPaymentRequest, key, true);
         }
 
 
         public async Task<SST.Integration.Dto.WebApiResponse<ApiMasterRequestsModel>> GetFinancialPaymentRequestDetails(int id)
         {
             return await _integrationManager.Get<ApiMasterRequestsModel>
-                                       (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.FinancialPaymentRequestGetDetails, id, true);
+                                       (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.FinancialPaymentRequestGetDetails, id, true);
         }
 
         /// <summary>
@@ -115,7 +117,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<SST.Integration.Dto.WebApiResponse<ApiMasterRequestsModel>> GetFinancialPaymentRequestWithOutSigById(object key)
         {
             return await _integrationManager.Get<ApiMasterRequestsModel>
-                                       (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.GetFinancialPaymentRequestWithOutSigById, key, true);
+                                       (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetFinancialPaymentRequestWithOutSigById, key, true);
         }
         /// <summary>
         /// Although this loads an employee, it goes to the workflow API rather than a personnel
@@ -124,7 +126,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<SST.Integration.Dto.WebApiResponse<EmployeeModel>> GetEmployeeInfoWithTheFoundation(int employeeCode)
         {
             return await _integrationManager.Get<EmployeeModel>
-                                       (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.GetEmployeeInfoWithFoundation, employeeCode, true);
+                                       (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetEmployeeInfoWithFoundation, employeeCode, true);
         }
 
         /// <summary>
@@ -139,7 +141,7 @@ namespace ERPWeb.Areas.WorkFlow
             param.Add("requestId", requestId);
 
             return await _integrationManager.Get<FinancialPaymentReqtCustomDetailsSignModel>
-                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.FinancialPaymentRequestDetailsForSign, param);
+                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.FinancialPaymentRequestDetailsForSign, param);
 
         }
 
@@ -154,7 +156,7 @@ namespace ERPWeb.Areas.WorkFlow
             param.Add("requestId", requestId);
 
             return await _integrationManager.Get<FinancialPaymentReqtCustomDetailsSignModel>
-                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.FinancialPaymentRequestDetailsForSignByReqId, param);
+                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.FinancialPaymentRequestDetailsForSignByReqId, param);
         }
 
         #endregion
@@ -164,21 +166,21 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<SST.Integration.Dto.WebApiResponse<PagingResult<BonusRequestOutPutGridModel>>> GetSearchBonusRequest(RequestSearch searchModel)
         {
             return await _integrationManager.Post<RequestSearch, PagingResult<BonusRequestOutPutGridModel>>
-                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.SearchBonusesRequest, searchModel, true);
+                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SearchBonusesRequest, searchModel, true);
 
         }
 
         public async Task<SST.Integration.Dto.WebApiResponse<ApiMasterRequestsModel>> GetBonusRequest(object key)
         {
             return await _integrationManager.Get<ApiMasterRequestsModel>
-                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.BonusRequest, key, true);
+                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.BonusRequest, key, true);
 
         }
 
         public async Task<SST.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel>> AddBonusRequest(ApiMasterRequestsModel model)
         {
             return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>
-                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.BonusRequest, model, true);
+                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.BonusRequest, model, true);
 
         }
 
@@ -189,33 +191,33 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<SST.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel>> EditBonusRequest(ApiMasterRequestsModel model, object ke)
         {
             return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>
-                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.BonusRequest, model, model.MasterRequestCode, true);
+                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.BonusRequest, model, model.MasterRequestCode, true);
 
         }
 
         public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveBonusRequest(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.BonusRequest, key, true);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.BonusRequest, key, true);
 
         }
 
         public async Task<SST.Integration.Dto.WebApiResponse<ApiMasterRequestsModel>> GetBonusRequestDetails(int id)
         {
             return await _integrationManager.Get<ApiMasterRequestsModel>
-              (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.GetBonusesRequestDetails, id, true);
+              (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetBonusesRequestDetails, id, true);
         }
 
         public async Task<SST.Integration.Dto.WebApiResponse<BonusTypeModel>> GetBonusTypeByCode(int id)
         {
             return await _integrationManager.Get<BonusTypeModel>
-                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.GetBonusTypeByCode, id, true);
+                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetBonusTypeByCode, id, true);
 
         }
 
         public async Task<SST.Integration.Dto.WebApiResponse<List<BonusTypeModel>>> GetBonusTypes()
         {
             return await _integrationManager.Get<List<BonusTypeModel>>
-                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.GetBonusTypes, true);
+                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetBonusTypes, true);
         }
 
         /// <summary>
@@ -224,7 +226,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<SST.Integration.Dto.WebApiResponse<int>> GetBonusTypesRelatedToAppraisal()
         {
             return await _integrationManager.Get<int>
-                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.GetBonusTypesRelatedToAppraisal, true);
+                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetBonusTypesRelatedToAppraisal, true);
         }
         /// <summary>
         /// The same two-parameter shape as the financial payment sign lookup is used here, but
@@ -238,7 +240,7 @@ namespace ERPWeb.Areas.WorkFlow
             param.Add("requestId", requestId);
 
             return await _integrationManager.Get<BonusRequestCustomDetailsSignModel>
-                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.BonusRequestDetailsForSign, param);
+                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.BonusRequestDetailsForSign, param);
 
         }
 
@@ -250,20 +252,20 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<SST.Integration.Dto.WebApiResponse<PagingResult<FinancialPaymentHrRequestOutPutGridmodel>>> GetSearchFinancialPaymentHRRequest(RequestSearch searchModel)
         {
             return await _integrationManager.Post<RequestSearch, PagingResult<FinancialPaymentHrRequestOutPutGridmodel>>
-                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.SearchFinancialPaymentHrRequest, searchModel, true);
+                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SearchFinancialPaymentHrRequest, searchModel, true);
 
         }
 
         public async Task<SST.Integration.Dto.WebApiResponse<ApiMasterRequestsModel>> GetFinancialPaymentHRRequest(object key)
         {
             return await _integrationManager.Get<ApiMasterRequestsModel>
-                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.FinancialPaymentHrRequest, key, true);
+                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.FinancialPaymentHrRequest, key, true);
         }
 
         public async Task<SST.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel>> AddFinancialPaymentHRRequest(ApiMasterRequestsModel model)
         {
             return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>
-                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.FinancialPaymentHrRequest, model, true);
+                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.FinancialPaymentHrRequest, model, true);
         }
 
         /// <summary>
@@ -273,13 +275,13 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<SST.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel>> EditFinancialPaymentHRRequest(ApiMasterRequestsModel model, object ke)
         {
             return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>
-                                       (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.FinancialPaymentHrRequest, model, model.MasterRequestCode, true);
+                                       (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.FinancialPaymentHrRequest, model, model.MasterRequestCode, true);
         }
 
         public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveFinancialPaymentHRRequest(object key)
         {
             return await _integrationManager.Delete<bool>
-                            (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.FinancialPaymentHrRequest, key, true);
+                            (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.FinancialPaymentHrRequest, key, true);
         }
 
         /// <summary>
@@ -289,18 +291,18 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<SST.Integration.Dto.WebApiResponse<FinancialPaymentHRReqtCustomDetailsModel>> GetFinancialPaymentHRRequestDetails(int id)
         {
             return await _integrationManager.Get<FinancialPaymentHRReqtCustomDetailsModel>
-                               (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.FinancialPaymentHrRequestGetDetails, id, true);
+                               (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.FinancialPaymentHrRequestGetDetails, id, true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<ApiMasterRequestsModel>> GetFinancialPaymentHRRequestWithOutSigById(object key)
         {
             return await _integrationManager.Get<ApiMasterRequestsModel>
-                                       (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.GetFinancialPaymentHrRequestWithOutSigById, key, true);
+                                       (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetFinancialPaymentHrRequestWithOutSigById, key, true);
         }
 
         public async Task<SST.Integration.Dto.WebApiResponse<List<FinancialPaymentTypeModel>>> GetFinancialPaymentType()
         {
             return await _integrationManager.Get<List<FinancialPaymentTypeModel>>
-                                         (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.GetFinancialPaymentType, true);
+                                         (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetFinancialPaymentType, true);
         }
 
         /// <summary>
@@ -314,7 +316,7 @@ namespace ERPWeb.Areas.WorkFlow
             param.Add("requestId", requestId);
 
             return await _integrationManager.Get<FinancialPaymentReqtCustomDetailsSignModel>
-                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.FinancialPaymentHRRequestDetailsForSign, param);
+                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.FinancialPaymentHRRequestDetailsForSign, param);
         }
         #endregion
 
@@ -328,13 +330,13 @@ namespace ERPWeb.Areas.WorkFlow
         {
 
             return await _integrationManager.Get<IList<SocialCareTypeModel>>
-                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.SocialCareType, true);
+                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SocialCareType, true);
         }
 
         public async Task<SST.Integration.Dto.WebApiResponse<SocialCareTypeModel>> GetSocialCareType(object key)
         {
             return await _integrationManager.Get<SocialCareTypeModel>
-                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.SocialCareType, key, true);
+                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SocialCareType, key, true);
         }
 
         /// <summary>
@@ -344,13 +346,13 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<SST.Integration.Dto.WebApiResponse<PagingResult<SocialCareTypeModel>>> GetSocialCareType_Read(QuickSearchModel search)
         {
             return await _integrationManager.Post<QuickSearchModel, PagingResult<SocialCareTypeModel>>
-                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.GetSocialCareTypeSearch, search, true);
+                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetSocialCareTypeSearch, search, true);
         }
 
         public async Task<SST.Integration.Dto.WebApiResponse<SocialCareTypeModel>> AddSocialCareType(SocialCareTypeModel model)
         {
             return await _integrationManager.Post<SocialCareTypeModel, SocialCareTypeModel>
-                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.SocialCareType, model, true);
+                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SocialCareType, model, true);
         }
 
         /// <summary>
@@ -360,7 +362,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<SST.Integration.Dto.WebApiResponse<SocialCareTypeModel>> EditSocialCareType(SocialCareTypeModel model, object key)
         {
             return await _integrationManager.Put<SocialCareTypeModel, SocialCareTypeModel>
-                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.SocialCareType, model, model.SocialCareTypeCode, true);
+                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SocialCareType, model, model.SocialCareTypeCode, true);
         }
 
         /// <summary>
@@ -370,7 +372,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveSocialCareType(object key)
         {
             SST.Integration.Dto.WebApiResponse<bool> obj = await _integrationManager.Delete<bool>
-                                    (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.SocialCareType, key, true);
+                                    (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SocialCareType, key, true);
             return obj;
         }
 
@@ -384,7 +386,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<SST.Integration.Dto.WebApiResponse<List<LevelModel>>> GetLeveles()
         {
-            return await _integrationManager.Get<List<LevelModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow),
+            return await _integrationManager.Get<List<LevelModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow),
                                                                              ApiEndPoints.GetLeveles, true);
         }
 
@@ -395,20 +397,20 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<SST.Integration.Dto.WebApiResponse<PagingResult<SocialCareRequestOutPutGridModel>>> GetSearchSocialCareRequest(RequestSearch searchModel)
         {
             return await _integrationManager.Post<RequestSearch, PagingResult<SocialCareRequestOutPutGridModel>>
-                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.SearchSocialCareRequest, searchModel, true);
+                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SearchSocialCareRequest, searchModel, true);
 
         }
 
         public async Task<SST.Integration.Dto.WebApiResponse<ApiMasterRequestsModel>> GetSocialCareRequest(object key)
         {
             return await _integrationManager.Get<ApiMasterRequestsModel>
-                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.SocialCareRequest, key, true);
+                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SocialCareRequest, key, true);
         }
 
         public async Task<SST.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel>> AddSocialCareRequest(ApiMasterRequestsModel model)
         {
             return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>
-                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.SocialCareRequest, model, true);
+                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SocialCareRequest, model, true);
         }
 
         /// <summary>
@@ -418,19 +420,19 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<SST.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel>> EditSocialCareRequest(ApiMasterRequestsModel model, object ke)
         {
             return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>
-                                       (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.SocialCareRequest, model, model.MasterRequestCode, true);
+                                       (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SocialCareRequest, model, model.MasterRequestCode, true);
         }
 
         public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveSocialCareRequest(object key)
         {
             return await _integrationManager.Delete<bool>
-                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.SocialCareRequest, key, true);
+                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SocialCareRequest, key, true);
         }
 
         public async Task<SST.Integration.Dto.WebApiResponse<ApiMasterRequestsModel>> GetSocialCareRequestDetails(int id)
         {
             return await _integrationManager.Get<ApiMasterRequestsModel>
-                               (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.SocialCareRequestGetDetails, id, true);
+                               (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SocialCareRequestGetDetails, id, true);
         }
 
         /// <summary>
@@ -448,14 +450,14 @@ namespace ERPWeb.Areas.WorkFlow
             param.Add("year", year);
 
             return await _integrationManager.Get<SocialCareEmpCheckDataModel>
-                                                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.GetEmpDataBySocialCareTypeCode, param);
+                                                (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetEmpDataBySocialCareTypeCode, param);
         }
 
 
         public async Task<SST.Integration.Dto.WebApiResponse<ApiMasterRequestsModel>> GetSocialCareWithOutSigById(object key)
         {
             return await _integrationManager.Get<ApiMasterRequestsModel>
-                                       (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.WorkFlow), ApiEndPoints.GetSocialCareWithOutSigById, key, true);
+                                       (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetSocialCareWithOutSigById, key, true);
         }
 
 

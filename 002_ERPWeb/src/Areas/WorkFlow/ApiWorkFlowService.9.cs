@@ -8,10 +8,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using static ERPWeb.Helper.AuthorizeHelper;
 
 namespace ERPWeb.Areas.WorkFlow
 {
+    using Models = global::Models;
     public partial class ApiWorkFlowService : IApiWorkFlowService
     {
         #region Task Force Request
@@ -21,7 +21,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<PagingResult<TaskForceRequestOutPutGridModel>>> GetSearchTaskForceRequest(RequestSearch searchModel)
         {
-            return await _integrationManager.Post<RequestSearch, PagingResult<TaskForceRequestOutPutGridModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.SearchTaskForceRequest, searchModel);
+            return await _integrationManager.Post<RequestSearch, PagingResult<TaskForceRequestOutPutGridModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.SearchTaskForceRequest, searchModel);
         }
         /// <summary>
         /// The key is passed as given to the integration manager, so any type it can put into the
@@ -29,7 +29,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetTaskForceRequest(object key)
         {
-            return await _integrationManager.Get<ApiMasterRequestsModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.TaskForceRequest, key);
+            return await _integrationManager.Get<ApiMasterRequestsModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.TaskForceRequest, key);
         }
         /// <summary>
         /// The created request comes back as a MasterRequestPostResponseModel, not as the posted
@@ -37,7 +37,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> AddTaskForceRequest(ApiMasterRequestsModel model)
         {
-            return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.TaskForceRequest, model);
+            return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.TaskForceRequest, model);
         }
         /// <summary>
         /// The key in the PUT address is model.MasterRequestCode, so that code must be set on the
@@ -45,14 +45,14 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditTaskForceRequest(ApiMasterRequestsModel model, object ke)
         {
-            return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.TaskForceRequest, model, model.MasterRequestCode);
+            return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.TaskForceRequest, model, model.MasterRequestCode);
         }
         /// <summary>
         /// The service's answer comes back as a bool inside the response wrapper.
         /// </summary>
         public async Task<WebApiResponse<bool>> RemoveTaskForceRequest(object key)
         {
-            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.TaskForceRequest, key);
+            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.TaskForceRequest, key);
         }
 
         /// <summary>
@@ -61,7 +61,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetTaskForceRequestDetails(int id)
         {
-            return await _integrationManager.Get<ApiMasterRequestsModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.TaskForceRequestGetDetails, id);
+            return await _integrationManager.Get<ApiMasterRequestsModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.TaskForceRequestGetDetails, id);
         }
 
         /// <summary>
@@ -69,14 +69,14 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetTaskForceWithOutSigById(object key)
         {
-            return await _integrationManager.Get<ApiMasterRequestsModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.GetTaskForceWithOutSigById, key);
+            return await _integrationManager.Get<ApiMasterRequestsModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.GetTaskForceWithOutSigById, key);
         }
         /// <summary>
         /// Takes no arguments; the same list is asked for on every call.
         /// </summary>
         public async Task<WebApiResponse<List<TaskForceDirectionModel>>> GetTaskForceDirections()
         {
-            return await _integrationManager.Get<List<TaskForceDirectionModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.GetTaskForceDirections);
+            return await _integrationManager.Get<List<TaskForceDirectionModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.GetTaskForceDirections);
         }
 
         #endregion
@@ -87,11 +87,11 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<PagingResult<HireCandidateRequestOutPutGridModel>>> GetSearchHireCandidateRequest(RequestSearch searchModel)
         {
-            return await _integrationManager.Post<RequestSearch, PagingResult<HireCandidateRequestOutPutGridModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.SearchHireCandidateRequest, searchModel);
+            return await _integrationManager.Post<RequestSearch, PagingResult<HireCandidateRequestOutPutGridModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.SearchHireCandidateRequest, searchModel);
         }
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetHireCandidateRequest(object key)
         {
-            return await _integrationManager.Get<ApiMasterRequestsModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.HireCandidateRequest, key);
+            return await _integrationManager.Get<ApiMasterRequestsModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.HireCandidateRequest, key);
         }
 
         /// <summary>
@@ -99,12 +99,12 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<string>> GetSectionCodeByNewEmployeesRequestCode(int newEmployeesRequestCode)
         {
-            return await _integrationManager.Get<string>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.GetSectionCodeByNewEmployeesRequestCode, newEmployeesRequestCode);
+            return await _integrationManager.Get<string>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.GetSectionCodeByNewEmployeesRequestCode, newEmployeesRequestCode);
         }
 
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> AddHireCandidateRequest(ApiMasterRequestsModel model)
         {
-            return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.HireCandidateRequest, model);
+            return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.HireCandidateRequest, model);
         }
         /// <summary>
         /// The key in the PUT address is model.MasterRequestCode, so that code must be set on the
@@ -112,11 +112,11 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditHireCandidateRequest(ApiMasterRequestsModel model, object ke)
         {
-            return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.HireCandidateRequest, model, model.MasterRequestCode);
+            return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.HireCandidateRequest, model, model.MasterRequestCode);
         }
         public async Task<WebApiResponse<bool>> RemoveHireCandidateRequest(object key)
         {
-            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.HireCandidateRequest, key);
+            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.HireCandidateRequest, key);
         }
 
         /// <summary>
@@ -124,7 +124,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetHireCandidateRequestDetails(int id)
         {
-            return await _integrationManager.Get<ApiMasterRequestsModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.HireCandidateRequestGetDetails, id);
+            return await _integrationManager.Get<ApiMasterRequestsModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.HireCandidateRequestGetDetails, id);
         }
 
         /// <summary>
@@ -132,7 +132,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetHireCandidateRequestWithOutSigById(object key)
         {
-            return await _integrationManager.Get<ApiMasterRequestsModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.GetHireCandidateRequestWithOutSigById, key);
+            return await _integrationManager.Get<ApiMasterRequestsModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.GetHireCandidateRequestWithOutSigById, key);
         }
 
         /// <summary>
@@ -146,7 +146,7 @@ namespace ERPWeb.Areas.WorkFlow
             {
                 { "recruitJobPositionCodeList", string.Join(",",recruitJobPositionCodeList)}
             };
-            return await _integrationManager.Get<List<int>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.GetForeignerUsersCodeHaveApprovalReq, param);
+            return await _integrationManager.Get<List<int>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.GetForeignerUsersCodeHaveApprovalReq, param);
         }
         #endregion
 
@@ -156,11 +156,11 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<PagingResult<PromotionRequestGridModel>>> GetSearchPromotionRequest(RequestSearch searchModel)
         {
-            return await _integrationManager.Post<RequestSearch, PagingResult<PromotionRequestGridModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.SearchPromotionRequest, searchModel);
+            return await _integrationManager.Post<RequestSearch, PagingResult<PromotionRequestGridModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.SearchPromotionRequest, searchModel);
         }
         public async Task<WebApiResponse<ApiPromotionRequestModel>> GetPromotionRequest(object key)
         {
-            return await _integrationManager.Get<ApiPromotionRequestModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.PromotionRequest, key);
+            return await _integrationManager.Get<ApiPromotionRequestModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.PromotionRequest, key);
         }
 
         /// <summary>
@@ -168,7 +168,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<GetNewAmountTotal>> GetNewAmountTotalFunc(int promotionRequestCode)
         {
-            return await _integrationManager.Get<GetNewAmountTotal>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.GetNewAmountTotalPromotionRequest, promotionRequestCode);
+            return await _integrationManager.Get<GetNewAmountTotal>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.GetNewAmountTotalPromotionRequest, promotionRequestCode);
         }
 
         /// <summary>
@@ -177,7 +177,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<ApiPromotionRequestModel>> AddPromotionRequest(ApiPromotionRequestModel model)
         {
-            return await _integrationManager.Post<ApiPromotionRequestModel, ApiPromotionRequestModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.PromotionRequest, model);
+            return await _integrationManager.Post<ApiPromotionRequestModel, ApiPromotionRequestModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.PromotionRequest, model);
         }
 
         /// <summary>
@@ -185,7 +185,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<ApiPromotionRequestModel>> ConfirmPromotionApproval(ApiPromotionRequestModel model)
         {
-            return await _integrationManager.Post<ApiPromotionRequestModel, ApiPromotionRequestModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.ConfirmPromotionApproval, model);
+            return await _integrationManager.Post<ApiPromotionRequestModel, ApiPromotionRequestModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.ConfirmPromotionApproval, model);
         }
         /// <summary>
         /// The key in the PUT address is model.PromotionRequestCode, so that code must be set on
@@ -193,19 +193,19 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<ApiPromotionRequestModel>> EditPromotionRequest(ApiPromotionRequestModel model, object key)
         {
-            return await _integrationManager.Put<ApiPromotionRequestModel, ApiPromotionRequestModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.PromotionRequest, model, model.PromotionRequestCode);
+            return await _integrationManager.Put<ApiPromotionRequestModel, ApiPromotionRequestModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.PromotionRequest, model, model.PromotionRequestCode);
         }
         /// <summary>
         /// Reads the promotion request through the endpoint for requests without signatures.
         /// </summary>
         public async Task<WebApiResponse<ApiPromotionRequestModel>> GetPromotionRequestWithOutSigById(object key)
         {
-            return await _integrationManager.Get<ApiPromotionRequestModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.GetPromotionRequestWithOutSigById, key);
+            return await _integrationManager.Get<ApiPromotionRequestModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.GetPromotionRequestWithOutSigById, key);
         }
 
         public async Task<WebApiResponse<bool>> RemovePromotionRequest(object key)
         {
-            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.PromotionRequest, key);
+            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.PromotionRequest, key);
         }
 
         /// <summary>
@@ -213,7 +213,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<PromotionRequestCustomDetailsModel>> GetPromotionRequestDetails(int id)
         {
-            return await _integrationManager.Get<PromotionRequestCustomDetailsModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.PromotionRequestGetDetails, id);
+            return await _integrationManager.Get<PromotionRequestCustomDetailsModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.PromotionRequestGetDetails, id);
         }
 
         /// <summary>
@@ -222,7 +222,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<ApiPromotionRequestDetailModel>> GetPromotionEmpSalaryDetailss(int promotionRequestCode)
         {
-            return await _integrationManager.Get<ApiPromotionRequestDetailModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.GetPromotionEmpSalaryDetailss, promotionRequestCode);
+            return await _integrationManager.Get<ApiPromotionRequestDetailModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.GetPromotionEmpSalaryDetailss, promotionRequestCode);
         }
 
         /// <summary>
@@ -234,7 +234,7 @@ namespace ERPWeb.Areas.WorkFlow
             {
                 { "id", id }
             };
-            return await _integrationManager.Post<object, bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.CancelPromotionRequest, null, param);
+            return await _integrationManager.Post<object, bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.CancelPromotionRequest, null, param);
         }
 
         /// <summary>
@@ -247,7 +247,7 @@ namespace ERPWeb.Areas.WorkFlow
                 { "positionCode", positionCode},
                 { "promotionRequestCode", promotionRequestCode ?? 0 }
             };
-            return await _integrationManager.Get<List<PromotionRequestConditionModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.GetPromotionPositionConditionRead, param);
+            return await _integrationManager.Get<List<PromotionRequestConditionModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.GetPromotionPositionConditionRead, param);
         }
 
         /// <summary>
@@ -259,7 +259,7 @@ namespace ERPWeb.Areas.WorkFlow
             {
                 { "employeeCode", employeeCode }
             };
-            return await _integrationManager.Get<PromotionRequestCommonDataModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.GetCommonDataPromotion, param);
+            return await _integrationManager.Get<PromotionRequestCommonDataModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.GetCommonDataPromotion, param);
         }
 
         /// <summary>
@@ -273,7 +273,7 @@ namespace ERPWeb.Areas.WorkFlow
                 { "employeeCode", employeeCode },
                 {"promotionRequestCode", promotionRequestCode }
             };
-            return await _integrationManager.Get<List<Models.Personal.SalaryItemModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.GetPromotionEmpSalaryDetails, param);
+            return await _integrationManager.Get<List<Models.Personal.SalaryItemModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.GetPromotionEmpSalaryDetails, param);
         }
 
         /// <summary>
@@ -281,7 +281,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<List<Models.Common.PromotionReasonModel>>> GetPromotionReasons()
         {
-            return await _integrationManager.Get<List<Models.Common.PromotionReasonModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.GetPromotionReasons);
+            return await _integrationManager.Get<List<Models.Common.PromotionReasonModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.GetPromotionReasons);
         }
 
         /// <summary>
@@ -293,7 +293,7 @@ namespace ERPWeb.Areas.WorkFlow
             {
                 { "employeeId", employeeId },{"requestTypeId", requestTypeId }
             };
-            return await _integrationManager.Get<EmployeeTrackModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.GetEmployeeTrackOverLoadBudget, param);
+            return await _integrationManager.Get<EmployeeTrackModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.GetEmployeeTrackOverLoadBudget, param);
         }
 
 
@@ -302,7 +302,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<List<PromotionRequestSignatureGridModel>>> GetPromotionRequestSignatureByClientUser(RequestSearch searchModel)
         {
-            return await _integrationManager.Post<RequestSearch, List<PromotionRequestSignatureGridModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.GetPromotionRequestSignatureByClientUser, searchModel);
+            return await _integrationManager.Post<RequestSearch, List<PromotionRequestSignatureGridModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.GetPromotionRequestSignatureByClientUser, searchModel);
         }
         /// <summary>
         /// Both the request id and the branch id are needed to pick out the signatures.
@@ -314,14 +314,14 @@ namespace ERPWeb.Areas.WorkFlow
                 { "requestId", requestId },
                 { "branchId", branchId }
             };
-            return await _integrationManager.Get<List<ApiPromotionRequestSignatureModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.GetPromotionsRequestSignature, param);
+            return await _integrationManager.Get<List<ApiPromotionRequestSignatureModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.GetPromotionsRequestSignature, param);
         }
         /// <summary>
         /// History search returns a plain list of full promotion request models.
         /// </summary>
         public async Task<WebApiResponse<List<ApiPromotionRequestModel>>> GetClientPromotionSearchHistoryRequest(RequestSearch searchModel)
         {
-            return await _integrationManager.Post<RequestSearch, List<ApiPromotionRequestModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.GetClientPromotionRequestHistory, searchModel);
+            return await _integrationManager.Post<RequestSearch, List<ApiPromotionRequestModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.GetClientPromotionRequestHistory, searchModel);
         }
         /// <summary>
         /// Reads by request and branch ids; the answer is the same custom details model that
@@ -334,7 +334,7 @@ namespace ERPWeb.Areas.WorkFlow
                 { "requestId", requestId },
                 { "branchId", branchId }
             };
-            return await _integrationManager.Get<PromotionRequestCustomDetailsModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.PrepareClientPromotionRequestSignature, param);
+            return await _integrationManager.Get<PromotionRequestCustomDetailsModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.PrepareClientPromotionRequestSignature, param);
         }
 
         /// <summary>
@@ -342,7 +342,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<int>> SaveClientPromotionRequestSignature(ApiPromotionRequestSignatureModel Model)
         {
-            return await _integrationManager.Post<ApiPromotionRequestSignatureModel, int>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.SaveClientPromotionRequestSignature, Model);
+            return await _integrationManager.Post<ApiPromotionRequestSignatureModel, int>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.SaveClientPromotionRequestSignature, Model);
         }
 
         /// <summary>
@@ -350,7 +350,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<PagingResult<PromotionRequestSignatureGridModel>>> GetPromotionRequestSignaturesByUser(RequestSearch searchModel)
         {
-            return await _integrationManager.Post<RequestSearch, PagingResult<PromotionRequestSignatureGridModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.GetPromotionRequestSignaturesByUser, searchModel);
+            return await _integrationManager.Post<RequestSearch, PagingResult<PromotionRequestSignatureGridModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.GetPromotionRequestSignaturesByUser, searchModel);
         }
 
 
@@ -360,21 +360,21 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<int>> SavePromotionRequestSignature(ApiPromotionRequestSignatureModel Model)
         {
-            return await _integrationManager.Post<ApiPromotionRequestSignatureModel, int>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.SavePromotionRequestSignature, Model);
+            return await _integrationManager.Post<ApiPromotionRequestSignatureModel, int>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.SavePromotionRequestSignature, Model);
         }
         /// <summary>
         /// Returns a single signature by its own id.
         /// </summary>
         public async Task<WebApiResponse<ApiPromotionRequestSignatureModel>> GetPromotionRequestSignaturesById(int id)
         {
-            return await _integrationManager.Get<ApiPromotionRequestSignatureModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.GetPromotionRequestSignatureById, id);
+            return await _integrationManager.Get<ApiPromotionRequestSignatureModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.GetPromotionRequestSignatureById, id);
         }
         /// <summary>
         /// Returns every signature for the given id as a list.
         /// </summary>
         public async Task<WebApiResponse<List<ApiPromotionRequestSignatureModel>>> GetPromotionRequestSignatures(int id)
         {
-            return await _integrationManager.Get<List<ApiPromotionRequestSignatureModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.GetPromotionRequestSignatures, id);
+            return await _integrationManager.Get<List<ApiPromotionRequestSignatureModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.GetPromotionRequestSignatures, id);
         }
         #endregion
 
@@ -384,21 +384,21 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<PagingResult<WfMonthlyEffectsRequestOutPutGridModel>>> GetSearchMonthlyEffectsRequest(RequestSearch searchModel)
         {
-            return await _integrationManager.Post<RequestSearch, PagingResult<WfMonthlyEffectsRequestOutPutGridModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.SearchMonthlyEffectsRequest, searchModel);
+            return await _integrationManager.Post<RequestSearch, PagingResult<WfMonthlyEffectsRequestOutPutGridModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.SearchMonthlyEffectsRequest, searchModel);
         }
         /// <summary>
         /// Reads a monthly effects request by key with the shared master request model.
         /// </summary>
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetMonthlyEffectsRequest(object key)
         {
-            return await _integrationManager.Get<ApiMasterRequestsModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.MonthlyEffectsRequest, key);
+            return await _integrationManager.Get<ApiMasterRequestsModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.MonthlyEffectsRequest, key);
         }
         /// <summary>
         /// The created request comes back as a MasterRequestPostResponseModel.
         /// </summary>
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> AddMonthlyEffectsRequest(ApiMasterRequestsModel model)
         {
-            return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.MonthlyEffectsRequest, model);
+            return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.MonthlyEffectsRequest, model);
         }
         /// <summary>
         /// The key in the PUT address is model.MasterRequestCode, so that code must be set on the
@@ -406,21 +406,21 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditMonthlyEffectsRequest(ApiMasterRequestsModel model, object ke)
         {
-            return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.MonthlyEffectsRequest, model, model.MasterRequestCode);
+            return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.MonthlyEffectsRequest, model, model.MasterRequestCode);
         }
         /// <summary>
         /// The service's answer comes back as a bool inside the response wrapper.
         /// </summary>
         public async Task<WebApiResponse<bool>> RemoveMonthlyEffectsRequest(object key)
         {
-            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.MonthlyEffectsRequest, key);
+            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.MonthlyEffectsRequest, key);
         }
         /// <summary>
         /// Details are fetched by an int id through their own endpoint.
         /// </summary>
         public async Task<WebApiResponse<ApiMasterRequestsModel>> GetMonthlyEffectsRequestDetails(int id)
         {
-            return await _integrationManager.Get<ApiMasterRequestsModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.WorkFlow), ApiEndPoints.MonthlyEffectsRequestGetDetails, id);
+            return await _integrationManager.Get<ApiMasterRequestsModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.MonthlyEffectsRequestGetDetails, id);
         }
         #endregion
     }

@@ -1,5 +1,4 @@
 using Models.Common;
-using Models.WorkFlow.Dto;
 using Models.WorkFlow.ApiDto;
 using SST.Integration.Dto;
 using System;
@@ -11,6 +10,7 @@ using Models.Personal;
 
 namespace ERPWeb.Areas.WorkFlow
 {
+    using Models = global::Models;
     public partial class ApiWorkFlowService : IApiWorkFlowService
     {
         //OverTimeRequest

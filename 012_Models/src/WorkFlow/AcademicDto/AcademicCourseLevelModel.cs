@@ -1,7 +1,7 @@
 namespace Models.WorkFlow.AcademicDto
 {
     /// <summary>An academic course level (a lookup of the academic requests) as the academic workflow web API returns it.</summary>
-    public class AcademicCourseLevelModel
+    public partial class AcademicCourseLevelModel
     {
         public int? LevelCode { get; set; }
     }

@@ -1,7 +1,7 @@
 namespace Models.WorkFlow.AcademicDto
 {
     /// <summary>An academic curricular activity category (a lookup of the academic requests) as the academic workflow web API returns it.</summary>
-    public class AcademicCurricularActivityCategoryModel
+    public partial class AcademicCurricularActivityCategoryModel
     {
         public int? CurricularActivityCategoryCode { get; set; }
     }

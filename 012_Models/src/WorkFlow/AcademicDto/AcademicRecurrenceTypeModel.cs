@@ -1,7 +1,7 @@
 namespace Models.WorkFlow.AcademicDto
 {
     /// <summary>An academic recurrence type (a lookup of the academic requests) as the academic workflow web API returns it.</summary>
-    public class AcademicRecurrenceTypeModel
+    public partial class AcademicRecurrenceTypeModel
     {
         public int? RecurrenceTypeCode { get; set; }
     }

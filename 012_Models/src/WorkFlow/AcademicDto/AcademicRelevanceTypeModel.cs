@@ -1,7 +1,7 @@
 namespace Models.WorkFlow.AcademicDto
 {
     /// <summary>An academic relevance type (a lookup of the academic requests) as the academic workflow web API returns it.</summary>
-    public class AcademicRelevanceTypeModel
+    public partial class AcademicRelevanceTypeModel
     {
         public int? RelevanceTypeCode { get; set; }
     }

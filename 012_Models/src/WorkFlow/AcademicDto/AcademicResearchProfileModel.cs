@@ -1,7 +1,7 @@
 namespace Models.WorkFlow.AcademicDto
 {
     /// <summary>The research profile part of a request, with the employee's publication totals.</summary>
-    public class AcademicResearchProfileModel
+    public partial class AcademicResearchProfileModel
     {
         public int TotalNoOfPublishedJournals { get; set; }
         public int TotalNoOfPublishedConferences { get; set; }

@@ -1,7 +1,7 @@
 namespace Models.WorkFlow.AcademicDto
 {
     /// <summary>An academic semester (a lookup of the academic requests) as the academic workflow web API returns it.</summary>
-    public class AcademicSemesterModel
+    public partial class AcademicSemesterModel
     {
         public int? SemesterCode { get; set; }
     }

@@ -1,7 +1,7 @@
 namespace Models.WorkFlow.ApiDto
 {
     /// <summary>A signature on a request, as the workflow web API takes and returns it.</summary>
-    public class ApiMasterRequestsSignatureModel
+    public partial class ApiMasterRequestsSignatureModel
     {
     }
 }

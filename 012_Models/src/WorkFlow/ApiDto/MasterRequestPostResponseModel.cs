@@ -1,7 +1,7 @@
 namespace Models.WorkFlow.ApiDto
 {
     /// <summary>What the workflow web API answers when a request is added or edited.</summary>
-    public class MasterRequestPostResponseModel
+    public partial class MasterRequestPostResponseModel
     {
     }
 }

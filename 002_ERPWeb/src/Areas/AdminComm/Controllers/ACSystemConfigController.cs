@@ -12,6 +12,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.AdminComm.Controllers
 {
+    using Models = global::Models;
     public class ACSystemConfigController : BaseController
     {
         #region Index

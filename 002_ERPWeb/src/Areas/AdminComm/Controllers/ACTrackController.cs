@@ -191,7 +191,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             {
                 // Any exception is logged as FATAL and the client receives GeneralError below
                 // instead of the exception text.
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.FATAL, "Save Track Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Fatal, "Save Track Error");
             }
             return Json(new { IsSuccessful = false, Message = ValidationMessageRes.GeneralError });
         }
@@ -293,7 +293,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.FATAL, "Delete Track Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Fatal, "Delete Track Error");
             }
             return Json(new { IsSuccessful = false, Message = ValidationMessageRes.GeneralError });
         }

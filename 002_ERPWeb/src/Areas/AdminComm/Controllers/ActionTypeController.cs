@@ -171,7 +171,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             {
                 // Any exception is logged as FATAL and falls through to the GeneralError response
                 // below, so the client never sees exception details.
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.FATAL, "Save Action Type Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Fatal, "Save Action Type Error");
             }
             return Json(new { IsSuccessful = false, Message = ValidationMessageRes.GeneralError });
         }
@@ -274,7 +274,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.FATAL, "Delete Action Type Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Fatal, "Delete Action Type Error");
             }
             return Json(new { IsSuccessful = false, Message = ValidationMessageRes.GeneralError });
         }

@@ -249,7 +249,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERP, "Save Decision Error", false);
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.General, "Save Decision Error", false);
             }
 
             return Json(new { success = false, msg = ValidationMessageRes.GeneralError });
@@ -450,7 +450,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             {
                 isDeleted = false;
                 msg = ValidationMessageRes.GeneralError;
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERP, "Delete Decision Error", false);
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.General, "Delete Decision Error", false);
             }
 
             return Json(new { success = isDeleted, msg = msg });
@@ -554,7 +554,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERP, "Show Decision File Error", false);
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.General, "Show Decision File Error", false);
             }
 
             return Content(string.Empty);

@@ -2,7 +2,6 @@ using BLL.AdminComm;
 using BLL.Base;
 using BLL.WorkFlow;
 using ERPWeb.Controllers;
-using ERPWeb.Helpers;
 using Kendo.Mvc.UI;
 using Models.AdminComm;
 using Models.AdminComm.Resources;
@@ -123,7 +122,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Exceptions, "Save Decision Type Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Exception, "Save Decision Type Error");
             }
 
             return Json(new { success = false, responseText = ValidationMessageRes.GeneralError });
@@ -204,7 +203,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Exceptions, "Delete DecisionType Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Exception, "Delete DecisionType Error");
             }
 
             return Json(new { success = false, responseText = ValidationMessageRes.GeneralError });

@@ -329,7 +329,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.WEB, "Save Employee Transaction Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Web, "Save Employee Transaction Error");
             }
 
             return Json(new { exception = false, result = false, message = global::Models.Base.Resources.ValidationMessageRes.GeneralError });
@@ -508,7 +508,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
                 isSuccess = false;
                 responseMessage = global::Models.Base.Resources.ValidationMessageRes.GeneralError;
 
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.WEB, "Delete Employee Transaction Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Web, "Delete Employee Transaction Error");
             }
 
             return Json(new { exception = false, result = isSuccess, message = responseMessage });
@@ -576,7 +576,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.WEB, "Show Employee Transaction File Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Web, "Show Employee Transaction File Error");
             }
 
             return Content(string.Empty);
@@ -644,7 +644,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
                 isSuccess = false;
                 responseMessage = global::Models.Base.Resources.ValidationMessageRes.GeneralError;
 
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.WEB, "Close Employee Transaction Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Web, "Close Employee Transaction Error");
             }
 
             return Json(new { exception = false, result = isSuccess, message = responseMessage });
@@ -885,7 +885,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             catch (Exception ex)
             {
 
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.WEB, "Accept Employee Transaction Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Web, "Accept Employee Transaction Error");
             }
 
             return Json(new { exception = false, result = false, message = global::Models.Base.Resources.ValidationMessageRes.GeneralError });
@@ -1153,7 +1153,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.WEB, "Request Update Employee Transaction Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Web, "Request Update Employee Transaction Error");
             }
 
             return Json(new { exception = false, result = false, message = global::Models.Base.Resources.ValidationMessageRes.GeneralError });
@@ -1348,7 +1348,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.WEB, "Save Employee Transaction Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Web, "Save Employee Transaction Error");
             }
 
             return Json(new { exception = false, result = false, message = global::Models.Base.Resources.ValidationMessageRes.GeneralError });

@@ -303,7 +303,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Extra, "Save Transaction Referral Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.General, "Save Transaction Referral Error");
             }
 
             return Json(new { Result = false, Message = ValidationMessageRes.GeneralError });
@@ -364,7 +364,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Extra, "Save Transaction Change Poriorty Degree Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.General, "Save Transaction Change Poriorty Degree Error");
             }
 
             return Json(new { Result = false, Message = ValidationMessageRes.GeneralError });
@@ -687,7 +687,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Extra, "Save Transaction related Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.General, "Save Transaction related Error");
             }
 
             return Json(new { Result = false, Message = ValidationMessageRes.GeneralError });
@@ -812,7 +812,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Extra, "Save Transaction Enquiry Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.General, "Save Transaction Enquiry Error");
             }
 
             return Json(new { Result = false, Message = ValidationMessageRes.GeneralError });

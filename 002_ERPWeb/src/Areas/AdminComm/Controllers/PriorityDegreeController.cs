@@ -9,7 +9,7 @@ using SSTArchitectureBase;
 using System;
 using System.Collections.Generic;
 using System.Web.Mvc;
-using static BLL.Common.BaseLocalization;
+using ERPWeb.Controllers;
 
 namespace ERPWeb.Areas.AdminComm.Controllers
 {

@@ -14,6 +14,7 @@ using Telerik.Reporting.XmlSerialization;
 using Telerik.Reporting.Cache.Interfaces;
 
 using Models.AdminComm;
+using Models.Base;
 using BLL.AdminComm;
 
 using ERPWeb.Helper;
@@ -21,6 +22,7 @@ using Models.Common;
 
 namespace ERPWeb.Areas.AdminComm.Controllers
 {
+    using Models = global::Models;
     public class ReportsTransactionsPendingController : ReportsControllerBase
     {
 		static ReportsTransactionsPendingController()
@@ -67,7 +69,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             string securityRoleCode = query.Split('&')[0].Split('=')[1];
             string param = query.Split('&')[1].Split('=')[1];
 
-            var language = reportFullPath.Contains("_AR") ? Models.Base.Languages.AR : Models.Base.Languages.EN;
+            var language = reportFullPath.Contains("_AR") ? Models.Base.Languages.Arabic : Models.Base.Languages.English;
 
             Int32? securityUnitOrLoginId = Convert.ToInt32(param.Split('+')[0]);
             int securityDocumentSerial = Convert.ToInt32(param.Split('+')[1]);

@@ -2,7 +2,6 @@ using BLL.AdminComm;
 using BLL.Base;
 using ERPWeb.Controllers;
 using Kendo.Mvc.UI;
-using Resources;
 using Models.AdminComm;
 using Models.AdminComm.Resources;
 using Models.Base.Resources;

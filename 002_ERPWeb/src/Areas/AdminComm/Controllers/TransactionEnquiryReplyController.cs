@@ -381,7 +381,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
 
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Save Transaction Enquiry Reply  Error", false);
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save Transaction Enquiry Reply  Error", false);
             }
             return Json(new { success = false, m = ValidationMessageRes.GeneralError }, JsonRequestBehavior.AllowGet);
         }

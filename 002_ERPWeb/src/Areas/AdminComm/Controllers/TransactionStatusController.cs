@@ -1,5 +1,3 @@
-using Audit = ERPWeb.Models.AuditFilter;
-using AccessDenied = ERPWeb.Models.AccessDeniedFilter;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using ERPWeb.Helper;
@@ -16,7 +14,6 @@ using Models.Attendance;
 using Models.AdminComm;
 using BLL.AdminComm;
 using ERPWeb.Controllers;
-using ERPWeb.Extensions;
 using Models.Common;
 using Models.SSTWebClients;
 using Models.Logging;
@@ -125,7 +122,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Save Transaction Status Error");
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Save Transaction Status Error");
             }
             return Json(new { success = false, msg = ValidationMessageRes.GeneralError });
         }

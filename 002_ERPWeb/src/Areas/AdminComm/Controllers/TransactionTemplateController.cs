@@ -141,7 +141,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             {
                 success = false;
                 message = ValidationMessageRes.GeneralError;
-                LogInterface.WriteLog(exc.ToString(), LogInterface.LogCategory.Controller, "Save Transaction Template Error");
+                LogInterface.WriteLog(exc.ToString(), LogInterface.LogCategory.Web, "Save Transaction Template Error");
             }
             return Json(new { success, message });
         }
@@ -212,7 +212,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             {
                 success = false;
                 message = ValidationMessageRes.GeneralError;
-                LogInterface.WriteLog(exc.ToString(), LogInterface.LogCategory.Controller, "Delete Email Template Error");
+                LogInterface.WriteLog(exc.ToString(), LogInterface.LogCategory.Web, "Delete Email Template Error");
             }
             if (success && AppSettings.AuditingDataEnabled)
             {
@@ -320,7 +320,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             }
             catch (Exception exc)
             {
-                LogInterface.WriteLog(exc.ToString(), LogInterface.LogCategory.Controller, "Save User Email Template Privilege Error");
+                LogInterface.WriteLog(exc.ToString(), LogInterface.LogCategory.Web, "Save User Email Template Privilege Error");
             }
             return Json(new { success = false });
         }

@@ -1,5 +1,6 @@
 namespace ERPWeb.Areas.AdminComm.Controllers
 {
+    using Models = global::Models;
     #region Using
 
     using System.Threading;
@@ -10,14 +11,13 @@ namespace ERPWeb.Areas.AdminComm.Controllers
     using BLL.AdminComm;
     using BLL.Base;
 
-    using Models.Base;
-    using Models.AdminComm;
+    using global::Models.Base;
+    using global::Models.AdminComm;
     using SSTArchitectureBase.Paging;
     using Kendo.Mvc.UI;
     using System.Collections.Generic;
-    using ERPWeb.Filters;
-    using Models.Base.Resources;
-    using Models.AdminComm.Resources;
+    using global::Models.Base.Resources;
+    using global::Models.AdminComm.Resources;
 
     #endregion
 

@@ -1,5 +1,3 @@
-using Audit = ERPWeb.Models.AuditFilter;
-using AccessDenied = ERPWeb.Models.AccessDeniedFilter;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using ERPWeb.Helper;
@@ -14,7 +12,6 @@ using Models.Attendance;
 using Models.AdminComm;
 using BLL.AdminComm;
 using ERPWeb.Controllers;
-using ERPWeb.Extensions;
 using Models.Common;
 using Models.SSTWebClients;
 using Models.Logging;

@@ -9,7 +9,6 @@ using System.Web.Mvc;
 using ERPWeb.Controllers;
 using Models.AdminComm;
 using Models.Base;
-using Resources;
 using Models.Base.Resources;
 
 namespace ERPWeb.Areas.AdminComm.Controllers
@@ -109,7 +108,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
         {
             var request = HttpContext.Request;
             int user = CurrentUser.UserCode;
-            byte LocationCode = CurrentUser.LocationCode;
+            int? LocationCode = CurrentUser.LocationCode;
             var connectionString = ConnectionString;
             var loggingConnectionString = LoggingConnectionString;
 

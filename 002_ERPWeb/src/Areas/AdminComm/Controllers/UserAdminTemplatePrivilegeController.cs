@@ -11,7 +11,6 @@ using System;
 using System.Collections.Generic;
 using System.Web.Mvc;
 using Models.Base.Resources;
-using Resources;
 
 namespace ERPWeb.Areas.AdminComm.Controllers
 {

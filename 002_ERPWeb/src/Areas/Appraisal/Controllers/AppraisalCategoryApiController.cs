@@ -13,6 +13,7 @@ using BLL.Base;
 
 namespace ERPWeb.Areas.Appraisal.Controllers
 {
+    using Models = global::Models;
     /// <summary>
     /// Appraisal category pages and grid endpoints. All data goes through IApiAppraisalService.
     /// </summary>

@@ -14,6 +14,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.Appraisal.Controllers
 {
+    using Models = global::Models;
     public class AppraisalCategoryController : BaseController
     {
 
@@ -108,7 +109,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Save Appraisal Category Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save Appraisal Category Error");
             }
 
             return Json(new { Success = false, Message = Models.Base.Resources.ValidationMessageRes.GeneralError });
@@ -220,7 +221,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Delete Appraisal Category Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Delete Appraisal Category Error");
             }
 
             return Json(new { Success = false, Message = Models.Base.Resources.ValidationMessageRes.GeneralError });

@@ -180,7 +180,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
 
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Client, "Save Department Evaluation  Error", false);
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Web, "Save Department Evaluation  Error", false);
             }
             return Json(new { isOk = false, message = ValidationMessageRes.GeneralError });
         }

@@ -1,6 +1,5 @@
 using BLL.Base;
 using BLL.Common;
-using BLL.Resources;
 using ERPWeb.Areas.Appraisal.IServices;
 using ERPWeb.Controllers;
 using Kendo.Mvc.Extensions;

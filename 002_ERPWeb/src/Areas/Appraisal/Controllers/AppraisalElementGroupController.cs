@@ -22,6 +22,7 @@ using System.Threading;
 
 namespace ERPWeb.Areas.Appraisal.Controllers
 {
+    using Models = global::Models;
     public class AppraisalElementGroupController : BaseController
     {
         #region Fields

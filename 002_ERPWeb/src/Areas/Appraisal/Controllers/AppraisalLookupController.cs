@@ -9,9 +9,7 @@ using BLL.Appraisal;
 using Models.Personal;
 using ERPWeb.Controllers;
 using ERPWeb.Helper;
-using ERPWeb.Properties;
-using Models.Resources;
-using Models.Resources.Resources;
+using static ERPWeb.Enums;
 namespace ERPWeb.Areas.Appraisal.Controllers
 {
     /// <summary>

@@ -204,7 +204,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.error, "Save Approval Evaluation Elements Employee Error");
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Save Approval Evaluation Elements Employee Error");
                 return Json(new { result = false, message = Models.Base.Resources.ValidationMessageRes.GeneralError });
             }
         }
@@ -308,7 +308,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.error, "Delete Approval Evaluation Elements Employee Error");
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Delete Approval Evaluation Elements Employee Error");
                 return Json(new { result = false, message = Models.Base.Resources.ValidationMessageRes.GeneralError });
             }
         }
@@ -504,7 +504,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.error, "Save Approval Evaluation Elements Employee Error");
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Save Approval Evaluation Elements Employee Error");
                 return Json(new { result = false, message = Models.Base.Resources.ValidationMessageRes.GeneralError });
             }
 

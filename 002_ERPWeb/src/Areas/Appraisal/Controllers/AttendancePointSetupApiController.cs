@@ -17,6 +17,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.Appraisal.Controllers
 {
+    using Models = global::Models;
     public class AttendancePointSetupApiController : BaseController
     {
         private readonly IApiAppraisalService _apiAppraisalService;

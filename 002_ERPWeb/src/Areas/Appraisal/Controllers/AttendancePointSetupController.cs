@@ -17,13 +17,13 @@ using System.Web.Mvc;
 using Kendo.Mvc.UI;
 using SSTArchitectureBase.Paging;
 using ERPWeb.Controllers;
-using Models.Base.Security;
 using BLL.WorkFlow;
 using Models.Logging;
 using System.Net.Http.Headers;
 
 namespace ERPWeb.Areas.Appraisal.Controllers
 {
+    using Models = global::Models;
     /// <Summary>
     /// Attendance Point Setup controller
     /// </Summary>
@@ -54,7 +54,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
             AppraisalPrivileges PrivilageName = (id != null) ? AppraisalPrivileges.EditAttendancePointSetup : AppraisalPrivileges.AddAttendancePointSetup;
             if (!CommonHelper.CheckAuthorization((int)PrivilageName)) return View(UnAuthorized);
 
-            LookupRepository lookupRepository = new LookupRepository(ConnectionString, CurrentLanguage);
+            BLL.WorkFlow.LookupRepository lookupRepository = new BLL.WorkFlow.LookupRepository(ConnectionString, CurrentLanguage);
             AttendancePointSetupModel attendancePointSetupMdo;
             if (id != null)
             {
@@ -117,7 +117,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
             if (!CommonHelper.CheckAuthorization(10070)) return View(UnAuthorized);
             if (!ModelState.IsValid)
             {
-                return Json(new AlertModel<bool, string>(false, GetModelError()));
+                return Json(new AjaxResult<bool, string>(false, GetModelError()));
             }
             try
             {
@@ -127,7 +127,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
 
                 if (Saved == false)
                 {
-                    return Json(new AlertModel<bool, string>(false, validationMessage));
+                    return Json(new AjaxResult<bool, string>(false, validationMessage));
                 }
 
                 // Get old value if found
@@ -157,13 +157,13 @@ namespace ERPWeb.Areas.Appraisal.Controllers
                     LogDataSave(oldEntity, newEntity);
                 }
 
-                return Json(new AlertModel<bool, string>(success, validationMessage));
+                return Json(new AjaxResult<bool, string>(success, validationMessage));
             }
             catch (Exception exc)
             {
                 LogInterface.WriteLog(exc.ToString(), LogInterface.LogCategory.Error, "Save Attendance Point Setup Error");
             }
-            return Json(new AlertModel<bool, string>(false, Models.Base.Resources.ValidationMessageRes.GeneralError));
+            return Json(new AjaxResult<bool, string>(false, Models.Base.Resources.ValidationMessageRes.GeneralError));
         }
 
         private void LogDataSave(AttendancePointSetupModel oldEntity, AttendancePointSetupModel newEntity)
@@ -244,13 +244,13 @@ namespace ERPWeb.Areas.Appraisal.Controllers
                     LogDataDelete(oldEntity);
                 }
 
-                return Json(new AlertModel<bool, string>(success, validationMessage));
+                return Json(new AjaxResult<bool, string>(success, validationMessage));
             }
             catch (Exception exc)
             {
                 LogInterface.WriteLog(exc.ToString(), LogInterface.LogCategory.Error, "Delete Attendance Point Setup Error");
             }
-            return Json(new AlertModel<bool, string>(false, Models.Base.Resources.ValidationMessageRes.GeneralError));
+            return Json(new AjaxResult<bool, string>(false, Models.Base.Resources.ValidationMessageRes.GeneralError));
 
         }
         void LogDataDelete(AttendancePointSetupModel oldEntity)
@@ -304,7 +304,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
 
         public List<AttendancePointPenaltyModel> GetPointPenalties()
         {
-            LookupRepository lookupRepository = new LookupRepository(ConnectionString, CurrentLanguage);
+            BLL.WorkFlow.LookupRepository lookupRepository = new BLL.WorkFlow.LookupRepository(ConnectionString, CurrentLanguage);
 
             var listPenalities = lookupRepository.GetPenalitiesList();
 

@@ -12,7 +12,6 @@ using System.Threading.Tasks;
 using System.Web.Mvc;
 using System.Web.UI;
 using BLL.Base;
-using DALTATOWebClients.Services;
 using Models.Logging;
 
 namespace ERPWeb.Areas.Appraisal.Controllers

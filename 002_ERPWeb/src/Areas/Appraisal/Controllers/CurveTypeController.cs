@@ -4,7 +4,6 @@ using ERPWeb.Controllers;
 using ERPWeb.Helper;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
-using Models.ActionModel;
 using Models.Appraisal;
 using Models.Appraisal.Resources;
 using Models.Base;

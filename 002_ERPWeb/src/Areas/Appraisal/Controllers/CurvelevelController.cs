@@ -1,7 +1,6 @@
 using BLL.Appraisal;
 using BLL.Base;
 using BLL.Common;
-using ERPWeb.Attributes;
 using Models.Appraisal.Resources;
 using Models.Appraisal;
 using Models.Base.Resources;
@@ -115,7 +114,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Medium, "Save Curve level Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.General, "Save Curve level Error");
             }
 
             var errorMsg = ValidationMessageRes.GeneralError;
@@ -192,7 +191,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Medium, "Delete Curve level Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.General, "Delete Curve level Error");
             }
 
             var errorMsg = ValidationMessageRes.GeneralError;

@@ -38,7 +38,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
             List<SectionRelationshipModel> result = new List<SectionRelationshipModel>();
             if (!string.IsNullOrEmpty(departmentCode) && !string.IsNullOrEmpty(relatedDepartmentCode) && !string.IsNullOrEmpty(sectionCode))
             {
-                var response = await _apiAppraisalService.GetByDepartment(CurrentUser.LocationCode, sectionCode, departmentCode, relatedDepartmentCode);
+                var response = await _apiAppraisalService.GetByDepartment((byte)CurrentUser.LocationCode, sectionCode, departmentCode, relatedDepartmentCode);
                 return GetJsonResultFromResponseList(response);
             }
             return Json(result.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);

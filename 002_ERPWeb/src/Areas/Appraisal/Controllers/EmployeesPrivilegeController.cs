@@ -85,7 +85,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
             if (selectedSections == null)
                 return Json(new List<SupervisorPrivilegeEmployeeModel>(), JsonRequestBehavior.AllowGet);
 
-            byte locationCode = CurrentUser.LocationCode;
+            byte locationCode = (byte)CurrentUser.LocationCode;
             EmployeeRepository employeeRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
             List<EmployeeModel> employeesList = employeeRepository.GetEmployeesBySectionList(locationCode, sectionCodeList,CurrentCountry);
 

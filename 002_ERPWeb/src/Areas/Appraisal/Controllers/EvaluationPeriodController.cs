@@ -12,12 +12,12 @@ namespace ERPWeb.Areas.Appraisal.Controllers
 	using ERPWeb.Controllers;
 	using ERPWeb.Helper;
 	using Kendo.Mvc.UI;
-	using Models.Appraisal;
-	using Models.Appraisal.Resources;
-	using Models.Base;
-	using Models.Base.Resources;
-	using Models.Common;
-	using Models.SSTWebClients;
+	using global::Models.Appraisal;
+	using global::Models.Appraisal.Resources;
+	using global::Models.Base;
+	using global::Models.Base.Resources;
+	using global::Models.Common;
+	using global::Models.SSTWebClients;
 	using SSTArchitectureBase.Paging;
 
 	public class EvaluationPeriodController : BaseController

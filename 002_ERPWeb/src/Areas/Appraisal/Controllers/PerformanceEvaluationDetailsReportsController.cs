@@ -6,7 +6,6 @@ using Models.ERP;
 using System;
 using System.Web;
 using System.Web.Mvc;
-using ConfigParameter = Models.Base.ConfigParameter;
 
 namespace ERPWeb.Areas.Appraisal.Controllers
 {

@@ -105,7 +105,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.DB, "Save Promotion Status Error", false);
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Database, "Save Promotion Status Error", false);
             }
 
             return Json(new Tuple<bool, string>(false, ValidationMessageRes.GeneralError));
@@ -199,7 +199,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.DB, "Delete Promotion Status Error", false);
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Database, "Delete Promotion Status Error", false);
             }
 
             return Json(new Tuple<bool, string>(false, ValidationMessageRes.GeneralError));

@@ -12,6 +12,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.Appraisal.Controllers
 {
+    using Models = global::Models;
     public class SystemConfigController : BaseController
     {
         /// <summary>
@@ -26,7 +27,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
                 return View(UnAuthorized);
             }
             ConfigParameterRepository repo = new(ConnectionString, CurrentLanguage);
-            List<ConfigParameterModel>? configParams = repo.GetByCategory(ConfigParametersCategories.Appraisal)?.Where(p => p.IsVisible).ToList();
+            List<ConfigParameterModel>? configParams = repo.GetByCategory((int)Models.Base.Enums.ConfigParameterCategory.Appraisal)?.Where(p => p.IsVisible).ToList();
 
             if (Request.IsAjaxRequest())
             {

@@ -11,7 +11,6 @@ using Models.Appraisal.Resources;
 using Models.Appraisal;
 using Models.Base.Resources;
 using ERPWeb.Controllers;
-using ERPWeb.Attributes;
 using Models.Base;
 using System;
 using System.Collections.Generic;
@@ -121,7 +120,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Medium, "Save UpdateE valuation Data Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.General, "Save UpdateE valuation Data Error");
             }
 
             var errorMsg = ValidationMessageRes.GeneralError;
@@ -189,7 +188,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Medium, "Save Delete Evaluation Data Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.General, "Save Delete Evaluation Data Error");
             }
 
             var errorMsg = ValidationMessageRes.GeneralError;
@@ -238,7 +237,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Medium, "Save Update Evaluation Data Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.General, "Save Update Evaluation Data Error");
             }
 
             var errorMsg = ValidationMessageRes.GeneralError;

@@ -1,7 +1,7 @@
 namespace ERPWeb.Areas.Appraisal.IServices
 {
-    using Models.Appraisal;
-    using Models.Base;
+    using global::Models.Appraisal;
+    using global::Models.Base;
 
     using SSTArchitectureBase.Paging;
 

@@ -43,7 +43,7 @@ namespace ERPWeb.Areas.Appraisal.Services
             // Each call resolves the base address from the current user's client at call time, so
             // requests follow whichever client is signed in. Caching the address in the
             // constructor would tie a shared service instance to one client.
-            return await _integrationManager.Get<List<CalculationMethodModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.GetCalculationMethods);
+            return await _integrationManager.Get<List<CalculationMethodModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.GetCalculationMethods);
         }
 
         /// <summary>
@@ -51,7 +51,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// </summary>
         public async Task<WebApiResponse<List<LookupModel>>> GetEmployeeEvaluationStatus()
         {
-            return await _integrationManager.Get<List<LookupModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.GetEmployeeEvaluationStatus);
+            return await _integrationManager.Get<List<LookupModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.GetEmployeeEvaluationStatus);
         }
 
         /// <summary>
@@ -59,7 +59,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// </summary>
         public async Task<WebApiResponse<List<LookupModel>>> GetElementTypes()
         {
-            return await _integrationManager.Get<List<LookupModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.GetElementTypes);
+            return await _integrationManager.Get<List<LookupModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.GetElementTypes);
         }
 
 
@@ -69,7 +69,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <returns>List of CategoryTypeModel</returns>
         public async Task<WebApiResponse<List<CategoryTypeModel>>> GetCategoryTypes()
         {
-            return await _integrationManager.Get<List<CategoryTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.GetCategoryTypes);
+            return await _integrationManager.Get<List<CategoryTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.GetCategoryTypes);
         }
 
         /// <summary>
@@ -81,7 +81,7 @@ namespace ERPWeb.Areas.Appraisal.Services
             // Searches use POST with the QuickSearchModel as the body rather than GET, so paging
             // and filter fields travel in the body, not the query string. The backend route must
             // accept POST for this to work.
-            return await _integrationManager.Post<QuickSearchModel, PagingResult<AppraisalCategoryModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.GetAppraisalCategoriesSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, PagingResult<AppraisalCategoryModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.GetAppraisalCategoriesSearch, search);
         }
 
         /// <summary>
@@ -94,7 +94,7 @@ namespace ERPWeb.Areas.Appraisal.Services
             // Get, Add, Edit and Remove for a category all share the AppraisalCategory endpoint.
             // Only the HTTP verb and whether a key is passed tell them apart, so renaming that
             // endpoint affects all four.
-            return await _integrationManager.Get<AppraisalCategoryModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.AppraisalCategory, key);
+            return await _integrationManager.Get<AppraisalCategoryModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.AppraisalCategory, key);
         }
 
         /// <summary>
@@ -104,7 +104,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <returns>AppraisalCategoryModel</returns>
         public async Task<WebApiResponse<AppraisalCategoryModel>> AddAppraisalCategory(AppraisalCategoryModel model)
         {
-            return await _integrationManager.Post<AppraisalCategoryModel, AppraisalCategoryModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.AppraisalCategory, model);
+            return await _integrationManager.Post<AppraisalCategoryModel, AppraisalCategoryModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.AppraisalCategory, model);
         }
 
         /// <summary>
@@ -117,7 +117,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         {
             // The key is passed separately from the model. The key identifies the record to
             // update, independent of any key field inside the model.
-            return await _integrationManager.Put<AppraisalCategoryModel, AppraisalCategoryModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.AppraisalCategory, model, key);
+            return await _integrationManager.Put<AppraisalCategoryModel, AppraisalCategoryModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.AppraisalCategory, model, key);
         }
 
         /// <summary>
@@ -129,7 +129,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         {
             // The backend answers a delete with a bool inside the WebApiResponse. Callers must
             // check both the response status and that flag.
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.AppraisalCategory, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.AppraisalCategory, key);
         }
 
         /// <summary>
@@ -142,7 +142,7 @@ namespace ERPWeb.Areas.Appraisal.Services
             // The dictionary keys become request parameter names. They must match the backend's
             // parameter names exactly, or the values will not bind.
             var urlParams = new Dictionary<string, object> { { "appraisalCategoryCode", appraisalCategoryCode } };
-            return await _integrationManager.Get<List<CategoryTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.GetCategoryType, urlParams);
+            return await _integrationManager.Get<List<CategoryTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.GetCategoryType, urlParams);
         }
 
         /// <summary>
@@ -151,7 +151,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <returns>List of AppraisalCategoryModel</returns>
         public async Task<WebApiResponse<List<AppraisalCategoryModel>>> GetAppraisalCategoriesForManagers()
         {
-            return await _integrationManager.Get<List<AppraisalCategoryModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.GetAppraisalCategoriesForManagers);
+            return await _integrationManager.Get<List<AppraisalCategoryModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.GetAppraisalCategoriesForManagers);
         }
 
         /// <summary>
@@ -164,7 +164,7 @@ namespace ERPWeb.Areas.Appraisal.Services
             // isCalculated is nullable and is added to the dictionary even when null. How a null
             // is sent is decided by the integration manager, not here.
             var urlParams = new Dictionary<string, object> { { "isCalculated", isCalculated } };
-            return await _integrationManager.Get<List<AppraisalCategoryModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.GetAppraisalCategories, urlParams);
+            return await _integrationManager.Get<List<AppraisalCategoryModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.GetAppraisalCategories, urlParams);
         }
 
 
@@ -174,7 +174,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <param name="search">search</param>
         public async Task<WebApiResponse<PagingResult<AppraisalElementGroupModel>>> GetAppraisalElementGroupsSearch(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, PagingResult<AppraisalElementGroupModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.GetAppraisalElementGroupsSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, PagingResult<AppraisalElementGroupModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.GetAppraisalElementGroupsSearch, search);
         }
 
         /// <summary>
@@ -184,7 +184,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <returns>AppraisalElementGroupModel</returns>
         public async Task<WebApiResponse<AppraisalElementGroupModel>> GetAppraisalElementGroup(object key)
         {
-            return await _integrationManager.Get<AppraisalElementGroupModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.AppraisalElementGroup, key);
+            return await _integrationManager.Get<AppraisalElementGroupModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.AppraisalElementGroup, key);
         }
 
         /// <summary>
@@ -194,7 +194,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <returns>AppraisalElementGroupModel</returns>
         public async Task<WebApiResponse<AppraisalElementGroupModel>> AddAppraisalElementGroup(AppraisalElementGroupModel model)
         {
-            return await _integrationManager.Post<AppraisalElementGroupModel, AppraisalElementGroupModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.AppraisalElementGroup, model);
+            return await _integrationManager.Post<AppraisalElementGroupModel, AppraisalElementGroupModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.AppraisalElementGroup, model);
         }
 
         /// <summary>
@@ -205,7 +205,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <returns>AppraisalElementGroupModel</returns>
         public async Task<WebApiResponse<AppraisalElementGroupModel>> EditAppraisalElementGroup(AppraisalElementGroupModel model, object key)
         {
-            return await _integrationManager.Put<AppraisalElementGroupModel, AppraisalElementGroupModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.AppraisalElementGroup, model, key);
+            return await _integrationManager.Put<AppraisalElementGroupModel, AppraisalElementGroupModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.AppraisalElementGroup, model, key);
         }
 
         /// <summary>
@@ -215,7 +215,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <returns>Is deleted</returns>
         public async Task<WebApiResponse<bool>> RemoveAppraisalElementGroup(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.AppraisalElementGroup, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.AppraisalElementGroup, key);
         }
 
         /// <summary>
@@ -224,7 +224,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         public async Task<WebApiResponse<List<AppraisalElementGroupModel>>> GetAllAppraisalElementGroup()
         {
             // Returns all element groups without paging, unlike GetAppraisalElementGroupsSearch.
-            return await _integrationManager.Get<List<AppraisalElementGroupModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.GetAllAppraisalElementGroup);
+            return await _integrationManager.Get<List<AppraisalElementGroupModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.GetAllAppraisalElementGroup);
         }
 
         /// <summary>
@@ -233,7 +233,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <param name="search">search</param>
         public async Task<WebApiResponse<PagingResult<AppraisalElementModel>>> GetAppraisalElementesSearch(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, PagingResult<AppraisalElementModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.GetAppraisalElementesSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, PagingResult<AppraisalElementModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.GetAppraisalElementesSearch, search);
         }
 
         /// <summary>
@@ -243,7 +243,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <returns>AppraisalElementModel</returns>
         public async Task<WebApiResponse<AppraisalElementModel>> GetAppraisalElement(object key)
         {
-            return await _integrationManager.Get<AppraisalElementModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.AppraisalElement, key);
+            return await _integrationManager.Get<AppraisalElementModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.AppraisalElement, key);
         }
 
         /// <summary>
@@ -253,7 +253,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <returns>AppraisalElementModel</returns>
         public async Task<WebApiResponse<AppraisalElementModel>> AddAppraisalElement(AppraisalElementModel model)
         {
-            return await _integrationManager.Post<AppraisalElementModel, AppraisalElementModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.AppraisalElement, model);
+            return await _integrationManager.Post<AppraisalElementModel, AppraisalElementModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.AppraisalElement, model);
         }
 
         /// <summary>
@@ -264,7 +264,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <returns>AppraisalElementModel</returns>
         public async Task<WebApiResponse<AppraisalElementModel>> EditAppraisalElement(AppraisalElementModel model, object key)
         {
-            return await _integrationManager.Put<AppraisalElementModel, AppraisalElementModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.AppraisalElement, model, key);
+            return await _integrationManager.Put<AppraisalElementModel, AppraisalElementModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.AppraisalElement, model, key);
         }
 
         /// <summary>
@@ -274,7 +274,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <returns>Is deleted</returns>
         public async Task<WebApiResponse<bool>> RemoveAppraisalElement(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.AppraisalElement, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.AppraisalElement, key);
         }
 
         /// <summary>
@@ -283,7 +283,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         public async Task<WebApiResponse<List<AppraisalElementModel>>> GetAllAppraisalElement()
         {
             // Returns all elements without paging, unlike GetAppraisalElementesSearch.
-            return await _integrationManager.Get<List<AppraisalElementModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.GetAllAppraisalElement);
+            return await _integrationManager.Get<List<AppraisalElementModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.GetAllAppraisalElement);
         }
 
         /// <summary>
@@ -294,7 +294,7 @@ namespace ERPWeb.Areas.Appraisal.Services
             // Both parameters are always sent. appraisalElementCode may be null, for example when
             // no element has been saved yet, while isElementForManager always has a value.
             var urlParams = new Dictionary<string, object> { { "appraisalElementCode", appraisalElementCode }, { "isElementForManager", isElementForManager } };
-            return await _integrationManager.Get<List<AppraisalElementCategoryModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.GetAppraisalElementCategories, urlParams);
+            return await _integrationManager.Get<List<AppraisalElementCategoryModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.GetAppraisalElementCategories, urlParams);
         }
 
         /// <summary>
@@ -305,7 +305,7 @@ namespace ERPWeb.Areas.Appraisal.Services
             // userSections is a single string passed through unchanged. Any list of sections must
             // already be joined into the format the backend expects before this call.
             var urlParams = new Dictionary<string, object> { { "appraisalElementCode", appraisalElementCode }, { "userSections", userSections } };
-            return await _integrationManager.Get<List<AppraisalElementSectionModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.GetAppraisalElementSections, urlParams);
+            return await _integrationManager.Get<List<AppraisalElementSectionModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.GetAppraisalElementSections, urlParams);
         }
 
         /// <summary>
@@ -314,7 +314,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         public async Task<WebApiResponse<List<AppraisalElementLevelModel>>> GetAppraisalElementLevels(int? appraisalElementCode)
         {
             var urlParams = new Dictionary<string, object> { { "appraisalElementCode", appraisalElementCode } };
-            return await _integrationManager.Get<List<AppraisalElementLevelModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.GetAppraisalElementLevels, urlParams);
+            return await _integrationManager.Get<List<AppraisalElementLevelModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.GetAppraisalElementLevels, urlParams);
         }
 
         /// <summary>
@@ -325,7 +325,7 @@ namespace ERPWeb.Areas.Appraisal.Services
             // sections is forwarded as one string, the same way as userSections in
             // GetAppraisalElementSections.
             var urlParams = new Dictionary<string, object> { { "appraisalElementCode", appraisalElementCode }, { "sections", sections } };
-            return await _integrationManager.Get<List<AppraisalElementPositionModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.GetAppraisalElementPositions, urlParams);
+            return await _integrationManager.Get<List<AppraisalElementPositionModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.GetAppraisalElementPositions, urlParams);
         }
 
         /// <summary>
@@ -336,7 +336,7 @@ namespace ERPWeb.Areas.Appraisal.Services
             // positions and sections narrow the employee list. Both are plain strings sent as
             // given, with no splitting or validation here.
             var urlParams = new Dictionary<string, object> { { "appraisalElementCode", appraisalElementCode }, { "positions", positions }, { "sections", sections } };
-            return await _integrationManager.Get<List<AppraisalElementEmployeeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.GetAppraisalElementEmployees, urlParams);
+            return await _integrationManager.Get<List<AppraisalElementEmployeeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.GetAppraisalElementEmployees, urlParams);
         }
 
 
@@ -347,7 +347,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <returns> list of attendancepoint setup models </returns>
         public async Task<WebApiResponse<PagingResult<AttendancePointSetupModel>>> GetAttendancePointSetupSearch(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, PagingResult<AttendancePointSetupModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.GetAttendancePointSetupSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, PagingResult<AttendancePointSetupModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.GetAttendancePointSetupSearch, search);
         }
 
 
@@ -358,7 +358,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <returns>AttendancePointSetupModel</returns>
         public async Task<WebApiResponse<AttendancePointSetupModel>> GetAttendancePointSetup(object key)
         {
-            return await _integrationManager.Get<AttendancePointSetupModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.AttendancePointSetup, key);
+            return await _integrationManager.Get<AttendancePointSetupModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.AttendancePointSetup, key);
         }
 
         /// <summary>
@@ -368,7 +368,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <returns>AttendancePointSetupModel</returns>
         public async Task<WebApiResponse<AttendancePointSetupModel>> AddAttendancePointSetup(AttendancePointSetupModel model)
         {
-            return await _integrationManager.Post<AttendancePointSetupModel, AttendancePointSetupModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.AttendancePointSetup, model);
+            return await _integrationManager.Post<AttendancePointSetupModel, AttendancePointSetupModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.AttendancePointSetup, model);
         }
 
         /// <summary>
@@ -379,7 +379,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <returns>AttendancePointSetupModel</returns>
         public async Task<WebApiResponse<AttendancePointSetupModel>> EditAttendancePointSetup(AttendancePointSetupModel model, object key)
         {
-            return await _integrationManager.Put<AttendancePointSetupModel, AttendancePointSetupModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.AttendancePointSetup, model, key);
+            return await _integrationManager.Put<AttendancePointSetupModel, AttendancePointSetupModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.AttendancePointSetup, model, key);
         }
 
         /// <summary>
@@ -389,7 +389,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <returns>Is deleted</returns>
         public async Task<WebApiResponse<bool>> RemoveAttendancePointSetup(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.AttendancePointSetup, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.AttendancePointSetup, key);
         }
 
 
@@ -401,7 +401,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         {
             // Penalties are read-only in this service; there is no add, edit or delete for them
             // here.
-            return await _integrationManager.Get<List<AttendancePointPenaltyModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.GetPointPenalties);
+            return await _integrationManager.Get<List<AttendancePointPenaltyModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.GetPointPenalties);
         }
 
 
@@ -411,7 +411,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <param name="search">search</param>
         public async Task<WebApiResponse<PagingResult<CurveModel>>> GetCurvesSearch(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, PagingResult<CurveModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.GetCurvesSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, PagingResult<CurveModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.GetCurvesSearch, search);
         }
 
         /// <summary>
@@ -421,7 +421,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <returns>CurveModel</returns>
         public async Task<WebApiResponse<CurveModel>> GetCurve(object key)
         {
-            return await _integrationManager.Get<CurveModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.Curve, key);
+            return await _integrationManager.Get<CurveModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.Curve, key);
         }
 
         /// <summary>
@@ -431,7 +431,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <returns>CurveModel</returns>
         public async Task<WebApiResponse<CurveModel>> AddCurve(CurveModel model)
         {
-            return await _integrationManager.Post<CurveModel, CurveModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.Curve, model);
+            return await _integrationManager.Post<CurveModel, CurveModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.Curve, model);
         }
 
         /// <summary>
@@ -442,7 +442,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <returns>CurveModel</returns>
         public async Task<WebApiResponse<CurveModel>> EditCurve(CurveModel model, object key)
         {
-            return await _integrationManager.Put<CurveModel, CurveModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.Curve, model, key);
+            return await _integrationManager.Put<CurveModel, CurveModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.Curve, model, key);
         }
 
         /// <summary>
@@ -452,7 +452,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <returns>Is deleted</returns>
         public async Task<WebApiResponse<bool>> RemoveCurve(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.Curve, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.Curve, key);
         }
 
 
@@ -462,7 +462,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         public async Task<WebApiResponse<List<CurveModel>>> GetAllCurve()
         {
             // Returns all curves without paging, unlike GetCurvesSearch.
-            return await _integrationManager.Get<List<CurveModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.GetAllCurve);
+            return await _integrationManager.Get<List<CurveModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.GetAllCurve);
         }
 
 
@@ -475,7 +475,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         {
             // Returns a list, not a single curve, for one level code.
             var urlParams = new Dictionary<string, object> { { "levelCode", levelCode } };
-            return await _integrationManager.Get<List<CurveModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.GetCurveByLevelCode, urlParams);
+            return await _integrationManager.Get<List<CurveModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.GetCurveByLevelCode, urlParams);
         }
 
 
@@ -488,7 +488,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         {
             // The reverse lookup of GetCurveByLevelCode: the levels attached to one curve.
             var urlParams = new Dictionary<string, object> { { "curveCode", curveCode } };
-            return await _integrationManager.Get<List<AppraisallevelModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.GetCurvedlevels, urlParams);
+            return await _integrationManager.Get<List<AppraisallevelModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.GetCurvedlevels, urlParams);
         }
 
 
@@ -498,7 +498,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <param name="search">search</param>
         public async Task<WebApiResponse<PagingResult<AppraisallevelModel>>> GetCurveLevelesSearch(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, PagingResult<AppraisallevelModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.GetCurveLevelesSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, PagingResult<AppraisallevelModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.GetCurveLevelesSearch, search);
         }
 
         /// <summary>
@@ -509,7 +509,7 @@ namespace ERPWeb.Areas.Appraisal.Services
             // This uses the same CurveLevel endpoint as the single-record get but passes no key.
             // The backend returns the whole list in that case, so the two calls differ only by the
             // key argument.
-            return await _integrationManager.Get<List<AppraisallevelModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.CurveLevel);
+            return await _integrationManager.Get<List<AppraisallevelModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.CurveLevel);
         }
 
         /// <summary>
@@ -519,7 +519,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <returns>AppraisallevelModel</returns>
         public async Task<WebApiResponse<AppraisallevelModel>> GetCurveLevel(object key)
         {
-            return await _integrationManager.Get<AppraisallevelModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.CurveLevel, key);
+            return await _integrationManager.Get<AppraisallevelModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.CurveLevel, key);
         }
 
         /// <summary>
@@ -529,7 +529,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <returns>AppraisallevelModel</returns>
         public async Task<WebApiResponse<AppraisallevelModel>> AddCurveLevel(AppraisallevelModel model)
         {
-            return await _integrationManager.Post<AppraisallevelModel, AppraisallevelModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.CurveLevel, model);
+            return await _integrationManager.Post<AppraisallevelModel, AppraisallevelModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.CurveLevel, model);
         }
 
         /// <summary>
@@ -540,7 +540,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <returns>AppraisallevelModel</returns>
         public async Task<WebApiResponse<AppraisallevelModel>> EditCurveLevel(AppraisallevelModel model, object key)
         {
-            return await _integrationManager.Put<AppraisallevelModel, AppraisallevelModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.CurveLevel, model, key);
+            return await _integrationManager.Put<AppraisallevelModel, AppraisallevelModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.CurveLevel, model, key);
         }
 
         /// <summary>
@@ -550,7 +550,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <returns>Is deleted</returns>
         public async Task<WebApiResponse<bool>> RemoveCurveLevel(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.CurveLevel, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.CurveLevel, key);
         }
 
 
@@ -564,7 +564,7 @@ namespace ERPWeb.Areas.Appraisal.Services
             // The search criteria travel as a DepartmentAppraisalElementModel, the same type that
             // SaveDepartmentAppraisalElements posts. The two calls differ only in endpoint, so a
             // change to that model affects both.
-            return await _integrationManager.Post<DepartmentAppraisalElementModel, PagingResult<DepartmentAppraisalElementDetailModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.GetDepartmentAppraisalElements, search);
+            return await _integrationManager.Post<DepartmentAppraisalElementModel, PagingResult<DepartmentAppraisalElementDetailModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.GetDepartmentAppraisalElements, search);
         }
 
         /// <summary>
@@ -576,7 +576,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         {
             // A single POST saves the department's element set. There is no separate edit or
             // delete call for department elements in this service.
-            return await _integrationManager.Post<DepartmentAppraisalElementModel, DepartmentAppraisalElementModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.DepartmentAppraisalElement, model);
+            return await _integrationManager.Post<DepartmentAppraisalElementModel, DepartmentAppraisalElementModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.DepartmentAppraisalElement, model);
         }
 
         /// <summary>
@@ -587,7 +587,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         public async Task<WebApiResponse<List<EmployeeEvaluationItemModel>>> GetPositionsAppraisalElements(PositionsAppraisalElementSrch search)
         {
             // Unlike the other searches, this returns a plain list without paging information.
-            return await _integrationManager.Post<PositionsAppraisalElementSrch, List<EmployeeEvaluationItemModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.GetPositionsAppraisalElements, search);
+            return await _integrationManager.Post<PositionsAppraisalElementSrch, List<EmployeeEvaluationItemModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.GetPositionsAppraisalElements, search);
         }
 
 
@@ -600,7 +600,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         {
             // Department evaluations are searched with their own DepartmentEvaluationSearch type,
             // not QuickSearchModel.
-            return await _integrationManager.Post<DepartmentEvaluationSearch, PagingResult<DepartmentEvaluationModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.GetDepartmentEvaluationType, search);
+            return await _integrationManager.Post<DepartmentEvaluationSearch, PagingResult<DepartmentEvaluationModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.GetDepartmentEvaluationType, search);
         }
 
         /// <summary>
@@ -612,7 +612,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         {
             // Get, Add and Edit share the DepartmentEvaluation endpoint. This service offers no
             // delete for department evaluations.
-            return await _integrationManager.Get<DepartmentEvaluationModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.DepartmentEvaluation, key);
+            return await _integrationManager.Get<DepartmentEvaluationModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.DepartmentEvaluation, key);
         }
 
         /// <summary>
@@ -622,7 +622,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <returns>DepartmentEvaluationModel</returns>
         public async Task<WebApiResponse<DepartmentEvaluationModel>> AddDepartmentEvaluation(DepartmentEvaluationModel model)
         {
-            return await _integrationManager.Post<DepartmentEvaluationModel, DepartmentEvaluationModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.DepartmentEvaluation, model);
+            return await _integrationManager.Post<DepartmentEvaluationModel, DepartmentEvaluationModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.DepartmentEvaluation, model);
         }
 
         /// <summary>
@@ -633,7 +633,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <returns>DepartmentEvaluationModel</returns>
         public async Task<WebApiResponse<DepartmentEvaluationModel>> EditDepartmentEvaluation(DepartmentEvaluationModel model, object key)
         {
-            return await _integrationManager.Put<DepartmentEvaluationModel, DepartmentEvaluationModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.DepartmentEvaluation, model, key);
+            return await _integrationManager.Put<DepartmentEvaluationModel, DepartmentEvaluationModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.DepartmentEvaluation, model, key);
         }
 
         /// <summary>
@@ -648,7 +648,7 @@ namespace ERPWeb.Areas.Appraisal.Services
             // locationCode is a byte, so it can only carry values 0 to 255. The three string codes
             // are sent as given, including null.
             var urlParams = new Dictionary<string, object> { { "locationCode", locationCode }, { "sectionCode", sectionCode }, { "departmentCode", departmentCode }, { "relatedDepartmentCode", relatedDepartmentCode } };
-            return await _integrationManager.Get<List<SectionRelationshipModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.GetByDepartment, urlParams);
+            return await _integrationManager.Get<List<SectionRelationshipModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.GetByDepartment, urlParams);
         }
 
         /// <summary>
@@ -659,7 +659,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         public async Task<WebApiResponse<DepartmentRelationshipModel>> SaveDepartmentRelationship(DepartmentRelationshipModel model)
         {
             // A single POST saves a department relationship, whether it is new or an existing one.
-            return await _integrationManager.Post<DepartmentRelationshipModel, DepartmentRelationshipModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.DepartmentRelationship, model);
+            return await _integrationManager.Post<DepartmentRelationshipModel, DepartmentRelationshipModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.DepartmentRelationship, model);
         }
 
         /// <summary>
@@ -672,7 +672,7 @@ namespace ERPWeb.Areas.Appraisal.Services
             // The result is a list of related department codes as strings, not full relationship
             // models.
             var urlParams = new Dictionary<string, object> { { "departmentCode", departmentCode } };
-            return await _integrationManager.Get<List<string>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.GetRelatedDepartmentLst, urlParams);
+            return await _integrationManager.Get<List<string>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.GetRelatedDepartmentLst, urlParams);
         }
 
         /// <summary>
@@ -687,7 +687,7 @@ namespace ERPWeb.Areas.Appraisal.Services
             // All three filters are nullable and are always included in the request. The
             // integration manager decides how a null filter is encoded.
             var urlParams = new Dictionary<string, object> { { "evaluationTypeCode", evaluationTypeCode }, { "isCalculated", isCalculated }, { "categoryTypeCode", categoryTypeCode } };
-            return await _integrationManager.Get<List<EvaluationTypeCategoryModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.GetEvaluationTypeCategories, urlParams);
+            return await _integrationManager.Get<List<EvaluationTypeCategoryModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.GetEvaluationTypeCategories, urlParams);
         }
 
         #region Promotion status
@@ -699,7 +699,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <returns> list of PromotionStatus models </returns>
         public async Task<WebApiResponse<PagingResult<PromotionStatusModel>>> GetPromotionStatusesSearch(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, PagingResult<PromotionStatusModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.GetPromotionStatusesSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, PagingResult<PromotionStatusModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.GetPromotionStatusesSearch, search);
         }
 
         /// <summary>
@@ -711,7 +711,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         {
             // Get, Add, Edit and Remove for a promotion status share the PromotionStatus endpoint
             // and differ only by verb and key.
-            return await _integrationManager.Get<PromotionStatusModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.PromotionStatus, key);
+            return await _integrationManager.Get<PromotionStatusModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.PromotionStatus, key);
         }
 
         /// <summary>
@@ -721,7 +721,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <returns>PromotionStatusModel</returns>
         public async Task<WebApiResponse<PromotionStatusModel>> AddPromotionStatus(PromotionStatusModel model)
         {
-            return await _integrationManager.Post<PromotionStatusModel, PromotionStatusModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.PromotionStatus, model);
+            return await _integrationManager.Post<PromotionStatusModel, PromotionStatusModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.PromotionStatus, model);
         }
 
         /// <summary>
@@ -732,7 +732,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <returns>PromotionStatusModel</returns>
         public async Task<WebApiResponse<PromotionStatusModel>> EditPromotionStatus(PromotionStatusModel model, object key)
         {
-            return await _integrationManager.Put<PromotionStatusModel, PromotionStatusModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.PromotionStatus, model, key);
+            return await _integrationManager.Put<PromotionStatusModel, PromotionStatusModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.PromotionStatus, model, key);
         }
 
         /// <summary>
@@ -742,7 +742,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         /// <returns>Is deleted</returns>
         public async Task<WebApiResponse<bool>> RemovePromotionStatus(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.PromotionStatus, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.PromotionStatus, key);
         }
 
 
@@ -754,7 +754,7 @@ namespace ERPWeb.Areas.Appraisal.Services
         {
             // Returns every promotion status without paging. Use GetPromotionStatusesSearch when
             // the list must be paged.
-            return await _integrationManager.Get<List<PromotionStatusModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AppraisalAPI), ApiEndPoints.GetAllPromotionStatus);
+            return await _integrationManager.Get<List<PromotionStatusModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS), ApiEndPoints.GetAllPromotionStatus);
         }
 
         #endregion

@@ -118,7 +118,7 @@ namespace ERPWeb.Areas.Archive.Controllers
 			}
 			catch (Exception ex)
 			{
-				LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.SystemLogic, "Save Arc Delegation Error");
+				LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.General, "Save Arc Delegation Error");
 			}
 			return Json(new { success = false, message = ValidationMessageRes.GeneralError });
 		}
@@ -185,7 +185,7 @@ namespace ERPWeb.Areas.Archive.Controllers
 			}
 			catch (Exception ex)
 			{
-				LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.SystemLogic, "Delete Delegation Error");
+				LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.General, "Delete Delegation Error");
 			}
 			return Json(new { success = false, message = ValidationMessageRes.GeneralError });
 		}

@@ -96,7 +96,7 @@ namespace ERPWeb.Areas.Archive.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Save Employee Document Type Error", false);
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save Employee Document Type Error", false);
 
             }
 
@@ -117,7 +117,7 @@ namespace ERPWeb.Areas.Archive.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Delete Employee Document Type Error", false);
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Delete Employee Document Type Error", false);
             }
 
             return Json(new { success = false, msg = ValidationMessageRes.GeneralError });

@@ -124,7 +124,7 @@ namespace ERPWeb.Areas.Archive.Controllers
 
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Save Tage Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save Tage Error");
             }
 
 
@@ -193,7 +193,7 @@ namespace ERPWeb.Areas.Archive.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Delete Tage Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Delete Tage Error");
             }
             return Json(new { success = false, msg = ValidationMessageRes.GeneralError });
         }

@@ -105,7 +105,7 @@ namespace ERPWeb.Areas.Archive.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.SystemLogic, "Save Category Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.General, "Save Category Error");
             }
 
             return Json(new { success = false, message = ValidationMessageRes.GeneralError });
@@ -128,7 +128,7 @@ namespace ERPWeb.Areas.Archive.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.SystemLogic, "Delete  Category Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.General, "Delete  Category Error");
             }
             return Json(new { success = false, message = ValidationMessageRes.GeneralError });
 

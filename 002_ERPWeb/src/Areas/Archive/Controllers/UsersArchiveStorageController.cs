@@ -91,7 +91,7 @@ namespace ERPWeb.Areas.Archive.Controllers
 
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Save Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save Error");
             }
             return Json(new { success = false, msg = ValidationMessageRes.GeneralError });
         }

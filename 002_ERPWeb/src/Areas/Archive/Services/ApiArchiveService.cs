@@ -41,7 +41,7 @@ namespace ERPWeb.Areas.Archive.Services
         public async Task<WebApiResponse<IList<EmpDocumentTypeModel>>> GetArcEmpDocumentType()
         {
             return await _integrationManager.Get<IList<EmpDocumentTypeModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.ArcEmpDocumentType,
                 true, true, false, null);
         }
@@ -52,7 +52,7 @@ namespace ERPWeb.Areas.Archive.Services
         public async Task<WebApiResponse<PagingResult<EmpDocumentTypeModel>>> GetArcEmpDocumentType_Read(QuickSearchModel search)
         {
             return await _integrationManager.Post<QuickSearchModel, PagingResult<EmpDocumentTypeModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.GetArcEmpDocumentTypeSearch, search,
                 true, true, false, null);
         }
@@ -63,7 +63,7 @@ namespace ERPWeb.Areas.Archive.Services
         public async Task<WebApiResponse<EmpDocumentTypeModel>> GetArcEmpDocumentType(object key)
         {
             return await _integrationManager.Get<EmpDocumentTypeModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.ArcEmpDocumentType, key,
                 true, true, false, null);
         }
@@ -71,7 +71,7 @@ namespace ERPWeb.Areas.Archive.Services
         public async Task<WebApiResponse<EmpDocumentTypeModel>> AddArcEmpDocumentType(EmpDocumentTypeModel model)
         {
             return await _integrationManager.Post<EmpDocumentTypeModel, EmpDocumentTypeModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.ArcEmpDocumentType, model,
                 true, true, false, null);
         }
@@ -82,7 +82,7 @@ namespace ERPWeb.Areas.Archive.Services
         public async Task<WebApiResponse<EmpDocumentTypeModel>> EditArcEmpDocumentType(EmpDocumentTypeModel model, object key)
         {
             return await _integrationManager.Put<EmpDocumentTypeModel, EmpDocumentTypeModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.ArcEmpDocumentType, model, model.DocumentTypeCode,
                 true, true, false, null);
         }
@@ -93,7 +93,7 @@ namespace ERPWeb.Areas.Archive.Services
         public async Task<WebApiResponse<bool>> RemoveArcEmpDocumentType(object key)
         {
             return await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.ArcEmpDocumentType,
                 key,
                 true, true, false, null);
@@ -108,7 +108,7 @@ namespace ERPWeb.Areas.Archive.Services
         public async Task<WebApiResponse<PagingResult<EmpDocumentModel>>> GetEmpDocument(ArcEmpDocumentSearch searchModel)
         {
             return await _integrationManager.Post<ArcEmpDocumentSearch, PagingResult<EmpDocumentModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.ArcEmpDocumentSearch,
                 searchModel,
                 true, true, false, null);
@@ -118,7 +118,7 @@ namespace ERPWeb.Areas.Archive.Services
         {
             // Null filters are sent as 0, so both keys are always present in the query.
             return await _integrationManager.Get<List<EmpDocumentModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.ArcEmpDocument, new Dictionary<string, object>
                 {
                     { "employeeCode", srchEmployeeId ?? 0 },
@@ -135,7 +135,7 @@ namespace ERPWeb.Areas.Archive.Services
         public async Task<WebApiResponse<List<EmpDocumentModel>>> GetForEmployeeProfile(int? srchEmployeeId, int? srchDocumentTypeCode, int clientCode, int branchId, string branchName, bool showDocumentNotAvailable)
         {
             return await _integrationManager.Get<List<EmpDocumentModel>>(
-               CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base),
+               CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                ApiEndPoints.GetForEmployeeProfile, new Dictionary<string, object>
                {
                     { "employeeCode", srchEmployeeId ?? 0 },
@@ -154,7 +154,7 @@ namespace ERPWeb.Areas.Archive.Services
         public async Task<WebApiResponse<EmpDocumentModel>> GetArcEmpDocument(object key, int clientCode, int branchId, string branchName)
         {
             return await _integrationManager.Get<EmpDocumentModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.ArcEmpDocumentGetById, new Dictionary<string, object>
                 {
                     { "id", key },
@@ -168,7 +168,7 @@ namespace ERPWeb.Areas.Archive.Services
         public async Task<WebApiResponse<EmpDocumentModel>> AddArcEmpDocument(EmpDocumentModel model)
         {
             return await _integrationManager.Post<EmpDocumentModel, EmpDocumentModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.ArcEmpDocument, model,
                 true, true, false, null);
         }
@@ -179,7 +179,7 @@ namespace ERPWeb.Areas.Archive.Services
             // Posts the whole list in one request. The response carries a single document model,
             // not a list.
             return await _integrationManager.Post<List<EmpDocumentModel>, EmpDocumentModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.ArcEmpDocumentAddList, empDocumentList,
                 true, true, false, null);
         }
@@ -188,7 +188,7 @@ namespace ERPWeb.Areas.Archive.Services
         {
             // The key sent to the API is read from model.DocumentCode.
             return await _integrationManager.Put<EmpDocumentModel, EmpDocumentModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.ArcEmpDocument, model, model.DocumentCode,
                 true, true, false, null);
         }
@@ -199,7 +199,7 @@ namespace ERPWeb.Areas.Archive.Services
         public async Task<WebApiResponse<bool>> RemoveArcEmpDocument(object key, int clientCode, int branchId, string branchName)
         {
             return await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.ArcEmpDocument,
                 new Dictionary<string, object>
                 {

@@ -2,7 +2,6 @@ using BLL.Base;
 using ERPWeb.Areas.Attendance.PartialModel;
 using ERPWeb.Areas.WorkFlow;
 using ERPWeb.Controllers;
-using ERPWeb.Filter;
 using ERPWeb.Helper;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;

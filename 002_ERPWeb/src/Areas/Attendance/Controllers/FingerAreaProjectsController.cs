@@ -80,7 +80,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Save Finger Area Project Error", false);
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save Finger Area Project Error", false);
                 return Json(new { success = false, message = ValidationMessageRes.GeneralError });
             }
         }
@@ -98,7 +98,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Delete Finger Area Project Error", false);
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Delete Finger Area Project Error", false);
                 return Json(new { success = false, message = ValidationMessageRes.GeneralError });
             }
         }
@@ -148,7 +148,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Save Finger Area Projects Upload File Error", false);
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save Finger Area Projects Upload File Error", false);
             }
             return Json(new { success = false, message = ValidationMessageRes.GeneralError });
         }
@@ -194,7 +194,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Save Finger  Projects Unit Upload File Error", false);
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save Finger  Projects Unit Upload File Error", false);
             }
             return Json(new { success = false, message = ValidationMessageRes.GeneralError });
         }

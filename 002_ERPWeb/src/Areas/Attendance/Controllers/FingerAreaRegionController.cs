@@ -125,7 +125,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
             }
             catch (Exception e)
             {
-                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.ERROR, "Save Finger Area Region Error", false);
+                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.Error, "Save Finger Area Region Error", false);
 
                 return Json(new { success = false, message = ValidationMessageRes.GeneralError });
             }
@@ -177,7 +177,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
             }
             catch (Exception e)
             {
-                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.ERROR, "Delete Finger Area Region  Error", false);
+                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.Error, "Delete Finger Area Region  Error", false);
 
                 return Json(new { success = false, message = ValidationMessageRes.GeneralError });
             }

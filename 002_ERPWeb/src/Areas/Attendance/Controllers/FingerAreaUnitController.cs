@@ -112,7 +112,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
             }
             catch (Exception e)
             {
-                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.ERROR, "Save Finger Area Unit Error", false);
+                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.Error, "Save Finger Area Unit Error", false);
 
                 return Json(new { success = false, message = ValidationMessageRes.GeneralError });
             }
@@ -160,7 +160,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
             }
             catch (Exception e)
             {
-                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.ERROR, "Delete Finger Area Unit Error", false);
+                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.Error, "Delete Finger Area Unit Error", false);
 
                 return Json(new { success = false, message = ValidationMessageRes.GeneralError });
             }

@@ -113,7 +113,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
             {
                 // Exceptions are logged and fall through to the general error reply below, so the
                 // client still gets a JSON answer.
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Save Group Policy Error");
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Save Group Policy Error");
             }
             return Json(new { success = false, message = ValidationMessageRes.GeneralError }, JsonRequestBehavior.AllowGet);
         }
@@ -134,7 +134,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Delete Group Policy Error");
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Delete Group Policy Error");
             }
             return Json(new { success = false, message = ValidationMessageRes.GeneralError }, JsonRequestBehavior.AllowGet);
         }

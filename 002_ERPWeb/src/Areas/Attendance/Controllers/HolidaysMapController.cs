@@ -5,7 +5,6 @@ using Kendo.Mvc.UI;
 using Models.Attendance;
 using Models.Attendance.Resources;
 using ERPWeb.Areas.Attendance.IServices;
-using ERPWeb.BaseClasses;
 using ERPWeb.Controllers;
 using BLL.Base;
 using ERPWeb.Helper;

@@ -145,7 +145,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
             catch (Exception ex)
             {
                 // Any exception is logged and answered with the general error message below.
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Save Policy Come Early Error");
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Save Policy Come Early Error");
             }
             return Json(new { success = false, message = ValidationMessageRes.GeneralError }, JsonRequestBehavior.AllowGet);
         }
@@ -168,7 +168,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Delete Policy Come Early Error");
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Delete Policy Come Early Error");
             }
             return Json(new { success = false, message = ValidationMessageRes.GeneralError }, JsonRequestBehavior.AllowGet);
         }

@@ -1,6 +1,4 @@
-using ERPWeb.Attrbuites;
 using ERPWeb.Controllers;
-using ERPWeb.Filter;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using System;

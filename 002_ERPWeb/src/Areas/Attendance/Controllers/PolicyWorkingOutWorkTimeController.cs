@@ -123,7 +123,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
             catch (Exception ex)
             {
                 // Any exception is logged and answered with the general error message below.
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Save Policy Working Out Work Time Error");
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Save Policy Working Out Work Time Error");
             }
             return Json(new { success = false, message = ValidationMessageRes.GeneralError }, JsonRequestBehavior.AllowGet);
         }
@@ -144,7 +144,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Delete Policy Working Out Work Time Error");
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Delete Policy Working Out Work Time Error");
             }
             return Json(new { success = false, message = ValidationMessageRes.GeneralError }, JsonRequestBehavior.AllowGet);
         }

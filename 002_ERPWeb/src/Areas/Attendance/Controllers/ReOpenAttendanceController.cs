@@ -9,7 +9,6 @@ using Models.Base.Resources;
 using Models.WorkFlow;
 using BLL.Base;
 using ERPWeb.Controllers;
-using ERPWeb.Filter;
 using BLL.Personal;
 using Models.Personal;
 using Models.Base;

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Web.Mvc;
 using Models.Base.Resources;
 using ERPWeb.Controllers;
-using ERPWeb.Filter;
 using ERPWeb.Areas.Attendance.IServices;
 using Models.Attendance.Shifts;
 using BLL.Base;

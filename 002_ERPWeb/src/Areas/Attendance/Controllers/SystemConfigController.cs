@@ -8,6 +8,7 @@ using ERPWeb.Controllers;
 
 namespace ERPWeb.Areas.Attendance.Controllers
 {
+    using Models = global::Models;
     public class SystemConfigController : BaseController
     {
         [Audit]

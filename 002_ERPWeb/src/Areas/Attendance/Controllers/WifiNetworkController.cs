@@ -5,7 +5,6 @@ using System.Web.Mvc;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.Attendance;
-using Models.Authentication;
 using Models.Base;
 using Models.Base.Resources;
 using ERPWeb.Areas.Attendance.IServices;

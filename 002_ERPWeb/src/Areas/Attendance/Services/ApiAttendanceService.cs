@@ -35,7 +35,7 @@ namespace ERPWeb.Areas.Attendance.Services
         {
             // Without arguments this returns every holiday mapping. The overload that takes a
             // search model goes to a separate search endpoint.
-            return await _integrationManager.Get<IList<HolidaysMapModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.MainApi), ApiEndPoints.HolidaysMap);
+            return await _integrationManager.Get<IList<HolidaysMapModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.MainAPI), ApiEndPoints.HolidaysMap);
         }
 
         /// <summary>
@@ -64,13 +64,13 @@ namespace ERPWeb.Areas.Attendance.Services
                 { "nationalityCode", searchModel.SrchNationalityCode },
                 { "year", searchModel.SrchYear },
             };
-            return await _integrationManager.Get<IList<HolidaysMapModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.MainApi), ApiEndPoints.GetHolidaysMapSearch, queryParameters);
+            return await _integrationManager.Get<IList<HolidaysMapModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.MainAPI), ApiEndPoints.GetHolidaysMapSearch, queryParameters);
         }
 
         public async Task<WebApiResponse<HolidaysMapModel>> GetHolidaysMap(object key)
         {
             // Same endpoint as the list read, with the key appended to select a single mapping.
-            return await _integrationManager.Get<HolidaysMapModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.MainApi), ApiEndPoints.HolidaysMap, key);
+            return await _integrationManager.Get<HolidaysMapModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.MainAPI), ApiEndPoints.HolidaysMap, key);
         }
 
         /// <summary>
@@ -79,7 +79,7 @@ namespace ERPWeb.Areas.Attendance.Services
         /// </summary>
         public async Task<WebApiResponse<List<HolidaysMapModel>>> AddHolidaysMap(List<HolidaysMapModel> model)
         {
-            return await _integrationManager.Post<List<HolidaysMapModel>, List<HolidaysMapModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.MainApi), ApiEndPoints.AddHolidaysMapList, model);
+            return await _integrationManager.Post<List<HolidaysMapModel>, List<HolidaysMapModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.MainAPI), ApiEndPoints.AddHolidaysMapList, model);
         }
 
 
@@ -89,13 +89,13 @@ namespace ERPWeb.Areas.Attendance.Services
         /// </summary>
         public async Task<WebApiResponse<HolidaysMapModel>> EditHolidaysMap(HolidaysMapModel model, object key)
         {
-            return await _integrationManager.Put<HolidaysMapModel, HolidaysMapModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.MainApi), ApiEndPoints.HolidaysMap, model, model.HolidaysMapCode);
+            return await _integrationManager.Put<HolidaysMapModel, HolidaysMapModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.MainAPI), ApiEndPoints.HolidaysMap, model, model.HolidaysMapCode);
         }
 
         public async Task<WebApiResponse<bool>> RemoveHolidaysMap(object key)
         {
             // The boolean result is whatever the remote API reports for the delete.
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.MainApi), ApiEndPoints.HolidaysMap, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.MainAPI), ApiEndPoints.HolidaysMap, key);
 
         }
         #endregion
@@ -106,7 +106,7 @@ namespace ERPWeb.Areas.Attendance.Services
 
         public async Task<WebApiResponse<WifiNetworkModel>> GetWifiNetwork(object key)
         {
-            return await _integrationManager.Get<WifiNetworkModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AttendanceApi), ApiEndPoints.WifiNetwork, key);
+            return await _integrationManager.Get<WifiNetworkModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Attendance), ApiEndPoints.WifiNetwork, key);
         }
 
 
@@ -117,7 +117,7 @@ namespace ERPWeb.Areas.Attendance.Services
         public async Task<WebApiResponse<List<WifiNetworkModel>>> GetWifiNetwork_Read(QuickSearchModel search)
         {
 
-            return await _integrationManager.Post<QuickSearchModel, List<WifiNetworkModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AttendanceApi), ApiEndPoints.GetWifiNetworkSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, List<WifiNetworkModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Attendance), ApiEndPoints.GetWifiNetworkSearch, search);
         }
         #endregion
 
@@ -127,7 +127,7 @@ namespace ERPWeb.Areas.Attendance.Services
 
         public async Task<WebApiResponse<WifiNetworkModel>> AddWifiNetwork(WifiNetworkModel model)
         {
-            return await _integrationManager.Post<WifiNetworkModel, WifiNetworkModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AttendanceApi), ApiEndPoints.WifiNetwork, model);
+            return await _integrationManager.Post<WifiNetworkModel, WifiNetworkModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Attendance), ApiEndPoints.WifiNetwork, model);
 
         }
 
@@ -137,14 +137,14 @@ namespace ERPWeb.Areas.Attendance.Services
         /// </summary>
         public async Task<WebApiResponse<WifiNetworkModel>> EditWifiNetwork(WifiNetworkModel model, object key)
         {
-            return await _integrationManager.Put<WifiNetworkModel, WifiNetworkModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AttendanceApi), ApiEndPoints.WifiNetwork, model, model.WifiNetworkCode);
+            return await _integrationManager.Put<WifiNetworkModel, WifiNetworkModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Attendance), ApiEndPoints.WifiNetwork, model, model.WifiNetworkCode);
 
         }
 
         public async Task<WebApiResponse<bool>> RemoveWifiNetwork(object key)
         {
 
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AttendanceApi), ApiEndPoints.WifiNetwork, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Attendance), ApiEndPoints.WifiNetwork, key);
 
         }
 
@@ -155,7 +155,7 @@ namespace ERPWeb.Areas.Attendance.Services
 
         public async Task<WebApiResponse<FingerAreaProjectsModel>> GetFingerAreaProjects(object key)
         {
-            return await _integrationManager.Get<FingerAreaProjectsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AttendanceApi), ApiEndPoints.FingerAreaProjects, key);
+            return await _integrationManager.Get<FingerAreaProjectsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Attendance), ApiEndPoints.FingerAreaProjects, key);
         }
 
         /// <summary>
@@ -168,7 +168,7 @@ namespace ERPWeb.Areas.Attendance.Services
             {
                 { "fingerAreaCode", fingerAreaCode },
             };
-            return await _integrationManager.Get<List<FingerAreaProjectsModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AttendanceApi), ApiEndPoints.GetAllFingerAreaProjectsByFingerAreaCode, queryParameters);
+            return await _integrationManager.Get<List<FingerAreaProjectsModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Attendance), ApiEndPoints.GetAllFingerAreaProjectsByFingerAreaCode, queryParameters);
 
         }
 
@@ -177,27 +177,27 @@ namespace ERPWeb.Areas.Attendance.Services
         /// </summary>
         public async Task<WebApiResponse<List<FingerAreaProjectsModel>>> GetFingerAreaProjects_Read(FingerAreaProjectsSerchModel search)
         {
-            return await _integrationManager.Post<FingerAreaProjectsSerchModel, List<FingerAreaProjectsModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AttendanceApi), ApiEndPoints.GetFingerAreaProjectsSearch, search);
+            return await _integrationManager.Post<FingerAreaProjectsSerchModel, List<FingerAreaProjectsModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Attendance), ApiEndPoints.GetFingerAreaProjectsSearch, search);
         }
         public async Task<WebApiResponse<List<FingerAreaProjectsModel>>> GetFingerAreaProjectsList()
         {
-            return await _integrationManager.Get<List<FingerAreaProjectsModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AttendanceApi), ApiEndPoints.FingerAreaProjects);
+            return await _integrationManager.Get<List<FingerAreaProjectsModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Attendance), ApiEndPoints.FingerAreaProjects);
         }
 
         public async Task<WebApiResponse<FingerAreaProjectsModel>> AddFingerAreaProjects(FingerAreaProjectsModel model)
         {
-            return await _integrationManager.Post<FingerAreaProjectsModel, FingerAreaProjectsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AttendanceApi), ApiEndPoints.FingerAreaProjects, model);
+            return await _integrationManager.Post<FingerAreaProjectsModel, FingerAreaProjectsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Attendance), ApiEndPoints.FingerAreaProjects, model);
         }
 
         public async Task<WebApiResponse<FingerAreaProjectsModel>> EditFingerAreaProjects(FingerAreaProjectsModel model, object key)
         {
             // The request key comes from the model's FingerAreaProjectsCode.
-            return await _integrationManager.Put<FingerAreaProjectsModel, FingerAreaProjectsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AttendanceApi), ApiEndPoints.FingerAreaProjects, model, model.FingerAreaProjectsCode);
+            return await _integrationManager.Put<FingerAreaProjectsModel, FingerAreaProjectsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Attendance), ApiEndPoints.FingerAreaProjects, model, model.FingerAreaProjectsCode);
         }
 
         public async Task<WebApiResponse<bool>> RemoveFingerAreaProjects(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AttendanceApi), ApiEndPoints.FingerAreaProjects, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Attendance), ApiEndPoints.FingerAreaProjects, key);
 
         }
         /// <summary>
@@ -206,14 +206,14 @@ namespace ERPWeb.Areas.Attendance.Services
         /// </summary>
         public async Task<WebApiResponse<int>> UploadProjectFile(byte[] bytes)
         {
-            return await _integrationManager.Post<byte[], int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AttendanceApi), ApiEndPoints.UploadProjectFile, bytes);
+            return await _integrationManager.Post<byte[], int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Attendance), ApiEndPoints.UploadProjectFile, bytes);
         }
         /// <summary>
         /// Same as the project file upload, but sent to the project-unit upload endpoint.
         /// </summary>
         public async Task<WebApiResponse<int>> UploadProjectUnitFile(byte[] bytes)
         {
-            return await _integrationManager.Post<byte[], int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.AttendanceApi), ApiEndPoints.UploadProjectUnitFile, bytes);
+            return await _integrationManager.Post<byte[], int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Attendance), ApiEndPoints.UploadProjectUnitFile, bytes);
         }
         #endregion
     }

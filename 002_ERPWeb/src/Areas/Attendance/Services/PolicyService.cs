@@ -23,7 +23,7 @@ namespace ERPWeb.Areas.Attendance.Services
         /// <returns></returns>
         public async Task<WebApiResponse<IList<PolicyComeEarlyModel>>> GetPolicyComeEarly()
         {
-            return await _integrationManager.Get<IList<PolicyComeEarlyModel>>(CurrentUser.Client.GetApiByKey(ClientApi.ErpCoreApi), ApiEndPoints.PolicyComeEarly);
+            return await _integrationManager.Get<IList<PolicyComeEarlyModel>>(CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.PolicyComeEarly);
         }
 
         /// <summary>
@@ -33,7 +33,7 @@ namespace ERPWeb.Areas.Attendance.Services
         /// <returns></returns>
         public async Task<WebApiResponse<PolicyComeEarlyModel>> GetPolicyComeEarly(object key)
         {
-            return await _integrationManager.Get<PolicyComeEarlyModel>(CurrentUser.Client.GetApiByKey(ClientApi.ErpCoreApi), ApiEndPoints.PolicyComeEarly, key);
+            return await _integrationManager.Get<PolicyComeEarlyModel>(CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.PolicyComeEarly, key);
         }
 
         /// <summary>
@@ -43,7 +43,7 @@ namespace ERPWeb.Areas.Attendance.Services
         /// <returns></returns>
         public async Task<WebApiResponse<PolicyComeEarlyModel>> AddPolicyComeEarly(PolicyComeEarlyModel model)
         {
-            return await _integrationManager.Post<PolicyComeEarlyModel, PolicyComeEarlyModel>(CurrentUser.Client.GetApiByKey(ClientApi.ErpCoreApi),
+            return await _integrationManager.Post<PolicyComeEarlyModel, PolicyComeEarlyModel>(CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                                                                       ApiEndPoints.PolicyComeEarly,
                                                                       model);
         }
@@ -56,7 +56,7 @@ namespace ERPWeb.Areas.Attendance.Services
         /// <returns></returns>
         public async Task<WebApiResponse<PolicyComeEarlyModel>> EditPolicyComeEarly(PolicyComeEarlyModel model, object key)
         {
-            return await _integrationManager.Put<PolicyComeEarlyModel, PolicyComeEarlyModel>(CurrentUser.Client.GetApiByKey(ClientApi.ErpCoreApi),
+            return await _integrationManager.Put<PolicyComeEarlyModel, PolicyComeEarlyModel>(CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                                                                      ApiEndPoints.PolicyComeEarly,
                                                                      model,
                                                                      model.PolicyCode);
@@ -69,7 +69,7 @@ namespace ERPWeb.Areas.Attendance.Services
         /// <returns></returns>
         public async Task<WebApiResponse<bool>> RemovePolicyComeEarly(object key)
         {
-            return await _integrationManager.Delete<bool>(CurrentUser.Client.GetApiByKey(ClientApi.ErpCoreApi),
+            return await _integrationManager.Delete<bool>(CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                                     ApiEndPoints.PolicyComeEarly,
                                     key);
         }
@@ -79,7 +79,7 @@ namespace ERPWeb.Areas.Attendance.Services
         /// <returns></returns>
         public async Task<WebApiResponse<IList<PolicyComeLateModel>>> GetPolicyComeLate()
         {
-            return await _integrationManager.Get<IList<PolicyComeLateModel>>(CurrentUser.Client.GetApiByKey(ClientApi.ErpCoreApi), ApiEndPoints.PolicyComeLate);
+            return await _integrationManager.Get<IList<PolicyComeLateModel>>(CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.PolicyComeLate);
         }
 
         /// <summary>
@@ -89,7 +89,7 @@ namespace ERPWeb.Areas.Attendance.Services
         /// <returns></returns>
         public async Task<WebApiResponse<PolicyComeLateModel>> GetPolicyComeLate(object key)
         {
-            return await _integrationManager.Get<PolicyComeLateModel>(CurrentUser.Client.GetApiByKey(ClientApi.ErpCoreApi), ApiEndPoints.PolicyComeLate, key);
+            return await _integrationManager.Get<PolicyComeLateModel>(CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.PolicyComeLate, key);
         }
 
         /// <summary>
@@ -99,7 +99,7 @@ namespace ERPWeb.Areas.Attendance.Services
         /// <returns></returns>
         public async Task<WebApiResponse<PolicyComeLateModel>> AddPolicyComeLate(PolicyComeLateModel model)
         {
-            return await _integrationManager.Post<PolicyComeLateModel, PolicyComeLateModel>(CurrentUser.Client.GetApiByKey(ClientApi.ErpCoreApi),
+            return await _integrationManager.Post<PolicyComeLateModel, PolicyComeLateModel>(CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                                                                       ApiEndPoints.PolicyComeLate,
                                                                       model);
         }
@@ -112,7 +112,7 @@ namespace ERPWeb.Areas.Attendance.Services
         /// <returns></returns>
         public async Task<WebApiResponse<PolicyComeLateModel>> EditPolicyComeLate(PolicyComeLateModel model, object key)
         {
-            return await _integrationManager.Put<PolicyComeLateModel, PolicyComeLateModel>(CurrentUser.Client.GetApiByKey(ClientApi.ErpCoreApi),
+            return await _integrationManager.Put<PolicyComeLateModel, PolicyComeLateModel>(CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                                                                      ApiEndPoints.PolicyComeLate,
                                                                      model,
                                                                      model.PolicyCode);
@@ -125,7 +125,7 @@ namespace ERPWeb.Areas.Attendance.Services
         /// <returns></returns>
         public async Task<WebApiResponse<bool>> RemovePolicyComeLate(object key)
         {
-            return await _integrationManager.Delete<bool>(CurrentUser.Client.GetApiByKey(ClientApi.ErpCoreApi),
+            return await _integrationManager.Delete<bool>(CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                                     ApiEndPoints.PolicyComeLate,
                                     key);
         }
@@ -135,7 +135,7 @@ namespace ERPWeb.Areas.Attendance.Services
         /// <returns></returns>
         public async Task<WebApiResponse<IList<PolicyWorkingOutWorkTimeModel>>> GetPolicyWorkingOutWorkTime()
         {
-            return await _integrationManager.Get<IList<PolicyWorkingOutWorkTimeModel>>(CurrentUser.Client.GetApiByKey(ClientApi.ErpCoreApi), ApiEndPoints.PolicyWorkingOutWorkTime);
+            return await _integrationManager.Get<IList<PolicyWorkingOutWorkTimeModel>>(CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.PolicyWorkingOutWorkTime);
         }
 
         /// <summary>
@@ -145,7 +145,7 @@ namespace ERPWeb.Areas.Attendance.Services
         /// <returns></returns>
         public async Task<WebApiResponse<PolicyWorkingOutWorkTimeModel>> GetPolicyWorkingOutWorkTime(object key)
         {
-            return await _integrationManager.Get<PolicyWorkingOutWorkTimeModel>(CurrentUser.Client.GetApiByKey(ClientApi.ErpCoreApi), ApiEndPoints.PolicyWorkingOutWorkTime, key);
+            return await _integrationManager.Get<PolicyWorkingOutWorkTimeModel>(CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.PolicyWorkingOutWorkTime, key);
         }
 
         /// <summary>
@@ -155,7 +155,7 @@ namespace ERPWeb.Areas.Attendance.Services
         /// <returns></returns>
         public async Task<WebApiResponse<PolicyWorkingOutWorkTimeModel>> AddPolicyWorkingOutWork(PolicyWorkingOutWorkTimeModel model)
         {
-            return await _integrationManager.Post<PolicyWorkingOutWorkTimeModel, PolicyWorkingOutWorkTimeModel>(CurrentUser.Client.GetApiByKey(ClientApi.ErpCoreApi),
+            return await _integrationManager.Post<PolicyWorkingOutWorkTimeModel, PolicyWorkingOutWorkTimeModel>(CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                                                                       ApiEndPoints.PolicyWorkingOutWorkTime,
                                                                       model);
         }
@@ -168,7 +168,7 @@ namespace ERPWeb.Areas.Attendance.Services
         /// <returns></returns>
         public async Task<WebApiResponse<PolicyWorkingOutWorkTimeModel>> EditPolicyWorkingOutWork(PolicyWorkingOutWorkTimeModel model, object key)
         {
-            return await _integrationManager.Put<PolicyWorkingOutWorkTimeModel, PolicyWorkingOutWorkTimeModel>(CurrentUser.Client.GetApiByKey(ClientApi.ErpCoreApi),
+            return await _integrationManager.Put<PolicyWorkingOutWorkTimeModel, PolicyWorkingOutWorkTimeModel>(CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                                                                      ApiEndPoints.PolicyWorkingOutWorkTime,
                                                                      model,
                                                                      model.PolicyCode);
@@ -181,7 +181,7 @@ namespace ERPWeb.Areas.Attendance.Services
         /// <returns></returns>
         public async Task<WebApiResponse<bool>> RemovePolicyWorkingOutWork(object key)
         {
-            return await _integrationManager.Delete<bool>(CurrentUser.Client.GetApiByKey(ClientApi.ErpCoreApi),
+            return await _integrationManager.Delete<bool>(CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                                     ApiEndPoints.PolicyWorkingOutWorkTime,
                                     key);
         }
@@ -191,7 +191,7 @@ namespace ERPWeb.Areas.Attendance.Services
         /// <returns></returns>
         public async Task<WebApiResponse<IList<PolicyLeaveEarlyModel>>> GetPolicyLeaveEarly()
         {
-            return await _integrationManager.Get<IList<PolicyLeaveEarlyModel>>(CurrentUser.Client.GetApiByKey(ClientApi.ErpCoreApi), ApiEndPoints.PolicyLeaveEarly);
+            return await _integrationManager.Get<IList<PolicyLeaveEarlyModel>>(CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.PolicyLeaveEarly);
         }
 
         /// <summary>
@@ -201,7 +201,7 @@ namespace ERPWeb.Areas.Attendance.Services
         /// <returns></returns>
         public async Task<WebApiResponse<PolicyLeaveEarlyModel>> GetPolicyLeaveEarly(object key)
         {
-            return await _integrationManager.Get<PolicyLeaveEarlyModel>(CurrentUser.Client.GetApiByKey(ClientApi.ErpCoreApi), ApiEndPoints.PolicyLeaveEarly, key);
+            return await _integrationManager.Get<PolicyLeaveEarlyModel>(CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.PolicyLeaveEarly, key);
         }
 
         /// <summary>
@@ -211,7 +211,7 @@ namespace ERPWeb.Areas.Attendance.Services
         /// <returns></returns>
         public async Task<WebApiResponse<PolicyLeaveEarlyModel>> AddPolicyLeaveEarly(PolicyLeaveEarlyModel model)
         {
-            return await _integrationManager.Post<PolicyLeaveEarlyModel, PolicyLeaveEarlyModel>(CurrentUser.Client.GetApiByKey(ClientApi.ErpCoreApi),
+            return await _integrationManager.Post<PolicyLeaveEarlyModel, PolicyLeaveEarlyModel>(CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                                                                       ApiEndPoints.PolicyLeaveEarly,
                                                                       model);
         }
@@ -224,7 +224,7 @@ namespace ERPWeb.Areas.Attendance.Services
         /// <returns></returns>
         public async Task<WebApiResponse<PolicyLeaveEarlyModel>> EditPolicyLeaveEarly(PolicyLeaveEarlyModel model, object key)
         {
-            return await _integrationManager.Put<PolicyLeaveEarlyModel, PolicyLeaveEarlyModel>(CurrentUser.Client.GetApiByKey(ClientApi.ErpCoreApi),
+            return await _integrationManager.Put<PolicyLeaveEarlyModel, PolicyLeaveEarlyModel>(CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                                                                      ApiEndPoints.PolicyLeaveEarly,
                                                                      model,
                                                                      model.PolicyCode);
@@ -237,7 +237,7 @@ namespace ERPWeb.Areas.Attendance.Services
         /// <returns></returns>
         public async Task<WebApiResponse<bool>> RemovePolicyLeaveEarly(object key)
         {
-            return await _integrationManager.Delete<bool>(CurrentUser.Client.GetApiByKey(ClientApi.ErpCoreApi),
+            return await _integrationManager.Delete<bool>(CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                                     ApiEndPoints.PolicyLeaveEarly,
                                     key);
         }
@@ -247,7 +247,7 @@ namespace ERPWeb.Areas.Attendance.Services
         /// <returns></returns>
         public async Task<WebApiResponse<IList<PolicyOverTimeModel>>> GetPolicyOverTime()
         {
-            return await _integrationManager.Get<IList<PolicyOverTimeModel>>(CurrentUser.Client.GetApiByKey(ClientApi.ErpCoreApi), ApiEndPoints.PolicyOverTime);
+            return await _integrationManager.Get<IList<PolicyOverTimeModel>>(CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.PolicyOverTime);
         }
 
         /// <summary>
@@ -257,7 +257,7 @@ namespace ERPWeb.Areas.Attendance.Services
         /// <returns></returns>
         public async Task<WebApiResponse<PolicyOverTimeModel>> GetPolicyOverTime(object key)
         {
-            return await _integrationManager.Get<PolicyOverTimeModel>(CurrentUser.Client.GetApiByKey(ClientApi.ErpCoreApi), ApiEndPoints.PolicyOverTime, key);
+            return await _integrationManager.Get<PolicyOverTimeModel>(CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.PolicyOverTime, key);
         }
 
         /// <summary>
@@ -267,7 +267,7 @@ namespace ERPWeb.Areas.Attendance.Services
         /// <returns></returns>
         public async Task<WebApiResponse<PolicyOverTimeModel>> AddPolicyOverTime(PolicyOverTimeModel model)
         {
-            return await _integrationManager.Post<PolicyOverTimeModel, PolicyOverTimeModel>(CurrentUser.Client.GetApiByKey(ClientApi.ErpCoreApi),
+            return await _integrationManager.Post<PolicyOverTimeModel, PolicyOverTimeModel>(CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                                                                       ApiEndPoints.PolicyOverTime,
                                                                       model);
         }
@@ -280,7 +280,7 @@ namespace ERPWeb.Areas.Attendance.Services
         /// <returns></returns>
         public async Task<WebApiResponse<PolicyOverTimeModel>> EditPolicyOverTime(PolicyOverTimeModel model, object key)
         {
-            return await _integrationManager.Put<PolicyOverTimeModel, PolicyOverTimeModel>(CurrentUser.Client.GetApiByKey(ClientApi.ErpCoreApi),
+            return await _integrationManager.Put<PolicyOverTimeModel, PolicyOverTimeModel>(CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                                                                      ApiEndPoints.PolicyOverTime,
                                                                      model,
                                                                      model.PolicyCode);
@@ -293,7 +293,7 @@ namespace ERPWeb.Areas.Attendance.Services
         /// <returns></returns>
         public async Task<WebApiResponse<bool>> RemovePolicyOverTime(object key)
         {
-            return await _integrationManager.Delete<bool>(CurrentUser.Client.GetApiByKey(ClientApi.ErpCoreApi),
+            return await _integrationManager.Delete<bool>(CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                                     ApiEndPoints.PolicyOverTime,
                                     key);
         }
@@ -306,7 +306,7 @@ namespace ERPWeb.Areas.Attendance.Services
         /// <returns></returns>
         public async Task<WebApiResponse<IList<GroupPolicyModel>>> GetGroupPolicy()
         {
-            return await _integrationManager.Get<IList<GroupPolicyModel>>(CurrentUser.Client.GetApiByKey(ClientApi.ErpCoreApi), ApiEndPoints.GroupPolicy);
+            return await _integrationManager.Get<IList<GroupPolicyModel>>(CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GroupPolicy);
         }
 
         /// <summary>
@@ -316,7 +316,7 @@ namespace ERPWeb.Areas.Attendance.Services
         /// <returns></returns>
         public async Task<WebApiResponse<GroupPolicyModel>> GetGroupPolicy(object key)
         {
-            return await _integrationManager.Get<GroupPolicyModel>(CurrentUser.Client.GetApiByKey(ClientApi.ErpCoreApi), ApiEndPoints.GroupPolicy, key);
+            return await _integrationManager.Get<GroupPolicyModel>(CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GroupPolicy, key);
         }
 
         /// <summary>
@@ -326,7 +326,7 @@ namespace ERPWeb.Areas.Attendance.Services
         /// <returns></returns>
         public async Task<WebApiResponse<GroupPolicyModel>> AddGroupPolicy(GroupPolicyModel model)
         {
-            return await _integrationManager.Post<GroupPolicyModel, GroupPolicyModel>(CurrentUser.Client.GetApiByKey(ClientApi.ErpCoreApi),
+            return await _integrationManager.Post<GroupPolicyModel, GroupPolicyModel>(CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                                                                       ApiEndPoints.GroupPolicy,
                                                                       model);
         }
@@ -339,7 +339,7 @@ namespace ERPWeb.Areas.Attendance.Services
         /// <returns></returns>
         public async Task<WebApiResponse<GroupPolicyModel>> EditGroupPolicy(GroupPolicyModel model, object key)
         {
-            return await _integrationManager.Put<GroupPolicyModel, GroupPolicyModel>(CurrentUser.Client.GetApiByKey(ClientApi.ErpCoreApi),
+            return await _integrationManager.Put<GroupPolicyModel, GroupPolicyModel>(CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                                                                      ApiEndPoints.GroupPolicy,
                                                                      model,
                                                                      model.GroupPolicyCode);
@@ -352,7 +352,7 @@ namespace ERPWeb.Areas.Attendance.Services
         /// <returns></returns>
         public async Task<WebApiResponse<bool>> RemoveGroupPolicy(object key)
         {
-            return await _integrationManager.Delete<bool>(CurrentUser.Client.GetApiByKey(ClientApi.ErpCoreApi),
+            return await _integrationManager.Delete<bool>(CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                                     ApiEndPoints.GroupPolicy,
                                     key);
         }
@@ -370,7 +370,7 @@ namespace ERPWeb.Areas.Attendance.Services
             {
                 {"policyTypeCode", policyTypeCode},
             };
-            return await _integrationManager.Get<IList<PolicyModel>>(CurrentUser.Client.GetApiByKey(ClientApi.ErpCoreApi), ApiEndPoints.PolicyByType, dic);
+            return await _integrationManager.Get<IList<PolicyModel>>(CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.PolicyByType, dic);
         }
     }
 }

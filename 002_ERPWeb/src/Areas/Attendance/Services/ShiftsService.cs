@@ -26,30 +26,30 @@ namespace ERPWeb.Areas.Attendance.Services
         {
             // Without arguments this returns all shift types. The keyed overload reads a single
             // one from the same endpoint.
-            return await _integrationManager.Get<IList<ShiftTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.MainApi), ApiEndPoints.ShiftType);
+            return await _integrationManager.Get<IList<ShiftTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.MainAPI), ApiEndPoints.ShiftType);
         }
 
         public async Task<WebApiResponse<ShiftTypeModel>> GetShiftType(object key)
         {
-            return await _integrationManager.Get<ShiftTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.MainApi), ApiEndPoints.ShiftType, key);
+            return await _integrationManager.Get<ShiftTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.MainAPI), ApiEndPoints.ShiftType, key);
         }
 
         public async Task<WebApiResponse<ShiftTypeModel>> AddShiftType(ShiftTypeModel model)
         {
-            return await _integrationManager.Post<ShiftTypeModel, ShiftTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.MainApi), ApiEndPoints.ShiftType, model);
+            return await _integrationManager.Post<ShiftTypeModel, ShiftTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.MainAPI), ApiEndPoints.ShiftType, model);
         }
 
         public async Task<WebApiResponse<ShiftTypeModel>> EditShiftType(ShiftTypeModel model, object key)
         {
             // The request key comes from the model's ShiftTypeCode, so the model must hold the
             // code of the record being changed.
-            return await _integrationManager.Put<ShiftTypeModel, ShiftTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.MainApi), ApiEndPoints.ShiftType, model, model.ShiftTypeCode);
+            return await _integrationManager.Put<ShiftTypeModel, ShiftTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.MainAPI), ApiEndPoints.ShiftType, model, model.ShiftTypeCode);
         }
 
         public async Task<WebApiResponse<bool>> RemoveShiftType(object key)
         {
             // The boolean result is what the remote API reports for the delete.
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.MainApi), ApiEndPoints.ShiftType, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.MainAPI), ApiEndPoints.ShiftType, key);
         }
 
 
@@ -57,7 +57,7 @@ namespace ERPWeb.Areas.Attendance.Services
         {
             // The shift-time lookup is read from the shared static-lists endpoint rather than from
             // a shift-specific one.
-            return await _integrationManager.Get<IList<LookupModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.MainApi), ApiEndPoints.StaticLists);
+            return await _integrationManager.Get<IList<LookupModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.MainAPI), ApiEndPoints.StaticLists);
         }
     }
 }

@@ -9,6 +9,7 @@ using static ERPWeb.Helper.CommonHelper;
 using static ERPWeb.Helper.DateUtilities;
 namespace ERPWeb.Areas.BasicData.Controllers
 {
+    using Models = global::Models;
     public class AddOrganizationStructureController : BaseController
     {
         private readonly IApiBasicDataService _apiBasicDataService;
@@ -50,7 +51,7 @@ namespace ERPWeb.Areas.BasicData.Controllers
                 if (e.Message == "A task was canceled.")
                     return Json(new { status = true, message = OrganizationStructureRes.SaveSuccessAndsomeOperationsUnderAddition }, JsonRequestBehavior.AllowGet);
 
-                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.DataBase, "Save Add Organization Structure Error");
+                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.Database, "Save Add Organization Structure Error");
             }
 
             return Json(new { status = false, message = Models.Base.Resources.ValidationMessageRes.GeneralError });

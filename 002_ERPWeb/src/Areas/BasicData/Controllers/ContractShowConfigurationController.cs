@@ -86,7 +86,7 @@ namespace ERPWeb.Areas.BasicData.Controllers
             }
             catch (Exception e)
             {
-                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.DataBase, "Save Contract Configuration Error");
+                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.Database, "Save Contract Configuration Error");
             }
 
             return Json(new { status = false, message = ValidationMessageRes.GeneralError });
@@ -144,7 +144,7 @@ namespace ERPWeb.Areas.BasicData.Controllers
             }
             catch (Exception e)
             {
-                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.DataBase, "Save Project Contracts  Error");
+                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.Database, "Save Project Contracts  Error");
             }
 
             return Json(new { status = false, message = ValidationMessageRes.GeneralError });

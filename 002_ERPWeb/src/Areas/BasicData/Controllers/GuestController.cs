@@ -127,7 +127,7 @@ namespace ERPWeb.Areas.BasicData.Controllers
             }
             catch (Exception e)
             {
-                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.DataBase, "Save Guest 12% Error");
+                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.Database, "Save Guest 12% Error");
             }
             return Json(new { status = false, message = ValidationMessageRes.GeneralError });
         }
@@ -155,7 +155,7 @@ namespace ERPWeb.Areas.BasicData.Controllers
             }
             catch (Exception e)
             {
-                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.DataBase, "Delete Guest 12%  Error");
+                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.Database, "Delete Guest 12%  Error");
             }
 
             return Json(new { status = false, message = ValidationMessageRes.GeneralError });

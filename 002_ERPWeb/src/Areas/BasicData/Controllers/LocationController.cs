@@ -1,3 +1,4 @@
+using BLL.Base;
 using BLL.Common;
 using ERPWeb.Controllers;
 using ERPWeb.Helper;
@@ -92,7 +93,7 @@ namespace ERPWeb.Areas.BasicData.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Exceptions, "Save Location Logo");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Exception, "Save Location Logo");
             }
 
             return Json(new { success = false, message = ValidationMessageRes.GeneralError });

@@ -92,14 +92,14 @@ namespace ERPWeb.Areas.BasicData.Controllers
                 if (model.OrganizationCategoryCode != null)
                 {
                     model.Audit = CreateModifyModel.FillAuditProperty(clientDateTime,
-                        DateUtilities.ConvertDateToHijri(clientDateTime), CurrentUser.UserCode, CreateModifyModel.FillOptions.OnEdit);
+                        DateUtilities.ConvertDateToHijri(clientDateTime), CurrentUser.UserCode, CreateModifyModel.FillOptions.Modify);
                     response = await _apiBasicDataService.EditOrganizationCategory(model, model.OrganizationCategoryCode);
 
                 }
                 else
                 {
                     model.Audit = CreateModifyModel.FillAuditProperty(clientDateTime,
-                        DateUtilities.ConvertDateToHijri(clientDateTime), CurrentUser.UserCode, CreateModifyModel.FillOptions.OnAdd);
+                        DateUtilities.ConvertDateToHijri(clientDateTime), CurrentUser.UserCode, CreateModifyModel.FillOptions.Creation);
                     response = await _apiBasicDataService.AddOrganizationCategory(model);
                 }
                 // "priorityExist" is the only failure message shown through the resource lookup as

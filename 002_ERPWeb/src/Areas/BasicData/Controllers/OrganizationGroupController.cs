@@ -103,12 +103,12 @@ namespace ERPWeb.Areas.BasicData.Controllers
                 {
                     // The Update option fills the modification audit fields, while Add below fills
                     // the creation fields.
-                    model.Audit = CreateModifyModel.FillAuditProperty(clientDateTime, DateUtilities.ConvertDateToHijri(clientDateTime), CurrentUser.UserCode, CreateModifyModel.FillOptions.Update);
+                    model.Audit = CreateModifyModel.FillAuditProperty(clientDateTime, DateUtilities.ConvertDateToHijri(clientDateTime), CurrentUser.UserCode, CreateModifyModel.FillOptions.Modify);
                     response = await _apiBasicDataService.EditOrganizationGroup(model, model.OrganizationGroupCode);
                 }
                 else // Add
                 {
-                    model.Audit = CreateModifyModel.FillAuditProperty(clientDateTime, DateUtilities.ConvertDateToHijri(clientDateTime), CurrentUser.UserCode, CreateModifyModel.FillOptions.Add);
+                    model.Audit = CreateModifyModel.FillAuditProperty(clientDateTime, DateUtilities.ConvertDateToHijri(clientDateTime), CurrentUser.UserCode, CreateModifyModel.FillOptions.Creation);
                     response = await _apiBasicDataService.AddOrganizationGroup(model);
                 }
 

@@ -3,6 +3,7 @@ using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using ERPWeb.Controllers;
 using Models.BasicData;
+using Models.Common;
 using Models.BasicData.Resources;
 using Models.Base.Resources;
 using Models.Base;

@@ -3,7 +3,6 @@ using ERPWeb.Controllers;
 using ERPWeb.Helper;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
-using Microsoft.Data.SqlClient;
 using Models.Base;
 using Models.Base.Resources;
 using Models.BasicData;
@@ -93,7 +92,7 @@ namespace ERPWeb.Areas.BasicData.Controllers
             {
                 // Exceptions are logged and fall through to the general error reply below, so the
                 // client always gets JSON.
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Exceptions, "Save Religion Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Exception, "Save Religion Error");
             }
             return Json(new { success = false, message = ValidationMessageRes.GeneralError });
         }
@@ -113,7 +112,7 @@ namespace ERPWeb.Areas.BasicData.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Exceptions, "Delete Religion Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Exception, "Delete Religion Error");
             }
             return Json(new { success = false, message = ValidationMessageRes.GeneralError });
         }

@@ -114,7 +114,7 @@ namespace ERPWeb.Areas.Budget.Controllers
             {
                 // Exceptions are logged and fall through to the general error reply, so the client
                 // always gets a success flag and message.
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Uncategorized, "Save Budget Actual Cost Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.General, "Save Budget Actual Cost Error");
             }
             return Json(new { success = false, message = ValidationMessageRes.GeneralError });
         }
@@ -130,7 +130,7 @@ namespace ERPWeb.Areas.Budget.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Uncategorized, "Delete Budget Actual Cost Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.General, "Delete Budget Actual Cost Error");
             }
             return Json(new { success = false, message = ValidationMessageRes.GeneralError });
         }

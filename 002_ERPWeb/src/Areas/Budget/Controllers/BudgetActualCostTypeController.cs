@@ -87,7 +87,7 @@ namespace ERPWeb.Areas.Budget.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Uncategorized, "Save Budget Actual Cost Type Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.General, "Save Budget Actual Cost Type Error");
             }
             return Json(new { success = false, message = ValidationMessageRes.GeneralError });
         }
@@ -103,7 +103,7 @@ namespace ERPWeb.Areas.Budget.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Uncategorized, "Delete Budget Actual Cost Type Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.General, "Delete Budget Actual Cost Type Error");
             }
             return Json(new { success = false, message = ValidationMessageRes.GeneralError });
         }

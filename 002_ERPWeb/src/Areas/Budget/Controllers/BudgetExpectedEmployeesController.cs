@@ -114,7 +114,7 @@ namespace ERPWeb.Areas.Budget.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Uncategorized, "Save Budget Expected Employee Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.General, "Save Budget Expected Employee Error");
             }
             return Json(new { success = false, message = ValidationMessageRes.GeneralError });
         }
@@ -131,7 +131,7 @@ namespace ERPWeb.Areas.Budget.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Uncategorized, "Delete Budget Expected Employee Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.General, "Delete Budget Expected Employee Error");
             }
             return Json(new { success = false, message = ValidationMessageRes.GeneralError });
         }

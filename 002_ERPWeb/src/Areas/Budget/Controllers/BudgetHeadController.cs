@@ -1,5 +1,3 @@
-using ERPWeb.Areas.Budget.Helper.APIClient;
-using ERPWeb.ClientHelper;
 using ERPWeb.Controllers;
 using Kendo.Mvc.UI;
 using Models.Base;

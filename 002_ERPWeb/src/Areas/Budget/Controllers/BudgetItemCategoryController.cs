@@ -102,7 +102,7 @@ namespace ERPWeb.Areas.Budget.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Uncategorized, "Save Budget Head Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.General, "Save Budget Head Error");
             }
             return Json(new { success = false, message = ValidationMessageRes.GeneralError });
         }
@@ -118,7 +118,7 @@ namespace ERPWeb.Areas.Budget.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Uncategorized, "Delete Budget Head Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.General, "Delete Budget Head Error");
             }
             return Json(new { success = false, message = ValidationMessageRes.GeneralError });
         }

@@ -1,5 +1,6 @@
 namespace ERPWeb.Areas.Budget.Controllers
 {
+    using Models = global::Models;
     using System;
     using System.Collections.Generic;
     using System.IO;
@@ -11,8 +12,8 @@ namespace ERPWeb.Areas.Budget.Controllers
     using Kendo.Mvc.UI;
     using SST.Integration.Dto;
     using BLL.Base;
-    using Models.Budget;
-    using Models.Budget.Resources;
+    using global::Models.Budget;
+    using global::Models.Budget.Resources;
 
     /// <summary>
     /// Controller for the budget lines of one budget header. Every data call goes through
@@ -134,7 +135,7 @@ namespace ERPWeb.Areas.Budget.Controllers
             }
             catch (Exception err)
             {
-                LogInterface.WriteLog(err.ToString(), LogInterface.LogCategory.Code, "Save Budget Item Error", false);
+                LogInterface.WriteLog(err.ToString(), LogInterface.LogCategory.General, "Save Budget Item Error", false);
             }
 
             return Json(new Tuple<bool, string>(false, Models.Base.Resources.ValidationMessageRes.GeneralError));
@@ -150,7 +151,7 @@ namespace ERPWeb.Areas.Budget.Controllers
             {
                 // Close, open, calculate and cancel send only the code plus a ModifiedBy audit;
                 // the service applies the state change.
-                var response = await _apiBudgetService.CloseBudgetItem(new BudgetItemModel { BudgetItemCode = id, Audit = FillAuditProperty(Models.Base.CreateModifyModel.FillOptions.ModifiedBy) });
+                var response = await _apiBudgetService.CloseBudgetItem(new BudgetItemModel { BudgetItemCode = id, Audit = FillAuditProperty(Models.Base.CreateModifyModel.FillOptions.Modify) });
 
                 return response.IsSucceded ?
                     Json(new Tuple<bool, string>(true, Models.Base.Resources.ValidationMessageRes.SaveSuccess)) :
@@ -158,7 +159,7 @@ namespace ERPWeb.Areas.Budget.Controllers
             }
             catch (Exception err)
             {
-                LogInterface.WriteLog(err.ToString(), LogInterface.LogCategory.Code, "Close Budget Item Error", false);
+                LogInterface.WriteLog(err.ToString(), LogInterface.LogCategory.General, "Close Budget Item Error", false);
             }
 
             return Json(new Tuple<bool, string>(false, Models.Base.Resources.ValidationMessageRes.GeneralError));
@@ -171,7 +172,7 @@ namespace ERPWeb.Areas.Budget.Controllers
         {
             try
             {
-                var response = await _apiBudgetService.OpenBudgetItem(new BudgetItemModel { BudgetItemCode = id, Audit = FillAuditProperty(Models.Base.CreateModifyModel.FillOptions.ModifiedBy) });
+                var response = await _apiBudgetService.OpenBudgetItem(new BudgetItemModel { BudgetItemCode = id, Audit = FillAuditProperty(Models.Base.CreateModifyModel.FillOptions.Modify) });
 
                 return response.IsSucceded ?
                     Json(new Tuple<bool, string>(true, Models.Base.Resources.ValidationMessageRes.SaveSuccess)) :
@@ -179,7 +180,7 @@ namespace ERPWeb.Areas.Budget.Controllers
             }
             catch (Exception err)
             {
-                LogInterface.WriteLog(err.ToString(), LogInterface.LogCategory.Code, "Open Budget Item Error", false);
+                LogInterface.WriteLog(err.ToString(), LogInterface.LogCategory.General, "Open Budget Item Error", false);
             }
 
             return Json(new Tuple<bool, string>(false, Models.Base.Resources.ValidationMessageRes.GeneralError));
@@ -193,7 +194,7 @@ namespace ERPWeb.Areas.Budget.Controllers
             try
             {
                 var response = await _apiBudgetService
-                    .CalculateBudgetItem(new BudgetItemModel { BudgetItemCode = id, Audit = FillAuditProperty(Models.Base.CreateModifyModel.FillOptions.ModifiedBy) });
+                    .CalculateBudgetItem(new BudgetItemModel { BudgetItemCode = id, Audit = FillAuditProperty(Models.Base.CreateModifyModel.FillOptions.Modify) });
 
                 return response.IsSucceded ?
                     Json(new Tuple<bool, string>(true, Models.Base.Resources.ValidationMessageRes.SaveSuccess)) :
@@ -201,7 +202,7 @@ namespace ERPWeb.Areas.Budget.Controllers
             }
             catch (Exception err)
             {
-                LogInterface.WriteLog(err.ToString(), LogInterface.LogCategory.Code, "Calculate Item Error", false);
+                LogInterface.WriteLog(err.ToString(), LogInterface.LogCategory.General, "Calculate Item Error", false);
             }
 
             return Json(new Tuple<bool, string>(false, Models.Base.Resources.ValidationMessageRes.GeneralError));
@@ -213,7 +214,7 @@ namespace ERPWeb.Areas.Budget.Controllers
         {
             try
             {
-                var response = await _apiBudgetService.CancelBudgetItemCalculation(new BudgetItemModel { BudgetItemCode = id, Audit = FillAuditProperty(Models.Base.CreateModifyModel.FillOptions.ModifiedBy) });
+                var response = await _apiBudgetService.CancelBudgetItemCalculation(new BudgetItemModel { BudgetItemCode = id, Audit = FillAuditProperty(Models.Base.CreateModifyModel.FillOptions.Modify) });
 
                 return response.IsSucceded ?
                     Json(new Tuple<bool, string>(true, Models.Base.Resources.ValidationMessageRes.SaveSuccess)) :
@@ -221,7 +222,7 @@ namespace ERPWeb.Areas.Budget.Controllers
             }
             catch (Exception err)
             {
-                LogInterface.WriteLog(err.ToString(), LogInterface.LogCategory.Code, "Cancel Budget Item Calculation Error", false);
+                LogInterface.WriteLog(err.ToString(), LogInterface.LogCategory.General, "Cancel Budget Item Calculation Error", false);
             }
 
             return Json(new Tuple<bool, string>(false, Models.Base.Resources.ValidationMessageRes.GeneralError));
@@ -295,7 +296,7 @@ namespace ERPWeb.Areas.Budget.Controllers
             }
             catch (Exception err)
             {
-                LogInterface.WriteLog(err.ToString(), LogInterface.LogCategory.Code, "Save Manual Edit Budget Items Error", false);
+                LogInterface.WriteLog(err.ToString(), LogInterface.LogCategory.General, "Save Manual Edit Budget Items Error", false);
             }
 
             return Json(new Tuple<bool, string>(false, Models.Base.Resources.ValidationMessageRes.GeneralError));
@@ -446,7 +447,7 @@ namespace ERPWeb.Areas.Budget.Controllers
             }
             catch (Exception err)
             {
-                LogInterface.WriteLog(err.ToString(), LogInterface.LogCategory.Code, "Show Budget Template File Error", false);
+                LogInterface.WriteLog(err.ToString(), LogInterface.LogCategory.General, "Show Budget Template File Error", false);
             }
             // If reading the template fails, the error is logged and an empty body is returned
             // with no error status.

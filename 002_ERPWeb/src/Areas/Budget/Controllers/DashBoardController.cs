@@ -13,9 +13,7 @@ using Models.Budget;
 using Models.Budget.Resources;
 using ERPWeb.Helper;
 using ERPWeb.Helper;
-using ERPWeb.Models.Common;
 using Models.Common;
-using BLL.Budget;
 using SST.Integration.Dto;
 
 namespace ERPWeb.Areas.Budget.Controllers;

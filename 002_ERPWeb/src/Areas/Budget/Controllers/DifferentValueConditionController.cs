@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Web.Mvc;
 using BLL.Base;
-using BLL.Budget;
 using ERPWeb.Controllers;
 using ERPWeb.Helper;
 using Kendo.Mvc.Extensions;
@@ -16,7 +15,6 @@ using Models.Budget.Resources;
 using Models.Common;
 using Telerik.Reporting.Services;
 using ERPWeb.Helper;
-using ERPWeb.Models.Common;
 using SST.Integration.Dto;
 
 namespace ERPWeb.Areas.Budget.Controllers;
@@ -113,7 +111,7 @@ public class DifferentValueConditionController : BaseController
             {
                 model.Audit = CreateModifyModel.FillAuditProperty(dtClient,
                     ERPWeb.Helper.DateUtilities.ConvertDateToHijri(dtClient), CurrentUser.UserCode,
-                    CreateModifyModel.FillOptions.ModifiedProperty, model.Audit);
+                    CreateModifyModel.FillOptions.Modify, model.Audit);
 
                 response = await _apiBudgetService.EditDifferentValueCondition(model, model.DifferentValueConditionCode.GetValueOrDefault());
             }
@@ -121,7 +119,7 @@ public class DifferentValueConditionController : BaseController
             {
                 model.Audit = CreateModifyModel.FillAuditProperty(dtClient,
                     ERPWeb.Helper.DateUtilities.ConvertDateToHijri(dtClient), CurrentUser.UserCode,
-                    CreateModifyModel.FillOptions.CreatedProperty);
+                    CreateModifyModel.FillOptions.Creation);
                 response = await _apiBudgetService.AddDifferentValueCondition(model);
             }
 

@@ -5,10 +5,8 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Web.Mvc;
 using BLL.Base;
-using BLL.Budget;
 using ERPWeb.Controllers;
 using ERPWeb.Helper;
-using ERPWeb.Models.Common;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.Base;
@@ -106,7 +104,7 @@ public class DifferentValueController : BaseController
             {
                 model.Audit = CreateModifyModel.FillAuditProperty(dtClient,
                     ERPWeb.Helper.DateUtilities.ConvertDateToHijri(dtClient), CurrentUser.UserCode,
-                    CreateModifyModel.FillOptions.ModifiedProperty, model.Audit);
+                    CreateModifyModel.FillOptions.Modify, model.Audit);
 
                 response = await _apiBudgetService.EditDifferentValue(model, model.DifferentValueCode.GetValueOrDefault());
             }
@@ -114,7 +112,7 @@ public class DifferentValueController : BaseController
             {
                 model.Audit = CreateModifyModel.FillAuditProperty(dtClient,
                     ERPWeb.Helper.DateUtilities.ConvertDateToHijri(dtClient), CurrentUser.UserCode,
-                    CreateModifyModel.FillOptions.CreatedProperty);
+                    CreateModifyModel.FillOptions.Creation);
 
                 response = await _apiBudgetService.AddDifferentValue(model);
             }

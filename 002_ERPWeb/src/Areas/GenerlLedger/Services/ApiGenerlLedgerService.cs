@@ -14,6 +14,7 @@ using System.Threading.Tasks;
 
 namespace ERPWeb.Areas.GenerlLedger.Services
 {
+    using Models = global::Models;
     /// <summary>
     /// Forwards every general ledger call to the ERP backend through the integration manager. Each
     /// call resolves the ERP base address from the current user's client and sends the user's token
@@ -54,7 +55,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// <returns>Added CostCenterChart</returns>
         public async Task<WebApiResponse<CostCenterChartModel>> AddCostCenterChart(CostCenterChartModel model) =>
             await _integrationManager.Post<CostCenterChartModel, CostCenterChartModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.CostCenterChart, model, addTokenToHeaders: true);
 
         /// <summary>
@@ -64,7 +65,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// <returns>Updated CostCenterChart</returns>
         public async Task<WebApiResponse<CostCenterChartModel>> EditCostCenterChart(CostCenterChartModel model, object key) =>
             await _integrationManager.Put<CostCenterChartModel, CostCenterChartModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.CostCenterChart, model, model.CostCenterChartCode, addTokenToHeaders: true);
 
         /// <summary>
@@ -73,8 +74,8 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// <returns>CostCenterChart List</returns>
         public async Task<WebApiResponse<IList<CostCenterChartModel>>> GetCostCenterChart() =>
             await _integrationManager.Get<IList<CostCenterChartModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.CostCenterChart, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.CostCenterChart, key: null, addTokenToHeaders: true);
 
         /// <summary>
         /// Get CostCenterChart by key
@@ -83,7 +84,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// <returns>CostCenterChart</returns>
         public async Task<WebApiResponse<CostCenterChartModel>> GetCostCenterChart(object key) =>
             await _integrationManager.Get<CostCenterChartModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.CostCenterChart, key, addTokenToHeaders: true);
 
         /// <summary>
@@ -92,7 +93,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<CostCenterChartModel>> GetNextCostCenterChartSerialNo(int? parentId) =>
             await _integrationManager.Get<CostCenterChartModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.GetNextCostCenterChartSerialNo, new Dictionary<string, object> { { nameof(parentId), parentId } },
                 addTokenToHeaders: true);
 
@@ -102,7 +103,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<bool>> RemoveCostCenterChart(object key) =>
             await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.CostCenterChart, key, addTokenToHeaders: true);
 
         /// <summary>
@@ -110,8 +111,8 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<IList<CostCenterChartModel>>> GetCostCenterChartsNotMain() =>
                await _integrationManager.Get<IList<CostCenterChartModel>>(
-                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                   ApiEndPoints.GetCostCenterChartsNotMain, addTokenToHeaders: true);
+                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                   ApiEndPoints.GetCostCenterChartsNotMain, key: null, addTokenToHeaders: true);
 
         #endregion
 
@@ -123,7 +124,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// <returns>Added AccountsChart</returns>
         public async Task<WebApiResponse<AccountsChartModel>> AddAccountsChart(AccountsChartModel model) =>
             await _integrationManager.Post<AccountsChartModel, AccountsChartModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.AccountsChart, model, addTokenToHeaders: true);
 
         /// <summary>
@@ -133,7 +134,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// <returns>Updated AccountsChart</returns>
         public async Task<WebApiResponse<AccountsChartModel>> EditAccountsChart(AccountsChartModel model, object key) =>
             await _integrationManager.Put<AccountsChartModel, AccountsChartModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.AccountsChart, model, model.AccountsChartCode, addTokenToHeaders: true);
 
         /// <summary>
@@ -142,16 +143,16 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// <returns>AccountsChart List</returns>
         public async Task<WebApiResponse<IList<AccountsChartModel>>> GetAccountsChart() =>
             await _integrationManager.Get<IList<AccountsChartModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.AccountsChart, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.AccountsChart, key: null, addTokenToHeaders: true);
 
         /// <summary>
         /// Accounts excluding main ones.
         /// </summary>
         public async Task<WebApiResponse<IList<AccountsChartModel>>> GetAccountsChartNotMain() =>
                 await _integrationManager.Get<IList<AccountsChartModel>>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                    ApiEndPoints.GetAccountsChartNotMain, addTokenToHeaders: true);
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                    ApiEndPoints.GetAccountsChartNotMain, key: null, addTokenToHeaders: true);
 
         /// <summary>
         /// Get AccountsChart by key
@@ -160,7 +161,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// <returns>AccountsChart</returns>
         public async Task<WebApiResponse<AccountsChartModel>> GetAccountsChart(object key) =>
             await _integrationManager.Get<AccountsChartModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.AccountsChart, key, addTokenToHeaders: true);
         /// <summary>
         /// Next accounts chart serial under a parent. The query key comes from nameof(parentId), so
@@ -168,62 +169,62 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<AccountsChartModel>> GetAccountsChartNextSerialNo(int? parentId) =>
             await _integrationManager.Get<AccountsChartModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.GetNextAccountsChartSerialNo, new Dictionary<string, object> { { nameof(parentId), parentId } },
                 addTokenToHeaders: true);
 
 
         public async Task<WebApiResponse<bool>> RemoveAccountsChart(object key) =>
             await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.AccountsChart, key, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<IList<FollowListModel>>> GetFollowList() =>
             await _integrationManager.Get<IList<FollowListModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.AccountsChartFollowList, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.AccountsChartFollowList, key: null, addTokenToHeaders: true);
         public async Task<WebApiResponse<IList<CostCenterStatusModel>>> GetCostCenterStatus() =>
             await _integrationManager.Get<IList<CostCenterStatusModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.AccountsChartCostCenterStatus, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.AccountsChartCostCenterStatus, key: null, addTokenToHeaders: true);
         /// <summary>
         /// Non-main accounts limited to vendors.
         /// </summary>
         public async Task<WebApiResponse<IList<AccountsChartModel>>> GetVendorsAccountsChartNotMain() =>
                await _integrationManager.Get<IList<AccountsChartModel>>(
-                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                   ApiEndPoints.GetVendorsAccountsChartNotMain, addTokenToHeaders: true);
+                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                   ApiEndPoints.GetVendorsAccountsChartNotMain, key: null, addTokenToHeaders: true);
         /// <summary>
         /// Non-main accounts limited to customers.
         /// </summary>
         public async Task<WebApiResponse<IList<AccountsChartModel>>> GetCustomersAccountsChartNotMain() =>
                await _integrationManager.Get<IList<AccountsChartModel>>(
-                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                   ApiEndPoints.GetCustomersAccountsChartNotMain, addTokenToHeaders: true);
+                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                   ApiEndPoints.GetCustomersAccountsChartNotMain, key: null, addTokenToHeaders: true);
         /// <summary>
         /// Non-main accounts that are neither customer nor vendor.
         /// </summary>
         public async Task<WebApiResponse<IList<AccountsChartModel>>> GetNotCustomersNotVendorsAccountsChartNotMain() =>
                await _integrationManager.Get<IList<AccountsChartModel>>(
-                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                   ApiEndPoints.GetNotCustomersNotVendorsAccountsChartNotMain, addTokenToHeaders: true);
+                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                   ApiEndPoints.GetNotCustomersNotVendorsAccountsChartNotMain, key: null, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<IList<LookupModel>>> GetAccountsChartCategories() =>
                await _integrationManager.Get<IList<LookupModel>>(
-                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                   ApiEndPoints.GetAccountsChartCategories, addTokenToHeaders: true);
+                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                   ApiEndPoints.GetAccountsChartCategories, key: null, addTokenToHeaders: true);
         public async Task<WebApiResponse<IList<LookupModel>>> GetJournalStatus() =>
                 await _integrationManager.Get<IList<LookupModel>>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                    ApiEndPoints.GetJournalStatus, addTokenToHeaders: true);
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                    ApiEndPoints.GetJournalStatus, key: null, addTokenToHeaders: true);
         public async Task<WebApiResponse<IList<LookupModel>>> GetCashTransactionTargetType() =>
             await _integrationManager.Get<IList<LookupModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.GetCashTransactionTargetType, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.GetCashTransactionTargetType, key: null, addTokenToHeaders: true);
         public async Task<WebApiResponse<IList<LookupModel>>> GetCashTransactionType() =>
             await _integrationManager.Get<IList<LookupModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.GetCashTransactionType, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.GetCashTransactionType, key: null, addTokenToHeaders: true);
 
         /// <summary>
         /// The query key is the literal "categoryCode", so the capitalised parameter name does not
@@ -231,7 +232,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<IList<AccountsChartModel>>> GetAccountsChartNotMainByCategoryCode(int? CategoryCode) =>
             await _integrationManager.Get<IList<AccountsChartModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.GetAccountsChartNotMainByCategoryCode, new Dictionary<string, object> { { "categoryCode", CategoryCode } }, addTokenToHeaders: true);
         /// <summary>
         /// The query key is taken from nameof(accountChartCode). Keep the parameter name in step
@@ -239,7 +240,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<IList<LookupModel>>> GetCategoriesByAccountChartCode(int accountChartCode) =>
             await _integrationManager.Get<IList<LookupModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.GetCategoryCodeByAccountChartCode, new Dictionary<string, object> { { nameof(accountChartCode), accountChartCode } }, addTokenToHeaders: true);
 
         #endregion
@@ -250,7 +251,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<PagingResult<JournalTypeModel>>> GetJournalType_Read(QuickSearchModel search) =>
             await _integrationManager.Post<QuickSearchModel, PagingResult<JournalTypeModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.GetJournalTypePaged, search, addTokenToHeaders: true);
 
         /// <summary>
@@ -259,8 +260,8 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// <returns>JournalType List</returns>
         public async Task<WebApiResponse<IList<JournalTypeModel>>> GetJournalType() =>
             await _integrationManager.Get<IList<JournalTypeModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.JournalType, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.JournalType, key: null, addTokenToHeaders: true);
 
 
         /// <summary>
@@ -268,7 +269,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<PostedFileDataModel>> ImportJournalTypeFromFile(PostedFileDataModel model) =>
             await _integrationManager.Post<PostedFileDataModel, PostedFileDataModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                  ApiEndPoints.ImportJournalTypeFromFile, model, addTokenToHeaders: true);
 
         /// <summary>
@@ -276,8 +277,8 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<PostedFileDataModel>> DownloadJournalTypeTemplateFile() =>
             await _integrationManager.Get<PostedFileDataModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.DownloadJournalTypeTemplateFile, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.DownloadJournalTypeTemplateFile, key: null, addTokenToHeaders: true);
 
         /// <summary>
         /// Get JournalType by key
@@ -286,7 +287,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// <returns>JournalType</returns>
         public async Task<WebApiResponse<JournalTypeModel>> GetJournalType(object key) =>
             await _integrationManager.Get<JournalTypeModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.JournalType, key, addTokenToHeaders: true);
 
         /// <summary>
@@ -296,7 +297,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// <returns>Added JournalType</returns>
         public async Task<WebApiResponse<JournalTypeModel>> AddJournalType(JournalTypeModel model) =>
             await _integrationManager.Post<JournalTypeModel, JournalTypeModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.JournalType, model, addTokenToHeaders: true);
 
         /// <summary>
@@ -306,12 +307,12 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// <returns>Updated JournalType</returns>
         public async Task<WebApiResponse<JournalTypeModel>> EditJournalType(JournalTypeModel model, object key) =>
             await _integrationManager.Put<JournalTypeModel, JournalTypeModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.JournalType, model, model.JournalTypeCode, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<bool>> RemoveJournalType(object key) =>
             await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.JournalType, key, addTokenToHeaders: true);
 
         /// <summary>
@@ -319,8 +320,8 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<string>> GetJournalTypeNextSerialNo() =>
              await _integrationManager.Get<string>(
-                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                 ApiEndPoints.GetJournalTypeNextSerialNo, addTokenToHeaders: true);
+                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                 ApiEndPoints.GetJournalTypeNextSerialNo, key: null, addTokenToHeaders: true);
 
         /// <summary>
         /// Get JournalTypeList
@@ -328,15 +329,15 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// <returns>JournalType List</returns>
         public async Task<WebApiResponse<IList<JournalTypeModel>>> GetJournalTypeList() =>
             await _integrationManager.Get<IList<JournalTypeModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.GetJournalTypeList, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.GetJournalTypeList, key: null, addTokenToHeaders: true);
 
         #endregion
 
         #region TaxesType
         public async Task<WebApiResponse<PagingResult<TaxesTypeModel>>> GetTaxesType_Read(QuickSearchModel search) =>
             await _integrationManager.Post<QuickSearchModel, PagingResult<TaxesTypeModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.TaxesTypePaged, search, addTokenToHeaders: true);
 
         /// <summary>
@@ -345,16 +346,16 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// <returns>TaxesType List</returns>
         public async Task<WebApiResponse<IList<TaxesTypeModel>>> GetTaxesType() =>
             await _integrationManager.Get<IList<TaxesTypeModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.TaxesType, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.TaxesType, key: null, addTokenToHeaders: true);
 
         /// <summary>
         /// Returns a concrete List, unlike GetTaxesType.
         /// </summary>
         public async Task<WebApiResponse<List<TaxesTypeModel>>> GetTaxesTypeList() =>
            await _integrationManager.Get<List<TaxesTypeModel>>(
-               CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-               ApiEndPoints.GetTaxesTypeList, addTokenToHeaders: true);
+               CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+               ApiEndPoints.GetTaxesTypeList, key: null, addTokenToHeaders: true);
 
         /// <summary>
         /// Get TaxesType by key
@@ -363,12 +364,12 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// <returns>TaxesType</returns>
         public async Task<WebApiResponse<TaxesTypeModel>> GetTaxesType(object key) =>
             await _integrationManager.Get<TaxesTypeModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.TaxesType, key, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<TaxesTypeModel>> AddTaxesType(TaxesTypeModel model) =>
             await _integrationManager.Post<TaxesTypeModel, TaxesTypeModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.TaxesType, model, addTokenToHeaders: true);
 
         /// <summary>
@@ -376,12 +377,12 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<TaxesTypeModel>> EditTaxesType(TaxesTypeModel model, object key) =>
             await _integrationManager.Put<TaxesTypeModel, TaxesTypeModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.TaxesType, model, model.TaxesTypeCode, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<bool>> RemoveTaxesType(object key) =>
             await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.TaxesType, key, addTokenToHeaders: true);
         #endregion
 
@@ -393,19 +394,19 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<PagingResult<SafeModel>>> GetSafe_Read(SafeSearchModel search) =>
             await _integrationManager.Post<QuickSearchModel, PagingResult<SafeModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.GetSafePaged, search, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<IList<SafeModel>>> GetSafe() =>
             await _integrationManager.Get<IList<SafeModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.Safe, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.Safe, key: null, addTokenToHeaders: true);
         /// <summary>
         /// Safe import through the same upload pattern as journal types.
         /// </summary>
         public async Task<WebApiResponse<PostedFileDataModel>> ImportSafeFromFile(PostedFileDataModel model) =>
             await _integrationManager.Post<PostedFileDataModel, PostedFileDataModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                  ApiEndPoints.ImportSafeFromFile, model, addTokenToHeaders: true);
 
         /// <summary>
@@ -413,18 +414,18 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<PostedFileDataModel>> DownloadSafeTemplateFile() =>
             await _integrationManager.Get<PostedFileDataModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.DownloadSafeTemplateFile, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.DownloadSafeTemplateFile, key: null, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<SafeModel>> GetSafe(object key) =>
             await _integrationManager.Get<SafeModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.Safe, key, addTokenToHeaders: true);
 
 
         public async Task<WebApiResponse<SafeModel>> AddSafe(SafeModel model) =>
             await _integrationManager.Post<SafeModel, SafeModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.Safe, model, addTokenToHeaders: true);
 
         /// <summary>
@@ -432,37 +433,37 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<SafeModel>> EditSafe(SafeModel model, object key) =>
             await _integrationManager.Put<SafeModel, SafeModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.Safe, model, model.SafeCode, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<bool>> RemoveSafe(object key) =>
             await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.Safe, key, addTokenToHeaders: true);
         public async Task<WebApiResponse<IList<SafeModel>>> GetSafeList() =>
                await _integrationManager.Get<IList<SafeModel>>(
-                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                   ApiEndPoints.GetSafeList, addTokenToHeaders: true);
+                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                   ApiEndPoints.GetSafeList, key: null, addTokenToHeaders: true);
         #endregion
 
         #region Bank 
         public async Task<WebApiResponse<PagingResult<BankModel>>> GetBank_Read(QuickSearchModel search) =>
             await _integrationManager.Post<QuickSearchModel, PagingResult<BankModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.GetBankPaged, search, addTokenToHeaders: true);
         public async Task<WebApiResponse<IList<BankModel>>> GetBank() =>
             await _integrationManager.Get<IList<BankModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.Bank, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.Bank, key: null, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<BankModel>> GetBank(object key) =>
             await _integrationManager.Get<BankModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.Bank, key, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<BankModel>> AddBank(BankModel model) =>
             await _integrationManager.Post<BankModel, BankModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.Bank, model, addTokenToHeaders: true);
 
         /// <summary>
@@ -470,18 +471,18 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<BankModel>> EditBank(BankModel model, object key) =>
             await _integrationManager.Put<BankModel, BankModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.Bank, model, model.BankCode, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<bool>> RemoveBank(object key) =>
             await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.Bank, key, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<IList<BankListModel>>> GetBankList() =>
             await _integrationManager.Get<IList<BankListModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.GetBankList, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.GetBankList, key: null, addTokenToHeaders: true);
 
         /// <summary>
         /// Fetches one bank account by its code through a query parameter, not through a path key.
@@ -489,7 +490,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<BanksAccountModel>> GetBankAccount(int? bankAccountCode) =>
             await _integrationManager.Get<BanksAccountModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.GetBankAccountByCode, new Dictionary<string, object> { { nameof(bankAccountCode), bankAccountCode } },
                 addTokenToHeaders: true);
 
@@ -501,15 +502,15 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<IList<GeneralPreparationModel>>> GetGeneralPreparation() =>
             await _integrationManager.Get<IList<GeneralPreparationModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.GeneralPreparation, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.GeneralPreparation, key: null, addTokenToHeaders: true);
 
         /// <summary>
         /// Saves the general preparation settings with a POST.
         /// </summary>
         public async Task<WebApiResponse<GeneralPreparationModel>> SaveGeneralPreparation(GeneralPreparationModel model) =>
             await _integrationManager.Post<GeneralPreparationModel, GeneralPreparationModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                  ApiEndPoints.GeneralPreparation, model, addTokenToHeaders: true);
 
         #endregion
@@ -520,7 +521,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<IList<JournalHeaderModel>>> SearchJournalHeaders(SearchJournalHeaderModel search) =>
              await _integrationManager.Post<SearchJournalHeaderModel, IList<JournalHeaderModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.SearchJournalHeadersList, search, addTokenToHeaders: true);
 
         /// <summary>
@@ -528,17 +529,17 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<PagingResult<JournalHeaderModel>>> GetJournalHeader_Read(SearchJournalHeaderModel search) =>
             await _integrationManager.Post<SearchJournalHeaderModel, PagingResult<JournalHeaderModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.JournalHeaderPaged, search, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<IList<JournalHeaderModel>>> GetJournalHeader() =>
             await _integrationManager.Get<IList<JournalHeaderModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.JournalHeader, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.JournalHeader, key: null, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<JournalHeaderModel>> GetJournalHeader(object key) =>
             await _integrationManager.Get<JournalHeaderModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.JournalHeader, key, addTokenToHeaders: true);
 
         /// <summary>
@@ -546,14 +547,14 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<JournalHeaderModel>> AddJournalHeader(JournalHeaderModel model) =>
             await _integrationManager.Post<JournalHeaderModel, JournalHeaderModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.JournalHeader, model, addTokenToHeaders: true);
         /// <summary>
         /// Saves a header as a draft through a separate route from the normal add.
         /// </summary>
         public async Task<WebApiResponse<JournalHeaderModel>> AddJournalHeaderDraft(JournalHeaderModel model) =>
             await _integrationManager.Post<JournalHeaderModel, JournalHeaderModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.JournalHeaderSaveDraft, model, addTokenToHeaders: true);
 
         /// <summary>
@@ -561,12 +562,12 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<JournalHeaderModel>> EditJournalHeader(JournalHeaderModel model, object key) =>
             await _integrationManager.Put<JournalHeaderModel, JournalHeaderModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.JournalHeader, model, model.JournalHeaderCode, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<bool>> RemoveJournalHeader(object key) =>
             await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.JournalHeader, key, addTokenToHeaders: true);
 
         /// <summary>
@@ -574,7 +575,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// the resulting journal header.
         /// </summary>
         public async Task<WebApiResponse<JournalHeaderModel>> ReverseJournalEntry(int journalHeaderCode) =>
-                   await _integrationManager.Get<JournalHeaderModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                   await _integrationManager.Get<JournalHeaderModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.ReverseJournalEntry, new Dictionary<string, object> { { nameof(journalHeaderCode), journalHeaderCode } }, addTokenToHeaders: true);
 
         /// <summary>
@@ -582,7 +583,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// header the backend produces.
         /// </summary>
         public async Task<WebApiResponse<JournalHeaderModel>> RepeatJournalEntry(int journalHeaderCode) =>
-           await _integrationManager.Get<JournalHeaderModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+           await _integrationManager.Get<JournalHeaderModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
         ApiEndPoints.RepeatJournalEntry, new Dictionary<string, object> { { nameof(journalHeaderCode), journalHeaderCode } }, addTokenToHeaders: true);
 
         /// <summary>
@@ -591,7 +592,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// server can pick the financial year. A null date sends a null value for that key.
         /// </summary>
         public async Task<WebApiResponse<string>> GetJournalTypeFinancialBranchSerial(int financialBranchCode, int journalTypeCode, DateTime? CurrentDate) =>
-           await _integrationManager.Get<string>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+           await _integrationManager.Get<string>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
         ApiEndPoints.GetJournalTypeFinancialBranchSerial, new Dictionary<string, object> { { nameof(financialBranchCode), financialBranchCode }, { nameof(journalTypeCode), journalTypeCode }, { "financialYearDate", CurrentDate?.ToString(_dateTimeFormat) } }, addTokenToHeaders: true);
         /// <summary>
         /// Serial for a journal header. The backend selects the financial year from the date, which
@@ -599,7 +600,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// value.
         /// </summary>
         public async Task<WebApiResponse<string>> GetJournalHeaderSerial(DateTime? journalDate) =>
-           await _integrationManager.Get<string>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+           await _integrationManager.Get<string>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
         ApiEndPoints.GetJournalHeaderSerial, new Dictionary<string, object> { { "financialYearDate", journalDate?.ToString(_dateTimeFormat) } }, addTokenToHeaders: true);
 
         /// <summary>
@@ -608,36 +609,36 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<IList<Models.ERP.Common.FinancialBranchModel>>> GetFinancialBranchFromGenerlLedger() =>
            await _integrationManager.Get<IList<Models.ERP.Common.FinancialBranchModel>>(
-               CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-               ApiEndPoints.GetFinancialBranchFromGenerlLedger, addTokenToHeaders: true);
+               CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+               ApiEndPoints.GetFinancialBranchFromGenerlLedger, key: null, addTokenToHeaders: true);
 
         #endregion
 
         #region Financial Transactions
         public async Task<WebApiResponse<IList<CashTransactionModel>>> GetCashTransaction() =>
            await _integrationManager.Get<IList<CashTransactionModel>>(
-               CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-               ApiEndPoints.CashTransaction, addTokenToHeaders: true);
+               CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+               ApiEndPoints.CashTransaction, key: null, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<PagingResult<CashTransactionModel>>> SearchCashTransactionsPaged(SearchCashTransactionModel srchCashTransaction) =>
             await _integrationManager.Post<SearchCashTransactionModel, PagingResult<CashTransactionModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.SearchCashTransactionsPaged, srchCashTransaction, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<IList<CashTransactionModel>>> SearchCashTransactions(SearchCashTransactionModel srchCashTransaction) =>
             await _integrationManager.Post<SearchCashTransactionModel, IList<CashTransactionModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.SearchCashTransactions, srchCashTransaction, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<CashTransactionModel>> GetCashTransaction(object key) =>
             await _integrationManager.Get<CashTransactionModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.CashTransaction, key, addTokenToHeaders: true);
 
 
         public async Task<WebApiResponse<CashTransactionModel>> AddCashTransaction(CashTransactionModel model) =>
             await _integrationManager.Post<CashTransactionModel, CashTransactionModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.CashTransaction, model, addTokenToHeaders: true);
 
         /// <summary>
@@ -645,20 +646,20 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<CashTransactionModel>> EditCashTransaction(CashTransactionModel model, object key) =>
             await _integrationManager.Put<CashTransactionModel, CashTransactionModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.CashTransaction, model, model.CashTransactionCode, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<bool>> RemoveCashTransaction(object key) =>
             await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.CashTransaction, key, addTokenToHeaders: true);
 
         /// <summary>
         /// The cash transaction serial is returned as an int.
         /// </summary>
         public async Task<WebApiResponse<int>> GetCashTransactionSerial() =>
-            await _integrationManager.Get<int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                 ApiEndPoints.GetCashTransactionSerial, addTokenToHeaders: true);
+            await _integrationManager.Get<int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                 ApiEndPoints.GetCashTransactionSerial, key: null, addTokenToHeaders: true);
         #endregion
 
         #region JournalHeader
@@ -667,15 +668,15 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<List<CashTransactionTypeModel>>> GetCashTransactionTypesList() =>
             await _integrationManager.Get<List<CashTransactionTypeModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.GetCashTransactionTypesList, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.GetCashTransactionTypesList, key: null, addTokenToHeaders: true);
 
         /// <summary>
         /// Posts every pending journal header. The body is null, because the route takes no input.
         /// </summary>
         public async Task<WebApiResponse<bool>> JournalHeaderPostAll() =>
             await _integrationManager.Post<object, bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.JournalHeaderPostAll, null, addTokenToHeaders: true);
 
         /// <summary>
@@ -684,7 +685,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<JournalHeaderPostingModel>> JournalHeaderPostSelected(JournalHeaderPostingModel model) =>
             await _integrationManager.Post<JournalHeaderPostingModel, JournalHeaderPostingModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.JournalHeaderPostSelected, model, addTokenToHeaders: true);
 
         /// <summary>
@@ -692,7 +693,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<bool>> JournalHeaderPostCancelAll() =>
             await _integrationManager.Post<object, bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.JournalHeaderPostCancelAll, null, addTokenToHeaders: true);
 
         /// <summary>
@@ -700,7 +701,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<JournalHeaderPostingModel>> JournalHeaderPostCancelSelected(JournalHeaderPostingModel model) =>
             await _integrationManager.Post<JournalHeaderPostingModel, JournalHeaderPostingModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.JournalHeaderPostCancelSelected, model, addTokenToHeaders: true);
         #endregion
 
@@ -732,7 +733,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
             }
             // The whole model is sent as the body, and the response is typed as the same model.
             return await _integrationManager.Post<FinancialTransactionPostingModel, FinancialTransactionPostingModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 cashTransactionsPosting, model, addTokenToHeaders: true);
         }
 
@@ -763,23 +764,23 @@ namespace ERPWeb.Areas.GenerlLedger.Services
             }
             // Posts the cancel model to the selected route, with the user's token.
             return await _integrationManager.Post<CancelFinancialTransactionPostingModel, CancelFinancialTransactionPostingModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 cashTransactionsUnposting, model, addTokenToHeaders: true);
         }
         #region FinancialYear
 
         public async Task<WebApiResponse<PagingResult<FinancialYearGridModel>>> GetFinancialYear_Read(QuickSearchModel search) =>
             await _integrationManager.Post<QuickSearchModel, PagingResult<FinancialYearGridModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.GetFinancialYearPaged, search, addTokenToHeaders: true);
         public async Task<WebApiResponse<IList<FinancialYearModel>>> GetFinancialYear() =>
             await _integrationManager.Get<IList<FinancialYearModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.FinancialYear, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.FinancialYear, key: null, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<FinancialYearGetModel>> GetFinancialYear(object key) =>
             await _integrationManager.Get<FinancialYearGetModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.FinancialYear, key, addTokenToHeaders: true);
 
         /// <summary>
@@ -787,12 +788,12 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<FinancialYearGetModel>> SaveGetFinancialYear() =>
             await _integrationManager.Get<FinancialYearGetModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.SaveGetFinancialYears, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.SaveGetFinancialYears, key: null, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<FinancialYearModel>> AddFinancialYear(FinancialYearModel model) =>
             await _integrationManager.Post<FinancialYearModel, FinancialYearModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.FinancialYear, model, addTokenToHeaders: true);
 
         /// <summary>
@@ -800,18 +801,18 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<FinancialYearModel>> EditFinancialYear(FinancialYearModel model, object key) =>
             await _integrationManager.Put<FinancialYearModel, FinancialYearModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.FinancialYear, model, model.FinancialYearCode, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<bool>> RemoveFinancialYear(object key) =>
             await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.FinancialYear, key, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<IList<FinancialYearModel>>> GetFinancialYearList() =>
             await _integrationManager.Get<IList<FinancialYearModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.GetFinancialYearList, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.GetFinancialYearList, key: null, addTokenToHeaders: true);
 
         /// <summary>
         /// Looks up the financial year that contains the given date. The query key comes from
@@ -819,7 +820,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<FinancialYearModel>> getFinancialYearByDate(DateTime? CurrentDate) =>
            await _integrationManager.Get<FinancialYearModel>(
-               CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+               CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                ApiEndPoints.GetFinancialYearByDate, new Dictionary<string, object> { { nameof(CurrentDate), CurrentDate?.ToString(_dateTimeFormat) } },
                addTokenToHeaders: true);
 
@@ -829,7 +830,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<IList<FinancialYearsSuspendPeriodWithAddedNameModel>>> GetFinancialYearsSuspendPeriodList(int financialYearCode) =>
             await _integrationManager.Get<IList<FinancialYearsSuspendPeriodWithAddedNameModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.GetFinancialYearsSuspendPeriod, new Dictionary<string, object> { { nameof(financialYearCode), financialYearCode } }, 
                 addTokenToHeaders: true);
 
@@ -839,21 +840,21 @@ namespace ERPWeb.Areas.GenerlLedger.Services
 
         public async Task<WebApiResponse<PagingResult<AccountsChartLevelModel>>> GetChartofAccountsLevel_Read(QuickSearchModel search) =>
               await _integrationManager.Post<QuickSearchModel, PagingResult<AccountsChartLevelModel>>(
-                  CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                  CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                   ApiEndPoints.GetChartofAccountsLevelPaged, search, addTokenToHeaders: true);
         public async Task<WebApiResponse<IList<AccountsChartLevelModel>>> GetChartofAccountsLevel() =>
             await _integrationManager.Get<IList<AccountsChartLevelModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.AccountsChartLevel, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.AccountsChartLevel, key: null, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<AccountsChartLevelModel>> GetChartofAccountsLevel(object key) =>
             await _integrationManager.Get<AccountsChartLevelModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.AccountsChartLevel, key, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<AccountsChartLevelModel>> AddChartofAccountsLevel(AccountsChartLevelModel model) =>
             await _integrationManager.Post<AccountsChartLevelModel, AccountsChartLevelModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.AccountsChartLevel, model, addTokenToHeaders: true);
 
         /// <summary>
@@ -861,47 +862,47 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<AccountsChartLevelModel>> EditChartofAccountsLevel(AccountsChartLevelModel model, object key) =>
             await _integrationManager.Put<AccountsChartLevelModel, AccountsChartLevelModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.AccountsChartLevel, model, model.AccountsChartLevelCode, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<bool>> RemoveChartofAccountsLevel(object key) =>
             await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.AccountsChartLevel, key, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<IList<AccountsChartLevelModel>>> GetChartofAccountsLevelList() =>
             await _integrationManager.Get<IList<AccountsChartLevelModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.GetAccountsChartLevelList, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.GetAccountsChartLevelList, key: null, addTokenToHeaders: true);
 
         /// <summary>
         /// A GET on the save route that returns one level model.
         /// </summary>
         public async Task<WebApiResponse<AccountsChartLevelModel>> SaveGetChartofAccountsLevel() =>
             await _integrationManager.Get<AccountsChartLevelModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.SaveGetAccountsChartLevel, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.SaveGetAccountsChartLevel, key: null, addTokenToHeaders: true);
         #endregion
 
         #region expense
         public async Task<WebApiResponse<PagingResult<ExpenseGridModel>>> GetExpense_Read(QuickSearchModel search) =>
             await _integrationManager.Post<QuickSearchModel, PagingResult<ExpenseGridModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.GetExpensePaged, search, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<IList<ExpenseModel>>> GetExpense() =>
             await _integrationManager.Get<IList<ExpenseModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.Expense, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.Expense, key: null, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<ExpenseModel>> GetExpense(object key) =>
             await _integrationManager.Get<ExpenseModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.Expense, key, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<ExpenseModel>> AddExpense(ExpenseModel model) =>
             await _integrationManager.Post<ExpenseModel, ExpenseModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.Expense, model, addTokenToHeaders: true);
 
         /// <summary>
@@ -909,18 +910,18 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<ExpenseModel>> EditExpense(ExpenseModel model, object key) =>
             await _integrationManager.Put<ExpenseModel, ExpenseModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.Expense, model, model.ExpenseCode, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<bool>> RemoveExpense(object key) =>
             await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.Expense, key, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<IList<ExpenseModel>>> GetExpenseList() =>
             await _integrationManager.Get<IList<ExpenseModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.GetExpenseList, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.GetExpenseList, key: null, addTokenToHeaders: true);
 
         /// <summary>
         /// Expenses for a category, sent to the generic GetByParentId route with the category code
@@ -928,7 +929,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<IList<ExpenseModel>>> GetExpenseByCategoryCode(int? categoryCode) =>
             await _integrationManager.Get<IList<ExpenseModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.GetByParentId, new Dictionary<string, object> { { "parentId", categoryCode } }, addTokenToHeaders: true);
 
         /// <summary>
@@ -936,29 +937,29 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<AccountsChartModel>> GetAccountsByExpenseCode(int? expenseCode) =>
           await _integrationManager.Get<AccountsChartModel>(
-               CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+               CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                ApiEndPoints.GetAccountsByExpenseCode, new Dictionary<string, object> { { "expenseCode", expenseCode } }, addTokenToHeaders: true);
 
         #endregion
         #region ExpensesCategory
         public async Task<WebApiResponse<PagingResult<ExpensesCategoryModel>>> GetExpensesCategory_Read(QuickSearchModel search) =>
             await _integrationManager.Post<QuickSearchModel, PagingResult<ExpensesCategoryModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.GetExpensesCategoryPaged, search, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<IList<ExpensesCategoryModel>>> GetExpensesCategory() =>
             await _integrationManager.Get<IList<ExpensesCategoryModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.ExpensesCategory, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.ExpensesCategory, key: null, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<ExpensesCategoryModel>> GetExpensesCategory(object key) =>
             await _integrationManager.Get<ExpensesCategoryModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.ExpensesCategory, key, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<ExpensesCategoryModel>> AddExpensesCategory(ExpensesCategoryModel model) =>
             await _integrationManager.Post<ExpensesCategoryModel, ExpensesCategoryModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.ExpensesCategory, model, addTokenToHeaders: true);
 
         /// <summary>
@@ -966,18 +967,18 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<ExpensesCategoryModel>> EditExpensesCategory(ExpensesCategoryModel model, object key) =>
             await _integrationManager.Put<ExpensesCategoryModel, ExpensesCategoryModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.ExpensesCategory, model, model.ExpensesCategoryCode, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<bool>> RemoveExpensesCategory(object key) =>
             await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.ExpensesCategory, key, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<IList<ExpensesCategoryModel>>> GetExpensesCategoryList() =>
             await _integrationManager.Get<IList<ExpensesCategoryModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.GetExpensesCategoryList, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.GetExpensesCategoryList, key: null, addTokenToHeaders: true);
 
         /// <summary>
         /// The query key comes from nameof(expensesCategoryCode). The backend answers true or false
@@ -985,7 +986,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<bool>> CheckIfThereIsOtherDefaultItem(int? expensesCategoryCode) =>
             await _integrationManager.Get<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.CheckIfThereIsOtherDefaultItem, new Dictionary<string, object> { { nameof(expensesCategoryCode), expensesCategoryCode } }, addTokenToHeaders: true);
 
         #endregion
@@ -994,21 +995,21 @@ namespace ERPWeb.Areas.GenerlLedger.Services
 
         public async Task<WebApiResponse<PagingResult<CostCenterChartLevelModel>>> GetCostCenterChartLevel_Read(QuickSearchModel search) =>
               await _integrationManager.Post<QuickSearchModel, PagingResult<CostCenterChartLevelModel>>(
-                  CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                  CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                   ApiEndPoints.GetCostCenterChartLevelPaged, search, addTokenToHeaders: true);
         public async Task<WebApiResponse<IList<CostCenterChartLevelModel>>> GetCostCenterChartLevel() =>
             await _integrationManager.Get<IList<CostCenterChartLevelModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.CostCenterChartLevel, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.CostCenterChartLevel, key: null, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<CostCenterChartLevelModel>> GetCostCenterChartLevel(object key) =>
             await _integrationManager.Get<CostCenterChartLevelModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.CostCenterChartLevel, key, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<CostCenterChartLevelModel>> AddCostCenterChartLevel(CostCenterChartLevelModel model) =>
             await _integrationManager.Post<CostCenterChartLevelModel, CostCenterChartLevelModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.CostCenterChartLevel, model, addTokenToHeaders: true);
 
         /// <summary>
@@ -1016,26 +1017,26 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<CostCenterChartLevelModel>> EditCostCenterChartLevel(CostCenterChartLevelModel model, object key) =>
             await _integrationManager.Put<CostCenterChartLevelModel, CostCenterChartLevelModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.CostCenterChartLevel, model, model.CostCenterChartLevelCode, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<bool>> RemoveCostCenterChartLevel(object key) =>
             await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.CostCenterChartLevel, key, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<IList<CostCenterChartLevelModel>>> GetCostCenterChartLevelList() =>
             await _integrationManager.Get<IList<CostCenterChartLevelModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.GetCostCenterChartLevelList, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.GetCostCenterChartLevelList, key: null, addTokenToHeaders: true);
 
         /// <summary>
         /// Same pattern as SaveGetChartofAccountsLevel, for cost centre levels.
         /// </summary>
         public async Task<WebApiResponse<CostCenterChartLevelModel>> SaveGetCostCenterChartLevel() =>
             await _integrationManager.Get<CostCenterChartLevelModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.SaveGetCostCenterChartLevel, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.SaveGetCostCenterChartLevel, key: null, addTokenToHeaders: true);
 
 
         #endregion
@@ -1044,22 +1045,22 @@ namespace ERPWeb.Areas.GenerlLedger.Services
 
         public async Task<WebApiResponse<IList<SupplierModel>>> GetSupplier() =>
             await _integrationManager.Get<IList<SupplierModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.Supplier, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.Supplier, key: null, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<SupplierModel>> GetSupplier(object key) =>
             await _integrationManager.Get<SupplierModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.Supplier, key, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<PagingResult<SupplierModel>>> GetSupplierPaged(SupplierSearch searchModel) =>
                    await _integrationManager.Post<SupplierSearch, PagingResult<SupplierModel>>(
-                       CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                       CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                        ApiEndPoints.GetSupplierPaged, searchModel, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<SupplierModel>> AddSupplier(SupplierModel model) =>
             await _integrationManager.Post<SupplierModel, SupplierModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.Supplier, model, addTokenToHeaders: true);
 
         /// <summary>
@@ -1067,12 +1068,12 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<SupplierModel>> EditSupplier(SupplierModel model, object key) =>
             await _integrationManager.Put<SupplierModel, SupplierModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.Supplier, model, model.SupplierCode, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<bool>> RemoveSupplier(object key) =>
             await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.Supplier, key, addTokenToHeaders: true);
 
         /// <summary>
@@ -1080,36 +1081,36 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<string>> GetNextSupplierSerialNo() =>
              await _integrationManager.Get<string>(
-                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                 ApiEndPoints.GetNextSupplierSerialNo, addTokenToHeaders: true);
+                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                 ApiEndPoints.GetNextSupplierSerialNo, key: null, addTokenToHeaders: true);
 
 
         public async Task<WebApiResponse<IList<SupplierModel>>> GetSuppliersList() =>
             await _integrationManager.Get<IList<SupplierModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.GetSuppliersList, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.GetSuppliersList, key: null, addTokenToHeaders: true);
 
         #endregion
 
         #region Supplier Group
         public async Task<WebApiResponse<PagingResult<SupplierGroupModel>>> GetSupplierGroup_Read(QuickSearchModel search) =>
             await _integrationManager.Post<QuickSearchModel, PagingResult<SupplierGroupModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.GetSupplierGroup_Read, search, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<IList<SupplierGroupModel>>> GetSupplierGroup() =>
             await _integrationManager.Get<IList<SupplierGroupModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.SupplierGroup, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.SupplierGroup, key: null, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<SupplierGroupModel>> GetSupplierGroup(object key) =>
             await _integrationManager.Get<SupplierGroupModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.SupplierGroup, key, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<SupplierGroupModel>> AddSupplierGroup(SupplierGroupModel model) =>
             await _integrationManager.Post<SupplierGroupModel, SupplierGroupModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.SupplierGroup, model, addTokenToHeaders: true);
 
         /// <summary>
@@ -1117,18 +1118,18 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<SupplierGroupModel>> EditSupplierGroup(SupplierGroupModel model, object key) =>
             await _integrationManager.Put<SupplierGroupModel, SupplierGroupModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.SupplierGroup, model, model.SupplierGroupCode, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<bool>> RemoveSupplierGroup(object key) =>
             await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.SupplierGroup, key, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<IList<SupplierGroupModel>>> GetSupplierGroups() =>
             await _integrationManager.Get<IList<SupplierGroupModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.GetSupplierGroups, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.GetSupplierGroups, key: null, addTokenToHeaders: true);
 
         #endregion
 
@@ -1139,22 +1140,22 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<IList<SupplierModel>>> GetCustomer() =>
           await _integrationManager.Get<IList<SupplierModel>>(
-              CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-              ApiEndPoints.Customer, addTokenToHeaders: true);
+              CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+              ApiEndPoints.Customer, key: null, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<SupplierModel>> GetCustomer(object key) =>
             await _integrationManager.Get<SupplierModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.Customer, key, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<PagingResult<SupplierModel>>> GetCustomerPaged(SupplierSearch searchModel) =>
                    await _integrationManager.Post<SupplierSearch, PagingResult<SupplierModel>>(
-                       CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                       CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                        ApiEndPoints.GetCustomerPaged, searchModel, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<SupplierModel>> AddCustomer(SupplierModel model) =>
             await _integrationManager.Post<SupplierModel, SupplierModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.Customer, model, addTokenToHeaders: true);
 
         /// <summary>
@@ -1162,12 +1163,12 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<SupplierModel>> EditCustomer(SupplierModel model, object key) =>
             await _integrationManager.Put<SupplierModel, SupplierModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.Customer, model, model.SupplierCode, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<bool>> RemoveCustomer(object key) =>
             await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.Customer, key, addTokenToHeaders: true);
 
         /// <summary>
@@ -1175,14 +1176,14 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<string>> GetNextCustomerSerialNo() =>
             await _integrationManager.Get<string>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.GetNextCustomerSerialNo, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.GetNextCustomerSerialNo, key: null, addTokenToHeaders: true);
 
 
         public async Task<WebApiResponse<IList<SupplierModel>>> GetCustomersList() =>
             await _integrationManager.Get<IList<SupplierModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.GetCustomersList, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.GetCustomersList, key: null, addTokenToHeaders: true);
 
         #endregion
 
@@ -1192,22 +1193,22 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<PagingResult<SupplierGroupModel>>> GetCustomerGroup_Read(QuickSearchModel search) =>
             await _integrationManager.Post<QuickSearchModel, PagingResult<SupplierGroupModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.GetCustomerGroup_Read, search, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<IList<SupplierGroupModel>>> GetCustomerGroup() =>
             await _integrationManager.Get<IList<SupplierGroupModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.CustomerGroup, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.CustomerGroup, key: null, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<SupplierGroupModel>> GetCustomerGroup(object key) =>
             await _integrationManager.Get<SupplierGroupModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.CustomerGroup, key, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<SupplierGroupModel>> AddCustomerGroup(SupplierGroupModel model) =>
             await _integrationManager.Post<SupplierGroupModel, SupplierGroupModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.CustomerGroup, model, addTokenToHeaders: true);
 
         /// <summary>
@@ -1215,49 +1216,49 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<SupplierGroupModel>> EditCustomerGroup(SupplierGroupModel model, object key) =>
             await _integrationManager.Put<SupplierGroupModel, SupplierGroupModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.CustomerGroup, model, model.SupplierGroupCode, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<bool>> RemoveCustomerGroup(object key) =>
             await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.CustomerGroup, key, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<IList<SupplierGroupModel>>> GetCustomerGroups() =>
             await _integrationManager.Get<IList<SupplierGroupModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.GetCustomerGroups, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.GetCustomerGroups, key: null, addTokenToHeaders: true);
 
         #endregion
 
         #region VoucherReceipt
         public async Task<WebApiResponse<IList<CashTransactionModel>>> GetVoucherReceipt() =>
            await _integrationManager.Get<IList<CashTransactionModel>>(
-               CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-               ApiEndPoints.VoucherReceipt, addTokenToHeaders: true);
+               CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+               ApiEndPoints.VoucherReceipt, key: null, addTokenToHeaders: true);
 
         /// <summary>
         /// Paged receipt search, with the criteria in the POST body.
         /// </summary>
         public async Task<WebApiResponse<PagingResult<CashTransactionModel>>> SearchVoucherReceiptPaged(SearchCashTransactionModel srchCashTransaction) =>
             await _integrationManager.Post<SearchCashTransactionModel, PagingResult<CashTransactionModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.SearchVoucherReceiptsPaged, srchCashTransaction, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<IList<CashTransactionModel>>> SearcVoucherReceipts(SearchCashTransactionModel srchCashTransaction) =>
             await _integrationManager.Post<SearchCashTransactionModel, IList<CashTransactionModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.SearcVoucherReceipts, srchCashTransaction, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<CashTransactionModel>> GetVoucherReceipt(object key) =>
             await _integrationManager.Get<CashTransactionModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.VoucherReceipt, key, addTokenToHeaders: true);
 
 
         public async Task<WebApiResponse<CashTransactionModel>> AddVoucherReceipt(CashTransactionModel model) =>
             await _integrationManager.Post<CashTransactionModel, CashTransactionModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.VoucherReceipt, model, addTokenToHeaders: true);
 
         /// <summary>
@@ -1265,12 +1266,12 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<CashTransactionModel>> EditVoucherReceipt(CashTransactionModel model, object key) =>
             await _integrationManager.Put<CashTransactionModel, CashTransactionModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.VoucherReceipt, model, model.CashTransactionCode, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<bool>> RemoveVoucherReceipt(object key) =>
             await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.VoucherReceipt, key, addTokenToHeaders: true);
 
         /// <summary>
@@ -1279,7 +1280,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<string>> GetVoucherReceiptSerial(DateTime? voucherReceiptDate) =>
             await _integrationManager.Get<string>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.GetVoucherReceiptSerial, new Dictionary<string, object> { { "financialYearDate", voucherReceiptDate?.ToString(_dateTimeFormat) } },
                 addTokenToHeaders: true);
         #endregion
@@ -1287,31 +1288,31 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         #region VoucherPayment
         public async Task<WebApiResponse<IList<CashTransactionModel>>> GetVoucherPayment() =>
            await _integrationManager.Get<IList<CashTransactionModel>>(
-               CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-               ApiEndPoints.VoucherPayment, addTokenToHeaders: true);
+               CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+               ApiEndPoints.VoucherPayment, key: null, addTokenToHeaders: true);
 
         /// <summary>
         /// Paged payment search.
         /// </summary>
         public async Task<WebApiResponse<PagingResult<CashTransactionModel>>> SearchVoucherPaymentPaged(SearchCashTransactionModel srchCashTransaction) =>
             await _integrationManager.Post<SearchCashTransactionModel, PagingResult<CashTransactionModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.SearchVoucherPaymentsPaged, srchCashTransaction, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<IList<CashTransactionModel>>> SearcVoucherPayments(SearchCashTransactionModel srchCashTransaction) =>
             await _integrationManager.Post<SearchCashTransactionModel, IList<CashTransactionModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.SearcVoucherPayments, srchCashTransaction, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<CashTransactionModel>> GetVoucherPayment(object key) =>
             await _integrationManager.Get<CashTransactionModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.VoucherPayment, key, addTokenToHeaders: true);
 
 
         public async Task<WebApiResponse<CashTransactionModel>> AddVoucherPayment(CashTransactionModel model) =>
             await _integrationManager.Post<CashTransactionModel, CashTransactionModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.VoucherPayment, model, addTokenToHeaders: true);
 
         /// <summary>
@@ -1319,12 +1320,12 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<CashTransactionModel>> EditVoucherPayment(CashTransactionModel model, object key) =>
             await _integrationManager.Put<CashTransactionModel, CashTransactionModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.VoucherPayment, model, model.CashTransactionCode, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<bool>> RemoveVoucherPayment(object key) =>
             await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.VoucherPayment, key, addTokenToHeaders: true);
 
         /// <summary>
@@ -1332,15 +1333,15 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// returns a string.
         /// </summary>
         public async Task<WebApiResponse<int>> GetVoucherPaymentSerial() =>
-            await _integrationManager.Get<int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                 ApiEndPoints.GetVoucherPaymentSerial, addTokenToHeaders: true);
+            await _integrationManager.Get<int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                 ApiEndPoints.GetVoucherPaymentSerial, key: null, addTokenToHeaders: true);
         /// <summary>
         /// Date-based serial overload. The request goes to ApiEndPoints.GetVoucherReceiptSerial,
         /// sending the date under "financialYearDate".
         /// </summary>
         public async Task<WebApiResponse<string>> GetVoucherPaymentSerial(DateTime? voucherReceiptDate) =>
            await _integrationManager.Get<string>(
-               CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+               CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                ApiEndPoints.GetVoucherReceiptSerial, new Dictionary<string, object> { { "financialYearDate", voucherReceiptDate?.ToString(_dateTimeFormat) } },
                addTokenToHeaders: true);
         #endregion
@@ -1348,33 +1349,33 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         #region ExpenseDue
         public async Task<WebApiResponse<IList<ExpenseDueModel>>> GetExpenseDue() =>
             await _integrationManager.Get<IList<ExpenseDueModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.ExpenseDue, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.ExpenseDue, key: null, addTokenToHeaders: true);
         public async Task<WebApiResponse<IList<ExpenseDueModel>>> GetExpenseDueList() =>
             await _integrationManager.Get<IList<ExpenseDueModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.GetExpenseDueList, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.GetExpenseDueList, key: null, addTokenToHeaders: true);
         public async Task<WebApiResponse<IList<ExpenseDueModel>>> GetExpenseDueListAll() =>
             await _integrationManager.Get<IList<ExpenseDueModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                ApiEndPoints.GetExpenseDueListAll, addTokenToHeaders: true);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                ApiEndPoints.GetExpenseDueListAll, key: null, addTokenToHeaders: true);
         /// <summary>
         /// Paged expense due search. The parameter name does not affect the body.
         /// </summary>
         public async Task<WebApiResponse<PagingResult<ExpenseDueModel>>> SearchExpenseDuesPaged(SearchExpenseDueModel srchCashTransaction) =>
             await _integrationManager.Post<SearchExpenseDueModel, PagingResult<ExpenseDueModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.SearchExpenseDuesPaged, srchCashTransaction, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<ExpenseDueModel>> GetExpenseDue(object key) =>
             await _integrationManager.Get<ExpenseDueModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.ExpenseDue, key, addTokenToHeaders: true);
 
 
         public async Task<WebApiResponse<ExpenseDueModel>> AddExpenseDue(ExpenseDueModel model) =>
             await _integrationManager.Post<ExpenseDueModel, ExpenseDueModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.ExpenseDue, model, addTokenToHeaders: true);
 
         /// <summary>
@@ -1382,12 +1383,12 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<ExpenseDueModel>> EditExpenseDue(ExpenseDueModel model, object key) =>
             await _integrationManager.Put<ExpenseDueModel, ExpenseDueModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.ExpenseDue, model, model.ExpenseDueCode, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<bool>> RemoveExpenseDue(object key) =>
             await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.ExpenseDue, key, addTokenToHeaders: true);
 
         /// <summary>
@@ -1396,7 +1397,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<string>> GetExpenseDueSerial(DateTime? ExpenseDueDate) =>
             await _integrationManager.Get<string>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.GetExpenseDueSerial, new Dictionary<string, object> { { "financialYearDate", ExpenseDueDate?.ToString(_dateTimeFormat) } },
                 addTokenToHeaders: true);
         #endregion
@@ -1404,31 +1405,31 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         #region VoucherTransfer
         public async Task<WebApiResponse<IList<CashTransactionModel>>> GetVoucherTransfer() =>
            await _integrationManager.Get<IList<CashTransactionModel>>(
-               CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-               ApiEndPoints.VoucherTransfer, addTokenToHeaders: true);
+               CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+               ApiEndPoints.VoucherTransfer, key: null, addTokenToHeaders: true);
 
         /// <summary>
         /// Paged transfer search.
         /// </summary>
         public async Task<WebApiResponse<PagingResult<CashTransactionModel>>> SearchVoucherTransferPaged(SearchCashTransactionModel srchCashTransaction) =>
             await _integrationManager.Post<SearchCashTransactionModel, PagingResult<CashTransactionModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.SearchVoucherTransfersPaged, srchCashTransaction, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<IList<CashTransactionModel>>> SearcVoucherTransfers(SearchCashTransactionModel srchCashTransaction) =>
             await _integrationManager.Post<SearchCashTransactionModel, IList<CashTransactionModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.SearcVoucherTransfers, srchCashTransaction, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<CashTransactionModel>> GetVoucherTransfer(object key) =>
             await _integrationManager.Get<CashTransactionModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.VoucherTransfer, key, addTokenToHeaders: true);
 
 
         public async Task<WebApiResponse<CashTransactionModel>> AddVoucherTransfer(CashTransactionModel model) =>
             await _integrationManager.Post<CashTransactionModel, CashTransactionModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.VoucherTransfer, model, addTokenToHeaders: true);
 
         /// <summary>
@@ -1436,12 +1437,12 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<CashTransactionModel>> EditVoucherTransfer(CashTransactionModel model, object key) =>
             await _integrationManager.Put<CashTransactionModel, CashTransactionModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.VoucherTransfer, model, model.CashTransactionCode, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<bool>> RemoveVoucherTransfer(object key) =>
             await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.VoucherTransfer, key, addTokenToHeaders: true);
 
         /// <summary>
@@ -1449,15 +1450,15 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// overload uses.
         /// </summary>
         public async Task<WebApiResponse<int>> GetVoucherTransferSerial() =>
-            await _integrationManager.Get<int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
-                 ApiEndPoints.GetVoucherTransferSerial, addTokenToHeaders: true);
+            await _integrationManager.Get<int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
+                 ApiEndPoints.GetVoucherTransferSerial, key: null, addTokenToHeaders: true);
         /// <summary>
         /// Date-based transfer serial. It uses the same endpoint constant as the int overload, but
         /// adds "financialYearDate" and reads the answer as a string.
         /// </summary>
         public async Task<WebApiResponse<string>> GetVoucherTransferSerial(DateTime? voucherReceiptDate) =>
            await _integrationManager.Get<string>(
-               CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+               CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                ApiEndPoints.GetVoucherTransferSerial, new Dictionary<string, object> { { "financialYearDate", voucherReceiptDate?.ToString(_dateTimeFormat) } },
                addTokenToHeaders: true);
 
@@ -1469,18 +1470,18 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<PagingResult<OpeningBalanceModel>>> SearchOpeningBalancesPaged(SearchOpeningBalanceModel srchCashTransaction) =>
             await _integrationManager.Post<SearchOpeningBalanceModel, PagingResult<OpeningBalanceModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.SearchOpeningBalancesPaged, srchCashTransaction, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<OpeningBalanceModel>> GetOpeningBalance(object key) =>
             await _integrationManager.Get<OpeningBalanceModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.OpeningBalance, key, addTokenToHeaders: true);
 
 
         public async Task<WebApiResponse<OpeningBalanceModel>> AddOpeningBalance(OpeningBalanceModel model) =>
             await _integrationManager.Post<OpeningBalanceModel, OpeningBalanceModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.OpeningBalance, model, addTokenToHeaders: true);
 
         /// <summary>
@@ -1488,19 +1489,19 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<OpeningBalanceModel>> EditOpeningBalance(OpeningBalanceModel model, object key) =>
             await _integrationManager.Put<OpeningBalanceModel, OpeningBalanceModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.OpeningBalance, model, model.OpeningBalanceCode, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<bool>> RemoveOpeningBalance(object key) =>
             await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.OpeningBalance, key, addTokenToHeaders: true);
         /// <summary>
         /// Posts the opening balances with no body. The backend decides the scope.
         /// </summary>
         public async Task<WebApiResponse<bool>> OpeningBalancesPosting() =>
             await _integrationManager.Post<object, bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.OpeningBalancesPosting, null, addTokenToHeaders: true);
 
         /// <summary>
@@ -1508,21 +1509,21 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<bool>> OpeningBalancesUnposting() =>
             await _integrationManager.Post<object, bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.OpeningBalancesUnposting, null, addTokenToHeaders: true);
 
         /// <summary>
         /// Category lookups for an account. The query key comes from nameof(accountsChartCode).
         /// </summary>
         public async Task<WebApiResponse<List<LookupModel>>> GetCategoryDataByAccountsChartCode(int accountsChartCode) =>
-            await _integrationManager.Get<List<LookupModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp),
+            await _integrationManager.Get<List<LookupModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                 ApiEndPoints.GetCategoryDataByAccountsChartCode, new Dictionary<string, object> { { nameof(accountsChartCode), accountsChartCode } }, addTokenToHeaders: true);
         /// <summary>
         /// True or false from the backend about whether opening balances already have journal
         /// entries.
         /// </summary>
         public async Task<WebApiResponse<bool>> GetIsOpeningBalancesHasJournalEntries() =>
-            await _integrationManager.Get<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Erp), ApiEndPoints.GetIsOpeningBalancesHasJournalEntries, addTokenToHeaders: true);
+            await _integrationManager.Get<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetIsOpeningBalancesHasJournalEntries, key: null, addTokenToHeaders: true);
 
         #endregion
     }

@@ -1,6 +1,5 @@
 using BLL.Base;
 using BLL.Housing.Services;
-using BLL.SALSchema.Service;
 using Models.Base;
 using Models.Base.Resources;
 using Models.Common;
@@ -16,7 +15,6 @@ using BLL.Housing;
 using ERPWeb.Controllers;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
-using Models.NursingRegistry;
 using Models.Housing.Resources;
 using BLL.Logging;
 
@@ -126,7 +124,7 @@ namespace ERPWeb.Areas.Housing.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.UI, "Save Housing Transaction Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Web, "Save Housing Transaction Error");
             }
             return Json(new Tuple<bool, string>(false, ValidationMessageRes.GeneralError));
         }

@@ -129,7 +129,7 @@ namespace ERPWeb.Areas.Housing.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.DataSave, "Save Housing Transaction Error", false);
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Database, "Save Housing Transaction Error", false);
             }
             return Json(new { success = false, message = ValidationMessageRes.GeneralError });
         }
@@ -230,7 +230,7 @@ namespace ERPWeb.Areas.Housing.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.DataSave, "Delete Housing Transaction Error", false);
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Database, "Delete Housing Transaction Error", false);
             }
             return Json(new { success = false, message = ValidationMessageRes.GeneralError });
         }

@@ -99,7 +99,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Save Financial Branch Error", false);
+                LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Save Financial Branch Error", false);
             }
 
             return Json(new { Success = false, Message = ValidationMessageRes.GeneralError });
@@ -118,7 +118,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Delete Financial Branch Error", false);
+                LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Delete Financial Branch Error", false);
             }
 
             return Json(new { Success = false, Message = ValidationMessageRes.GeneralError });

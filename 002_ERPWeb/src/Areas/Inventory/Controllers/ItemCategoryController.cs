@@ -127,7 +127,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.UI, "Save Item Category Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Web, "Save Item Category Error");
             }
 
             return Json(new Tuple<bool, string>(false, ValidationMessageRes.GeneralError));
@@ -156,7 +156,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.UI, "Delete ItemCategory Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Web, "Delete ItemCategory Error");
             }
 
             return Json(new Tuple<bool, string>(false, ValidationMessageRes.GeneralError));

@@ -45,7 +45,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             // one level per expand. A null id means the root level, parent 0.
             var lstResult = response.Response.Where(p => p.ParentId == id).Select(tree => new TreeViewFolderModel
             {
-                FolderName = CurrentLanguage == Languages.en ? tree.Name : tree.Arabic_Name,
+                FolderName = CurrentLanguage == Languages.English ? tree.Name : tree.Arabic_Name,
                 ModificationDate = tree.Audit.ModificationDate != null ? tree.Audit.ModificationDate : tree.Audit.CreationDate,
                 ParentID = tree.ParentId,
                 id = tree.ItemTypeCode,
@@ -184,7 +184,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             {
                 // The exception is only logged; the client gets the general error message below,
                 // not the exception text.
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.BusinessException, "Save Item Type Error", false);
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Exception, "Save Item Type Error", false);
             }
             return Json(new { success = false, message = Models.Base.Resources.ValidationMessageRes.GeneralError });
         }
@@ -200,7 +200,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.BusinessException, "Delete Item Type Error", false);
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Exception, "Delete Item Type Error", false);
             }
             return Json(new { success = false, message = Models.Base.Resources.ValidationMessageRes.GeneralError });
         }
@@ -226,7 +226,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
 
             var lstResult = response.Response.Where(p => p.ParentId == id).Select(tree => new TreeViewFolderModel
             {
-                FolderName = CurrentLanguage == Languages.en ? tree.Name : tree.Arabic_Name,
+                FolderName = CurrentLanguage == Languages.English ? tree.Name : tree.Arabic_Name,
                 ModificationDate = tree.Audit.ModificationDate != null ? tree.Audit.ModificationDate : tree.Audit.CreationDate,
                 ParentID = tree.ParentId,
                 id = tree.ItemTypeCode,

@@ -62,7 +62,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             }
             catch (Exception ex)
             {
-                global::BLL.Base.LogInterface.WriteLog(ex.ToString(), global::BLL.Base.LogInterface.LogCategory.System, "Save Store Privilege Error");
+                global::BLL.Base.LogInterface.WriteLog(ex.ToString(), global::BLL.Base.LogInterface.LogCategory.General, "Save Store Privilege Error");
             }
             return Json(new Tuple<bool, string>(false, ValidationMessageRes.GeneralError));
         }

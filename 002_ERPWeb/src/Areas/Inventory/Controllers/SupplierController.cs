@@ -132,7 +132,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             catch (Exception ex)
             {
                 // Any exception is logged and the client only sees the general error text below.
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Save Supplier Error");
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Save Supplier Error");
             }
             return Json(new { success = false, responseText = Models.Base.Resources.ValidationMessageRes.GeneralError }, JsonRequestBehavior.AllowGet);
         }
@@ -157,7 +157,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Delete Supplier Error");
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Delete Supplier Error");
             }
             return Json(new { success = false, responseText = Models.Base.Resources.ValidationMessageRes.GeneralError }, JsonRequestBehavior.AllowGet);
         }

@@ -128,7 +128,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.UI, "Save Supplier Group Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Web, "Save Supplier Group Error");
             }
 
             return Json(new Tuple<bool, string>(false, ValidationMessageRes.GeneralError));
@@ -157,7 +157,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.UI, "Delete Supplier Group Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Web, "Delete Supplier Group Error");
             }
 
             return Json(new Tuple<bool, string>(false, ValidationMessageRes.GeneralError));

@@ -14,7 +14,6 @@ using Models.Common;
 using Models.WorkFlow;
 using Models.ERP.GL;
 using Models.ERP.Common;
-using Models.ERP.Enums;
 
 namespace ERPWeb.Areas.Inventory.Services
 {
@@ -49,7 +48,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<PagingResult<ItemCategoryModel>>> GetItemCategory_Read(QuickSearchModel search)
         {
             return await _integrationManager.Post<QuickSearchModel, PagingResult<ItemCategoryModel>>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.GetItemCategory_Read
                   , search);
         }
@@ -57,14 +56,14 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<IList<ItemCategoryModel>>> GetItemCategory()
         {
             return await _integrationManager.Get<IList<ItemCategoryModel>>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.ItemCategory);
         }
 
         public async Task<WebApiResponse<ItemCategoryModel>> GetItemCategory(object key)
         {
             return await _integrationManager.Get<ItemCategoryModel>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.ItemCategory
                    , key);
         }
@@ -72,7 +71,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<ItemCategoryModel>> AddItemCategory(ItemCategoryModel model)
         {
             return await _integrationManager.Post<ItemCategoryModel, ItemCategoryModel>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.ItemCategory
                   , model);
         }
@@ -84,7 +83,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<ItemCategoryModel>> EditItemCategory(ItemCategoryModel model, object key)
         {
             return await _integrationManager.Put<ItemCategoryModel, ItemCategoryModel>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.ItemCategory
                   , model
                   , model.ItemCategoryCode);
@@ -97,7 +96,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<bool>> RemoveItemCategory(object key)
         {
             return await _integrationManager.Delete<bool>(
-                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                  , ApiEndPoints.ItemCategory
                  , key);
         }
@@ -107,7 +106,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<PagingResult<SupplierGroupModel>>> GetSupplierGroup_Read(QuickSearchModel search)
         {
             return await _integrationManager.Post<QuickSearchModel, PagingResult<SupplierGroupModel>>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.GetSupplierGroup_Read
                   , search);
         }
@@ -115,14 +114,14 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<IList<SupplierGroupModel>>> GetSupplierGroup()
         {
             return await _integrationManager.Get<IList<SupplierGroupModel>>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.SupplierGroup);
         }
 
         public async Task<WebApiResponse<SupplierGroupModel>> GetSupplierGroup(object key)
         {
             return await _integrationManager.Get<SupplierGroupModel>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.SupplierGroup
                    , key);
         }
@@ -130,7 +129,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<SupplierGroupModel>> AddSupplierGroup(SupplierGroupModel model)
         {
             return await _integrationManager.Post<SupplierGroupModel, SupplierGroupModel>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.SupplierGroup
                   , model);
         }
@@ -141,7 +140,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<SupplierGroupModel>> EditSupplierGroup(SupplierGroupModel model, object key)
         {
             return await _integrationManager.Put<SupplierGroupModel, SupplierGroupModel>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.SupplierGroup
                   , model
                   , model.SupplierGroupCode);
@@ -150,7 +149,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<bool>> RemoveSupplierGroup(object key)
         {
             return await _integrationManager.Delete<bool>(
-                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                  , ApiEndPoints.SupplierGroup
                  , key);
         }
@@ -166,7 +165,7 @@ namespace ERPWeb.Areas.Inventory.Services
             };
 
             return await _integrationManager.Get<IList<SupplierGroupModel>>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.GetSupplierGroupByRowType
                    , param);
         }
@@ -176,7 +175,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<PagingResult<ItemUnitModel>>> GetItemUnit_Read(QuickSearchModel search)
         {
             return await _integrationManager.Post<QuickSearchModel, PagingResult<ItemUnitModel>>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.ItemUnit_Read
                   , search);
         }
@@ -184,7 +183,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<IList<ItemUnitModel>>> GetItemUnit()
         {
             return await _integrationManager.Get<IList<ItemUnitModel>>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.ItemUnit);
         }
 
@@ -195,20 +194,20 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<PostedFileDataModel>> ImportItemUnitFromFile(PostedFileDataModel model)
         {
             return await _integrationManager.Post<PostedFileDataModel, PostedFileDataModel>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.ImportItemUnitFromFile
                   , model);
         }
         public async Task<WebApiResponse<PostedFileDataModel>> DownloadItemUnitTemplateFile()
         {
             return await _integrationManager.Get<PostedFileDataModel>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.DownloadItemUnitTemplateFile);
         }
         public async Task<WebApiResponse<ItemUnitModel>> GetItemUnit(object key)
         {
             return await _integrationManager.Get<ItemUnitModel>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.ItemUnit
                    , key);
         }
@@ -216,7 +215,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<ItemUnitModel>> AddItemUnit(ItemUnitModel model)
         {
             return await _integrationManager.Post<ItemUnitModel, ItemUnitModel>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.ItemUnit
                   , model);
         }
@@ -227,7 +226,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<ItemUnitModel>> EditItemUnit(ItemUnitModel model, object key)
         {
             return await _integrationManager.Put<ItemUnitModel, ItemUnitModel>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.ItemUnit
                   , model
                   , model.ItemUnitCode);
@@ -236,7 +235,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<bool>> RemoveItemUnit(object key)
         {
             return await _integrationManager.Delete<bool>(
-                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                  , ApiEndPoints.ItemUnit
                  , key);
         }
@@ -246,14 +245,14 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<IList<ItemGroupModel>>> GetItemGroup()
         {
             return await _integrationManager.Get<IList<ItemGroupModel>>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.ItemGroup);
         }
 
         public async Task<WebApiResponse<ItemGroupModel>> GetItemGroup(object key)
         {
             return await _integrationManager.Get<ItemGroupModel>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.ItemGroup
                    , key);
         }
@@ -261,7 +260,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<ItemGroupModel>> AddItemGroup(ItemGroupModel model)
         {
             return await _integrationManager.Post<ItemGroupModel, ItemGroupModel>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.ItemGroup
                   , model);
         }
@@ -272,7 +271,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<ItemGroupModel>> EditItemGroup(ItemGroupModel model, object key)
         {
             return await _integrationManager.Put<ItemGroupModel, ItemGroupModel>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.ItemGroup
                   , model
                   , model.ItemGroupCode);
@@ -281,7 +280,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<bool>> RemoveItemGroup(object key)
         {
             return await _integrationManager.Delete<bool>(
-                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                  , ApiEndPoints.ItemGroup
                  , key);
         }
@@ -291,14 +290,14 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<IList<ItemTypeModel>>> GetItemType()
         {
             return await _integrationManager.Get<IList<ItemTypeModel>>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.ItemType);
         }
 
         public async Task<WebApiResponse<ItemTypeModel>> GetItemType(object key)
         {
             return await _integrationManager.Get<ItemTypeModel>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.ItemType
                    , key);
         }
@@ -306,7 +305,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<ItemTypeModel>> AddItemType(ItemTypeModel model)
         {
             return await _integrationManager.Post<ItemTypeModel, ItemTypeModel>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.ItemType
                   , model);
         }
@@ -317,7 +316,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<ItemTypeModel>> EditItemType(ItemTypeModel model, object key)
         {
             return await _integrationManager.Put<ItemTypeModel, ItemTypeModel>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.ItemType
                   , model
                   , model.ItemTypeCode);
@@ -326,7 +325,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<bool>> RemoveItemType(object key)
         {
             return await _integrationManager.Delete<bool>(
-                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                  , ApiEndPoints.ItemType
                  , key);
         }
@@ -336,7 +335,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<IList<ItemCardModel>>> GetItemCard()
         {
             return await _integrationManager.Get<IList<ItemCardModel>>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.ItemCard);
         }
 
@@ -348,7 +347,7 @@ namespace ERPWeb.Areas.Inventory.Services
             };
 
             return await _integrationManager.Get<IList<ItemCardModel>>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.GetItemCardByStoreCode
                    , param);
         }
@@ -356,21 +355,21 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<IList<ItemCardModel>>> GetItemCardHaveBillMaterial()
         {
             return await _integrationManager.Get<IList<ItemCardModel>>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.GetItemCardHaveBillMaterial);
         }
 
         public async Task<WebApiResponse<IList<ItemCardModel>>> GetAllIncludeForGrid()
         {
             return await _integrationManager.Get<IList<ItemCardModel>>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.GetAllIncludeForGrid);
         }
 
         public async Task<WebApiResponse<ItemCardModel>> GetItemCard(object key)
         {
             return await _integrationManager.Get<ItemCardModel>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.ItemCard
                    , key);
         }
@@ -382,7 +381,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<PagingResult<ItemCardModel>>> GetItemCard(ItemCardSearch searchModel)
         {
             return await _integrationManager.Post<ItemCardSearch, PagingResult<ItemCardModel>>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.GetItemCardSearch
                   , searchModel);
         }
@@ -393,7 +392,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<IList<ItemCardModel>>> GetItemCardListSearch(ItemCardSearch searchModel)
         {
             return await _integrationManager.Post<ItemCardSearch, IList<ItemCardModel>>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.GetItemCardListSearch
                   , searchModel);
         }
@@ -401,7 +400,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<ItemCardModel>> AddItemCard(ItemCardModel model)
         {
             return await _integrationManager.Post<ItemCardModel, ItemCardModel>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.ItemCard
                   , model);
         }
@@ -412,7 +411,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<ItemCardModel>> EditItemCard(ItemCardModel model, object key)
         {
             return await _integrationManager.Put<ItemCardModel, ItemCardModel>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.ItemCard
                   , model
                   , model.ItemCardCode);
@@ -431,7 +430,7 @@ namespace ERPWeb.Areas.Inventory.Services
             };
 
             return await _integrationManager.Get<IList<ItemCardModel>>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.GetItemCardsByCodesList
                      , param);
 
@@ -451,7 +450,7 @@ namespace ERPWeb.Areas.Inventory.Services
             };
 
             return await _integrationManager.Get<IList<ItemCardModel>>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.GetItemCardsByCodesList
                      , param);
         }
@@ -459,7 +458,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<bool>> RemoveItemCard(object key)
         {
             return await _integrationManager.Delete<bool>(
-                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                  , ApiEndPoints.ItemCard
                  , key);
         }
@@ -467,7 +466,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<IList<NatureItemModel>>> GetNatureItem()
         {
             return await _integrationManager.Get<IList<NatureItemModel>>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.GetNatureItem);
         }
 
@@ -480,7 +479,7 @@ namespace ERPWeb.Areas.Inventory.Services
             };
 
             return await _integrationManager.Get<IList<ItemUnitModel>>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.GetItemUnitByCard
                    , param);
         }
@@ -494,7 +493,7 @@ namespace ERPWeb.Areas.Inventory.Services
             };
 
             return await _integrationManager.Get<int>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.GetDefaultItemUnitByCard
                    , param);
         }
@@ -509,7 +508,7 @@ namespace ERPWeb.Areas.Inventory.Services
             };
 
             return await _integrationManager.Get<ItemCardUnitModel>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.GetItemCardUnitByBarCode
                    , param);
         }
@@ -517,7 +516,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<ItemCardGetExcelTemplateDataModel>> GetItemCardGetExcelTemplateData()
         {
             return await _integrationManager.Get<ItemCardGetExcelTemplateDataModel>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.GetItemCardsDataForExcelTemplate);
         }
 
@@ -528,7 +527,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<List<ItemCardExcelDataErrorsDto>>> ImportItemCardFromFile(PostedFileDataModel model)
         {
             return await _integrationManager.Post<PostedFileDataModel, List<ItemCardExcelDataErrorsDto>>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.ImportItemCardFromFile
                   , model);
         }
@@ -538,7 +537,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<string>> GetNextItemCardSerialNo()
         {
             return await _integrationManager.Get<string>(
-                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                  , ApiEndPoints.GetNextItemCardSerialNo);
         }
 
@@ -557,7 +556,7 @@ namespace ERPWeb.Areas.Inventory.Services
             };
 
             return await _integrationManager.Get<double>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.GetItemCardUnitPrice
                    , param);
         }
@@ -568,14 +567,14 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<IList<StoreModel>>> GetStore()
         {
             return await _integrationManager.Get<IList<StoreModel>>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.Store);
         }
 
         public async Task<WebApiResponse<StoreModel>> GetStore(object key)
         {
             return await _integrationManager.Get<StoreModel>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.Store
                    , key);
         }
@@ -583,7 +582,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<StoreModel>> AddStore(StoreModel model)
         {
             return await _integrationManager.Post<StoreModel, StoreModel>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.Store
                   , model);
         }
@@ -594,7 +593,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<StoreModel>> EditStore(StoreModel model, object key)
         {
             return await _integrationManager.Put<StoreModel, StoreModel>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.Store
                   , model
                   , model.StoreCode);
@@ -603,7 +602,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<bool>> RemoveStore(object key)
         {
             return await _integrationManager.Delete<bool>(
-                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                  , ApiEndPoints.Store
                  , key);
         }
@@ -621,7 +620,7 @@ namespace ERPWeb.Areas.Inventory.Services
             // The endpoint constant is spelled as declared elsewhere and must stay in step with
             // that declaration.
             return await _integrationManager.Get<string>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.GetNexStoreSerialNo
                    , param);
 
@@ -632,14 +631,14 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<IList<BillMaterialModel>>> GetBillMaterial()
         {
             return await _integrationManager.Get<IList<BillMaterialModel>>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.BillMaterial);
         }
 
         public async Task<WebApiResponse<BillMaterialModel>> GetBillMaterial(object key)
         {
             return await _integrationManager.Get<BillMaterialModel>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.BillMaterial
                    , key);
         }
@@ -647,7 +646,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<PagingResult<BillMaterialModel>>> GetBillMaterial(InventorySearchModel searchModel)
         {
             return await _integrationManager.Post<InventorySearchModel, PagingResult<BillMaterialModel>>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.GetBillMaterialSearch
                   , searchModel);
         }
@@ -655,7 +654,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<BillMaterialModel>> AddBillMaterial(BillMaterialModel model)
         {
             return await _integrationManager.Post<BillMaterialModel, BillMaterialModel>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.BillMaterial
                   , model);
         }
@@ -666,7 +665,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<BillMaterialModel>> EditBillMaterial(BillMaterialModel model, object key)
         {
             return await _integrationManager.Put<BillMaterialModel, BillMaterialModel>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.BillMaterial
                   , model
                   , model.BillMaterialCode);
@@ -675,7 +674,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<bool>> RemoveBillMaterial(object key)
         {
             return await _integrationManager.Delete<bool>(
-                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                  , ApiEndPoints.BillMaterial
                  , key);
         }
@@ -685,7 +684,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<IList<RecipeModel>>> GetRecipe()
         {
             return await _integrationManager.Get<IList<RecipeModel>>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.GetRecipe);
         }
 
@@ -696,7 +695,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<int>> GetNextSerialNo()
         {
             return await _integrationManager.Get<int>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.GetNextSerialNo);
         }
         #endregion Recipe
@@ -705,14 +704,14 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<IList<SupplierModel>>> GetSupplier()
         {
             return await _integrationManager.Get<IList<SupplierModel>>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.Supplier);
         }
 
         public async Task<WebApiResponse<SupplierModel>> GetSupplier(object key)
         {
             return await _integrationManager.Get<SupplierModel>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.Supplier
                    , key);
         }
@@ -720,7 +719,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<PagingResult<SupplierModel>>> GetSupplier(SupplierSearch searchModel)
         {
             return await _integrationManager.Post<SupplierSearch, PagingResult<SupplierModel>>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.GetSupplierSearch
                   , searchModel);
         }
@@ -728,7 +727,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<SupplierModel>> AddSupplier(SupplierModel model)
         {
             return await _integrationManager.Post<SupplierModel, SupplierModel>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.Supplier
                   , model);
         }
@@ -739,7 +738,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<SupplierModel>> EditSupplier(SupplierModel model, object key)
         {
             return await _integrationManager.Put<SupplierModel, SupplierModel>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.Supplier
                   , model
                   , model.SupplierCode);
@@ -748,14 +747,14 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<bool>> RemoveSupplier(object key)
         {
             return await _integrationManager.Delete<bool>(
-                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                  , ApiEndPoints.Supplier
                  , key);
         }
         public async Task<WebApiResponse<string>> GetNextSupplierSerialNo()
         {
             return await _integrationManager.Get<string>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.GetNextSupplierSerialNo);
         }
         /// <summary>
@@ -770,7 +769,7 @@ namespace ERPWeb.Areas.Inventory.Services
             };
 
             return await _integrationManager.Get<IList<AccountsChartListModel>>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.GetAccountsChartNotMainByCategoryCode
                    ,param);
         }
@@ -780,7 +779,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<PagingResult<TransactionTypeModel>>> GetTransactionType_Read(QuickSearchModel search)
         {
             return await _integrationManager.Post<QuickSearchModel, PagingResult<TransactionTypeModel>>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.GetTransactionType_Read
                   , search);
         }
@@ -794,7 +793,7 @@ namespace ERPWeb.Areas.Inventory.Services
                 {"isNeedApprove", isNeedApprove}
             };
             return await _integrationManager.Get<IList<TransactionTypeModel>>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.TransactionType
                    , param);
         }
@@ -802,7 +801,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<TransactionTypeModel>> GetTransactionType(object key)
         {
             return await _integrationManager.Get<TransactionTypeModel>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.TransactionType
                    , key);
         }
@@ -810,7 +809,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<TransactionTypeModel>> AddTransactionType(TransactionTypeModel model)
         {
             return await _integrationManager.Post<TransactionTypeModel, TransactionTypeModel>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.TransactionType
                   , model);
         }
@@ -821,7 +820,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<TransactionTypeModel>> EditTransactionType(TransactionTypeModel model, object key)
         {
             return await _integrationManager.Put<TransactionTypeModel, TransactionTypeModel>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.TransactionType
                   , model
                   , model.TransactionTypeCode);
@@ -830,7 +829,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<bool>> RemoveTransactionType(object key)
         {
             return await _integrationManager.Delete<bool>(
-                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                  , ApiEndPoints.TransactionType
                  , key);
         }
@@ -842,14 +841,14 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<IList<LookupModel>>> GetIndicatorType()
         {
             return await _integrationManager.Get<IList<LookupModel>>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.StaticListsGetIndicatorType);
         }
 
         public async Task<WebApiResponse<IList<LookupModel>>> GetShownPriceType()
         {
             return await _integrationManager.Get<IList<LookupModel>>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.GetShownPriceType);
         }
         #endregion TransactionType
@@ -862,7 +861,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<List<StoreUserPrivilegeModel>>> SaveStoreUserPrivilege(List<StoreUserPrivilegeModel> model, int userCode)
         {
             return await _integrationManager.Put<List<StoreUserPrivilegeModel>, List<StoreUserPrivilegeModel>>(
-                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                  , ApiEndPoints.StoreUserPrivilege
                  , model ,userCode);
         }
@@ -874,7 +873,7 @@ namespace ERPWeb.Areas.Inventory.Services
             };
 
             return await _integrationManager.Get<List<int>>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.GetUserPrivilegeStoreIdz
                    , param);
         }
@@ -887,7 +886,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<List<TransactionTypeUserPrivilegeModel>>> SaveTransactionTypePrivilege(List<TransactionTypeUserPrivilegeModel> model, int userCode)
         {
             return await _integrationManager.Put<List<TransactionTypeUserPrivilegeModel>, List<TransactionTypeUserPrivilegeModel>>(
-                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                  , ApiEndPoints.TransactionTypeUserPrivilege
                  , model, userCode);
         }
@@ -904,7 +903,7 @@ namespace ERPWeb.Areas.Inventory.Services
             };
 
             return await _integrationManager.Get<TransactionTypeUserPrivilegeModel>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.GetTransactionTypeUserPrivilege
                    , param);
         }
@@ -915,7 +914,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<IList<TransactionTypeModel>>> TransactionTypePrivilege(int userCode)
         {
             return await _integrationManager.Get<IList<TransactionTypeModel>>(
-               CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+               CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
               , ApiEndPoints.TransactionTypeUserPrivilege
               , userCode);
         }
@@ -927,7 +926,7 @@ namespace ERPWeb.Areas.Inventory.Services
             };
 
             return await _integrationManager.Get<IList<TransactionTypeModel>>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.GetTransactionTypeByUser
                    , param);
         }
@@ -938,21 +937,21 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<IList<StoreTransactionMasterModel>>> GetStoreTransaction()
         {
             return await _integrationManager.Get<IList<StoreTransactionMasterModel>>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.StoreTransaction);
         }
 
         public async Task<WebApiResponse<IList<StoreTransactionMasterModel>>> GetAllTransactionWithOutRequest()
         {
             return await _integrationManager.Get<IList<StoreTransactionMasterModel>>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.GetAllTransactionWithOutRequest);
         }
 
         public async Task<WebApiResponse<StoreTransactionMasterModel>> GetStoreTransaction(object key)
         {
             return await _integrationManager.Get<StoreTransactionMasterModel>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.StoreTransaction
                    , key);
         }
@@ -960,7 +959,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<PagingResult<StoreTransactionMasterModel>>> GetStoreTransaction(SearchStoreTransactionModel searchModel)
         {
             return await _integrationManager.Post<SearchStoreTransactionModel, PagingResult<StoreTransactionMasterModel>>(
-                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                  , ApiEndPoints.SearchStoreTransaction
                  , searchModel);
         }
@@ -968,7 +967,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<StoreTransactionMasterModel>> AddStoreTransaction(StoreTransactionMasterModel model)
         {
             return await _integrationManager.Post<StoreTransactionMasterModel, StoreTransactionMasterModel>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.StoreTransaction
                   , model);
         }
@@ -979,7 +978,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<StoreTransactionMasterModel>> EditStoreTransaction(StoreTransactionMasterModel model, object key)
         {
             return await _integrationManager.Put<StoreTransactionMasterModel, StoreTransactionMasterModel>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.StoreTransaction
                   , model , model.StoreTransactionMasterCode);
         }
@@ -990,7 +989,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<StoreTransactionMasterModel>> SaveStoreTransactionSignature(StoreTransactionSignatureModel model)
         {
             return await _integrationManager.Post<StoreTransactionSignatureModel, StoreTransactionMasterModel>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.SaveStoreTransactionSignature
                   , model );
         }
@@ -998,7 +997,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<bool>> RemoveStoreTransaction(object key)
         {
             return await _integrationManager.Delete<bool>(
-                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                  , ApiEndPoints.StoreTransaction
                  , key);
         }
@@ -1015,7 +1014,7 @@ namespace ERPWeb.Areas.Inventory.Services
                 , { "transactionTypeCode", transactionTypeCode }
             };
             return await _integrationManager.Get<int>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.GetStoreTransactionSerialNo
                    , param);
         }
@@ -1046,7 +1045,7 @@ namespace ERPWeb.Areas.Inventory.Services
                 , { "expireDate", strExpireDate }
             };
             return await _integrationManager.Get<double>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.GetTransactionItemBalance
                    , param);
         }
@@ -1068,7 +1067,7 @@ namespace ERPWeb.Areas.Inventory.Services
             };
 
             return await _integrationManager.Get<double>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.GetItemWeightedAverageCost
                    , param);
         }
@@ -1089,7 +1088,7 @@ namespace ERPWeb.Areas.Inventory.Services
                 , { "transactionDate", transDate }
             };
             return await _integrationManager.Get<List<DateTime>>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.GetItemAvailableExpireDates
                    , param);
         }
@@ -1105,7 +1104,7 @@ namespace ERPWeb.Areas.Inventory.Services
             };
 
             return await _integrationManager.Get<IList<StoreTransactionsBalanceByPurchasesOrderModel>>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.GetStoreTransactionsBalanceByPurchasesOrderCode
                    , param);
         }
@@ -1120,7 +1119,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<PagingResult<StocktakingMasterModel>>> GetStocktaking(SearchStockTakingModel search)
         {
             return await _integrationManager.Post<SearchStockTakingModel, PagingResult<StocktakingMasterModel>>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.Get_read
                   , search);
         }
@@ -1147,7 +1146,7 @@ namespace ERPWeb.Areas.Inventory.Services
                 , { "srchQuickSearch", srchQuickSearch }
             };
             return await _integrationManager.Get<IList<StocktakingMasterModel>>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.Stocktaking
                    , param);
         } 
@@ -1170,7 +1169,7 @@ namespace ERPWeb.Areas.Inventory.Services
                 , { "itemTypeCode", itemTypeCode}
             };
             return await _integrationManager.Get<IList<StocktakingDetailModel>>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.GetItemsStocktaking
                    , param);
         }
@@ -1182,7 +1181,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<StocktakingMasterModel>> GetStocktaking(object key)
         {
             return await _integrationManager.Get<StocktakingMasterModel>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.Stocktaking
                    , key);
         }
@@ -1190,7 +1189,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<StocktakingMasterModel>> AddStocktaking(StocktakingMasterModel model)
         {
             return await _integrationManager.Post<StocktakingMasterModel, StocktakingMasterModel>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.Stocktaking
                   , model);
         }
@@ -1201,7 +1200,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<StocktakingMasterModel>> EditStocktaking(StocktakingMasterModel model, object key)
         {
             return await _integrationManager.Put<StocktakingMasterModel, StocktakingMasterModel>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.Stocktaking
                   , model
                   , model.StocktakingMasterCode);
@@ -1210,7 +1209,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<bool>> RemoveStocktaking(object key)
         {
             return await _integrationManager.Delete<bool>(
-                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                  , ApiEndPoints.Stocktaking
                  , key);
         }
@@ -1220,7 +1219,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<PagingResult<FinancialBranchModel>>> GetFinancialBranch_Read(QuickSearchModel search)
         {
             return await _integrationManager.Post<QuickSearchModel, PagingResult<FinancialBranchModel>>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.FinancialBranch_Read
                   , search);
         }
@@ -1228,14 +1227,14 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<IList<FinancialBranchModel>>> GetFinancialBranch()
         {
             return await _integrationManager.Get<IList<FinancialBranchModel>>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.FinancialBranch);
         }
 
         public async Task<WebApiResponse<FinancialBranchModel>> GetFinancialBranch(object key)
         {
             return await _integrationManager.Get<FinancialBranchModel>(
-                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                    , ApiEndPoints.FinancialBranch
                    , key);
         }
@@ -1243,7 +1242,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<FinancialBranchModel>> AddFinancialBranch(FinancialBranchModel model)
         {
             return await _integrationManager.Post<FinancialBranchModel, FinancialBranchModel>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.FinancialBranch
                   , model);
         }
@@ -1254,7 +1253,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<FinancialBranchModel>> EditFinancialBranch(FinancialBranchModel model, object key)
         {
             return await _integrationManager.Put<FinancialBranchModel, FinancialBranchModel>(
-                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                   , ApiEndPoints.FinancialBranch
                   , model
                   , model.FinancialBranchCode);
@@ -1263,7 +1262,7 @@ namespace ERPWeb.Areas.Inventory.Services
         public async Task<WebApiResponse<bool>> RemoveFinancialBranch(object key)
         {
             return await _integrationManager.Delete<bool>(
-                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPApi)
+                   CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP)
                  , ApiEndPoints.FinancialBranch
                  , key);
         }

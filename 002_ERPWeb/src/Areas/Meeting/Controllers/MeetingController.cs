@@ -14,6 +14,7 @@ using System.Web.WebPages;
 
 namespace ERPWeb.Areas.Meeting.Controllers
 {
+    using Models = global::Models;
     /// <summary>
     /// Grid screen controller for meetings. Topic and member lists being edited live in TempData
     /// between requests, keyed by code, not in the backend, until the meeting itself is saved.

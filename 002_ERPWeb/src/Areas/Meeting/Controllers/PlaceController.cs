@@ -12,6 +12,7 @@ using Kendo.Mvc.UI;
 
 namespace ERPWeb.Areas.Meeting.Controllers
 {
+    using Models = global::Models;
     /// <summary>
     /// Grid screen controller for meeting places. All reads and writes pass straight to the backend
     /// service.

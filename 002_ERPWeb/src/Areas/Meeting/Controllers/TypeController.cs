@@ -2,10 +2,8 @@
 
 using System.Threading.Tasks;
 using System.Web.Mvc;
-using Audit = BLL.Logging.Audit;
 using BLL.Base;
 using ERPWeb.Controllers;
-using ERPWeb.DataSource;
 using ERPWeb.Helper;
 using Kendo.Mvc.UI;
 using Models.Base;

@@ -11,6 +11,7 @@ using Kendo.Mvc.UI;
 
 namespace ERPWeb.Areas.Meeting.Controllers
 {
+    using Models = global::Models;
     /// <summary>
     /// Grid screen controller for branches. Every operation passes straight through to the backend
     /// service.

@@ -14,6 +14,7 @@ using System.ComponentModel.DataAnnotations;
 
 namespace ERPWeb.Areas.Meeting.Controllers
 {
+    using Models = global::Models;
     /// <summary>
     /// Grid screen controller for meeting members, including the members' linked categories and
     /// branches.

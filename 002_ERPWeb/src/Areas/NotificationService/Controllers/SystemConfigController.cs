@@ -3,7 +3,6 @@ using BLL.Common;
 using Models.Base;
 using Models.Common;
 using Models.Base.Resources;
-using programs_plannings;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -114,11 +113,11 @@ namespace ERPWeb.Areas.NotificationService.Controllers
                         OldEntity = oldEntity,
                         Remarks = "Updating Work Settings",
                         RemarksAr = "تعديل إعدادات العمل",
-                        AuditType = (AuditTypes)Enums.AuditTypes.Edit
+                        AuditType = AuditTypes.Edit
                     });
                 }
 
-                LogAsync(request, userCode, Enums.SystemMenus.SystemConfiguration, logs, connectionString, logginConnectionString);
+                LogAsync(request, userCode, SystemMenus.SystemConfiguration, logs, connectionString, logginConnectionString);
             });
             // Background so a pending log write does not keep the process alive at shutdown.
             thread.IsBackground = true;

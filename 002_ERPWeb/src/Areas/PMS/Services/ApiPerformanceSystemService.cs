@@ -1,5 +1,6 @@
 using ERPWeb.Areas.PMS.IServices;
 using Models.Base;
+using DepartmentModel = Models.Common.DepartmentModel;
 using Models.BasicData;
 using Models.PMS;
 using Models.PMS.PerformanceSystem;
@@ -47,7 +48,7 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<PagingResult<MeasureToolModel>>> GetMeasureTools_Read(PerformanceCommonSearchModel search)
         {
             return await _integrationManager.Post<QuickSearchModel, PagingResult<MeasureToolModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
                 ApiPerformanceSystemEndPoints.GetMeasureToolSearch, search);
         }
 
@@ -58,8 +59,8 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<MeasureToolModel>> GetMeasureTool(object key)
         {
             return await _integrationManager.Get<MeasureToolModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.MeasureTool, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.MeasureTool, key: key);
         }
 
         /// <summary>
@@ -70,15 +71,15 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<MeasureToolModel>> AddMeasureTool(MeasureToolModel model)
         {
             return await _integrationManager.Post<MeasureToolModel, MeasureToolModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.MeasureTool, objectToCreate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.MeasureTool, body: model);
         }
 
         public async Task<WebApiResponse<MeasureToolModel>> EditMeasureTool(MeasureToolModel model)
         {
             return await _integrationManager.Put<MeasureToolModel, MeasureToolModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.MeasureTool, objectToUpdate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.MeasureTool, body: model);
         }
 
         /// <summary>
@@ -88,8 +89,8 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<bool>> RemoveMeasureTool(object key)
         {
             return await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.MeasureTool, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.MeasureTool, key: key);
         }
 
         /// <summary>
@@ -99,7 +100,7 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<IList<MeasureToolModel>>> GetMeasureToolList()
         {
             return await _integrationManager.Get<IList<MeasureToolModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
                 endpoint: ApiPerformanceSystemEndPoints.GetMeasureToolList);
         }
         #endregion
@@ -109,7 +110,7 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<IList<MeasureToolTypeModel>>> GetMeasureToolTypeList()
         {
             return await _integrationManager.Get<IList<MeasureToolTypeModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
                 endpoint: ApiPerformanceSystemEndPoints.GetMeasureToolTypeList);
         }
         #endregion
@@ -123,42 +124,42 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<PagingResult<CompanyGoalModel>>> GetCompanyGoals_Read(PerformanceCommonSearchModel search)
         {
             return await _integrationManager.Post<QuickSearchModel, PagingResult<CompanyGoalModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
             ApiPerformanceSystemEndPoints.GetCompanyGoalSearch, search);
         }
 
         public async Task<WebApiResponse<CompanyGoalModel>> GetCompanyGoal(object key)
         {
             return await _integrationManager.Get<CompanyGoalModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.CompanyGoal, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.CompanyGoal, key: key);
         }
 
         public async Task<WebApiResponse<CompanyGoalModel>> AddCompanyGoal(CompanyGoalModel model)
         {
             return await _integrationManager.Post<CompanyGoalModel, CompanyGoalModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.CompanyGoal, objectToCreate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.CompanyGoal, body: model);
         }
 
         public async Task<WebApiResponse<CompanyGoalModel>> EditCompanyGoal(CompanyGoalModel model)
         {
             return await _integrationManager.Put<CompanyGoalModel, CompanyGoalModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.CompanyGoal, objectToUpdate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.CompanyGoal, body: model);
         }
 
         public async Task<WebApiResponse<bool>> RemoveCompanyGoal(object key)
         {
             return await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.CompanyGoal, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.CompanyGoal, key: key);
         }
 
         public async Task<WebApiResponse<IList<CompanyGoalModel>>> GetCompanyGoalList()
         {
             return await _integrationManager.Get<IList<CompanyGoalModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
             endpoint: ApiPerformanceSystemEndPoints.GetCompanyGoalList);
         }
 
@@ -169,8 +170,8 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<CompanyGoalModel>> GetCompanyGoalDetails(object key)
         {
             return await _integrationManager.Get<CompanyGoalModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.CompanyGoalDetails, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.CompanyGoalDetails, key: key);
         }
         #endregion
 
@@ -181,42 +182,42 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<PagingResult<GoalTypeModel>>> GetGoalTypes_Read(QuickSearchModel search)
         {
             return await _integrationManager.Post<QuickSearchModel, PagingResult<GoalTypeModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
                 ApiPerformanceSystemEndPoints.GetGoalTypeSearch, search);
         }
 
         public async Task<WebApiResponse<GoalTypeModel>> GetGoalType(object key)
         {
             return await _integrationManager.Get<GoalTypeModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.GoalType, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.GoalType, key: key);
         }
 
         public async Task<WebApiResponse<GoalTypeModel>> AddGoalType(GoalTypeModel model)
         {
             return await _integrationManager.Post<GoalTypeModel, GoalTypeModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.GoalType, objectToCreate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.GoalType, body: model);
         }
 
         public async Task<WebApiResponse<GoalTypeModel>> EditGoalType(GoalTypeModel model)
         {
             return await _integrationManager.Put<GoalTypeModel, GoalTypeModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.GoalType, objectToUpdate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.GoalType, body: model);
         }
 
         public async Task<WebApiResponse<bool>> RemoveGoalType(object key)
         {
             return await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.GoalType, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.GoalType, key: key);
         }
 
         public async Task<WebApiResponse<IList<GoalTypeModel>>> GetGoalTypeList()
         {
             return await _integrationManager.Get<IList<GoalTypeModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
             endpoint: ApiPerformanceSystemEndPoints.GetGoalTypeList);
         }
         #endregion
@@ -230,42 +231,42 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<PagingResult<ObjectiveModel>>> GetObjectives_Read(PerformanceCommonSearchModel search)
         {
             return await _integrationManager.Post<QuickSearchModel, PagingResult<ObjectiveModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
             ApiPerformanceSystemEndPoints.GetObjectiveSearch, search);
         }
 
         public async Task<WebApiResponse<ObjectiveModel>> GetObjective(object key)
         {
             return await _integrationManager.Get<ObjectiveModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.Objective, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.Objective, key: key);
         }
 
         public async Task<WebApiResponse<ObjectiveModel>> AddObjective(ObjectiveModel model)
         {
             return await _integrationManager.Post<ObjectiveModel, ObjectiveModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.Objective, objectToCreate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.Objective, body: model);
         }
 
         public async Task<WebApiResponse<ObjectiveModel>> EditObjective(ObjectiveModel model)
         {
             return await _integrationManager.Put<ObjectiveModel, ObjectiveModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.Objective, objectToUpdate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.Objective, body: model);
         }
 
         public async Task<WebApiResponse<bool>> RemoveObjective(object key)
         {
             return await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.Objective, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.Objective, key: key);
         }
 
         public async Task<WebApiResponse<IList<ObjectiveModel>>> GetObjectiveList()
         {
             return await _integrationManager.Get<IList<ObjectiveModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
             endpoint: ApiPerformanceSystemEndPoints.GetObjectiveList);
         }
 
@@ -275,8 +276,8 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<ObjectiveModel>> GetObjectiveDetails(object key)
         {
             return await _integrationManager.Get<ObjectiveModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.ObjectiveDetails, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.ObjectiveDetails, key: key);
         }
 
         /// <summary>
@@ -287,8 +288,8 @@ namespace ERPWeb.Areas.PMS.Services
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "departmentCode", departmentCode } };
             return await _integrationManager.Get<List<ObjectiveModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-            endpoint: ApiPerformanceSystemEndPoints.GetObjectiveListByDepartmentCode, keyValues: keyValues);
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+            endpoint: ApiPerformanceSystemEndPoints.GetObjectiveListByDepartmentCode, key: keyValues);
         }
         #endregion
 
@@ -299,56 +300,56 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<PagingResult<KPIElementModel>>> GetKPIElements_Read(PerformanceCommonSearchModel search)
         {
             return await _integrationManager.Post<QuickSearchModel, PagingResult<KPIElementModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
             ApiPerformanceSystemEndPoints.GetKPIElementSearch, search);
         }
 
         public async Task<WebApiResponse<KPIElementModel>> GetKPIElement(object key)
         {
             return await _integrationManager.Get<KPIElementModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.KPIElement, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.KPIElement, key: key);
         }
 
         public async Task<WebApiResponse<KPIElementModel>> AddKPIElement(KPIElementModel model)
         {
             return await _integrationManager.Post<KPIElementModel, KPIElementModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.KPIElement, objectToCreate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.KPIElement, body: model);
         }
 
         public async Task<WebApiResponse<KPIElementModel>> EditKPIElement(KPIElementModel model)
         {
             return await _integrationManager.Put<KPIElementModel, KPIElementModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.KPIElement, objectToUpdate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.KPIElement, body: model);
         }
 
         public async Task<WebApiResponse<bool>> RemoveKPIElement(object key)
         {
             return await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.KPIElement, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.KPIElement, key: key);
         }
 
         public async Task<WebApiResponse<IList<KPIElementModel>>> GetKPIElementList()
         {
             return await _integrationManager.Get<IList<KPIElementModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
             endpoint: ApiPerformanceSystemEndPoints.GetKPIElementList);
         }
 
         public async Task<WebApiResponse<KPIElementModel>> GetKPIElementDetails(object key)
         {
             return await _integrationManager.Get<KPIElementModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.GetKPIElementDetails, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.GetKPIElementDetails, key: key);
         }
 
         public async Task<WebApiResponse<IList<KPICalculationMethodModel>>> GetKPICalculationMethodList()
         {
             return await _integrationManager.Get<IList<KPICalculationMethodModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
             endpoint: ApiPerformanceSystemEndPoints.GetKPICalculationMethodList);
         }
 
@@ -360,8 +361,8 @@ namespace ERPWeb.Areas.PMS.Services
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "departmentCode", departmentCode } };
             return await _integrationManager.Get<IList<KPIElementModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-            endpoint: ApiPerformanceSystemEndPoints.GetKPIElementListByDepartmentCode, keyValues: keyValues);
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+            endpoint: ApiPerformanceSystemEndPoints.GetKPIElementListByDepartmentCode, key: keyValues);
         }
         #endregion
 
@@ -372,57 +373,57 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<PagingResult<CompetencyTypeModel>>> GetCompetencyTypes_Read(PerformanceCommonSearchModel search)
         {
             return await _integrationManager.Post<QuickSearchModel, PagingResult<CompetencyTypeModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
                 ApiPerformanceSystemEndPoints.GetCompetencyTypeSearch, search);
         }
 
         public async Task<WebApiResponse<CompetencyTypeModel>> GetCompetencyType(object key)
         {
             return await _integrationManager.Get<CompetencyTypeModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.CompetencyType, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.CompetencyType, key: key);
         }
 
         public async Task<WebApiResponse<CompetencyTypeModel>> AddCompetencyType(CompetencyTypeModel model)
         {
             return await _integrationManager.Post<CompetencyTypeModel, CompetencyTypeModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.CompetencyType, objectToCreate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.CompetencyType, body: model);
         }
 
         public async Task<WebApiResponse<CompetencyTypeModel>> EditCompetencyType(CompetencyTypeModel model)
         {
             return await _integrationManager.Put<CompetencyTypeModel, CompetencyTypeModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.CompetencyType, objectToUpdate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.CompetencyType, body: model);
         }
 
         public async Task<WebApiResponse<bool>> RemoveCompetencyType(object key)
         {
             return await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.CompetencyType, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.CompetencyType, key: key);
         }
 
         public async Task<WebApiResponse<IList<CompetencyTypeModel>>> GetCompetencyTypeList()
         {
             return await _integrationManager.Get<IList<CompetencyTypeModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
             endpoint: ApiPerformanceSystemEndPoints.GetCompetencyTypeList);
         }
 
         public async Task<WebApiResponse<IList<CompetencyRuleModel>>> GetCompetencyRuleList()
         {
             return await _integrationManager.Get<IList<CompetencyRuleModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
             endpoint: ApiPerformanceSystemEndPoints.GetCompetencyRuleList);
         }
 
         public async Task<WebApiResponse<CompetencyTypeModel>> GetCompetencyTypeDetails(object key)
         {
             return await _integrationManager.Get<CompetencyTypeModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.GetCompetencyTypeDetails, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.GetCompetencyTypeDetails, key: key);
         }
 
         /// <summary>
@@ -432,7 +433,7 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<IList<CompetencyTypeWithRuleListModel>>> GetCompetencyTypeWithRuleList()
         {
             return await _integrationManager.Get<IList<CompetencyTypeWithRuleListModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
             endpoint: ApiPerformanceSystemEndPoints.GetCompetencyTypeWithRuleList);
         }
         #endregion
@@ -444,50 +445,50 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<PagingResult<CompetencyModel>>> GetCompetency_Read(QuickSearchModel search)
         {
             return await _integrationManager.Post<QuickSearchModel, PagingResult<CompetencyModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
                 ApiPerformanceSystemEndPoints.GetCompetencySearch, search);
         }
 
         public async Task<WebApiResponse<CompetencyModel>> GetCompetency(object key)
         {
             return await _integrationManager.Get<CompetencyModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.Competency, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.Competency, key: key);
         }
 
         public async Task<WebApiResponse<CompetencyModel>> AddCompetency(CompetencyModel model)
         {
             return await _integrationManager.Post<CompetencyModel, CompetencyModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.Competency, objectToCreate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.Competency, body: model);
         }
 
         public async Task<WebApiResponse<CompetencyModel>> EditCompetency(CompetencyModel model)
         {
             return await _integrationManager.Put<CompetencyModel, CompetencyModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.Competency, objectToUpdate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.Competency, body: model);
         }
 
         public async Task<WebApiResponse<bool>> RemoveCompetency(object key)
         {
             return await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.Competency, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.Competency, key: key);
         }
 
         public async Task<WebApiResponse<IList<CompetencyModel>>> GetCompetencyList()
         {
             return await _integrationManager.Get<IList<CompetencyModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
             endpoint: ApiPerformanceSystemEndPoints.GetCompetencyList);
         }
 
         public async Task<WebApiResponse<CompetencyModel>> GetCompetencyDetails(object key)
         {
             return await _integrationManager.Get<CompetencyModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.GetCompetencyDetails, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.GetCompetencyDetails, key: key);
         }
         #endregion
 
@@ -496,50 +497,50 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<PagingResult<CompetencyElementModel>>> GetCompetencyElements_Read(QuickSearchModel search)
         {
             return await _integrationManager.Post<QuickSearchModel, PagingResult<CompetencyElementModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
                 ApiPerformanceSystemEndPoints.GetCompetencyElementSearch, search);
         }
 
         public async Task<WebApiResponse<CompetencyElementModel>> GetCompetencyElement(object key)
         {
             return await _integrationManager.Get<CompetencyElementModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.CompetencyElement, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.CompetencyElement, key: key);
         }
 
         public async Task<WebApiResponse<CompetencyElementModel>> AddCompetencyElement(CompetencyElementModel model)
         {
             return await _integrationManager.Post<CompetencyElementModel, CompetencyElementModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.CompetencyElement, objectToCreate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.CompetencyElement, body: model);
         }
 
         public async Task<WebApiResponse<CompetencyElementModel>> EditCompetencyElement(CompetencyElementModel model)
         {
             return await _integrationManager.Put<CompetencyElementModel, CompetencyElementModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.CompetencyElement, objectToUpdate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.CompetencyElement, body: model);
         }
 
         public async Task<WebApiResponse<bool>> RemoveCompetencyElement(object key)
         {
             return await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.CompetencyElement, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.CompetencyElement, key: key);
         }
 
         public async Task<WebApiResponse<IList<CompetencyElementModel>>> GetCompetencyElementList()
         {
             return await _integrationManager.Get<IList<CompetencyElementModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
             endpoint: ApiPerformanceSystemEndPoints.GetCompetencyElementList);
         }
 
         public async Task<WebApiResponse<CompetencyElementModel>> GetCompetencyElementDetails(object key)
         {
             return await _integrationManager.Get<CompetencyElementModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.GetCompetencyElementDetails, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.GetCompetencyElementDetails, key: key);
         }
 
         /// <summary>
@@ -550,8 +551,8 @@ namespace ERPWeb.Areas.PMS.Services
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "competencyElementCode", competencyElementCode } };
             return await _integrationManager.Get<List<CompetencyElementSectionModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-            endpoint: ApiPerformanceSystemEndPoints.GetLstCompetencyElementSections, keyValues: keyValues);
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+            endpoint: ApiPerformanceSystemEndPoints.GetLstCompetencyElementSections, key: keyValues);
         }
 
         /// <summary>
@@ -563,16 +564,16 @@ namespace ERPWeb.Areas.PMS.Services
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "competencyElementCode", competencyElementCode }, { "lstSections", lstSections } };
             return await _integrationManager.Get<List<CompetencyElementPositionModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-            endpoint: ApiPerformanceSystemEndPoints.CompetencyElementPositionsBySections, keyValues: keyValues);
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+            endpoint: ApiPerformanceSystemEndPoints.CompetencyElementPositionsBySections, key: keyValues);
         }
 
         public async Task<WebApiResponse<List<CompetencyElementLevelModel>>> CompetencyElementLevels(int competencyElementCode)
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "competencyElementCode", competencyElementCode } };
             return await _integrationManager.Get<List<CompetencyElementLevelModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-            endpoint: ApiPerformanceSystemEndPoints.CompetencyElementLevels, keyValues: keyValues);
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+            endpoint: ApiPerformanceSystemEndPoints.CompetencyElementLevels, key: keyValues);
         }
         #endregion
 
@@ -583,42 +584,42 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<PagingResult<EvaluationModel>>> GetEvaluations_Read(QuickSearchModel search)
         {
             return await _integrationManager.Post<QuickSearchModel, PagingResult<EvaluationModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
                 ApiPerformanceSystemEndPoints.GetEvaluationSearch, search);
         }
 
         public async Task<WebApiResponse<EvaluationModel>> GetEvaluation(object key)
         {
             return await _integrationManager.Get<EvaluationModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.Evaluation, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.Evaluation, key: key);
         }
 
         public async Task<WebApiResponse<EvaluationModel>> AddEvaluation(EvaluationModel model)
         {
             return await _integrationManager.Post<EvaluationModel, EvaluationModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.Evaluation, objectToCreate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.Evaluation, body: model);
         }
 
         public async Task<WebApiResponse<EvaluationModel>> EditEvaluation(EvaluationModel model)
         {
             return await _integrationManager.Put<EvaluationModel, EvaluationModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.Evaluation, objectToUpdate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.Evaluation, body: model);
         }
 
         public async Task<WebApiResponse<bool>> RemoveEvaluation(object key)
         {
             return await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.Evaluation, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.Evaluation, key: key);
         }
 
         public async Task<WebApiResponse<IList<EvaluationModel>>> GetEvaluationList()
         {
             return await _integrationManager.Get<IList<EvaluationModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
             endpoint: ApiPerformanceSystemEndPoints.GetEvaluationList);
         }
         #endregion
@@ -630,85 +631,85 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<PagingResult<SubEvaluationModel>>> GetSubEvaluations_Read(QuickSearchModel search)
         {
             return await _integrationManager.Post<QuickSearchModel, PagingResult<SubEvaluationModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
                 ApiPerformanceSystemEndPoints.GetSubEvaluationSearch, search);
         }
 
         public async Task<WebApiResponse<SubEvaluationModel>> GetSubEvaluation(object key)
         {
             return await _integrationManager.Get<SubEvaluationModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.SubEvaluation, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.SubEvaluation, key: key);
         }
 
         public async Task<WebApiResponse<SubEvaluationModel>> AddSubEvaluation(SubEvaluationModel model)
         {
             return await _integrationManager.Post<SubEvaluationModel, SubEvaluationModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.SubEvaluation, objectToCreate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.SubEvaluation, body: model);
         }
 
         public async Task<WebApiResponse<SubEvaluationModel>> EditSubEvaluation(SubEvaluationModel model)
         {
             return await _integrationManager.Put<SubEvaluationModel, SubEvaluationModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.SubEvaluation, objectToUpdate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.SubEvaluation, body: model);
         }
 
         public async Task<WebApiResponse<bool>> RemoveSubEvaluation(object key)
         {
             return await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.SubEvaluation, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.SubEvaluation, key: key);
         }
 
         public async Task<WebApiResponse<IList<SubEvaluationModel>>> GetSubEvaluationList()
         {
             return await _integrationManager.Get<IList<SubEvaluationModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
             endpoint: ApiPerformanceSystemEndPoints.GetSubEvaluationList);
         }
 
         /// <summary>
-        /// The lookup methods below return LookUpModel items. The Others region returns
+        /// The lookup methods below return LookupModel items. The Others region returns
         /// LookupModel, a differently cased type, so the two are not interchangeable.
         /// </summary>
-        public async Task<WebApiResponse<IList<LookUpModel>>> GetUserType()
+        public async Task<WebApiResponse<IList<LookupModel>>> GetUserType()
         {
-            return await _integrationManager.Get<IList<LookUpModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+            return await _integrationManager.Get<IList<LookupModel>>(
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
             endpoint: ApiPerformanceSystemEndPoints.GetUserType);
         }
 
-        public async Task<WebApiResponse<IList<LookUpModel>>> GetIndicatorType()
+        public async Task<WebApiResponse<IList<LookupModel>>> GetIndicatorType()
         {
-            return await _integrationManager.Get<IList<LookUpModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+            return await _integrationManager.Get<IList<LookupModel>>(
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
             endpoint: ApiPerformanceSystemEndPoints.GetIndicatorType);
         }
 
-        public async Task<WebApiResponse<IList<LookUpModel>>> GetAppraisalSettingEvaluationYear()
+        public async Task<WebApiResponse<IList<LookupModel>>> GetAppraisalSettingEvaluationYear()
         {
-            return await _integrationManager.Get<IList<LookUpModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+            return await _integrationManager.Get<IList<LookupModel>>(
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
             endpoint: ApiPerformanceSystemEndPoints.GetAppraisalSettingEvaluationYear);
         }
 
         /// <summary>
         /// userSections is forwarded as a single string under the key "userSections".
         /// </summary>
-        public async Task<WebApiResponse<IList<LookUpModel>>> GetSection(string userSections)
+        public async Task<WebApiResponse<IList<LookupModel>>> GetSection(string userSections)
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "userSections", userSections } };
-            return await _integrationManager.Get<IList<LookUpModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-            endpoint: ApiPerformanceSystemEndPoints.GetSections, keyValues: keyValues);
+            return await _integrationManager.Get<IList<LookupModel>>(
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+            endpoint: ApiPerformanceSystemEndPoints.GetSections, key: keyValues);
         }
 
-        public async Task<WebApiResponse<IList<LookUpModel>>> GetSubjectToEvaluateList()
+        public async Task<WebApiResponse<IList<LookupModel>>> GetSubjectToEvaluateList()
         {
-            return await _integrationManager.Get<IList<LookUpModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+            return await _integrationManager.Get<IList<LookupModel>>(
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
             endpoint: ApiPerformanceSystemEndPoints.GetSubjectToEvaluateList);
         }
         #endregion
@@ -717,7 +718,7 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<IList<ReportModel>>> GetReportsList()
         {
             return await _integrationManager.Get<IList<ReportModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
             endpoint: ApiPerformanceSystemEndPoints.GetReportsList);
         }
         #endregion 
@@ -730,21 +731,21 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<IList<DepartmentModel>>> GetDepartmentsList()
         {
             return await _integrationManager.Get<IList<DepartmentModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
             endpoint: ApiPerformanceSystemEndPoints.GetDepartmentsList);
         }
 
         public async Task<WebApiResponse<IList<PositionModel>>> GetPositionsList()
         {
             return await _integrationManager.Get<IList<PositionModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
             endpoint: ApiPerformanceSystemEndPoints.GetPositionsList);
         }
 
         public async Task<WebApiResponse<IList<SecurityUserCustomModel>>> GetSecurityUserList()
         {
             return await _integrationManager.Get<IList<SecurityUserCustomModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
             endpoint: ApiPerformanceSystemEndPoints.GetSecurityUserList);
         }
 
@@ -756,8 +757,8 @@ namespace ERPWeb.Areas.PMS.Services
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "filter", filter } };
             return await _integrationManager.Get<IList<SecurityUserCustomModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-            endpoint: ApiPerformanceSystemEndPoints.GetFilterSecurityUsers, keyValues: keyValues);
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+            endpoint: ApiPerformanceSystemEndPoints.GetFilterSecurityUsers, key: keyValues);
         }
 
         /// <summary>
@@ -767,16 +768,16 @@ namespace ERPWeb.Areas.PMS.Services
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "securityUserCode", securityUserCode } };
             return await _integrationManager.Get<SecurityUserCustomModel>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-            endpoint: ApiPerformanceSystemEndPoints.GetSecurityUserById, keyValues: keyValues);
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+            endpoint: ApiPerformanceSystemEndPoints.GetSecurityUserById, key: keyValues);
         }
 
         public async Task<WebApiResponse<IList<SecurityUserCustomForAppGoalSettingMangerModel>>> GetSecurityUserByDepartmentCode(string departmentCode)
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "departmentCode", departmentCode } };
             return await _integrationManager.Get<IList<SecurityUserCustomForAppGoalSettingMangerModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-            endpoint: ApiPerformanceSystemEndPoints.GetSecurityUserByDepartmentCode, keyValues: keyValues);
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+            endpoint: ApiPerformanceSystemEndPoints.GetSecurityUserByDepartmentCode, key: keyValues);
         }
 
         /// <summary>
@@ -787,8 +788,8 @@ namespace ERPWeb.Areas.PMS.Services
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "departmentCode", departmentCode } };
             return await _integrationManager.Get<IList<SecurityUserCustomForAppGoalSettingMangerModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-            endpoint: ApiPerformanceSystemEndPoints.GetMangersByDepartmentCode, keyValues: keyValues);
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+            endpoint: ApiPerformanceSystemEndPoints.GetMangersByDepartmentCode, key: keyValues);
         }
 
         /// <summary>
@@ -799,35 +800,35 @@ namespace ERPWeb.Areas.PMS.Services
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "departmentCode", departmentCode } };
             return await _integrationManager.Get<IList<SecurityUserCustomForAppGoalSettingMangerModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-            endpoint: ApiPerformanceSystemEndPoints.GetUserWithoutCurrentByDepartmentCode, keyValues: keyValues);
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+            endpoint: ApiPerformanceSystemEndPoints.GetUserWithoutCurrentByDepartmentCode, key: keyValues);
         }
 
         public async Task<WebApiResponse<IList<AppEvaluationTypeModel>>> GetEvaluationTypes()
         {
             return await _integrationManager.Get<IList<AppEvaluationTypeModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
             endpoint: ApiPerformanceSystemEndPoints.GetEvaluationTypes);
         }
 
         public async Task<WebApiResponse<IList<LookupModel>>> GetDegrees()
         {
             return await _integrationManager.Get<IList<LookupModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
             endpoint: ApiPerformanceSystemEndPoints.GetDegrees);
         }
 
         public async Task<WebApiResponse<IList<LookupModel>>> GetManagerEvaluatorTypesList()
         {
             return await _integrationManager.Get<IList<LookupModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
             endpoint: ApiPerformanceSystemEndPoints.GetManagerEvaluatorTypesList);
         }
 
         public async Task<WebApiResponse<IList<LookupModel>>> GetCourseList()
         {
             return await _integrationManager.Get<IList<LookupModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
             endpoint: ApiPerformanceSystemEndPoints.GetCourseList);
         }
         #endregion
@@ -840,42 +841,42 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<PagingResult<EvaluationTrackModel>>> GetEvaluationTrack_Read(PerformanceCommonSearchModel search)
         {
             return await _integrationManager.Post<QuickSearchModel, PagingResult<EvaluationTrackModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
                 ApiPerformanceSystemEndPoints.GetEvaluationTrackSearch, search);
         }
 
         public async Task<WebApiResponse<EvaluationTrackModel>> GetEvaluationTrack(object key)
         {
             return await _integrationManager.Get<EvaluationTrackModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.EvaluationTrack, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.EvaluationTrack, key: key);
         }
 
         public async Task<WebApiResponse<EvaluationTrackModel>> AddEvaluationTrack(EvaluationTrackModel model)
         {
             return await _integrationManager.Post<EvaluationTrackModel, EvaluationTrackModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.EvaluationTrack, objectToCreate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.EvaluationTrack, body: model);
         }
 
         public async Task<WebApiResponse<EvaluationTrackModel>> EditEvaluationTrack(EvaluationTrackModel model)
         {
             return await _integrationManager.Put<EvaluationTrackModel, EvaluationTrackModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.EvaluationTrack, objectToUpdate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.EvaluationTrack, body: model);
         }
 
         public async Task<WebApiResponse<bool>> RemoveEvaluationTrack(object key)
         {
             return await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.EvaluationTrack, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.EvaluationTrack, key: key);
         }
 
         public async Task<WebApiResponse<IList<EvaluationTrackModel>>> GetEvaluationTrackList()
         {
             return await _integrationManager.Get<IList<EvaluationTrackModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
             endpoint: ApiPerformanceSystemEndPoints.GetEvaluationTrackList);
         }
 
@@ -885,8 +886,8 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<EvaluationTrackModel>> GetEvaluationTrackDetails(object key)
         {
             return await _integrationManager.Get<EvaluationTrackModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.GetEvaluationTrackGetDetails, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.GetEvaluationTrackGetDetails, key: key);
         }
         #endregion
 
@@ -898,36 +899,36 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<PagingResult<AppraisalSettingModel>>> AppraisalSetting_Read(PerformanceCommonSearchModel search)
         {
             return await _integrationManager.Post<QuickSearchModel, PagingResult<AppraisalSettingModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
                 ApiPerformanceSystemEndPoints.GetAppraisalSettingSearch, search);
         }
 
         public async Task<WebApiResponse<AppraisalSettingModel>> GetAppraisalSetting(object key)
         {
             return await _integrationManager.Get<AppraisalSettingModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.AppraisalSetting, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.AppraisalSetting, key: key);
         }
 
         public async Task<WebApiResponse<AppraisalSettingModel>> AddAppraisalSetting(AppraisalSettingModel model)
         {
             return await _integrationManager.Post<AppraisalSettingModel, AppraisalSettingModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.AppraisalSetting, objectToCreate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.AppraisalSetting, body: model);
         }
 
         public async Task<WebApiResponse<AppraisalSettingModel>> EditAppraisalSetting(AppraisalSettingModel model)
         {
             return await _integrationManager.Put<AppraisalSettingModel, AppraisalSettingModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.AppraisalSetting, objectToUpdate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.AppraisalSetting, body: model);
         }
 
         public async Task<WebApiResponse<bool>> RemoveAppraisalSetting(object key)
         {
             return await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.AppraisalSetting, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.AppraisalSetting, key: key);
         }
 
         /// <summary>
@@ -937,8 +938,8 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<AppraisalSettingForDetailModel>> GetAppraisalSettingDetails(object key)
         {
             return await _integrationManager.Get<AppraisalSettingForDetailModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.GetAppraisalSettingDetails, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.GetAppraisalSettingDetails, key: key);
         }
 
         /// <summary>
@@ -948,8 +949,8 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<AppraisalSettingModel>> UpdateSettingDetailView(AppraisalSettingModel model)
         {
             return await _integrationManager.Post<AppraisalSettingModel, AppraisalSettingModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.UpdateSettingDetailView, objectToCreate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.UpdateSettingDetailView, body: model);
         }
 
         /// <summary>
@@ -960,16 +961,16 @@ namespace ERPWeb.Areas.PMS.Services
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "appraisalSettingCode", appraisalSettingCode } };
             return await _integrationManager.Get<List<AppraisalSettingEmployeeFilterModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-            endpoint: ApiPerformanceSystemEndPoints.GetAppraisalSettingEmployeeFilter, keyValues: keyValues);
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+            endpoint: ApiPerformanceSystemEndPoints.GetAppraisalSettingEmployeeFilter, key: keyValues);
         }
 
         public async Task<WebApiResponse<List<AppraisalSettingEmployeeFilterModel>>> GetAppSettingEmployeeOutFilter(int appraisalSettingCode)
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "appraisalSettingCode", appraisalSettingCode } };
             return await _integrationManager.Get<List<AppraisalSettingEmployeeFilterModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-            endpoint: ApiPerformanceSystemEndPoints.GetAppSettingEmployeeOutFilter, keyValues: keyValues);
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+            endpoint: ApiPerformanceSystemEndPoints.GetAppSettingEmployeeOutFilter, key: keyValues);
         }
 
         /// <summary>
@@ -979,8 +980,8 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<List<AppraisalSettingEmployeeModel>>> SaveAppraisalSettingEmployee(List<AppraisalSettingEmployeeModel> appraisalSettingEmployees)
         {
             return await _integrationManager.Post<List<AppraisalSettingEmployeeModel>, List<AppraisalSettingEmployeeModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.SaveAppraisalSettingEmployee, objectToCreate: appraisalSettingEmployees);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.SaveAppraisalSettingEmployee, body: appraisalSettingEmployees);
         }
 
         /// <summary>
@@ -990,22 +991,22 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<AppraisalSettingUserResponsibleModel>> SaveAppraisalSettingUserResponsible(AppraisalSettingUserResponsibleModel model)
         {
             return await _integrationManager.Post<AppraisalSettingUserResponsibleModel, AppraisalSettingUserResponsibleModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.SaveAppraisalSettingUserResponsible, objectToCreate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.SaveAppraisalSettingUserResponsible, body: model);
         }
 
         public async Task<WebApiResponse<AppraisalSettingUserResponsibleModel>> GetAppraisalSettingUserResponsible(int appraisalSettingCode)
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "appraisalSettingCode", appraisalSettingCode } };
             return await _integrationManager.Get<AppraisalSettingUserResponsibleModel>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-            endpoint: ApiPerformanceSystemEndPoints.GetAppraisalSettingUserResponsible, keyValues: keyValues);
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+            endpoint: ApiPerformanceSystemEndPoints.GetAppraisalSettingUserResponsible, key: keyValues);
         }
 
         public async Task<WebApiResponse<List<AppraisalSettingModel>>> GetAppraisalSettingList()
         {
             return await _integrationManager.Get<List<AppraisalSettingModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
             endpoint: ApiPerformanceSystemEndPoints.GetAppraisalSettingList);
         }
 
@@ -1013,8 +1014,8 @@ namespace ERPWeb.Areas.PMS.Services
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "appraisalSettingCode", appraisalSettingCode } };
             return await _integrationManager.Get<List<SubEvaluationListModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-            endpoint: ApiPerformanceSystemEndPoints.GetAppraisalSettingSubEvaluationList, keyValues: keyValues);
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+            endpoint: ApiPerformanceSystemEndPoints.GetAppraisalSettingSubEvaluationList, key: keyValues);
         }
 
         /// <summary>
@@ -1024,29 +1025,29 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<AppraisalSettingPeriodModel>> GetAppraisalSettingPeriodPeriod(object key)
         {
             return await _integrationManager.Get<AppraisalSettingPeriodModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.AppraisalSettingPeriod, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.AppraisalSettingPeriod, key: key);
         }
 
         public async Task<WebApiResponse<AppraisalSettingPeriodModel>> AddAppraisalSettingPeriod(AppraisalSettingPeriodModel model)
         {
             return await _integrationManager.Post<AppraisalSettingPeriodModel, AppraisalSettingPeriodModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.AppraisalSettingPeriod, objectToCreate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.AppraisalSettingPeriod, body: model);
         }
 
         public async Task<WebApiResponse<AppraisalSettingPeriodModel>> EditAppraisalSettingPeriod(AppraisalSettingPeriodModel model)
         {
             return await _integrationManager.Put<AppraisalSettingPeriodModel, AppraisalSettingPeriodModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.AppraisalSettingPeriod, objectToUpdate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.AppraisalSettingPeriod, body: model);
         }
 
         public async Task<WebApiResponse<bool>> RemoveAppraisalSettingPeriod(object key)
         {
             return await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.AppraisalSettingPeriod, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.AppraisalSettingPeriod, key: key);
         }
 
         /// <summary>
@@ -1056,15 +1057,15 @@ namespace ERPWeb.Areas.PMS.Services
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "appraisalSettingCode", appraisalSettingCode } };
             return await _integrationManager.Get<List<AppraisalSettingPeriodGridModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.GetAppraisalSettingPeriodGrid, keyValues: keyValues);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.GetAppraisalSettingPeriodGrid, key: keyValues);
         }
 
         public async Task<WebApiResponse<AppraisalSettingPeriodByIdModel>> GetDetailsAppraisalSettingPeriod(object key)
         {
             return await _integrationManager.Get<AppraisalSettingPeriodByIdModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.GetAppraisalSettingPeriodDetails, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.GetAppraisalSettingPeriodDetails, key: key);
         }
 
         /// <summary>
@@ -1074,8 +1075,8 @@ namespace ERPWeb.Areas.PMS.Services
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "appraisalSettingCode", appraisalSettingCode } };
             return await _integrationManager.Get<List<AppraisalSettingPeriodDetailModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.GetAppraisalSettingDetailsForSavePeriod, keyValues: keyValues);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.GetAppraisalSettingDetailsForSavePeriod, key: keyValues);
         }
 
 
@@ -1089,43 +1090,43 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<List<AppraisalGoalSettingModel>>> AppraisalGoalSetting_Read(PerformanceCommonSearchModel search)
         {
             return await _integrationManager.Post<PerformanceCommonSearchModel, List<AppraisalGoalSettingModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
                 ApiPerformanceSystemEndPoints.GetAppraisalGoalSettingSearch, search);
         }
 
         public async Task<WebApiResponse<AppraisalGoalSettingModel>> GetAppraisalGoalSetting(object key)
         {
             return await _integrationManager.Get<AppraisalGoalSettingModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.AppraisalGoalSetting, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.AppraisalGoalSetting, key: key);
         }
 
         public async Task<WebApiResponse<AppraisalGoalSettingModel>> AddAppraisalGoalSetting(AppraisalGoalSettingModel model)
         {
             return await _integrationManager.Post<AppraisalGoalSettingModel, AppraisalGoalSettingModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.AppraisalGoalSetting, objectToCreate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.AppraisalGoalSetting, body: model);
         }
 
         public async Task<WebApiResponse<AppraisalGoalSettingModel>> EditAppraisalGoalSetting(AppraisalGoalSettingModel model)
         {
             return await _integrationManager.Put<AppraisalGoalSettingModel, AppraisalGoalSettingModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.AppraisalGoalSetting, objectToUpdate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.AppraisalGoalSetting, body: model);
         }
 
         public async Task<WebApiResponse<bool>> RemoveAppraisalGoalSetting(object key)
         {
             return await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.AppraisalGoalSetting, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.AppraisalGoalSetting, key: key);
         }
 
         public async Task<WebApiResponse<AppraisalGoalSettingModel>> GetAppraisalGoalSettingDetails(object key)
         {
             return await _integrationManager.Get<AppraisalGoalSettingModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.AppraisalGoalSettingDetails, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.AppraisalGoalSettingDetails, key: key);
         }
 
         /// <summary>
@@ -1135,16 +1136,16 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<AppraisalGoalSettingResponsibleModel>> SaveAppraisalGoalSettingDetailResponsible(AppraisalGoalSettingResponsibleModel model)
         {
             return await _integrationManager.Post<AppraisalGoalSettingResponsibleModel, AppraisalGoalSettingResponsibleModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.SaveAppraisalGoalSettingDetailResponsible, objectToCreate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.SaveAppraisalGoalSettingDetailResponsible, body: model);
         }
 
         public async Task<WebApiResponse<List<AppraisalGoalSettingResponsibleModel>>> GetAppraisalGoalSettingDetailResponsible(int appraisalGoalSettingDetailCode)
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "appraisalGoalSettingDetailCode", appraisalGoalSettingDetailCode } };
             return await _integrationManager.Get<List<AppraisalGoalSettingResponsibleModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-            endpoint: ApiPerformanceSystemEndPoints.GetAppraisalGoalSettingDetailResponsible, keyValues: keyValues);
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+            endpoint: ApiPerformanceSystemEndPoints.GetAppraisalGoalSettingDetailResponsible, key: keyValues);
         }
 
         /// <summary>
@@ -1154,8 +1155,8 @@ namespace ERPWeb.Areas.PMS.Services
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "responsibleCode", responsibleCode } };
             return await _integrationManager.Delete<bool>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-            endpoint: ApiPerformanceSystemEndPoints.DeleteAppraisalGoalSettingDetailResponsible, keyValues: keyValues);
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+            endpoint: ApiPerformanceSystemEndPoints.DeleteAppraisalGoalSettingDetailResponsible, key: keyValues);
         }
 
         /// <summary>
@@ -1168,8 +1169,8 @@ namespace ERPWeb.Areas.PMS.Services
             // Post with key values and no body. The bool result reports the back end's outcome for
             // the mail send.
             return await _integrationManager.Post<bool>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-            endpoint: ApiPerformanceSystemEndPoints.SendGoalMail, keyValues: keyValues);
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+            endpoint: ApiPerformanceSystemEndPoints.SendGoalMail, key: keyValues);
         }
         #endregion
 
@@ -1181,43 +1182,43 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<List<AppraisalGoalObjectiveModel>>> AppraisalGoalObjective_Read(PerformanceCommonSearchModel search)
         {
             return await _integrationManager.Post<PerformanceCommonSearchModel, List<AppraisalGoalObjectiveModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
                 ApiPerformanceSystemEndPoints.GetAppraisalGoalObjectiveSearch, search);
         }
 
         public async Task<WebApiResponse<AppraisalGoalObjectiveModel>> GetAppraisalGoalObjective(object key)
         {
             return await _integrationManager.Get<AppraisalGoalObjectiveModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.AppraisalGoalObjective, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.AppraisalGoalObjective, key: key);
         }
 
         public async Task<WebApiResponse<AppraisalGoalObjectiveModel>> AddAppraisalGoalObjective(AppraisalGoalObjectiveModel model)
         {
             return await _integrationManager.Post<AppraisalGoalObjectiveModel, AppraisalGoalObjectiveModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.AppraisalGoalObjective, objectToCreate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.AppraisalGoalObjective, body: model);
         }
 
         public async Task<WebApiResponse<AppraisalGoalObjectiveModel>> EditAppraisalGoalObjective(AppraisalGoalObjectiveModel model)
         {
             return await _integrationManager.Put<AppraisalGoalObjectiveModel, AppraisalGoalObjectiveModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.AppraisalGoalObjective, objectToUpdate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.AppraisalGoalObjective, body: model);
         }
 
         public async Task<WebApiResponse<bool>> RemoveAppraisalGoalObjective(object key)
         {
             return await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.AppraisalGoalObjective, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.AppraisalGoalObjective, key: key);
         }
 
         public async Task<WebApiResponse<AppraisalGoalObjectiveModel>> GetAppraisalGoalObjectiveDetails(object key)
         {
             return await _integrationManager.Get<AppraisalGoalObjectiveModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.AppraisalGoalObjectiveDetails, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.AppraisalGoalObjectiveDetails, key: key);
         }
 
         /// <summary>
@@ -1227,8 +1228,8 @@ namespace ERPWeb.Areas.PMS.Services
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "appraisalGoalObjectiveCode", appraisalGoalObjectiveCode } };
             return await _integrationManager.Post<bool>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-            endpoint: ApiPerformanceSystemEndPoints.SendGoalObjectiveMail, keyValues: keyValues);
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+            endpoint: ApiPerformanceSystemEndPoints.SendGoalObjectiveMail, key: keyValues);
         }
 
         /// <summary>
@@ -1237,15 +1238,15 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<List<AppraisalGoalObjectiveKPIModel>>> SaveAppraisalGoalObjectiveKPI(List<AppraisalGoalObjectiveKPIModel> model)
         {
             return await _integrationManager.Post<List<AppraisalGoalObjectiveKPIModel>, List<AppraisalGoalObjectiveKPIModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.SaveAppraisalGoalObjectiveKPI, objectToCreate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.SaveAppraisalGoalObjectiveKPI, body: model);
         }
         public async Task<WebApiResponse<List<AppraisalGoalObjectiveKPIModel>>> GetAppraisalGoalObjectiveKPI(int appraisalGoalObjectiveDetailCode)
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "appraisalGoalObjectiveDetailCode", appraisalGoalObjectiveDetailCode } };
             return await _integrationManager.Get<List<AppraisalGoalObjectiveKPIModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-            endpoint: ApiPerformanceSystemEndPoints.GetAppraisalGoalObjectiveKPI, keyValues: keyValues);
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+            endpoint: ApiPerformanceSystemEndPoints.GetAppraisalGoalObjectiveKPI, key: keyValues);
         }
         #endregion
 
@@ -1258,16 +1259,16 @@ namespace ERPWeb.Areas.PMS.Services
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "appraisalGoalDetailCode", appraisalGoalDetailCode }, { "departmentCode", departmentCode } };
             return await _integrationManager.Get<AppraisalGoalObjectiveModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.GetDataForAdd, keyValues: keyValues);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.GetDataForAdd, key: keyValues);
         }
 
         public async Task<WebApiResponse<AppraisalGoalObjectiveForwardModel>> SaveForwardGoalObjective(AppraisalGoalObjectiveForwardModel model)
         {
 
             return await _integrationManager.Post<AppraisalGoalObjectiveForwardModel, AppraisalGoalObjectiveForwardModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.SaveForwardGoalObjective, objectToCreate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.SaveForwardGoalObjective, body: model);
         }
 
         /// <summary>
@@ -1277,8 +1278,8 @@ namespace ERPWeb.Areas.PMS.Services
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "appraisalGoalObjectiveCode", appraisalGoalObjectiveCode } };
             return await _integrationManager.Post<bool>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-            endpoint: ApiPerformanceSystemEndPoints.SaveForwardStatus, keyValues: keyValues);
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+            endpoint: ApiPerformanceSystemEndPoints.SaveForwardStatus, key: keyValues);
         }
 
         /// <summary>
@@ -1288,8 +1289,8 @@ namespace ERPWeb.Areas.PMS.Services
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "appraisalGoalObjectiveCode", appraisalGoalObjectiveCode }, { "forwardToUserId", forwardToUserId } };
             return await _integrationManager.Post<bool>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-            endpoint: ApiPerformanceSystemEndPoints.UpdateForwardUser, keyValues: keyValues);
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+            endpoint: ApiPerformanceSystemEndPoints.UpdateForwardUser, key: keyValues);
         }
 
         /// <summary>
@@ -1300,8 +1301,8 @@ namespace ERPWeb.Areas.PMS.Services
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "appraisalGoalObjectiveCode", appraisalGoalObjectiveCode } };
             return await _integrationManager.Get<int>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-            endpoint: ApiPerformanceSystemEndPoints.GetForwardUserId, keyValues: keyValues);
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+            endpoint: ApiPerformanceSystemEndPoints.GetForwardUserId, key: keyValues);
         }
         #endregion
 
@@ -1313,43 +1314,43 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<List<ApproveAppraisalObjectiveModel>>> ApproveAppraisalObjective_Read(PerformanceCommonSearchModel search)
         {
             return await _integrationManager.Post<PerformanceCommonSearchModel, List<ApproveAppraisalObjectiveModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
                 ApiPerformanceSystemEndPoints.GetApproveAppraisalObjectiveSearch, search);
         }
 
         public async Task<WebApiResponse<ApproveAppraisalObjectiveModel>> GetApproveAppraisalObjective(object key)
         {
             return await _integrationManager.Get<ApproveAppraisalObjectiveModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.ApproveAppraisalObjective, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.ApproveAppraisalObjective, key: key);
         }
 
         public async Task<WebApiResponse<ApproveAppraisalObjectiveModel>> AddApproveAppraisalObjective(ApproveAppraisalObjectiveModel model)
         {
             return await _integrationManager.Post<ApproveAppraisalObjectiveModel, ApproveAppraisalObjectiveModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.ApproveAppraisalObjective, objectToCreate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.ApproveAppraisalObjective, body: model);
         }
 
         public async Task<WebApiResponse<ApproveAppraisalObjectiveModel>> EditApproveAppraisalObjective(ApproveAppraisalObjectiveModel model)
         {
             return await _integrationManager.Put<ApproveAppraisalObjectiveModel, ApproveAppraisalObjectiveModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.ApproveAppraisalObjective, objectToUpdate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.ApproveAppraisalObjective, body: model);
         }
 
         public async Task<WebApiResponse<bool>> RemoveApproveAppraisalObjective(object key)
         {
             return await _integrationManager.Delete<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.ApproveAppraisalObjective, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.ApproveAppraisalObjective, key: key);
         }
 
         public async Task<WebApiResponse<ApproveAppraisalObjectiveModel>> GetApproveAppraisalObjectiveDetails(object key)
         {
             return await _integrationManager.Get<ApproveAppraisalObjectiveModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.ApproveAppraisalObjectiveGetDetails, keyValues: key);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.ApproveAppraisalObjectiveGetDetails, key: key);
         }
 
         /// <summary>
@@ -1361,8 +1362,8 @@ namespace ERPWeb.Areas.PMS.Services
             Dictionary<string, object> keyValues = new Dictionary<string, object>
             { { "appraisalGoalDetailCode", appraisalGoalDetailCode }, { "departmentCode", departmentCode } };
             return await _integrationManager.Get<ApproveAppraisalObjectiveModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.ApproveAppraisalObjectiveDataForAdd, keyValues: keyValues);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.ApproveAppraisalObjectiveDataForAdd, key: keyValues);
         }
 
         /// <summary>
@@ -1373,15 +1374,15 @@ namespace ERPWeb.Areas.PMS.Services
             Dictionary<string, object> keyValues = new Dictionary<string, object>
             { { "appraisalGoalObjectiveCode", appraisalGoalObjectiveCode } };
             return await _integrationManager.Get<List<ApproveAppraisalObjectiveModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.GetByAppraisalGoalObjectiveCode, keyValues: keyValues);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.GetByAppraisalGoalObjectiveCode, key: keyValues);
         }
 
         public async Task<WebApiResponse<ApproveAppraisalObjectiveDetailModel>> ApproveAppraisalObjectiveDetail(ApproveAppraisalObjectiveDetailModel model)
         {
             return await _integrationManager.Post<ApproveAppraisalObjectiveDetailModel, ApproveAppraisalObjectiveDetailModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.ApproveAppraisalObjectiveDetail, objectToCreate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.ApproveAppraisalObjectiveDetail, body: model);
         }
 
         /// <summary>
@@ -1390,8 +1391,8 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<List<ApproveAppraisalObjectiveDetailModel>>> SaveApproveAppraisalObjectiveDetailList(List<ApproveAppraisalObjectiveDetailModel> model)
         {
             return await _integrationManager.Post<List<ApproveAppraisalObjectiveDetailModel>, List<ApproveAppraisalObjectiveDetailModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.ApproveAppraisalObjectiveDetailList, objectToCreate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.ApproveAppraisalObjectiveDetailList, body: model);
         }
 
         /// <summary>
@@ -1401,8 +1402,8 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<List<ApproveAppraisalObjectiveSaveWeightModel>>> SaveWeightForGoal(List<ApproveAppraisalObjectiveSaveWeightModel> model)
         {
             return await _integrationManager.Post<List<ApproveAppraisalObjectiveSaveWeightModel>, List<ApproveAppraisalObjectiveSaveWeightModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.SaveWeightForGoal, objectToCreate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.SaveWeightForGoal, body: model);
         }
         #endregion
 
@@ -1415,7 +1416,7 @@ namespace ERPWeb.Areas.PMS.Services
             PerformanceCommonSearchModel search)
         {
             return await _integrationManager.Post<PerformanceCommonSearchModel, List<AppraisalEmployeeKPIGridModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
                 ApiPerformanceSystemEndPoints.GetAppraisalEmployeeKPISearch, search);
         }
 
@@ -1428,9 +1429,9 @@ namespace ERPWeb.Areas.PMS.Services
                 { "appraisalSettingCode", appraisalSettingCode }
             };
             return await _integrationManager.Get<List<AppraisalGoalObjectiveKPIListModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
                 endpoint: ApiPerformanceSystemEndPoints.GetAppraisalObjectiveKPI,
-                keyValues: keyValues);
+                key: keyValues);
         }
 
         public async Task<WebApiResponse<List<AppraisalSubEvaluationListModel>>> GetAllSubEvaluationKpiByAppSettingCode(
@@ -1441,9 +1442,9 @@ namespace ERPWeb.Areas.PMS.Services
                 { "appraisalSettingCode", appraisalSettingCode }
             };
             return await _integrationManager.Get<List<AppraisalSubEvaluationListModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
                 endpoint: ApiPerformanceSystemEndPoints.GetAllSubEvaluationKpiByAppSettingCode,
-                keyValues: keyValues);
+                key: keyValues);
         }
 
         /// <summary>
@@ -1461,9 +1462,9 @@ namespace ERPWeb.Areas.PMS.Services
                 { "objectiveDetailCode", objectiveDetailCode }
             };
             return await _integrationManager.Get<List<AppraisalEmployeeKPIModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
                 endpoint: ApiPerformanceSystemEndPoints.GetSubEvaluationEmployeeKpi,
-                keyValues: keyValues);
+                key: keyValues);
         }
 
         /// <summary>
@@ -1473,9 +1474,9 @@ namespace ERPWeb.Areas.PMS.Services
             AppraisalEmployeeKPIMasterAddModel model)
         {
             return await _integrationManager.Post<AppraisalEmployeeKPIMasterAddModel, AppraisalEmployeeKPIMasterAddModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
                 endpoint: ApiPerformanceSystemEndPoints.AppraisalEmployeeKPI,
-                objectToCreate: model);
+                body: model);
         }
 
         public async Task<WebApiResponse<List<AppraisalEmployeeSubVerifyKPIWeightModel>>> GetEmployeeVerifyKPIWeight(
@@ -1486,18 +1487,18 @@ namespace ERPWeb.Areas.PMS.Services
                 { "appraisalSettingCode", appraisalSettingCode }
             };
             return await _integrationManager.Get<List<AppraisalEmployeeSubVerifyKPIWeightModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
                 endpoint: ApiPerformanceSystemEndPoints.GetEmployeeVerifyKPIWeight,
-                keyValues: keyValues);
+                key: keyValues);
         }
 
         public async Task<WebApiResponse<VerifyKPIWeightMasterAddModel>> SaveVerifyKPIWeight(
             VerifyKPIWeightMasterAddModel model)
         {
             return await _integrationManager.Post<VerifyKPIWeightMasterAddModel, VerifyKPIWeightMasterAddModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
                 endpoint: ApiPerformanceSystemEndPoints.SaveVerifyKPIWeight,
-                objectToCreate: model);
+                body: model);
         }
 
         /// <summary>
@@ -1511,9 +1512,9 @@ namespace ERPWeb.Areas.PMS.Services
                 { "appraisalSettingCode", appraisalSettingCode }
             };
             return await _integrationManager.Post<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
                 endpoint: ApiPerformanceSystemEndPoints.SubmitEmployeeKPI,
-                keyValues: keyValues);
+                key: keyValues);
         }
         #endregion
 
@@ -1529,8 +1530,8 @@ namespace ERPWeb.Areas.PMS.Services
                 { "appraisalSettingCode", appraisalSettingCode }
             };
             return await _integrationManager.Get<List<MonitorAppraisalSettingGoalModel>>(
-                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                 endpoint: ApiPerformanceSystemEndPoints.GetAllAppraisalSettingGoals, keyValues: keyValues);
+                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                 endpoint: ApiPerformanceSystemEndPoints.GetAllAppraisalSettingGoals, key: keyValues);
         }
 
         public async Task<WebApiResponse<List<MonitorDepartmentModel>>> GetGoalDepartments(int appraisalGoalSettingDetailCode)
@@ -1540,8 +1541,8 @@ namespace ERPWeb.Areas.PMS.Services
                 { "appraisalGoalSettingDetailCode", appraisalGoalSettingDetailCode }
             };
             return await _integrationManager.Get<List<MonitorDepartmentModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.GetGoalDepartments, keyValues: keyValues);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.GetGoalDepartments, key: keyValues);
         }
 
         /// <summary>
@@ -1557,8 +1558,8 @@ namespace ERPWeb.Areas.PMS.Services
                 { "appraisalSettingCode", appraisalSettingCode },
             };
             return await _integrationManager.Get<List<MonitorObjectiveModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.GetDepartmentObjectives, keyValues: keyValues);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.GetDepartmentObjectives, key: keyValues);
         }
 
         public async Task<WebApiResponse<List<MonitorObjectiveKPIModel>>> GetObjectiveKPIs(
@@ -1569,8 +1570,8 @@ namespace ERPWeb.Areas.PMS.Services
                 { "appraisalGoalObjectiveDetailCode", appraisalGoalObjectiveDetailCode }
             };
             return await _integrationManager.Get<List<MonitorObjectiveKPIModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.GetObjectiveKPIs, keyValues: keyValues);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.GetObjectiveKPIs, key: keyValues);
         }
 
         /// <summary>
@@ -1585,8 +1586,8 @@ namespace ERPWeb.Areas.PMS.Services
                 { "kPIElementCode", kPIElementCode }
             };
             return await _integrationManager.Get<List<MonitorGetKPIEmployeeModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.GetKPIEmployees, keyValues: keyValues);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.GetKPIEmployees, key: keyValues);
         }
 
         /// <summary>
@@ -1599,8 +1600,8 @@ namespace ERPWeb.Areas.PMS.Services
                 { "appraisalSettingCode", appraisalSettingCode }
             };
             return await _integrationManager.Post<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.SendEmployeesMail, keyValues: keyValues);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.SendEmployeesMail, key: keyValues);
         }
         #endregion
 
@@ -1608,7 +1609,7 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<List<MonitorAppraisalSettingListModel>>> GetMonitorAppraisalSettingList()
         {
             return await _integrationManager.Get<List<MonitorAppraisalSettingListModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
             endpoint: ApiPerformanceSystemEndPoints.GetMonitorAppraisalSettingList);
         }
         #endregion
@@ -1624,15 +1625,15 @@ namespace ERPWeb.Areas.PMS.Services
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "appraisalSettingCode", appraisalSettingCode } };
             // The endpoint constant is GetAllSearch, a generic name that is used for this grid.
             return await _integrationManager.Get<List<CheckReferenceKPIGridModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-            endpoint: ApiPerformanceSystemEndPoints.GetAllSearch, keyValues: keyValues);
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+            endpoint: ApiPerformanceSystemEndPoints.GetAllSearch, key: keyValues);
         }
 
         public async Task<WebApiResponse<List<CheckReferenceKPIAddModel>>> SaveACheckReferenceKPI(List<CheckReferenceKPIAddModel> model)
         {
             return await _integrationManager.Post<List<CheckReferenceKPIAddModel>, List<CheckReferenceKPIAddModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.CheckReferenceKPI, objectToCreate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.CheckReferenceKPI, body: model);
         }
         #endregion
 
@@ -1641,8 +1642,8 @@ namespace ERPWeb.Areas.PMS.Services
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "appraisalSettingCode", appraisalSettingCode } };
             return await _integrationManager.Get<List<EvaluationCategoryListModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-            endpoint: ApiPerformanceSystemEndPoints.GetEvaluationCategories, keyValues: keyValues);
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+            endpoint: ApiPerformanceSystemEndPoints.GetEvaluationCategories, key: keyValues);
         }
 
         #region Employee Evaluation
@@ -1657,8 +1658,8 @@ namespace ERPWeb.Areas.PMS.Services
                 { "type", type }
             };
             return await _integrationManager.Get<List<AppEmployeeEvaluationGridModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-            endpoint: ApiPerformanceSystemEndPoints.GetAllEmployeeEvaluation, keyValues: keyValues);
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+            endpoint: ApiPerformanceSystemEndPoints.GetAllEmployeeEvaluation, key: keyValues);
         }
 
         public async Task<WebApiResponse<AppEmployeeEvaluationGetModel>> GetEmployeeToEvaluate(int appraisalEmployeeSubEvaluationCode)
@@ -1666,8 +1667,8 @@ namespace ERPWeb.Areas.PMS.Services
             Dictionary<string, object> keyValues = new Dictionary<string, object>
             { { "appraisalEmployeeSubEvaluationCode", appraisalEmployeeSubEvaluationCode } };
             return await _integrationManager.Get<AppEmployeeEvaluationGetModel>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-            endpoint: ApiPerformanceSystemEndPoints.GetEmployeeToEvaluate, keyValues: keyValues);
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+            endpoint: ApiPerformanceSystemEndPoints.GetEmployeeToEvaluate, key: keyValues);
         }
 
         /// <summary>
@@ -1676,8 +1677,8 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<List<AppEmployeeEvaluationAddModel>>> SaveEmployeeToEvaluate(List<AppEmployeeEvaluationAddModel> model)
         {
             return await _integrationManager.Post<List<AppEmployeeEvaluationAddModel>, List<AppEmployeeEvaluationAddModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.EmployeeEvaluation, objectToCreate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.EmployeeEvaluation, body: model);
         }
 
         /// <summary>
@@ -1691,8 +1692,8 @@ namespace ERPWeb.Areas.PMS.Services
                 { "employeeCode", employeeCode },
             };
             return await _integrationManager.Get<CompetencyEvaluationMasterModel>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-            endpoint: ApiPerformanceSystemEndPoints.GetCompetencyTypeEvaluation, keyValues: keyValues);
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+            endpoint: ApiPerformanceSystemEndPoints.GetCompetencyTypeEvaluation, key: keyValues);
         }
 
         public async Task<WebApiResponse<List<CompetencyEvaluationModel>>> GetEmployeeCompetencyEvaluation(int competencySettingCode, int employeeCode)
@@ -1702,8 +1703,8 @@ namespace ERPWeb.Areas.PMS.Services
                 { "employeeCode", employeeCode },
             };
             return await _integrationManager.Get<List<CompetencyEvaluationModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-            endpoint: ApiPerformanceSystemEndPoints.GetEmployeeCompetencyEvaluation, keyValues: keyValues);
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+            endpoint: ApiPerformanceSystemEndPoints.GetEmployeeCompetencyEvaluation, key: keyValues);
         }
 
 
@@ -1714,23 +1715,23 @@ namespace ERPWeb.Areas.PMS.Services
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "appraisalSettingCode", appraisalSettingCode } };
             return await _integrationManager.Get<List<CompetencySettingGridModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.GetCompetencySettingSearch, keyValues: keyValues);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.GetCompetencySettingSearch, key: keyValues);
         }
 
         public async Task<WebApiResponse<CompetencySettingByIdMasterModel>> GetCompetencySetting(int appraisalSettingDetailCode)
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "appraisalSettingDetailCode", appraisalSettingDetailCode } };
             return await _integrationManager.Get<CompetencySettingByIdMasterModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.GetCompetencySetting, keyValues: keyValues);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.GetCompetencySetting, key: keyValues);
         }
 
         public async Task<WebApiResponse<List<CompetencySettingModel>>> SaveCompetencySetting(List<CompetencySettingModel> model)
         {
             return await _integrationManager.Post<List<CompetencySettingModel>, List<CompetencySettingModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.SaveCompetencySetting, objectToCreate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.SaveCompetencySetting, body: model);
         }
 
         /// <summary>
@@ -1740,8 +1741,8 @@ namespace ERPWeb.Areas.PMS.Services
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "appraisalSettingDetailCode", appraisalSettingDetailCode } };
             return await _integrationManager.Post<bool>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.SubmitSubCompetencySetting, keyValues: keyValues);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.SubmitSubCompetencySetting, key: keyValues);
         }
         #endregion
 
@@ -1750,15 +1751,15 @@ namespace ERPWeb.Areas.PMS.Services
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "competencySettingCode", competencySettingCode } };
             return await _integrationManager.Get<CompetencyTypeSettingByIdMasterModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.GetCompetencyTypeSetting, keyValues: keyValues);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.GetCompetencyTypeSetting, key: keyValues);
         }
 
         public async Task<WebApiResponse<List<CompetencyTypeSettingModel>>> SaveCompetencyTypeSetting(List<CompetencyTypeSettingModel> model)
         {
             return await _integrationManager.Post<List<CompetencyTypeSettingModel>, List<CompetencyTypeSettingModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.SaveCompetencyTypeSetting, objectToCreate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.SaveCompetencyTypeSetting, body: model);
         }
         #endregion
 
@@ -1771,15 +1772,15 @@ namespace ERPWeb.Areas.PMS.Services
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "competencyTypeSettingCode", appraisalCompetencyTypeSettingCode } };
             return await _integrationManager.Get<CompetencyTypeSettingDetailByIdMasterModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.GetCompetencyTypeSettingDetail, keyValues: keyValues);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.GetCompetencyTypeSettingDetail, key: keyValues);
         }
 
         public async Task<WebApiResponse<List<CompetencyTypeSettingDetailModel>>> SaveCompetencyTypeSettingDetail(List<CompetencyTypeSettingDetailModel> model)
         {
             return await _integrationManager.Post<List<CompetencyTypeSettingDetailModel>, List<CompetencyTypeSettingDetailModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.SaveCompetencyTypeSettingDetail, objectToCreate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.SaveCompetencyTypeSettingDetail, body: model);
         }
         #endregion
 
@@ -1788,21 +1789,21 @@ namespace ERPWeb.Areas.PMS.Services
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "competencySettingCode", competencySettingCode } };
             return await _integrationManager.Get<CompetencySettingAttendanceByIdMasterModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.GetCompetencySettingAttendance, keyValues: keyValues);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.GetCompetencySettingAttendance, key: keyValues);
         }
 
         public async Task<WebApiResponse<List<CompetencySettingAttendanceModel>>> SaveCompetencySettingAttendance(List<CompetencySettingAttendanceModel> model)
         {
             return await _integrationManager.Post<List<CompetencySettingAttendanceModel>, List<CompetencySettingAttendanceModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.SaveCompetencySettingAttendance, objectToCreate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.SaveCompetencySettingAttendance, body: model);
         }
 
         public async Task<WebApiResponse<List<LookupModel>>> GetAttendanceRulesTypes()
         {
             return await _integrationManager.Get<List<LookupModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
             endpoint: ApiPerformanceSystemEndPoints.GetAttendanceRulesTypes);
         }
         #endregion
@@ -1812,14 +1813,14 @@ namespace ERPWeb.Areas.PMS.Services
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "appraisalSettingDetailCode", appraisalSettingDetailCode } };
             return await _integrationManager.Get<List<AppraisalSettingPeriodListModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.GetSubEvaluationPeriods, keyValues: keyValues);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.GetSubEvaluationPeriods, key: keyValues);
         }
 
         public async Task<WebApiResponse<List<LookupModel>>> GetCompetencySettingUserType()
         {
             return await _integrationManager.Get<List<LookupModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
             endpoint: ApiPerformanceSystemEndPoints.GetCompetencySettingUserType);
         }
         #endregion
@@ -1830,15 +1831,15 @@ namespace ERPWeb.Areas.PMS.Services
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "competencyTypeSettingDetailCode", competencyTypeSettingDetailCode } };
             return await _integrationManager.Get<CompetencyManagerEvaluationModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.GetCompetencyManagerEvaluation, keyValues: keyValues);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.GetCompetencyManagerEvaluation, key: keyValues);
         }
 
         public async Task<WebApiResponse<CompetencyManagerEvaluationAddModel>> SaveCompetencyManagerEvaluation(CompetencyManagerEvaluationAddModel model)
         {
             return await _integrationManager.Post<CompetencyManagerEvaluationAddModel, CompetencyManagerEvaluationAddModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.SaveCompetencyManagerEvaluation, objectToCreate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.SaveCompetencyManagerEvaluation, body: model);
         }
 
         /// <summary>
@@ -1848,8 +1849,8 @@ namespace ERPWeb.Areas.PMS.Services
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "id", id } };
             return await _integrationManager.Delete<bool>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-            endpoint: ApiPerformanceSystemEndPoints.RemoveCompetencyManagerUser, keyValues: keyValues);
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+            endpoint: ApiPerformanceSystemEndPoints.RemoveCompetencyManagerUser, key: keyValues);
         }
 
         /// <summary>
@@ -1859,16 +1860,16 @@ namespace ERPWeb.Areas.PMS.Services
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "competencyTypeSettingDetailCode", competencyTypeSettingDetailCode }, { "competencyManagerUserCode", competencyManagerUserCode } };
             return await _integrationManager.Get<List<CompetencyManagerUserEmployeeListModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.GetCompetencyManagerUserEmployees, keyValues: keyValues);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.GetCompetencyManagerUserEmployees, key: keyValues);
         }
 
         public async Task<WebApiResponse<List<CompetencyManagerUserListModel>>> GetListCompetencyManagerUsers(int competencyTypeSettingDetailCode)
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "competencyTypeSettingDetailCode", competencyTypeSettingDetailCode } };
             return await _integrationManager.Get<List<CompetencyManagerUserListModel>>(
-            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-            endpoint: ApiPerformanceSystemEndPoints.GetListCompetencyManagerUsers, keyValues: keyValues);
+            CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+            endpoint: ApiPerformanceSystemEndPoints.GetListCompetencyManagerUsers, key: keyValues);
         }
 
         #endregion Manage Evaluation
@@ -1878,16 +1879,16 @@ namespace ERPWeb.Areas.PMS.Services
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "appraisalSettingDetailCode", appraisalSettingDetailCode } };
             return await _integrationManager.Get<List<CompetencySettingShowEmployeeGridModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.GetAllCompetencySettingShowEmployeeSearch, keyValues: keyValues);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.GetAllCompetencySettingShowEmployeeSearch, key: keyValues);
         }
 
         public async Task<WebApiResponse<CompetencySettingShowEmployeeMasterModel>> GetCompetencySettingEmployee(int appraisalSettingDetailCode, int employeeCode)
         {
             Dictionary<string, object> keyValues = new Dictionary<string, object> { { "appraisalSettingDetailCode", appraisalSettingDetailCode }, { "employeeCode", employeeCode } };
             return await _integrationManager.Get<CompetencySettingShowEmployeeMasterModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.GetCompetencySettingEmployee, keyValues: keyValues);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.GetCompetencySettingEmployee, key: keyValues);
         }
 
         /// <summary>
@@ -1896,8 +1897,8 @@ namespace ERPWeb.Areas.PMS.Services
         public async Task<WebApiResponse<CompetencyEvaluationMasterSaveModel>> SaveEmployeeCompetencyEvaluation(CompetencyEvaluationMasterSaveModel model)
         {
             return await _integrationManager.Post<CompetencyEvaluationMasterSaveModel, CompetencyEvaluationMasterSaveModel>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Performance),
-                endpoint: ApiPerformanceSystemEndPoints.SaveEmployeeCompetencyEvaluation, objectToCreate: model);
+                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PMS),
+                endpoint: ApiPerformanceSystemEndPoints.SaveEmployeeCompetencyEvaluation, body: model);
         }
         #endregion
 

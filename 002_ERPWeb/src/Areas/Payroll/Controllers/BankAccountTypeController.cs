@@ -1,7 +1,6 @@
 using ERPWeb.Areas.Payroll.IServices;
 using ERPWeb.Controllers;
 using ERPWeb.Helper;
-using ERPWeb.Infrastructure;
 using Kendo.Mvc.UI;
 using Models.Base;
 using Models.Base.Resources;
@@ -15,6 +14,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.Payroll.Controllers
 {
+    using Models = global::Models;
     /// <summary>
     /// Serves the Payroll bank account type screens; all data reads and writes go through
     /// _apiPayrollService, and this class only maps results to views or JSON.

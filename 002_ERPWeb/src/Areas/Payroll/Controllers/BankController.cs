@@ -1,8 +1,6 @@
 using System;
 using System.Web;
 using System.Web.Mvc;
-using BLL.BasicData;
-using BLL.Payroll;
 using ERPWeb.Helper;
 using ERPWeb.Controllers;
 using Models.BasicData.Resources;

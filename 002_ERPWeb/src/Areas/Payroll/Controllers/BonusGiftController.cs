@@ -2,7 +2,6 @@ using ERPWeb.Areas.Payroll.IServices;
 using ERPWeb.Areas.Payroll.Services;
 using ERPWeb.Controllers;
 using ERPWeb.Helper;
-using ERPWeb.Services;
 using Kendo.Mvc.UI;
 using Models.Base;
 using Models.Base.Resources;

@@ -11,7 +11,6 @@ using System.Threading.Tasks;
 using System.Web.Mvc;
 using System.Web.Mvc.Filters;
 using static Models.Base.Constants;
-using ERPWeb.Services;
 
 namespace ERPWeb.Areas.Payroll.Controllers
 {

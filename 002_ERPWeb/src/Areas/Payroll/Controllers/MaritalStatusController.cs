@@ -1,12 +1,9 @@
 using BLL.Base;
 using ERPWeb.Areas.Payroll.IServices;
-using ERPWeb.Models.Base;
-using ERPWeb.Models.ViewModels;
 using Models.Base;
 using Kendo.Mvc.UI;
 using Models.Base.Resources;
 using Models.BasicData.Resources;
-using Models.Common;
 using Models.Payroll;
 using System;
 using System.Threading.Tasks;

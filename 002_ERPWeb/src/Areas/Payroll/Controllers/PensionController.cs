@@ -1,7 +1,5 @@
 using BLL.Base;
 using ERPWeb.Areas.Payroll.IServices;
-using ERPWeb.Models.Base;
-using ERPWeb.Models.ViewModels;
 using Models.Base;
 using Kendo.Mvc.UI;
 using Models.Base.Resources;

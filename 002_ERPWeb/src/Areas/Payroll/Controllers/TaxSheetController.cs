@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Web;
 using System.Web.Mvc;
-using BLL.Payroll;
 using ERPWeb.Helper;
 using ERPWeb.Controllers;
 using Models.BasicData.Resources;

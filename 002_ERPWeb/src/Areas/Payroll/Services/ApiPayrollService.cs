@@ -2,7 +2,6 @@ using ERPWeb.Areas.Payroll.IServices;
 using Models.Base;
 using Models.Payroll;
 using Models.Payroll.BasicData;
-using Models.Common;
 using Models.SSTWebClients;
 using SSTArchitectureBase.Paging;
 using SST.Integration;
@@ -42,13 +41,13 @@ namespace ERPWeb.Areas.Payroll.Services
 
         /// <summary>
         /// Each call resolves the base address from CommonHelper.CurrentUser at call time, under
-        /// the ClientApi.Base key. The request therefore goes to the API of whichever user is
+        /// the ClientApi.ERP key. The request therefore goes to the API of whichever user is
         /// current when the method runs, and it needs a current user with a client before it is
         /// called. The same rule holds for every method below.
         /// </summary>
         public async Task<WebApiResponse<IList<BankAccountTypeModel>>> GetBankAccountTypeList()
         {
-            return await _integrationManager.Get<IList<BankAccountTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.GetBankAccountTypeList);
+            return await _integrationManager.Get<IList<BankAccountTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetBankAccountTypeList);
         }
 
         /// <summary>
@@ -58,7 +57,7 @@ namespace ERPWeb.Areas.Payroll.Services
         /// </summary>
         public async Task<WebApiResponse<PagingResult<BankAccountTypeModel>>> BankAccountType_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, PagingResult<BankAccountTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.GetBankAccountTypeSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, PagingResult<BankAccountTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetBankAccountTypeSearch, search);
         }
 
         /// <summary>
@@ -67,7 +66,7 @@ namespace ERPWeb.Areas.Payroll.Services
         /// </summary>
         public async Task<WebApiResponse<BankAccountTypeModel>> GetBankAccountType(object key)
         {
-            return await _integrationManager.Get<BankAccountTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.BankAccountType, key);
+            return await _integrationManager.Get<BankAccountTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.BankAccountType, key);
         }
 
         public async Task<WebApiResponse<BankAccountTypeModel>> AddBankAccountType(BankAccountTypeModel model)
@@ -75,7 +74,7 @@ namespace ERPWeb.Areas.Payroll.Services
             // Adding posts to the same endpoint that Get, Put and Delete use. The response carries
             // the stored record, which may differ from the model sent, for example by a code
             // assigned on the server.
-            return await _integrationManager.Post<BankAccountTypeModel, BankAccountTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.BankAccountType, model);
+            return await _integrationManager.Post<BankAccountTypeModel, BankAccountTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.BankAccountType, model);
         }
 
         public async Task<WebApiResponse<BankAccountTypeModel>> EditBankAccountType(BankAccountTypeModel model, object key)
@@ -84,7 +83,7 @@ namespace ERPWeb.Areas.Payroll.Services
             // the key argument. The model must therefore carry its code, and changing the code in
             // the model changes which record the request addresses. Every Edit method below
             // follows this rule with its own code field.
-            return await _integrationManager.Put<BankAccountTypeModel, BankAccountTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.BankAccountType, model, model.BankAccountTypeCode);
+            return await _integrationManager.Put<BankAccountTypeModel, BankAccountTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.BankAccountType, model, model.BankAccountTypeCode);
         }
 
         /// <summary>
@@ -93,7 +92,7 @@ namespace ERPWeb.Areas.Payroll.Services
         /// </summary>
         public async Task<WebApiResponse<bool>> RemoveBankAccountType(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.BankAccountType, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.BankAccountType, key);
         }
 
         /// <summary>
@@ -103,7 +102,7 @@ namespace ERPWeb.Areas.Payroll.Services
         /// </summary>
         public async Task<WebApiResponse<string>> GetNextSerialBankAccountType()
         {
-            return await _integrationManager.Get<string>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.GetNextSerialBankAccountType);
+            return await _integrationManager.Get<string>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetNextSerialBankAccountType);
         }
 
         #endregion
@@ -112,39 +111,39 @@ namespace ERPWeb.Areas.Payroll.Services
 
         public async Task<WebApiResponse<IList<BonusTypeModel>>> GetBonusTypeList()
         {
-            return await _integrationManager.Get<IList<BonusTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.GetBonusTypeList);
+            return await _integrationManager.Get<IList<BonusTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetBonusTypeList);
         }
 
         public async Task<WebApiResponse<PagingResult<BonusTypeModel>>> BonusType_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, PagingResult<BonusTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.GetBonusTypeSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, PagingResult<BonusTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetBonusTypeSearch, search);
         }
 
         public async Task<WebApiResponse<BonusTypeModel>> GetBonusType(object key)
         {
-            return await _integrationManager.Get<BonusTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.BonusType, key);
+            return await _integrationManager.Get<BonusTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.BonusType, key);
         }
 
         public async Task<WebApiResponse<BonusTypeModel>> AddBonusType(BonusTypeModel model)
         {
-            return await _integrationManager.Post<BonusTypeModel, BonusTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.BonusType, model);
+            return await _integrationManager.Post<BonusTypeModel, BonusTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.BonusType, model);
         }
 
         public async Task<WebApiResponse<BonusTypeModel>> EditBonusType(BonusTypeModel model, object key)
         {
             // The key comes from model.BonusTypeCode, so the code must be set in the model before
             // editing.
-            return await _integrationManager.Put<BonusTypeModel, BonusTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.BonusType, model, model.BonusTypeCode);
+            return await _integrationManager.Put<BonusTypeModel, BonusTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.BonusType, model, model.BonusTypeCode);
         }
 
         public async Task<WebApiResponse<bool>> RemoveBonusType(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.BonusType, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.BonusType, key);
         }
 
         public async Task<WebApiResponse<string>> GetNextSerialBonusType()
         {
-            return await _integrationManager.Get<string>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.GetNextSerialBonusType);
+            return await _integrationManager.Get<string>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetNextSerialBonusType);
         }
 
         #endregion
@@ -153,39 +152,39 @@ namespace ERPWeb.Areas.Payroll.Services
 
         public async Task<WebApiResponse<IList<BonusGiftModel>>> GetBonusGiftList()
         {
-            return await _integrationManager.Get<IList<BonusGiftModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.GetBonusGiftList);
+            return await _integrationManager.Get<IList<BonusGiftModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetBonusGiftList);
         }
 
         public async Task<WebApiResponse<PagingResult<BonusGiftModel>>> BonusGift_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, PagingResult<BonusGiftModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.GetBonusGiftSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, PagingResult<BonusGiftModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetBonusGiftSearch, search);
         }
 
         public async Task<WebApiResponse<BonusGiftModel>> GetBonusGift(object key)
         {
-            return await _integrationManager.Get<BonusGiftModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.BonusGift, key);
+            return await _integrationManager.Get<BonusGiftModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.BonusGift, key);
         }
 
         public async Task<WebApiResponse<BonusGiftModel>> AddBonusGift(BonusGiftModel model)
         {
-            return await _integrationManager.Post<BonusGiftModel, BonusGiftModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.BonusGift, model);
+            return await _integrationManager.Post<BonusGiftModel, BonusGiftModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.BonusGift, model);
         }
 
         public async Task<WebApiResponse<BonusGiftModel>> EditBonusGift(BonusGiftModel model, object key)
         {
             // The key comes from model.BonusGiftCode, and the key argument does not affect the
             // request.
-            return await _integrationManager.Put<BonusGiftModel, BonusGiftModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.BonusGift, model, model.BonusGiftCode);
+            return await _integrationManager.Put<BonusGiftModel, BonusGiftModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.BonusGift, model, model.BonusGiftCode);
         }
 
         public async Task<WebApiResponse<bool>> RemoveBonusGift(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.BonusGift, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.BonusGift, key);
         }
 
         public async Task<WebApiResponse<string>> GetNextSerialBonusGift()
         {
-            return await _integrationManager.Get<string>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.GetNextSerialBonusGift);
+            return await _integrationManager.Get<string>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetNextSerialBonusGift);
         }
 
         #endregion
@@ -194,38 +193,38 @@ namespace ERPWeb.Areas.Payroll.Services
 
         public async Task<WebApiResponse<IList<InstallmentTypeModel>>> GetInstallmentTypeList()
         {
-            return await _integrationManager.Get<IList<InstallmentTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.GetInstallmentTypeList);
+            return await _integrationManager.Get<IList<InstallmentTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetInstallmentTypeList);
         }
 
         public async Task<WebApiResponse<PagingResult<InstallmentTypeModel>>> InstallmentType_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, PagingResult<InstallmentTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.GetInstallmentTypeSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, PagingResult<InstallmentTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetInstallmentTypeSearch, search);
         }
 
         public async Task<WebApiResponse<InstallmentTypeModel>> GetInstallmentType(object key)
         {
-            return await _integrationManager.Get<InstallmentTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.InstallmentType, key);
+            return await _integrationManager.Get<InstallmentTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.InstallmentType, key);
         }
 
         public async Task<WebApiResponse<InstallmentTypeModel>> AddInstallmentType(InstallmentTypeModel model)
         {
-            return await _integrationManager.Post<InstallmentTypeModel, InstallmentTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.InstallmentType, model);
+            return await _integrationManager.Post<InstallmentTypeModel, InstallmentTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.InstallmentType, model);
         }
 
         public async Task<WebApiResponse<InstallmentTypeModel>> EditInstallmentType(InstallmentTypeModel model, object key)
         {
             // The key comes from model.InstallmentTypeCode.
-            return await _integrationManager.Put<InstallmentTypeModel, InstallmentTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.InstallmentType, model, model.InstallmentTypeCode);
+            return await _integrationManager.Put<InstallmentTypeModel, InstallmentTypeModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.InstallmentType, model, model.InstallmentTypeCode);
         }
 
         public async Task<WebApiResponse<bool>> RemoveInstallmentType(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.InstallmentType, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.InstallmentType, key);
         }
 
         public async Task<WebApiResponse<string>> GetNextSerialInstallmentType()
         {
-            return await _integrationManager.Get<string>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.GetNextSerialInstallmentType);
+            return await _integrationManager.Get<string>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetNextSerialInstallmentType);
         }
 
         #endregion
@@ -234,39 +233,39 @@ namespace ERPWeb.Areas.Payroll.Services
 
         public async Task<WebApiResponse<IList<MaritalStatusModel>>> GetMaritalStatusList()
         {
-            return await _integrationManager.Get<IList<MaritalStatusModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.GetMaritalStatusList);
+            return await _integrationManager.Get<IList<MaritalStatusModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetMaritalStatusList);
         }
 
         public async Task<WebApiResponse<PagingResult<MaritalStatusModel>>> MaritalStatus_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, PagingResult<MaritalStatusModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.GetMaritalStatusSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, PagingResult<MaritalStatusModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetMaritalStatusSearch, search);
         }
 
         public async Task<WebApiResponse<MaritalStatusModel>> GetMaritalStatus(object key)
         {
-            return await _integrationManager.Get<MaritalStatusModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.MaritalStatus, key);
+            return await _integrationManager.Get<MaritalStatusModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.MaritalStatus, key);
         }
 
         public async Task<WebApiResponse<MaritalStatusModel>> AddMaritalStatus(MaritalStatusModel model)
         {
-            return await _integrationManager.Post<MaritalStatusModel, MaritalStatusModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.MaritalStatus, model);
+            return await _integrationManager.Post<MaritalStatusModel, MaritalStatusModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.MaritalStatus, model);
         }
 
         public async Task<WebApiResponse<MaritalStatusModel>> EditMaritalStatus(MaritalStatusModel model, object key)
         {
             // The key field is MaritalCode, not MaritalStatusCode. It is the one field of this
             // entity sent as the PUT key.
-            return await _integrationManager.Put<MaritalStatusModel, MaritalStatusModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.MaritalStatus, model, model.MaritalCode);
+            return await _integrationManager.Put<MaritalStatusModel, MaritalStatusModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.MaritalStatus, model, model.MaritalCode);
         }
 
         public async Task<WebApiResponse<bool>> RemoveMaritalStatus(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.MaritalStatus, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.MaritalStatus, key);
         }
 
         public async Task<WebApiResponse<string>> GetNextSerialMaritalStatus()
         {
-            return await _integrationManager.Get<string>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.GetNextSerialMaritalStatus);
+            return await _integrationManager.Get<string>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetNextSerialMaritalStatus);
         }
 
         #endregion
@@ -275,38 +274,38 @@ namespace ERPWeb.Areas.Payroll.Services
 
         public async Task<WebApiResponse<IList<PayrollGroupModel>>> GetPayrollGroupList()
         {
-            return await _integrationManager.Get<IList<PayrollGroupModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.GetPayrollGroupList);
+            return await _integrationManager.Get<IList<PayrollGroupModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetPayrollGroupList);
         }
 
         public async Task<WebApiResponse<PagingResult<PayrollGroupModel>>> PayrollGroup_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, PagingResult<PayrollGroupModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.GetPayrollGroupSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, PagingResult<PayrollGroupModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetPayrollGroupSearch, search);
         }
 
         public async Task<WebApiResponse<PayrollGroupModel>> GetPayrollGroup(object key)
         {
-            return await _integrationManager.Get<PayrollGroupModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.PayrollGroup, key);
+            return await _integrationManager.Get<PayrollGroupModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.PayrollGroup, key);
         }
 
         public async Task<WebApiResponse<PayrollGroupModel>> AddPayrollGroup(PayrollGroupModel model)
         {
-            return await _integrationManager.Post<PayrollGroupModel, PayrollGroupModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.PayrollGroup, model);
+            return await _integrationManager.Post<PayrollGroupModel, PayrollGroupModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.PayrollGroup, model);
         }
 
         public async Task<WebApiResponse<PayrollGroupModel>> EditPayrollGroup(PayrollGroupModel model, object key)
         {
             // The key comes from model.PayrollGroupCode.
-            return await _integrationManager.Put<PayrollGroupModel, PayrollGroupModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.PayrollGroup, model, model.PayrollGroupCode);
+            return await _integrationManager.Put<PayrollGroupModel, PayrollGroupModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.PayrollGroup, model, model.PayrollGroupCode);
         }
 
         public async Task<WebApiResponse<bool>> RemovePayrollGroup(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.PayrollGroup, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.PayrollGroup, key);
         }
 
         public async Task<WebApiResponse<string>> GetNextSerialPayrollGroup()
         {
-            return await _integrationManager.Get<string>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.GetNextSerialPayrollGroup);
+            return await _integrationManager.Get<string>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetNextSerialPayrollGroup);
         }
 
         #endregion
@@ -319,38 +318,38 @@ namespace ERPWeb.Areas.Payroll.Services
         /// </summary>
         public async Task<WebApiResponse<IList<CurrencyListModel>>> GetCurrencyList()
         {
-            return await _integrationManager.Get<IList<CurrencyListModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.GetCurrencyList);
+            return await _integrationManager.Get<IList<CurrencyListModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetCurrencyList);
         }
 
         public async Task<WebApiResponse<PagingResult<CurrencyModel>>> Currency_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, PagingResult<CurrencyModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.GetCurrencySearch, search);
+            return await _integrationManager.Post<QuickSearchModel, PagingResult<CurrencyModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetCurrencySearch, search);
         }
 
         public async Task<WebApiResponse<CurrencyModel>> GetCurrency(object key)
         {
-            return await _integrationManager.Get<CurrencyModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.Currency, key);
+            return await _integrationManager.Get<CurrencyModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.Currency, key);
         }
 
         public async Task<WebApiResponse<CurrencyModel>> AddCurrency(CurrencyModel model)
         {
-            return await _integrationManager.Post<CurrencyModel, CurrencyModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.Currency, model);
+            return await _integrationManager.Post<CurrencyModel, CurrencyModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.Currency, model);
         }
 
         public async Task<WebApiResponse<CurrencyModel>> EditCurrency(CurrencyModel model, object key)
         {
             // The key comes from model.CurrencyCode.
-            return await _integrationManager.Put<CurrencyModel, CurrencyModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.Currency, model, model.CurrencyCode);
+            return await _integrationManager.Put<CurrencyModel, CurrencyModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.Currency, model, model.CurrencyCode);
         }
 
         public async Task<WebApiResponse<bool>> RemoveCurrency(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.Currency, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.Currency, key);
         }
 
         public async Task<WebApiResponse<string>> GetNextSerialCurrency()
         {
-            return await _integrationManager.Get<string>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.GetNextSerialCurrency);
+            return await _integrationManager.Get<string>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetNextSerialCurrency);
         }
 
         #endregion
@@ -359,38 +358,38 @@ namespace ERPWeb.Areas.Payroll.Services
 
         public async Task<WebApiResponse<IList<PensionModel>>> GetPensionList()
         {
-            return await _integrationManager.Get<IList<PensionModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.GetPensionList);
+            return await _integrationManager.Get<IList<PensionModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetPensionList);
         }
 
         public async Task<WebApiResponse<PagingResult<PensionModel>>> Pension_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, PagingResult<PensionModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.GetPensionSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, PagingResult<PensionModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetPensionSearch, search);
         }
 
         public async Task<WebApiResponse<PensionModel>> GetPension(object key)
         {
-            return await _integrationManager.Get<PensionModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.Pension, key);
+            return await _integrationManager.Get<PensionModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.Pension, key);
         }
 
         public async Task<WebApiResponse<PensionModel>> AddPension(PensionModel model)
         {
-            return await _integrationManager.Post<PensionModel, PensionModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.Pension, model);
+            return await _integrationManager.Post<PensionModel, PensionModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.Pension, model);
         }
 
         public async Task<WebApiResponse<PensionModel>> EditPension(PensionModel model, object key)
         {
             // The key comes from model.PensionCode.
-            return await _integrationManager.Put<PensionModel, PensionModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.Pension, model, model.PensionCode);
+            return await _integrationManager.Put<PensionModel, PensionModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.Pension, model, model.PensionCode);
         }
 
         public async Task<WebApiResponse<bool>> RemovePension(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.Pension, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.Pension, key);
         }
 
         public async Task<WebApiResponse<string>> GetNextSerialPension()
         {
-            return await _integrationManager.Get<string>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.GetNextSerialPension);
+            return await _integrationManager.Get<string>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetNextSerialPension);
         }
 
         #endregion
@@ -399,38 +398,38 @@ namespace ERPWeb.Areas.Payroll.Services
 
         public async Task<WebApiResponse<IList<TaxSheetModel>>> GetTaxSheetList()
         {
-            return await _integrationManager.Get<IList<TaxSheetModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.GetTaxSheetList);
+            return await _integrationManager.Get<IList<TaxSheetModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetTaxSheetList);
         }
 
         public async Task<WebApiResponse<PagingResult<TaxSheetModel>>> TaxSheet_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, PagingResult<TaxSheetModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.GetTaxSheetSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, PagingResult<TaxSheetModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetTaxSheetSearch, search);
         }
 
         public async Task<WebApiResponse<TaxSheetModel>> GetTaxSheet(object key)
         {
-            return await _integrationManager.Get<TaxSheetModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.TaxSheet, key);
+            return await _integrationManager.Get<TaxSheetModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.TaxSheet, key);
         }
 
         public async Task<WebApiResponse<TaxSheetModel>> AddTaxSheet(TaxSheetModel model)
         {
-            return await _integrationManager.Post<TaxSheetModel, TaxSheetModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.TaxSheet, model);
+            return await _integrationManager.Post<TaxSheetModel, TaxSheetModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.TaxSheet, model);
         }
 
         public async Task<WebApiResponse<TaxSheetModel>> EditTaxSheet(TaxSheetModel model, object key)
         {
             // The key comes from model.TaxSheetCode.
-            return await _integrationManager.Put<TaxSheetModel, TaxSheetModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.TaxSheet, model, model.TaxSheetCode);
+            return await _integrationManager.Put<TaxSheetModel, TaxSheetModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.TaxSheet, model, model.TaxSheetCode);
         }
 
         public async Task<WebApiResponse<bool>> RemoveTaxSheet(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.TaxSheet, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.TaxSheet, key);
         }
 
         public async Task<WebApiResponse<string>> GetNextSerialTaxSheet()
         {
-            return await _integrationManager.Get<string>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.GetNextSerialTaxSheet);
+            return await _integrationManager.Get<string>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetNextSerialTaxSheet);
         }
 
         /// <summary>
@@ -440,7 +439,7 @@ namespace ERPWeb.Areas.Payroll.Services
         /// </summary>
         public async Task<WebApiResponse<IList<global::Models.Base.LookupModel>>> GetTaxSheetTemplate()
         {
-            return await _integrationManager.Get<IList<global::Models.Base.LookupModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.GetTaxSheetTemplate);
+            return await _integrationManager.Get<IList<global::Models.Base.LookupModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetTaxSheetTemplate);
         }
 
         #endregion
@@ -453,33 +452,33 @@ namespace ERPWeb.Areas.Payroll.Services
         /// </summary>
         public async Task<WebApiResponse<IList<BankListModel>>> GetBankList()
         {
-            return await _integrationManager.Get<IList<BankListModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.GetBankList);
+            return await _integrationManager.Get<IList<BankListModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetBankList);
         }
 
         public async Task<WebApiResponse<PagingResult<BankGridModel>>> Bank_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, PagingResult<BankGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.GetBankSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, PagingResult<BankGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetBankSearch, search);
         }
 
         public async Task<WebApiResponse<BankModel>> GetBank(object key)
         {
-            return await _integrationManager.Get<BankModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.Bank, key);
+            return await _integrationManager.Get<BankModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.Bank, key);
         }
 
         public async Task<WebApiResponse<BankModel>> AddBank(BankModel model)
         {
-            return await _integrationManager.Post<BankModel, BankModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.Bank, model);
+            return await _integrationManager.Post<BankModel, BankModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.Bank, model);
         }
 
         public async Task<WebApiResponse<BankModel>> EditBank(BankModel model, object key)
         {
             // The key comes from model.BankCode.
-            return await _integrationManager.Put<BankModel, BankModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.Bank, model, model.BankCode);
+            return await _integrationManager.Put<BankModel, BankModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.Bank, model, model.BankCode);
         }
 
         public async Task<WebApiResponse<bool>> RemoveBank(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.Bank, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.Bank, key);
         }
 
         /// <summary>
@@ -488,7 +487,7 @@ namespace ERPWeb.Areas.Payroll.Services
         /// </summary>
         public async Task<WebApiResponse<string>> GetNextSerialBank()
         {
-            return await _integrationManager.Get<string>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.GetNextSerialBank);
+            return await _integrationManager.Get<string>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetNextSerialBank);
         }
 
         #endregion
@@ -501,7 +500,7 @@ namespace ERPWeb.Areas.Payroll.Services
         /// </summary>
         public async Task<WebApiResponse<IList<BankFileDesignListModel>>> GetExportFileType()
         {
-            return await _integrationManager.Get<IList<BankFileDesignListModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.GetExportFileType);
+            return await _integrationManager.Get<IList<BankFileDesignListModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetExportFileType);
         }
 
         #endregion
@@ -513,7 +512,7 @@ namespace ERPWeb.Areas.Payroll.Services
         /// </summary>
         public async Task<WebApiResponse<IList<BasisModel>>> GetBasisList()
         {
-            return await _integrationManager.Get<IList<BasisModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Base), ApiEndPoints.GetBasis);
+            return await _integrationManager.Get<IList<BasisModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetBasis);
         }
 
         #endregion

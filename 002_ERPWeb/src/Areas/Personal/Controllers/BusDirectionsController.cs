@@ -35,7 +35,7 @@ namespace ERPWeb.Areas.Personal.Controllers
         {
             // Viewing the screen needs the BusDirection privilege on top of the attribute filter.
             if (!CheckAuthorization((int)PersonalPrivileges.BusDirection))
-                return View(ERPWeb.Controllers.BaseController.UnAuthorized);
+                return View(UnAuthorized);
             return View();
         }
 
@@ -58,7 +58,7 @@ namespace ERPWeb.Areas.Personal.Controllers
             // A null id selects the add privilege, a present id the edit privilege.
             PersonalPrivileges privilegeCode = id == null ? PersonalPrivileges.BusDirection_Add : PersonalPrivileges.BusDirection_Edit;
             if (!Helper.CommonHelper.CheckAuthorization((int)privilegeCode))
-                return View(ERPWeb.Controllers.BaseController.UnAuthorized);
+                return View(UnAuthorized);
 
             // Adding opens an empty model with no API call.
             if (id == null)
@@ -74,7 +74,7 @@ namespace ERPWeb.Areas.Personal.Controllers
         {
             // Saving a route, new or existing, needs BusDirection_Save.
             if (!Helper.CommonHelper.CheckAuthorization((int)PersonalPrivileges.BusDirection_Save))
-                return View(ERPWeb.Controllers.BaseController.UnAuthorized);
+                return View(UnAuthorized);
 
             try
             {
@@ -108,7 +108,7 @@ namespace ERPWeb.Areas.Personal.Controllers
             catch (Exception e)
             {
                 // The exception is logged and the general error below goes back to the client.
-                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.ERPProgram, "Save BusDirections  Error");
+                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.General, "Save BusDirections  Error");
             }
             return Json(new { success = false, msg = ValidationMessageRes.GeneralError });
         }
@@ -118,7 +118,7 @@ namespace ERPWeb.Areas.Personal.Controllers
         public async Task<ActionResult> Delete(int id)
         {
             if (!Helper.CommonHelper.CheckAuthorization((int)PersonalPrivileges.BusDirection_Delete))
-                return View(ERPWeb.Controllers.BaseController.UnAuthorized);
+                return View(UnAuthorized);
 
             try
             {
@@ -129,7 +129,7 @@ namespace ERPWeb.Areas.Personal.Controllers
             }
             catch (Exception e)
             {
-                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.ERPProgram, "Delete BusDirections   Error");
+                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.General, "Delete BusDirections   Error");
             }
             return Json(new { success = false, msg = ValidationMessageRes.GeneralError });
         }

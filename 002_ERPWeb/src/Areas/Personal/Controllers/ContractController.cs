@@ -35,7 +35,7 @@ namespace ERPWeb.Areas.Personal.Controllers
             // The filter attribute runs first, but the screen still needs the Contract privilege
             // itself; without it the shared UnAuthorized view is returned.
             if (!CheckAuthorization((int)PersonalPrivileges.Contract))
-                return View(ERPWeb.Controllers.BaseController.UnAuthorized);
+                return View(UnAuthorized);
             return View();
         }
 
@@ -63,7 +63,7 @@ namespace ERPWeb.Areas.Personal.Controllers
             // while an id needs Contract_Edit.
             PersonalPrivileges privilegeCode = id == null ? PersonalPrivileges.Contract_Add : PersonalPrivileges.Contract_Edit;
             if (!Helper.CommonHelper.CheckAuthorization((int)privilegeCode))
-                return View(ERPWeb.Controllers.BaseController.UnAuthorized);
+                return View(UnAuthorized);
 
             // Return Next Serial For Add  
             if (id == null)
@@ -89,7 +89,7 @@ namespace ERPWeb.Areas.Personal.Controllers
         {
             // Saving needs Contract_Save whether the record is new or existing.
             if (!Helper.CommonHelper.CheckAuthorization((int)PersonalPrivileges.Contract_Save))
-                return View(ERPWeb.Controllers.BaseController.UnAuthorized);
+                return View(UnAuthorized);
 
             try
             {
@@ -125,7 +125,7 @@ namespace ERPWeb.Areas.Personal.Controllers
             {
                 // Exceptions are logged and the client gets the general error below instead of an
                 // error page.
-                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.ERPProgram, "Save Contract  Error");
+                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.General, "Save Contract  Error");
             }
             return Json(new { success = false, msg = ValidationMessageRes.GeneralError });
         }
@@ -135,7 +135,7 @@ namespace ERPWeb.Areas.Personal.Controllers
         public async Task<ActionResult> Delete(int id)
         {
             if (!Helper.CommonHelper.CheckAuthorization((int)PersonalPrivileges.Contract_Delete))
-                return View(ERPWeb.Controllers.BaseController.UnAuthorized);
+                return View(UnAuthorized);
 
             try
             {
@@ -146,7 +146,7 @@ namespace ERPWeb.Areas.Personal.Controllers
             }
             catch (Exception e)
             {
-                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.ERPProgram, "Delete Contract   Error");
+                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.General, "Delete Contract   Error");
             }
             return Json(new { success = false, msg = ValidationMessageRes.GeneralError });
         }

@@ -34,7 +34,7 @@ namespace ERPWeb.Areas.Personal.Controllers
         {
             // Opening the screen needs the ContractGroup privilege besides the attribute filter.
             if (!CheckAuthorization((int)PersonalPrivileges.ContractGroup))
-                return View(ERPWeb.Controllers.BaseController.UnAuthorized);
+                return View(UnAuthorized);
             return View();
         }
 
@@ -57,7 +57,7 @@ namespace ERPWeb.Areas.Personal.Controllers
             // ContractGroup_Edit.
             PersonalPrivileges privilegeCode = id == null ? PersonalPrivileges.ContractGroup_Add : PersonalPrivileges.ContractGroup_Edit;
             if (!Helper.CommonHelper.CheckAuthorization((int)privilegeCode))
-                return View(ERPWeb.Controllers.BaseController.UnAuthorized);
+                return View(UnAuthorized);
 
             // New groups start from an empty model; nothing is fetched.
             if (id == null)
@@ -73,7 +73,7 @@ namespace ERPWeb.Areas.Personal.Controllers
         {
             // Both add and edit go through this post and need ContractGroup_Save.
             if (!Helper.CommonHelper.CheckAuthorization((int)PersonalPrivileges.ContractGroup_Save))
-                return View(ERPWeb.Controllers.BaseController.UnAuthorized);
+                return View(UnAuthorized);
 
             try
             {
@@ -113,7 +113,7 @@ namespace ERPWeb.Areas.Personal.Controllers
             catch (Exception e)
             {
                 // Errors are logged, then the general error message below is returned.
-                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.ERPProgram, "Save ContractGroup  Error");
+                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.General, "Save ContractGroup  Error");
             }
             return Json(new { success = false, msg = ValidationMessageRes.GeneralError });
         }
@@ -123,7 +123,7 @@ namespace ERPWeb.Areas.Personal.Controllers
         public async Task<ActionResult> Delete(int id)
         {
             if (!Helper.CommonHelper.CheckAuthorization((int)PersonalPrivileges.ContractGroup_Delete))
-                return View(ERPWeb.Controllers.BaseController.UnAuthorized);
+                return View(UnAuthorized);
 
             try
             {
@@ -134,7 +134,7 @@ namespace ERPWeb.Areas.Personal.Controllers
             }
             catch (Exception e)
             {
-                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.ERPProgram, "Delete ContractGroup   Error");
+                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.General, "Delete ContractGroup   Error");
             }
             return Json(new { success = false, msg = ValidationMessageRes.GeneralError });
         }

@@ -40,7 +40,7 @@ namespace ERPWeb.Areas.Personal.Controllers
             // Checking permissions to allow this action
             if (!CheckAuthorization((int)PersonalPrivileges.ViewEmployeeDelegation))
             {
-                return View(BaseController.UnAuthorized);
+                return View(UnAuthorized);
             }
 
             return View();

@@ -1,5 +1,4 @@
 using ERPWeb.Areas.Personal.IServices;
-using ERPWeb.Areas.Personal.IServices.ApiPersonalService;
 using Models.Base.Resources;
 using Models.Personal;
 using System.Web.Mvc;
@@ -7,11 +6,8 @@ using System;
 using BLL.Base;
 using Kendo.Mvc.UI;
 using Models.Base;
-using SST.Integration.Services.Common;
 using ERPWeb.Helper;
-using ERPWeb.Attribute;
 using System.Threading.Tasks;
-using Models.Base.AuthorizeModel;
 using ERPWeb.Controllers;
 using Models.BasicData.Resources;
 

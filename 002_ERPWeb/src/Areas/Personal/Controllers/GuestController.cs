@@ -35,7 +35,7 @@ namespace ERPWeb.Areas.Personal.Controllers
         {
             // The Guest privilege is required to open the screen.
             if (!CheckAuthorization((int)PersonalPrivileges.Guest))
-                return View(ERPWeb.Controllers.BaseController.UnAuthorized);
+                return View(UnAuthorized);
             return View();
         }
 
@@ -61,7 +61,7 @@ namespace ERPWeb.Areas.Personal.Controllers
             // given.
             PersonalPrivileges privilegeCode = id == null ? PersonalPrivileges.Guest_Add : PersonalPrivileges.Guest_Edit;
             if (!Helper.CommonHelper.CheckAuthorization((int)privilegeCode))
-                return View(ERPWeb.Controllers.BaseController.UnAuthorized);
+                return View(UnAuthorized);
 
             // A new guest starts from an empty model without calling the API.
             if (id == null)
@@ -77,7 +77,7 @@ namespace ERPWeb.Areas.Personal.Controllers
         {
             // Both new and edited guests need Guest_Save.
             if (!Helper.CommonHelper.CheckAuthorization((int)PersonalPrivileges.Guest_Save))
-                return View(ERPWeb.Controllers.BaseController.UnAuthorized);
+                return View(UnAuthorized);
 
             try
             {
@@ -110,7 +110,7 @@ namespace ERPWeb.Areas.Personal.Controllers
             catch (Exception e)
             {
                 // Errors are logged and the code falls through to the general error reply.
-                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.ERPProgram, "Save Guest 12% Error");
+                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.General, "Save Guest 12% Error");
             }
             return Json(new { success = false, msg = ValidationMessageRes.GeneralError });
         }
@@ -120,7 +120,7 @@ namespace ERPWeb.Areas.Personal.Controllers
         public async Task<ActionResult> Delete(int id)
         {
             if (!Helper.CommonHelper.CheckAuthorization((int)PersonalPrivileges.Guest_Delete))
-                return View(ERPWeb.Controllers.BaseController.UnAuthorized);
+                return View(UnAuthorized);
 
             try
             {
@@ -131,7 +131,7 @@ namespace ERPWeb.Areas.Personal.Controllers
             }
             catch (Exception e)
             {
-                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.ERPProgram, "Delete Guest 12%  Error");
+                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.General, "Delete Guest 12%  Error");
             }
             return Json(new { success = false, msg = ValidationMessageRes.GeneralError });
         }

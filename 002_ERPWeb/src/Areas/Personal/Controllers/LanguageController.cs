@@ -1,16 +1,12 @@
 using BLL.Base;
 using ERPWeb.Areas.Personal.IServices;
-using ERPWeb.Areas.Personal.IServices.ApiPersonalService;
-using ERPWeb.Attribute;
 using ERPWeb.Controllers;
 using ERPWeb.Helper;
 using Kendo.Mvc.UI;
 using Models.Base;
-using Models.Base.AuthorizeModel;
 using Models.Base.Resources;
 using Models.BasicData.Resources;
 using Models.Personal.BasicData.Educational;
-using SST.Integration.Services.Common;
 using System;
 using System.Threading.Tasks;
 using System.Web.Mvc;

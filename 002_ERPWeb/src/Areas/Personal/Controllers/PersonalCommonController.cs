@@ -3,6 +3,7 @@ using ERPWeb.Controllers;
 using Models.Base;
 using Models.Base.Resources;
 using Models.Personal;
+using BasisModel = Models.Common.BasisModel;
 using Models.Personal.BasicData.Educational;
 using SST.Integration.Dto;
 using System.Collections.Generic;

@@ -12,7 +12,7 @@ using Models.BasicData.Resources;
 using Models.Personal;
 using Models.Personal.Resources;
 using Models.Recruitment;
-using SST.Integration.Helper;
+using Models.Common;
 using System.Web.Mvc;
 using System.Threading.Tasks;
 using System.Collections.Generic;

@@ -4,6 +4,7 @@ using ERPWeb.Controllers;
 using System.Threading.Tasks;
 using SST.Integration.Dto;
 using Models.Personal;
+using ReligionModel = Models.BasicData.ReligionModel;
 using Models.Personal.Resources;
 using Models.Base;
 using Models.Base.Resources;

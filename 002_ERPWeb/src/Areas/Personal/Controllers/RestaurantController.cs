@@ -12,7 +12,6 @@ using Models.BasicData.Resources;
 using Models.Personal;
 using Models.Personal.Resources;
 using Models.Recruitment;
-using SST.Integration.Helper;
 using System.Web.Mvc;
 using System.Threading.Tasks;
 using System.Collections.Generic;

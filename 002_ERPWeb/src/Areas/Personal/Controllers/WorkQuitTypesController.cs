@@ -1,11 +1,8 @@
 using ERPWeb.Areas.Personal.IServices;
-using ERPWeb.Areas.Personal.IServices.ApiPersonalService;
-using ERPWeb.Attribute;
 using ERPWeb.Controllers;
 using ERPWeb.Helper;
 using Kendo.Mvc.UI;
 using Models.Base;
-using Models.Base.AuthorizeModel;
 using Models.Base.Resources;
 using Models.BasicData.Resources;
 using Models.Personal;

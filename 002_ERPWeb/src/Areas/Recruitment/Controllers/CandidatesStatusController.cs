@@ -161,7 +161,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Show CV File Error", false);
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Show CV File Error", false);
             }
 
             return Content(string.Empty);
@@ -180,7 +180,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Show Education File Error", false);
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Show Education File Error", false);
             }
 
             return Content(string.Empty);
@@ -198,7 +198,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Show Training File Error", false);
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Show Training File Error", false);
             }
 
             return Content(string.Empty);
@@ -216,7 +216,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Show Certificate File Error", false);
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Show Certificate File Error", false);
             }
             return Content(string.Empty);
         }
@@ -241,7 +241,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Error Edit Foreigner User", true);
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Error Edit Foreigner User", true);
             }
             return Json(new { result = false, message = ValidationMessageRes.GeneralError });
         }
@@ -263,7 +263,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Forgot Password", true);
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Forgot Password", true);
             }
             return Json(new { result = false, message = ValidationMessageRes.GeneralError });
         }

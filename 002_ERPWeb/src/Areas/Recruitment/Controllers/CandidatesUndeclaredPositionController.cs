@@ -1,6 +1,5 @@
 using BLL.Base;
 using BLL.Common;
-using ERPWeb.Areas.Common.Services;
 using ERPWeb.Areas.Recruitment.IServices;
 using ERPWeb.Controllers;
 using Kendo.Mvc.UI;

@@ -12,6 +12,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.Recruitment.Controllers
 {
+    using Models = global::Models;
     public class EndorsementController : BaseController
     {
         private readonly IApiRecruitmentService _apiRecruitmentService;

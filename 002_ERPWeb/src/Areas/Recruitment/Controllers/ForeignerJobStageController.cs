@@ -1,7 +1,4 @@
-using ERPWeb.IServices;
 using ERPWeb.Controllers;
-using ERPWeb.Models.ERP;
-using ERPWeb.Services;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using System;
@@ -13,7 +10,6 @@ using Models.Base;
 using Models.Common;
 using BLL.Base;
 using Models.Recruitment;
-using SSTArchitectureBase.Paging.Dto;
 using ERPWeb.Areas.Recruitment.IServices;
 
 namespace ERPWeb.Areas.Recruitment.Controllers
@@ -86,7 +82,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.BLL, "Save Foreigner Job Stages Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.General, "Save Foreigner Job Stages Error");
             }
             return Json(new { success = false, message = global::Models.Base.Resources.ValidationMessageRes.GeneralError });
         }

@@ -9,13 +9,11 @@ using ERPWeb.Controllers;
 using Kendo.Mvc.UI;
 using Models.AdminComm;
 using SSTArchitectureBase.Paging;
-using SSTArchitectureBase.Paging.Dto;
 using BLL.Recruitment;
 using Models.Base;
 using Models.Base.Resources;
 using Models.Common;
 using BLL.Common;
-using ERPWeb.UserControls.KendoGrid;
 using BLL.Base;
 using SST.Integration.Dto;
 using Models.Recruitment;
@@ -159,7 +157,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.BLL, "Save Hire Candidate Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.General, "Save Hire Candidate Error");
             }
             return Json(new { success = false, message = global::Models.Base.Resources.ValidationMessageRes.GeneralError });
         }
@@ -176,7 +174,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.BLL, "Save Hire Candidate Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.General, "Save Hire Candidate Error");
             }
             return Json(new { success = false, message = global::Models.Base.Resources.ValidationMessageRes.GeneralError });
         }

@@ -2,7 +2,6 @@ using BLL.Base;
 using ERPWeb.Areas.Recruitment.IServices;
 using ERPWeb.Controllers;
 using Kendo.Mvc.UI;
-using DALTATOWeb.Authorization.Attributes;
 using SST.Integration.Dto;
 using SSTArchitectureBase.Paging;
 using System;

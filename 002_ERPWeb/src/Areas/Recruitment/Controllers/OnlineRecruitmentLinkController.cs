@@ -14,6 +14,7 @@ using BLL.Base;
 
 namespace ERPWeb.Areas.Recruitment.Controllers
 {
+    using Models = global::Models;
     public class OnlineRecruitmentLinkController : BaseController
     {
         #region Index

@@ -3,8 +3,6 @@ using ERPWeb.Areas.Recruitment.IServices;
 using ERPWeb.Controllers;
 using Kendo.Mvc.UI;
 using Models.Base;
-using Models.Base.Application;
-using Models.Base.Extensions;
 using Models.Base.Resources;
 using Models.Common;
 using Models.Recruitment;
@@ -17,6 +15,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.Recruitment.Controllers
 {
+    using Models = global::Models;
     /// <summary>
     /// This controller handles the back-office screen for question templates: the paged grid, the
     /// edit forms for each question type, and the save and delete actions. All data goes through

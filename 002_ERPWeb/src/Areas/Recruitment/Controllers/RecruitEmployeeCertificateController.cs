@@ -1,7 +1,6 @@
 using AutoMapper;
 using BLL.Recruitment.Services;
 using ERPWeb.Helper;
-using Helper;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.Base;

@@ -1,6 +1,5 @@
 using BLL.Recruitment.Services;
 using ERPWeb.Controllers;
-using ERPWeb.Models.BLL;
 using Kendo.Mvc.UI;
 using System;
 using System.Collections.Generic;
@@ -161,7 +160,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
 
             bool isEdit = model.RecruitEmployeeContactCode != null;
             RecruitEmployeeContactModel oldRecord = null;
-            if (isEdit && ERPWeb.Helper.AppSettings.AuditingDataEnabled)
+            if (isEdit && AppSettings.AuditingDataEnabled)
             {
                 oldRecord = _service.GetById(model.RecruitEmployeeContactCode.Value, CurrentLanguage);
             }
@@ -175,7 +174,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
                     result = true;
                     msg = _service.OperationResult == -1 ? RecruitEmployeeRes.SaveSuccessWithIsDefaultChange : ValidationMessageRes.SaveSuccess;
 
-                    if (Helper.AppSettings.AuditingDataEnabled)
+                    if (AppSettings.AuditingDataEnabled)
                     {
                         var newRecord = _service.GetById(model.RecruitEmployeeContactCode.GetValueOrDefault(), CurrentLanguage);
                         LogDataSave(newRecord, oldRecord);
@@ -246,7 +245,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
                 return View("Security/UnAuthorizedForeigner");
 
             RecruitEmployeeContactModel oldRecord = null;
-            if (ERPWeb.Helper.AppSettings.AuditingDataEnabled)
+            if (AppSettings.AuditingDataEnabled)
             {
                 oldRecord = _service.GetById(id, CurrentLanguage);
             }
@@ -265,7 +264,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
                     result = false;
                     msg = ValidationMessageRes.DeleteFailed;
                 }
-                if (result && ERPWeb.Helper.AppSettings.AuditingDataEnabled)
+                if (result && AppSettings.AuditingDataEnabled)
                 {
                     LogDataDelete(oldRecord);
                 }

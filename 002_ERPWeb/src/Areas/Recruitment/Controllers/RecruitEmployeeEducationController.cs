@@ -14,14 +14,12 @@ using Models.Recruitment;
 using Models.Recruitment.Resources;
 using System.Transactions;
 using System.IO;
-using BLL.Archive.Services.BusinessInterface;
 using Models.Personal;
 using Models.Archive;
 using System.Threading;
 using Models.Base.Resources;
 using Models.Common;
 using Models.Base;
-using BLL.Personal.Repository;
 
 namespace ERPWeb.Areas.Recruitment.Controllers
 {
@@ -42,7 +40,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
 
         public ActionResult Index(int employeeCode)
         {
-            if (!AppSettings.ModulesLicenses[SystemModules.RecruitmentAndOnboarding] || employeeCode==0)
+            if (!AppSettings.ModulesLicenses[SystemModules.Recruitment] || employeeCode==0)
                 return View("Security/UnAuthorizedForeigner");
 
             ViewBag.EmployeeCode = employeeCode;
@@ -69,7 +67,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         // GET: Recruitment/RecruitEmployeeEducation/Save
         public ActionResult Save(int employeeCode, int? id)
         {
-            if (!AppSettings.ModulesLicenses[SystemModules.RecruitmentAndOnboarding])
+            if (!AppSettings.ModulesLicenses[SystemModules.Recruitment])
                 return View("Security/UnAuthorizedForeigner");
 
             RecruitEmployeeEducationModel model;
@@ -99,7 +97,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         [HttpPost]
         public ActionResult Save(RecruitEmployeeEducationModel model)
         {
-            if (!AppSettings.ModulesLicenses[SystemModules.RecruitmentAndOnboarding])
+            if (!AppSettings.ModulesLicenses[SystemModules.Recruitment])
                 return View("Security/UnAuthorizedForeigner");
 
             if (!ModelState.IsValid)
@@ -151,7 +149,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.DataAccess,
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Database,
                     "Save Employee Education Error",true);
             }
             return Json(new { success = false, ErrorMessage = ValidationMessageRes.GeneralError });
@@ -228,7 +226,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         [HttpPost]
         public ActionResult Delete(int id)
         {
-            if (!AppSettings.ModulesLicenses[SystemModules.RecruitmentAndOnboarding])
+            if (!AppSettings.ModulesLicenses[SystemModules.Recruitment])
                 return View("Security/UnAuthorizedForeigner");
 
 
@@ -268,7 +266,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.DataAccess,
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Database,
                     "Delete Employee Education Error",true);
             }
             return Json(new { success = false, ErrorMessage = ValidationMessageRes.GeneralError });

@@ -2,7 +2,6 @@ using AutoMapper;
 using BLL.Recruitment;
 using BLL.Recruitment.Services;
 using ERPWeb.Helper;
-using Helper;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.Attendance;

@@ -39,7 +39,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         #region Methods
         public ActionResult Index(int employeeCode)
         {
-            if (!AppSettings.ModulesLicenses[(int)SystemModules.Recruitment] ||
+            if (!AppSettings.ModulesLicenses[SystemModules.Recruitment] ||
                   employeeCode == 0)
                 return View("Security/UnAuthorizedForeigner");
 
@@ -69,7 +69,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         [ForeignerAudit]
         public ActionResult Save(int employeeCode, int? id)
         {
-            if (!AppSettings.ModulesLicenses[(int)SystemModules.Recruitment])
+            if (!AppSettings.ModulesLicenses[SystemModules.Recruitment])
                 return View("Security/UnAuthorizedForeigner");
 
             RecruitEmployeeTrainingModel model;
@@ -94,7 +94,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         [HttpPost]
         public ActionResult Save(RecruitEmployeeTrainingModel model)
         {
-            if (!AppSettings.ModulesLicenses[(int)SystemModules.Recruitment])
+            if (!AppSettings.ModulesLicenses[SystemModules.Recruitment])
                 return View("Security/UnAuthorizedForeigner");
 
             if (!ModelState.IsValid)
@@ -140,7 +140,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Save Employee Training Error", true);
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Save Employee Training Error", true);
             }
 
             return Json(new { success = false, message = ValidationMessageRes.GeneralError });
@@ -215,7 +215,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         [HttpPost]
         public ActionResult Delete(int id)
         {
-            if (!AppSettings.ModulesLicenses[(int)SystemModules.Recruitment])
+            if (!AppSettings.ModulesLicenses[SystemModules.Recruitment])
                 return View("Security/UnAuthorizedForeigner");
 
             RecruitEmployeeTrainingModel oldEntity = null;
@@ -252,7 +252,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Delete Employee Training Error", true);
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Delete Employee Training Error", true);
             }
 
             return Json(new { success = false, message = ValidationMessageRes.GeneralError });

@@ -228,19 +228,19 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             MultiChoiceQuestionTemplateModel multiChoiceQuestionModel;
             switch ((QuestionTypes)questionTypeCode)
             {
-                case QuestionTypes.Closed:
+                case QuestionTypes.ClosedQuestion:
                     closedQuestionModel = await ClosedQuestion(recruitJobQuestionCode, questionTemplateCode, isRecruitJobAnswerExist);
                     return PartialView("ClosedQuestion", closedQuestionModel);
 
-                case QuestionTypes.NumRange:
+                case QuestionTypes.NumRangeQuestion:
                     numRangeQuestionModel = await NumRangeQuestion(recruitJobQuestionCode, questionTemplateCode, isRecruitJobAnswerExist);
                     return PartialView("NumRangeQuestion", numRangeQuestionModel);
 
-                case QuestionTypes.DateRange:
+                case QuestionTypes.DateRangeQuestion:
                     dateRangeQuestionModel = await DateRangeQuestion(recruitJobQuestionCode, questionTemplateCode, isRecruitJobAnswerExist);
                     return PartialView("DateRangeQuestion", dateRangeQuestionModel);
 
-                case QuestionTypes.MultiChoice:
+                case QuestionTypes.MultiChoiceQuestion:
                     multiChoiceQuestionModel = await MultiChoiceQuestion(recruitJobQuestionCode, questionTemplateCode, isRecruitJobAnswerExist);
                     return PartialView("MultiChoiceQuestion", multiChoiceQuestionModel);
                 default:

@@ -5,7 +5,6 @@ namespace ERPWeb.Areas.Recruitment.Controllers
     using System.Web;
     using System.Web.Mvc;
     using BLL.Base;
-    using BLL.Recruitment.IManagers;
     using ERPWeb.Areas.Recruitment.IServices;
     using ERPWeb.Controllers;
     using global::Models.Base;

@@ -6,7 +6,6 @@ using Models.Recruitment;
 using System;
 using System.Threading.Tasks;
 using System.Web.Mvc;
-using ERPWeb.Areas.Recruitment.ViewModels;
 using Models.Base.Resources;
 using Models.Common;
 using static BLL.Base.LogInterface;

@@ -13,6 +13,7 @@ using static BLL.Base.LogInterface;
 
 namespace ERPWeb.Areas.Recruitment.Controllers
 {
+    using Models = global::Models;
     public class SystemConfigController : BaseController
     {
         #region Actions

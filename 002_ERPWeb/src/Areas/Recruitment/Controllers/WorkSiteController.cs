@@ -7,7 +7,6 @@ using Models.Base.Resources;
 using Models.Common;
 using Models.Recruitment;
 using Kendo.Mvc.UI;
-using DALTATOWeb.Authorization.Attributes;
 using System;
 using SST.Integration.Dto;
 using SSTArchitectureBase.Paging;

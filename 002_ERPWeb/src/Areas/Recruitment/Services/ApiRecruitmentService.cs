@@ -48,7 +48,7 @@ namespace ERPWeb.Areas.Recruitment.Services
             // The base address is looked up through the current user's client on every call rather
             // than cached, so each request goes to the recruitment service configured for whoever
             // is signed in at that moment.
-            return await _integrationManager.Post<CompanySizeModel, CompanySizeModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.CompanySize, model);
+            return await _integrationManager.Post<CompanySizeModel, CompanySizeModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.CompanySize, model);
         }
         /// <summary>
         /// Edit CompanySize
@@ -60,7 +60,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // The key argument is not used. The model's CompanySizeCode is sent as the resource
             // key, so the caller must set that code on the model before editing.
-            return await _integrationManager.Put<CompanySizeModel, CompanySizeModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.CompanySize, model, model.CompanySizeCode);
+            return await _integrationManager.Put<CompanySizeModel, CompanySizeModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.CompanySize, model, model.CompanySizeCode);
         }
         /// <summary>
         /// Get CompanySize List
@@ -70,7 +70,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // GetCompanySizeList and GetCompanySizes both return the same element type but hit
             // different endpoints, so the two lists need not hold the same rows.
-            return await _integrationManager.Get<IList<CompanySizeModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetCompanySizeList);
+            return await _integrationManager.Get<IList<CompanySizeModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetCompanySizeList);
         }
         /// <summary>
         /// Get CompanySizes
@@ -78,7 +78,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<IList<CompanySizeModel>>> GetCompanySizes()
         {
-            return await _integrationManager.Get<IList<CompanySizeModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.CompanySize);
+            return await _integrationManager.Get<IList<CompanySizeModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.CompanySize);
         }
         /// <summary>
         /// Get All CompanySizes- Read
@@ -89,7 +89,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // A search goes out as a POST body rather than query values, and the reply carries a
             // paging result instead of a plain list.
-            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<CompanySizeModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetCompanySizeSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<CompanySizeModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetCompanySizeSearch, search);
         }
         /// <summary>
         /// Get CompanySizes By Key[CompanySizeCode]
@@ -100,7 +100,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // The key is passed through untyped. Its form and meaning are left entirely to the
             // remote endpoint.
-            return await _integrationManager.Get<CompanySizeModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.CompanySize, key);
+            return await _integrationManager.Get<CompanySizeModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.CompanySize, key);
         }
         /// <summary>
         /// Remove CompanySize
@@ -111,7 +111,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // The reply holds a bool from the service. Whether a missing key gives false or an
             // error response is decided remotely.
-            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.CompanySize, key);
+            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.CompanySize, key);
         }
         /// <summary>
         /// Check whether FromSize & ToSize is Exist or not
@@ -129,7 +129,7 @@ namespace ERPWeb.Areas.Recruitment.Services
             // The result is true when the range already exists. The service decides how
             // companySizeCode is used, for example to leave the record being edited out of the
             // check.
-            return await _integrationManager.Get<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.IsFromToExist, param);
+            return await _integrationManager.Get<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.IsFromToExist, param);
         }
         #endregion CompanySize
         #region CompanyDomain
@@ -142,7 +142,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // The model is posted whole, and the service's copy of the saved record comes back in
             // the response.
-            return await _integrationManager.Post<CompanyDomainModel, CompanyDomainModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.CompanyDomain, model);
+            return await _integrationManager.Post<CompanyDomainModel, CompanyDomainModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.CompanyDomain, model);
         }
         /// <summary>
         /// Edit CompanyDomain
@@ -154,7 +154,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // The key argument is not used. The model's CompanyDomainCode is sent as the resource
             // key.
-            return await _integrationManager.Put<CompanyDomainModel, CompanyDomainModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.CompanyDomain, model, model.CompanyDomainCode);
+            return await _integrationManager.Put<CompanyDomainModel, CompanyDomainModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.CompanyDomain, model, model.CompanyDomainCode);
         }
         /// <summary>
         /// Get CompanyDomain List
@@ -164,7 +164,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // This uses a separate list endpoint from GetCompanyDomains, so the two results may
             // differ.
-            return await _integrationManager.Get<IList<CompanyDomainModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetCompanyDomainList);
+            return await _integrationManager.Get<IList<CompanyDomainModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetCompanyDomainList);
         }
         /// <summary>
         /// Get CompanyDomains
@@ -172,7 +172,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<IList<CompanyDomainModel>>> GetCompanyDomains()
         {
-            return await _integrationManager.Get<IList<CompanyDomainModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.CompanyDomain);
+            return await _integrationManager.Get<IList<CompanyDomainModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.CompanyDomain);
         }
         /// <summary>
         /// Get All CompanyDomains- Read
@@ -181,7 +181,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<CompanyDomainModel>>> GetCompanyDomains_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<CompanyDomainModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetCompanyDomainSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<CompanyDomainModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetCompanyDomainSearch, search);
         }
         /// <summary>
         /// Get CompanyDomains By Key[CompanyDomainCode]
@@ -191,7 +191,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<CompanyDomainModel>> GetCompanyDomains(object key)
         {
             // Any key value goes through unchecked, so a wrong key type is only rejected remotely.
-            return await _integrationManager.Get<CompanyDomainModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.CompanyDomain, key);
+            return await _integrationManager.Get<CompanyDomainModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.CompanyDomain, key);
         }
         /// <summary>
         /// Remove CompanyDomain
@@ -200,7 +200,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveCompanyDomain(object key)
         {
-            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.CompanyDomain, key);
+            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.CompanyDomain, key);
         }
         /// <summary>
         /// Check whether CompanyDomain is used in Jobs
@@ -212,7 +212,7 @@ namespace ERPWeb.Areas.Recruitment.Services
             // The key is handed to Get as it stands, not wrapped in a named parameter dictionary
             // like the other existence checks. The result is true when a job still refers to the
             // domain.
-            return await _integrationManager.Get<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.IsCompanyDomainExistinJobs, key);
+            return await _integrationManager.Get<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.IsCompanyDomainExistinJobs, key);
         }
         #endregion CompanyDomain
         #region Endorsement
@@ -223,7 +223,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<EndorsementModel>> AddEndorsement(EndorsementModel model)
         {
-            return await _integrationManager.Post<EndorsementModel, EndorsementModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.Endorsement, model);
+            return await _integrationManager.Post<EndorsementModel, EndorsementModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.Endorsement, model);
         }
         /// <summary>
         /// Edit Endorsement
@@ -235,7 +235,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // The key argument is not used. The model's EndorsementCode is sent as the resource
             // key.
-            return await _integrationManager.Put<EndorsementModel, EndorsementModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.Endorsement, model, model.EndorsementCode);
+            return await _integrationManager.Put<EndorsementModel, EndorsementModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.Endorsement, model, model.EndorsementCode);
         }
         /// <summary>
         /// Get First Endorsement Record
@@ -245,7 +245,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // This takes no key. The service chooses which endorsement record counts as the first
             // one.
-            return await _integrationManager.Get<EndorsementModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetFirstEndorsement);
+            return await _integrationManager.Get<EndorsementModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetFirstEndorsement);
         }
 
         #endregion Endorsement
@@ -257,7 +257,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<EvaluationParameterModel>> AddEvaluationParameter(EvaluationParameterModel model)
         {
-            return await _integrationManager.Post<EvaluationParameterModel, EvaluationParameterModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.EvaluationParameter, model);
+            return await _integrationManager.Post<EvaluationParameterModel, EvaluationParameterModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.EvaluationParameter, model);
         }
         /// <summary>
         /// Edit EvaluationParameter
@@ -269,7 +269,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // The key argument is not used. The model's EvaluationParameterCode is sent as the
             // resource key.
-            return await _integrationManager.Put<EvaluationParameterModel, EvaluationParameterModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.EvaluationParameter, model, model.EvaluationParameterCode);
+            return await _integrationManager.Put<EvaluationParameterModel, EvaluationParameterModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.EvaluationParameter, model, model.EvaluationParameterCode);
         }
         /// <summary>
         /// Get EvaluationParameter List
@@ -279,7 +279,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // This uses a list endpoint that is separate from both the plain collection endpoint
             // and the active-only one.
-            return await _integrationManager.Get<IList<EvaluationParameterModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetEvaluationParameterList);
+            return await _integrationManager.Get<IList<EvaluationParameterModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetEvaluationParameterList);
         }
         /// <summary>
         /// Get EvaluationParameters
@@ -287,7 +287,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<IList<EvaluationParameterModel>>> GetEvaluationParameters()
         {
-            return await _integrationManager.Get<IList<EvaluationParameterModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.EvaluationParameter);
+            return await _integrationManager.Get<IList<EvaluationParameterModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.EvaluationParameter);
         }
         /// <summary>
         /// Get All EvaluationParameters- Read
@@ -296,7 +296,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<EvaluationParameterModel>>> GetEvaluationParameters_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<EvaluationParameterModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetEvaluationParameterSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<EvaluationParameterModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetEvaluationParameterSearch, search);
         }
         /// <summary>
         /// Get EvaluationParameters By Key[EvaluationParameterCode]
@@ -305,7 +305,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<EvaluationParameterModel>> GetEvaluationParameters(object key)
         {
-            return await _integrationManager.Get<EvaluationParameterModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.EvaluationParameter, key);
+            return await _integrationManager.Get<EvaluationParameterModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.EvaluationParameter, key);
         }
         /// <summary>
         /// Remove EvaluationParameter
@@ -314,7 +314,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveEvaluationParameter(object key)
         {
-            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.EvaluationParameter, key);
+            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.EvaluationParameter, key);
         }
 
         /// <summary>
@@ -324,7 +324,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<IList<EvaluationParameterModel>>> GetActiveEvaluationParameters()
         {
             // The filtering to active parameters is done by the service, not here.
-            return await _integrationManager.Get<IList<EvaluationParameterModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetActiveEvaluationParameters);
+            return await _integrationManager.Get<IList<EvaluationParameterModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetActiveEvaluationParameters);
         }
         /// <summary>
         /// Get EvaluationParameterForInterviewStage
@@ -334,7 +334,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // The service decides which parameters apply to interview stages. No stage is passed
             // in from this side.
-            return await _integrationManager.Get<IList<EvaluationParameterModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetEvaluationParameterForInterviewStage);
+            return await _integrationManager.Get<IList<EvaluationParameterModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetEvaluationParameterForInterviewStage);
         }
         /// <summary>
         /// Get ParameterTypes
@@ -344,7 +344,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // Parameter types come from their own endpoint, separate from the evaluation
             // parameters themselves.
-            return await _integrationManager.Get<IList<ParameterTypeModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetParameterTypes);
+            return await _integrationManager.Get<IList<ParameterTypeModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetParameterTypes);
         }
         #endregion EvaluationParameter
         #region JobCategory
@@ -355,7 +355,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<JobCategoryModel>> AddJobCategory(JobCategoryModel model)
         {
-            return await _integrationManager.Post<JobCategoryModel, JobCategoryModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobCategory, model);
+            return await _integrationManager.Post<JobCategoryModel, JobCategoryModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.JobCategory, model);
         }
         /// <summary>
         /// Edit JobCategory
@@ -367,7 +367,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // The key argument is not used. The model's JobCategoryCode is sent as the resource
             // key.
-            return await _integrationManager.Put<JobCategoryModel, JobCategoryModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobCategory, model, model.JobCategoryCode);
+            return await _integrationManager.Put<JobCategoryModel, JobCategoryModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.JobCategory, model, model.JobCategoryCode);
         }
         /// <summary>
         /// Get JobCategorys
@@ -375,7 +375,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<IList<JobCategoryModel>>> GetJobCategorys()
         {
-            return await _integrationManager.Get<IList<JobCategoryModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobCategory);
+            return await _integrationManager.Get<IList<JobCategoryModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.JobCategory);
         }
         /// <summary>
         /// Get All JobCategorys- Read
@@ -384,7 +384,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<JobCategoryModel>>> GetJobCategorys_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<JobCategoryModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetJobCategorySearch, search);
+            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<JobCategoryModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetJobCategorySearch, search);
         }
         /// <summary>
         /// Get JobCategorys By Key[JobCategoryCode]
@@ -393,7 +393,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<JobCategoryModel>> GetJobCategorys(object key)
         {
-            return await _integrationManager.Get<JobCategoryModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobCategory, key);
+            return await _integrationManager.Get<JobCategoryModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.JobCategory, key);
         }
         /// <summary>
         /// Remove JobCategory
@@ -402,7 +402,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveJobCategory(object key)
         {
-            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobCategory, key);
+            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.JobCategory, key);
         }
         /// <summary>
         /// Get All Job New
@@ -411,7 +411,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<IList<JobModel>>> GetAllJobsList()
         {
             // This sits in the job category region but returns job models from its own endpoint.
-            return await _integrationManager.Get<IList<JobModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetAllJobsList);
+            return await _integrationManager.Get<IList<JobModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetAllJobsList);
         }
         /// <summary>
         /// Get JobCategory List
@@ -419,7 +419,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<IList<JobCategoryModel>>> GetJobCategoryList()
         {
-            return await _integrationManager.Get<IList<JobCategoryModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetJobCategoryList);
+            return await _integrationManager.Get<IList<JobCategoryModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetJobCategoryList);
         }
         #endregion JobCategory
 
@@ -431,7 +431,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<JobOfferParameterModel>> AddJobOfferParameter(JobOfferParameterModel model)
         {
-            return await _integrationManager.Post<JobOfferParameterModel, JobOfferParameterModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobOfferParameter, model);
+            return await _integrationManager.Post<JobOfferParameterModel, JobOfferParameterModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.JobOfferParameter, model);
         }
         /// <summary>
         /// Edit JobOfferParameter
@@ -443,7 +443,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // The key argument is not used. The model's JobOfferParameterCode is sent as the
             // resource key.
-            return await _integrationManager.Put<JobOfferParameterModel, JobOfferParameterModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobOfferParameter, model, model.JobOfferParameterCode);
+            return await _integrationManager.Put<JobOfferParameterModel, JobOfferParameterModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.JobOfferParameter, model, model.JobOfferParameterCode);
         }
         /// <summary>
         /// Get JobOfferParameters
@@ -451,7 +451,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<IList<JobOfferParameterModel>>> GetJobOfferParameters()
         {
-            return await _integrationManager.Get<IList<JobOfferParameterModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobOfferParameter);
+            return await _integrationManager.Get<IList<JobOfferParameterModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.JobOfferParameter);
         }
         /// <summary>
         /// Get All JobOfferParameters- Read
@@ -460,7 +460,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<JobOfferParameterModel>>> GetJobOfferParameters_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<JobOfferParameterModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetJobOfferParameterSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<JobOfferParameterModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetJobOfferParameterSearch, search);
         }
         /// <summary>
         /// Get JobOfferParameters By Key[JobOfferParameterCode]
@@ -469,7 +469,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<JobOfferParameterModel>> GetJobOfferParameters(object key)
         {
-            return await _integrationManager.Get<JobOfferParameterModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobOfferParameter, key);
+            return await _integrationManager.Get<JobOfferParameterModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.JobOfferParameter, key);
         }
         /// <summary>
         /// Remove JobOfferParameter
@@ -478,7 +478,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveJobOfferParameter(object key)
         {
-            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobOfferParameter, key);
+            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.JobOfferParameter, key);
         }
         /// <summary>
         /// Get Max Order No By JobOfferParameterGroup
@@ -491,7 +491,7 @@ namespace ERPWeb.Areas.Recruitment.Services
             // to the given group.
             Dictionary<string, object> param = new Dictionary<string, object> { { "jobOfferParameterGroupCode", jobOfferParameterGroupCode } };
             // The service decides what comes back when the group has no parameters yet.
-            return await _integrationManager.Get<int>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetMaxOrderNo, param);
+            return await _integrationManager.Get<int>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetMaxOrderNo, param);
         }
         /// <summary>
         /// Get All JobGroupParameterSorting- Read
@@ -502,7 +502,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // The search model itself is the POST body, and the reply is paged like the other read
             // calls.
-            return await _integrationManager.Post<SearchSortingJobOfferParameterGroup, SSTArchitectureBase.Paging.PagingResult<JobOfferParameterModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.SortingJobGroupParameter_Read, searchSortingJobOfferParameterGroup);
+            return await _integrationManager.Post<SearchSortingJobOfferParameterGroup, SSTArchitectureBase.Paging.PagingResult<JobOfferParameterModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.SortingJobGroupParameter_Read, searchSortingJobOfferParameterGroup);
         }
         /// <summary>
         /// Update Job Parameter Sorting
@@ -513,7 +513,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // The whole list goes out in one POST. The int that comes back is whatever count or
             // status the service reports.
-            return await _integrationManager.Post<List<JobOfferParameterModel>, int>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.UpdateSorting, lstJobOfferParameter);
+            return await _integrationManager.Post<List<JobOfferParameterModel>, int>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.UpdateSorting, lstJobOfferParameter);
         }
         #endregion JobOfferParameter
         #region JobOfferParameterGroup
@@ -524,7 +524,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<JobOfferParameterGroupModel>> AddJobOfferParameterGroup(JobOfferParameterGroupModel model)
         {
-            return await _integrationManager.Post<JobOfferParameterGroupModel, JobOfferParameterGroupModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobOfferParameterGroup, model);
+            return await _integrationManager.Post<JobOfferParameterGroupModel, JobOfferParameterGroupModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.JobOfferParameterGroup, model);
         }
         /// <summary>
         /// Edit JobOfferParameterGroup
@@ -536,7 +536,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // The key argument is not used. The model's JobOfferParameterGroupCode is sent as the
             // resource key.
-            return await _integrationManager.Put<JobOfferParameterGroupModel, JobOfferParameterGroupModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobOfferParameterGroup, model, model.JobOfferParameterGroupCode);
+            return await _integrationManager.Put<JobOfferParameterGroupModel, JobOfferParameterGroupModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.JobOfferParameterGroup, model, model.JobOfferParameterGroupCode);
         }
         /// <summary>
         /// Get JobOfferParameterGroups
@@ -544,7 +544,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<IList<JobOfferParameterGroupModel>>> GetJobOfferParameterGroups()
         {
-            return await _integrationManager.Get<IList<JobOfferParameterGroupModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobOfferParameterGroup);
+            return await _integrationManager.Get<IList<JobOfferParameterGroupModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.JobOfferParameterGroup);
         }
         /// <summary>
         /// Get All JobOfferParameterGroups- Read
@@ -553,7 +553,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<JobOfferParameterGroupModel>>> GetJobOfferParameterGroups_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<JobOfferParameterGroupModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetJobOfferParameterGroupSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<JobOfferParameterGroupModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetJobOfferParameterGroupSearch, search);
         }
         /// <summary>
         /// Get JobOfferParameterGroups By Key[JobOfferParameterGroupCode]
@@ -562,7 +562,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<JobOfferParameterGroupModel>> GetJobOfferParameterGroups(object key)
         {
-            return await _integrationManager.Get<JobOfferParameterGroupModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobOfferParameterGroup, key);
+            return await _integrationManager.Get<JobOfferParameterGroupModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.JobOfferParameterGroup, key);
         }
         /// <summary>
         /// Remove JobOfferParameterGroup
@@ -571,7 +571,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveJobOfferParameterGroup(object key)
         {
-            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobOfferParameterGroup, key);
+            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.JobOfferParameterGroup, key);
         }
         #endregion JobOfferParameterGroup
         #region JobRole
@@ -582,7 +582,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<JobRoleModel>> AddJobRole(JobRoleModel model)
         {
-            return await _integrationManager.Post<JobRoleModel, JobRoleModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobRole, model);
+            return await _integrationManager.Post<JobRoleModel, JobRoleModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.JobRole, model);
         }
         /// <summary>
         /// Edit JobRole
@@ -593,7 +593,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<JobRoleModel>> EditJobRole(JobRoleModel model, object key)
         {
             // The key argument is not used. The model's JobRoleCode is sent as the resource key.
-            return await _integrationManager.Put<JobRoleModel, JobRoleModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobRole, model, model.JobRoleCode);
+            return await _integrationManager.Put<JobRoleModel, JobRoleModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.JobRole, model, model.JobRoleCode);
         }
         /// <summary>
         /// Get JobRoles
@@ -601,7 +601,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<IList<JobRoleModel>>> GetJobRoles()
         {
-            return await _integrationManager.Get<IList<JobRoleModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobRole);
+            return await _integrationManager.Get<IList<JobRoleModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.JobRole);
         }
         /// <summary>
         /// Get All JobRoles- Read
@@ -610,7 +610,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<JobRoleModel>>> GetJobRoles_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<JobRoleModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetJobRoleSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<JobRoleModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetJobRoleSearch, search);
         }
         /// <summary>
         /// Get JobRoles By Key[JobRoleCode]
@@ -619,7 +619,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<JobRoleModel>> GetJobRoles(object key)
         {
-            return await _integrationManager.Get<JobRoleModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobRole, key);
+            return await _integrationManager.Get<JobRoleModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.JobRole, key);
         }
         /// <summary>
         /// Remove JobRole
@@ -628,7 +628,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveJobRole(object key)
         {
-            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobRole, key);
+            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.JobRole, key);
         }
         #endregion JobRole
         #region JobType
@@ -639,7 +639,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<JobTypeModel>> AddJobType(JobTypeModel model)
         {
-            return await _integrationManager.Post<JobTypeModel, JobTypeModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobType, model);
+            return await _integrationManager.Post<JobTypeModel, JobTypeModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.JobType, model);
         }
         /// <summary>
         /// Edit JobType
@@ -650,7 +650,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<JobTypeModel>> EditJobType(JobTypeModel model, object key)
         {
             // The key argument is not used. The model's JobTypeCode is sent as the resource key.
-            return await _integrationManager.Put<JobTypeModel, JobTypeModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobType, model, model.JobTypeCode);
+            return await _integrationManager.Put<JobTypeModel, JobTypeModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.JobType, model, model.JobTypeCode);
         }
         /// <summary>
         /// Get JobTypes
@@ -658,7 +658,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<IList<JobTypeModel>>> GetJobTypes()
         {
-            return await _integrationManager.Get<IList<JobTypeModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobType);
+            return await _integrationManager.Get<IList<JobTypeModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.JobType);
         }
         /// <summary>
         /// Get All JobTypes- Read
@@ -667,7 +667,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<JobTypeModel>>> GetJobTypes_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<JobTypeModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetJobTypeSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<JobTypeModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetJobTypeSearch, search);
         }
         /// <summary>
         /// Get JobTypes By Key[JobTypeCode]
@@ -676,7 +676,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<JobTypeModel>> GetJobTypes(object key)
         {
-            return await _integrationManager.Get<JobTypeModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobType, key);
+            return await _integrationManager.Get<JobTypeModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.JobType, key);
         }
         /// <summary>
         /// Remove JobType
@@ -685,7 +685,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveJobType(object key)
         {
-            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobType, key);
+            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.JobType, key);
         }
         #endregion JobType
         #region RejectHiring
@@ -696,7 +696,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<RejectHiringModel>> AddReasonsRejectHiring(RejectHiringModel model)
         {
-            return await _integrationManager.Post<RejectHiringModel, RejectHiringModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RejectHiring, model);
+            return await _integrationManager.Post<RejectHiringModel, RejectHiringModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.RejectHiring, model);
         }
         /// <summary>
         /// Edit RejectHiring
@@ -708,7 +708,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // The key argument is not used. The model's RejectHiringCode is sent as the resource
             // key.
-            return await _integrationManager.Put<RejectHiringModel, RejectHiringModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RejectHiring, model, model.RejectHiringCode);
+            return await _integrationManager.Put<RejectHiringModel, RejectHiringModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.RejectHiring, model, model.RejectHiringCode);
         }
         /// <summary>
         /// Get ReasonsRejectHirings
@@ -716,7 +716,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<IList<RejectHiringModel>>> GetReasonsRejectHirings()
         {
-            return await _integrationManager.Get<IList<RejectHiringModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RejectHiring);
+            return await _integrationManager.Get<IList<RejectHiringModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.RejectHiring);
         }
         /// <summary>
         /// Get All ReasonsRejectHirings- Read
@@ -725,7 +725,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<RejectHiringModel>>> GetReasonsRejectHirings_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<RejectHiringModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetReasonsRejectHiringsSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<RejectHiringModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetReasonsRejectHiringsSearch, search);
         }
         /// <summary>
         /// Get ReasonsRejectHirings By Key[RejectHiringCode]
@@ -734,7 +734,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<RejectHiringModel>> GetReasonsRejectHirings(object key)
         {
-            return await _integrationManager.Get<RejectHiringModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RejectHiring, key);
+            return await _integrationManager.Get<RejectHiringModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.RejectHiring, key);
         }
         /// <summary>
         /// Remove RejectHiring
@@ -743,7 +743,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveReasonsRejectHiring(object key)
         {
-            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RejectHiring, key);
+            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.RejectHiring, key);
         }
         #endregion RejectHiring
         #region RecruitRequiredFile
@@ -754,7 +754,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<RecruitRequiredFileModel>> AddRecruitRequiredFiles(RecruitRequiredFileModel model)
         {
-            return await _integrationManager.Post<RecruitRequiredFileModel, RecruitRequiredFileModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RecruitRequiredFile, model);
+            return await _integrationManager.Post<RecruitRequiredFileModel, RecruitRequiredFileModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.RecruitRequiredFile, model);
         }
         /// <summary>
         /// Edit RecruitRequiredFile
@@ -766,7 +766,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // The key argument is not used. The model's RecruitRequiredFileCode is sent as the
             // resource key.
-            return await _integrationManager.Put<RecruitRequiredFileModel, RecruitRequiredFileModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RecruitRequiredFile, model, model.RecruitRequiredFileCode);
+            return await _integrationManager.Put<RecruitRequiredFileModel, RecruitRequiredFileModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.RecruitRequiredFile, model, model.RecruitRequiredFileCode);
         }
         /// <summary>
         /// Get RecruitRequiredFiles
@@ -774,7 +774,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<IList<RecruitRequiredFileModel>>> GetRecruitRequiredFiles()
         {
-            return await _integrationManager.Get<IList<RecruitRequiredFileModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RecruitRequiredFile);
+            return await _integrationManager.Get<IList<RecruitRequiredFileModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.RecruitRequiredFile);
         }
         /// <summary>
         /// Get All RecruitRequiredFiles- Read
@@ -783,7 +783,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<RecruitRequiredFileModel>>> GetRecruitRequiredFiless_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<RecruitRequiredFileModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitRequiredFilesSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<RecruitRequiredFileModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetRecruitRequiredFilesSearch, search);
         }
         /// <summary>
         /// Get RecruitRequiredFiles By Key[RecruitRequiredFileCode]
@@ -792,7 +792,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<RecruitRequiredFileModel>> GetRecruitRequiredFiles(object key)
         {
-            return await _integrationManager.Get<RecruitRequiredFileModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RecruitRequiredFile, key);
+            return await _integrationManager.Get<RecruitRequiredFileModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.RecruitRequiredFile, key);
         }
         /// <summary>
         /// Remove RecruitRequiredFile
@@ -801,7 +801,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveRecruitRequiredFiles(object key)
         {
-            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RecruitRequiredFile, key);
+            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.RecruitRequiredFile, key);
         }
         #endregion RecruitRequiredFile
         #region VisaStatus
@@ -813,7 +813,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<VisaStatusModel>> AddVisaStatus(VisaStatusModel model)
         {
-            return await _integrationManager.Post<VisaStatusModel, VisaStatusModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.VisaStatus, model);
+            return await _integrationManager.Post<VisaStatusModel, VisaStatusModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.VisaStatus, model);
         }
         /// <summary>
         /// Edit VisaStatus
@@ -825,7 +825,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // The key argument is not used. The model's VisaStatusCode is sent as the resource
             // key.
-            return await _integrationManager.Put<VisaStatusModel, VisaStatusModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.VisaStatus, model, model.VisaStatusCode);
+            return await _integrationManager.Put<VisaStatusModel, VisaStatusModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.VisaStatus, model, model.VisaStatusCode);
         }
         /// <summary>
         /// Get VisaStatus
@@ -835,7 +835,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // The list and the single-record lookup share the method name GetVisaStatus, and the
             // overload is chosen by whether a key is given.
-            return await _integrationManager.Get<IList<VisaStatusModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.VisaStatus);
+            return await _integrationManager.Get<IList<VisaStatusModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.VisaStatus);
         }
         /// <summary>
         /// Get All VisaStatus- Read
@@ -844,7 +844,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<VisaStatusModel>>> GetVisaStatuss_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<VisaStatusModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetVisaStatusSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<VisaStatusModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetVisaStatusSearch, search);
         }
         /// <summary>
         /// Get VisaStatus By Key[VisaStatusCode]
@@ -853,7 +853,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<VisaStatusModel>> GetVisaStatus(object key)
         {
-            return await _integrationManager.Get<VisaStatusModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.VisaStatus, key);
+            return await _integrationManager.Get<VisaStatusModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.VisaStatus, key);
         }
         /// <summary>
         /// Remove VisaStatus
@@ -862,7 +862,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveVisaStatus(object key)
         {
-            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.VisaStatus, key);
+            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.VisaStatus, key);
         }
         #endregion VisaStatus
         #region WorkSite
@@ -873,7 +873,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<WorkSiteModel>> AddWorkSite(WorkSiteModel model)
         {
-            return await _integrationManager.Post<WorkSiteModel, WorkSiteModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.WorkSite, model);
+            return await _integrationManager.Post<WorkSiteModel, WorkSiteModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.WorkSite, model);
         }
         /// <summary>
         /// Edit WorkSite
@@ -884,7 +884,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<WorkSiteModel>> EditWorkSite(WorkSiteModel model, object key)
         {
             // The key argument is not used. The model's WorkSiteCode is sent as the resource key.
-            return await _integrationManager.Put<WorkSiteModel, WorkSiteModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.WorkSite, model, model.WorkSiteCode);
+            return await _integrationManager.Put<WorkSiteModel, WorkSiteModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.WorkSite, model, model.WorkSiteCode);
         }
         /// <summary>
         /// Get WorkSite List
@@ -893,7 +893,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<IList<WorkSiteModel>>> GetWorkSiteList()
         {
             // This uses a separate list endpoint from GetWorkSites.
-            return await _integrationManager.Get<IList<WorkSiteModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetWorkSiteList);
+            return await _integrationManager.Get<IList<WorkSiteModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetWorkSiteList);
         }
         /// <summary>
         /// Get WorkSites
@@ -901,7 +901,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<IList<WorkSiteModel>>> GetWorkSites()
         {
-            return await _integrationManager.Get<IList<WorkSiteModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.WorkSite);
+            return await _integrationManager.Get<IList<WorkSiteModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.WorkSite);
         }
         /// <summary>
         /// Get All WorkSites- Read
@@ -910,7 +910,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<WorkSiteModel>>> GetWorkSites_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<WorkSiteModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetWorkSiteSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<WorkSiteModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetWorkSiteSearch, search);
         }
         /// <summary>
         /// Get WorkSites By Key[WorkSiteCode]
@@ -919,7 +919,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<WorkSiteModel>> GetWorkSites(object key)
         {
-            return await _integrationManager.Get<WorkSiteModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.WorkSite, key);
+            return await _integrationManager.Get<WorkSiteModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.WorkSite, key);
         }
         /// <summary>
         /// Remove WorkSite
@@ -928,7 +928,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveWorkSite(object key)
         {
-            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.WorkSite, key);
+            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.WorkSite, key);
         }
         #endregion WorkSite
         #region QuestionTemplate
@@ -939,7 +939,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<QuestionTemplateModel>> AddQuestionTemplate(QuestionTemplateModel model)
         {
-            return await _integrationManager.Post<QuestionTemplateModel, QuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.QuestionTemplate, model);
+            return await _integrationManager.Post<QuestionTemplateModel, QuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.QuestionTemplate, model);
         }
         /// <summary>
         /// Edit QuestionTemplate
@@ -951,7 +951,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // The key argument is not used. The model's QuestionTemplateCode is sent as the
             // resource key.
-            return await _integrationManager.Put<QuestionTemplateModel, QuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.QuestionTemplate, model, model.QuestionTemplateCode);
+            return await _integrationManager.Put<QuestionTemplateModel, QuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.QuestionTemplate, model, model.QuestionTemplateCode);
         }
         /// <summary>
         /// Get All QuestionTypes List
@@ -959,7 +959,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<IList<QuestionTypeModel>>> GetAllQuestionTypesList()
         {
-            return await _integrationManager.Get<IList<QuestionTypeModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetAllQuestionTypesList);
+            return await _integrationManager.Get<IList<QuestionTypeModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetAllQuestionTypesList);
         }
         /// <summary>
         /// Get QuestionTemplates
@@ -967,7 +967,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<IList<QuestionTemplateModel>>> GetQuestionTemplates()
         {
-            return await _integrationManager.Get<IList<QuestionTemplateModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.QuestionTemplate);
+            return await _integrationManager.Get<IList<QuestionTemplateModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.QuestionTemplate);
         }
         /// <summary>
         /// Get All QuestionTemplates- Read
@@ -978,7 +978,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // Question templates are searched with their own search model instead of the shared
             // QuickSearchModel.
-            return await _integrationManager.Post<QuestionTemplateSearchModel, SSTArchitectureBase.Paging.PagingResult<QuestionTemplateModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetQuestionTemplatesSearch, search);
+            return await _integrationManager.Post<QuestionTemplateSearchModel, SSTArchitectureBase.Paging.PagingResult<QuestionTemplateModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetQuestionTemplatesSearch, search);
         }
         /// <summary>
         /// Get QuestionTemplates By Key[QuestionTemplateCode]
@@ -987,7 +987,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<QuestionTemplateModel>> GetQuestionTemplates(object key)
         {
-            return await _integrationManager.Get<QuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.QuestionTemplate, key);
+            return await _integrationManager.Get<QuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.QuestionTemplate, key);
         }
         /// <summary>
         /// Remove QuestionTemplate
@@ -996,7 +996,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveQuestionTemplate(object key)
         {
-            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.QuestionTemplate, key);
+            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.QuestionTemplate, key);
         }
         /// <summary>
         /// Get Closed Question
@@ -1007,7 +1007,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // The id travels as a named query value called "id", not as a path key.
             Dictionary<string, object> param = new Dictionary<string, object> { { "id", id } };
-            return await _integrationManager.Get<ClosedQuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetClosedQuestion, param);
+            return await _integrationManager.Get<ClosedQuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetClosedQuestion, param);
         }
         /// <summary>
         ///Add Closed Question
@@ -1018,7 +1018,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // Each question kind has its own add endpoint, while the request and reply types stay
             // the shared QuestionTemplateModel.
-            return await _integrationManager.Post<QuestionTemplateModel, QuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.AddClosedQuestion, model);
+            return await _integrationManager.Post<QuestionTemplateModel, QuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.AddClosedQuestion, model);
         }
         /// <summary>
         /// Edit Closed Question
@@ -1030,7 +1030,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // The edit is sent as a POST to its own endpoint, not a PUT. The key argument is not
             // used, so the model must carry its own identifier.
-            return await _integrationManager.Post<QuestionTemplateModel, QuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.EditClosedQuestion, model);
+            return await _integrationManager.Post<QuestionTemplateModel, QuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.EditClosedQuestion, model);
         }
         /// <summary>
         /// Get NumRange Question
@@ -1041,7 +1041,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // The id travels as a named query value called "id".
             Dictionary<string, object> param = new Dictionary<string, object> { { "id", id } };
-            return await _integrationManager.Get<NumRangeQuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetNumRangeQuestion, param);
+            return await _integrationManager.Get<NumRangeQuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetNumRangeQuestion, param);
         }
         /// <summary>
         ///Add NumRange Question
@@ -1050,7 +1050,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<QuestionTemplateModel>> AddNumRangeQuestion(QuestionTemplateModel model)
         {
-            return await _integrationManager.Post<QuestionTemplateModel, QuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.AddNumRangeQuestion, model);
+            return await _integrationManager.Post<QuestionTemplateModel, QuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.AddNumRangeQuestion, model);
         }
         /// <summary>
         /// Edit NumRange Question
@@ -1061,7 +1061,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<QuestionTemplateModel>> EditNumRangeQuestion(QuestionTemplateModel model, object key)
         {
             // The edit is sent as a POST to its own endpoint, and the key argument is not used.
-            return await _integrationManager.Post<QuestionTemplateModel, QuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.EditNumRangeQuestion, model);
+            return await _integrationManager.Post<QuestionTemplateModel, QuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.EditNumRangeQuestion, model);
         }
         /// <summary>
         /// Get DateRange Question
@@ -1072,7 +1072,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // The id travels as a named query value called "id".
             Dictionary<string, object> param = new Dictionary<string, object> { { "id", id } };
-            return await _integrationManager.Get<DateRangeQuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetDateRangeQuestion, param);
+            return await _integrationManager.Get<DateRangeQuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetDateRangeQuestion, param);
         }
         /// <summary>
         ///Add DateRange Question
@@ -1081,7 +1081,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<QuestionTemplateModel>> AddDateRangeQuestion(QuestionTemplateModel model)
         {
-            return await _integrationManager.Post<QuestionTemplateModel, QuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.AddDateRangeQuestion, model);
+            return await _integrationManager.Post<QuestionTemplateModel, QuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.AddDateRangeQuestion, model);
         }
         /// <summary>
         /// Edit DateRange Question
@@ -1092,7 +1092,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<QuestionTemplateModel>> EditDateRangeQuestion(QuestionTemplateModel model, object key)
         {
             // The edit is sent as a POST to its own endpoint, and the key argument is not used.
-            return await _integrationManager.Post<QuestionTemplateModel, QuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.EditDateRangeQuestion, model);
+            return await _integrationManager.Post<QuestionTemplateModel, QuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.EditDateRangeQuestion, model);
         }
         /// <summary>
         /// Get MultiChoice Question
@@ -1103,7 +1103,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // The id travels as a named query value called "id".
             Dictionary<string, object> param = new Dictionary<string, object> { { "id", id } };
-            return await _integrationManager.Get<MultiChoiceQuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetMultiChoiceQuestion, param);
+            return await _integrationManager.Get<MultiChoiceQuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetMultiChoiceQuestion, param);
         }
         /// <summary>
         ///Add MultiChoice Question
@@ -1112,7 +1112,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<QuestionTemplateModel>> AddMultiChoiceQuestion(QuestionTemplateModel model)
         {
-            return await _integrationManager.Post<QuestionTemplateModel, QuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.AddMultiChoiceQuestion, model);
+            return await _integrationManager.Post<QuestionTemplateModel, QuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.AddMultiChoiceQuestion, model);
         }
         /// <summary>
         /// Edit MultiChoice Question
@@ -1123,7 +1123,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<QuestionTemplateModel>> EditMultiChoiceQuestion(QuestionTemplateModel model, object key)
         {
             // The edit is sent as a POST to its own endpoint, and the key argument is not used.
-            return await _integrationManager.Post<QuestionTemplateModel, QuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.EditMultiChoiceQuestion, model);
+            return await _integrationManager.Post<QuestionTemplateModel, QuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.EditMultiChoiceQuestion, model);
         }
         #endregion QuestionTemplate
         #region Personal Interview Stages 
@@ -1136,7 +1136,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // Interview stages are stored through the JobApplySteps endpoint, so the names in this
             // region do not match the endpoint names.
-            return await _integrationManager.Post<PersonalInterviewStagesModel, PersonalInterviewStagesModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobApplySteps, model);
+            return await _integrationManager.Post<PersonalInterviewStagesModel, PersonalInterviewStagesModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.JobApplySteps, model);
         }
         /// <summary>
         /// Edit Personal Interview Stage
@@ -1148,7 +1148,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // The key argument is not used. The model's PersonalInterviewStageCode is sent as the
             // resource key.
-            return await _integrationManager.Put<PersonalInterviewStagesModel, PersonalInterviewStagesModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobApplySteps, model, model.PersonalInterviewStageCode);
+            return await _integrationManager.Put<PersonalInterviewStagesModel, PersonalInterviewStagesModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.JobApplySteps, model, model.PersonalInterviewStageCode);
         }
         /// <summary>
         /// Get Personal Interview Stages
@@ -1156,7 +1156,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<IList<PersonalInterviewStagesModel>>> GetPersonalInterviewStages()
         {
-            return await _integrationManager.Get<IList<PersonalInterviewStagesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobApplySteps);
+            return await _integrationManager.Get<IList<PersonalInterviewStagesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.JobApplySteps);
         }
         /// <summary>
         /// Get All Personal Interview Stages- Read
@@ -1166,7 +1166,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<PersonalInterviewStagesModel>>> GetPersonalInterviewStages_Read(QuickSearchModel search)
         {
             // The search goes to the JobApplySteps search endpoint.
-            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<PersonalInterviewStagesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetJobApplyStepsSearch, search);
+            return await _integrationManager.Post<QuickSearchModel, SSTArchitectureBase.Paging.PagingResult<PersonalInterviewStagesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetJobApplyStepsSearch, search);
         }
         /// <summary>
         /// Get Personal Interview Stages By Key
@@ -1175,7 +1175,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<PersonalInterviewStagesModel>> GetPersonalInterviewStages(object key)
         {
-            return await _integrationManager.Get<PersonalInterviewStagesModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobApplySteps, key);
+            return await _integrationManager.Get<PersonalInterviewStagesModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.JobApplySteps, key);
         }
         /// <summary>
         /// Remove Personal Interview Stage
@@ -1184,7 +1184,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemovePersonalInterviewStage(object key)
         {
-            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.JobApplySteps, key);
+            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.JobApplySteps, key);
         }
         #endregion Personal Interview Stages
 
@@ -1195,7 +1195,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns> 
         public async Task<SST.Integration.Dto.WebApiResponse<IList<RecruitJobCandidatesModel>>> GetCandidates()
         {
-            return await _integrationManager.Get<IList<RecruitJobCandidatesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetCandidates);
+            return await _integrationManager.Get<IList<RecruitJobCandidatesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetCandidates);
         }
         /// <summary>
         /// Get All Candidates - Read
@@ -1204,7 +1204,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<RecruitJobCandidatesModel>>> Candidates_Read(RecruitJobCandidatesSearch search)
         {
-            return await _integrationManager.Post<RecruitJobCandidatesSearch, SSTArchitectureBase.Paging.PagingResult<RecruitJobCandidatesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.Candidates_Read, search);
+            return await _integrationManager.Post<RecruitJobCandidatesSearch, SSTArchitectureBase.Paging.PagingResult<RecruitJobCandidatesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.Candidates_Read, search);
         }
         /// <summary>
         /// Get Maximum Total Grade
@@ -1214,7 +1214,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // The grade is scoped to a single job posting through the named query value.
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode } };
-            return await _integrationManager.Get<int>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetMaxTotalGrade, param);
+            return await _integrationManager.Get<int>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetMaxTotalGrade, param);
         }
         /// <summary>
         /// Get Recruit Job Questions
@@ -1223,7 +1223,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<List<RecruitJobQuestionModel>>> GetLstRecruitJobQuestion(int recruitJobCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode } };
-            return await _integrationManager.Get<List<RecruitJobQuestionModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetLstRecruitJobQuestion, param);
+            return await _integrationManager.Get<List<RecruitJobQuestionModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetLstRecruitJobQuestion, param);
         }
         /// <summary>
         /// Get Recruit Job Answer
@@ -1233,7 +1233,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // Both values are needed, because the answers belong to one candidate on one posting.
             Dictionary<string, object> param = new Dictionary<string, object> { { "foreignerUserCode", foreignerUserCode }, { "recruitJobCode", recruitJobCode } };
-            return await _integrationManager.Get<List<JobQuestionAnswerModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetLstRecruitJobAnswer, param);
+            return await _integrationManager.Get<List<JobQuestionAnswerModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetLstRecruitJobAnswer, param);
         }
         /// <summary>
         /// Save Evaluation Status
@@ -1244,7 +1244,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // The whole list of evaluations is posted to the candidates endpoint in one request,
             // and the saved list comes back.
-            return await _integrationManager.Post<List<ApplyForJobApiModel>, List<ApplyForJobApiModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RecruitJobCandidates, models);
+            return await _integrationManager.Post<List<ApplyForJobApiModel>, List<ApplyForJobApiModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.RecruitJobCandidates, models);
         }
         /// <summary>
         /// Send Email Recruit For Evaluation
@@ -1255,7 +1255,7 @@ namespace ERPWeb.Areas.Recruitment.Services
             // generalTypeCode may be null, and it is still sent as a named value. The service
             // builds and sends the email; this side only passes the codes.
             Dictionary<string, object> param = new Dictionary<string, object> { { "foreignerUserCode", foreignerUserCode }, { "applyForJobCode", applyForJobCode }, { "generalTypeCode", generalTypeCode }, { "evaluationStatus", evaluationStatus } };
-            return await _integrationManager.Get<int>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.SentEmailRecruitEvaluation, param);
+            return await _integrationManager.Get<int>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.SentEmailRecruitEvaluation, param);
         }
         /// <summary>
         /// Get Candidates Details by Id
@@ -1266,7 +1266,7 @@ namespace ERPWeb.Areas.Recruitment.Services
             // The foreigner user code is sent under the name "id", so the remote parameter name
             // differs from the argument name.
             Dictionary<string, object> param = new Dictionary<string, object> { { "id", foreignerUserCode } };
-            return await _integrationManager.Get<RecruitEmployeeModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetCandidateDetails, param);
+            return await _integrationManager.Get<RecruitEmployeeModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetCandidateDetails, param);
         }
         /// <summary>
         /// Get Candidate Invitation- Read
@@ -1274,7 +1274,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<IList<CandidateApplyingStagesModel>>> GetCandidateInvitation()
         {
-            return await _integrationManager.Get<IList<CandidateApplyingStagesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetCandidateInvitation);
+            return await _integrationManager.Get<IList<CandidateApplyingStagesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetCandidateInvitation);
         }
         /// <summary>
         /// Get Candidate Invitation- Read
@@ -1282,7 +1282,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<CandidateApplyingStagesModel>>> GetCandidateInvitationSearch(CandidateApplyingStagesSearch search)
         {
-            return await _integrationManager.Post<CandidateApplyingStagesSearch, SSTArchitectureBase.Paging.PagingResult<CandidateApplyingStagesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetCandidateInvitationSearch, search);
+            return await _integrationManager.Post<CandidateApplyingStagesSearch, SSTArchitectureBase.Paging.PagingResult<CandidateApplyingStagesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetCandidateInvitationSearch, search);
         }
         /// <summary>
         /// Get SendInvitation By Id
@@ -1292,7 +1292,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // The three codes together identify which stage invitation to load.
             Dictionary<string, object> param = new Dictionary<string, object> { { "jobApplyingStageCode", jobApplyingStageCode }, { "personalInterviewStageCode", personalInterviewStageCode }, { "userCode", userCode } };
-            return await _integrationManager.Get<JobApplyingStageDetailModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetSendInvitation, param);
+            return await _integrationManager.Get<JobApplyingStageDetailModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetSendInvitation, param);
         }
         /// <summary>
         /// Post SendInvitation
@@ -1301,7 +1301,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<JobApplyingStageDetailModel>> PostSendInvitation(JobApplyingStageDetailModel model)
         {
-            return await _integrationManager.Post<JobApplyingStageDetailModel, JobApplyingStageDetailModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.PostSendInvitation, model);
+            return await _integrationManager.Post<JobApplyingStageDetailModel, JobApplyingStageDetailModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.PostSendInvitation, model);
         }
         /// <summary>
         /// Save Job Offer
@@ -1311,7 +1311,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<JobOfferModel>> SaveJobOffer(JobOfferModel model)
         {
             // The offer is posted whole, and the service's saved copy comes back.
-            return await _integrationManager.Post<JobOfferModel, JobOfferModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.SaveJobOffer, model);
+            return await _integrationManager.Post<JobOfferModel, JobOfferModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.SaveJobOffer, model);
         }
 
         /// <summary>
@@ -1323,7 +1323,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // This goes to its own endpoint, separate from saving the offer, so that the email
             // state is updated on its own.
-            return await _integrationManager.Post<JobOfferModel, JobOfferModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.UpdateJobOfferSendEmail, model);
+            return await _integrationManager.Post<JobOfferModel, JobOfferModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.UpdateJobOfferSendEmail, model);
         }
 
 
@@ -1336,7 +1336,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // The int argument is sent as the delete key to the cancel endpoint, so cancelling is
             // done through an HTTP delete.
-            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.CancelJobOffer, model);
+            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.CancelJobOffer, model);
         }
 
         /// <summary>
@@ -1345,7 +1345,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<RecruitJobCandidatesModel>>> GetCandidatesForHire(RecruitJobCandidatesSearch search)
         {
-            return await _integrationManager.Post<RecruitJobCandidatesSearch, SSTArchitectureBase.Paging.PagingResult<RecruitJobCandidatesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetCandidatesForHire, search);
+            return await _integrationManager.Post<RecruitJobCandidatesSearch, SSTArchitectureBase.Paging.PagingResult<RecruitJobCandidatesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetCandidatesForHire, search);
         }
 
         /// <summary>
@@ -1357,7 +1357,7 @@ namespace ERPWeb.Areas.Recruitment.Services
             // The recruit job code and the foreigner user code together pick out a single
             // application.
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode }, { "foreignerUserCode", foreignerUserCode } };
-            return await _integrationManager.Get<ApplyForJobApiModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetByAppliedJob, param);
+            return await _integrationManager.Get<ApplyForJobApiModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetByAppliedJob, param);
         }
 
         /// <summary>
@@ -1368,7 +1368,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // Hiring details are looked up by the application code, not by the candidate.
             Dictionary<string, object> param = new Dictionary<string, object> { { "applyForJobCode", applyForJobCode } };
-            return await _integrationManager.Get<HirinigDetailsModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetHiringDetails, param);
+            return await _integrationManager.Get<HirinigDetailsModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetHiringDetails, param);
         }
         /// <summary>
         /// Save Hiring Details
@@ -1377,7 +1377,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<HirinigDetailsModel>> SaveHiringDetails(HirinigDetailsModel model)
         {
-            return await _integrationManager.Post<HirinigDetailsModel, HirinigDetailsModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.SaveHiringDetails, model);
+            return await _integrationManager.Post<HirinigDetailsModel, HirinigDetailsModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.SaveHiringDetails, model);
         }
 
         /// <summary>
@@ -1388,7 +1388,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<int>> UpdateCandidateIsHired(ApplyForJobApiModel model)
         {
             // The reply is an int status or count from the service, not the updated model.
-            return await _integrationManager.Post<ApplyForJobApiModel, int>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.UpdateCandidateIsHired, model);
+            return await _integrationManager.Post<ApplyForJobApiModel, int>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.UpdateCandidateIsHired, model);
         }
         #endregion Candidates
 
@@ -1399,7 +1399,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<RecruitJobModel>>> GetRecruitJobDetialSearch(RecruitJobSearch search)
         {
-            return await _integrationManager.Post<RecruitJobSearch, SSTArchitectureBase.Paging.PagingResult<RecruitJobModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitJobSearch, search);
+            return await _integrationManager.Post<RecruitJobSearch, SSTArchitectureBase.Paging.PagingResult<RecruitJobModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetRecruitJobSearch, search);
         }
         /// <summary>
         /// Get RecruitJob Details By Id
@@ -1407,7 +1407,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<RecruitJobModel>> GetRecruitJob(object key)
         {
-            return await _integrationManager.Get<RecruitJobModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RecruitJob, key);
+            return await _integrationManager.Get<RecruitJobModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.RecruitJob, key);
         }
         /// <summary>
         /// Get ApplyForJob List By RecruitJobCode
@@ -1416,7 +1416,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<IList<ApplyForJobModel>>> GetApplyForJobListByRecruitJobCode(int recruitJobCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode } };
-            return await _integrationManager.Get<IList<ApplyForJobModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetApplyForJobListByRecruitJobCode, param);
+            return await _integrationManager.Get<IList<ApplyForJobModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetApplyForJobListByRecruitJobCode, param);
         }
         /// <summary>
         /// Get Personal Interview Stages
@@ -1425,7 +1425,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<IList<RecruitJobStagesModel>>> GetPersonalInterviewStagesRecJob(int recruitJobCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode } };
-            return await _integrationManager.Get<IList<RecruitJobStagesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetPersonalInterviewStagesRecJob, param);
+            return await _integrationManager.Get<IList<RecruitJobStagesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetPersonalInterviewStagesRecJob, param);
         }
         /// <summary>
         /// Add RecruitJob
@@ -1434,7 +1434,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<RecruitJobModel>> AddRecruitJob(RecruitJobModel model)
         {
-            return await _integrationManager.Post<RecruitJobModel, RecruitJobModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RecruitJob, model);
+            return await _integrationManager.Post<RecruitJobModel, RecruitJobModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.RecruitJob, model);
         }
 
         /// <summary>
@@ -1447,7 +1447,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // Unlike the lookup edits, this sends the caller's key argument as the resource key
             // instead of a code read from the model.
-            return await _integrationManager.Put<RecruitJobModel, RecruitJobModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RecruitJob, model, key);
+            return await _integrationManager.Put<RecruitJobModel, RecruitJobModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.RecruitJob, model, key);
         }
         /// <summary>
         /// Publish RecruitJob Online
@@ -1459,7 +1459,7 @@ namespace ERPWeb.Areas.Recruitment.Services
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode } };
             // Publishing is triggered with a GET carrying the job code, so repeating the call asks
             // the service to publish again.
-            return await _integrationManager.Get<int>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.PublishOnline, param);
+            return await _integrationManager.Get<int>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.PublishOnline, param);
         }
         /// <summary>
         /// Active Job offer parameters
@@ -1469,7 +1469,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // Only parameters the service marks as active are returned. This call does not filter
             // anything itself.
-            return await _integrationManager.Get<IList<JobOfferParameterModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetActiveJobOfferParameters);
+            return await _integrationManager.Get<IList<JobOfferParameterModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetActiveJobOfferParameters);
 
         }
 
@@ -1480,7 +1480,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveRecruitJob(object key)
         {
-            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RecruitJob, key);
+            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.RecruitJob, key);
         }
         /// <summary>
         /// Get Position Name
@@ -1491,7 +1491,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode } };
             // The result is the position name as a plain string.
-            return await _integrationManager.Get<string>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitJobPositionName, param);
+            return await _integrationManager.Get<string>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetRecruitJobPositionName, param);
         }
         /// <summary>
         /// Check In Recruit Job is Already Submited in ApplyForJob
@@ -1503,7 +1503,7 @@ namespace ERPWeb.Areas.Recruitment.Services
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode } };
             // The result is true when an application has already been submitted for this posting.
             // Callers can use this to block edits or removal.
-            return await _integrationManager.Get<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.IsRecJobSubmitedInApplyForJob, param);
+            return await _integrationManager.Get<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.IsRecJobSubmitedInApplyForJob, param);
         }
         /// <summary>
         /// Get Recruit Job Online Column By Recruit Job Code
@@ -1513,7 +1513,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<IList<RecruitJobOnlineColumnModel>>> GetRecruitJobOnlineColumns(int recruitJobCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode } };
-            return await _integrationManager.Get<IList<RecruitJobOnlineColumnModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitJobOnlineColumns, param);
+            return await _integrationManager.Get<IList<RecruitJobOnlineColumnModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetRecruitJobOnlineColumns, param);
         }
         /// <summary>
         /// SaveFields Display Online
@@ -1523,7 +1523,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<IList<RecruitJobOnlineColumnModel>>> SaveFieldsDisplayOnline(IList<RecruitJobOnlineColumnModel> lstRecruitJobOnlineColumn)
         {
             // All column settings go out in one POST, and the saved list comes back.
-            return await _integrationManager.Post<IList<RecruitJobOnlineColumnModel>, IList<RecruitJobOnlineColumnModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.SaveFieldsDisplayOnline, lstRecruitJobOnlineColumn);
+            return await _integrationManager.Post<IList<RecruitJobOnlineColumnModel>, IList<RecruitJobOnlineColumnModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.SaveFieldsDisplayOnline, lstRecruitJobOnlineColumn);
 
         }
         /// <summary>
@@ -1532,7 +1532,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<IList<RecruitJobModel>>> GetOnlineJobs()
         {
-            return await _integrationManager.Get<IList<RecruitJobModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetOnlineJobs);
+            return await _integrationManager.Get<IList<RecruitJobModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetOnlineJobs);
         }
 
         #endregion Recruit Job
@@ -1544,7 +1544,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<IList<ForeignerUserModel>>> GetForeignerUser()
         {
-            return await _integrationManager.Get<IList<ForeignerUserModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetForeignerUser);
+            return await _integrationManager.Get<IList<ForeignerUserModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetForeignerUser);
         }
         /// <summary>
         /// Get Foreigner User From ForeignerUser Table By Code
@@ -1553,7 +1553,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<ForeignerUserModel>> GetForeignerUserById(int foreignerUserId)
         {
             // The id is passed straight as the key, not as a named query value.
-            return await _integrationManager.Get<ForeignerUserModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetForeignerUserByCode, foreignerUserId);
+            return await _integrationManager.Get<ForeignerUserModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetForeignerUserByCode, foreignerUserId);
         }
         /// <summary>
         /// Get ForeignerUser details and ForeignerUserModel With the help of GetForeignerUserAndCandidateDetailsByCode
@@ -1564,7 +1564,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // The key is passed straight through, and the reply combines the user with the
             // candidate details.
-            return await _integrationManager.Get<ApiForeignerUserAndCandidatesCustom>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetForeignerUserAndCandidateDetailsByCode, foreignerUserId);
+            return await _integrationManager.Get<ApiForeignerUserAndCandidatesCustom>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetForeignerUserAndCandidateDetailsByCode, foreignerUserId);
         }
         /// <summary>
         /// Get Applied User List By RecruitJobCode
@@ -1573,7 +1573,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<IList<ForeignerUserModel>>> GetForeignerUserByRecruitJobCode(int recruitJobCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode } };
-            return await _integrationManager.Get<IList<ForeignerUserModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetForeignerUserByRecruitJobCode, param);
+            return await _integrationManager.Get<IList<ForeignerUserModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetForeignerUserByRecruitJobCode, param);
         }
         #endregion ForeignerUser
 
@@ -1585,7 +1585,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<IList<ForeignerJobStagesModel>>> GetForeignerJobStage(int recruitJobCode, int foreignerUserCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode }, { "foreignerUserCode", foreignerUserCode } };
-            return await _integrationManager.Get<IList<ForeignerJobStagesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetForeignerJobStage, param);
+            return await _integrationManager.Get<IList<ForeignerJobStagesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetForeignerJobStage, param);
         }
         /// <summary>
         /// Get Candidate Applied Job By Apply Job code
@@ -1596,7 +1596,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "applyJobCode", applyJobCode } };
             // The named query value is "applyJobCode", so it must match the remote name exactly.
-            return await _integrationManager.Get<ApplyForJobApiModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetApplyForJobById, param);
+            return await _integrationManager.Get<ApplyForJobApiModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetApplyForJobById, param);
         }
         /// <summary>
         /// GetByAppliedRecruitJobCodeList
@@ -1606,7 +1606,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode } };
             // The list holds position codes as strings.
-            return await _integrationManager.Get<List<string>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitJobPositionCodeList, param);
+            return await _integrationManager.Get<List<string>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetRecruitJobPositionCodeList, param);
         }
         #endregion Applying Stage
 
@@ -1617,7 +1617,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<RecruitJobCandidatesModel>>> GetCandidatesForJobOffer(RecruitJobCandidatesSearch search)
         {
-            return await _integrationManager.Post<RecruitJobCandidatesSearch, SSTArchitectureBase.Paging.PagingResult<RecruitJobCandidatesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetCandidatesForJobOffer, search);
+            return await _integrationManager.Post<RecruitJobCandidatesSearch, SSTArchitectureBase.Paging.PagingResult<RecruitJobCandidatesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetCandidatesForJobOffer, search);
         }
         /// <summary>
         /// Get Job Offer By Id
@@ -1628,7 +1628,7 @@ namespace ERPWeb.Areas.Recruitment.Services
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode }, { "foreignerUserCode", foreignerUserCode } };
             // Despite the single-record wording, this returns a list, since one candidate can hold
             // several offers on a posting.
-            return await _integrationManager.Get<List<JobOfferModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetJobOffer, param);
+            return await _integrationManager.Get<List<JobOfferModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetJobOffer, param);
         }
         /// <summary>
         /// Get Offer Details By JobOfferCode
@@ -1638,7 +1638,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "jobOfferCode", jobOfferCode } };
             // The offer is looked up by its own offer code.
-            return await _integrationManager.Get<JobOfferModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetOfferDetailsById, param);
+            return await _integrationManager.Get<JobOfferModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetOfferDetailsById, param);
         }
         /// <summary>
         /// Get Job Offer Parameters By RecruitJob
@@ -1649,7 +1649,7 @@ namespace ERPWeb.Areas.Recruitment.Services
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode } };
             // This goes to the GetJobOfferParameters endpoint with a job code, unlike
             // GetJobOfferParameters in this class, which uses the general parameter collection.
-            return await _integrationManager.Get<List<RecruitJobOfferParameterModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetJobOfferParameters, param);
+            return await _integrationManager.Get<List<RecruitJobOfferParameterModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetJobOfferParameters, param);
         }
         /// <summary>
         /// Get Candidate Offer Details
@@ -1658,7 +1658,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<CandidateJobOfferDataDto>> GetCandidateJobOfferData(int recruitJobCode, int foreignerUserCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode }, { "foreignerUserCode", foreignerUserCode } };
-            return await _integrationManager.Get<CandidateJobOfferDataDto>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetCandidateJobOfferData, param);
+            return await _integrationManager.Get<CandidateJobOfferDataDto>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetCandidateJobOfferData, param);
         }
         /// <summary>
         /// Get Max Job OfferCode
@@ -1669,7 +1669,7 @@ namespace ERPWeb.Areas.Recruitment.Services
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode }, { "foreignerUserCode", foreignerUserCode } };
             // The maximum is scoped to one candidate on one posting. The service decides what
             // comes back when no offer exists.
-            return await _integrationManager.Get<int>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetMaxJobOfferCode, param);
+            return await _integrationManager.Get<int>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetMaxJobOfferCode, param);
         }
         #endregion JobOffer
 
@@ -1681,7 +1681,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<CandidateApplyingStagesModel>>> GetCandidatesForInterviewResult(CandidateApplyingStagesSearch search)
         {
-            return await _integrationManager.Post<CandidateApplyingStagesSearch, SSTArchitectureBase.Paging.PagingResult<CandidateApplyingStagesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetCandidatesForInterviewResult, search);
+            return await _integrationManager.Post<CandidateApplyingStagesSearch, SSTArchitectureBase.Paging.PagingResult<CandidateApplyingStagesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetCandidatesForInterviewResult, search);
         }
         /// <summary>
         /// Get Invitation Result
@@ -1692,7 +1692,7 @@ namespace ERPWeb.Areas.Recruitment.Services
             // These query names are PascalCase, unlike the camelCase names used elsewhere. They
             // must stay exactly as the remote endpoint expects.
             Dictionary<string, object> param = new Dictionary<string, object> { { "JobApplyingStageCode", jobApplyingStageCode }, { "UserCode", userCode }, { "PersonalInterviewStageCode", personalInterviewStageCode }, { "RecruitJobCode", recruitJobCode } };
-            return await _integrationManager.Get<InvitationResultDataDtoModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetInvitationResult, param);
+            return await _integrationManager.Get<InvitationResultDataDtoModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetInvitationResult, param);
         }
         /// <summary>
         /// Get Interview Details
@@ -1703,7 +1703,7 @@ namespace ERPWeb.Areas.Recruitment.Services
             // This uses camelCase names and the foreigner user code, while GetInvitationResult
             // uses a user code with PascalCase names.
             Dictionary<string, object> param = new Dictionary<string, object> { { "jobApplyingStageCode", jobApplyingStageCode }, { "foreignerUserCode", foreignerUserCode }, { "personalInterviewStageCode", personalInterviewStageCode }, { "recruitJobCode", recruitJobCode } };
-            return await _integrationManager.Get<InterviewDetailslModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetInterviewDetails, param);
+            return await _integrationManager.Get<InterviewDetailslModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetInterviewDetails, param);
         }
         /// <summary>
         /// Save Interview Result
@@ -1712,7 +1712,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<JobApplyingStageDetailModel>> SaveInterviewResult(JobApplyingStageDetailModel model)
         {
             // The result is posted whole, and the saved stage detail comes back.
-            return await _integrationManager.Post<JobApplyingStageDetailModel, JobApplyingStageDetailModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.SaveInterviewResult, model);
+            return await _integrationManager.Post<JobApplyingStageDetailModel, JobApplyingStageDetailModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.SaveInterviewResult, model);
         }
         #endregion Personal Interview User
 
@@ -1724,7 +1724,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<RecruitJobQuestionModel>>> GetRecruitJobQuestionSearch(RecruitJobQuestionSearch search)
         {
-            return await _integrationManager.Post<RecruitJobQuestionSearch, SSTArchitectureBase.Paging.PagingResult<RecruitJobQuestionModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitJobQuestionSearch, search);
+            return await _integrationManager.Post<RecruitJobQuestionSearch, SSTArchitectureBase.Paging.PagingResult<RecruitJobQuestionModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetRecruitJobQuestionSearch, search);
         }
 
         /// <summary>
@@ -1734,7 +1734,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<RecruitJobQuestionModel>> GetRecruitJobQuestion(object key)
         {
             // The key is passed straight through as the resource key.
-            return await _integrationManager.Get<RecruitJobQuestionModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RecruitJobQuestion, key);
+            return await _integrationManager.Get<RecruitJobQuestionModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.RecruitJobQuestion, key);
         }
 
         /// <summary>
@@ -1746,7 +1746,7 @@ namespace ERPWeb.Areas.Recruitment.Services
             Dictionary<string, object> param = new Dictionary<string, object> { { "jobQuestionTypeCode", jobQuestionTypeCode }, { "recruitJobCode", recruitJobCode } };
             // The result is true when answers already exist for this question type on this
             // posting.
-            return await _integrationManager.Get<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.CheckRecruitJobAnswerExist, param);
+            return await _integrationManager.Get<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.CheckRecruitJobAnswerExist, param);
         }
 
         /// <summary>
@@ -1758,7 +1758,7 @@ namespace ERPWeb.Areas.Recruitment.Services
             // questionTypeCode may be null and is still sent as a named value. The service decides
             // how a null type filters the templates.
             Dictionary<string, object> param = new Dictionary<string, object> { { "questionTypeCode", questionTypeCode }, { "recruitJobCode", recruitJobCode } };
-            return await _integrationManager.Get<List<RecruitJobQuestionModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetQuestionTemplateForRecruitJob, param);
+            return await _integrationManager.Get<List<RecruitJobQuestionModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetQuestionTemplateForRecruitJob, param);
         }
 
         /// <summary>
@@ -1768,7 +1768,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<ClosedQuestionTemplateModel>> GetRecruitJobClosedQuestion(int recruitJobQuestionCode, int questionTemplateCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobQuestionCode", recruitJobQuestionCode }, { "questionTemplateCode", questionTemplateCode } };
-            return await _integrationManager.Get<ClosedQuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitJobClosedQuestion, param);
+            return await _integrationManager.Get<ClosedQuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetRecruitJobClosedQuestion, param);
         }
 
         /// <summary>
@@ -1778,7 +1778,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<NumRangeQuestionTemplateModel>> GetRecruitJobNumRangeQuestion(int recruitJobQuestionCode, int questionTemplateCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobQuestionCode", recruitJobQuestionCode }, { "questionTemplateCode", questionTemplateCode } };
-            return await _integrationManager.Get<NumRangeQuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitJobNumRangeQuestion, param);
+            return await _integrationManager.Get<NumRangeQuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetRecruitJobNumRangeQuestion, param);
         }
 
         /// <summary>
@@ -1788,7 +1788,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<DateRangeQuestionTemplateModel>> GetRecruitJobDateRangeQuestion(int recruitJobQuestionCode, int questionTemplateCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobQuestionCode", recruitJobQuestionCode }, { "questionTemplateCode", questionTemplateCode } };
-            return await _integrationManager.Get<DateRangeQuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitJobDateRangeQuestion, param);
+            return await _integrationManager.Get<DateRangeQuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetRecruitJobDateRangeQuestion, param);
         }
 
         /// <summary>
@@ -1798,7 +1798,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<MultiChoiceQuestionTemplateModel>> GetRecruitJobMultiChoiceQuestion(int recruitJobQuestionCode, int questionTemplateCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobQuestionCode", recruitJobQuestionCode }, { "questionTemplateCode", questionTemplateCode } };
-            return await _integrationManager.Get<MultiChoiceQuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitJobMultiChoiceQuestion, param);
+            return await _integrationManager.Get<MultiChoiceQuestionTemplateModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetRecruitJobMultiChoiceQuestion, param);
         }
 
         /// <summary>
@@ -1809,7 +1809,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<List<RecruitJobQuestionModel>>> AddRecruitJobQuestions(List<RecruitJobQuestionModel> models)
         {
             // Several questions are added in one POST to the collection endpoint.
-            return await _integrationManager.Post<List<RecruitJobQuestionModel>, List<RecruitJobQuestionModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RecruitJobQuestion, models);
+            return await _integrationManager.Post<List<RecruitJobQuestionModel>, List<RecruitJobQuestionModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.RecruitJobQuestion, models);
         }
 
         /// <summary>
@@ -1822,7 +1822,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // This sends the caller's key argument as the resource key, not a code read from the
             // model.
-            return await _integrationManager.Put<RecruitJobQuestionModel, RecruitJobQuestionModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RecruitJobQuestion, model, key);
+            return await _integrationManager.Put<RecruitJobQuestionModel, RecruitJobQuestionModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.RecruitJobQuestion, model, key);
         }
 
         /// <summary>
@@ -1832,7 +1832,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveRecruitJobQuestion(object key)
         {
-            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RecruitJobQuestion, key);
+            return await _integrationManager.Delete<bool>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.RecruitJobQuestion, key);
         }
 
         /// <summary>
@@ -1842,7 +1842,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<int>> GetRecruitJobQuestionsCount(int recruitJobCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode } };
-            return await _integrationManager.Get<int>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitJobQuestionsCount, param);
+            return await _integrationManager.Get<int>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetRecruitJobQuestionsCount, param);
         }
 
         /// <summary> 
@@ -1854,7 +1854,7 @@ namespace ERPWeb.Areas.Recruitment.Services
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitJobCode", recruitJobCode }, { "foreignerUserCode", foreignerUserCode } };
             // This takes the same arguments as GetForeignerJobStage but calls a different endpoint
             // and returns a List instead of an IList.
-            return await _integrationManager.Get<List<ForeignerJobStagesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetForeignerJobStagesSearch, param);
+            return await _integrationManager.Get<List<ForeignerJobStagesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetForeignerJobStagesSearch, param);
         }
         /// <summary>
         /// Update Foreigner Job Stage
@@ -1863,7 +1863,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<List<ForeignerJobStagesModel>>> UpdateForeignerJobStages(List<ForeignerJobStagesModel> model)
         {
             // All stage rows go out in one POST, and the saved list comes back.
-            return await _integrationManager.Post<List<ForeignerJobStagesModel>, List<ForeignerJobStagesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.UpdateForeignerJobStages, model);
+            return await _integrationManager.Post<List<ForeignerJobStagesModel>, List<ForeignerJobStagesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.UpdateForeignerJobStages, model);
         }
 
         /// <summary>
@@ -1872,7 +1872,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<ApplyForJobApiModel>>> GetCandidatesAppliedJobsByRecJob(RecruitJobCandidatesSearch search)
         {
-            return await _integrationManager.Post<RecruitJobCandidatesSearch, SSTArchitectureBase.Paging.PagingResult<ApplyForJobApiModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetCandidatesAppliedJobsByRecJob, search);
+            return await _integrationManager.Post<RecruitJobCandidatesSearch, SSTArchitectureBase.Paging.PagingResult<ApplyForJobApiModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetCandidatesAppliedJobsByRecJob, search);
         }
         #endregion Recruit Job Question
 
@@ -1884,7 +1884,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<CandidateApplyingStagesModel>>> GetCandidateApplyingStages(CandidateApplyingStagesSearch search)
         {
-            return await _integrationManager.Post<CandidateApplyingStagesSearch, SSTArchitectureBase.Paging.PagingResult<CandidateApplyingStagesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetCandidateApplyingStages, search);
+            return await _integrationManager.Post<CandidateApplyingStagesSearch, SSTArchitectureBase.Paging.PagingResult<CandidateApplyingStagesModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetCandidateApplyingStages, search);
         }
 
         /// <summary>
@@ -1895,7 +1895,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // Contacts are looked up by employee code, not by foreigner user code.
             Dictionary<string, object> param = new Dictionary<string, object> { { "employeeCode", employeeCode } };
-            return await _integrationManager.Get<List<RecruitEmployeeContactModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitEmployeeContacts, param);
+            return await _integrationManager.Get<List<RecruitEmployeeContactModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetRecruitEmployeeContacts, param);
         }
 
         /// <summary>
@@ -1905,7 +1905,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<List<RecruitEmployeeReferenceModel>>> GetRecruitEmployeeReferences(int employeeCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "employeeCode", employeeCode } };
-            return await _integrationManager.Get<List<RecruitEmployeeReferenceModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitEmployeeReferences, param);
+            return await _integrationManager.Get<List<RecruitEmployeeReferenceModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetRecruitEmployeeReferences, param);
         }
 
         /// <summary>
@@ -1915,7 +1915,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<List<RecruitEmployeeExperianceModel>>> GetRecruitEmployeeExperiances(int employeeCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "employeeCode", employeeCode } };
-            return await _integrationManager.Get<List<RecruitEmployeeExperianceModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitEmployeeExperiances, param);
+            return await _integrationManager.Get<List<RecruitEmployeeExperianceModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetRecruitEmployeeExperiances, param);
         }
 
         /// <summary>
@@ -1925,7 +1925,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<List<RecruitEmployeeEducationModel>>> GetRecruitEmployeeEducations(int employeeCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "employeeCode", employeeCode } };
-            return await _integrationManager.Get<List<RecruitEmployeeEducationModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitEmployeeEducations, param);
+            return await _integrationManager.Get<List<RecruitEmployeeEducationModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetRecruitEmployeeEducations, param);
         }
 
         /// <summary>
@@ -1935,7 +1935,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<List<RecruitEmployeeSkillModel>>> GetRecruitEmployeeSkills(int employeeCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "employeeCode", employeeCode } };
-            return await _integrationManager.Get<List<RecruitEmployeeSkillModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitEmployeeSkills, param);
+            return await _integrationManager.Get<List<RecruitEmployeeSkillModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetRecruitEmployeeSkills, param);
         }
 
         /// <summary>
@@ -1945,7 +1945,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<List<RecruitEmployeeTrainingModel>>> GetRecruitEmployeeTrainings(int employeeCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "employeeCode", employeeCode } };
-            return await _integrationManager.Get<List<RecruitEmployeeTrainingModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitEmployeeTrainings, param);
+            return await _integrationManager.Get<List<RecruitEmployeeTrainingModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetRecruitEmployeeTrainings, param);
         }
 
         /// <summary>
@@ -1955,7 +1955,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<List<RecruitEmployeeCertificateModel>>> GetRecruitEmployeeCertificates(int employeeCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "employeeCode", employeeCode } };
-            return await _integrationManager.Get<List<RecruitEmployeeCertificateModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetRecruitEmployeeCertificates, param);
+            return await _integrationManager.Get<List<RecruitEmployeeCertificateModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetRecruitEmployeeCertificates, param);
         }
 
         #endregion Foreigner Candidate History
@@ -1971,7 +1971,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<ForeignerUserModel>> EditForeignerUser(ForeignerUserModel model, object key)
         {
             // This sends the caller's key argument as the resource key.
-            return await _integrationManager.Put<ForeignerUserModel, ForeignerUserModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.EditForeignerUser, model, key);
+            return await _integrationManager.Put<ForeignerUserModel, ForeignerUserModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.EditForeignerUser, model, key);
         }
 
         /// <summary>
@@ -1982,7 +1982,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // The service handles the password reset flow and its reply. This side only forwards
             // the model.
-            return await _integrationManager.Post<ForgotPasswordApiModel, ForgotPasswordApiModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.ForgotPassword, model);
+            return await _integrationManager.Post<ForgotPasswordApiModel, ForgotPasswordApiModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.ForgotPassword, model);
         }
         #endregion Manage Profile
 
@@ -1995,7 +1995,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<List<RecruitEmployeeUndeclaredPositionModel>>> GetAllRecruitEmployeeUndeclaredPosition(int recruitEmployeeCode)
         {
             Dictionary<string, object> param = new Dictionary<string, object> { { "recruitEmployeeCode", recruitEmployeeCode } };
-            return await _integrationManager.Get<List<RecruitEmployeeUndeclaredPositionModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetAllRecruitEmployeeUndeclaredPosition, param);
+            return await _integrationManager.Get<List<RecruitEmployeeUndeclaredPositionModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetAllRecruitEmployeeUndeclaredPosition, param);
         }
 
         /// <summary>
@@ -2004,7 +2004,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         /// <returns></returns>
         public async Task<SST.Integration.Dto.WebApiResponse<SSTArchitectureBase.Paging.PagingResult<RecruitEmployeeModel>>> CandidatesUndeclaredPosition(CandidatesUndeclaredPositionSearch search)
         {
-            return await _integrationManager.Post<CandidatesUndeclaredPositionSearch, SSTArchitectureBase.Paging.PagingResult<RecruitEmployeeModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.CandidatesUndeclaredPosition, search);
+            return await _integrationManager.Post<CandidatesUndeclaredPositionSearch, SSTArchitectureBase.Paging.PagingResult<RecruitEmployeeModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.CandidatesUndeclaredPosition, search);
         }
 
         /// <summary>
@@ -2015,7 +2015,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // The search model itself is the request body, and the model returned by the service
             // comes back.
-            return await _integrationManager.Post<CandidatesUndeclaredPositionSearch, CandidatesUndeclaredPositionSearch>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.ApplyForJobOfUndeclaredPosition, search);
+            return await _integrationManager.Post<CandidatesUndeclaredPositionSearch, CandidatesUndeclaredPositionSearch>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.ApplyForJobOfUndeclaredPosition, search);
         }
 
         #endregion Undeclared Position
@@ -2028,7 +2028,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<TermAndConditionModel>> GetTermAndCondition()
         {
             // No key is sent, so the service returns a single record for the current client.
-            return await _integrationManager.Get<TermAndConditionModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetTermAndCondition);
+            return await _integrationManager.Get<TermAndConditionModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetTermAndCondition);
         }
 
         /// <summary>
@@ -2040,7 +2040,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         {
             // The edit is a POST to its own endpoint with no key, because only one record is being
             // replaced.
-            return await _integrationManager.Post<TermAndConditionModel, TermAndConditionModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.RecruitmentTermAndCondition, model);
+            return await _integrationManager.Post<TermAndConditionModel, TermAndConditionModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.RecruitmentTermAndCondition, model);
         }
         /// <summary>
         /// Get Approve Terms And Conditions
@@ -2049,7 +2049,7 @@ namespace ERPWeb.Areas.Recruitment.Services
         public async Task<SST.Integration.Dto.WebApiResponse<List<ForeignerUserModel>>> GetApproveTermsAndConditions()
         {
             // This returns users, namely those the service reports as having approved the terms.
-            return await _integrationManager.Get<List<ForeignerUserModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment_Api), ApiEndPoints.GetApproveTermsAndConditions);
+            return await _integrationManager.Get<List<ForeignerUserModel>>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Recruitment), ApiEndPoints.GetApproveTermsAndConditions);
         }
         #endregion
     }

@@ -11,9 +11,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Web.Mvc;
-using static Models.Base.Enums;
 using ERPCommonRes = Models.Base.Resources.ValidationMessageRes;
-using static Models.Training.TrainingEnum;
 using Models.PMS.Resources;
 using ERPWeb.Controllers;
 

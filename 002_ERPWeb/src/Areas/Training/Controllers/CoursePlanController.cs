@@ -10,7 +10,6 @@ using BLL.Personal;
 using Kendo.Mvc.UI;
 using Kendo.Mvc.Extensions;
 using Models.Base;
-using Models.Base.Attended;
 using Models.Base.Resources;
 using Models.Common;
 using Models.PMS.Resources;
@@ -22,12 +21,11 @@ using SSTArchitectureBase.Paging;
 using ERPWeb.Controllers;
 using ERPWeb.Helper;
 using ERPWeb.Areas.Training.IServices;
-using BLL.Security;
-using ERPWeb.Services;
 using ERPWeb.Hubs;
 
 namespace ERPWeb.Areas.Training.Controllers
 {
+    using Models = global::Models;
     public class CoursePlanController : BaseController
     {
         private readonly IApiTrainingService _apiService;

@@ -1,9 +1,5 @@
 using BLL.Base;
-using DataAccessLayer;
 using ERPWeb.Controllers;
-using ERPWeb.Models.ViewModels.Employee;
-using ERPWeb.Models.ViewModels.KendoWindow;
-using ERPWeb.Models.ViewModels.Personal;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.Base;
@@ -11,7 +7,6 @@ using Models.Base.Resources;
 using Models.WorkFlow.AcademicDto;
 using Models.WorkFlow.AcademicResources;
 using SST.Integration.Dto;
-using SST.Integration.Dto.Common;
 using System;
 using System.Threading.Tasks;
 using System.Web.Mvc;

@@ -13,8 +13,6 @@ using Models.WorkFlow;
 using Models.WorkFlow.AcademicDto;
 using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.Resources;
-using DALTATOWebClients.Generated.WFAcademic;
-using DALTATOWebClients.TypeMapping;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,6 +23,7 @@ using static BLL.Base.LogInterface;
 
 namespace ERPWeb.Areas.WFAcademic.Controllers
 {
+    using Models = global::Models;
 
 
     public class AwardRequestController : WorkFlowBaseController
@@ -214,10 +213,10 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                 string appendedText = string.Empty;
                 switch (emailTemplate.SubjectAppendCode.Value)
                 {
-                    case (int)SubjectAppendItems.EmployeeCodeAndNameAr:
+                    case (int)SubjectAppendItems.EmployeeNameAr:
                         appendedText = employee.Arabic_Name;
                         break;
-                    case (int)SubjectAppendItems.EmployeeCodeAndNameEn:
+                    case (int)SubjectAppendItems.EmployeeNameEn:
                         appendedText = employee.English_Name;
                         break;
                     default:

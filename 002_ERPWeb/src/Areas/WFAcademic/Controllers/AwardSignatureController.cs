@@ -21,6 +21,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.WFAcademic.Controllers
 {
+    using Models = global::Models;
     public class AwardSignatureController : ERPWeb.Areas.WorkFlow.Controllers.WorkFlowBaseController
     {
         private const RequestType RequestTypeEnum = RequestType.AwardRequest;
@@ -94,7 +95,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             {
                 // UnSeen means no decision was chosen. Nothing is saved, and the user is asked to
                 // pick another option.
-                if (model.Approved != (byte)RequestRecordState.UnSeen)
+                if (model.Approved != (byte)RequestSignatureReply.None)
                 {
                     // Both the Gregorian and the Hijri stamp come from the same client-local
                     // moment.
@@ -109,7 +110,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                     if (response.IsSucceded)
                     {
                         EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
-                        EmployeeModel currentEmployee = empRepository.GetEmployeeByUserType(0, (int)UserType.Employee, CurrentUser.UserCode);
+                        EmployeeModel currentEmployee = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, CurrentUser.UserCode);
 
                         // The request is read again after saving so the mails reflect the state
                         // that includes this signature.
@@ -170,10 +171,10 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         }
 
                         // send to creator if there signatory user is reject
-                        if (model.Approved == (byte)RequestRecordState.Reject &&
+                        if (model.Approved == (byte)RequestSignatureReply.Rejected &&
                         request.CreatedBy != userEmployeeCode)
                         {
-                            var creatorUser = empRepository.GetEmployeeByUserType(0, (int)UserType.Employee, request.CreatedBy);
+                            var creatorUser = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, request.CreatedBy);
                             var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                             SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                         }
@@ -182,7 +183,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
                         if (userId != 0)
                         {
-                            var targetEmployee = empRepository.GetEmployeeByUserType(0, (int)UserType.Employee, userId);
+                            var targetEmployee = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, userId);
                             // Passing 0 selects the pending-signature template whatever the
                             // decision was, because this mail asks the next signer to act.
                             var emailTemplateModel = MailBody(request, 0, currentEmployee, targetEmployee);
@@ -194,9 +195,9 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             // With no next signer, an approval is the final one, so the creator is
                             // told. The same rule skips the creator when the creator is also the
                             // requester.
-                            if (model.Approved == (byte)RequestRecordState.Approved && request.CreatedBy != userEmployeeCode)
+                            if (model.Approved == (byte)RequestSignatureReply.Approved && request.CreatedBy != userEmployeeCode)
                             {
-                                var creatorUser = empRepository.GetEmployeeByUserType(0, (int)UserType.Employee, request.CreatedBy);
+                                var creatorUser = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, request.CreatedBy);
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                                 SendMail(creatorUser, emailTemplateModel, request.TrackCode);
 
@@ -248,16 +249,16 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             switch (emptype)
             {
                 case 0:
-                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)EmailTriggerEvents.ReqAcademicAwardSigPending, employee.LevelCode.GetValueOrDefault());
+                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)AcademicSignatureTemplates.AwardSignaturePending, employee.LevelCode.GetValueOrDefault());
                     break;
 
                 case 1:
-                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)EmailTriggerEvents.ReqAcademicAwardApprove, employee.LevelCode.GetValueOrDefault());
+                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)AcademicSignatureTemplates.AwardApproved, employee.LevelCode.GetValueOrDefault());
                     break;
 
 
                 case 2:
-                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)EmailTriggerEvents.ReqAcademicAwardReject, employee.LevelCode.GetValueOrDefault());
+                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)AcademicSignatureTemplates.AwardRejected, employee.LevelCode.GetValueOrDefault());
                     break;
             }
             AwardRequestFields templateFields = new AwardRequestFields();
@@ -308,10 +309,10 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                 // Append codes other than the two name options add only a trailing space.
                 switch ((SubjectAppendItems)emailTemplate.SubjectAppendCode.Value)
                 {
-                    case SubjectAppendItems.EmpName_Ar:
+                    case SubjectAppendItems.EmployeeNameAr:
                         appendedText = employee.Arabic_Name;
                         break;
-                    case SubjectAppendItems.EmpName_En:
+                    case SubjectAppendItems.EmployeeNameEn:
                         appendedText = employee.English_Name;
                         break;
                 }
@@ -334,7 +335,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                 try
                 {
                     // UnSeen rows are skipped silently and do not count as failures.
-                    if (model.Approved != (byte)RequestRecordState.UnSeen)
+                    if (model.Approved != (byte)RequestSignatureReply.None)
                     {
                         var userId = 0;
                         var status = false;
@@ -345,7 +346,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         if (status)
                         {
                             EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
-                            EmployeeModel currentEmployee = empRepository.GetEmployeeByUserType(0, (int)UserType.Employee, CurrentUser.UserCode);
+                            EmployeeModel currentEmployee = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, CurrentUser.UserCode);
 
                             // returns the new updated request with all req signatures...
                             var getRequestResponse = await _apiWFAcademicService.GetAwardRequest(model.MasterRequestCode);
@@ -358,7 +359,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             }
 
                             //Send Email to Creator Employee
-                            var employeeRequest = empRepository.GetEmployeeByUserType(0, (int)UserType.Employee, request.CreatedBy);
+                            var employeeRequest = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, request.CreatedBy);
                             {
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, employeeRequest);
 
@@ -367,9 +368,9 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
 
                             // send to creator if there signatory user is reject
-                            if (model.Approved == (byte)RequestRecordState.Reject)
+                            if (model.Approved == (byte)RequestSignatureReply.Rejected)
                             {
-                                var creatorUser = empRepository.GetEmployeeByUserType(0, (int)UserType.Employee, request.CreatedBy);
+                                var creatorUser = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, request.CreatedBy);
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                                 SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                             }
@@ -381,7 +382,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             // the creator.
                             if (userId != 0)
                             {
-                                var targetEmployee = empRepository.GetEmployeeByUserType(0, (int)UserType.Employee, userId);
+                                var targetEmployee = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, userId);
                                 {
                                     var emailTemplateModel = await MailBody(request, 0, currentEmployee, targetEmployee);
                                     SendMail(targetEmployee, emailTemplateModel, request.TrackCode);
@@ -390,9 +391,9 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             }
                             else
                             {
-                                if (model.Approved == (byte)RequestRecordState.Approved)
+                                if (model.Approved == (byte)RequestSignatureReply.Approved)
                                 {
-                                    var creatorUser = empRepository.GetEmployeeByUserType(0, (int)UserType.Employee, request.CreatedBy);
+                                    var creatorUser = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, request.CreatedBy);
                                     var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                                     SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                                 }

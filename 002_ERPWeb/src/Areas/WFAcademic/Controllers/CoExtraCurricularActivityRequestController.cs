@@ -24,7 +24,6 @@ using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.Resources;
 using ERPWeb.Helper;
 using SST.Integration.Dto;
-using SST.Integration.Service;
 using ERPWeb.Helper;
 using BLL.Base;
 using BLL.Common;
@@ -46,6 +45,7 @@ using Models.Personal;
 
 namespace ERPWeb.Areas.WFAcademic.Controllers
 {
+    using Models = global::Models;
     public class CoExtraCurricularActivityRequestController : WorkFlowBaseController
     {
         private readonly IApiWFAcademicService _apiWFAcademicService;
@@ -246,10 +246,10 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                 var appendedText = string.Empty;
                 switch ((SubjectAppendItems)emailTemplate.SubjectAppendCode)
                 {
-                    case SubjectAppendItems.ArabicName:
+                    case SubjectAppendItems.EmployeeNameAr:
                         appendedText = employee.Arabic_Name;
                         break;
-                    case SubjectAppendItems.EnglishName:
+                    case SubjectAppendItems.EmployeeNameEn:
                         appendedText = employee.English_Name;
                         break;
                 }

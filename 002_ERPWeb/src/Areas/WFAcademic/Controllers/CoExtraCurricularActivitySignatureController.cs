@@ -13,10 +13,8 @@ using System.Web;
 using System.Net.Http.Headers;
 using SST.Integration;
 using SST.Integration.Dto;
-using ERPWeb.Helper.Services;
 using SSTArchitectureBase.Paging;
 using ERPWeb.Areas.WorkFlow.Controllers;
-using ERPWeb.Helper.Attributes;
 
 #endregion
 
@@ -25,11 +23,8 @@ using Models.Common;
 using Models.WorkFlow;
 using Models.Base;
 using Models.Personal;
-using static Models.WorkFlow.Resources.DropDownRes;
 using static Models.Base.Constants.MailConstants;
-using static Models.Common.Constants.CommonConstants;
 using Models.Base.Resources;
-using Models.WorkFlow.Academic;
 using Models.WorkFlow.AcademicDto;
 using Models.WorkFlow.ApiDto;
 #endregion
@@ -40,9 +35,7 @@ using ERPWeb.Helper;
 #region BLL
 using BLL.Common;
 using AutoMapper;
-using BLL.Base.Extentions;
 using BLL.Personal;
-using ERPWeb.Helper.Extentions;
 using BLL.WorkFlow;
 
 #endregion
@@ -51,6 +44,7 @@ using BLL.WorkFlow;
 
 namespace ERPWeb.Areas.WFAcademic.Controllers
 {
+    using Models = global::Models;
     public class CoExtraCurricularActivitySignatureController : WorkFlowBaseController
     {
 
@@ -84,7 +78,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         public ActionResult Index()
         {
             CoExtraCurricularActivityRequestTrackIsOrdered = false;
-            if (!CheckAuthorization((int)CoExtraCurricularActivitySignature.PageCode))
+            if (!CheckAuthorization((int)AcademicPrivileges.CoExtraCurricularActivitySignature))
                 return View(UnAuthorized);
             return View();
         }
@@ -158,7 +152,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                     if (response.IsSucceded)
                     {
                         var empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
-                        var currentEmployee = empRepository.GetEmployeeByUserType((Int16)0, (Int16)userType.Employee, CurrentUser.UserCode);
+                        var currentEmployee = empRepository.GetEmployeeByUserType((Int16)0, (Int16)UserTypes.Employee, CurrentUser.UserCode);
                         // The request is loaded again after the signature is saved, so the mails
                         // reflect the state after this signature was recorded.
                         var getCoExtraCurricularActivityresponse = await _apiWFAcademicService.GetCoExtraCurricularActivityRequest(model.MasterRequestCode);
@@ -183,7 +177,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         // The track-level recipients are mailed only when department approval is
                         // allowed. They get a mail for every signature on the request, not only
                         // the final one.
-                        if (request.DepartmentApproval == (byte)DepartmentApprovals.Allowed)
+                        if (request.DepartmentApproval == (byte)RequestSignatureReply.Approved)
                         {
                             //For SendEmailAfterTrack
                             var trackRepo = new TrackRepository(ConnectionString, CurrentLanguage);
@@ -217,10 +211,10 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         }
 
                         //to request creator
-                        if (model.Approved == (int)EnumModel.MasterRequestsSignatureReplyCodes.Reject && userEmployeeCode != request.CreatedBy
+                        if (model.Approved == (int)RequestSignatureReply.Rejected && userEmployeeCode != request.CreatedBy
                             && requestTypes.SendEmailNotification)
                         {
-                            var creatorUser = empRepository.GetEmployeeByUserType((Int16)0, (Int16)userType.Employee, request.CreatedBy);
+                            var creatorUser = empRepository.GetEmployeeByUserType((Int16)0, (Int16)UserTypes.Employee, request.CreatedBy);
                             var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                             SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                         }
@@ -229,19 +223,19 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         // mail goes to the creator instead.
                         if (userId != 0 && requestTypes.SendEmailNotification)
                         {
-                            var targetEmployee = empRepository.GetEmployeeByUserType((Int16)0, (Int16)userType.Employee, userId);
+                            var targetEmployee = empRepository.GetEmployeeByUserType((Int16)0, (Int16)UserTypes.Employee, userId);
                             // The Disabled reply code selects the signature template, which tells
                             // the next signer that a request is waiting for them. It does not mean
                             // the request was disabled.
-                            var emailTemplateModel = MailBody(request, (byte)EnumModel.MasterRequestsSignatureReplyCodes.Disabled, currentEmployee, targetEmployee);
+                            var emailTemplateModel = MailBody(request, (byte)RequestSignatureReply.None, currentEmployee, targetEmployee);
                             SendMail(targetEmployee, await emailTemplateModel, request.TrackCode);
                         }
                         else
                         {
-                            if (model.Approved == (int)EnumModel.MasterRequestsSignatureReplyCodes.Apply && userEmployeeCode != request.CreatedBy
+                            if (model.Approved == (int)RequestSignatureReply.Approved && userEmployeeCode != request.CreatedBy
                                 && requestTypes.SendEmailNotification)
                             {
-                                var creatorUser = empRepository.GetEmployeeByUserType((Int16)0, (Int16)userType.Employee, request.CreatedBy);
+                                var creatorUser = empRepository.GetEmployeeByUserType((Int16)0, (Int16)UserTypes.Employee, request.CreatedBy);
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                                 SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                             }
@@ -300,14 +294,14 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             EmailTemplateModel emailTemplate = new EmailTemplateModel();
             switch (emptype)
             {
-                case (int)EnumModel.MasterRequestsSignatureReplyCodes.Apply:
-                    emailTemplate = emailTemplateRepo.GetEmailTemplate((Int16)MailPage.WF_Academic_CoExtraCurricularActivity_Apply, employee.LevelCode ?? 0);
+                case (int)RequestSignatureReply.Approved:
+                    emailTemplate = emailTemplateRepo.GetEmailTemplate((Int16)AcademicSignatureTemplates.CoExtraCurricularActivityApproved, employee.LevelCode ?? 0);
                     break;
-                case (int)EnumModel.MasterRequestsSignatureReplyCodes.Reject:
-                    emailTemplate = emailTemplateRepo.GetEmailTemplate((Int16)MailPage.WF_Academic_CoExtraCurricularActivity_Reject, employee.LevelCode ?? 0);
+                case (int)RequestSignatureReply.Rejected:
+                    emailTemplate = emailTemplateRepo.GetEmailTemplate((Int16)AcademicSignatureTemplates.CoExtraCurricularActivityRejected, employee.LevelCode ?? 0);
                     break;
-                case (int)EnumModel.MasterRequestsSignatureReplyCodes.Disabled:
-                    emailTemplate = emailTemplateRepo.GetEmailTemplate((Int16)MailPage.WF_Academic_CoExtraCurricularActivity_Signature, employee.LevelCode ?? 0);
+                case (int)RequestSignatureReply.None:
+                    emailTemplate = emailTemplateRepo.GetEmailTemplate((Int16)AcademicSignatureTemplates.CoExtraCurricularActivitySignaturePending, employee.LevelCode ?? 0);
                     break;
             }
 
@@ -345,8 +339,8 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                 string appendedText = string.Empty;
                 switch (emailTemplate.SubjectAppendCode)
                 {
-                    case (byte)SubjectAppendItems.Arabic_Name: appendedText = employee.Arabic_Name; break;
-                    case (byte)SubjectAppendItems.English_Name: appendedText = employee.English_Name; break;
+                    case (byte)SubjectAppendItems.EmployeeNameAr: appendedText = employee.Arabic_Name; break;
+                    case (byte)SubjectAppendItems.EmployeeNameEn: appendedText = employee.English_Name; break;
                 }
                 emailTemplate.Subject = (emailTemplate.Subject + " " + appendedText);
             }
@@ -379,7 +373,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         if (status)
                         {
                             var empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
-                            var currentEmployee = empRepository.GetEmployeeByUserType((Int16)0, (Int16)userType.Employee, CurrentUser.UserCode);
+                            var currentEmployee = empRepository.GetEmployeeByUserType((Int16)0, (Int16)UserTypes.Employee, CurrentUser.UserCode);
                             var getRequestResponse = await _apiWFAcademicService.GetCoExtraCurricularActivityRequest(model.MasterRequestCode);
                             ApiMasterRequestsModel request = getRequestResponse.Response;
                             if (request != null && request.MainType > 0)
@@ -391,30 +385,30 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             // whether or not SendEmailNotification is set for the request type.
                             // This differs from the single Save, which mails the request's
                             // employee and honours that setting.
-                            var employeeRequest = empRepository.GetEmployeeByUserType((Int16)0, (Int16)userType.Employee, request.CreatedBy);
+                            var employeeRequest = empRepository.GetEmployeeByUserType((Int16)0, (Int16)UserTypes.Employee, request.CreatedBy);
                             {
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, employeeRequest);
                                 SendMail(employeeRequest, emailTemplateModel, request.TrackCode);
                             }
 
                             //to request creator if Rejected model
-                            if (model.Approved == (int)EnumModel.MasterRequestsSignatureReplyCodes.Reject)
+                            if (model.Approved == (int)RequestSignatureReply.Rejected)
                             {
-                                var creatorUser = empRepository.GetEmployeeByUserType((Int16)0, (Int16)userType.Employee, request.CreatedBy);
+                                var creatorUser = empRepository.GetEmployeeByUserType((Int16)0, (Int16)UserTypes.Employee, request.CreatedBy);
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                                 SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                             }
                             if (userId != 0)
                             {
-                                var targetEmployee = empRepository.GetEmployeeByUserType((Int16)0, (Int16)userType.Employee, userId);
-                                var emailTemplateModel = await MailBody(request, (byte)EnumModel.MasterRequestsSignatureReplyCodes.Disabled, currentEmployee, targetEmployee);
+                                var targetEmployee = empRepository.GetEmployeeByUserType((Int16)0, (Int16)UserTypes.Employee, userId);
+                                var emailTemplateModel = await MailBody(request, (byte)RequestSignatureReply.None, currentEmployee, targetEmployee);
                                 SendMail(targetEmployee, emailTemplateModel, request.TrackCode);
                             }
                             else
                             {
-                                if (model.Approved == (int)EnumModel.MasterRequestsSignatureReplyCodes.Apply)
+                                if (model.Approved == (int)RequestSignatureReply.Approved)
                                 {
-                                    var creatorUser = empRepository.GetEmployeeByUserType((Int16)0, (Int16)userType.Employee, request.CreatedBy);
+                                    var creatorUser = empRepository.GetEmployeeByUserType((Int16)0, (Int16)UserTypes.Employee, request.CreatedBy);
                                     var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                                     SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                                 }

@@ -1,5 +1,6 @@
 using BLL.Personal;
 using BLL.WorkFlow;
+using BLL.Common;
 using ERPWeb.Areas.WorkFlow.Controllers;
 using ERPWeb.Helper;
 using Kendo.Mvc.UI;
@@ -11,7 +12,6 @@ using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.AcademicDto;
 using Models.WorkFlow.Resources;
-using SSTArchitectureBase.Logic.Base;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,6 +25,7 @@ using ERPWeb.Helper;
 
 namespace ERPWeb.Areas.WFAcademic.Controllers
 {
+    using Models = global::Models;
     public class CommitteeRequestController : WorkFlowBaseController
     {
         private const RequestType RequestTypeEnum = RequestType.CommitteeRequest;
@@ -238,11 +239,11 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
                 switch ((SubjectAppendItems)emailTemplate.SubjectAppendCode.Value)
                 {
-                    case SubjectAppendItems.EmpNameAr:
+                    case SubjectAppendItems.EmployeeNameAr:
                         appendedText = employee.Arabic_Name;
                         break;
 
-                    case SubjectAppendItems.EmpNameEn:
+                    case SubjectAppendItems.EmployeeNameEn:
                         appendedText = employee.English_Name;
                         break;
                 }
@@ -282,7 +283,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             {
                 status = false;
                 message = Models.Base.Resources.ValidationMessageRes.GeneralError;
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.WEB_ERR, "Delete Committee Request Error", false);
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Delete Committee Request Error", false);
             }
 
             return Json(new { status, message });
@@ -295,7 +296,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         [HttpPost, SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Cancel(int id)
         {
-            if (!CheckAuthorization((int)SecPages.CommitteeRequestInq))
+            if (!CheckAuthorization((int)AcademicPrivileges.CommitteeRequestCancel))
                 return View(UnAuthorized);
 
             bool status = false;
@@ -327,7 +328,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             {
                 status = false;
                 message = Models.Base.Resources.ValidationMessageRes.GeneralError;
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.WEB_ERR, "Cancel Committee Request Error", false);
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Cancel Committee Request Error", false);
             }
 
             return Json(new { status, message });

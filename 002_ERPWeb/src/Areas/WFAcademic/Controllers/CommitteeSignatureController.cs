@@ -27,9 +27,10 @@ using static BLL.Base.LogInterface;
 
 namespace ERPWeb.Areas.WFAcademic.Controllers
 {
+    using Models = global::Models;
     public class CommitteeSignatureController : WorkFlowBaseController
     {
-        const RequestType RequestTypeEnum = RequestType.Committee;
+        const RequestType RequestTypeEnum = RequestType.CommitteeRequest;
         const int RequestTypeInt = (int)RequestTypeEnum;//35
         readonly IApiWFAcademicService _apiWFAcademicService;
         private bool CommitteeRequestTrackIsOrdered
@@ -61,7 +62,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         {
             // Each visit to the index resets the ordered-track flag before any request is opened.
             CommitteeRequestTrackIsOrdered = false;
-            return CheckAuthorization((int)Operations.CommitteeRequestSignature) ? View() : View(UnAuthorized);
+            return CheckAuthorization((int)AcademicPrivileges.CommitteeRequestSignature) ? View() : View(UnAuthorized);
         }
 
 
@@ -124,7 +125,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             {
                 // Undefined means no decision was picked. Nothing is saved, and the user is asked
                 // to choose another option.
-                if (model.Approved != (byte)eApprovalStatus.Undefined)
+                if (model.Approved != (byte)RequestSignatureReply.None)
                 {
                     DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
                     // The signing time is the client's local time. It is stamped together with its
@@ -142,7 +143,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                     if (response.IsSucceded)
                     {
                         EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
-                        var currentEmployee = empRepository.GetEmployeeByUserType((int)eUserType.All, (int)eUserType.Employee, CurrentUser.UserCode);
+                        var currentEmployee = empRepository.GetEmployeeByUserType((int)UserTypes.All, (int)UserTypes.Employee, CurrentUser.UserCode);
 
 
                         // The request is read again after the save, so the checks below see the
@@ -173,7 +174,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
                         // Track-level recipients are mailed only once the request's department
                         // approval is Approved.
-                        if (request.DepartmentApproval == (byte)eApprovalStatus.Approved)
+                        if (request.DepartmentApproval == (byte)RequestSignatureReply.Approved)
                         {
                             TrackRepository trackRepo = new TrackRepository(ConnectionString, CurrentLanguage);
                             var track = trackRepo.GetById(request.TrackCode);
@@ -213,9 +214,9 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
                         // On rejection the creator is told separately, but only when the creator
                         // is not the requester.
-                        if (model.Approved == (byte)eApprovalStatus.Rejected && userEmployeeCode != request.CreatedBy && requestTypes.SendEmailNotification)
+                        if (model.Approved == (byte)RequestSignatureReply.Rejected && userEmployeeCode != request.CreatedBy && requestTypes.SendEmailNotification)
                         {
-                            var creatorUser = empRepository.GetEmployeeByUserType((int)eUserType.All, (int)eUserType.Employee, request.CreatedBy);
+                            var creatorUser = empRepository.GetEmployeeByUserType((int)UserTypes.All, (int)UserTypes.Employee, request.CreatedBy);
                             var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                             SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                         }
@@ -225,15 +226,15 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         // creator told of the final approval.
                         if (userId != 0 && requestTypes.SendEmailNotification)
                         {
-                            var targetEmployee = empRepository.GetEmployeeByUserType((int)eUserType.All, (int)eUserType.Employee, userId);
-                            var emailTemplateModel = await MailBody(request, (byte)eApprovalStatus.Undefined, currentEmployee, targetEmployee);
+                            var targetEmployee = empRepository.GetEmployeeByUserType((int)UserTypes.All, (int)UserTypes.Employee, userId);
+                            var emailTemplateModel = await MailBody(request, (byte)RequestSignatureReply.None, currentEmployee, targetEmployee);
                             SendMail(targetEmployee, emailTemplateModel, request.TrackCode);
                         }
                         else
                         {
-                            if (model.Approved == (byte)eApprovalStatus.Approved && userEmployeeCode != request.CreatedBy && requestTypes.SendEmailNotification)
+                            if (model.Approved == (byte)RequestSignatureReply.Approved && userEmployeeCode != request.CreatedBy && requestTypes.SendEmailNotification)
                             {
-                                var creatorUser = empRepository.GetEmployeeByUserType((int)eUserType.All, (int)eUserType.Employee, request.CreatedBy);
+                                var creatorUser = empRepository.GetEmployeeByUserType((int)UserTypes.All, (int)UserTypes.Employee, request.CreatedBy);
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                                 SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                             }
@@ -305,17 +306,17 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             // Any other status leaves the template empty.
             switch (emptype)
             {
-                case (byte)eApprovalStatus.Undefined:
+                case (byte)RequestSignatureReply.None:
                     emailTemplate =
-                        emailTemplateRepo.GetEmailTemplate((int)eEmailTemplateType.AddCommitee, employee.LevelCode.GetValueOrDefault());
+                        emailTemplateRepo.GetEmailTemplate((int)AcademicSignatureTemplates.CommitteeSignaturePending, employee.LevelCode.GetValueOrDefault());
                     break;
-                case (byte)eApprovalStatus.Approved:
+                case (byte)RequestSignatureReply.Approved:
                     emailTemplate =
-                        emailTemplateRepo.GetEmailTemplate((int)eEmailTemplateType.ApproveCommitee, employee.LevelCode.GetValueOrDefault());
+                        emailTemplateRepo.GetEmailTemplate((int)AcademicSignatureTemplates.CommitteeApproved, employee.LevelCode.GetValueOrDefault());
                     break;
-                case (byte)eApprovalStatus.Rejected:
+                case (byte)RequestSignatureReply.Rejected:
                     emailTemplate =
-                        emailTemplateRepo.GetEmailTemplate((int)eEmailTemplateType.RejectCommitee, employee.LevelCode.GetValueOrDefault());
+                        emailTemplateRepo.GetEmailTemplate((int)AcademicSignatureTemplates.CommitteeRejected, employee.LevelCode.GetValueOrDefault());
                     break;
             }
 
@@ -396,7 +397,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                 try
                 {
                     // Rows left Undefined are skipped silently and do not count as failures.
-                    if (model.Approved != (byte)eApprovalStatus.Undefined)
+                    if (model.Approved != (byte)RequestSignatureReply.None)
                     {
                         int userId = 0;
                         bool status = false;
@@ -410,7 +411,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         if (status)
                         {
                             EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
-                            var currentEmployee = empRepository.GetEmployeeByUserType((int)eUserType.All, (int)eUserType.Employee, CurrentUser.UserCode);
+                            var currentEmployee = empRepository.GetEmployeeByUserType((int)UserTypes.All, (int)UserTypes.Employee, CurrentUser.UserCode);
 
                             var getRequestResponse = await _apiWFAcademicService.GetCommitteeRequest(model.MasterRequestCode!);
                             var request = getRequestResponse.Response;
@@ -425,30 +426,30 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             // In the bulk path, the first mail goes to the creator's user. None of
                             // these mails check the request type's SendEmailNotification setting,
                             // and none compare the creator with the requester.
-                            var employeeRequest = empRepository.GetEmployeeByUserType((int)eUserType.All, (int)eUserType.Employee, request.CreatedBy);
+                            var employeeRequest = empRepository.GetEmployeeByUserType((int)UserTypes.All, (int)UserTypes.Employee, request.CreatedBy);
                             {
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, employeeRequest);
                                 SendMail(employeeRequest, emailTemplateModel, request.TrackCode);
                             }
 
-                            if (model.Approved == (byte)eApprovalStatus.Rejected)
+                            if (model.Approved == (byte)RequestSignatureReply.Rejected)
                             {
-                                var creatorUser = empRepository.GetEmployeeByUserType((int)eUserType.All, (int)eUserType.Employee, request.CreatedBy);
+                                var creatorUser = empRepository.GetEmployeeByUserType((int)UserTypes.All, (int)UserTypes.Employee, request.CreatedBy);
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                                 SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                             }
 
                             if (userId != 0)
                             {
-                                var targetEmployee = empRepository.GetEmployeeByUserType((int)eUserType.All, (int)eUserType.Employee, userId);
-                                var emailTemplateModel = await MailBody(request, (byte)eApprovalStatus.Undefined, currentEmployee, targetEmployee);
+                                var targetEmployee = empRepository.GetEmployeeByUserType((int)UserTypes.All, (int)UserTypes.Employee, userId);
+                                var emailTemplateModel = await MailBody(request, (byte)RequestSignatureReply.None, currentEmployee, targetEmployee);
                                 SendMail(targetEmployee, emailTemplateModel, request.TrackCode);
                             }
                             else
                             {
-                                if (model.Approved == (byte)eApprovalStatus.Approved)
+                                if (model.Approved == (byte)RequestSignatureReply.Approved)
                                 {
-                                    var creatorUser = empRepository.GetEmployeeByUserType((int)eUserType.All, (int)eUserType.Employee, request.CreatedBy);
+                                    var creatorUser = empRepository.GetEmployeeByUserType((int)UserTypes.All, (int)UserTypes.Employee, request.CreatedBy);
                                     var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                                     SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                                 }

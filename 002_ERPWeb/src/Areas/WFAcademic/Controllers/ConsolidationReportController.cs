@@ -1,4 +1,3 @@
-using BLL.Sys;
 using ERPWeb.Controllers;
 using Models.Common;
 using System;

@@ -7,7 +7,6 @@ using Kendo.Mvc.UI;
 using Models.Common;
 using Models.WorkFlow.AcademicDto;
 using BLL.Base;
-using ERPWeb.Classes.Web.Filters;
 using Models.WorkFlow.AcademicResources;
 using Models.Base.Resources;
 

@@ -22,10 +22,10 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             _apiWorkFlowAcademicService = apiWorkFlowAcademicService;
         }
         [Audit]
-        [SST.Authorization.SSTAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index() => View();
 
-        [SST.Authorization.SSTAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> AcademicInstitute_Read([DataSourceRequest] DataSourceRequest request)
         {
             var response = await _apiWorkFlowAcademicService.GetAcademicInstitute();
@@ -35,7 +35,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             return Json(response.Response.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
 
-        [SST.Authorization.SSTAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             AcademicInstituteModel model;
@@ -56,7 +56,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
         [HttpPost]
-        [SST.Authorization.SSTAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(AcademicInstituteModel model)
         {
             // Invalid posts return the model errors and the service is not called.
@@ -89,7 +89,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
         [HttpPost]
-        [SST.Authorization.SSTAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

@@ -16,6 +16,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.WFAcademic.Controllers
 {
+    using Models = global::Models;
     public class OnCampusLocationController : BaseController
     {
         private readonly IApiWFAcademicService _apiWorkFlowAcademicService;
@@ -88,7 +89,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.WEB_ERR, "Save On Campus Location Error", false);
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Save On Campus Location Error", false);
             }
             return Json(new { status = false, message = Models.Base.Resources.ValidationMessageRes.GeneralError });
         }
@@ -105,7 +106,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.WEB_ERR, "Delete On Campus Location Error", false);
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Delete On Campus Location Error", false);
             }
             return Json(new { status = false, message = Models.Base.Resources.ValidationMessageRes.GeneralError });
         }

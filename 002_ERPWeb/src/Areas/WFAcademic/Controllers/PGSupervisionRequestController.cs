@@ -28,6 +28,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.WFAcademic.Controllers
 {
+    using Models = global::Models;
   public class PGSupervisionRequestController : WorkFlowBaseController
   {
     #region Private Fields
@@ -85,7 +86,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
       else
       {
         model = ApiMasterRequestsModel.CreateFactory(CurrentUser.UserCode, CurrentUser.EmployeeCode, clientTime, DateUtilities.ConvertDateToHijri(clientTime));
-        model.AcademicPgsupervision = new AcademicPgSupervisionModel();
+        model.AcademicPgsupervision = new AcademicPgsupervisionModel();
         model.RequestTypeCode = RequestTypeInt;
         if (CurrentUser.EmployeeCode != null)
         {
@@ -173,7 +174,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
       EmployeeModel employee = empRepository.GetEmpInfoForEmailTemplate(model.EmployeeCode.GetValueOrDefault());
       EmployeeModel currentEmployee = empRepository.GetEmployeeName(CurrentUser.EmployeeCode.GetValueOrDefault());
       var emailTemplate = new EmailTemplateRepository(ConnectionString, CurrentLanguage).
-          GetEmailTemplate((int)emailTemplateCodes, levelCode: employee.LevelCode.GetValueOrDefault(), parentCode: null);
+          GetEmailTemplate((int)emailTemplateCodes, levelCode: employee.LevelCode.GetValueOrDefault(), jobTypeCode: null);
 
       string receiverUserNameAr, receiverUserNameEn;
       if (lstMailAddresses.Count > 1)
@@ -223,10 +224,10 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         string appendedText = string.Empty;
         switch ((SubjectAppendItems)emailTemplate.SubjectAppendCode.Value)
         {
-          case SubjectAppendItems.RequestAuthorName:
+          case SubjectAppendItems.EmployeeNameAr:
             appendedText = employee.Arabic_Name;
             break;
-          case SubjectAppendItems.RequestAuthorNameInEnglish:
+          case SubjectAppendItems.EmployeeNameEn:
             appendedText = employee.English_Name;
             break;
           default:
@@ -268,7 +269,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
       {
         status = false;
         message = Models.Base.Resources.ValidationMessageRes.GeneralError;
-        LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ValidationMessage, "Delete PGSupervision Request Error");
+        LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Warning, "Delete PGSupervision Request Error");
       }
 
       return Json(new { status, message });
@@ -305,7 +306,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
       {
         status = false;
         message = Models.Base.Resources.ValidationMessageRes.GeneralError;
-        LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ValidationMessage, "Cancel PGSupervision Request Error");
+        LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Warning, "Cancel PGSupervision Request Error");
       }
       return Json(new { status, message });
     }

@@ -3,7 +3,6 @@ using BLL.Common;
 using BLL.Personal;
 using BLL.WorkFlow;
 using ERPWeb.Areas.WorkFlow.Controllers;
-using ERPWeb.Areas.WorkFlow.Controllers.ArchiveController;
 using ERPWeb.Helper;
 using Kendo.Mvc.UI;
 using Models.Base;
@@ -22,6 +21,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.WFAcademic.Controllers
 {
+    using Models = global::Models;
     public class PGSupervisionSignatureController : WorkFlowBaseController
     {
         #region Variables
@@ -205,7 +205,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         // The creator gets a rejection mail here only when they are not the
                         // requester's own user, so requesters are not emailed twice about the same
                         // rejection.
-                        if (model.Approved == (byte)Approved.NotApproved && !(userEmployeeCode is not null && request.CreatedBy == userEmployeeCode) && requestTypes.SendEmailNotification)
+                        if (model.Approved == (byte)RequestSignatureReply.Rejected && !(userEmployeeCode is not null && request.CreatedBy == userEmployeeCode) && requestTypes.SendEmailNotification)
                         {
                             EmployeeModel creatorUser = empRepository.GetEmployeeByUserType(0, (byte)UserTypes.User, request.CreatedBy);
                             EmailTemplateModel emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
@@ -224,7 +224,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             EmailTemplateModel emailTemplateModel = await MailBody(request, 0, currentEmployee, targetEmployee);
                             SendMail(targetEmployee, emailTemplateModel, request.TrackCode);
                         }
-                        else if (model.Approved == (byte)Approved.Approved && !(userEmployeeCode is not null && request.CreatedBy == userEmployeeCode) && requestTypes.SendEmailNotification)
+                        else if (model.Approved == (byte)RequestSignatureReply.Approved && !(userEmployeeCode is not null && request.CreatedBy == userEmployeeCode) && requestTypes.SendEmailNotification)
                         {
                             EmployeeModel creatorUser = empRepository.GetEmployeeByUserType(0, (byte)UserTypes.User, request.CreatedBy);
                             EmailTemplateModel emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
@@ -296,13 +296,13 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             switch (emptype)
             {
                 case 0:
-                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)EmailTemplateType.Reject, employee.LevelCode.GetValueOrDefault(), null);
+                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)AcademicSignatureTemplates.PGSupervisionSignaturePending, employee.LevelCode.GetValueOrDefault(), null);
                     break;
                 case 1:
-                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)EmailTemplateType.Ok, employee.LevelCode.GetValueOrDefault(), null);
+                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)AcademicSignatureTemplates.PGSupervisionApproved, employee.LevelCode.GetValueOrDefault(), null);
                     break;
                 case 2:
-                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)EmailTemplateType.Cancel, employee.LevelCode.GetValueOrDefault(), null);
+                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)AcademicSignatureTemplates.PGSupervisionRejected, employee.LevelCode.GetValueOrDefault(), null);
                     break;
             }
 
@@ -359,10 +359,10 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                 string appendedText = string.Empty;
                 switch ((SubjectAppendItems)emailTemplate.SubjectAppendCode.Value)
                 {
-                    case SubjectAppendItems.ArabicName:
+                    case SubjectAppendItems.EmployeeNameAr:
                         appendedText = employee.Arabic_Name;
                         break;
-                    case SubjectAppendItems.EnglishName:
+                    case SubjectAppendItems.EmployeeNameEn:
                         appendedText = employee.English_Name;
                         break;
                 }
@@ -424,7 +424,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             // In bulk mode a rejection also mails the creator here, with no check
                             // against the requester's own user, so the creator can get the
                             // rejection twice.
-                            if (model.Approved == (byte)Approved.NotApproved)
+                            if (model.Approved == (byte)RequestSignatureReply.Rejected)
                             {
                                 EmployeeModel creatorUser = empRepository.GetEmployeeByUserType(0, (byte)UserTypes.User, request.CreatedBy);
 
@@ -441,7 +441,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             }
                             else
                             {
-                                if (model.Approved == (byte)Approved.Approved)
+                                if (model.Approved == (byte)RequestSignatureReply.Approved)
                                 {
                                     EmployeeModel creatorUser = empRepository.GetEmployeeByUserType(0, (byte)UserTypes.User, request.CreatedBy);
 

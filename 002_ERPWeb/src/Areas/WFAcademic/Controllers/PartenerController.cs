@@ -1,6 +1,5 @@
 using BLL.Base;
 using ERPWeb.Controllers;
-using ERPWeb.Filters;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.Base;

@@ -23,10 +23,10 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             _apiWorkFlowAcademicService = apiWorkFlowAcademicService;
         }
         [Audit]
-        [SST.Authorization.SSTAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index() => View();
 
-        [SST.Authorization.SSTAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> AcademicProfDevCommServiceType_Read([DataSourceRequest] DataSourceRequest request)
         {
             var response = await _apiWorkFlowAcademicService.GetAcademicProfDevCommServiceType();
@@ -36,7 +36,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             return Json(response.Response.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
 
-        [SST.Authorization.SSTAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             AcademicProfDevCommServiceTypeModel model;
@@ -58,7 +58,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
         [HttpPost]
-        [SST.Authorization.SSTAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(AcademicProfDevCommServiceTypeModel model)
         {
             // Invalid posts stop here and never reach the remote service; the client gets Result
@@ -95,7 +95,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
         [HttpPost]
-        [SST.Authorization.SSTAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

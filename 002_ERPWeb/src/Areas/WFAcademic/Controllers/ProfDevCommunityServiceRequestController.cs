@@ -27,6 +27,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.WFAcademic.Controllers
 {
+    using Models = global::Models;
     public class ProfDevCommunityServiceRequestController : WorkFlowBaseController
     {
         #region Constants
@@ -245,11 +246,11 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                 string appendedText = string.Empty;
                 switch ((SubjectAppendItems)emailTemplate.SubjectAppendCode.Value)
                 {
-                    case SubjectAppendItems.UserNameArabic:
+                    case SubjectAppendItems.EmployeeNameAr:
                         appendedText = employee.Arabic_Name;
                         break;
 
-                    case SubjectAppendItems.UserNameEnglish:
+                    case SubjectAppendItems.EmployeeNameEn:
                         appendedText = employee.English_Name;
                         break;
                 }
@@ -289,7 +290,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Delete Scientific Activity Request Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Delete Scientific Activity Request Error");
             }
             return Json(new { success = status, userMessage = message });
         }
@@ -298,7 +299,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Cancel(Int32 id)
         {
-            if (!(CheckAuthorization((int)RequestsAuthorizeCode.CancellationOfMasterRequest)))
+            if (!(CheckAuthorization((int)AcademicPrivileges.ProfDevCommunityServiceRequestCancel)))
                 return View(UnAuthorized);
 
             var status = false;
@@ -330,7 +331,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Cancel Scientific Activity Request Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Cancel Scientific Activity Request Error");
             }
             return Json(new { success = status, userMessage = message });
         }

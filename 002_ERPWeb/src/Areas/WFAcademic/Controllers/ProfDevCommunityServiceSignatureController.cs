@@ -21,6 +21,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.WFAcademic.Controllers
 {
+    using Models = global::Models;
     public class ProfDevCommunityServiceSignatureController : ERPWeb.Areas.WorkFlow.Controllers.WorkFlowBaseController
     {
         const RequestType RequestTypeEnum = RequestType.Profdevelopment;
@@ -90,7 +91,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             {
                 // Waiting is not a decision to save, so the user is asked to choose another
                 // option.
-                if (model.Approved != (byte)ApprovedOptionsItems.Waiting)
+                if (model.Approved != (byte)RequestSignatureReply.None)
                 {
                     int userId = 0;
                     var status = false;
@@ -105,7 +106,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                     if (status)
                     {
                         EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
-                        EmployeeModel currentEmployee = empRepository.GetEmployeeByUserType((int)EmploymentType.Employee, (byte)UserType.Employee, CurrentUser.UserCode);
+                        EmployeeModel currentEmployee = empRepository.GetEmployeeByUserType((int)UserTypes.Employee, (byte)UserTypes.Employee, CurrentUser.UserCode);
 
 
                         var getProfDevCommunityServiceresponse = await _apiWFAcademicService.GetProfDevCommunityService(model.MasterRequestCode);
@@ -165,9 +166,9 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
                         // A return is mailed to the creator only when the creator is not the
                         // requester, since the requester already got the notification above.
-                        if (model.Approved == (byte)ApprovedOptionsItems.Return && request.CreatedBy != userEmployeeCode && requestTypes.SendEmailNotification)
+                        if (model.Approved == (byte)RequestSignatureReply.Rejected && request.CreatedBy != userEmployeeCode && requestTypes.SendEmailNotification)
                         {
-                            EmployeeModel creatorUser = empRepository.GetEmployeeByUserType((int)EmploymentType.Employee, (byte)UserType.Employee, request.CreatedBy);
+                            EmployeeModel creatorUser = empRepository.GetEmployeeByUserType((int)UserTypes.Employee, (byte)UserTypes.Employee, request.CreatedBy);
                             var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                             SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                         }
@@ -177,16 +178,16 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         // next signer was returned.
                         if (userId != 0 && requestTypes.SendEmailNotification)
                         {
-                            EmployeeModel targetEmployee = empRepository.GetEmployeeByUserType((int)EmploymentType.Employee, (byte)UserType.Employee, userId);
+                            EmployeeModel targetEmployee = empRepository.GetEmployeeByUserType((int)UserTypes.Employee, (byte)UserTypes.Employee, userId);
                             // The template type 0 matches none of the cases in MailBody, so the
                             // next signer's mail uses a fresh EmailTemplateModel rather than a
                             // stored template.
                             var emailTemplateModel = MailBody(request, 0, currentEmployee, targetEmployee);
                             SendMail(targetEmployee, await emailTemplateModel, request.TrackCode);
                         }
-                        else if (model.Approved == (byte)ApprovedOptionsItems.Approved && request.CreatedBy != userEmployeeCode && requestTypes.SendEmailNotification)
+                        else if (model.Approved == (byte)RequestSignatureReply.Approved && request.CreatedBy != userEmployeeCode && requestTypes.SendEmailNotification)
                         {
-                            EmployeeModel creatorUser = empRepository.GetEmployeeByUserType((int)EmploymentType.Employee, (byte)UserType.Employee, request.CreatedBy);
+                            EmployeeModel creatorUser = empRepository.GetEmployeeByUserType((int)UserTypes.Employee, (byte)UserTypes.Employee, request.CreatedBy);
                             var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                             SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                         }
@@ -231,15 +232,15 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             // would fail at RazorParse.
             switch (emptype)
             {
-                case (byte)ApprovedOptionsItems.DirectReport:
+                case (byte)RequestSignatureReply.None:
                     emailTemplate = emailTemplateRepo.GetEmailTemplate(192, employee.LevelCode.GetValueOrDefault());
 
                     break;
-                case (byte)ApprovedOptionsItems.Variable:
+                case (byte)RequestSignatureReply.Approved:
                     emailTemplate = emailTemplateRepo.GetEmailTemplate(193, employee.LevelCode.GetValueOrDefault());
 
                     break;
-                case (byte)ApprovedOptionsItems.CEO:
+                case (byte)RequestSignatureReply.Rejected:
                     emailTemplate = emailTemplateRepo.GetEmailTemplate(194, employee.LevelCode.GetValueOrDefault());
 
                     break;
@@ -294,10 +295,10 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
                 switch (emailTemplate.SubjectAppendCode.Value)
                 {
-                    case (byte)SubjectAppendItems.ArabicEmployyeName:
+                    case (byte)SubjectAppendItems.EmployeeNameAr:
                         appendedText = employee.Arabic_Name;
                         break;
-                    case (byte)SubjectAppendItems.EnglishEmployyeName:
+                    case (byte)SubjectAppendItems.EmployeeNameEn:
                         appendedText = employee.English_Name;
                         break;
                 }
@@ -320,7 +321,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                 try
                 {
                     // Waiting is not a decision, so such rows are neither saved nor mailed.
-                    if (model.Approved != (byte)ApprovedOptionsItems.Waiting)
+                    if (model.Approved != (byte)RequestSignatureReply.None)
                     {
                         int userId = 0;
                         var status = false;
@@ -333,7 +334,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         if (status)
                         {
                             EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
-                            EmployeeModel currentEmployee = empRepository.GetEmployeeByUserType((int)EmploymentType.Employee, (byte)UserType.Employee, CurrentUser.UserCode);
+                            EmployeeModel currentEmployee = empRepository.GetEmployeeByUserType((int)UserTypes.Employee, (byte)UserTypes.Employee, CurrentUser.UserCode);
 
                             var getHrRequestResponse = await _apiWFAcademicService.GetProfDevCommunityService(model.MasterRequestCode);
                             var request = getHrRequestResponse.Response;
@@ -347,30 +348,30 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             // The batch path always mails the creator, whatever
                             // SendEmailNotification says, and on a Return the creator gets a
                             // second mail below.
-                            EmployeeModel employeeCreator = empRepository.GetEmployeeByUserType((int)EmploymentType.Employee, (byte)UserType.Employee, request.CreatedBy);
+                            EmployeeModel employeeCreator = empRepository.GetEmployeeByUserType((int)UserTypes.Employee, (byte)UserTypes.Employee, request.CreatedBy);
                             {
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, employeeCreator);
                                 SendMail(employeeCreator, emailTemplateModel, request.TrackCode);
                             }
 
-                            if (model.Approved == (byte)ApprovedOptionsItems.Return)
+                            if (model.Approved == (byte)RequestSignatureReply.Rejected)
                             {
-                                EmployeeModel creatorUser = empRepository.GetEmployeeByUserType((int)EmploymentType.Employee, (byte)UserType.Employee, request.CreatedBy);
+                                EmployeeModel creatorUser = empRepository.GetEmployeeByUserType((int)UserTypes.Employee, (byte)UserTypes.Employee, request.CreatedBy);
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                                 SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                             }
 
                             if (userId != 0)
                             {
-                                EmployeeModel targetEmployee = empRepository.GetEmployeeByUserType((int)EmploymentType.Employee, (byte)UserType.Employee, userId);
+                                EmployeeModel targetEmployee = empRepository.GetEmployeeByUserType((int)UserTypes.Employee, (byte)UserTypes.Employee, userId);
                                 // Unlike the single Save, the batch sends the next signer the
                                 // DirectReport template.
-                                var emailTemplateModel = await MailBody(request, (byte)ApprovedOptionsItems.DirectReport, currentEmployee, targetEmployee);
+                                var emailTemplateModel = await MailBody(request, (byte)RequestSignatureReply.None, currentEmployee, targetEmployee);
                                 SendMail(targetEmployee, emailTemplateModel, request.TrackCode);
                             }
-                            else if (model.Approved == (byte)ApprovedOptionsItems.Approved)
+                            else if (model.Approved == (byte)RequestSignatureReply.Approved)
                             {
-                                EmployeeModel creatorUser = empRepository.GetEmployeeByUserType((int)EmploymentType.Employee, (byte)UserType.Employee, request.CreatedBy);
+                                EmployeeModel creatorUser = empRepository.GetEmployeeByUserType((int)UserTypes.Employee, (byte)UserTypes.Employee, request.CreatedBy);
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                                 SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                             }

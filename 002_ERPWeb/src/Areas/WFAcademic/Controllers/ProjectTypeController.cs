@@ -22,10 +22,10 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             _apiWorkFlowAcademicService = apiWorkFlowAcademicService;
         }
         [Audit]
-        [SST.Authorization.SSTAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Index() => View();
 
-        [SST.Authorization.SSTAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> AcademicProjectType_Read([DataSourceRequest] DataSourceRequest request)
         {
             var response = await _apiWorkFlowAcademicService.GetAcademicProjectType();
@@ -35,7 +35,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             return Json(response.Response.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
 
-        [SST.Authorization.SSTAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(int? id)
         {
             AcademicProjectTypeModel model;
@@ -56,7 +56,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
         [HttpPost]
-        [SST.Authorization.SSTAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(AcademicProjectTypeModel model)
         {
             // Invalid posts return the model errors without calling the service.
@@ -89,7 +89,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
         [HttpPost]
-        [SST.Authorization.SSTAuthorizationActionFilterBefore]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
             try

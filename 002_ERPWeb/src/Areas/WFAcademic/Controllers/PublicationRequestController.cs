@@ -2,6 +2,7 @@ using ERPWeb.Areas.WorkFlow.Controllers;
 using ERPWeb.Helper;
 
 using System;
+using SSTArchitectureBase.Classes;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -26,10 +27,10 @@ using Models.Base.Resources;
 using Kendo.Mvc.UI;
 
 using SST.Integration.Dto;
-using ERPWeb.APIClient;
 
 namespace ERPWeb.Areas.WFAcademic.Controllers
 {
+    using Models = global::Models;
     public class PublicationRequestController : WorkFlowBaseController
     {
         public PublicationRequestController(IApiWFAcademicService apiWFAcademicService)
@@ -220,10 +221,10 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                 string appendedText = string.Empty;
                 switch ((SubjectAppendItems)emailTemplate.SubjectAppendCode.Value)
                 {
-                    case SubjectAppendItems.MonthRequest:
+                    case SubjectAppendItems.EmployeeNameAr:
                         appendedText = employee.Arabic_Name;
                         break;
-                    case SubjectAppendItems.MonthlyTimeSheet:
+                    case SubjectAppendItems.EmployeeNameEn:
                         appendedText = employee.English_Name;
                         break;
                 }
@@ -271,7 +272,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Delete Publications Request Error");
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Delete Publications Request Error");
                 status = false;
                 message = ValidationMessageRes.GeneralError;
             }
@@ -319,7 +320,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Cancel Publications Request Error");
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Cancel Publications Request Error");
             }
 
             return Json(new { Status = status, Message = message });

@@ -24,6 +24,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.WFAcademic.Controllers
 {
+    using Models = global::Models;
     public class PublicationSignatureController : WorkFlowBaseController
     {
         #region Variables
@@ -156,7 +157,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                 if (response.IsSucceded)
                 {
                     EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
-                    var currentEmployee = empRepository.GetEmployeeByUserType(0, (int)UserTypeEnum.Employee,
+                    var currentEmployee = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee,
                         CurrentUser.UserCode);
                     
                     var getPublicationresponse = await _apiWFAcademicService.GetPublication(model.MasterRequestCode);
@@ -230,7 +231,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                     {
                         
                         EmployeeModel creatorUser = empRepository.GetEmployeeByUserType(0,
-                            (int)UserTypeEnum.Employee,
+                            (int)UserTypes.Employee,
                             request.CreatedBy);
                         EmailTemplateModel emailTemplateModel = await
                             MailBody(request, model.Approved, currentEmployee, creatorUser);
@@ -242,7 +243,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                     if (userId != 0 && requestTypes.SendEmailNotification)
                     {
                         EmployeeModel targetEmployee =
-                            empRepository.GetEmployeeByUserType(0, (int)UserTypeEnum.Employee, userId);
+                            empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, userId);
                         EmailTemplateModel emailTemplateModel = await
                             MailBody(request, 0, currentEmployee, targetEmployee);
                         SendMail(targetEmployee, emailTemplateModel, request.TrackCode);
@@ -252,7 +253,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         if (model.Approved == 1 && !(userEmployeeCode.HasValue && (request.CreatedBy == userEmployeeCode)) && requestTypes.SendEmailNotification)
                         {
                             EmployeeModel creatorUser = empRepository.GetEmployeeByUserType(0,
-                                (int)UserTypeEnum.Employee,
+                                (int)UserTypes.Employee,
                                 request.CreatedBy);
                             EmailTemplateModel emailTemplateModel = await
                                 MailBody(request, model.Approved, currentEmployee, creatorUser);
@@ -322,17 +323,17 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             {
                 case 0:
                     emailTemplate = emailTemplateRepo.GetEmailTemplate(
-                        (int)EmailTemplateSetupEnum.PublicationRequestNotificationToSignatory,
+                        (int)AcademicSignatureTemplates.PublicationSignaturePending,
                         employee.LevelCode.GetValueOrDefault(), null);
                     break;
                 case 1:
                     emailTemplate = emailTemplateRepo.GetEmailTemplate(
-                        (int)EmailTemplateSetupEnum.FinalPublicationRequestNotificationToRequestCreator,
+                        (int)AcademicSignatureTemplates.PublicationApproved,
                         employee.LevelCode.GetValueOrDefault(), null);
                     break;
                 case 2:
                     emailTemplate = emailTemplateRepo.GetEmailTemplate(
-                        (int)EmailTemplateSetupEnum.ReturnPublicationRequestNotificationToRequestCreator,
+                        (int)AcademicSignatureTemplates.PublicationRejected,
                         employee.LevelCode.GetValueOrDefault(), null);
                     break;
             }
@@ -400,10 +401,10 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                 var appendedText = string.Empty;
                 switch ((SubjectAppendItems)emailTemplate.SubjectAppendCode)
                 {
-                    case SubjectAppendItems.EmployeeNameArabic:
+                    case SubjectAppendItems.EmployeeNameAr:
                         appendedText = employee.Arabic_Name;
                         break;
-                    case SubjectAppendItems.EmployeeNameEnglish:
+                    case SubjectAppendItems.EmployeeNameEn:
                         appendedText = employee.English_Name;
                         break;
                 }
@@ -448,7 +449,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         {
                             EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
                             var currentEmployee = empRepository.GetEmployeeByUserType(0,
-                                (int)UserTypeEnum.Employee,
+                                (int)UserTypes.Employee,
                                 CurrentUser.UserCode);
 
                             var getRequestResponse = await _apiWFAcademicService.GetPublication(model.MasterRequestCode);
@@ -464,7 +465,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             // looked up by CreatedBy, and no SendEmailNotification or self-check
                             // applies.
                             EmployeeModel employeeRequest = empRepository.GetEmployeeByUserType(0,
-                            (int)UserTypeEnum.Employee,
+                            (int)UserTypes.Employee,
                             request.CreatedBy);
 
                             //Mail To Employee 
@@ -478,7 +479,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             if (model.Approved == 2)
                             {
                                 EmployeeModel creatorUser = empRepository.GetEmployeeByUserType(0,
-                                    (int)UserTypeEnum.Employee,
+                                    (int)UserTypes.Employee,
                                     request.CreatedBy);
                                 EmailTemplateModel emailTemplateModel = await
                                     MailBody(request, model.Approved, currentEmployee, creatorUser);
@@ -490,7 +491,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             if (userId != 0)
                             {
                                 EmployeeModel targetEmployee =
-                                    empRepository.GetEmployeeByUserType(0, (int)UserTypeEnum.Employee, userId);
+                                    empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, userId);
                                 EmailTemplateModel emailTemplateModel = await
                                     MailBody(request, 0, currentEmployee, targetEmployee);
                                 SendMail(targetEmployee, emailTemplateModel, request.TrackCode);
@@ -500,7 +501,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                                 if (model.Approved == 1)
                                 {
                                     EmployeeModel creatorUser = empRepository.GetEmployeeByUserType(0,
-                                        (int)UserTypeEnum.Employee,
+                                        (int)UserTypes.Employee,
                                         request.CreatedBy);
                                     EmailTemplateModel emailTemplateModel = await
                                         MailBody(request, model.Approved, currentEmployee, creatorUser);

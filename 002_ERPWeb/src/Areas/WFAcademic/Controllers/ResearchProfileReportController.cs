@@ -1,13 +1,9 @@
 using BLL.Common;
-using BLL.Sys;
-using DataAccessLayer;
 using ERPWeb;
 using ERPWeb.Controllers;
 using ERPWeb.Helper;
-using ERPWeb.Models.ViewModels.Sys;
 using Models.Base;
 using Models.Common;
-using SSTArchitectureBase.Core.FileManager.FilesOperation;
 using System;
 using System.Web;
 using System.Web.Mvc;

@@ -1,5 +1,4 @@
 using BLL.WorkFlow;
-using BLL.WorkFlow.CommonCalculations;
 using ERPWeb.Areas.WorkFlow.Controllers;
 using Kendo.Mvc.UI;
 using Models.Base;
@@ -7,14 +6,13 @@ using Models.Personal;
 using Models.Common;
 using Models.WorkFlow;
 using Models.WorkFlow.AcademicResources;
-using Models.WorkFlow.RequestDto;
 using System;
+using SSTArchitectureBase.Classes;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Web.Mvc;
 using Kendo.Mvc.Extensions;
-using DALTATOWeb;
 using BLL.Base;
 using BLL.Common;
 using SST.Integration.Dto;
@@ -26,6 +24,7 @@ using ERPWeb.Helper;
 
 namespace ERPWeb.Areas.WFAcademic.Controllers
 {
+    using Models = global::Models;
     /// <summary>
     /// ResearchProfileRequest Controller
     /// </summary>
@@ -169,7 +168,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             {
                 EmailTemplateModel emailTemplate = await GetEmailTemplateForRequest(model, EmailTemplateCodes.ResearchProfileRequestNewRequestSent, toMailingList);
 
-                SendMailWithEmbeddedImageWFAcademic(RequestType.ResearchProfileRequest, model.TrackCode, toMailingList, subject: emailTemplate.Subject, body: emailTemplate.Body);
+                SendMailWithEmbeddedImageWFAcademic(RequestType.ResearchProfileRequest, model.TrackCode, toMailingList, null, null, emailTemplate.Subject, emailTemplate.Body);
             }
             message = Models.Base.Resources.ValidationMessageRes.SaveSuccess;
             return Json(new { status = success.IsSucceded, message = message });
@@ -232,10 +231,10 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                 string appendedText = string.Empty;
                 switch ((SubjectAppendItems)emailTemplate.SubjectAppendCode.Value)
                 {
-                    case SubjectAppendItems.Arabic_Name:
+                    case SubjectAppendItems.EmployeeNameAr:
                         appendedText = employee.Arabic_Name;
                         break;
-                    case SubjectAppendItems.English_Name:
+                    case SubjectAppendItems.EmployeeNameEn:
                         appendedText = employee.English_Name;
                         break;
                 }
@@ -329,7 +328,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                 if (toMailingListsponse.IsSucceded)
                 {
                     EmailTemplateModel emailTemplate = await GetEmailTemplateForRequest(model, EmailTemplateCodes.ResearchProfileRequestCancel, toMailingList);
-                    SendMailWithEmbeddedImageWFAcademic(RequestType.ResearchProfileRequest, model.TrackCode, toMailingList, subject: emailTemplate.Subject, body: emailTemplate.Body);
+                    SendMailWithEmbeddedImageWFAcademic(RequestType.ResearchProfileRequest, model.TrackCode, toMailingList, null, null, emailTemplate.Subject, emailTemplate.Body);
                     message = Models.WorkFlow.Resources.WFCommonRes.RequestCancelSaveSuccess;
                     status = true;
                 }

@@ -1,5 +1,4 @@
 using BLL.Base;
-using ERPObjects;
 using ERPWeb.Controllers;
 using Kendo.Mvc.UI;
 using Models.Base;
@@ -26,10 +25,11 @@ using Models.WorkFlow.AcademicDto;
 
 namespace ERPWeb.Areas.WFAcademic.Controllers
 {
+    using Models = global::Models;
     public class ResearchProfileSignatureController : WorkFlowBaseController
     {
-        private const RequestType RequestTypeEnum = RequestType.ResearchProfile;
-        private const int RequestTypeInt = (int)RequestType.ResearchProfile;
+        private const RequestType RequestTypeEnum = RequestType.ResearchProfileRequest;
+        private const int RequestTypeInt = (int)RequestType.ResearchProfileRequest;
 
         private readonly IApiWFAcademicService _apiWFAcademicService;
 
@@ -125,7 +125,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                     if (response.IsSucceded)
                     {
                         var empRepository = new BLL.Personal.EmployeeRepository(ConnectionString, CurrentLanguage);
-                        var currentEmployee = empRepository.GetEmployeeByUserType(0, (int)EmployeeTypes.Employee,
+                        var currentEmployee = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee,
                             CurrentUser.UserCode);
 
                         var getResearchProfileresponse = await _apiWFAcademicService.GetResearchProfile(model.MasterRequestCode);
@@ -198,7 +198,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
                         if (canManagerSolve)
                         {
-                            var creatorUser = empRepository.GetEmployeeByUserType(0, (int)EmployeeTypes.Employee, request.CreatedBy);
+                            var creatorUser = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, request.CreatedBy);
                             var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                             SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                         }
@@ -210,7 +210,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         // in the else branch is then skipped.
                         if (userId != 0 && requestTypes.SendEmailNotification)
                         {
-                            var targetEmployee = empRepository.GetEmployeeByUserType(0, (int)EmployeeTypes.Employee, userId);
+                            var targetEmployee = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, userId);
                             var emailTemplateModel = await MailBody(request, 0, currentEmployee, targetEmployee);
                             SendMail(targetEmployee, emailTemplateModel, request.TrackCode);
                         }
@@ -225,7 +225,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
                             if (canManagerApprove)
                             {
-                                var creatorUser = empRepository.GetEmployeeByUserType(0, (int)EmployeeTypes.Employee, request.CreatedBy);
+                                var creatorUser = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, request.CreatedBy);
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                                 SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                             }
@@ -302,17 +302,17 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             {
                 // employee 
                 case 0:
-                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)Models.Base.EmailTemplateTypes.ResearchProfileApproved, employee.LevelCode.GetValueOrDefault(), null);
+                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)Models.Base.AcademicSignatureTemplates.ResearchProfileSignaturePending, employee.LevelCode.GetValueOrDefault(), null);
 
                     break;
                 // manager
                 case 1:
-                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)Models.Base.EmailTemplateTypes.ResearchProfileApprovedByManager, employee.LevelCode.GetValueOrDefault(), null);
+                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)Models.Base.AcademicSignatureTemplates.ResearchProfileApproved, employee.LevelCode.GetValueOrDefault(), null);
 
                         break;
                 // rejected
                 case 2:
-                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)Models.Base.EmailTemplateTypes.ResearchProfileRejected, employee.LevelCode.GetValueOrDefault(), null);
+                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)Models.Base.AcademicSignatureTemplates.ResearchProfileRejected, employee.LevelCode.GetValueOrDefault(), null);
 
                         break;
             }
@@ -397,7 +397,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         if (status)
                         {
                             var empRepository = new BLL.Personal.EmployeeRepository(ConnectionString, CurrentLanguage);
-                            var currentEmployee = empRepository.GetEmployeeByUserType(0, (int)EmployeeTypes.Employee,
+                            var currentEmployee = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee,
                                 CurrentUser.UserCode);
 
                             var getRequestResponse = await _apiWFAcademicService.GetResearchProfile(model.MasterRequestCode);
@@ -416,7 +416,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             // In bulk mode the creator always gets a mail, without the
                             // SendEmailNotification check or the requester-equals-creator check
                             // used by the single save.
-                            var employeeRequest = empRepository.GetEmployeeByUserType(0, (int)EmployeeTypes.Employee, request.CreatedBy);
+                            var employeeRequest = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, request.CreatedBy);
                             var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, employeeRequest);
 
                             SendMail(employeeRequest, emailTemplateModel, request.TrackCode);
@@ -426,7 +426,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             // template.
                             if (model.Approved == 2)
                             {
-                                var creatorUser = empRepository.GetEmployeeByUserType(0, (int)EmployeeTypes.Employee, request.CreatedBy);
+                                var creatorUser = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, request.CreatedBy);
                                 emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                                 SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                             }
@@ -436,7 +436,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             // mail to the creator.
                             if (userId != 0)
                             {
-                                var targetEmployee = empRepository.GetEmployeeByUserType(0, (int)EmployeeTypes.Employee, userId);
+                                var targetEmployee = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, userId);
                                 emailTemplateModel = await MailBody(request, 0, currentEmployee, targetEmployee);
                                 SendMail(targetEmployee, emailTemplateModel, request.TrackCode);
                             }
@@ -445,7 +445,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                                 #region Send Email to Requester's Manager in case Request Approved
                                 if (model.Approved == 1)
                                 {
-                                    var creatorUser = empRepository.GetEmployeeByUserType(0, (int)EmployeeTypes.Employee, request.CreatedBy);
+                                    var creatorUser = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, request.CreatedBy);
                                     emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                                     SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                                 }

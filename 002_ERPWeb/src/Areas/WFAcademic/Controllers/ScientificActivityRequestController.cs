@@ -1,4 +1,5 @@
 using System;
+using SSTArchitectureBase.Classes;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -25,6 +26,7 @@ using ERPWeb.Helper;
 using ERPWeb.Helper;
 namespace ERPWeb.Areas.WFAcademic.Controllers
 {
+    using Models = global::Models;
     public class ScientificActivityRequestController : WorkFlowBaseController
     {
         private const RequestType RequestTypeEnum          = RequestType.ScientificActivity;
@@ -199,7 +201,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             EmployeeModel     currentEmployee =employeeRepository.GetEmployeeName(CurrentUser.EmployeeCode.GetValueOrDefault());
             EmailTemplateRepository  emailTemplateRepo = new EmailTemplateRepository(ConnectionString, CurrentLanguage);
 
-            EmailTemplateModel emailTemplate   = emailTemplateRepo.GetEmailTemplate(emailTemplateCodes.ToInt(), employee.LevelCode.GetValueOrDefault(), null);
+            EmailTemplateModel emailTemplate   = emailTemplateRepo.GetEmailTemplate((int)emailTemplateCodes, employee.LevelCode.GetValueOrDefault(), null);
             string receiverUserNameAr;
             string receiverUserNameEn;
             if (lstMailAddresses.Count > 1)
@@ -277,10 +279,10 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                 string appendedText = string.Empty;
                 switch (emailTemplate.SubjectAppendCode)
                 {
-                    case (byte)SubjectAppendItems.ArabicName:
+                    case (byte)SubjectAppendItems.EmployeeNameAr:
                         appendedText = employee.Arabic_Name;
                         break;
-                    case (byte)SubjectAppendItems.EnglishName:
+                    case (byte)SubjectAppendItems.EmployeeNameEn:
                         appendedText = employee.English_Name;
                         break;
                 }
@@ -335,7 +337,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         public async Task<ActionResult> Cancel(int id)
         {
 
-            if (CheckAuthorization((int)ProceduresLinks.ScientificActivityRequestCancel) == false)
+            if (CheckAuthorization((int)AcademicPrivileges.ScientificActivityRequestCancel) == false)
                 return View(UnAuthorized);
             bool   status  = false;
             string message = string.Empty;

@@ -1,11 +1,8 @@
 using BLL.Common;
-using BLL.Sys;
 using ERPWeb;
 using ERPWeb.Controllers;
 using ERPWeb.Helper;
-using ERPWeb.Models.ViewModels.Sys;
 using Models.Common;
-using SSTArchitectureBase.Core.FileManager.FilesOperation;
 using System;
 using System.Web;
 using System.Web.Mvc;

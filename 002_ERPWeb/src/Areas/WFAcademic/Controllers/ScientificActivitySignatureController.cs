@@ -24,6 +24,7 @@
 
     namespace ERPWeb.Areas.WFAcademic.Controllers
     {
+    using Models = global::Models;
         /// <summary>
         /// Signs the scientific activity requests awaiting the current user, one at a time or in
         /// bulk, and mails everyone the track says should hear about each decision.
@@ -146,7 +147,7 @@
                         {
                             var empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
                             var currentEmployee = empRepository.GetEmployeeByUserType(0,
-                                (int) EmpTypeFlags.Employee, CurrentUser.UserCode);
+                                (int) UserTypes.Employee, CurrentUser.UserCode);
                             //call API to get current request
                             var getScientificActivityresponse = await _apiWFAcademicService.GetScientificActivity(model.MasterRequestCode);
                             var request = getScientificActivityresponse.Response;
@@ -171,7 +172,7 @@
                             }
                             // The track-level recipients are mailed only when the request carries
                             // the department approval flag.
-                            if (request.DepartmentApproval == (byte) Flag.Yes)
+                            if (request.DepartmentApproval == (byte)RequestSignatureReply.Approved)
                             {
                                 var trackRepo = new TrackRepository(ConnectionString, CurrentLanguage);
                                 var track = trackRepo.GetById(request.TrackCode);
@@ -204,10 +205,10 @@
                             }
 
                             // Sending email when response is Reject Request.
-                            if (model.Approved == (int)ActionType.RejectRequest && requestTypes.SendEmailNotification && ((userEmployeeCode.HasValue && request.CreatedBy != userEmployeeCode.Value) || (!userEmployeeCode.HasValue)) )
+                            if (model.Approved == (int)RequestSignatureReply.Rejected && requestTypes.SendEmailNotification && ((userEmployeeCode.HasValue && request.CreatedBy != userEmployeeCode.Value) || (!userEmployeeCode.HasValue)) )
                             {
                                 var creatorUser =
-                                    empRepository.GetEmployeeByUserType(0, (int)EmpTypeFlags.Employee, request.CreatedBy);
+                                    empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, request.CreatedBy);
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                                 SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                             }
@@ -215,15 +216,15 @@
                             if (userId != 0 && requestTypes.SendEmailNotification)
                             {
                                 var targetEmployee =
-                                    empRepository.GetEmployeeByUserType(0, (int)EmpTypeFlags.Employee, userId);
-                                var emailTemplateModel = await MailBody(request, (int)ActionType.Notification, currentEmployee, targetEmployee);
+                                    empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, userId);
+                                var emailTemplateModel = await MailBody(request, (int)RequestSignatureReply.None, currentEmployee, targetEmployee);
                                 SendMail(targetEmployee, emailTemplateModel, request.TrackCode);
                             }
                             // sending email to creator user when create a request
-                            else if (model.Approved == (int)ActionType.CreateRequest && requestTypes.SendEmailNotification && ( (userEmployeeCode.HasValue && request.CreatedBy != userEmployeeCode.Value) || (!userEmployeeCode.HasValue)) )
+                            else if (model.Approved == (int)RequestSignatureReply.Approved && requestTypes.SendEmailNotification && ( (userEmployeeCode.HasValue && request.CreatedBy != userEmployeeCode.Value) || (!userEmployeeCode.HasValue)) )
                             {
                                 var creatorUser =
-                                    empRepository.GetEmployeeByUserType(0, (int)EmpTypeFlags.Employee, request.CreatedBy);
+                                    empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, request.CreatedBy);
                                 var emailTemplateModel = await MailBody(request,model.Approved , currentEmployee, creatorUser);
                                 SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                             }
@@ -272,16 +273,16 @@
                 var emailTemplate = new EmailTemplateModel();
                 switch (emptype)
                 {
-                    case (int)ActionType.Notification:
-                        emailTemplate = emailTemplateRepo.GetEmailTemplate((int)EmailTemplate.AcademicResearchProfile, employee.LevelCode);
+                    case (int)RequestSignatureReply.None:
+                        emailTemplate = emailTemplateRepo.GetEmailTemplate((int)AcademicSignatureTemplates.ScientificActivitySignaturePending, employee.LevelCode);
                         break;
-                    case (int) ActionType.CreateRequest:
+                    case (int) RequestSignatureReply.Approved:
                         emailTemplate =
-                            emailTemplateRepo.GetEmailTemplate((int)EmailTemplate.AcademicResearchProfileApprove, employee.LevelCode);
+                            emailTemplateRepo.GetEmailTemplate((int)AcademicSignatureTemplates.ScientificActivityApproved, employee.LevelCode);
                         break;
-                    case (int) ActionType.RejectRequest:
+                    case (int) RequestSignatureReply.Rejected:
                         emailTemplate =
-                            emailTemplateRepo.GetEmailTemplate((int)EmailTemplate.AcademicResearchProfileReject, employee.LevelCode);
+                            emailTemplateRepo.GetEmailTemplate((int)AcademicSignatureTemplates.ScientificActivityRejected, employee.LevelCode);
                         break;
                 }
                 var templateFields = new ScientificActivityRequestFields();
@@ -346,10 +347,10 @@
                     var appendedText = string.Empty;
                     switch ((SubjectAppendItems) emailTemplate.SubjectAppendCode.Value)
                     {
-                        case SubjectAppendItems.Name:
+                        case SubjectAppendItems.EmployeeNameAr:
                             appendedText = employee.Arabic_Name;
                             break;
-                        case SubjectAppendItems.EngName:
+                        case SubjectAppendItems.EmployeeNameEn:
                             appendedText = employee.English_Name;
                             break;
                     }
@@ -395,7 +396,7 @@
                             {
                                 var empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
                                 var currentEmployee = empRepository.GetEmployeeByUserType(0,
-                                    (int)EmpTypeFlags.Employee, CurrentUser.UserCode);
+                                    (int)UserTypes.Employee, CurrentUser.UserCode);
                                 //call API to get current request
                                 var getRequestResponse = await _apiWFAcademicService.GetScientificActivity(model.MasterRequestCode);
                                 var request = getRequestResponse.Response;
@@ -405,17 +406,17 @@
                                     request.ParentRequestNavigation = null;
                                 }
                                 // sending email to request owner
-                                var employeeRequest = empRepository.GetEmployeeByUserType(0, (int)EmpTypeFlags.Employee, request.CreatedBy);
+                                var employeeRequest = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, request.CreatedBy);
                                 {
                                     var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, employeeRequest);
                                     SendMail(employeeRequest, emailTemplateModel, request.TrackCode);
                                 }
 
                                 // Sending email when response is Reject Request.
-                                if (model.Approved == (int)ActionType.RejectRequest)
+                                if (model.Approved == (int)RequestSignatureReply.Rejected)
                                 {
                                     var creatorUser =
-                                        empRepository.GetEmployeeByUserType(0, (int)EmpTypeFlags.Employee, request.CreatedBy);
+                                        empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, request.CreatedBy);
                                     var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                                     SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                                 }
@@ -423,15 +424,15 @@
                                 if (userId != 0)
                                 {
                                     var targetEmployee =
-                                        empRepository.GetEmployeeByUserType(0, (int)EmpTypeFlags.Employee, userId);
-                                    var emailTemplateModel = await MailBody(request, (int)ActionType.Notification, currentEmployee, targetEmployee);
+                                        empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, userId);
+                                    var emailTemplateModel = await MailBody(request, (int)RequestSignatureReply.None, currentEmployee, targetEmployee);
                                     SendMail(targetEmployee, emailTemplateModel, request.TrackCode);
                                 }
                                 // sending email to creator user when create a request
-                                else if (model.Approved == (int)ActionType.CreateRequest)
+                                else if (model.Approved == (int)RequestSignatureReply.Approved)
                                 {
                                     var creatorUser =
-                                        empRepository.GetEmployeeByUserType(0, (int)EmpTypeFlags.Employee, request.CreatedBy);
+                                        empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, request.CreatedBy);
                                     var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                                     SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                                 }

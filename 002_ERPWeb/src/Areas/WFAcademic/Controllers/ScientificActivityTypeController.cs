@@ -7,15 +7,11 @@ using JetBrains.Annotations;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using BLL.Base;
-using ERPWeb.Models.ModelManager.WFAcademic;
-using ERPWeb.Models.ModelManager.Finance;
 using SST.Integration.Dto;
 using static Models.WorkFlow.AcademicResources.AcademicCommonRes;
 using Models.WorkFlow.AcademicDto;
 using Models.WorkFlow.AcademicResources;
 using static Models.Base.Resources.ValidationMessageRes;
-using ERPWeb.Models.ModelManager.Common;
-using static ERPWeb.Infrastructure.Util.SSTSecurityUtil;
 
 namespace ERPWeb.Areas.WFAcademic.Controllers
 {

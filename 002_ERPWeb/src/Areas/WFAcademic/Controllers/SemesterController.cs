@@ -16,6 +16,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.WFAcademic.Controllers
 {
+    using Models = global::Models;
   public class SemesterController : BaseController
   {
     #region Private Fields
@@ -95,7 +96,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
       }
       catch (Exception ex)
       {
-        LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ValidationMessage, "Save  Semester Error");
+        LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Warning, "Save  Semester Error");
       }
 
       return Json(new { status = false, message = Models.Base.Resources.ValidationMessageRes.GeneralError });
@@ -114,7 +115,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
       }
       catch (Exception ex)
       {
-        LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ValidationMessage, "Delete  Semester Error");
+        LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Warning, "Delete  Semester Error");
       }
 
       return Json(new { status = false, message = Models.Base.Resources.ValidationMessageRes.GeneralError });

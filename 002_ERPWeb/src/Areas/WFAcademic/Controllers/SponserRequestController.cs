@@ -29,6 +29,7 @@ using Kendo.Mvc.UI;
 
 namespace ERPWeb.Areas.WFAcademic.Controllers
 {
+    using Models = global::Models;
     public class SponserRequestController : WorkFlowBaseController
     {
 
@@ -284,11 +285,11 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                 string appendedText = string.Empty;
                 switch (emailTemplate.SubjectAppendCode.Value)
                 {
-                    case (int)SubjectAppendItems.CreatedEmployeeFinanceOrNo:
+                    case (int)SubjectAppendItems.EmployeeNameAr:
                         appendedText = employee.Arabic_Name;
                         break;
 
-                    case (int)SubjectAppendItems.CreatedEmployeeFinanceOrNoEng:
+                    case (int)SubjectAppendItems.EmployeeNameEn:
                         appendedText = employee.English_Name;
                         break;
                 }

@@ -20,6 +20,7 @@ using BLL.Base;
 
 namespace ERPWeb.Areas.WFAcademic.Controllers
 {
+    using Models = global::Models;
     public class SponserSignatureController : WorkFlowBaseController
     {
         private const RequestType RequestTypeEnum = RequestType.SponserRequest;
@@ -142,7 +143,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                     if (response.IsSucceded)
                     {
                         EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
-                        EmployeeModel currentEmployee = empRepository.GetEmployeeByUserType(0, (int)EmployeeType.User, CurrentUser.UserCode, "", "");
+                        EmployeeModel currentEmployee = empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, CurrentUser.UserCode, "", "");
                         // The request is reloaded after the save so that the mails reflect its
                         // state after this signature step.
                         WebApiResponse<ApiMasterRequestsModel> getSponserresponse = await _apiWFAcademicService.GetSponser(model.MasterRequestCode);
@@ -212,7 +213,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         // but only when the creator's account differs from the requester's.
                         if (model.Approved == 2 && userEmployeeCode != null && request.CreatedBy != userEmployeeCode && requestTypes.SendEmailNotification)
                         {
-                            EmployeeModel creatorUser = empRepository.GetEmployeeByUserType(0, (int)EmployeeType.User, request.CreatedBy, "", "");
+                            EmployeeModel creatorUser = empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, request.CreatedBy, "", "");
                             EmailTemplateModel emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                             SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                         }
@@ -221,7 +222,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         // was returned, which means the track has finished.
                         if (userId != 0 && requestTypes.SendEmailNotification)
                         {
-                            EmployeeModel targetEmployee = empRepository.GetEmployeeByUserType(0, (int)EmployeeType.User, userId, "", "");
+                            EmployeeModel targetEmployee = empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, userId, "", "");
                             EmailTemplateModel emailTemplateModel = await MailBody(request, 0, currentEmployee, targetEmployee);
                             SendMail(targetEmployee, emailTemplateModel, request.TrackCode);
                         }
@@ -229,7 +230,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         {
                             if (model.Approved == 1 && userEmployeeCode != null && request.CreatedBy != userEmployeeCode && requestTypes.SendEmailNotification)
                             {
-                                EmployeeModel creatorUser = empRepository.GetEmployeeByUserType(0, (int)EmployeeType.User, request.CreatedBy, "", "");
+                                EmployeeModel creatorUser = empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, request.CreatedBy, "", "");
                                 EmailTemplateModel emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                                 SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                             }
@@ -276,13 +277,13 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             switch (emptype)
             {
                 case 0://new request
-                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)EmailTemplateCode.SponserRequestCreated, employee.LevelCode ?? default, null);
+                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)AcademicSignatureTemplates.SponserSignaturePending, employee.LevelCode ?? default, null);
                     break;
                 case 1://assume request
-                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)EmailTemplateCode.SponserRequestAccepted, employee.LevelCode ?? default, null);
+                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)AcademicSignatureTemplates.SponserApproved, employee.LevelCode ?? default, null);
                     break;
                 case 2://reject request
-                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)EmailTemplateCode.SponserRequestRejected, employee.LevelCode ?? default, null);
+                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)AcademicSignatureTemplates.SponserRejected, employee.LevelCode ?? default, null);
                     break;
             }
             SponserRequestFields templateFields = new SponserRequestFields();
@@ -342,10 +343,10 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                 string appendedText = string.Empty;
                 switch (emailTemplate.SubjectAppendCode)
                 {
-                    case (byte)SubjectAppendItems.ArabicName:
+                    case (byte)SubjectAppendItems.EmployeeNameAr:
                         appendedText = employee.Arabic_Name;
                         break;
-                    case (byte)SubjectAppendItems.EnglishName:
+                    case (byte)SubjectAppendItems.EmployeeNameEn:
                         appendedText = employee.English_Name;
                         break;
                     default:
@@ -384,7 +385,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         if (status)
                         {
                             EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
-                            EmployeeModel currentEmployee = empRepository.GetEmployeeByUserType(0, (int)EmployeeType.User, CurrentUser.UserCode, "", "");
+                            EmployeeModel currentEmployee = empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, CurrentUser.UserCode, "", "");
 
                             WebApiResponse<ApiMasterRequestsModel> getRequestResponse = await _apiWFAcademicService.GetSponser(model.MasterRequestCode);
                             ApiMasterRequestsModel request = getRequestResponse.Response;
@@ -399,7 +400,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             // In bulk mode the requester mail goes to the creator's user account,
                             // not to the requesting employee, and it is sent without checking
                             // SendEmailNotification.
-                            EmployeeModel employeeRequest = empRepository.GetEmployeeByUserType(0, (int)EmployeeType.User, request.CreatedBy, "", "");
+                            EmployeeModel employeeRequest = empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, request.CreatedBy, "", "");
                             #region Send Email Notification
                             {
                                 EmailTemplateModel emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, employeeRequest);
@@ -411,13 +412,13 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             // receive two mails.
                             if (model.Approved == 2)
                             {
-                                EmployeeModel creatorUser = empRepository.GetEmployeeByUserType(0, (int)EmployeeType.User, request.CreatedBy, "", "");
+                                EmployeeModel creatorUser = empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, request.CreatedBy, "", "");
                                 EmailTemplateModel emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                                 SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                             }
                             if (userId != 0)
                             {
-                                EmployeeModel targetEmployee = empRepository.GetEmployeeByUserType(0, (int)EmployeeType.User, userId, "", "");
+                                EmployeeModel targetEmployee = empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, userId, "", "");
                                 EmailTemplateModel emailTemplateModel = await MailBody(request, 0, currentEmployee, targetEmployee);
                                 SendMail(targetEmployee, emailTemplateModel, request.TrackCode);
                             }
@@ -425,7 +426,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             {
                                 if (model.Approved == 1)
                                 {
-                                    EmployeeModel creatorUser = empRepository.GetEmployeeByUserType(0, (int)EmployeeType.User, request.CreatedBy, "", "");
+                                    EmployeeModel creatorUser = empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, request.CreatedBy, "", "");
                                     EmailTemplateModel emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                                     SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                                 }

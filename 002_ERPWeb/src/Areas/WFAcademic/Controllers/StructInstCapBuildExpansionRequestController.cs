@@ -1,7 +1,6 @@
 using BLL.Personal;
 using BLL.WorkFlow;
 using ERPWeb.Areas.WorkFlow.Controllers;
-using ERPWeb.Filters;
 using ERPWeb.Helper;
 using Kendo.Mvc.UI;
 using Models.Base;
@@ -23,6 +22,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.WFAcademic.Controllers
 {
+    using Models = global::Models;
     public class StructInstCapBuildExpansionRequestController : WorkFlowBaseController
     {
 
@@ -202,7 +202,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             templateFields.ReceiverUserNameAr = receiverUserNameAr;
             templateFields.ReceiverUserNameEn = receiverUserNameEn;
 
-            emailTemplate.Body = emailTemplate.Body.RazorParse<StructInstCapBuildExpansionRequestFields>(templateFields);
+            emailTemplate.Body = emailTemplate.Body.RazorParse(templateFields);
 
             if (emailTemplate.SubjectAppendCode.HasValue)
             {

@@ -9,13 +9,9 @@ using Models.Base;
 using Models.Base.Resources;
 using Models.Common;
 using Models.Personal;
-using Models.PersonalDto;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.AcademicDto;
-using Models.WorkFlow.ApiDto.Tpl;
-using Models.WorkFlow.Attachment;
-using Models.WorkFlow.Table;
 using NodaTime;
 using SSTArchitectureBase.Paging;
 using ERPWeb.Helper;
@@ -32,6 +28,7 @@ using Exception = System.Exception;
 
 namespace ERPWeb.Areas.WFAcademic.Controllers
 {
+    using Models = global::Models;
     public class StructInstCapBuildExpansionRequestSignController : WorkFlowBaseController
     {
         #region Member
@@ -66,7 +63,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             // The ordered-track flag is reset each time the page is opened, so a value left over
             // from an earlier visit is not reused.
             StructInstCapBuildExpansionRequestTrackIsOrdered = false;
-            if (!CheckAuthorization((int)MenuEnum.SigningStructInstCapBuildExpansionRequest))
+            if (!CheckAuthorization((int)AcademicPrivileges.StructInstCapBuildExpansionRequestSignature))
             {
                 return View(UnAuthorized);
             }
@@ -131,7 +128,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             {
                 // None means no decision was chosen. Nothing is saved, and the user is asked to
                 // pick another option.
-                if (model.Approved != (byte)WFInboxStatus.None)
+                if (model.Approved != (byte)RequestSignatureReply.None)
                 {
                     // The decision is stamped with the client's local time plus its Hijri
                     // equivalent, not raw UTC.
@@ -217,7 +214,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         // The creator's rejection mail is skipped when the creator is the
                         // requester, because the requester was already mailed above under the same
                         // SendEmailNotification setting.
-                        if (model.Approved == (byte)WFSignatureResult.Reject &&
+                        if (model.Approved == (byte)RequestSignatureReply.Rejected &&
                             !(userEmployeeCode.HasValue && request.CreatedBy == userEmployeeCode) &&
                             requestTypes.SendEmailNotification)
                         {
@@ -233,11 +230,11 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             var targetEmployee =
                                 empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, userId);
                             var emailTemplateModel =
-                                MailBody(request, (byte)WFInboxStatus.None, currentEmployee, targetEmployee);
+                                MailBody(request, (byte)RequestSignatureReply.None, currentEmployee, targetEmployee);
                             SendMail(targetEmployee, await emailTemplateModel, request.TrackCode);
                         }
 
-                        else if (model.Approved == (byte)WFSignatureResult.Approve &&
+                        else if (model.Approved == (byte)RequestSignatureReply.Approved &&
                                  !(userEmployeeCode.HasValue && request.CreatedBy == userEmployeeCode) &&
                                  requestTypes.SendEmailNotification)
                         {
@@ -304,15 +301,15 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             // newly created empty model.
             switch (emptype)
             {
-                case (byte)WFSignatureResult.Return:
-                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)TemplatesCodes.StructInstCapBuildExpansionRequestEdited, employee.LevelCode.GetValueOrDefault());
+                case (byte)RequestSignatureReply.None:
+                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)AcademicSignatureTemplates.StructInstCapBuildExpansionSignaturePending, employee.LevelCode.GetValueOrDefault());
                     break;
-                case (byte)WFSignatureResult.Approve:
+                case (byte)RequestSignatureReply.Approved:
                     emailTemplate = emailTemplateRepo.GetEmailTemplate(
-                        (int)TemplatesCodes.StructInstCapBuildExpansionRequestApproved, employee.LevelCode.GetValueOrDefault());
+                        (int)AcademicSignatureTemplates.StructInstCapBuildExpansionApproved, employee.LevelCode.GetValueOrDefault());
                     break;
-                case (byte)WFSignatureResult.Reject:
-                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)TemplatesCodes.StructInstCapBuildExpansionRequestRejected, employee.LevelCode.GetValueOrDefault());
+                case (byte)RequestSignatureReply.Rejected:
+                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)AcademicSignatureTemplates.StructInstCapBuildExpansionRejected, employee.LevelCode.GetValueOrDefault());
                     break;
             }
 
@@ -357,10 +354,10 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                 var appendedText = string.Empty;
                 switch ((SubjectAppendItems)emailTemplate.SubjectAppendCode.Value)
                 {
-                    case SubjectAppendItems.EmpArName:
+                    case SubjectAppendItems.EmployeeNameAr:
                         appendedText = employee.Arabic_Name;
                         break;
-                    case SubjectAppendItems.EmpEnName:
+                    case SubjectAppendItems.EmployeeNameEn:
                         appendedText = employee.English_Name;
                         break;
                 }
@@ -386,7 +383,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                 try
                 {
                     // Rows with no decision are skipped silently and do not count as failures.
-                    if (model.Approved != (byte)WFInboxStatus.None)
+                    if (model.Approved != (byte)RequestSignatureReply.None)
                     {
                         var userId = 0;
                         var status = false;
@@ -425,7 +422,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                                 SendMail(employeeRequest, emailTemplateModel, request.TrackCode);
                             }
 
-                            if (model.Approved == (byte)WFSignatureResult.Reject)
+                            if (model.Approved == (byte)RequestSignatureReply.Rejected)
                             {
                                 var creatorUser = empRepository.GetEmployeeByUserType(0,
                                     (int)UserTypes.Employee, request.CreatedBy);
@@ -441,12 +438,12 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                                 var targetEmployee =
                                     empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, userId);
                                 var emailTemplateModel =
-                                    await MailBody(request, (byte)WFInboxStatus.None, currentEmployee, targetEmployee);
+                                    await MailBody(request, (byte)RequestSignatureReply.None, currentEmployee, targetEmployee);
                                 SendMail(targetEmployee, emailTemplateModel, request.TrackCode);
                             }
                             else
                             {
-                                if (model.Approved == (byte)WFSignatureResult.Approve)
+                                if (model.Approved == (byte)RequestSignatureReply.Approved)
                                 {
                                     var creatorUser = empRepository.GetEmployeeByUserType(0,
                                         (int)UserTypes.Employee, request.CreatedBy);

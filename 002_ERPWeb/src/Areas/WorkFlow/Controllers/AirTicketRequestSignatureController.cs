@@ -1,9 +1,7 @@
 using AutoMapper;
 using BLL.Base;
 using BLL.Personal;
-using ERPWeb.Contracts.Api;
 using ERPWeb.Helper;
-using ERPWeb.Infrastructure.Attributes;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.Base;
@@ -16,9 +14,7 @@ using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using SST.Integration.Dto;
 using SSTArchitectureBase.Paging;
-using SSTArchitectureBase.Shared;
 using ERPWeb.Helper;
-using DALTATOWebClients.Clients.Personal;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -32,8 +28,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 {
     public class AirTicketRequestSignatureController : WorkFlowBaseController
     {
-        private const RequestType RequestTypeEnum = RequestType.AirTicket;
-        private const int RequestTypeInt = (int)RequestType.AirTicket;
+        private const RequestType RequestTypeEnum = RequestType.AirTicketRequest;
+        private const int RequestTypeInt = (int)RequestType.AirTicketRequest;
         private readonly IApiWorkFlowService _apiWorkFlowService;
         bool AirTicketTrackIsOrdered
         {
@@ -49,7 +45,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public AirTicketRequestSignatureController(IApiWorkFlowService apiWFService)
         {
             _apiWorkFlowService = apiWFService;
-            _apiWorkFlowService._integrationManager.HeaderData = HeaderData.CreateHeaderData((int)RequestType.AirTicket);
+            _apiWorkFlowService._integrationManager.HeaderData = HeaderData.CreateHeaderData((int)RequestType.AirTicketRequest);
         }
 
         #region Main Actions
@@ -58,7 +54,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         [SSTAuthorizationActionFilterBeforeAttribute]
         public async Task<ActionResult> Index(int? requestId)
         {
-            var requestTypeResponse = await _apiWorkFlowService.GetRequestType((int)RequestType.AirTicket);
+            var requestTypeResponse = await _apiWorkFlowService.GetRequestType((int)RequestType.AirTicketRequest);
 
             if (requestTypeResponse == null)
                 return View(ApiResponseFailure);
@@ -76,7 +72,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> AirTicketRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel, bool? isSearch)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;
-            searchModel.SrchRequestType = (int)RequestType.AirTicket;
+            searchModel.SrchRequestType = (int)RequestType.AirTicketRequest;
             searchModel.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
 
             var response = await _apiWorkFlowService.GetAirTicketRequestSignaturesByUser(searchModel);
@@ -186,7 +182,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                     if (status)
                     {
-                        StartWorkFlowHub(RequestType.AirTicket);
+                        StartWorkFlowHub(RequestType.AirTicketRequest);
                         status = true;
                         message = ValidationMessageRes.SaveSuccessWithSendingEmail;
                     }
@@ -205,7 +201,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             catch (Exception e)
             {
-                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.ERPCritical, "Save Air Ticket Request Signature Error", false);
+                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.Fatal, "Save Air Ticket Request Signature Error", false);
             }
 
             return Json(new
@@ -317,7 +313,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             catch (Exception e)
             {
-                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.ERPCritical, "Save Air Ticket Offer Error", false);
+                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.Fatal, "Save Air Ticket Offer Error", false);
             }
 
             return Json(new { status = false, message = ValidationMessageRes.GeneralError }, JsonRequestBehavior.AllowGet);
@@ -347,7 +343,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.ERPCritical, "Delete Air Ticket Offer Error", false);
+                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.Fatal, "Delete Air Ticket Offer Error", false);
             }
 
             return Json(new { status = status, message = message }, JsonRequestBehavior.AllowGet);
@@ -368,7 +364,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             catch (Exception e)
             {
-                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.ERPCritical, "Show Air Ticket Offer File Error", false);
+                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.Fatal, "Show Air Ticket Offer File Error", false);
             }
 
             return Content(string.Empty);
@@ -408,7 +404,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.ERPCritical, "Recommend Air Ticket Offer Error", false);
+                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.Fatal, "Recommend Air Ticket Offer Error", false);
             }
 
             return Json(new { status = status, message = message }, JsonRequestBehavior.AllowGet);
@@ -444,7 +440,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.ERPCritical, "Select Air Ticket Offer Error", false);
+                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.Fatal, "Select Air Ticket Offer Error", false);
             }
 
             return Json(new { status = status, message = message }, JsonRequestBehavior.AllowGet);

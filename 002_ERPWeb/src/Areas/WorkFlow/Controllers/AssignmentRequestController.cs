@@ -4,7 +4,6 @@ using Models.Common;
 using Models.WorkFlow;
 using Models.WorkFlow.Resources;
 using Kendo.Mvc.UI;
-using SssWebApi.Handlers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,16 +13,13 @@ using System.Web.Mvc;
 
 using SST.Integration.Dto;
 
-using BLL.WorkFlow.InterfacesAndMappers;
 
 using BLL.Base;
 
 using Models.Base.Resources;
 using Models.WorkFlow.Resources;
 
-using Models.WorkFlow.PreviewModel;
 
-using BLL.WorkFlow.ServicesInterfaces;
 using ERPWeb.Helper;
 
 using Models.WorkFlow.ApiDto;

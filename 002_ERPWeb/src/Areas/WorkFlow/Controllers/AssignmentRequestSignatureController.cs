@@ -18,9 +18,10 @@ using BLL.Personal;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class AssignmentRequestSignatureController : WorkFlowBaseController
     {
-        const Models.Base.RequestType RequestTypeEnum = Models.Base.RequestType.Assignment;
+        const Models.Base.RequestType RequestTypeEnum = Models.Base.RequestType.AssignmentRequest;
         const int RequestTypeInt = 59;
         readonly IApiWorkFlowService _apiWorkFlowService;
 

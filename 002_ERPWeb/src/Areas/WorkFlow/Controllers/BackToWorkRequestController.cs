@@ -6,8 +6,6 @@ using Models.Base.Resources;
 using Models.WorkFlow.ApiDto;
 using SSTArchitectureBase.Paging;
 using SST.Integration.Dto;
-using SST.Integration.Services;
-using SST.Integration.Services.Interface;
 
 using System;
 using System.IO;

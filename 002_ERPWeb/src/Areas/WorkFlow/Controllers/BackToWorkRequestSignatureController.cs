@@ -1,8 +1,6 @@
 using BLL.Base;
 using BLL.WorkFlow;
-using ERPWeb.Core.Mvc;
 using ERPWeb.Helper;
-using ERPWeb.WorkflowHubServiceReference;
 using Kendo.Mvc.UI;
 using Models.Base;
 using Models.Base.Resources;
@@ -17,7 +15,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Web.Mvc;
 using static BLL.Base.LogInterface;
-using static BLL.WorkFlow.RequestsLockRepository;
 using EmployeeModel = Models.Personal.EmployeeModel;
 using RequestTypeModel = Models.WorkFlow.RequestTypeModel;
 using TrackModel = Models.WorkFlow.TrackModel;

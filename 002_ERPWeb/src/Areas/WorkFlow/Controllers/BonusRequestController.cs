@@ -20,13 +20,12 @@ using Models.Personal;
 using Microsoft.Web.Administration;
 using SST.Integration.Dto;
 using SST.Integration;
-using SST.Integration.ApiHttpClient;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
     public class BonusRequestController : WorkFlowBaseController
     {
-        private const RequestType RequestTypeEnum = RequestType.Bonus;
+        private const RequestType RequestTypeEnum = RequestType.Bonuses;
         private const int RequestTypeInt = (int)RequestTypeEnum;
         private readonly IApiWorkFlowService _apiWFService;
         public BonusRequestController(IApiWorkFlowService apiWfService)

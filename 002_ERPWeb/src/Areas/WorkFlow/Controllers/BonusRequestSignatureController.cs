@@ -6,7 +6,6 @@ using Models.Base;
 using Models.Base.Resources;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
-using Models.WorkFlow.Services;
 using System;
 using System.Collections.Generic;
 using System.Linq;

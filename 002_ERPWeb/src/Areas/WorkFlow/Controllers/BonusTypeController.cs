@@ -1,6 +1,5 @@
 using ERPWeb.Controllers;
 using Models.WorkFlow;
-using Services.Api.Password;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -3,14 +3,12 @@ using BLL.AdminComm;
 using BLL.Personal;
 using BLL.WorkFlow;
 using ERPWeb.Helper;
-using ERPWeb.SignalR.Hubs;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Microsoft.AspNet.SignalR;
 using Models.AdminComm;
 using Models.Base;
 using Models.Base.Resources;
-using Models.Dashboard.Models;
 using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
@@ -24,6 +22,7 @@ using static ERPWeb.Helper.DateUtilities;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class BranchTransferRequestSignatureController : WorkFlowBaseController
     {
         private const RequestType RequestTypeEnum = RequestType.BranchTransfer;

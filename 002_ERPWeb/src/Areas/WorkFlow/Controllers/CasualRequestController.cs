@@ -6,7 +6,6 @@ using System;
 using System.Threading.Tasks;
 using System.Web.Mvc;
 using Models.Base.Resources;
-using Models.WorkFlow.WorkFlowEnums;
 using ERPWeb.Helper;
 using BLL.Base;
 using System.Security.Cryptography;
@@ -15,7 +14,6 @@ using Models.AdminComm;
 using SSTWebClients;
 using System.Collections.Generic;
 using BLL.WorkFlow;
-using SSTWebClients.WorkFlow;
 using Kendo.Mvc.UI;
 using Kendo.Mvc.Extensions;
 using Models.Personal;
@@ -24,13 +22,9 @@ using Models.ERP;
 using ERPWeb.Models;
 using Models.SSTWebClients;
 using AutoMapper;
-using ERPWeb.Filters;
-using BLL.Base.Utils;
 using Microsoft.Web.Administration;
 using SST.Integration;
 using SST.Integration.Dto;
-using SST.Integration.WebApis.ErpWebApi;
-using SST.Integration.WebApis.ErpWebApi.Services;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {

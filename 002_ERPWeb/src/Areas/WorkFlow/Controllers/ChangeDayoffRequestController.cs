@@ -6,8 +6,6 @@ using Models.ERP;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.Resources;
-using ERPWeb.Helper.Audit;
-using SST.Integration.Client.WorkFlow.Iservice;
 using SST.Integration.Dto;
 using System;
 using System.Threading.Tasks;

@@ -1,14 +1,11 @@
 using BLL.Base;
 using ERPWeb.Helper;
-using ERPWeb.Util;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.Base;
 using Models.Base.Resources;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
-using DALTATO;
-using DALTATO.API;
 using SST.Integration;
 using SST.Integration.Dto;
 using System;
@@ -26,8 +23,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         private readonly IApiWorkFlowService _apiWFService;
 
-        private const RequestType RequestTypeEnum = RequestType.ChangeDayoff;
-        private const int RequestTypeInt = (int)RequestType.ChangeDayoff;
+        private const RequestType RequestTypeEnum = RequestType.ChangeDayOffRequest;
+        private const int RequestTypeInt = (int)RequestType.ChangeDayOffRequest;
 
         private List<ChangeDayoffRequestModel> ChangeDayOffRequestSignaturesList
         {

@@ -5,7 +5,6 @@ using ERPWeb.Helper;
 using Kendo.Mvc.UI;
 using Models.Base;
 using Models.Base.Resources;
-using Models.Organization;
 using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
@@ -16,7 +15,6 @@ using System.IO;
 using System.Threading.Tasks;
 using System.Web.Mvc;
 using SST.Integration.Dto;
-using ERPWeb.Helper.Localization;
 using SSTArchitectureBase.Paging;
 using Models.Archive;
 using Models.SSTWebClients;
@@ -24,6 +22,7 @@ using Models.SSTWebClients;
 #endregion
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class ChangeEmployeeDataRequestController : WorkFlowBaseController
     {
         const Models.Base.RequestType RequestTypeEnum = Models.Base.RequestType.ChangeEmployeeDataRequest;

@@ -8,7 +8,6 @@ using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using SST.Integration.Dto;
-using SST.Integration.Services;
 using SSTArchitectureBase.Paging;
 using System;
 using System.Collections.Generic;

@@ -19,6 +19,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class ChangeSectionDepartRequestSignatureController : WorkFlowBaseController
     {
         const RequestType RequestTypeEnum = RequestType.ChangeSectionDepartRequest;
@@ -157,7 +158,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 catch (Exception ex)
                 {
                     anyException = true;
-                    LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.WFLog,
+                    LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.WorkFlow,
                                                 "Save  Change Section Depart Request Signature Error");
                 }
             }

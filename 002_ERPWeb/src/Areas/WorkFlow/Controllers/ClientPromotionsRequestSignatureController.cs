@@ -20,6 +20,7 @@ using SSTWebClients;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class ClientPromotionsRequestSignatureController : WorkFlowBaseController
     {
         private readonly IApiWorkFlowService _apiWFService;

@@ -15,6 +15,7 @@ using System.Threading.Tasks;
 using System.Web.Mvc;
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class ClientTaskForceRequestController : WorkFlowBaseController
     {
         private const RequestType RequestTypeEnum = RequestType.ClientTaskForceRequest;

@@ -14,16 +14,13 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Web.Mvc;
 using static Models.Base.Resources.ValidationMessageRes;
-using static ERPWeb.Areas.WorkFlow.Controllers.IESFormSignatureController;
 using Models.Base;
-using EASendMail;
 using ERPWeb.Helper;
-using SST.Integration.Service;
 using Kendo.Mvc.Extensions;
-using static BLL.Base.EnumManager;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class ClientTaskForceRequestSignatureController : WorkFlowBaseController
     {
         
@@ -214,7 +211,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 catch (Exception ex)
                 {
                     anyException = true;
-                    LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Save Employee Task Force Signature Error");
+                    LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save Employee Task Force Signature Error");
                 }
             }
 

@@ -1,6 +1,5 @@
 using BLL.Base;
 using BLL.Common;
-using BLL.Common.StoredProc;
 using BLL.Logging;
 using BLL.Personal;
 using BLL.WorkFlow;
@@ -14,7 +13,6 @@ using Models.Common;
 using Models.Personal;
 using Models.Recruitment;
 using Models.WorkFlow;
-using Models.WorkFlow.Enums;
 using ERPWeb.Helper;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,5 @@
 using Kendo.Mvc.Extensions;
+using Models.Base;
 using Kendo.Mvc.UI;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -6,10 +7,10 @@ using System.Web.Mvc;
 using Models.WorkFlow.ApiDto;
 using System;
 using ERPWeb.Controllers;
-using DALTATOWebClients.WorkFlow;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class CloseRequestTypesController : BaseController
     {
         private readonly IApiWorkFlowService _apiWorkFlowService;
@@ -20,13 +21,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [Audit]
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilegeEnum.CloseRequestTypes_View })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilegeIDs.CloseRequestTypes_View })]
         public ActionResult Index()
         {
             return View();
         }
 
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilegeEnum.CloseRequestTypes_View })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilegeIDs.CloseRequestTypes_View })]
         public async Task<ActionResult> CloseRequestTypes_Read([DataSourceRequest] DataSourceRequest request, bool isAffectOnHR = true)
         {
             var response = await _apiWorkFlowService.GetRequestTypesByIsAffectOnHR(isAffectOnHR);
@@ -36,7 +37,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
         [HttpPost]
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilegeEnum.CloseRequestTypes_Action })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilegeIDs.CloseRequestTypes_Action })]
         [JsonFilter(Param = "models", JsonDataType = typeof(List<ApiRequestTypeModel>))]
         public async Task<ActionResult> Save(List<ApiRequestTypeModel> models)
         {

@@ -5,11 +5,11 @@ using ERPWeb.Controllers;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Microsoft.AspNet.SignalR;
+using Models.Base;
 using Models.Base.Resources;
 using Models.Common;
 using Models.Personal;
 using Models.WorkFlow;
-using DALTATOWebClients.WorkFlow;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,13 +34,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [Audit]
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilegeEnum.CloseRequestsExceptions_View })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilegeIDs.CloseRequestsExceptions_View })]
         public ActionResult Index()
         {
             return View();
         }
 
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilegeEnum.CloseRequestsExceptions_View })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilegeIDs.CloseRequestsExceptions_View })]
         public async Task<ActionResult> RequestTypeClosingExceptions_Read([DataSourceRequest] DataSourceRequest request, RequestSearch search)
         {
             var response = await _apiWfService.GetRequestTypeClosingException_Read(search);
@@ -48,7 +48,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(result.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
 
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilegeEnum.CloseRequestsExceptions_Add })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilegeIDs.CloseRequestsExceptions_Add })]
         public async Task<ActionResult> Save(int? id)
         {
             EmployeeClosingExceptionsList = null;
@@ -70,7 +70,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilegeEnum.CloseRequestsExceptions_Add })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilegeIDs.CloseRequestsExceptions_Add })]
         public async Task<ActionResult> Save(RequestTypeClosingExceptionModel RequestTypeClosingExceptions)
         {
             if (!ModelState.IsValid)
@@ -118,7 +118,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilegeEnum.CloseRequestsExceptions_Remove })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilegeIDs.CloseRequestsExceptions_Remove })]
         public async Task<ActionResult> Delete(int id)
         {
             try

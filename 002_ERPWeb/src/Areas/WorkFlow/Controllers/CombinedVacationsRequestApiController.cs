@@ -3,7 +3,6 @@ using BLL.Base;
 using BLL.Logging;
 using BLL.Personal;
 using BLL.WorkFlow;
-using BLL.WorkFlowWebApiService;
 using CrystalDecisions.CrystalReports.Engine;
 using CrystalDecisions.Shared;
 using ERPWeb.Helper;
@@ -38,9 +37,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 {
     public class CombinedVacationsRequestApiController : WorkFlowBaseController
     {
-        private const RequestType RequestTypeEnum = RequestType.CombinedVacations;
+        private const RequestType RequestTypeEnum = RequestType.CombinedVacationsRequest;
 
-        private const int RequestTypeInt = (int)RequestType.CombinedVacations;
+        private const int RequestTypeInt = (int)RequestType.CombinedVacationsRequest;
 
         private readonly IApiWorkFlowService _apiWFService;
 

@@ -7,10 +7,8 @@ using CrystalDecisions.CrystalReports.Engine;
 using CrystalDecisions.Shared;
 using Kendo.Mvc.UI;
 using Models.Personal;
-using Models.Recruitment.Enum;
 using Models.WorkFlow;
 using SSTArchitectureBase;
-using SSTArchitectureBase.Extension;
 using SSTArchitectureBase.ExtensionMethods;
 using SSTArchitectureBase.Paging;
 using ERPWeb.Helper;
@@ -23,12 +21,12 @@ using System.Text;
 using System.Threading;
 using System.Transactions;
 using System.Web.Mvc;
-using Utilities;
 using BLL.Personal;
 using Logging = BLL.Base.LogInterface;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class CombinedVacationsRequestController : WorkFlowBaseController
     {
         private const RequestType RequestTypeEnum = RequestType.CombinedVacationsRequest;

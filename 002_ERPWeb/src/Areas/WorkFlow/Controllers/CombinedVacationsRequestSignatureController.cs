@@ -31,6 +31,7 @@ using SystemMenus = Models.Base.SystemMenus;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class CombinedVacationsRequestSignatureController : WorkFlowBaseController
     {
         const Models.Base.RequestType RequestTypeEnum = RequestType.CombinedVacationsRequest;
@@ -593,7 +594,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 {
                     falg = true;
                     string logType = isFromBridge ? "Save Bridge Vaction Signature Error" : "Save Vacation Request Signature Error";
-                    LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.WebUI, logType);
+                    LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Web, logType);
                 }
 
             }
@@ -858,7 +859,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 }
                 catch (Exception ex)
                 {
-                    LogInterface.WriteLogThread(ex.ToString(), LogInterface.LogCategory.WebUI, "Error Send Mail In Thread", dataThread.AppConnectionString, dataThread.BranchId, dataThread.UserCode);
+                    LogInterface.WriteLogThread(ex.ToString(), LogInterface.LogCategory.Web, "Error Send Mail In Thread", dataThread.AppConnectionString, dataThread.BranchId, dataThread.UserCode);
                 }
             }));
             thread.IsBackground = true;
@@ -954,7 +955,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                 catch (Exception ex)
                 {
-                    LogInterface.WriteLogThread(ex.ToString(), LogInterface.LogCategory.WebUI, "Log Data Error From Menu:VacationRequestSignature", logDataThread.AppConnectionString, logDataThread.BranchId, logDataThread.UserCode);
+                    LogInterface.WriteLogThread(ex.ToString(), LogInterface.LogCategory.Web, "Log Data Error From Menu:VacationRequestSignature", logDataThread.AppConnectionString, logDataThread.BranchId, logDataThread.UserCode);
                 }
 
             }));

@@ -9,7 +9,6 @@ using System;
 using System.Threading.Tasks;
 using System.Web.Mvc;
 using BLL.Base;
-using SignarlR.UserAuthorizationService;
 using Models.SSTWebClients;
 using System.Collections.Generic;
 using SST.Integration.Dto;
@@ -165,7 +164,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 return Json(new List<CompensationAllowanceTypesModel>(), JsonRequestBehavior.AllowGet);
 
             var dayDate = requestDate ?? DateTime.Now;
-            var response = await _apiWfService.CompensationAllowanceTypes(employee.LevelCode ?? -1, dayDate);
+            var response = await _apiWfService.CompensationAllowanceTypes((byte)(employee.LevelCode ?? -1), dayDate);
             var compensationAllowanceTypes = response.Response;
 
             return Json(compensationAllowanceTypes, JsonRequestBehavior.AllowGet);

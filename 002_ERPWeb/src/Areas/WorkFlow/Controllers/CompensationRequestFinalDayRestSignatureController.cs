@@ -25,6 +25,7 @@ using BLL.Common;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class CompensationRequestFinalDayRestSignatureController : WorkFlowBaseController
     {
         // GET: WorkFlow/CompensationRequestFinalDayRestSignature
@@ -486,7 +487,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                 catch (Exception ex)
                 {
-                    LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.StaticFile, "Save Compensation Request  Final Signature Error", false);
+                    LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Web, "Save Compensation Request  Final Signature Error", false);
                 }
 
             }
@@ -691,7 +692,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 }
                 catch (Exception ex)
                 {
-                    BLL.Base.LogInterface.WriteLogThread(ex.ToString(), BLL.Base.LogInterface.LogCategory.StaticFile,
+                    BLL.Base.LogInterface.WriteLogThread(ex.ToString(), BLL.Base.LogInterface.LogCategory.Web,
                             "Error in Send Mail Thread ", dataThread.AppConnectionString, dataThread.BranchId, dataThread.UserCode);
                 }
 
@@ -761,7 +762,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 catch (Exception ex)
                 {
 
-                    BLL.Base.LogInterface.WriteLogThread(ex.ToString(), BLL.Base.LogInterface.LogCategory.StaticFile,
+                    BLL.Base.LogInterface.WriteLogThread(ex.ToString(), BLL.Base.LogInterface.LogCategory.Web,
                             "Log Data Error From Menu:CompensationRequestFinalSignature", logDataThread.AppConnectionString, logDataThread.BranchId, logDataThread.UserCode);
                 }
             });

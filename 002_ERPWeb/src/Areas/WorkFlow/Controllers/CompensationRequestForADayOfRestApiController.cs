@@ -213,7 +213,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERR, "Delete Compensation Request For A Day Of Rest Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Delete Compensation Request For A Day Of Rest Error");
             }
 
             if (status)
@@ -253,7 +253,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERR, "Cancel Compensation Request For A Day Of Rest Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Cancel Compensation Request For A Day Of Rest Error");
             }
 
             if (status)
@@ -338,7 +338,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERR, "Try Save Final Signature Compensation Request For A Day Of Rest Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Try Save Final Signature Compensation Request For A Day Of Rest Error");
             }
             if (status)
                 StartWorkFlowHub((global::Models.Base.RequestType)RequestTypeInt);

@@ -1,3 +1,4 @@
+using ERPWeb.Areas.Inventory.IServices;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -6,14 +7,12 @@ using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using SST.Integration.Dto;
 using BLL.WorkFlow;
-using Models.ERP.Resources.INV;
 using Models.WorkFlow;
 using Models.Base;
 using Models.Base.Resources;
 using Models.Personal;
 using Models.WorkFlow.ApiDto;
 using System;
-using ERPWeb.Areas.Inventory.IServices;
 using Models.ERP.INV;
 using ERPWeb.Helper;
 
@@ -22,7 +21,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
     public class ConslidatedPurchasesRequestController : WorkFlowBaseController
     {
         #region Variables
-        private const RequestType RequestTypeEnum = RequestType.Consolidated_Purchases;
+        private const RequestType RequestTypeEnum = RequestType.ConslidatedPurchasesRequest;
         private const int RequestTypeInt = (int)RequestTypeEnum;
         private readonly IApiWorkFlowService _apiWFService;
         private readonly IApiInventoryService _apiInventoryService;
@@ -253,7 +252,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.General_Error, "Delete Conslidated Purchases Request Error");
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Delete Conslidated Purchases Request Error");
             }
             if (status) StartWorkFlowHub((RequestType)RequestTypeInt);
             return Json(new Tuple<bool, string>(status, message));
@@ -292,7 +291,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.General_Error, "Cancel Conslidated Purchases Request Error");
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Cancel Conslidated Purchases Request Error");
             }
             if (status) StartWorkFlowHub((RequestType)RequestTypeInt);
             return Json(new Tuple<bool, string>(status, message));

@@ -1,9 +1,8 @@
+using ERPWeb.Areas.Inventory.IServices;
 using BLL.Base;
 using BLL.Common;
 using BLL.Personal;
 using BLL.WorkFlow;
-using ERPWeb.Areas.Inventory.IServices;
-using ERPWeb.Areas.WorkFlow.IServices;
 using ERPWeb.Helper;
 using ERPWeb.Models;
 using Kendo.Mvc.Extensions;
@@ -214,7 +213,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 catch (Exception ex)
                 {
                     anyException = true;
-                    LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Save  Conslidated Purchases RequestSignature Error", false);
+                    LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save  Conslidated Purchases RequestSignature Error", false);
                 }
             }
             

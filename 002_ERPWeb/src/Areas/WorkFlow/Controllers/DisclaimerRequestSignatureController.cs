@@ -13,7 +13,6 @@ using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.Resources;
 using NodaTime;
-using DALTATO.Client.DALTATOWeb;
 using System;
 using System.Collections.Generic;
 using System.Linq;

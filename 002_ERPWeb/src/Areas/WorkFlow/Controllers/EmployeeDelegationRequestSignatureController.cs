@@ -20,6 +20,7 @@ using SSTArchitectureBase.Paging;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class EmployeeDelegationRequestSignatureController : WorkFlowBaseController
     {
         private const Models.Base.RequestType RequestTypeEnum = Models.Base.RequestType.EmployeeDelegation;

@@ -21,6 +21,7 @@ using SST.Integration.Dto;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class EmployeeTrackApiController : BaseController
     {
 

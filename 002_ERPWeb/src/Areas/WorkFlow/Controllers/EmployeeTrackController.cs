@@ -1,5 +1,6 @@
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     using System;
     using System.Collections.Generic;
     using System.Linq;
@@ -14,14 +15,14 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
     using ERPWeb.Controllers;
     using Kendo.Mvc.Extensions;
     using Kendo.Mvc.UI;
-    using Models.Base;
-    using Models.Base.Resources;
-    using Models.Common;
-    using Models.Personal;
-    using Models.Personal.Resources;
-    using Models.WorkFlow;
-    using Models.WorkFlow.AcademicDto;
-    using Models.WorkFlow.Resources;
+    using global::Models.Base;
+    using global::Models.Base.Resources;
+    using global::Models.Common;
+    using global::Models.Personal;
+    using global::Models.Personal.Resources;
+    using global::Models.WorkFlow;
+    using global::Models.WorkFlow.AcademicDto;
+    using global::Models.WorkFlow.Resources;
     using SST.Integration.Dto;
 
     public class EmployeeTrackController : BaseController

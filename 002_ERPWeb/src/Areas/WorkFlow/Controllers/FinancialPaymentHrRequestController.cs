@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Web.Mvc;
-using ERPWeb.HubSignalR;
 using Kendo.Mvc.UI;
 using Microsoft.AspNet.SignalR;
 using Models.Base;

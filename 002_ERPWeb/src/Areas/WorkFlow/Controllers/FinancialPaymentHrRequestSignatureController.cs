@@ -1,5 +1,4 @@
 using BLL.Base;
-using ERPWeb.Attributes;
 using ERPWeb.Controllers;
 using ERPWeb.Helper;
 using Kendo.Mvc.UI;
@@ -23,8 +22,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
     {
 
         #region private Members,Properties
-        private const RequestType RequestTypeEnum = RequestType.FinancialPaymentHR;
-        private const int RequestTypeInt = (int)RequestType.FinancialPaymentHR;
+        private const RequestType RequestTypeEnum = RequestType.FinancialPaymentHr;
+        private const int RequestTypeInt = (int)RequestType.FinancialPaymentHr;
         private readonly IApiWorkFlowService _apiWFServies;
         private readonly IIntegrationManager _integrationManager;
 

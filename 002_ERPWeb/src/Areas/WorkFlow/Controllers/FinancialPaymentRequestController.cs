@@ -14,6 +14,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class FinancialPaymentRequestController : WorkFlowBaseController
     {
         private const RequestType RequestTypeEnum = RequestType.FinancialPaymentRequest;
@@ -161,7 +162,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.DAL,
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Database,
                     "Save Financial Payment  Request Error");
                 return Json(new { result = false, Message = ValidationMessageRes.GeneralError });
             }
@@ -192,7 +193,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.DAL,
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Database,
                     "Delete Financial Payment Request Error");
             }
 
@@ -226,7 +227,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.DAL,
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Database,
                  "Cancel Financial Payment  Request Error");
             }
 
@@ -266,7 +267,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.DAL,
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Database,
                     "Details Financial Payment  Request Error");
                 return Json(new { result = false, Message = ValidationMessageRes.GeneralError });
             }

@@ -1,18 +1,14 @@
 using BLL.Base;
 using BLL.WorkFlow;
-using BLL.WorkFlow.RequestsInformation;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.Base;
 using Models.Base.Resources;
 using Models.Personal;
 using Models.WorkFlow;
-using Models.WorkFlow.RequestResult;
 using SSTArchitectureBase.Paging;
 using ERPWeb.Helper;
 using SSTWebClients;
-using SSTWebClients.AdminComm;
-using SSTWebClients.WorkFlow;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,8 +16,6 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using System.Web;
 using System.Web.Mvc;
-using BLL.Base.CrystalReport;
-using Models.WorkFlow.Attachments;
 using Newtonsoft.Json.Linq;
 using Models.WorkFlow.ApiDto;
 using SST.Integration.Dto;
@@ -185,7 +179,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 catch (Exception ex)
                 {
                     anyException = true;
-                    LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Data, "Save Financial Payment Request Signature Error");
+                    LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Database, "Save Financial Payment Request Signature Error");
                 }
             }
 

@@ -194,8 +194,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             var result = response.Response;
             // A null FinancialPaymentTypeCode becomes 0 through GetValueOrDefault, so lookup
-            // entries without a code all share LookUpCode 0.
-            var lookUp = result.Select(s => new LookUpModel() { LookUpCode = s.FinancialPaymentTypeCode.GetValueOrDefault(), Name = s.Name, Arabic_Name = s.Arabic_Name });
+            // entries without a code all share LookupCode 0.
+            var lookUp = result.Select(s => new LookUpModel() { LookupCode = s.FinancialPaymentTypeCode.GetValueOrDefault(), Name = s.Name, Arabic_Name = s.Arabic_Name });
             return Json(lookUp, JsonRequestBehavior.AllowGet);
         }
         /// <summary>

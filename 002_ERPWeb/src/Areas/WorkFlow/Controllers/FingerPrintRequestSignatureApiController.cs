@@ -18,8 +18,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 {
     public class FingerPrintRequestSignatureApiController : WorkFlowBaseController
     {
-        private const RequestType RequestTypeEnum = RequestType.FingerPrint;
-        private const int RequestTypeInt = (int)RequestType.FingerPrint;
+        private const RequestType RequestTypeEnum = RequestType.FingerPrintRequest;
+        private const int RequestTypeInt = (int)RequestType.FingerPrintRequest;
         private readonly IApiWorkFlowService _apiWFService;
 
         private PagingResult<FingerPrintRequestSignatureGridModel> FingerPrintRequestSignaturesModel

@@ -40,7 +40,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         /// and the notifications cast RequestTypeEnum's type. Both must point at the same request
         /// type, or comment rules and notification settings would come from different rows.
         /// </summary>
-        private const RequestType RequestTypeEnum = RequestType.FingerPrint;
+        private const RequestType RequestTypeEnum = RequestType.FingerPrintRequest;
         private const int RequestTypeInt = 6;
 
         #region Index
@@ -293,7 +293,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             // This runs after the loop for any batch that was not a single failed row, including
             // batches where some rows failed.
-            StartWorkFlowHub(RequestType.FingerPrint);
+            StartWorkFlowHub(RequestType.FingerPrintRequest);
 
             if (AppSettings.AuditingDataEnabled)
                 LogDataLstSave(oldSignatures);
@@ -331,7 +331,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             if (dto.Approved == 2 && string.IsNullOrEmpty(dto.SignatureComment))
             {
                 F.RequestTypeRepository commonRepository = new F.RequestTypeRepository(ConnectionString, CurrentLanguage);
-                bool signatureRefusedComentMandatory = commonRepository.CheckSignatureRefusedComentMandatory((int)RequestType.FingerPrint);
+                bool signatureRefusedComentMandatory = commonRepository.CheckSignatureRefusedComentMandatory((int)RequestType.FingerPrintRequest);
 
                 if (signatureRefusedComentMandatory)
                 {
@@ -342,7 +342,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             else if (dto.Approved == 1 && string.IsNullOrEmpty(dto.SignatureComment))
             {
                 F.RequestTypeRepository commonRepository = new F.RequestTypeRepository(ConnectionString, CurrentLanguage);
-                bool signatureApprovedComentMandatory = commonRepository.CheckSignatureApprovedComentMandatory((int)RequestType.FingerPrint);
+                bool signatureApprovedComentMandatory = commonRepository.CheckSignatureApprovedComentMandatory((int)RequestType.FingerPrintRequest);
 
                 if (signatureApprovedComentMandatory)
                 {
@@ -423,7 +423,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             // Connection, language and user are copied on the request thread because the worker
             // thread runs after the request and reads only these copies.
             FirebaseNotificationCommenModel firebaseNotification = new FirebaseNotificationCommenModel();
-            firebaseNotification.RequestType = (int)RequestType.FingerPrint;
+            firebaseNotification.RequestType = (int)RequestType.FingerPrintRequest;
             firebaseNotification.ConnectionString = ConnectionString;
             firebaseNotification.CurrentLanguage = CurrentLanguage;
             firebaseNotification.CurrentUserCode = CurrentUser.UserCode;
@@ -466,7 +466,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         SignatureId = item.NextSignId,
                         StepNumber = item.StepNumber,
                         RequestStatus = item.NextUserId > 0 ? (byte)0 : item.RequestSignatureModel.Approved,
-                        RequestType = (int)RequestType.FingerPrint
+                        RequestType = (int)RequestType.FingerPrintRequest
                     };
 
                     firebaseNotification.SignatureLink = item.SignatureLink;
@@ -765,7 +765,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
             // Each call mails exactly one recipient with no copies.
             List<EmployeeModel> sendTo = new List<EmployeeModel> { employee };
-            SendMailWithEmbeddedImagesAsync(RequestType.FingerPrint, trackId, sendTo, null, null, emailTemplate.Subject, emailTemplate.Body, FingerPrintRequestId, dataThread);
+            SendMailWithEmbeddedImagesAsync(RequestType.FingerPrintRequest, trackId, sendTo, null, null, emailTemplate.Subject, emailTemplate.Body, FingerPrintRequestId, dataThread);
         }
 
         private static FingerPrintRequestFields GetTemplateFields(string signatureLink, FingerPrintRequestModel fingerPrintRequest, EmployeeModel signatoryEmployee, EmployeeModel receiverUser, EmployeeModel employee)

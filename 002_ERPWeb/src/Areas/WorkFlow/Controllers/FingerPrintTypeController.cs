@@ -4,7 +4,6 @@ using ERPWeb.Controllers;
 using Models.Base;
 using Models.BasicData.Resources;
 using Models.WorkFlow;
-using SST.Integration.Api;
 using System;
 using System.Threading.Tasks;
 using System.Web.Mvc;
@@ -103,7 +102,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Save Finger Print Type   Error", false);
+                LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Save Finger Print Type   Error", false);
             }
 
             return Json(new { Status = false, Message = ValidationMessageRes.GeneralError });
@@ -120,7 +119,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Delete Finger Print Type    Error", false);
+                LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Delete Finger Print Type    Error", false);
             }
             return Json(new { Status = false, Message = ValidationMessageRes.GeneralError });
         }
@@ -152,7 +151,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                   {
                                       Arabic_Name = x.Arabic_Name,
                                       Name = x.Name,
-                                      LookUpCode = x.FingerPrintTypeCode.Value
+                                      LookupCode = x.FingerPrintTypeCode.Value
                                   }).ToList();
 
             return Json(result, JsonRequestBehavior.AllowGet);

@@ -1,15 +1,11 @@
 using BLL.Base;
-using ERPWeb.Areas.WorkFlow.Helpers;
 using ERPWeb.Helper;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
-using Models.Base.Referance;
 using Models.Base.Resources;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using SST.Integration.Dto;
-using SST.Integration.Services;
-using SSTArchitectureBase.Helpers;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -139,7 +135,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ApplicationException, "Save Follow Request Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Exception, "Save Follow Request Error");
             }
             return Json(new { status = false, message = ValidationMessageRes.GeneralError });
         }
@@ -166,7 +162,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ApplicationException, "Delete Follow Request  Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Exception, "Delete Follow Request  Error");
             }
             return Json(new { status = false, message = ValidationMessageRes.GeneralError });
         }
@@ -250,7 +246,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ApplicationException, "Save Follow Request Visa Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Exception, "Save Follow Request Visa Error");
             }
             return Json(new { status = false, message = ValidationMessageRes.GeneralError });
         }
@@ -293,7 +289,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ApplicationException, "Save Follow Request AirTicket Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Exception, "Save Follow Request AirTicket Error");
             }
             return Json(new { status = false, message = ValidationMessageRes.GeneralError });
         }
@@ -340,7 +336,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ApplicationException, "Save Follow Request SalaryAdvance Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Exception, "Save Follow Request SalaryAdvance Error");
             }
             return Json(new { status = false, message = ValidationMessageRes.GeneralError });
         }
@@ -450,7 +446,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ApplicationException, "Close Follow Request  Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Exception, "Close Follow Request  Error");
             }
             return Json(new { status = false, message = ValidationMessageRes.GeneralError });
         }

@@ -1,7 +1,6 @@
 using BLL.Common;
 using BLL.Logging;
 using BLL.WorkFlow;
-using BLL.WorkFlow.Models;
 using ERPWeb.Helper;
 using Kendo.Mvc.Extensions;
 using Models.Base;
@@ -16,8 +15,6 @@ using System.Linq;
 using System.Web.Mvc;
 using System.Threading.Tasks;
 using BLL.Base;
-using BLL.Notifications;
-using BLL.WorkFlow.ServiceModels;
 using Models.WorkFlow.ApiDto;
 using Kendo.Mvc.UI;
 using Models.Base.Resources;
@@ -211,7 +208,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.WEB, "Delete General Request Error", false);
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Web, "Delete General Request Error", false);
             }
 
             if (status)
@@ -250,7 +247,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.WEB, "Cancel General Request Error", false);
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Web, "Cancel General Request Error", false);
             }
 
             StartWorkFlowHub(RequestTypeEnum);

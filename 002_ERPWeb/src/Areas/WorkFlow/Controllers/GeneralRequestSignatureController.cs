@@ -1,5 +1,6 @@
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     using System;
     using System.Collections.Generic;
     using System.Linq;
@@ -9,16 +10,14 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
     using BLL.Personal;
     using BLL.WorkFlow;
     using ERPWeb.Helper;
-    using Filters;
     using Kendo.Mvc;
     using Kendo.Mvc.UI;
-    using Models.Base;
-    using Models.Base.Resources;
-    using Models.Common;
-    using Models.Personal;
-    using Models.WorkFlow;
-    using Models.WorkFlow.ApiDto;
-    using SST.Integration.Services.WorkFlow;
+    using global::Models.Base;
+    using global::Models.Base.Resources;
+    using global::Models.Common;
+    using global::Models.Personal;
+    using global::Models.WorkFlow;
+    using global::Models.WorkFlow.ApiDto;
     using SSTArchitectureBase.Paging;
 
     /// <summary>
@@ -26,9 +25,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
     /// </summary>
     public class GeneralRequestSignatureController : WorkFlowBaseController
     {
-        private const RequestType RequestTypeEnum = RequestType.GeneralRequests;
+        private const RequestType RequestTypeEnum = RequestType.GeneralRequest;
 
-        private const int RequestTypeInt = (int)RequestType.GeneralRequests;
+        private const int RequestTypeInt = (int)RequestType.GeneralRequest;
         private readonly IApiWorkFlowService _apiWorkFlowService;
 
         private bool GeneralRequestTrackIsOrdered

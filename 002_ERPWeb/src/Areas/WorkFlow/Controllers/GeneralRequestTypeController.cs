@@ -1,6 +1,5 @@
 using BLL.Logging;
 using BLL.WorkFlow;
-using BLL.WorkFlow.Models;
 using ERPWeb.Controllers;
 using Kendo.Mvc.Extensions;
 using Models.Base;
@@ -16,6 +15,7 @@ using BLL.Base;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class GeneralRequestTypeController : BaseController
     {
         private readonly IApiWorkFlowService _apiWfService;
@@ -102,7 +102,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.WEB, "Save GeneralRequest Type Error", false);
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Web, "Save GeneralRequest Type Error", false);
             }
 
             return Json(new Tuple<bool, string>(false, Models.Base.Resources.ValidationMessageRes.GeneralError));
@@ -132,7 +132,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.WEB, "Delete GeneralRequest Type Error", false);
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Web, "Delete GeneralRequest Type Error", false);
             }
 
             return Json(new Tuple<bool, string>(false, Models.Base.Resources.ValidationMessageRes.GeneralError));
@@ -146,7 +146,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             List<LookUpModel> lstGeneralRequestType = result
                 .Select(s => new LookUpModel
                 {
-                    LookUpCode = s.GeneralRequestTypeCode.GetValueOrDefault(),
+                    LookupCode = s.GeneralRequestTypeCode.GetValueOrDefault(),
                     Name = s.Name,
                     Arabic_Name = s.Arabic_Name
                 }).ToList();

@@ -2,7 +2,6 @@
 
 using ERPWeb.Areas.Recruitment.IServices;
 using BLL.Personal;
-using BLL.WorkFlow.ApiDtoPresenter;
 using ERPWeb.Helper;
 using Kendo.Mvc.UI;
 using Models.AdminComm;

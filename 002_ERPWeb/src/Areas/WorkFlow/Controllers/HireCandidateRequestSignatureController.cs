@@ -1,10 +1,9 @@
+using ERPWeb.Areas.Recruitment.IServices;
 using Kendo.Mvc.UI;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Web.Mvc;
-using ERPWeb.Areas.WorkFlow.IServices;
-using ERPWeb.Areas.Recruitment.IServices;
 using ERPWeb.Helper;
 using Models.Base.Resources;
 using Models.Common;

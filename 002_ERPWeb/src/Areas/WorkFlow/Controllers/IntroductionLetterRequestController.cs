@@ -18,9 +18,10 @@ using Resources = Models.WorkFlow.Resources;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class IntroductionLetterRequestController : WorkFlowBaseController
     {
-        private const RequestType RequestTypeEnum = RequestType.Introductionletter;
+        private const RequestType RequestTypeEnum = RequestType.IntroductionLetterRequest;
         private const int RequestTypeInt = (int)RequestTypeEnum;
 
         #region Fields

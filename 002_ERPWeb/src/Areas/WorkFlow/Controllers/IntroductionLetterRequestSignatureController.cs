@@ -15,9 +15,7 @@ using ERPWeb.Helper;
 using System;
 using System.IO;
 using Models.WorkFlow.Resources;
-using DALTATOWeb.Controllers;
 using SST.Integration.Dto;
-using SST.Integration.Services.Abstract.WorkFlow;
 using Models.Base.Resources;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers

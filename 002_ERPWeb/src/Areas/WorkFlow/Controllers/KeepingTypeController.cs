@@ -1,5 +1,4 @@
 using BLL.WorkFlow;
-using BLL.WorkFlow.Models;
 using ERPWeb.Controllers;
 using Kendo.Mvc.Extensions;
 using Models.Base;
@@ -14,6 +13,7 @@ using BLL.Base;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class KeepingTypeController : BaseController
     {
         private readonly IApiWorkFlowService _apiWorkFlowService;
@@ -98,7 +98,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.WEB, "Save Keeping Types  Error", false);
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Web, "Save Keeping Types  Error", false);
             }
 
             return Json(new Tuple<bool, string>(false, Models.Base.Resources.ValidationMessageRes.GeneralError));
@@ -117,7 +117,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.WEB, "Remove Keeping Type  Error", false);
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Web, "Remove Keeping Type  Error", false);
             }
 
             return Json(new Tuple<bool, string>(false, Models.Base.Resources.ValidationMessageRes.GeneralError));

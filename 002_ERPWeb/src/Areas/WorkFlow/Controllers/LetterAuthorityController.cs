@@ -1,7 +1,6 @@
 using AutoMapper;
 using BLL.Base;
 using ERPWeb.Controllers;
-using ERPWeb.Utilities;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.Base;

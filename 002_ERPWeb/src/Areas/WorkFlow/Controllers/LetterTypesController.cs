@@ -5,7 +5,6 @@ using System;
 using System.Threading.Tasks;
 using System.Web.Mvc;
 using ERPWeb.Controllers;
-using ERPWeb.Utilities;
 using Models.Base;
 using Models.WorkFlow;
 using BLL.Base;

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Web.Mvc;
 using BLL.Base;
 using ERPWeb.Helper;
-using Helper.Attributes;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.Base;
@@ -16,7 +15,6 @@ using Models.WorkFlow.Resources;
 using SSTArchitectureBase.Paging;
 using ERPWeb.Helper;
 using SST.Integration.Dto;
-using SSTWebClients.MVCServices;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
@@ -270,7 +268,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Insert, "Delete Loan Request Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Database, "Delete Loan Request Error");
             }
 
             if (status)
@@ -302,7 +300,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Insert, "Cancel Loan Request Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Database, "Cancel Loan Request Error");
             }
 
             if (status)

@@ -24,6 +24,7 @@ using BLL.Personal;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class LoanRequestController : WorkFlowBaseController
     {
         private const RequestType RequestTypeEnum = RequestType.LoanRequest;

@@ -9,7 +9,6 @@ using BLL.WorkFlow;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using ERPWeb.Models.Common;
-using Fingerprint.Helper;
 using Models.Base;
 using Models.Base.Resources;
 using Models.Common;
@@ -40,6 +39,7 @@ using ERPWeb.Models.WorkFlow;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class LoanRequestSignatureApiController : WorkFlowBaseController
     {
         private const RequestType RequestTypeEnum = RequestType.LoanRequest;
@@ -314,7 +314,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 {
                     // A failure on one row is logged and the loop goes on with the remaining rows.
                     anyException = true;
-                    LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Console, "Save Loan Request Signature Error", false);
+                    LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Information, "Save Loan Request Signature Error", false);
 
                 }
             }

@@ -15,6 +15,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class LoanTypeController : BaseController
     {
         private readonly IApiWorkFlowService _apiWorkFlowService;
@@ -100,7 +101,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             catch (Exception exception)
             {
-                LogInterface.WriteLog(exception.ToString(), LogInterface.LogCategory.Exceptions, "Save Loan Type   Error", false);
+                LogInterface.WriteLog(exception.ToString(), LogInterface.LogCategory.Exception, "Save Loan Type   Error", false);
             }
             return Json(new { success = false, message = ValidationMessageRes.GeneralError });
         }
@@ -116,7 +117,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             catch (Exception exception)
             {
-                LogInterface.WriteLog(exception.ToString(), LogInterface.LogCategory.Exceptions, "Delete Loan Type   Error", false);
+                LogInterface.WriteLog(exception.ToString(), LogInterface.LogCategory.Exception, "Delete Loan Type   Error", false);
             }
             return Json(new { success = false, message = ValidationMessageRes.GeneralError });
         }

@@ -144,7 +144,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 			{
 				status = false;
 				message = ValidationMessageRes.GeneralError;
-				BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Controller, "Delete Maintenance  Request Error", false);
+				BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Web, "Delete Maintenance  Request Error", false);
 			}
             if (status) this.StartWorkFlowHub(RequestType.MaintenanceRequest);
 			return Json(new { status, message });
@@ -178,7 +178,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 			{
 				status = false;
 				message = ValidationMessageRes.GeneralError;
-				BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Controller, "Cancel Maintenance Request Error", false);
+				BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Web, "Cancel Maintenance Request Error", false);
 			}
 
 			this.StartWorkFlowHub(RequestType.MaintenanceRequest);

@@ -21,6 +21,7 @@ using SST.Integration.Dto;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
 
     /// <summary>
     /// Approver screens for maintenance requests: list pending signatures, open one, and approve or

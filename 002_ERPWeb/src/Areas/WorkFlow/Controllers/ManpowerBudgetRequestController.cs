@@ -1,4 +1,3 @@
-using BLL.WorkFlow.ApiServices;
 using BLL.WorkFlow;
 using ERPWeb.Models.Common;
 using Kendo.Mvc.UI;
@@ -20,12 +19,11 @@ using Models.Recruitment;
 using Models.WorkFlow.Resources;
 using Models.Personal;
 using Resources = Models.Base.Resources;
-using SST.Integration.Interface;
-using ERPWeb.Hubs.WorkFlow;
 using BLL.Base;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class ManpowerBudgetRequestController : WorkFlowBaseController
 
     {

@@ -13,11 +13,8 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using static BLL.Base.LogInterface;
 using System.Web.Mvc;
-using ERPWeb.DataReports.Reports;
 using System.Web;
 using Models.WorkFlow.ApiDto;
-using DALTATOWeb.Filters;
-using DALTATOWeb.Security.Filters.ActionFilters;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {

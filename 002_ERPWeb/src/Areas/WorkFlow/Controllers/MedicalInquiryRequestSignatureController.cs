@@ -1,10 +1,8 @@
 using AutoMapper;
 using BLL.Base;
-using BLL.CommonServices;
 using BLL.Personal;
 using BLL.Recruitment;
 using BLL.WorkFlow;
-using ERPWeb.AttributeFilters;
 using ERPWeb.Helper;
 using Kendo.Mvc.UI;
 using Models.Base;
@@ -13,7 +11,6 @@ using Models.Personal;
 using Models.Recruitment;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
-using Models.WorkFlow.NotificationsDto;
 using Models.WorkFlow.Resources;
 using SSTArchitectureBase.Paging;
 using System;
@@ -32,7 +29,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
     /// </summary>
     public class MedicalInquiryRequestSignatureController : WorkFlowBaseController
     {
-        private const RequestType RequestTypeEnum = RequestType.MedicalInquiry;
+        private const RequestType RequestTypeEnum = RequestType.MedicalInquiryRequest;
         private const int RequestTypeInt = (int)RequestTypeEnum;
 
         private readonly IApiWorkFlowService _apiWorkFlowService;

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Web.Mvc;
 using ERPWeb.Helper;
-using ERPWeb.Filters;
 using BLL.Base;
 using BLL.WorkFlow;
 using BLL.Common;
@@ -14,13 +13,10 @@ using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.WorkFlow;
 using Models.Common;
-using Models.WorkFlow.ViewModels;
 using Resources = Models.WorkFlow.Resources;
 using Models.WorkFlow.ApiDto;
 using Models.Base;
 using Models.Base.Resources;
-using ERPWeb.Common.Notifications;
-using DALTATOWebClients.ApiServices;
 using SST.Integration.Dto;
 using SSTArchitectureBase.Paging;
 using System.Net.Http;
@@ -28,7 +24,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 {
     public class MedicalInsuranceCancelRequestController : WorkFlowBaseController
     {
-        private const RequestType RequestTypeEnum = RequestType.MedicalInsuranceCancel;
+        private const RequestType RequestTypeEnum = RequestType.MedicalInsuranceCancelRequest;
         private const int RequestTypeInt = (int)RequestTypeEnum;
         private readonly IApiWorkFlowService _apiWFService;
         public MedicalInsuranceCancelRequestController(IApiWorkFlowService apiWFService)
@@ -233,7 +229,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 status = false;
                 message = ValidationMessageRes.GeneralError;
                 LogInterface.WriteLog(ex.ToString(),
-                    LogInterface.LogCategory.Exceptions, "Delete Medical Insurance Cancel Request Error");
+                    LogInterface.LogCategory.Exception, "Delete Medical Insurance Cancel Request Error");
             }
 
             if (status)
@@ -279,7 +275,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 status = false;
                 message = ValidationMessageRes.GeneralError;
                 LogInterface.WriteLog(ex.ToString(),
-                    LogInterface.LogCategory.Exceptions, "Cancel Medical Insurance Cancel Request Error");
+                    LogInterface.LogCategory.Exception, "Cancel Medical Insurance Cancel Request Error");
             }
             if (status)
                 StartWorkFlowHub((RequestType)RequestTypeInt);

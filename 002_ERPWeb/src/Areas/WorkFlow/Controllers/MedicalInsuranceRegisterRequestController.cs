@@ -10,8 +10,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Web.Mvc;
 using ERPWeb.Helper;
-using ERPWeb.Resources.Common;
-using SST.Integration.Services.Interfaces;
 using BLL.Base;
 using BLL.Common;
 using BLL.WorkFlow;
@@ -193,7 +191,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.SystemError, "Delete Medical Insurance Register Request Error", false);
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Delete Medical Insurance Register Request Error", false);
             }
 
             if (status)
@@ -226,7 +224,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.SystemError, "Cancel Medical Insurance Register Request Error", false);
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Cancel Medical Insurance Register Request Error", false);
             }
 
             if (status)

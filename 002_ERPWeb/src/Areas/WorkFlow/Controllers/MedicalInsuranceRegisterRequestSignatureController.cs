@@ -16,7 +16,6 @@ using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.Resources;
-using SST.Integration.ApiServices;
 using SSTArchitectureBase.Paging;
 using BLL.Logging;
 

@@ -5,8 +5,8 @@ using ERPWeb.Controllers;
 using Kendo.Mvc.Extensions;
 using Models.Base;
 using Models.BasicData.Resources;
+using Models.Base.Resources;
 using Models.WorkFlow;
-using SST.Integration.Api;
 using System;
 using System.Threading.Tasks;
 using System.Web.Mvc;
@@ -132,7 +132,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Save Monthly Effect  Type Error", false);
+                LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Save Monthly Effect  Type Error", false);
             }
             return Json(new { Status = false, Message = ValidationMessageRes.GeneralError });
 
@@ -163,7 +163,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Delete Monthly Effect Type  Error", false);
+                LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Delete Monthly Effect Type  Error", false);
             }
             return Json(new { Status = false, Message = ValidationMessageRes.GeneralError });
         }

@@ -1,8 +1,9 @@
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
-    using Models.WorkFlow.ApiDto;
-    using Models.Personal;
-    using Models.WorkFlow;
+    using Models = global::Models;
+    using global::Models.WorkFlow.ApiDto;
+    using global::Models.Personal;
+    using global::Models.WorkFlow;
     using System.Collections.Generic;
     using System.Web.Mvc;
     using System;

@@ -343,7 +343,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 }
                 catch (Exception ex)
                 {
-                    LogInterface.WriteLog(ex.GetAllMessages(), LogInterface.LogCategory.All, string.Empty);
+                    LogInterface.WriteLog(ex.GetAllMessages(), LogInterface.LogCategory.General, string.Empty);
                     return Json(new { Success = false, Errors = Models.Base.Resources.ValidationMessageRes.GeneralError }, JsonRequestBehavior.AllowGet);
                 }
             }
@@ -465,7 +465,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.All, "Save MonthlyEffects Request Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.General, "Save MonthlyEffects Request Error");
                 errorMessage = Models.Base.Resources.ValidationMessageRes.GeneralError;
                 return false;
             }
@@ -582,7 +582,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 success = false;
                 message = Models.Base.Resources.ValidationMessageRes.GeneralError;
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.All, "Delete Monthly Effects Request Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.General, "Delete Monthly Effects Request Error");
             }
 
             if (success)
@@ -716,7 +716,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 success = false;
                 errorMessage = Models.Base.Resources.ValidationMessageRes.GeneralError;
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.All, "Cancel MonthlyEffects Request Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.General, "Cancel MonthlyEffects Request Error");
             }
 
             if (success)

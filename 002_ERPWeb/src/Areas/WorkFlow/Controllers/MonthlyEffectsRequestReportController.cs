@@ -6,7 +6,6 @@ using System.Web.Mvc;
 using BLL.Base;
 using BLL.Personal;
 using BLL.WorkFlow;
-using ERPWeb.Utilities;
 using Models.Base;
 using Models.WorkFlow;
 using ERPWeb.Helper;

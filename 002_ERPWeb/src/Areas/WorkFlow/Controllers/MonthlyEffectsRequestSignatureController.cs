@@ -268,7 +268,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         catch (Exception ex)
                         {
                             FullErrors = true;
-                            LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Alert, "Save MonthlyEffects Request Signature Error");
+                            LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save MonthlyEffects Request Signature Error");
                         }
                     }
                     // A single failed item returns its specific message. In a batch, a partial
@@ -537,7 +537,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 }
                 catch (Exception ex)
                 {
-                    LogInterface.WriteLogThread(ex.ToString(), LogInterface.LogCategory.Alert, " Error in Sending Mail Thread " + "", dataThread.AppConnectionString, dataThread.BranchId, dataThread.UserCode);
+                    LogInterface.WriteLogThread(ex.ToString(), LogInterface.LogCategory.Error, " Error in Sending Mail Thread " + "", dataThread.AppConnectionString, dataThread.BranchId, dataThread.UserCode);
                 }
             });
             loggingThread.IsBackground = true;
@@ -600,7 +600,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 }
                 catch (Exception ex)
                 {
-                    LogInterface.WriteLogThread(ex.ToString(), LogInterface.LogCategory.Alert, " Log DataError From Menu :MonthlyEffectsRequestSignature " + "", logDataThread.AppConnectionString, logDataThread.BranchId, logDataThread.UserCode);
+                    LogInterface.WriteLogThread(ex.ToString(), LogInterface.LogCategory.Error, " Log DataError From Menu :MonthlyEffectsRequestSignature " + "", logDataThread.AppConnectionString, logDataThread.BranchId, logDataThread.UserCode);
                 }
             });
             loggingThread.IsBackground = true;

@@ -209,7 +209,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 			{
 				status = false;
 				message = ValidationMessageRes.GeneralError;
-				BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Controller, "Delete New Employees Request Error", false);
+				BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Web, "Delete New Employees Request Error", false);
 			}
             if (status) this.StartWorkFlowHub(RequestType.NewEmployeesRequest);
 			return Json(new { status, message });
@@ -244,7 +244,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Controller, "Cancel New Employees Request Error", false);
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Web, "Cancel New Employees Request Error", false);
             }
             if (status) this.StartWorkFlowHub(RequestType.NewEmployeesRequest);
             return Json(new { status, message});

@@ -17,6 +17,7 @@ using System.Web;
 using System.Web.Mvc;
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class NewEmployeesRequestSignatureController : WorkFlowBaseController
     {
         private const RequestType RequestTypeEnum = RequestType.C100201_NewEmployee;
@@ -113,7 +114,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 catch (Exception ex)
                 {
                     anyException = true;
-                    BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Unknown, "Save New Employees Request Signature Error");
+                    BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.General, "Save New Employees Request Signature Error");
                 }
             }
             if (anyException && lstRequestSignatureModel.Count == 1)
@@ -140,7 +141,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             catch(Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Unknown, "Show New Employees Request File Error");
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.General, "Show New Employees Request File Error");
             }
             return Content(string.Empty);
         }

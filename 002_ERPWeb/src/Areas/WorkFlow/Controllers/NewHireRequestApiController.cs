@@ -3,12 +3,8 @@ using BLL.Common;
 using BLL.WorkFlow;
 using CrystalDecisions.CrystalReports.Engine;
 using CrystalDecisions.Shared;
-using ERPWeb.Area.Archive.Controllers;
-using ERPWeb.Attribute;
 using ERPWeb.Hubs;
 using ERPWeb.Helper;
-using ERPWeb.HelperClasses;
-using ERPWeb.Areas.Archive.Controllers;
 using ERPWeb.Areas.WorkFlow.Controllers;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
@@ -17,10 +13,7 @@ using Models.Base.Resources;
 using Models.Common;
 using Models.Personal;
 using Models.WorkFlow;
-using Models.WorkFlow.Dto;
-using Models.WorkFlow.Dto.WorkFlowFiles;
 using Models.WorkFlow.Resources;
-using Resources;
 using SSTArchitectureBase.Paging;
 using SST.Integration.Dto;
 using ERPWeb.Helper;
@@ -204,7 +197,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 status = false;
                 message = ValidationMessageRes.GeneralError;
 
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Delete New Hire Request Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Delete New Hire Request Error");
             }
             if (status)
                 StartWorkFlowHub(RequestType.NewHireRequest);
@@ -229,7 +222,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 status = false;
                 message = ValidationMessageRes.GeneralError;
 
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Cancel New Hire Request Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Cancel New Hire Request Error");
             }
             if (status)
                 StartWorkFlowHub(RequestType.NewHireRequest);

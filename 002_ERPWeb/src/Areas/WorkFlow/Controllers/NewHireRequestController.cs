@@ -4,7 +4,6 @@ using Models.Common;
 using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.Resources;
-using DALTATO.Utilities;
 using ERPWeb.Helper;
 using System;
 using System.Collections.Generic;
@@ -24,7 +23,6 @@ using BLL.Base;
 using BLL.Common;
 using SSTArchitectureBase.ExtensionMethods;
 using Microsoft.AspNet.SignalR;
-using ERPWeb.Areas.WorkFlow.Hubs;
 using Microsoft.AspNet.SignalR.Hubs;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers

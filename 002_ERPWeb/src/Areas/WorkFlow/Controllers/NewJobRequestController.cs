@@ -1,5 +1,6 @@
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     using System;
     using System.Collections.Generic;
     using System.Data.SqlClient;
@@ -9,12 +10,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
     using ERPWeb.Helper;
     using Kendo.Mvc.Extensions;
     using Kendo.Mvc.UI;
-    using Models.Base;
-    using Models.Base.Resources;
-    using Models.Personal;
-    using Models.WorkFlow;
-    using Models.WorkFlow.ApiDto;
-    using Models.WorkFlow.Resources;
+    using global::Models.Base;
+    using global::Models.Base.Resources;
+    using global::Models.Personal;
+    using global::Models.WorkFlow;
+    using global::Models.WorkFlow.ApiDto;
+    using global::Models.WorkFlow.Resources;
     using SST.Integration.Dto;
     using SSTArchitectureBase.Paging;
     using BLLBaseLogInterface = BLL.Base.LogInterface;
@@ -218,7 +219,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                BLLBaseLogInterface.WriteLog(ex.ToString(), BLLBaseLogInterface.LogCategory.Category_3, "Delete New Job Request Error");
+                BLLBaseLogInterface.WriteLog(ex.ToString(), BLLBaseLogInterface.LogCategory.General, "Delete New Job Request Error");
             }
             if (status) StartWorkFlowHub((RequestType)RequestTypeInt);
             return this.Json(new { status, message });
@@ -278,7 +279,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                BLLBaseLogInterface.WriteLog(ex.ToString(), BLLBaseLogInterface.LogCategory.Category_3, "Cancel New Job Request Error");
+                BLLBaseLogInterface.WriteLog(ex.ToString(), BLLBaseLogInterface.LogCategory.General, "Cancel New Job Request Error");
             }
             if (status) this.StartWorkFlowHub((RequestType)RequestTypeInt);
 

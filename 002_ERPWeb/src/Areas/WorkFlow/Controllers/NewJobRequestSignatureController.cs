@@ -10,7 +10,6 @@ using Models.Common;
 using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
-using SSTArchitectureBase.Exceptions;
 using SSTArchitectureBase.Paging;
 using SST.Integration.Dto;
 using System;
@@ -24,6 +23,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class NewJobRequestSignatureController : WorkFlowBaseController
     {
         private const RequestType RequestTypeEnum = RequestType.NewJobRequest;

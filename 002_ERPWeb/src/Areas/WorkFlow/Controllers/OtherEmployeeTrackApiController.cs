@@ -6,7 +6,6 @@ using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using SST.Integration.Dto;
-using SST.Integration.WorkFlow.Services.Api;
 using System;
 using System.Collections.Generic;
 using System.Linq;

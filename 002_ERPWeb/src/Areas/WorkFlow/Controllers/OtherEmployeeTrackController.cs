@@ -129,8 +129,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 {
                     generalRequestTrackList.Add(new OtherEmployeeTrackModel
                     {
-                        TrackId = employeeTrackLst.Where(p => p.OtherCode == item.LookUpCode && p.RequestTypeId == 19).Select(p => p.TrackId).FirstOrDefault(),
-                        OtherCode = item.LookUpCode,
+                        TrackId = employeeTrackLst.Where(p => p.OtherCode == item.LookupCode && p.RequestTypeId == 19).Select(p => p.TrackId).FirstOrDefault(),
+                        OtherCode = item.LookupCode,
                         GeneralRequestName = CurrentLanguage == Languages.Arabic ? item.Arabic_Name : item.Name
 
                     });
@@ -143,8 +143,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 {
                     residenceTrackList.Add(new OtherEmployeeTrackModel
                     {
-                        TrackId = employeeTrackLst.Where(p => p.OtherCode == item.LookUpCode && p.RequestTypeId == 29).Select(p => p.TrackId).FirstOrDefault(),
-                        OtherCode = item.LookUpCode,
+                        TrackId = employeeTrackLst.Where(p => p.OtherCode == item.LookupCode && p.RequestTypeId == 29).Select(p => p.TrackId).FirstOrDefault(),
+                        OtherCode = item.LookupCode,
                         GeneralRequestName = CurrentLanguage == Languages.Arabic ? item.Arabic_Name : item.Name
 
                     });
@@ -157,8 +157,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 {
                     financialPaymentTrackList.Add(new OtherEmployeeTrackModel
                     {
-                        TrackId = employeeTrackLst.Where(p => p.OtherCode == item.LookUpCode && p.RequestTypeId == 30).Select(p => p.TrackId).FirstOrDefault(),
-                        OtherCode = item.LookUpCode,
+                        TrackId = employeeTrackLst.Where(p => p.OtherCode == item.LookupCode && p.RequestTypeId == 30).Select(p => p.TrackId).FirstOrDefault(),
+                        OtherCode = item.LookupCode,
                         GeneralRequestName = CurrentLanguage == Languages.Arabic ? item.Arabic_Name : item.Name
 
                     });
@@ -242,7 +242,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     generalRequestTrackList.Add(new OtherEmployeeTrackModel
                     {
                         TrackId = null,
-                        OtherCode = item.LookUpCode,
+                        OtherCode = item.LookupCode,
                         GeneralRequestName = CurrentLanguage == Languages.Arabic ? item.Arabic_Name : item.Name
                     });
                 }
@@ -256,7 +256,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     residenceTrackList.Add(new OtherEmployeeTrackModel
                     {
                         TrackId = null,
-                        OtherCode = item.LookUpCode,
+                        OtherCode = item.LookupCode,
                         GeneralRequestName = CurrentLanguage == Languages.Arabic ? item.Arabic_Name : item.Name
                     });
                 }
@@ -270,7 +270,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     financialPaymentTrackList.Add(new OtherEmployeeTrackModel
                     {
                         TrackId = null,
-                        OtherCode = item.LookUpCode,
+                        OtherCode = item.LookupCode,
                         GeneralRequestName = CurrentLanguage == Languages.Arabic ? item.Arabic_Name : item.Name
                     });
                 }

@@ -1,7 +1,4 @@
 using Microsoft.CSharp.RuntimeBinder;
-using DALTATOWebClients.Controllers;
-using DALTATOWebClients.Helpers;
-using DALTATOWebClients.Models.Common.Mvc;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
@@ -12,7 +9,6 @@ using System.Web;
 using System.Web.Mvc;
 using System.Web.Security;
 
-using OfficeOpenXml;
 using System.Text;
 using System.Transactions;
 using BLL.Common;
@@ -21,10 +17,6 @@ using BLL.Logging;
 using BLL.Personal;
 using BLL.WorkFlow;
 using BLL.Base;
-using BLL.Dashboard.CustomStructure;
-using BLL.Personal.Views;
-using BLL.WorkFlow.SPViews;
-using BLL.WorkFlow.Views;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.Common;
@@ -41,13 +33,8 @@ using BLL.Recruitment;
 using Models.WorkFlow.Resources;
 using ERPWeb.Helper;
 using ERPWeb.Hubs;
-using BLL.WorkFlow.StoredProcedure;
 using Models.Training;
 using BLL.Archive;
-using DALTATO.Dapper;
-using DALTATO.Utilities;
-using ERPWeb.Hubs.WorkFlow;
-using Models.Dashboard.SPViews;
 
 
 
@@ -55,8 +42,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 {
     public class OverTimeRequestController : WorkFlowBaseController
     {
-        private const RequestType RequestTypeEnum = RequestType.OverTime;
-        private const int RequestTypeInt = ((int)RequestType.OverTime);
+        private const RequestType RequestTypeEnum = RequestType.OverTimeRequest;
+        private const int RequestTypeInt = ((int)RequestType.OverTimeRequest);
 
         private Dictionary<string, OverTimeRequestEmployeeErrorModel> OverTimeRequestExcelErrorLst
         {
@@ -191,7 +178,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 {
 
                     var employeeTrackRepository = new EmployeeTrackRepository(ConnectionString, CurrentLanguage);
-                    var employeeTrack = employeeTrackRepository.GetEmployeeTrack(CurrentUser.EmployeeCode.GetValueOrDefault(), (int)RequestType.OverTime);
+                    var employeeTrack = employeeTrackRepository.GetEmployeeTrack(CurrentUser.EmployeeCode.GetValueOrDefault(), (int)RequestType.OverTimeRequest);
                     overTimeRequest.TrackName = employeeTrack.TrackName;
                     overTimeRequest.TrackCode = employeeTrack.TrackId.GetValueOrDefault();
                     overTimeRequest.CostCenter = employeeRepository.GetEmployeeCostCenter(CurrentUser.EmployeeCode.GetValueOrDefault());
@@ -253,7 +240,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             if (!CheckAuthorization((int)WorkFlowPrivileges.EditRequestsRequestDateBefore))
             {
                 var requestDate = overTimeRequest.RequestDate.GetValueOrDefault().Date;
-                var requestType = Convert.ToInt32(RequestType.OverTime);
+                var requestType = Convert.ToInt32(RequestType.OverTimeRequest);
                 var requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
                 var isValid = requestTypeRepository.RequestDateIsValid(requestDate, DateTime.Now.Date, requestType);
                 if (!isValid)
@@ -642,7 +629,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 newEntities.ForEach(newEntity => LogDataSave(newEntity, oldEntity));
 
             if (operationResult && isAdd)
-                StartWorkFlowHub(RequestType.OverTime);
+                StartWorkFlowHub(RequestType.OverTimeRequest);
             return Json(new { success = operationResult, message = errorMessage });
         }
 
@@ -677,7 +664,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             #region Check if notification is required:
 
             var requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
-            var reqTypeobjOverTime = requestTypeRepository.GetById(Convert.ToInt32(RequestType.OverTime));
+            var reqTypeobjOverTime = requestTypeRepository.GetById(Convert.ToInt32(RequestType.OverTimeRequest));
             var checkEligibilityBeforeOverTimeRequest = Convert.ToBoolean(Helper.CommonHelper.GetConfigParameter("WFCheckEligibilityBeforeOverTimeRequest").ConfigValue);
             var wfDisplayOverTimeRequestToDate = Convert.ToBoolean(Helper.CommonHelper.GetConfigParameter("WFDisplayOverTimeRequestToDate").ConfigValue);
 
@@ -701,7 +688,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                 overTimeRequest.OverTimeRequestId = null;
 
                             overTimeRequest.EmployeeId = employeeCode;
-                            var employeeTrack = employeeTrackRepository.GetEmployeeTrack(employeeCode, (int)RequestType.OverTime);
+                            var employeeTrack = employeeTrackRepository.GetEmployeeTrack(employeeCode, (int)RequestType.OverTimeRequest);
                             overTimeRequest.TrackCode = employeeTrack.TrackId.GetValueOrDefault();
                             overTimeRequest.TrackName = employeeTrack.TrackName;
                             if (overTimeRequest.TrackCode == 0)
@@ -813,7 +800,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             if (reqTypeobjOverTime.SendEmailNotification)
                             {
                                 var emailTemplate = GetEmailTemplateForRequest(overTimeRequest, EmailTemplateCodes.NewOverTimeRequest, toEmailsList);
-                                SendRequestNotification(reqTypeobjOverTime, RequestType.OverTime, overTimeRequest.TrackCode, toEmailsList, null, null,
+                                SendRequestNotification(reqTypeobjOverTime, RequestType.OverTimeRequest, overTimeRequest.TrackCode, toEmailsList, null, null,
                                     emailTemplate, overTimeRequest.OverTimeRequestId.GetValueOrDefault());
                             }
                         }
@@ -845,16 +832,16 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     SendFirebaseNotification(requestModel, new FirebaseNotificationCommenModel()
                     {
                         UserIdz = userIdz,
-                        RequestType = (int)RequestType.OverTime,
+                        RequestType = (int)RequestType.OverTimeRequest,
                         TrackCode = requestModel.TrackCode,
                         MailingList = mailingListEmployee.ToMailingList,
                         NotificationTemplateCode = 5,
-                        SignatureLink = GetSignatureLink((int)RequestType.OverTime, overTimeRequest.OverTimeRequestId.GetValueOrDefault()),
+                        SignatureLink = GetSignatureLink((int)RequestType.OverTimeRequest, overTimeRequest.OverTimeRequestId.GetValueOrDefault()),
                         FirebaseRequestDataModel = new FirebaseRequestDataModel()
                         {
                             RequestId = requestModel.OverTimeRequestId.GetValueOrDefault(),
                             SignatureId = signatureId,
-                            RequestType = (int)RequestType.OverTime,
+                            RequestType = (int)RequestType.OverTimeRequest,
                             StepNumber = 1
                         }
                     });
@@ -972,7 +959,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     }
 
                     var delegatorFirstOrderedUser = employeeDelegationRepositry.GetDelegatorId(overTimeRequest.RecordAddDate,
-                    firstOrderedUser.EmployeeCode, RequestType.OverTime, overTimeRequest.EmployeeId);
+                    firstOrderedUser.EmployeeCode, RequestType.OverTimeRequest, overTimeRequest.EmployeeId);
 
                     if (delegatorFirstOrderedUser != null && delegatorFirstOrderedUser.UserId == 0)
                     {
@@ -1065,7 +1052,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             return false;
                         }
                         var delegatorEmployee = employeeDelegationRepositry.GetDelegatorId(overTimeRequest.RecordAddDate,
-                            employee.EmployeeCode, RequestType.OverTime, overTimeRequest.EmployeeId);
+                            employee.EmployeeCode, RequestType.OverTimeRequest, overTimeRequest.EmployeeId);
 
                         if (delegatorEmployee != null && delegatorEmployee.UserId == 0)
                         {
@@ -1146,7 +1133,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 }
                 var employeeDelegationRepositry = new EmployeeDelegationRepositry(ConnectionString, CurrentLanguage);
                 var delegatorEmployee = employeeDelegationRepositry.GetDelegatorId(overTimeRequest.RecordAddDate,
-                  employee.EmployeeCode, RequestType.OverTime, overTimeRequest.EmployeeId);
+                  employee.EmployeeCode, RequestType.OverTimeRequest, overTimeRequest.EmployeeId);
 
                 if (delegatorEmployee != null && delegatorEmployee.UserId == 0)
                 {
@@ -1223,7 +1210,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         private EmailTemplateModel GetEmailTemplateForRequest(OverTimeRequestModel overTimeRequest, EmailTemplateCodes emailTemplateCodes, List<EmployeeModel> lstMailAddresses)
         {
-            var signatureLink = GetSignatureLink((int)RequestType.OverTime, overTimeRequest.OverTimeRequestId.GetValueOrDefault());
+            var signatureLink = GetSignatureLink((int)RequestType.OverTimeRequest, overTimeRequest.OverTimeRequestId.GetValueOrDefault());
 
             var employeeRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
             var employee = employeeRepository.GetEmpInfoForEmailTemplate(overTimeRequest.EmployeeId);
@@ -1308,7 +1295,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             if (!string.IsNullOrEmpty(model.FileName))
             {
                 string attFolderPath;
-                var attFilePath = GetWorkFlowPathAttachment(model.FileName, model.OverTimeRequestId.GetValueOrDefault(), RequestType.OverTime, out attFolderPath);
+                var attFilePath = GetWorkFlowPathAttachment(model.FileName, model.OverTimeRequestId.GetValueOrDefault(), RequestType.OverTimeRequest, out attFolderPath);
 
                 AttachmentHelper.SaveRequestFile(attFilePath, attFolderPath, model.FileName, deleteSource: true);
             }
@@ -1367,7 +1354,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 LogInterface.WriteLog(exc.ToString(), LogInterface.LogCategory.Error, "Delete Overtime Request Error", false);
             }
             if (operationResult)
-                StartWorkFlowHub(RequestType.OverTime);
+                StartWorkFlowHub(RequestType.OverTimeRequest);
             return Json(new { success = operationResult, message });
         }
 
@@ -1465,9 +1452,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 {
                     errorMessage = WFCommonRes.RequestCancelSaveSuccessWithSendingEmail;
                     var requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
-                    var reqTypeObject = requestTypeRepository.GetById(Convert.ToInt32(RequestType.OverTime));
+                    var reqTypeObject = requestTypeRepository.GetById(Convert.ToInt32(RequestType.OverTimeRequest));
                     var emailTemplate = GetEmailTemplateForRequest(overTimeRequest, EmailTemplateCodes.CancelOverTimeRequest, toEmailList);
-                    SendRequestNotification(reqTypeObject, RequestType.OverTime, overTimeRequest.TrackCode,
+                    SendRequestNotification(reqTypeObject, RequestType.OverTimeRequest, overTimeRequest.TrackCode,
                     toEmailList, null, null, emailTemplate, overTimeRequest.OverTimeRequestId.GetValueOrDefault());
 
                     if (reqTypeObject.IsMobile)
@@ -1477,16 +1464,16 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         SendFirebaseNotification(overTimeRequest, new FirebaseNotificationCommenModel()
                         {
                             UserIdz = userIdz,
-                            RequestType = (int)RequestType.OverTime,
+                            RequestType = (int)RequestType.OverTimeRequest,
                             TrackCode = overTimeRequest.TrackCode,
                             MailingList = toEmailList,
                             NotificationTemplateCode = 8,
-                            SignatureLink = GetSignatureLink((int)RequestType.OverTime, overTimeRequest.OverTimeRequestId.GetValueOrDefault()),
+                            SignatureLink = GetSignatureLink((int)RequestType.OverTimeRequest, overTimeRequest.OverTimeRequestId.GetValueOrDefault()),
                             FirebaseRequestDataModel = new FirebaseRequestDataModel()
                             {
                                 RequestId = overTimeRequest.OverTimeRequestId.GetValueOrDefault(),
                                 SignatureId = signatureId,
-                                RequestType = (int)RequestType.OverTime,
+                                RequestType = (int)RequestType.OverTimeRequest,
                                 StepNumber = 1
                             }
                         });
@@ -1505,7 +1492,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 LogInterface.WriteLog(exc.ToString(), LogInterface.LogCategory.Error, "Cancel Overtime Request Error", false);
             }
             if (operationResult)
-                StartWorkFlowHub(RequestType.OverTime);
+                StartWorkFlowHub(RequestType.OverTimeRequest);
             return Json(new { success = operationResult, message = errorMessage });
         }
         private void LogDataCancel(long overtimeRequestId, long overtimeRequestIdCancelled)
@@ -1559,7 +1546,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var sectionCode = empRepo.GetEmployeeSectionCode(employeeCode);
             var costCenter = empRepo.GetEmployeeCostCenter(employeeCode);
             var employeeTrackRepsitory = new EmployeeTrackRepository(ConnectionString, CurrentLanguage);
-            var employeeTrack = employeeTrackRepsitory.GetEmployeeTrack(employeeCode, (int)RequestType.OverTime);
+            var employeeTrack = employeeTrackRepsitory.GetEmployeeTrack(employeeCode, (int)RequestType.OverTimeRequest);
 
             var monthelyWorkingDays = Convert.ToInt32(Helper.CommonHelper.GetConfigParameter("WFMonthelyWorkingDays").ConfigValue);
             var dailytWorkingHours = Convert.ToInt32(Helper.CommonHelper.GetConfigParameter("WFDailyWorkingHours").ConfigValue);
@@ -1584,9 +1571,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
             var otherEmployeeTrackRepository = new OtherEmployeeTrackRepository(ConnectionString, CurrentLanguage);
             var employeeTrackRepository = new EmployeeTrackRepository(ConnectionString, CurrentLanguage);
-            var employeeTrack = employeeTrackRepository.GetEmployeeTrack(employeeId, (int)RequestType.OverTime, true);
+            var employeeTrack = employeeTrackRepository.GetEmployeeTrack(employeeId, (int)RequestType.OverTimeRequest, true);
             if (!employeeTrack.TrackId.HasValue)
-                employeeTrack = otherEmployeeTrackRepository.GetEmployeeTrackOverLoadBudget(employeeId, (int)RequestType.OverTime);
+                employeeTrack = otherEmployeeTrackRepository.GetEmployeeTrackOverLoadBudget(employeeId, (int)RequestType.OverTimeRequest);
 
 
             var employeeRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
@@ -1697,10 +1684,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             if (!string.IsNullOrEmpty(model.FileName))
             {
                 var attFilePath = GetWorkFlowPathAttachment(model.FileName,
-                    model.OverTimeRequestId.GetValueOrDefault(), RequestType.OverTime,
+                    model.OverTimeRequestId.GetValueOrDefault(), RequestType.OverTimeRequest,
                     out string attFolderPath);
                 var result = SaveRequestFile(CommonHelper.WorkFlowModuel,
-                    ((int)RequestType.OverTime).ToString("000"),
+                    ((int)RequestType.OverTimeRequest).ToString("000"),
                     model.OverTimeRequestId.GetValueOrDefault().ToString("0000000"), model.FileName,
                         attFolderPath, attFilePath, copyFile, true);
 
@@ -1713,7 +1700,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             if (!string.IsNullOrEmpty(model.FileName))
             {
                 DeleteRequestFile(CommonHelper.WorkFlowModuel,
-                    ((int)RequestType.OverTime).ToString("000"),
+                    ((int)RequestType.OverTimeRequest).ToString("000"),
                     model.OverTimeRequestId.GetValueOrDefault().ToString("0000000"));
             }
         }
@@ -1838,7 +1825,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
 
-                    StartWorkFlowHub(RequestType.OverTime);
+                    StartWorkFlowHub(RequestType.OverTimeRequest);
                     return Json(new { success = !path1, message = path1 ? ValidationMessageRes.SaveSuccessWithEmailAndErrorinSomeRows : ValidationMessageRes.SaveSuccess });
                 }
 
@@ -2089,20 +2076,20 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 {
                     var employeeTrackRepository = new EmployeeTrackRepository(ConnectionString, CurrentLanguage);
                     var otherEmployeeTrackRepository = new OtherEmployeeTrackRepository(ConnectionString, CurrentLanguage);
-                    var employeeTrack = employeeTrackRepository.GetEmployeeTrack(overTimeRequest.EmployeeId, (int)RequestType.OverTime);
+                    var employeeTrack = employeeTrackRepository.GetEmployeeTrack(overTimeRequest.EmployeeId, (int)RequestType.OverTimeRequest);
 
                     var isOverloadBudget = employeeTrack.IsOverloadBudget;
                     overTimeRequest.TrackCode = employeeTrack.TrackId.GetValueOrDefault();
                     if (isOverloadBudget && overTimeRequest.HoursCount > overTimeParameter.WFOverTimeHoursCountForChangeTrack)
                     {
                         if (overTimeRequest.TrackCode == 0)
-                            overTimeRequest.TrackCode = otherEmployeeTrackRepository.GetEmployeeTrackOverLoadBudget(overTimeRequest.EmployeeId, (int)RequestType.OverTime).EmployeeTrackId.GetValueOrDefault();
+                            overTimeRequest.TrackCode = otherEmployeeTrackRepository.GetEmployeeTrackOverLoadBudget(overTimeRequest.EmployeeId, (int)RequestType.OverTimeRequest).EmployeeTrackId.GetValueOrDefault();
                     }
                 }
                 else
                 {
                     var employeeTrackRepository = new EmployeeTrackRepository(ConnectionString, CurrentLanguage);
-                    overTimeRequest.TrackCode = employeeTrackRepository.GetEmployeeTrack(overTimeRequest.EmployeeId, (int)RequestType.OverTime).TrackId.GetValueOrDefault();
+                    overTimeRequest.TrackCode = employeeTrackRepository.GetEmployeeTrack(overTimeRequest.EmployeeId, (int)RequestType.OverTimeRequest).TrackId.GetValueOrDefault();
                 }
                 if (overTimeRequest.TrackCode == 0)
                 {

@@ -8,7 +8,6 @@ using Models.Base.Resources;
 using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.Resources;
-using SST.Integration.Abstraction;
 using SSTArchitectureBase.Paging;
 using System;
 using System.Collections.Generic;

@@ -2,9 +2,7 @@ using BLL.Base;
 using BLL.Common;
 using BLL.Personal;
 using BLL.WorkFlow;
-using ERPWeb.Attributes;
 using ERPWeb.Helper;
-using ERPWeb.Helpers;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.Base;
@@ -24,7 +22,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 {
     public class OverTimeRequestFinalSignatureController : WorkFlowBaseController
     {
-        private const RequestType RequestTypeEnum = RequestType.OvertimeRequest;
+        private const RequestType RequestTypeEnum = RequestType.OverTimeRequest;
         private const int RequestTypeInt = (int)RequestTypeEnum;
 
         [Audit]

@@ -20,8 +20,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 {
     public class OverTimeRequestSignatureApiController : WorkFlowBaseController
     {
-        private const RequestType RequestTypeEnum = RequestType.OverTime;
-        private const int RequestTypeInt = (int)RequestType.OverTime;
+        private const RequestType RequestTypeEnum = RequestType.OverTimeRequest;
+        private const int RequestTypeInt = (int)RequestType.OverTimeRequest;
         private readonly IApiWorkFlowService _apiWFService;
         PagingResult<OverTimeRequestSignatureGridDto> OverTimeRequestSignaturesModel
         {
@@ -161,7 +161,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             else
             {
-                StartWorkFlowHub(RequestType.OverTime);
+                StartWorkFlowHub(RequestType.OverTimeRequest);
                 if (anyException)
                 {
                     // On partial failure the last service message is preferred over the generic

@@ -11,8 +11,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 {
     public class OverTimeSymphonyRequestApiController : WorkFlowBaseController
     {
-        private const RequestType RequestTypeEnum = RequestType.OvertimeSymphony;
-        private const int RequestTypeInt = (int)RequestType.OvertimeSymphony;
+        private const RequestType RequestTypeEnum = RequestType.OverTimeSymphoneyRequest;
+        private const int RequestTypeInt = (int)RequestType.OverTimeSymphoneyRequest;
         private readonly IApiWorkFlowService _apiWfService;
         public OverTimeSymphonyRequestApiController(IApiWorkFlowService apiWfService)
         {
@@ -107,7 +107,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 message = string.IsNullOrEmpty(response.Message) ? Models.Base.Resources.ValidationMessageRes.GeneralError : response.Message;
 
             if (success & isAdd)
-                StartWorkFlowHub(RequestType.OvertimeSymphony);
+                StartWorkFlowHub(RequestType.OverTimeSymphoneyRequest);
 
             return Json(new { success, message });
         }
@@ -133,7 +133,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
 
             if (status)
-                StartWorkFlowHub(RequestType.OvertimeSymphony);
+                StartWorkFlowHub(RequestType.OverTimeSymphoneyRequest);
             return Json(new { success = status, message });
         }
         [HttpPost]
@@ -157,7 +157,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
 
             if (status)
-                StartWorkFlowHub(RequestType.OvertimeSymphony);
+                StartWorkFlowHub(RequestType.OverTimeSymphoneyRequest);
 
             return Json(new { success = status, message });
         }

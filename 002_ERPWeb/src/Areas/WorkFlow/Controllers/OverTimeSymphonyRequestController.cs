@@ -12,7 +12,6 @@ using Models.Base;
 using Models.Base.Resources;
 using Models.Common;
 using Models.WorkFlow;
-using ERPWeb.CustomAttributes;
 using ERPWeb.Helper;
 using Kendo.Mvc.UI;
 using ERPWeb.Models;
@@ -32,8 +31,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
     {
         #region Consts
 
-        const RequestType RequestTypeEnum = RequestType.Overtime;
-        const int RequestTypeInt = (int)RequestType.Overtime;
+        const RequestType RequestTypeEnum = RequestType.OverTimeRequest;
+        const int RequestTypeInt = (int)RequestType.OverTimeRequest;
 
         #endregion
 
@@ -231,12 +230,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                 //إرسال إيميل
                 RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
-                RequestTypeModel requestType = requestTypeRepository.GetById((int)RequestType.Overtime);
+                RequestTypeModel requestType = requestTypeRepository.GetById((int)RequestType.OverTimeRequest);
                 if (requestType.SendEmailNotification)
                 {
                     EmailTemplateModel emailTemplate = GetEmailTemplateForRequest(overTimeRequest, EmailTemplateCodes.AddOverTimeSymphonyRequest, lstMailAddresses);
 
-                    SendMailWithEmbeddedImagesAsync(RequestType.Overtime, overTimeRequest.TrackCode, lstMailAddresses, null, null, emailTemplate.Subject, emailTemplate.Body, overTimeRequest.OverTimeRequestId.GetValueOrDefault());
+                    SendMailWithEmbeddedImagesAsync(RequestType.OverTimeRequest, overTimeRequest.TrackCode, lstMailAddresses, null, null, emailTemplate.Subject, emailTemplate.Body, overTimeRequest.OverTimeRequestId.GetValueOrDefault());
                 }
 
                 if (AppSettings.AuditingDataEnabled)
@@ -244,7 +243,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     LogDataSave(overTimeRequest.OverTimeRequestId.GetValueOrDefault(), oldEntity);
                 }
             }
-            if (saved && isAdd) StartWorkFlowHub(RequestType.Overtime);
+            if (saved && isAdd) StartWorkFlowHub(RequestType.OverTimeRequest);
             return Json(new { success = saved, message = errorMessage });
         }
 
@@ -358,7 +357,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         return false;
                     }
 
-                    EmployeeModel delegatedEmployee = employeeDelegationRepositry.GetDelegatorId(overTimeRequest.RecordAddDate, employee.EmployeeCode, RequestType.Overtime, overTimeRequest.EmployeeId);
+                    EmployeeModel delegatedEmployee = employeeDelegationRepositry.GetDelegatorId(overTimeRequest.RecordAddDate, employee.EmployeeCode, RequestType.OverTimeRequest, overTimeRequest.EmployeeId);
                     if (delegatedEmployee != null && delegatedEmployee.UserId == 0)
                     {
                         errorMessage = string.Format(ValidationMessageRes.EmployeeInTrackNotFound, trackDetail.UserTypeName);
@@ -457,7 +456,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                 return false;
                             }
                         }
-                        EmployeeModel delegatedEmployee = employeeDelegationRepositry.GetDelegatorId(overTimeRequest.RecordAddDate, employee.EmployeeCode, RequestType.Overtime, overTimeRequest.EmployeeId);
+                        EmployeeModel delegatedEmployee = employeeDelegationRepositry.GetDelegatorId(overTimeRequest.RecordAddDate, employee.EmployeeCode, RequestType.OverTimeRequest, overTimeRequest.EmployeeId);
                         if (delegatedEmployee != null && delegatedEmployee.UserId == 0)
                         {
                             if (trackDetail.Skippable)
@@ -650,7 +649,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 resultMessage = ValidationMessageRes.GeneralError;
                 LogInterface.WriteLog(constraintException.ToString(), LogInterface.LogCategory.Error, "Delete Overtime Request Error");
             }
-            if (deleted) StartWorkFlowHub(RequestType.Overtime);
+            if (deleted) StartWorkFlowHub(RequestType.OverTimeRequest);
             return Json(new { success = deleted, message = resultMessage });
         }
 
@@ -755,7 +754,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                     EmailTemplateModel emailTemplate = GetEmailTemplateForRequest(request, EmailTemplateCodes.CancelOverTimeRequest, lstMailAddresses);
 
-                    SendMailWithEmbeddedImagesAsync(RequestType.Overtime, request.TrackCode, lstMailAddresses, null, null, emailTemplate.Subject, emailTemplate.Body, request.OverTimeRequestId.GetValueOrDefault());
+                    SendMailWithEmbeddedImagesAsync(RequestType.OverTimeRequest, request.TrackCode, lstMailAddresses, null, null, emailTemplate.Subject, emailTemplate.Body, request.OverTimeRequestId.GetValueOrDefault());
 
 
                     if (AppSettings.AuditingDataEnabled)
@@ -771,7 +770,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 errorMessage = ValidationMessageRes.GeneralError;
                 LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Cancel Overtime Request Error");
             }
-            if (saved) StartWorkFlowHub(RequestType.Overtime);
+            if (saved) StartWorkFlowHub(RequestType.OverTimeRequest);
             return Json(new { success = saved, message = errorMessage });
         }
 
@@ -995,7 +994,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             if (saved)
             {
                 EmailTemplateModel emailTemplate = GetEmailTemplateForRequest(overTimeRequest, EmailTemplateCodes.SubmitOvertimeWithLoveForAllSymphony, lstMailAddresses);
-                SendMailWithEmbeddedImagesAsync(RequestType.Overtime, overTimeRequest.TrackCode, lstMailAddresses, null, null, emailTemplate.Subject, emailTemplate.Body, overTimeRequest.OverTimeRequestId.GetValueOrDefault());
+                SendMailWithEmbeddedImagesAsync(RequestType.OverTimeRequest, overTimeRequest.TrackCode, lstMailAddresses, null, null, emailTemplate.Subject, emailTemplate.Body, overTimeRequest.OverTimeRequestId.GetValueOrDefault());
                 overtimeRequestIdz.Add(overTimeRequest.OverTimeRequestId.GetValueOrDefault());
             }
 

@@ -2,11 +2,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers {
     using BLL.Base;
     using Kendo.Mvc.Extensions;
     using Kendo.Mvc.UI;
-    using Models.Base;
-    using Models.Base.Resources;
-    using Models.Personal;
-    using Models.WorkFlow;
-    using Models.WorkFlow.ApiDto;
+    using global::Models.Base;
+    using global::Models.Base.Resources;
+    using global::Models.Personal;
+    using global::Models.WorkFlow;
+    using global::Models.WorkFlow.ApiDto;
     using SST.Integration.Dto;
     using System;
     using System.Collections.Generic;
@@ -161,7 +161,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers {
                 catch (Exception ex)
                 {
                     anyException = true;
-                    LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.SystemException, "Save Overtime Request Signature Error");
+                    LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Exception, "Save Overtime Request Signature Error");
                 }
             }
             if (anyException && lstRequestSignatureModel.Count == 1)
@@ -187,7 +187,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers {
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.SystemException,
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Exception,
                     "Show Requst OverTime File Error");
             }
 

@@ -1,15 +1,16 @@
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     #region References
     using BLL.Common;
     using BLL.Personal;
     using BLL.WorkFlow;
     using ERPWeb.Helper;
     using Kendo.Mvc.UI;
-    using Models.Base;
-    using Models.Common;
-    using Models.Personal;
-    using Models.WorkFlow;
+    using global::Models.Base;
+    using global::Models.Common;
+    using global::Models.Personal;
+    using global::Models.WorkFlow;
     using System;
     using System.Collections.Generic;
     using System.IO;
@@ -21,10 +22,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
     using AppSettings = BLL.Base.AppSettings;
     using LogInterface = BLL.Base.LogInterface;
     using BaseController = Base.BaseController;
-    using Resources = Models.Base.Resources;
-    using LookupModel = Models.Base.LookupModel;
+    using Resources = global::Models.Base.Resources;
+    using LookupModel = global::Models.Base.LookupModel;
     using Kendo.Mvc.Extensions;
-    using PositionModel = Models.Personal.PositionModel;
+    using PositionModel = global::Models.Personal.PositionModel;
     #endregion
     /// <summary>
     /// Employee Request Signatures Controller

@@ -8,11 +8,8 @@ using System.Web;
 using System.Web.Mvc;
 using Models.Base;
 using Models.Base.Resources;
-using Models.WorkFlow.Enums;
-using BLL.Core;
 using BLL.Base;
 using ERPWeb.Helper;
-using ERPWeb.Filters;
 using SST.Integration.Dto;
 using ERPWeb.Controllers;
 
@@ -125,7 +122,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 // The exception is logged and swallowed, so the client always receives a JSON
                 // reply with status false and the general error text instead of an error page.
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Save Overtime Type Error", false);
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save Overtime Type Error", false);
             }
             return Json(new { status = false, message = ValidationMessageRes.GeneralError});
         }
@@ -155,7 +152,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Delete OvertimeType Error", false);
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Delete OvertimeType Error", false);
             }
             return Json(new { status = false, message = ValidationMessageRes.GeneralError });
         }

@@ -4,7 +4,6 @@ using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.Resources;
 using SST.Integration.Dto;
-using SSTArchitectureBase.Extenstions;
 using SSTArchitectureBase.Paging;
 using System;
 using System.Collections.Generic;
@@ -15,14 +14,13 @@ using ERPWeb.Helper;
 using Kendo.Mvc.UI;
 using BLL.Base;
 using System.Diagnostics.Tracing;
-using Models.WorkFlow.ApiViewModel;
 using static BLL.Base.LogInterface;
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
 
     public class PenaltyRequestApiController : WorkFlowBaseController
     {
-        private const RequestType RequestTypeEnum = RequestType.Penalty;
+        private const RequestType RequestTypeEnum = RequestType.PenaltyRequest;
         private const int RequestTypeInt = (int)RequestTypeEnum;
         private readonly IApiWorkFlowService _apiWFService;
 

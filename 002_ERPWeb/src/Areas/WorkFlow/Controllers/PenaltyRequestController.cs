@@ -1,6 +1,5 @@
 using AutoMapper;
 using Kendo.Mvc.UI;
-using ERPWeb.Areas.WorkFlow.Helpers;
 using ERPWeb.Helper;
 using Models.Base;
 using Models.Base.Resources;
@@ -20,11 +19,9 @@ using System.Transactions;
 using System.Web.Mvc;
 using System.Web.UI.WebControls;
 using static BLL.Base.BaseRepository;
-using ERPWeb.Helper.ActionFilters;
 using Models.Personal;
 using Models.Common.Resources;
 using BLL.Personal;
-using ERPWeb.Areas.WorkFlow.Models;
 using NodaTime;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers

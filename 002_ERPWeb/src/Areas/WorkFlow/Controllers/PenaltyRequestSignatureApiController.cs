@@ -15,6 +15,7 @@ using Models.Personal;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class PenaltyRequestSignatureApiController : WorkFlowBaseController
     {
         private const global::Models.Base.RequestType RequestTypeEnum = global::Models.Base.RequestType.PenaltyRequest;

@@ -18,6 +18,7 @@ using BLL.Base;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     /// <summary>
     /// Lists, edits and looks up disciplinary penalty types.
     /// </summary>

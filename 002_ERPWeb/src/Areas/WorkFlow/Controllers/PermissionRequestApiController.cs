@@ -3,14 +3,10 @@ using BLL.Base;
 using BLL.WorkFlow;
 using ERPWeb.Helper;
 using Kendo.Mvc.UI;
-using Microsoft.Owin;
 using Models.Base;
 using Models.Base.Resources;
 using Models.Personal;
 using Models.WorkFlow;
-using Models.WorkFlow.APIModel;
-using Models.WorkFlow.APIModel.Dto;
-using Models.WorkFlow.APIModel.WorkFlowDto;
 using Newtonsoft.Json;
 using SST.Integration.Dto;
 using System;
@@ -27,14 +23,11 @@ using BLL.Personal;
 using Microsoft.AspNet.SignalR;
 using Models.Common;
 using ERPWeb.Hubs;
-using System.Web.Services.Description;
 using LookupRepository = BLL.WorkFlow.LookupRepository;
 using System.Data.SqlClient;
 using Models.PMS;
 using System.Data;
 using SST.Integration;
-using ERPWeb.Areas.WorkFlow.Controllers.Base;
-using Models.Recruitment.Resource;
 using SST.Integration.Dto;
 using SSTWebClients;
 
@@ -474,7 +467,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.SystemException, "Delete Permission Request Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Exception, "Delete Permission Request Error");
             }
             if (status)
                 StartWorkFlowHub(RequestType.TimePermissionsRequest);
@@ -505,7 +498,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.SystemException, "Cancel Permission Request Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Exception, "Cancel Permission Request Error");
             }
             if (status)
                 StartWorkFlowHub(RequestType.TimePermissionsRequest);

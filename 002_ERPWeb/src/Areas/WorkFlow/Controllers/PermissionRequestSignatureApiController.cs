@@ -1,5 +1,6 @@
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     using System;
     using System.Collections.Generic;
     using System.Data;
@@ -8,21 +9,18 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
     using System.Web.Mvc;
     using BLL.Base;
     using BLL.WorkFlow;
-    using SST.Web.Framework.Attributes;
     using ERPWeb.Helper;
     using Kendo.Mvc.Extensions;
     using Kendo.Mvc.UI;
-    using Models.Base;
-    using Models.Base.Resources;
-    using Models.WorkFlow;
-    using Models.WorkFlow.ApiDto;
-    using Models.WorkFlow.Mapping;
-    using Models.Personal;
+    using global::Models.Base;
+    using global::Models.Base.Resources;
+    using global::Models.WorkFlow;
+    using global::Models.WorkFlow.ApiDto;
+    using global::Models.WorkFlow.Mapping;
+    using global::Models.Personal;
     using System.Threading.Tasks;
     using SST.Integration.Dto;
-    using BLL.Base.Report;
-    using SST.Web.Framework.Authorization;
-    using Models.Personal.Dto;
+    using global::Models.Personal.Dto;
     using SSTArchitectureBase.Paging;
 
     public class PermissionRequestSignatureApiController : WorkFlowBaseController

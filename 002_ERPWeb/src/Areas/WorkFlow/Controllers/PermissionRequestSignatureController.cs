@@ -10,7 +10,6 @@ using System.Threading;
 using System.Transactions;
 using BLL.Base;
 using System.Threading.Tasks;
-using BLL.Logging.LogDataBase;
 using ERPWeb.Helper;
 using Models.Base;
 using Models.Personal;

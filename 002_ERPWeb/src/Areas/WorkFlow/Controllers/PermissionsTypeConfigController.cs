@@ -7,8 +7,8 @@ using BLL.Base;
 using BLL.Logging;
 using SST.Integration.Dto;
 using BLL.WorkFlow;
+using Models.Personal;
 using Models.WorkFlow;
-using BLL.WorkFlow.Models;
 using Models.Logging;
 using static Models.Base.Resources.ValidationMessageRes;
 using Kendo.Mvc.Extensions;
@@ -92,7 +92,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.WEB, "Edit Time Permissions Type Error", false);
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Web, "Edit Time Permissions Type Error", false);
             }
 
             return Json(new Tuple<bool, string>(status, message));

@@ -4,7 +4,6 @@ using BLL.Personal;
 using BLL.WorkFlow;
 using ERPWeb.Helper;
 using Kendo.Mvc.UI;
-using Microsoft.SqlServer.Management.Smo;
 using Models.Attendance;
 using Models.Base;
 using Models.Base.Resources;
@@ -142,7 +141,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Excep, "Delete PrintBusinessCard Request Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Exception, "Delete PrintBusinessCard Request Error");
             }
             if (status) StartWorkFlowHub((RequestType)RequestTypeInt);
             return Json(new { status, message });
@@ -176,7 +175,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Excep, "Cancel PrintBusinessCard Request Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Exception, "Cancel PrintBusinessCard Request Error");
             }
             if (status) StartWorkFlowHub((RequestType)RequestTypeInt);
             return Json(new { status, message });

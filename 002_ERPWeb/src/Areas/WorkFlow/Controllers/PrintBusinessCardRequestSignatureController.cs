@@ -2,8 +2,6 @@ using BLL.Base;
 using BLL.Personal;
 using BLL.WorkFlow;
 using ERPWeb.Helper;
-using ERPWeb.Resources.WorkFlow.Models;
-using ERPWeb.WorkFlow.Models;
 using Kendo.Mvc.UI;
 using Kendo.Mvc.Extensions;
 using Models.Base;
@@ -12,7 +10,6 @@ using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.Resources;
-using SST.Integration.Interface.WorkFlow;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,10 +18,10 @@ using System.Web.Mvc;
 using System.Web.Security;
 using System.Runtime.CompilerServices;
 using ERPWeb.Models.Common;
-using SSTArchitectureBase.GeneralClasses;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class PrintBusinessCardRequestSignatureController : WorkFlowBaseController
     {
         /// <summary>

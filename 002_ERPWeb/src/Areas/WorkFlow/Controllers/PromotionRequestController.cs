@@ -3,7 +3,6 @@ using BLL.Common;
 using BLL.Logging;
 using BLL.Personal;
 using BLL.WorkFlow;
-using ERPWeb.Utility.WorkFlow;
 using Kendo.Mvc;
 using Kendo.Mvc.Extensions;
 using Models.Base;

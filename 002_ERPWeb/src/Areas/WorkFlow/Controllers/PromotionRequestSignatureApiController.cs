@@ -178,7 +178,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 catch (Exception ex)
                 {
                     anyException = true;
-                    LogInterface.WriteLog(ex.ToString(), LogCategory.Info, "Save Promotion Request Signature Error", false);
+                    LogInterface.WriteLog(ex.ToString(), LogCategory.Information, "Save Promotion Request Signature Error", false);
                 }
             }
             // A single-row save that failed returns false with SaveFailed and skips the workflow

@@ -15,7 +15,6 @@ using System.Threading;
 using BLL.Common;
 using BLL.Personal;
 using System.Threading.Tasks;
-using ERPWeb.Classes;
 using System.Transactions;
 using Models.Personal;
 using Models.WorkFlow.Resources;
@@ -25,8 +24,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 {
     public class PromotionRequestSignatureController : WorkFlowBaseController
     {
-        private const RequestType RequestTypeEnum = RequestType.Promotion;
-        private const int RequestTypeInt = (int)RequestType.Promotion;
+        private const RequestType RequestTypeEnum = RequestType.PromotionRequest;
+        private const int RequestTypeInt = (int)RequestType.PromotionRequest;
 
         // GET: WorkFlow/PromotionRequestSignature
         [Audit]
@@ -316,7 +315,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 catch (Exception ex)
                 {
                     isError = true;
-                    LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Crash, "Save Promotion Request Signature Error");
+                    LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save Promotion Request Signature Error");
                 }
             }
 
@@ -559,7 +558,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 }
                 catch (Exception ex)
                 {
-                    LogInterface.WriteLogThread(ex.ToString(), LogInterface.LogCategory.Crash, "Error send Mail Thread ", dataThread.AppConnectionString, dataThread.BranchId, dataThread.UserCode);
+                    LogInterface.WriteLogThread(ex.ToString(), LogInterface.LogCategory.Error, "Error send Mail Thread ", dataThread.AppConnectionString, dataThread.BranchId, dataThread.UserCode);
                 }
             });
 
@@ -630,7 +629,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 }
                 catch (Exception ex)
                 {
-                    LogInterface.WriteLogThread(ex.ToString(), LogInterface.LogCategory.Crash, "Log Data Error From Menu :PromotionRequestSignature ", logDataThread.AppConnectionString,
+                    LogInterface.WriteLogThread(ex.ToString(), LogInterface.LogCategory.Error, "Log Data Error From Menu :PromotionRequestSignature ", logDataThread.AppConnectionString,
                         logDataThread.BranchId, logDataThread.UserCode);
                 }
             });

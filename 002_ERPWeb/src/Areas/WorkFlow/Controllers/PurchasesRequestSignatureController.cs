@@ -16,14 +16,13 @@ using System.Web;
 using System.Web.Mvc;
 using BLL.Common;
 using BLL.Personal;
-using SST.Integration.Services;
 using ERPWeb.Helper;
-using ERPWeb.HubClasses;
 
 #endregion [ using ]
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class PurchasesRequestSignatureController : WorkFlowBaseController
     {
         private const RequestType RequestTypeEnum = RequestType.PurchasesRequest;
@@ -207,7 +206,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 catch (Exception ex)
                 {
                     anyException = true;
-                    BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Save Purchases Request Signature Error");
+                    BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Save Purchases Request Signature Error");
                 }
             }
             // A single row that failed is reported as a failure, while a batch with some failures

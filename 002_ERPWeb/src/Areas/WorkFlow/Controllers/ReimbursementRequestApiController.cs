@@ -79,7 +79,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 model.ModifiedBy = CurrentUser.UserCode;
                 model.ModificationDate = clientDateTime;
                 model.ModificationDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime);
-                model.TrackName = CurrentLanguage == Models.Base.Languages.ar ? model.TrackCodeNavigation.TrackName : model.TrackCodeNavigation.TrackNameEn;
+                model.TrackName = CurrentLanguage == Models.Base.Languages.Arabic ? model.TrackCodeNavigation.TrackName : model.TrackCodeNavigation.TrackNameEn;
 
                 if (!((!model.HaveAnyApproval && model.MainType == 0) && model.CreatedBy == CurrentUser.UserCode))
                 {
@@ -104,7 +104,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 {
                     var employeeTrackResponse = await _apiWFService.GetEmployeeTrack(CurrentUser.EmployeeCode.GetValueOrDefault(), RequestTypeInt);
                     var employeetrack = employeeTrackResponse.Response;
-                    model.TrackName = CurrentLanguage == Languages.ar ? employeetrack.TrackName : employeetrack.TrackNameEn;
+                    model.TrackName = CurrentLanguage == Languages.Arabic ? employeetrack.TrackName : employeetrack.TrackNameEn;
                     model.TrackCode = employeetrack.TrackId.GetValueOrDefault();
                 }
 
@@ -203,7 +203,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = Resources.ValidationMessageRes.GeneralError;
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.DAL, "Delete Reimbursement Request Error");
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Database, "Delete Reimbursement Request Error");
             }
 
             if (status)
@@ -235,7 +235,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = Resources.ValidationMessageRes.GeneralError;
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.DAL, "Cancel Reimbursement Request Error");
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Database, "Cancel Reimbursement Request Error");
             }
             if (!status)
                 return Json(new

@@ -15,7 +15,6 @@ using static BLL.Base.LogInterface;
 using Models.WorkFlow.ApiDto;
 using System.Linq;
 using SST.Integration.Dto;
-using DALTATOWeb.Security.Filters.ActionFilters;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {

@@ -1,13 +1,9 @@
 using BLL.Base;
-using BLL.Manager;
-using ERPWeb.Areas.WorkFlow.Models;
 using ERPWeb.Helper;
 using Kendo.Mvc.UI;
 using Models.Base;
 using Models.Base.Resources;
-using Models.Employee;
 using Models.Personal;
-using Models.View.WorkFlow;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using SSTArchitectureBase;

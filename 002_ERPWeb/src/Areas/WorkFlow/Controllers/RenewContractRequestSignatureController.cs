@@ -6,7 +6,6 @@ using BLL.AdminComm;
 using ERPWeb.Helper;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
-using Models.Common.Paging;
 using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;

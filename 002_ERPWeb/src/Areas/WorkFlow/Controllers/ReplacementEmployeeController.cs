@@ -52,7 +52,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             catch (Exception e)
             {
-                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.Exceptions, "Save User Replacement Employee Error", false);
+                LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.Exception, "Save User Replacement Employee Error", false);
             }
             return Json(new { success = false });
         }

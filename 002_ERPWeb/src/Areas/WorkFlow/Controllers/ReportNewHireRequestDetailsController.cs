@@ -8,7 +8,6 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Web;
 using System.Web.Http;
-using System.Web.Services;
 using Telerik.Reporting;
 using Telerik.Reporting.Cache.File;
 using Telerik.Reporting.Cache.Interfaces;

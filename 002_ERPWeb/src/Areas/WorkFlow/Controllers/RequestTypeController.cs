@@ -22,6 +22,7 @@ using System.Net.Mail;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class RequestTypeController : BaseController
     {
         /// <summary>

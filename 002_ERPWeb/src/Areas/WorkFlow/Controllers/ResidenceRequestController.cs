@@ -23,8 +23,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
     {
         #region Fields
 
-        private const RequestType RequestTypeEnum = RequestType.RESIDENCEREQUEST;
-        private const int RequestTypeInt = (int)RequestType.RESIDENCEREQUEST;
+        private const RequestType RequestTypeEnum = RequestType.ResidenceRequest;
+        private const int RequestTypeInt = (int)RequestType.ResidenceRequest;
         private readonly IApiWorkFlowService _apiWFService;
 
         #endregion Fields

@@ -1,22 +1,15 @@
 #region Namespace Region
 using BLL.Base;
-using BLL.Base.Localization;
-using BLL.Integration;
 using BLL.WorkFlow;
 using ERPWeb.Helper;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.Base;
-using Models.Base.Const;
 using Models.Base.Resources;
-using Models.Employees;
-using Models.Integration;
 using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
-using SSTArchitectureBase.Models;
 using SSTArchitectureBase.Paging;
-using DALTATOWeb.Controllers;
 using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;

@@ -5,10 +5,7 @@ using Kendo.Mvc.UI;
 using Models.Base;
 using Models.Base.Resources;
 using Models.WorkFlow;
-using SST.Integration.ApiRequestMetadata;
 using SST.Integration.Dto;
-using SST.Integration.Services;
-using SST.Integration.Services.Api;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -112,7 +109,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Save residence Type Error", false);
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save residence Type Error", false);
                 status = false;
                 message = ValidationMessageRes.GeneralError;
             }
@@ -146,7 +143,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Delete Residence Type Error", false);
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Delete Residence Type Error", false);
                 status = false;
                 message = ValidationMessageRes.GeneralError;
 
@@ -176,7 +173,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             var result = response.Response.Select(x => new LookUpModel
             {
-                LookUpCode = x.ResidenceTypeCode.Value,
+                LookupCode = x.ResidenceTypeCode.Value,
                 Arabic_Name = x.Arabic_Name,
                 Name = x.Name
             }).ToList();

@@ -3,12 +3,10 @@ using ERPWeb.Controllers;
 using ERPWeb.Helper;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
-using Models.Base.Referance;
 using Models.Base.Resources;
 using Models.Common;
 using Models.WorkFlow;
 using SST.Integration.Dto;
-using SST.Integration.Services;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -76,7 +74,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ApplicationException,
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Exception,
                     "Save Resignation Reason Error");
             }
 
@@ -103,10 +101,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
             var response = await _apiWfService.GetResignationReasonList();
             // Only reasons flagged as having a different track are kept, mapped to lookup items.
-            // The cast throws if ResignationCode is null, and Response is not checked for null.
+            // Response is not checked for null.
             var result = response.Response.Where(x => x.HaveDifferentTrack == true).ToList().Select(x => new LookUpModel()
             {
-                LookUpCode = (int)x.ResignationCode,
+                LookupCode = (int)x.ResignationReasonCode,
                 Name = x.Name,
                 Arabic_Name = x.Arabic_Name
             }).ToList();

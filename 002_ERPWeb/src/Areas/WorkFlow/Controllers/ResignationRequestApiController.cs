@@ -9,13 +9,10 @@ using Models.WorkFlow.Resources;
 using System.IO;
 using System.Threading.Tasks;
 using Models.Base.Resources;
-using ERPWeb.CustomHelper;
 using Models.ERP;
 using Models.Personal;
 using SST.Integration;
-using SST.Integration.DataAccess;
 using SST.Integration.Dto;
-using SST.Integration.Servcie;
 using SSTArchitectureBase.Paging;
 using Models.WorkFlow.ApiDto;
 using BLL.WorkFlow;
@@ -199,7 +196,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERP, "Delete Resignation Request Error");
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.General, "Delete Resignation Request Error");
             }
             if (status)
                 StartWorkFlowHub(RequestType.ResignationRequest);
@@ -235,7 +232,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERP, "Cancel Resignation Request Error");
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.General, "Cancel Resignation Request Error");
             }
             if (status)
                 StartWorkFlowHub(RequestType.ResignationRequest);

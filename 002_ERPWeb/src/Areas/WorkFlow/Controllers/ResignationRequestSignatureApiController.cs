@@ -16,6 +16,7 @@ using SST.Integration.Dto;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class ResignationRequestSignatureApiController : WorkFlowBaseController
     {
         const Models.Base.RequestType RequestTypeEnum = RequestType.ResignationRequest;

@@ -19,8 +19,6 @@ using System.Transactions;
 using System.Web;
 using System.Web.Mvc;
 using static ERPWeb.Helper.ExtentionMethods;
-using static ERPWeb.Helper.NotificationTamplateHelper;
-using static ERPWeb.Helper.WorkFlowHelper;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {

@@ -1,8 +1,5 @@
-using BLL.Common.Traits;
 using BLL.WorkFlow;
-using ERPWeb.Areas.API.Security;
 using ERPWeb.Areas.WFAcademic;
-using ERPWeb.Filters;
 using ERPWeb.Helper;
 using Kendo.Mvc.UI;
 using Models.Base;
@@ -163,7 +160,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = Models.Base.Resources.ValidationMessageRes.GeneralError;
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Delete Scholarship Request Error");
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Delete Scholarship Request Error");
             }
 
             if (status)
@@ -197,7 +194,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = Models.Base.Resources.ValidationMessageRes.GeneralError;
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Cancel Scholarship Request Error");
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Cancel Scholarship Request Error");
             }
 
             if (status)

@@ -25,8 +25,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
     {
         #region Constructor
 
-        private const RequestType RequestTypeEnum = RequestType.Scholarship;
-        private const int RequestTypeInt = (int)RequestType.Scholarship;
+        private const RequestType RequestTypeEnum = RequestType.ScholarshipRequest;
+        private const int RequestTypeInt = (int)RequestType.ScholarshipRequest;
 
         private readonly IApiWorkFlowService _apiWorkFlowService;
 

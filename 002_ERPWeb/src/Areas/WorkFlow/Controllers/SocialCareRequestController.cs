@@ -14,8 +14,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 {
     public class SocialCareRequestController : WorkFlowBaseController
     {
-        const RequestType RequestTypeEnum = RequestType.SocialCare;
-        const int RequestTypeInt = (int)RequestType.SocialCare;
+        const RequestType RequestTypeEnum = RequestType.SocialCareRequest;
+        const int RequestTypeInt = (int)RequestType.SocialCareRequest;
 
         private readonly IApiWorkFlowService _apiWFService;
 

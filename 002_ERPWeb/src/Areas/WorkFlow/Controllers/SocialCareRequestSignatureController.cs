@@ -191,7 +191,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 catch (Exception ex)
                 {
                     anyException = true;
-                    LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Save  Social Care Request Signature Error");
+                    LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save  Social Care Request Signature Error");
                 }
             }
 

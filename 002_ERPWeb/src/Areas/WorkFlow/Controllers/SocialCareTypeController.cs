@@ -15,6 +15,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class SocialCareTypeController : BaseController
     {
         #region Properties
@@ -119,7 +120,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Save Social Care Type Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save Social Care Type Error");
             }
             return Json(new { status = false, message = Models.Base.Resources.ValidationMessageRes.GeneralError });
         }
@@ -140,7 +141,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Delete Social Care Type Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Delete Social Care Type Error");
             }
             return Json(new { status = false, message = Models.Base.Resources.ValidationMessageRes.GeneralError });
         }

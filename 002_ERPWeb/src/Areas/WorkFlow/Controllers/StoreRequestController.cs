@@ -2,7 +2,6 @@ using AutoMapper;
 using BLL.Base;
 using BLL.Common;
 using BLL.Personal;
-using BLL.Recruitment.RequestFollowUp;
 using BLL.WorkFlow;
 using Kendo.Mvc;
 using Kendo.Mvc.UI;
@@ -20,7 +19,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Web.Mvc;
-using WebApiControllers.Hubs.RequiresAction;
 using ERPWeb.Helper;
 using Newtonsoft.Json;
 using System.Collections.Generic;
@@ -30,14 +28,12 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using ERPWeb.Helper;
 using Models.ERP.INV;
-using Models.ERP.Resources.INV;
 using Kendo.Mvc.UI;
 using SST.Integration.Dto;
 using Unity.Interception.Utilities;
 using Models.WorkFlow.Resources;
 using System.Linq;
 using ERPWeb.Helper;
-using SST.Integration.Interface;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {

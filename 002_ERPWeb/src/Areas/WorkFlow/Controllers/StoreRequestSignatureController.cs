@@ -19,13 +19,10 @@ using Models.Base.Resources;
 using Models.Common;
 using Models.ERP;
 using Models.ERP.INV;
-using Models.ERP.Resources.INV;
 using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.Resources;
 using SST.Integration.Dto;
-using ERPWeb.Filters;
-using SST.Integration.Interfaces;
 using Unity.Interception.Utilities;
 
 #endregion

@@ -1,7 +1,5 @@
 using AutoMapper;
 using BLL.WorkFlow;
-using ERPWeb.Areas.PMS.Helper.Enums;
-using ERPWeb.Areas.PMS.IServices;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.Base;
@@ -18,7 +16,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Web.Mvc;
 using static BLL.Base.LogInterface;
-using static ERPWeb.Helper.ChartHelper;
 using static ERPWeb.Helper.DateUtilities;
 using EmployeeTargetModel = Models.WorkFlow.EmployeeTargetModel;
 

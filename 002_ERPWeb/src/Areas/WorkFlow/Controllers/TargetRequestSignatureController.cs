@@ -1,5 +1,4 @@
 using BLL.Base;
-using ERPWeb.Filter;
 using Kendo.Mvc.UI;
 using Models.Base;
 using Models.Base.Resources;
@@ -9,7 +8,6 @@ using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.Resources;
 using SSTArchitectureBase.Paging;
 using SST.Integration.Dto;
-using SST.Integration.Services;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,7 +15,6 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Web.Script.Serialization;
 using System.Web.Mvc;
-using ERPWeb.Areas.PMS.IServices;
 using Kendo.Mvc.Extensions;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
@@ -446,7 +443,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 catch (Exception ex)
                 {
                     anyException = true;
-                    LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.AppError, "Save Target Request Signature Error", false);
+                    LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save Target Request Signature Error", false);
                 }
             }
             if (anyException && lstRequestSignatureModel.Count == 1)

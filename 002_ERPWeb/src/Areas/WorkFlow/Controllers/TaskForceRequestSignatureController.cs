@@ -2,10 +2,8 @@ using BLL.Base;
 using BLL.ConsolidatedDashboard;
 using BLL.Personal;
 using BLL.Recruitment;
-using BLL.Training;
 using BLL.WorkFlow;
 using ERPWeb.Models;
-using ERPWeb.Reflection;
 using Kendo.Mvc.UI;
 using Models.Base;
 using Models.Base.Resources;
@@ -18,7 +16,6 @@ using Models.Training;
 using Models.Training.Enums;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
-using SST.Integration.Constants;
 using SST.Integration.Dto;
 using SSTArchitectureBase.Paging;
 using ERPWeb.Helper;
@@ -28,7 +25,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Web;
 using System.Web.Mvc;
-using SST.Integration.Interfaces;
 using ERPWeb.Helper;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
@@ -36,8 +32,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
     public class TaskForceRequestSignatureController : WorkFlowBaseController
     {
 
-        private const RequestType RequestTypeEnum = RequestType.TaskForceSignature;
-        private const int RequestTypeInt = (int)RequestType.TaskForceSignature;
+        private const RequestType RequestTypeEnum = RequestType.TaskForceRequest;
+        private const int RequestTypeInt = (int)RequestType.TaskForceRequest;
         private readonly IApiWorkFlowService _apiWorkFlowService;
 
 
@@ -222,7 +218,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             TrackRepository trackRepo = new TrackRepository(this.ConnectionString, this.CurrentLanguage);
             RequestTypeRepository requestTypeRepository = new RequestTypeRepository(this.ConnectionString, this.CurrentLanguage);
             
-            var requestTypes = requestTypeRepository.GetById((int)RequestType.Promotion);
+            var requestTypes = requestTypeRepository.GetById((int)RequestType.PromotionRequest);
             // The whole batch is rejected before any row is saved if even one row is still marked
             // Pending.
             if (lstRequestSignatureModel.Any(p => p.Approved == (byte)ApprovedValue.Pending))

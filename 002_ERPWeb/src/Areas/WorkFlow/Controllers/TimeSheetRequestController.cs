@@ -1,11 +1,9 @@
 using BLL.Base;
 using BLL.WorkFlow;
 using ERPWeb.Helper;
-using ERPWeb.Filters;
 using ERPWeb.Models;
 using Kendo.Mvc.UI;
 using Models.Base;
-using Models.Base.DashBoard;
 using Models.Base.Resources;
 using Models.Common;
 using Models.Personal;
@@ -169,7 +167,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Delete TimeSheet Request Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Delete TimeSheet Request Error");
             }
             if (status)
                 StartWorkFlowHub(RequestType.TimeSheetRequest);
@@ -215,7 +213,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Cancel TimeSheet Request Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Cancel TimeSheet Request Error");
             }
             if (status)
                 StartWorkFlowHub(RequestType.TimeSheetRequest);

@@ -12,8 +12,6 @@ using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using BLL.WorkFlow;
 using ERPWeb.Helper;
-using ERPWeb.Filters;
-using static ERPWeb.Helper.MenuConfigHelper;
 using Models.Common;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers

@@ -8,7 +8,6 @@ using System.Web;
 using System.Web.Mvc;
 using BLL.Base;
 using ERPWeb.Controllers;
-using ERPWeb.Util;
 using Kendo.Mvc.UI;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc;

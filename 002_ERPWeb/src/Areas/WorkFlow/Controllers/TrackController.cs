@@ -7,7 +7,6 @@ using Models.Common;
 using Models.WorkFlow;
 using Models.Personal;
 using SSTArchitectureBase.Paging;
-using ERPWeb.Helper.Attributes;
 using System;
 using System.Linq;
 using System.Threading;
@@ -15,13 +14,11 @@ using System.Web;
 using System.Web.Mvc;
 using System.Net;
 using System.Collections.Generic;
-using ERPWeb.Areas.Worflow.Extensions;
 using Models.Attendance.Resources;
 using BLL.Base;
 using ERPWeb.Controllers;
 using System.Data;
 using System.Transactions;
-using ERPWeb.Helper.State;
 using ERPWeb.Helper;
 
 
@@ -29,6 +26,7 @@ using ERPWeb.Helper;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class TrackController : BaseController
     {
         #region Actions

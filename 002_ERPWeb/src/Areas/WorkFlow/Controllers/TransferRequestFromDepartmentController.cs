@@ -21,7 +21,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
     {
         #region Constructor
 
-        private const RequestType RequestTypeEnum = RequestType.Transfer;
+        private const RequestType RequestTypeEnum = RequestType.TransferRequest;
         private const int RequestTypeInt = (int)RequestTypeEnum;
         private readonly IApiWorkFlowService _apiWFService;
 

@@ -1,11 +1,8 @@
 using BLL.Base;
 using BLL.Personal;
-using ERPWeb.Resources;
-using ERPWeb.Security;
 using Kendo.Mvc.UI;
 using Models.Base;
 using Models.Base.Resources;
-using Models.Personal.ViewModel;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using SST.Integration.Dto;
@@ -18,7 +15,6 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.UI;
-using static ERPWeb.Resources.CommanResources;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
@@ -236,7 +232,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         // An exception is logged and the loop goes on with the next row, leaving
                         // message unchanged.
                         anyException = true;
-                        LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Saver, "Save Transfer Request From Department Signature Error");
+                        LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Database, "Save Transfer Request From Department Signature Error");
                     }
                 }
 

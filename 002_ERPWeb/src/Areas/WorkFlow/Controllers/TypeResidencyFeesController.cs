@@ -83,7 +83,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 // Any exception, including a null list, is logged and answered with a general
                 // error rather than a failed status from the service.
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.MVCError, "Save Type Residency Fees Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save Type Residency Fees Error");
             }
 
             return Json(new { status = false, message = ValidationMessageRes.GeneralError });

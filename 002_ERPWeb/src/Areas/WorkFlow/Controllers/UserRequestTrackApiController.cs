@@ -2,13 +2,13 @@ using ERPWeb.Controllers;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.WorkFlow.ApiDto;
-using SST.Integration.Services;
 using System;
 using System.Web;
 using System.Web.Mvc;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     /// <summary>
     /// Admin screen for user request tracks; every action delegates to IApiWorkFlowService and
     /// reads its payload from the Response property.

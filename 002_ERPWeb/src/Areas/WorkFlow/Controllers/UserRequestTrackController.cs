@@ -131,7 +131,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Save User Track Error", false);
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save User Track Error", false);
             }
 
             return Json(new { Status = false, Message = ValidationMessageRes.GeneralError });
@@ -201,7 +201,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Delete User Track Error", false);
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Delete User Track Error", false);
             }
 
             return Json(new { Status = false, Message = ValidationMessageRes.GeneralError });

@@ -8,9 +8,9 @@ using BLL.WorkFlow;
 
 using ERPWeb.Controllers;
 using ERPWeb.Helper;
-using ERPWeb.Models.Grid;
 
 using global::Models.Base;
+using global::Models.Common;
 using global::Models.Base.Resources;
 using global::Models.WorkFlow;
 
@@ -19,6 +19,7 @@ using Kendo.Mvc.UI;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class UserTypeController : BaseController
     {
         #region Actions

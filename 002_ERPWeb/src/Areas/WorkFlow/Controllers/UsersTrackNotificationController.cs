@@ -11,10 +11,10 @@ using BLL.WorkFlow;
 using ERPWeb.Controllers;
 using Kendo.Mvc.UI;
 using Kendo.Mvc.Extensions;
-using Models.Base;
-using Models.Common;
-using Models.WorkFlow;
-using Models.Base.Resources;
+using global::Models.Base;
+using global::Models.Common;
+using global::Models.WorkFlow;
+using global::Models.Base.Resources;
 
 public class UsersTrackNotificationController : BaseController
 {

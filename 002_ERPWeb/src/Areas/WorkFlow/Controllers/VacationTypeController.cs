@@ -13,6 +13,7 @@ using Models.Base.Resources;
 using Models.Base;
 using BLL.Base;
 using BLL.WorkFlow;
+using Models.Personal;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {

@@ -178,7 +178,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.WF, "Delete Vehicle Request Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.WorkFlow, "Delete Vehicle Request Error");
             }
             if (status) StartWorkFlowHub((RequestType)RequestTypeInt);
             return Json(new { Status = status, Message = message });
@@ -208,7 +208,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 status = false;
                 message = ValidationMessageRes.GeneralError;
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.WF, "Cancel Vehicle Request Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.WorkFlow, "Cancel Vehicle Request Error");
             }
             StartWorkFlowHub((RequestType)RequestTypeInt);
             return Json(new { status, message }, JsonRequestBehavior.AllowGet);

@@ -145,7 +145,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 catch (Exception ex)
                 {
                     anyException = true;
-                    LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.WF, "Save Vehicle Request Signature Error");
+                    LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.WorkFlow, "Save Vehicle Request Signature Error");
                 }
             }
             if (anyException && lstRequestSignatureModel.Count == 1)

@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Web.Mvc;
-using Models.WorkFlow.Services;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {

@@ -13,10 +13,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Web.Mvc;
 using Models.WorkFlow.Resources;
-using SST.Integration.Services;
 using Models.SSTWebClients;
 using SST.Integration.Dto;
-using SST.Integration.ApiEndpoints;
 using Models.WorkFlow.ApiDto;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers

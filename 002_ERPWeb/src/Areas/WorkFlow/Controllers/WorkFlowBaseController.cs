@@ -14,8 +14,8 @@ using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.ClientRequestsDto;
 using Newtonsoft.Json;
-using DALTATO.Firebase;
-using DALTATO.Firebase.Models;
+using SST.Firebase;
+using SST.Firebase.Models;
 using SST.Integration;
 using SST.Integration.Dto;
 using ERPWeb.Helper;
@@ -85,7 +85,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 sendEmail = dataThread.IsSendMail;
                 whatsAppAlternateMobileNumber = dataThread.WhatsAppAlternateMobileNumber;
                 sendWhatsAppMessageSetting = dataThread.SendWhatsAppMessageSetting;
-                clientCode = dataThread.ClientCode;
+                clientCode = dataThread.ClientCode.GetValueOrDefault();
             }
             else
             {
@@ -93,12 +93,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 actionBy = CurrentUser.UserCode;
                 isGeneralPassword = CurrentUser.IsGeneralPassword;
                 sendEmail = CurrentUser.IsSendMail;
-                clientCode = CurrentUser.SelectedBranch.ClientCode;
+                clientCode = CurrentUser.SelectedBranch.ClientCode.GetValueOrDefault();
                 whatsAppAlternateMobileNumber = CommonHelper.GetConfigParameter("WhatsAppAlternateMobileNumber").ConfigValue;
                 sendWhatsAppMessageSetting = Convert.ToInt32(CommonHelper.GetConfigParameter("SendWhatsAppMessageSetting").ConfigValue);
             }
 
-            var commonRepo = new CommonRepository(connectionString, Languages.ar);
+            var commonRepo = new CommonRepository(connectionString, Languages.Arabic);
             
             bool hasToSendWhatsApp = false;
             if ((to != null && to.Any()) && sendEmail)
@@ -110,7 +110,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                 if (phoneToUsers.Any())
                 {
-                    var userTrackNotificationRepo = new UserTrackNotificationRepository(connectionString, Languages.ar);
+                    var userTrackNotificationRepo = new UserTrackNotificationRepository(connectionString, Languages.Arabic);
                     var lstUsersTrackNotification = userTrackNotificationRepo.GetUsersTrackNotification(phoneToUsers.Select(s => s.UserId), requestType, trackId);
                     
                     List<string> toUsersMobiles = new List<string>();
@@ -201,7 +201,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 canWorkBy465 = Convert.ToBoolean(CommonHelper.GetConfigParameter("WorkByPort465").ConfigValue);
             }
 
-            var commonRepo = new CommonRepository(connectionString, Languages.ar);
+            var commonRepo = new CommonRepository(connectionString, Languages.Arabic);
 
             bool hasToSendMail = false;
             if ((to != null && to.Any()) && sendEmail)
@@ -220,7 +220,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                 if (mailTo.Any())
                 {
-                    var userTrackNotificationRepo = new UserTrackNotificationRepository(connectionString, Languages.ar);
+                    var userTrackNotificationRepo = new UserTrackNotificationRepository(connectionString, Languages.Arabic);
                     var lstUsersTrackNotification = userTrackNotificationRepo.GetUsersTrackNotification(mailTo.Select(s => s.UserId), requestType, trackId);
 
 
@@ -273,7 +273,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             }
                         }
 
-                        var repo = new RequestTypeRepository(connectionString, Languages.ar);
+                        var repo = new RequestTypeRepository(connectionString, Languages.Arabic);
                         var emailSettings = repo.GetEmailSettings(requestType);
                         
                         var cxt = System.Web.HttpContext.Current;
@@ -360,7 +360,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 if (mailTo.Any())
                 {
 
-                    var userTrackNotificationRepo = new UserTrackNotificationRepository(connectionString, Languages.ar);
+                    var userTrackNotificationRepo = new UserTrackNotificationRepository(connectionString, Languages.Arabic);
                     var lstUsersTrackNotification = userTrackNotificationRepo.GetUsersTrackNotification(mailTo.Select(s => s.UserId), requestType, trackId);
 
 
@@ -402,7 +402,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             }
                         }
 
-                        var repo = new RequestTypeRepository(connectionString, Languages.ar);
+                        var repo = new RequestTypeRepository(connectionString, Languages.Arabic);
                         var emailSettings = repo.GetEmailSettings(requestType);
                         
                         var cxt = System.Web.HttpContext.Current;
@@ -583,7 +583,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         /// </summary>
         protected void SendFirebaseNotification(FirebaseNotificationCommenModel firebaseNotificationModel)
         {
-            var userTrackNotificationRepo = new UserTrackNotificationRepository(firebaseNotificationModel.ConnectionString, Languages.ar);
+            var userTrackNotificationRepo = new UserTrackNotificationRepository(firebaseNotificationModel.ConnectionString, Languages.Arabic);
             var userIdz = firebaseNotificationModel.UserIdz;
             var diff = new List<int>();
             if (firebaseNotificationModel.UserIdZAfterTrack != null && firebaseNotificationModel.UserIdZAfterTrack.Count > 0)
@@ -915,7 +915,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var branchId = CurrentUser.SelectedBranchId.ToString();
             if (nextUserId != 0)
             {
-                var userRepo = new SecurityUserRepository(ConnectionString, Languages.ar);
+                var userRepo = new SecurityUserRepository(ConnectionString, Languages.Arabic);
                 var user = userRepo.GetById(nextUserId);
                 if (user.ClientUserCode != null && user.IsGeneral)
                 {
@@ -925,7 +925,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 }
             }
 
-            var requestTypeRepo = new RequestTypeRepository(ConnectionString, Languages.ar);
+            var requestTypeRepo = new RequestTypeRepository(ConnectionString, Languages.Arabic);
             var requestType = requestTypeRepo.GetById(requestTypeId);
             var redirectLink = CommonHelper.GetConfigParameter("RedirectLinkText").ConfigValue;
 
@@ -939,7 +939,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         public string GetSignatureLink(int requestTypeId, double requestId)
         {
-            var requestTypeRepo = new RequestTypeRepository(ConnectionString, Languages.ar);
+            var requestTypeRepo = new RequestTypeRepository(ConnectionString, Languages.Arabic);
             var requestType = requestTypeRepo.GetById(requestTypeId);
             var redirectLink = CommonHelper.GetConfigParameter("RedirectLinkText").ConfigValue;
 

@@ -1,0 +1,92 @@
+using Models.Base;
+using Models.Payroll;
+using Models.Payroll.BasicData;
+using Models.SSTWebClients;
+using SSTArchitectureBase.Paging;
+using SST.Integration;
+using SST.Integration.Dto;
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using ERPWeb.Helper;
+
+namespace ERPWeb.Areas.Payroll.IServices
+{
+    /// <summary>The calls of ApiPayrollService, for the controllers.</summary>
+    public interface IApiPayrollService
+    {
+        Task<WebApiResponse<IList<BankAccountTypeModel>>> GetBankAccountTypeList();
+        Task<WebApiResponse<PagingResult<BankAccountTypeModel>>> BankAccountType_Read(QuickSearchModel search);
+        Task<WebApiResponse<BankAccountTypeModel>> GetBankAccountType(object key);
+        Task<WebApiResponse<BankAccountTypeModel>> AddBankAccountType(BankAccountTypeModel model);
+        Task<WebApiResponse<BankAccountTypeModel>> EditBankAccountType(BankAccountTypeModel model, object key);
+        Task<WebApiResponse<bool>> RemoveBankAccountType(object key);
+        Task<WebApiResponse<string>> GetNextSerialBankAccountType();
+        Task<WebApiResponse<IList<BonusTypeModel>>> GetBonusTypeList();
+        Task<WebApiResponse<PagingResult<BonusTypeModel>>> BonusType_Read(QuickSearchModel search);
+        Task<WebApiResponse<BonusTypeModel>> GetBonusType(object key);
+        Task<WebApiResponse<BonusTypeModel>> AddBonusType(BonusTypeModel model);
+        Task<WebApiResponse<BonusTypeModel>> EditBonusType(BonusTypeModel model, object key);
+        Task<WebApiResponse<bool>> RemoveBonusType(object key);
+        Task<WebApiResponse<string>> GetNextSerialBonusType();
+        Task<WebApiResponse<IList<BonusGiftModel>>> GetBonusGiftList();
+        Task<WebApiResponse<PagingResult<BonusGiftModel>>> BonusGift_Read(QuickSearchModel search);
+        Task<WebApiResponse<BonusGiftModel>> GetBonusGift(object key);
+        Task<WebApiResponse<BonusGiftModel>> AddBonusGift(BonusGiftModel model);
+        Task<WebApiResponse<BonusGiftModel>> EditBonusGift(BonusGiftModel model, object key);
+        Task<WebApiResponse<bool>> RemoveBonusGift(object key);
+        Task<WebApiResponse<string>> GetNextSerialBonusGift();
+        Task<WebApiResponse<IList<InstallmentTypeModel>>> GetInstallmentTypeList();
+        Task<WebApiResponse<PagingResult<InstallmentTypeModel>>> InstallmentType_Read(QuickSearchModel search);
+        Task<WebApiResponse<InstallmentTypeModel>> GetInstallmentType(object key);
+        Task<WebApiResponse<InstallmentTypeModel>> AddInstallmentType(InstallmentTypeModel model);
+        Task<WebApiResponse<InstallmentTypeModel>> EditInstallmentType(InstallmentTypeModel model, object key);
+        Task<WebApiResponse<bool>> RemoveInstallmentType(object key);
+        Task<WebApiResponse<string>> GetNextSerialInstallmentType();
+        Task<WebApiResponse<IList<MaritalStatusModel>>> GetMaritalStatusList();
+        Task<WebApiResponse<PagingResult<MaritalStatusModel>>> MaritalStatus_Read(QuickSearchModel search);
+        Task<WebApiResponse<MaritalStatusModel>> GetMaritalStatus(object key);
+        Task<WebApiResponse<MaritalStatusModel>> AddMaritalStatus(MaritalStatusModel model);
+        Task<WebApiResponse<MaritalStatusModel>> EditMaritalStatus(MaritalStatusModel model, object key);
+        Task<WebApiResponse<bool>> RemoveMaritalStatus(object key);
+        Task<WebApiResponse<string>> GetNextSerialMaritalStatus();
+        Task<WebApiResponse<IList<PayrollGroupModel>>> GetPayrollGroupList();
+        Task<WebApiResponse<PagingResult<PayrollGroupModel>>> PayrollGroup_Read(QuickSearchModel search);
+        Task<WebApiResponse<PayrollGroupModel>> GetPayrollGroup(object key);
+        Task<WebApiResponse<PayrollGroupModel>> AddPayrollGroup(PayrollGroupModel model);
+        Task<WebApiResponse<PayrollGroupModel>> EditPayrollGroup(PayrollGroupModel model, object key);
+        Task<WebApiResponse<bool>> RemovePayrollGroup(object key);
+        Task<WebApiResponse<string>> GetNextSerialPayrollGroup();
+        Task<WebApiResponse<IList<CurrencyListModel>>> GetCurrencyList();
+        Task<WebApiResponse<PagingResult<CurrencyModel>>> Currency_Read(QuickSearchModel search);
+        Task<WebApiResponse<CurrencyModel>> GetCurrency(object key);
+        Task<WebApiResponse<CurrencyModel>> AddCurrency(CurrencyModel model);
+        Task<WebApiResponse<CurrencyModel>> EditCurrency(CurrencyModel model, object key);
+        Task<WebApiResponse<bool>> RemoveCurrency(object key);
+        Task<WebApiResponse<string>> GetNextSerialCurrency();
+        Task<WebApiResponse<IList<PensionModel>>> GetPensionList();
+        Task<WebApiResponse<PagingResult<PensionModel>>> Pension_Read(QuickSearchModel search);
+        Task<WebApiResponse<PensionModel>> GetPension(object key);
+        Task<WebApiResponse<PensionModel>> AddPension(PensionModel model);
+        Task<WebApiResponse<PensionModel>> EditPension(PensionModel model, object key);
+        Task<WebApiResponse<bool>> RemovePension(object key);
+        Task<WebApiResponse<string>> GetNextSerialPension();
+        Task<WebApiResponse<IList<TaxSheetModel>>> GetTaxSheetList();
+        Task<WebApiResponse<PagingResult<TaxSheetModel>>> TaxSheet_Read(QuickSearchModel search);
+        Task<WebApiResponse<TaxSheetModel>> GetTaxSheet(object key);
+        Task<WebApiResponse<TaxSheetModel>> AddTaxSheet(TaxSheetModel model);
+        Task<WebApiResponse<TaxSheetModel>> EditTaxSheet(TaxSheetModel model, object key);
+        Task<WebApiResponse<bool>> RemoveTaxSheet(object key);
+        Task<WebApiResponse<string>> GetNextSerialTaxSheet();
+        Task<WebApiResponse<IList<global::Models.Base.LookupModel>>> GetTaxSheetTemplate();
+        Task<WebApiResponse<IList<BankListModel>>> GetBankList();
+        Task<WebApiResponse<PagingResult<BankGridModel>>> Bank_Read(QuickSearchModel search);
+        Task<WebApiResponse<BankModel>> GetBank(object key);
+        Task<WebApiResponse<BankModel>> AddBank(BankModel model);
+        Task<WebApiResponse<BankModel>> EditBank(BankModel model, object key);
+        Task<WebApiResponse<bool>> RemoveBank(object key);
+        Task<WebApiResponse<string>> GetNextSerialBank();
+        Task<WebApiResponse<IList<BankFileDesignListModel>>> GetExportFileType();
+        Task<WebApiResponse<IList<BasisModel>>> GetBasisList();
+    }
+}

@@ -1,0 +1,14 @@
+namespace Models.Base
+{
+    /// <summary>
+    /// A signer's reply on a request signature (ApiMasterRequestsSignatureModel.Approved): None while no reply is chosen
+    /// (and, for the mails, the notice to the next signer), Approved, Rejected. MasterRequest.DepartmentApproval uses Approved
+    /// once the track's last signature is given.
+    /// </summary>
+    public enum RequestSignatureReply : byte
+    {
+        None = 0,
+        Approved = 1,
+        Rejected = 2
+    }
+}

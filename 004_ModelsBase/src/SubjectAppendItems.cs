@@ -1,0 +1,9 @@
+namespace Models.Base
+{
+    /// <summary>What an e-mail template appends to its subject (EmailTemplate.SubjectAppendCode).</summary>
+    public enum SubjectAppendItems
+    {
+        EmployeeNameAr = 1,
+        EmployeeNameEn = 2
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace Models.WorkFlow
+{
+    /// <summary>The members the workflow screens M-Z read and set.</summary>
+    public partial class ResignationReasonModel
+    {
+        public bool? HaveDifferentTrack { get; set; }
+    }
+}

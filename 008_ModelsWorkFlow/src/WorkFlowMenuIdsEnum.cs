@@ -1,0 +1,9 @@
+namespace Models.WorkFlow
+{
+    /// <summary>Menu codes of the workflow module's screens that the basic-data area opens (block 27301).</summary>
+    public enum WorkFlowMenuIdsEnum
+    {
+        AddOrgStructureMenuId = 27301,
+        ManageGuestMenuId = 27302
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+
+namespace Models.Appraisal
+{
+    public partial class AppraisalElementPositionModel
+    {
+        public string PositionCode { get; set; }
+    }
+}

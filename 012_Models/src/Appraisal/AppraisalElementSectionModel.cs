@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+
+namespace Models.Appraisal
+{
+    public partial class AppraisalElementSectionModel
+    {
+        public string SectionCode { get; set; }
+    }
+}

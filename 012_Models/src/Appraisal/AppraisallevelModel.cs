@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+
+namespace Models.Appraisal
+{
+    public partial class AppraisallevelModel
+    {
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped]
+        public bool CanUpdate { get; set; }
+        public int? AppraisallevelCode { get; set; }
+        public decimal? FromPercentage { get; set; }
+        public int? ModifiedBy { get; set; }
+        public DateTime? ModificationDate { get; set; }
+        public int? CreatedBy { get; set; }
+        public DateTime? CreationDate { get; set; }
+        public decimal? ToPercentage { get; set; }
+        public decimal? MaxEmployeePercentage { get; set; }
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped]
+        public string DisplayName { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+namespace Models.Appraisal
+{
+    public partial class CategoryTypeModel
+    {
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped]
+        public string DisplayName { get; set; }
+        public int CategoryTypeCode { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+
+namespace Models.Appraisal
+{
+    public partial class EvaluationTypeCategoryModel
+    {
+    }
+}

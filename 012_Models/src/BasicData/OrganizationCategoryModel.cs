@@ -1,0 +1,16 @@
+using Models.Base;
+
+namespace Models.BasicData
+{
+    /// <summary>A level (category) of the organization structure and the colours its nodes are drawn in.</summary>
+    public partial class OrganizationCategoryModel
+    {
+        public int? OrganizationCategoryCode { get; set; }
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
+        public string CategoryFontColor { get; set; }
+        public string CategoryBackgroundColor { get; set; }
+        public int? CategoryFontSize { get; set; }
+        public CreateModifyModel Audit { get; set; } = new CreateModifyModel();
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace Models.Common
+{
+    /// <summary>The members the workflow screens M-Z read and set.</summary>
+    public partial class UserTypeModel
+    {
+        public bool HaveEmployee { get; set; }
+    }
+}

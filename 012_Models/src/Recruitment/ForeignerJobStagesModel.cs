@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+
+namespace Models.Recruitment
+{
+    public partial class ForeignerJobStagesModel
+    {
+
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Generic;
+
+namespace Models.Recruitment
+{
+    public partial class WorkSiteModel
+    {
+        public int? WorkSiteCode { get; set; }
+        public int? CountryCode { get; set; }
+        public int? LocationCode { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using Models.Base;
+
+namespace Models.Training
+{
+    /// <summary>The search of a course plan's media.</summary>
+    public class SearchCoursePlanMediaModel : QuickSearchModel
+    {
+        public int? CoursePlanCode { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Generic;
+
+namespace Models.WorkFlow.ApiDto
+{
+    /// <summary>Api Employee Track Model, as the workflow web API takes and returns it.</summary>
+    public partial class ApiEmployeeTrackModel
+    {
+        public int? TrackId { get; set; }
+        public string TrackName { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Generic;
+using Models.WorkFlow.ApiDto;
+
+namespace Models.WorkFlow
+{
+    /// <summary>Api Permission Request Model, as the workflow web API takes and returns it.</summary>
+    public partial class ApiPermissionRequestModel
+    {
+        public int? PermissionRequestId { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+using Models.WorkFlow.ApiDto;
+
+namespace Models.WorkFlow
+{
+    /// <summary>The members the workflow screens M-Z read and set.</summary>
+    public partial class FactorTypeAndBandSalaryModel
+    {
+        public List<BandSalaryModel> BandSalary { get; set; }
+        public List<FactorTypeModel> FactorType { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Models.WorkFlow
+{
+    /// <summary>Finger Area Logs Model, as the workflow web API takes and returns it.</summary>
+    public partial class FingerAreaLogsModel
+    {
+    }
+}

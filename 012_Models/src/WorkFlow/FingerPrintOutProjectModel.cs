@@ -1,0 +1,7 @@
+namespace Models.WorkFlow
+{
+    /// <summary>Finger Print Out Project Model, as the workflow web API takes and returns it.</summary>
+    public partial class FingerPrintOutProjectModel
+    {
+    }
+}

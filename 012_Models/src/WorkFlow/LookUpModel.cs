@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+using Models.WorkFlow.ApiDto;
+
+namespace Models.WorkFlow
+{
+    /// <summary>Look Up Model, as the workflow web API takes and returns it.</summary>
+    public partial class LookUpModel
+    {
+        public int LookupCode { get; set; }
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+using Models.WorkFlow.ApiDto;
+
+namespace Models.WorkFlow
+{
+    /// <summary>Over Time Final Sig Detail SModel, as the workflow web API takes and returns it.</summary>
+    public partial class OverTimeFinalSigDetailSModel
+    {
+    }
+}

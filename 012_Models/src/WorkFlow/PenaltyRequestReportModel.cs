@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+using Models.WorkFlow.ApiDto;
+
+namespace Models.WorkFlow
+{
+    /// <summary>PenaltyRequestReportModel, as the workflow screens and reports use it.</summary>
+    public partial class PenaltyRequestReportModel
+    {
+        public int? LocationCode { get; set; }
+        public byte[] ImageLogo { get; set; }
+        public byte[] ImageState { get; set; }
+        public bool? Closed { get; set; }
+        public string EmployeeDepartment { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Generic;
+using Models.WorkFlow.ApiDto;
+
+namespace Models.WorkFlow
+{
+    /// <summary>The members the workflow screens M-Z read and set.</summary>
+    public partial class ScholarshipTypeModel
+    {
+        public int? ScholarshipTypeCode { get; set; }
+    }
+}

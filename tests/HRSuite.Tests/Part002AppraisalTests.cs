@@ -1,0 +1,109 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
+using System.Web.SessionState;
+using ERPWeb.Areas.Appraisal.Controllers;
+using ERPWeb.Areas.Appraisal.Services;
+using Kendo.Mvc.UI;
+using Models.Appraisal;
+using Models.Base;
+using Models.Common;
+using Models.SSTWebClients;
+using SST.Integration;
+using Xunit;
+
+namespace HRSuite.Tests
+{
+    /// <summary>
+    /// The Appraisal area of 002, called as MVC calls it with a signed-in user in the session (no SQL Server here;
+    /// the appraisal web API is a listener on 127.0.0.1).
+    /// </summary>
+    [Collection("HttpContext")]
+    public class Part002AppraisalTests
+    {
+        private static T Open<T>(T controller, LoggedUser user) where T : Controller
+        {
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
+            var session = new HttpSessionStateContainer("test", new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true,
+                HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
+            SessionStateUtility.AddHttpSessionStateToContext(context, session);
+            context.Session["LoggedUser"] = user;
+            HttpContext.Current = context;
+            controller.ControllerContext = new ControllerContext(new RequestContext(new HttpContextWrapper(context), new RouteData()), controller);
+            return controller;
+        }
+
+        private static LoggedUser User(params int[] privileges)
+        {
+            return new LoggedUser { UserCode = 7, UserPrivileges = new List<int>(privileges) };
+        }
+
+        private static object Member(object data, string name) => data.GetType().GetProperty(name).GetValue(data);
+
+        [Fact]
+        public void CategoriesAreReadFromThePerformanceApiAndADeleteTheApiRefusesFails()
+        {
+            var prefix = LocalApi.FreePrefix();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(prefix);
+                listener.Start();
+                var user = User((int)AppraisalPrivileges.Delete);
+                user.Client = new ClientModel();
+                user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.PMS, ApiUrl = prefix, IsActive = true });
+                var controller = Open(new AppraisalCategoryApiController(new ApiAppraisalService(new IntegrationManager())), user);
+
+                var served = LocalApi.ServeOnce(listener, 200, "{\"Items\":[{\"AppraisalCategoryCode\":3,\"Name\":\"Skills\"}],\"Count\":9}");
+                var read = controller.AppraisalCategory_Read(new DataSourceRequest { Page = 2, PageSize = 1 }, new QuickSearchModel()).Result;
+                Assert.Equal("POST /AppraisalCategory/GetAppraisalCategoriesSearch", served.Result.Method + " " + served.Result.Path);
+                var grid = Assert.IsType<DataSourceResult>(Assert.IsType<JsonResult>(read).Data);
+                Assert.Equal(9, grid.Total);
+
+                // The API answers the delete but with false: the row was not removed.
+                served = LocalApi.ServeOnce(listener, 200, "false");
+                var deleted = Assert.IsType<JsonResult>(controller.Delete(3).Result).Data;
+                Assert.Equal("DELETE", served.Result.Method);
+                Assert.Equal(false, Member(deleted, "success"));
+            }
+        }
+
+        [Fact]
+        public void CategorySaveNeedsThePrivilegeAndAValidForm()
+        {
+            Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(
+                Open(new AppraisalCategoryApiController(new ApiAppraisalService(new IntegrationManager())), User()).Save(new AppraisalCategoryModel()).Result).ViewName);
+
+            var controller = Open(new AppraisalCategoryApiController(new ApiAppraisalService(new IntegrationManager())), User((int)AppraisalPrivileges.Save));
+            controller.ModelState.AddModelError("Name", "Name is required");
+            var data = Assert.IsType<JsonResult>(controller.Save(new AppraisalCategoryModel()).Result).Data;
+            Assert.Equal(false, Member(data, "success"));
+            Assert.Contains("Name is required", (string)Member(data, "error"));
+        }
+
+        [Fact]
+        public void ASupervisorsSectionNeedsEmployeesUnlessItIsWhole()
+        {
+            var controller = Open(new EmployeesPrivilegeController(null), User());
+            var sections = new List<SupervisorPrivilegeSectionModel>
+            {
+                new SupervisorPrivilegeSectionModel { SectionCode = "01", SectionName = "Sales", AllEmployee = true, IsSelected = true },
+                new SupervisorPrivilegeSectionModel { SectionCode = "02", SectionName = "Stores", AllEmployee = false, IsSelected = true }
+            };
+            var employees = new List<SupervisorPrivilegeEmployeeModel> { new SupervisorPrivilegeEmployeeModel { EmployeeCode = 4, SectionCode = "01" } };
+            var data = Assert.IsType<JsonResult>(controller.SaveUserSections(sections, employees, 1)).Data;
+            Assert.Equal(false, Member(data, "success"));
+            Assert.Contains("Stores", (string)Member(data, "message"));
+        }
+
+        [Fact]
+        public void ScreensRefuseAUserWithoutTheirPrivilege()
+        {
+            Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(Open(new PromotionStatusController(null), User()).Save((int?)null)).ViewName);
+            Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(Open(new CurvelevelApiController(null), User()).Save((int?)5).Result).ViewName);
+            Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(Open(new EvaluationPresidentsReportController(), User()).Index()).ViewName);
+        }
+    }
+}
