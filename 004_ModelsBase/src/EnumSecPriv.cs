@@ -17,7 +17,12 @@ namespace Models.Base
             AcademicSponserFundStatus = 1982,
             AcademicCurricularActivityTypes = 1983,
             AcademicPGSupervisionInstitutes = 1984,
-            AcademicStructInstCapBuildExpansionActivityTypes = 1985
+            AcademicStructInstCapBuildExpansionActivityTypes = 1985,
+            INV_ViewItemType = 27401,
+            INV_NewItemType = 27402,
+            INV_AddItemType = 27403,
+            INV_EditItemType = 27404,
+            INV_DeleteItemType = 27405
         }
     }
 }

@@ -5,7 +5,7 @@ namespace Models.Base
     /// (CheckAuthorization(int), SSTPermissionAction). The codes sit in the block from 24001; the save privilege of a
     /// screen may be the screen's code + 1 (UserSettings).
     /// </summary>
-    public static class SecurityPrivilege
+    public static partial class SecurityPrivilege
     {
         public const int MyProfile = 24001;
         public const int SaveMyProfile = 24002;

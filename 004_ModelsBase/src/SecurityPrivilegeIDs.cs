@@ -25,6 +25,7 @@ namespace Models.Base
         CloseRequestTypes_Action = 1977,
         CloseRequestsExceptions_View = 1978,
         CloseRequestsExceptions_Add = 1979,
-        CloseRequestsExceptions_Remove = 1980
+        CloseRequestsExceptions_Remove = 1980,
+        ChangeDayOffRequestSignature_Search = 1981
     }
 }

@@ -16,7 +16,7 @@ namespace Models.WorkFlow
         public bool IsOrdered { get; set; }
         public bool IsDefault { get; set; }
         public bool IgnoreDuplicateUser { get; set; }
-        public bool SendEmailAfterTrack { get; set; }
+        public string SendEmailAfterTrack { get; set; }
         public bool SkippSendEmailAfterTrack { get; set; }
         public string SendEmailAfterTrackToUserTypes { get; set; }
         public int? EmailAfterTrackTemplateCode { get; set; }

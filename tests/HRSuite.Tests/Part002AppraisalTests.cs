@@ -7,6 +7,7 @@ using System.Web.Routing;
 using System.Web.SessionState;
 using ERPWeb.Areas.Appraisal.Controllers;
 using ERPWeb.Areas.Appraisal.Services;
+using ERPWeb.Areas.PMS.Services;
 using Kendo.Mvc.UI;
 using Models.Appraisal;
 using Models.Base;
@@ -67,6 +68,28 @@ namespace HRSuite.Tests
                 var deleted = Assert.IsType<JsonResult>(controller.Delete(3).Result).Data;
                 Assert.Equal("DELETE", served.Result.Method);
                 Assert.Equal(false, Member(deleted, "success"));
+            }
+        }
+
+        [Fact]
+        public void ThePerformanceSystemSearchIsPostedToTheClientsPerformanceApi()
+        {
+            var prefix = LocalApi.FreePrefix();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(prefix);
+                listener.Start();
+                var user = User();
+                user.Client = new ClientModel();
+                user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.PMS, ApiUrl = prefix, IsActive = true });
+                Open(new AppraisalLookupController(null), user);
+
+                var served = LocalApi.ServeOnce(listener, 200, "{\"Items\":[{},{}],\"Count\":2}");
+                var response = new ApiPerformanceSystemService(new IntegrationManager())
+                    .GetMeasureTools_Read(new Models.PMS.PerformanceSystem.PerformanceCommonSearchModel { SrchQuickSearch = "speed" }).Result;
+                Assert.Equal("POST /MeasureTool/GetMeasureToolSearch", served.Result.Method + " " + served.Result.Path);
+                Assert.True(response.IsSucceded);
+                Assert.Equal(2, response.Response.Count);
             }
         }
 

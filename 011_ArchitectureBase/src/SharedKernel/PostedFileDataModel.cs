@@ -1,7 +1,7 @@
 namespace SharedKernel
 {
     /// <summary>A file sent to a web API: its content and extension.</summary>
-    public class PostedFileDataModel
+    public partial class PostedFileDataModel
     {
         public string FileName { get; set; }
         public string FileExtension { get; set; }

@@ -5,7 +5,7 @@ namespace Models.AdminComm
     /// <summary>
     /// A delegation of an authority's administrative communications for a period (table AC_AuthorityDelegation).
     /// </summary>
-    public class AuthorityDelegationModel
+    public partial class AuthorityDelegationModel
     {
         public int? DelegationCode { get; set; }
         public int AuthorityCode { get; set; }

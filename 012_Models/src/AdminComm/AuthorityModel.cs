@@ -3,9 +3,9 @@ namespace Models.AdminComm
     /// <summary>
     /// An authority (an office that transactions are addressed to) of a location.
     /// </summary>
-    public class AuthorityModel
+    public partial class AuthorityModel
     {
-        public int AuthorityCode { get; set; }
+        public int? AuthorityCode { get; set; }
 
         public string Name { get; set; }
 

@@ -7,5 +7,13 @@ namespace Models.Appraisal
     {
         public bool IsElementForManager { get; set; }
         public int? AppraisalElementCode { get; set; }
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped]
+        public string DisplayName { get; set; }
+        public int? ElementTypeCode { get; set; }
+        public int? AppraisalElementGroupCode { get; set; }
+        public decimal? TargetValue { get; set; }
+        public bool ForAllCompany { get; set; }
     }
 }

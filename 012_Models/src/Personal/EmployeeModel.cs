@@ -7,7 +7,7 @@ namespace Models.Personal
     /// An employee (table Employee) with the names of the organisation units and the position it belongs to,
     /// and UserId, the code of the employee's application user.
     /// </summary>
-    public class EmployeeModel
+    public partial class EmployeeModel
     {
         public int EmployeeCode { get; set; }
         public string English_Name { get; set; }

@@ -5,6 +5,6 @@ namespace Models.Recruitment
 {
     public partial class JobModel
     {
-
+        public int? JobCode { get; set; }
     }
 }

@@ -1,7 +1,11 @@
 namespace Models.WorkFlow
 {
-    /// <summary>Promotion Request Custom Details Model, as the workflow web API takes and returns it.</summary>
+    /// <summary>What a signer's screen shows of a promotion request: the request, its employee, the position and the request type.</summary>
     public partial class PromotionRequestCustomDetailsModel
     {
+        public ApiPromotionRequestModel PromotionRequest { get; set; }
+        public Personal.EmployeeModel EmployeeInfo { get; set; }
+        public Personal.PositionModel Position { get; set; }
+        public ApiDto.ApiRequestTypeModel RequestType { get; set; }
     }
 }

@@ -67,3 +67,25 @@ namespace Models.WorkFlow
         public string Filebase64 { get; set; }
     }
 }
+
+namespace Models.WorkFlow
+{
+    /// <summary>What a signer's screen shows of a financial payment request.</summary>
+    public partial class FinancialPaymentReqtCustomDetailsSignModel
+    {
+        public ApiDto.ApiMasterRequestsModel RequestDetails { get; set; }
+        public Personal.EmployeeModel EmployeeInfo { get; set; }
+        public System.Collections.Generic.List<MasterRequestsSignatureFileModel> PreviousMasterRequestsSignatureFiles { get; set; } = new System.Collections.Generic.List<MasterRequestsSignatureFileModel>();
+        public bool SignatureApprovedCommentMandatory { get; set; }
+        public bool SignatureRefusedComentMandatory { get; set; }
+    }
+
+    /// <summary>What a signer's screen shows of a bonus request.</summary>
+    public partial class BonusRequestCustomDetailsSignModel
+    {
+        public ApiDto.ApiMasterRequestsModel RequestDetails { get; set; }
+        public Personal.EmployeeModel EmployeeInfo { get; set; }
+        public bool SignatureApprovedCommentMandatory { get; set; }
+        public bool SignatureRefusedCommentMandatory { get; set; }
+    }
+}

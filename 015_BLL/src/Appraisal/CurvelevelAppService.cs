@@ -20,7 +20,7 @@ namespace BLL.Appraisal
 
     /// <summary>
     /// The levels of the evaluation curve (table Appraisallevel): each level covers a range of the evaluation
-    /// percentage (FromPercentage..ToPercentage) and takes at most MaxEmployeePercentage of the employees.
+    /// percentage (MinValuePercentage..MaxValuePercentage) and takes at most MaxEmployeePercentage of the employees.
     /// </summary>
     public class CurvelevelAppService : AppraisalTableService<AppraisallevelModel>, ICurvelevelAppService
     {
@@ -32,7 +32,7 @@ namespace BLL.Appraisal
         {
             using (var connection = OpenConnection())
             {
-                return connection.Query<AppraisallevelModel>(Select(language) + "ORDER BY FromPercentage").ToList();
+                return connection.Query<AppraisallevelModel>(Select(language) + "ORDER BY MinValuePercentage").ToList();
             }
         }
 
@@ -40,7 +40,7 @@ namespace BLL.Appraisal
         {
             if (codes == null || codes.Count == 0)
                 return new List<AppraisallevelModel>();
-            return GetList("AppraisallevelCode IN @codes", new { codes }, "FromPercentage");
+            return GetList("AppraisallevelCode IN @codes", new { codes }, "MinValuePercentage");
         }
 
         /// <summary>
@@ -49,18 +49,18 @@ namespace BLL.Appraisal
         /// </summary>
         public int CheckOverlapAndPercentage(List<int> appraisallevelCodes)
         {
-            var levels = GetAllByCodes(appraisallevelCodes).OrderBy(l => l.FromPercentage).ToList();
-            if (levels.Any(l => l.FromPercentage < 1 || l.ToPercentage > 100 || l.FromPercentage > l.ToPercentage))
+            var levels = GetAllByCodes(appraisallevelCodes).OrderBy(l => l.MinValuePercentage).ToList();
+            if (levels.Any(l => l.MinValuePercentage < 1 || l.MaxValuePercentage > 100 || l.MinValuePercentage > l.MaxValuePercentage))
                 return -1;
             for (int i = 1; i < levels.Count; i++)
-                if (levels[i].FromPercentage <= levels[i - 1].ToPercentage)
+                if (levels[i].MinValuePercentage <= levels[i - 1].MaxValuePercentage)
                     return -2;
             if (levels.Sum(l => l.MaxEmployeePercentage ?? 0) != 100)
                 return -3;
-            if (levels.Count == 0 || levels[0].FromPercentage > 1 || levels[levels.Count - 1].ToPercentage < 100)
+            if (levels.Count == 0 || levels[0].MinValuePercentage > 1 || levels[levels.Count - 1].MaxValuePercentage < 100)
                 return -4;
             for (int i = 1; i < levels.Count; i++)
-                if (levels[i].FromPercentage > levels[i - 1].ToPercentage + 1)
+                if (levels[i].MinValuePercentage > levels[i - 1].MaxValuePercentage + 1)
                     return -4;
             return 0;
         }

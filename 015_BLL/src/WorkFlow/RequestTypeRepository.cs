@@ -22,7 +22,8 @@ namespace BLL.WorkFlow
         private string Select =>
             "SELECT RequestTypeId, RequestTypeName, RequestTypeNameEn, " + (LanguageId == Languages.Arabic ? "RequestTypeName" : "RequestTypeNameEn") +
             " AS DisplayName, IsActive, IsEditable, IsMobile, CanDelegation, SendEmailNotification, AsyncWhatsAppMessage, SignatureApprovedCommentMandatory, " +
-            "SignatureRefusedComentMandatory, BackdatedDaysAllowed, RequestTypeRepoPrint, WorkedByDefaultContract, WorkedByAssignmentContract FROM WF_RequestType ";
+            "SignatureRefusedComentMandatory, BackdatedDaysAllowed, RequestTypeRepoPrint, WorkedByDefaultContract, WorkedByAssignmentContract, " +
+            "NotifSignCountAction, NotifSignCountController, NotifSignCountArea FROM WF_RequestType ";
 
         public List<RequestTypeModel> GetAll()
         {

@@ -11,6 +11,7 @@ using System.Threading.Tasks;
 
 namespace ERPWeb.Areas.Archive
 {
+    using Models = global::Models;
     /// <summary>
     /// Sends every archive request through the integration manager, resolving the archive API base
     /// for the current user's client on each call, so requests follow whichever client the

@@ -1,7 +1,7 @@
 namespace Models.Dashboard.Personnel
 {
     /// <summary>An employee in a dashboard's list, with the number of its requests counted there.</summary>
-    public class EmployeeDashboardModel
+    public partial class EmployeeDashboardModel
     {
         public int EmployeeCode { get; set; }
         public string EmployeeName { get; set; }

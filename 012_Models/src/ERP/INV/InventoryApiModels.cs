@@ -7,26 +7,41 @@ namespace Models.ERP.INV
     /// <summary>The item category, as the inventory API takes and returns it.</summary>
     public partial class ItemCategoryModel
     {
+        public int? ItemCategoryCode { get; set; }
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
     }
 
     /// <summary>The bill material, as the inventory API takes and returns it.</summary>
     public partial class BillMaterialModel
     {
+        public int? BillMaterialCode { get; set; }
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
     }
 
     /// <summary>The stocktaking master, as the inventory API takes and returns it.</summary>
     public partial class StocktakingMasterModel
     {
+        public int? StocktakingMasterCode { get; set; }
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
     }
 
     /// <summary>The item type, as the inventory API takes and returns it.</summary>
     public partial class ItemTypeModel
     {
+        public int? ItemTypeCode { get; set; }
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
     }
 
     /// <summary>The item group, as the inventory API takes and returns it.</summary>
     public partial class ItemGroupModel
     {
+        public int? ItemGroupCode { get; set; }
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
     }
 
     /// <summary>The store user privilege, as the inventory API takes and returns it.</summary>
@@ -86,6 +101,11 @@ namespace Models.ERP.INV
 
     /// <summary>The accounts chart list, as the inventory API takes and returns it.</summary>
     public partial class AccountsChartListModel
+    {
+    }
+
+    /// <summary>A line (item, unit, quantity) of a store transaction.</summary>
+    public partial class StoreTransactionDetailModel
     {
     }
 }

@@ -1,7 +1,7 @@
 namespace Models.ERP.INV
 {
     /// <summary>An item card of the inventory, as the workflow web API returns it.</summary>
-    public class ItemCardModel
+    public partial class ItemCardModel
     {
     }
 }

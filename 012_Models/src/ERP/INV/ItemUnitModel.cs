@@ -1,7 +1,7 @@
 namespace Models.ERP.INV
 {
     /// <summary>A unit an item is counted in, as the workflow web API returns it.</summary>
-    public class ItemUnitModel
+    public partial class ItemUnitModel
     {
     }
 }

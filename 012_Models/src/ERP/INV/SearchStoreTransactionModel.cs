@@ -1,7 +1,7 @@
 namespace Models.ERP.INV
 {
     /// <summary>The search for store transactions sent to the workflow web API.</summary>
-    public class SearchStoreTransactionModel
+    public partial class SearchStoreTransactionModel
     {
     }
 }

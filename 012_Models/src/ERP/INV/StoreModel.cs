@@ -1,7 +1,7 @@
 namespace Models.ERP.INV
 {
     /// <summary>A store (warehouse) of the inventory, as the workflow web API returns it.</summary>
-    public class StoreModel
+    public partial class StoreModel
     {
     }
 }

@@ -1,7 +1,7 @@
 namespace Models.ERP.INV
 {
     /// <summary>A signature on a store transaction, sent to the workflow web API.</summary>
-    public class StoreTransactionSignatureModel
+    public partial class StoreTransactionSignatureModel
     {
     }
 }

@@ -1,7 +1,7 @@
 namespace Models.ERP.INV
 {
     /// <summary>A kind of store transaction, as the workflow web API returns it.</summary>
-    public class TransactionTypeModel
+    public partial class TransactionTypeModel
     {
     }
 }

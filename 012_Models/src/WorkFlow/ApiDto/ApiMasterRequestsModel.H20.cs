@@ -50,3 +50,98 @@ namespace Models.WorkFlow.ApiDto
         public DateTime? ContractEndDate { get; set; }
     }
 }
+
+namespace Models.WorkFlow.ApiDto
+{
+    // The request-type parts of a master request that the WorkFlow screens (A-L) use.
+    public partial class ApiMasterRequestsModel
+    {
+        public FinancialPaymentRequestModel FinancialPaymentRequestNavigations { get; set; }
+        public BonusesRequestModel BonusesRequestNavigations { get; set; }
+    }
+}
+
+namespace Models.WorkFlow
+{
+    /// <summary>The financial payment part of a master request.</summary>
+    public partial class FinancialPaymentRequestModel
+    {
+        public int MasterRequestCode { get; set; }
+    }
+
+    /// <summary>The bonus part of a master request.</summary>
+    public partial class BonusesRequestModel
+    {
+        public int MasterRequestCode { get; set; }
+        public int? BonusMonth { get; set; }
+        public int? BonusYear { get; set; }
+    }
+}
+
+namespace Models.WorkFlow.ApiDto
+{
+    public partial class ApiMasterRequestsModel
+    {
+        public FinancialPaymentHrRequestModel FinancialPaymentHrRequestNavigations { get; set; }
+        public BackToWorkRequestModel BackToWorkRequest { get; set; }
+    }
+}
+
+namespace Models.WorkFlow
+{
+    /// <summary>The HR financial payment part of a master request, with its detail rows.</summary>
+    public partial class FinancialPaymentHrRequestModel
+    {
+        public int MasterRequestCode { get; set; }
+        public int? CostCenterCode { get; set; }
+        public System.Collections.Generic.List<FinancialPaymentHrRequestDetailModel> FinancialPaymentHrRequestDetails { get; set; } = new System.Collections.Generic.List<FinancialPaymentHrRequestDetailModel>();
+    }
+
+    /// <summary>One payment row of an HR financial payment request.</summary>
+    public partial class FinancialPaymentHrRequestDetailModel
+    {
+        public int MasterRequestCode { get; set; }
+        public int? CostCenterCode { get; set; }
+    }
+
+    /// <summary>The back-to-work part of a master request.</summary>
+    public partial class BackToWorkRequestModel
+    {
+        public int MasterRequestCode { get; set; }
+        public System.DateTime? BackToWorkDate { get; set; }
+        public string BackToWorkDateHijri { get; set; }
+    }
+
+    public partial class FinancialPaymentHRReqtCustomDetailsModel
+    {
+        public ApiDto.ApiMasterRequestsModel RequestDetails { get; set; }
+        public System.Collections.Generic.List<FinancialPaymentTypeModel> FinancialPaymentTypes { get; set; } = new System.Collections.Generic.List<FinancialPaymentTypeModel>();
+        public System.Collections.Generic.List<MasterRequestsSignatureFileModel> PreviousMasterRequestsSignatureFiles { get; set; } = new System.Collections.Generic.List<MasterRequestsSignatureFileModel>();
+    }
+
+    public partial class PrepareForFingerAreaEmployeeSignatureSaveModel
+    {
+        public ApiDto.ApiMasterRequestsModel MasterRequest { get; set; }
+        public Personal.EmployeeModel EmployeeInfoNavigations { get; set; }
+        public bool SignatureApprovedCommentMandatory { get; set; }
+        public bool SignatureRefusedCommentMandatory { get; set; }
+    }
+}
+
+namespace Models.WorkFlow.ApiDto
+{
+    public partial class ApiMasterRequestsModel
+    {
+        public HousingEmployeeRequestModel HousingEmployeeRequestNavigations { get; set; }
+    }
+}
+
+namespace Models.WorkFlow
+{
+    /// <summary>The employee housing part of a master request.</summary>
+    public partial class HousingEmployeeRequestModel
+    {
+        public int MasterRequestCode { get; set; }
+        public System.DateTime? HousingDate { get; set; }
+    }
+}

@@ -8,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.Web;
 using System.Web.Mvc;
-using AppSettings = ERPWeb.Helper.AppSettings;
 using BaseController = ERPWeb.Controllers.BaseController;
 using BLL.Base;
 

@@ -20,6 +20,7 @@ using ERPWeb.Helper;
 
 namespace ERPWeb.Areas.AdminComm.Controllers
 {
+    using Models = global::Models;
 	public class ReportTransAuthMonthsServiceController : ReportsControllerBase
     {
         static ReportTransAuthMonthsServiceController()
@@ -71,13 +72,13 @@ namespace ERPWeb.Areas.AdminComm.Controllers
 
             if (reportType == 1)
             {
-                languages = reportFullPath.Contains("_AR") ? Models.Base.Languages.AR : Models.Base.Languages.EN;
+                languages = reportFullPath.Contains("_AR") ? Models.Base.Languages.Arabic : Models.Base.Languages.English;
             }
             else
             {
                 var lanStr = param.Split('+')[4];
 
-                languages = lanStr == "AR" ? Models.Base.Languages.AR : Models.Base.Languages.EN;
+                languages = lanStr == "AR" ? Models.Base.Languages.Arabic : Models.Base.Languages.English;
             }
 
             string[] items;

@@ -1,5 +1,4 @@
 using BLL.AdminComm;
-using ERPWeb.Areas.AdminComm.AdminCommHelper_Class;
 using ERPWeb.Controllers;
 using ERPWeb.Helper;
 using Models.AdminComm;
@@ -81,10 +80,10 @@ namespace ERPWeb.Areas.AdminComm.Controllers
 
             string excelFilePath = Path.Combine(Server.MapPath(CommonHelper.SelectedBranch.TempArchiveFolder + CurrentUserFolderName), excelFileName);
 
-            XLAlignmentHorizontalValues horizontalAllignment = CurrentLanguage == Languages.Hebrew ? XLAlignmentHorizontalValues.Right : XLAlignmentHorizontalValues.Left;
+            XLAlignmentHorizontalValues horizontalAllignment = CurrentLanguage == Languages.Arabic ? XLAlignmentHorizontalValues.Right : XLAlignmentHorizontalValues.Left;
 
             IXLWorkbook wb = new XLWorkbook();
-            wb.RightToLeft = CurrentLanguage == Languages.Hebrew;
+            wb.RightToLeft = CurrentLanguage == Languages.Arabic;
 
             IXLWorksheet sheet1 = wb.Worksheets.Add(ReportInExelHederRes.Report);
 

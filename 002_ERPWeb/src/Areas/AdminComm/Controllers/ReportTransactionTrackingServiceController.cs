@@ -20,6 +20,7 @@ using ERPWeb.Helper;
 
 namespace ERPWeb.Areas.AdminComm.Controllers
 {
+    using Models = global::Models;
 	public class ReportTransactionTrackingServiceController : ReportsControllerBase
 	{
 		static ReportTransactionTrackingServiceController()
@@ -59,7 +60,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
                 var reportXmlSerializer = new Telerik.Reporting.XmlSerialization.ReportXmlSerializer();
                 reportDoc = (Report)reportXmlSerializer.Deserialize(reportFileStream);
             }
-            var language = reportFullPath.Contains("_AR") ? Models.Base.Languages.AR : Models.Base.Languages.EN;
+            var language = reportFullPath.Contains("_AR") ? Models.Base.Languages.Arabic : Models.Base.Languages.English;
 
             string query = report.Split('?')[1];
             string param = query.Split('&')[0].Split('=')[1];

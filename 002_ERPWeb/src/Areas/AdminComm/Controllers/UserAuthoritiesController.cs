@@ -13,8 +13,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Web.Mvc;
-using ERPWeb.Helpers;
-using ERPWeb.Helpers.Attributes;
 using ERPWeb.Controllers;
 
 namespace ERPWeb.Areas.AdminComm.Controllers
@@ -321,7 +319,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
         public JsonResult GetAuthorities(byte? locationCode)
         {
             if (locationCode is null)
-                locationCode = CurrentUser.LocationCode;
+                locationCode = (byte?)CurrentUser.LocationCode;
             var userAuthoritiesRepository = new AuthorityRepository(ConnectionString, CurrentLanguage);
             var result = userAuthoritiesRepository.GetAuthoritiesByLocation(locationCode);
             return Json(result, JsonRequestBehavior.AllowGet);

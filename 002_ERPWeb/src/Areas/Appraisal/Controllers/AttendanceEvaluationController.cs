@@ -6,7 +6,6 @@ using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.Appraisal;
 using Models.Base;
-using Models.Base.Security;
 using Models.Common;
 using Models.WorkFlow;
 using System;
@@ -19,6 +18,7 @@ using Models.Logging;
 
 namespace ERPWeb.Areas.Appraisal.Controllers
 {
+    using Models = global::Models;
     public class AttendanceEvaluationController : BaseController
     {
         private readonly ICalculateAttendancePointAppService _calculateAttendancePointAppService;
@@ -97,13 +97,13 @@ namespace ERPWeb.Areas.Appraisal.Controllers
                     LogDataSave(oldEntityLst, newEntityLst);
                 }
 
-                return Json(new AlertModel<bool, string>(success, validationMessage));
+                return Json(new AjaxResult<bool, string>(success, validationMessage));
             }
             catch (Exception exc)
             {
                 LogInterface.WriteLog(exc.ToString(), LogInterface.LogCategory.Error, "Save Attendance Point Setup Error");
             }
-            return Json(new AlertModel<bool, string>(false, Models.Base.Resources.ValidationMessageRes.GeneralError));
+            return Json(new AjaxResult<bool, string>(false, Models.Base.Resources.ValidationMessageRes.GeneralError));
         }
         private void LogDataSave(List<TimeAttendanceEvaluationModel> oldEntityLst, List<TimeAttendanceEvaluationModel> newEntityLst)
         {

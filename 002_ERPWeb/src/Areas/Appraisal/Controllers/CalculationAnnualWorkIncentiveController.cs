@@ -11,6 +11,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.Appraisal.Controllers
 {
+    using Models = global::Models;
     public class CalculationAnnualWorkIncentiveController : BaseController
     {
         #region Service

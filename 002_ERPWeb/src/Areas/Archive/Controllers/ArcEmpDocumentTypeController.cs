@@ -8,10 +8,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Web.Mvc;
 using ERPWeb.Helper;
-using SST.Integration.Services.Interfaces;
 using Models.Archive.Resources;
 using Models.Base;
-using Models.SSTWebClients.Common;
 
 
 namespace ERPWeb.Areas.Archive.Controllers

@@ -9,6 +9,7 @@ using Models.Base;
 
 namespace ERPWeb.Areas.Archive.Controllers
 {
+    using Models = global::Models;
     public class ArcSystemConfigController : BaseController
     {
 

@@ -1,8 +1,5 @@
 using BLL.Base;
-using BLL.Services;
 using ERPWeb.Controllers;
-using ERPWeb.ViewModels;
-using ERPWeb.ViewModels.SettingRes;
 using Kendo.Mvc.UI;
 using Models.Archive;
 using Models.Base;
@@ -13,7 +10,6 @@ using System;
 using System.Collections.Generic;
 using System.Web.Mvc;
 using System.Web.UI;
-using SST.Integration.Api.Interface;
 using System.Threading.Tasks;
 using SST.Integration;
 namespace ERPWeb.Areas.Archive.Controllers

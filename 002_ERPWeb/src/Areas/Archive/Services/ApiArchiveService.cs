@@ -17,7 +17,7 @@ namespace ERPWeb.Areas.Archive.Services
     /// call targets the Base API of the current user's client and passes the same trailing
     /// arguments to the integration manager.
     /// </summary>
-    public class ApiArchiveService : IApiArchiveService
+    public class ApiArchiveService : IServices.IApiArchiveService
     {
         #region Fields
 

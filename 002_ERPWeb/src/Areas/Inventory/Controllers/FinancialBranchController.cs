@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Web;
 using System.Web.Mvc;
-using BLL.Security;
 using ERPWeb.Controllers;
 using System.Threading.Tasks;
 using SST.Integration.Dto;
@@ -14,6 +13,7 @@ using Models.Base.Resources;
 using BLL.Base;
 namespace ERPWeb.Areas.Inventory.Controllers
 {
+    using Models = global::Models;
     public class FinancialBranchController : BaseController
     {
         #region Fields

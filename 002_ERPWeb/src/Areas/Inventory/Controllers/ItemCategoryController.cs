@@ -10,7 +10,6 @@ using BLL.Base;
 using Models.Base.Resources;
 using Models.ERP.INV;
 using Models.ERP.Resources.INV;
-using DALTATOWebClients.DALTATOIntegration.Services;
 using SST.Integration.Dto;
 using ERPWeb.Areas.Inventory.IServices;
 using ERPWeb.Controllers;

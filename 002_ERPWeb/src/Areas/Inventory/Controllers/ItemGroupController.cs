@@ -6,17 +6,14 @@ using System.Web;
 using System.Web.Mvc;
 using BLL.Base;
 using ERPWeb.Areas.Inventory.IServices;
-using ERPWeb.Areas.Inventory.Resources;
 using ERPWeb.Controllers;
 using ERPWeb.Helper;
 using Kendo.Mvc.UI;
 using Models.Base;
-using Models.Base.Attributes;
 using Models.Base.Resources;
 using Models.ERP.INV;
 using Models.ERP.Resources.INV;
 using SharedKernel;
-using SharedKernel.Attributes;
 using ERPWeb.Models;
 using LogInterface = BLL.Base.LogInterface;
 

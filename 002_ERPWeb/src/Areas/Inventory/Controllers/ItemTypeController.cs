@@ -11,6 +11,7 @@ using ERPWeb.Areas.Inventory.IServices;
 
 namespace ERPWeb.Areas.Inventory.Controllers
 {
+    using Models = global::Models;
     public class ItemTypeController : ERPWeb.Controllers.BaseController
     {
         #region Intiaition
@@ -24,7 +25,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
 
         #region Index
         [Audit]
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)ERPResources.SecurityPrivilegeIDs.INV_ViewItemType })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)EnumSecPriv.SecurityPrivilegeIDs.INV_ViewItemType })]
         public ActionResult Index()
         {
             return View();
@@ -34,7 +35,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
 
         #region Get Item Type
 
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)ERPResources.SecurityPrivilegeIDs.INV_ViewItemType })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)EnumSecPriv.SecurityPrivilegeIDs.INV_ViewItemType })]
         public async Task<ActionResult> ItemType_Read([DataSourceRequest] DataSourceRequest request, int? id, int? sortFoldersBy)
         {
             var result = await _apiInventoryService.GetItemType();
@@ -60,18 +61,18 @@ namespace ERPWeb.Areas.Inventory.Controllers
             {
                 switch (sortFoldersBy)
                 {
-                    case (int)TreeViewSortFolder.AA:
+                    case (int)SortFolderBy.AscendingOrder:
                         lstResult = lstResult.OrderBy(p => p.FolderName).ToList();
                         break;
-                    case (int)TreeViewSortFolder.ZZ:
+                    case (int)SortFolderBy.DescendingOrder:
                         lstResult = lstResult.OrderByDescending(p => p.FolderName).ToList();
                         break;
                     // Newest sorts ascending and Oldest descending by date; a maintainer should
                     // check this against the client before changing either branch.
-                    case (int)TreeViewSortFolder.Newest:
+                    case (int)SortFolderBy.ByModificationDateAscending:
                         lstResult = lstResult.OrderBy(p => p.ModificationDate).ToList();
                         break;
-                    case (int)TreeViewSortFolder.Oldest:
+                    case (int)SortFolderBy.ByModificationDateDescending:
                         lstResult = lstResult.OrderByDescending(p => p.ModificationDate).ToList();
                         break;
                 }
@@ -127,7 +128,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         #endregion
 
         #region Save
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)ERPResources.SecurityPrivilegeIDs.INV_AddItemType, (int)ERPResources.SecurityPrivilegeIDs.INV_EditItemType })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)EnumSecPriv.SecurityPrivilegeIDs.INV_AddItemType, (int)EnumSecPriv.SecurityPrivilegeIDs.INV_EditItemType })]
         public async Task<ActionResult> Save(int? id, int? parentId)
         {
             Models.ERP.INV.ItemTypeModel model;
@@ -158,7 +159,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         /// The POST also accepts INV_NewItemType, which the GET form action does not list.
         /// </summary>
         [HttpPost]
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)ERPResources.SecurityPrivilegeIDs.INV_AddItemType, (int)ERPResources.SecurityPrivilegeIDs.INV_EditItemType, (int)ERPResources.SecurityPrivilegeIDs.INV_NewItemType })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)EnumSecPriv.SecurityPrivilegeIDs.INV_AddItemType, (int)EnumSecPriv.SecurityPrivilegeIDs.INV_EditItemType, (int)EnumSecPriv.SecurityPrivilegeIDs.INV_NewItemType })]
         public async Task<ActionResult> Save(Models.ERP.INV.ItemTypeModel model)
         {
             if (!ModelState.IsValid)
@@ -190,7 +191,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         }
 
         [HttpPost]
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)ERPResources.SecurityPrivilegeIDs.INV_DeleteItemType })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)EnumSecPriv.SecurityPrivilegeIDs.INV_DeleteItemType })]
         public async Task<ActionResult> Delete(int id)
         {
             try

@@ -14,6 +14,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.Inventory.Controllers
 {
+    using Models = global::Models;
     /// <summary>
     /// Back-office screens for suppliers; every data call goes through the injected inventory
     /// service except the chart-of-accounts tree and account list, which read a repository

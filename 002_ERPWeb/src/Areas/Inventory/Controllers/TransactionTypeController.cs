@@ -9,6 +9,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.Inventory.Controllers
 {
+    using Models = global::Models;
     /// <summary>
     /// Back-office screens for stock transaction types, with dropdown data for the forms.
     /// </summary>

@@ -11,6 +11,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.Inventory.Controllers
 {
+    using Models = global::Models;
     /// <summary>
     /// Sets which transaction types each user may use.
     /// </summary>

@@ -39,12 +39,12 @@ namespace ERPWeb.Areas.NotificationService.Controllers
             {
                 item.EmployeeName =  employees
                     .Where(p => p.EmployeeCode == item.EmployeeCode)
-                    .Select(p => CurrentLanguage == Languages.arabic ? p.Arabic_Name : p.Name)
+                    .Select(p => CurrentLanguage == Languages.Arabic ? p.Arabic_Name : p.Name)
                     .FirstOrDefault();
 
                 item.NotificationTemplateTypeName =  notificationTemplateTypes
                     .Where(p => p.NotificationTemplateTypeCode == item.NotificationTemplateTypeCode)
-                    .Select(p => CurrentLanguage == Languages.arabic ? p.Arabic_Name : p.Name)
+                    .Select(p => CurrentLanguage == Languages.Arabic ? p.Arabic_Name : p.Name)
                     .FirstOrDefault();
 
                 item.UserImage = await GetEmployeeImage(item.EmployeeCode);

@@ -19,6 +19,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.Personal.Controllers
 {
+    using Models = global::Models;
     public class EmployeeBirthDateController : BaseController
     {
         [Audit]

@@ -96,7 +96,7 @@ namespace ERPWeb.Areas.Personal.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Save Employee Group  Type Error");
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Save Employee Group  Type Error");
             }
             return Json(new { Status = false, Messages = ValidationMessageRes.GeneralError });
         }
@@ -117,7 +117,7 @@ namespace ERPWeb.Areas.Personal.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Delete Orientation Error");
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Delete Orientation Error");
             }
             return Json(new { Status = false, Messages = ValidationMessageRes.GeneralError });
         }
@@ -155,7 +155,7 @@ namespace ERPWeb.Areas.Personal.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Save Employee Group Type Error");
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Save Employee Group Type Error");
             }
             return Json(new { Status = false, Messages = ValidationMessageRes.GeneralError });
 

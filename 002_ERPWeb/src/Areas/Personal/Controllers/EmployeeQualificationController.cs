@@ -10,6 +10,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.Personal.Controllers
 {
+    using Models = global::Models;
     public class EmployeeQualificationController : BaseController
     {
         [Audit]

@@ -61,7 +61,7 @@ namespace ERPWeb.Areas.Personal.Controllers
                 EmployeeRepository employeerepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
                 var employee = employeerepository.GetEmployeeName(model.EmployeeCode);
                 LookupRepository repo = new LookupRepository(ConnectionString, CurrentLanguage);
-                var requiredDocument = repo.GetRequiredDocumentType().FirstOrDefault(p => p.LookUpCode == model.RequiredDocumentTypeCode);
+                var requiredDocument = repo.GetRequiredDocumentType().FirstOrDefault(p => p.LookupCode == model.RequiredDocumentTypeCode);
                 EmailTemplateRepository repository = new EmailTemplateRepository(ConnectionString, CurrentLanguage);
 
                 //Get Email Text From Email Template
@@ -97,7 +97,7 @@ namespace ERPWeb.Areas.Personal.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Send Email Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Send Email Error");
 
             }
             return Json(new { Status = false, Messages = ValidationMessageRes.GeneralError });

@@ -3,6 +3,7 @@ using ERPWeb.Controllers;
 using ERPWeb.Helper;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
+using Models.Base;
 using Models.Dashboard;
 using Models.Dashboard.Personnel;
 using System;

@@ -11,6 +11,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.Personal.Controllers
 {
+    using Models = global::Models;
     public class EmployeesSexController : BaseController
     {
         [Audit]

@@ -89,7 +89,7 @@ namespace ERPWeb.Areas.Personal.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Send Email Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Send Email Error");
 
             }
             return Json(new { Status = false, Messages = ValidationMessageRes.GeneralError });

@@ -15,6 +15,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.Recruitment.Controllers
 {
+    using Models = global::Models;
     [MyAuthorizeForeigner]
     public class RecruitEmployeeController : BaseForeignerController
     {
@@ -29,7 +30,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         public ActionResult Index(int step = 0)
         {
 
-            if (AppSettings.ModulesLicenses[Models.Base.SystemModules.ForeignerModule] == false)
+            if (AppSettings.ModulesLicenses[Models.Base.SystemModules.ForeignerZone] == false)
             {
                 return View("Security/UnAuthorizedForeigner");
             }
@@ -43,7 +44,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         public ActionResult PersonalData(int? displayTabCount)
         {
 
-            if (AppSettings.ModulesLicenses[Models.Base.SystemModules.ForeignerModule] == false)
+            if (AppSettings.ModulesLicenses[Models.Base.SystemModules.ForeignerZone] == false)
             {
                 return View("Security/UnAuthorizedForeigner");
             }
@@ -70,7 +71,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         public ActionResult SavePersonalData(RecruitEmployeeModel recruitEmployeeModel)
         {
 
-            if (AppSettings.ModulesLicenses[Models.Base.SystemModules.ForeignerModule] == false)
+            if (AppSettings.ModulesLicenses[Models.Base.SystemModules.ForeignerZone] == false)
             {
                 return View("Security/UnAuthorizedForeigner");
             }

@@ -3,6 +3,7 @@
 #region SystemDefined
 
 using System;
+using SSTArchitectureBase.Classes;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web.Mvc;

@@ -7,6 +7,7 @@
     using System.Web.Mvc;
     using BLL.Personal;
     using BLL.WorkFlow;
+    using BLL.Common;
     using ERPWeb.Helper;
     using Kendo.Mvc.UI;
     using Models.Base;

@@ -128,7 +128,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                     DateTime clientDate = clientDateTime;
                     // The Hijri date is derived from the same client-local time, so both stored
                     // dates describe one moment.
-                    DateTime hijriDate = DateUtilities.ConvertDateToHijri(clientDateTime);
+                    string hijriDate = DateUtilities.ConvertDateToHijri(clientDateTime);
                     model.SetFactorBeforeSaveSig(clientDate, hijriDate, CurrentUser.UserCode, RequestTypeInt);
 
                     WebApiResponse<int> response = await _apiWFAcademicService.SaveSignature(model);
@@ -375,7 +375,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
                         DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
                         DateTime clientDate = clientDateTime;
-                        DateTime hijriDate = DateUtilities.ConvertDateToHijri(clientDateTime);
+                        string hijriDate = DateUtilities.ConvertDateToHijri(clientDateTime);
                         model.SetFactorBeforeSaveSig(clientDate, hijriDate, CurrentUser.UserCode, RequestTypeInt);
 
                         WebApiResponse<int> response = await _apiWFAcademicService.SaveSignature(model);

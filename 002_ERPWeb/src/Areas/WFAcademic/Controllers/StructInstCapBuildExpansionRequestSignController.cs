@@ -16,6 +16,7 @@ using NodaTime;
 using SSTArchitectureBase.Paging;
 using ERPWeb.Helper;
 using System;
+using SSTArchitectureBase.Classes;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;

@@ -97,13 +97,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers {
 
             if (model.MasterRequestCode.HasValue && (model.HaveAnyApproval || model.MainType != 0 || model.CreatedBy!=CurrentUser.UserCode))
             {
-                return Json(new b<bool, string>(false, WFCommonRes.MsgCantEditRequestHaveAction));
+                return Json(new Tuple<bool, string>(false, WFCommonRes.MsgCantEditRequestHaveAction));
             }
 
 
             if (!ModelState.IsValid)
             {
-                return Json(new b<bool, string>(false, GetModelError()));
+                return Json(new Tuple<bool, string>(false, GetModelError()));
             }
 
             string message = string.Empty;
@@ -138,14 +138,14 @@ namespace ERPWeb.Areas.WorkFlow.Controllers {
             }
 
             if (!response.IsSucceded)
-                return Json(new b<bool, string>(false, response.Message));
+                return Json(new Tuple<bool, string>(false, response.Message));
 
             message = ValidationMessageRes.SaveSuccessWithSendingEmail;
 
             if (response.IsSucceded & isAdd)                
               StartWorkFlowHub((RequestType)RequestTypeInt);
 
-            return Json(new b<bool, string>(response.IsSucceded, message));
+            return Json(new Tuple<bool, string>(response.IsSucceded, message));
         }
 
         [HttpPost]
@@ -178,7 +178,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers {
             if (status)   
                 StartWorkFlowHub((RequestType)RequestTypeInt);
 
-            return Json(new b<bool, string>(status, message));
+            return Json(new Tuple<bool, string>(status, message));
         }
 
         [HttpPost]
@@ -209,7 +209,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers {
             if (status)            
                 StartWorkFlowHub((RequestType)RequestTypeInt);
 
-            return Json(new b<bool, string>(status, message));
+            return Json(new Tuple<bool, string>(status, message));
         }
 
 

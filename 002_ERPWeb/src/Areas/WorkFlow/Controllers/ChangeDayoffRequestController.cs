@@ -56,7 +56,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 #endregion SetEditDefaultValues
                 var requestResponse = await _apiWFService.ChangeDayoffRequestGetDetails(id.Value);
                 var request = requestResponse.Response;
-                changeDayoffRequestDto.TrackName = CurrentLanguage == Languages.Ar ? request.WF_Track.TrackName : request.WF_Track.TrackNameEn;
+                changeDayoffRequestDto.TrackName = CurrentLanguage == Languages.Arabic ? request.WF_Track.TrackName : request.WF_Track.TrackNameEn;
                 var canEdit = (!request.HaveAnyApproval && request.MainType == (int)ApprovalStatus.UnderProcess && request.RecordAddBy == CurrentUser.UserCode);
                 if (!canEdit)
                     changeDayoffRequestDto.CantEdit = true;
@@ -78,7 +78,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     ApiTrackModel employeetrack = employeetrackResponse.Response;
                     changeDayoffRequestDto.WF_Track = employeetrack;
                     changeDayoffRequestDto.TrackCode = employeetrack.TrackId ?? 0;
-                    changeDayoffRequestDto.TrackName = CurrentLanguage == Languages.Ar ? employeetrack.TrackName : employeetrack.TrackNameEn;
+                    changeDayoffRequestDto.TrackName = CurrentLanguage == Languages.Arabic ? employeetrack.TrackName : employeetrack.TrackNameEn;
                 }
                 #endregion SetAddDefaultValues
             }

@@ -69,7 +69,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             // The request type's comment-mandatory flags are loaded before the authorization
             // check, so a failed request-type lookup shows the failure view before an unauthorized
             // user sees the unauthorized view.
-            if (!CheckAuthorization((int)Auth.ChangeDayOffRequestSignature_Search))
+            if (!CheckAuthorization((int)SecurityPrivilegeIDs.ChangeDayOffRequestSignature_Search))
                 return View(UnAuthorized);
 
             if (requestId.HasValue) ViewBag.RequestId = requestId;

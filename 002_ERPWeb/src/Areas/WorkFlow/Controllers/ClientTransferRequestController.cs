@@ -89,11 +89,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 if (storedRequest == null
                     || storedRequest.HaveAnyApproval || storedRequest.MainType != AuthorizationState.Sent || storedRequest.CreatedBy != CurrentUser.UserCode
                 )
-                    return Json(new b<bool, string>(false, WFCommonRes.MsgCantEditRequestHaveAction));
+                    return Json(new Tuple<bool, string>(false, WFCommonRes.MsgCantEditRequestHaveAction));
             }
             if (!ModelState.IsValid)
             {
-                return Json(new b<bool, string>(false, GetModelError()));
+                return Json(new Tuple<bool, string>(false, GetModelError()));
             }
             string message = string.Empty;
             bool isAdd = (!model.MasterRequestCode.HasValue);
@@ -120,12 +120,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             await _apiWFService.AddClientTransferRequest(model);
 
             if (!response.IsSucceded)
-                return Json(new b<bool, string>(false, response.Message.ToString()));
+                return Json(new Tuple<bool, string>(false, response.Message.ToString()));
 
             model.MasterRequestCode = response.Response.MasterRequestCode;
             message = ValidationMessageRes.SaveSuccessWithSendingEmail;
             StartWorkFlowHub(RequestTypeEnum);
-            return Json(new b<bool, string>(response.IsSucceded, message));
+            return Json(new Tuple<bool, string>(response.IsSucceded, message));
         }
 
         [HttpPost]
@@ -139,7 +139,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 var getrequestByIdresponse = await _apiWFService.GetClientTransferRequest(id);
                 var request = getrequestByIdresponse.Response;
                 if (request.HaveAnyApproval || request.CreatedBy != CurrentUser.UserCode)
-                    return Json(new b<bool, string>(false, WFCommonRes.MsgCantDeleteRequestHaveAction));
+                    return Json(new Tuple<bool, string>(false, WFCommonRes.MsgCantDeleteRequestHaveAction));
 
                 var response = await _apiWFService.RemoveClientTransferRequest(id);
                 if (response.IsSucceded)
@@ -162,7 +162,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 WriteLog(ex.ToString(), LogCategory.Error, "Delete Client Transfer Request Request Error", false);
             }
             StartWorkFlowHub(RequestTypeEnum);
-            return Json(new b<bool, string>(status, message));
+            return Json(new Tuple<bool, string>(status, message));
         }
 
         [HttpPost]
@@ -178,7 +178,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 ClientTransferRequest.CreateFactoryForCancelRequest(id, CurrentUser.UserCode, miladyDateTime, DateUtilities.ConvertDateToHijri(miladyDateTime), sectionCode);
                 var response = await _apiWFService.CancelClientRequest(ClientTransferRequest);
                 if (!response.IsSucceded)
-                    return Json(new b<bool, string>(false, response.Message.ToString()), JsonRequestBehavior.AllowGet);
+                    return Json(new Tuple<bool, string>(false, response.Message.ToString()), JsonRequestBehavior.AllowGet);
                 message = WFCommonRes.RequestCancelSaveSuccessWithSendingEmail;
                 status = true;
             }
@@ -189,7 +189,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 WriteLog(ex.ToString(), LogCategory.Error, "Cancel Client Transfer Request Error", false);
             }
             StartWorkFlowHub(RequestTypeEnum);
-            return Json(new b<bool, string>(status, message), JsonRequestBehavior.AllowGet);
+            return Json(new Tuple<bool, string>(status, message), JsonRequestBehavior.AllowGet);
         }
 
 

@@ -134,7 +134,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 var result = employeetrack.Response;
                 if (result != null)
                 {
-                    compensationRequestForADayOfRest.TrackName = CurrentLanguage == Languages.Ar
+                    compensationRequestForADayOfRest.TrackName = CurrentLanguage == Languages.Arabic
                         ? result.TrackName
                         : result.TrackNameEn;
                     compensationRequestForADayOfRest.TrackCode = result.TrackId.GetValueOrDefault();

@@ -99,7 +99,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 ViewBag.TrackIsOrdered = request.TrackCodeNavigation.IsOrdered;
                 ViewBag.PreviousMasterRequestsSignatureFiles = allRequestDetailsForSign.PreviousMasterRequestsSignatureFiles;
 
-                request.CreatedByUser = CurrentLanguage == Languages.AR ? request.CreatedByNavigation.Arabic_Name : request.CreatedByNavigation.Name;
+                request.CreatedByUser = CurrentLanguage == Languages.Arabic ? request.CreatedByNavigation.Arabic_Name : request.CreatedByNavigation.Name;
                 ViewBag.RequestModel = request;
 
                 ViewBag.SignatureRefusedComentMandatory = allRequestDetailsForSign.SignatureRefusedComentMandatory;
@@ -153,7 +153,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                     model.SignatureDate = clientDateTime;
                     model.SignatureTime = clientDateTime.ToString("HH:mm:ss");
-                    model.SignatureDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime, DateDisplayType.Message);
+                    model.SignatureDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime, (int)DateFormatOutput.String);
                     model.UserCode = CurrentUser.UserCode;
                     model.Turn = 1;
                     model.RequestTypeCode = RequestTypeInt;

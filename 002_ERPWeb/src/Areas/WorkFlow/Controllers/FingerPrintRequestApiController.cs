@@ -99,7 +99,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
             if (monthStartDate > clientDateTime)
             {
-                return Json(new b<bool, string>(false, FingerPrintRequestRes.MsgFingerPrintRequestNotAvailable), JsonRequestBehavior.AllowGet);
+                return Json(new Tuple<bool, string>(false, FingerPrintRequestRes.MsgFingerPrintRequestNotAvailable), JsonRequestBehavior.AllowGet);
             }
             else
             {
@@ -170,7 +170,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             if (!ModelState.IsValid)
             {
-                return Json(new b<bool, string>(false, GetModelError()));
+                return Json(new Tuple<bool, string>(false, GetModelError()));
             }
             if (fingerPrintRequest.FingerPrintRequestId.HasValue)
             {
@@ -192,8 +192,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 StartWorkFlowHub(RequestType.FingerPrintRequest);
             }
             if (success)
-                return Json(new b<bool, string>(true, !string.IsNullOrEmpty(message) ? response.Message : ValidationMessageRes.SaveSuccess));
-            return Json(new b<bool, string>(false, !string.IsNullOrEmpty(message) ? response.Message : ValidationMessageRes.SaveFailed));
+                return Json(new Tuple<bool, string>(true, !string.IsNullOrEmpty(message) ? response.Message : ValidationMessageRes.SaveSuccess));
+            return Json(new Tuple<bool, string>(false, !string.IsNullOrEmpty(message) ? response.Message : ValidationMessageRes.SaveFailed));
 
         }
 
@@ -228,7 +228,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
 
             if (status) StartWorkFlowHub(RequestType.FingerPrintRequest);
-            return Json(new b<bool, string>(status, message));
+            return Json(new Tuple<bool, string>(status, message));
         }
 
         [HttpPost]
@@ -261,7 +261,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             if (status) StartWorkFlowHub(RequestType.FingerPrintRequest);
 
-            return Json(new b<bool, string>(status, message));
+            return Json(new Tuple<bool, string>(status, message));
         }
     }
 }

@@ -1,6 +1,7 @@
 using Kendo.Mvc.UI;
 using Models.Base;
 using Models.WorkFlow;
+using Models.Personal;
 using SSTArchitectureBase.Paging;
 using SST.Integration.Dto;
 using Models.WorkFlow.ApiDto;
@@ -100,12 +101,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 var storedResponse = await _apiWFService.GetHousingEmployeeRequest(model.MasterRequestCode);
                 var storedRequest = storedResponse.Response;
                 if (storedRequest == null || storedRequest.HaveAnyApproval || storedRequest.MainType != 0 || storedRequest.CreatedBy != CurrentUser.UserCode)
-                    return Json(new b<bool, string>(false, WFCommonRes.MsgCantEditRequestHaveAction));
+                    return Json(new Tuple<bool, string>(false, WFCommonRes.MsgCantEditRequestHaveAction));
             }
 
             if (!ModelState.IsValid)
             {
-                return Json(new b<bool, string>(false, GetModelError()));
+                return Json(new Tuple<bool, string>(false, GetModelError()));
             }
             string message = string.Empty;
             List<EmployeeModel> toMailingList = new List<EmployeeModel>();
@@ -124,7 +125,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 response = await _apiWFService.AddHousingEmployeeRequest(model);
             }
 
-            if (!response.IsSucceded) return Json(new b<bool, string>(false, response.Message));
+            if (!response.IsSucceded) return Json(new Tuple<bool, string>(false, response.Message));
 
             model.MasterRequestCode = response.Response.MasterRequestCode;
             message = ValidationMessageRes.SaveSuccessWithSendingEmail;
@@ -132,7 +133,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             if (response.IsSucceded && isAdd)
                 StartWorkFlowHub(RequestTypeEnum);
 
-            return Json(new b<bool, string>(response.IsSucceded, message));
+            return Json(new Tuple<bool, string>(response.IsSucceded, message));
 
         }
 
@@ -147,7 +148,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 var getrequestByIdresponse = await _apiWFService.GetHousingEmployeeRequest(id);
                 var request = getrequestByIdresponse.Response;
                 if (request.HaveAnyApproval || request.CreatedBy != CurrentUser.UserCode)
-                    return Json(new b<bool, string>(false, WFCommonRes.MsgCantDeleteRequestHaveAction));
+                    return Json(new Tuple<bool, string>(false, WFCommonRes.MsgCantDeleteRequestHaveAction));
 
                 var response = await _apiWFService.RemoveHousingEmployeeRequest(id);
 
@@ -171,7 +172,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             if (status)
                 StartWorkFlowHub(RequestTypeEnum);
-            return Json(new b<bool, string>(status, message));
+            return Json(new Tuple<bool, string>(status, message));
         }
 
         [HttpPost]
@@ -208,7 +209,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 message = ValidationMessageRes.GeneralError;
                 LogInterface.WriteLog(ex.ToString(), LogCategory.Error, "Cancel Housing Employee Request Error", false);
             }
-            return Json(new b<bool, string>(status, message));
+            return Json(new Tuple<bool, string>(status, message));
         }
         public async Task<ActionResult> RequestSignaturesStatus(int id)
         {

@@ -148,7 +148,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             if (!string.Equals(Path.GetFileName(p.FileName), p.FileName, StringComparison.Ordinal))
                                 return;
                             string path = GetWorkFlowSourceFileAttachment(p.FileName);
-                            if (File.Exists(path))
+                            if (System.IO.File.Exists(path))
                             {
                                 byte[] fileContent = _localStorageManagement.ReadFile(path);
                                 string filebase64 = Convert.ToBase64String(fileContent, 0, fileContent.Length);

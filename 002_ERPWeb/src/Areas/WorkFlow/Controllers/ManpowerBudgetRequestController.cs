@@ -1,5 +1,4 @@
 using BLL.WorkFlow;
-using ERPWeb.Models.Common;
 using Kendo.Mvc.UI;
 using Models.Base;
 using Models.Base.Enums;

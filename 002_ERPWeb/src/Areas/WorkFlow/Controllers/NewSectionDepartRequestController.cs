@@ -7,7 +7,7 @@ using ERPWeb.Helper;
 using Kendo.Mvc.UI;
 using Models.AdminComm.Resources;
 using Models.Base;
-using Models.Base.Constants;
+using static Models.Base.Constants;
 using Models.Base.Resources;
 using Models.Common;
 using Models.Common.Resources;

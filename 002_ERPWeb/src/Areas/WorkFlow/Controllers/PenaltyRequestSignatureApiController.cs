@@ -7,7 +7,6 @@ using System.Linq;
 using System.Web.Mvc;
 using BLL.Base;
 using System.Threading.Tasks;
-using ERPWeb.Models.ModelManager.WorkFlow;
 using Models.Common;
 using ERPWeb.Helper;
 using Microsoft.IdentityModel.Tokens;

@@ -17,7 +17,6 @@ using System.Threading.Tasks;
 using System.Web.Mvc;
 using System.Web.Security;
 using System.Runtime.CompilerServices;
-using ERPWeb.Models.Common;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {

@@ -122,7 +122,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         [HttpPost]
         [SSTAuthorizationActionFilterBefore]
-        [ERPWeb.Helper.JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ApiMasterRequestsSignatureModel>))]
+        [ERPWeb.JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ApiMasterRequestsSignatureModel>))]
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel, byte? contractCode, DateTime? contractFromDate, DateTime? contractToDate)
         {
             var status = false;

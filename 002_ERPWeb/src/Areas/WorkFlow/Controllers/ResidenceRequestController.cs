@@ -1,7 +1,7 @@
 using ERPWeb.Helper;
 using Kendo.Mvc.UI;
 using Models.Base;
-using Models.Base.Constants;
+using static Models.Base.Constants;
 using Models.Common;
 using Models.Personal;
 using Models.WorkFlow;

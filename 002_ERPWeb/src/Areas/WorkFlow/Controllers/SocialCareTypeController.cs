@@ -6,6 +6,7 @@ using Kendo.Mvc.UI;
 using Models.Base;
 using Models.Personal;
 using Models.WorkFlow;
+using Models.Common;
 using Models.WorkFlow.ApiDto;
 using System;
 using System.Collections.Generic;

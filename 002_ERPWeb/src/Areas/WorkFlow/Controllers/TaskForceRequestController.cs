@@ -18,6 +18,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class TaskForceRequestController : WorkFlowBaseController
     {
         private const RequestType RequestTypeEnum = RequestType.TaskForceRequest;

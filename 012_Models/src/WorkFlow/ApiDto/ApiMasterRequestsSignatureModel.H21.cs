@@ -1,0 +1,9 @@
+namespace Models.WorkFlow.ApiDto
+{
+    /// <summary>The signature members the workflow screens M-Z read.</summary>
+    public partial class ApiMasterRequestsSignatureModel
+    {
+        /// <summary>The signer may only recommend (not approve or refuse).</summary>
+        public bool? IsRecommandOnly { get; set; }
+    }
+}

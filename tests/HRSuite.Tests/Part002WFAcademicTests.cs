@@ -1,0 +1,125 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
+using System.Web.SessionState;
+using ERPWeb.Areas.WFAcademic;
+using ERPWeb.Areas.WFAcademic.Controllers;
+using Kendo.Mvc.UI;
+using Models.Base.Resources;
+using Models.Common;
+using Models.SSTWebClients;
+using Models.WorkFlow.AcademicDto;
+using Models.WorkFlow.ApiDto;
+using Models.WorkFlow.Resources;
+using SST.Integration;
+using Xunit;
+
+namespace HRSuite.Tests
+{
+    /// <summary>
+    /// The academic requests area of 002 (WFAcademic): lookups, requests, signatures and report pages, called as MVC
+    /// calls them with a signed-in user in the session; the academic portal API is a listener on 127.0.0.1.
+    /// </summary>
+    [Collection("HttpContext")]
+    public class Part002WFAcademicTests
+    {
+        private static T Open<T>(T controller, LoggedUser user) where T : Controller
+        {
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
+            var session = new HttpSessionStateContainer("test", new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true,
+                HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
+            SessionStateUtility.AddHttpSessionStateToContext(context, session);
+            context.Session["LoggedUser"] = user;
+            HttpContext.Current = context;
+            controller.ControllerContext = new ControllerContext(new RequestContext(new HttpContextWrapper(context), new RouteData()), controller);
+            return controller;
+        }
+
+        private static LoggedUser User(string portal, params int[] privileges)
+        {
+            var user = new LoggedUser { UserCode = 7, UserPrivileges = new List<int>(privileges), Client = new ClientModel() };
+            user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.PsyPortal, ApiUrl = portal, IsActive = true });
+            return user;
+        }
+
+        private static object Field(ActionResult result, string name)
+        {
+            var data = Assert.IsType<JsonResult>(result).Data;
+            return data.GetType().GetProperty(name).GetValue(data);
+        }
+
+        [Fact]
+        public void LookupsAreReadFromThePortalAndCommitteeTypesFilteredByCategory()
+        {
+            var prefix = LocalApi.FreePrefix();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(prefix);
+                listener.Start();
+                var service = new ApiWFAcademicService(new IntegrationManager());
+
+                var served = LocalApi.ServeOnce(listener, 200, "[{\"SemesterCode\":1,\"Name\":\"Fall\"},{\"SemesterCode\":2,\"Name\":\"Spring\"}]");
+                var read = Open(new SemesterController(service), User(prefix)).AcademicSemester_Read(new DataSourceRequest { Page = 1, PageSize = 10 }).Result;
+                Assert.Equal("GET /AcademicSemester", served.Result.Method + " " + served.Result.Path);
+                Assert.Equal(2, Assert.IsType<DataSourceResult>(Assert.IsType<JsonResult>(read).Data).Total);
+
+                served = LocalApi.ServeOnce(listener, 200, "[{\"CommitteeTypeCode\":1,\"CommitteeCategoryCode\":3},{\"CommitteeTypeCode\":2,\"CommitteeCategoryCode\":4},{\"CommitteeTypeCode\":3,\"CommitteeCategoryCode\":3}]");
+                var types = Open(new CommitteeTypeController(service), User(prefix)).GetAcademicCommitteeType(3).Result;
+                var kept = Assert.IsType<List<AcademicCommitteeTypeModel>>(Assert.IsType<JsonResult>(types).Data);
+                Assert.Equal(new int?[] { 1, 3 }, kept.Select(p => p.CommitteeTypeCode).ToArray());
+
+                // A refused call comes back as a failure message, not as a grid.
+                served = LocalApi.ServeOnce(listener, 500, "\"Error\"");
+                var failed = Open(new SemesterController(service), User(prefix)).AcademicSemester_Read(new DataSourceRequest { Page = 1, PageSize = 10 }).Result;
+                Assert.IsNotType<DataSourceResult>(Assert.IsType<JsonResult>(failed).Data);
+            }
+        }
+
+        [Fact]
+        public void ReportPagesNeedTheirPrivilege()
+        {
+            Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(Open(new PublicationRequestReportController(), User(null)).Index()).ViewName);
+            Assert.Equal("", Assert.IsType<ViewResult>(Open(new PublicationRequestReportController(), User(null, 15305)).Index()).ViewName);
+            Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(Open(new ConsolidationReportController(), User(null, 15305)).Index()).ViewName);
+            Assert.Equal("", Assert.IsType<ViewResult>(Open(new ConsolidationReportController(), User(null, 15331)).Index()).ViewName);
+        }
+
+        [Fact]
+        public void ARequestWithAnApprovalOrOfAnotherUserCannotBeDeletedOrEdited()
+        {
+            var prefix = LocalApi.FreePrefix();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(prefix);
+                listener.Start();
+                var service = new ApiWFAcademicService(new IntegrationManager());
+
+                var served = LocalApi.ServeOnce(listener, 200, "{\"MasterRequestCode\":5,\"HaveAnyApproval\":true,\"CreatedBy\":7}");
+                var deleted = Open(new AwardRequestController(service), User(prefix)).Delete(5).Result;
+                Assert.Equal("GET", served.Result.Method);
+                Assert.Equal(false, Field(deleted, "status"));
+                Assert.Equal(WFCommonRes.MsgCantDeleteRequestHaveAction, Field(deleted, "message"));
+
+                served = LocalApi.ServeOnce(listener, 200, "{\"MasterRequestCode\":5,\"HaveAnyApproval\":false,\"CreatedBy\":8}");
+                var edited = Open(new AwardRequestController(service), User(prefix)).Save(new ApiMasterRequestsModel { MasterRequestCode = 5 }).Result;
+                Assert.Equal(WFCommonRes.MsgCantEditRequestHaveAction, Field(edited, "message"));
+
+                // Cancelling a publication request needs the cancel privilege.
+                Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(Open(new PublicationRequestController(service), User(prefix)).Cancel(5).Result).ViewName);
+            }
+        }
+
+        [Fact]
+        public void ASignatureWithoutAReplyIsNotSaved()
+        {
+            var service = new ApiWFAcademicService(new IntegrationManager());
+            var result = Open(new AwardSignatureController(service), User(null)).Save(new ApiMasterRequestsSignatureModel { MasterRequestCode = 5 }).Result;
+            Assert.Equal(false, Field(result, "status"));
+            Assert.Equal(ValidationMessageRes.SelectAnotherOption, Field(result, "message"));
+        }
+    }
+}
