@@ -7,7 +7,7 @@ namespace Models.Base
     /// A branch of the client: its databases, connections, folders, settings and licence counts.
     /// The licence counts are kept encrypted, as stored.
     /// </summary>
-    public class BranchModel
+    public partial class BranchModel
     {
         public int? BranchId { get; set; }
         public int? BranchCode { get; set; }

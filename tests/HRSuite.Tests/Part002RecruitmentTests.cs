@@ -120,5 +120,25 @@ namespace HRSuite.Tests
             Assert.Equal(Models.Base.Resources.ValidationMessageRes.EmailInvalid, Field(controller.Save(new RecruitEmployeeContactModel { ContactTypeCode = 4, ContactValue = "candidate.example.com" }), "msg"));
             HttpContext.Current.Application.Remove("AppSettings");
         }
+    
+        [Fact]
+        public void PaymentTermsAreReadFromTheClientsInventoryApiAndAFailureIsReported()
+        {
+            var prefix = LocalApi.FreePrefix();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(prefix);
+                listener.Start();
+                var served = LocalApi.ServeOnce(listener, 500, "\"PaymentTermNotFound\"");
+
+                var user = User();
+                user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.Inventory, ApiUrl = prefix, IsActive = true });
+                var controller = Open(new ERPWeb.Areas.PUR.Controllers.PaymentTermController(new ERPWeb.Areas.PUR.Services.ApiServicePUR(new IntegrationManager())), user);
+                var result = controller.PaymentTerm_Read(new DataSourceRequest { Page = 1, PageSize = 10 }, new QuickSearchModel()).Result;
+
+                Assert.Equal("/PaymentTerm/GetPaymentTermPaged", served.Result.Path);
+                Assert.Equal(false, Field(result, "Success"));
+            }
+        }
     }
 }

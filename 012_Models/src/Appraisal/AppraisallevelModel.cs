@@ -23,6 +23,6 @@ namespace Models.Appraisal
         public decimal? IncreasePercentage { get; set; }
         public string Color { get; set; }
         public string Symbol { get; set; }
-        public bool? HandleDifferenceRound { get; set; }
+        public bool HandleDifferenceRound { get; set; }
     }
 }

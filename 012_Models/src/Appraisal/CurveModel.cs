@@ -15,5 +15,6 @@ namespace Models.Appraisal
         public string Arabic_Name { get; set; }
         [System.ComponentModel.DataAnnotations.Schema.NotMapped]
         public string DisplayName { get; set; }
+        public int? EmployeeDepartmentCount { get; set; }
     }
 }

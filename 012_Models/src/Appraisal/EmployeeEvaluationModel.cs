@@ -25,5 +25,7 @@ namespace Models.Appraisal
         public int? ModifiedBy { get; set; }
         public DateTime? ModificationDate { get; set; }
         public string ModificationDateHijri { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped]
+        public decimal? Percentage { get; set; }
     }
 }

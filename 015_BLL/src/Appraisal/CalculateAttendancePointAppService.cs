@@ -149,7 +149,7 @@ namespace BLL.Appraisal
         {
             using (var connection = OpenConnection())
             {
-                return connection.Query<TimeAttendanceEvaluationModel>("SELECT t.*, " + (language == Languages.Arabic ? "e.Arabic_Name" : "e.Name") + " AS EmployeeName " +
+                return connection.Query<TimeAttendanceEvaluationModel>("SELECT t.*, " + (language == Languages.Arabic ? "e.Arabic_Name" : "e.English_Name") + " AS EmployeeName " +
                     "FROM TimeAttendanceEvaluation t INNER JOIN Employee e ON e.EmployeeCode = t.EmployeeCode " +
                     "WHERE t.EvaluationTypeCode = @evaluationTypeCode AND t.EvaluationPeriodCode = @evaluationPeriodCode ORDER BY t.EmployeeCode, t.PointCategoryCode",
                     new { evaluationTypeCode, evaluationPeriodCode }).ToList();

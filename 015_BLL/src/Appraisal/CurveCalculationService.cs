@@ -63,7 +63,7 @@ namespace BLL.Appraisal
         {
             using (var connection = OpenConnection())
             {
-                return connection.Query<TModel>("SELECT r.*, " + (language == Languages.Arabic ? "e.Arabic_Name" : "e.Name") + " AS EmployeeName, " +
+                return connection.Query<TModel>("SELECT r.*, " + (language == Languages.Arabic ? "e.Arabic_Name" : "e.English_Name") + " AS EmployeeName, " +
                     (language == Languages.Arabic ? "l.Arabic_Name" : "l.Name") + " AS AppraisallevelName FROM " + Table + " r " +
                     "INNER JOIN Employee e ON e.EmployeeCode = r.EmployeeCode LEFT JOIN Appraisallevel l ON l.AppraisallevelCode = r.AppraisallevelCode " +
                     "WHERE r.EvaluationTypeCode = @evaluationTypeCode AND r.EvaluationPeriodCode = @evaluationPeriodCode AND r.CurveCode = @curveCode ORDER BY r.EmployeeCode",
@@ -91,7 +91,7 @@ namespace BLL.Appraisal
             amount = e => e.BasicSalary == null || e.LevelPercentage == null ? (decimal?)null : Math.Round(e.BasicSalary.Value * e.LevelPercentage.Value / 100m, places);
             using (var connection = OpenConnection(connectionString))
             {
-                return connection.Query<EvaluatedEmployee>("SELECT ee.EmployeeCode, " + (language == Languages.Arabic ? "e.Arabic_Name" : "e.Name") + " AS EmployeeName, " +
+                return connection.Query<EvaluatedEmployee>("SELECT ee.EmployeeCode, " + (language == Languages.Arabic ? "e.Arabic_Name" : "e.English_Name") + " AS EmployeeName, " +
                     "ISNULL(SUM(ec.ActualPercentage), 0) AS EvaluationPercentage, e.BasicSalary, l.AppraisallevelCode, " +
                     (language == Languages.Arabic ? "l.Arabic_Name" : "l.Name") + " AS AppraisallevelName, l." + LevelPercentageColumn + " AS LevelPercentage " +
                     "FROM EmployeeEvaluation ee INNER JOIN Employee e ON e.EmployeeCode = ee.EmployeeCode " +
@@ -100,7 +100,7 @@ namespace BLL.Appraisal
                     "    WHERE cd.CurveCode = @curveCode AND (SELECT ISNULL(SUM(x.ActualPercentage), 0) FROM EmployeeEvaluationCategory x WHERE x.EmployeeEvaluationCode = ee.EmployeeEvaluationCode) " +
                     "    BETWEEN al.MinValuePercentage AND al.MaxValuePercentage) l " +
                     "WHERE ee.EvaluationTypeCode = @evaluationTypeCode AND ee.EvaluationPeriodCode = @evaluationPeriodCode " +
-                    "GROUP BY ee.EmployeeCode, e.Name, e.Arabic_Name, e.BasicSalary, l.AppraisallevelCode, l.Name, l.Arabic_Name, l." + LevelPercentageColumn + " ORDER BY ee.EmployeeCode",
+                    "GROUP BY ee.EmployeeCode, e.English_Name, e.Arabic_Name, e.BasicSalary, l.AppraisallevelCode, l.Name, l.Arabic_Name, l." + LevelPercentageColumn + " ORDER BY ee.EmployeeCode",
                     new { evaluationTypeCode, evaluationPeriodCode, curveCode }).ToList();
             }
         }

@@ -26,8 +26,8 @@ namespace BLL.Appraisal
         protected static SqlConnection OpenConnection() => new SqlConnection(AppBranchProperties.BranchAppConnection);
 
         private static string CommentSelect(Languages language) =>
-            "SELECT c.EvaluationItemCommentCode, c.EmployeeEvaluationCategoryCode, c.EvaluatorCode, " + (language == Languages.Arabic ? "ev.Arabic_Name" : "ev.Name") + " AS EvaluatorName, " +
-            "ee.EmployeeCode, " + (language == Languages.Arabic ? "e.Arabic_Name" : "e.Name") + " AS EmployeeName, e.DepartmentCode, ec.AppraisalCategoryCode, " +
+            "SELECT c.EvaluationItemCommentCode, c.EmployeeEvaluationCategoryCode, c.EvaluatorCode, " + (language == Languages.Arabic ? "ev.Arabic_Name" : "ev.English_Name") + " AS EvaluatorName, " +
+            "ee.EmployeeCode, " + (language == Languages.Arabic ? "e.Arabic_Name" : "e.English_Name") + " AS EmployeeName, e.DepartmentCode, ec.AppraisalCategoryCode, " +
             (language == Languages.Arabic ? "ac.Arabic_Name" : "ac.Name") + " AS AppraisalCategoryName, c.Comment, c.CommentDate, c.IsShowForEmployee " +
             "FROM EvaluationItemComment c INNER JOIN EmployeeEvaluationCategory ec ON ec.EmployeeEvaluationCategoryCode = c.EmployeeEvaluationCategoryCode " +
             "INNER JOIN EmployeeEvaluation ee ON ee.EmployeeEvaluationCode = ec.EmployeeEvaluationCode " +

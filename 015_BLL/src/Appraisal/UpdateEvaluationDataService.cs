@@ -31,7 +31,7 @@ namespace BLL.Appraisal
             using (var connection = OpenConnection())
             {
                 return connection.Query<EmployeeEvaluationModel>("SELECT ee.EmployeeEvaluationCode, ee.EvaluationTypeCode, ee.EvaluationPeriodCode, ee.EmployeeCode, " +
-                    (language == Languages.Arabic ? "e.Arabic_Name" : "e.Name") + " AS EmployeeName, ee.DivisionCode, ee.DepartmentCode, ee.SectionCode, " +
+                    (language == Languages.Arabic ? "e.Arabic_Name" : "e.English_Name") + " AS EmployeeName, ee.DivisionCode, ee.DepartmentCode, ee.SectionCode, " +
                     "e.DivisionCode AS EmployeeDivisionCode, e.DepartmentCode AS EmployeeDepartmentCode, e.SectionCode AS EmployeeSectionCode " +
                     "FROM EmployeeEvaluation ee INNER JOIN Employee e ON e.EmployeeCode = ee.EmployeeCode " +
                     "WHERE ee.EvaluationTypeCode = @EvaluationTypeCode AND ee.EvaluationPeriodCode = @EvaluationPeriodCode AND (@EmployeeIdNull IS NULL OR ee.EmployeeCode = @EmployeeIdNull) " +

@@ -22,7 +22,7 @@ namespace BLL.Personal
 
         private string Select =>
             "SELECT e.EmployeeCode, e.English_Name, e.Arabic_Name, " + (LanguageId == Languages.Arabic ? "e.Arabic_Name" : "e.English_Name") + " AS Name, " +
-            "e.EMail, e.Mobile, e.Active, e.EmployeeType, e.BirthDate, e.HiringDate, e.HiringDateHijri, e.ContractExpireDate, e.ResidenceNumber, " +
+            "e.EMail, e.Mobile, e.Sex, e.Active, e.EmployeeType, e.BirthDate, e.HiringDate, e.HiringDateHijri, e.ContractExpireDate, e.ResidenceNumber, " +
             "e.LevelCode, " + (LanguageId == Languages.Arabic ? "l.Arabic_Name" : "l.Name") + " AS LevelName, " +
             "e.PositionCode, p.Name AS PositionName, p.Arabic_Name AS PositionNameAr, " +
             "e.SectionCode, s.Name AS SectionName, s.Arabic_Name AS SectionNameAr, " +

@@ -5,5 +5,7 @@ namespace Models.WorkFlow.ApiDto
     {
         /// <summary>The signer may only recommend (not approve or refuse).</summary>
         public bool? IsRecommandOnly { get; set; }
+        /// <summary>The request the signature is on.</summary>
+        public ApiMasterRequestsModel MasterRequestCodeNavigation { get; set; }
     }
 }

@@ -8,6 +8,8 @@ namespace Models.WorkFlow.ApiDto
         public byte? RenewContractRequestRenewContractCode { get; set; }
         public DateTime? RenewContractRequestRenewContractFromDate { get; set; }
         public DateTime? RenewContractRequestRenewContractToDate { get; set; }
+        public string NewJobRequestSectionCode { get; set; }
+        public ApiUpdateMonthlyEffectReqPropertyModel UpdateMonthlyEffectReqProperty { get; set; }
         public System.Collections.Generic.List<ApiUpdateTimeSheetRequestDetailReqPropertyModel> TimeSheetRequestDetailReqProperty { get; set; }
     }
 }

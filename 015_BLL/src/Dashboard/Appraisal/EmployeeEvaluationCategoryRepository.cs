@@ -23,8 +23,8 @@ namespace BLL.Dashboard.Appraisal
 
         private string Select(int langId) =>
             "SELECT ee.EmployeeEvaluationCode, ee.EvaluationTypeCode, " + Name(langId, "et") + " AS EvaluationTypeName, ee.EmployeeCode, " +
-            "e.Name AS EmployeeName, e.Arabic_Name AS EmployeeNameAr, " + Name(langId, "p") + " AS PositionName, " + Name(langId, "s") + " AS SectionName, " +
-            Name(langId, "d") + " AS DepartmentName, ee.EvaluatorCode, " + Name(langId, "ev") + " AS EvaluatorName, e.LocationCode, " +
+            "e.English_Name AS EmployeeName, e.Arabic_Name AS EmployeeNameAr, " + Name(langId, "p") + " AS PositionName, " + Name(langId, "s") + " AS SectionName, " +
+            Name(langId, "d") + " AS DepartmentName, ee.EvaluatorCode, " + (langId == (int)Languages.Arabic ? "ev.Arabic_Name" : "ev.English_Name") + " AS EvaluatorName, e.LocationCode, " +
             "ec.AppraisalCategoryCode, ac.Name AS AppraisalCategoryName, ac.Arabic_Name AS AppraisalCategoryNameAr, " +
             "ISNULL(ec.ActualValue, 0) AS ActualValue, ISNULL(ec.TargetValue, 0) AS TargetValue, ISNULL(ec.ActualPercentage, 0) AS ActualPercentage, " +
             "ISNULL(ec.TargetPercentage, 0) AS TargetPercentage, ISNULL(ec.AppraisalGrade, 0) AS AppraisalGrade, ec.Notes, " +

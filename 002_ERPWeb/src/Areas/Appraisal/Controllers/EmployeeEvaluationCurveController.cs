@@ -1,7 +1,6 @@
 using BLL.Appraisal;
 using BLL.Base;
 using BLL.Personal;
-using ERPWeb.AttributeRouting;
 using ERPWeb.Controllers;
 using ERPWeb.Helper;
 using Models.Appraisal;

@@ -1,5 +1,4 @@
 using BLL.Base;
-using ERPWeb.Areas.Attendance.PartialModel;
 using ERPWeb.Areas.WorkFlow;
 using ERPWeb.Controllers;
 using ERPWeb.Helper;

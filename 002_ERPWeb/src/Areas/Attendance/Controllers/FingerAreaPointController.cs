@@ -1,6 +1,5 @@
 using BLL.Base;
 using ERPWeb.Areas.WorkFlow;
-using ERPWeb.Bases;
 using ERPWeb.Controllers;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;

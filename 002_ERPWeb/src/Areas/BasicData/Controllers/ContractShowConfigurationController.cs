@@ -4,6 +4,7 @@ using ERPWeb.Controllers;
 using Kendo.Mvc.UI;
 using Models.Base.Resources;
 using Models.Common;
+using Models.Personal;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -6,7 +6,6 @@ using ERPWeb.Controllers;
 using Models.Base;
 using BLL.ConsolidatedDashboard;
 using Models.ConsolidatedDashboard;
-using ERPWeb.MvcHelper.Attributes;
 using System;
 
 namespace ERPWeb.Areas.ConsolidatedDashboard.Controllers

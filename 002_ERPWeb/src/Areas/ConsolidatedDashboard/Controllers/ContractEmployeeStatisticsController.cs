@@ -7,7 +7,6 @@ using ERPWeb.Controllers;
 using Models.Base;
 using BLL.ConsolidatedDashboard;
 using Models.ConsolidatedDashboard;
-using ERPWeb.MvcHelper.Attributes;
 
 namespace ERPWeb.Areas.ConsolidatedDashboard.Controllers
 {

@@ -5,10 +5,8 @@ using BLL.Base;
 using Models.Base;
 using ERPWeb.Controllers;
 using EmployeeStatus = BLL.ConsolidatedDashboard.EmployeeStatus;
-using BLL.ConsolidatedDashboard.Personnel;
 using Kendo.Mvc.UI;
 using Kendo.Mvc.Extensions;
-using Models.ConsolidatedDashboard.Personnel;
 using ERPWeb.Helper;
 using Models.Common;
 

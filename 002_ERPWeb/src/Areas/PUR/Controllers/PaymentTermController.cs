@@ -7,15 +7,15 @@ using Models.ERP.Resources.PUR;
 using Kendo.Mvc.UI;
 using ERPWeb.Areas.PUR.IServices;
 using BLL.Base;
-using GeneralUtilities;
 
 namespace ERPWeb.Areas.PUR.Controllers
 {
+    using Models = global::Models;
     /// <summary>
     /// Controller for payment terms; every action goes through the purchasing API service and
     /// returns its failure message and status code unchanged.
     /// </summary>
-    public class PaymentTermController : Controllers.BaseController
+    public class PaymentTermController : ERPWeb.Controllers.BaseController
     {
         #region Fields
 

@@ -1,6 +1,5 @@
 using BLL.Base;
 using ERPWeb.Areas.PUR.IServices;
-using GeneralUtilities;
 using Kendo.Mvc.UI;
 using Models.Base;
 using Models.ERP.PUR;
@@ -10,11 +9,12 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.PUR.Controllers
 {
+    using Models = global::Models;
     /// <summary>
     /// Controller for signing off purchase orders; it loads the order for display and saves only
     /// the signature.
     /// </summary>
-    public class PurchaseOrderSignatureController : Controllers.BaseController
+    public class PurchaseOrderSignatureController : ERPWeb.Controllers.BaseController
     {
         #region Fields
 

@@ -1,5 +1,4 @@
 using ERPWeb.Areas.PUR.IServices;
-using GeneralUtilities;
 using Kendo.Mvc.UI;
 using Models.Base;
 using Models.ERP.PUR;
@@ -11,11 +10,12 @@ using BLL.Base;
 
 namespace ERPWeb.Areas.PUR.Controllers
 {
+    using Models = global::Models;
     /// <summary>
     /// Controller for purchase cost types; it follows the payment term controller, and every action
     /// passes API failures through with their message and status code.
     /// </summary>
-    public class PurchasesCostController : Controllers.BaseController
+    public class PurchasesCostController : ERPWeb.Controllers.BaseController
     {
         #region Fields
 

@@ -1,5 +1,4 @@
 using ERPWeb.Areas.PUR.IServices;
-using GeneralUtilities;
 using Models.Base;
 using Models.ERP.PUR;
 using System;
@@ -11,11 +10,12 @@ using Kendo.Mvc.UI;
 
 namespace ERPWeb.Areas.PUR.Controllers
 {
+    using Models = global::Models;
     /// <summary>
     /// Controller for the single purchase settings record, which is always loaded and saved as a
     /// whole.
     /// </summary>
-    public class PurchasesSettingController : Controllers.BaseController
+    public class PurchasesSettingController : ERPWeb.Controllers.BaseController
     {
         #region Fields
 

@@ -12,6 +12,7 @@ using System.Threading.Tasks;
 
 namespace ERPWeb.Areas.PUR.Services
 {
+    using Models = global::Models;
     /// <summary>    
     /// File Name      : ApiServicePUR.cs
     /// Description    : this file to manage API Web Service For PUR 
@@ -36,7 +37,7 @@ namespace ERPWeb.Areas.PUR.Services
         /// <returns></returns>
         public async Task<WebApiResponse<PurchasesSettingModel>> GetPurchasesSetting()
         {
-            return await _integrationManager.Get<PurchasesSettingModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.PurchasesSetting);
+            return await _integrationManager.Get<PurchasesSettingModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.PurchasesSetting);
         }
 
         /// <summary>
@@ -47,7 +48,7 @@ namespace ERPWeb.Areas.PUR.Services
         /// <returns></returns>
         public async Task<WebApiResponse<PurchasesSettingModel>> SavePurchasesSetting(PurchasesSettingModel model)
         {
-            return await _integrationManager.Post<PurchasesSettingModel, PurchasesSettingModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.PurchasesSetting, model);
+            return await _integrationManager.Post<PurchasesSettingModel, PurchasesSettingModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.PurchasesSetting, model);
         }
         #endregion
 
@@ -60,7 +61,7 @@ namespace ERPWeb.Areas.PUR.Services
         /// <returns></returns>
         public async Task<WebApiResponse<PagingResult<PaymentTermModel>>> GetPaymentTerm_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, PagingResult<PaymentTermModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.GetPaymentTermPaged, search);
+            return await _integrationManager.Post<QuickSearchModel, PagingResult<PaymentTermModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.GetPaymentTermPaged, search);
         }
 
         /// <summary>
@@ -69,7 +70,7 @@ namespace ERPWeb.Areas.PUR.Services
         /// <returns></returns>
         public async Task<WebApiResponse<IList<PaymentTermModel>>> GetPaymentTerm()
         {
-            return await _integrationManager.Get<IList<PaymentTermModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.PaymentTerm);
+            return await _integrationManager.Get<IList<PaymentTermModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.PaymentTerm);
         }
 
         /// <summary>
@@ -79,7 +80,7 @@ namespace ERPWeb.Areas.PUR.Services
         /// <returns></returns>
         public async Task<WebApiResponse<PaymentTermModel>> GetPaymentTerm(object key)
         {
-            return await _integrationManager.Get<PaymentTermModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.PaymentTerm, key);
+            return await _integrationManager.Get<PaymentTermModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.PaymentTerm, key);
         }
 
         /// <summary>
@@ -90,7 +91,7 @@ namespace ERPWeb.Areas.PUR.Services
         /// <returns></returns>
         public async Task<WebApiResponse<PaymentTermModel>> AddPaymentTerm(PaymentTermModel model)
         {
-            return await _integrationManager.Post<PaymentTermModel, PaymentTermModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.PaymentTerm, model);
+            return await _integrationManager.Post<PaymentTermModel, PaymentTermModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.PaymentTerm, model);
         }
 
 
@@ -103,7 +104,7 @@ namespace ERPWeb.Areas.PUR.Services
         /// <returns></returns>
         public async Task<WebApiResponse<PaymentTermModel>> EditPaymentTerm(PaymentTermModel model, object key = null)
         {
-            return await _integrationManager.Put<PaymentTermModel, PaymentTermModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.PaymentTerm, model, model.PaymentTermCode);
+            return await _integrationManager.Put<PaymentTermModel, PaymentTermModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.PaymentTerm, model, model.PaymentTermCode);
         }
 
 
@@ -115,7 +116,7 @@ namespace ERPWeb.Areas.PUR.Services
         /// <returns></returns>
         public async Task<WebApiResponse<bool>> RemovePaymentTerm(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.PaymentTerm, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.PaymentTerm, key);
         }
 
 
@@ -125,7 +126,7 @@ namespace ERPWeb.Areas.PUR.Services
         /// <returns></returns>
         public async Task<WebApiResponse<IList<PaymentTermModel>>> GetPaymentTermList()
         {
-            return await _integrationManager.Get<IList<PaymentTermModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.GetPaymentTermList);
+            return await _integrationManager.Get<IList<PaymentTermModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.GetPaymentTermList);
         }
 
 
@@ -141,7 +142,7 @@ namespace ERPWeb.Areas.PUR.Services
             {
                 {"paymentTermCode",paymentTermCode}
             };
-            return await _integrationManager.Get<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.PaymentTermCheckIfThereIsOtherDefaultItem, dic);
+            return await _integrationManager.Get<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.PaymentTermCheckIfThereIsOtherDefaultItem, dic);
         }
         #endregion
 
@@ -154,7 +155,7 @@ namespace ERPWeb.Areas.PUR.Services
         /// <returns></returns>
         public async Task<WebApiResponse<PagingResult<PurchasesCostModel>>> GetPurchasesCost_Read(QuickSearchModel search)
         {
-            return await _integrationManager.Post<QuickSearchModel, PagingResult<PurchasesCostModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.GetPurchasesCostPaged, search);
+            return await _integrationManager.Post<QuickSearchModel, PagingResult<PurchasesCostModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.GetPurchasesCostPaged, search);
         }
 
         /// <summary>
@@ -163,7 +164,7 @@ namespace ERPWeb.Areas.PUR.Services
         /// <returns></returns>
         public async Task<WebApiResponse<IList<PurchasesCostModel>>> GetPurchasesCost()
         {
-            return await _integrationManager.Get<IList<PurchasesCostModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.PurchasesCost);
+            return await _integrationManager.Get<IList<PurchasesCostModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.PurchasesCost);
         }
 
         /// <summary>
@@ -173,7 +174,7 @@ namespace ERPWeb.Areas.PUR.Services
         /// <returns></returns>
         public async Task<WebApiResponse<PurchasesCostModel>> GetPurchasesCost(object key)
         {
-            return await _integrationManager.Get<PurchasesCostModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.PurchasesCost, key);
+            return await _integrationManager.Get<PurchasesCostModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.PurchasesCost, key);
         }
 
         /// <summary>
@@ -184,7 +185,7 @@ namespace ERPWeb.Areas.PUR.Services
         /// <returns></returns>
         public async Task<WebApiResponse<PurchasesCostModel>> AddPurchasesCost(PurchasesCostModel model)
         {
-            return await _integrationManager.Post<PurchasesCostModel, PurchasesCostModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.PurchasesCost, model);
+            return await _integrationManager.Post<PurchasesCostModel, PurchasesCostModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.PurchasesCost, model);
         }
 
 
@@ -197,7 +198,7 @@ namespace ERPWeb.Areas.PUR.Services
         /// <returns></returns>
         public async Task<WebApiResponse<PurchasesCostModel>> EditPurchasesCost(PurchasesCostModel model, object key = null)
         {
-            return await _integrationManager.Put<PurchasesCostModel, PurchasesCostModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.PurchasesCost, model, model.PurchasesCostCode);
+            return await _integrationManager.Put<PurchasesCostModel, PurchasesCostModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.PurchasesCost, model, model.PurchasesCostCode);
         }
 
 
@@ -209,7 +210,7 @@ namespace ERPWeb.Areas.PUR.Services
         /// <returns></returns>
         public async Task<WebApiResponse<bool>> RemovePurchasesCost(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.PurchasesCost, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.PurchasesCost, key);
         }
 
 
@@ -219,7 +220,7 @@ namespace ERPWeb.Areas.PUR.Services
         /// <returns></returns>
         public async Task<WebApiResponse<IList<PurchasesCostModel>>> GetPurchasesCostList()
         {
-            return await _integrationManager.Get<IList<PurchasesCostModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.GetPurchasesCostList);
+            return await _integrationManager.Get<IList<PurchasesCostModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.GetPurchasesCostList);
         }
 
 
@@ -235,7 +236,7 @@ namespace ERPWeb.Areas.PUR.Services
             {
                 {"purchasesCostCode",purchasesCostCode}
             };
-            return await _integrationManager.Get<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.PurchasesCostCheckIfThereIsOtherDefaultItem, dic);
+            return await _integrationManager.Get<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.PurchasesCostCheckIfThereIsOtherDefaultItem, dic);
         }
         #endregion
 
@@ -248,7 +249,7 @@ namespace ERPWeb.Areas.PUR.Services
         /// <returns></returns>
         public async Task<WebApiResponse<PagingResult<PurchasesQuotationModel>>> GetPurchasesQuotation(SearchPurchasesQuotationModel search)
         {
-            return await _integrationManager.Post<SearchPurchasesQuotationModel, PagingResult<PurchasesQuotationModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.GetPurchasesQuotation_Read, search);
+            return await _integrationManager.Post<SearchPurchasesQuotationModel, PagingResult<PurchasesQuotationModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.GetPurchasesQuotation_Read, search);
         }
 
         /// <summary>
@@ -258,7 +259,7 @@ namespace ERPWeb.Areas.PUR.Services
         /// <returns></returns>
         public async Task<WebApiResponse<PurchasesQuotationModel>> GetPurchasesQuotation(object key)
         {
-            return await _integrationManager.Get<PurchasesQuotationModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.PurchasesQuotation, key);
+            return await _integrationManager.Get<PurchasesQuotationModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.PurchasesQuotation, key);
         }
 
         /// <summary>
@@ -269,7 +270,7 @@ namespace ERPWeb.Areas.PUR.Services
         /// <returns></returns>
         public async Task<WebApiResponse<PurchasesQuotationModel>> AddPurchasesQuotation(PurchasesQuotationModel model)
         {
-            return await _integrationManager.Post<PurchasesQuotationModel, PurchasesQuotationModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.PurchasesQuotation, model);
+            return await _integrationManager.Post<PurchasesQuotationModel, PurchasesQuotationModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.PurchasesQuotation, model);
         }
 
 
@@ -282,7 +283,7 @@ namespace ERPWeb.Areas.PUR.Services
         /// <returns></returns>
         public async Task<WebApiResponse<PurchasesQuotationModel>> EditPurchasesQuotation(PurchasesQuotationModel model, object key = null)
         {
-            return await _integrationManager.Put<PurchasesQuotationModel, PurchasesQuotationModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.PurchasesQuotation, model, model.PurchasesQuotationCode);
+            return await _integrationManager.Put<PurchasesQuotationModel, PurchasesQuotationModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.PurchasesQuotation, model, model.PurchasesQuotationCode);
         }
 
 
@@ -294,7 +295,7 @@ namespace ERPWeb.Areas.PUR.Services
         /// <returns></returns>
         public async Task<WebApiResponse<bool>> RemovePurchasesQuotation(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.PurchasesQuotation, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.PurchasesQuotation, key);
         }
 
         /// <summary>
@@ -304,7 +305,7 @@ namespace ERPWeb.Areas.PUR.Services
         /// <returns></returns>
         public async Task<WebApiResponse<List<PurchasesQuotationDetailModel>>> GetPurchasesQuotationDetails(int? purchasesQuotationCode)
         {
-            return await _integrationManager.Get<List<PurchasesQuotationDetailModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.GetPurchasesQuotationDetails, purchasesQuotationCode);
+            return await _integrationManager.Get<List<PurchasesQuotationDetailModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.GetPurchasesQuotationDetails, purchasesQuotationCode);
         }
 
         /// <summary>
@@ -314,12 +315,12 @@ namespace ERPWeb.Areas.PUR.Services
         /// <returns></returns>
         public async Task<WebApiResponse<List<ComparePurchasesQuotationDetailModel>>> GetByConslidatedCodeForCompare(int? id)
         {
-            return await _integrationManager.Get<List<ComparePurchasesQuotationDetailModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.GetByConslidatedCodeForCompare, id);
+            return await _integrationManager.Get<List<ComparePurchasesQuotationDetailModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.GetByConslidatedCodeForCompare, id);
         }
 
         public async Task<WebApiResponse<IList<PurchasesQuotationCompareTypeModel>>> GetPurchasesQuotationCompareTypes()
         {
-            return await _integrationManager.Get<IList<PurchasesQuotationCompareTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.GetPurchasesQuotationCompareTypes);
+            return await _integrationManager.Get<IList<PurchasesQuotationCompareTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.GetPurchasesQuotationCompareTypes);
         }
         #endregion
 
@@ -332,7 +333,7 @@ namespace ERPWeb.Areas.PUR.Services
         /// <returns></returns>
         public async Task<WebApiResponse<PagingResult<PurchasesOrderModel>>> GetPurchasesOrder_Read(SearchPurchasesOrderModel search)
         {
-            return await _integrationManager.Post<SearchPurchasesOrderModel, PagingResult<PurchasesOrderModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.GetPurchasesOrderSearch, search);
+            return await _integrationManager.Post<SearchPurchasesOrderModel, PagingResult<PurchasesOrderModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.GetPurchasesOrderSearch, search);
         }
 
         /// <summary>
@@ -341,7 +342,7 @@ namespace ERPWeb.Areas.PUR.Services
         /// <returns></returns>
         public async Task<WebApiResponse<IList<PurchasesOrderModel>>> GetPurchasesOrder()
         {
-            return await _integrationManager.Get<IList<PurchasesOrderModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.PurchasesOrder);
+            return await _integrationManager.Get<IList<PurchasesOrderModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.PurchasesOrder);
         }
 
         /// <summary>
@@ -351,7 +352,7 @@ namespace ERPWeb.Areas.PUR.Services
         /// <returns></returns>
         public async Task<WebApiResponse<PurchasesOrderModel>> GetPurchasesOrder(object key)
         {
-            return await _integrationManager.Get<PurchasesOrderModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.PurchasesOrder, key);
+            return await _integrationManager.Get<PurchasesOrderModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.PurchasesOrder, key);
         }
 
         /// <summary>
@@ -362,7 +363,7 @@ namespace ERPWeb.Areas.PUR.Services
         /// <returns></returns>
         public async Task<WebApiResponse<PurchasesOrderModel>> AddPurchasesOrder(PurchasesOrderModel model)
         {
-            return await _integrationManager.Post<PurchasesOrderModel, PurchasesOrderModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.PurchasesOrder, model);
+            return await _integrationManager.Post<PurchasesOrderModel, PurchasesOrderModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.PurchasesOrder, model);
         }
 
 
@@ -375,7 +376,7 @@ namespace ERPWeb.Areas.PUR.Services
         /// <returns></returns>
         public async Task<WebApiResponse<PurchasesOrderModel>> EditPurchasesOrder(PurchasesOrderModel model, object key = null)
         {
-            return await _integrationManager.Put<PurchasesOrderModel, PurchasesOrderModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.PurchasesOrder, model, model.PurchasesOrderCode);
+            return await _integrationManager.Put<PurchasesOrderModel, PurchasesOrderModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.PurchasesOrder, model, model.PurchasesOrderCode);
         }
 
 
@@ -387,7 +388,7 @@ namespace ERPWeb.Areas.PUR.Services
         /// <returns></returns>
         public async Task<WebApiResponse<bool>> RemovePurchasesOrder(object key)
         {
-            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.PurchasesOrder, key);
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.PurchasesOrder, key);
         }
 
         /// <summary>
@@ -397,7 +398,7 @@ namespace ERPWeb.Areas.PUR.Services
         /// <returns></returns>
         public async Task<WebApiResponse<List<PurchasesOrderDetailModel>>> GetPurchasesOrderDetails(int conslidatedPurchasesCode)
         {
-            return await _integrationManager.Get<List<PurchasesOrderDetailModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.GetPurchasesOrderDetails, conslidatedPurchasesCode);
+            return await _integrationManager.Get<List<PurchasesOrderDetailModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.GetPurchasesOrderDetails, conslidatedPurchasesCode);
         }
 
         public async Task<WebApiResponse<bool>> UpdateHasPurchasesOrder(int conslidatedPurchasesRequestCode, bool hasPurchasesOrder)
@@ -412,7 +413,7 @@ namespace ERPWeb.Areas.PUR.Services
 
         public async Task<WebApiResponse<bool>> SavePurchasesOrderSignature(PurchaseOrderSignatureModel model)
         {
-            return await _integrationManager.Post<PurchaseOrderSignatureModel, bool>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.SavePurchasesOrderSignature, model);
+            return await _integrationManager.Post<PurchaseOrderSignatureModel, bool>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.SavePurchasesOrderSignature, model);
         }
 
         /// <summary>
@@ -422,7 +423,7 @@ namespace ERPWeb.Areas.PUR.Services
         /// <returns></returns>
         public async Task<WebApiResponse<ComparePurchasesQuotationModel>> SaveFromCompare(ComparePurchasesQuotationModel model)
         {
-            return await _integrationManager.Post<ComparePurchasesQuotationModel, ComparePurchasesQuotationModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Logistics), ApiEndPoints.SaveFromCompare, model);
+            return await _integrationManager.Post<ComparePurchasesQuotationModel, ComparePurchasesQuotationModel>(CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Inventory), ApiEndPoints.SaveFromCompare, model);
         }
         #endregion
 

@@ -8,10 +8,7 @@ using System.Web.Mvc;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using ERPWeb.Controllers;
-using ERPWeb.HelperClasses;
 using Models.Personal;
-using Telerik.Reporting.Processing;
-using BLL.Archive.Personnel;
 
 namespace ERPWeb.Areas.Personal.Controllers
 {

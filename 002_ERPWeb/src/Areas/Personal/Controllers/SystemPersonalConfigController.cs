@@ -1,4 +1,3 @@
-using BLL.Base.BaseAttribute;
 using BLL.Common;
 using ERPWeb.Controllers;
 using Models.Base;

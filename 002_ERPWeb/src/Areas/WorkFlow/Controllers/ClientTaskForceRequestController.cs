@@ -1,6 +1,7 @@
 using BLL.ConsolidatedDashboard;
 using BLL.Logging;
 using ERPWeb.Helper;
+using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.Base;
 using Models.SSTWebClients;

@@ -15,6 +15,7 @@ using System.Threading.Tasks;
 using System.Web.Mvc;
 using static Models.Base.Resources.ValidationMessageRes;
 using Models.Base;
+using Models.Base.Resources;
 using ERPWeb.Helper;
 using Kendo.Mvc.Extensions;
 

@@ -20,6 +20,7 @@ using System.Net.Http;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Web.Mvc;
+using SSTArchitectureBase.Classes;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {

@@ -66,7 +66,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             ApiMasterRequestsModel model;
             if (id.HasValue)
             {
-                var response = await _apiWorkFlowService.GetPrintBusinessCardRequest(id: id.GetValueOrDefault());
+                var response = await _apiWorkFlowService.GetPrintBusinessCardRequest(key: id.GetValueOrDefault());
                 model = response.Response;
                 model.SetFactoryBeforeEdit(CurrentUser.UserCode, clientDateTime, DateUtilities.ConvertDateToHijri(clientDateTime), CurrentLanguage);
             }
@@ -85,7 +85,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         [HttpPostAttribute]
         public async Task<IActionResult> Save(ApiMasterRequestsModel model)
         {
-            if (model.MasterRequestCode.HasValue && (model.HaveAnyApproval || model.MainType != MainRequestType.Employee ||
+            if (model.MasterRequestCode.HasValue && (model.HaveAnyApproval || model.MainType != (byte)MainRequestType.OriginalRequest ||
                              model.CreatedBy != CurrentUser.UserCode))
                 return Json(new { status = false, message = WFCommonRes.MsgCantEditRequestHaveAction });
 
@@ -208,9 +208,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 employee.Arabic_Name,
                 employee.PositionName,
                 employee.PositionNameAr,
-                employee.SectionNameEn,
+                SectionNameEn = employee.SectionName,
                 employee.SectionNameAr,
-                employee.DepartmentNameEn,
+                DepartmentNameEn = employee.DepartmentName,
                 employee.DepartmentNameAr,
                 employee.Mobile,
                 employee.EMail

@@ -76,7 +76,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 ViewBag.RequestId = requestId;
 
 
-            if (CheckAuthorization((int)eUsersAuthorizations.ViewRequests_PrintBusinessCardRequest_TabCurrentRequests))
+            if (CheckAuthorization(SecurityPrivilege.ViewRequests_PrintBusinessCardRequest_TabCurrentRequests))
                 return View();
             return View(UnAuthorized);
         }
@@ -178,7 +178,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                 if (!string.IsNullOrEmpty(track.SendEmailAfterTrackToUserTypes))
                                 {
                                     //  Get current employee
-                                    var currentEmployee = empRepository.GetEmployeeByUserType(0, (int)eUsersTypes.Employee, CurrentUser.UserCode);
+                                    var currentEmployee = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, CurrentUser.UserCode);
                                     // The list is a comma-separated string of integers, for
                                     // example "3,7" gives user types 3 and 7. A blank or
                                     // non-numeric entry makes int.Parse throw, and the catch below

@@ -151,7 +151,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     // Rows left at ApprovedStatus.None are skipped with no save, so they never set
                     // anyException. If every row is None, the workflow is still notified and
                     // success is reported.
-                    if (model.Approved != (int)ApprovedStatus.None)
+                    if (model.Approved != (int)RequestSignatureReply.None)
                     {
                         // The signature date, time and Hijri date are all taken from one
                         // client-time value, so the three fields always agree with each other.

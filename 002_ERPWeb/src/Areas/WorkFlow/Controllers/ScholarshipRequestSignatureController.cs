@@ -66,7 +66,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             ScholarshipRequestTrackIsOrdered = false;
 
-            if (!CheckAuthorization((int)WFRequestType.ScholarshipRequestSignaturesMenu))
+            if (!CheckAuthorization((int)SecurityPrivilege.ScholarshipRequestSignaturesMenu))
                 return View(UnAuthorized);
             return View();
         }
@@ -186,7 +186,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     var status = false;
                     var now = GetClientDateTime(DateTime.UtcNow);
 
-                    model.SetFactorBeforeSaveSig(now, now.ConvertDateToHijri(), CurrentUser.UserCode, RequestTypeInt);
+                    model.SetFactorBeforeSaveSig(now, DateUtilities.ConvertDateToHijri(now), CurrentUser.UserCode, RequestTypeInt);
 
                     var response = await _apiWorkFlowService.SaveSignature(model);
 

@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+
+namespace Models.ERP.PUR
+{
+    public partial class PurchasesQuotationDetailModel
+    {
+
+    }
+}

@@ -1,0 +1,8 @@
+namespace Models.WorkFlow.ApiDto
+{
+    /// <summary>The request parts of the workflow screens P, S-Z.</summary>
+    public partial class ApiMasterRequestsModel
+    {
+        public ScholarshipRequestModel ScholarshipRequest { get; set; }
+    }
+}
