@@ -101,6 +101,7 @@ namespace Models.Base
         NewEmployeesRequests = 96,
         DisclaimerRequests = 97,
         ChangeDayOff = 98,
-        CompensationRequestFinalDayRestRequests = 99
+        CompensationRequestFinalDayRestRequests = 99,
+        SalaryAdvanceRequest = 100
     }
 }

@@ -5,5 +5,8 @@ namespace Models.Base
     {
         public const int ViewRequests_PrintBusinessCardRequest_TabCurrentRequests = 27601;
         public const int ScholarshipRequestSignaturesMenu = 27602;
+        public const int WFVehicleRequestSignature = 27603;
+        public const int WFVehicleRequestSignatureSave = 27604;
+        public const int SalaryAdvanceRequest_Read = 27605;
     }
 }

@@ -1,7 +1,7 @@
 namespace Models.WorkFlow
 {
     /// <summary>The track an employee's requests of one request type go through (table WF_EmployeeTrack).</summary>
-    public class EmployeeTrackModel
+    public partial class EmployeeTrackModel
     {
         public int EmployeeTrackId { get; set; }
         public int EmployeeCode { get; set; }

@@ -153,5 +153,20 @@ namespace HRSuite.Tests
             var result = Open(new AttendanceControllers.SystemConfigController(), User("http://127.0.0.1:1/", 1264)).Index();
             Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(result).ViewName);
         }
+        [Fact]
+        public void EmployeeGroupsAndOwnAttendanceRegistrationRefuseWithoutTheirPrivilegeOrAValidForm()
+        {
+            var refused = Open(new PersonalControllers.EmployeeGroupController(), User("http://127.0.0.1:1/", (int)PersonalPrivileges.EmployeeGroup)).Save(new EmployeeGroupModel());
+            Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(refused).ViewName);
+
+            var groups = Open(new PersonalControllers.EmployeeGroupController(), User("http://127.0.0.1:1/", (int)PersonalPrivileges.EmployeeGroupAdd));
+            groups.ModelState.AddModelError("Name", "Name is required");
+            Assert.Equal(false, Member(Assert.IsType<JsonResult>(groups.Save(new EmployeeGroupModel())).Data, "Status"));
+
+            Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(Open(new AttendanceControllers.AttendanceLeavingRegistrationController(), User("http://127.0.0.1:1/", 13099)).Save()).ViewName);
+            var registration = Open(new AttendanceControllers.AttendanceLeavingRegistrationController(), User("http://127.0.0.1:1/", 13100));
+            registration.ModelState.AddModelError("InOut", "In or out is required");
+            Assert.Equal(false, Member(Assert.IsType<JsonResult>(registration.Save(new Models.Attendance.TimeCheckInOutPureDataModel())).Data, "Success"));
+        }
     }
 }

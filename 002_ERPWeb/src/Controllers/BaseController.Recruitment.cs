@@ -1,3 +1,4 @@
+using System;
 using System.Web.Mvc;
 using SST.Integration.Dto;
 
@@ -20,6 +21,20 @@ namespace ERPWeb.Controllers
             if (response == null || !response.IsSucceded)
                 return ResponseFailedMessage<global::Models.Base.Resources.CommonRes>(response?.Message, response?.StatusCode ?? System.Net.HttpStatusCode.InternalServerError);
             return PartialView(response.Response);
+        }
+
+        /// <summary>A code that came encrypted in the URL (EncryptionManager.EncryptUrl); 0 when it does not decrypt to a number.</summary>
+        protected int GetDecryptedParam(string encryptedParam)
+        {
+            try
+            {
+                int.TryParse(BLL.Base.EncryptionManager.DecryptUrl(encryptedParam), out int value);
+                return value;
+            }
+            catch (Exception ex) when (ex is FormatException || ex is System.Security.Cryptography.CryptographicException)
+            {
+                return 0;
+            }
         }
     }
 }

@@ -5,6 +5,9 @@ namespace Models.Recruitment
 {
     public partial class ParameterTypeModel
     {
-
+        public int ParameterTypeCode { get; set; }
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
+        public string DisplayName { get; set; }
     }
 }

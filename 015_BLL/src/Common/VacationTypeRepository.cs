@@ -8,7 +8,7 @@ using Models.Personal;
 namespace BLL.Common
 {
     /// <summary>The vacation types (table VacationType), read with Dapper.</summary>
-    public class VacationTypeRepository : BaseRepository, IDisposable
+    public partial class VacationTypeRepository : BaseRepository, IDisposable
     {
         public VacationTypeRepository(string connectionString, Languages language) : base(connectionString, language)
         {

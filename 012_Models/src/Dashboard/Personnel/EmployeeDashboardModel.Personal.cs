@@ -22,3 +22,12 @@ namespace Models.Dashboard.Personnel
         public string StatusName { get; set; }
     }
 }
+
+namespace Models.Dashboard.Personnel
+{
+    public partial class EmployeeDashboardModel
+    {
+        /// <summary>The first attendance registered on the day of the daily attendance list (none when absent).</summary>
+        public string FirstCheckTime { get; set; }
+    }
+}

@@ -105,6 +105,27 @@ namespace Models.ERP.INV
     }
 }
 
+namespace Models.ERP.INV
+{
+    /// <summary>The item card report's search: ranges of dates, stores, suppliers, items, transaction types and item groups.</summary>
+    public partial class SerchItemCardReportModel
+    {
+        public int? SrchReportCode { get; set; }
+        public DateTime? FromTransactionDate { get; set; }
+        public DateTime? ToTransactionDate { get; set; }
+        public int? FromTransactionStoreCode { get; set; }
+        public int? ToTransactionStoreCode { get; set; }
+        public int? FromSupplierCode { get; set; }
+        public int? ToSupplierCode { get; set; }
+        public int? FromItemCode { get; set; }
+        public int? ToItemCode { get; set; }
+        public int? FromTransactionTypeCode { get; set; }
+        public int? ToTransactionTypeCode { get; set; }
+        public int? FromItemGroupCode { get; set; }
+        public int? ToItemGroupCode { get; set; }
+    }
+}
+
 namespace Models.ERP.Common
 {
     public partial class SupplierGroupModel

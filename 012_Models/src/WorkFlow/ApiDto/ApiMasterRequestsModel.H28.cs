@@ -4,5 +4,7 @@ namespace Models.WorkFlow.ApiDto
     public partial class ApiMasterRequestsModel
     {
         public ScholarshipRequestModel ScholarshipRequest { get; set; }
+        public SocialCareRequestModel SocialCareRequestNavigations { get; set; }
+        public VehiclesRequestModel VehiclesRequestNavigations { get; set; }
     }
 }

@@ -122,3 +122,12 @@ namespace Models.WorkFlow.ClientRequestsDto
         }
     }
 }
+
+namespace Models.WorkFlow.ClientRequestsDto
+{
+    public partial class ApiClientMasterRequestsModel
+    {
+        public TrackModel TrackCodeNavigation { get; set; }
+        public Personal.EmployeeModel EmployeeCodeNavigation { get; set; }
+    }
+}

@@ -1,4 +1,3 @@
-using BLL.Security;
 using ERPWeb.Controllers;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,4 @@
 using BLL.Common;
-using BLL.Dashboard.Inventory;
-using BLL.Security;
 using ERPWeb.Controllers;
 using Models.Common;
 using Models.Dashboard;

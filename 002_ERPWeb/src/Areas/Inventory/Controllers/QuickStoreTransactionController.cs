@@ -1,4 +1,3 @@
-using BLL.Security;
 using ERPWeb.Areas.Inventory.IServices;
 using ERPWeb.Controllers;
 using Models.ERP.INV;

@@ -1,6 +1,5 @@
 using BLL.Base;
 using BLL.Common;
-using BLL.Security;
 using ERPWeb.Controllers;
 using Models.Common;
 using Models.ERP.INV;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Web.Mvc;
-using BLL.Dashboard.Inventory;
 using ERPWeb.Controllers;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;

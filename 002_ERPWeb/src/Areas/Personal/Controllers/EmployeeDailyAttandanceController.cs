@@ -17,6 +17,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.Personal.Controllers
 {
+    using Models = global::Models;
     public class EmployeeDailyAttandanceController : BaseController
     {
         [Audit]

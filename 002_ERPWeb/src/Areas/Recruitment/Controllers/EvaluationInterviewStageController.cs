@@ -12,6 +12,7 @@ using Kendo.Mvc.UI;
 using Models.Base;
 using Models.Base.Resources;
 using Models.Recruitment;
+using Models.Common;
 
 namespace ERPWeb.Areas.Recruitment.Controllers
 {
@@ -101,13 +102,13 @@ namespace ERPWeb.Areas.Recruitment.Controllers
                     success = false;
                     message = ValidationMessageRes.SaveFailed;
                 }
-                return Json(new BoolObjectResult<bool, string>(success, message));
+                return Json(new AjaxResult<bool, string>(success, message));
             }
             catch (Exception e)
             {
                 LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.Error, "Save Evaluation Interview Stage Error");
             }
-            return Json(new BoolObjectResult<bool, string>(false, ValidationMessageRes.GeneralError));
+            return Json(new AjaxResult<bool, string>(false, ValidationMessageRes.GeneralError));
         }
 
         private void LogDataSave(List<EvaluationInterviewStageModel> newEntityLst)
@@ -175,13 +176,13 @@ namespace ERPWeb.Areas.Recruitment.Controllers
                     LogDataDelete(oldEntity);
                 }
 
-                return Json(new BoolObjectResult<bool, string>(success, message));
+                return Json(new AjaxResult<bool, string>(success, message));
             }
             catch (Exception e)
             {
                 LogInterface.WriteLog(e.ToString(), LogInterface.LogCategory.Error, "Delete Evaluation Interview Error");
             }
-            return Json(new BoolObjectResult<bool, string>(false, ValidationMessageRes.GeneralError));
+            return Json(new AjaxResult<bool, string>(false, ValidationMessageRes.GeneralError));
         }
 
         private void LogDataDelete(EvaluationInterviewStageModel oldEntity)

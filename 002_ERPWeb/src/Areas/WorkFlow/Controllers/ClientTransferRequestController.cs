@@ -87,7 +87,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 var storedResponse = await _apiWFService.GetClientTransferRequest(model.MasterRequestCode.Value);
                 var storedRequest = storedResponse?.Response;
                 if (storedRequest == null
-                    || storedRequest.HaveAnyApproval || storedRequest.MainType != AuthorizationState.Sent || storedRequest.CreatedBy != CurrentUser.UserCode
+                    || storedRequest.HaveAnyApproval || storedRequest.MainType != (byte)MainRequestType.OriginalRequest || storedRequest.CreatedBy != CurrentUser.UserCode
                 )
                     return Json(new Tuple<bool, string>(false, WFCommonRes.MsgCantEditRequestHaveAction));
             }

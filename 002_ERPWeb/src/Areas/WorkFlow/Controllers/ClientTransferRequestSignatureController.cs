@@ -165,7 +165,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             // Reject the whole batch before saving anything if any row still has no decision, so a
             // partial selection never saves some rows and leaves others untouched.
-            if (lstRequestSignatureModel.Any(p => p.Approved == (int)ApprovalStatus.NotSelected))
+            if (lstRequestSignatureModel.Any(p => p.Approved == (int)RequestSignatureReply.None))
                 return Json(new { isSucceded = false, message = ValidationMessageRes.SelectAnotherOption });
 
             foreach (var model in lstRequestSignatureModel)
@@ -181,7 +181,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     var clientDateTime = GetClientDateTime(DateTime.UtcNow);
 
                     model.SetFactorBeforeSaveSig(clientDateTime,
-                     DateUtilities.ConvertDateToHijri(clientDateTime, fromHijri: false), CurrentUser.UserCode, RequestTypeInt);
+                     DateUtilities.ConvertDateToHijri(clientDateTime), CurrentUser.UserCode, RequestTypeInt);
 
                     var response = await _apiWorkFlowService.SaveClientMasterRequestSignature(model);
                     userId = response.Response;

@@ -7,6 +7,7 @@ using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using System;
+using SSTArchitectureBase.Classes;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;

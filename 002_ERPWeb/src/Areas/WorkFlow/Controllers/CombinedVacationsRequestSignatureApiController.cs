@@ -21,8 +21,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
     public class CombinedVacationsRequestSignatureApiController : WorkFlowBaseController
     {
         private readonly IApiWorkFlowService _apiWFService;
-        private const RequestType RequestTypeEnum = RequestType.CombinedVacation;
-        private const int RequestTypeInt = (int)RequestType.CombinedVacation;
+        private const RequestType RequestTypeEnum = RequestType.CombinedVacationsRequest;
+        private const int RequestTypeInt = (int)RequestType.CombinedVacationsRequest;
 
         public CombinedVacationsRequestSignatureApiController(IApiWorkFlowService apiWFService)
         {

@@ -12,6 +12,7 @@ using SSTArchitectureBase.Paging;
 using ERPWeb.Helper;
 using SSTWebClients;
 using System;
+using SSTArchitectureBase.Classes;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Web;
@@ -21,7 +22,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 {
     public class CompensationReqFinalDayRestSignatureApiController : WorkFlowBaseController
     {
-        private const RequestType RequestTypeEnum = RequestType.CompensationRequestFinalDayRestSignature;
+        private const RequestType RequestTypeEnum = RequestType.CompensationRequestFinalDayRest;
         private const int RequestTypeInt = (int)RequestTypeEnum;
         private readonly IApiWorkFlowService _apiWFService;
 

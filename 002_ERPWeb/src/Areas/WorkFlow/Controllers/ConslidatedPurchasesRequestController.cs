@@ -13,6 +13,7 @@ using Models.Base.Resources;
 using Models.Personal;
 using Models.WorkFlow.ApiDto;
 using System;
+using SSTArchitectureBase.Classes;
 using Models.ERP.INV;
 using ERPWeb.Helper;
 

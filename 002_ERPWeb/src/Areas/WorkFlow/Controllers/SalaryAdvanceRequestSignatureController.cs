@@ -20,7 +20,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 {
     public class SalaryAdvanceRequestSignatureController : WorkFlowBaseController
     {
-        private const RequestType RequestTypeEnum = RequestType.سلفة_راتب;
+        private const RequestType RequestTypeEnum = RequestType.SalaryAdvanceRequest;
         private const int RequestTypeInt = (int)RequestTypeEnum;
 
         private readonly IApiWorkFlowService _apiWorkFlowService;
@@ -38,7 +38,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [Audit]
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilegeID.SalaryAdvanceRequest_Read })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.SalaryAdvanceRequest_Read })]
         public async Task<ActionResult> Index(int? requestId)
         {
             var requestTypeResponse = await _apiWorkFlowService.GetRequestType(RequestTypeInt);
@@ -54,7 +54,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return View();
         }
 
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilegeID.SalaryAdvanceRequest_Read })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.SalaryAdvanceRequest_Read })]
         public async Task<ActionResult> SalaryAdvanceRequestSignature_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;

@@ -12,6 +12,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class SocialCareRequestController : WorkFlowBaseController
     {
         const RequestType RequestTypeEnum = RequestType.SocialCareRequest;

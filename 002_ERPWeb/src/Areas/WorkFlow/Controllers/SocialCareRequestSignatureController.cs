@@ -14,6 +14,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class SocialCareRequestSignatureController : WorkFlowBaseController
     {
         /// <summary>
@@ -166,7 +167,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     int userId = 0;
 
                     DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
-                    DateTime hijriDate = Helper.DateUtilities.ConvertDateToHijri(clientDateTime);
+                    var hijriDate = Helper.DateUtilities.ConvertDateToHijri(clientDateTime);
                     // The signature is stamped with the client's local time and its Hijri
                     // equivalent, both taken from one UtcNow reading so they match.
                     model.SetFactorBeforeSaveSig(clientDateTime, hijriDate, CurrentUser.UserCode, RequestTypeInt);

@@ -20,6 +20,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class VehicleRequestController : WorkFlowBaseController
     {
         #region Properties
@@ -128,7 +129,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 var existingResponse = await _apiWFService.GetVehicleRequest((int)model.MasterRequestCode);
                 var existing = existingResponse?.Response;
-                if (existing == null || ((existing.HaveAnyApproval || existing.MainType != (int)StatusType.Pending) || existing.CreatedBy != CurrentUser.UserCode)) return Json(new { IsSuccess = false, Message = WFCommonRes.MsgCantEditRequestHaveAction });
+                if (existing == null || ((existing.HaveAnyApproval || existing.MainType != (int)MainRequestType.OriginalRequest) || existing.CreatedBy != CurrentUser.UserCode)) return Json(new { IsSuccess = false, Message = WFCommonRes.MsgCantEditRequestHaveAction });
             }
             string message = string.Empty;
             model.RequestTypeCode = RequestTypeInt;

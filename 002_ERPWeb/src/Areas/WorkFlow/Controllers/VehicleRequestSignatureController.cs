@@ -59,7 +59,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             #endregion
             // check for permission //
-            return CheckAuthorization((int)SecPagesEnum.WFVehicleRequestSignature) ? View() : View(UnAuthorized);
+            return CheckAuthorization((int)SecurityPrivilege.WFVehicleRequestSignature) ? View() : View(UnAuthorized);
 
         }
         [SSTAuthorizationActionFilterBefore]
@@ -108,7 +108,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         [JsonFilter(Param = nameof(lstRequestSignatureModel), JsonDataType = typeof(List<ApiMasterRequestsSignatureModel>))]
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel, double? vehicleCost)
         {
-            if (!CheckAuthorization((int)SecPagesEnum.WFVehicleRequestSignatureSave)) return View(UnAuthorized);
+            if (!CheckAuthorization((int)SecurityPrivilege.WFVehicleRequestSignatureSave)) return View(UnAuthorized);
 
             var message = string.Empty;
             var status = false;
@@ -122,12 +122,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
             RequestTypeModel requestTypes = requestTypeRepository.GetById(RequestTypeInt);
             #endregion
-            if (lstRequestSignatureModel.Any(p => p.Approved == (int)WorkFlowAction.NotSelected)) return Json(new { status = false, message = ValidationMessageRes.SelectAnotherOption });
+            if (lstRequestSignatureModel.Any(p => p.Approved == (int)RequestSignatureReply.None)) return Json(new { status = false, message = ValidationMessageRes.SelectAnotherOption });
             foreach (var requestSignatureModel in lstRequestSignatureModel)
             {
                 try
                 {
-                    if (requestSignatureModel.Approved == (int)WorkFlowAction.NotSelected) continue;
+                    if (requestSignatureModel.Approved == (int)RequestSignatureReply.None) continue;
                     int userId = 0;
                     DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
                     requestSignatureModel.SetFactorBeforeSaveSig(clientDateTime, DateUtilities.ConvertDateToHijri(clientDateTime), CurrentUser.UserCode, RequestTypeInt);
