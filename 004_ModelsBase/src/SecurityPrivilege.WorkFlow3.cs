@@ -8,5 +8,6 @@ namespace Models.Base
         public const int WFVehicleRequestSignature = 27603;
         public const int WFVehicleRequestSignatureSave = 27604;
         public const int SalaryAdvanceRequest_Read = 27605;
+        public const int PurchasesRequestsSignature = 27606;
     }
 }

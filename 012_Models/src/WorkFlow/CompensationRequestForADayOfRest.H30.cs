@@ -9,7 +9,7 @@ namespace Models.WorkFlow
     /// <summary>The compensation request for a day of rest: its requester, track and signatures, and the factories its screen uses.</summary>
     public partial class CompensationRequestForADayOfRestApiModel
     {
-        public int? EmployeeCode { get; set; }
+        public int EmployeeCode { get; set; }
         public EmployeeModel EmployeeInfo { get; set; }
         public int TrackCode { get; set; }
         public string TrackName { get; set; }
@@ -31,7 +31,7 @@ namespace Models.WorkFlow
         {
             return new CompensationRequestForADayOfRestApiModel
             {
-                EmployeeCode = employeeCode,
+                EmployeeCode = employeeCode.GetValueOrDefault(),
                 RequestDate = requestDate,
                 RequestDateHijri = requestDateHijri,
                 CreatedBy = userCode,
@@ -70,5 +70,44 @@ namespace Models.WorkFlow.ApiDto
     public partial class ApiTrackModel
     {
         public string CostCenter { get; set; }
+    }
+}
+
+namespace Models.WorkFlow
+{
+    /// <summary>The final signature on a compensation request for a day of rest, with the request, the attendance of that day and the amounts after the factor.</summary>
+    public partial class CompensationRequestFinalDayRestSignatureApiModel
+    {
+        public int CompensationRequestFinalDayRestSignatureId { get; set; }
+        public long CompensationRequestForADayOfRestId { get; set; }
+        public EmployeeModel EmployeeInfo { get; set; }
+        public CompensationRequestForADayOfRestApiModel CompensationRequestForAdayOfRest { get; set; }
+        public string WorkingHourAttandance { get; set; }
+        public string AcTimeIn { get; set; }
+        public string AcTimeOut { get; set; }
+        public string MsgCompensationDependOn { get; set; }
+        public decimal? CompensationDayAfterFactor { get; set; }
+        public decimal? CompensationBalanceAfterFactor { get; set; }
+        public decimal? CompensationMoneyAfterFactor { get; set; }
+        public decimal? CompensationOverTimeAfterFactor { get; set; }
+        public bool FromSaveIndex { get; set; }
+        /// <summary>The signer's reply: 0 none yet, else the reply code.</summary>
+        public byte Approved { get; set; }
+        public int UserId { get; set; }
+        public int Turn { get; set; }
+        public DateTime? SignatureDate { get; set; }
+        public string SignatureTime { get; set; }
+        public string SignatureDateHijri { get; set; }
+    }
+
+    /// <summary>The final signature form of a compensation request for a day of rest (ids and the amounts after the factor).</summary>
+    public partial class CompensationRequestFinalDayRestSignatureModel
+    {
+        public int CompensationRequestFinalDayRestSignatureId { get; set; }
+        public long CompensationRequestForADayOfRestId { get; set; }
+        public decimal? CompensationDayAfterFactor { get; set; }
+        public decimal? CompensationBalanceAfterFactor { get; set; }
+        public decimal? CompensationMoneyAfterFactor { get; set; }
+        public decimal? CompensationOverTimeAfterFactor { get; set; }
     }
 }

@@ -63,12 +63,12 @@ namespace BLL.Common
         }
 
         /// <summary>The cities of a country (every city when no country is given), for a drop-down list.</summary>
-        public List<LookupModel> GetCitiesByCountry(int? countryCode)
+        public List<CityModel> GetCitiesByCountry(int? countryCode)
         {
             using (var connection = new SqlConnection(ConnectionString))
             {
-                return connection.Query<LookupModel>("SELECT CityCode AS LookupCode, " + (LanguageId == Languages.Arabic ? "Arabic_Name" : "Name") +
-                    " AS LookupName FROM City WHERE @countryCode IS NULL OR CountryCode = @countryCode ORDER BY LookupName", new { countryCode }).ToList();
+                return connection.Query<CityModel>("SELECT CityCode, CountryCode, Name, Arabic_Name, " + (LanguageId == Languages.Arabic ? "Arabic_Name" : "Name") +
+                    " AS DisplayName FROM City WHERE @countryCode IS NULL OR CountryCode = @countryCode ORDER BY DisplayName", new { countryCode }).ToList();
             }
         }
 

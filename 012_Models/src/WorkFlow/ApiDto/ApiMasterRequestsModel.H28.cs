@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Models.WorkFlow.ApiDto
 {
     /// <summary>The request parts of the workflow screens P, S-Z.</summary>
@@ -6,5 +8,9 @@ namespace Models.WorkFlow.ApiDto
         public ScholarshipRequestModel ScholarshipRequest { get; set; }
         public SocialCareRequestModel SocialCareRequestNavigations { get; set; }
         public VehiclesRequestModel VehiclesRequestNavigations { get; set; }
+        /// <summary>The time sheet request's cost center (the employee's by default).</summary>
+        public string CostCenter { get; set; }
+        public List<TimeSheetRequestDetailModel> TimeSheetRequestDetail { get; set; }
+        public PurchasesRequestModel PurchasesRequest { get; set; }
     }
 }

@@ -26,7 +26,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         {
             ReportsRepository rep = new ReportsRepository(this.ConnectionString, this.CurrentLanguage);
 
-            List<ParameterReportModel> model = rep.GetReportParameters(reportCode.GetValueOrDefault());
+            List<ParameterModel> model = rep.GetAllReportParameters(reportCode.GetValueOrDefault());
             return PartialView("_ReportSearch", model);
         }
         public ActionResult GetItemCardReportSerch(SerchItemCardReportModel serchItemCardReport)
@@ -70,7 +70,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
                 filter.AppendLine($"And  Inv.ItemCard.ItemGroupCode <= {serchItemCardReport.ToItemGroupCode}");
 
             ReportsRepository rep = new ReportsRepository(this.ConnectionString, this.CurrentLanguage);
-            ReportsModel model = rep.GetReportById(serchItemCardReport.SrchReportCode.GetValueOrDefault());
+            ReportsModel model = rep.GetById(serchItemCardReport.SrchReportCode.GetValueOrDefault());
             ViewBag.Filter = filter;
             ViewBag.ReportName = model.ReportName;
 

@@ -25,7 +25,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         {
             ReportsRepository rep = new ReportsRepository(this.ConnectionString, this.CurrentLanguage);
 
-            List<ParameterReportModel> model = rep.GetReportParameters(reportCode.GetValueOrDefault());
+            List<ParameterModel> model = rep.GetAllReportParameters(reportCode.GetValueOrDefault());
             return PartialView("_ReportSearch", model);
         }
     }

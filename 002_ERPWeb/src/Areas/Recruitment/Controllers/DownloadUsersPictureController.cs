@@ -15,7 +15,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
 {
     public class DownloadUsersPictureController : ERPWeb.Controllers.BaseController
     {
-        [global::Models.Base.Attributes.Audit]
+        [Audit]
         public ActionResult Index()
         {
             if (CurrentUser.UserCode != 1)

@@ -57,7 +57,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 var requestResponse = await _apiWFService.ChangeDayoffRequestGetDetails(id.Value);
                 var request = requestResponse.Response;
                 changeDayoffRequestDto.TrackName = CurrentLanguage == Languages.Arabic ? request.WF_Track.TrackName : request.WF_Track.TrackNameEn;
-                var canEdit = (!request.HaveAnyApproval && request.MainType == (int)ApprovalStatus.UnderProcess && request.RecordAddBy == CurrentUser.UserCode);
+                var canEdit = (!request.HaveAnyApproval && request.MainType == (int)MainRequestType.OriginalRequest && request.RecordAddBy == CurrentUser.UserCode);
                 if (!canEdit)
                     changeDayoffRequestDto.CantEdit = true;
             }
@@ -65,16 +65,16 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 #region SetAddDefaultValues
                 changeDayoffRequestDto.RequestDate = clientDateTime.Date;
-                changeDayoffRequestDto.MainType = (int)ApprovalStatus.UnderProcess;
+                changeDayoffRequestDto.MainType = (int)MainRequestType.OriginalRequest;
                 changeDayoffRequestDto.RequestDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime);
-                changeDayoffRequestDto.DepartmentApproval = (int)ApprovalStatus.UnderProcess;
+                changeDayoffRequestDto.DepartmentApproval = (int)RequestSignatureReply.None;
                 changeDayoffRequestDto.RecordAddBy = CurrentUser.UserCode;
                 changeDayoffRequestDto.RecordAddDate = clientDateTime;
                 changeDayoffRequestDto.AddDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime);
                 changeDayoffRequestDto.EmployeeId = CurrentUser.EmployeeCode ?? 0;
                 if (CurrentUser.EmployeeCode.HasValue)
                 {
-                    var employeetrackResponse = await _apiWFService.GetEmployeeTrack(CurrentUser.EmployeeCode.Value, RequestTypeInt, isTemp: false);
+                    var employeetrackResponse = await _apiWFService.GetEmployeeTrack(CurrentUser.EmployeeCode.Value, RequestTypeInt);
                     ApiTrackModel employeetrack = employeetrackResponse.Response;
                     changeDayoffRequestDto.WF_Track = employeetrack;
                     changeDayoffRequestDto.TrackCode = employeetrack.TrackId ?? 0;

@@ -16,6 +16,7 @@ using Models.Base;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class FingerPrintRequestSignatureApiController : WorkFlowBaseController
     {
         private const RequestType RequestTypeEnum = RequestType.FingerPrintRequest;

@@ -26,6 +26,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class HireCandidateRequestController :  WorkFlowBaseController
     {
         #region =============== All Variables ===================
@@ -194,7 +195,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var requestResponse = await _apiWFService.GetHireCandidateRequestDetails(id);
             var model = requestResponse.Response;
 
-            WebApiResponse<List<ApiSecurityUserModel>> SecurityUsersResponse =await _apiWFService.FindUsersByGroup(CurrentUser.LocationCode,CurrentUser.UserCode);
+            WebApiResponse<List<ApiSecurityUserModel>> SecurityUsersResponse =await _apiWFService.FindUsersByGroup((int)CurrentUser.LocationCode,CurrentUser.UserCode, null);
             ViewBag.SecurityUsers = SecurityUsersResponse.Response;
 
             return PartialView(model);

@@ -95,12 +95,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             model.SignatureCommentInverse = signature?.SignatureCommentInverse;
             // Names are shown in Arabic when that is the current language and in the other
             // language otherwise, both for the request creator and for the candidate below.
-            request.CreatedByUser = CurrentLanguage == Languages.arabic
+            request.CreatedByUser = CurrentLanguage == Languages.Arabic
                 ? request.CreatedByNavigation.Arabic_Name
                 : request.CreatedByNavigation.Name;
             var response = await _apiRECService.GetForeignerUserAndDetailsById(request.WF_HireCandidateRequest.ForeignerUserCode);
             ForeignerUserModel foreignerUser = response.Response.ForeignerUserNavigation;
-            request.WF_HireCandidateRequest.ForeignerUserName = CurrentLanguage == Languages.arabic ? foreignerUser.Arabic_Name : foreignerUser.Name;
+            request.WF_HireCandidateRequest.ForeignerUserName = CurrentLanguage == Languages.Arabic ? foreignerUser.Arabic_Name : foreignerUser.Name;
             ViewBag.CandidateDetials = response.Response.RecruitEmployeeNavigation;
             ViewBag.RequestModel = request;
             ViewBag.TrackIsOrdered = request.TrackCodeNavigation.IsOrdered;

@@ -8,7 +8,6 @@ using BLL.Common;
 using BLL.WorkFlow;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
-using ERPWeb.Models.Common;
 using Models.Base;
 using Models.Base.Resources;
 using Models.Common;
@@ -33,7 +32,6 @@ using Models.WorkFlow;
 using AutoMapper;
 using SST.Integration.Dto;
 using Models.WorkFlow.ApiDto; 
-using ERPWeb.Models.WorkFlow;
 
 #endregion
 

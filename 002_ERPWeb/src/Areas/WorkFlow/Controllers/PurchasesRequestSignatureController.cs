@@ -80,7 +80,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             // The authorization check runs after the tracking flag is reset, so the flag is
             // cleared even for users who get the unauthorized view.
-            if (!Helper.CommonHelper.CheckAuthorization((int)ScreenType.PurchasesRequestsSignature))
+            if (!Helper.CommonHelper.CheckAuthorization((int)SecurityPrivilege.PurchasesRequestsSignature))
                 return View(UnAuthorized);
             return View();
         }
@@ -194,7 +194,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     // the Hijri date is derived from that same instant.
                     DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
                     model.SetFactorBeforeSaveSig(clientDateTime, Helper.DateUtilities.ConvertDateToHijri(clientDateTime), CurrentUser.UserCode, RequestTypeInt);
-                    var response = await _apiWorkFlowService.SaveSignature<int>(model);
+                    var response = await _apiWorkFlowService.SaveSignature(model);
                     userId = response.Response;
                     status = response.IsSucceded;
 

@@ -118,7 +118,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
             RequestTypeModel requestTypes = requestTypeRepository.GetById(RequestTypeInt);
 
-            if (lstRequestSignatureModel.Any(p => p.Approved == (int)VisaStatusType.رجاء_اختر_خياراً_آخر))
+            if (lstRequestSignatureModel.Any(p => p.Approved == (int)RequestSignatureReply.None))
                 return Json(new { result = false, msg = ValidationMessageRes.SelectAnotherOption });
 
             foreach (ApiMasterRequestsSignatureModel model in lstRequestSignatureModel)

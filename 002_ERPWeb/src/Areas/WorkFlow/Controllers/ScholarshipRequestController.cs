@@ -13,6 +13,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class ScholarshipRequestController : WorkFlowBaseController
     {
         private const RequestType RequestTypeEnum = RequestType.ScholarshipRequest;
@@ -32,7 +33,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         [SSTAuthorizationActionFilterBefore]
         public ActionResult Index()
         {
-            var _repository = new LookupRepository(ConnectionString, CurrentLanguage);
+            var _repository = new BLL.WorkFlow.LookupRepository(ConnectionString, CurrentLanguage);
 
             #region ViewBag
 
@@ -70,12 +71,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 var response = await _apiWorkFlowService.GetScholarshipRequest(id);
                 model = response.Response;
-                model.SetFactoryBeforeEdit(CurrentUser.UserCode, clientDateTime, clientDateTime.ConvertDateToHijri(), CurrentLanguage);
+                model.SetFactoryBeforeEdit(CurrentUser.UserCode, clientDateTime, DateUtilities.ConvertDateToHijri(clientDateTime), CurrentLanguage);
                 ViewBag.Year = model.ScholarshipRequest.Year;
             }
             else
             {
-                model = ApiMasterRequestsModel.CreateFactory(CurrentUser.UserCode, CurrentUser.EmployeeCode, clientDateTime, clientDateTime.ConvertDateToHijri());
+                model = ApiMasterRequestsModel.CreateFactory(CurrentUser.UserCode, CurrentUser.EmployeeCode, clientDateTime, DateUtilities.ConvertDateToHijri(clientDateTime));
 
                 #region ViewBag
 
@@ -185,7 +186,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 var getrequestByIdresponse = await _apiWorkFlowService.GetScholarshipWithOutSigById(id);
                 var model = getrequestByIdresponse.Response;
                 var ScholarshipRequest = new ApiMasterRequestsModel();
-                ScholarshipRequest.CreateFactoryForCancelRequest(id, CurrentUser.UserCode, clientDateTime, clientDateTime.ConvertDateToHijri());
+                ScholarshipRequest.CreateFactoryForCancelRequest(id, CurrentUser.UserCode, clientDateTime, DateUtilities.ConvertDateToHijri(clientDateTime));
                 var toMailingListsponse = await _apiWorkFlowService.CancelRequest(ScholarshipRequest);
                 status = toMailingListsponse.IsSucceded;
                 message = toMailingListsponse.Message;

@@ -95,7 +95,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 var storedResponse = await _apiWorkFlowService.GetTimeSheetRequest(model.MasterRequestCode);
                 var storedRequest = storedResponse.Response;
-                if (storedRequest == null || storedRequest.HaveAnyApproval || storedRequest.MainType != MainRequesType.Original || storedRequest.CreatedBy != CurrentUser.UserCode)
+                if (storedRequest == null || storedRequest.HaveAnyApproval || storedRequest.MainType != (byte)MainRequestType.OriginalRequest || storedRequest.CreatedBy != CurrentUser.UserCode)
                     return Json(new { success = false, message = WFCommonRes.MsgCantEditRequestHaveAction });
             }
 

@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
+using System.Web.SessionState;
+using ERPWeb.Areas.WorkFlow;
+using ERPWeb.Areas.WorkFlow.Controllers;
+using Models.Base;
+using Models.Base.Resources;
+using Models.Common;
+using Models.SSTWebClients;
+using Models.WorkFlow;
+using Newtonsoft.Json.Linq;
+using SST.Integration;
+using Xunit;
+
+namespace HRSuite.Tests
+{
+    /// <summary>
+    /// The workflow screens that H31 joined (loan types, fingerprint request signatures), called as MVC calls them with a
+    /// signed-in user in the session; the workflow web API is a listener on 127.0.0.1.
+    /// </summary>
+    [Collection("HttpContext")]
+    public class Part002WorkFlow5Tests
+    {
+        private static T Open<T>(T controller, LoggedUser user) where T : Controller
+        {
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
+            var session = new HttpSessionStateContainer("test", new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true,
+                HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
+            SessionStateUtility.AddHttpSessionStateToContext(context, session);
+            context.Session["LoggedUser"] = user;
+            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
+            HttpContext.Current = context;
+            controller.ControllerContext = new ControllerContext(new RequestContext(new HttpContextWrapper(context), new RouteData()), controller);
+            return controller;
+        }
+
+        private static LoggedUser User(string workflowApi = null)
+        {
+            var user = new LoggedUser { UserCode = 7, UserPrivileges = new List<int>(), Client = new ClientModel() };
+            if (workflowApi != null)
+                user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.Workflow, ApiUrl = workflowApi, IsActive = true });
+            return user;
+        }
+
+        [Fact]
+        public void LoanTypeDetailsComeFromTheLoanTypesFirstDetailRow()
+        {
+            var prefix = LocalApi.FreePrefix();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(prefix);
+                listener.Start();
+                var served = LocalApi.ServeOnce(listener, 200,
+                    "{\"LoanTypeCode\":4,\"LoanCategoryCode\":3,\"IsSplitLoan\":true,\"LoanTypeDetialsNavigation\":[" +
+                    "{\"CanEditLoanDate\":true,\"DisplayMonthToStartLoanDeduct\":false,\"HasGuarantor\":true,\"IsAttachmentRequired\":true}," +
+                    "{\"CanEditLoanDate\":false,\"DisplayMonthToStartLoanDeduct\":true,\"HasGuarantor\":false,\"IsAttachmentRequired\":false}]}");
+                var controller = Open(new LoanTypeController(new ApiWorkFlowService(new IntegrationManager(), null)), User(prefix));
+
+                var result = controller.GetLoanTypeDetails(4).Result;
+                var asked = served.Result;
+
+                Assert.Equal("GET", asked.Method);
+                Assert.StartsWith("/LoanType/GetByLoanTypeById", asked.Path);
+                var data = JObject.FromObject(result.Data);
+                Assert.Equal(3, (int)data["loanCategoryCode"]);
+                Assert.True((bool)data["canEditLoanDate"]);
+                Assert.False((bool)data["displayMonthToStartLoanDeduct"]);
+                Assert.True((bool)data["hasGuarantor"]);
+                Assert.True((bool)data["isSplitLoan"]);
+            }
+        }
+
+        [Fact]
+        public void FingerPrintSignaturesWithARowWithoutAReplyAreRefusedBeforeAnySave()
+        {
+            // No workflow API is set for the user: the batch must be refused before any call is made.
+            var controller = Open(new FingerPrintRequestSignatureApiController(new ApiWorkFlowService(new IntegrationManager(), null)), User());
+
+            var rows = new List<ApiFingerPrintRequestSignatureModel>
+            {
+                new ApiFingerPrintRequestSignatureModel { FingerPrintRequestSignatureId = 1, FingerPrintRequestId = 10, Approved = 1 },
+                new ApiFingerPrintRequestSignatureModel { FingerPrintRequestSignatureId = 2, FingerPrintRequestId = 11, Approved = 0 }
+            };
+            var result = (JsonResult)controller.Save(rows).Result;
+
+            var data = JObject.FromObject(result.Data);
+            Assert.False((bool)data["IsSuccess"]);
+            Assert.Equal(ValidationMessageRes.SelectAnotherOption, (string)data["Message"]);
+        }
+    }
+}
