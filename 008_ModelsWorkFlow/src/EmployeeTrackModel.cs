@@ -3,7 +3,7 @@ namespace Models.WorkFlow
     /// <summary>The track an employee's requests of one request type go through (table WF_EmployeeTrack).</summary>
     public partial class EmployeeTrackModel
     {
-        public int EmployeeTrackId { get; set; }
+        public int? EmployeeTrackId { get; set; }
         public int EmployeeCode { get; set; }
         public int RequestTypeId { get; set; }
         public string RequestTypeName { get; set; }

@@ -1,7 +1,7 @@
 namespace Models.Common
 {
     /// <summary>A user of the application (table SecurityUser). The password is kept encrypted.</summary>
-    public class SecurityUserModel
+    public partial class SecurityUserModel
     {
         public int? SecurityUserCode { get; set; }
         public int? ClientUserCode { get; set; }

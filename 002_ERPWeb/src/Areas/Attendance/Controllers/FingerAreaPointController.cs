@@ -3,7 +3,7 @@ using ERPWeb.Areas.WorkFlow;
 using ERPWeb.Controllers;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
-using Models.Attendance;
+using Models.WorkFlow;
 using SST.Integration.Dto;
 using SSTArchitectureBase.Paging;
 using System;
@@ -24,7 +24,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
         [Audit]
         public ActionResult Index()
         {
-            if (!CheckAuthorization((int)ERPWeb.Models.SecurityPrivilegeIDs.ViewEmployeeDistance))
+            if (!CheckAuthorization((int)global::Models.Base.SecurityPrivilegeIDs.ViewEmployeeDistance))
                 return View(UnAuthorized);
             return View();
         }

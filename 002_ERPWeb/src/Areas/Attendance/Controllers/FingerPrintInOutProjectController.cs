@@ -1,8 +1,6 @@
 using BLL.Base;
 using ERPWeb.Areas.WorkFlow;
-using ERPWeb.Bases;
 using ERPWeb.Controllers;
-using ERPWeb.Filters;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.Attendance;
@@ -16,6 +14,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.Attendance.Controllers
 {
+    using Models = global::Models;
     public class FingerPrintInOutProjectController : BaseController
     {
         private readonly IApiWorkFlowService _apiWorkFlowService;
@@ -24,7 +23,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
             _apiWorkFlowService = apiWorkFlowService;
         }
         [SSTPermissionAction(SecurityPrivilegeIDs = new[] {
-         (int)ERPWeb.Models.SecurityPrivilegeIDs.ViewListFingerprintsinandoutProjects,
+         (int)global::Models.Base.SecurityPrivilegeIDs.ViewListFingerprintsinandoutProjects,
         })]
         public ActionResult Index()
         {
@@ -50,8 +49,8 @@ namespace ERPWeb.Areas.Attendance.Controllers
         }
 
         [SSTPermissionAction(SecurityPrivilegeIDs = new[] {
-        (int)ERPWeb.Models.SecurityPrivilegeIDs.AddFingerInandOutEmployeesProject,
-        (int)ERPWeb.Models.SecurityPrivilegeIDs.LogOutFingerInandOutEmployeesProject,
+        (int)global::Models.Base.SecurityPrivilegeIDs.AddFingerInandOutEmployeesProject,
+        (int)global::Models.Base.SecurityPrivilegeIDs.LogOutFingerInandOutEmployeesProject,
         })]
         public async Task<ActionResult> Save(int? id)
         {
@@ -73,7 +72,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
         }
 
         [SSTPermissionAction(SecurityPrivilegeIDs = new[] {
-         (int)ERPWeb.Models.SecurityPrivilegeIDs.EditFingerInandOutEmployeesProject,
+         (int)global::Models.Base.SecurityPrivilegeIDs.EditFingerInandOutEmployeesProject,
         })]
         [HttpPost]
         public async Task<ActionResult> Save(FingerPrintInProjectModel model)
@@ -99,7 +98,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
 
         [HttpPost]
         [SSTPermissionAction(SecurityPrivilegeIDs = new[] {
-         (int)ERPWeb.Models.SecurityPrivilegeIDs.DeleteFingerInandOutEmployeesProject,
+         (int)global::Models.Base.SecurityPrivilegeIDs.DeleteFingerInandOutEmployeesProject,
         })]
         public async Task<ActionResult> Delete(int id)
         {
@@ -129,8 +128,8 @@ namespace ERPWeb.Areas.Attendance.Controllers
         }
 
         [SSTPermissionAction(SecurityPrivilegeIDs = new[] {
-         (int)ERPWeb.Models.SecurityPrivilegeIDs.AddFingerInandOutEmployeesProject,
-        (int)ERPWeb.Models.SecurityPrivilegeIDs.LogOutFingerInandOutEmployeesProject,
+         (int)global::Models.Base.SecurityPrivilegeIDs.AddFingerInandOutEmployeesProject,
+        (int)global::Models.Base.SecurityPrivilegeIDs.LogOutFingerInandOutEmployeesProject,
         })]
         public async Task<ActionResult> LogOut(int id)
         {
@@ -144,7 +143,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
         }
 
         [SSTPermissionAction(SecurityPrivilegeIDs = new[] {
-        (int)ERPWeb.Models.SecurityPrivilegeIDs.EditFingerInandOutEmployeesProject,
+        (int)global::Models.Base.SecurityPrivilegeIDs.EditFingerInandOutEmployeesProject,
         })]
         [HttpPost]
         public async Task<ActionResult> LogOut(FingerPrintOutProjectModel model)

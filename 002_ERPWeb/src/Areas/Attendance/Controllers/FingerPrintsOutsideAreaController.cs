@@ -1,8 +1,6 @@
 using BLL.Base;
 using BLL.WorkFlow;
-using ERPWeb.Areas.Dashboard.Bases;
 using ERPWeb.Areas.WorkFlow;
-using ERPWeb.Bases;
 using ERPWeb.Controllers;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
@@ -10,7 +8,6 @@ using Models.Attendance;
 using Models.WorkFlow;
 using SST.Integration.Dto;
 using SSTArchitectureBase.Paging;
-using DALTATOWeb.Controllers;
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -31,7 +28,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
         }
         public ActionResult Index()
         {
-            if (!CheckAuthorization((int)ERPWeb.Models.SecurityPrivilegeIDs.EditEmployeesOutsideProject))
+            if (!CheckAuthorization((int)global::Models.Base.SecurityPrivilegeIDs.EditEmployeesOutsideProject))
                 return View(UnAuthorized);
 
             var fingerAreaRepository = new FingerAreaRepository(ConnectionString, CurrentLanguage);

@@ -1,10 +1,8 @@
 using ERPWeb.Areas.WorkFlow;
-using ERPWeb.Bases;
 using ERPWeb.Controllers;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
-using Models.Attendance;
-using Models.Common;
+using Models.WorkFlow;
 using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;
@@ -14,6 +12,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.Attendance.Controllers
 {
+    using Models = global::Models;
     public class FingerprintsOutsideProjectController : BaseController
     {
         private readonly IApiWorkFlowService _apiWorkFlowService;
@@ -23,7 +22,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
         }
         public ActionResult Index()
         {
-            if (!CheckAuthorization((int)ERPWeb.Models.SecurityPrivilegeIDs.FingerprintsOutsideProjects))
+            if (!CheckAuthorization((int)global::Models.Base.SecurityPrivilegeIDs.FingerprintsOutsideProjects))
                 return View(UnAuthorized);
 
             return View();

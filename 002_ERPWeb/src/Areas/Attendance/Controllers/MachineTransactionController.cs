@@ -1,5 +1,4 @@
 using BLL.Machine;
-using ERPWeb.Bases;
 using ERPWeb.Controllers;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
@@ -13,6 +12,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.Attendance.Controllers
 {
+    using Models = global::Models;
     public class MachineTransactionController : BaseController
     {
         private Dictionary<int, MachineModel> MachineModeList

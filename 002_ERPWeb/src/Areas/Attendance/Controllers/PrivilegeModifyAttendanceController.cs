@@ -3,8 +3,6 @@ using BLL.Common;
 using BLL.WorkFlow;
 using ERPWeb.Controllers;
 using ERPWeb.Models;
-using ERPWeb.Util;
-using ERPWeb.Util.Classes.Filters;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.Base;
@@ -17,6 +15,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.Attendance.Controllers
 {
+    using Models = global::Models;
     /// <summary>
     /// Sets, per security user, how many days before and after today that user may change
     /// attendance.
@@ -39,12 +38,12 @@ namespace ERPWeb.Areas.Attendance.Controllers
 			// The list is limited to users the current user may see, by their locations, sections
 			// and employees.
 			securityUserSearch.SrchUserCode = CurrentUser.UserCode;
-			securityUserSearch.SrchLocationCodeList = new List<byte>();
+			securityUserSearch.SrchLocationCodeList = new List<int>();
 			// With no location chosen, every location of the current user is searched; otherwise
 			// only the chosen one.
 			if (!securityUserSearch.SrchLocationCode.HasValue)
 			{
-				foreach (SecurityUserLocationModel model in CurrentUser.UserLocations)
+				foreach (UserLocationModel model in CurrentUser.UserLocations)
 					securityUserSearch.SrchLocationCodeList.Add(model.LocationCode);
 			}
 			else

@@ -13,6 +13,7 @@ using BLL.Recruitment.Services;
 
 namespace ERPWeb.Areas.Recruitment.Controllers
 {
+    using Models = global::Models;
     public class CandidateInvitationController : BaseController
     {
 

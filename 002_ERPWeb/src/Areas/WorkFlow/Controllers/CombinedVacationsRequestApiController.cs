@@ -35,6 +35,7 @@ using static BLL.Base.LogInterface;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class CombinedVacationsRequestApiController : WorkFlowBaseController
     {
         private const RequestType RequestTypeEnum = RequestType.CombinedVacationsRequest;

@@ -8,6 +8,7 @@ using Models.Base.Resources;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using SST.Integration.Dto;
+using SSTArchitectureBase.Classes;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -94,7 +95,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var requestTypes = requestTypeResponse.Response;
             var status = false;
             if (lstRequestSignatureModel.Any(p => p.Approved == 0))
-                return Json(new b<bool, string>(false, ValidationMessageRes.SelectAnotherOption));
+                return Json(new Tuple<bool, string>(false, ValidationMessageRes.SelectAnotherOption));
             foreach (NewEmployeesRequestSignatureModel model in lstRequestSignatureModel)
             {
                 try
@@ -118,12 +119,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 }
             }
             if (anyException && lstRequestSignatureModel.Count == 1)
-                return Json(new b<bool, string>(false, string.IsNullOrEmpty(message) ? ValidationMessageRes.SaveFailed : message));
+                return Json(new Tuple<bool, string>(false, string.IsNullOrEmpty(message) ? ValidationMessageRes.SaveFailed : message));
             StartWorkFlowHub((RequestType)RequestTypeInt);
             if (anyException)
-                return Json(new b<bool, string>(true, ValidationMessageRes.SaveSuccessWithEmailAndErrorinSomeRows));
+                return Json(new Tuple<bool, string>(true, ValidationMessageRes.SaveSuccessWithEmailAndErrorinSomeRows));
             else
-                return Json(new b<bool, string>(true, ValidationMessageRes.SaveSuccessWithSendingEmail));
+                return Json(new Tuple<bool, string>(true, ValidationMessageRes.SaveSuccessWithSendingEmail));
         }
         public ActionResult ShowRequstFile(int code, string filePath)
         {

@@ -86,7 +86,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             bool anyException = false;
             // Every row must have an approval option selected.
             if (lstRequestSignatureModel.Any(p => p.Approved == 0))
-                return Json(new b<bool, string>(false, ValidationMessageRes.SelectAnotherOption));
+                return Json(new Tuple<bool, string>(false, ValidationMessageRes.SelectAnotherOption));
 
             bool status = false;
             string message = string.Empty;
@@ -118,16 +118,16 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             // because we pass a list we need to return the response with the message.
             if (anyException && lstRequestSignatureModel.Count == 1)
-                return Json(new b<bool, string>(false, string.IsNullOrEmpty(message) ? ValidationMessageRes.SaveFailed : message));
+                return Json(new Tuple<bool, string>(false, string.IsNullOrEmpty(message) ? ValidationMessageRes.SaveFailed : message));
 
             // start the hub here sending the code of RequestType
             StartWorkFlowHub(RequestType.NewHireRequest);
 
             if (anyException)
             {
-                return Json(new b<bool, string>(true, ValidationMessageRes.SaveSuccessWithEmailAndErrorinSomeRows));
+                return Json(new Tuple<bool, string>(true, ValidationMessageRes.SaveSuccessWithEmailAndErrorinSomeRows));
             }
-            return Json(new b<bool, string>(true, ValidationMessageRes.SaveSuccessWithSendingEmail));
+            return Json(new Tuple<bool, string>(true, ValidationMessageRes.SaveSuccessWithSendingEmail));
         }
 
         // This function is used to get the employee image.

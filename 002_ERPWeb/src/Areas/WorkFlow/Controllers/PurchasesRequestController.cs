@@ -19,6 +19,7 @@ using System.Linq;
 using Models.Personal;
 using Models.ERP;
 using Models.ERP.INV;
+using Models.ERP.Resources.INV;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
@@ -90,14 +91,14 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 // Is Employee has created this request?
                 // IS Employee has creaded this request and its only save state (never sent to work flow)? can edit otherwise cannot edit
 
-                model.SetFactoryBeforeEdit(CurrentUser.UserCode, clientDateTime, clientDateTime.ConvertDateToHijri(), CurrentLanguage);
+                model.SetFactoryBeforeEdit(CurrentUser.UserCode, clientDateTime, DateUtilities.ConvertDateToHijri(clientDateTime), CurrentLanguage);
 
                 await FillPurchasesRequestDetailsItemList(model.PurchasesRequest.PurchasesRequestDetailNavigations);
 
                 //To determine view mode (details or edit)
                 model.ModifiedBy = CurrentUser.UserCode;
                 model.ModificationDate = clientDateTime;
-                model.ModificationDateHijri = clientDateTime.ConvertDateToHijri();
+                model.ModificationDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime);
 
                 if (model.HaveAnyApproval || model.MainType != 0 || model.CreatedBy != CurrentUser.UserCode)
                     model.CantEdit = true;
@@ -105,7 +106,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             else
             {
                 model = ApiMasterRequestsModel.CreateFactory(CurrentUser.UserCode, CurrentUser.EmployeeCode,
-                    clientDateTime, clientDateTime.ConvertDateToHijri());
+                    clientDateTime, DateUtilities.ConvertDateToHijri(clientDateTime));
                 model.PurchasesRequest = new PurchasesRequestModel();
                 model.PurchasesRequest.ShipmentDate = clientDateTime;
             }
@@ -228,7 +229,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                 ApiMasterRequestsModel PurchasesRequest = new ApiMasterRequestsModel();
                 PurchasesRequest.CreateFactoryForCancelRequest(
-                    id, CurrentUser.UserCode, clientDateTime, clientDateTime.ConvertDateToHijri());
+                    id, CurrentUser.UserCode, clientDateTime, DateUtilities.ConvertDateToHijri(clientDateTime));
 
                 WebApiResponse<List<EmployeeModel>> toMailingListsponse = await _apiWFService.CancelRequest(PurchasesRequest);
                  

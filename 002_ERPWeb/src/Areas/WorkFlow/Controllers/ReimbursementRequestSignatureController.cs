@@ -20,6 +20,7 @@ using static Models.Base.RequestType;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class ReimbursementRequestSignatureController : WorkFlowBaseController
     {
         const RequestType RequestTypeEnum = RequestType.ReimbursementRequest;

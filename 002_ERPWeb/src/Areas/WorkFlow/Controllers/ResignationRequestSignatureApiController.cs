@@ -144,7 +144,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     // A row left at the Select option stops the whole batch at once: rows before
                     // it have already been saved, rows after it are skipped, and no workflow
                     // notification is sent.
-                    if (model.Approved != (int)WFAction.Select)
+                    if (model.Approved != (int)RequestSignatureReply.None)
                     {
                         // The server's UTC time is converted to the client's clock, so the date,
                         // the time text and the Hijri date all come from the same moment.

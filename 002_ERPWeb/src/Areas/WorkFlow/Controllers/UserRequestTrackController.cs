@@ -51,7 +51,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             ViewBag.Groups = groups;
 
             var trackRepo = new TrackRepository(ConnectionString, CurrentLanguage);
-            ViewBag.StoreTrackRequest = trackRepo.GetTracksByRequestType((int)RequestTypes.StoreRequest, false);
+            ViewBag.StoreTrackRequest = trackRepo.GetTracksByRequestType((int)RequestType.StoreRequest, false);
 
             var repo = new EmployeeTrackRepository(ConnectionString, CurrentLanguage);
             EmployeeTrackModel userTrackModel;
@@ -64,7 +64,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             else
             {
-                userTrackModel = new EmployeeTrackModel { RequestTypeId = (int)RequestTypes.StoreRequest };
+                userTrackModel = new EmployeeTrackModel { RequestTypeId = (int)RequestType.StoreRequest };
             }
 
             if (Request.IsAjaxRequest())

@@ -1,0 +1,10 @@
+namespace Models.WorkFlow
+{
+    /// <summary>A signer's row of an overtime request (table WF_OverTimeRequestSignature).</summary>
+    public partial class OverTimeRequestSignatureModel
+    {
+        public int OverTimeRequestSignatureId { get; set; }
+        public int OverTimeRequestId { get; set; }
+        public int StepNumber { get; set; }
+    }
+}

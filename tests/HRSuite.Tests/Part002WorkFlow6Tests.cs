@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
+using System.Web.SessionState;
+using ERPWeb.Areas.WorkFlow;
+using ERPWeb.Areas.WorkFlow.Controllers;
+using Models.Base;
+using Models.Common;
+using Models.SSTWebClients;
+using Models.WorkFlow;
+using SST.Integration;
+using Xunit;
+
+namespace HRSuite.Tests
+{
+    /// <summary>The client vacation signature screen of 002's WorkFlow area, called as MVC calls it with a signed-in user.</summary>
+    [Collection("HttpContext")]
+    public class Part002WorkFlow6Tests
+    {
+        private static T Open<T>(T controller, LoggedUser user) where T : Controller
+        {
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
+            var session = new HttpSessionStateContainer("test", new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true,
+                HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
+            SessionStateUtility.AddHttpSessionStateToContext(context, session);
+            context.Session["LoggedUser"] = user;
+            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
+            HttpContext.Current = context;
+            controller.ControllerContext = new ControllerContext(new RequestContext(new HttpContextWrapper(context), new RouteData()), controller);
+            return controller;
+        }
+
+        [Fact]
+        public void ABatchWithARowWithoutADecisionIsRefusedBeforeAnythingIsSent()
+        {
+            var user = new LoggedUser { UserCode = 7, UserPrivileges = new List<int>() };
+            user.Client = new ClientModel();
+            user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.Workflow, ApiUrl = "http://127.0.0.1:9/", IsActive = true });
+            var controller = Open(new ClientVacationsRequestSignatureController(new ApiWorkFlowService(new IntegrationManager(), null)), user);
+
+            var rows = new List<ApiCombinedVacationsRequestSignatureModel>
+            {
+                new ApiCombinedVacationsRequestSignatureModel { Approved = 1 },
+                new ApiCombinedVacationsRequestSignatureModel { Approved = 0 },
+            };
+            var data = Assert.IsType<JsonResult>(controller.Save(rows, true).Result).Data;
+
+            Assert.Equal(false, data.GetType().GetProperty("Status").GetValue(data));
+            Assert.Equal(Models.Base.Resources.ValidationMessageRes.SelectAnotherOption, data.GetType().GetProperty("Message").GetValue(data));
+            Assert.Null(rows[0].SignatureTime);
+        }
+    }
+}
