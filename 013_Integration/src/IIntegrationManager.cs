@@ -17,6 +17,9 @@ namespace SST.Integration
 
         Task<WebApiResponse<T>> Get<T>(string client, string endpoint, bool addTokenToHeaders, bool pIsNetworkCall = false, bool checksUser = false, int? customTimeOut = null);
 
+        /// <summary>The token flag alone, so that a call naming only addTokenToHeaders picks neither of the two above.</summary>
+        Task<WebApiResponse<T>> Get<T>(string client, string endpoint, bool addTokenToHeaders);
+
         Task<WebApiResponse<TResult>> Post<TBody, TResult>(string client, string endpoint, TBody body, bool addTokenToHeaders = false, bool pIsNetworkCall = false, bool checksUser = false, int? customTimeOut = null);
 
         Task<WebApiResponse<TResult>> Post<TBody, TResult>(string client, string endpoint, TBody body, object key, bool addTokenToHeaders = false, bool pIsNetworkCall = false, bool checksUser = false, int? customTimeOut = null);

@@ -36,6 +36,11 @@ namespace SST.Integration
             return Send<T>(HttpMethod.Get, BuildUrl(client, endpoint, null), null, addTokenToHeaders, pIsNetworkCall, checksUser, customTimeOut);
         }
 
+        public Task<WebApiResponse<T>> Get<T>(string client, string endpoint, bool addTokenToHeaders)
+        {
+            return Get<T>(client, endpoint, addTokenToHeaders, false);
+        }
+
         public Task<WebApiResponse<TResult>> Post<TBody, TResult>(string client, string endpoint, TBody body, bool addTokenToHeaders = false, bool pIsNetworkCall = false, bool checksUser = false, int? customTimeOut = null)
         {
             return Send<TResult>(HttpMethod.Post, BuildUrl(client, endpoint, null), body, addTokenToHeaders, pIsNetworkCall, checksUser, customTimeOut);

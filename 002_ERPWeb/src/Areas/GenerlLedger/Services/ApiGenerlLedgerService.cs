@@ -75,7 +75,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<CostCenterChartModel>>> GetCostCenterChart() =>
             await _integrationManager.Get<IList<CostCenterChartModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.CostCenterChart, key: null, addTokenToHeaders: true);
+                ApiEndPoints.CostCenterChart, addTokenToHeaders: true);
 
         /// <summary>
         /// Get CostCenterChart by key
@@ -112,7 +112,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<CostCenterChartModel>>> GetCostCenterChartsNotMain() =>
                await _integrationManager.Get<IList<CostCenterChartModel>>(
                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                   ApiEndPoints.GetCostCenterChartsNotMain, key: null, addTokenToHeaders: true);
+                   ApiEndPoints.GetCostCenterChartsNotMain, addTokenToHeaders: true);
 
         #endregion
 
@@ -144,7 +144,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<AccountsChartModel>>> GetAccountsChart() =>
             await _integrationManager.Get<IList<AccountsChartModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.AccountsChart, key: null, addTokenToHeaders: true);
+                ApiEndPoints.AccountsChart, addTokenToHeaders: true);
 
         /// <summary>
         /// Accounts excluding main ones.
@@ -152,7 +152,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<AccountsChartModel>>> GetAccountsChartNotMain() =>
                 await _integrationManager.Get<IList<AccountsChartModel>>(
                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                    ApiEndPoints.GetAccountsChartNotMain, key: null, addTokenToHeaders: true);
+                    ApiEndPoints.GetAccountsChartNotMain, addTokenToHeaders: true);
 
         /// <summary>
         /// Get AccountsChart by key
@@ -182,49 +182,49 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<FollowListModel>>> GetFollowList() =>
             await _integrationManager.Get<IList<FollowListModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.AccountsChartFollowList, key: null, addTokenToHeaders: true);
+                ApiEndPoints.AccountsChartFollowList, addTokenToHeaders: true);
         public async Task<WebApiResponse<IList<CostCenterStatusModel>>> GetCostCenterStatus() =>
             await _integrationManager.Get<IList<CostCenterStatusModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.AccountsChartCostCenterStatus, key: null, addTokenToHeaders: true);
+                ApiEndPoints.AccountsChartCostCenterStatus, addTokenToHeaders: true);
         /// <summary>
         /// Non-main accounts limited to vendors.
         /// </summary>
         public async Task<WebApiResponse<IList<AccountsChartModel>>> GetVendorsAccountsChartNotMain() =>
                await _integrationManager.Get<IList<AccountsChartModel>>(
                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                   ApiEndPoints.GetVendorsAccountsChartNotMain, key: null, addTokenToHeaders: true);
+                   ApiEndPoints.GetVendorsAccountsChartNotMain, addTokenToHeaders: true);
         /// <summary>
         /// Non-main accounts limited to customers.
         /// </summary>
         public async Task<WebApiResponse<IList<AccountsChartModel>>> GetCustomersAccountsChartNotMain() =>
                await _integrationManager.Get<IList<AccountsChartModel>>(
                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                   ApiEndPoints.GetCustomersAccountsChartNotMain, key: null, addTokenToHeaders: true);
+                   ApiEndPoints.GetCustomersAccountsChartNotMain, addTokenToHeaders: true);
         /// <summary>
         /// Non-main accounts that are neither customer nor vendor.
         /// </summary>
         public async Task<WebApiResponse<IList<AccountsChartModel>>> GetNotCustomersNotVendorsAccountsChartNotMain() =>
                await _integrationManager.Get<IList<AccountsChartModel>>(
                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                   ApiEndPoints.GetNotCustomersNotVendorsAccountsChartNotMain, key: null, addTokenToHeaders: true);
+                   ApiEndPoints.GetNotCustomersNotVendorsAccountsChartNotMain, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<IList<LookupModel>>> GetAccountsChartCategories() =>
                await _integrationManager.Get<IList<LookupModel>>(
                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                   ApiEndPoints.GetAccountsChartCategories, key: null, addTokenToHeaders: true);
+                   ApiEndPoints.GetAccountsChartCategories, addTokenToHeaders: true);
         public async Task<WebApiResponse<IList<LookupModel>>> GetJournalStatus() =>
                 await _integrationManager.Get<IList<LookupModel>>(
                     CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                    ApiEndPoints.GetJournalStatus, key: null, addTokenToHeaders: true);
+                    ApiEndPoints.GetJournalStatus, addTokenToHeaders: true);
         public async Task<WebApiResponse<IList<LookupModel>>> GetCashTransactionTargetType() =>
             await _integrationManager.Get<IList<LookupModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.GetCashTransactionTargetType, key: null, addTokenToHeaders: true);
+                ApiEndPoints.GetCashTransactionTargetType, addTokenToHeaders: true);
         public async Task<WebApiResponse<IList<LookupModel>>> GetCashTransactionType() =>
             await _integrationManager.Get<IList<LookupModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.GetCashTransactionType, key: null, addTokenToHeaders: true);
+                ApiEndPoints.GetCashTransactionType, addTokenToHeaders: true);
 
         /// <summary>
         /// The query key is the literal "categoryCode", so the capitalised parameter name does not
@@ -261,7 +261,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<JournalTypeModel>>> GetJournalType() =>
             await _integrationManager.Get<IList<JournalTypeModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.JournalType, key: null, addTokenToHeaders: true);
+                ApiEndPoints.JournalType, addTokenToHeaders: true);
 
 
         /// <summary>
@@ -278,7 +278,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<PostedFileDataModel>> DownloadJournalTypeTemplateFile() =>
             await _integrationManager.Get<PostedFileDataModel>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.DownloadJournalTypeTemplateFile, key: null, addTokenToHeaders: true);
+                ApiEndPoints.DownloadJournalTypeTemplateFile, addTokenToHeaders: true);
 
         /// <summary>
         /// Get JournalType by key
@@ -321,7 +321,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<string>> GetJournalTypeNextSerialNo() =>
              await _integrationManager.Get<string>(
                  CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                 ApiEndPoints.GetJournalTypeNextSerialNo, key: null, addTokenToHeaders: true);
+                 ApiEndPoints.GetJournalTypeNextSerialNo, addTokenToHeaders: true);
 
         /// <summary>
         /// Get JournalTypeList
@@ -330,7 +330,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<JournalTypeModel>>> GetJournalTypeList() =>
             await _integrationManager.Get<IList<JournalTypeModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.GetJournalTypeList, key: null, addTokenToHeaders: true);
+                ApiEndPoints.GetJournalTypeList, addTokenToHeaders: true);
 
         #endregion
 
@@ -347,7 +347,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<TaxesTypeModel>>> GetTaxesType() =>
             await _integrationManager.Get<IList<TaxesTypeModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.TaxesType, key: null, addTokenToHeaders: true);
+                ApiEndPoints.TaxesType, addTokenToHeaders: true);
 
         /// <summary>
         /// Returns a concrete List, unlike GetTaxesType.
@@ -355,7 +355,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<List<TaxesTypeModel>>> GetTaxesTypeList() =>
            await _integrationManager.Get<List<TaxesTypeModel>>(
                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-               ApiEndPoints.GetTaxesTypeList, key: null, addTokenToHeaders: true);
+               ApiEndPoints.GetTaxesTypeList, addTokenToHeaders: true);
 
         /// <summary>
         /// Get TaxesType by key
@@ -400,7 +400,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<SafeModel>>> GetSafe() =>
             await _integrationManager.Get<IList<SafeModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.Safe, key: null, addTokenToHeaders: true);
+                ApiEndPoints.Safe, addTokenToHeaders: true);
         /// <summary>
         /// Safe import through the same upload pattern as journal types.
         /// </summary>
@@ -415,7 +415,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<PostedFileDataModel>> DownloadSafeTemplateFile() =>
             await _integrationManager.Get<PostedFileDataModel>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.DownloadSafeTemplateFile, key: null, addTokenToHeaders: true);
+                ApiEndPoints.DownloadSafeTemplateFile, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<SafeModel>> GetSafe(object key) =>
             await _integrationManager.Get<SafeModel>(
@@ -443,7 +443,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<SafeModel>>> GetSafeList() =>
                await _integrationManager.Get<IList<SafeModel>>(
                    CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                   ApiEndPoints.GetSafeList, key: null, addTokenToHeaders: true);
+                   ApiEndPoints.GetSafeList, addTokenToHeaders: true);
         #endregion
 
         #region Bank 
@@ -454,7 +454,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<BankModel>>> GetBank() =>
             await _integrationManager.Get<IList<BankModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.Bank, key: null, addTokenToHeaders: true);
+                ApiEndPoints.Bank, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<BankModel>> GetBank(object key) =>
             await _integrationManager.Get<BankModel>(
@@ -482,7 +482,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<BankListModel>>> GetBankList() =>
             await _integrationManager.Get<IList<BankListModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.GetBankList, key: null, addTokenToHeaders: true);
+                ApiEndPoints.GetBankList, addTokenToHeaders: true);
 
         /// <summary>
         /// Fetches one bank account by its code through a query parameter, not through a path key.
@@ -503,7 +503,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<GeneralPreparationModel>>> GetGeneralPreparation() =>
             await _integrationManager.Get<IList<GeneralPreparationModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.GeneralPreparation, key: null, addTokenToHeaders: true);
+                ApiEndPoints.GeneralPreparation, addTokenToHeaders: true);
 
         /// <summary>
         /// Saves the general preparation settings with a POST.
@@ -535,7 +535,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<JournalHeaderModel>>> GetJournalHeader() =>
             await _integrationManager.Get<IList<JournalHeaderModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.JournalHeader, key: null, addTokenToHeaders: true);
+                ApiEndPoints.JournalHeader, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<JournalHeaderModel>> GetJournalHeader(object key) =>
             await _integrationManager.Get<JournalHeaderModel>(
@@ -610,7 +610,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<Models.ERP.Common.FinancialBranchModel>>> GetFinancialBranchFromGenerlLedger() =>
            await _integrationManager.Get<IList<Models.ERP.Common.FinancialBranchModel>>(
                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-               ApiEndPoints.GetFinancialBranchFromGenerlLedger, key: null, addTokenToHeaders: true);
+               ApiEndPoints.GetFinancialBranchFromGenerlLedger, addTokenToHeaders: true);
 
         #endregion
 
@@ -618,7 +618,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<CashTransactionModel>>> GetCashTransaction() =>
            await _integrationManager.Get<IList<CashTransactionModel>>(
                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-               ApiEndPoints.CashTransaction, key: null, addTokenToHeaders: true);
+               ApiEndPoints.CashTransaction, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<PagingResult<CashTransactionModel>>> SearchCashTransactionsPaged(SearchCashTransactionModel srchCashTransaction) =>
             await _integrationManager.Post<SearchCashTransactionModel, PagingResult<CashTransactionModel>>(
@@ -659,7 +659,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<int>> GetCashTransactionSerial() =>
             await _integrationManager.Get<int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                 ApiEndPoints.GetCashTransactionSerial, key: null, addTokenToHeaders: true);
+                 ApiEndPoints.GetCashTransactionSerial, addTokenToHeaders: true);
         #endregion
 
         #region JournalHeader
@@ -669,7 +669,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<List<CashTransactionTypeModel>>> GetCashTransactionTypesList() =>
             await _integrationManager.Get<List<CashTransactionTypeModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.GetCashTransactionTypesList, key: null, addTokenToHeaders: true);
+                ApiEndPoints.GetCashTransactionTypesList, addTokenToHeaders: true);
 
         /// <summary>
         /// Posts every pending journal header. The body is null, because the route takes no input.
@@ -776,7 +776,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<FinancialYearModel>>> GetFinancialYear() =>
             await _integrationManager.Get<IList<FinancialYearModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.FinancialYear, key: null, addTokenToHeaders: true);
+                ApiEndPoints.FinancialYear, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<FinancialYearGetModel>> GetFinancialYear(object key) =>
             await _integrationManager.Get<FinancialYearGetModel>(
@@ -789,7 +789,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<FinancialYearGetModel>> SaveGetFinancialYear() =>
             await _integrationManager.Get<FinancialYearGetModel>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.SaveGetFinancialYears, key: null, addTokenToHeaders: true);
+                ApiEndPoints.SaveGetFinancialYears, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<FinancialYearModel>> AddFinancialYear(FinancialYearModel model) =>
             await _integrationManager.Post<FinancialYearModel, FinancialYearModel>(
@@ -812,7 +812,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<FinancialYearModel>>> GetFinancialYearList() =>
             await _integrationManager.Get<IList<FinancialYearModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.GetFinancialYearList, key: null, addTokenToHeaders: true);
+                ApiEndPoints.GetFinancialYearList, addTokenToHeaders: true);
 
         /// <summary>
         /// Looks up the financial year that contains the given date. The query key comes from
@@ -845,7 +845,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<AccountsChartLevelModel>>> GetChartofAccountsLevel() =>
             await _integrationManager.Get<IList<AccountsChartLevelModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.AccountsChartLevel, key: null, addTokenToHeaders: true);
+                ApiEndPoints.AccountsChartLevel, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<AccountsChartLevelModel>> GetChartofAccountsLevel(object key) =>
             await _integrationManager.Get<AccountsChartLevelModel>(
@@ -873,7 +873,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<AccountsChartLevelModel>>> GetChartofAccountsLevelList() =>
             await _integrationManager.Get<IList<AccountsChartLevelModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.GetAccountsChartLevelList, key: null, addTokenToHeaders: true);
+                ApiEndPoints.GetAccountsChartLevelList, addTokenToHeaders: true);
 
         /// <summary>
         /// A GET on the save route that returns one level model.
@@ -881,7 +881,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<AccountsChartLevelModel>> SaveGetChartofAccountsLevel() =>
             await _integrationManager.Get<AccountsChartLevelModel>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.SaveGetAccountsChartLevel, key: null, addTokenToHeaders: true);
+                ApiEndPoints.SaveGetAccountsChartLevel, addTokenToHeaders: true);
         #endregion
 
         #region expense
@@ -893,7 +893,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<ExpenseModel>>> GetExpense() =>
             await _integrationManager.Get<IList<ExpenseModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.Expense, key: null, addTokenToHeaders: true);
+                ApiEndPoints.Expense, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<ExpenseModel>> GetExpense(object key) =>
             await _integrationManager.Get<ExpenseModel>(
@@ -921,7 +921,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<ExpenseModel>>> GetExpenseList() =>
             await _integrationManager.Get<IList<ExpenseModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.GetExpenseList, key: null, addTokenToHeaders: true);
+                ApiEndPoints.GetExpenseList, addTokenToHeaders: true);
 
         /// <summary>
         /// Expenses for a category, sent to the generic GetByParentId route with the category code
@@ -950,7 +950,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<ExpensesCategoryModel>>> GetExpensesCategory() =>
             await _integrationManager.Get<IList<ExpensesCategoryModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.ExpensesCategory, key: null, addTokenToHeaders: true);
+                ApiEndPoints.ExpensesCategory, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<ExpensesCategoryModel>> GetExpensesCategory(object key) =>
             await _integrationManager.Get<ExpensesCategoryModel>(
@@ -978,7 +978,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<ExpensesCategoryModel>>> GetExpensesCategoryList() =>
             await _integrationManager.Get<IList<ExpensesCategoryModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.GetExpensesCategoryList, key: null, addTokenToHeaders: true);
+                ApiEndPoints.GetExpensesCategoryList, addTokenToHeaders: true);
 
         /// <summary>
         /// The query key comes from nameof(expensesCategoryCode). The backend answers true or false
@@ -1000,7 +1000,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<CostCenterChartLevelModel>>> GetCostCenterChartLevel() =>
             await _integrationManager.Get<IList<CostCenterChartLevelModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.CostCenterChartLevel, key: null, addTokenToHeaders: true);
+                ApiEndPoints.CostCenterChartLevel, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<CostCenterChartLevelModel>> GetCostCenterChartLevel(object key) =>
             await _integrationManager.Get<CostCenterChartLevelModel>(
@@ -1028,7 +1028,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<CostCenterChartLevelModel>>> GetCostCenterChartLevelList() =>
             await _integrationManager.Get<IList<CostCenterChartLevelModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.GetCostCenterChartLevelList, key: null, addTokenToHeaders: true);
+                ApiEndPoints.GetCostCenterChartLevelList, addTokenToHeaders: true);
 
         /// <summary>
         /// Same pattern as SaveGetChartofAccountsLevel, for cost centre levels.
@@ -1036,7 +1036,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<CostCenterChartLevelModel>> SaveGetCostCenterChartLevel() =>
             await _integrationManager.Get<CostCenterChartLevelModel>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.SaveGetCostCenterChartLevel, key: null, addTokenToHeaders: true);
+                ApiEndPoints.SaveGetCostCenterChartLevel, addTokenToHeaders: true);
 
 
         #endregion
@@ -1046,7 +1046,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<SupplierModel>>> GetSupplier() =>
             await _integrationManager.Get<IList<SupplierModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.Supplier, key: null, addTokenToHeaders: true);
+                ApiEndPoints.Supplier, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<SupplierModel>> GetSupplier(object key) =>
             await _integrationManager.Get<SupplierModel>(
@@ -1082,13 +1082,13 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<string>> GetNextSupplierSerialNo() =>
              await _integrationManager.Get<string>(
                  CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                 ApiEndPoints.GetNextSupplierSerialNo, key: null, addTokenToHeaders: true);
+                 ApiEndPoints.GetNextSupplierSerialNo, addTokenToHeaders: true);
 
 
         public async Task<WebApiResponse<IList<SupplierModel>>> GetSuppliersList() =>
             await _integrationManager.Get<IList<SupplierModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.GetSuppliersList, key: null, addTokenToHeaders: true);
+                ApiEndPoints.GetSuppliersList, addTokenToHeaders: true);
 
         #endregion
 
@@ -1101,7 +1101,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<SupplierGroupModel>>> GetSupplierGroup() =>
             await _integrationManager.Get<IList<SupplierGroupModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.SupplierGroup, key: null, addTokenToHeaders: true);
+                ApiEndPoints.SupplierGroup, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<SupplierGroupModel>> GetSupplierGroup(object key) =>
             await _integrationManager.Get<SupplierGroupModel>(
@@ -1129,7 +1129,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<SupplierGroupModel>>> GetSupplierGroups() =>
             await _integrationManager.Get<IList<SupplierGroupModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.GetSupplierGroups, key: null, addTokenToHeaders: true);
+                ApiEndPoints.GetSupplierGroups, addTokenToHeaders: true);
 
         #endregion
 
@@ -1141,7 +1141,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<SupplierModel>>> GetCustomer() =>
           await _integrationManager.Get<IList<SupplierModel>>(
               CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-              ApiEndPoints.Customer, key: null, addTokenToHeaders: true);
+              ApiEndPoints.Customer, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<SupplierModel>> GetCustomer(object key) =>
             await _integrationManager.Get<SupplierModel>(
@@ -1177,13 +1177,13 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<string>> GetNextCustomerSerialNo() =>
             await _integrationManager.Get<string>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.GetNextCustomerSerialNo, key: null, addTokenToHeaders: true);
+                ApiEndPoints.GetNextCustomerSerialNo, addTokenToHeaders: true);
 
 
         public async Task<WebApiResponse<IList<SupplierModel>>> GetCustomersList() =>
             await _integrationManager.Get<IList<SupplierModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.GetCustomersList, key: null, addTokenToHeaders: true);
+                ApiEndPoints.GetCustomersList, addTokenToHeaders: true);
 
         #endregion
 
@@ -1199,7 +1199,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<SupplierGroupModel>>> GetCustomerGroup() =>
             await _integrationManager.Get<IList<SupplierGroupModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.CustomerGroup, key: null, addTokenToHeaders: true);
+                ApiEndPoints.CustomerGroup, addTokenToHeaders: true);
 
         public async Task<WebApiResponse<SupplierGroupModel>> GetCustomerGroup(object key) =>
             await _integrationManager.Get<SupplierGroupModel>(
@@ -1227,7 +1227,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<SupplierGroupModel>>> GetCustomerGroups() =>
             await _integrationManager.Get<IList<SupplierGroupModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.GetCustomerGroups, key: null, addTokenToHeaders: true);
+                ApiEndPoints.GetCustomerGroups, addTokenToHeaders: true);
 
         #endregion
 
@@ -1235,7 +1235,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<CashTransactionModel>>> GetVoucherReceipt() =>
            await _integrationManager.Get<IList<CashTransactionModel>>(
                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-               ApiEndPoints.VoucherReceipt, key: null, addTokenToHeaders: true);
+               ApiEndPoints.VoucherReceipt, addTokenToHeaders: true);
 
         /// <summary>
         /// Paged receipt search, with the criteria in the POST body.
@@ -1289,7 +1289,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<CashTransactionModel>>> GetVoucherPayment() =>
            await _integrationManager.Get<IList<CashTransactionModel>>(
                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-               ApiEndPoints.VoucherPayment, key: null, addTokenToHeaders: true);
+               ApiEndPoints.VoucherPayment, addTokenToHeaders: true);
 
         /// <summary>
         /// Paged payment search.
@@ -1334,7 +1334,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<int>> GetVoucherPaymentSerial() =>
             await _integrationManager.Get<int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                 ApiEndPoints.GetVoucherPaymentSerial, key: null, addTokenToHeaders: true);
+                 ApiEndPoints.GetVoucherPaymentSerial, addTokenToHeaders: true);
         /// <summary>
         /// Date-based serial overload. The request goes to ApiEndPoints.GetVoucherReceiptSerial,
         /// sending the date under "financialYearDate".
@@ -1350,15 +1350,15 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<ExpenseDueModel>>> GetExpenseDue() =>
             await _integrationManager.Get<IList<ExpenseDueModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.ExpenseDue, key: null, addTokenToHeaders: true);
+                ApiEndPoints.ExpenseDue, addTokenToHeaders: true);
         public async Task<WebApiResponse<IList<ExpenseDueModel>>> GetExpenseDueList() =>
             await _integrationManager.Get<IList<ExpenseDueModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.GetExpenseDueList, key: null, addTokenToHeaders: true);
+                ApiEndPoints.GetExpenseDueList, addTokenToHeaders: true);
         public async Task<WebApiResponse<IList<ExpenseDueModel>>> GetExpenseDueListAll() =>
             await _integrationManager.Get<IList<ExpenseDueModel>>(
                 CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                ApiEndPoints.GetExpenseDueListAll, key: null, addTokenToHeaders: true);
+                ApiEndPoints.GetExpenseDueListAll, addTokenToHeaders: true);
         /// <summary>
         /// Paged expense due search. The parameter name does not affect the body.
         /// </summary>
@@ -1406,7 +1406,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         public async Task<WebApiResponse<IList<CashTransactionModel>>> GetVoucherTransfer() =>
            await _integrationManager.Get<IList<CashTransactionModel>>(
                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-               ApiEndPoints.VoucherTransfer, key: null, addTokenToHeaders: true);
+               ApiEndPoints.VoucherTransfer, addTokenToHeaders: true);
 
         /// <summary>
         /// Paged transfer search.
@@ -1451,7 +1451,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// </summary>
         public async Task<WebApiResponse<int>> GetVoucherTransferSerial() =>
             await _integrationManager.Get<int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-                 ApiEndPoints.GetVoucherTransferSerial, key: null, addTokenToHeaders: true);
+                 ApiEndPoints.GetVoucherTransferSerial, addTokenToHeaders: true);
         /// <summary>
         /// Date-based transfer serial. It uses the same endpoint constant as the int overload, but
         /// adds "financialYearDate" and reads the answer as a string.
@@ -1523,7 +1523,7 @@ namespace ERPWeb.Areas.GenerlLedger.Services
         /// entries.
         /// </summary>
         public async Task<WebApiResponse<bool>> GetIsOpeningBalancesHasJournalEntries() =>
-            await _integrationManager.Get<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetIsOpeningBalancesHasJournalEntries, key: null, addTokenToHeaders: true);
+            await _integrationManager.Get<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetIsOpeningBalancesHasJournalEntries, addTokenToHeaders: true);
 
         #endregion
     }
