@@ -122,6 +122,10 @@ namespace Models.Base
         VacationRequestNotification = 116,
         VacationRequestRejectNotification = 117,
         WaitingCompensationRequestForADayOfRest = 118,
-        SendSalaryNotification = 119
+        SendSalaryNotification = 119,
+        // Medical insurance cancel request mails (the first commit writes no number: block 41001-41099).
+        MedicalInsuranceCancelRequest = 41013,
+        MedicalInsuranceCancelRequestApprove = 41014,
+        MedicalInsuranceCancelRequestReject = 41015
     }
 }

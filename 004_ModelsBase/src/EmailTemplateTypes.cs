@@ -453,6 +453,36 @@ namespace Models.Base
         SalaryAdvanceRequestMovingMgr = 445,
         SalaryAdvanceRequestMovingHr = 446,
         SalaryAdvanceRequestApproveRejectEmp = 447,
-        SalaryAdvanceRequestCreateHr = 448
+        SalaryAdvanceRequestCreateHr = 448,
+        // Added (block 40001): the mail of a change section/department request returned to its creator.
+        ReturnChangeSectionDepartRequestEmp = 40004,
+        // Added (block 42001): the notification kinds whose timing/duration choices the notification template type screen narrows.
+        PunchIn = 42001,
+        PunchOut = 42002,
+        AttendanceAlert = 42003,
+        LateIn = 42004,
+        MobilePunch = 42005,
+        MobileLocationPunch = 42006,
+        DailyTaskModification = 42007,
+        ShiftRotationRun = 42008,
+        DailyTaskGenerationRun = 42009,
+        EvaluatingResults = 42010,
+        ForbiddenPunchChanges = 42011,
+        LeaveRequest = 42012,
+        FinalDecision = 42013,
+        ConflictedLeaveGlobalLevel = 42014,
+        ConflictedLeavesHierarchyLevel = 42015,
+        PaymentAndFeeValues = 42016,
+        ServiceRequest = 42017,
+        LoanRunReminder = 42018,
+        PayrollRunReminder = 42019,
+        PayrollApproveReminder = 42020,
+        EmployeeBirthDate = 42021,
+        CandidateDecision = 42022,
+        CandidateExam = 42023,
+        CandidateInterviewRequest = 42024,
+        CandidateInterviewDecision = 42025,
+        ShortageRequest = 42026,
+        ResumptionReminder = 42027
     }
 }

@@ -9,6 +9,8 @@ namespace Models.Base
     {
         None = 0,
         Approved = 1,
-        Rejected = 2
+        Rejected = 2,
+        // Returned to the creator for changes (the change section/department signature mails it).
+        Return = 3
     }
 }

@@ -100,7 +100,7 @@ namespace HRSuite.Tests
                 var served = LocalApi.ServeOnce(listener, 200, "{\"Budget1\":10,\"Actual\":4}");
                 var known = Open(new WFCommonController(Service()), User(prefix)).GetPostionBudgetDetails("P1", "S1").Result;
                 Assert.Equal("GET /WfCommon/GetPostionBudgetDetails", served.Result.Method + " " + served.Result.Path);
-                Assert.Equal(6.0, Member(Assert.IsType<JsonResult>(known).Data, "Available"));
+                Assert.Equal(6, Member(Assert.IsType<JsonResult>(known).Data, "Available"));
 
                 LocalApi.ServeOnce(listener, 200, "{\"Budget1\":10}");
                 var unknown = Open(new WFCommonController(Service()), User(prefix)).GetPostionBudgetDetails("P1", "S1").Result;

@@ -14,7 +14,7 @@ namespace Models.WorkFlow
     public partial class ConslidatedPurchasesRequestDetailModel
     {
         public long ConslidatedPurchasesRequestCode { get; set; }
-        public int? ItemCardCode { get; set; }
+        public int ItemCardCode { get; set; }
         public int? ItemUnitCode { get; set; }
         public decimal Quantity { get; set; }
     }

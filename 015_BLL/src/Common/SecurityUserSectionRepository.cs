@@ -12,7 +12,7 @@ namespace BLL.Common
     /// The sections and employees given to each user at each location (tables SecurityUserSection and
     /// SecurityUserEmployee, read with Section, Department and Employee) on SQL Server, with Dapper.
     /// </summary>
-    public class SecurityUserSectionRepository : BaseRepository
+    public partial class SecurityUserSectionRepository : BaseRepository
     {
         public SecurityUserSectionRepository(string connectionString, Languages language) : base(connectionString, language)
         {

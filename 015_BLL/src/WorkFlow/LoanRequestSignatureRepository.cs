@@ -2,7 +2,7 @@ using Models.Base;
 
 namespace BLL.WorkFlow
 {
-    public class LoanRequestSignatureRepository : WorkFlowSignatureRepositoryBase
+    public partial class LoanRequestSignatureRepository : WorkFlowSignatureRepositoryBase
     {
         public LoanRequestSignatureRepository(string connectionString, Languages language) : base(connectionString, language)
         {

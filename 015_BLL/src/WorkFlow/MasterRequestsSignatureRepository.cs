@@ -2,7 +2,7 @@ using Models.Base;
 
 namespace BLL.WorkFlow
 {
-    public class MasterRequestsSignatureRepository : WorkFlowSignatureRepositoryBase
+    public partial class MasterRequestsSignatureRepository : WorkFlowSignatureRepositoryBase
     {
         public MasterRequestsSignatureRepository(string connectionString, Languages language) : base(connectionString, language)
         {

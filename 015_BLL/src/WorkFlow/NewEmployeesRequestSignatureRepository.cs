@@ -2,7 +2,7 @@ using Models.Base;
 
 namespace BLL.WorkFlow
 {
-    public class NewEmployeesRequestSignatureRepository : WorkFlowSignatureRepositoryBase
+    public partial class NewEmployeesRequestSignatureRepository : WorkFlowSignatureRepositoryBase
     {
         public NewEmployeesRequestSignatureRepository(string connectionString, Languages language) : base(connectionString, language)
         {

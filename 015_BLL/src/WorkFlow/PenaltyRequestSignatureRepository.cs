@@ -2,7 +2,7 @@ using Models.Base;
 
 namespace BLL.WorkFlow
 {
-    public class PenaltyRequestSignatureRepository : WorkFlowSignatureRepositoryBase
+    public partial class PenaltyRequestSignatureRepository : WorkFlowSignatureRepositoryBase
     {
         public PenaltyRequestSignatureRepository(string connectionString, Languages language) : base(connectionString, language)
         {

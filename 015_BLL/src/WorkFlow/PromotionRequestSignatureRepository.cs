@@ -4,7 +4,7 @@ using SSTWebClients;
 
 namespace BLL.WorkFlow
 {
-    public class PromotionRequestSignatureRepository : WorkFlowSignatureRepositoryBase
+    public partial class PromotionRequestSignatureRepository : WorkFlowSignatureRepositoryBase
     {
         public PromotionRequestSignatureRepository(string connectionString, Languages language) : base(connectionString, language)
         {

@@ -3,7 +3,6 @@ using System.Web.Mvc;
 using Kendo.Mvc.UI;
 using BLL.Archive.Services;
 using BLL.Base;
-using ERPWeb.ViewModels;
 using Models.Archive.Resources;
 using Models.Archive;
 using Models.Base;
@@ -11,9 +10,7 @@ using ERPWeb.Helper;
 using System.Web;
 using System.Collections.Generic;
 using Models.Base.Resources;
-using Models.Administrator;
 using System.Threading;
-using Models.PersonalRes;
 using ERPWeb.Controllers;
 
 namespace ERPWeb.Areas.Archive.Controllers

@@ -14,6 +14,7 @@ using SSTArchitectureBase.Paging;
 
 namespace ERPWeb.Areas.Archive.Controllers
 {
+    using Models = global::Models;
     /// <summary>
     /// Tags Controller
     /// </summary>

@@ -1,11 +1,9 @@
-using Audit4NetCore.NetMvcFilters;
-using Base.Controllers;
 using ERPWeb.Areas.Inventory.IServices;
 using ERPWeb.Controllers;
 using Kendo.Mvc.Extensions;
 using Models.Base.Resources;
-using Models.Inventory.Resources;
-using Models.Inventory;
+using Models.ERP.Resources.PUR;
+using Models.ERP.PUR;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -1,10 +1,8 @@
-using Audit4NetCore.NetMvcFilters;
-using Base.Controllers;
 using BLL.Base;
 using ERPWeb.Areas.Inventory.IServices;
 using ERPWeb.Controllers;
 using Models.Base.Resources;
-using Models.Inventory;
+using Models.ERP.PUR;
 using SST.Integration.Dto;
 using System;
 using System.Threading.Tasks;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Web.Mvc;
+using BLL.Common;
 using ERPWeb.Controllers;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;

@@ -16,7 +16,7 @@ namespace ERPWeb.Areas.Inventory.IServices
     /// a WebApiResponse wrapper, so callers inspect the wrapper rather than relying on exceptions
     /// for service-side failures.
     /// </summary>
-    public interface IApiInventoryService
+    public partial interface IApiInventoryService
     {
         Task<WebApiResponse<PagingResult<ItemCategoryModel>>> GetItemCategory_Read(QuickSearchModel search);
         Task<WebApiResponse<IList<ItemCategoryModel>>> GetItemCategory();

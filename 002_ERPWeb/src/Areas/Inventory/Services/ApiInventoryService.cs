@@ -22,7 +22,7 @@ namespace ERPWeb.Areas.Inventory.Services
     /// current user's client record at call time, so the same instance serves whichever client the
     /// request belongs to; no state is kept between calls other than the integration manager.
     /// </summary>
-    public class ApiInventoryService : IApiInventoryService
+    public partial class ApiInventoryService : IApiInventoryService
     {
         private readonly IIntegrationManager _integrationManager;
         /// <summary>

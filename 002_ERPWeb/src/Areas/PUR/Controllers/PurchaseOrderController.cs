@@ -2,13 +2,10 @@ using AutoMapper;
 using ERPWeb.Areas.Inventory.IServices;
 using ERPWeb.Areas.PUR.IServices;
 using ERPWeb.Areas.WorkFlow;
-using ERPWeb.Common.Filters;
-using ERPWeb.Common.Helper;
 using ERPWeb.Controllers;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Microsoft.IdentityModel.Tokens;
-using Models.Attendance.API;
 using Models.ERP.INV;
 using Models.ERP.PUR;
 using Models.ERP.Resources.PUR;
@@ -21,6 +18,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.PUR.Controllers
 {
+    using Models = global::Models;
     public class PurchaseOrderController : BaseController
     {
         private readonly IApiServicePUR _apiServicePUR;
@@ -35,7 +33,7 @@ namespace ERPWeb.Areas.PUR.Controllers
             _apiInventoryService = apiInventoryService;
         }
 
-        [Common.Filters.Audit]
+        [Audit]
         [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)PurchaseOrderPrivilege.View })]
         public ActionResult Index()
         {
@@ -110,8 +108,8 @@ namespace ERPWeb.Areas.PUR.Controllers
             {
                 var itemCard = itemCardsList.Where(p => p.ItemCardCode == item.ItemCardCode).FirstOrDefault();
                 var itemUnitCard = itemCardsList.Where(p => p.ItemCardCode == item.ItemCardCode).FirstOrDefault().ItemCardUnit;
-                item.ItemCardName = CurrentLanguage == Models.Base.Languages.ar ? itemCard.Arabic_Name : itemCard.Name;
-                item.ItemUnitName = CurrentLanguage == Models.Base.Languages.ar ? itemUnitCard.FirstOrDefault().ItemUnit.Arabic_Name : itemUnitCard.FirstOrDefault().ItemUnit.Name;
+                item.ItemCardName = CurrentLanguage == Models.Base.Languages.Arabic ? itemCard.Arabic_Name : itemCard.Name;
+                item.ItemUnitName = CurrentLanguage == Models.Base.Languages.Arabic ? itemUnitCard.FirstOrDefault().ItemUnit.Arabic_Name : itemUnitCard.FirstOrDefault().ItemUnit.Name;
             }
         }
 
@@ -119,8 +117,8 @@ namespace ERPWeb.Areas.PUR.Controllers
         {
             foreach (var purchasesOrderDetail in purchasesOrderDetailList)
             {
-                purchasesOrderDetail.ItemCardName = CurrentLanguage == Models.Base.Languages.ar ? purchasesOrderDetail.ItemCard.Arabic_Name : purchasesOrderDetail.ItemCard.Name;
-                purchasesOrderDetail.ItemUnitName = CurrentLanguage == Models.Base.Languages.ar ? purchasesOrderDetail.ItemUnit.Arabic_Name : purchasesOrderDetail.ItemUnit.Name;
+                purchasesOrderDetail.ItemCardName = CurrentLanguage == Models.Base.Languages.Arabic ? purchasesOrderDetail.ItemCard.Arabic_Name : purchasesOrderDetail.ItemCard.Name;
+                purchasesOrderDetail.ItemUnitName = CurrentLanguage == Models.Base.Languages.Arabic ? purchasesOrderDetail.ItemUnit.Arabic_Name : purchasesOrderDetail.ItemUnit.Name;
             }
         }
 
@@ -225,7 +223,7 @@ namespace ERPWeb.Areas.PUR.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.WebProblem, "Save Purchases Order Error");
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Web, "Save Purchases Order Error");
             }
             return Json(new Models.Base.ReturnedResult<bool, string>
             {
@@ -276,7 +274,7 @@ namespace ERPWeb.Areas.PUR.Controllers
                 Arabic_Name = s.ItemCardSerial + " - " + s.Arabic_Name,
                 DefaultItemUnitCode = s.ItemCardUnit.FirstOrDefault(p => p.IsDefault).ItemUnitCode,
                 ItemUnitName = itemUnitResponse.Where(p => p.ItemUnitCode == s.ItemCardUnit.FirstOrDefault(x => x.IsDefault).ItemUnitCode)
-                                               .Select(p => CurrentLanguage == Models.Base.Languages.ar ? p.Arabic_Name : p.Name).FirstOrDefault()
+                                               .Select(p => CurrentLanguage == Models.Base.Languages.Arabic ? p.Arabic_Name : p.Name).FirstOrDefault()
             }).ToList();
 
             ViewBag.ItemCard = result;
@@ -337,7 +335,7 @@ namespace ERPWeb.Areas.PUR.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.WebProblem, "Save Purchases Order Error");
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Web, "Save Purchases Order Error");
             }
             return Json(new Models.Base.ReturnedResult<bool, string>
             {
@@ -364,7 +362,7 @@ namespace ERPWeb.Areas.PUR.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.WebProblem, "Delete Purchases Order Error");
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Web, "Delete Purchases Order Error");
             }
             return Json(new Models.Base.ReturnedResult<bool, string>
             {

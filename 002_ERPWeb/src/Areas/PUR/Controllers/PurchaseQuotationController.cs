@@ -1,23 +1,16 @@
 using BLL.Base;
-using ERPWeb.Areas.Accounts.Enum;
-using ERPWeb.Areas.Accounts.IServices;
-using ERPWeb.Areas.Accounts.Models;
 using ERPWeb.Areas.Attendance.IServices;
 using ERPWeb.Areas.Inventory;
-using ERPWeb.Areas.Inventory.Enums;
 using ERPWeb.Areas.Inventory.IServices;
 using ERPWeb.Areas.PUR.IServices;
 using ERPWeb.Areas.WorkFlow;
 using ERPWeb.Controllers;
-using ERPWeb.Filters;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.Base;
 using Models.ERP.INV;
 using Models.ERP.PUR;
-using Models.ERP.Resources.ERP.Inventory;
 using Models.ERP.Resources.PUR;
-using Models.ERP.Resources.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -28,18 +21,14 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Web;
 using System.Web.Mvc;
-using static Models.Base.Lists;
-using static Models.ERP.INV.Lists;
-using static Models.StaticLists.Lists;
 using Models.Base.Resources;
-using Models.ERP.Resources.ERP.StaticLists;
 using Microsoft.Ajax.Utilities;
 using Models.ERP.Resources;
-using Models.WorkFlow.Base;
 using Models.WorkFlow;
 
 namespace ERPWeb.Areas.PUR.Controllers
 {
+    using PrivilegeSecurityIds = global::Models.Base.PurchasePrivileges;
     public class PurchaseQuotationController : BaseController
     {
         private readonly IApiServicePUR _apiServicePUR;
@@ -143,7 +132,7 @@ namespace ERPWeb.Areas.PUR.Controllers
 
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Controller, "Save Purchases Quotation Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Web, "Save Purchases Quotation Error");
             }
             return Json(new { success = false, message = ValidationMessageRes.GeneralError });
         }
@@ -218,7 +207,7 @@ namespace ERPWeb.Areas.PUR.Controllers
             }
             catch (Exception ex)
             {
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Controller, "Delete Remove Purchases Quotation Error");
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Web, "Delete Remove Purchases Quotation Error");
             }
             return Json(new { success = false, message = ValidationMessageRes.GeneralError });
         }

@@ -1,4 +1,3 @@
-using BLL.Recruitment.IRepository;
 using BLL.Recruitment.Services;
 using ERPWeb.Controllers;
 using Kendo.Mvc.Extensions;

@@ -20,6 +20,7 @@ using SSTArchitectureBase.Paging;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class SpreadsheetSheetsModel
     {
 
@@ -77,7 +78,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
           
             DateTime clientDateTime = base.GetClientDateTime(DateTime.UtcNow);
             RequestSearch searchModel = new RequestSearch();
-            searchModel.SrchMainType= (byte)Models.Base.MainType.Grid;
+            searchModel.SrchMainType= (byte)MainRequestType.OriginalRequest;
             searchModel.DeptAccepted = true;
             searchModel.HRAccepted = true;
             searchModel.SrchUserId = CurrentUser.UserCode;
@@ -312,7 +313,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
                 RequestSearch searchModel = new RequestSearch();
                 searchModel.SrchEmployeeId = SrchEmployeeId == null ? CurrentUser.EmployeeCode : SrchEmployeeId;
-                searchModel.SrchMainType=(byte)Models.Base.MainType.Grid;
+                searchModel.SrchMainType=(byte)MainRequestType.OriginalRequest;
                 searchModel.DeptAccepted = true;
                 searchModel.HRAccepted = true;
                 searchModel.SrchUserId = CurrentUser.UserCode;

@@ -109,7 +109,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
 
             if (model.MasterRequestCode != null &&
-                (!(!model.HaveAnyApproval && model.MainType == (int)MainTypeOfRequest.Progress) || model.CreatedBy != CurrentUser.UserCode))
+                (!(!model.HaveAnyApproval && model.MainType == (int)MainRequestType.OriginalRequest) || model.CreatedBy != CurrentUser.UserCode))
             {
                 return Json(new { Status = false, Message = WFCommonRes.MsgCantEditRequestHaveAction });
             }
@@ -138,11 +138,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                     string path = GetWorkFlowSourceFileAttachment(fileName);
 
-                    if (File.Exists(path))
+                    if (System.IO.File.Exists(path))
                     {
                         byte[] bytes = _localStorageManagement.ReadFile(path);
                         p.Filebase64 = Convert.ToBase64String(bytes);
-                        File.Delete(path);
+                        System.IO.File.Delete(path);
                     }
                 });
             }

@@ -1,5 +1,6 @@
 using BLL.Base;
 using BLL.WorkFlow;
+using BLL.Personal;
 using ERPWeb.Helper;
 using Kendo.Mvc.UI;
 using Models.Base;
@@ -134,7 +135,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             // Rejects the whole batch before any row is saved if one row has no approve/refuse
             // choice, so nothing is partially written in that case.
-            if (lstRequestSignatureModel.Any(p => p.Approved == (int)ApiSignatureActionType.NotSet)) return Json(new Tuple<bool, string>(false, ValidationMessageRes.SelectAnotherOption));
+            if (lstRequestSignatureModel.Any(p => p.Approved == (int)RequestSignatureReply.None)) return Json(new Tuple<bool, string>(false, ValidationMessageRes.SelectAnotherOption));
             foreach (ApiMasterRequestsSignatureModel model in lstRequestSignatureModel)
             {
                 // Each row is saved on its own; a failure or exception marks anyException and
@@ -153,7 +154,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     // logged.
                     if (status)
                     {
-                        EmployeeModel currentEmployee = empRepository.GetEmployeeByUserType((int)MinistryForms.User, (int)EmpPrefix.Employees, CurrentUser.UserCode);
+                        EmployeeModel currentEmployee = empRepository.GetEmployeeByUserType((int)UserTypes.User, (int)UserTypes.Employee, CurrentUser.UserCode);
                         WebApiResponse<ApiMasterRequestsModel> getRequestResponse = await _apiWorkFlowService.GetBackToWorkRequest(model.MasterRequestCode);
                         ApiMasterRequestsModel request = getRequestResponse.Response;
                         if (request != null && request.MainType > 0)

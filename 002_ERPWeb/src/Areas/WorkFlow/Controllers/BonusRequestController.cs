@@ -23,6 +23,7 @@ using SST.Integration;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class BonusRequestController : WorkFlowBaseController
     {
         private const RequestType RequestTypeEnum = RequestType.Bonuses;
@@ -72,7 +73,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             else
             {
                 model = ApiMasterRequestsModel.CreateFactory(CurrentUser.UserCode, CurrentUser.EmployeeCode, clientDateTime, DateUtilities.ConvertDateToHijri(clientDateTime, 0));
-                model.BonusesRequestNavigations = new BonusRequestModel();
+                model.BonusesRequestNavigations = new BonusesRequestModel();
                 if (CurrentUser.EmployeeCode.HasValue)
                 {
                     var employeetrack = await _apiWFService.GetEmployeeTrackAndCostCenter(model.EmployeeCode.GetValueOrDefault(), RequestTypeInt);
@@ -321,8 +322,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 {
                     var bonusRequest = new MasterRequestsModel
                     {
-                        MainType = (byte)MasterRequestMainTypes.Bonus,
-                        DepartmentApproval = (byte)MasterRequestDepartmentApprovalTypes.NotApproved,
+                        MainType = (byte)MainRequestType.OriginalRequest,
+                        DepartmentApproval = (byte)DepartmentApproval.Draft,
                         CreatedBy = CurrentUser.UserCode,
                         CreationDate = clientDateTime,
                         CreationDateHijri = dateHijri,
@@ -333,7 +334,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         TrackCode = trackCode,
                         WF_BonusesRequest =
 
-                            new BonusRequestModel
+                            new BonusesRequestModel
                             {
                                 BonusAmount = item.NewIncentiveValue,
                                 BonusTypeCode = bonusTypeCode,

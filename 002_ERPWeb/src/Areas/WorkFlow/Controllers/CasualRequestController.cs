@@ -80,7 +80,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 model.ModifiedBy = CurrentUser.UserCode;
                 model.ModificationDate = datenow;
                 model.ModificationDateHijri = DateUtilities.ConvertDateToHijri(datenow);
-                if (model.HaveAnyApproval || model.MainType != (byte)AddingParty.Manager || !(model.CreatedBy == CurrentUser.UserCode))
+                if (model.HaveAnyApproval || model.MainType != (byte)MainRequestType.OriginalRequest || !(model.CreatedBy == CurrentUser.UserCode))
                 {
                     model.CantEdit = true;
                 }
@@ -88,9 +88,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             else
             {
                 model = new global::Models.WorkFlow.ApiCasualRequestModel();
-                model.MainType = (byte)AddingParty.Manager;
-                model.DepartmentApproval = (byte)DepartmentApprovalType.InProgress;
-                model.HRApproval = (byte)DepartmentApprovalType.InProgress;
+                model.MainType = (byte)MainRequestType.OriginalRequest;
+                model.DepartmentApproval = (byte)RequestSignatureReply.None;
+                model.HRApproval = (byte)RequestSignatureReply.None;
                 model.CreatedBy = CurrentUser.UserCode;
                 model.CreationDate = datenow;
                 model.CreationDateHijri = DateUtilities.ConvertDateToHijri(datenow);
@@ -243,7 +243,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
         public async Task<ActionResult> Details(int id)
         {
-            var response = await apiWfService.GetCasualRequestAndSectionPositionSecurityUsers(CurrentUser.UserCode, CurrentUser.LocationCode,id);
+            var response = await apiWfService.GetCasualRequestAndSectionPositionSecurityUsers(CurrentUser.UserCode, (byte)CurrentUser.LocationCode.GetValueOrDefault(),id);
             var model = response.Response.CasualRequestNavigation;
 
 

@@ -128,74 +128,74 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             string view = null;
             switch (srchRequestTypeCode)
             {
-                case (int)RequestTypes.PermissionRequest:
+                case (int)RequestType.PermissionRequest:
                     view = "_PermissionRequest";
                     break;
-                case (int)RequestTypes.OverTimeRequest:
+                case (int)RequestType.OverTimeRequest:
                     view = "_OverTimeRequest";
                     break;
-                case (int)RequestTypes.AirTicketRequest:
+                case (int)RequestType.AirTicketRequest:
                     view = "_AirTicketRequest";
                     break;
-                case (int)RequestTypes.FingerPrintRequest:
+                case (int)RequestType.FingerPrintRequest:
                     view = "_FingerPrintRequest";
                     break;
-                case (int)RequestTypes.ResignationRequest:
+                case (int)RequestType.ResignationRequest:
                     view = "_ResignationRequest";
                     break;
-                case (int)RequestTypes.CasualRequest:
+                case (int)RequestType.CasualRequest:
                     view = "_CasualRequest";
                     break;
-                case (int)RequestTypes.LoanRequest:
+                case (int)RequestType.LoanRequest:
                     view = "_LoanRequest";
                     break;
-                case (int)RequestTypes.PromotionRequest:
+                case (int)RequestType.PromotionRequest:
                     view = "_PromotionRequest";
                     break;
-                case (int)RequestTypes.MaintenanceRequest:
+                case (int)RequestType.MaintenanceRequest:
                     view = "_MaintenanceRequest";
                     break;
-                case (int)RequestTypes.CombinedVacationRequest:
+                case (int)RequestType.CombinedVacationsRequest:
                     view = "_CombinedVacationRequest";
                     break;
-                case (int)RequestTypes.PenaltyRequest:
+                case (int)RequestType.PenaltyRequest:
                     view = "_PenaltyRequest";
                     break;
-                case (int)RequestTypes.NewEmployeesRequest:
+                case (int)RequestType.NewEmployeesRequest:
                     view = "_NewEmployeesRequest";
                     break;
-                case (int)RequestTypes.BonusRequest:
+                case (int)RequestType.Bonuses:
                     view = "_BonusRequest";
                     break;
-                case (int)RequestTypes.VehicleRequest:
+                case (int)RequestType.VehicleRequest:
                     view = "_VehicleRequest";
                     break;
-                case (int)RequestTypes.GeneralRequest:
+                case (int)RequestType.GeneralRequest:
                     view = "_GeneralRequest";
                     break;
-                case (int)RequestTypes.OverTimeRequestFinal:
+                case (int)RequestType.OvertimeRequestFinal:
                     view = "_OverTimeRequestFinal";
                     break;
-                case (int)RequestTypes.CompensationRequestForADayOff:
-                case (int)RequestTypes.CompensationRequestForADayOffNoLeave:
+                case (int)RequestType.CompensationRequestForADayOfRest:
+                case (int)RequestType.CompensationRequestFinalDayRest:
                     view = "_CompensationRequestForADayOff";
                     break;
-                case (int)RequestTypes.NewJobRequest:
+                case (int)RequestType.NewJobRequest:
                     view = "_NewJobRequest";
                     break;
-                case (int)RequestTypes.MonthlyEffectsRequest:
+                case (int)RequestType.MonthlyEffectsRequest:
                     view = "_MonthlyEffectsRequest";
                     break;
-                case (int)RequestTypes.StoreRequest:
+                case (int)RequestType.StoreRequest:
                     view = "_StoreRequest";
                     break;
-                case (int)RequestTypes.ResidenceRequest:
+                case (int)RequestType.ResidenceRequest:
                     view = "_ResidenceRequest";
                     break;
-                case (int)RequestTypes.FinancialPaymentRequest:
+                case (int)RequestType.FinancialPaymentRequest:
                     view = "_FinancialPaymentRequest";
                     break;
-                case (int)RequestTypes.FinancialPaymentHrRequest:
+                case (int)RequestType.FinancialPaymentHr:
                     view = "_FinancialPaymentHrRequest";
                     break;
                 default:

@@ -291,16 +291,16 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             // may then be null when it is parsed at line 332.
             switch (emptype)
             {
-                case ((byte)SignatoryApproved.Approved):
-                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)EmailTemplateRequestType.ChangeSectionDepartApprove, employee.LevelCode.GetValueOrDefault());
+                case ((byte)RequestSignatureReply.Approved):
+                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)EmailTemplateTypes.ApproveRejectChangeSectionDepartRequestEmp, employee.LevelCode.GetValueOrDefault());
 
                     break;
-                case ((byte)SignatoryApproved.Rejected):
-                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)EmailTemplateRequestType.ChangeSectionDepartReject, employee.LevelCode.GetValueOrDefault());
+                case ((byte)RequestSignatureReply.Rejected):
+                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)EmailTemplateTypes.ApproveRejectChangeSectionDepartRequestEmp, employee.LevelCode.GetValueOrDefault());
 
                     break;
-                case ((byte)SignatoryApproved.Return):
-                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)EmailTemplateRequestType.ChangeSectionDepartReturn, employee.LevelCode.GetValueOrDefault());
+                case ((byte)RequestSignatureReply.Return):
+                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)EmailTemplateTypes.ReturnChangeSectionDepartRequestEmp, employee.LevelCode.GetValueOrDefault());
 
                     break;
             }
@@ -387,10 +387,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 string appendedText = string.Empty;
                 switch (emailTemplate.SubjectAppendCode)
                 {
-                    case (int)(SubjectAppendItems.Arabic):
+                    case (int)(SubjectAppendItems.EmployeeNameAr):
                         appendedText = employee.Arabic_Name;
                         break;
-                    case (int)(SubjectAppendItems.English):
+                    case (int)(SubjectAppendItems.EmployeeNameEn):
                         appendedText = employee.English_Name;
                         break;
                 }

@@ -146,7 +146,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(new { status = false, message = ValidationMessageRes.GeneralError });
         }
 
-        public ActionResult Employee_Read([DataSourceRequest]DataSourceRequest request, EmployeeSearchModel employeeSearch)
+        public ActionResult Employee_Read([DataSourceRequest]DataSourceRequest request, EmployeeSearch employeeSearch)
         {
              if (employeeSearch.SrchDivisionCode != null || employeeSearch.SrchDepartmentCode != null || employeeSearch.SrchSectionCode != null || employeeSearch.EmpCode != null)
             {

@@ -16,9 +16,11 @@ using System;
 using SSTArchitectureBase.Classes;
 using Models.ERP.INV;
 using ERPWeb.Helper;
+using Models.ERP.Resources.INV;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class ConslidatedPurchasesRequestController : WorkFlowBaseController
     {
         #region Variables

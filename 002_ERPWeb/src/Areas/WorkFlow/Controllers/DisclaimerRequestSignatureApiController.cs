@@ -25,6 +25,7 @@ using System.Web;
 using System.Web.Mvc;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers;
+using Models = global::Models;
 
 public class DisclaimerRequestSignatureApiController : WorkFlowBaseController
 {
@@ -99,7 +100,7 @@ public class DisclaimerRequestSignatureApiController : WorkFlowBaseController
         ViewBag.EmployeeModel = employeeInfo;
         // Only the resignation type takes this branch. Every other request type is treated as a
         // vacation request, and its vacation navigation is expected to be present.
-        if (requestTypeId == (long)RequestType.ApiResignationRequest)
+        if (requestTypeId == (long)RequestType.ResignationRequest)
         {
             ViewBag.ResignationRequestModel = disclaimerSignatureModel.ResignationRequestNavigation;
         }

@@ -5,6 +5,7 @@ using Microsoft.AspNet.SignalR;
 using Microsoft.AspNet.SignalR.Hubs;
 using Models.AdminComm;
 using Models.Base;
+using Models.Base.Resources;
 using Models.Recruitment;
 using Models.WorkFlow;
 using Models.WorkFlow.Resources;

@@ -2,6 +2,7 @@ using BLL.Base;
 using ERPWeb.Helper;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
+using Models.Base;
 using Models.Base.Resources;
 using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
@@ -59,7 +60,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             // the combined vacation grid.
             switch (srchRequestTypeCode)
             {
-                case (int)RequestType.Resignation:
+                case (int)RequestType.ResignationRequest:
                     PartialViewName = "_ResignationRequest";
                     break;
                 default:
@@ -178,7 +179,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var response = await _apiWFService.GetRequestTypeList();
             // Only follow-vacation and resignation types are offered. Response is not checked for
             // null before filtering.
-            var result = response.Response.Where(x => x.RequestTypeId == (int)RequestType.FollowVacation || x.RequestTypeId == (int)RequestType.Resignation).ToList();
+            var result = response.Response.Where(x => x.RequestTypeId == (int)RequestType.FollowVacation || x.RequestTypeId == (int)RequestType.ResignationRequest).ToList();
 
 
             return Json(result, JsonRequestBehavior.AllowGet);

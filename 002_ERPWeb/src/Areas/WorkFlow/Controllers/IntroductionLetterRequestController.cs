@@ -15,6 +15,7 @@ using Models.Personal;
 using ERPWeb.Helper;
 using AutoMapper;
 using Resources = Models.WorkFlow.Resources;
+using SSTArchitectureBase.Classes;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
@@ -143,7 +144,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     if (!IsPlainFileName(p.FileName)) return;
 
                     var FilepPth = GetWorkFlowSourceFileAttachment(p.FileName);
-                    if (File.Exists(FilepPth))
+                    if (System.IO.File.Exists(FilepPth))
                     {
                         byte[] fileBytes = _localStorageManagement.ReadFile(FilepPth);
                         var fileBase64 = Convert.ToBase64String(fileBytes, 0, fileBytes.Length);
@@ -230,7 +231,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
             #region CheckAuthorization
 
-            if (!CheckAuthorization((int)PrivilegeValues.CancelLetterRequest)) return View(UnAuthorized);
+            if (!CheckAuthorization((int)ScreenCode.CancelLetterRequest)) return View(UnAuthorized);
 
             #endregion
 

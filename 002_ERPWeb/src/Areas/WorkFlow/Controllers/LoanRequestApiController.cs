@@ -97,7 +97,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Save(long? id, bool fromSig = false)
         {
-            var clientDateTime = GetClientDateTime();
+            var clientDateTime = GetClientDateTime(DateTime.UtcNow);
             LoanRequestApiModel loanRequest;
             if (id.HasValue)
             {

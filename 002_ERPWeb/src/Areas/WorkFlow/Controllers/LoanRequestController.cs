@@ -1,5 +1,4 @@
 using ERPWeb.Helper;
-using ERPWeb.Models.ViewModels.WorkFlow;
 using ERPWeb.Helper;
 using System;
 using SSTArchitectureBase.Paging;

@@ -238,7 +238,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var message = string.Empty;
 
             // check if any row has neither approval nor rejection
-            if (lstRequestSignatureModel.Any(p => p.Approved == (int)SignatureStatus.Notapproved))
+            if (lstRequestSignatureModel.Any(p => p.Approved == (int)RequestSignatureReply.None))
                 return Json(new { Status = false, Message = ValidationMessageRes.SelectAnotherOption });
 
             WebApiResponse<ApiRequestTypeModel> responseRequestType = await _apiWFService.GetRequestType(RequestTypeInt);
@@ -280,7 +280,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                     #endregion
 
-                    if (requestSignatureModel.Approved != (int)SignatureStatus.Notapproved)
+                    if (requestSignatureModel.Approved != (int)RequestSignatureReply.None)
                     {
                         #region Check SendEmailAfterTrackToUserType with request
 

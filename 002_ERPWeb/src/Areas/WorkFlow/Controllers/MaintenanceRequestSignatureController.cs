@@ -18,6 +18,7 @@ using Models.Personal;
 using SSTArchitectureBase.Paging;
 using Kendo.Mvc.Extensions;
 using SST.Integration.Dto;
+using SSTArchitectureBase.Classes;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
@@ -143,9 +144,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             var oldSignatures = new List<MasterRequestsSignatureModel>();
 
-            EmployeeRepository empRepository = new EmployeeRepository(connectionString: ConnectionString, lang: CurrentLanguage);
-            TrackRepository trackRepo = new TrackRepository(connectionString: ConnectionString, lang: CurrentLanguage);
-            MaintenancesRequestRepository repository = new MaintenancesRequestRepository(connectionString: ConnectionString, lang: CurrentLanguage);
+            EmployeeRepository empRepository = new EmployeeRepository(connectionString: ConnectionString, language: CurrentLanguage);
+            TrackRepository trackRepo = new TrackRepository(connectionString: ConnectionString, language: CurrentLanguage);
+            MaintenancesRequestRepository repository = new MaintenancesRequestRepository(connectionString: ConnectionString, language: CurrentLanguage);
             RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
             RequestTypeModel requestTypes = requestTypeRepository.GetById((int)RequestTypeInt);
 

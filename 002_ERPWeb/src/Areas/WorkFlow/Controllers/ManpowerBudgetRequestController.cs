@@ -17,6 +17,7 @@ using System.IO;
 using Models.Recruitment;
 using Models.WorkFlow.Resources;
 using Models.Personal;
+using Models.Common;
 using Resources = Models.Base.Resources;
 using BLL.Base;
 
@@ -96,7 +97,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> Save(ApiMasterRequestsModel model)
         {
             var now = GetClientDateTime(DateTime.UtcNow);
-            if (model.MasterRequestCode != null && (model.HaveAnyApproval || model.MainType != WFRequestStepUserMainType.CurrentUser || model.CreatedBy != CurrentUser.UserCode))
+            if (model.MasterRequestCode != null && (model.HaveAnyApproval || model.MainType != (byte)MainRequestType.OriginalRequest || model.CreatedBy != CurrentUser.UserCode))
             {
                 return Json(new { success = false, message = WFCommonRes.MsgCantEditRequestHaveAction });
             }

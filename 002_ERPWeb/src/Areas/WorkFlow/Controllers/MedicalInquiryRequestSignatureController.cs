@@ -72,7 +72,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 ViewBag.RequestId = requestId;
             }
 
-            return CheckAuthorization((int)ScreenItems.MedicalInquiryRequestSignature) ? View() : View(UnAuthorized);
+            return CheckAuthorization((int)ScreenCode.MedicalInquiryRequestSignature) ? View() : View(UnAuthorized);
         }
 
         [SSTAuthorizationActionFilterBefore]
@@ -198,7 +198,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     status = response.IsSucceded;
                     if (status)
                     {
-                        EmployeeModel currentEmployee = empRepository.GetEmployeeByUserType(0, (int)UserType.Employee, CurrentUser.UserCode);
+                        EmployeeModel currentEmployee = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, CurrentUser.UserCode);
 
                         var getRequestResponse = await _apiWorkFlowService.GetMedicalInquiryRequest(model.MasterRequestCode);
                         var request = getRequestResponse.Response;

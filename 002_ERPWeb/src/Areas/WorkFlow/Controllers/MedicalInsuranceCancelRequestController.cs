@@ -89,7 +89,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> Save(ApiMasterRequestsModel model)
         {
             if (model.MasterRequestCode.HasValue &&
-                (model.HaveAnyApproval || model.MainType != MasterRequestRequestModeType.MainRequest ||
+                (model.HaveAnyApproval || model.MainType != (byte)MainRequestType.OriginalRequest ||
                  model.CreatedBy != CurrentUser.UserCode))
                 return Json(new { status = false, message = Resources.WFCommonRes.MsgCantEditRequestHaveAction });
             if (model.MedicalInsuranceRequest.MedicalInsuranceRequestFamilyMembers != null)
@@ -293,7 +293,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
             var response = await _apiWFService.GetMedicalInsuranceRequestDetails(id);
             ApiMasterRequestsModel model = response.Response;
-            if (model != null && model.MainType > MasterRequestRequestModeType.MainRequest)
+            if (model != null && model.MainType > (byte)MainRequestType.OriginalRequest)
             {
                 model.MedicalInsuranceRequest = model.ParentRequestNavigation.MedicalInsuranceRequest;
                 model.ParentRequestNavigation = null;

@@ -81,7 +81,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             // leak into this one.
             MedicalInsuranceCancelRequestTrackIsOrdered = false;
 
-            if (!CheckAuthorization((int)eAuthorizationAction.signature))
+            if (!CheckAuthorization((int)ScreenCode.MedicalInsuranceCancelRequestSignature))
             {
                 return View(UnAuthorized);
             }
@@ -294,13 +294,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             switch (emptype)
             {
                 case 0:
-                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)EmailTemplates.MedicalInsuranceCancelRequest, employee.LevelCode.GetValueOrDefault());
+                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)EmailTemplateCodes.MedicalInsuranceCancelRequest, employee.LevelCode.GetValueOrDefault());
                     break;
                 case 1:
-                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)EmailTemplates.MedicalInsuranceCancelRequestApprove, employee.LevelCode.GetValueOrDefault());
+                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)EmailTemplateCodes.MedicalInsuranceCancelRequestApprove, employee.LevelCode.GetValueOrDefault());
                     break;
                 case 2:
-                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)EmailTemplates.MedicalInsuranceCancelRequestReject, employee.LevelCode.GetValueOrDefault());
+                    emailTemplate = emailTemplateRepo.GetEmailTemplate((int)EmailTemplateCodes.MedicalInsuranceCancelRequestReject, employee.LevelCode.GetValueOrDefault());
                     break;
             }
 
@@ -337,10 +337,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 string appendedText = string.Empty;
                 switch ((SubjectAppendItems)emailTemplate.SubjectAppendCode)
                 {
-                    case SubjectAppendItems.EmployeeArabicName:
+                    case SubjectAppendItems.EmployeeNameAr:
                         appendedText = employee.Arabic_Name;
                         break;
-                    case SubjectAppendItems.EmployeeEnglishName:
+                    case SubjectAppendItems.EmployeeNameEn:
                         appendedText = employee.English_Name;
                         break;
                 }

@@ -206,8 +206,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 string appendedText = string.Empty;
                 switch (emailTemplate.SubjectAppendCode.Value)
                 {
-                    case (int)SubjectAppendItems.UserAppendCode: appendedText = employee.Arabic_Name; break;
-                    case (int)SubjectAppendItems.UserAppendCodeEn: appendedText = employee.English_Name; break;
+                    case (int)SubjectAppendItems.EmployeeNameAr: appendedText = employee.Arabic_Name; break;
+                    case (int)SubjectAppendItems.EmployeeNameEn: appendedText = employee.English_Name; break;
                 }
                 emailTemplate.Subject = emailTemplate.Subject + " " + appendedText;
             }
@@ -282,7 +282,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     // failed.
                     if (status)
                     {
-                        EmployeeModel currentEmployee = empRepository.GetEmployeeByUserType(0, (int)UserType.User, CurrentUser.UserCode);
+                        EmployeeModel currentEmployee = empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, CurrentUser.UserCode);
                         var getRequestResponse = await _apiWorkFlowService.GetMedicalInsuranceRequest(model.MasterRequestCode);
                         var request = getRequestResponse.Response;
                         if (request != null && request.MainType > 0)
@@ -329,13 +329,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         var emailTemplateModel2 = await MailBody(request, model.Approved, currentEmployee, employeeRequest, null);
                         SendMail(employeeRequest, emailTemplateModel2, request);
 
-                        if (model.Approved == (int)SignatureStatus.Rejected)
+                        if (model.Approved == (int)RequestSignatureReply.Rejected)
                         {
                             // The creator is skipped when they are the requester's own user, since
                             // that user was just mailed above.
                             if (!(request.CreatedBy == userEmployeeCode && userEmployeeCode.HasValue) && requestTypes.SendEmailNotification)
                             {
-                                var creatorUser = empRepository.GetEmployeeByUserType(0, (int)UserType.User, request.CreatedBy);
+                                var creatorUser = empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, request.CreatedBy);
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                                 SendMail(creatorUser, emailTemplateModel, request);
                             }
@@ -343,19 +343,19 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                         if (userId != 0)
                         {
-                            var targetEmployee = empRepository.GetEmployeeByUserType(0, (int)UserType.User, userId);
+                            var targetEmployee = empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, userId);
                             // The next approver gets the template chosen by the Waiting status,
                             // not by this signer's decision.
-                            var emailTemplateModel = await MailBody(request, (byte)SignatureStatus.Waiting, currentEmployee, targetEmployee);
+                            var emailTemplateModel = await MailBody(request, (byte)RequestSignatureReply.None, currentEmployee, targetEmployee);
                             SendMail(targetEmployee, emailTemplateModel, request);
                         }
                         else
                         {
-                            if (model.Approved == (int)SignatureStatus.Approved)
+                            if (model.Approved == (int)RequestSignatureReply.Approved)
                             {
                                 if (!(request.CreatedBy == userEmployeeCode && userEmployeeCode.HasValue) && requestTypes.SendEmailNotification)
                                 {
-                                    var creatorUser = empRepository.GetEmployeeByUserType(0, (int)UserType.User, request.CreatedBy);
+                                    var creatorUser = empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, request.CreatedBy);
                                     var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                                     SendMail(creatorUser, emailTemplateModel, request);
                                 }

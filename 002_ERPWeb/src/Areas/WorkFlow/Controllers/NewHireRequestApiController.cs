@@ -107,7 +107,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         [SSTAuthorizationActionFilterBefore()]
         public async System.Threading.Tasks.Task<ActionResult> Save(int? id, string pageRef)
         {
-            var response = await _apiWFService.GetNewHireRequestPrepareSave(id, CurrentUser.LocationCode);
+            var response = await _apiWFService.GetNewHireRequestPrepareSave(id, (byte)CurrentUser.LocationCode.GetValueOrDefault());
             var result = response.Response;
             var model = result.NewHireRequest;
             ViewBag.PageRef = string.IsNullOrEmpty(pageRef) ? "R" : pageRef;

@@ -206,11 +206,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             string appendedText = String.Empty;
             switch ((SubjectAppendItems)emailTemplate.SubjectAppendCode.Value)
             {
-                case SubjectAppendItems.ArabicFullName:
+                case SubjectAppendItems.EmployeeNameAr:
                     appendedText = currentEmployee.Arabic_Name;
                     break;
 
-                case SubjectAppendItems.EnglishFullName:
+                case SubjectAppendItems.EmployeeNameEn:
                     appendedText = currentEmployee.English_Name;
                     break;
             }

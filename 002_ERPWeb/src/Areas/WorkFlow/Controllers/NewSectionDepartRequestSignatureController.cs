@@ -68,7 +68,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             ViewBag.SignatureRefusedComentMandatory = requestType.SignatureRefusedComentMandatory;
             // Each visit to the list page resets the ordered-track flag to false.
             NewSectionDepartRequestTrackIsOrdered = false;
-            return CheckAuthorization((int)Privilege.NewSectionDepartRequestSignature) ? View() : View(UnAuthorized);
+            return CheckAuthorization((int)ScreenCode.NewSectionDepartRequestSignature) ? View() : View(UnAuthorized);
         }
 
         [SSTAuthorizationActionFilterBefore]
@@ -137,7 +137,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             // If even one row is still waiting for approval, the whole batch is rejected before
             // anything is saved.
-            if (lstRequestSignatureModel.Any(p => p.Approved == (int)ApprovedStatus.WaitingForApprove))
+            if (lstRequestSignatureModel.Any(p => p.Approved == (int)RequestSignatureReply.None))
                 return Json(new { status = false, message = ValidationMessageRes.SelectAnotherOption });
 
             // Each signature is saved on its own, so a failure in one row does not stop the rest
@@ -155,7 +155,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     status = response.IsSucceded;
                     if (status)
                     {
-                        var currentEmployee = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Operator, CurrentUser.UserCode);
+                        var currentEmployee = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, CurrentUser.UserCode);
                         var getRequestResponse = await _apiWorkFlowService.GetNewSectionDepartRequest(model.MasterRequestCode);
                         var request = getRequestResponse.Response;
                     }

@@ -9,6 +9,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class OverTimeSymphonyRequestApiController : WorkFlowBaseController
     {
         private const RequestType RequestTypeEnum = RequestType.OverTimeSymphoneyRequest;

@@ -17,6 +17,7 @@ using System.Diagnostics.Tracing;
 using static BLL.Base.LogInterface;
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
 
     public class PenaltyRequestApiController : WorkFlowBaseController
     {

@@ -25,7 +25,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
             _apiWFService = apiWFService;
             _apiWFService._integrationManager.HeaderData = SST.Integration.Dto.HeaderData
-                                                                    .CreateHeaderData(requestTypeCode: RequestTypeInt);
+                                                                    .CreateHeaderData(requestType: RequestTypeInt);
         }
         [Audit]
         [SSTAuthorizationActionFilterBefore]

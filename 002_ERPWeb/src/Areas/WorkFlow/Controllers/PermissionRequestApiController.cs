@@ -18,12 +18,10 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Web.Mvc;
 using SSTArchitectureBase.Paging;
-using AppConstants = ERPWeb.Helper.AppConstants;
 using BLL.Personal;
 using Microsoft.AspNet.SignalR;
 using Models.Common;
 using ERPWeb.Hubs;
-using LookupRepository = BLL.WorkFlow.LookupRepository;
 using System.Data.SqlClient;
 using Models.PMS;
 using System.Data;
@@ -33,6 +31,7 @@ using SSTWebClients;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class PermissionRequestApiController : WorkFlowBaseController
     {
         private const RequestType RequestTypeEnum = RequestType.TimePermissionsRequest;
@@ -227,7 +226,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 permissionRequest.TrackCode = employeeTrack.TrackId.GetValueOrDefault();
 
             }
-            var repository = new LookupRepository(ConnectionString, CurrentLanguage);
+            var repository = new BLL.WorkFlow.LookupRepository(ConnectionString, CurrentLanguage);
             var missionPlaceRepository = new MissionPlaceRepository(ConnectionString, CurrentLanguage);
             ViewBag.permissionTypes = repository.GetPermissionTypes(false);
             ViewBag.PermissionStatuses = repository.GetPermissionStatuses();

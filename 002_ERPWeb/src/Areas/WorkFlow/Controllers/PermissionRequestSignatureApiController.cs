@@ -16,11 +16,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
     using global::Models.Base.Resources;
     using global::Models.WorkFlow;
     using global::Models.WorkFlow.ApiDto;
-    using global::Models.WorkFlow.Mapping;
     using global::Models.Personal;
     using System.Threading.Tasks;
     using SST.Integration.Dto;
-    using global::Models.Personal.Dto;
     using SSTArchitectureBase.Paging;
 
     public class PermissionRequestSignatureApiController : WorkFlowBaseController
@@ -48,7 +46,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         #region Index
 
-        [Models.Audit.Audit]
+        [Audit]
         [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Index(int? requestId)
         {
@@ -155,9 +153,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             bool status = false;
             // Rejects the whole batch before anything is saved if any row still has the empty
             // decision, so no request is signed when the selection is incomplete.
-            if (lstRequestSignatureModel.Any(p => p.Approved == (int)EmployeeDecisionStatusEnum.EmptyOption))
+            if (lstRequestSignatureModel.Any(p => p.Approved == (int)RequestSignatureReply.None))
             {
-                return Json(new OperationResult<bool, string>(false, ValidationMessageRes.SelectAnotherOption));
+                return Json(new Tuple<bool, string>(false, ValidationMessageRes.SelectAnotherOption));
             }
             #region Save Action
 
@@ -167,11 +165,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 {
                     // This check never fails after the guard above; every row reaching here has a
                     // real decision.
-                    if (requestSignatureModel.Approved != (int)EmployeeDecisionStatusEnum.EmptyOption)
+                    if (requestSignatureModel.Approved != (int)RequestSignatureReply.None)
                     {
                         requestSignatureModel.SignatureDate = clientDateTime;
                         requestSignatureModel.SignatureTime = clientDateTime.ToString("HH:mm:ss");
-                        requestSignatureModel.SignatureDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime, (int)DateTypeEnum.Date);
+                        requestSignatureModel.SignatureDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime, (int)DateFormatOutput.String);
                         requestSignatureModel.Turn = 1;
                         requestSignatureModel.UserId = CurrentUser.UserCode;
                         WebApiResponse<int> response = await _apiWFService.SavePermissionRequestSignature(requestSignatureModel);
@@ -197,18 +195,18 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             // and the user sees a mixed-result message.
             if (anyException && lstRequestSignatureModel.Count == 1)
             {
-                return Json(new OperationResult<bool, string>(false, string.IsNullOrEmpty(message) ? ValidationMessageRes.SaveFailed : message));
+                return Json(new Tuple<bool, string>(false, string.IsNullOrEmpty(message) ? ValidationMessageRes.SaveFailed : message));
             }
             else
             {
                 StartWorkFlowHub(RequestTypeEnum);
                 if (anyException)
                 {
-                    return Json(new OperationResult<bool, string>(true, ValidationMessageRes.SaveSuccessWithEmailAndErrorinSomeRows));
+                    return Json(new Tuple<bool, string>(true, ValidationMessageRes.SaveSuccessWithEmailAndErrorinSomeRows));
                 }
                 else
                 {
-                    return Json(new OperationResult<bool, string>(true, ValidationMessageRes.SaveSuccessWithSendingEmail));
+                    return Json(new Tuple<bool, string>(true, ValidationMessageRes.SaveSuccessWithSendingEmail));
                 }
             }
         }

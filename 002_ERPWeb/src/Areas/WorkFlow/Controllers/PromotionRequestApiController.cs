@@ -104,7 +104,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 model.HiringDate = employee.HiringDate;
                 model.HiringDateHijri = employee.HiringDateHijri;
 
-                if (!(!model.HaveAnyApproval && model.MainType == (byte)OperationType.Normal && model.CreatedBy == CurrentUser.UserCode))
+                if (!(!model.HaveAnyApproval && model.MainType == (byte)MainRequestType.OriginalRequest && model.CreatedBy == CurrentUser.UserCode))
                 {
                     model.CantEdit = true;
                 }
@@ -112,9 +112,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 			else
 			{
 				model = new ApiPromotionRequestModel();
-				model.MainType = (byte)OperationType.Normal;
-				model.DepartmentApproval = (byte)ApprovalStatus.Waiting;
-				model.HRApproval = (byte)ApprovalStatus.Waiting;
+				model.MainType = (byte)MainRequestType.OriginalRequest;
+				model.DepartmentApproval = (byte)DepartmentApproval.Draft;
+				model.HRApproval = (byte)RequestSignatureReply.None;
 				model.CreatedBy = CurrentUser.UserCode;
 				model.CreationDate = clientDateTime;
                 model.CreationDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime);
@@ -291,7 +291,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 WebApiResponse<ApiPromotionRequestModel> response = await _apiWFService.GetPromotionRequest(id);
 				ApiPromotionRequestModel model= response.Response;
 
-				model.HRApproval = (byte)ApprovalStatus.Approved;
+				model.HRApproval = (byte)RequestSignatureReply.Approved;
 				model.HRApprovalUserCode = CurrentUser.UserCode;
 				model.HRApprovalDate = clientDateTime;
 				model.HRApprovalDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime);
@@ -431,9 +431,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                     ApiPromotionRequestModel model = new ApiPromotionRequestModel
 					{
-						MainType = (byte)OperationType.Normal,
-						DepartmentApproval = (byte)ApprovalStatus.Waiting,
-						HRApproval = (byte)ApprovalStatus.Waiting,
+						MainType = (byte)MainRequestType.OriginalRequest,
+						DepartmentApproval = (byte)DepartmentApproval.Draft,
+						HRApproval = (byte)RequestSignatureReply.None,
 						CreatedBy = CurrentUser.UserCode,
 						CreationDate = clientDateTime,
 						CreationDateHijri = clientDateTimeHr,

@@ -14,6 +14,7 @@ using Resources = Models.Base.Resources;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class ReimbursementRequestApiController : WorkFlowBaseController
     {
         #region Declaration
@@ -93,8 +94,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     MainType = 0,
                     DepartmentApproval = 0,
                     CreatedBy = CurrentUser.UserCode,
-                    CreationDate = clientDateTime,
-                    CreationDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime),
+                    CreatedDate = clientDateTime,
+                    CreatedDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime),
                     RequestDate = clientDateTime,
                     RequestDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime),
                 };
@@ -119,7 +120,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
             if (!CheckAuthorization(ReimbursementRequestAuthorization.Create))
                 return View(UnAuthorized);
-            model.ProvideWorkflowAtAnyTime = CheckAuthorization((int)AuthorizedFunctions.ProvideWorkflowAtAnyTime);
+            model.ProvideWorkflowAtAnyTime = CheckAuthorization((int)MainAdminPrivileges.ProvideWorkflowAtAnyTime);
             string message =string.Empty;
             List<int> userIdz = new List<int>(); ;
             bool isAdd = (model.MasterRequestCode == null);

@@ -347,8 +347,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     DepartmentApproval = 0,
 
                     CreatedBy = CurrentUser.UserCode,
-                    CreationDate = clientDateTime,
-                    CreationDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime),
+                    CreatedDate = clientDateTime,
+                    CreatedDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime),
                     RequestDate = clientDateTime,
                     RequestDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime),
 

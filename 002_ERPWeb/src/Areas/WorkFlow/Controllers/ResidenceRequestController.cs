@@ -140,11 +140,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 var residenceReq = new ApiMasterRequestsModel
                 {
                     MasterRequestCode = null,
-                    MainType = (byte)RequestMainType.Request,
-                    DepartmentApproval = (byte)DepartmentApprovalType.NoApproval,
+                    MainType = (byte)MainRequestType.OriginalRequest,
+                    DepartmentApproval = (byte)DepartmentApprovalType.Draft,
                     CreatedBy = CurrentUser!.UserCode,
-                    CreationDate = clientDateTime,
-                    CreationDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime),
+                    CreatedDate = clientDateTime,
+                    CreatedDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime),
                     RequestDate = clientDateTime,
                     RequestDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime),
                     EmployeeCode = item.EmployeeCode,
@@ -288,7 +288,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> SaveOther(ApiMasterRequestsModel model)
         {
             if (model.MasterRequestCode != null)
-                if (model.HaveAnyApproval || model.MainType != (byte)RequestMainType.Request || model.CreatedBy != CurrentUser!.UserCode)
+                if (model.HaveAnyApproval || model.MainType != (byte)MainRequestType.OriginalRequest || model.CreatedBy != CurrentUser!.UserCode)
                     return Json(new { success = false, message = WFCommonRes.MsgCantEditRequestHaveAction });
 
             if (!ModelState.IsValid)
@@ -314,7 +314,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 });
             }
 
-            model.ProvideWorkflowAtAnyTime = CheckAuthorization((int)SecurityPrivilegeDefineE.WFAdminProvideWorkflowAtAnyTime);    // check if user have security privilege to provide workflow at any time
+            model.ProvideWorkflowAtAnyTime = CheckAuthorization((int)MainAdminPrivileges.ProvideWorkflowAtAnyTime);    // check if user have security privilege to provide workflow at any time
 
             #region Common server validations
             if (!ModelState.IsValid)

@@ -29,6 +29,7 @@ using ERPWeb.Helper;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class TaskForceRequestSignatureController : WorkFlowBaseController
     {
 
@@ -74,7 +75,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             ViewBag.Branchs = new BranchRepository(this.AppConnectionString, this.ClientCode, this.CurrentLanguage).GetAll();
             // Authorization is checked after the view data is loaded, so an unauthorized user
             // still triggers those lookups but gets the UnAuthorized view.
-            return CheckAuthorization((int)SSODPagesEnum.ManageTaskForceRequestsSignature) ? View() : View(UnAuthorized);
+            return CheckAuthorization((int)ScreenCode.ManageTaskForceRequestsSignature) ? View() : View(UnAuthorized);
         }
 
         [SSTAuthorizationActionFilterBefore]
@@ -144,7 +145,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
             // Correction is checked against the refused-comment setting; the repository is queried
             // only when the comment is empty.
-            if (dto.Approved == (byte)ApprovedValue.Correction && string.IsNullOrEmpty(dto.SignatureComment))
+            if (dto.Approved == (byte)RequestSignatureReply.Rejected && string.IsNullOrEmpty(dto.SignatureComment))
             {
                 RequestTypeRepository requestTypeRepository = new RequestTypeRepository(this.ConnectionString, this.CurrentLanguage);
                 var isMandatory = requestTypeRepository.CheckSignatureRefusedComentMandatory(RequestTypeInt);
@@ -155,7 +156,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 }
             }
 
-            else if (dto.Approved == (byte)ApprovedValue.Approved && string.IsNullOrEmpty(dto.SignatureComment))
+            else if (dto.Approved == (byte)RequestSignatureReply.Approved && string.IsNullOrEmpty(dto.SignatureComment))
             {
                 RequestTypeRepository requestTypeRepository = new RequestTypeRepository(this.ConnectionString, this.CurrentLanguage);
                 var isMandatory = requestTypeRepository.CheckSignatureApprovedComentMandatory(RequestTypeInt);
@@ -167,12 +168,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             }
 
-            else if (dto.Approved == (byte)ApprovedValue.Inverse && string.IsNullOrEmpty(dto.SignatureComment))
+            else if (dto.Approved == (byte)RequestSignatureReply.Return && string.IsNullOrEmpty(dto.SignatureComment))
             {
                 errorMessage = Models.WorkFlow.Resources.WFCommonRes.SignatureCommentInverseRequired;
                 return false;
             }
-            else if (dto.Approved == (byte)ApprovedValue.Pending)
+            else if (dto.Approved == (byte)RequestSignatureReply.None)
             {
                 errorMessage = Models.WorkFlow.Resources.WFCommonRes.ApprovedActionCantBePending;
                 return false;
@@ -221,7 +222,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var requestTypes = requestTypeRepository.GetById((int)RequestType.PromotionRequest);
             // The whole batch is rejected before any row is saved if even one row is still marked
             // Pending.
-            if (lstRequestSignatureModel.Any(p => p.Approved == (byte)ApprovedValue.Pending))
+            if (lstRequestSignatureModel.Any(p => p.Approved == (byte)RequestSignatureReply.None))
                 return Json(new { status = false, msg = ValidationMessageRes.SelectAnotherOption });
 
 

@@ -16,6 +16,7 @@ using Models.Common;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class TimeSheetRequestSignatureController : WorkFlowBaseController
     {
         #region Variable

@@ -2,6 +2,7 @@ using BLL.Base;
 using ERPWeb.Helper;
 using Kendo.Mvc;
 using Kendo.Mvc.UI;
+using Kendo.Mvc.Extensions;
 using Models.Base;
 using Models.Base.Resources;
 using Models.Common;
@@ -70,7 +71,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     var requestDataEmpInfoAndTrack = responseRequestDataEmpInfoAndTrack.Response;
                     model.TransferRequestNavigations = requestDataEmpInfoAndTrack.TransferRequestNavigations;
                     model.TrackName = CurrentLanguage == Languages.Arabic ? requestDataEmpInfoAndTrack.TrackCodeNavigation.TrackName : requestDataEmpInfoAndTrack.TrackCodeNavigation.TrackNameEn;
-                    model.TrackCode = requestDataEmpInfoAndTrack.TrackCodeNavigation.TrackId.GetValueOrDefault();
+                    model.TrackCode = requestDataEmpInfoAndTrack.TrackCodeNavigation.TrackId;
                     model.RequestTypeCode = RequestTypeInt;
                 }
             }
@@ -91,7 +92,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
             string message = string.Empty;
             model.RequestTypeCode = RequestTypeInt;
-            if (!CommonHelper.CheckAuthorization((int)Enums.ScreenCode.AddTransferRequestFromDepartment))
+            if (!CommonHelper.CheckAuthorization((int)ScreenCode.AddTransferRequestFromDepartment))
                 return View(UnAuthorized);
 
             if (model.MasterRequestCode != null)
@@ -130,7 +131,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
-            if (!CheckAuthorization((int)Enums.ScreenCode.DelTransferRequestFromDepartment))
+            if (!CheckAuthorization((int)ScreenCode.DelTransferRequestFromDepartment))
                 return View(UnAuthorized);
             bool status;
             string message;

@@ -1,0 +1,9 @@
+namespace Models.WorkFlow
+{
+    /// <summary>Privileges of workflow tasks that are not a request screen (block 40001).</summary>
+    public enum SystemTasks
+    {
+        ChangeRequestsSignatures = 40005,
+        ReplaceRequestSignatures = 40006
+    }
+}

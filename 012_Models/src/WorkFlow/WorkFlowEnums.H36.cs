@@ -1,0 +1,27 @@
+namespace Models.WorkFlow
+{
+    /// <summary>How a time sheet request is priced (ApiMasterRequestsModel.TimeSheetCalculatedByCode).
+    /// Numbers of this project's own block: the first commit writes none.</summary>
+    public enum TimeSheetCalculated
+    {
+        Amount = 36001,
+        Minute = 36002,
+        Hour = 36003,
+        Day = 36004
+    }
+}
+
+namespace Models.WorkFlow
+{
+    /// <summary>A request's MainType: Draft = 0 is a new request, as every request screen writes it (MainType = 0).</summary>
+    public enum DepartmentApprovalType : byte
+    {
+        Draft = 0
+    }
+
+    /// <summary>A request's DepartmentApproval: Draft = 0 is a new request, not yet approved (DepartmentApproval = 0 in every request screen).</summary>
+    public enum DepartmentApproval : byte
+    {
+        Draft = 0
+    }
+}
