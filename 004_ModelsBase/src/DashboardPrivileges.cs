@@ -8,6 +8,10 @@ namespace Models.Base
     {
         EmployeeStatisticsDashboard = 11001,
         MissedNotificationsDashboard = 11002,
-        RequiredDocumentDashboard = 11003
+        RequiredDocumentDashboard = 11003,
+        EmployeeSalaryStatistics = 44001,
+        EmployeePromotionStatistics = 44002,
+        MonthlyLoans = 44003,
+        EmployeeEndOfService = 44004
     }
 }

@@ -126,6 +126,10 @@ namespace Models.Base
         // Medical insurance cancel request mails (the first commit writes no number: block 41001-41099).
         MedicalInsuranceCancelRequest = 41013,
         MedicalInsuranceCancelRequestApprove = 41014,
-        MedicalInsuranceCancelRequestReject = 41015
+        MedicalInsuranceCancelRequestReject = 41015,
+        // Time permission signature mails: the first commit casts these to byte, so they cannot take block 37001 (237-239).
+        PermissionRequestApprove = 237,
+        PermissionRequestReject = 238,
+        PermissionRequestReplay = 239
     }
 }

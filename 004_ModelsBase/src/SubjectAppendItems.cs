@@ -4,6 +4,9 @@ namespace Models.Base
     public enum SubjectAppendItems
     {
         EmployeeNameAr = 1,
-        EmployeeNameEn = 2
+        EmployeeNameEn = 2,
+        // The time permission type's name (block 37001).
+        PermissionTypeNameAr = 37007,
+        PermissionTypeNameEn = 37008
     }
 }

@@ -22,7 +22,7 @@ namespace Models.WorkFlow
         public string FileName { get; set; }
         public string EmployeeImage { get; set; }
         public bool? Closed { get; set; }
-        public int? CreatedBy { get; set; }
+        public int CreatedBy { get; set; }
         public DateTime? CreationDate { get; set; }
         public string CreationDateHijri { get; set; }
         public int? ModifiedBy { get; set; }

@@ -3,7 +3,7 @@ namespace Models.WorkFlow
     /// <summary>An overtime request for a group of employees (table WF_OverTimeSymphonyRequest), filed by the user RecordAddBy.</summary>
     public partial class OverTimeSymphonyRequestModel
     {
-        public int? OverTimeRequestId { get; set; }
+        public long? OverTimeRequestId { get; set; }
 
         public int RecordAddBy { get; set; }
 

@@ -1,7 +1,7 @@
 namespace Models.WorkFlow
 {
     /// <summary>A workflow request type and its settings (table WF_RequestType).</summary>
-    public class RequestTypeModel
+    public partial class RequestTypeModel
     {
         public int? RequestTypeId { get; set; }
         public string RequestTypeName { get; set; }

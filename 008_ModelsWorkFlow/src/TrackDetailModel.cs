@@ -1,7 +1,7 @@
 namespace Models.WorkFlow
 {
     /// <summary>A step of a workflow track (table WF_TrackDetail): who signs at this step, by user or by user type.</summary>
-    public class TrackDetailModel
+    public partial class TrackDetailModel
     {
         public int TrackDetailId { get; set; }
         public int TrackId { get; set; }

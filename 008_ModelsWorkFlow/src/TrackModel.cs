@@ -7,7 +7,7 @@ namespace Models.WorkFlow
     /// goes through, and the mails sent when the track is done (SendEmailAfterTrackToUserTypes holds
     /// comma-separated user type codes).
     /// </summary>
-    public class TrackModel
+    public partial class TrackModel
     {
         public int TrackId { get; set; }
         public string TrackName { get; set; }

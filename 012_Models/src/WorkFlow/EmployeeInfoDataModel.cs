@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using Models.WorkFlow.ApiDto;
 
-namespace Models.WorkFlow
+namespace Models.Personal
 {
-    /// <summary>Employee Info Data Model, as the workflow web API takes and returns it.</summary>
+    /// <summary>An employee's overtime data (track, sections, hourly cost), as the workflow web API returns it.</summary>
     public partial class EmployeeInfoDataModel
     {
     }

@@ -9,7 +9,7 @@ namespace Models.WorkFlow
         public long? LoanRequestId { get; set; }
         public int EmployeeId { get; set; }
         public string EmployeeName { get; set; }
-        public int LoanTypeCode { get; set; }
+        public int? LoanTypeCode { get; set; }
         /// <summary>The loan type's name (read only).</summary>
         public string LoanType { get; set; }
         public double? LoanAmount { get; set; }

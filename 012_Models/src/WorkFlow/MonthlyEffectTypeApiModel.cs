@@ -1,7 +1,7 @@
 namespace Models.WorkFlow
 {
     /// <summary>A kind of monthly effect (addition or deduction), kept by the ERP web API.</summary>
-    public class MonthlyEffectTypeApiModel
+    public partial class MonthlyEffectTypeApiModel
     {
         public int? MonthlyEffectTypeCode { get; set; }
     }

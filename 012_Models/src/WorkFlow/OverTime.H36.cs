@@ -56,10 +56,10 @@ namespace Models.WorkFlow
         public List<LookupModel> Positions { get; set; }
         public List<LookupModel> OverTimeTypes { get; set; }
         public List<OverTimeSymphonyRequestEmployeeModel> OvertimeRequestEmployees { get; set; }
-        public int? TrackCode { get; set; }
+        public int TrackCode { get; set; }
         public byte? HRApproval { get; set; }
         public byte? MainType { get; set; }
-        public byte? DepartmentApproval { get; set; }
+        public byte DepartmentApproval { get; set; }
         public string EventLocation { get; set; }
         public string EventName { get; set; }
         public string SectionCodeRequest { get; set; }
@@ -73,13 +73,15 @@ namespace Models.WorkFlow
         public DateTime? RecordAddDate { get; set; }
         public double? RequiredHours { get; set; }
         public int? RequiredStaffCount { get; set; }
+        /// <summary>The cost of all the group request's rows.</summary>
+        public double? TotalCost { get; set; }
     }
 
     /// <summary>One row of a group overtime request: an employee (RequestTypeCode 1) or a casual post of a gender (2).</summary>
     public partial class OverTimeSymphonyRequestEmployeeModel
     {
         public string SectionCode { get; set; }
-        public int? PositionCode { get; set; }
+        public string PositionCode { get; set; }
         public byte RequestTypeCode { get; set; }
         public string EmployeeCodeStr { get; set; }
         public string GenderCode { get; set; }
@@ -110,7 +112,9 @@ namespace Models.WorkFlow
     public partial class OverTimeSymphonyRequestSignatureModel
     {
         public int OverTimeRequestSignatureId { get; set; }
-        public long OverTimeRequestId { get; set; }
+        public int OverTimeRequestId { get; set; }
+        /// <summary>The signatory whose turn the row is.</summary>
+        public int UserCode { get; set; }
         public string RequestFileName { get; set; }
         public int EmployeeCode { get; set; }
         /// <summary>The signer's reply; 0 while none was chosen.</summary>
@@ -143,5 +147,14 @@ namespace Models.WorkFlow
         public DateTime RequestDate { get; set; }
         public int? MinutesCount { get; set; }
         public string ErrorMsg { get; set; }
+    }
+}
+
+namespace Models.WorkFlow
+{
+    public partial class ApiOverTimeRequestModel
+    {
+        /// <summary>The attached file's content, sent to the API.</summary>
+        public string Filebase64 { get; set; }
     }
 }

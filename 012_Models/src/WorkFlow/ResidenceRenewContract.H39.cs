@@ -91,3 +91,13 @@ namespace Models.WorkFlow
         public List<Base.LookupModel> EstablishmentNavigation { get; set; } = new List<Base.LookupModel>();
     }
 }
+
+namespace Models.WorkFlow
+{
+    /// <summary>The residence screen's start: its residence types and the request type's print form.</summary>
+    public partial class ApiResidenceTypesAndRequestTypeModel
+    {
+        public List<ResidenceTypeModel> ResidenceTypesNavigation { get; set; } = new List<ResidenceTypeModel>();
+        public int RequestPrint { get; set; }
+    }
+}

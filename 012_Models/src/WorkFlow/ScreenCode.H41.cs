@@ -29,5 +29,6 @@ namespace Models.WorkFlow
     public static partial class ScreenCode
     {
         public const int CancelLetterRequest = 41016;
+        public const int TargetRequestSignature = 41017;
     }
 }

@@ -1,7 +1,7 @@
 namespace Models.WorkFlow
 {
     /// <summary>A sub-contract group an employee belongs to as the workflow web APIs return it (lists for the request screens).</summary>
-    public class SubContractGroupModel
+    public partial class SubContractGroupModel
     {
     }
 }

@@ -13,3 +13,24 @@ namespace Models.WorkFlow
         public const int SignatureRequest = 37002;
     }
 }
+
+namespace Models.WorkFlow
+{
+    /// <summary>Privilege codes of the time permission signature screen (block 37001).</summary>
+    public enum PermissionAuthorization
+    {
+        SignaturePermissionRequest = 37003,
+        SignaturePermissionRequestDetails = 37004,
+        SaveSignaturePermissionRequest = 37005,
+        /// <summary>The signer may set the request's mission place.</summary>
+        MissionPlace = 37006
+    }
+
+    /// <summary>The mobile notification templates of a request signature (MobileNotificationTemplate codes, block 37001).</summary>
+    public enum RequestSignatureEmailTemplate
+    {
+        RequestSignatureApproved = 37010,
+        RequestSignatureReject = 37011,
+        RequestSignatureEndTrackForEmployee = 37012
+    }
+}

@@ -25,3 +25,31 @@ namespace Models.WorkFlow
         Draft = 0
     }
 }
+
+namespace Models.WorkFlow
+{
+    /// <summary>How overtime is calculated (config WFMethodOFCalculateOvertime). CalculateMethod59 counts each request's
+    /// latest final (after attendance) signature. Numbers of this project's own block: the first commit writes none.</summary>
+    public enum OverTimeCalculateMethod
+    {
+        Calc1 = 36005,
+        CalculateMethod59 = 36006
+    }
+}
+
+namespace Models.WorkFlow
+{
+    /// <summary>A gender code, as CommonHelper.GetGender lists it (1 male, 2 female).</summary>
+    public enum EmployeeGender
+    {
+        Male = 1,
+        Female = 2
+    }
+
+    /// <summary>The employeeCode argument of EmployeeRepository.GetEmployeeByUserType: RequestUser = 0 looks the employee up by
+    /// the user code given (as the other callers pass 0).</summary>
+    public enum RequestUserTypes
+    {
+        RequestUser = 0
+    }
+}

@@ -14,7 +14,7 @@ namespace BLL.Common
             using (var connection = new SqlConnection(ConnectionString))
             {
                 return connection.Query<ChartOfCostCenterModel>(
-                    "SELECT CAST(CostCenterCode AS nvarchar(20)) AS CostCenterCode, Name, Arabic_Name FROM CostCenter ORDER BY CostCenterCode").ToList();
+                    "SELECT CAST(CostCenterCode AS nvarchar(20)) AS CostCenterCode, IntCostCenterCode, IntMyFather, Name, Arabic_Name FROM CostCenter ORDER BY CostCenterCode").ToList();
             }
         }
     }

@@ -11,7 +11,7 @@ namespace SSTWebClients
     {
         /// <summary>
         /// The client's branch with its users licence counts readable and the count of its active users (read from
-        /// the branch's own database). The count is the same whether inventory plus is licensed or not.
+        /// the branch's own database); with isInventoryPlus also the count of its inventory's stores (InvStoreCount).
         /// </summary>
         public BranchModel GetBranchLicenseByClientCode(string clientCode, int branchId, bool isInventoryPlus)
         {
@@ -23,6 +23,8 @@ namespace SSTWebClients
                 using (var connection = new SqlConnection(branch.BranchAppConnection))
                 {
                     branch.ActiveUserCount = connection.ExecuteScalar<int>("SELECT COUNT(*) FROM SecurityUser WHERE IsActive = 1");
+                    if (isInventoryPlus)
+                        branch.InvStoreCount = connection.ExecuteScalar<int>("SELECT COUNT(*) FROM Inv.Store");
                 }
             }
             return branch;

@@ -2,7 +2,7 @@ using Models.Base;
 
 namespace BLL.WorkFlow
 {
-    public class AirTicketRequestSignatureRepository : WorkFlowSignatureRepositoryBase
+    public partial class AirTicketRequestSignatureRepository : WorkFlowSignatureRepositoryBase
     {
         public AirTicketRequestSignatureRepository(string connectionString, Languages language) : base(connectionString, language)
         {

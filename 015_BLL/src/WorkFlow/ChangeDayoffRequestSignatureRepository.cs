@@ -2,7 +2,7 @@ using Models.Base;
 
 namespace BLL.WorkFlow
 {
-    public class ChangeDayoffRequestSignatureRepository : WorkFlowSignatureRepositoryBase
+    public partial class ChangeDayoffRequestSignatureRepository : WorkFlowSignatureRepositoryBase
     {
         public ChangeDayoffRequestSignatureRepository(string connectionString, Languages language) : base(connectionString, language)
         {

@@ -4,7 +4,7 @@ using SSTWebClients;
 
 namespace BLL.WorkFlow
 {
-    public class CombinedVacationsRequestSignatureRepository : WorkFlowSignatureRepositoryBase
+    public partial class CombinedVacationsRequestSignatureRepository : WorkFlowSignatureRepositoryBase
     {
         public CombinedVacationsRequestSignatureRepository(string connectionString, Languages language) : base(connectionString, language)
         {

@@ -2,7 +2,7 @@ using Models.Base;
 
 namespace BLL.WorkFlow
 {
-    public class CompensationRequestFinalDayRestSignatureRepository : WorkFlowSignatureRepositoryBase
+    public partial class CompensationRequestFinalDayRestSignatureRepository : WorkFlowSignatureRepositoryBase
     {
         public CompensationRequestFinalDayRestSignatureRepository(string connectionString, Languages language) : base(connectionString, language)
         {

@@ -2,7 +2,7 @@ using Models.Base;
 
 namespace BLL.WorkFlow
 {
-    public class CompensationRequestForADayOfRestSignatureRepository : WorkFlowSignatureRepositoryBase
+    public partial class CompensationRequestForADayOfRestSignatureRepository : WorkFlowSignatureRepositoryBase
     {
         public CompensationRequestForADayOfRestSignatureRepository(string connectionString, Languages language) : base(connectionString, language)
         {

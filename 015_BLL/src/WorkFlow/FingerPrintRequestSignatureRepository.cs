@@ -2,7 +2,7 @@ using Models.Base;
 
 namespace BLL.WorkFlow
 {
-    public class FingerPrintRequestSignatureRepository : WorkFlowSignatureRepositoryBase
+    public partial class FingerPrintRequestSignatureRepository : WorkFlowSignatureRepositoryBase
     {
         public FingerPrintRequestSignatureRepository(string connectionString, Languages language) : base(connectionString, language)
         {

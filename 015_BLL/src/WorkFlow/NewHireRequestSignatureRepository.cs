@@ -2,7 +2,7 @@ using Models.Base;
 
 namespace BLL.WorkFlow
 {
-    public class NewHireRequestSignatureRepository : WorkFlowSignatureRepositoryBase
+    public partial class NewHireRequestSignatureRepository : WorkFlowSignatureRepositoryBase
     {
         public NewHireRequestSignatureRepository(string connectionString, Languages language) : base(connectionString, language)
         {

@@ -2,7 +2,7 @@ using Models.Base;
 
 namespace BLL.WorkFlow
 {
-    public class OverTimeRequestFinalSignatureRepository : WorkFlowSignatureRepositoryBase
+    public partial class OverTimeRequestFinalSignatureRepository : WorkFlowSignatureRepositoryBase
     {
         public OverTimeRequestFinalSignatureRepository(string connectionString, Languages language) : base(connectionString, language)
         {

@@ -2,7 +2,7 @@ using Models.Base;
 
 namespace BLL.WorkFlow
 {
-    public class OverTimeRequestSignatureRepository : WorkFlowSignatureRepositoryBase
+    public partial class OverTimeRequestSignatureRepository : WorkFlowSignatureRepositoryBase
     {
         public OverTimeRequestSignatureRepository(string connectionString, Languages language) : base(connectionString, language)
         {

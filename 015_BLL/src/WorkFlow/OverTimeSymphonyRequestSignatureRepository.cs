@@ -2,7 +2,7 @@ using Models.Base;
 
 namespace BLL.WorkFlow
 {
-    public class OverTimeSymphonyRequestSignatureRepository : WorkFlowSignatureRepositoryBase
+    public partial class OverTimeSymphonyRequestSignatureRepository : WorkFlowSignatureRepositoryBase
     {
         public OverTimeSymphonyRequestSignatureRepository(string connectionString, Languages language) : base(connectionString, language)
         {

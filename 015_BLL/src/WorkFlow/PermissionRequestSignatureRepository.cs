@@ -2,7 +2,7 @@ using Models.Base;
 
 namespace BLL.WorkFlow
 {
-    public class PermissionRequestSignatureRepository : WorkFlowSignatureRepositoryBase
+    public partial class PermissionRequestSignatureRepository : WorkFlowSignatureRepositoryBase
     {
         public PermissionRequestSignatureRepository(string connectionString, Languages language) : base(connectionString, language)
         {

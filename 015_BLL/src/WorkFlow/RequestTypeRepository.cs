@@ -23,7 +23,7 @@ namespace BLL.WorkFlow
             "SELECT RequestTypeId, RequestTypeName, RequestTypeNameEn, " + (LanguageId == Languages.Arabic ? "RequestTypeName" : "RequestTypeNameEn") +
             " AS DisplayName, IsActive, IsEditable, IsMobile, CanDelegation, SendEmailNotification, AsyncWhatsAppMessage, SignatureApprovedCommentMandatory, " +
             "SignatureRefusedComentMandatory, BackdatedDaysAllowed, RequestTypeRepoPrint, WorkedByDefaultContract, WorkedByAssignmentContract, " +
-            "NotifSignCountAction, NotifSignCountController, NotifSignCountArea FROM WF_RequestType ";
+            "NotifSignCountAction, NotifSignCountController, NotifSignCountArea, IsApi, IsUsed, DisplayUserName, CategoryCode FROM WF_RequestType ";
 
         public List<RequestTypeModel> GetAll()
         {

@@ -43,6 +43,12 @@ namespace Telerik.Reporting.Processing
             return RenderReport(format, Open(reportSource), deviceInfo);
         }
 
+        /// <summary>A report given as itself (it is both a report document and, by conversion, a report source).</summary>
+        public RenderingResult RenderReport(string format, Report report, Hashtable deviceInfo)
+        {
+            return RenderReport(format, (IReportDocument)report, deviceInfo);
+        }
+
         private static IReportDocument Open(ReportSource reportSource)
         {
             var instance = reportSource as InstanceReportSource;

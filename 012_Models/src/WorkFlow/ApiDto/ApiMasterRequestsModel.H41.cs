@@ -89,3 +89,21 @@ namespace Models.WorkFlow
         public string ReportName { get; set; }
     }
 }
+
+namespace Models.WorkFlow.ApiDto
+{
+    public partial class ApiMasterRequestsModel
+    {
+        public EmployeeDelegationRequestModel EmployeeDelegationRequestNavigations { get; set; }
+    }
+}
+
+namespace Models.WorkFlow
+{
+    /// <summary>The delegation an employee delegation request asks to approve (Emp_Delegation.DelegationId).</summary>
+    public partial class EmployeeDelegationRequestModel
+    {
+        public int MasterRequestCode { get; set; }
+        public int DelegationId { get; set; }
+    }
+}

@@ -1,7 +1,7 @@
 namespace BLL.Recruitment.Services
 {
     /// <summary>The recruitment jobs with their candidates.</summary>
-    public interface IRecruitJobService
+    public partial interface IRecruitJobService
     {
         int OperationResult { get; }
 

@@ -4,7 +4,7 @@ using ERPWeb.Helper;
 namespace BLL.Recruitment.Services
 {
     /// <summary>The recruitment jobs of the signed-in user's branch database.</summary>
-    public class RecruitJobService : IRecruitJobService
+    public partial class RecruitJobService : IRecruitJobService
     {
         public int OperationResult { get; private set; }
 

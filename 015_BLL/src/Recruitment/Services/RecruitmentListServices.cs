@@ -18,7 +18,7 @@ namespace BLL.Recruitment.Services
         List<CompanySizeModel> GetAllDetial(Languages language);
     }
 
-    public interface IJobService
+    public partial interface IJobService
     {
         List<JobModel> GetAll(Languages language);
     }
@@ -48,7 +48,7 @@ namespace BLL.Recruitment.Services
     }
 
     /// <summary>The jobs (positions) candidates apply for and name in their experience (table Job).</summary>
-    public class JobService : RecruitmentListService, IJobService
+    public partial class JobService : RecruitmentListService, IJobService
     {
         public List<JobModel> GetAll(Languages language) => Query<JobModel>("Job", "JobCode");
     }

@@ -1,5 +1,7 @@
 using ERPWeb.Controllers;
 using BLL.AdminComm;
+using BLL.AdminComm.Tracks;
+using Models.AdminComm.Tracks;
 using BLL.Base;
 using BLL.Common;
 using BLL.Personal;

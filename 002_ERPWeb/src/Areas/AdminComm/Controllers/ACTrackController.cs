@@ -1,4 +1,5 @@
 using BLL.AdminComm;
+using BLL.AdminComm.Tracks;
 using BLL.Base;
 using BLL.Common;
 using ERPWeb.Controllers;

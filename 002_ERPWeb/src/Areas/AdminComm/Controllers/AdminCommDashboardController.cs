@@ -11,10 +11,10 @@ using System.Web.Mvc;
 using ERPWeb.Controllers;
 using ERPWeb.Helper;
 using ERPWeb.Models;
-using ERPWeb.Resources;
 using Models.Base;
 namespace ERPWeb.Areas.AdminComm.Controllers
 {
+    using Models = global::Models;
     public class AdminCommDashboardController : BaseController
     {
         [Audit]

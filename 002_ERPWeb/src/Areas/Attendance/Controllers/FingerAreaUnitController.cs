@@ -31,7 +31,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
 
             FingerAreaProjectsModel fingerAreaProjectModel1 = FingerAreaProjectRepository.GetById(fingerAreaProjectCode);
             fingerAreaProjectModel.FingerAreaProjectCode = fingerAreaProjectCode;
-            fingerAreaProjectModel.FingerAreaProjectName = CurrentLanguage == Languages.English ? fingerAreaProjectModel1.ArabicName : fingerAreaProjectModel1.Name;
+            fingerAreaProjectModel.FingerAreaProjectName = CurrentLanguage == Languages.English ? fingerAreaProjectModel1.Name : fingerAreaProjectModel1.Arabic_Name;
 
             if (Request.IsAjaxRequest())
                 return PartialView(fingerAreaProjectModel);

@@ -19,6 +19,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.Attendance.Controllers
 {
+    using Models = global::Models;
     public class FingerPrintsOutsideAreaController : BaseController
     {
         private readonly IApiWorkFlowService _apiWorkFlowService;

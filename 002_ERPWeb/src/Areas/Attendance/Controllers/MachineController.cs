@@ -1,8 +1,6 @@
 using BLL.Base;
 using ERPWeb.Controllers;
 using ERPWeb.Models;
-using ERPWeb.Util;
-using ERPWeb.Util.Classes.Filters;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.Attendance;
@@ -15,6 +13,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.Attendance.Controllers
 {
+    using Models = global::Models;
     /// <summary>
     /// Back-office screens for attendance machines: a Kendo grid read, add/edit through a partial
     /// or full view, and delete, each with an optional audit entry.

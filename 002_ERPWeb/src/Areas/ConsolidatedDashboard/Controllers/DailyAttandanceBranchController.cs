@@ -6,7 +6,6 @@ using ERPWeb.Controllers;
 using Models.Base;
 using BLL.ConsolidatedDashboard;
 using Models.ConsolidatedDashboard;
-using ERPWeb.MvcHelper.Attributes;
 using Models.ConsolidatedDashboard.Personnel;
 using BLL.ConsolidatedDashboard.Personnel;
 using Models.SSTWebClients;

@@ -7,7 +7,6 @@ using ERPWeb.Controllers;
 using Models.Base;
 using BLL.ConsolidatedDashboard;
 using Models.ConsolidatedDashboard;
-using ERPWeb.MvcHelper.Attributes;
 using BLL.ConsolidatedDashboard.Personnel;
 using Models.ConsolidatedDashboard.Personnel;
 

@@ -8,7 +8,6 @@ using ERPWeb.Controllers;
 using Models.Base;
 using BLL.ConsolidatedDashboard;
 using Models.ConsolidatedDashboard;
-using ERPWeb.MvcHelper.Attributes;
 using Models.ConsolidatedDashboard.Personnel;
 using BLL.ConsolidatedDashboard.Personnel;
 using Models.ConsolidatedDashboard.Payroll;

@@ -1,11 +1,11 @@
 using BLL.Base;
-using BLL.Resources;
+using Models.ERP.Resources.INV;
 using Kendo.Mvc.UI;
 using Kendo.Mvc.Extensions;
 using Models.Base;
 using Models.Base.Resources;
-using Models.Inventory;
-using Models.Inventory.Resources;
+using Models.ERP.PUR;
+using Models.ERP.Resources.PUR;
 using Models.WorkFlow;
 using SST.Integration.Dto;
 using ERPWeb.Helper;
@@ -18,10 +18,8 @@ using ERPWeb.Controllers;
 using ERPWeb.Areas.Inventory;
 using System.Threading.Tasks;
 using static Azure.Core.HttpHeader;
-using ERPWeb.Areas.Inventory.ViewModel;
+using Models.ERP.INV;
 using BLL.Common;
-using Owin;
-using Models.Recruitment.ManPower.ApiDto;
 
 namespace ERPWeb.Areas.Inventory.Controllers
 {   

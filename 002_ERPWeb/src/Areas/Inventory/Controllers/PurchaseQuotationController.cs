@@ -6,6 +6,8 @@ using Models.Base;
 using Models.Base.Resources;
 using Models.ERP.PUR;
 using Models.ERP.Resources.PUR;
+using Models.ERP.INV;
+using Models.ERP.Resources.INV;
 using Models.WorkFlow.ApiDto;
 using SST.Integration.Dto;
 using SSTArchitectureBase.Paging;
@@ -120,7 +122,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
                 {
                     // Editing is refused once the consolidated purchase request behind the
                     // quotation has a purchase order. Adding skips this check.
-                    var responsehasPurchasesOrder = await _apiWorkFlowService.GetHasPurchasesOrderForConslidatedPurchasesRequest(model.ConslidatedPurchasesRequestCode);
+                    var responsehasPurchasesOrder = await _apiWorkFlowService.GetHasPurchasesOrderForConslidatedPurchasesRequest((int)model.ConslidatedPurchasesRequestCode);
                     if (responsehasPurchasesOrder.Response)
                     {
                         return Json(new { status = false, message = PurchaseRes.MsgQuotationCannotModified });

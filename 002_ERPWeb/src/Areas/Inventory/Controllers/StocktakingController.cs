@@ -4,7 +4,6 @@ using BLL.Base;
 using Models.ERP.Resources.INV;
 using Kendo.Mvc.UI;
 using System.Threading.Tasks;
-using ERPWeb.Utility.MessageHadling.Base;
 using ERPWeb.Controllers;
 using ERPWeb.Areas.Inventory.IServices;
 using System;
@@ -12,7 +11,6 @@ using SST.Integration.Dto;
 using System.Collections.Generic;
 using Models.ERP.INV;
 using Kendo.Mvc.Extensions;
-using ERPWeb.Utility.Common;
 using SSTArchitectureBase.Paging;
 using Models.Base.Resources;
 using System.Collections;
@@ -119,7 +117,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         {
             if (!ModelState.IsValid)
             {
-                return Json(new RetMessage<bool, string>(false, GetModelError()));
+                return Json(new AjaxReturnModel<bool, string>(false, GetModelError()));
             }
 
             try
@@ -132,7 +130,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
 
                     if (response.IsSucceded == true)
                     {
-                        return Json(new RetMessage<bool, string>(true, ValidationMessageRes.SaveSuccess));
+                        return Json(new AjaxReturnModel<bool, string>(true, ValidationMessageRes.SaveSuccess));
                     }
                     else
                     {
@@ -142,14 +140,14 @@ namespace ERPWeb.Areas.Inventory.Controllers
 
                 WebApiResponse<StocktakingMasterModel> _response = await _apiInventoryService.AddStocktaking(model);
 
-                return _response.IsSucceded ? Json(new RetMessage<bool, string>(true, ValidationMessageRes.SaveSuccess)) : ResponseFailedMessage<InventoryCommonRes>(_response.Message, _response.StatusCode);
+                return _response.IsSucceded ? Json(new AjaxReturnModel<bool, string>(true, ValidationMessageRes.SaveSuccess)) : ResponseFailedMessage<InventoryCommonRes>(_response.Message, _response.StatusCode);
             }
             catch (Exception ex)
             {
                 LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save Stock taking Error", false);
             }
 
-            return Json(new RetMessage<bool, string>(false, ValidationMessageRes.GeneralError));
+            return Json(new AjaxReturnModel<bool, string>(false, ValidationMessageRes.GeneralError));
         }
 
         [HttpPost]
@@ -160,14 +158,14 @@ namespace ERPWeb.Areas.Inventory.Controllers
             {
                 WebApiResponse<bool> response = await _apiInventoryService.RemoveStocktaking(id);
 
-                return response.IsSucceded ? Json(new RetMessage<bool, string>(true, ValidationMessageRes.DeleteSuccess)) : ResponseFailedMessage<InventoryCommonRes>(response.Message, response.StatusCode);
+                return response.IsSucceded ? Json(new AjaxReturnModel<bool, string>(true, ValidationMessageRes.DeleteSuccess)) : ResponseFailedMessage<InventoryCommonRes>(response.Message, response.StatusCode);
             }
             catch (Exception ex)
             {
                 LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Delete Stocktaking Error", false);
             }
 
-            return Json(new RetMessage<bool, string>(false, ValidationMessageRes.GeneralError));
+            return Json(new AjaxReturnModel<bool, string>(false, ValidationMessageRes.GeneralError));
         }
 
         public async Task<ActionResult> Details(int id)

@@ -146,7 +146,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             HttpContext.Cache.Remove(strCacheKey);
             HttpContext.Cache.Insert(strCacheKey, expandedNodes, null, DateTime.UtcNow.AddDays(1), System.Web.Caching.Cache.NoSlidingExpiration);
 
-            return Json(new OperationResult<bool>(true), JsonRequestBehavior.AllowGet);
+            return Json(new AjaxReturnModel<bool, string>(true, null), JsonRequestBehavior.AllowGet);
         }
 
         [SSTPermissionAction(SecurityPrivilegeIDs = new[] { 14050, 14051 })]
@@ -192,7 +192,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         public async Task<ActionResult> Save(StoreModel model)
         {
             if (!ModelState.IsValid)
-                return Json(new OperationResult<bool, string>(false, GetModelError()));
+                return Json(new AjaxReturnModel<bool, string>(false, GetModelError()));
             try
             {
                 // Root stores are stored with parent 0, not null. The tree reads filter on
@@ -207,7 +207,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
                 {
                     var resultAPI = await _apiInventoryService.EditStore(model, model.StoreCode);
                     return
-                        resultAPI.IsSucceded ? Json(new OperationResult<bool, string>(true, ValidationMessageRes.SaveSuccess)) : ResponseFailedMessage<InventoryCommonRes>(resultAPI.Message, resultAPI.StatusCode);
+                        resultAPI.IsSucceded ? Json(new AjaxReturnModel<bool, string>(true, ValidationMessageRes.SaveSuccess)) : ResponseFailedMessage<InventoryCommonRes>(resultAPI.Message, resultAPI.StatusCode);
                 }
 
                 else
@@ -234,20 +234,20 @@ namespace ERPWeb.Areas.Inventory.Controllers
                     // check runs only when adding; edits are never blocked.
                     if (currentInvStoreCount >= (allowedInvStoreCount + allowedInvStoreAboveCount))
                     {
-                        return Json(new OperationResult<bool, string>(false, InventoryCommonRes.MsgYouReachedMaxAllowedStores));
+                        return Json(new AjaxReturnModel<bool, string>(false, InventoryCommonRes.MsgYouReachedMaxAllowedStores));
                     }
                     var resultAPI = await _apiInventoryService.AddStore(model);
-                    return resultAPI.IsSucceded ? Json(new OperationResult<bool, string>(true, ValidationMessageRes.SaveSuccess)) : ResponseFailedMessage<InventoryCommonRes>(resultAPI.Message, resultAPI.StatusCode);
+                    return resultAPI.IsSucceded ? Json(new AjaxReturnModel<bool, string>(true, ValidationMessageRes.SaveSuccess)) : ResponseFailedMessage<InventoryCommonRes>(resultAPI.Message, resultAPI.StatusCode);
                 }
             }
             catch (Exception ex)
             {
                 // Any exception is logged and falls through to the generic failure result, so the
-                // client always gets an OperationResult.
+                // client always gets an AjaxReturnModel.
                 BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Save Store Error");
             }
 
-            return Json(new OperationResult<bool, string>(false, ValidationMessageRes.GeneralError));
+            return Json(new AjaxReturnModel<bool, string>(false, ValidationMessageRes.GeneralError));
         }
 
         [HttpPost]
@@ -260,7 +260,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
                 // are passed back to the client.
                 var resultAPI = await _apiInventoryService.RemoveStore(id);
                 return resultAPI.IsSucceded
-                    ? Json(new OperationResult<bool, string>(true, ValidationMessageRes.DeleteSuccess))
+                    ? Json(new AjaxReturnModel<bool, string>(true, ValidationMessageRes.DeleteSuccess))
                     : ResponseFailedMessage<InventoryCommonRes>(resultAPI.Message, resultAPI.StatusCode);
             }
             catch (Exception ex)
@@ -268,7 +268,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
                 BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Delete Store Error");
             }
 
-            return Json(new OperationResult<bool, string>(false, ValidationMessageRes.GeneralError));
+            return Json(new AjaxReturnModel<bool, string>(false, ValidationMessageRes.GeneralError));
         }
 
         #region Index Method

@@ -1,10 +1,10 @@
 using BLL.Dashboard.Payroll;
 using ERPWeb.Controllers;
 using global::Models.Dashboard;
-using global::Models.Dashboard.Common;
 using global::Models.Dashboard.Payroll;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
+using Models.Base;
 using Models.Base.Resources;
 using System;
 using System.Collections.Generic;
@@ -22,7 +22,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
         [Audit]
         public ActionResult Index(EmployeeSalaryStatisticsSearch model)
         {
-            if (!CheckAuthorization((int)DashboardPrivilages.EmployeePromotionStatistics))
+            if (!CheckAuthorization((int)DashboardPrivileges.EmployeePromotionStatistics))
                 return View(UnAuthorized);
 
             if (Request.IsAjaxRequest())

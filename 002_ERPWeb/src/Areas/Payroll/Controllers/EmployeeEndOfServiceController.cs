@@ -2,7 +2,6 @@ using BLL.Dashboard.Payroll;
 using ERPWeb.Controllers;
 using ERPWeb.Models;
 using global::Models.Dashboard;
-using global::Models.Dashboard.Common;
 using global::Models.Dashboard.Payroll;
 using global::Models.Payroll;
 using System;
@@ -14,7 +13,6 @@ using System.Web.Mvc;
 using static Models.Base.Constants;
 using global::Models.Common;
 using SSTArchitectureBase.Paging;
-using global::Models.Payroll.Resources;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using BLL.Logging;
@@ -28,7 +26,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
         [Audit]
         public ActionResult Index(string year, string month)
         {
-            if (!CheckAuthorization((int)DashboardPrivilages.EmployeeEndOfService))
+            if (!CheckAuthorization((int)DashboardPrivileges.EmployeeEndOfService))
                 return View(UnAuthorized);
 
             ViewBag.Year = year;

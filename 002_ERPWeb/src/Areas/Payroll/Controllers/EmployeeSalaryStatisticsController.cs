@@ -1,7 +1,6 @@
 using BLL.Dashboard.Payroll;
 using ERPWeb.Controllers;
 using global::Models.Dashboard;
-using global::Models.Dashboard.Common;
 using global::Models.Dashboard.Payroll;
 using System;
 using System.Linq;
@@ -21,7 +20,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
         [Audit]
         public ActionResult Index(EmployeeSalaryStatisticsSearch model)
         {
-            if (!CheckAuthorization((int)DashboardPrivilages.EmployeeSalaryStatistics))
+            if (!CheckAuthorization((int)DashboardPrivileges.EmployeeSalaryStatistics))
                 return View(UnAuthorized);
 
             if (Request.IsAjaxRequest())

@@ -2,7 +2,6 @@ using BLL.Dashboard.Payroll;
 using ERPWeb.Controllers;
 using ERPWeb.Models;
 using global::Models.Dashboard;
-using global::Models.Dashboard.Common;
 using global::Models.Dashboard.Payroll;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
@@ -24,7 +23,7 @@ namespace ERPWeb.Areas.Payroll.Controllers
         [Audit]
         public ActionResult Index(string year, string period, string sectionCode)
         {
-            if (!CheckAuthorization((int)DashboardPrivilages.MonthlyLoans))
+            if (!CheckAuthorization((int)DashboardPrivileges.MonthlyLoans))
                 return View(UnAuthorized);
 
             ViewBag.Year = year;

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Web.Mvc;
 using BLL.Common;
-using BLL.Common.Resources;
+using Models.Personal.Resources;
 using BLL.Personal;
 using Models.Base;
 using Models.Common;
@@ -23,8 +23,11 @@ using Models.WorkFlow;
 using Models.Personal.Resources;
 using ValidationMessageRes = Models.Base.Resources.ValidationMessageRes;
 
+using SSTArchitectureBase.Paging;
+using EmpDelegationFields = Models.AdminComm.EmpDelegationFields;
 namespace ERPWeb.Areas.Personal.Controllers
 {
+    using Models = global::Models;
     public class EmployeeDelegationController : BaseController
     {
         private readonly IApiWorkFlowService apiservice;
@@ -69,7 +72,7 @@ namespace ERPWeb.Areas.Personal.Controllers
 
             BLL.WorkFlow.RequestTypeRepository _repositoryRequestType = new BLL.WorkFlow.RequestTypeRepository(ConnectionString, CurrentLanguage);
             List< EmpDelegationDetailModel> empDelegationDetailsList = new List<EmpDelegationDetailModel>();
-            foreach (var requestTypeRecord in _repositoryRequestType.GetAllActiveDelegationTypes())
+            foreach (var requestTypeRecord in _repositoryRequestType.GetAllActiveTypes())
             {
                 EmpDelegationDetailModel empDelegationDetail = new EmpDelegationDetailModel();
 
@@ -171,7 +174,7 @@ namespace ERPWeb.Areas.Personal.Controllers
                     {
                         var response = await apiservice.GetMasterRequestByDelegationId(empDelegation.DelegationId.Value);
                         var model = response.Response;
-                        if (model != null && model.MasterRequestCode != null && (model.HaveAnyApproval || model.MainType != MasterRequestMainTypes.Pending ))
+                        if (model != null && model.MasterRequestCode != null && (model.HaveAnyApproval || model.MainType != (byte)MainRequestType.OriginalRequest ))
                             return Json(new KeyValuePair<bool, string>(false, MyProfileRes.MsgCantEditDelegation));
                     }
 
@@ -248,7 +251,7 @@ namespace ERPWeb.Areas.Personal.Controllers
                         string notificationKey = "EmployeeDelegation";
                         SendMailWithEmbeddedImagesAsync(ConnectionString, mailingList,
                              null, null, emailTemplate.Subject, emailTemplate.Body, Server.MapPath(CommonHelper.SelectedBranch.EmailFilesFolder ?? ""),
-                            notificationKey, empDelegation.DelegationId.Value, EmailLogsMenuId.EmployeeDelegation);
+                            notificationKey, empDelegation.DelegationId.Value, (int)SystemMenus.EmployeeDelegation);
                     }
 
                     status = true;
@@ -320,7 +323,7 @@ namespace ERPWeb.Areas.Personal.Controllers
                     AuditType = oldEntity == null ? AuditTypes.Insert : AuditTypes.Update
                 };
 
-                LogAsync(httpRequest, userCode, SystemMenus.EmployeeDelegation, new List<LoggingModel> { logModel }, _connectionString, loggingConnectionString, operationDate: null);
+                LogAsync(httpRequest, userCode, SystemMenus.EmployeeDelegation, new List<LoggingModel> { logModel }, _connectionString, loggingConnectionString);
             });
 
             auditThread.IsBackground = true;
@@ -423,7 +426,7 @@ namespace ERPWeb.Areas.Personal.Controllers
                     AuditType = AuditTypes.Update
                 };
 
-                LogAsync(httpRequest, userCode, SystemMenus.EmployeeDelegation, new List<LoggingModel> { logModel }, _connectionString, loggingConnectionString, operationDate: null);
+                LogAsync(httpRequest, userCode, SystemMenus.EmployeeDelegation, new List<LoggingModel> { logModel }, _connectionString, loggingConnectionString);
             });
 
             auditThread.IsBackground = true;
@@ -463,7 +466,7 @@ namespace ERPWeb.Areas.Personal.Controllers
         {
             BLL.WorkFlow.RequestTypeRepository _repositoryRequestType = new BLL.WorkFlow.RequestTypeRepository(ConnectionString, CurrentLanguage);
             List<EmpDelegationDetailModel> empDelegationDetailsList = new List<EmpDelegationDetailModel>();
-            foreach (var requestTypeRecord in _repositoryRequestType.GetAllActiveDelegationTypesByGroup(requestTypeGroupCode))
+            foreach (var requestTypeRecord in _repositoryRequestType.GetAllActiveTypesByGroups(requestTypeGroupCode))
             {
                 EmpDelegationDetailModel empDelegationDetail = new EmpDelegationDetailModel();
 

@@ -16,7 +16,7 @@ using Models.Common;
 using BLL.Common;
 using Models.Base.Resources;
 using System.Threading.Tasks;
-using ERPWeb.Areas.Recruitment.ApiServices;
+using Models.BasicData;
 using SST.Integration.Dto;
 
 namespace ERPWeb.Areas.Recruitment.Controllers
@@ -153,9 +153,9 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         {
             ConditionRepository _db = new ConditionRepository(ConnectionString, CurrentLanguage);
             var operationSucceded = _db.SavePositionCondition(lstPositionCondition);
-            if (operationSucceded && _db.OperationResult != OperationResult.Failed)
+            if (operationSucceded && _db.OperationResult != (int)OperationResult.Failed)
                 return Json(new { Success = true, Message = JobRes.SaveSuccessWithDeletedItemRelatedData });
-            else if (_db.OperationResult != OperationResult.Failed)
+            else if (_db.OperationResult != (int)OperationResult.Failed)
                 return Json(new { Success = true, Message = ValidationMessageRes.SaveSuccess });
             else
                 return Json(new { Success = false, Message = ValidationMessageRes.SaveFailed });

@@ -41,7 +41,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         [ForeignerAudit]
         public ActionResult Index()
         {
-            if (!AppSettings.ModulesLicenses[(int)SystemModules.Recruitment])
+            if (!AppSettings.ModulesLicenses[SystemModules.Recruitment])
                 return View("Security/UnAuthorizedForeigner");
 
             RecruitEmployeeModel recruitEmployee = _recruitEmployee.GetRecruitEmployeeByForeignerUser(CurrentUser.ForeignerUserCode);
@@ -61,7 +61,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
 
         public ActionResult Save(int recruitEmployeeCode, int? id)
         {
-            if (!AppSettings.ModulesLicenses[(int)SystemModules.Recruitment])
+            if (!AppSettings.ModulesLicenses[SystemModules.Recruitment])
                 return View("Security/UnAuthorizedForeigner");
 
             RecruitEmployeeUndeclaredPositionModel model;
@@ -86,7 +86,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         [HttpPost]
         public ActionResult Save(string positionCode, int recruitEmployeeCode)
         {
-            if (!AppSettings.ModulesLicenses[(int)SystemModules.Recruitment])
+            if (!AppSettings.ModulesLicenses[SystemModules.Recruitment])
                 return View("Security/UnAuthorizedForeigner");
 
             RecruitEmployeeUndeclaredPositionModel model = new RecruitEmployeeUndeclaredPositionModel();
@@ -115,7 +115,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Save Employee UndeclaredPosition Error", true);
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Save Employee UndeclaredPosition Error", true);
             }
 
             return Json(new { success = false, message = ValidationMessageRes.GeneralError });
@@ -149,7 +149,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         [HttpPost]
         public ActionResult Delete(string positionCode, int recruitEmployeeCode)
         {
-            if (!AppSettings.ModulesLicenses[(int)SystemModules.Recruitment])
+            if (!AppSettings.ModulesLicenses[SystemModules.Recruitment])
                 return View("Security/UnAuthorizedForeigner");
 
 
@@ -197,7 +197,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             }
             catch (Exception ex)
             {
-                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.ERROR, "Delete Employee Undeclared Position Error", true);
+                BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Delete Employee Undeclared Position Error", true);
             }
 
             return Json(new { success = false, message = ValidationMessageRes.GeneralError });

@@ -171,7 +171,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     var clientDateTime = GetClientDateTime(DateTime.UtcNow);
                     model.SignatureDate = clientDateTime;
                     model.SignatureTime = clientDateTime.ToString("HH:mm:ss");
-                    model.SignatureDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime, DateConvertType.UmAlQuraCultureInfo);
+                    model.SignatureDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime);
                     model.UserCode = CurrentUser.UserCode;
                     model.Turn = 1;
 
@@ -248,9 +248,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 model = new AirTicketOfferModel();
                 model.AirTicketRequestCode = airTicketRequestCode;
                 model.GoingFromDate = airTicketRequestModel.TicketFromDate; model.GoingFromDateHijri = airTicketRequestModel.TicketFromDateHijri;
-                model.GoingToDate = clientDateTime; model.GoingToDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime, DateConvertType.UmAlQuraCultureInfo);
-                model.BackFromDate = clientDateTime; model.BackFromDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime, DateConvertType.UmAlQuraCultureInfo);
-                model.BackToDate = clientDateTime; model.BackToDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime, DateConvertType.UmAlQuraCultureInfo);
+                model.GoingToDate = clientDateTime; model.GoingToDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime);
+                model.BackFromDate = clientDateTime; model.BackFromDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime);
+                model.BackToDate = clientDateTime; model.BackToDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime);
                 model.OfferGoingAirlineCode = airTicketRequestModel.GoingAirlineCode;
             }
 

@@ -986,7 +986,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 mailTemplate = emailTemplateRepo.GetById(afterTrackEmailTemplateCode.GetValueOrDefault());
             }
 
-            model::CombinedVacationsRequestFields fields = GetTemplateFields(signatureLink, vacationRequest, signatoryEmployee, receiverUser, employee);
+            CombinedVacationsRequestFields fields = GetTemplateFields(signatureLink, vacationRequest, signatoryEmployee, receiverUser, employee);
 
             mailTemplate.Body = mailTemplate.Body.RazorParse(fields);
 
@@ -1143,15 +1143,15 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 signatoryIndividual = employee;
             }
 
-            model::CombinedVacationsRequestFields fields = GetTemplateFields(firebaseNotification.SignatureLink, vacationRequest, signatoryEmployee, signatoryIndividual, employee);
+            CombinedVacationsRequestFields fields = GetTemplateFields(firebaseNotification.SignatureLink, vacationRequest, signatoryEmployee, signatoryIndividual, employee);
             mobileTemplate.Body = mobileTemplate.Body.RazorParse(fields);
             mobileTemplate.Arabic_Body = mobileTemplate.Arabic_Body.RazorParse(fields);
             return mobileTemplate;
         }
 
-        private static model::CombinedVacationsRequestFields GetTemplateFields(string signatureLink, model::CombinedVacationsRequestModel vacationRequest, EmployeeModel signatoryEmployee, EmployeeModel receiverUser, EmployeeModel employee)
+        private static CombinedVacationsRequestFields GetTemplateFields(string signatureLink, model::CombinedVacationsRequestModel vacationRequest, EmployeeModel signatoryEmployee, EmployeeModel receiverUser, EmployeeModel employee)
         {
-            model::CombinedVacationsRequestFields fields = new model::CombinedVacationsRequestFields();
+            CombinedVacationsRequestFields fields = new CombinedVacationsRequestFields();
             fields.EmployeeName = employee.English_Name;
             fields.EmployeeNameAr = employee.Arabic_Name;
             fields.DepartmentName = employee.DepartmentName;

@@ -15,7 +15,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Web.Mvc;
 using Models.AdminComm;
-using BLL.AdminComm;
 using Models.Base;
 using Models.Base.Resources;
 using BLL.Common;

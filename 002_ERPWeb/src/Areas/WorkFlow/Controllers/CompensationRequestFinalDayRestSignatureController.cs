@@ -801,7 +801,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 emailTemplate = emailTemplateRepo.GetById(afterTrackEmailTemplateCode.GetValueOrDefault());
             }
-            Models.WorkFlow.CompensationRequestDayFields fields = GetTemplateFields(signatureLink, signatoryEmployee, compensationRequestDate, receiverUser, employee);
+            Models.Common.CompensationRequestDayFields fields = GetTemplateFields(signatureLink, signatoryEmployee, compensationRequestDate, receiverUser, employee);
             emailTemplate.Body = emailTemplate.Body.RazorParse(fields);
 
             if (emailTemplate.SubjectAppendCode != null)
@@ -930,9 +930,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         #region FillEditorContent Request
 
-        private static Models.WorkFlow.CompensationRequestDayFields GetTemplateFields(string signatureLink, EmployeeModel signatoryEmployee, string compensationRequestDate, EmployeeModel receiverUser ,EmployeeModel employee)
+        private static Models.Common.CompensationRequestDayFields GetTemplateFields(string signatureLink, EmployeeModel signatoryEmployee, string compensationRequestDate, EmployeeModel receiverUser ,EmployeeModel employee)
         {
-            Models.WorkFlow.CompensationRequestDayFields compensationRequestFields = new Models.WorkFlow.CompensationRequestDayFields();
+            Models.Common.CompensationRequestDayFields compensationRequestFields = new Models.Common.CompensationRequestDayFields();
             compensationRequestFields.EmployeeName = employee.English_Name;
             compensationRequestFields.EmployeeNameAr = employee.Arabic_Name;
             compensationRequestFields.DepartmentName = employee.DepartmentName;

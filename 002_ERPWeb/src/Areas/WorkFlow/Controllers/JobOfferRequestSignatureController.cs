@@ -2,6 +2,7 @@ using BLL.Base;
 using BLL.Common;
 using BLL.Personal;
 using BLL.Recruitment.Services;
+using BLL.WorkFlow;
 using ERPWeb.Helper;
 using Models.Base;
 using Models.Base.Resources;
@@ -281,11 +282,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         ApiMasterRequestsModel masterRequest = result.Response;
                         // Cancellation runs only after the signature was saved and uses the
                         // request as read back afterwards. A missing JobOfferCode falls back to 0.
-                        if (model.Approved == (int)ApprovedSignatures.Refused)
+                        if (model.Approved == (int)RequestSignatureReply.Rejected)
                             _jobOfferService.CancelJobOffer(masterRequest.JobOfferRequest.JobOfferCode.GetValueOrDefault(), CurrentLanguage, (byte)JobOfferStatus.CandidateRefuse);
    
                         EmployeeModel currentEmployee = empRepository.GetEmployeeByUserType(
-                            0, (byte)UserTypes.Manager, CurrentUser.UserCode);
+                            0, (byte)UserTypes.DirectManager, CurrentUser.UserCode);
 
                         // For a request with MainType > 0, the job-offer data is on the parent
                         // request. It is copied down so the code below always reads

@@ -22,6 +22,7 @@ using System.Threading.Tasks;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     /// <summary>
     /// Approval screen for loan requests. The approver works through a grid or cards and signs one
     /// or many requests in one post. Each signature is committed in its own transaction. E-mail,
@@ -176,7 +177,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             bool isAllOperationsSuccess = false;
             string message = string.Empty;
             EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
-            var currentUserEmployee = empRepository.GetEmployeeByUserType(0, (int)UserType.Manager, CurrentUser.UserCode);
+            var currentUserEmployee = empRepository.GetEmployeeByUserType(0, (int)UserTypes.DirectManager, CurrentUser.UserCode);
             RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
             List<LoanSendMailThread> loanRequestSendMails = new List<LoanSendMailThread>();
             RequestTypeModel requestTypeModel = requestTypeRepository.GetById(RequestTypeInt);
@@ -188,7 +189,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             // A batch containing any row still set to Pending is refused as a whole before
             // anything is saved.
-            if (lstRequestSignatureModel.Any(p => p.Approved == (byte)Status.Pending))
+            if (lstRequestSignatureModel.Any(p => p.Approved == (byte)RequestSignatureReply.None))
             {
                 return Json(new { isOk = false, message = ValidationMessageRes.SelectAnotherOption });
             }
@@ -205,7 +206,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 try
                 {
-                    if (dto.Approved != (byte)Status.Pending)
+                    if (dto.Approved != (byte)RequestSignatureReply.None)
                     {
                         int nextUserId = 0;
                         bool isSuccess = false;
@@ -303,7 +304,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
             // A rejection needs a comment only when the request type is configured that way. A
             // return (Inverse) always needs one.
-            if (dto.Approved == (byte)Status.Rejected && string.IsNullOrEmpty(dto.SignatureComment))
+            if (dto.Approved == (byte)RequestSignatureReply.Rejected && string.IsNullOrEmpty(dto.SignatureComment))
             {
                 RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
                 bool isMandatory = requestTypeRepository.CheckSignatureRefusedComentMandatory((int)RequestType.LoanRequest);
@@ -313,12 +314,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     return false;
                 }
             }
-            else if (dto.Approved == (byte)Status.Inverse && string.IsNullOrEmpty(dto.SignatureComment))
+            else if (dto.Approved == (byte)RequestSignatureReply.Return && string.IsNullOrEmpty(dto.SignatureComment))
             {
                 errorMessage = Models.WorkFlow.Resources.WFCommonRes.SignatureCommentInverseRequired;
                 return false;
             }
-            else if (dto.Approved == (int)Status.Pending)
+            else if (dto.Approved == (int)RequestSignatureReply.None)
             {
                 errorMessage = Models.WorkFlow.Resources.WFCommonRes.ApprovedActionCantBePending;
                 return false;
@@ -399,7 +400,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 {
                     EmployeeRepository empRepository = new EmployeeRepository(dataThread.ConnectionString, dataThread.CurrentLanguage);
                     EmailTemplateRepository templateRepo = new EmailTemplateRepository(dataThread.ConnectionString, dataThread.CurrentLanguage);
-                    EmployeeModel employee = empRepository.GetEmployeeByUserType(0, (int)UserType.Manager, dataThread.UserCode);
+                    EmployeeModel employee = empRepository.GetEmployeeByUserType(0, (int)UserTypes.DirectManager, dataThread.UserCode);
                     TrackRepository trackRepo = new TrackRepository(dataThread.ConnectionString, dataThread.CurrentLanguage);
                     LookupRepository commonRepositry = new LookupRepository(dataThread.ConnectionString, dataThread.CurrentLanguage);
                     foreach (var lnSendMail in loanSendMailLst)
@@ -409,7 +410,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         string signatureLink = lnSendMail.SignatureLink;
                         // The creator of the request can differ from the employee it is for; this
                         // resolves the creator's employee record.
-                        EmployeeModel RequestEmployee = empRepository.GetEmployeeByUserType(0, (int)UserType.Manager, loanRequest.RecordAddBy);
+                        EmployeeModel RequestEmployee = empRepository.GetEmployeeByUserType(0, (int)UserTypes.DirectManager, loanRequest.RecordAddBy);
 
                         // After-track mails (to configured user types and a fixed address) go out
                         // only once the whole track is approved.
@@ -452,7 +453,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         // the approval-type template (0) as a request to act.
                         if (lnSendMail.NextUserId != 0)
                         {
-                            EmployeeModel emprec = empRepository.GetEmployeeByUserType(0, (int)UserType.Manager, lnSendMail.NextUserId);
+                            EmployeeModel emprec = empRepository.GetEmployeeByUserType(0, (int)UserTypes.DirectManager, lnSendMail.NextUserId);
                             EmailTemplateModel recbody = MailBody(signatureLink, loanRequest, 0, employee, emprec, empRepository, templateRepo, commonRepositry);
                             SendMail(emprec, recbody, loanRequest.TrackCode, loanRequest.LoanRequestId.GetValueOrDefault(), dataThread: dataThread);
                         }
@@ -460,13 +461,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         int? UserId = empRepository.GetUserIdByEmployeeCode(loanRequest.EmployeeId);
 
                         // to employee by reject this request 
-                        if (requestSignatureModel.Approved == (byte)Status.Rejected && loanRequest.RecordAddBy != UserId)
+                        if (requestSignatureModel.Approved == (byte)RequestSignatureReply.Rejected && loanRequest.RecordAddBy != UserId)
                         {
                             EmailTemplateModel Rejectbody = MailBody(signatureLink, loanRequest, requestSignatureModel.Approved, employee, RequestEmployee, empRepository, templateRepo, commonRepositry);
                             SendMail(RequestEmployee, Rejectbody, loanRequest.TrackCode, loanRequest.LoanRequestId.GetValueOrDefault(), dataThread: dataThread);
                         }
                         //to employee manual mode and final approval mode after arraived end signature
-                        if (loanRequest.DepartmentApproval == (int)TrackApproval.Approved && requestSignatureModel.Approved == (byte)Status.Approved && loanRequest.RecordAddBy != UserId)
+                        if (loanRequest.DepartmentApproval == (int)TrackApproval.Approved && requestSignatureModel.Approved == (byte)RequestSignatureReply.Approved && loanRequest.RecordAddBy != UserId)
                         {
                             EmailTemplateModel ApprovedBody = MailBody(signatureLink, loanRequest, requestSignatureModel.Approved, employee, RequestEmployee, empRepository, templateRepo, commonRepositry);
                             SendMail(RequestEmployee, ApprovedBody, loanRequest.TrackCode, loanRequest.LoanRequestId.GetValueOrDefault(), dataThread: dataThread);
@@ -478,7 +479,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             && reqEmp.UserId > 0)
                         {
                             EmailTemplateModel ApprovedBody = MailBody(signatureLink, loanRequest, requestSignatureModel.Approved, employee, RequestEmployee, empRepository, templateRepo, commonRepositry);
-                            SendWorkFlowNotificationToUser(GetClientDateTime(DateTime.UtcNow), (int)loanRequest.LoanRequestId, ApprovedBody, reqEmp.UserId, dataThread: dataThread);
+                            SendWorkFlowNotificationToUser(GetClientDateTime(DateTime.UtcNow), (int)loanRequest.LoanRequestId, ApprovedBody, reqEmp.UserId.GetValueOrDefault(), dataThread: dataThread);
                         }
                     }
                 }
@@ -594,10 +595,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 string subjectPart = string.Empty;
                 switch ((Models.Base.SubjectAppendItems)emailTemplate.SubjectAppendCode.Value)
                 {
-                    case SubjectAppendItems.EmplyeeName:
+                    case SubjectAppendItems.EmployeeNameAr:
                         subjectPart = currentEmployee.Arabic_Name;
                         break;
-                    case SubjectAppendItems.EmplyeeNameEn:
+                    case SubjectAppendItems.EmployeeNameEn:
                         subjectPart = currentEmployee.English_Name;
                         break;
                 }
@@ -664,11 +665,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     {
                         firebaseNotification.NotificationTemplateCode = notificationTemplate = (int)NotificationTemplate.LoanRequestFinalApproval;
                     }
-                    else if (lnSendMail.RequestSignatureModel.Approved == (byte)Status.Approved)
+                    else if (lnSendMail.RequestSignatureModel.Approved == (byte)RequestSignatureReply.Approved)
                     {
                         firebaseNotification.NotificationTemplateCode = notificationTemplate = (int)NotificationTemplate.LoanRequestApproval;
                     }
-                    else if (lnSendMail.RequestSignatureModel.Approved == (byte)Status.Rejected)
+                    else if (lnSendMail.RequestSignatureModel.Approved == (byte)RequestSignatureReply.Rejected)
                     {
                         firebaseNotification.NotificationTemplateCode = notificationTemplate = (int)NotificationTemplate.LoanRequestReject;
                     }
@@ -677,7 +678,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         RequestId = lnSendMail.LoanRequest.LoanRequestId.GetValueOrDefault(),
                         SignatureId = lnSendMail.NextSignId,
                         StepNumber = lnSendMail.StepNumber,
-                        RequestStatus = lnSendMail.NextUserId > 0 ? (byte)Status.Pending : lnSendMail.RequestSignatureModel.Approved,
+                        RequestStatus = lnSendMail.NextUserId > 0 ? (byte)RequestSignatureReply.None : lnSendMail.RequestSignatureModel.Approved,
                         RequestType = RequestTypeInt,
                     };
                     firebaseNotification.MobileNotificationTemplateModel = GetNotificationFieldForRequest(lnSendMail.LoanRequest, firebaseNotification);
@@ -693,7 +694,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             EmployeeRepository empRepository = new EmployeeRepository(firebaseNotification.ConnectionString, firebaseNotification.CurrentLanguage);
 
             EmployeeModel employee = empRepository.GetEmpInfoForEmailTemplate(loanRequest.EmployeeId);
-            EmployeeModel currentEmployee = empRepository.GetEmployeeByUserType(0, (int)UserType.Manager, firebaseNotification.CurrentUserCode);
+            EmployeeModel currentEmployee = empRepository.GetEmployeeByUserType(0, (int)UserTypes.DirectManager, firebaseNotification.CurrentUserCode);
             EmployeeModel reqEmp = empRepository.GetEmpMiniInfo(loanRequest.EmployeeId);
 
             MobileNotificationTemplateRepository templateRepo = new MobileNotificationTemplateRepository(firebaseNotification.ConnectionString, firebaseNotification.CurrentLanguage);
@@ -705,7 +706,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             // is for.
             if (firebaseNotification.NextUserId != 0)
             {
-                receiverUser = empRepository.GetEmployeeByUserType(0, (int)UserType.Manager, firebaseNotification.NextUserId);
+                receiverUser = empRepository.GetEmployeeByUserType(0, (int)UserTypes.DirectManager, firebaseNotification.NextUserId);
             }
             else
             {

@@ -27,6 +27,7 @@ using System.Threading;
 using System.Transactions;
 using Models.Logging;
 using BLL.Logging;
+using static ERPWeb.Enums;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
@@ -109,7 +110,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         private bool validateSaveSignature(NewHireRequestSignatureModel dto, ref string errorMessage)
         {
-            if (dto.Approved == (byte)SignatureApprovedType.Refused && string.IsNullOrEmpty(dto.SignatureComment))
+            if (dto.Approved == (byte)RequestSignatureReply.Rejected && string.IsNullOrEmpty(dto.SignatureComment))
             {
                 RequestTypeRepository repo = new RequestTypeRepository(ConnectionString, CurrentLanguage);
                 bool canrefused = repo.CheckSignatureRefusedComentMandatory((int)RequestTypeEnum);
@@ -120,7 +121,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     return false;
                 }
             }
-            else if (dto.Approved == (byte)SignatureApprovedType.Approved && string.IsNullOrEmpty(dto.SignatureComment))
+            else if (dto.Approved == (byte)RequestSignatureReply.Approved && string.IsNullOrEmpty(dto.SignatureComment))
             {
                 RequestTypeRepository repo = new RequestTypeRepository(ConnectionString, CurrentLanguage);
                 var approved = repo.CheckSignatureApprovedComentMandatory((int)RequestTypeEnum);
@@ -130,12 +131,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     return false;
                 }
             }
-            else if (dto.Approved == (byte)SignatureApprovedType.InverseRequired && string.IsNullOrEmpty(dto.SignatureComment))
+            else if (dto.Approved == (byte)RequestSignatureReply.Return && string.IsNullOrEmpty(dto.SignatureComment))
             {
                 errorMessage = WFCommonRes.SignatureCommentInverseRequired;
                 return false;
             }
-            else if (dto.Approved == (byte)SignatureApprovedType.Pending)
+            else if (dto.Approved == (byte)RequestSignatureReply.None)
             {
                 errorMessage = WFCommonRes.ApprovedActionCantBePending;
                 return false;
@@ -144,12 +145,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             NewHireRequestSignatureRepository NewHireSignatureRepo = new NewHireRequestSignatureRepository(ConnectionString, CurrentLanguage);
             NewHireRequestSignatureModel Signature = NewHireSignatureRepo.GetById(dto.NewHireRequestSignatureCode);
 
-            if (Signature.Turn == (int)NewHireSendTurn.Send)
+            if (Signature.Turn == (int)Turn.Pass)
             {
                 errorMessage = WFCommonRes.SignatureActionTaken;
                 return false;
             }
-            else if (Signature.Turn == (int)NewHireSendTurn.NotYourTurn)
+            else if (Signature.Turn == (int)Turn.Pending)
             {
                 errorMessage = WFCommonRes.SignatureNotPendingYourTurn;
                 return false;
@@ -186,7 +187,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 oldSignatures.AddRange(requestSignatureRepo.GetAllByIdz(lstRequestSignatureModel.Select(x => x.NewHireRequestCode).ToList()));
 
             EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
-            EmployeeModel HRbyUserTypeEmp = empRepository.GetEmployeeByUserType(0, (int)UsersTypes.Employee, CurrentUser.UserCode);
+            EmployeeModel HRbyUserTypeEmp = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, CurrentUser.UserCode);
             RequestTypeModel requestTypeModel = requestTypeRepo.GetById((int)RequestTypeEnum);
 
             NewHireRequestModel HireRequestModel = null;
@@ -201,7 +202,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     dto.SignatureTime = dto.SignatureDate.Value.ToString("HH:mm:ss");
                     dto.SignatureDateHijri = DateUtilities.ConvertDateToHijri(dto.SignatureDate.Value);
                     dto.UserCode = CurrentUser.UserCode;
-                    dto.Turn = (int)NewHireSendTurn.Send;
+                    dto.Turn = (int)Turn.Pass;
                     int NextUserId = 0;
                     
                     resultOnBreak = validateSaveSignature(dto, ref validateSaveSignatureErrorMessage);
@@ -355,7 +356,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 EmployeeRepository empRepository = new EmployeeRepository(dataThread.ConnectionString, dataThread.CurrentLanguage);
                 EmailTemplateRepository emailTemplateRepo = new EmailTemplateRepository(dataThread.ConnectionString, dataThread.CurrentLanguage);
-                EmployeeModel HRbyUserTypeEmp = empRepository.GetEmployeeByUserType(0, (int)UsersTypes.Employee, dataThread.UserCode);
+                EmployeeModel HRbyUserTypeEmp = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, dataThread.UserCode);
 
                 TrackRepository trackRepo = new TrackRepository(dataThread.ConnectionString, dataThread.CurrentLanguage);
                 
@@ -474,7 +475,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         });
                     }
 
-                    if (newEntity.DepartmentApproval != (int)DepartmentApprovalStatus.NotSent)
+                    if (newEntity.DepartmentApproval != (int)DepartmentApprovalType.Draft)
                     {
                         //تعديل خاصية تحويل الطلب إلى مسؤول القسم في سجل تدقيق 
                         loggingList.Add(new LoggingModel()
@@ -485,7 +486,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             OldEntity = new NewHireRequestModel()
                             {
                                 NewHireRequestCode = newHireRequestId,
-                                DepartmentApproval = (int)DepartmentApprovalStatus.NotSent
+                                DepartmentApproval = (int)DepartmentApprovalType.Draft
                             },
                             NewEntity = new NewHireRequestModel()
                             {
@@ -506,7 +507,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         private EmailTemplateModel MailBody(string signatureLink, NewHireRequestModel newHireRequest, byte emptype, EmployeeModel signatoryEmployee, EmployeeModel receiverUser,
             EmployeeRepository empRepository, EmailTemplateRepository emailTemplateRepo, int? afterTrackEmailTemplateCode = null)
         {
-            EmployeeModel EmployeeModel = empRepository.GetEmployeeByUserType(0, (int)UsersTypes.Employee, newHireRequest.CreatedBy);
+            EmployeeModel EmployeeModel = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, newHireRequest.CreatedBy);
             EmailTemplateModel emailTemplate = new EmailTemplateModel();
             switch (emptype)
             {
@@ -543,10 +544,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 string username = string.Empty;
                 switch ((SubjectAppendItems)emailTemplate.SubjectAppendCode)
                 {
-                    case SubjectAppendItems.CreatedByUserNameAr:
+                    case SubjectAppendItems.EmployeeNameAr:
                         username = EmployeeModel.Arabic_Name;
                         break;
-                    case SubjectAppendItems.CreatedByUserNameEn:
+                    case SubjectAppendItems.EmployeeNameEn:
                         username = EmployeeModel.English_Name;
                         break;
                 }

@@ -25,6 +25,7 @@ using ValidationMessageRes = Models.Base.Resources.ValidationMessageRes;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using EmployeeTrackRepository = BLL.WorkFlow.EmployeeTrackRepository;
     public class NewSectionDepartRequestController : WorkFlowBaseController
     {
         private const RequestType RequestTypeEnum = RequestType.AcademicNewDepart;

@@ -77,7 +77,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             #region get data for dropdowns
 
-            var  vacRepo = new LookupRepository(ConnectionString, CurrentLanguage);
+            var  vacRepo = new BLL.WorkFlow.LookupRepository(ConnectionString, CurrentLanguage);
             var vacationTypeList = vacRepo.GetVacationTypesNotMultiSelect();
             var generalRepo = new GeneralRequestTypeRepository(ConnectionString, CurrentLanguage);
             var generalRequestTypesList = generalRepo.GetRequestTypeTrack();
@@ -88,7 +88,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var financialRepo = new FinancialPaymentTypeRepository(ConnectionString, CurrentLanguage);
             var financialPaymentTypesLst = financialRepo.GetFinancialPaymentTypeThatHaveDifferentTrack(true);
 
-            var timePermRepo = new LookupRepository(ConnectionString, CurrentLanguage);
+            var timePermRepo = new BLL.WorkFlow.LookupRepository(ConnectionString, CurrentLanguage);
             var timePremissionTypesLst = timePermRepo.GetPermissionTypes(true);
 
             var monthlyEffectRepo = new MonthlyEffectTypeRepository(ConnectionString, CurrentLanguage);

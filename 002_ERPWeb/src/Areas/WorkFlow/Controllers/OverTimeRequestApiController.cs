@@ -18,6 +18,7 @@ using static BLL.Base.LogInterface;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class OverTimeRequestApiController : WorkFlowBaseController
     {
         #region Private Members
@@ -443,7 +444,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             // filter is not built.
             var overtimeCalculatingMethod = Convert.ToInt32(CommonHelper.GetConfigParameter("WFMethodOFCalculateOvertime").ConfigValue); ;
 
-            bool fromFinalSinatur = overtimeCalculatingMethod == (int)OverTimeCalculateType.FromFinalSinatur;
+            bool fromFinalSinatur = overtimeCalculatingMethod == (int)OverTimeCalculateMethod.CalculateMethod59;
 
             if (fromFinalSinatur)
             {

@@ -873,7 +873,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        public ActionResult ValidateOvertimeRequestEmployees(OverTimeRequestAddModel overTimeRequest)
+        public ActionResult ValidateOvertimeRequestEmployees(OverTimeRequestAddingModel overTimeRequest)
         {
             if (!CheckAuthorization((int)WorkFlowPrivileges.RequestOverTimeSymphonyRequest))//Overtime save
             {
@@ -905,7 +905,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
-        public ActionResult Add(OverTimeRequestAddModel overtimeRequest)
+        public ActionResult Add(OverTimeRequestAddingModel overtimeRequest)
         {
             if (!CheckAuthorization((int)WorkFlowPrivileges.RequestOverTimeSymphonyRequest))//Overtime save
             {

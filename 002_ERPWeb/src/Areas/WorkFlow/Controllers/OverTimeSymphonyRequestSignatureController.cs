@@ -19,13 +19,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
     using System.Threading.Tasks;
     using System.Transactions;
     using System.Web.Mvc;
-    using AppSettings = BLL.Base.AppSettings;
     using LogInterface = BLL.Base.LogInterface;
-    using BaseController = Base.BaseController;
     using Resources = global::Models.Base.Resources;
     using LookupModel = global::Models.Base.LookupModel;
     using Kendo.Mvc.Extensions;
     using PositionModel = global::Models.Personal.PositionModel;
+    using static ERPWeb.Enums;
     #endregion
     /// <summary>
     /// Employee Request Signatures Controller
@@ -135,7 +134,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             // gender name
             if (overtimeRequest.GenderCode != null)
             {
-                overtimeRequest.GenderName = overtimeRequest.GenderCode == (int)Gender.Male ? Resources.CommonRes.Male : Resources.CommonRes.Female;
+                overtimeRequest.GenderName = overtimeRequest.GenderCode == (int)EmployeeGender.Male ? Resources.CommonRes.Male : Resources.CommonRes.Female;
             }
 
             // get section name
@@ -196,7 +195,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     var signatureDate = this.GetClientDateTime(DateTime.UtcNow);
                     requestSignatureModel.SignatureDate = signatureDate;
                     requestSignatureModel.SignatureTime = signatureDate.ToString("HH:mm:ss");
-                    requestSignatureModel.SignatureDateHijri = DateUtilities.ConvertDateToHijri(signatureDate, (int)DateFormat.YearMonthDay);
+                    requestSignatureModel.SignatureDateHijri = DateUtilities.ConvertDateToHijri(signatureDate, (int)DateFormatOutput.String);
                     requestSignatureModel.Turn = 1;
                     requestSignatureModel.UserId = this.CurrentUser.UserCode;
 
@@ -394,10 +393,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 var subjectAppends = string.Empty;
                 switch ((SubjectAppendItems)emailTemplateModel.SubjectAppendCode.Value)
                 {
-                    case SubjectAppendItems.Name_Ar:
+                    case SubjectAppendItems.EmployeeNameAr:
                         subjectAppends = employee.Arabic_Name;
                         break;
-                    case SubjectAppendItems.Name_En:
+                    case SubjectAppendItems.EmployeeNameEn:
                         subjectAppends = employee.English_Name;
                         break;
                 }
@@ -512,7 +511,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         var signatureDate = this.GetClientDateTime(DateTime.UtcNow);
                         requestSignatureModel.SignatureDate = signatureDate;
                         requestSignatureModel.SignatureTime = signatureDate.ToString("HH:mm:ss");
-                        requestSignatureModel.SignatureDateHijri = DateUtilities.ConvertDateToHijri(signatureDate, (int)DateFormat.YearMonthDay);
+                        requestSignatureModel.SignatureDateHijri = DateUtilities.ConvertDateToHijri(signatureDate, (int)DateFormatOutput.String);
                         requestSignatureModel.Turn = 1;
                         requestSignatureModel.UserId = this.CurrentUser.UserCode;
                         var empTypeFirstTurn = 0;

@@ -16,6 +16,7 @@ using Models.Personal;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     /// <summary>
     /// Screen where the current user reviews and signs permission requests. It lists pending rows,
     /// opens one with attendance details, saves approve, refuse or return actions, then sends
@@ -147,7 +148,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
             // A refusal without a comment is rejected only when the request type makes refusal
             // comments mandatory.
-            if (dto.Approved == (byte)ApprovedAction.Refused && string.IsNullOrEmpty(dto.SignatureComment))
+            if (dto.Approved == (byte)RequestSignatureReply.Rejected && string.IsNullOrEmpty(dto.SignatureComment))
             {
                 BLL.WorkFlow.RequestTypeRepository requestTypeRepository = new BLL.WorkFlow.RequestTypeRepository(ConnectionString, CurrentLanguage);
                 bool SignatureRefusedComentMandatory = requestTypeRepository.CheckSignatureRefusedComentMandatory((int)RequestType.PermissionRequest);
@@ -157,7 +158,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     return false;
                 }
             }
-            else if (dto.Approved == (byte)ApprovedAction.Approved && string.IsNullOrEmpty(dto.SignatureComment))
+            else if (dto.Approved == (byte)RequestSignatureReply.Approved && string.IsNullOrEmpty(dto.SignatureComment))
             {
                 BLL.WorkFlow.RequestTypeRepository requestTypeRepository = new BLL.WorkFlow.RequestTypeRepository(ConnectionString, CurrentLanguage);
                 bool SignatureApprovedComentMandatory = requestTypeRepository.CheckSignatureApprovedComentMandatory((int)RequestType.PermissionRequest);
@@ -167,7 +168,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     return false;
                 }
             }
-            else if (dto.Approved == (byte)ApprovedAction.Inverse && string.IsNullOrEmpty(dto.SignatureComment))
+            else if (dto.Approved == (byte)RequestSignatureReply.Return && string.IsNullOrEmpty(dto.SignatureComment))
             {
                 errorMessage = Models.WorkFlow.Resources.WFCommonRes.SignatureCommentInverseRequired;
                 return false;
@@ -228,7 +229,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             DateTime now = GetClientDateTime(DateTime.UtcNow);
             BLL.WorkFlow.PermissionRequestSignatureRepository permissionRequestSignatureRepository = new BLL.WorkFlow.PermissionRequestSignatureRepository(ConnectionString, CurrentLanguage);
             BLL.Personal.EmployeeRepository empRepository = new BLL.Personal.EmployeeRepository(ConnectionString, CurrentLanguage);
-            EmployeeModel emp = empRepository.GetEmployeeByUserType(0, (byte)EmployeeUserType.Administrator, CurrentUser.UserCode);
+            EmployeeModel emp = empRepository.GetEmployeeByUserType(0, (byte)UserTypes.User, CurrentUser.UserCode);
             // The audit snapshot of the current signatures must be taken before any row is saved.
             // LogDataLstSave compares it with the stored values afterwards. When auditing is off
             // the list stays empty and nothing is logged.
@@ -408,7 +409,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     BLL.Common.EmailTemplateRepository emailTemplateRepo = new BLL.Common.EmailTemplateRepository(dataThread.ConnectionString, dataThread.CurrentLanguage);
                     // The signatory is the current user, resolved once, so every message in this
                     // batch names the same signatory.
-                    EmployeeModel supervisorEmployee = empRepository.GetEmployeeByUserType(0, (byte)EmployeeUserType.Administrator, dataThread.UserCode);
+                    EmployeeModel supervisorEmployee = empRepository.GetEmployeeByUserType(0, (byte)UserTypes.User, dataThread.UserCode);
                     BLL.WorkFlow.TrackRepository trackRepo = new BLL.WorkFlow.TrackRepository(dataThread.ConnectionString, dataThread.CurrentLanguage);
                     BLL.WorkFlow.LookupRepository commonRepositry = new BLL.WorkFlow.LookupRepository(dataThread.ConnectionString, dataThread.CurrentLanguage);
                     foreach (var psm in permissionSendMailLst)
@@ -419,7 +420,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                         // reqEmployee is the user who created the request, which can be someone
                         // other than the employee it is for.
-                        EmployeeModel reqEmployee = empRepository.GetEmployeeByUserType(0, (byte)EmployeeUserType.Administrator, req.AddBy);
+                        EmployeeModel reqEmployee = empRepository.GetEmployeeByUserType(0, (byte)UserTypes.User, req.AddBy);
                         // After-track recipients are only notified when DepartmentApproval is 1.
                         if (req.DepartmentApproval == 1)
                         {
@@ -463,7 +464,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         //send mail to user chosen employee 
                         if (psm.NextUserId != 0)
                         {
-                            EmployeeModel nextEmployee = empRepository.GetEmployeeByUserType(0, (byte)EmployeeUserType.Administrator, psm.NextUserId);
+                            EmployeeModel nextEmployee = empRepository.GetEmployeeByUserType(0, (byte)UserTypes.User, psm.NextUserId);
                             // The next signer gets the template for action 0, which is the approve
                             // template in MailBody, whatever action was just taken.
                             EmailTemplateModel emailTemplateNextEmployee = MailBody(signatureLink, req, 0, supervisorEmployee, nextEmployee, empRepository, emailTemplateRepo, commonRepositry);
@@ -477,7 +478,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         int? userId = empRepository.GetUserIdByEmployeeCode(req.EmployeeId); //Employee has user account
 
                         //refuse
-                        if (reqSig.Approved == (int)ApprovedAction.Refused && req.AddBy != userId)
+                        if (reqSig.Approved == (int)RequestSignatureReply.Rejected && req.AddBy != userId)
                         {
                             EmailTemplateModel emailTemplate2 = MailBody(signatureLink, req, reqSig.Approved, supervisorEmployee, reqEmployee, empRepository, emailTemplateRepo,
                                                                        commonRepositry);
@@ -500,7 +501,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         {
                             EmailTemplateModel emailTemplateForEmp = MailBody(signatureLink, req, reqSig.Approved, supervisorEmployee, reqEmployee,
                                                                        empRepository, emailTemplateRepo, commonRepositry);
-                            SendWorkFlowNotificationToUser(GetClientDateTime(DateTime.UtcNow), (int)req.PermissionRequestId, emailTemplateForEmp, forEmployee.UserId, dataThread);
+                            SendWorkFlowNotificationToUser(GetClientDateTime(DateTime.UtcNow), (int)req.PermissionRequestId, emailTemplateForEmp, forEmployee.UserId.GetValueOrDefault(), dataThread);
                         }
 
                     }
@@ -625,13 +626,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             switch (emptype)
             {
                 case 0:
-                    emailTemplateModel = emailTemplateRepo.GetEmailTemplate((byte)EmailTemplates.PermissionRequestApprove, employee.LevelCode.GetValueOrDefault());
+                    emailTemplateModel = emailTemplateRepo.GetEmailTemplate((byte)EmailTemplateCodes.PermissionRequestApprove, employee.LevelCode.GetValueOrDefault());
                     break;
                 case 1:
-                    emailTemplateModel = emailTemplateRepo.GetEmailTemplate((byte)EmailTemplates.PermissionRequestReject, employee.LevelCode.GetValueOrDefault());
+                    emailTemplateModel = emailTemplateRepo.GetEmailTemplate((byte)EmailTemplateCodes.PermissionRequestReject, employee.LevelCode.GetValueOrDefault());
                     break;
                 case 2:
-                    emailTemplateModel = emailTemplateRepo.GetEmailTemplate((byte)EmailTemplates.PermissionRequestReplay, employee.LevelCode.GetValueOrDefault());
+                    emailTemplateModel = emailTemplateRepo.GetEmailTemplate((byte)EmailTemplateCodes.PermissionRequestReplay, employee.LevelCode.GetValueOrDefault());
                     break;
                 default:
                     break;
@@ -661,10 +662,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 string appendItem = string.Empty;
                 switch ((SubjectAppendItems)emailTemplateModel.SubjectAppendCode.Value)
                 {
-                    case SubjectAppendItems.EmployeeName:
+                    case SubjectAppendItems.EmployeeNameAr:
                         appendItem = employee.Arabic_Name;
                         break;
-                    case SubjectAppendItems.EnglishEmployeeName:
+                    case SubjectAppendItems.EmployeeNameEn:
                         appendItem = employee.English_Name;
                         break;
                     case SubjectAppendItems.PermissionTypeNameAr:
@@ -783,7 +784,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             EmployeeModel employee = emp.GetEmpInfoForEmailTemplate(permissionRequest.EmployeeId);
             // The signatory comes from CurrentUserCode, captured before the thread started, not
             // from the controller's current user.
-            EmployeeModel SignatoryEmployeeModel = emp.GetEmployeeByUserType(0, (byte)EmployeeUserType.Administrator, firebaseNotification.CurrentUserCode);
+            EmployeeModel SignatoryEmployeeModel = emp.GetEmployeeByUserType(0, (byte)UserTypes.User, firebaseNotification.CurrentUserCode);
             EmployeeModel EmployeeModel = emp.GetEmpMiniInfo(permissionRequest.EmployeeId);
 
             BLL.Common.MobileNotificationTemplateRepository mobileNotificationTemplate = new BLL.Common.MobileNotificationTemplateRepository(firebaseNotification.ConnectionString, firebaseNotification.CurrentLanguage);
@@ -794,7 +795,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             EmployeeModel nextEmail;
             if (firebaseNotification.NextUserId != 0)
             {
-                nextEmail = emp.GetEmployeeByUserType(0, (byte)EmployeeUserType.Administrator, firebaseNotification.NextUserId);
+                nextEmail = emp.GetEmployeeByUserType(0, (byte)UserTypes.User, firebaseNotification.NextUserId);
             }
             else
             {

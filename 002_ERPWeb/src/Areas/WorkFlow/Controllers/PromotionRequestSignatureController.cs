@@ -22,6 +22,7 @@ using RequestType = Models.Base.RequestType;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class PromotionRequestSignatureController : WorkFlowBaseController
     {
         private const RequestType RequestTypeEnum = RequestType.PromotionRequest;
@@ -32,7 +33,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public ActionResult Index(int? requestId)
         {
             if (!CheckAuthorization((int)MenuCodes.PromotionRequestSignature))
-                return View(ERPWeb.Helper.DataConstants.UnAuthorized);
+                return View(UnAuthorized);
 
             RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
             var requestModel = requestTypeRepository.GetById(RequestTypeInt);
@@ -70,7 +71,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> Save(string strId, string strRequestId)
         {
             if (!CheckAuthorization((int)MenuCodes.AddPromotionRequestSignature))
-                return View(ERPWeb.Helper.DataConstants.UnAuthorized);
+                return View(UnAuthorized);
 
             int id = Convert.ToInt32(EncryptionManager.DecryptUrl(strId));
             int requestId = Convert.ToInt32(EncryptionManager.DecryptUrl(strRequestId));
@@ -124,7 +125,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         private bool validateSaveSignature(PromotionRequestSignatureModel dto, ref string errorMessage)
         {
             //mandatory comment
-            if (dto.Approved == (byte)ActionEnum.Refused && string.IsNullOrEmpty(dto.SignatureComment))
+            if (dto.Approved == (byte)RequestSignatureReply.Rejected && string.IsNullOrEmpty(dto.SignatureComment))
             {
                 RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
                 bool isMandatory = requestTypeRepository.CheckSignatureRefusedComentMandatory(RequestTypeInt);
@@ -134,7 +135,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     return false;
                 }
             }
-            else if (dto.Approved == (byte)ActionEnum.Approved && string.IsNullOrEmpty(dto.SignatureComment))
+            else if (dto.Approved == (byte)RequestSignatureReply.Approved && string.IsNullOrEmpty(dto.SignatureComment))
             {
                 RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
                 bool isMandatory = requestTypeRepository.CheckSignatureApprovedComentMandatory(RequestTypeInt);
@@ -144,12 +145,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     return false;
                 }
             }
-            else if (dto.Approved == (byte)ActionEnum.InverseRequest && string.IsNullOrEmpty(dto.SignatureComment))
+            else if (dto.Approved == (byte)RequestSignatureReply.Return && string.IsNullOrEmpty(dto.SignatureComment))
             {
                 errorMessage = WFCommonRes.SignatureCommentInverseRequired;
                 return false;
             }
-            else if (dto.Approved == (byte)ActionEnum.Pending)
+            else if (dto.Approved == (byte)RequestSignatureReply.None)
             {
                 errorMessage = WFCommonRes.ApprovedActionCantBePending;
                 return false;
@@ -184,7 +185,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
             // This action uses a numeric menu code, not a MenuCodes member.
             if (!CheckAuthorization(3183))
-                return View(DataConstants.UnAuthorized);
+                return View(UnAuthorized);
 
             RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
             TrackRepository trackRepo = new TrackRepository(ConnectionString, CurrentLanguage);
@@ -194,7 +195,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             List<PromotionRequestSignatureModel> oldSignatures = new List<PromotionRequestSignatureModel>();
             List<PromotionSendMailThread> promotionSendMailLst = new List<PromotionSendMailThread>();
             EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
-            var currentUser = empRepository.GetEmployeeByUserType(0, (int)ERPUserTypes.User, CurrentUser.UserCode);
+            var currentUser = empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, CurrentUser.UserCode);
 
             // The old signatures are captured before any save so the audit thread can compare them
             // with the new state. They are loaded by request code, so they include every signature
@@ -212,7 +213,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 {
                     // Rows still marked Pending are skipped without error, so a batch can contain
                     // rows that were not acted on.
-                    if (model.Approved != (byte)ActionEnum.Pending)
+                    if (model.Approved != (byte)RequestSignatureReply.None)
                     {
                         DateTime todayDate = GetClientDateTime(DateTime.UtcNow);
                         model.SignatureDate = todayDate;
@@ -380,11 +381,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     {
                         firebaseNotification.NotificationTemplateCode = tempTemplateCode = (int)NotificationTypes.FirebasePromotionRequestApproveSignature;
                     }
-                    else if (item.RequestSignatureModel.Approved == (byte)ActionEnum.Approved)
+                    else if (item.RequestSignatureModel.Approved == (byte)RequestSignatureReply.Approved)
                     {
                         firebaseNotification.NotificationTemplateCode = tempTemplateCode = (int)NotificationTypes.FirebasePromotionRequestSignApproved;
                     }
-                    else if (item.RequestSignatureModel.Approved == (byte)ActionEnum.Refused)
+                    else if (item.RequestSignatureModel.Approved == (byte)RequestSignatureReply.Rejected)
                     {
                         firebaseNotification.NotificationTemplateCode = tempTemplateCode = (int)NotificationTypes.FirebasePromotionRequestSignRefused;
                     }
@@ -394,7 +395,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         RequestId = item.PromotionRequest.PromotionRequestCode.GetValueOrDefault(),
                         SignatureId = item.NextSignId,
                         StepNumber = item.StepNumber,
-                        RequestStatus = item.NextUserId > 0 ? (byte)ActionEnum.Pending : item.RequestSignatureModel.Approved,
+                        RequestStatus = item.NextUserId > 0 ? (byte)RequestSignatureReply.None : item.RequestSignatureModel.Approved,
                         RequestType = RequestTypeInt,
                     };
                     firebaseNotification.SignatureLink = item.SignatureLink;
@@ -412,7 +413,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             //Repositories
             EmployeeRepository empRepository = new EmployeeRepository(firebaseNotification.ConnectionString, firebaseNotification.CurrentLanguage);
             EmployeeModel employee = empRepository.GetEmpInfoForEmailTemplate(promotionRequest.EmployeeCode);
-            EmployeeModel currentUser = empRepository.GetEmployeeByUserType(0, (int)ERPUserTypes.User, firebaseNotification.CurrentUserCode);
+            EmployeeModel currentUser = empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, firebaseNotification.CurrentUserCode);
             EmployeeModel employeeStg = empRepository.GetEmpMiniInfo(promotionRequest.EmployeeCode);
             MobileNotificationTemplateRepository templateRepo = new MobileNotificationTemplateRepository(firebaseNotification.ConnectionString, firebaseNotification.CurrentLanguage);
 
@@ -423,7 +424,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             // With no next signer, the notification goes to the employee the request is about.
             if (firebaseNotification.NextUserId != 0)
             {
-                receiverUser = empRepository.GetEmployeeByUserType(0, (int)ERPUserTypes.User, firebaseNotification.NextUserId);
+                receiverUser = empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, firebaseNotification.NextUserId);
             }
             else
             {
@@ -472,7 +473,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 {
                     EmployeeRepository empRepository = new EmployeeRepository(dataThread.ConnectionString, dataThread.CurrentLanguage);
                     EmailTemplateRepository emailTemplateRepo = new EmailTemplateRepository(dataThread.ConnectionString, dataThread.CurrentLanguage);
-                    EmployeeModel currentUser = empRepository.GetEmployeeByUserType(0, (int)ERPUserTypes.User, dataThread.UserCode);
+                    EmployeeModel currentUser = empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, dataThread.UserCode);
                     TrackRepository trackRepo = new TrackRepository(dataThread.ConnectionString, dataThread.CurrentLanguage);
 
                     foreach (var item in promotionSendMailLst)
@@ -481,7 +482,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         var promotionRequest = item.PromotionRequest;
                         var sig = item.RequestSignatureModel;
                         var signatureLink = item.SignatureLink;
-                        var requestCreator = empRepository.GetEmployeeByUserType(0, (int)ERPUserTypes.User, promotionRequest.CreatedBy);
+                        var requestCreator = empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, promotionRequest.CreatedBy);
 
                         // DepartmentApproval 1 triggers the end-of-track mails to the configured
                         // user types and to the fixed address list.
@@ -522,8 +523,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         //Next Step User
                         if (item.NextUserId != 0)
                         {
-                            var receiver = empRepository.GetEmployeeByUserType(0, (int)ERPUserTypes.User, item.NextUserId);
-                            var emailTemplateNextUser = MailBody(signatureLink, promotionRequest, (byte)ActionEnum.Pending, currentUser, receiver, empRepository, emailTemplateRepo);
+                            var receiver = empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, item.NextUserId);
+                            var emailTemplateNextUser = MailBody(signatureLink, promotionRequest, (byte)RequestSignatureReply.None, currentUser, receiver, empRepository, emailTemplateRepo);
                             SendMail(receiver, emailTemplateNextUser, promotionRequest.TrackCode, promotionRequest.PromotionRequestCode.GetValueOrDefault(), dataThread);
                         }
 
@@ -531,12 +532,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         var creatorUserId = empRepository.GetUserIdByEmployeeCode(promotionRequest.EmployeeCode);
                         // The creator gets a separate mail only if they are not the employee's own
                         // user. That employee is always mailed above.
-                        if (sig.Approved == (byte)ActionEnum.Refused && promotionRequest.CreatedBy != creatorUserId)
+                        if (sig.Approved == (byte)RequestSignatureReply.Rejected && promotionRequest.CreatedBy != creatorUserId)
                         {
                             var emailTemplateNextUser = MailBody(signatureLink, promotionRequest, sig.Approved, currentUser, requestCreator, empRepository, emailTemplateRepo);
                             SendMail(requestCreator, emailTemplateNextUser, promotionRequest.TrackCode, promotionRequest.PromotionRequestCode.GetValueOrDefault(), dataThread);
                         }
-                        if (promotionRequest.DepartmentApproval == 1 && sig.Approved == (byte)ActionEnum.Approved && promotionRequest.CreatedBy != creatorUserId)
+                        if (promotionRequest.DepartmentApproval == 1 && sig.Approved == (byte)RequestSignatureReply.Approved && promotionRequest.CreatedBy != creatorUserId)
                         {
                             var emailTemplateNextUser = MailBody(signatureLink, promotionRequest, sig.Approved, currentUser, requestCreator, empRepository, emailTemplateRepo);
                             SendMail(requestCreator, emailTemplateNextUser, promotionRequest.TrackCode, promotionRequest.PromotionRequestCode.GetValueOrDefault(), dataThread);
@@ -550,7 +551,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         {
                             var emailTemplateNextUser = MailBody(signatureLink, promotionRequest, sig.Approved, currentUser, requestCreator, empRepository, emailTemplateRepo);
                             DateTime todayDate = GetClientDateTime(DateTime.UtcNow);
-                            SendWorkFlowNotificationToUser(todayDate, promotionRequest.PromotionRequestCode.Value, emailTemplateNextUser, empRequest.UserId, dataThread);
+                            SendWorkFlowNotificationToUser(todayDate, promotionRequest.PromotionRequestCode.Value, emailTemplateNextUser, empRequest.UserId.GetValueOrDefault(), dataThread);
                         }
                         #endregion
                     }
@@ -602,7 +603,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                         // The request's status change is logged with New as the old value, since
                         // the snapshot does not hold the previous status.
-                        if (newRequest.DepartmentApproval != (int)DepartmentApproval.New)
+                        if (newRequest.DepartmentApproval != (int)DepartmentApproval.Draft)
                         {
                             logLst.Add(new LoggingModel()
                             {
@@ -612,7 +613,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                 OldEntity = new PromotionRequestModel()
                                 {
                                     PromotionRequestCode = promtionRequestId,
-                                    DepartmentApproval = (int)DepartmentApproval.New
+                                    DepartmentApproval = (int)DepartmentApproval.Draft
                                 },
                                 NewEntity = new PromotionRequestModel()
                                 {
@@ -648,15 +649,15 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             // no case here leaves an empty template, and its Body is then passed to RazorParse.
             switch (emptype)
             {
-                case (byte)ActionEnum.Pending:
+                case (byte)RequestSignatureReply.None:
                     emailTemplate = emailTemplateRepo.GetEmailTemplate(60, (byte?)employee.LevelCode.GetValueOrDefault());
                     break;
 
-                case (byte)ActionEnum.Refused:
+                case (byte)RequestSignatureReply.Rejected:
                     emailTemplate = emailTemplateRepo.GetEmailTemplate(62, (byte?)employee.LevelCode.GetValueOrDefault());
                     break;
 
-                case (byte)ActionEnum.Approved:
+                case (byte)RequestSignatureReply.Approved:
                     emailTemplate = emailTemplateRepo.GetEmailTemplate(61, (byte?)employee.LevelCode.GetValueOrDefault());
                     break;
             }

@@ -1,5 +1,6 @@
 using ERPWeb.Helper;
 using Kendo.Mvc.UI;
+using Kendo.Mvc.Extensions;
 using Models.Base;
 using static Models.Base.Constants;
 using Models.Common;
@@ -19,6 +20,7 @@ using System.Web.Mvc;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class ResidenceRequestController : WorkFlowBaseController
     {
         #region Fields

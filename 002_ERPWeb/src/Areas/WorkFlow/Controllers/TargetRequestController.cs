@@ -10,6 +10,7 @@ using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.Resources;
 using SST.Integration.Dto;
 using SSTArchitectureBase;
+using SSTArchitectureBase.Paging;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -124,9 +125,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 WebApiResponse<ApiMasterRequestsModel> response = await _apiWorkFlowService.GetTargetRequest(id.Value);
                 model = response.Response;
                 model.SetFactoryBeforeEdit(
-                    userId: CurrentUser.UserCode,
-                    clientDateTime: clientDateTime,
-                    clientDateTimeHijri: ConvertDateToHijri(clientDateTime),
+                    userCode: CurrentUser.UserCode,
+                    modifiedDate: clientDateTime,
+                    modifiedDateHijri: ConvertDateToHijri(clientDateTime),
                     CurrentLanguage
                     );
 
@@ -142,7 +143,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 if (CurrentUser.EmployeeCode.HasValue)
                 {
                     var employeeTrackRepository = new EmployeeTrackRepository(ConnectionString, CurrentLanguage);
-                    var employeeTrack = employeeTrackRepository.GetEmployeeTrack(CurrentUser.EmployeeCode.Value, (int)RequestType.TargetRequest, isCaseWorker: false);
+                    var employeeTrack = employeeTrackRepository.GetEmployeeTrack(CurrentUser.EmployeeCode.Value, (int)RequestType.TargetRequest, useDefaultTrack: false);
                     model.TrackName = employeeTrack.TrackName;
                     model.TrackCode = employeeTrack.TrackId.GetValueOrDefault();
                 }

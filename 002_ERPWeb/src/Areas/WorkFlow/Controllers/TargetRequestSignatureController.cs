@@ -74,7 +74,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 ViewBag.RequestId = requestId;
             }
 
-            return !CheckAuthorization((int)ScreenIds.TargetRequestSignature) ? View(UnAuthorized) : View();
+            return !CheckAuthorization((int)ScreenCode.TargetRequestSignature) ? View(UnAuthorized) : View();
         }
 
         public async Task<ActionResult> TargetRequestSignature_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
@@ -320,8 +320,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             var requestTypes = requestTypeRepository.GetById(RequestTypeInt);
 
-            if (lstRequestSignatureModel.Any(p => p.Approved == (int)Signature.Empty))
-                return Json(new ResponseResult<Boolean, string>(false, ValidationMessageRes.SelectAnotherOption));
+            if (lstRequestSignatureModel.Any(p => p.Approved == (int)RequestSignatureReply.None))
+                return Json(new Helper.ApiResponse(false, ValidationMessageRes.SelectAnotherOption));
 
             foreach (var model in lstRequestSignatureModel)
             {
@@ -331,7 +331,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     var getResponse = await _apiWorkFlowService.GetTargetRequest(model.MasterRequestCode);
                     var request = getResponse.Response;
 
-                    if (model.Approved == (int)Signature.Reset) // as see and reset
+                    if (model.Approved == (int)RequestSignatureReply.Reset) // as see and reset
                     {
                         request.TargetRequestNavigations.ForEach(x =>
                         {
@@ -347,7 +347,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                         continue;
                     }
-                    else if (model.Approved == (int)Signature.Empty)
+                    else if (model.Approved == (int)RequestSignatureReply.None)
                     {
                         continue;
                     }
@@ -370,7 +370,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                 if (!string.IsNullOrEmpty(track.SendEmailAfterTrackToUserTypes))
                                 {
                                     EmployeeModel currentEmployee =
-                                       empRepository.GetEmployeeByUserType(0, (int)UserType.CitizenMobile, CurrentUser.UserCode);
+                                       empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, CurrentUser.UserCode);
 
 
                                     var SendEmailToUserTypes =
@@ -381,7 +381,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                         EmployeeModel targetEmployee = empRepository.GetEmployeeByUserType(request.EmployeeCode.GetValueOrDefault(), userType);
                                         if (targetEmployee == null && !track.SkippSendEmailAfterTrack)
                                         {
-                                            return Json(new ResponseResult<Boolean, string>(false, WFCommonRes.MsgCantSaveSignatureBecauseSendEmailAfterTrackToUserTypeNotExist));
+                                            return Json(new Helper.ApiResponse(false, WFCommonRes.MsgCantSaveSignatureBecauseSendEmailAfterTrackToUserTypeNotExist));
                                         }
 
                                     }
@@ -448,16 +448,16 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             if (anyException && lstRequestSignatureModel.Count == 1)
             {
-                return Json(new ResponseResult<Boolean, string>(false, ValidationMessageRes.SaveFailed));
+                return Json(new Helper.ApiResponse(false, ValidationMessageRes.SaveFailed));
             }
             else
             {
                 StartWorkFlowHub(RequestType.TargetRequest);
             }
             if (anyException)
-                return Json(new ResponseResult<Boolean, string>(true, ValidationMessageRes.SaveSuccessWithEmailAndErrorinSomeRows));
+                return Json(new Helper.ApiResponse(true, ValidationMessageRes.SaveSuccessWithEmailAndErrorinSomeRows));
             else
-                return Json(new ResponseResult<Boolean, string>(true, ValidationMessageRes.SaveSuccessWithSendingEmail));
+                return Json(new Helper.ApiResponse(true, ValidationMessageRes.SaveSuccessWithSendingEmail));
         }
         #endregion
     }

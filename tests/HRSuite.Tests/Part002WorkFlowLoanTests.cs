@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
+using System.Web.SessionState;
+using ERPWeb.Areas.WorkFlow;
+using ERPWeb.Areas.WorkFlow.Controllers;
+using Models.Base;
+using Models.Base.Resources;
+using Models.Common;
+using Models.SSTWebClients;
+using Models.WorkFlow;
+using Models.WorkFlow.ApiDto;
+using Models.WorkFlow.Resources;
+using Newtonsoft.Json.Linq;
+using SST.Integration;
+using Xunit;
+
+namespace HRSuite.Tests
+{
+    /// <summary>
+    /// The loan, penalty, promotion and bonus request screens (H38), called as MVC calls them with a signed-in user in the
+    /// session; the workflow web API is a listener on 127.0.0.1.
+    /// </summary>
+    [Collection("HttpContext")]
+    public class Part002WorkFlowLoanTests
+    {
+        private static T Open<T>(T controller, LoggedUser user) where T : Controller
+        {
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
+            var session = new HttpSessionStateContainer("test", new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true,
+                HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
+            SessionStateUtility.AddHttpSessionStateToContext(context, session);
+            context.Session["LoggedUser"] = user;
+            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
+            HttpContext.Current = context;
+            controller.ControllerContext = new ControllerContext(new RequestContext(new HttpContextWrapper(context), new RouteData()), controller);
+            return controller;
+        }
+
+        private static LoggedUser User(string api = null, params int[] privileges)
+        {
+            var user = new LoggedUser { UserCode = 7, UserPrivileges = new List<int>(privileges), Client = new ClientModel() };
+            if (api != null)
+            {
+                user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.Workflow, ApiUrl = api, IsActive = true });
+                user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.ERP, ApiUrl = api, IsActive = true });
+            }
+            return user;
+        }
+
+        private static ApiWorkFlowService Service() => new ApiWorkFlowService(new IntegrationManager(), null);
+
+        [Fact]
+        public void LoanSignaturesNeedTheEditPrivilegeAndAReplyOnEveryRow()
+        {
+            var rows = new List<LoanRequestSignatureApiModel>
+            {
+                new LoanRequestSignatureApiModel { LoanRequestSignatureId = 1, LoanRequestId = 10, Approved = (byte)RequestSignatureReply.Approved },
+                new LoanRequestSignatureApiModel { LoanRequestSignatureId = 2, LoanRequestId = 11, Approved = (byte)RequestSignatureReply.None }
+            };
+
+            // Without the privilege the screen refuses before reading anything.
+            var refused = Open(new LoanRequestSignatureApiController(Service()), User()).Save(rows).Result;
+            Assert.IsType<ViewResult>(refused);
+
+            // With it, a batch holding a row without a reply is refused before any save (no API is set).
+            var result = (JsonResult)Open(new LoanRequestSignatureApiController(Service()), User(null, (int)WorkFlowPrivileges.EditLoanRequestSignature)).Save(rows).Result;
+            var data = JObject.FromObject(result.Data);
+            Assert.False((bool)data["Status"]);
+            Assert.Equal(ValidationMessageRes.SelectAnotherOption, (string)data["Message"]);
+        }
+
+        [Fact]
+        public void PenaltyDiscountCheckAsksTheWorkflowApiAndPassesItsAnswerOn()
+        {
+            var prefix = LocalApi.FreePrefix();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(prefix);
+                listener.Start();
+                var served = LocalApi.ServeOnce(listener, 200, "{\"AmountValue\":150.5,\"status\":false,\"Message\":\"over the limit\"}");
+                var controller = Open(new PenaltyRequestSignatureApiController(Service()), User(prefix));
+
+                var result = (JsonResult)controller.CheckDiscount(2, null, 3, 1).Result;
+                var asked = served.Result;
+
+                Assert.Equal("GET", asked.Method);
+                Assert.StartsWith("/PenaltyRequest/CheckDiscount", asked.Path);
+                Assert.Contains("DiscountByDay=2", asked.Url);
+                var data = JObject.FromObject(result.Data);
+                Assert.False((bool)data["status"]);
+                Assert.Equal("over the limit", (string)data["message"]);
+            }
+        }
+
+        [Fact]
+        public void PromotionTotalsAreZeroForANewRequestAndReadFromTheApiForASavedOne()
+        {
+            var fresh = JObject.FromObject(((JsonResult)Open(new PromotionRequestApiController(Service(), null), User()).GetNewAmountTotal(0).Result).Data);
+            Assert.Equal(0m, (decimal)fresh["totalNewAmount"]);
+
+            var prefix = LocalApi.FreePrefix();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(prefix);
+                listener.Start();
+                var served = LocalApi.ServeOnce(listener, 200, "{\"totalNewAmount\":5200,\"totalEffectAmount\":700}");
+                var result = (JsonResult)Open(new PromotionRequestApiController(Service(), null), User(prefix)).GetNewAmountTotal(12).Result;
+
+                Assert.StartsWith("/PromotionRequest/GetNewAmountTotal", served.Result.Path);
+                var data = JObject.FromObject(result.Data);
+                Assert.Equal(5200m, (decimal)data["totalNewAmount"]);
+                Assert.Equal(700m, (decimal)data["totalEffectAmount"]);
+            }
+        }
+
+        [Fact]
+        public void ABonusForSeveralEmployeesStopsAtTheFirstEmployeeWithoutATrack()
+        {
+            var prefix = LocalApi.FreePrefix();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(prefix);
+                listener.Start();
+                // The employee's track comes back empty: no request may be saved for him.
+                var served = LocalApi.ServeOnce(listener, 200, "{\"TrackId\":null}");
+                var controller = Open(new BonusRequestController(Service()), User(prefix));
+                var model = new ApiMasterRequestsModel { EmployeeCodes = "41,42", CostCenter = "1", RequestDate = DateTime.Today, BonusesRequestNavigations = new BonusesRequestModel() };
+
+                var result = (JsonResult)controller.Save(model).Result;
+
+                Assert.StartsWith("/WfEmployeeTrack/GetEmployeeTrackAndCostCenter", served.Result.Path);
+                var data = JObject.FromObject(result.Data);
+                Assert.False((bool)data["success"]);
+                Assert.Equal(string.Format(WFCommonRes.MsgEmployeeDontHavetrack, 41), (string)data["errors"]);
+            }
+        }
+
+        [Fact]
+        public void TheOlderPromotionSignatureScreenRefusesAUserWithoutItsPrivilege()
+        {
+            var rows = new List<PromotionRequestSignatureModel> { new PromotionRequestSignatureModel { PromotionRequestSignatureCode = 1, PromotionRequestCode = 5, Approved = 1 } };
+
+            var result = Open(new PromotionRequestSignatureController(), User()).Save(rows);
+
+            Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(result).ViewName);
+        }
+    }
+}

@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
+using System.Web.SessionState;
+using ERPWeb.Areas.WorkFlow;
+using ERPWeb.Areas.WorkFlow.Controllers;
+using Models.Base;
+using Models.Base.Resources;
+using Models.Common;
+using Models.SSTWebClients;
+using Models.WorkFlow;
+using Newtonsoft.Json.Linq;
+using SST.Integration;
+using Xunit;
+
+namespace HRSuite.Tests
+{
+    /// <summary>
+    /// The overtime, group overtime and closing exceptions screens that H36 joined, called as MVC calls them with a
+    /// signed-in user in the session; the web API is a listener on 127.0.0.1.
+    /// </summary>
+    [Collection("HttpContext")]
+    public class Part002WorkFlowOverTimeTests
+    {
+        private static T Open<T>(T controller, LoggedUser user) where T : Controller
+        {
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
+            var session = new HttpSessionStateContainer("test", new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true,
+                HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
+            SessionStateUtility.AddHttpSessionStateToContext(context, session);
+            context.Session["LoggedUser"] = user;
+            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
+            HttpContext.Current = context;
+            controller.ControllerContext = new ControllerContext(new RequestContext(new HttpContextWrapper(context), new RouteData()), controller);
+            return controller;
+        }
+
+        private static LoggedUser User(ClientApi api = ClientApi.ERP, string url = null)
+        {
+            var user = new LoggedUser { UserCode = 7, UserPrivileges = new List<int>(), Client = new ClientModel() };
+            if (url != null)
+                user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)api, ApiUrl = url, IsActive = true });
+            return user;
+        }
+
+        [Fact]
+        public void AClosingExceptionIsNotSavedUntilAnEmployeeIsChosenAndChosenEmployeesCanBeTakenBack()
+        {
+            // No API is set for the user: an empty choice must be refused before any call is made.
+            var controller = Open(new ClosingExceptionsController(new ApiWorkFlowService(new IntegrationManager(), null)), User());
+
+            var refused = JObject.FromObject(((JsonResult)controller.Save(new RequestTypeClosingExceptionModel { RequestTypeId = 5 }).Result).Data);
+            Assert.False((bool)refused["status"]);
+            Assert.Equal(CommonRes.MsgSelectAtLeastOneRecord, (string)refused["message"]);
+
+            controller.SaveSelectedEmployeeToSave(new List<EmployeeClosingExceptionModel> { new EmployeeClosingExceptionModel { EmployeeCode = 11 }, new EmployeeClosingExceptionModel { EmployeeCode = 12 } });
+            controller.DeleteSelectedEmployee(11);
+            var chosen = JObject.FromObject(((JsonResult)controller.GridSelectedEmployeesToSave_Read(new Kendo.Mvc.UI.DataSourceRequest())).Data);
+            Assert.Equal(1, (int)chosen["Total"]);
+            Assert.Equal(12, (int)chosen["Data"][0]["EmployeeCode"]);
+        }
+
+        [Fact]
+        public void AFinalOvertimeSignatureWithoutAReplyIsRefusedBeforeAnySave()
+        {
+            var controller = Open(new OverTimeRequestFinalSignatureApiController(new ApiWorkFlowService(new IntegrationManager(), null)), User());
+
+            var rows = new List<ApiOverTimeRequestFinalSignatureModel> { new ApiOverTimeRequestFinalSignatureModel { OverTimeRequestFinalSignatureId = 3, OverTimeRequestId = 30, Approved = 0 } };
+            var data = JObject.FromObject(((JsonResult)controller.Save(rows).Result).Data);
+
+            Assert.False((bool)data["result"]);
+            Assert.Equal(ValidationMessageRes.SelectAnotherOption, (string)data["Message"]);
+        }
+
+        [Fact]
+        public void AGroupOvertimeSectionsBudgetAndActualComeFromTheErpApi()
+        {
+            var prefix = LocalApi.FreePrefix();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(prefix);
+                listener.Start();
+                var served = LocalApi.ServeOnce(listener, 200, "{\"Budget1\":12,\"Actual\":9}");
+                var controller = Open(new OverTimeSymphonyRequestApiController(new ApiWorkFlowService(new IntegrationManager(), null)), User(ClientApi.ERP, prefix));
+
+                var result = (JsonResult)controller.GetSectionBudgetDetails("S01").Result;
+                var asked = served.Result;
+
+                Assert.Equal("GET", asked.Method);
+                Assert.StartsWith("/OverTimeSymphonyRequest/GetBudgetDetailsBysectionCode", asked.Path);
+                Assert.Contains("sectionCode=S01", asked.Url);
+                var data = JObject.FromObject(result.Data);
+                Assert.Equal(12, (int)data["budget"]);
+                Assert.Equal(9, (int)data["actual"]);
+            }
+        }
+
+        [Fact]
+        public void AGroupOvertimeSignatureNeedsTheApprovalPrivilegeAndAReply()
+        {
+            var refusedUser = Open(new OverTimeSymphonyRequestSignatureController(), User());
+            var model = new OverTimeSymphonyRequestSignatureModel { OverTimeRequestSignatureId = 4, OverTimeRequestId = 40, Approved = 0 };
+            Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(refusedUser.Save(model)).ViewName);
+
+            // With the privilege, a signature without a reply is refused before the database is asked.
+            var user = User();
+            user.UserPrivileges.Add(ERPWeb.Enums.SystemPages.OverTimeApproval);
+            var controller = Open(new OverTimeSymphonyRequestSignatureController(), user);
+            var data = JObject.FromObject(((JsonResult)controller.Save(model)).Data);
+            Assert.False((bool)data["flag"]);
+            Assert.Equal(ValidationMessageRes.SelectAnotherOption, (string)data["message"]);
+        }
+    }
+}

@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
+using System.Web.SessionState;
+using ERPWeb.Areas.WorkFlow;
+using ERPWeb.Areas.WorkFlow.Controllers;
+using Models.Base;
+using Models.Base.Resources;
+using Models.Common;
+using Models.SSTWebClients;
+using Models.WorkFlow;
+using Models.WorkFlow.ApiDto;
+using Models.WorkFlow.Resources;
+using BLL.Recruitment.Services;
+using SST.Integration;
+using Xunit;
+
+namespace HRSuite.Tests
+{
+    /// <summary>
+    /// The workflow resignation, new-employees and manpower budget request screens of 002, called as MVC calls them with a
+    /// signed-in user in the session; the ERP and workflow web APIs are a listener on 127.0.0.1.
+    /// </summary>
+    [Collection("HttpContext")]
+    public class Part002WorkFlowResignationTests
+    {
+        private static T Open<T>(T controller, string apiUrl) where T : Controller
+        {
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
+            var session = new HttpSessionStateContainer("test", new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true,
+                HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
+            SessionStateUtility.AddHttpSessionStateToContext(context, session);
+            var user = new LoggedUser { UserCode = 7, UserPrivileges = new List<int>() };
+            user.Client = new ClientModel();
+            user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.ERP, ApiUrl = apiUrl, IsActive = true });
+            user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.Workflow, ApiUrl = apiUrl, IsActive = true });
+            context.Session["LoggedUser"] = user;
+            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
+            HttpContext.Current = context;
+            controller.ControllerContext = new ControllerContext(new RequestContext(new HttpContextWrapper(context), new RouteData()), controller);
+            return controller;
+        }
+
+        private static object Member(object data, string name)
+        {
+            return data.GetType().GetProperty(name).GetValue(data);
+        }
+
+        [Fact]
+        public void AResignationEditIsPutUnderItsCodeAndAnInvalidFormIsRefusedFirst()
+        {
+            var prefix = LocalApi.FreePrefix();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(prefix);
+                listener.Start();
+                var service = new ApiWorkFlowService(new IntegrationManager(), null);
+
+                var invalid = Open(new ResignationRequestApiController(service, new IntegrationManager()), prefix);
+                invalid.ModelState.AddModelError("ResignationDate", "The resignation date is required");
+                var refused = Assert.IsType<JsonResultModel<bool, string>>(Assert.IsType<JsonResult>(invalid.Save(new ApiResignationRequestModel()).Result).Data);
+                Assert.False(refused.Status);
+
+                var served = LocalApi.ServeOnce(listener, 200, "{\"ResignationRequestCode\":5}");
+                var saved = Open(new ResignationRequestApiController(service, new IntegrationManager()), prefix)
+                    .Save(new ApiResignationRequestModel { ResignationRequestCode = 5, EmployeeCode = 12 }).Result;
+                Assert.Equal("PUT /ResignationRequest/5", served.Result.Method + " " + served.Result.Path);
+                Assert.True(Assert.IsType<JsonResultModel<bool, string>>(Assert.IsType<JsonResult>(saved).Data).Status);
+            }
+        }
+
+        [Fact]
+        public void ANewEmployeesRequestReplacingSomeoneWithoutASeparationDateIsRefused()
+        {
+            var controller = Open(new NewEmployeesRequestController(new ApiWorkFlowService(new IntegrationManager(), null)), "http://127.0.0.1:9/");
+            var result = controller.Save(new NewEmployeesRequestModel
+            {
+                StaffReplacements = new List<StaffReplacementModel> { new StaffReplacementModel { EmployeeCode = 3 } }
+            }).Result;
+            var data = Assert.IsType<JsonResult>(result).Data;
+            Assert.Equal(false, Member(data, "status"));
+            Assert.Equal(NewEmployeesRequestRes.SeparationDateRequired, Member(data, "message"));
+        }
+
+        [Fact]
+        public void AManpowerBudgetRequestWithAnApprovalCannotBeEdited()
+        {
+            var controller = Open(new ManpowerBudgetRequestController(new ApiWorkFlowService(new IntegrationManager(), null)), "http://127.0.0.1:9/");
+            var result = controller.Save(new ApiMasterRequestsModel { MasterRequestCode = 4, HaveAnyApproval = true, CreatedBy = 7 }).Result;
+            var data = Assert.IsType<JsonResult>(result).Data;
+            Assert.Equal(false, Member(data, "success"));
+            Assert.Equal(WFCommonRes.MsgCantEditRequestHaveAction, Member(data, "message"));
+        }
+        [Fact]
+        public void TheJobOfferSignatureListAsksTheRequestTypeThenRefusesAUserWithoutItsPrivilege()
+        {
+            var prefix = LocalApi.FreePrefix();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(prefix);
+                listener.Start();
+                var served = LocalApi.ServeOnce(listener, 200, "{\"RequestTypeId\":58,\"SignatureRefusedComentMandatory\":true}");
+                var controller = Open(new JobOfferRequestSignatureController(new ApiWorkFlowService(new IntegrationManager(), null),
+                    new JobOfferService(), new RecruitJobCandidatesService(), new RecruitJobService()), prefix);
+                var result = Assert.IsType<ViewResult>(controller.Index(null).Result);
+
+                Assert.Equal("GET /RequestType/58", served.Result.Method + " " + served.Result.Path);
+                Assert.Equal("Security/UnAuthorized", result.ViewName);
+                Assert.Equal(true, controller.ViewBag.SignatureRefusedComentMandatory);
+            }
+        }
+    }
+}
