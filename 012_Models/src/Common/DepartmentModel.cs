@@ -1,7 +1,7 @@
 namespace Models.Common
 {
     /// <summary>A department of a division (table Department).</summary>
-    public class DepartmentModel
+    public partial class DepartmentModel
     {
         public string DepartmentCode { get; set; }
         public string Name { get; set; }

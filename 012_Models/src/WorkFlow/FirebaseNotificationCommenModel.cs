@@ -23,7 +23,7 @@ namespace Models.WorkFlow
         public int RequestType { get; set; }
         public int NotificationTemplateCode { get; set; }
         public string SignatureLink { get; set; }
-        public List<MailAddress> MailingList { get; set; }
+        public List<Models.Personal.EmployeeModel> MailingList { get; set; }
         public string ConnectionString { get; set; }
         public Languages CurrentLanguage { get; set; }
         public MobileNotificationTemplateModel MobileNotificationTemplateModel { get; set; }

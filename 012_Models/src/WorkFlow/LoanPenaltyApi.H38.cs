@@ -144,6 +144,8 @@ namespace Models.WorkFlow
     /// <summary>Loan types the screens name in code (WF_LoanType codes).</summary>
     public enum LoanType
     {
-        CanLoan = 38001
+        CanLoan = 38001,
+        // H50: the refundable loan type, whose request date is fixed unless its detail allows editing it.
+        LoanRefundable = 50002
     }
 }

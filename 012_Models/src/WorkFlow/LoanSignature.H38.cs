@@ -42,14 +42,13 @@ namespace Models.WorkFlow
     }
 
     /// <summary>
-    /// A signature row's Turn: 1 is the row whose turn it is (as WorkFlowSignatureRepositoryBase counts them), 0 a row still waiting.
-    /// TaskAction (signed) and Done (closed unsigned, the track having ended): nothing in the tree writes their numbers; they are the
-    /// next byte values.
+    /// A signature row's Turn as the loan signature screen reads it: 0 the row whose turn it is (as the loan request screen writes
+    /// the first step), TaskAction the row already signed, Done a later step not reached yet (the screen writes 2), as Turn.Pass and Turn.Pending.
     /// </summary>
     public enum Tasks : byte
     {
-        TaskAction = 2,
-        Done = 3
+        TaskAction = 1,
+        Done = 2
     }
 
     /// <summary>Push notice templates the loan signature screen sends (codes of the mobile notification templates), block 38001.</summary>

@@ -7,17 +7,16 @@ namespace Models.WorkFlow
         /// <summary>The signer's reply (Models.Base.RequestSignatureReply).</summary>
         public byte Approved { get; set; }
         public string SignatureComment { get; set; }
-        /// <summary>Whose turn the row is (Turn): 1 while it waits for its signer.</summary>
+        /// <summary>Whose turn the row is (Turn): 0 while it waits for its signer.</summary>
         public byte? Turn { get; set; }
     }
 
-    /// <summary>WF_MasterRequestsSignature.Turn: the row waits for a signer before it (Pending), waits for its own signer (Current, the
-    /// value the signature repositories count), or has been signed and passed on (Pass). Pending and Pass are not written by the
-    /// first commit: assumed 0 and 2.</summary>
+    /// <summary>A signature row's Turn, as the request screens write it: the first step's row starts at 0 (Current, waiting for its
+    /// signer, the value the signature repositories count), the later steps' at 2 (Pending), and a signed row is set to 1 (Pass).</summary>
     public enum Turn : byte
     {
-        Pending = 0,
-        Current = 1,
-        Pass = 2
+        Current = 0,
+        Pass = 1,
+        Pending = 2
     }
 }

@@ -8,6 +8,7 @@ using Dapper;
 using Models.AdminComm;
 using Models.Base;
 using Models.Base.Resources;
+using Models.Common;
 using Models.Dashboard;
 
 namespace BLL.AdminComm
@@ -98,7 +99,7 @@ namespace BLL.AdminComm
         /// The enquiries (AC_TransactionEnquiry) sent to the search's authorities on transactions of its location, counted by status; the
         /// administrative communications authority also sees those put to the CEO's user.
         /// </summary>
-        public List<TransactionStatistic> GetTransEnquiryForReply(TransactionSearch search, int ceoUserCode, int userCode)
+        public List<TransactionStatistic> GetTransEnquiryForReply(TransactionSearch search, int ceoUserCode, int? userCode)
         {
             var ids = (search?.MyAuthoritiesIdz ?? Enumerable.Empty<int?>()).Where(a => a.HasValue).Select(a => a.Value).ToList();
             if (ids.Count == 0)
@@ -196,13 +197,19 @@ namespace BLL.AdminComm
     public partial class SecurityUserAuthorityRepository
     {
         /// <summary>The users given the authority, the default ones first.</summary>
-        public List<SecurityUserAuthorityModel> GetAuthorityUsers(int authorityCode)
+        public List<SecurityUserModel> GetAuthorityUsers(int authorityCode) => GetAuthoritiesUsers(new List<int> { authorityCode });
+
+        /// <summary>The users given any of the authorities, the default ones first.</summary>
+        public List<SecurityUserModel> GetAuthoritiesUsers(List<int> authorityCodes)
         {
+            if (authorityCodes == null || authorityCodes.Count == 0)
+                return new List<SecurityUserModel>();
             using (var connection = new SqlConnection(ConnectionString))
             {
-                return connection.Query<SecurityUserAuthorityModel>(
-                    "SELECT ua.SecurityUserAuthorityCode, ua.SecurityUserCode, ua.AuthorityCode, ua.LocationCode, ua.IsDefault FROM SecurityUserAuthority ua " +
-                    "WHERE ua.AuthorityCode = @authorityCode ORDER BY ua.IsDefault DESC, ua.SecurityUserCode", new { authorityCode }).ToList();
+                return connection.Query<SecurityUserModel>(
+                    "SELECT u.SecurityUserCode, u.UserName, u.Name, u.Arabic_Name, u.Email, u.EmployeeCode, u.LocationCode, u.IsActive FROM SecurityUserAuthority ua " +
+                    "INNER JOIN SecurityUser u ON u.SecurityUserCode = ua.SecurityUserCode WHERE ua.AuthorityCode IN @authorityCodes ORDER BY ua.IsDefault DESC, u.SecurityUserCode",
+                    new { authorityCodes }).ToList();
             }
         }
     }

@@ -18,7 +18,7 @@ namespace BLL.Common
         {
         }
 
-        private const string Select = "SELECT DepartmentCode, Name, Arabic_Name, DivisionCode FROM Department ";
+        private const string Select = "SELECT DepartmentCode, Name, Arabic_Name, DivisionCode, ManagerCode FROM Department ";
 
         public List<DepartmentModel> GetAllDepartments()
         {

@@ -20,11 +20,11 @@ namespace BLL.Common
         }
 
         /// <summary>The code of the main location, 0 when none is marked main.</summary>
-        public int GetMainLocation()
+        public byte GetMainLocation()
         {
             using (var connection = new SqlConnection(ConnectionString))
             {
-                return connection.QueryFirstOrDefault<int?>("SELECT TOP 1 LocationCode FROM Location WHERE IsMain = 1 ORDER BY LocationCode") ?? 0;
+                return (byte)(connection.QueryFirstOrDefault<int?>("SELECT TOP 1 LocationCode FROM Location WHERE IsMain = 1 ORDER BY LocationCode") ?? 0);
             }
         }
 

@@ -50,7 +50,7 @@ namespace BLL.WorkFlow
                 }
             }
 
-            foreach (var step in steps.Where(s => s.Turn == 1))
+            foreach (var step in steps.Where(s => s.Turn == 0))
             {
                 userIdz.Add(step.UserCode);
                 if (step.Signer != null)

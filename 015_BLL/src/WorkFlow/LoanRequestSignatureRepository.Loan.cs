@@ -20,7 +20,7 @@ namespace BLL.WorkFlow
                     "l.RequestDateHijri, l.RecordAddDate, l.MainType, l.DepartmentApproval, l.TrackCode " +
                     "FROM WF_LoanRequestSignature s INNER JOIN WF_LoanRequest l ON l.LoanRequestId = s.LoanRequestId " +
                     "INNER JOIN Employee e ON e.EmployeeCode = l.EmployeeId LEFT JOIN WF_LoanType t ON t.LoanTypeCode = l.LoanTypeCode " +
-                    "WHERE s.UserId = @SrchUserId AND s.Turn = 1 AND ISNULL(s.Closed, 0) = 0 " +
+                    "WHERE s.UserId = @SrchUserId AND s.Turn = 0 AND ISNULL(s.Closed, 0) = 0 " +
                     "AND (@SrchEmployeeId IS NULL OR l.EmployeeId = @SrchEmployeeId) ORDER BY l.RecordAddDate DESC",
                     new { searchModel.SrchUserId, searchModel.SrchEmployeeId }).ToList();
             }

@@ -8,8 +8,8 @@ using Models.WorkFlow;
 namespace BLL.WorkFlow
 {
     /// <summary>
-    /// A signatory's reply on a loan request (WF_LoanRequestSignature: Turn 0 waiting, 1 the signatory's turn, Tasks.TaskAction
-    /// signed, Tasks.Done closed unsigned). Runs inside the caller's transaction scope.
+    /// A signatory's reply on a loan request (WF_LoanRequestSignature: Turn 0 the signatory's turn, Tasks.Done (2) a later step, Tasks.TaskAction (1)
+    /// signed; a refusal sets the open rows to Tasks.Done). Runs inside the caller's transaction scope.
     /// </summary>
     public partial class LoanRequestSignatureRepository
     {
@@ -58,29 +58,29 @@ namespace BLL.WorkFlow
                 OperationResult = connection.Execute(
                     "UPDATE WF_LoanRequestSignature SET Approved = @Approved, SignatureComment = @SignatureComment, SignatureDate = @SignatureDate, " +
                     "SignatureTime = @SignatureTime, SignatureDateHijri = @SignatureDateHijri, Turn = @Turn, UserId = @UserId " +
-                    "WHERE LoanRequestSignatureId = @LoanRequestSignatureId AND Turn = 1", model);
+                    "WHERE LoanRequestSignatureId = @LoanRequestSignatureId AND Turn = 0", model);
                 if (OperationResult == 0)
                     return 0;
 
                 if (model.Approved == (byte)RequestSignatureReply.Approved)
                 {
                     var next = connection.QueryFirstOrDefault<LoanRequestSignatureModel>(
-                        SelectSignature + "WHERE LoanRequestId = @LoanRequestId AND Turn = 0 ORDER BY StepNumber", new { model.LoanRequestId });
+                        SelectSignature + "WHERE LoanRequestId = @LoanRequestId AND Turn = 2 ORDER BY StepNumber", new { model.LoanRequestId });
                     if (next != null)
                     {
-                        connection.Execute("UPDATE WF_LoanRequestSignature SET Turn = 1 WHERE LoanRequestSignatureId = @LoanRequestSignatureId", next);
+                        connection.Execute("UPDATE WF_LoanRequestSignature SET Turn = 0 WHERE LoanRequestId = @LoanRequestId AND StepNumber = @StepNumber AND Turn = 2", next);
                         nextSignId = next.LoanRequestSignatureId;
                         return next.UserId.GetValueOrDefault();
                     }
 
                     connection.Execute(
                         "UPDATE WF_LoanRequest SET DepartmentApproval = @approved WHERE LoanRequestId = @LoanRequestId " +
-                        "AND NOT EXISTS (SELECT 1 FROM WF_LoanRequestSignature WHERE LoanRequestId = @LoanRequestId AND Turn = 1)",
+                        "AND NOT EXISTS (SELECT 1 FROM WF_LoanRequestSignature WHERE LoanRequestId = @LoanRequestId AND Turn = 0)",
                         new { approved = (byte)TrackApproval.Approved, model.LoanRequestId });
                     return 0;
                 }
 
-                connection.Execute("UPDATE WF_LoanRequestSignature SET Turn = @done WHERE LoanRequestId = @LoanRequestId AND Turn IN (0, 1)",
+                connection.Execute("UPDATE WF_LoanRequestSignature SET Turn = @done WHERE LoanRequestId = @LoanRequestId AND Turn = 0",
                     new { done = (byte)Tasks.Done, model.LoanRequestId });
                 connection.Execute("UPDATE WF_LoanRequest SET DepartmentApproval = @Approved WHERE LoanRequestId = @LoanRequestId", new { model.Approved, model.LoanRequestId });
                 return 0;

@@ -8,7 +8,7 @@ namespace BLL.WorkFlow
 {
     /// <summary>
     /// The signatures of the group overtime requests (WF_OverTimeSymphonyRequestSignature): one row a signatory (UserCode)
-    /// in StepNumber order, Turn = 1 on the row whose turn it is, Closed once signed; the signer's reply in Approved
+    /// in StepNumber order, Turn = 0 on the row whose turn it is (2 on the later steps, 1 once signed), Closed once signed; the signer's reply in Approved
     /// (RequestState) and who signed in UserId.
     /// </summary>
     public partial class OverTimeSymphonyRequestSignatureRepository
@@ -20,7 +20,7 @@ namespace BLL.WorkFlow
             {
                 return connection.Query<OverTimeSymphonyRequestModel>(
                     "SELECT r.*, s.OverTimeRequestSignatureId FROM WF_OverTimeSymphonyRequest r INNER JOIN " + SignatureTable + " s ON s.OverTimeRequestId = r.OverTimeRequestId " +
-                    "WHERE s.UserCode = @userCode AND s.Turn = 1 AND ISNULL(s.Closed, 0) = 0 " +
+                    "WHERE s.UserCode = @userCode AND s.Turn = 0 AND ISNULL(s.Closed, 0) = 0 " +
                     "AND (@employeeId IS NULL OR r.EmployeeId = @employeeId) AND (@mainType IS NULL OR r.MainType = @mainType) " +
                     "AND (@fromDate IS NULL OR r.RequestDate >= @fromDate) AND (@toDate IS NULL OR r.RequestDate <= @toDate) ORDER BY r.OverTimeRequestId DESC",
                     new { userCode = search.SrchUserId, employeeId = search.SrchEmployeeId, mainType = search.SrchMainType, fromDate = search.SrchRequestFromDate, toDate = search.SrchRequestToDate }).ToList();
@@ -56,14 +56,14 @@ namespace BLL.WorkFlow
                 connection.Open();
                 OperationResult = connection.Execute(
                     "UPDATE " + SignatureTable + " SET Approved = @Approved, SignatureDate = @SignatureDate, SignatureTime = @SignatureTime, " +
-                    "SignatureDateHijri = @SignatureDateHijri, UserId = @UserId, Turn = 0, Closed = 1 " +
+                    "SignatureDateHijri = @SignatureDateHijri, UserId = @UserId, Turn = 1, Closed = 1 " +
                     "WHERE OverTimeRequestSignatureId = @OverTimeRequestSignatureId AND ISNULL(Closed, 0) = 0", model);
                 if (OperationResult == 0)
                     return 0;
 
                 if (model.Approved == (byte)RequestState.Refused)
                 {
-                    connection.Execute("UPDATE " + SignatureTable + " SET Turn = 0, Closed = 1 WHERE OverTimeRequestId = @OverTimeRequestId AND ISNULL(Closed, 0) = 0", model);
+                    connection.Execute("UPDATE " + SignatureTable + " SET Turn = 2, Closed = 1 WHERE OverTimeRequestId = @OverTimeRequestId AND ISNULL(Closed, 0) = 0", model);
                     connection.Execute("UPDATE WF_OverTimeSymphonyRequest SET DepartmentApproval = @refused WHERE OverTimeRequestId = @OverTimeRequestId",
                         new { refused = (byte)RequestState.Refused, model.OverTimeRequestId });
                     return 0;
@@ -78,7 +78,7 @@ namespace BLL.WorkFlow
                     return 0;
                 }
 
-                connection.Execute("UPDATE " + SignatureTable + " SET Turn = 1 WHERE OverTimeRequestSignatureId = @OverTimeRequestSignatureId", new { next.OverTimeRequestSignatureId });
+                connection.Execute("UPDATE " + SignatureTable + " SET Turn = 0 WHERE OverTimeRequestSignatureId = @OverTimeRequestSignatureId", new { next.OverTimeRequestSignatureId });
                 return next.UserCode;
             }
         }

@@ -8,8 +8,8 @@ using Models.WorkFlow;
 namespace BLL.WorkFlow
 {
     /// <summary>
-    /// A signatory's reply on a promotion request (WF_PromotionRequestSignature: Turn 0 waiting, 1 the signatory's turn,
-    /// Tasks.TaskAction signed, Tasks.Done closed unsigned). Runs inside the caller's transaction scope.
+    /// A signatory's reply on a promotion request (WF_PromotionRequestSignature: Turn 0 the signatory's turn, 2 a later step,
+    /// 1 signed; a refusal sets the open rows to Tasks.Done, 2). Runs inside the caller's transaction scope.
     /// </summary>
     public partial class PromotionRequestSignatureRepository
     {
@@ -54,7 +54,7 @@ namespace BLL.WorkFlow
                     "SELECT p.PromotionRequestCode, p.EmployeeCode, p.TrackCode, p.MainType, p.DepartmentApproval, p.CreatedBy, p.CreationDate, p.EffectDate, " +
                     "p.EffectDateHijri, p.PositionCode, p.LevelCode, p.SectionCode, p.LocationCode FROM WF_PromotionRequestSignature s " +
                     "INNER JOIN WF_PromotionRequest p ON p.PromotionRequestCode = s.PromotionRequestCode " +
-                    "WHERE s.UserCode = @SrchUserId AND s.Turn = 1 AND (@SrchEmployeeId IS NULL OR p.EmployeeCode = @SrchEmployeeId) ORDER BY p.CreationDate DESC",
+                    "WHERE s.UserCode = @SrchUserId AND s.Turn = 0 AND (@SrchEmployeeId IS NULL OR p.EmployeeCode = @SrchEmployeeId) ORDER BY p.CreationDate DESC",
                     new { searchModel.SrchUserId, searchModel.SrchEmployeeId }).ToList();
             }
         }
@@ -72,29 +72,29 @@ namespace BLL.WorkFlow
                 OperationResult = connection.Execute(
                     "UPDATE WF_PromotionRequestSignature SET Approved = @Approved, SignatureComment = @SignatureComment, SignatureDate = @SignatureDate, " +
                     "SignatureTime = @SignatureTime, SignatureDateHijri = @SignatureDateHijri, Turn = @Turn, UserCode = @UserCode " +
-                    "WHERE PromotionRequestSignatureCode = @PromotionRequestSignatureCode AND Turn = 1", model);
+                    "WHERE PromotionRequestSignatureCode = @PromotionRequestSignatureCode AND Turn = 0", model);
                 if (OperationResult == 0)
                     return 0;
 
                 if (model.Approved == (byte)RequestSignatureReply.Approved)
                 {
                     var next = connection.QueryFirstOrDefault<PromotionRequestSignatureModel>(
-                        SelectSignature + "WHERE PromotionRequestCode = @PromotionRequestCode AND Turn = 0 ORDER BY StepNumber", new { model.PromotionRequestCode });
+                        SelectSignature + "WHERE PromotionRequestCode = @PromotionRequestCode AND Turn = 2 ORDER BY StepNumber", new { model.PromotionRequestCode });
                     if (next != null)
                     {
-                        connection.Execute("UPDATE WF_PromotionRequestSignature SET Turn = 1 WHERE PromotionRequestSignatureCode = @PromotionRequestSignatureCode", next);
+                        connection.Execute("UPDATE WF_PromotionRequestSignature SET Turn = 0 WHERE PromotionRequestCode = @PromotionRequestCode AND StepNumber = @StepNumber AND Turn = 2", next);
                         nextSignId = next.PromotionRequestSignatureCode;
                         return next.UserCode.GetValueOrDefault();
                     }
 
                     connection.Execute(
                         "UPDATE WF_PromotionRequest SET DepartmentApproval = @approved WHERE PromotionRequestCode = @PromotionRequestCode " +
-                        "AND NOT EXISTS (SELECT 1 FROM WF_PromotionRequestSignature WHERE PromotionRequestCode = @PromotionRequestCode AND Turn = 1)",
+                        "AND NOT EXISTS (SELECT 1 FROM WF_PromotionRequestSignature WHERE PromotionRequestCode = @PromotionRequestCode AND Turn = 0)",
                         new { approved = (byte)TrackApproval.Approved, model.PromotionRequestCode });
                     return 0;
                 }
 
-                connection.Execute("UPDATE WF_PromotionRequestSignature SET Turn = @done WHERE PromotionRequestCode = @PromotionRequestCode AND Turn IN (0, 1)",
+                connection.Execute("UPDATE WF_PromotionRequestSignature SET Turn = @done WHERE PromotionRequestCode = @PromotionRequestCode AND Turn = 0",
                     new { done = (byte)Tasks.Done, model.PromotionRequestCode });
                 connection.Execute("UPDATE WF_PromotionRequest SET DepartmentApproval = @Approved WHERE PromotionRequestCode = @PromotionRequestCode",
                     new { model.Approved, model.PromotionRequestCode });

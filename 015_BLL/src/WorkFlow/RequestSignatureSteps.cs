@@ -5,7 +5,7 @@ using Models.Personal;
 
 namespace BLL.WorkFlow
 {
-    /// <summary>One signatory of a new request: the track step, the user who signs it and whether it is that user's turn now.</summary>
+    /// <summary>One signatory of a new request: the track step, the user who signs it and its Turn (0 that user's turn now, 2 a later step).</summary>
     public class RequestSignatureStep
     {
         public int StepNumber { get; set; }
@@ -50,7 +50,7 @@ namespace BLL.WorkFlow
             }
 
             for (int i = 0; i < steps.Count; i++)
-                steps[i].Turn = !track.IsOrdered || i == 0 ? 1 : 0;
+                steps[i].Turn = !track.IsOrdered || i == 0 ? 0 : 2;
             return steps;
         }
     }

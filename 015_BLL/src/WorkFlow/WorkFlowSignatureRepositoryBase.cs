@@ -7,7 +7,7 @@ namespace BLL.WorkFlow
 {
     /// <summary>
     /// Signature repositories of the workflow requests: each request type keeps its signatures in its own table
-    /// (WF_&lt;Request&gt;Signature), one row a signatory, Turn = 1 on the row whose turn it is, Closed once signed.
+    /// (WF_&lt;Request&gt;Signature), one row a signatory, Turn = 0 on the row whose turn it is (2 on the later steps, 1 once signed), Closed once signed.
     /// </summary>
     public abstract class WorkFlowSignatureRepositoryBase : BaseRepository, IWorkFlowSignatureRepository
     {
@@ -24,7 +24,7 @@ namespace BLL.WorkFlow
             using (var connection = new SqlConnection(ConnectionString))
             {
                 return connection.ExecuteScalar<int>(
-                    "SELECT COUNT(1) FROM " + SignatureTable + " WHERE UserCode = @UserCode AND Turn = 1 AND ISNULL(Closed, 0) = 0",
+                    "SELECT COUNT(1) FROM " + SignatureTable + " WHERE UserCode = @UserCode AND Turn = 0 AND ISNULL(Closed, 0) = 0",
                     new { UserCode = userCode });
             }
         }

@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace Unity.Interception.Utilities
 {
-    public static class EnumerableExtensions
+    public static partial class EnumerableExtensions
     {
         /// <summary>The items' strings joined with the separator.</summary>
         public static string JoinStrings<TItem>(this IEnumerable<TItem> sequence, string separator)

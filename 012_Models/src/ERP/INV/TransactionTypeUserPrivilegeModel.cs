@@ -1,7 +1,7 @@
 namespace Models.ERP.INV
 {
     /// <summary>What a user may do with one kind of store transaction, as the workflow web API returns it.</summary>
-    public class TransactionTypeUserPrivilegeModel
+    public partial class TransactionTypeUserPrivilegeModel
     {
     }
 }

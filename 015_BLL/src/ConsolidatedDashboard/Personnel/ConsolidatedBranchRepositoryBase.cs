@@ -42,6 +42,42 @@ namespace BLL.ConsolidatedDashboard
                 return connection.Query<T>(sql, parameters).ToList();
         }
 
+        /// <summary>One bar per branch compared (in the order given, unknown branches left out): the value the function reads from the branch's database.</summary>
+        protected List<Models.ConsolidatedDashboard.ChartModel> ChartBranches(IEnumerable<int> branchCodes, System.Func<string, decimal> value)
+        {
+            var result = new List<Models.ConsolidatedDashboard.ChartModel>();
+            if (branchCodes == null)
+                return result;
+            var branches = new BranchRepository(AppConnectionString, ClientCode, Language).GetAll();
+            foreach (var branchCode in branchCodes.Distinct())
+            {
+                var branch = branches.FirstOrDefault(p => p.BranchCode == branchCode);
+                if (branch == null)
+                    continue;
+                result.Add(new Models.ConsolidatedDashboard.ChartModel
+                {
+                    FieldCode = branchCode,
+                    Code = branchCode.ToString(),
+                    FieldName = Language == Languages.Arabic && !string.IsNullOrEmpty(branch.NameAr) ? branch.NameAr : branch.Name,
+                    Value = value(ConnectionStringData.GetConnectionString(null, branch.PayrollServerName, branch.PayrollDataBaseName))
+                });
+            }
+            return result;
+        }
+
+        protected static decimal Scalar(string connectionString, string sql, object parameters)
+        {
+            using (var connection = new SqlConnection(connectionString))
+                return connection.ExecuteScalar<decimal?>(sql, parameters) ?? 0;
+        }
+
+        /// <summary>The filter of the central division, department, section and position codes (each when given) on the employee e.</summary>
+        protected const string CentralFilter =
+            "AND (ISNULL(@divisionCode, '') = '' OR e.DivisionCode IN (SELECT x.DivisionCode FROM Division x WHERE x.CentralCode = @divisionCode)) " +
+            "AND (ISNULL(@departmentCode, '') = '' OR e.DepartmentCode IN (SELECT x.DepartmentCode FROM Department x WHERE x.CentralCode = @departmentCode)) " +
+            "AND (ISNULL(@sectionCode, '') = '' OR e.SectionCode IN (SELECT x.SectionCode FROM Section x WHERE x.CentralCode = @sectionCode)) " +
+            "AND (ISNULL(@positionCode, '') = '' OR e.PositionCode IN (SELECT x.PositionCode FROM Position x WHERE x.CentralCode = @positionCode)) ";
+
         /// <summary>The rows of a dashboard repository as the consolidated model that extends theirs (same-named members copied).</summary>
         protected static List<T> As<T>(IEnumerable rows) where T : new()
         {
@@ -67,7 +103,7 @@ namespace BLL.ConsolidatedDashboard.Personnel
     using Models.ConsolidatedDashboard.Personnel;
 
     /// <summary>Who attended on a day in the branch's database (the personnel dashboard's query run there).</summary>
-    public class DailyAttandanceRepository : ConsolidatedBranchRepositoryBase
+    public partial class DailyAttandanceRepository : ConsolidatedBranchRepositoryBase
     {
         public DailyAttandanceRepository(string appConnectionString, string branchAppConnection, string clientCode, Languages language)
             : base(appConnectionString, branchAppConnection, clientCode, language)
@@ -82,7 +118,7 @@ namespace BLL.ConsolidatedDashboard.Personnel
     }
 
     /// <summary>The employees of the branch's sections with their HR status (the personnel dashboard's query run there).</summary>
-    public class EmployeeStatisticsRepository : ConsolidatedBranchRepositoryBase
+    public partial class EmployeeStatisticsRepository : ConsolidatedBranchRepositoryBase
     {
         public EmployeeStatisticsRepository(string appConnectionString, string branchAppConnection, string clientCode, Languages language)
             : base(appConnectionString, branchAppConnection, clientCode, language)
@@ -97,7 +133,7 @@ namespace BLL.ConsolidatedDashboard.Personnel
     }
 
     /// <summary>The branch's active employees of the division, department, section and position clicked (each when given).</summary>
-    public class EmployeeDistributionRepository : ConsolidatedBranchRepositoryBase
+    public partial class EmployeeDistributionRepository : ConsolidatedBranchRepositoryBase
     {
         public EmployeeDistributionRepository(string appConnectionString, string branchAppConnection, string clientCode, Languages language)
             : base(appConnectionString, branchAppConnection, clientCode, language)
@@ -113,10 +149,7 @@ namespace BLL.ConsolidatedDashboard.Personnel
                 NameColumn("s") + " AS SectionName, e.DepartmentCode, " + NameColumn("d") + " AS DepartmentName, " + NameColumn("v") + " AS DivisionName, " +
                 NameColumn("p") + " AS PositionName FROM Employee e LEFT JOIN Section s ON s.SectionCode = e.SectionCode " +
                 "LEFT JOIN Department d ON d.DepartmentCode = e.DepartmentCode LEFT JOIN Division v ON v.DivisionCode = e.DivisionCode " +
-                "LEFT JOIN Position p ON p.PositionCode = e.PositionCode WHERE e.Active = 1 " +
-                "AND (ISNULL(@divisionCode, '') = '' OR e.DivisionCode = @divisionCode) AND (ISNULL(@departmentCode, '') = '' OR e.DepartmentCode = @departmentCode) " +
-                "AND (ISNULL(@sectionCode, '') = '' OR e.SectionCode = @sectionCode) AND (ISNULL(@positionCode, '') = '' OR e.PositionCode = @positionCode) " +
-                "ORDER BY e.EmployeeCode", new { divisionCode, departmentCode, sectionCode, positionCode });
+                "LEFT JOIN Position p ON p.PositionCode = e.PositionCode WHERE e.Active = 1 " + CentralFilter + "ORDER BY e.EmployeeCode", new { divisionCode, departmentCode, sectionCode, positionCode });
         }
     }
 }
@@ -127,7 +160,7 @@ namespace BLL.ConsolidatedDashboard.Payroll
     using Models.ConsolidatedDashboard.Personnel;
 
     /// <summary>The employees' gross and net salary of the month in the branch's database (the payroll dashboard's query run there).</summary>
-    public class EmployeeSalaryStatisticsRepository : ConsolidatedBranchRepositoryBase
+    public partial class EmployeeSalaryStatisticsRepository : ConsolidatedBranchRepositoryBase
     {
         public EmployeeSalaryStatisticsRepository(string appConnectionString, string branchAppConnection, string clientCode, Languages language)
             : base(appConnectionString, branchAppConnection, clientCode, language)
@@ -145,7 +178,7 @@ namespace BLL.ConsolidatedDashboard.Payroll
     /// The branch's employees of the division, department, section and position clicked (each when given) with their net
     /// salary of the payroll year and month (the whole year when no month) from PayrollHistory.
     /// </summary>
-    public class EmployeesCostDistributionRepository : ConsolidatedBranchRepositoryBase
+    public partial class EmployeesCostDistributionRepository : ConsolidatedBranchRepositoryBase
     {
         public EmployeesCostDistributionRepository(string appConnectionString, string branchAppConnection, string clientCode, Languages language)
             : base(appConnectionString, branchAppConnection, clientCode, language)
@@ -159,11 +192,9 @@ namespace BLL.ConsolidatedDashboard.Payroll
                 "SELECT e.EmployeeCode, " + employeeName + " AS EmployeeName, e.SectionCode, " + NameColumn("s") + " AS SectionName, e.DepartmentCode, " +
                 NameColumn("d") + " AS DepartmentName, ISNULL(SUM(h.NetSalary), 0) AS Salary " +
                 "FROM PayrollHistory h INNER JOIN Employee e ON e.EmployeeCode = h.EmployeeCode LEFT JOIN Section s ON s.SectionCode = e.SectionCode " +
-                "LEFT JOIN Department d ON d.DepartmentCode = e.DepartmentCode WHERE h.PYear = @year AND (@month IS NULL OR h.Period = @month) " +
-                "AND (ISNULL(@divisionCode, '') = '' OR e.DivisionCode = @divisionCode) AND (ISNULL(@departmentCode, '') = '' OR e.DepartmentCode = @departmentCode) " +
-                "AND (ISNULL(@sectionCode, '') = '' OR e.SectionCode = @sectionCode) AND (ISNULL(@positionCode, '') = '' OR e.PositionCode = @positionCode) " +
+                "LEFT JOIN Department d ON d.DepartmentCode = e.DepartmentCode WHERE h.PYear = @year AND (@month IS NULL OR h.Period = @month) " + CentralFilter +
                 "GROUP BY e.EmployeeCode, " + employeeName + ", e.SectionCode, " + NameColumn("s") + ", e.DepartmentCode, " + NameColumn("d") + " ORDER BY e.EmployeeCode",
-                new { year = search.Year, month = search.Month, search.DivisionCode, search.DepartmentCode, search.SectionCode, search.PositionCode });
+                new { year = search.Year, month = search.Month, divisionCode = search.DivisionCode, departmentCode = search.DepartmentCode, sectionCode = search.SectionCode, positionCode = search.PositionCode });
         }
     }
 }

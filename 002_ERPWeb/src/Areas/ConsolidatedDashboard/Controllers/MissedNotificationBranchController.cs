@@ -21,6 +21,8 @@ using System.Linq;
 using System.Net.Mail;
 using System.Web.Mvc;
 using System.Web.Profile;
+using ExpiryNotificationSearch = global::Models.ConsolidatedDashboard.Personnel.ExpiryNotificationSearch;
+using ExpiryNotificationModel = global::Models.ConsolidatedDashboard.Personnel.ExpiryNotificationModel;
 using static BLL.Base.LogInterface;
 
 namespace ERPWeb.Areas.ConsolidatedDashboard.Controllers
@@ -73,7 +75,7 @@ namespace ERPWeb.Areas.ConsolidatedDashboard.Controllers
                 var emp = employeesObj.GetEmployeeName(model.EmployeeCode);
 
                 var emailRepo = new EmailTemplateRepository(ConnectionString, CurrentLanguage);
-                var email = emailRepo.GetEmailTemplate((int)EmailTemplate.MissedRequiredDocumentNotification, emp.LevelCode ?? default(byte));
+                var email = emailRepo.GetEmailTemplate((int)EmailTemplateCodes.MissedRequiredDocumentNotification, emp.LevelCode ?? default(byte));
 
                 var expiryName = CommonHelper.GetMissedNotificationsCategories().FirstOrDefault(p => p.LookupCode == model.ExpiryNotificationCode)?.LookupName;
 

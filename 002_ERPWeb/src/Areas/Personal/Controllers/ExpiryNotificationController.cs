@@ -24,6 +24,8 @@ using Models.Dashboard.Personnel;
 
 namespace ERPWeb.Areas.Personal.Controllers
 {
+    using Models = global::Models;
+
     public class ExpiryNotificationController : BaseController
     {
 

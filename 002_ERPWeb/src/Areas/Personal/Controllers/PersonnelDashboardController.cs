@@ -141,7 +141,7 @@ namespace ERPWeb.Areas.Personal.Controllers
         public ActionResult GetEmployeeDistributionStatistics(int distributionLevel, int? drillDownFlag, int? fieldCode, string code, byte? locationCode)
         {
             if (!locationCode.HasValue || locationCode == 0)
-                locationCode = CurrentUser.LocationCode;
+                locationCode = (byte?)CurrentUser.LocationCode;
 
             EmployeeDistributionRepository repository = new EmployeeDistributionRepository(ConnectionString, CurrentLanguage);
             List<ChartModel> chartData = drillDownFlag != null ? repository.GetEmployeeDistributionStatistics(string.Join(",", CurrentUser.UserEmployees), distributionLevel, locationCode.GetValueOrDefault(), drillDownFlag.GetValueOrDefault(), fieldCode.GetValueOrDefault(), code)

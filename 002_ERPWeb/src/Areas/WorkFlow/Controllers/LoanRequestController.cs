@@ -727,7 +727,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     FirebaseNotificationCommenModel firebaseNotification = new FirebaseNotificationCommenModel()
                     {
                         UserIdz = userIdz,
-                        RequestType = (int?)RequestType.LoanRequest,
+                        RequestType = (int)RequestType.LoanRequest,
                         TrackCode = loanRequest.TrackCode,
                         MailingList = lstMailAddresses,
                         NotificationTemplateCode = (int)MobileNotificationTemplateCodes.WillBeSentForSignature,
@@ -736,7 +736,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         {
                             RequestId = loanRequest.LoanRequestId.GetValueOrDefault(),
                             SignatureId = signatureId,
-                            RequestType = (int?)RequestType.LoanRequest,
+                            RequestType = (int)RequestType.LoanRequest,
                             StepNumber = 1,
                         }
                     };
@@ -884,15 +884,15 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         return false;
                     }
 
-                    if (exemployeeRelpacementLine != null && exemployeeRelpacementLine.Active == 0)
+                    if (exemployeeRelpacementLine != null && exemployeeRelpacementLine.Active == false)
                     {
-                        errorMessage = string.Format(ValidationMessageRes.MsgUserDelegatorNotActive, GetUserName(exemployeeRelpacementLine.UserId), trackDetail.UserTypeName);
+                        errorMessage = string.Format(ValidationMessageRes.MsgUserDelegatorNotActive, GetUserName(exemployeeRelpacementLine.UserId.GetValueOrDefault()), trackDetail.UserTypeName);
                         return false;
                     }
 
-                    if (employeeRequestTracKType.Active == 0)
+                    if (employeeRequestTracKType.Active == false)
                     {
-                        errorMessage = string.Format(ValidationMessageRes.MsgUserNotActive, GetUserName(employeeRequestTracKType.UserId), trackDetail.UserTypeName);
+                        errorMessage = string.Format(ValidationMessageRes.MsgUserNotActive, GetUserName(employeeRequestTracKType.UserId.GetValueOrDefault()), trackDetail.UserTypeName);
                         return false;
                     }
 
@@ -934,7 +934,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                 return false;
                             }
 
-                            if (employeeOtherTracKType != null && employeeOtherTracKType.Active == 0)
+                            if (employeeOtherTracKType != null && employeeOtherTracKType.Active == false)
                             {
                                 if (otherLine.Skippable)
                                 {
@@ -942,17 +942,17 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                     continue;
                                 }
 
-                                errorMessage = string.Format(ValidationMessageRes.MsgUserNotActive, GetUserName(employeeOtherTracKType.UserId), otherLine.UserTypeName);
+                                errorMessage = string.Format(ValidationMessageRes.MsgUserNotActive, GetUserName(employeeOtherTracKType.UserId.GetValueOrDefault()), otherLine.UserTypeName);
                                 return false;
                             }
 
                             if (employeeOtherTracKType != null && (trackModelMain.IgnoreDuplicateUser == false || signatures.Any(x => x.UserId == employeeOtherTracKType.UserId) == false))
                             {
-                                var userId = employeeOtherTracKType.UserId;
+                                var otherUserId = employeeOtherTracKType.UserId;
 
                                 signatures.Add(new LoanRequestSignatureModel
                                 {
-                                    UserId = userId,
+                                    UserId = otherUserId,
                                     StepNumber = otherLine.StepNumber - skippedLinesCount,
 
                                     Approved = (byte)0,
@@ -1030,7 +1030,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     loanRequestSignatureRepository.AddRange(signatures);
 
                     userIdz = signatures.WhereIf(trackModelMain.IsOrdered, p => p.StepNumber == 1)
-                                .Select(x => x.UserId).Distinct().ToList();
+                                .Select(x => x.UserId.GetValueOrDefault()).Distinct().ToList();
 
                     return loanRequestSignatureRepository.OperationResult > 0;
                 }
@@ -1133,7 +1133,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     loanRequestSignatureRepository.AddRange(signatures);
 
                     userIdz = signatures.WhereIf(trackModelMain.IsOrdered, p => p.StepNumber == 1)
-                                .Select(x => x.UserId).Distinct().ToList();
+                                .Select(x => x.UserId.GetValueOrDefault()).Distinct().ToList();
 
                     return loanRequestSignatureRepository.OperationResult > 0;
                 }
@@ -1172,10 +1172,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 string subjectAppend = string.Empty;
                 switch ((SubjectAppendItems)templateModel.SubjectAppendCode)
                 {
-                    case SubjectAppendItems.AppendArabicName:
+                    case SubjectAppendItems.EmployeeNameAr:
                         subjectAppend = employee.Arabic_Name;
                         break;
-                    case SubjectAppendItems.AppendEnglishName:
+                    case SubjectAppendItems.EmployeeNameEn:
                         subjectAppend = employee.English_Name;
                         break;
                     default:
@@ -1549,7 +1549,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
             var repLoanType = new LoanTypeRepository(ConnectionString, CurrentLanguage);
             LoanTypeModel loanType = repLoanType.GetById(loanTypeCode);
-            return Json(new { categoryType = loanType.LoanCategoryCode, canEditLoanDate = loanType.LoanTypeDetials[0].CanEditLoanDate, isDisplayMonthToStartLoanDeductChecked = loanType.LoanTypeDetials[0].DisplayMonthToStartLoanDeduct, hasGuarantor = loanType.LoanTypeDetials[0].HasGuarantor, isSplitLoan = loanType.IsSplitLoan, isAttachmentRequired = loanType.LoanTypeDetials[0].IsAttachmentRequired }, JsonRequestBehavior.AllowGet);
+            return Json(new { categoryType = loanType.LoanCategoryCode, canEditLoanDate = loanType.LoanTypeDetialsNavigation[0].CanEditLoanDate, isDisplayMonthToStartLoanDeductChecked = loanType.LoanTypeDetialsNavigation[0].DisplayMonthToStartLoanDeduct, hasGuarantor = loanType.LoanTypeDetialsNavigation[0].HasGuarantor, isSplitLoan = loanType.IsSplitLoan, isAttachmentRequired = loanType.LoanTypeDetialsNavigation[0].IsAttachmentRequired }, JsonRequestBehavior.AllowGet);
         }
         #endregion
 

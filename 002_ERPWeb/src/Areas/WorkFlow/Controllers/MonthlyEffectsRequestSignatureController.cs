@@ -424,7 +424,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 {
                     EmployeeRepository empRepository;
                     empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
-                    EmployeeModel currentEmployee = empRepository.GetEmployeeByUserType((int)UserTypeEnum.Employee, (int)EmployeeDataEnum.Basaic, this.CurrentUser.UserCode);
+                    EmployeeModel currentEmployee = empRepository.GetEmployeeByUserType((int)UserTypes.All, (int)UserTypes.Employee, this.CurrentUser.UserCode);
                     // The user types are stored as comma-separated integers, for example "3,7". A
                     // non-numeric entry makes int.Parse throw.
                     var sendEmailAfterTrackToUserTypeLst = track.SendEmailAfterTrackToUserTypes.Split(',').Select(int.Parse).ToList();
@@ -457,7 +457,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     EmployeeModel currentEmployee;
                     empRepository = new EmployeeRepository(dataThread.ConnectionString, dataThread.CurrentLanguage);
                     emailTemplateRepo = new EmailTemplateRepository(dataThread.ConnectionString, dataThread.CurrentLanguage);
-                    currentEmployee = empRepository.GetEmployeeByUserType((int)UserTypeEnum.Employee, (int)EmployeeDataEnum.Basaic, dataThread.UserCode);
+                    currentEmployee = empRepository.GetEmployeeByUserType((int)UserTypes.All, (int)UserTypes.Employee, dataThread.UserCode);
                     TrackRepository trackRepo = new TrackRepository(dataThread.ConnectionString, dataThread.CurrentLanguage);
                     RequestTypeRepository requestTypeRepo = new RequestTypeRepository(dataThread.ConnectionString, dataThread.CurrentLanguage);
                     RequestTypeModel requestType = requestTypeRepo.GetById(RequestTypeInt);
@@ -469,7 +469,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         string signatureLink = item.SignatureLink;
 
                         //To Request Creator
-                        EmployeeModel creatorEmployee = empRepository.GetEmployeeByUserType((int)UserTypeEnum.Employee, (int)EmployeeDataEnum.Basaic, monthlyRequest.CreatedBy);
+                        EmployeeModel creatorEmployee = empRepository.GetEmployeeByUserType((int)UserTypes.All, (int)UserTypes.Employee, monthlyRequest.CreatedBy);
                         // The after-track recipients are mailed only when the request's department
                         // approval is 1, using the track's own template.
                         if (monthlyRequest.DepartmentApproval == 1 && requestType.SendEmailNotification)
@@ -507,7 +507,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         // addressed to the employee side.
                         if (item.NextUserId != 0)
                         {
-                            EmployeeModel nextEmployee = empRepository.GetEmployeeByUserType((int)UserTypeEnum.Employee, (int)EmployeeDataEnum.Basaic, item.NextUserId);
+                            EmployeeModel nextEmployee = empRepository.GetEmployeeByUserType((int)UserTypes.All, (int)UserTypes.Employee, item.NextUserId);
                             template = MailBody(signatureLink, monthlyRequest, 0, currentEmployee, nextEmployee, empRepository, emailTemplateRepo);
                             SendMail(nextEmployee, template, monthlyRequest, dataThread);
                         }
@@ -531,7 +531,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         {
                             template = MailBody(signatureLink, monthlyRequest, model.Approved, currentEmployee, creatorEmployee, empRepository, emailTemplateRepo, null);
                             DateTime date = GetClientDateTime(DateTime.UtcNow);
-                            SendWorkFlowNotificationToUser(date, monthlyRequest.MasterRequestCode.Value, template, userEmployee.UserId, dataThread);
+                            SendWorkFlowNotificationToUser(date, monthlyRequest.MasterRequestCode.Value, template, userEmployee.UserId.GetValueOrDefault(), dataThread);
                         }
                     }
                 }
@@ -651,10 +651,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 string useSubject = string.Empty;
                 switch ((SubjectAppendItems)mailTemplate.SubjectAppendCode)
                 {
-                    case SubjectAppendItems.Arabic_Name:
+                    case SubjectAppendItems.EmployeeNameAr:
                         useSubject = employee.Arabic_Name;
                         break;
-                    case SubjectAppendItems.English_Name:
+                    case SubjectAppendItems.EmployeeNameEn:
                         useSubject = employee.English_Name;
                         break;
 
@@ -729,14 +729,14 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
             EmployeeRepository empRepository = new EmployeeRepository(firebaseNotification.ConnectionString, firebaseNotification.CurrentLanguage);
             EmployeeModel employee = empRepository.GetEmpInfoForEmailTemplate(masterRequest.EmployeeCode.GetValueOrDefault());
-            EmployeeModel currentEmployee = empRepository.GetEmployeeByUserType((int)UserTypeEnum.Employee, (int)EmployeeDataEnum.Basaic, firebaseNotification.CurrentUserCode);
+            EmployeeModel currentEmployee = empRepository.GetEmployeeByUserType((int)UserTypes.All, (int)UserTypes.Employee, firebaseNotification.CurrentUserCode);
             EmployeeModel userEmployee = empRepository.GetEmpMiniInfo(masterRequest.EmployeeCode.GetValueOrDefault());
             MobileNotificationTemplateRepository emailTemplateRepo = new MobileNotificationTemplateRepository(firebaseNotification.ConnectionString, firebaseNotification.CurrentLanguage);
             MobileNotificationTemplateModel notificationTemplateModel = emailTemplateRepo.GetTemplateByNotificationTypeForRequest(firebaseNotification.NotificationTemplateCode, firebaseNotification.RequestType);
             EmployeeModel nextEmployee;
             if (firebaseNotification.NextUserId != 0)
             {
-                nextEmployee = empRepository.GetEmployeeByUserType((int)UserTypeEnum.Employee, (int)EmployeeDataEnum.Basaic, firebaseNotification.NextUserId);
+                nextEmployee = empRepository.GetEmployeeByUserType((int)UserTypes.All, (int)UserTypes.Employee, firebaseNotification.NextUserId);
             }
             else
             {

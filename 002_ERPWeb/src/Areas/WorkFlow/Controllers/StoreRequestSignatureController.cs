@@ -19,6 +19,7 @@ using Models.Base.Resources;
 using Models.Common;
 using Models.ERP;
 using Models.ERP.INV;
+using Models.ERP.Resources.INV;
 using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.Resources;
@@ -29,7 +30,7 @@ using Unity.Interception.Utilities;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
-    public class StoreRequestSignatureController : WorkFlowBaseController
+    public partial class StoreRequestSignatureController : WorkFlowBaseController
     {
         private const RequestType RequestTypeEnum = RequestType.StoreRequest;
         private const int RequestTypeInt = (int) RequestType.StoreRequest;
@@ -465,7 +466,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     {
                         Remarks = "Updating Store request Signatures",
                         RemarksAr = "تعديل اعتمادات طلب مخزن",
-                        AuditType = (int) AuditTypes.Modification,
+                        AuditType = AuditTypes.Modification,
                         OldEntity = oldEntity,
                         NewEntity = newEntity
                     });
@@ -477,7 +478,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     {
                         Remarks = "Updating Store request Signatures",
                         RemarksAr = "تعديل اعتمادات طلب مخزن",
-                        AuditType = (int) AuditTypes.Modification,
+                        AuditType = AuditTypes.Modification,
                         OldEntity = new MasterRequestsModel
                         {
                             MasterRequestCode = StoreRequestId,
@@ -551,10 +552,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var subjectAppend = string.Empty;
             switch (emailTemplate.SubjectAppendCode.Value)
             {
-                case (int) SubjectAppendItems.BeneficiaryName:
+                case (int) SubjectAppendItems.EmployeeNameAr:
                     subjectAppend = traineeEmployee.Arabic_Name;
                     break;
-                case (int) SubjectAppendItems.BeneficiaryNameInEnglish:
+                case (int) SubjectAppendItems.EmployeeNameEn:
                     subjectAppend = traineeEmployee.English_Name;
                     break;
             }
