@@ -20,7 +20,7 @@ using Xunit;
 namespace HRSuite.Tests
 {
     /// <summary>
-    /// The workflow screens that H31 joined (loan types, fingerprint request signatures), called as MVC calls them with a
+    /// The workflow screens (loan types, fingerprint request signatures), called as MVC calls them with a
     /// signed-in user in the session; the workflow web API is a listener on 127.0.0.1.
     /// </summary>
     [Collection("HttpContext")]

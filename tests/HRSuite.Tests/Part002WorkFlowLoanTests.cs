@@ -22,7 +22,7 @@ using Xunit;
 namespace HRSuite.Tests
 {
     /// <summary>
-    /// The loan, penalty, promotion and bonus request screens (H38), called as MVC calls them with a signed-in user in the
+    /// The loan, penalty, promotion and bonus request screens, called as MVC calls them with a signed-in user in the
     /// session; the workflow web API is a listener on 127.0.0.1.
     /// </summary>
     [Collection("HttpContext")]

@@ -20,7 +20,7 @@ using Xunit;
 namespace HRSuite.Tests
 {
     /// <summary>
-    /// The overtime, group overtime and closing exceptions screens that H36 joined, called as MVC calls them with a
+    /// The overtime, group overtime and closing exceptions screens, called as MVC calls them with a
     /// signed-in user in the session; the web API is a listener on 127.0.0.1.
     /// </summary>
     [Collection("HttpContext")]

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace HRSuite.Tests
 {
-    /// <summary>The loan request screen (H50), called as MVC calls it with a signed-in user in the session.</summary>
+    /// <summary>The loan request screen, called as MVC calls it with a signed-in user in the session.</summary>
     [Collection("HttpContext")]
     public class Part002WorkFlowPenaltyTests
     {

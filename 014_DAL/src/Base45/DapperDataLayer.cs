@@ -15,5 +15,11 @@ namespace DAL.Base45
                 return connection.Query<T>(sql, parameters == null ? null : new DynamicParameters(parameters)).ToList();
             }
         }
+
+        /// <summary>The rows of the query as dynamic objects (a statement that returns none gives an empty list).</summary>
+        public static List<dynamic> Query(string connectionString, string sql, Dictionary<string, object> parameters)
+        {
+            return Query<dynamic>(connectionString, sql, parameters);
+        }
     }
 }

@@ -198,7 +198,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
                             string empCode = user.EmployeeCode.ToString();
                             string folder = "EmployeesImage";
                             var azure = new Helper.AzureStorageManagement(Helper.AzureServicePlanEnum.Plan1, folder, empCode);
-                            using (MemoryStream fileContent = new MemoryStream(converted)) { azure.UploadFile(directoryInfo: "", "0.Png", fileContent); }
+                            using (MemoryStream fileContent = new MemoryStream(converted)) { azure.UploadFile(directoryName: "", "0.Png", fileContent); }
                         }
                         else
                         {
@@ -289,13 +289,13 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         {
             try
             {
-                var tblDocumentTypes = DALTATO.Dapper.DapperDataLayer.Query<int?>(ConnectionString, $" SELECT 1 FROM sys.tables t JOIN sys.schemas s ON t.schema_id = s.schema_id WHERE t.name = 'ArcEmp_DocumentTypes' AND s.name = 'dbo'", null).FirstOrDefault();
+                var tblDocumentTypes = DAL.Base45.DapperDataLayer.Query<int?>(ConnectionString, $" SELECT 1 FROM sys.tables t JOIN sys.schemas s ON t.schema_id = s.schema_id WHERE t.name = 'ArcEmp_DocumentTypes' AND s.name = 'dbo'", null).FirstOrDefault();
                 if (tblDocumentTypes == null || tblDocumentTypes == 0)
                 {
                     return Json(new { result = false, msg = $"Table dbo.ArcEmp_DocumentTypes does not exist Please Run API Archive" }, JsonRequestBehavior.AllowGet);
                 }
 
-                var tblDocument = DALTATO.Dapper.DapperDataLayer.Query<int?>(ConnectionString, $" SELECT 1 FROM sys.tables t JOIN sys.schemas s ON t.schema_id = s.schema_id WHERE t.name = 'ArcEmp_Documents' AND s.name = 'dbo'", null).FirstOrDefault();
+                var tblDocument = DAL.Base45.DapperDataLayer.Query<int?>(ConnectionString, $" SELECT 1 FROM sys.tables t JOIN sys.schemas s ON t.schema_id = s.schema_id WHERE t.name = 'ArcEmp_Documents' AND s.name = 'dbo'", null).FirstOrDefault();
                 if (tblDocument == null || tblDocument == 0)
                 {
                     return Json(new { result = false, msg = $"Table dbo.ArcEmp_Documents does not exist Please Run API Archive" }, JsonRequestBehavior.AllowGet);
@@ -309,7 +309,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
                 sqlQuery.AppendLine($" from [{Helper.CommonHelper.PayrollDataBaseName}].dbo.[DocumentsTypes] ");
                 sqlQuery.AppendLine(" SET IDENTITY_INSERT dbo.ArcEmp_DocumentTypes OFF ");
 
-                try { var result = DALTATO.Dapper.DapperDataLayer.Query(ConnectionString, sqlQuery.ToString(), null).FirstOrDefault(); } catch (Exception ex) { };
+                try { var result = DAL.Base45.DapperDataLayer.Query(ConnectionString, sqlQuery.ToString(), null).FirstOrDefault(); } catch (Exception ex) { };
 
                 string currentPathAttachedFiles = Server.MapPath(Helper.CommonHelper.SelectedBranch.BranchFolder + "/AttachedFiles");
                 string currentPathDocument = Server.MapPath(Helper.CommonHelper.SelectedBranch.BranchFolder + "/Documents");
@@ -342,7 +342,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             System.Text.StringBuilder sqlQuery = new System.Text.StringBuilder();
 
             sqlQuery.AppendLine(" select EmployeeCode from dbo.[Employees] ");
-            var empLst = DALTATO.Dapper.DapperDataLayer.Query<int>(ConnectionString, sqlQuery.ToString(), null).ToList();
+            var empLst = DAL.Base45.DapperDataLayer.Query<int>(ConnectionString, sqlQuery.ToString(), null).ToList();
             return empLst;
         }
         private List<DocumentDto> GetExistingDocuments()
@@ -350,7 +350,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             System.Text.StringBuilder sqlQuery = new System.Text.StringBuilder();
 
             sqlQuery.AppendLine(" select DocumentTypeCode,EmployeeCode,FileDescription,FileName,FileExtension From ArcEmp_Documents");
-            var existingDocumentLst = DALTATO.Dapper.DapperDataLayer.Query<DocumentDto>(ConnectionString, sqlQuery.ToString(), null).ToList();
+            var existingDocumentLst = DAL.Base45.DapperDataLayer.Query<DocumentDto>(ConnectionString, sqlQuery.ToString(), null).ToList();
             return existingDocumentLst;
         }
         private void SaveDocument(string currentPathDocument, string appPath, List<DocumentDto> existingDocumentLst, List<int> empLst)
@@ -400,7 +400,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
                             { "@FileName", file.FileName },
                             { "@FileExtension", file.FileExtension }
                         };
-                        var result = DALTATO.Dapper.DapperDataLayer.Query(ConnectionString, sqlQuery.ToString(), parameters).FirstOrDefault();
+                        var result = DAL.Base45.DapperDataLayer.Query(ConnectionString, sqlQuery.ToString(), parameters).FirstOrDefault();
                     }
                     catch (Exception ex)
                     {
@@ -457,7 +457,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
                             { "@FileName", file.FileName },
                             { "@FileExtension", file.FileExtension }
                         };
-                        var result = DALTATO.Dapper.DapperDataLayer.Query(conn, sqlQuery.ToString(), parameters).FirstOrDefault();
+                        var result = DAL.Base45.DapperDataLayer.Query(conn, sqlQuery.ToString(), parameters).FirstOrDefault();
                     }
                     catch (Exception ex)
                     {
@@ -473,7 +473,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             var sqlQuery = new System.Text.StringBuilder();
 
             sqlQuery.AppendLine("  select DocumentTypeCode,EmployeeCode,FileDescription, [FileName] from [" + Helper.CommonHelper.PayrollDataBaseName + "].dbo.[AttachedFiles]  where DocumentTypeCode!=0  and [FileName] IS NOT NULL AND [FileName] LIKE '%.%'");
-            var files = DALTATO.Dapper.DapperDataLayer.Query<DocumentDto>(Helper.CommonHelper.PayrollAppConnection, sqlQuery.ToString(), null).ToList();
+            var files = DAL.Base45.DapperDataLayer.Query<DocumentDto>(Helper.CommonHelper.PayrollAppConnection, sqlQuery.ToString(), null).ToList();
 
             // Filter files by the employee list
             files = files.Where(file => empLst.Contains(file.EmployeeCode)).ToList();
@@ -498,7 +498,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             sqlQuery.AppendLine("SELECT DocumentTypeCode, EmployeeCode, Comment AS FileDescription, Serial AS [FileName], PageNumber ");
             sqlQuery.AppendLine("FROM [" + Helper.CommonHelper.PayrollDataBaseName + "].dbo.[Documents] where DocumentTypeCode!=0   and [FileName] IS NOT NULL AND [FileName] LIKE '%.%' ");
 
-            var files = DALTATO.Dapper.DapperDataLayer.Query<DocumentDto>(Helper.CommonHelper.PayrollAppConnection, sqlQuery.ToString(), null).ToList();
+            var files = DAL.Base45.DapperDataLayer.Query<DocumentDto>(Helper.CommonHelper.PayrollAppConnection, sqlQuery.ToString(), null).ToList();
 
             // Filter files by the employee list
             files = files.Where(file => empLst.Contains(file.EmployeeCode)).ToList();

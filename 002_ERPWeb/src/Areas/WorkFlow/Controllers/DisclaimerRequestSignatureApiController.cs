@@ -112,7 +112,7 @@ public class DisclaimerRequestSignatureApiController : WorkFlowBaseController
             // 250 plus 10 gives 4.
             vacationsRequestModel.DaysCount = (byte)vacationsRequestModel.CombinedVacationsRequestDetails.Sum(p => p.DaysCount);
             ViewBag.VacationsRequestModel = vacationsRequestModel;
-            LookupRepository vacTypesRepository = new(ConnectionString, CurrentLanguage);
+            BLL.WorkFlow.LookupRepository vacTypesRepository = new(ConnectionString, CurrentLanguage);
             ViewBag.VacationTypes = vacTypesRepository.GetVacationTypeSearch(false, true, false);
         }
         RequestTypeModel requestType = disclaimerSignatureModel.RequestType;

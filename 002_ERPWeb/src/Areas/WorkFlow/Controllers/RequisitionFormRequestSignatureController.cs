@@ -86,7 +86,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 			{
 				p.WF_StoreTransactionRequests = null;
 				var item = commonRepository.GetItem(p.ItemCode);
-				var units = commonRepository.GetAllUnits(item.UnitCode.GetValueOrDefault());
+				var units = commonRepository.GetAllUnits(item.DefaultItemUnitCode.GetValueOrDefault());
 				p.ItemName = CurrentLanguage == Languages.Arabic ? item.Arabic_Name : item.Name;
 				p.UnitName = CurrentLanguage == Languages.Arabic ? units.Arabic_Name : units.Name;
 			});
@@ -205,7 +205,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 					if (!string.IsNullOrEmpty(trackDetailsModel.SendEmailAfterTrackToUserTypes))
 					{
 						EmployeeRepository empRepo = new EmployeeRepository(ConnectionString, CurrentLanguage);
-						EmployeeModel loggedEmployee = empRepo.GetEmployeeByUserType((int)EmployeeCodes.Employee, (int)EmailTemplateUserReceiver.Employee, CurrentUser.UserCode);
+						EmployeeModel loggedEmployee = empRepo.GetEmployeeByUserType((int)EmployeeCodes.Employee, (int)UserTypes.Employee, CurrentUser.UserCode);
 						List<int> userTypes = trackDetailsModel.SendEmailAfterTrackToUserTypes.Split(',').Select(int.Parse).ToList();
 						foreach (int userTypeCode in userTypes)
 						{
@@ -230,13 +230,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 				{
 					StartWorkFlowHub(RequestType.RequisitionFormRequest);
 					EmployeeRepository empRepo = new EmployeeRepository(ConnectionString, CurrentLanguage);
-					EmployeeModel LoginEmployee = empRepo.GetEmployeeByUserType((int)EmployeeCodes.Employee, (int)EmailTemplateUserReceiver.Employee, CurrentUser.UserCode);
+					EmployeeModel LoginEmployee = empRepo.GetEmployeeByUserType((int)EmployeeCodes.Employee, (int)UserTypes.Employee, CurrentUser.UserCode);
 
 					MasterRequestsModel RequestModel = repo.GetById(model.MasterRequestCode);
 					
 					if (requestTypeModel.SendEmailNotification)
 					{
-						 EmployeeModel RequestEmployee = empRepo.GetEmployeeByUserType((int)EmployeeCodes.Employee, (int)EmailTemplateUserReceiver.Employee, RequestModel.CreatedBy);
+						 EmployeeModel RequestEmployee = empRepo.GetEmployeeByUserType((int)EmployeeCodes.Employee, (int)UserTypes.Employee, RequestModel.CreatedBy);
 						EmailTemplateModel emailTemplate = MailBody(RequestModel, model.Approved, LoginEmployee, RequestEmployee);
 						SendMail(RequestEmployee, emailTemplate, RequestModel);
 					}
@@ -268,7 +268,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 					{
 						if (requestTypeModel.SendEmailNotification)
 						{
-							EmployeeModel RequestEmployee = empRepo.GetEmployeeByUserType((int)EmployeeCodes.Employee, (int)EmailTemplateUserReceiver.Employee, RequestModel.CreatedBy);
+							EmployeeModel RequestEmployee = empRepo.GetEmployeeByUserType((int)EmployeeCodes.Employee, (int)UserTypes.Employee, RequestModel.CreatedBy);
 							EmailTemplateModel emailTemplate = MailBody(RequestModel, model.Approved, LoginEmployee, RequestEmployee);
 							SendMail(RequestEmployee, emailTemplate, RequestModel);
 						}
@@ -277,8 +277,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 					{
 						if (requestTypeModel.SendEmailNotification)
 						{
-							EmployeeModel emp = empRepo.GetEmployeeByUserType((int)EmployeeCodes.Employee, (int)EmailTemplateUserReceiver.Employee, res);
-							EmailTemplateModel emailTemplate = MailBody(RequestModel, (byte)Approvement.Pending, LoginEmployee, emp);
+							EmployeeModel emp = empRepo.GetEmployeeByUserType((int)EmployeeCodes.Employee, (int)UserTypes.Employee, res);
+							EmailTemplateModel emailTemplate = MailBody(RequestModel, (byte)RequestSignatureReply.None, LoginEmployee, emp);
 							SendMail(emp, emailTemplate, RequestModel);
 						}
 					}
@@ -288,7 +288,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 						{
 							if (requestTypeModel.SendEmailNotification)
 							{
-								EmployeeModel RequestEmployee = empRepo.GetEmployeeByUserType((int)EmployeeCodes.Employee, (int)EmailTemplateUserReceiver.Employee, RequestModel.CreatedBy);
+								EmployeeModel RequestEmployee = empRepo.GetEmployeeByUserType((int)EmployeeCodes.Employee, (int)UserTypes.Employee, RequestModel.CreatedBy);
 								EmailTemplateModel emailTemplate = MailBody(RequestModel, model.Approved, LoginEmployee, RequestEmployee);
 								SendMail(RequestEmployee, emailTemplate, RequestModel);
 							}
@@ -369,7 +369,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 		private EmailTemplateModel MailBody(MasterRequestsModel model, byte emptype, EmployeeModel signatoryEmployee, EmployeeModel receiverUser, int? afterTrackEmailTemplateCode = null)
 		{
 			EmployeeRepository employeeRepo = new EmployeeRepository(ConnectionString, CurrentLanguage);
-			EmployeeModel empcodemodel = employeeRepo.GetEmployeeByUserType((int)EmployeeCodes.Employee, (int)EmailTemplateUserReceiver.Employee, model.CreatedBy);
+			EmployeeModel empcodemodel = employeeRepo.GetEmployeeByUserType((int)EmployeeCodes.Employee, (int)UserTypes.Employee, model.CreatedBy);
 			EmailTemplateCodes emplType;
 
 
@@ -410,8 +410,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 			switch ((SubjectAppendItems)dto.SubjectAppendCode.Value)
 			{
 
-				case SubjectAppendItems.UserArabicName: subjectAppend = empcodemodel.Arabic_Name; break;
-				case SubjectAppendItems.UserEnglishName: subjectAppend = empcodemodel.English_Name; break;
+				case SubjectAppendItems.EmployeeNameAr: subjectAppend = empcodemodel.Arabic_Name; break;
+				case SubjectAppendItems.EmployeeNameEn: subjectAppend = empcodemodel.English_Name; break;
 			}
 			dto.Subject = dto.Subject + " " + subjectAppend;
 			return dto;
@@ -462,7 +462,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 						if (!string.IsNullOrEmpty(trackDetailsModel.SendEmailAfterTrackToUserTypes))
 						{
 							EmployeeRepository empRepo = new EmployeeRepository(ConnectionString, CurrentLanguage);
-							EmployeeModel loggedEmployee = empRepo.GetEmployeeByUserType((int)EmployeeCodes.Employee, (int)EmailTemplateUserReceiver.Employee, CurrentUser.UserCode);
+							EmployeeModel loggedEmployee = empRepo.GetEmployeeByUserType((int)EmployeeCodes.Employee, (int)UserTypes.Employee, CurrentUser.UserCode);
 							List<int> userTypes = trackDetailsModel.SendEmailAfterTrackToUserTypes.Split(',').Select(int.Parse).ToList();
 							foreach (int userTypeCode in userTypes)
 							{
@@ -486,30 +486,30 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 					if (repo.OperationResult > 0)
 					{
 						EmployeeRepository empRepo = new EmployeeRepository(ConnectionString, CurrentLanguage);
-						EmployeeModel LoginEmployee = empRepo.GetEmployeeByUserType((int)EmployeeCodes.Employee, (int)EmailTemplateUserReceiver.Employee, CurrentUser.UserCode);
+						EmployeeModel LoginEmployee = empRepo.GetEmployeeByUserType((int)EmployeeCodes.Employee, (int)UserTypes.Employee, CurrentUser.UserCode);
 						MasterRequestsModel RequestModel = repo.GetById(model.MasterRequestCode);
-						EmployeeModel RequestEmployee = empRepo.GetEmployeeByUserType((int)EmployeeCodes.Employee, (int)EmailTemplateUserReceiver.Employee, RequestModel.CreatedBy);
+						EmployeeModel RequestEmployee = empRepo.GetEmployeeByUserType((int)EmployeeCodes.Employee, (int)UserTypes.Employee, RequestModel.CreatedBy);
 						EmailTemplateModel emailTemplate = MailBody(RequestModel, model.Approved, LoginEmployee, RequestEmployee);
 						SendMail(RequestEmployee, emailTemplate, RequestModel);
 
 						if (model.Approved == 2)
 						{
-							EmployeeModel RequestEmployeeModel = empRepo.GetEmployeeByUserType((int)EmployeeCodes.Employee, (int)EmailTemplateUserReceiver.Employee, RequestModel.CreatedBy);
+							EmployeeModel RequestEmployeeModel = empRepo.GetEmployeeByUserType((int)EmployeeCodes.Employee, (int)UserTypes.Employee, RequestModel.CreatedBy);
 							EmailTemplateModel emailTemplateModel = MailBody(RequestModel, model.Approved, LoginEmployee, RequestEmployeeModel);
 							SendMail(RequestEmployeeModel, emailTemplateModel, RequestModel);
 						}
 
 						if (res != 0)
 						{
-							EmployeeModel emp = empRepo.GetEmployeeByUserType((int)EmployeeCodes.Employee, (int)EmailTemplateUserReceiver.Employee, res);
-							EmailTemplateModel eTemplate = MailBody(RequestModel, (byte)Approvement.Pending, LoginEmployee, emp);
+							EmployeeModel emp = empRepo.GetEmployeeByUserType((int)EmployeeCodes.Employee, (int)UserTypes.Employee, res);
+							EmailTemplateModel eTemplate = MailBody(RequestModel, (byte)RequestSignatureReply.None, LoginEmployee, emp);
 							SendMail(emp, eTemplate, RequestModel);
 						}
 						else
 						{
 							if (model.Approved == 1)
 							{
-								EmployeeModel emp = empRepo.GetEmployeeByUserType((int)EmployeeCodes.Employee, (int)EmailTemplateUserReceiver.Employee, RequestModel.CreatedBy);
+								EmployeeModel emp = empRepo.GetEmployeeByUserType((int)EmployeeCodes.Employee, (int)UserTypes.Employee, RequestModel.CreatedBy);
 								EmailTemplateModel eTemplate = MailBody(RequestModel, model.Approved, LoginEmployee, emp);
 								SendMail(emp, eTemplate, RequestModel);
 							}

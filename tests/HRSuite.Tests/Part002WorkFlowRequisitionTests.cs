@@ -1,0 +1,55 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
+using System.Web.SessionState;
+using ERPWeb.Areas.WorkFlow.Controllers;
+using Models.Base;
+using Models.Common;
+using Models.SSTWebClients;
+using Models.WorkFlow;
+using Xunit;
+
+namespace HRSuite.Tests
+{
+    /// <summary>The requisition form signature screen of 002, called as MVC calls it with a signed-in user in the session.</summary>
+    [Collection("HttpContext")]
+    public class Part002WorkFlowRequisitionTests
+    {
+        private static T Open<T>(T controller, params int[] privileges) where T : Controller
+        {
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
+            var session = new HttpSessionStateContainer("test", new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true,
+                HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
+            SessionStateUtility.AddHttpSessionStateToContext(context, session);
+            context.Session["LoggedUser"] = new LoggedUser { UserCode = 7, UserPrivileges = new List<int>(privileges), Client = new ClientModel() };
+            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
+            HttpContext.Current = context;
+            controller.ControllerContext = new ControllerContext(new RequestContext(new HttpContextWrapper(context), new RouteData()), controller);
+            return controller;
+        }
+
+        [Fact]
+        public void RequisitionSignatureSaveNeedsItsPrivilegeAndAReply()
+        {
+            var refused = Open(new RequisitionFormRequestSignatureController()).Save(new MasterRequestsSignatureModel { MasterRequestSignatureCode = 3, Approved = 1 });
+            Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(refused).ViewName);
+
+            var noReply = Open(new RequisitionFormRequestSignatureController(), (int)NavigationMenuItems.Wf_RequisitionFormRequestSignatureSave)
+                .Save(new MasterRequestsSignatureModel { MasterRequestSignatureCode = 3, Approved = 0 });
+            var json = (KeyValuePair<bool, string>)Assert.IsType<JsonResult>(noReply).Data;
+            Assert.False(json.Key);
+        }
+
+        [Fact]
+        public void ReturningAStepOfAnOrderedTrackNeedsTheMarkAsPendingPrivilege()
+        {
+            var controller = Open(new RequisitionFormRequestSignatureController(), (int)NavigationMenuItems.Wf_RequisitionFormRequestSignatureSave);
+            controller.TempData["RequestTrackIsOrdered"] = true;
+            var result = controller.Save(new MasterRequestsSignatureModel { MasterRequestSignatureCode = 3, Approved = 3 });
+            Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(result).ViewName);
+        }
+    }
+}
