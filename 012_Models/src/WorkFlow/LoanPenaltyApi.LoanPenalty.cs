@@ -145,7 +145,7 @@ namespace Models.WorkFlow
     public enum LoanType
     {
         CanLoan = 38001,
-        // H50: the refundable loan type, whose request date is fixed unless its detail allows editing it.
+        // The refundable loan type, whose request date is fixed unless its detail allows editing it.
         LoanRefundable = 50002
     }
 }
