@@ -4,7 +4,7 @@ using System.Globalization;
 namespace ERPWeb.Helper
 {
     /// <summary>Date conversions of the application: Hijri (Umm al-Qura) dates as "yyyy/MM/dd" text, and the week starting on Saturday.</summary>
-    public static class DateUtilities
+    public static partial class DateUtilities
     {
         private static readonly Calendar HijriCalendar = new UmAlQuraCalendar();
 

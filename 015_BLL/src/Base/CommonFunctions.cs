@@ -3,7 +3,7 @@ using System;
 namespace BLL.Base
 {
     /// <summary>Date rules shared by the layers.</summary>
-    public static class CommonFunctions
+    public static partial class CommonFunctions
     {
         /// <summary>
         /// The attendance period of a month: it starts on day startPeriod of the month (the 1st when startPeriod is 1 or

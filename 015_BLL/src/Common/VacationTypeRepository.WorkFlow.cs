@@ -47,7 +47,7 @@ namespace BLL.Common
             using (var connection = new SqlConnection(ConnectionString))
             {
                 return connection.QueryFirstOrDefault<VacationTypeSettingModel>("SELECT VacationCode, Name, Arabic_Name, Gender, " +
-                    "RepeatVacationType, CalcVacationYearlyFrom FROM VacationType WHERE VacationCode = @vacationTypeId", new { vacationTypeId });
+                    "RepeatVacationType, CalcVacationYearlyFrom, MYColor FROM VacationType WHERE VacationCode = @vacationTypeId", new { vacationTypeId });
             }
         }
 

@@ -17,7 +17,7 @@ namespace BLL.WorkFlow
     /// it waits for its signatory, 1 once signed, 2 while an earlier step is still open; a step whose rows carry
     /// IsStoreKeeper = 1 is signed by issuing the store transaction. PARTIAL.
     /// </summary>
-    public partial class StoreTransactionRequestsRepository : BaseRepository
+    public partial class StoreTransactionRequestsRepository : MasterRequestsSignatureRepository
     {
         public StoreTransactionRequestsRepository(string connectionString, Languages language) : base(connectionString, language)
         {

@@ -15,8 +15,9 @@ namespace ERPWeb.Areas.Attendance.Controllers
     using System.Web.Mvc;
     using BLL.Personal;
     using global::Models.Personal;
-    using ERPWeb.Helper.WorkFlow;
+    using global::Models.Attendance.Shifts;
     using BLL.Archive;
+    using LookupRepository = BLL.Common.LookupRepository;
     using Kendo.Mvc.Extensions;
 
     /// <summary>
@@ -990,7 +991,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
 
             global::BLL.Common.VacationTypeRepository repositoryVacaType = new global::BLL.Common.VacationTypeRepository(ConnectionString, CurrentLanguage);;
 
-            global::Models.WorkFlow.VacationTypeModel vacationType = repositoryVacaType.GetById((int)global::Models.WorkFlow.VacationType.Holiday);
+            global::Models.WorkFlow.VacationTypeSettingModel vacationType = repositoryVacaType.GetById((int)global::Models.WorkFlow.VacationType.Holiday);
 
             List<DateTime> holidays = repositoryEmp.GetHolidays();
 

@@ -1,5 +1,7 @@
 using Kendo.Mvc.UI;
 using Models.WorkFlow;
+using Models.Attendance.Shifts;
+using Models.Personal;
 using System.Collections.Generic;
 
 namespace ERPWeb.Areas.Attendance.Controllers

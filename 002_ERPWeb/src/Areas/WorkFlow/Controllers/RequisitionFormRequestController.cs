@@ -59,7 +59,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 p.WF_StoreTransactionRequests = null;
 
                 var item = cmRepository.GetItem(p.ItemCode);
-                var unit = cmRepository.GetAllUnits(item.UnitCode ?? 0);
+                var unit = cmRepository.GetAllUnits(item.DefaultItemUnitCode ?? 0);
 
                 p.ItemName = CurrentLanguage == Languages.Arabic ? item.Arabic_Name : item.Name;
 
@@ -174,7 +174,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             //email
             var requestTypeRepository = new BLL.WorkFlow.RequestTypeRepository(ConnectionString, CurrentLanguage);
-            var requestTypeModel = requestTypeRepository.GetById(model.RequestTypeCode.Value);
+            var requestTypeModel = requestTypeRepository.GetById(model.RequestTypeCode);
 
             if (requestTypeModel.SendEmailNotification)
             {
@@ -297,10 +297,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                 switch ((SubjectAppendItems)genModel.SubjectAppendCode.Value)
                 {
-                    case SubjectAppendItems.ServiceOrderSignerArabic:
+                    case SubjectAppendItems.EmployeeNameAr:
                         appendSubject = societyEmpModel?.Arabic_Name;
                         break;
-                    case SubjectAppendItems.ServiceOrderSignerEnglish:
+                    case SubjectAppendItems.EmployeeNameEn:
                         appendSubject = societyEmpModel?.English_Name;
                         break;
                 }
@@ -584,7 +584,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 detailsList.Add(itemCode,
                     new StoreTransactionRequestsDetailsModel
                     {
-                        ItemCode = item.ItemCode,
+                        ItemCode = item.ItemCardCode.GetValueOrDefault(),
 
                         ItemName = (bool)ViewBag.IsRTL ? item.Arabic_Name : item.Name,
 
@@ -593,7 +593,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         Quantity = qty,
                         AverageCost = cost,
 
-                        ItemNumber = item.ItemNumber
+                        ItemNumber = item.ItemCardSerial
                     });
                 RequisitionFormRequestsDetailsList = detailsList;
 
