@@ -1,15 +1,10 @@
 namespace ERPWeb.Helper
 {
-    /// <summary>The answer a screen's post action gives the page as JSON: whether it worked and the message to show.</summary>
-    public class ApiResponse
+    /// <summary>The answer a screen's post action gives the page as JSON: whether it worked (Status) and the message to show.</summary>
+    public class ApiResponse : global::Models.WorkFlow.JsonResultModel<bool, string>
     {
-        public ApiResponse(bool status, string message)
+        public ApiResponse(bool status, string message) : base(status, message)
         {
-            Status = status;
-            Message = message;
         }
-
-        public bool Status { get; }
-        public string Message { get; }
     }
 }
