@@ -18,6 +18,7 @@ using Models.ERP.PUR;
 using Models.SSTWebClients;
 using SST.Integration;
 using Xunit;
+using static HRSuite.Tests.JsonAnswer;
 
 namespace HRSuite.Tests
 {
@@ -46,12 +47,6 @@ namespace HRSuite.Tests
         private static LoggedUser User(params int[] privileges)
         {
             return new LoggedUser { UserCode = 7, UserPrivileges = new List<int>(privileges) };
-        }
-
-        private static object Field(ActionResult result, string name)
-        {
-            var data = Assert.IsType<JsonResult>(result).Data;
-            return data.GetType().GetProperty(name).GetValue(data);
         }
 
         [Fact]

@@ -15,6 +15,7 @@ using Models.Meeting;
 using Models.SSTWebClients;
 using SST.Integration;
 using Xunit;
+using static HRSuite.Tests.JsonAnswer;
 
 namespace HRSuite.Tests
 {
@@ -50,12 +51,6 @@ namespace HRSuite.Tests
             user.Client = new ClientModel();
             user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)api, ApiUrl = prefix, IsActive = true });
             return user;
-        }
-
-        private static object Field(ActionResult result, string name)
-        {
-            var data = Assert.IsType<JsonResult>(result).Data;
-            return data.GetType().GetProperty(name).GetValue(data);
         }
 
         [Fact]

@@ -16,6 +16,7 @@ using Models.ERP.PUR;
 using Models.SSTWebClients;
 using SST.Integration;
 using Xunit;
+using static HRSuite.Tests.JsonAnswer;
 
 namespace HRSuite.Tests
 {
@@ -44,12 +45,6 @@ namespace HRSuite.Tests
             if (inventoryApi != null)
                 user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.Inventory, ApiUrl = inventoryApi, IsActive = true });
             return user;
-        }
-
-        private static object Field(ActionResult result, string name)
-        {
-            var data = Assert.IsType<JsonResult>(result).Data;
-            return data.GetType().GetProperty(name).GetValue(data);
         }
 
         [Fact]

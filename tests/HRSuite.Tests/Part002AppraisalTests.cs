@@ -15,6 +15,7 @@ using Models.Common;
 using Models.SSTWebClients;
 using SST.Integration;
 using Xunit;
+using static HRSuite.Tests.JsonAnswer;
 
 namespace HRSuite.Tests
 {
@@ -41,8 +42,6 @@ namespace HRSuite.Tests
         {
             return new LoggedUser { UserCode = 7, UserPrivileges = new List<int>(privileges) };
         }
-
-        private static object Member(object data, string name) => data.GetType().GetProperty(name).GetValue(data);
 
         [Fact]
         public void CategoriesAreReadFromThePerformanceApiAndADeleteTheApiRefusesFails()

@@ -9,6 +9,7 @@ using Models.Base;
 using Models.Common;
 using Models.ConsolidatedDashboard;
 using Xunit;
+using static HRSuite.Tests.JsonAnswer;
 
 namespace HRSuite.Tests
 {
@@ -31,12 +32,6 @@ namespace HRSuite.Tests
             HttpContext.Current = context;
             controller.ControllerContext = new ControllerContext(new RequestContext(new HttpContextWrapper(context), new RouteData()), controller);
             return controller;
-        }
-
-        private static object Field(ActionResult result, string name)
-        {
-            var data = Assert.IsType<JsonResult>(result).Data;
-            return data.GetType().GetProperty(name).GetValue(data);
         }
 
         [Fact]

@@ -12,6 +12,7 @@ using Models.SSTWebClients;
 using Models.WorkFlow;
 using SST.Integration;
 using Xunit;
+using static HRSuite.Tests.JsonAnswer;
 
 namespace HRSuite.Tests
 {
@@ -32,12 +33,6 @@ namespace HRSuite.Tests
             HttpContext.Current = context;
             controller.ControllerContext = new ControllerContext(new RequestContext(new HttpContextWrapper(context), new RouteData()), controller);
             return controller;
-        }
-
-        private static object Field(ActionResult result, string name)
-        {
-            var data = Assert.IsType<JsonResult>(result).Data;
-            return data.GetType().GetProperty(name).GetValue(data);
         }
 
         [Fact]

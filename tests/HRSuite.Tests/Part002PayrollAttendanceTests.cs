@@ -17,6 +17,7 @@ using Models.SSTWebClients;
 using Models.WorkFlow;
 using SST.Integration;
 using Xunit;
+using static HRSuite.Tests.JsonAnswer;
 
 namespace HRSuite.Tests
 {
@@ -42,12 +43,6 @@ namespace HRSuite.Tests
         private static LoggedUser User(params int[] privileges) =>
             new LoggedUser { UserCode = 7, UserPrivileges = new List<int>(privileges), Client = new ClientModel(), UserSections = new List<string> { "S1" },
                 UserEmployees = new List<int> { 3 }, UserEmployeesFullOption = new List<int> { 3 } };
-
-        private static object Field(ActionResult result, string name)
-        {
-            var data = Assert.IsType<JsonResult>(result).Data;
-            return data.GetType().GetProperty(name).GetValue(data);
-        }
 
         [Fact]
         public void PayrollDrillDownsNeedTheirPrivilegeAndListNothingOfASectionNotTheUsers()

@@ -20,6 +20,7 @@ using SST.Integration;
 using Xunit;
 using AttendanceControllers = ERPWeb.Areas.Attendance.Controllers;
 using PersonalControllers = ERPWeb.Areas.Personal.Controllers;
+using static HRSuite.Tests.JsonAnswer;
 
 namespace HRSuite.Tests
 {
@@ -62,8 +63,6 @@ namespace HRSuite.Tests
             context.Response.Close();
             return (context.Request.HttpMethod, context.Request.Url.AbsolutePath, posted);
         }
-
-        private static object Member(object data, string name) => data.GetType().GetProperty(name).GetValue(data);
 
         [Fact]
         public void NationalitySaveNeedsItsPrivilegeAndAValidForm()

@@ -15,6 +15,7 @@ using Models.SSTWebClients;
 using SST.Integration;
 using BLL.Recruitment.Services;
 using Xunit;
+using static HRSuite.Tests.JsonAnswer;
 
 namespace HRSuite.Tests
 {
@@ -43,12 +44,6 @@ namespace HRSuite.Tests
             if (recruitmentApi != null)
                 user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.Recruitment, ApiUrl = recruitmentApi, IsActive = true });
             return user;
-        }
-
-        private static object Field(ActionResult result, string name)
-        {
-            var data = Assert.IsType<JsonResult>(result).Data;
-            return data.GetType().GetProperty(name).GetValue(data);
         }
 
         [Fact]

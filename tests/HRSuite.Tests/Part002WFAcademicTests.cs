@@ -17,6 +17,7 @@ using Models.WorkFlow.ApiDto;
 using Models.WorkFlow.Resources;
 using SST.Integration;
 using Xunit;
+using static HRSuite.Tests.JsonAnswer;
 
 namespace HRSuite.Tests
 {
@@ -44,12 +45,6 @@ namespace HRSuite.Tests
             var user = new LoggedUser { UserCode = 7, UserPrivileges = new List<int>(privileges), Client = new ClientModel() };
             user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.PsyPortal, ApiUrl = portal, IsActive = true });
             return user;
-        }
-
-        private static object Field(ActionResult result, string name)
-        {
-            var data = Assert.IsType<JsonResult>(result).Data;
-            return data.GetType().GetProperty(name).GetValue(data);
         }
 
         [Fact]

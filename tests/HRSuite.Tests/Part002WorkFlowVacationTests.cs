@@ -14,6 +14,7 @@ using Models.SSTWebClients;
 using Models.WorkFlow;
 using SST.Integration;
 using Xunit;
+using static HRSuite.Tests.JsonAnswer;
 
 namespace HRSuite.Tests
 {
@@ -46,8 +47,6 @@ namespace HRSuite.Tests
             user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.MainAPI, ApiUrl = apiUrl, IsActive = true });
             return user;
         }
-
-        private static object Member(object data, string name) => data.GetType().GetProperty(name).GetValue(data);
 
         [Fact]
         public void APermissionSignerWithoutThePrivilegesIsRefusedTheListAndTheSave()
