@@ -5,6 +5,14 @@ cd "$(dirname "$0")/.."
 dotnet build HRSuite.slnx -nologo -v q -clp:NoSummary || { echo "build failed"; exit 1; }
 runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"
 export MONO_IOMAP=all
+# The hosts' replacements the tests run against, on 127.0.0.1; the SQL Server replacement on fresh databases.
+services="sqlserver mariadb webapi azurefiles mailftp"
+stop_services() { for s in $services; do [ -f "build/$s.sh" ] && bash "build/$s.sh" stop >/dev/null 2>&1; done; }
+trap stop_services EXIT
+for s in $services; do
+  [ -f "build/$s.sh" ] || continue
+  HRSUITE_FRESH=1 bash "build/$s.sh" start || { echo "$s did not start"; echo "0 passed, 1 failed"; exit 1; }
+done
 out=$(mktemp)
 mono "$runner" tests/HRSuite.Tests/bin/HRSuite.Tests.dll -noshadow 2>&1 | tee "$out"
 rc=${PIPESTATUS[0]}

@@ -3,6 +3,7 @@ using Azure.Storage.Files.Shares;
 using Azure.Storage.Files.Shares.Models;
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -40,9 +41,8 @@ namespace GoogleDriveUploader
                 // Plans without a case here leave the account name and key unset in the connection
                 // string.
                 case AzureServicePlanEnum.Plan1:
-                    accountName = "<storage-account-name>";
-                    accountKey = "<storage-account-key>";
-                    break;
+                    // The account is a setting: the Plan1 connection string of App.config.
+                    return ConfigurationManager.ConnectionStrings["AzureStoragePlan1"].ConnectionString;
                 default:
                     break;
             }
@@ -146,15 +146,11 @@ namespace GoogleDriveUploader
 
             var file = await GetFile(fileName);
 
-            using (WebClient client = new WebClient())
-            {
-                IWebProxy defaultWebProxy = WebRequest.DefaultWebProxy;
-                defaultWebProxy.Credentials = CredentialCache.DefaultCredentials;
-                client.Proxy = defaultWebProxy;
-                // The download is awaited synchronously and saved under the file's name relative
-                // to the working directory.
-                client.DownloadFileTaskAsync(new Uri(file.Uri.ToString()), file.Name).Wait();
-            }
+            // Saved under the file's name relative to the working directory; through the client, which
+            // signs the request with the account's key (the share takes no unsigned request).
+            var download = await file.DownloadAsync();
+            using (var local = File.Create(file.Name))
+                await download.Value.Content.CopyToAsync(local);
         }
         private async Task<ShareDirectoryClient> GetFolder(string fileName)
         {

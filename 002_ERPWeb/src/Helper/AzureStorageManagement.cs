@@ -4,6 +4,7 @@ using Azure.Storage.Files.Shares.Models;
 using SSTArchitectureBase.ExtensionMethods;
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -64,9 +65,8 @@ namespace ERPWeb.Helper
             {
                 case AzureServicePlanEnum.Plan1:
                     {
-                        an = "<storage-account-name>";
-                        ak = "<storage-account-key>";
-                        break;
+                        // The account is a setting: the Plan1 connection string of Web.config.
+                        return ConfigurationManager.ConnectionStrings["AzureStoragePlan1"].ConnectionString;
                     }
             }
 
