@@ -27,7 +27,7 @@ namespace NotificationServiceBLL
         {
             using (IDbConnection connection = new SqlConnection(ConnectionString))
             {
-                var value = connection.Query<string>("SELECT ConfigValue FROM ConfigParameters WHERE ConfigKey = @key",
+                var value = connection.Query<string>("SELECT ConfigValue FROM ConfigParameter WHERE ConfigKey = @key",
                     new { key = "WFStartPeriodTransaction" }).FirstOrDefault();
                 int day;
                 return int.TryParse(value, out day) && day > 0 ? day : 1;

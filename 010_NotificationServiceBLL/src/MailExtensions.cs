@@ -32,6 +32,9 @@ namespace NotificationServiceBLL
                     cc?.ForEach(message.CC.Add);
                     message.Subject = subject;
                     message.IsBodyHtml = true;
+                    // The body as well as the view: Mono's SmtpClient writes a lone alternate view without its
+                    // boundary (lost behind attachments) and without its linked resources.
+                    message.Body = mailBody ?? string.Empty;
 
                     var htmlView = AlternateView.CreateAlternateViewFromString(mailBody ?? string.Empty, null, MediaTypeNames.Text.Html);
                     foreach (var contentId in Regex.Matches(mailBody ?? string.Empty, "cid:([^\"'\\s>]+)").Cast<Match>().Select(m => m.Groups[1].Value).Distinct())
@@ -42,7 +45,10 @@ namespace NotificationServiceBLL
                             htmlView.LinkedResources.Add(new LinkedResource(file) { ContentId = contentId });
                         }
                     }
-                    message.AlternateViews.Add(htmlView);
+                    if (htmlView.LinkedResources.Count > 0)
+                    {
+                        message.AlternateViews.Add(htmlView);
+                    }
 
                     foreach (var attachment in attachments ?? new List<Attachment>())
                     {

@@ -9,6 +9,9 @@ CREATE TABLE IF NOT EXISTS __tds.names (lower text PRIMARY KEY, name text NOT NU
 CREATE OR REPLACE FUNCTION __tds.spelled(n text) RETURNS text LANGUAGE sql STABLE AS
 $$ SELECT coalesce((SELECT name FROM __tds.names WHERE lower = n), n) $$;
 
+-- TINYINT: a smallint the front sends back as TINYINT when a result column is a table column of this domain
+DO $$ BEGIN CREATE DOMAIN tinyint AS smallint; EXCEPTION WHEN duplicate_object THEN NULL; END $$;
+
 -- ---------------------------------------------------------------------------------------------- BIT as 1 / 0
 -- INSERT ... VALUES (1) / SET IsDeleted = 0 into a boolean column, and an int column taking a bit
 UPDATE pg_cast SET castcontext = 'a'
@@ -137,6 +140,13 @@ CREATE OR REPLACE FUNCTION tsql_round(numeric, integer, integer) RETURNS numeric
 $$ SELECT CASE WHEN coalesce($3, 0) = 0 THEN round($1, $2) ELSE trunc($1, $2) END $$;
 CREATE OR REPLACE FUNCTION round(double precision, integer) RETURNS double precision LANGUAGE sql IMMUTABLE AS
 $$ SELECT CAST(round(CAST($1 AS numeric), $2) AS double precision) $$;
+
+CREATE OR REPLACE FUNCTION checksum(anyelement) RETURNS integer LANGUAGE sql IMMUTABLE AS
+$$ SELECT hashtext(CAST($1 AS text)) $$;
+CREATE OR REPLACE FUNCTION checksum(text) RETURNS integer LANGUAGE sql IMMUTABLE AS $$ SELECT hashtext($1) $$;
+CREATE OR REPLACE FUNCTION binary_checksum(anyelement) RETURNS integer LANGUAGE sql IMMUTABLE AS
+$$ SELECT hashtext(CAST($1 AS text)) $$;
+CREATE OR REPLACE FUNCTION binary_checksum(text) RETURNS integer LANGUAGE sql IMMUTABLE AS $$ SELECT hashtext($1) $$;
 
 CREATE OR REPLACE FUNCTION isnumeric(text) RETURNS integer LANGUAGE sql IMMUTABLE AS
 $$ SELECT CASE WHEN $1 ~ '^\s*[-+]?\$?\s*((\d[\d,]*)?\.?\d*|\d[\d,]*\.?)([eE][-+]?\d+)?\s*$'
@@ -421,8 +431,18 @@ END $$;
 -- of schema public shown in dbo and names spelled as their DDL wrote them
 CREATE EXTENSION IF NOT EXISTS citext;   -- names compared as SQL Server does, whatever their case
 CREATE SCHEMA IF NOT EXISTS sys;
-DROP VIEW IF EXISTS sys.tables, sys.views, sys.columns, sys.schemas, sys.objects,
+DROP VIEW IF EXISTS sys.tables, sys.views, sys.columns, sys.schemas, sys.objects, sys.spt_values, sys.all_objects,
   tsql_information_schema.tables, tsql_information_schema.columns CASCADE;
+-- master..spt_values, the numbers 0 to 2047 of type P that scripts count with
+CREATE OR REPLACE VIEW sys.spt_values AS
+  SELECT CAST(NULL AS varchar(35)) AS name, g AS number, CAST('P' AS char(3)) AS type, CAST(NULL AS integer) AS low,
+         CAST(NULL AS integer) AS high, 0 AS status
+    FROM generate_series(0, 2047) AS g;
+-- sys.all_objects as a source of rows (2048 of them)
+CREATE OR REPLACE VIEW sys.all_objects AS
+  SELECT CAST('object' || g AS varchar(128)) AS name, g AS object_id, 4 AS schema_id, CAST('S' AS char(2)) AS type,
+         CAST('SYSTEM_TABLE' AS varchar(60)) AS type_desc
+    FROM generate_series(1, 2048) AS g;
 CREATE OR REPLACE VIEW sys.schemas AS
   SELECT CAST(CASE WHEN n.nspname = 'public' THEN 'dbo' ELSE n.nspname END AS citext) AS name,
          CAST(CASE WHEN n.nspname = 'public' THEN 1 ELSE n.oid END AS integer) AS schema_id,
@@ -509,22 +529,55 @@ DO $$ BEGIN
   CREATE AGGREGATE tsql_sum(real) (SFUNC = float4pl, STYPE = real);
 EXCEPTION WHEN duplicate_function OR duplicate_object THEN NULL; END $$;
 
--- a string compared with a number is read as a number, as SQL Server does (WHERE CodeText = 5)
+-- a string compared with a number, a date, a time or a uniqueidentifier is read as one, as SQL Server does
+-- (WHERE CodeText = 5): the operators are made below, after __tds.to_ts
 CREATE OR REPLACE FUNCTION __tds.text_int(text) RETURNS integer LANGUAGE sql IMMUTABLE STRICT AS
 $$ SELECT CASE WHEN $1 ~ '^\s*[-+]?\d{1,9}\s*$' THEN CAST(trim($1) AS integer) END $$;
-DO $$ DECLARE op text; fn text; BEGIN
-  FOREACH op IN ARRAY ARRAY['=', '<>', '<', '>', '<=', '>='] LOOP
-    fn := CASE op WHEN '=' THEN 'eq' WHEN '<>' THEN 'ne' WHEN '<' THEN 'lt' WHEN '>' THEN 'gt' WHEN '<=' THEN 'le'
-                  ELSE 'ge' END;
-    EXECUTE format('CREATE OR REPLACE FUNCTION __tds.text_%s_int(text, integer) RETURNS boolean LANGUAGE sql '
-                   'IMMUTABLE AS $f$ SELECT __tds.text_int($1) %s $2 $f$', fn, op);
-    EXECUTE format('CREATE OR REPLACE FUNCTION __tds.int_%s_text(integer, text) RETURNS boolean LANGUAGE sql '
-                   'IMMUTABLE AS $f$ SELECT $1 %s __tds.text_int($2) $f$', fn, op);
-    BEGIN
-      EXECUTE format('CREATE OPERATOR %s (LEFTARG = text, RIGHTARG = integer, FUNCTION = __tds.text_%s_int)', op, fn);
-    EXCEPTION WHEN duplicate_function OR duplicate_object THEN NULL; END;
-    BEGIN
-      EXECUTE format('CREATE OPERATOR %s (LEFTARG = integer, RIGHTARG = text, FUNCTION = __tds.int_%s_text)', op, fn);
-    EXCEPTION WHEN duplicate_function OR duplicate_object THEN NULL; END;
+
+-- dates written as strings ('08:30' is 1900-01-01 08:30, as SQL Server reads it)
+CREATE OR REPLACE FUNCTION __tds.to_ts(text) RETURNS timestamp LANGUAGE sql STABLE AS
+$$ SELECT CASE WHEN $1 ~ '^\s*\d{1,2}:\d{2}' THEN CAST('1900-01-01 ' || trim($1) AS timestamp)
+               ELSE CAST(trim($1) AS timestamp) END $$;
+CREATE OR REPLACE FUNCTION __tds.try_ts(text) RETURNS timestamp LANGUAGE plpgsql STABLE AS
+$$ BEGIN RETURN __tds.to_ts($1); EXCEPTION WHEN OTHERS THEN RETURN NULL; END $$;
+DO $$ DECLARE op text; fn text; t text; conv text; BEGIN
+  FOR t, conv IN VALUES ('integer', '__tds.text_int(%s)'), ('timestamp', '__tds.try_ts(%s)'),
+                        ('date', 'CAST(__tds.try_ts(%s) AS date)'), ('time', 'tsql_try_time(%s)'),
+                        ('uuid', 'tsql_try_uuid(%s)') LOOP
+    FOREACH op IN ARRAY ARRAY['=', '<>', '<', '>', '<=', '>='] LOOP
+      fn := CASE op WHEN '=' THEN 'eq' WHEN '<>' THEN 'ne' WHEN '<' THEN 'lt' WHEN '>' THEN 'gt' WHEN '<=' THEN 'le'
+                    ELSE 'ge' END;
+      EXECUTE format('CREATE OR REPLACE FUNCTION __tds.text_%s_%s(text, %s) RETURNS boolean LANGUAGE sql '
+                     'STABLE AS $f$ SELECT %s %s $2 $f$', fn, t, t, format(conv, '$1'), op);
+      EXECUTE format('CREATE OR REPLACE FUNCTION __tds.%s_%s_text(%s, text) RETURNS boolean LANGUAGE sql '
+                     'STABLE AS $f$ SELECT $1 %s %s $f$', t, fn, t, op, format(conv, '$2'));
+      BEGIN
+        EXECUTE format('CREATE OPERATOR %s (LEFTARG = text, RIGHTARG = %s, FUNCTION = __tds.text_%s_%s)',
+                       op, t, fn, t);
+      EXCEPTION WHEN duplicate_function OR duplicate_object THEN NULL; END;
+      BEGIN
+        EXECUTE format('CREATE OPERATOR %s (LEFTARG = %s, RIGHTARG = text, FUNCTION = __tds.%s_%s_text)',
+                       op, t, t, fn);
+      EXCEPTION WHEN duplicate_function OR duplicate_object THEN NULL; END;
+    END LOOP;
   END LOOP;
 END $$;
+
+CREATE OR REPLACE FUNCTION datediff(text, text, text) RETURNS integer LANGUAGE sql STABLE AS
+$$ SELECT datediff($1, __tds.to_ts($2), __tds.to_ts($3)) $$;
+CREATE OR REPLACE FUNCTION dateadd(text, double precision, text) RETURNS timestamp LANGUAGE sql STABLE AS
+$$ SELECT dateadd($1, $2, __tds.to_ts($3)) $$;
+CREATE OR REPLACE FUNCTION datepart(text, text) RETURNS integer LANGUAGE sql STABLE AS
+$$ SELECT datepart($1, __tds.to_ts($2)) $$;
+CREATE OR REPLACE FUNCTION datename(text, text) RETURNS text LANGUAGE sql STABLE AS
+$$ SELECT datename($1, __tds.to_ts($2)) $$;
+
+-- a bit written as text is 1 or 0 (CAST(IsActive AS nvarchar), a bit put in a text column)
+CREATE OR REPLACE FUNCTION __tds.bit_text(boolean) RETURNS text LANGUAGE sql IMMUTABLE STRICT AS
+$$ SELECT CASE WHEN $1 THEN '1' ELSE '0' END $$;
+UPDATE pg_cast SET castfunc = '__tds.bit_text(boolean)'::regprocedure
+ WHERE castsource = 'boolean'::regtype AND casttarget IN ('text'::regtype, 'varchar'::regtype, 'bpchar'::regtype);
+
+-- @@IDENTITY inside a batch run as one PL/pgSQL block (WHILE loops)
+CREATE OR REPLACE FUNCTION __tds.identity() RETURNS numeric LANGUAGE plpgsql VOLATILE AS
+$$ BEGIN RETURN lastval(); EXCEPTION WHEN OTHERS THEN RETURN NULL; END $$;

@@ -297,14 +297,16 @@ class Col:
 
 
 INT4_MIN, INT4_MAX = -2 ** 31, 2 ** 31 - 1
+TINYINT_COLUMNS = {}  # database -> {(table oid, column number): is tinyint}
 
 
-def make_col(name, oid, fmod, ftable, values):
-    """The SQL Server type for a PostgreSQL result column (values: that column's values, to size some types)."""
+def make_col(name, oid, fmod, ftable, values, tinyint=False):
+    """The SQL Server type for a PostgreSQL result column (values: that column's values, to size some types;
+    tinyint: the column is a table column of the domain tinyint, which PostgreSQL reports as smallint)."""
     if oid == 16:
         return Col(name, 'bit')
     if oid == 21:
-        return Col(name, 'int', 2)
+        return Col(name, 'int', 1 if tinyint else 2)
     if oid == 23:
         return Col(name, 'int', 4)
     if oid == 20:
@@ -777,6 +779,17 @@ class Executor:
         p['__trancount'] = self.trancount
         return p
 
+    def is_tinyint(self, table, column):
+        """Whether the table's column is of the domain tinyint (kept per database)."""
+        if not table:
+            return False
+        cache = TINYINT_COLUMNS.setdefault(self.pgdb, {})
+        if (table, column) not in cache:
+            row = self.pg.execute("SELECT t.typname FROM pg_attribute a JOIN pg_type t ON t.oid = a.atttypid "
+                                  "WHERE a.attrelid = %s AND a.attnum = %s", (table, column)).fetchone()
+            cache[(table, column)] = bool(row) and row[0] == 'tinyint'
+        return cache[(table, column)]
+
     def pg_run(self, sql, params, names):
         """Run PostgreSQL text (in a savepoint inside a transaction); returns [(status, rowcount, cols, rows)]."""
         savepoint = self.pg_in_tx()
@@ -794,7 +807,7 @@ class Executor:
                     for i, d in enumerate(cur.description):
                         values = [r[i] for r in rows]
                         cols.append(make_col(self.colname(d.name, names), d.type_code, res.fmod(i), res.ftable(i),
-                                             values))
+                                             values, d.type_code == 21 and self.is_tinyint(res.ftable(i), res.ftablecol(i))))
                     sets.append((cur.statusmessage or '', cur.rowcount, cols, rows))
                 else:
                     sets.append((cur.statusmessage or '', cur.rowcount, None, None))
@@ -1250,8 +1263,12 @@ class Handler(socketserver.BaseRequestHandler):
         r.skip_all_headers()
         req = r.u16()
         sink = Sink()
+        what = TM_REQUESTS.get(req, str(req))
         try:
             if req == 5:
+                # Isolation level (1-5, 4 = SERIALIZABLE, TransactionScope's default) is read and not applied, as
+                # SET TRANSACTION ISOLATION LEVEL is not: PostgreSQL runs every transaction READ COMMITTED.
+                what += ', isolation %d' % (0 if r.eof() else r.u8())
                 self.ex.begin(sink)
             elif req in (7, 8):
                 if req == 7:
@@ -1267,15 +1284,20 @@ class Handler(socketserver.BaseRequestHandler):
             elif req == 9:
                 pass
             else:
-                raise SqlError(50000, 'Distributed transactions are not supported.')
+                # No DTC: a second connection open at once in one TransactionScope asks for its address (0) to
+                # promote the transaction, and is refused as SQL Server refuses it with MSDTC stopped.
+                raise SqlError(8501, "MSDTC on server '%s' is unavailable." % SERVER_NAME)
         except SqlError as err:
             sink.error(err)
             sink.done(error=True)
         except psycopg.Error as e:
             sink.error(map_pg_error(e, {}, self.ex.db))
             sink.done(error=True)
-        log('[%d %s] transaction request %d' % (self.spid, self.ex.db, req))
+        log('[%d %s] transaction request %s' % (self.spid, self.ex.db, what))
         return sink.finish()
+
+
+TM_REQUESTS = {0: 'get DTC address', 1: 'propagate', 5: 'begin', 6: 'promote', 7: 'commit', 8: 'rollback', 9: 'save'}
 
 
 class Server(socketserver.ThreadingTCPServer):

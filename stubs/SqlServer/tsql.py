@@ -182,6 +182,9 @@ STMT_START = set("""SELECT INSERT UPDATE DELETE IF ELSE BEGIN END DECLARE SET EX
 WITH MERGE PRINT RETURN BACKUP RESTORE USE GRANT REVOKE DENY WHILE COMMIT ROLLBACK SAVE RAISERROR THROW GO DBCC
 BREAK CONTINUE WAITFOR CHECKPOINT DEALLOCATE""".split())
 
+# words of T-SQL syntax that are no T-SQL reserved words (window frames)
+SYNTAX_WORDS = {'ROWS', 'RANGE', 'UNBOUNDED', 'PRECEDING', 'FOLLOWING', 'ROW'}
+
 HINTS = set("""NOLOCK READUNCOMMITTED UPDLOCK ROWLOCK HOLDLOCK TABLOCK TABLOCKX PAGLOCK READPAST NOWAIT XLOCK SERIALIZABLE
 REPEATABLEREAD READCOMMITTED READCOMMITTEDLOCK INDEX FORCESEEK FORCESCAN NOEXPAND SNAPSHOT""".split())
 
@@ -236,7 +239,7 @@ def map_type(name, args, ddl=False):
             return 'char(%s)' % a[0]
         return 'varchar(%s)' % a[0]
     simple = {
-        'INT': 'integer', 'INTEGER': 'integer', 'BIGINT': 'bigint', 'SMALLINT': 'smallint', 'TINYINT': 'smallint',
+        'INT': 'integer', 'INTEGER': 'integer', 'BIGINT': 'bigint', 'SMALLINT': 'smallint', 'TINYINT': 'tinyint',
         'BIT': 'boolean', 'MONEY': 'numeric(19,4)', 'SMALLMONEY': 'numeric(10,4)', 'REAL': 'real',
         'DATETIME': 'timestamp(3)', 'SMALLDATETIME': 'timestamp(0)', 'DATE': 'date', 'UNIQUEIDENTIFIER': 'uuid',
         'TEXT': 'text', 'NTEXT': 'text', 'IMAGE': 'bytea', 'XML': 'text', 'SQL_VARIANT': 'text',
@@ -377,6 +380,7 @@ class Ctx:
         self.tr = tr
         self.batch = tr.batch
         self.pre = []
+        self.made_table = False
 
     def name(self, spelled, alias=False):
         low = spelled.lower()
@@ -433,6 +437,8 @@ class X:
         if cut >= 0:
             parts = parts[cut + 1:]
             low = low[cut + 1:]
+        if low[-1] == 'spt_values':
+            return 'sys.spt_values', j
         if len(low) >= 2 and low[-2] == 'information_schema':
             return 'tsql_information_schema.' + self.ctx.name(parts[-1]), j
         out = ['*' if p == '*' else self.ctx.name(p) for p in parts]
@@ -472,6 +478,9 @@ class X:
             if len(s) == 1 and is_w(s[0], 'UNION', 'EXCEPT', 'INTERSECT'):
                 out.append(s[0].u)
                 continue
+            if s and is_w(s[0], 'ALL', 'DISTINCT'):
+                out.append(s[0].u)
+                s = s[1:]
             body, limit = self.take_top(s)
             text = self.seq(body)
             if limit:
@@ -508,6 +517,7 @@ class X:
             e += 1
         if e < len(items) and is_w(items[e], 'INTO'):
             top = False
+            self.ctx.made_table = True
         parts = split_commas(items[k:e])
         changed = False
         new = []
@@ -676,10 +686,10 @@ class X:
         n = len(items)
         nxt = items[k + 1] if k + 1 < n else None
         prev = items[k - 1] if k else None
+        if is_w(prev, 'AS') and not is_p(nxt, '.') and not (nxt is not None and nxt.t == 'g'):
+            out.append(self.ctx.name(it.v, alias=True))
+            return k + 1
         if it.t == 'w':
-            if is_w(prev, 'AS'):
-                out.append(self.ctx.name(it.v, alias=True))
-                return k + 1
             if u == 'OFFSET' and nxt is not None and nxt.t in ('n', 'v', 'g'):
                 out.append('OFFSET (' + self.seq(nxt.items if nxt.t == 'g' else [nxt]) + ')')
                 if is_w(items[k + 2] if k + 2 < n else None, 'ROWS', 'ROW'):
@@ -694,6 +704,9 @@ class X:
                 return k + 2
             if u == 'PARTITION' and is_w(nxt, 'BY'):
                 out.append('PARTITION')
+                return k + 1
+            if u in SYNTAX_WORDS:
+                out.append(u)
                 return k + 1
             if u == 'ONLY' and is_w(prev, 'ROWS', 'ROW'):
                 out.append('ONLY')
@@ -717,6 +730,10 @@ class X:
             t2, j2 = self.call(last.v.upper(), items, j)
             out.append(t2)
             return j2
+        if j == k + 1 and prev is not None and (prev.t in ('g', 's', 'n', 'v', 'vv', 'q', 'r', 'x') or (
+                prev.t == 'w' and (prev.u not in TSQL_RESERVED or prev.u == 'END') and prev.u not in SYNTAX_WORDS)):
+            # an alias with no AS: PostgreSQL needs the AS before some names (year, month, day, ...)
+            out.append('AS')
         out.append(text)
         if j < n and is_p(items[j], '.') and j + 1 < n and items[j + 1].t == 'w' and j + 2 < n and \
                 items[j + 2].t == 'g':
@@ -1201,6 +1218,21 @@ class Translator:
             raise TsqlError('BEGIN without END')
         return nodes, i
 
+    def condition_end(self, items, j):
+        """Where the condition of IF / WHILE starting at items[j] ends (the next statement's first word)."""
+        case = 0
+        while j < len(items):
+            x = items[j]
+            if x.t == 'w':
+                if x.u == 'CASE':
+                    case += 1
+                elif x.u == 'END' and case:
+                    case -= 1
+                elif not case and x.u in STMT_START and x.u != 'END':
+                    break
+            j += 1
+        return j
+
     def one(self, items, i):
         """One statement or BEGIN ... END block (for IF / ELSE)."""
         while i < len(items) and is_p(items[i], ';'):
@@ -1221,18 +1253,7 @@ class Translator:
             raise TsqlError('statement expected near %s' % it.v)
         u = it.u
         if u == 'IF':
-            j = i + 1
-            case = 0
-            while j < n:
-                x = items[j]
-                if x.t == 'w':
-                    if x.u == 'CASE':
-                        case += 1
-                    elif x.u == 'END' and case:
-                        case -= 1
-                    elif not case and x.u in STMT_START and x.u != 'END':
-                        break
-                j += 1
+            j = self.condition_end(items, i + 1)
             cond = self.expr(items[i + 1:j])
             then, j = self.one(items, j)
             k = j
@@ -1283,7 +1304,12 @@ class Translator:
         if u == 'END':
             raise TsqlError('END without BEGIN')
         if u == 'WHILE':
-            raise TsqlError('WHILE is not supported')
+            j = self.condition_end(items, i + 1)
+            cond = self.expr(items[i + 1:j])
+            body, j = self.one(items, j)
+            return While(cond, body), j
+        if u in ('BREAK', 'CONTINUE', 'RETURN'):
+            return Jump(u), i + 1
         j = stmt_end(items, i)
         return self.simple(items[i:j]), j
 
@@ -1351,8 +1377,10 @@ class Translator:
                 return None
             self.batch.identity_insert.discard(tname)
             return Stmt("DO $$BEGIN PERFORM tsql_reseed(%s); END$$" % strlit(tname.strip('"')), 'other')
-        # SET NOCOUNT ON and the session options: the front reads them
-        return Stmt(emit_plain(items), 'other')
+        # SET NOCOUNT ON: the front keeps it; the other session options change nothing here
+        if len(words) >= 2 and words[1] == 'NOCOUNT':
+            return Stmt(emit_plain(items), 'other')
+        return None
 
     # -- simple statements
     def simple(self, items):
@@ -1364,7 +1392,8 @@ class Translator:
         if u == 'SELECT':
             items, into = self.select_into_vars(items)
             sql = x.query(items, top=not into)
-            kind = 'select'
+            # SELECT ... INTO t makes a table: its spellings are kept as a CREATE TABLE's
+            kind = 'ddl' if ctx.made_table else 'select'
         elif u == 'WITH':
             sql = self.with_(items, x, top=True)
             main = next((t.u for t in items if t.t == 'w' and t.u in ('SELECT', 'INSERT', 'UPDATE', 'DELETE')),
@@ -1394,8 +1423,6 @@ class Translator:
             return Stmt('DO $$BEGIN END$$', 'other')
         elif u == 'USE':
             return Stmt(emit_plain(items), 'other')
-        elif u == 'RETURN':
-            raise TsqlError('RETURN is not supported')
         elif u == 'MERGE':
             raise TsqlError('MERGE is not supported')
         else:
@@ -1626,8 +1653,10 @@ class Translator:
     def update(self, items, x):
         items, ret = self.output(items, x)
         k = 1
-        if is_w(items[k], 'TOP'):
-            raise TsqlError('UPDATE TOP is not supported')
+        top = None
+        if is_w(items[k], 'TOP') and k + 1 < len(items):
+            top = x.seq(items[k + 1].items if items[k + 1].t == 'g' else [items[k + 1]])
+            k += 2
         tname, k = x.chain(items, k)
         if k < len(items) and is_w(items[k], 'WITH') and k + 1 < len(items) and items[k + 1].t == 'g':
             k += 2
@@ -1670,6 +1699,12 @@ class Translator:
                 rhs = '%s %s (%s)' % (qual, op[0], rhs)
             sets.append('%s = %s' % (cname, rhs))
         where = x.seq(items[w + 1:]) if w is not None else None
+        if top is not None and f is None:
+            # UPDATE TOP (n): n rows of those the WHERE picks
+            return 'UPDATE %s SET %s WHERE ctid IN (SELECT ctid FROM %s%s LIMIT (%s))%s' % (
+                tname, ', '.join(sets), tname, (' WHERE ' + where) if where else '', top, ret)
+        if top is not None:
+            raise TsqlError('UPDATE TOP ... FROM ... is not supported')
         if f is None:
             sql = 'UPDATE %s SET %s' % (tname, ', '.join(sets))
             if where:
@@ -1766,8 +1801,10 @@ class Translator:
     def delete(self, items, x):
         items, ret = self.output(items, x)
         k = 1
-        if is_w(items[k], 'TOP'):
-            raise TsqlError('DELETE TOP is not supported')
+        top = None
+        if is_w(items[k], 'TOP') and k + 1 < len(items):
+            top = x.seq(items[k + 1].items if items[k + 1].t == 'g' else [items[k + 1]])
+            k += 2
         if is_w(items[k], 'FROM'):
             k += 1
         tname, k = x.chain(items, k)
@@ -1790,6 +1827,12 @@ class Translator:
                 elif not case and t.u == 'WHERE' and w is None:
                     w = i
         where = x.seq(items[w + 1:]) if w is not None else None
+        if top is not None and f is None:
+            # DELETE TOP (n): n rows of those the WHERE picks
+            return 'DELETE FROM %s WHERE ctid IN (SELECT ctid FROM %s%s LIMIT (%s))%s' % (
+                tname, tname, (' WHERE ' + where) if where else '', top, ret)
+        if top is not None:
+            raise TsqlError('DELETE TOP ... FROM ... is not supported')
         if f is None:
             sql = 'DELETE FROM %s' % tname
             if where:
@@ -1885,10 +1928,9 @@ class Translator:
                     out.append(r)
                     k = j
                     continue
-                elif u == 'FOREIGN':
-                    out.append('FOREIGN')
-                elif u == 'KEY':
-                    out.append('KEY')
+                elif u in ('FOREIGN', 'KEY'):
+                    # [col] int FOREIGN KEY REFERENCES t(c): PostgreSQL's column constraint is REFERENCES alone
+                    pass
                 elif u == 'ON' and k + 1 < len(part) and is_w(part[k + 1], 'DELETE', 'UPDATE'):
                     j = k + 2
                     acts = []
@@ -2069,7 +2111,8 @@ class Translator:
                     w = acts[-1].split()[1]
                 else:
                     w = 'CONSTRAINT'
-                ie = ''
+                # a DEFAULT constraint has no name here: dropping one by name must not fail
+                ie = 'IF EXISTS ' if w == 'CONSTRAINT' else ''
                 if is_w(part[0], 'IF') and is_w(part[1], 'EXISTS'):
                     part = part[2:]
                     ie = 'IF EXISTS '
@@ -2186,7 +2229,83 @@ class Translator:
     def run(self, text):
         items = nest(tokenize(text))
         nodes, _ = self.block(items, 0)
+        if has_loop(nodes):
+            return [Stmt(self.do_block(nodes), 'other')]
         return nodes
+
+    # -- a batch with WHILE / BREAK / RETURN runs as one PL/pgSQL block
+    def do_block(self, nodes):
+        names = set()
+        body = self.plpgsql(nodes, names, 1)
+        decl = ''.join('  tsqlv_%s %s;\n' % (n, self.batch.var_types.get(n, 'text')) for n in sorted(names))
+        text = 'DO $tsql$\nDECLARE\n  tsql_rc integer := 0;\n%sBEGIN\n%sEND $tsql$' % (decl, body)
+        declared = names
+
+        def var(m):
+            n = m.group(1)
+            if n == '__rowcount':
+                return 'tsql_rc'
+            if n == '__identity':
+                return '__tds.identity()'
+            if n == '__trancount':
+                return '0'
+            return 'tsqlv_' + n if n in declared else m.group()
+        return re.sub(r'(?<!%)%\((\w+)\)s', var, text)
+
+    def plpgsql(self, nodes, names, depth):
+        pad = '  ' * depth
+        out = []
+        for n in nodes:
+            if isinstance(n, Declare):
+                names.add(n.name)
+                out.append('%stsqlv_%s := %s;\n' % (pad, n.name, n.default_sql or 'NULL'))
+            elif isinstance(n, If):
+                out.append('%sIF %s THEN\n%s' % (pad, n.cond_sql, self.plpgsql(n.then, names, depth + 1)))
+                if n.else_:
+                    out.append('%sELSE\n%s' % (pad, self.plpgsql(n.else_, names, depth + 1)))
+                out.append('%sEND IF;\n' % pad)
+            elif isinstance(n, While):
+                out.append('%sWHILE %s LOOP\n%s%sEND LOOP;\n' % (pad, n.cond_sql,
+                                                               self.plpgsql(n.body, names, depth + 1), pad))
+            elif isinstance(n, Jump):
+                out.append('%s%s;\n' % (pad, {'BREAK': 'EXIT', 'CONTINUE': 'CONTINUE', 'RETURN': 'RETURN'}[n.word]))
+            elif isinstance(n, Tx):
+                continue
+            else:
+                sql = n.sql
+                if sql.startswith('SET ') or sql.startswith('USE '):
+                    continue
+                m = re.match(r'DO \$\$BEGIN (.*) END\$\$$', sql, re.S)
+                if m:
+                    out.append('%s%s\n' % (pad, m.group(1)))
+                    continue
+                if n.into_vars and all(v in names for v in n.into_vars) and sql.startswith('SELECT '):
+                    sql = 'SELECT INTO %s %s' % (', '.join('tsqlv_' + v for v in n.into_vars), sql[7:])
+                elif sql.startswith('SELECT ') and ' INTO ' not in sql:
+                    sql = 'PERFORM ' + sql[7:]
+                out.append('%s%s;\n%sGET DIAGNOSTICS tsql_rc = ROW_COUNT;\n' % (pad, sql, pad))
+        return ''.join(out)
+
+
+@dataclass
+class While:
+    """WHILE cond body (only inside a batch run as one PL/pgSQL block)."""
+    cond_sql: str
+    body: list
+
+
+@dataclass
+class Jump:
+    word: str                      # BREAK | CONTINUE | RETURN
+
+
+def has_loop(nodes):
+    for n in nodes:
+        if isinstance(n, (While, Jump)):
+            return True
+        if isinstance(n, If) and (has_loop(n.then) or has_loop(n.else_)):
+            return True
+    return False
 
 
 def refers(items, name):

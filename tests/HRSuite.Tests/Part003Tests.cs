@@ -124,16 +124,20 @@ namespace HRSuite.Tests
             return (T)new DefaultModelBinder().BindModel(controller.ControllerContext, bindingContext);
         }
 
-        private class FakeHttpContext : HttpContextBase
+        /// <summary>A request to the site: its session, application values (the connection), cache and folder (siteRoot for Server.MapPath).</summary>
+        internal class FakeHttpContext : HttpContextBase
         {
             private readonly FakeRequest request;
             private readonly FakeResponse response = new FakeResponse();
             private readonly FakeSession session = new FakeSession();
+            private readonly FakeApplication application = new FakeApplication();
+            private readonly FakeServer server;
             private readonly Hashtable items = new Hashtable();
 
-            public FakeHttpContext(string path, string method)
+            public FakeHttpContext(string path, string method, string siteRoot = null)
             {
                 request = new FakeRequest(path, method);
+                server = new FakeServer(siteRoot);
             }
 
             public FakeRequest FakeRequest => request;
@@ -141,11 +145,14 @@ namespace HRSuite.Tests
             public override HttpRequestBase Request => request;
             public override HttpResponseBase Response => response;
             public override HttpSessionStateBase Session => session;
+            public override HttpApplicationStateBase Application => application;
+            public override HttpServerUtilityBase Server => server;
+            public override System.Web.Caching.Cache Cache => HttpRuntime.Cache;
             public override IDictionary Items => items;
             public override IPrincipal User { get; set; } = new GenericPrincipal(new GenericIdentity(string.Empty), new string[0]);
         }
 
-        private class FakeRequest : HttpRequestBase
+        internal class FakeRequest : HttpRequestBase
         {
             private readonly Uri url;
             private readonly string method;
@@ -165,18 +172,29 @@ namespace HRSuite.Tests
             public override string this[string key] => headers[key];
         }
 
-        private class FakeResponse : HttpResponseBase
+        internal class FakeResponse : HttpResponseBase
         {
             public string RedirectedTo { get; private set; }
             public override void Redirect(string url) => RedirectedTo = url;
             public override HttpCachePolicyBase Cache => new FakeCachePolicy();
         }
 
-        private class FakeCachePolicy : HttpCachePolicyBase
+        internal class FakeCachePolicy : HttpCachePolicyBase
         {
         }
 
-        private class FakeSession : HttpSessionStateBase
+        internal class FakeSession : HttpSessionStateBase
+        {
+            private readonly Dictionary<string, object> values = new Dictionary<string, object>();
+            public override string SessionID { get; } = Guid.NewGuid().ToString("N");
+            public override object this[string name]
+            {
+                get { object value; return values.TryGetValue(name, out value) ? value : null; }
+                set { values[name] = value; }
+            }
+        }
+
+        internal class FakeApplication : HttpApplicationStateBase
         {
             private readonly Dictionary<string, object> values = new Dictionary<string, object>();
             public override object this[string name]
@@ -184,6 +202,13 @@ namespace HRSuite.Tests
                 get { object value; return values.TryGetValue(name, out value) ? value : null; }
                 set { values[name] = value; }
             }
+        }
+
+        internal class FakeServer : HttpServerUtilityBase
+        {
+            private readonly string root;
+            public FakeServer(string root) => this.root = root;
+            public override string MapPath(string path) => System.IO.Path.Combine(root, path.TrimStart('~', '/'));
         }
     }
 }

@@ -39,7 +39,7 @@ namespace NotificationServiceWeb.Controllers
             try
             {
                 string newFileToUpload = @"site/wwwroot/_TestFTP/" + zipFileName;
-                FtpWebRequest request = (FtpWebRequest)WebRequest.Create("ftp://waws-prod-dm1-051.ftp.azurewebsites.windows.net/" + newFileToUpload);
+                FtpWebRequest request = (FtpWebRequest)WebRequest.Create(System.Configuration.ConfigurationManager.AppSettings["FtpHost"] + newFileToUpload);
 
 
 
@@ -49,7 +49,7 @@ namespace NotificationServiceWeb.Controllers
                 request.KeepAlive = false;
                 request.UseBinary = true;
                 request.UsePassive = true;
-                request.Credentials = new NetworkCredential("<FTP_USER>", "<FTP_PASSWORD>");
+                request.Credentials = new NetworkCredential(System.Configuration.ConfigurationManager.AppSettings["FtpUserName"], System.Configuration.ConfigurationManager.AppSettings["FtpPassword"]);
 
                 //load the file
                 byte[] fileContents = System.IO.File.ReadAllBytes(zipFilePath);
