@@ -1,13 +1,24 @@
 using System;
+using System.ComponentModel;
+using System.Data.SqlClient;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
+using System.Windows.Forms;
+using System.Xml.Linq;
 using BioMetrixCore;
+using BLL.Machine.MachineApp;
 using BLL.Machine.Utilities;
+using Dapper;
+using MachineApp;
 using MachineApp.Helper;
+using MySql.Data.MySqlClient;
+using Npgsql;
 using Xunit;
 
 namespace HRSuite.Tests
@@ -16,6 +27,7 @@ namespace HRSuite.Tests
     /// 007/006: device reads through ZkemClient and DeviceManipulator, and a fingerprint transfer,
     /// on the zkemkeeper stand-in (a device file per address in the folder ZKEM_DEVICES names).
     /// </summary>
+    [Collection("Attendance databases")]
     public class Part007Tests
     {
         private static readonly string Today = DateTime.Today.ToString("yyyy-MM-dd");
@@ -83,28 +95,239 @@ namespace HRSuite.Tests
         }
 
         [Fact]
-        public void FingerprintTransferCopiesUserCardAndTemplateToTheOtherDevice()
+        public void FingerprintTransferCopiesUserCardAndTemplateBetweenTheGroupsMachines()
         {
             var dir = Device("10.0.0.9",
                 "user|1001|Ahmed|12|0|True|55501",
                 "tmp|1001|0|1|TEMPLATE-A",
                 "tmp|1001|3|1|TEMPLATE-D");
             File.WriteAllText(Path.Combine(dir, "10.0.0.10_4370.txt"), "");
+            AttendanceDb.Clear(72);
 
-            var from = Connected("10.0.0.9");
-            var user = TransferFingerprintFuncation.GetUserInfo(from, "1001");
-            Assert.Equal(2, user.FingetPrintList.Count);
+            var users = AttendanceDb.MachineApp(p =>
+            {
+                p.AddMachine("10.0.0.9", 1);
+                p.AddMachine("10.0.0.10", 2);
+                return p.TransferFingerprint("10.0.0.9", "10.0.0.10", "1001");
+            }, "GroupCode", "72");
 
-            var to = Connected("10.0.0.10");
-            Assert.True(TransferFingerprintFuncation.SetUserInfo(2, to, user, null));
+            Assert.Equal(new[] { "1001|Ahmed|55501|TEMPLATE-A,TEMPLATE-D" }, users);
+        }
 
-            var copied = Connected("10.0.0.10");
-            var users = TransferFingerprintFuncation.GetAllUserInfoFrom(1, true, copied);
-            Assert.Equal("1001", users.Single().EnrollNumber);
-            Assert.Equal("Ahmed", users.Single().Name);
-            Assert.Equal("55501", users.Single().CardNumber);
-            var again = TransferFingerprintFuncation.GetUserInfo(copied, "1001");
-            Assert.Equal(new[] { "TEMPLATE-A", "TEMPLATE-D" }, again.FingetPrintList.Select(f => f.TmpData).ToArray());
+        [Fact]
+        public void PullWritesTodaysPunchesOnceAndASecondPullAddsNone()
+        {
+            string yesterday = DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd");
+            Device("10.0.0.11",
+                "log|7101|1|0|" + Today + " 07:58:12|0",
+                "log|7101|1|1|" + Today + " 16:01:05|0",
+                "log|7102|1|4|" + Today + " 08:10:00|0",
+                "log|7102|1|1|" + yesterday + " 16:00:00|0");
+            AttendanceDb.Clear(71, 7101, 7102);
+
+            var added = AttendanceDb.MachineApp(p =>
+            {
+                p.AddMachine("10.0.0.11", 5);
+                return new[] { p.PullToday(), p.PullToday() };
+            }, "GroupCode", "71");
+
+            Assert.Equal(new[] { 3, 0 }, added);
+            Assert.Equal(new[] { "7101|" + Today + "|07:58:12|0|5", "7101|" + Today + "|16:01:05|1|5", "7102|" + Today + "|08:10:00|0|5" },
+                AttendanceDb.Punches(7101, 7102));
+        }
+
+        [Fact]
+        public void DatabaseTransferCopiesTodaysSourceRowsOnce()
+        {
+            AttendanceDb.Clear(0, 7601, 7602);
+            AttendanceDb.SqlSource(7601, 1, "07:30:00", "0");
+            AttendanceDb.SqlSource(7602, 2, "17:05:09", "1");
+            Environment.SetEnvironmentVariable("DISPLAY", AttendanceDb.Display.Value);   // the screen is a form
+
+            var added = AttendanceDb.MachineApp(p => p.DatabaseTransfer(), "WorkOnDay", "0");
+
+            Assert.Equal(0, added[1]);
+            Assert.Equal(new[] { "7601|" + Today + "|07:30:00|0|1", "7602|" + Today + "|17:05:09|1|2" }, AttendanceDb.Punches(7601, 7602));
+        }
+    }
+
+    /// <summary>
+    /// The databases 007 and 001 work on: Payroll and Attendance on the SQL Server replacement (127.0.0.1:1433), the device
+    /// software databases attendance on PostgreSQL (127.0.0.1:5433) and MariaDB (127.0.0.1:3307). The programs read their
+    /// settings once per process, so each case runs them in an application domain of its own whose configuration file is
+    /// the program's shipped one with the case's settings over it.
+    /// </summary>
+    internal static class AttendanceDb
+    {
+        private const string Payroll = "data source=127.0.0.1;initial catalog=Payroll;user id=sa;password=";
+        private const string Attendance = "data source=127.0.0.1;initial catalog=Attendance;user id=sa;password=";
+        public const string Postgres = "Server=127.0.0.1;Port=5433;Database=attendance;User Id=attendance;Password=attendance;";
+        public const string MariaDb = "Server=127.0.0.1;Port=3307;Database=attendance;User ID=attendance;Password=attendance;";
+        private static readonly DateTime Today = DateTime.Today;
+
+        /// <summary>Removes the machines of the group (0: none) and what earlier runs stored or left in the sources for the employees.</summary>
+        public static void Clear(int group, params int[] employees)
+        {
+            using (var db = new SqlConnection(Payroll))
+            {
+                db.Execute("DELETE FROM MachineData WHERE GroupCode = @group", new { group });
+                db.Execute("DELETE FROM TimeCheckInOutPureData WHERE EmployeeCode IN @employees", new { employees });
+                db.Execute("DELETE FROM Employees WHERE EmployeeCode IN @employees", new { employees });
+            }
+            using (var db = new SqlConnection(Attendance))
+                db.Execute("DELETE FROM SSTData WHERE EmployeeCode IN @employees", new { employees });
+            using (var db = new NpgsqlConnection(Postgres))
+                db.Execute("DELETE FROM checkinout WHERE userid = ANY(@codes)", new { codes = employees.Select(e => e.ToString()).ToArray() });
+            using (var db = new MySqlConnection(MariaDb))
+                db.Execute("DELETE FROM checkinout WHERE userid IN @employees", new { employees });
+        }
+
+        /// <summary>A punch of today in the SQL Server source table SSTData.</summary>
+        public static void SqlSource(int employee, int machine, string time, string inOut)
+        {
+            using (var db = new SqlConnection(Attendance))
+                db.Execute("INSERT INTO SSTData (EmployeeCode, MachineNumber, MyDate, MyTime, InOut) VALUES (@employee, @machine, @Today, @time, @inOut)",
+                    new { employee, machine, Today, time, inOut });
+        }
+
+        public static void Employee(int employee)
+        {
+            using (var db = new SqlConnection(Payroll))
+                db.Execute("INSERT INTO Employees (EmployeeCode, Name) VALUES (@employee, @name)", new { employee, name = "Employee " + employee });
+        }
+
+        /// <summary>The punches stored for the employees, as code|day|time|in-out|machine.</summary>
+        public static string[] Punches(params int[] employees)
+        {
+            using (var db = new SqlConnection(Payroll))
+                return db.Query("SELECT EmployeeCode, MyDate, MyTime, InOut, MachineNumber FROM TimeCheckInOutPureData WHERE EmployeeCode IN @employees",
+                        new { employees })
+                    .Select(r => (string)string.Join("|", r.EmployeeCode, ((DateTime)r.MyDate).ToString("yyyy-MM-dd"), r.MyTime, r.InOut, r.MachineNumber))
+                    .OrderBy(p => p, StringComparer.Ordinal).ToArray();
+        }
+
+        public static T MachineApp<T>(Func<MachineAppProbe, T> run, params string[] settings)
+        {
+            return InProgram("MachineApp.exe.config", run, settings);
+        }
+
+        /// <summary>Runs the probe in a domain whose configuration is the program's shipped one with the settings over it.</summary>
+        public static T InProgram<TProbe, T>(string configFile, Func<TProbe, T> run, params string[] settings) where TProbe : MarshalByRefObject
+        {
+            var doc = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, configFile));
+            var appSettings = doc.Root.Element("appSettings");
+            for (int i = 0; i < settings.Length; i += 2)
+            {
+                var add = appSettings.Elements("add").FirstOrDefault(a => (string)a.Attribute("key") == settings[i]);
+                if (add == null)
+                    appSettings.Add(add = new XElement("add", new XAttribute("key", settings[i])));
+                add.SetAttributeValue("value", settings[i + 1]);
+            }
+            var config = Path.Combine(Path.GetTempPath(), "hrsuite-" + Guid.NewGuid().ToString("N") + ".config");
+            doc.Save(config);
+            var domain = AppDomain.CreateDomain("program-" + Guid.NewGuid().ToString("N"), null,
+                new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
+            try
+            {
+                return run((TProbe)domain.CreateInstanceAndUnwrap(typeof(TProbe).Assembly.FullName, typeof(TProbe).FullName));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+                File.Delete(config);
+            }
+        }
+
+        /// <summary>
+        /// A display for the forms: DISPLAY when it is set, else an Xvfb of the test run's own (Xvfb picks a free number).
+        /// </summary>
+        public static readonly Lazy<string> Display = new Lazy<string>(() =>
+        {
+            var display = Environment.GetEnvironmentVariable("DISPLAY");
+            if (!string.IsNullOrEmpty(display))
+                return display;
+            var xvfb = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -screen 0 1280x800x24 -nolisten tcp")
+                { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+            xvfb.BeginErrorReadLine();
+            EventHandler stop = (sender, e) => { try { xvfb.Kill(); } catch (InvalidOperationException) { } };
+            AppDomain.CurrentDomain.DomainUnload += stop;
+            AppDomain.CurrentDomain.ProcessExit += stop;
+            return ":" + xvfb.StandardOutput.ReadLine().Trim();
+        });
+    }
+
+    /// <summary>MachineApp's jobs as the program runs them, in a domain of their own (see AttendanceDb).</summary>
+    public class MachineAppProbe : MarshalByRefObject
+    {
+        public MachineAppProbe()
+        {
+            // Program.Main's database check; it keeps the connection for the helpers.
+            AppConfiguration.SetConnectionString();
+        }
+
+        /// <summary>A stand-in clock of the configured group as a row of MachineData.</summary>
+        public void AddMachine(string ip, int machineNo)
+        {
+            MachinesBll.AddMachineData(new MachineDataModel
+            {
+                MachineNo = machineNo, MachineName = "Clock " + machineNo, IPAddress = ip, PortNo = 4370, InVal = "0,4", OutVal = "1",
+                MachinDirection = 2, IsActive = true, GroupCode = AppConfiguration.GroupCode.Single(), DeviceMachine = 1
+            });
+        }
+
+        /// <summary>One sync of the group's machine as FrmMain runs it outside the WorkOnDay window: the rows it added.</summary>
+        public int PullToday()
+        {
+            var machine = MachinesBll.GetMachineDataByGroupCode(AppConfiguration.GroupCode).Single();
+            if (!DeviceHelper.ConnectMachinesLocalAsync(machine).Result)
+                return -1;
+            var result = DeviceHelper.GetLogDataTodayAsync(machine, 1).Result;
+            DeviceHelper.ProcessTransferMachineTransactionToday(machine, result.MachineInfos, out int added);
+            return added;
+        }
+
+        /// <summary>
+        /// The transfer screen's steps: the machines of the group (LoadMachineFrom/LoadMachineTo), the target's function
+        /// (MachinesBll.GetMachineDataById), the user read from one and written to the other; the target's users after.
+        /// </summary>
+        public string[] TransferFingerprint(string fromIp, string toIp, string enrollNumber)
+        {
+            var machines = MachinesBll.GetMachineDataByGroupCode(AppConfiguration.GroupCode);
+            var from = machines.Single(m => m.IPAddress == fromIp);
+            var to = machines.Single(m => m.IPAddress == toIp);
+            int functionTo = MachinesBll.GetMachineDataById(to.IPAddress);
+            var source = new zkemkeeper.CZKEM();
+            var target = new zkemkeeper.CZKEM();
+            if (!source.Connect_Net(from.IPAddress, from.PortNo) || !target.Connect_Net(to.IPAddress, to.PortNo))
+                return null;
+            var user = TransferFingerprintFuncation.GetUserInfo(source, enrollNumber);
+            TransferFingerprintFuncation.SetUserInfo(2, target, user, functionTo);
+
+            var copied = new zkemkeeper.CZKEM();
+            copied.Connect_Net(to.IPAddress, to.PortNo);
+            return TransferFingerprintFuncation.GetAllUserInfoFrom(1, true, copied)
+                .Select(u => string.Join("|", u.EnrollNumber, u.Name, u.CardNumber,
+                    string.Join(",", TransferFingerprintFuncation.GetUserInfo(copied, u.EnrollNumber).FingetPrintList.Select(f => f.TmpData))))
+                .ToArray();
+        }
+
+        /// <summary>
+        /// The Database transfer screen shown, and its background work run twice as its timer runs it: the new rows the
+        /// screen shows after each run.
+        /// </summary>
+        public int[] DatabaseTransfer()
+        {
+            using (var form = new FrmDataBaseTransfer())
+            {
+                form.Show();
+                var grid = (DataGridView)form.Controls.Find("DataBaseGridViewRow", true).Single();
+                var doWork = typeof(FrmDataBaseTransfer).GetMethod("bakWorker_DataBaseTransfer_DoWork", BindingFlags.Instance | BindingFlags.NonPublic);
+                return Enumerable.Range(0, 2).Select(run =>
+                {
+                    doWork.Invoke(form, new object[] { null, new DoWorkEventArgs(form.TransferMachineDataList) });
+                    return Convert.ToInt32(grid.Rows[0].Cells["NewAddRow"].Value);
+                }).ToArray();
+            }
         }
     }
 
@@ -113,6 +336,7 @@ namespace HRSuite.Tests
     /// The service reads its settings once per process, so each case runs it in an application
     /// domain of its own whose configuration file holds the settings of that case.
     /// </summary>
+    [Collection("Attendance databases")]
     public class Part001Tests
     {
         public class ServiceProbe : MarshalByRefObject
@@ -158,6 +382,72 @@ namespace HRSuite.Tests
             {
                 AppDomain.Unload(domain);
             }
+        }
+
+        public class ServiceRun : MarshalByRefObject
+        {
+            /// <summary>The service as its console start runs it: OnStart's loops, on threads of this domain.</summary>
+            public void Start()
+            {
+                new TransferDataService().Start();
+            }
+        }
+
+        [Theory]
+        [InlineData("sql")]
+        [InlineData("postgresql")]
+        [InlineData("mysql")]
+        public void SourceDatabaseCopiesTodaysPunches(string provider)
+        {
+            var today = DateTime.Today.ToString("yyyy-MM-dd");
+            string[] settings = { "AttendanceType", "2", "Provider", provider, "WorkOnDay", "0", "TableName", "checkinout", "EmpCol", "userid",
+                "MachinNoCol", "sensorid", "MyDateCol", "checktime", "LogTimeCol", "checktime", "InOutCol", "checktype" };
+            int[] codes;
+            string[] expected;
+            if (provider == "sql")
+            {
+                // Employees of the payroll database only, and not the overtime machine (OvertimeMachineNo 4).
+                codes = new[] { 7301, 7302 };
+                AttendanceDb.Clear(0, codes);
+                AttendanceDb.Employee(7301);
+                AttendanceDb.SqlSource(7301, 1, "07:45:00", "0");
+                AttendanceDb.SqlSource(7301, 4, "12:00:00", "1");
+                AttendanceDb.SqlSource(7302, 1, "07:50:00", "0");
+                settings = new[] { "AttendanceType", "2", "Provider", "sql", "WorkOnDay", "0" };
+                expected = new[] { "7301|" + today + "|07:45:00|0|1" };
+            }
+            else if (provider == "postgresql")
+            {
+                // Codes other than 0 are taken as out.
+                codes = new[] { 7401 };
+                AttendanceDb.Clear(0, codes);
+                using (var db = new NpgsqlConnection(AttendanceDb.Postgres))
+                    db.Execute("INSERT INTO checkinout (userid, checktime, checktype, sensorid) VALUES (@id, @a, '0', 'CL1'), (@id, @b, '5', 'CL1'), (@id, @c, '0', 'CL1')",
+                        new { id = "7401", a = DateTime.Today.AddHours(7.75), b = DateTime.Today.AddHours(17), c = DateTime.Today.AddDays(-1).AddHours(8) });
+                expected = new[] { "7401|" + today + "|07:45:00|0|CL1", "7401|" + today + "|17:00:00|1|CL1" };
+            }
+            else
+            {
+                codes = new[] { 7501 };
+                AttendanceDb.Clear(0, codes);
+                using (var db = new MySqlConnection(AttendanceDb.MariaDb))
+                    db.Execute("INSERT INTO checkinout (userid, checktime, checktype, sensorid) VALUES (7501, @a, '0', '1'), (7501, @b, '1', '1')",
+                        new { a = DateTime.Today.AddHours(7.75), b = DateTime.Today.AddDays(-1).AddHours(17) });
+                // The MySQL connection string the service builds names no port: the port goes with the server name.
+                settings = settings.Concat(new[] { "ServerNameConnection", "127.0.0.1;Port=3307" }).ToArray();
+                expected = new[] { "7501|" + today + "|07:45:00|0|1" };
+            }
+
+            var stored = AttendanceDb.InProgram("BioMetrixCore.exe.config", (ServiceRun s) =>
+            {
+                s.Start();
+                for (int i = 0; i < 120 && AttendanceDb.Punches(codes).Length < expected.Length; i++)
+                    Thread.Sleep(500);
+                Thread.Sleep(500);
+                return AttendanceDb.Punches(codes);
+            }, settings);
+
+            Assert.Equal(expected, stored);
         }
 
         [Fact]
