@@ -14,6 +14,7 @@ namespace ERPWeb
     {
         protected void Application_Start()
         {
+            RouteTable.Routes.MapHubs();
             AreaRegistration.RegisterAllAreas();
             FilterConfig.RegisterGlobalFilters(GlobalFilters.Filters);
             RouteConfig.RegisterRoutes(RouteTable.Routes);
@@ -37,5 +38,12 @@ namespace ERPWeb
             Thread.CurrentThread.CurrentCulture = cultureInfo;
             Thread.CurrentThread.CurrentUICulture = cultureInfo;
         }
+
+        /// <summary>
+        /// The rest of the request runs under <see cref="RequestSynchronizationContext"/>, so that the async actions find
+        /// HttpContext.Current after their awaits on Mono. (HttpContext.Current put in the logical call context instead goes
+        /// with the calls into fastcgi-mono-server's domain, which can't serialize it: the answer is never sent.)
+        /// </summary>
+        protected void Application_PostAcquireRequestState(object sender, EventArgs e) => RequestSynchronizationContext.Enter(Context);
     }
 }

@@ -626,6 +626,15 @@ class X:
                 if self.is_hint(it) and prev is not None and prev.t in ('q', 'w') and \
                         not (prev.t == 'w' and prev.u in TSQL_RESERVED):
                     pass
+                elif is_w(prev, 'IN') and out and out[-1] == 'IN' and len(it.items) == 6 and is_w(it.items[0], 'SELECT') and \
+                        it.items[1].t == 'v' and is_w(it.items[2], 'WHERE') and [i.v for i in it.items[3:]] == ['1', '=', '0']:
+                    # Dapper's empty list, IN (SELECT @p WHERE 1 = 0): its NULL would be text here; an empty array
+                    # takes the left side's type (x IN () false, x NOT IN () true, as on SQL Server)
+                    out.pop()
+                    if out and out[-1] == 'NOT':
+                        out[-1] = "<> ALL ('{}')"
+                    else:
+                        out.append("= ANY ('{}')")
                 else:
                     out.append('(' + self.query_group(it.items) + ')')
                     if k + 3 < n and is_p(items[k + 1], '.') and is_w(items[k + 2], 'VALUE') and \
@@ -888,8 +897,8 @@ class X:
         if h is not None:
             return h(self, args, g) + over, j
         low = u.lower()
-        name = low if _PLAIN.match(low) and low not in PG_QUOTE or low in ('left', 'right', 'coalesce', 'nullif') \
-            else qname(low)
+        # PostgreSQL's keywords that name functions (left, substring, trim, coalesce...) are written bare
+        name = low if _PLAIN.match(low) else qname(low)
         return '%s(%s)%s' % (name, ', '.join(self.seq(a) for a in args), over), j
 
 

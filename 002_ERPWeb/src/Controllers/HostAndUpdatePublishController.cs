@@ -23,7 +23,7 @@ namespace ERPWeb.Controllers
             
             var customerLicenseRepository = new BLL.Common.CustomerLicenseRepository(Helper.CommonHelper.BasicDbConnection, CurrentLanguage);
             var licenseData = customerLicenseRepository.GetCustomerLicenses(Convert.ToInt32(ClientCode));
-            if (licenseData.ClientModuleLicenses.Count > 0 && licenseData.ClientModuleLicenses.Count(x => x.IsLicensed) > 0)
+            if (licenseData != null && licenseData.ClientModuleLicenses.Count > 0 && licenseData.ClientModuleLicenses.Count(x => x.IsLicensed) > 0)
             {
                var activeModules= licenseData.ClientModuleLicenses.Where(x => x.IsLicensed).Select(x => x.AppModuleCode).ToList();
                 List<int> apiIdz = new List<int> { 2 };

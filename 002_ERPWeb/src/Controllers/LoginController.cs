@@ -51,7 +51,9 @@ namespace ERPWeb.Controllers
                 loginUser.SelectedBranch = branch;
                 string authenticationApi = client.GetApiByKey(ClientApi.Authentication);
                 var apiService = new ApiService();
-                var response = await apiService.Login(loginUser, authenticationApi + "/" + ApiEndPoints.ApiLogin);
+                // Waited for on the request's thread: Mono keeps HttpContext.Current (the sign-in cookie, the form's view) in no
+                // continuation after an await.
+                var response = apiService.Login(loginUser, authenticationApi + "/" + ApiEndPoints.ApiLogin).GetAwaiter().GetResult();
                 LoggedUser user = response?.Response;
                 if (response == null || !response.IsSucceded || user == null || user.UserCode == 0)
                 {
@@ -68,7 +70,7 @@ namespace ERPWeb.Controllers
                 if (!string.IsNullOrEmpty(branch.PayrollDataBaseName))
                     Session["PayrollAppConnection"] = new SqlConnectionStringBuilder(branch.BranchAppConnection) { DataSource = branch.PayrollServerName, InitialCatalog = branch.PayrollDataBaseName }.ConnectionString;
 
-                var token = await apiService.GetUserApiToken(user.UserCode, client.ClientCode.GetValueOrDefault(), authenticationApi + "/" + ApiEndPoints.ApiAuthentication);
+                var token = apiService.GetUserApiToken(user.UserCode, client.ClientCode.GetValueOrDefault(), authenticationApi + "/" + ApiEndPoints.ApiAuthentication).GetAwaiter().GetResult();
                 Session["Token"] = token?.Response;
 
                 UpdateClientLicenses(branch.BranchAppConnection, branch.BranchId.GetValueOrDefault());

@@ -15,7 +15,9 @@ namespace Models.Appraisal
         public int? CreatedBy { get; set; }
         public DateTime? CreationDate { get; set; }
         public string CreationDateHijri { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Name { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Arabic_Name { get; set; }
         [System.ComponentModel.DataAnnotations.Schema.NotMapped]
         public string DisplayName { get; set; }

@@ -7,7 +7,9 @@ namespace Models.Appraisal
     {
         public bool IsElementForManager { get; set; }
         public int? AppraisalElementCode { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Name { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Arabic_Name { get; set; }
         [System.ComponentModel.DataAnnotations.Schema.NotMapped]
         public string DisplayName { get; set; }

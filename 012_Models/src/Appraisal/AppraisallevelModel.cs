@@ -15,7 +15,9 @@ namespace Models.Appraisal
         public DateTime? CreationDate { get; set; }
         public decimal? MaxValuePercentage { get; set; }
         public decimal? MaxEmployeePercentage { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Name { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Arabic_Name { get; set; }
         [System.ComponentModel.DataAnnotations.Schema.NotMapped]
         public string DisplayName { get; set; }

@@ -7,7 +7,9 @@ namespace Models.Appraisal
     {
         public int? EvaluationPeriodCode { get; set; }
         public int? EvaluationTypeCode { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Name { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Arabic_Name { get; set; }
         public string DisplayName { get; set; }
         public DateTime? PeriodFromDate { get; set; }

@@ -27,7 +27,7 @@ namespace BLL.AdminComm.Tracks
         private string Name => LanguageId == Languages.Arabic ? "Arabic_Name" : "Name";
 
         private string Select =>
-            "SELECT et.EmployeeTrackCode, et.EmployeeCode, e." + Name + " AS EmployeeName, s." + Name + " AS SectionName, et.TransactionTypeCode, " +
+            "SELECT et.EmployeeTrackCode, et.EmployeeCode, e." + (LanguageId == Languages.Arabic ? "Arabic_Name" : "English_Name") + " AS EmployeeName, s." + Name + " AS SectionName, et.TransactionTypeCode, " +
             "tt." + Name + " AS TransactionTypeName, et.TrackCode, t." + Name + " AS TrackName FROM AC_EmployeeTrack et " +
             "LEFT JOIN Employee e ON e.EmployeeCode = et.EmployeeCode LEFT JOIN Section s ON s.SectionCode = e.SectionCode " +
             "LEFT JOIN AC_TransactionType tt ON tt.TransactionTypeCode = et.TransactionTypeCode LEFT JOIN AC_Track t ON t.TrackCode = et.TrackCode ";

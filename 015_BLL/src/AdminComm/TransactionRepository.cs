@@ -14,7 +14,7 @@ namespace BLL.AdminComm
         /// <summary>Deletes every transaction with its replies, decisions and employee transactions; OperationResult is the rows deleted.</summary>
         public void DeleteAllTransactions()
         {
-            OperationResult = TableCleaner.DeleteAll(ConnectionString, new[] { "TransactionReply", "TransactionDecision", "EmpTransaction", "Transaction" });
+            OperationResult = TableCleaner.DeleteAll(ConnectionString, new[] { "AC_TransactionEnquiryReply", "AC_TransactionEnquiry", "AC_TransactionNotes", "AC_TransactionAuthority", "AC_Decision", "AC_EmpTransaction", "AC_Transaction" });
         }
 
         public void Dispose()

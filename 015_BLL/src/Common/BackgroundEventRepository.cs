@@ -57,10 +57,25 @@ namespace BLL.Common
             }
         }
 
+        /// <summary>
+        /// True when another event's period shares a day with the model's (the controller answers -2 with MsgOverlapBetweenLabe).
+        /// </summary>
+        private static bool Overlaps(SqlConnection connection, BackgroundEventModel model)
+        {
+            return connection.ExecuteScalar<int>("SELECT COUNT(1) FROM BackgroundEvent WHERE Code <> ISNULL(@Code, 0) AND ClientCode = @ClientCode " +
+                "AND CAST(DateFtom AS date) <= CAST(@DateTo AS date) AND CAST(DateTo AS date) >= CAST(@DateFtom AS date)", model) > 0;
+        }
+
         public int Add(BackgroundEventModel model)
         {
             using (var connection = new SqlConnection(ConnectionString))
             {
+                if (Overlaps(connection, model))
+                {
+                    OperationResult = -2;
+                    return 0;
+                }
+
                 int code = connection.ExecuteScalar<int>(
                     "INSERT INTO BackgroundEvent (ClientCode, Name, Arabic_Name, DateFtom, DateTo, FileName) " +
                     "VALUES (@ClientCode, @Name, @Arabic_Name, @DateFtom, @DateTo, @FileName); SELECT CAST(SCOPE_IDENTITY() AS int);", model);
@@ -73,6 +88,12 @@ namespace BLL.Common
         {
             using (var connection = new SqlConnection(ConnectionString))
             {
+                if (Overlaps(connection, model))
+                {
+                    OperationResult = -2;
+                    return;
+                }
+
                 int rows = connection.Execute(
                     "UPDATE BackgroundEvent SET ClientCode = @ClientCode, Name = @Name, Arabic_Name = @Arabic_Name, DateFtom = @DateFtom, " +
                     "DateTo = @DateTo, FileName = @FileName WHERE Code = @Code", model);

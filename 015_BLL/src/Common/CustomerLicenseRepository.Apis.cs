@@ -16,7 +16,8 @@ namespace BLL.Common
         {
             using (var connection = new SqlConnection(ConnectionString))
             {
-                return connection.Query<int>("SELECT AppModuleCode FROM CustomerModuleLicense WHERE ClientCode = @clientCode AND IsLicensed = 1", new { clientCode }).ToList();
+                // Called on the branch database, which keeps the client's module licences in AppModule.
+                return connection.Query<int>("SELECT AppModuleCode FROM AppModule WHERE IsLicensed = 1").ToList();
             }
         }
 

@@ -25,8 +25,8 @@ namespace BLL.Common
             using (var connection = new SqlConnection(ConnectionString))
             {
                 return connection.Query<EmployeeEmailModel>(
-                    "SELECT EmployeeCode, EmpCode, " + (LanguageId == Languages.Arabic ? "Arabic_Name" : "Name") + " AS EmployeeName, SectionCode, Email " +
-                    "FROM Employee WHERE (@sectionCode IS NULL OR @sectionCode = '' OR SectionCode = @sectionCode) ORDER BY EmpCode",
+                    "SELECT EmployeeCode, EmployeeCode AS EmpCode, " + (LanguageId == Languages.Arabic ? "Arabic_Name" : "English_Name") + " AS EmployeeName, SectionCode, Email " +
+                    "FROM Employee WHERE (@sectionCode IS NULL OR @sectionCode = '' OR SectionCode = @sectionCode) ORDER BY EmployeeCode",
                     new { sectionCode }).ToList();
             }
         }

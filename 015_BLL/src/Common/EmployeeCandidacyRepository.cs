@@ -25,10 +25,10 @@ namespace BLL.Common
             get
             {
                 return "SELECT ec.EmployeeCandidacyID, ec.CandidacySetupCode, cs.CandidacyTypeCode, ec.SectionCode, ec.SectionName, ec.EmpCode, " +
-                    (LanguageId == Languages.Arabic ? "e.Arabic_Name" : "e.Name") + " AS EmployeeName, ec.Notes, ec.CandidacyDate, " +
+                    (LanguageId == Languages.Arabic ? "e.Arabic_Name" : "e.English_Name") + " AS EmployeeName, ec.Notes, ec.CandidacyDate, " +
                     "CAST(CASE WHEN cs.ToDate < CAST(GETDATE() AS date) THEN 1 ELSE 0 END AS bit) AS CandidacySetupExpired " +
                     "FROM EmployeeCandidacy ec INNER JOIN CandidacySetup cs ON cs.CandidacySetupCode = ec.CandidacySetupCode " +
-                    "LEFT JOIN Employee e ON e.EmpCode = ec.EmpCode ";
+                    "LEFT JOIN Employee e ON e.EmployeeCode = ec.EmpCode ";
             }
         }
 

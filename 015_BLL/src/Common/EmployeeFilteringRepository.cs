@@ -46,7 +46,7 @@ namespace BLL.Common
             using (var connection = new SqlConnection(ConnectionString))
             {
                 var codes = connection.Query<int>(
-                    "SELECT EmployeeCode FROM Employee WHERE IsActive = 1 " +
+                    "SELECT EmployeeCode FROM Employee WHERE Active = 1 " +
                     (locations.Count > 0 ? "AND LocationCode IN @locations " : "") +
                     (divisions.Count > 0 ? "AND DivisionCode IN @divisions " : "") +
                     (departments.Count > 0 ? "AND DepartmentCode IN @departments " : "") +

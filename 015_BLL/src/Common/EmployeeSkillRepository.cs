@@ -23,7 +23,7 @@ namespace BLL.Common
             get
             {
                 string name = LanguageId == Languages.Arabic ? "Arabic_Name" : "Name";
-                return "SELECT s.EmployeeSkillCode, s.EmployeeCode, e." + name + " AS EmployeeName, s.SkillTypeCode, t." + name + " AS SkillTypeName, s.Notes, " +
+                return "SELECT s.EmployeeSkillCode, s.EmployeeCode, e." + (name == "Name" ? "English_Name" : name) + " AS EmployeeName, s.SkillTypeCode, t." + name + " AS SkillTypeName, s.Notes, " +
                     "s.CreatedBy, s.CreationDate, s.ModifiedBy, s.ModificationDate FROM EmployeeSkill s " +
                     "INNER JOIN SkillType t ON t.SkillTypeCode = s.SkillTypeCode LEFT JOIN Employee e ON e.EmployeeCode = s.EmployeeCode ";
             }

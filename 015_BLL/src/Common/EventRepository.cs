@@ -29,7 +29,7 @@ namespace BLL.Common
             {
                 return "SELECT ev.EventCode, ev.Title, ev.Description, ev.Start, ev.[End], ev.Start AS StartWithTime, ev.[End] AS EndWithTime, ev.IsAllDay, " +
                     "ev.CreatedBy, u.UserName AS CreatorName, ev.CreationDate, ev.CreationDateHijri, ev.ModifiedBy, ev.ModificationDate, ev.ModificationDateHijri " +
-                    "FROM [Event] ev LEFT JOIN SecurityUser u ON u.UserCode = ev.CreatedBy ";
+                    "FROM [Event] ev LEFT JOIN SecurityUser u ON u.SecurityUserCode = ev.CreatedBy ";
             }
         }
 
@@ -80,8 +80,8 @@ namespace BLL.Common
             using (var connection = new SqlConnection(ConnectionString))
             {
                 return connection.Query<EventEmployeeModel>(
-                    "SELECT e.EmployeeCode, e.EmpCode, e." + NameColumn + " AS EmployeeName, e.SectionCode, CAST(1 AS bit) AS IsChecked " +
-                    "FROM EventEmployee ee INNER JOIN Employee e ON e.EmployeeCode = ee.EmployeeCode WHERE ee.EventCode = @eventCode ORDER BY e.EmpCode",
+                    "SELECT e.EmployeeCode, e.EmployeeCode AS EmpCode, e." + (LanguageId == Languages.Arabic ? "Arabic_Name" : "English_Name") + " AS EmployeeName, e.SectionCode, CAST(1 AS bit) AS IsChecked " +
+                    "FROM EventEmployee ee INNER JOIN Employee e ON e.EmployeeCode = ee.EmployeeCode WHERE ee.EventCode = @eventCode ORDER BY e.EmployeeCode",
                     new { eventCode }).ToList();
             }
         }
@@ -97,10 +97,10 @@ namespace BLL.Common
             using (var connection = new SqlConnection(ConnectionString))
             {
                 var employees = connection.Query<EventEmployeeModel>(
-                    "SELECT e.EmployeeCode, e.EmpCode, e." + NameColumn + " AS EmployeeName, e.SectionCode, " +
+                    "SELECT e.EmployeeCode, e.EmployeeCode AS EmpCode, e." + (LanguageId == Languages.Arabic ? "Arabic_Name" : "English_Name") + " AS EmployeeName, e.SectionCode, " +
                     "CAST(CASE WHEN ee.EmployeeCode IS NULL THEN 0 ELSE 1 END AS bit) AS IsChecked FROM Employee e " +
                     "LEFT JOIN EventEmployee ee ON ee.EmployeeCode = e.EmployeeCode AND ee.EventCode = @eventCode " +
-                    "WHERE e.SectionCode IN @sectionList ORDER BY e.EmpCode", new { eventCode, sectionList }).ToList();
+                    "WHERE e.SectionCode IN @sectionList ORDER BY e.EmployeeCode", new { eventCode, sectionList }).ToList();
                 return isChecked.HasValue ? employees.Where(p => p.IsChecked == isChecked.Value).ToList() : employees;
             }
         }

@@ -52,7 +52,7 @@ namespace BLL.Common
             using (var connection = new SqlConnection(ConnectionString))
             {
                 return connection.Query<EmployeOrientationModel>(
-                    "SELECT ISNULL(@orientationCode, 0) AS OrientationCode, e.EmployeeCode, e.Name, e.Arabic_Name, ISNULL(eo.IsRead, 0) AS IsRead, eo.ReadDate, ISNULL(eo.Closed, 0) AS Closed " +
+                    "SELECT ISNULL(@orientationCode, 0) AS OrientationCode, e.EmployeeCode, e.English_Name AS Name, e.Arabic_Name, ISNULL(eo.IsRead, 0) AS IsRead, eo.ReadDate, ISNULL(eo.Closed, 0) AS Closed " +
                     "FROM Employee e LEFT JOIN EmployeOrientation eo ON eo.EmployeeCode = e.EmployeeCode AND eo.OrientationCode = @orientationCode " +
                     "WHERE e.HiringDate >= @fromHiringDate AND (@durationDisplayOrientation <= 0 OR e.HiringDate < DATEADD(day, @durationDisplayOrientation, @fromHiringDate)) " +
                     "ORDER BY e.HiringDate, e.EmployeeCode",
@@ -186,7 +186,7 @@ namespace BLL.Common
             using (var connection = new SqlConnection(ConnectionString))
             {
                 return connection.Query<EmployeOrientationModel>(
-                    "SELECT eo.OrientationCode, " + NameColumn("o") + " AS OrientationName, eo.EmployeeCode, e.Name, e.Arabic_Name, eo.IsRead, eo.ReadDate, eo.Closed, " +
+                    "SELECT eo.OrientationCode, " + NameColumn("o") + " AS OrientationName, eo.EmployeeCode, e.English_Name AS Name, e.Arabic_Name, eo.IsRead, eo.ReadDate, eo.Closed, " +
                     "ISNULL((SELECT SUM(a.AnswerGrade) FROM OrientationQuestionAnswer a WHERE a.OrientationCode = eo.OrientationCode AND a.EmployeeCode = eo.EmployeeCode), 0) AS TotalGrade " +
                     "FROM EmployeOrientation eo JOIN Orientation o ON o.OrientationCode = eo.OrientationCode JOIN Employee e ON e.EmployeeCode = eo.EmployeeCode " +
                     "WHERE eo.OrientationCode = @orientationCode AND (@closedStatus IS NULL OR eo.Closed = @closedStatus) ORDER BY eo.EmployeeCode",

@@ -30,7 +30,7 @@ namespace BLL.Common
             using (var connection = new SqlConnection(ConnectionString))
             {
                 var employees = connection.Query<UserEmployeeOrganizationModel>(
-                    "SELECT uo.UserEmployeeOrgCode, @userId AS SecurityUserCode, e.EmployeeCode, e.EmpCode, " + (LanguageId == Languages.Arabic ? "e.Arabic_Name" : "e.Name") +
+                    "SELECT uo.UserEmployeeOrgCode, @userId AS SecurityUserCode, e.EmployeeCode, e.EmployeeCode AS EmpCode, " + (LanguageId == Languages.Arabic ? "e.Arabic_Name" : "e.English_Name") +
                     " AS EmployeeName, e.SectionCode, ISNULL(uo.IsExcluded, 0) AS IsExcluded, CAST(CASE WHEN uo.UserEmployeeOrgCode IS NULL THEN 0 ELSE 1 END AS bit) AS IsSelected " +
                     "FROM Employee e LEFT JOIN UserEmployeeOrganization uo ON uo.EmployeeCode = e.EmployeeCode AND uo.SecurityUserCode = @userId " +
                     "WHERE e.LocationCode IN @locations ORDER BY e.EmployeeCode",

@@ -160,7 +160,7 @@ namespace BLL.Common
         {
             using (var connection = new SqlConnection(ConnectionString))
             {
-                connection.Execute("UPDATE u SET u.Name = e.Name, u.Arabic_Name = e.Arabic_Name, u.Email = e.EMail FROM SecurityUser u INNER JOIN Employee e ON e.EmployeeCode = u.EmployeeCode");
+                connection.Execute("UPDATE u SET u.Name = e.English_Name, u.Arabic_Name = e.Arabic_Name, u.Email = e.EMail FROM SecurityUser u INNER JOIN Employee e ON e.EmployeeCode = u.EmployeeCode");
                 return true;
             }
         }

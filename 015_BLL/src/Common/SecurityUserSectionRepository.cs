@@ -66,7 +66,7 @@ namespace BLL.Common
             using (var connection = new SqlConnection(ConnectionString))
             {
                 var employees = connection.Query<SecurityUserEmployeeModel>(
-                    "SELECT ue.SecurityUserCode, e.EmployeeCode, e.EmpCode, " + NameColumn("e") + " AS EmployeeName, e.SectionCode, ue.LocationCode, ue.FullOption, CAST(1 AS bit) AS IsSelected " +
+                    "SELECT ue.SecurityUserCode, e.EmployeeCode, e.EmployeeCode AS EmpCode, " + NameColumn("e").Replace(".Name", ".English_Name") + " AS EmployeeName, e.SectionCode, ue.LocationCode, ue.FullOption, CAST(1 AS bit) AS IsSelected " +
                     "FROM SecurityUserEmployee ue JOIN Employee e ON e.EmployeeCode = ue.EmployeeCode " +
                     "WHERE ue.SecurityUserCode = @userCode AND ue.LocationCode = @locationCode ORDER BY e.EmployeeCode",
                     new { userCode, locationCode }).ToList();
@@ -148,7 +148,7 @@ namespace BLL.Common
             using (var connection = new SqlConnection(ConnectionString))
             {
                 return connection.Query<SecurityUserEmployeeModel>(
-                    "SELECT @userId AS SecurityUserCode, e.EmployeeCode, e.EmpCode, " + NameColumn("e") + " AS EmployeeName, e.SectionCode, @locationCode AS LocationCode, " +
+                    "SELECT @userId AS SecurityUserCode, e.EmployeeCode, e.EmployeeCode AS EmpCode, " + NameColumn("e").Replace(".Name", ".English_Name") + " AS EmployeeName, e.SectionCode, @locationCode AS LocationCode, " +
                     "ISNULL(ue.FullOption, 0) AS FullOption, CAST(CASE WHEN ue.EmployeeCode IS NULL THEN 0 ELSE 1 END AS bit) AS IsSelected " +
                     "FROM Employee e LEFT JOIN SecurityUserEmployee ue ON ue.EmployeeCode = e.EmployeeCode AND ue.LocationCode = @locationCode AND ue.SecurityUserCode = @userId " +
                     "WHERE e.SectionCode IN @sections ORDER BY e.EmployeeCode",

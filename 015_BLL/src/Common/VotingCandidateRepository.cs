@@ -21,7 +21,7 @@ namespace BLL.Common
 
         private string EmployeeName
         {
-            get { return LanguageId == Languages.Arabic ? "e.Arabic_Name" : "e.Name"; }
+            get { return LanguageId == Languages.Arabic ? "e.Arabic_Name" : "e.English_Name"; }
         }
 
         /// <summary>
@@ -48,7 +48,7 @@ namespace BLL.Common
                     "SELECT v.VoteSettingID, ec.EmployeeCandidacyID, ec.EmpCode, " + EmployeeName + " AS CandidateEmployeeName, ec.SectionName, v.Year, v.Month, " +
                     "@SrchUserId AS VoterUserCode, CAST(CASE WHEN vc.VotingCandidateCode IS NULL THEN 0 ELSE 1 END AS bit) AS IsVoted, vc.VotingCandidateCode, vc.VoteDate " +
                     "FROM VoteSetting v JOIN CandidacySetup cs ON cs.CandidacySetupCode = v.CandidacySetupCode " +
-                    "JOIN EmployeeCandidacy ec ON ec.CandidacySetupCode = v.CandidacySetupCode JOIN Employee e ON e.EmpCode = ec.EmpCode " +
+                    "JOIN EmployeeCandidacy ec ON ec.CandidacySetupCode = v.CandidacySetupCode JOIN Employee e ON e.EmployeeCode = ec.EmpCode " +
                     "LEFT JOIN VotingCandidate vc ON vc.VoteSettingID = v.VoteSettingID AND vc.EmployeeCandidacyID = ec.EmployeeCandidacyID AND vc.VoterUserCode = @SrchUserId " +
                     "WHERE CAST(GETDATE() AS date) BETWEEN CAST(v.VoteStartDate AS date) AND CAST(v.VoteEndDate AS date) " +
                     "AND (@SrchYear IS NULL OR v.Year = @SrchYear) AND (@SrchMonth IS NULL OR v.Month = @SrchMonth) " +
@@ -68,7 +68,7 @@ namespace BLL.Common
                     "SELECT v.VoteSettingID, ec.EmployeeCandidacyID, ec.EmpCode, " + EmployeeName + " AS CandidateEmployeeName, ec.SectionName, v.Year, v.Month, COUNT(1) AS VotesCount " +
                     "FROM VotingCandidate vc JOIN VoteSetting v ON v.VoteSettingID = vc.VoteSettingID " +
                     "JOIN CandidacySetup cs ON cs.CandidacySetupCode = v.CandidacySetupCode " +
-                    "JOIN EmployeeCandidacy ec ON ec.EmployeeCandidacyID = vc.EmployeeCandidacyID JOIN Employee e ON e.EmpCode = ec.EmpCode " +
+                    "JOIN EmployeeCandidacy ec ON ec.EmployeeCandidacyID = vc.EmployeeCandidacyID JOIN Employee e ON e.EmployeeCode = ec.EmpCode " +
                     "WHERE (@SrchYear IS NULL OR v.Year = @SrchYear) AND (@SrchMonth IS NULL OR v.Month = @SrchMonth) " +
                     "AND (@SrchCandidacyTypeCode IS NULL OR cs.CandidacyTypeCode = @SrchCandidacyTypeCode) " +
                     "GROUP BY v.VoteSettingID, ec.EmployeeCandidacyID, ec.EmpCode, " + EmployeeName + ", ec.SectionName, v.Year, v.Month ORDER BY COUNT(1) DESC",

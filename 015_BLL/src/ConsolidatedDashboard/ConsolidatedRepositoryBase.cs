@@ -10,8 +10,8 @@ using SharedKernel;
 namespace BLL.ConsolidatedDashboard
 {
     /// <summary>
-    /// Base of the consolidated reports: runs one query on the payroll database of each chosen branch of the client (the
-    /// branch's PayrollServerName/PayrollDataBaseName) and returns the rows of all of them, each stamped with its branch.
+    /// Base of the consolidated reports: runs one query on the database of each chosen branch of the client (the
+    /// branch's ServerName/DatabaseName) and returns the rows of all of them, each stamped with its branch.
     /// </summary>
     public abstract class ConsolidatedRepositoryBase
     {
@@ -45,7 +45,7 @@ namespace BLL.ConsolidatedDashboard
                 var branch = branches.FirstOrDefault(p => p.BranchCode == branchCode);
                 if (branch == null)
                     continue;
-                using (var connection = new SqlConnection(ConnectionStringData.GetConnectionString(null, branch.PayrollServerName, branch.PayrollDataBaseName)))
+                using (var connection = new SqlConnection(ConnectionStringData.GetConnectionString(null, branch.ServerName, branch.DatabaseName)))
                 {
                     var rows = connection.Query<T>(sql, parameters).ToList();
                     rows.ForEach(p =>

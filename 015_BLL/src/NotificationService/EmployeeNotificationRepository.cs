@@ -31,7 +31,7 @@ namespace BLL.NotificationService
                 var page = connection.Query<EmployeeNotificationModel>("SELECT * FROM EmployeeNotification WHERE EmployeeCode IN @userEmployees " +
                     "ORDER BY NotificationDate DESC, EmployeeNotificationCode DESC OFFSET @skip ROWS FETCH NEXT @take ROWS ONLY", new { userEmployees, skip, take }).ToList();
                 var codes = page.Select(p => p.EmployeeCode).Distinct().ToList();
-                employees = connection.Query<EmployeeModel>("SELECT EmployeeCode, Name, Arabic_Name FROM Employee WHERE EmployeeCode IN @codes", new { codes }).ToList();
+                employees = connection.Query<EmployeeModel>("SELECT EmployeeCode, English_Name AS Name, Arabic_Name FROM Employee WHERE EmployeeCode IN @codes", new { codes }).ToList();
                 var types = page.Where(p => p.NotificationTemplateTypeCode.HasValue).Select(p => p.NotificationTemplateTypeCode.Value).Distinct().ToList();
                 notificationTemplateTypes = connection.Query<NotificationTemplateTypeModel>("SELECT NotificationTemplateTypeCode, Name, Arabic_Name FROM NotificationTemplateType " +
                     "WHERE NotificationTemplateTypeCode IN @types", new { types }).ToList();

@@ -117,7 +117,7 @@ namespace BLL.NotificationService
             using (var connection = new SqlConnection(ConnectionString))
             {
                 return connection.Query<NotifEmployeesGroupDetailsModel>(
-                    "SELECT e.EmployeeCode, e." + (LanguageId == Languages.Arabic ? "Arabic_Name" : "Name") + " AS EmployeeName, e.EMail, @id AS NotifEmployeesGroupId, " +
+                    "SELECT e.EmployeeCode, e." + (LanguageId == Languages.Arabic ? "Arabic_Name" : "English_Name") + " AS EmployeeName, e.EMail, @id AS NotifEmployeesGroupId, " +
                     "CAST(CASE WHEN EXISTS (SELECT 1 FROM NotifEmployeesGroupDetails d WHERE d.NotifEmployeesGroupId = @id AND d.EmployeeCode = e.EmployeeCode) THEN 1 ELSE 0 END AS bit) AS IsSelected " +
                     "FROM Employee e WHERE e.EmployeeCode IN @teamEmployees AND e.Active IN (1, 3) " +
                     "AND NOT EXISTS (SELECT 1 FROM NotifEmployeesGroupDetails o WHERE o.NotifEmployeesGroupId <> @id AND o.EmployeeCode = e.EmployeeCode) " +

@@ -40,7 +40,7 @@ namespace BLL.NotificationService
                     "SELECT v.NotifVactionDueCode, v.PYear, v.Period, v.ConPeriod, v.CreatedBy, v.CreationDate, v.ModifiedBy, v.ModificationDate, " +
                     "v.SectionCode, v.Status, v.EmployeeType, CASE WHEN @language = 1 THEN c.Arabic_Name ELSE c.Name END AS CreatedByName, " +
                     "CASE WHEN @language = 1 THEN m.Arabic_Name ELSE m.Name END AS ModifiedByName FROM NotifVactionDue v " +
-                    "LEFT JOIN SecurityUser c ON c.UserCode = v.CreatedBy LEFT JOIN SecurityUser m ON m.UserCode = v.ModifiedBy " +
+                    "LEFT JOIN SecurityUser c ON c.SecurityUserCode = v.CreatedBy LEFT JOIN SecurityUser m ON m.SecurityUserCode = v.ModifiedBy " +
                     "ORDER BY v.NotifVactionDueCode DESC", new { language = (int)LanguageId }).ToList();
             }
         }
@@ -61,7 +61,7 @@ namespace BLL.NotificationService
             {
                 var list = connection.Query<NotifVactionDueDetailModel>(
                     "SELECT d.NotifVactionDueDetailCode, d.NotifVactionDueCode, d.EmployeeCode, d.EMail, d.IsSent, d.SentDate, d.Reason, e.SectionCode, " +
-                    "CASE WHEN @language = 1 THEN e.Arabic_Name ELSE e.Name END AS EmployeeName FROM NotifVactionDueDetail d " +
+                    "CASE WHEN @language = 1 THEN e.Arabic_Name ELSE e.English_Name END AS EmployeeName FROM NotifVactionDueDetail d " +
                     "JOIN Employee e ON e.EmployeeCode = d.EmployeeCode WHERE d.NotifVactionDueCode = @id ORDER BY d.NotifVactionDueDetailCode",
                     new { id, language = (int)LanguageId }).ToList();
                 for (int i = 0; i < list.Count; i++)
@@ -79,7 +79,7 @@ namespace BLL.NotificationService
             List<int> emailEmployeesGroupIdz, byte employeeType, byte getByStatus, List<int> userEmployees, byte? sentStatus)
         {
             string sql =
-                "SELECT e.EmployeeCode, CASE WHEN @language = 1 THEN e.Arabic_Name ELSE e.Name END AS EmployeeName, e.SectionCode, " +
+                "SELECT e.EmployeeCode, CASE WHEN @language = 1 THEN e.Arabic_Name ELSE e.English_Name END AS EmployeeName, e.SectionCode, " +
                 "COALESCE(NULLIF(e.EMail, ''), d.EMail) AS EMail, ISNULL(d.IsSent, 0) AS IsSent, d.SentDate, d.Reason FROM Employee e " +
                 "LEFT JOIN NotifVactionDueDetail d ON d.EmployeeCode = e.EmployeeCode AND d.NotifVactionDueCode = @code " +
                 "WHERE e.Active IN (1, 3) AND e." + EmployeesWithRight + " AND e.EmployeeCode IN @userEmployees";
@@ -126,7 +126,7 @@ namespace BLL.NotificationService
             using (var connection = new SqlConnection(ConnectionString))
             {
                 return connection.Query<NotifVactionDueDetailModel>(
-                    "SELECT e.EmployeeCode, CASE WHEN @language = 1 THEN e.Arabic_Name ELSE e.Name END AS EmployeeName, e.SectionCode, " +
+                    "SELECT e.EmployeeCode, CASE WHEN @language = 1 THEN e.Arabic_Name ELSE e.English_Name END AS EmployeeName, e.SectionCode, " +
                     "COALESCE(NULLIF(e.EMail, ''), d.EMail) AS EMail, ISNULL(d.IsSent, 0) AS IsSent, d.SentDate, d.Reason, " +
                     "ISNULL(d.NotifVactionDueDetailCode, 0) AS NotifVactionDueDetailCode, @code AS NotifVactionDueCode FROM Employee e " +
                     "LEFT JOIN NotifVactionDueDetail d ON d.EmployeeCode = e.EmployeeCode AND d.NotifVactionDueCode = @code " +
@@ -177,7 +177,7 @@ namespace BLL.NotificationService
         {
             CommonFunctions.SetCrystalReportThreadData(threadModel);
             int code = model.NotifVactionDueCode.GetValueOrDefault();
-            string sql = "SELECT EmployeeCode, Name, Arabic_Name, EMail, BirthDate, LocationCode FROM Employee WHERE Active = 1 AND " + EmployeesWithRight +
+            string sql = "SELECT EmployeeCode, English_Name AS Name, Arabic_Name, EMail, BirthDate, LocationCode FROM Employee WHERE Active = 1 AND " + EmployeesWithRight +
                 (model.Resend ? " AND EmployeeCode NOT IN (SELECT EmployeeCode FROM NotifVactionDueDetail WHERE NotifVactionDueCode = @code AND IsSent = 1)" : "");
             var sectionCodes = string.IsNullOrEmpty(model.SectionCode) ? new List<string>() : model.SectionCode.Split(',').ToList();
             List<int> chosen = model.LstEmployees.Select(p => p.EmployeeCode).ToList();

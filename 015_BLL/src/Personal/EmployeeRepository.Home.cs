@@ -72,7 +72,7 @@ namespace BLL.Personal
                 new { employeeCode, timePermissionTypeCode, year });
 
         public VacationDueModel GetEmployeeBalanceCheck(int employeeCode, int? year) =>
-            QueryOne<VacationDueModel>("SELECT EmployeeCode, Year, PreviousBalance, YearDue, Consumed, Remaining FROM VacationDue WHERE EmployeeCode = @employeeCode AND Year = @year",
+            QueryOne<VacationDueModel>("SELECT EmployeeCode, PYear AS Year, PreviousBalance, YearDue, Consumed, Remaining FROM VacationDue WHERE EmployeeCode = @employeeCode AND PYear = @year",
                 new { employeeCode, year });
 
         public List<TimeCheckInOutPureDataModel> GetEmployeeAttendancePureData(int employeeCode, DateTime from, DateTime to) =>

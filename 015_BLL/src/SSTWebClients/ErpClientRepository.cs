@@ -23,7 +23,8 @@ namespace SSTWebClients
         }
 
         /// <summary>
-        /// The client with this code; with <paramref name="withModuleLicenses"/> its module licences too.
+        /// The client with this code and its web APIs' addresses (ClientAPI, CustomerAPI); with <paramref name="withModuleLicenses"/>
+        /// its module licences too.
         /// An empty model (no ClientCode) when the client is unknown.
         /// </summary>
         public ClientModel GetClientByCode(string clientCode, bool withModuleLicenses)
@@ -38,6 +39,10 @@ namespace SSTWebClients
                     client.ClientModuleLicenses = connection.Query<AppModuleClientModel>(
                         "SELECT AppModuleCode, ClientCode, IsLicensed, LicenseNumber FROM AppModuleClient WHERE ClientCode = @ClientCode",
                         new { client.ClientCode }).ToList();
+                if (client.ClientCode.HasValue)
+                    client.ClientApis = connection.Query<ClientAPIModel>(
+                        "SELECT a.ApiId, a.Name, a.FileName, ISNULL(a.PortNo, 0) AS PortNo, a.AppModuleCode, c.ApiUrl, c.IsActive FROM ClientAPI a " +
+                        "JOIN CustomerAPI c ON c.ApiId = a.ApiId WHERE c.ClientCode = @ClientCode ORDER BY a.ApiId", new { client.ClientCode }).ToList();
                 return client;
             }
         }

@@ -24,7 +24,7 @@ namespace BLL.WorkFlow
         {
             using (var connection = new SqlConnection(ConnectionString))
             {
-                return connection.QueryFirstOrDefault<VacationDueModel>("SELECT * FROM VacationDue WHERE EmployeeCode = @employeeCode AND [Year] = @year",
+                return connection.QueryFirstOrDefault<VacationDueModel>("SELECT *, PYear AS [Year] FROM VacationDue WHERE EmployeeCode = @employeeCode AND PYear = @year",
                     new { employeeCode, year }) ?? new VacationDueModel { EmployeeCode = employeeCode, Year = year };
             }
         }

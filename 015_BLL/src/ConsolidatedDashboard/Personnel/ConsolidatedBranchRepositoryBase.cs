@@ -10,7 +10,7 @@ namespace BLL.ConsolidatedDashboard
 {
     /// <summary>
     /// Base of the consolidated dashboard lists: each reads the database of the one branch clicked (the branch's
-    /// PayrollServerName/PayrollDataBaseName, found in the client's branches of the application database).
+    /// ServerName/DatabaseName, found in the client's branches of the application database).
     /// </summary>
     public abstract class ConsolidatedBranchRepositoryBase
     {
@@ -31,7 +31,7 @@ namespace BLL.ConsolidatedDashboard
         protected string BranchConnection(int branchCode)
         {
             var branch = new BranchRepository(AppConnectionString, ClientCode, Language).GetById(branchCode);
-            return ConnectionStringData.GetConnectionString(null, branch.PayrollServerName, branch.PayrollDataBaseName);
+            return ConnectionStringData.GetConnectionString(null, branch.ServerName, branch.DatabaseName);
         }
 
         protected string NameColumn(string alias) => alias + "." + (Language == Languages.Arabic ? "Arabic_Name" : "Name");
@@ -59,7 +59,7 @@ namespace BLL.ConsolidatedDashboard
                     FieldCode = branchCode,
                     Code = branchCode.ToString(),
                     FieldName = Language == Languages.Arabic && !string.IsNullOrEmpty(branch.NameAr) ? branch.NameAr : branch.Name,
-                    Value = value(ConnectionStringData.GetConnectionString(null, branch.PayrollServerName, branch.PayrollDataBaseName))
+                    Value = value(ConnectionStringData.GetConnectionString(null, branch.ServerName, branch.DatabaseName))
                 });
             }
             return result;

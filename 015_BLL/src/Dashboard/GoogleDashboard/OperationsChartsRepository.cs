@@ -29,8 +29,8 @@ namespace BLL.Dashboard.GoogleDashboard
 
         /// <summary>Employees in service by sex (1 male, 2 female).</summary>
         public DataTable GetMaleFemaleCount(byte locationCode, DateTime startDate, DateTime endDate) =>
-            Table("SELECT CASE e.Sex WHEN 2 THEN N'" + (LanguageId == Languages.Arabic ? "إناث" : "Female") + "' ELSE N'" + (LanguageId == Languages.Arabic ? "ذكور" : "Male") + "' END AS Gender, " +
-                  "COUNT(1) AS EmployeesCount FROM Employee e WHERE " + InService + OfLocation + " GROUP BY CASE e.Sex WHEN 2 THEN 2 ELSE 1 END, e.Sex ORDER BY 1",
+            Table("SELECT CASE e.Sex WHEN 0 THEN N'" + (LanguageId == Languages.Arabic ? "إناث" : "Female") + "' ELSE N'" + (LanguageId == Languages.Arabic ? "ذكور" : "Male") + "' END AS Gender, " +
+                  "COUNT(1) AS EmployeesCount FROM Employee e WHERE " + InService + OfLocation + " GROUP BY CASE e.Sex WHEN 0 THEN 2 ELSE 1 END, e.Sex ORDER BY 1",
                   new { locationCode, startDate, endDate });
 
         public DataTable GetEmployeesCountByDivision(byte locationCode, DateTime startDate, DateTime endDate) =>

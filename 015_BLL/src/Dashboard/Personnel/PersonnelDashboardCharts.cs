@@ -91,11 +91,11 @@ namespace BLL.Dashboard.Personnel
             var approvals = Approvals(search);
             return PersonnelChart.Query(ConnectionString,
                 "SELECT t.RequestTypeId AS FieldCode, " + (LanguageId == Languages.Arabic ? "t.RequestTypeName" : "t.RequestTypeNameEn") + " AS FieldName, COUNT(*) AS Value " +
-                "FROM WF_MasterRequests r INNER JOIN Employee e ON e.EmployeeCode = r.EmployeeCode INNER JOIN WF_RequestType t ON t.RequestTypeId = r.RequestTypeId " +
+                "FROM WF_MasterRequests r INNER JOIN Employee e ON e.EmployeeCode = r.EmployeeCode INNER JOIN WF_RequestType t ON t.RequestTypeId = r.RequestTypeCode " +
                 "WHERE r.CreationDate >= @fromDate AND r.CreationDate < DATEADD(day, 1, @toDate) " +
                 (search.HaveEmployee || academic ? "AND e.SectionCode IN @sections AND e.EmployeeCode IN @employees " : "AND e.SectionCode IN @sections ") +
                 (approvals.Count > 0 ? "AND ISNULL(r.DepartmentApproval, 0) IN @approvals " : "") +
-                (academic ? "AND r.RequestTypeId IN (SELECT RequestTypeId FROM ConfigParameter WHERE ConfigCategoryCode = @academicCategory AND RequestTypeId IS NOT NULL) " : "") +
+                (academic ? "AND r.RequestTypeCode IN (SELECT RequestTypeId FROM ConfigParameter WHERE ConfigCategoryCode = @academicCategory AND RequestTypeId IS NOT NULL) " : "") +
                 "GROUP BY t.RequestTypeId, " + (LanguageId == Languages.Arabic ? "t.RequestTypeName" : "t.RequestTypeNameEn") + " ORDER BY Value DESC",
                 new { sections, employees, approvals, fromDate = search.FromDate, toDate = search.ToDate, academicCategory = (int)Models.Base.Enums.ConfigParameterCategory.AcademicRequests });
         }

@@ -23,9 +23,9 @@ namespace BLL.Dashboard.Personnel
             using (var connection = new SqlConnection(ConnectionString))
             {
                 return connection.Query<EmployeeDashboardModel>(
-                    "SELECT e.EmployeeCode, e." + name + " AS EmployeeName, e.SectionCode, " + sectionName + " AS SectionName, COUNT(r.MasterRequestId) AS RequestsCount " +
+                    "SELECT e.EmployeeCode, e." + name + " AS EmployeeName, e.SectionCode, " + sectionName + " AS SectionName, COUNT(r.MasterRequestCode) AS RequestsCount " +
                     "FROM WF_MasterRequests r INNER JOIN Employee e ON e.EmployeeCode = r.EmployeeCode LEFT JOIN Section s ON s.SectionCode = e.SectionCode " +
-                    "WHERE e.SectionCode IN @sections AND e.EmployeeCode IN @employees AND (@requestTypeId IS NULL OR r.RequestTypeId = @requestTypeId) " +
+                    "WHERE e.SectionCode IN @sections AND e.EmployeeCode IN @employees AND (@requestTypeId IS NULL OR r.RequestTypeCode = @requestTypeId) " +
                     "GROUP BY e.EmployeeCode, e." + name + ", e.SectionCode, " + sectionName + " ORDER BY RequestsCount DESC",
                     new { sections, employees, requestTypeId = search.RequestTypeId }).ToList();
             }

@@ -31,10 +31,10 @@ namespace BLL.Dashboard.Personnel
             using (var connection = new SqlConnection(ConnectionString))
             {
                 return connection.Query<EmployeeDashboardModel>(
-                    "SELECT e.EmployeeCode, e." + name + " AS EmployeeName, e.SectionCode, " + sectionName + " AS SectionName, COUNT(r.MasterRequestId) AS RequestsCount " +
+                    "SELECT e.EmployeeCode, e." + name + " AS EmployeeName, e.SectionCode, " + sectionName + " AS SectionName, COUNT(r.MasterRequestCode) AS RequestsCount " +
                     "FROM WF_MasterRequests r INNER JOIN Employee e ON e.EmployeeCode = r.EmployeeCode LEFT JOIN Section s ON s.SectionCode = e.SectionCode " +
                     "WHERE e.SectionCode IN @sections " + (employees.Count > 0 ? "AND e.EmployeeCode IN @employees " : "") +
-                    "AND (r.RequestTypeId = @requestTypeId OR (@requestTypeId IS NULL AND r.RequestTypeId IN " +
+                    "AND (r.RequestTypeCode = @requestTypeId OR (@requestTypeId IS NULL AND r.RequestTypeCode IN " +
                     "(SELECT RequestTypeId FROM ConfigParameter WHERE ConfigCategoryCode = @academic AND RequestTypeId IS NOT NULL))) " +
                     "GROUP BY e.EmployeeCode, e." + name + ", e.SectionCode, " + sectionName + " ORDER BY RequestsCount DESC",
                     new { sections, employees, requestTypeId = search.RequestTypeId, academic = (int)ConfigParameterCategory.AcademicRequests }).ToList();

@@ -10,7 +10,7 @@ namespace Microsoft.AspNet.SignalR.Infrastructure
 
         public IHubContext GetHubContext<T>() where T : Hub
         {
-            return contexts.GetOrAdd(typeof(T), t => new HubContext());
+            return contexts.GetOrAdd(typeof(T), t => new HubContext(t.Name));
         }
     }
 }

@@ -329,7 +329,6 @@ namespace ERPWeb.Areas.Attendance.Controllers
         [HttpPost]
         public ActionResult UploadFile(string fileName)
         {
-            ExcelPackage.LicenseContext = LicenseContext.Commercial;
             try
             {
                 if (!string.IsNullOrEmpty(fileName) && Path.GetExtension(fileName).Equals(".xlsx", StringComparison.OrdinalIgnoreCase))

@@ -189,7 +189,6 @@ namespace ERPWeb.Areas.Attendance.Controllers
         public async Task<ActionResult> PositionTaskTemplateUpload(string fileName)
         {
             // EPPlus needs a license context before any package is opened.
-            ExcelPackage.LicenseContext = LicenseContext.Commercial;
             try
             {
                 // Only a non-empty name with an .xlsx extension, in any case, is processed;

@@ -1,0 +1,300 @@
+-- The AdminComm area's tables in the branch database (BLL.AdminComm): the set-up lookups (action types, statuses,
+-- priority degrees, categories, decision types, transaction types, levels), the tracks and the employees' tracks, the
+-- transactions with the authorities they are sent to, their enquiries, replies and notes, the employees' transactions,
+-- the decisions, the authorities' delegations, the users' AC privileges and templates. Authority and
+-- SecurityUserAuthority are the core's (000_Core.sql).
+CREATE TABLE AC_ActionType (
+    ActionTypeCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL
+)
+GO
+
+-- Fixed rows (3 is closed, as the archive, dashboard and reports read it); the screen edits names and visibility.
+CREATE TABLE AC_TransactionStatus (
+    TransactionStatusCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL,
+    IsVisible BIT NOT NULL DEFAULT 1
+)
+GO
+
+CREATE TABLE AC_EmpTransactionStatus (
+    TransactionStatusCode INT NOT NULL PRIMARY KEY,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL
+)
+GO
+
+-- Duration: the time allowed to answer, in DurationType units.
+CREATE TABLE AC_PriorityDegree (
+    PriorityDegreeCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL,
+    Duration INT NULL,
+    DurationType INT NULL
+)
+GO
+
+CREATE TABLE AC_TransactionCategory (
+    TransactionCategoryCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL
+)
+GO
+
+CREATE TABLE AC_DecisionType (
+    DecisionTypeCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL,
+    DecisionTypeSerial NVARCHAR(50) NULL
+)
+GO
+
+CREATE TABLE AC_TransactionType (
+    TransactionTypeCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL
+)
+GO
+
+CREATE TABLE AC_SecurityGroupTransType (
+    SecurityGroupCode INT NOT NULL,
+    TransactionTypeCode INT NOT NULL,
+    PRIMARY KEY (SecurityGroupCode, TransactionTypeCode)
+)
+GO
+
+CREATE TABLE AC_SecurityUserTransType (
+    SecurityUserCode INT NOT NULL,
+    TransactionTypeCode INT NOT NULL,
+    PRIMARY KEY (SecurityUserCode, TransactionTypeCode)
+)
+GO
+
+-- The levels of confidentiality a user may act on (no screen adds them).
+CREATE TABLE AC_Level (
+    LevelCode INT NOT NULL PRIMARY KEY,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL
+)
+GO
+
+CREATE TABLE AC_SecurityUserLevel (
+    SecurityUserCode INT NOT NULL,
+    LevelCode INT NOT NULL,
+    PRIMARY KEY (SecurityUserCode, LevelCode)
+)
+GO
+
+CREATE TABLE AC_SecurityUserExportAuthority (
+    SecurityUserCode INT NOT NULL,
+    AuthorityCode INT NOT NULL,
+    PRIMARY KEY (SecurityUserCode, AuthorityCode)
+)
+GO
+
+-- The tracks and their steps (the user types of WF_UserType, in StepNumber order); each employee's track by transaction type.
+CREATE TABLE AC_Track (
+    TrackCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL
+)
+GO
+
+CREATE TABLE AC_TrackDetail (
+    TrackDetailCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    TrackCode INT NOT NULL,
+    UserTypeCode INT NULL,
+    StepNumber INT NOT NULL
+)
+GO
+
+CREATE TABLE AC_EmployeeTrack (
+    EmployeeTrackCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    EmployeeCode INT NOT NULL,
+    TransactionTypeCode INT NOT NULL,
+    TrackCode INT NULL
+)
+GO
+
+-- The transactions (IsExternal: incoming from or outgoing to outside; else internal), issued by AuthorityCode and sent
+-- to the authorities of AC_TransactionAuthority (pending there until IsReplied).
+CREATE TABLE AC_Transaction (
+    TransactionCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    TransactionNo NVARCHAR(50) NULL,
+    TransactionSerial BIGINT NULL,
+    Subject NVARCHAR(500) NULL,
+    Body NVARCHAR(MAX) NULL,
+    AuthorityCode INT NULL,
+    TransactionStatusCode INT NOT NULL DEFAULT 1,
+    TransactionDate DATETIME NOT NULL,
+    TransactionDateHijri NVARCHAR(20) NULL,
+    IsExternal BIT NOT NULL DEFAULT 0,
+    LocationCode INT NULL,
+    PriorityDegreeCode INT NULL,
+    TransactionCategoryCode INT NULL,
+    CreatedBy INT NULL,
+    CreationDate DATETIME NULL
+)
+GO
+
+CREATE TABLE AC_TransactionAuthority (
+    TransactionAuthorityCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    TransactionCode INT NOT NULL,
+    AuthorityCode INT NOT NULL,
+    ActionTypeCode INT NULL,
+    SendingDate DATETIME NULL,
+    IsReplied BIT NOT NULL DEFAULT 0,
+    IsReceived BIT NOT NULL DEFAULT 0,
+    ReceivingDate DATETIME NULL,
+    ReceivedBy INT NULL
+)
+GO
+
+-- Status: Models.AdminComm.Constants.EnquiryStatusKinds (0 new, 1 replied, 2 at the CEO, ...).
+CREATE TABLE AC_TransactionEnquiry (
+    TransactionEnquiryId INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    TransactionCode INT NOT NULL,
+    AuthorityCode INT NULL,
+    EnquiryContent NVARCHAR(MAX) NULL,
+    Status TINYINT NOT NULL DEFAULT 0,
+    AuthorityUserCode INT NULL,
+    ReplyContent NVARCHAR(MAX) NULL,
+    PenaltyDepartmentCode NVARCHAR(20) NULL,
+    CreatedBy INT NULL,
+    CreationDate DATETIME NULL,
+    ModifiedBy INT NULL,
+    ModificationDate DATETIME NULL,
+    ModificationDateHijri NVARCHAR(20) NULL
+)
+GO
+
+CREATE TABLE AC_TransactionEnquiryReply (
+    TransactionEnquiryReplyId INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    TransactionEnquiryId INT NOT NULL,
+    UserCode INT NULL,
+    ReplyContent NVARCHAR(MAX) NULL,
+    CreatedBy INT NULL,
+    CreationDate DATETIME NULL,
+    CreationDateHijri NVARCHAR(20) NULL,
+    ModifiedBy INT NULL,
+    ModificationDate DATETIME NULL,
+    ModificationDateHijri NVARCHAR(20) NULL
+)
+GO
+
+-- SourcePage: Models.AdminComm.UserSourcePages.SourcePage (the screen the note was written on).
+CREATE TABLE AC_TransactionNotes (
+    TransactionNoteCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    TransactionCode INT NOT NULL,
+    SourcePage INT NOT NULL,
+    Note NVARCHAR(MAX) NULL,
+    CreatedBy INT NOT NULL,
+    CreationDate DATETIME NOT NULL,
+    CreationDateHijri NVARCHAR(20) NULL
+)
+GO
+
+CREATE TABLE AC_EmpTransaction (
+    EmpTransactionCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    EmployeeCode INT NOT NULL,
+    TransactionTypeCode INT NULL,
+    Subject NVARCHAR(500) NULL,
+    Details NVARCHAR(MAX) NULL,
+    TransactionDate DATETIME NULL,
+    TransactionStatusCode INT NOT NULL DEFAULT 1,
+    LocationCode INT NULL,
+    CreatedBy INT NULL
+)
+GO
+
+CREATE TABLE AC_Decision (
+    DecisionCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    DecisionTypeCode INT NULL,
+    AuthorityCode INT NULL,
+    LocationCode INT NULL,
+    Subject NVARCHAR(500) NULL,
+    DecisionDate DATETIME NULL,
+    CreatedBy INT NULL,
+    CreationDate DATETIME NULL
+)
+GO
+
+-- An authority's delegation to another for a period; RowStatusCode 1 active, 0 ended (deleted).
+CREATE TABLE AC_AuthorityDelegation (
+    DelegationCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    AuthorityCode INT NOT NULL,
+    DelegatedAuthorityCode INT NULL,
+    FromDate DATETIME NOT NULL,
+    ToDate DATETIME NOT NULL,
+    Notes NVARCHAR(MAX) NULL,
+    RowStatusCode INT NOT NULL DEFAULT 1,
+    CreatedBy INT NULL,
+    CreationDate DATETIME NULL,
+    CreationDateHijri NVARCHAR(20) NULL,
+    ModifiedBy INT NULL,
+    ModificationDate DATETIME NULL,
+    ModificationDateHijri NVARCHAR(20) NULL
+)
+GO
+
+CREATE TABLE SecurityUserAuthorityHistory (
+    SecurityUserAuthorityHistoryCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    SecurityUserAuthorityCode INT NOT NULL,
+    SecurityUserCode INT NOT NULL,
+    AuthorityCode INT NOT NULL,
+    IsDefault BIT NOT NULL DEFAULT 0,
+    ChangeDate DATETIME NULL,
+    ChangedBy INT NULL
+)
+GO
+
+-- The templates of a transaction's content (EmailTemplateTypeCode 1) and of a reply (2), and the users given them.
+CREATE TABLE AC_TransactionTemplate (
+    TransactionTemplateCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL,
+    EmailTemplateTypeCode INT NOT NULL,
+    IsDefault BIT NOT NULL DEFAULT 0,
+    Body NVARCHAR(MAX) NULL
+)
+GO
+
+CREATE TABLE AC_SecurityUserTemplate (
+    SecurityUserCode INT NOT NULL,
+    TransactionTemplateCode INT NOT NULL,
+    PRIMARY KEY (SecurityUserCode, TransactionTemplateCode)
+)
+GO
+
+-- First data: the statuses the code reads by number, the levels, the template kinds (Models.AdminComm.TransactionCode)
+-- and the AC settings (category 6, as ACSystemConfig lists them) read by key.
+INSERT INTO AC_TransactionStatus (Name, Arabic_Name, IsVisible) VALUES
+    (N'Released', N'صادرة', 1), (N'Notified', N'تم الإشعار', 1), (N'Closed', N'مغلقة', 1),
+    (N'Returned to sender', N'معادة للمرسل', 1), (N'Update requested', N'طلب تعديل', 1), (N'Referred to the main company', N'محالة للشركة الرئيسية', 1)
+GO
+
+INSERT INTO AC_EmpTransactionStatus (TransactionStatusCode, Name, Arabic_Name) VALUES
+    (1, N'New', N'جديدة'), (2, N'In progress', N'قيد الإجراء'), (3, N'Closed', N'مغلقة')
+GO
+
+INSERT INTO AC_Level (LevelCode, Name, Arabic_Name) VALUES
+    (1, N'Normal', N'عادي'), (2, N'Confidential', N'سري'), (3, N'Top secret', N'سري للغاية')
+GO
+
+INSERT INTO EmailTemplateType (EmailTemplateTypeCode, Name, Arabic_Name, IsEditable)
+SELECT v.Code, v.Name, v.Arabic_Name, 1 FROM (VALUES (1, N'Transaction content', N'محتوى المعاملة'), (2, N'Transaction reply', N'الرد على المعاملة'))
+    AS v (Code, Name, Arabic_Name)
+WHERE NOT EXISTS (SELECT 1 FROM EmailTemplateType t WHERE t.EmailTemplateTypeCode = v.Code)
+GO
+
+INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode, DescriptionAr, DescriptionEn)
+SELECT v.ConfigKey, v.ConfigValue, 6, v.DescriptionAr, v.DescriptionEn FROM (VALUES
+    (N'ACPendingOnOneAuthority', N'false', N'المعاملة معلقة لدى آخر جهة أحيلت إليها فقط', N'A transaction waits only at the authority it was last sent to'),
+    (N'AcCanExportTransaction', N'true', N'الاتصالات الإدارية تصدر المعاملات', N'The administrative communications may export transactions'),
+    (N'DelegationOfAdministrativeCommunications', N'true', N'تفويض الاتصالات الإدارية', N'Delegation of the administrative communications'),
+    (N'ACDefaultPenaltyDepartment', N'1', N'إدارة الجزاءات الافتراضية', N'Default penalty department')
+) AS v (ConfigKey, ConfigValue, DescriptionAr, DescriptionEn)
+WHERE NOT EXISTS (SELECT 1 FROM ConfigParameter p WHERE p.ConfigKey = v.ConfigKey)
+GO

@@ -1,0 +1,61 @@
+-- The Archive area's tables in the branch database (BLL.Archive.Services): the archive tags, the users' archive
+-- delegations, each user's storage limit (MB) and the users' folders and files (the size of a user's files counts
+-- against the limit). The employees' documents and their types are kept by the client's archive web API.
+CREATE TABLE ArchiveTage (
+    TageCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL,
+    CreationDate DATETIME NULL,
+    CreatedBy INT NULL,
+    ModificationDate DATETIME NULL,
+    ModifiedBy INT NULL
+)
+GO
+
+-- UserCode lets DelegatorUserCode work on his archive from FromDate to ToDate.
+CREATE TABLE Arc_Delegation (
+    DelegationId INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    UserCode INT NOT NULL,
+    DelegatorUserCode INT NOT NULL,
+    FromDate DATETIME NULL,
+    ToDate DATETIME NULL,
+    CreationDate DATETIME NULL,
+    CreatedBy INT NULL,
+    ModificationDate DATETIME NULL,
+    ModifiedBy INT NULL
+)
+GO
+
+CREATE TABLE UsersArchiveStorage (
+    UserCode INT NOT NULL PRIMARY KEY,
+    MaxStorageSize DECIMAL(18, 2) NULL
+)
+GO
+
+CREATE TABLE ArchiveFolder (
+    FolderCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    UserId INT NOT NULL,
+    FolderName NVARCHAR(500) NOT NULL,
+    ParentCode INT NULL,
+    CreationDate DATETIME NULL
+)
+GO
+
+-- FileSize in bytes.
+CREATE TABLE ArchiveFile (
+    FileCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    FolderCode INT NULL,
+    UserId INT NOT NULL,
+    FileName NVARCHAR(500) NULL,
+    FileSize BIGINT NOT NULL DEFAULT 0,
+    CreationDate DATETIME NULL
+)
+GO
+
+-- The archive's settings (category 9, as ArcSystemConfig lists them).
+INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode, DescriptionAr, DescriptionEn)
+SELECT v.ConfigKey, v.ConfigValue, 9, v.DescriptionAr, v.DescriptionEn FROM (VALUES
+    (N'ArcFolderPrivilege', N'false', N'صلاحيات المجلدات', N'Folder privileges')
+) AS v (ConfigKey, ConfigValue, DescriptionAr, DescriptionEn)
+WHERE NOT EXISTS (SELECT 1 FROM ConfigParameter p WHERE p.ConfigKey = v.ConfigKey)
+GO

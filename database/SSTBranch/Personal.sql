@@ -1,0 +1,214 @@
+-- The Personal area's tables in the branch database (its lookups, employee file, contracts and requests go through the
+-- client's Personal web API): what its repositories read and write themselves. Columns as their SQL names them
+-- (BLL.Personal EmployeeGroupRepositry, EmployeeDelegationRepositry, EmployeeRepository.AttendanceSheet; BLL.Dashboard.Personnel:
+-- the personnel dashboard, statistics, expiry and missed notifications, required documents), types as their models read them.
+
+-- The employee's dates the expiry and missed notifications watch (ExpiryNotificationsRepository.CategoryColumns), the
+-- employee number the payroll dashboards show and the status the delegation's employee list filters on.
+ALTER TABLE Employee ADD EmpCode NVARCHAR(50) NULL, Status INT NULL, ProbationEndDate DATETIME NULL, IDExpireDate DATETIME NULL,
+    MilitaryExpireDate DATETIME NULL, HealthCardExpireDate DATETIME NULL, DrivingLicenseExpireDate DATETIME NULL,
+    RescueCertificateExpireDate DATETIME NULL, SkillTestExpireDate DATETIME NULL, MarineCertificateExpireDate DATETIME NULL,
+    CriminalInvestigationExpireDate DATETIME NULL, WorkPermitExpireDate DATETIME NULL, ResidenceExpireDate DATETIME NULL,
+    RetirementDate DATETIME NULL
+GO
+
+-- The lookups the dashboards and the holidays map name (the screens keep theirs through the Personal web API).
+CREATE TABLE Cities (
+    CityCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    CountryCode INT NULL,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL
+)
+GO
+
+CREATE TABLE HRStatus (
+    HRStatusCode INT NOT NULL PRIMARY KEY,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL
+)
+GO
+
+CREATE TABLE Religion (
+    ReligionCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL
+)
+GO
+
+-- A nationality of the country CountryCode: its citizens need no work permit; the new-hiring chart counts them apart.
+CREATE TABLE Nationality (
+    NationalityCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    CountryCode NVARCHAR(20) NULL,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL
+)
+GO
+
+CREATE TABLE Qualification (
+    QualificationCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL
+)
+GO
+
+CREATE TABLE EmployeeQualification (
+    EmployeeQualificationCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    EmployeeCode INT NOT NULL,
+    QualificationCode INT NOT NULL,
+    QualificationDate DATETIME NULL
+)
+GO
+
+-- The documents every employee must hand in; an employee without a row of a type misses it.
+CREATE TABLE RequiredDocumentType (
+    RequiredDocumentTypeCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL
+)
+GO
+
+CREATE TABLE EmployeeRequiredDocument (
+    EmployeeCode INT NOT NULL,
+    RequiredDocumentTypeCode INT NOT NULL,
+    DeliveryDate DATETIME NULL,
+    PRIMARY KEY (EmployeeCode, RequiredDocumentTypeCode)
+)
+GO
+
+CREATE TABLE PenaltiesList (
+    PenaltyCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    PenaltyCategoryCode INT NULL,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL
+)
+GO
+
+-- The penalties given (also read by the Appraisal area's attendance points).
+IF OBJECT_ID(N'EmployeePenalty') IS NULL
+CREATE TABLE EmployeePenalty (
+    EmployeePenaltyCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    EmployeeCode INT NOT NULL,
+    PenaltyCode INT NOT NULL,
+    PenaltyDate DATETIME NOT NULL
+)
+GO
+
+CREATE TABLE PositionsGroup (
+    PositionsGroupCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL
+)
+GO
+
+-- Groups of employees (EmployeeGroupRepositry): a name each, its employees in Employee_EmployeeGroup.
+CREATE TABLE EmployeeGroup (
+    EmployeeGroupCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL,
+    CreatedBy INT NULL,
+    CreationDate DATETIME NULL,
+    ModifiedBy INT NULL,
+    ModificationDate DATETIME NULL
+)
+GO
+
+CREATE TABLE Employee_EmployeeGroup (
+    EmployeeGroupCode INT NOT NULL,
+    EmployeeCode INT NOT NULL,
+    PRIMARY KEY (EmployeeGroupCode, EmployeeCode)
+)
+GO
+
+-- Delegations (EmployeeDelegationRepositry): the employee EmployeeId hands the request types of Emp_DelegationDetail
+-- (and the sections of Emp_DelegationSection) to DelegatorId from FromDate to ToDate. RowStatusCode 1 active; a deleted
+-- delegation keeps its row with the deleted status.
+CREATE TABLE Emp_Delegation (
+    DelegationId INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    EmployeeId INT NOT NULL,
+    DelegatorId INT NOT NULL,
+    FromDate DATETIME NOT NULL,
+    ToDate DATETIME NOT NULL,
+    RowStatusCode INT NULL,
+    IsAddRequest BIT NOT NULL DEFAULT 0,
+    CreationDate DATETIME NULL,
+    CreationDateHijri NVARCHAR(20) NULL
+)
+GO
+
+CREATE TABLE Emp_DelegationDetail (
+    DelegationId INT NOT NULL,
+    DelegationTypeId INT NOT NULL,
+    PRIMARY KEY (DelegationId, DelegationTypeId)
+)
+GO
+
+CREATE TABLE Emp_DelegationSection (
+    DelegationId INT NOT NULL,
+    SectionCode NVARCHAR(20) NOT NULL,
+    PRIMARY KEY (DelegationId, SectionCode)
+)
+GO
+
+-- The official holidays (one row a holiday, FromDate..ToDate), the employees' vacations as history and their day-off schedules.
+CREATE TABLE Holiday (
+    HolidayCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL,
+    FromDate DATETIME NOT NULL,
+    ToDate DATETIME NULL
+)
+GO
+
+CREATE TABLE VacationHistory (
+    VacationHistoryCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    EmployeeCode INT NOT NULL,
+    VacationCode INT NULL,
+    FromDate DATETIME NOT NULL,
+    ToDate DATETIME NOT NULL,
+    Days FLOAT NULL
+)
+GO
+
+CREATE TABLE TimeScheduleType (
+    TimeScheduleTypeCode INT NOT NULL PRIMARY KEY,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL,
+    DayoffNumber1 INT NULL,
+    DayoffNumber2 INT NULL
+)
+GO
+
+-- The self-service requests the dashboards count: the work-flow's master requests (kept by the WorkFlow area's screens;
+-- created here only if no script before made it).
+IF OBJECT_ID(N'WF_MasterRequests') IS NULL
+CREATE TABLE WF_MasterRequests (
+    MasterRequestCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    MasterRequestNo INT NULL,
+    RequestTypeCode INT NOT NULL,
+    EmployeeCode INT NULL,
+    TrackCode INT NULL,
+    MainType TINYINT NOT NULL DEFAULT 0,
+    DepartmentApproval TINYINT NOT NULL DEFAULT 0,
+    ParentRequestCode INT NULL,
+    CancelRequestNumber INT NULL,
+    Canceled BIT NOT NULL DEFAULT 0,
+    Notes NVARCHAR(MAX) NULL,
+    RequestDate DATETIME NULL,
+    RequestDateHijri NVARCHAR(20) NULL,
+    CreatedBy INT NULL,
+    CreationDate DATETIME NULL,
+    CreationDateHijri NVARCHAR(20) NULL,
+    ModifiedBy INT NULL,
+    ModificationDate DATETIME NULL,
+    ModificationDateHijri NVARCHAR(20) NULL
+)
+GO
+
+-- First data: the HR statuses the statistics name, the settings the delegation screen reads by key.
+INSERT INTO HRStatus (HRStatusCode, Name, Arabic_Name) VALUES (1, N'Working', N'على رأس العمل'), (2, N'On vacation', N'في إجازة'),
+    (3, N'Suspended', N'موقوف'), (4, N'Quit', N'منتهية خدمته')
+GO
+
+INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode, DescriptionAr, DescriptionEn) VALUES
+    (N'WfAddRequestToWorkWithEmployeeDelegation', N'false', 4, N'إضافة الطلبات بالتفويض', N'A delegate may add requests for the delegating employee')
+GO

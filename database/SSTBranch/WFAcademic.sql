@@ -1,0 +1,101 @@
+-- The WFAcademic area in the branch database: its lookups, academic requests, their signatures and reports go through the
+-- client's PsyPortal web API (ApiWFAcademicService); the requester, request types, tracks and mail templates are the
+-- work-flow and core tables. Kept here: the academic request types (Models.WorkFlow.MasterRequestTypes, ids of
+-- Models.Base.RequestType) with the two columns the consolidation report reads (IsMasterRequest, ReportViewPrivilegeId:
+-- each kind's report privilege, 15328-15336, chosen here), a default track of each (a request's form opens on the
+-- requester's track or the type's default one; WF_Track, WF_TrackDetail and WF_EmployeeTrack are created only when absent), and the
+-- privilege codes its screens check by number (the report pages, the consolidation report's kinds, deleting and
+-- cancelling requests; 15305 is in RootData.sql), given to the group Administrators like every other privilege.
+ALTER TABLE WF_RequestType ADD IsMasterRequest BIT NOT NULL DEFAULT 0, ReportViewPrivilegeId INT NULL
+GO
+
+SET IDENTITY_INSERT WF_RequestType ON
+GO
+INSERT INTO WF_RequestType (RequestTypeId, RequestTypeName, RequestTypeNameEn, IsMasterRequest, ReportViewPrivilegeId, IsApi)
+SELECT v.Id, v.NameAr, v.NameEn, 1, v.Privilege, 1 FROM (VALUES
+    (8, N'اعتماد الملف البحثي', N'Research profile approval', 15328),
+    (106, N'طلب نشر علمي', N'Publication request', 15329),
+    (76, N'طلب نشاط علمي', N'Scientific activity request', 15330),
+    (114, N'طلب لجنة', N'Committee request', 15331),
+    (105, N'طلب تطوير مهني وخدمة مجتمع', N'Professional development and community service request', 15332),
+    (1, N'طلب جائزة أكاديمية', N'Academic award request', 15333),
+    (104, N'طلب رعاية أكاديمية أو بحثية', N'Academic or research sponsoring request', 15334),
+    (101, N'طلب نشاط مصاحب أو لا منهجي', N'Co/extra-curricular activity request', 15335),
+    (62, N'طلب إشراف على الدراسات العليا', N'Post-graduate supervision request', 15336),
+    (107, N'طلب بناء القدرات المؤسسية', N'Institutional capacity building request', NULL)
+) AS v (Id, NameAr, NameEn, Privilege)
+WHERE NOT EXISTS (SELECT 1 FROM WF_RequestType r WHERE r.RequestTypeId = v.Id)
+GO
+SET IDENTITY_INSERT WF_RequestType OFF
+GO
+
+UPDATE WF_RequestType SET IsMasterRequest = 1, ReportViewPrivilegeId = CASE RequestTypeId WHEN 8 THEN 15328 WHEN 106 THEN 15329
+    WHEN 76 THEN 15330 WHEN 114 THEN 15331 WHEN 105 THEN 15332 WHEN 1 THEN 15333 WHEN 104 THEN 15334 WHEN 101 THEN 15335
+    WHEN 62 THEN 15336 END
+WHERE RequestTypeId IN (1, 8, 62, 76, 101, 104, 105, 106, 107, 114)
+GO
+
+IF OBJECT_ID(N'WF_Track', 'U') IS NULL
+CREATE TABLE WF_Track (
+    TrackId INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    TrackName NVARCHAR(200) NULL,
+    TrackNameEn NVARCHAR(200) NULL,
+    RequestTypeId INT NOT NULL,
+    IsOrdered BIT NOT NULL DEFAULT 1,
+    IsDefault BIT NOT NULL DEFAULT 0,
+    IgnoreDuplicateUser BIT NOT NULL DEFAULT 0,
+    SendEmailAfterTrack NVARCHAR(500) NULL,
+    SkippSendEmailAfterTrack BIT NOT NULL DEFAULT 0,
+    SendEmailAfterTrackToUserTypes NVARCHAR(500) NULL,
+    EmailAfterTrackTemplateCode INT NULL,
+    EmailUserTypeAfterTrackTemplateCode INT NULL,
+    EmailUserTypeRefusedAfterTrackTemplateCode INT NULL,
+    TrackMaxDaysId INT NULL
+)
+GO
+
+IF OBJECT_ID(N'WF_TrackDetail', 'U') IS NULL
+CREATE TABLE WF_TrackDetail (
+    TrackDetailId INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    TrackId INT NOT NULL,
+    StepNumber INT NOT NULL,
+    UserId INT NULL,
+    UserTypeId INT NULL,
+    Skippable BIT NOT NULL DEFAULT 0
+)
+GO
+
+IF OBJECT_ID(N'WF_EmployeeTrack', 'U') IS NULL
+CREATE TABLE WF_EmployeeTrack (
+    EmployeeTrackId INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    EmployeeCode INT NULL,
+    UserId INT NULL,
+    RequestTypeId INT NOT NULL,
+    TrackId INT NOT NULL
+)
+GO
+
+INSERT INTO WF_Track (TrackName, TrackNameEn, RequestTypeId, IsDefault)
+SELECT N'المسار الافتراضي - ' + r.RequestTypeName, N'Default track - ' + r.RequestTypeNameEn, r.RequestTypeId, 1 FROM WF_RequestType r
+WHERE r.IsMasterRequest = 1 AND NOT EXISTS (SELECT 1 FROM WF_Track t WHERE t.RequestTypeId = r.RequestTypeId AND t.IsDefault = 1)
+GO
+
+INSERT INTO SecurityPrivilege (ID, DescriptionAR, DescriptionEN)
+SELECT v.ID, v.DescriptionEN, v.DescriptionEN FROM (VALUES
+    (3584, N'Academic requests: delete'), (3828, N'ResearchProfileRequest: cancel'),
+    (3841, N'PublicationRequest: delete'), (3843, N'PublicationRequest: cancel'),
+    (15303, N'ResearchProfileReport: view'), (15326, N'ScientificActivityRequestReport: view'),
+    (15328, N'ConsolidationReport: research profiles'), (15329, N'ConsolidationReport: publications'),
+    (15330, N'ConsolidationReport: scientific activities'), (15331, N'ConsolidationReport: committees'),
+    (15332, N'ConsolidationReport: professional development'), (15333, N'ConsolidationReport: awards'),
+    (15334, N'ConsolidationReport: sponsoring'), (15335, N'ConsolidationReport: co/extra-curricular activities'),
+    (15336, N'ConsolidationReport: post-graduate supervision')
+) AS v (ID, DescriptionEN)
+WHERE NOT EXISTS (SELECT 1 FROM SecurityPrivilege p WHERE p.ID = v.ID)
+GO
+
+INSERT INTO SecurityGroupDetail (SecurityGroupID, PrivilegeID, CreationDate, CreatedBy)
+SELECT g.SecurityGroupCode, p.ID, GETDATE(), 1 FROM SecurityGroup g CROSS JOIN SecurityPrivilege p
+WHERE g.Name = N'Administrators' AND p.ID IN (3584, 3828, 3841, 3843, 15303, 15326, 15328, 15329, 15330, 15331, 15332, 15333, 15334, 15335, 15336)
+    AND NOT EXISTS (SELECT 1 FROM SecurityGroupDetail d WHERE d.SecurityGroupID = g.SecurityGroupCode AND d.PrivilegeID = p.ID)
+GO

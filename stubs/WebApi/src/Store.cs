@@ -1,0 +1,215 @@
+// Stand-in for the client's web APIs (the product's own backend, ClientApi.*): what the screens sent, kept in memory per
+// client and branch and per family (one API + one controller), and the answers read from it. It holds none of the
+// backend's rules: no approval chain, balance or calculation happens here.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
+
+namespace WebApi
+{
+    public class Store
+    {
+        private class Item
+        {
+            public JObject Data;
+            public string Type;
+        }
+
+        private class Family
+        {
+            public readonly List<Item> Items = new List<Item>();
+            public long LastId;
+        }
+
+        private readonly object _lock = new object();
+        private readonly Dictionary<string, Family> _families = new Dictionary<string, Family>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>The answer to a request of the route, as JSON text (empty: no value, which the caller reads as null, 0 or false).</summary>
+        public string Answer(Route route, string[] ids, string scope, string actionBy, Dictionary<string, string> keys, NameValueCollection query, JToken body)
+        {
+            lock (_lock)
+            {
+                if (!_families.TryGetValue(scope + "|" + route.Family, out var family))
+                    _families[scope + "|" + route.Family] = family = new Family();
+                string key = keys.Values.FirstOrDefault();
+                switch (route.Kind)
+                {
+                    case "write":
+                        return Write(route, ids, family, key, body, actionBy);
+                    case "remove":
+                        return Remove(route, ids, family, key ?? QueryKey(ids, query));
+                    case "read":
+                        return Read(route, ids, family, keys, query, body);
+                    case "action":
+                        return route.Shape == "bool" ? "true" : Read(route, ids, family, keys, query, body);
+                    default:
+                        // a check: the backend's rules answer it; none are here, so nothing is found
+                        return string.Empty;
+                }
+            }
+        }
+
+        private string Write(Route route, string[] ids, Family family, string key, JToken body, string actionBy)
+        {
+            var stored = new List<JObject>();
+            var objects = body is JArray array ? array.OfType<JObject>() : body is JObject one ? new[] { one } : Enumerable.Empty<JObject>();
+            foreach (var data in objects)
+            {
+                var existing = key != null ? Find(family, ids, null, key) : FindByOwnId(family, ids, data);
+                if (existing != null)
+                {
+                    foreach (var property in data.Properties().ToList())
+                        if (!(IsId(property.Name, ids) && IsEmpty(property.Value)))
+                            existing.Data[property.Name] = property.Value.DeepClone();
+                    stored.Add(existing.Data);
+                    continue;
+                }
+                long id = ++family.LastId;
+                if (IsEmpty(data["Id"]))
+                    data["Id"] = id;
+                foreach (var name in ids)
+                    if (IsEmpty(Get(data, name)))
+                        data[PropertyName(data, name)] = id;
+                // the user the request was sent for (its actionBy header) creates the item, where the item names its creator
+                if (data.Property("CreatedBy") != null && IsEmpty(data["CreatedBy"]) && int.TryParse(actionBy, out int user))
+                    data["CreatedBy"] = user;
+                family.Items.Add(new Item { Data = data, Type = route.BodyElement });
+                stored.Add(data);
+            }
+            var first = stored.FirstOrDefault();
+            switch (route.Shape)
+            {
+                case "bool":
+                    return "true";
+                case "number":
+                    return first == null ? string.Empty : IdOf(first, ids).ToString(Formatting());
+                case "string":
+                    return first == null ? string.Empty : new JValue(IdOf(first, ids).ToString()).ToString(Formatting());
+                case "list":
+                    return route.AnswerElement == route.BodyElement ? new JArray(stored).ToString(Formatting()) : "[]";
+                case "page":
+                    return Page(Select(route, family), body);
+                default:
+                    return stored.LastOrDefault()?.ToString(Formatting()) ?? string.Empty;
+            }
+        }
+
+        private string Remove(Route route, string[] ids, Family family, string key)
+        {
+            var removed = key == null ? new List<Item>() : family.Items.Where(p => Matches(p.Data, ids, null, key)).ToList();
+            family.Items.RemoveAll(removed.Contains);
+            if (route.Shape == "bool")
+                return removed.Count > 0 ? "true" : "false";
+            return removed.FirstOrDefault()?.Data.ToString(Formatting()) ?? string.Empty;
+        }
+
+        private string Read(Route route, string[] ids, Family family, Dictionary<string, string> keys, NameValueCollection query, JToken body)
+        {
+            var items = Select(route, family);
+            switch (route.Shape)
+            {
+                case "list":
+                    return new JArray(items.Select(p => p.DeepClone())).ToString(Formatting());
+                case "page":
+                    return Page(items, body);
+                case "number":
+                case "string":
+                    // the next serial of the family is the id its next item will get; a count, its items
+                    string value = Regex.IsMatch(route.Action, "Serial|Next") ? (family.LastId + 1).ToString(CultureInfo.InvariantCulture)
+                        : Regex.IsMatch(route.Action, "Count") ? items.Count.ToString(CultureInfo.InvariantCulture) : null;
+                    return value == null ? string.Empty : route.Shape == "number" ? value : new JValue(value).ToString(Formatting());
+                case "bool":
+                    return string.Empty;
+                default:
+                    JObject found = null;
+                    if (keys.Count > 0)
+                        found = items.FirstOrDefault(p => Matches(p, ids, keys.Keys.First(), keys.Values.First()));
+                    else if (query.AllKeys.Any(k => k != null && IsId(k, ids)))
+                        found = items.FirstOrDefault(p => query.AllKeys.Where(k => k != null && IsId(k, ids)).All(k => Matches(p, ids, k, query[k])));
+                    else if (query.Count == 0 && family.Items.Any(p => p.Type == route.AnswerElement))
+                        found = family.Items.Last(p => p.Type == route.AnswerElement).Data;
+                    // an answer that holds the family's item: the item found, or a new empty one to fill in
+                    if (route.Holder.Length > 0)
+                        return new JObject { [route.Holder] = found?.DeepClone() ?? new JObject() }.ToString(Formatting());
+                    return found?.ToString(Formatting()) ?? string.Empty;
+            }
+        }
+
+        /// <summary>The family's items of the read's own type where it holds several types, else all of them.</summary>
+        private static List<JObject> Select(Route route, Family family)
+        {
+            var own = family.Items.Where(p => p.Type == route.AnswerElement).ToList();
+            return (own.Count > 0 ? own : family.Items).Select(p => p.Data).ToList();
+        }
+
+        /// <summary>Items and Count, the page asked for by the body's PagingRequest (Page from 1, PageSize; none: all).</summary>
+        private static string Page(List<JObject> items, JToken body)
+        {
+            var paging = (body as JObject)?.Properties().FirstOrDefault(p => string.Equals(p.Name, "PagingRequest", StringComparison.OrdinalIgnoreCase))?.Value as JObject;
+            int page = (int?)Get(paging, "Page") ?? 1, size = (int?)Get(paging, "PageSize") ?? 0;
+            var shown = size > 0 ? items.Skip((Math.Max(page, 1) - 1) * size).Take(size) : items;
+            return new JObject { ["Items"] = new JArray(shown.Select(p => p.DeepClone())), ["Count"] = items.Count }.ToString(Formatting());
+        }
+
+        private static Item Find(Family family, string[] ids, string name, string key) => family.Items.FirstOrDefault(p => Matches(p.Data, ids, name, key));
+
+        /// <summary>The stored item a body without a key in its address stands for: the one with its id (Id or the family's first id property).</summary>
+        private static Item FindByOwnId(Family family, string[] ids, JObject data)
+        {
+            foreach (var name in new[] { "Id" }.Concat(ids.Take(1)))
+            {
+                var value = Get(data, name);
+                if (!IsEmpty(value))
+                    return family.Items.FirstOrDefault(p => Same(Get(p.Data, name), value.ToString()));
+            }
+            return null;
+        }
+
+        /// <summary>Whether the item is the one a key names: by Id, by the family's id properties, or by the property the key is named after.</summary>
+        private static bool Matches(JObject item, string[] ids, string name, string key)
+        {
+            if (name != null && !IsId(name, ids) && item.Properties().Any(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase)))
+                return Same(Get(item, name), key);
+            return new[] { "Id" }.Concat(ids).Any(p => Same(Get(item, p), key));
+        }
+
+        private static string QueryKey(string[] ids, NameValueCollection query)
+        {
+            var name = query.AllKeys.FirstOrDefault(k => k != null && IsId(k, ids)) ?? query.AllKeys.FirstOrDefault(k => k != null);
+            return name == null ? null : query[name];
+        }
+
+        private static bool IsId(string name, string[] ids) =>
+            string.Equals(name, "Id", StringComparison.OrdinalIgnoreCase) || string.Equals(name, "key", StringComparison.OrdinalIgnoreCase)
+            || ids.Any(p => string.Equals(p, name, StringComparison.OrdinalIgnoreCase));
+
+        private static JToken IdOf(JObject item, string[] ids) => ids.Select(p => Get(item, p)).FirstOrDefault(p => !IsEmpty(p)) ?? Get(item, "Id");
+
+        private static JToken Get(JObject item, string name) =>
+            item?.Properties().FirstOrDefault(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase))?.Value;
+
+        private static string PropertyName(JObject item, string name) =>
+            item.Properties().FirstOrDefault(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase))?.Name ?? name;
+
+        private static bool IsEmpty(JToken value) =>
+            value == null || value.Type == JTokenType.Null || value.Type == JTokenType.Undefined
+            || (value.Type == JTokenType.String && string.IsNullOrEmpty((string)value))
+            || ((value.Type == JTokenType.Integer || value.Type == JTokenType.Float) && (decimal)value == 0);
+
+        private static bool Same(JToken value, string key)
+        {
+            if (IsEmpty(value) || key == null)
+                return false;
+            var text = value.Type == JTokenType.String ? (string)value : value.ToString(Newtonsoft.Json.Formatting.None);
+            if (decimal.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out var a) && decimal.TryParse(key, NumberStyles.Float, CultureInfo.InvariantCulture, out var b))
+                return a == b;
+            return string.Equals(text, key, StringComparison.OrdinalIgnoreCase);
+        }
+
+        private static Newtonsoft.Json.Formatting Formatting() => Newtonsoft.Json.Formatting.None;
+    }
+}
