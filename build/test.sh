@@ -13,14 +13,17 @@ for s in $services; do
   [ -f "build/$s.sh" ] || continue
   HRSUITE_FRESH=1 bash "build/$s.sh" start || { echo "$s did not start"; echo "0 passed, 1 failed"; exit 1; }
 done
+# The desktop programs' and 003's classes run in a process of their own: under Mono, once 002's tests start System.Web in
+# a process, the settings the programs read (ConfigurationManager) go through the web host's configuration there.
+programs="Part001Tests Part003Tests Part003JobsTests Part007Tests Part009Tests"
 out=$(mktemp)
-mono "$runner" tests/HRSuite.Tests/bin/HRSuite.Tests.dll -noshadow 2>&1 | tee "$out"
+mono "$runner" tests/HRSuite.Tests/bin/HRSuite.Tests.dll -noshadow $(for c in $programs; do printf -- '-class HRSuite.Tests.%s ' "$c"; done) 2>&1 | tee "$out"
 rc=${PIPESTATUS[0]}
-line=$(grep -E 'Total: [0-9]+' "$out" | tail -1)
-total=$(sed -E 's/.*Total: ([0-9]+).*/\1/' <<<"$line")
-failed=$(sed -E 's/.*Failed: ([0-9]+).*/\1/' <<<"$line")
-errors=$(sed -E 's/.*Errors: ([0-9]+).*/\1/' <<<"$line")
-skipped=$(sed -E 's/.*Skipped: ([0-9]+).*/\1/' <<<"$line")
-if [ -z "$line" ]; then echo "0 passed, 1 failed"; exit 1; fi
+mono "$runner" tests/HRSuite.Tests/bin/HRSuite.Tests.dll -noshadow $(for c in $programs; do printf -- '-noclass HRSuite.Tests.%s ' "$c"; done) 2>&1 | tee -a "$out"
+rc2=${PIPESTATUS[0]}; [ "$rc" = 0 ] && rc=$rc2
+lines=$(grep -E 'Total: [0-9]+' "$out")
+if [ -z "$lines" ]; then echo "0 passed, 1 failed"; exit 1; fi
+sum() { sed -E "s/.*$1: ([0-9]+).*/\1/" <<<"$lines" | awk '{ n += $1 } END { print n }'; }
+total=$(sum Total); failed=$(sum Failed); errors=$(sum Errors); skipped=$(sum Skipped)
 echo "$((total - failed - skipped)) passed, $((failed + errors)) failed"
 exit $rc

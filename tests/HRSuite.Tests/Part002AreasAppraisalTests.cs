@@ -125,6 +125,8 @@ namespace HRSuite.Tests
             Assert.Equal(true, Member(Assert.IsType<JsonResult>(Open(new EvaluationPeriodController(new EvaluationTypeAppService())).Save(period())).Data, "success"));
             Assert.Equal(false, Member(Assert.IsType<JsonResult>(Open(new EvaluationPeriodController(new EvaluationTypeAppService())).Save(period())).Data, "success"));
             var periodCode = new EvaluationTypeAppService().GetEvaluationPeriod(type.EvaluationTypeCode.Value, Languages.English, null).Single().EvaluationPeriodCode;
+            Open(new AppraisalCategoryController(new AppraisalCategoryAppService())).Save(new AppraisalCategoryModel { Name = "Evaluated " + Guid.NewGuid().ToString("N"), Arabic_Name = "فئة",
+                AppraisalCategoryTypes = new List<AppraisalCategoryTypeModel> { new AppraisalCategoryTypeModel { CategoryTypeCode = 1 } } });
             int first = new Random().Next(100000, 900000);
             foreach (var (employee, percentage) in new[] { (first, 80m), (first + 1, 40m) })
             {
