@@ -2,7 +2,11 @@
 -- priority degrees, categories, decision types, transaction types, levels), the tracks and the employees' tracks, the
 -- transactions with the authorities they are sent to, their enquiries, replies and notes, the employees' transactions,
 -- the decisions, the authorities' delegations, the users' AC privileges and templates. Authority and
--- SecurityUserAuthority are the core's (000_Core.sql).
+-- SecurityUserAuthority are the core's (000_Core.sql); an authority's level (Models.AdminComm.Constants.AuthorityLevels,
+-- null a manager's) and its department (whose manager answers its enquiries) are added to Authority here.
+ALTER TABLE Authority ADD AuthorityLevel INT NULL, DepartmentCode NVARCHAR(20) NULL
+GO
+
 CREATE TABLE AC_ActionType (
     ActionTypeCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
     Name NVARCHAR(200) NULL,
@@ -287,6 +291,19 @@ INSERT INTO EmailTemplateType (EmailTemplateTypeCode, Name, Arabic_Name, IsEdita
 SELECT v.Code, v.Name, v.Arabic_Name, 1 FROM (VALUES (1, N'Transaction content', N'محتوى المعاملة'), (2, N'Transaction reply', N'الرد على المعاملة'))
     AS v (Code, Name, Arabic_Name)
 WHERE NOT EXISTS (SELECT 1 FROM EmailTemplateType t WHERE t.EmailTemplateTypeCode = v.Code)
+GO
+
+-- The mail of an enquiry asked of a user (EmailTemplateCodes.TransactionEnquiry, fields of TransactionFields). EmailTemplate
+-- is Root.sql's, which runs after this file on a new database: the template row is added here only when it is there.
+INSERT INTO EmailTemplateType (EmailTemplateTypeCode, Name, Arabic_Name, IsEditable)
+SELECT 113, N'Transaction enquiry', N'استفسار على معاملة', 1 WHERE NOT EXISTS (SELECT 1 FROM EmailTemplateType WHERE EmailTemplateTypeCode = 113)
+GO
+
+IF OBJECT_ID(N'EmailTemplate', 'U') IS NOT NULL
+INSERT INTO EmailTemplate (EmailTemplateTypeCode, Name, Arabic_Name, Subject, Body, IsDefault)
+SELECT 113, N'Transaction enquiry', N'استفسار على معاملة', N'An enquiry on a transaction',
+    N'<p>@Model.TransactionEncode of @Model.ReleaseAuthority (@Model.TransactionDate, @Model.TransactionKind, @Model.PriorityDegree): @Model.Subject</p>', 1
+WHERE NOT EXISTS (SELECT 1 FROM EmailTemplate WHERE EmailTemplateTypeCode = 113)
 GO
 
 INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode, DescriptionAr, DescriptionEn)

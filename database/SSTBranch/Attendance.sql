@@ -4,6 +4,10 @@
 -- FingerAreaRegionRepository, FingerAreaRepository, AttandanceRepository, BLL.Common.LookupRepository.AttendanceSheet),
 -- types as their models read them. Punches are TimeCheckInOutPureData (000_Core.sql).
 
+-- The vacation types the attendance sheet shows only (not chosen on it).
+ALTER TABLE VacationType ADD ForShowOnlyInAttendanceSystem BIT NULL
+GO
+
 -- The time clocks of the machines screen (MachineRepository), with who added and changed them.
 CREATE TABLE MachineData (
     MachineDataCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
@@ -132,7 +136,6 @@ GO
 
 -- The shifts the attendance sheet shows (the shifts screen keeps its own through the Attendance web API); the permission
 -- signature of the WorkFlow area reads the same table.
-IF OBJECT_ID(N'ShiftType') IS NULL
 CREATE TABLE ShiftType (
     ShiftTypeCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
     ShiftCode INT NULL,
@@ -151,4 +154,18 @@ INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode, Descrip
     (N'DisplayHolidaysAutomaticInAttendance', N'true', 4, N'عرض العطلات في كشف الحضور', N'Show the holidays on the attendance sheet'),
     (N'DisplayDayOffAutomaticInAttendance', N'true', 4, N'عرض أيام الراحة في كشف الحضور', N'Show the days off on the attendance sheet'),
     (N'CanAddEmployeesForFingerArea', N'true', 4, N'إضافة موظفين لمنطقة البصمة', N'Employees are chosen for a finger area')
+GO
+
+-- The privilege codes the screens check by number (CheckAuthorization(n)), held by the group Administrators like the
+-- others: the attendance settings (1264), the attendance and leaving registration (13099 view, 13100 register), the
+-- consolidated reports (13133) and the position tasks (13141).
+INSERT INTO SecurityPrivilege (ID, DescriptionAR, DescriptionEN, PrivilegeType) VALUES
+    (1264, N'Attendance settings', N'Attendance settings', 1),
+    (13099, N'Attendance and leaving registration: view', N'Attendance and leaving registration: view', 1),
+    (13100, N'Attendance and leaving registration: register', N'Attendance and leaving registration: register', 1),
+    (13133, N'Consolidated attendance reports', N'Consolidated attendance reports', 1),
+    (13141, N'Position tasks', N'Position tasks', 1)
+GO
+INSERT INTO SecurityGroupDetail (SecurityGroupID, PrivilegeID, CreationDate, CreatedBy)
+SELECT 1, ID, GETDATE(), 1 FROM SecurityPrivilege WHERE ID IN (1264, 13099, 13100, 13133, 13141)
 GO

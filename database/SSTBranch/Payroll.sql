@@ -31,8 +31,7 @@ CREATE TABLE PromotionReason (
 GO
 
 -- The loan and promotion requests the dashboards count once HR approved them (HRApproval 1): the work-flow's requests,
--- kept by the WorkFlow area's screens; created here only if no script before made them.
-IF OBJECT_ID(N'WF_LoanType') IS NULL
+-- written by the WorkFlow area's request screens (their details and signatures are in WorkFlowStaff.sql).
 CREATE TABLE WF_LoanType (
     LoanTypeCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
     Name NVARCHAR(200) NULL,
@@ -43,7 +42,6 @@ CREATE TABLE WF_LoanType (
 )
 GO
 
-IF OBJECT_ID(N'WF_LoanRequest') IS NULL
 CREATE TABLE WF_LoanRequest (
     LoanRequestId BIGINT IDENTITY(1,1) NOT NULL PRIMARY KEY,
     EmployeeId INT NOT NULL,
@@ -70,7 +68,6 @@ CREATE TABLE WF_LoanRequest (
 )
 GO
 
-IF OBJECT_ID(N'WF_PromotionRequest') IS NULL
 CREATE TABLE WF_PromotionRequest (
     PromotionRequestCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
     EmployeeCode INT NOT NULL,
@@ -108,4 +105,13 @@ CREATE TABLE WF_PromotionRequest (
     OldSectionCode NVARCHAR(20) NULL,
     SectionCode NVARCHAR(20) NULL
 )
+GO
+
+-- The privilege codes the screens check by number (CheckAuthorization(n)), held by the group Administrators like the
+-- others: the currencies screen (25039).
+INSERT INTO SecurityPrivilege (ID, DescriptionAR, DescriptionEN, PrivilegeType) VALUES
+    (25039, N'Currencies', N'Currencies', 1)
+GO
+INSERT INTO SecurityGroupDetail (SecurityGroupID, PrivilegeID, CreationDate, CreatedBy)
+SELECT 1, ID, GETDATE(), 1 FROM SecurityPrivilege WHERE ID IN (25039)
 GO

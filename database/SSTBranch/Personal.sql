@@ -84,7 +84,6 @@ CREATE TABLE PenaltiesList (
 GO
 
 -- The penalties given (also read by the Appraisal area's attendance points).
-IF OBJECT_ID(N'EmployeePenalty') IS NULL
 CREATE TABLE EmployeePenalty (
     EmployeePenaltyCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
     EmployeeCode INT NOT NULL,
@@ -178,9 +177,8 @@ CREATE TABLE TimeScheduleType (
 )
 GO
 
--- The self-service requests the dashboards count: the work-flow's master requests (kept by the WorkFlow area's screens;
--- created here only if no script before made it).
-IF OBJECT_ID(N'WF_MasterRequests') IS NULL
+-- The self-service requests the dashboards count: the work-flow's master requests (written by the WorkFlow area's
+-- request screens; their signatures are in WorkFlowStaff.sql).
 CREATE TABLE WF_MasterRequests (
     MasterRequestCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
     MasterRequestNo INT NULL,
@@ -211,4 +209,22 @@ GO
 
 INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode, DescriptionAr, DescriptionEn) VALUES
     (N'WfAddRequestToWorkWithEmployeeDelegation', N'false', 4, N'إضافة الطلبات بالتفويض', N'A delegate may add requests for the delegating employee')
+GO
+
+-- The privilege codes the screens check by number (CheckAuthorization(n)), held by the group Administrators like the
+-- others: the personnel settings (1295 view, 1296 save), the employees' data update (2234 view, 2236 save) and the personnel dashboard's
+-- drill-downs (7040 employees of a city, 7041 of a sex, 7043 vacations, 7044 penalties by department, 7045 of a qualification).
+INSERT INTO SecurityPrivilege (ID, DescriptionAR, DescriptionEN, PrivilegeType) VALUES
+    (1295, N'Personal settings: view', N'Personal settings: view', 1),
+    (1296, N'Personal settings: save', N'Personal settings: save', 1),
+    (2234, N'Update employee data: view', N'Update employee data: view', 1),
+    (2236, N'Update employee data: save', N'Update employee data: save', 1),
+    (7040, N'Personnel dashboard: employees of a city', N'Personnel dashboard: employees of a city', 1),
+    (7041, N'Personnel dashboard: employees of a sex', N'Personnel dashboard: employees of a sex', 1),
+    (7043, N'Personnel dashboard: vacations by department', N'Personnel dashboard: vacations by department', 1),
+    (7044, N'Personnel dashboard: penalties by department', N'Personnel dashboard: penalties by department', 1),
+    (7045, N'Personnel dashboard: employees of a qualification', N'Personnel dashboard: employees of a qualification', 1)
+GO
+INSERT INTO SecurityGroupDetail (SecurityGroupID, PrivilegeID, CreationDate, CreatedBy)
+SELECT 1, ID, GETDATE(), 1 FROM SecurityPrivilege WHERE ID IN (1295, 1296, 2234, 2236, 7040, 7041, 7043, 7044, 7045)
 GO

@@ -159,3 +159,11 @@ GO
 INSERT INTO EmailTemplate (EmailTemplateTypeCode, Name, Arabic_Name, Subject, Body, IsDefault, AppModuleCode)
 VALUES (119, N'Pay slip', N'قسيمة الراتب', N'Your pay slip', N'<p>Your net salary of @Model.MonthNameEnglish (@Model.MonthNameArabic) is @Model.SalaryNet.</p>', 1, 5)
 GO
+
+-- The template types the user admin manages on ~/EmailTemplate and ~/EmailTemplateLevel (their lists read
+-- SecurityUserEmailTemplateType): every type there is when this runs.
+INSERT INTO SecurityUserEmailTemplateType (SecurityUserCode, EmailTemplateTypeCode, IsStopped)
+SELECT u.SecurityUserCode, t.EmailTemplateTypeCode, 0 FROM SecurityUser u CROSS JOIN EmailTemplateType t
+WHERE u.UserName = N'admin'
+    AND NOT EXISTS (SELECT 1 FROM SecurityUserEmailTemplateType s WHERE s.SecurityUserCode = u.SecurityUserCode AND s.EmailTemplateTypeCode = t.EmailTemplateTypeCode)
+GO

@@ -2236,7 +2236,7 @@ class Translator:
         return out
 
     def run(self, text):
-        items = nest(tokenize(text))
+        items = nest(tokenize(text.lstrip('\ufeff')))
         nodes, _ = self.block(items, 0)
         if has_loop(nodes):
             return [Stmt(self.do_block(nodes), 'other')]

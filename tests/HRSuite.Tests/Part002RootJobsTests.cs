@@ -375,7 +375,7 @@ namespace HRSuite.Tests
             var employees = new List<SecurityUserEmployeeModel> { new SecurityUserEmployeeModel { EmployeeCode = 1, IsSelected = true, FullOption = true } };
             Assert.Equal(true, Field(Open(new SecuritySectionController()).SaveUserSections(sections, employees, code, null, 1), "result"));
             Assert.True(Rows<SecurityUserSectionModel>(Open(new SecuritySectionController(), 1229).SecuritySection_Read(All, code, null, null, 1)).Single(s => s.SectionCode == "1").IsSelected);
-            Assert.True(Rows<SecurityUserEmployeeModel>(Open(new SecuritySectionController()).SecurityEmployee_Read(All, code, sections, 1)).Single().FullOption);
+            Assert.True(Rows<SecurityUserEmployeeModel>(Open(new SecuritySectionController()).SecurityEmployee_Read(All, code, sections, 1)).Single(e => e.EmployeeCode == 1).FullOption);
 
             Assert.True(Pair(Open(new PaySlipPrivilegeController()).Save(code, 3, new List<PaySlipPrivilegeLevelsModel> { new PaySlipPrivilegeLevelsModel { LevelCode = 2 } })).Item1);
             var paySlips = (Tuple<int, List<byte>>)Assert.IsType<JsonResult>(Open(new PaySlipPrivilegeController()).GetPaySlipPrivilegeSelect(code)).Data;
@@ -464,7 +464,8 @@ namespace HRSuite.Tests
             Assert.Contains(staff.Charts, c => c.ActionName == "GetEmployeesCountByLocation");
             var charts = (Models.Dashboard.DashboardCategoryModel)Assert.IsType<PartialViewResult>(Open(() => new GeneralDashboardController(), 1380).DetailsCharts(staff.DashboardCategoryCode, 1, 2026, 1)).Model;
             Assert.Equal(staff.Charts.Count, charts.Charts.Count);
-            Assert.Equal("1", Assert.IsType<PartialViewResult>(Open(() => new GeneralDashboardController()).GetLocationsCount()).Model);
+            int locations = new BLL.Common.LocationRepository(Branch, Languages.English).GetLocationsWithCodes().Count;
+            Assert.Equal(locations.ToString("n0"), Assert.IsType<PartialViewResult>(Open(() => new GeneralDashboardController()).GetLocationsCount()).Model);
         }
 
         [Fact]

@@ -14,7 +14,7 @@ namespace BLL.AdminComm
         private string AuthorityName(string alias) => LanguageId == Languages.Arabic ? alias + ".Arabic_Name" : alias + ".Name";
 
         private string AuthoritySelect => "SELECT a.AuthorityCode, a.Name, a.Arabic_Name, " + AuthorityName("a") + " AS DisplayName, a.LocationCode, a.AuthorityKind, " +
-            "a.AuthoritySerial, a.ExternalAuthoritySerial, " + AuthorityName("l") + " AS LocationName FROM Authority a LEFT JOIN Location l ON l.LocationCode = a.LocationCode ";
+            "a.AuthoritySerial, a.ExternalAuthoritySerial, a.AuthorityLevel, a.DepartmentCode, " + AuthorityName("l") + " AS LocationName FROM Authority a LEFT JOIN Location l ON l.LocationCode = a.LocationCode ";
 
         /// <summary>The authorities of the location (every location when null), a page at a time.</summary>
         public PagingResult<AuthorityModel> GetAuthoritySearch(int? locationCode, PagingRequest paging) =>
@@ -60,8 +60,8 @@ namespace BLL.AdminComm
         {
             using (var connection = new SqlConnection(ConnectionString))
             {
-                int code = connection.ExecuteScalar<int>("INSERT INTO Authority (Name, Arabic_Name, LocationCode, AuthorityKind, AuthoritySerial, ExternalAuthoritySerial) " +
-                    "VALUES (@Name, @Arabic_Name, @LocationCode, @AuthorityKind, @AuthoritySerial, @ExternalAuthoritySerial); SELECT CAST(SCOPE_IDENTITY() AS int);", model);
+                int code = connection.ExecuteScalar<int>("INSERT INTO Authority (Name, Arabic_Name, LocationCode, AuthorityKind, AuthoritySerial, ExternalAuthoritySerial, AuthorityLevel, DepartmentCode) " +
+                    "VALUES (@Name, @Arabic_Name, @LocationCode, @AuthorityKind, @AuthoritySerial, @ExternalAuthoritySerial, @AuthorityLevel, @DepartmentCode); SELECT CAST(SCOPE_IDENTITY() AS int);", model);
                 OperationResult = code > 0 ? 1 : 0;
                 return code;
             }
@@ -72,7 +72,7 @@ namespace BLL.AdminComm
             using (var connection = new SqlConnection(ConnectionString))
             {
                 OperationResult = connection.Execute("UPDATE Authority SET Name = @Name, Arabic_Name = @Arabic_Name, LocationCode = @LocationCode, AuthorityKind = @AuthorityKind, " +
-                    "AuthoritySerial = @AuthoritySerial, ExternalAuthoritySerial = @ExternalAuthoritySerial WHERE AuthorityCode = @AuthorityCode", model);
+                    "AuthoritySerial = @AuthoritySerial, ExternalAuthoritySerial = @ExternalAuthoritySerial, AuthorityLevel = @AuthorityLevel, DepartmentCode = @DepartmentCode WHERE AuthorityCode = @AuthorityCode", model);
             }
         }
 

@@ -11,7 +11,7 @@ namespace BLL.Common
             using (var connection = new SqlConnection(ConnectionString))
             {
                 return connection.ExecuteScalar<int>(
-                    "SELECT COUNT(1) FROM AC_TransactionEnquiry WHERE ToUserCode = @userCode AND ReplyDate IS NULL", new { userCode });
+                    "SELECT COUNT(1) FROM AC_TransactionEnquiryReply WHERE UserCode = @userCode AND ReplyContent IS NULL", new { userCode });
             }
         }
     }

@@ -44,7 +44,7 @@ namespace BLL.WorkFlow
             using (var connection = new SqlConnection(ConnectionString))
             {
                 model.TrackName = connection.QueryFirstOrDefault<string>(
-                    "SELECT " + (LanguageId == Languages.Arabic ? "Arabic_Name" : "Name") + " FROM WF_Track WHERE TrackId = @TrackCode", new { model.TrackCode });
+                    "SELECT " + (LanguageId == Languages.Arabic ? "TrackName" : "TrackNameEn") + " FROM WF_Track WHERE TrackId = @TrackCode", new { model.TrackCode });
             }
             return model;
         }

@@ -61,7 +61,7 @@ namespace BLL.WorkFlow
                     .Select(s => int.TryParse(s.Trim(), out int code) ? code : (int?)null).Where(c => c.HasValue).Select(c => c.Value).ToList();
                 if (bandCodes.Count == 0)
                     return 0;
-                return connection.ExecuteScalar<decimal?>("SELECT SUM(Amount) FROM EmployeeSalary WHERE EmployeeCode = @employeeId AND BandCode IN @bandCodes",
+                return connection.ExecuteScalar<decimal?>("SELECT SUM(ItemValue) FROM EmployeeBasis WHERE EmployeeCode = @employeeId AND BandCode IN @bandCodes",
                     new { employeeId, bandCodes }) ?? 0;
             }
         }

@@ -22,7 +22,7 @@ namespace BLL.WorkFlow
             using (var connection = new SqlConnection(ConnectionString))
             {
                 OperationResult = connection.Execute(
-                    "WITH r AS (SELECT RepeatNumber, ROW_NUMBER() OVER (PARTITION BY EmployeeId, PenaltyTypeCode ORDER BY RequestDate, PenaltyRequestId) AS n FROM WF_PenaltyRequest) " +
+                    "WITH r AS (SELECT RepeatNumber, ROW_NUMBER() OVER (PARTITION BY EmployeeCode, PenaltyTypeCode ORDER BY PenaltyDate, PenaltyRequestCode) AS n FROM WF_PenaltyRequest) " +
                     "UPDATE r SET RepeatNumber = n WHERE ISNULL(RepeatNumber, 0) <> n");
             }
         }

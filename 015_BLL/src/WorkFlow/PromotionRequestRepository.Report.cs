@@ -32,8 +32,8 @@ namespace BLL.WorkFlow
                 return connection.Query<ReportPromotionRequestModel>(ReportSelect +
                     ", " + (LanguageId == Languages.Arabic ? "s.Arabic_Name" : "s.Name") + " AS SalaryItemName, d.OldAmount, d.NewAmount " +
                     "FROM WF_PromotionRequest p INNER JOIN Employee e ON e.EmployeeCode = p.EmployeeCode " +
-                    "LEFT JOIN WF_PromotionRequestDetail d ON d.PromotionRequestCode = p.PromotionRequestCode LEFT JOIN SalaryItem s ON s.SalaryItemCode = d.SalaryItemCode " +
-                    "WHERE p.PromotionRequestCode = @promotionRequestCode ORDER BY d.SalaryItemCode",
+                    "LEFT JOIN WF_PromotionRequestDetail d ON d.PromotionRequestCode = p.PromotionRequestCode LEFT JOIN Basis s ON s.BandCode = d.BandCode " +
+                    "WHERE p.PromotionRequestCode = @promotionRequestCode ORDER BY d.BandCode",
                     new { promotionRequestCode }).DefaultIfEmpty(new ReportPromotionRequestModel { PromotionRequestCode = promotionRequestCode }).ToList();
             }
         }

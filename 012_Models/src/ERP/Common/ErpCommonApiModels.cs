@@ -35,7 +35,9 @@ namespace Models.ERP.Common
     {
         public int? SupplierCode { get; set; }
         public string SupplierSerial { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Name { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Arabic_Name { get; set; }
         public int? SupplierGroupCode { get; set; }
         public int? AccountCode { get; set; }

@@ -8,7 +8,9 @@ namespace Models.ERP.INV
     public partial class ItemCategoryModel
     {
         public int? ItemCategoryCode { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Name { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Arabic_Name { get; set; }
     }
 
@@ -16,7 +18,9 @@ namespace Models.ERP.INV
     public partial class BillMaterialModel
     {
         public int? BillMaterialCode { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Name { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Arabic_Name { get; set; }
     }
 
@@ -24,7 +28,9 @@ namespace Models.ERP.INV
     public partial class StocktakingMasterModel
     {
         public int? StocktakingMasterCode { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Name { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Arabic_Name { get; set; }
     }
 
@@ -32,7 +38,9 @@ namespace Models.ERP.INV
     public partial class ItemTypeModel
     {
         public int? ItemTypeCode { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Name { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Arabic_Name { get; set; }
     }
 
@@ -40,7 +48,9 @@ namespace Models.ERP.INV
     public partial class ItemGroupModel
     {
         public int? ItemGroupCode { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Name { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Arabic_Name { get; set; }
     }
 

@@ -19,7 +19,9 @@ namespace Models.ERP.INV
 
     public partial class ItemCardModel
     {
+        [System.ComponentModel.DataAnnotations.Required]
         public string Name { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Arabic_Name { get; set; }
         /// <summary>The nature of the item (1 and 4 are the raw and semi-finished materials a bill of material uses).</summary>
         public int? NatureItemCode { get; set; }
@@ -29,7 +31,9 @@ namespace Models.ERP.INV
     public partial class StoreModel
     {
         public string StoreSerial { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Name { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Arabic_Name { get; set; }
         public int? ParentId { get; set; }
         public CreateModifyModel Audit { get; set; } = new CreateModifyModel();

@@ -67,7 +67,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
 
             var transactionAuthoritiesReportRepository = new TransactionAuthoritiesReportRepository(ConnectionString, CurrentLanguage);
 
-            List<TransactionAuthoritiesReportModel> dataToDisplay = transactionAuthoritiesReportRepository.GetTransactionsStaticsReport(codesList,newDate1, newDate2, locationList, (int)SystemTables.Authorities);
+            List<TransactionAuthoritiesReportModel> dataToDisplay = transactionAuthoritiesReportRepository.GetTransactionsStaticsReport(locationList,newDate1, newDate2, codesList, (int)SystemTables.Authorities);
 
             var result = ExportExcel(dataToDisplay);
 

@@ -59,7 +59,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
 
             TransactionAuthoritiesReportRepository dbTransAuthRepository = new TransactionAuthoritiesReportRepository(ConnectionString, CurrentLanguage);
 
-            List<TransactionAuthoritiesMonthsReportModel> viewModel = dbTransAuthRepository.GetTransactionAuthStatisticsQuarterlyAndSemiAnnually(transAuthIDs, Convert.ToInt32(pYear), locCodes, sugMavoToProcess, 26);
+            List<TransactionAuthoritiesMonthsReportModel> viewModel = dbTransAuthRepository.GetTransactionAuthStatisticsQuarterlyAndSemiAnnually(locCodes, Convert.ToInt32(pYear), transAuthIDs, sugMavoToProcess, 26);
 
             byte[] bytes = ExportExcel(viewModel);
 

@@ -328,11 +328,10 @@ namespace ERPWeb.Areas.Inventory.Controllers
 
         public async Task<ActionResult> DownloadFile()
         {
-            ExcelPackage.LicenseContext = LicenseContext.Commercial;
             var excelTemplateDataResponse = await _apiInventoryService.GetItemCardGetExcelTemplateData();
             ItemCardGetExcelTemplateDataModel excelTemplateData = excelTemplateDataResponse.Response;
             var fileDestination = Server.MapPath("~/Template/Inventory/ItemCardTemplate.xlsx");
-            using (ExcelPackage excelPackage = new ExcelPackage(fileDestination))
+            using (ExcelPackage excelPackage = new ExcelPackage(new FileInfo(fileDestination)))
             {
                 ExcelWorksheet sheetNatureItem = excelPackage.Workbook.Worksheets.FirstOrDefault(ws => ws.Name == "طبيعة الصنف");
                 int row = 1;

@@ -63,7 +63,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             {
                 if (purchasesOrder.ConslidatedPurchasesRequestCode != null)
                 {
-                    purchasesOrder.MasterRequestNo = responseMasterRequestNumbersByIdz.FirstOrDefault(p => p.MasterRequestCode == purchasesOrder.ConslidatedPurchasesRequestCode).MasterRequestNo??0;
+                    purchasesOrder.MasterRequestNo = responseMasterRequestNumbersByIdz.FirstOrDefault(p => p.MasterRequestCode == purchasesOrder.ConslidatedPurchasesRequestCode)?.MasterRequestNo??0;
                     purchasesOrder.IsConslidatedPurchasesRequest = true;
                 }
             }

@@ -61,7 +61,7 @@ namespace ERPWeb.Areas.PUR.Controllers
             {
                 if (purchasesOrder.ConslidatedPurchasesRequestCode.HasValue)
                 {
-                    purchasesOrder.MasterRequestNo = responseMasterRequestNumbersByIdz.FirstOrDefault(p => p.MasterRequestCode == purchasesOrder.ConslidatedPurchasesRequestCode).MasterRequestNo ?? 0;
+                    purchasesOrder.MasterRequestNo = responseMasterRequestNumbersByIdz.FirstOrDefault(p => p.MasterRequestCode == purchasesOrder.ConslidatedPurchasesRequestCode)?.MasterRequestNo ?? 0;
                     purchasesOrder.IsConslidatedPurchasesRequest = true;
                 }
             }

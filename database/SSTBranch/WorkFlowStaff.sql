@@ -1,0 +1,461 @@
+-- The workflow's staff and money requests (WorkFlow area, BLL.WorkFlow): loans (split parts, type rules and splits),
+-- promotions (salary items), resignations and their disclaimers, new hires, penalties, air tickets, monthly effects and
+-- store requests (on the shared master requests), with each request's signature table (one row a signatory: Turn 0 the
+-- signer's turn, 2 a later step, 1 signed), and the request types' lookups the track and type screens read.
+-- WF_LoanType, WF_LoanRequest, WF_PromotionRequest are in Payroll.sql, WF_MasterRequests in Personal.sql; the other
+-- request screens (general, residence, financial payment, medical insurance, contracts, targets) keep their rows in the
+-- client's workflow web API.
+
+ALTER TABLE WF_LoanRequest ADD LoanArabicAmount NVARCHAR(500) NULL, LoanEnglishAmount NVARCHAR(500) NULL
+GO
+
+CREATE TABLE WF_LoanRequestSplitDetail (
+    LoanRequestSplitDetailCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    LoanRequestId BIGINT NOT NULL,
+    LoanPercentage FLOAT NOT NULL DEFAULT 0,
+    DiscountValue FLOAT NOT NULL DEFAULT 0,
+    Period INT NULL,
+    PYear INT NULL,
+    IsInstallment BIT NOT NULL DEFAULT 0,
+    InstallmentsCount INT NULL,
+    CalculateNumber INT NULL
+)
+GO
+
+CREATE TABLE WF_LoanTypeDetials (
+    LoanTypeDetialsCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    LoanTypeCode INT NULL,
+    LoanDependOnCode INT NULL,
+    LoanPercentFromSalaryTypeCode INT NULL,
+    HiringFromMonthCount INT NULL,
+    HiringGuarantorFromMonthCount INT NULL,
+    GuaranteeEmployeeCountYear INT NULL,
+    GuarantorApprovalRequired BIT NOT NULL DEFAULT 0,
+    NoLoanDuringGuaranteeEmployee BIT NOT NULL DEFAULT 0,
+    LoanInstallmentsExceedEmployeeContractEnd BIT NOT NULL DEFAULT 0,
+    LoanMonthlyStartingFrom INT NULL,
+    LoanMonthlyNumberPerMonth INT NULL,
+    MaxLoanMonthlyNumberPerYear INT NULL,
+    MaxNumberForInstallmentsCount INT NULL,
+    LoanMonthlyPercentageFromSalary FLOAT NULL,
+    LoanAnnualNumberPerYear INT NULL,
+    LoanAnnuaNumberInstallments INT NULL,
+    LoansAnnuaMaximumExceedSalary INT NULL,
+    LoansAnnuaMaximumExceedAmount DECIMAL(18, 2) NULL,
+    MaximumLoanpercent FLOAT NULL,
+    RepeatLoan SMALLINT NULL,
+    RepeatNumber INT NULL,
+    SalaryItems NVARCHAR(500) NULL,
+    CanEditLoanDate BIT NOT NULL DEFAULT 0,
+    DisplayMonthToStartLoanDeduct BIT NOT NULL DEFAULT 0,
+    HasGuarantor BIT NOT NULL DEFAULT 0,
+    IsAttachmentRequired BIT NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE WF_LoanTypeSplit (
+    LoanTypeSplitCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    LoanTypeCode INT NOT NULL,
+    LoanPercentage FLOAT NOT NULL DEFAULT 0,
+    CalculateNumber INT NULL,
+    MaxInstallmentsCount INT NULL,
+    IsInstallment BIT NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE WF_LoanRequestSignature (
+    LoanRequestSignatureId INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    LoanRequestId BIGINT NOT NULL,
+    StepNumber INT NOT NULL DEFAULT 0,
+    UserId INT NULL,
+    UserTypeCode INT NULL,
+    Approved TINYINT NOT NULL DEFAULT 0,
+    Turn INT NOT NULL DEFAULT 0,
+    Closed BIT NULL,
+    SignatureComment NVARCHAR(1000) NULL,
+    SignatureDate DATETIME NULL,
+    SignatureTime NVARCHAR(20) NULL,
+    SignatureDateHijri NVARCHAR(20) NULL
+)
+GO
+
+CREATE TABLE WF_PromotionRequestDetail (
+    PromotionRequestDetailCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    PromotionRequestCode INT NOT NULL,
+    BandCode INT NOT NULL,
+    OldAmount DECIMAL(18, 2) NOT NULL DEFAULT 0,
+    NewAmount DECIMAL(18, 2) NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE WF_PromotionRequestSignature (
+    PromotionRequestSignatureCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    PromotionRequestCode INT NOT NULL,
+    StepNumber INT NOT NULL DEFAULT 0,
+    UserCode INT NULL,
+    UserTypeCode INT NULL,
+    Approved TINYINT NOT NULL DEFAULT 0,
+    Turn INT NOT NULL DEFAULT 0,
+    Closed BIT NULL,
+    SignatureComment NVARCHAR(1000) NULL,
+    SignatureDate DATETIME NULL,
+    SignatureTime NVARCHAR(20) NULL,
+    SignatureDateHijri NVARCHAR(20) NULL
+)
+GO
+
+CREATE TABLE WF_ResignationRequest (
+    ResignationRequestCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    EmployeeCode INT NOT NULL,
+    ResignationDate DATETIME NOT NULL,
+    ResignationDateHijri NVARCHAR(20) NULL,
+    PostingDate DATETIME NULL,
+    PostingDateHijri NVARCHAR(20) NULL,
+    DisclaimerDate DATETIME NULL,
+    ResignationReasonCode INT NULL,
+    Notes NVARCHAR(MAX) NULL,
+    TrackCode INT NOT NULL DEFAULT 0,
+    DisclaimerTrackCode INT NOT NULL DEFAULT 0,
+    MainType TINYINT NOT NULL DEFAULT 0,
+    DepartmentApproval TINYINT NOT NULL DEFAULT 0,
+    DisclaimerDepartmentApproval TINYINT NOT NULL DEFAULT 0,
+    HRApproval TINYINT NOT NULL DEFAULT 0,
+    Closed BIT NULL,
+    CancelRequestNumber INT NULL,
+    AttachementFilePath NVARCHAR(500) NULL,
+    CreatedBy INT NOT NULL DEFAULT 0,
+    CreationDate DATETIME NOT NULL,
+    CreationDateHijri NVARCHAR(20) NULL,
+    ModifiedBy INT NULL,
+    ModificationDate DATETIME NULL,
+    ModificationDateHijri NVARCHAR(20) NULL
+)
+GO
+
+CREATE TABLE WF_ResignationRequestSignature (
+    ResignationRequestSignatureCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    ResignationRequestCode INT NOT NULL,
+    StepNumber INT NOT NULL DEFAULT 0,
+    UserCode INT NOT NULL DEFAULT 0,
+    UserTypeCode INT NULL,
+    Approved TINYINT NOT NULL DEFAULT 0,
+    Turn TINYINT NOT NULL DEFAULT 0,
+    Closed BIT NULL,
+    SignatureComment NVARCHAR(1000) NULL,
+    SignatureDate DATETIME NULL,
+    SignatureTime NVARCHAR(20) NULL,
+    SignatureDateHijri NVARCHAR(20) NULL
+)
+GO
+
+CREATE TABLE WF_DisclaimerRequestSignature (
+    DisclaimerRequestSignatureCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    ResignationRequestCode INT NOT NULL,
+    StepNumber INT NOT NULL DEFAULT 0,
+    UserCode INT NOT NULL DEFAULT 0,
+    UserTypeCode INT NULL,
+    Approved TINYINT NOT NULL DEFAULT 0,
+    Turn TINYINT NOT NULL DEFAULT 0,
+    Closed BIT NULL,
+    SignatureComment NVARCHAR(1000) NULL,
+    SignatureDate DATETIME NULL,
+    SignatureTime NVARCHAR(20) NULL,
+    SignatureDateHijri NVARCHAR(20) NULL
+)
+GO
+
+CREATE TABLE WF_NewHireRequest (
+    NewHireRequestCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    EmployeeCode INT NULL,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL,
+    TrackCode INT NOT NULL DEFAULT 0,
+    LocationCode INT NULL,
+    DivisionCode NVARCHAR(20) NULL,
+    DepartmentCode NVARCHAR(20) NULL,
+    SectionCode NVARCHAR(20) NULL,
+    ForeignerUserCode INT NULL,
+    FileName NVARCHAR(500) NULL,
+    EmployeeImage VARBINARY(MAX) NULL,
+    MainType TINYINT NOT NULL DEFAULT 0,
+    DepartmentApproval TINYINT NOT NULL DEFAULT 0,
+    Closed BIT NULL,
+    CreatedBy INT NOT NULL DEFAULT 0,
+    CreationDate DATETIME NOT NULL,
+    CreationDateHijri NVARCHAR(20) NULL,
+    ModifiedBy INT NULL,
+    ModificationDate DATETIME NULL,
+    ModificationDateHijri NVARCHAR(20) NULL
+)
+GO
+
+CREATE TABLE WF_NewHireRequestSignature (
+    NewHireRequestSignatureCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    NewHireRequestCode INT NOT NULL,
+    StepNumber INT NOT NULL DEFAULT 0,
+    UserCode INT NULL,
+    UserTypeCode INT NULL,
+    Approved TINYINT NOT NULL DEFAULT 0,
+    Turn INT NOT NULL DEFAULT 0,
+    Closed BIT NULL,
+    SignatureComment NVARCHAR(1000) NULL,
+    SignatureDate DATETIME NULL,
+    SignatureTime NVARCHAR(20) NULL,
+    SignatureDateHijri NVARCHAR(20) NULL
+)
+GO
+
+CREATE TABLE WF_PenaltyRequest (
+    PenaltyRequestCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    EmployeeCode INT NOT NULL,
+    PenaltyTypeCode INT NULL,
+    PenaltyDate DATETIME NULL,
+    PenaltyDateHijri NVARCHAR(20) NULL,
+    DiscountByDay DECIMAL(18, 2) NULL,
+    DiscountByValue DECIMAL(18, 2) NULL,
+    RepeatNumber INT NULL,
+    Notes NVARCHAR(MAX) NULL,
+    TrackCode INT NOT NULL DEFAULT 0,
+    MainType TINYINT NOT NULL DEFAULT 0,
+    CancelRequestNumber INT NULL,
+    DepartmentApproval TINYINT NOT NULL DEFAULT 0,
+    Closed BIT NULL,
+    CreatedBy INT NOT NULL DEFAULT 0,
+    CreationDate DATETIME NULL,
+    CreationDateHijri NVARCHAR(20) NULL
+)
+GO
+
+CREATE TABLE WF_PenaltyRequestSignature (
+    PenaltyRequestSignatureCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    PenaltyRequestCode INT NOT NULL,
+    StepNumber INT NOT NULL DEFAULT 0,
+    UserCode INT NULL,
+    UserTypeCode INT NULL,
+    Approved TINYINT NOT NULL DEFAULT 0,
+    Turn TINYINT NOT NULL DEFAULT 0,
+    Closed BIT NULL,
+    SignatureComment NVARCHAR(1000) NULL,
+    SignatureDate DATETIME NULL,
+    SignatureTime NVARCHAR(20) NULL,
+    SignatureDateHijri NVARCHAR(20) NULL
+)
+GO
+
+CREATE TABLE WF_AirTicketRequestSignature (
+    AirTicketRequestSignatureCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    AirTicketRequestCode INT NOT NULL,
+    AirTicketConditionCode INT NULL,
+    StepNumber INT NOT NULL DEFAULT 0,
+    UserCode INT NULL,
+    UserTypeCode INT NULL,
+    AmountBalance DECIMAL(18, 2) NULL,
+    AmountAgreement DECIMAL(18, 2) NULL,
+    Approved TINYINT NOT NULL DEFAULT 0,
+    Turn TINYINT NOT NULL DEFAULT 0,
+    Closed BIT NULL,
+    SignatureComment NVARCHAR(1000) NULL,
+    SignatureDate DATETIME NULL,
+    SignatureTime NVARCHAR(20) NULL,
+    SignatureDateHijri NVARCHAR(20) NULL
+)
+GO
+
+-- The master requests' signatures (monthly effects, store, general and the other master requests).
+IF OBJECT_ID(N'WF_MasterRequestsSignature', 'U') IS NULL
+CREATE TABLE WF_MasterRequestsSignature (
+    MasterRequestSignatureCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    MasterRequestCode INT NOT NULL,
+    StepNumber INT NOT NULL DEFAULT 0,
+    UserCode INT NOT NULL DEFAULT 0,
+    UserTypeCode INT NULL,
+    Approved TINYINT NOT NULL DEFAULT 0,
+    Turn TINYINT NULL,
+    Closed BIT NULL,
+    SignatureComment NVARCHAR(1000) NULL,
+    SignatureCommentInverse NVARCHAR(1000) NULL,
+    SignatureDate DATETIME NULL,
+    SignatureTime NVARCHAR(20) NULL,
+    SignatureDateHijri NVARCHAR(20) NULL
+)
+GO
+
+CREATE TABLE WF_MonthlyEffectType (
+    MonthlyEffectTypeCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL,
+    CurrencyCode INT NULL,
+    RelatedRequestId INT NULL,
+    HaveDifferentTrack BIT NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE WF_MonthlyEffectsRequest (
+    MonthlyEffectsRequestCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    MasterRequestCode INT NOT NULL,
+    MonthlyEffectTypeCode INT NULL,
+    Amount DECIMAL(18, 2) NULL,
+    PYear INT NULL,
+    Period INT NULL,
+    ModifiedBy INT NULL,
+    ModifiedDate DATETIME NULL
+)
+GO
+
+CREATE TABLE WF_StoreTransactionRequests (
+    StoreTransactionRequestCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    MasterRequestCode INT NOT NULL,
+    StoreCode INT NULL,
+    FromStoreCode INT NULL
+)
+GO
+
+CREATE TABLE WF_StoreTransactionRequestsDetails (
+    StoreTransactionRequestDetailCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    StoreTransactionRequestCode INT NOT NULL,
+    ItemCode INT NOT NULL,
+    ItemUnitCode INT NULL,
+    Quantity FLOAT NOT NULL DEFAULT 0,
+    QuantitySupplied FLOAT NULL,
+    AverageCost FLOAT NOT NULL DEFAULT 0
+)
+GO
+
+-- The general requests' own part (its type) on the master request.
+IF OBJECT_ID(N'WF_GeneralRequest', 'U') IS NULL
+CREATE TABLE WF_GeneralRequest (
+    GeneralRequestCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    MasterRequestCode INT NOT NULL,
+    GeneralTypeCode INT NULL
+)
+GO
+
+-- The request types' lookups of the track screen (types with a track of their own: HaveDifferentTrack).
+IF OBJECT_ID(N'WF_GeneralRequestType', 'U') IS NULL
+CREATE TABLE WF_GeneralRequestType (
+    GeneralRequestTypeCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL,
+    HaveDifferentTrack BIT NOT NULL DEFAULT 0
+)
+GO
+
+IF OBJECT_ID(N'WF_ResidenceType', 'U') IS NULL
+CREATE TABLE WF_ResidenceType (
+    ResidenceTypeCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL,
+    HaveDifferentTrack BIT NOT NULL DEFAULT 0
+)
+GO
+
+IF OBJECT_ID(N'WF_FinancialPaymentType', 'U') IS NULL
+CREATE TABLE WF_FinancialPaymentType (
+    FinancialPaymentTypeCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL,
+    HaveDifferentTrack BIT NOT NULL DEFAULT 0
+)
+GO
+
+-- The residence, medical insurance and establishment lookups of the request forms.
+IF OBJECT_ID(N'ResidenceType', 'U') IS NULL
+CREATE TABLE ResidenceType (
+    ResidenceTypeCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL
+)
+GO
+
+IF OBJECT_ID(N'HealthInsuranceType', 'U') IS NULL
+CREATE TABLE HealthInsuranceType (
+    HealthInsuranceTypeCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL
+)
+GO
+
+IF OBJECT_ID(N'Establishment', 'U') IS NULL
+CREATE TABLE Establishment (
+    EstablishmentCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL
+)
+GO
+
+-- First data: the loan type the new loan form starts on (LoanTypeCode 1: a monthly loan, category 2, up to 50% of the
+-- basic salary item, 12 installments at most, one a month, six a year) and the settings these screens read by key.
+INSERT INTO WF_LoanType (Name, Arabic_Name, LoanBandCode, LoanCategoryCode, IsSplitLoan)
+SELECT N'Monthly loan', N'سلفة شهرية', NULL, 2, 0 WHERE NOT EXISTS (SELECT 1 FROM WF_LoanType)
+GO
+
+INSERT INTO WF_LoanTypeDetials (LoanTypeCode, LoanDependOnCode, LoanMonthlyStartingFrom, LoanMonthlyNumberPerMonth, MaxLoanMonthlyNumberPerYear,
+    MaxNumberForInstallmentsCount, LoanMonthlyPercentageFromSalary, SalaryItems)
+SELECT MIN(LoanTypeCode), 1, 1, 1, 6, 12, 50, N'1' FROM WF_LoanType HAVING COUNT(*) = 1
+GO
+
+INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode, DescriptionAr, DescriptionEn)
+SELECT k, v, 4, ar, en FROM (VALUES
+    (N'WFSelectLoanRequestDay', N'false', N'طلب السلفة في يوم محدد من الشهر', N'Loans are asked for from a set day of the month'),
+    (N'WFLoanRequestDay', N'1', N'يوم طلب السلفة', N'Day of the month loans are asked for from'),
+    (N'WFDeleteSignatureAndAddInRequestModified', N'true', N'حذف التوقيعات وإعادتها عند تعديل الطلب', N'An edited request goes through its track again'),
+    (N'WFMaximumPenaltiesPerMonth', N'5', N'أقصى أيام الجزاءات في الشهر', N'Most penalty days a month'),
+    (N'WFAddDisclaimerRequestAfterResignationApproval', N'true', N'إضافة طلب إخلاء الطرف بعد اعتماد الاستقالة', N'Add the disclaimer request once the resignation is approved'),
+    (N'WFDaysNumDisclaimerBeforResignationDate', N'0', N'أيام إخلاء الطرف قبل تاريخ الاستقالة', N'Days before the resignation date the disclaimer may start'),
+    (N'WFMustRequestBeforeDays', N'0', N'أيام تقديم الاستقالة قبل تاريخها', N'Days before its date a resignation must be asked for'),
+    (N'WFMustRequestBeforeDaysforeignUser', N'0', N'أيام تقديم الاستقالة قبل تاريخها لغير المواطن', N'Days before its date a foreigner''s resignation must be asked for'),
+    (N'StoreRequestTrackByUser', N'false', N'مسار طلب المخزن حسب المستخدم', N'Store requests take the user''s track'),
+    (N'IntegrateWFWithRecruitment', N'false', N'ربط طلب التعيين بالتوظيف', N'New hire requests come from recruitment'),
+    (N'AddOrganizationStructureFrom', N'1', N'مصدر الهيكل التنظيمي لطلب التعيين', N'Where a new hire''s organization structure comes from'),
+    (N'WFGetNextEmployeeCodeFromEmployee', N'true', N'رقم الموظف التالي من جدول الموظفين', N'A new hire''s code follows the employees'''),
+    (N'WFTrackAdministrativeStructureRequest', N'false', N'مسار طلب التعيين حسب الهيكل الإداري', N'New hire requests take the structure''s track'),
+    (N'WfNewHireCanViewLocalAmount', N'true', N'عرض المبالغ المحلية في طلب التعيين', N'New hire shows local amounts'),
+    (N'WFNewHirePrintReportForm', N'0', N'نموذج طباعة طلب التعيين', N'New hire print form'),
+    (N'WFNewHireDisplayDocumentsTab', N'true', N'عرض المستندات في طلب التعيين', N'New hire shows the documents tab'),
+    (N'WFNewHireDisplayIDDetailsTab', N'true', N'عرض الهوية في طلب التعيين', N'New hire shows the ID tab'),
+    (N'WFNewHireDisplayMilitaryInfoTab', N'false', N'عرض الخدمة العسكرية في طلب التعيين', N'New hire shows the military tab'),
+    (N'WFNewHireDisplayPassportDetailsTab', N'true', N'عرض الجواز في طلب التعيين', N'New hire shows the passport tab'),
+    (N'WFNewHireDisplayWorkHeelInfoTab', N'false', N'عرض كعب العمل في طلب التعيين', N'New hire shows the work heel tab'),
+    (N'WFNewHireAdministrativeDataRequired', N'false', N'البيانات الإدارية مطلوبة في طلب التعيين', N'New hire needs the administrative data'),
+    (N'WFNewHireArmyDataRequired', N'false', N'بيانات الخدمة العسكرية مطلوبة في طلب التعيين', N'New hire needs the military data'),
+    (N'WFNewHireContractDataRequired', N'false', N'بيانات العقد مطلوبة في طلب التعيين', N'New hire needs the contract data'),
+    (N'WFNewHireIDDataRequired', N'false', N'بيانات الهوية مطلوبة في طلب التعيين', N'New hire needs the ID data'),
+    (N'WFNewHireInsuranceDataRequired', N'false', N'بيانات التأمين مطلوبة في طلب التعيين', N'New hire needs the insurance data'),
+    (N'WFNewHirePassportDataRequired', N'false', N'بيانات الجواز مطلوبة في طلب التعيين', N'New hire needs the passport data'),
+    (N'WFNewHireWorkHeelDataRequired', N'false', N'بيانات كعب العمل مطلوبة في طلب التعيين', N'New hire needs the work heel data')
+) AS c (k, v, ar, en) WHERE NOT EXISTS (SELECT 1 FROM ConfigParameter p WHERE p.ConfigKey = c.k)
+GO
+
+-- The staff and money requests' types, read by their fixed numbers (Models.Base.RequestType) when a request is saved or
+-- signed; the signature link in the notices opens the type's signature screen (IsApi: a screen on the workflow web API).
+SET IDENTITY_INSERT WF_RequestType ON
+GO
+INSERT INTO WF_RequestType (RequestTypeId, RequestTypeName, RequestTypeNameEn, NotifSignCountAction, NotifSignCountController, NotifSignCountArea, IsApi)
+SELECT v.Id, v.NameAr, v.NameEn, N'Index', v.Screen, N'WorkFlow', v.IsApi FROM (VALUES
+    (4, N'طلب تذكرة طيران', N'Air ticket request', N'AirTicketRequestSignature', 1),
+    (5, N'طلب تعيين', N'New hire request', N'NewHireRequestSignature', 0),
+    (7, N'طلب استقالة', N'Resignation request', N'ResignationRequestSignatureApi', 1),
+    (9, N'طلب سلفة', N'Loan request', N'LoanRequestSignature', 0),
+    (10, N'طلب ترقية', N'Promotion request', N'PromotionRequestSignature', 0),
+    (13, N'طلب جزاء', N'Penalty request', N'PenaltyRequestSignatureApi', 1),
+    (19, N'طلب عام', N'General request', N'GeneralRequestSignature', 1),
+    (27, N'طلب مؤثرات شهرية', N'Monthly effects request', N'MonthlyEffectsRequestSignature', 0),
+    (29, N'طلب إقامة', N'Residence request', N'ResidenceRequestSignature', 1),
+    (30, N'طلب دفعة مالية', N'Financial payment request', N'FinancialPaymentRequestSignature', 1),
+    (31, N'طلب إخلاء طرف', N'Disclaimer request', N'DisclaimerRequestSignatureApi', 1),
+    (35, N'طلب دفعة مالية للموارد البشرية', N'HR financial payment request', N'FinancialPaymentHrRequestSignature', 1),
+    (49, N'طلب إلغاء تأمين طبي', N'Medical insurance cancel request', N'MedicalInsuranceCancelRequestSignature', 1),
+    (50, N'طلب تسجيل تأمين طبي', N'Medical insurance register request', N'MedicalInsuranceRegisterRequestSignature', 1),
+    (69, N'طلب تجديد عقد', N'Contract renewal request', N'RenewContractRequestSignature', 1),
+    (79, N'طلب مخزني', N'Store request', N'StoreRequestSignature', 0),
+    (81, N'طلب مستهدف', N'Target request', N'TargetRequestSignature', 1)
+) AS v (Id, NameAr, NameEn, Screen, IsApi)
+WHERE NOT EXISTS (SELECT 1 FROM WF_RequestType r WHERE r.RequestTypeId = v.Id)
+GO
+SET IDENTITY_INSERT WF_RequestType OFF
+GO
+
+INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode, DescriptionAr, DescriptionEn)
+SELECT N'RedirectLinkText', N'Open the request', 4, N'نص رابط التوقيع', N'Text of the signature link in the notices'
+WHERE NOT EXISTS (SELECT 1 FROM ConfigParameter WHERE ConfigKey = N'RedirectLinkText')
+GO

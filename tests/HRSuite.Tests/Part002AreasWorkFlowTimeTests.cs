@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
+using System.Web.SessionState;
+using BLL.WorkFlow;
+using Dapper;
+using ERPWeb.Areas.WorkFlow;
+using ERPWeb.Areas.WorkFlow.Controllers;
+using Kendo.Mvc.UI;
+using Models.Base;
+using Models.Common;
+using Models.SSTWebClients;
+using Models.WorkFlow;
+using Models.WorkFlow.ApiDto;
+using SST.Integration;
+using Xunit;
+using static HRSuite.Tests.JsonAnswer;
+
+namespace HRSuite.Tests
+{
+    /// <summary>
+    /// 002's WorkFlow set-up and time requests (request types, tracks, vacations, permissions, overtime) through their controllers,
+    /// on the SQL Server replacement (SSTBranch) and the web API stand-in (127.0.0.1:8090), the user admin in the session.
+    /// Values are unique per run.
+    /// </summary>
+    [Collection("HttpContext")]
+    public class Part002AreasWorkFlowTimeTests
+    {
+        private const string Branch = "Data Source=127.0.0.1,1433;Initial Catalog=SSTBranch;User ID=sa;Password=;MultipleActiveResultSets=true";
+
+        private static readonly int Employee = 700000 + new Random().Next(99999);
+
+        private static DataSourceRequest All => new DataSourceRequest { Page = 1, PageSize = 100000 };
+
+        private static T Open<T>(T controller) where T : Controller
+        {
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("wftime", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            var user = new LoggedUser { UserCode = 1, UserName = "admin", IsAdmin = 1, IsSST = true, EmployeeCode = 1, LocationCode = 1, SelectedBranchId = 1,
+                SelectedBranch = new BranchModel { BranchId = 1, Name = "Main", BranchAppConnection = Branch }, UserPrivileges = Enumerable.Range(1, 60000).ToList(),
+                UserEmployees = new List<int> { 1 }, Client = new ClientModel { ClientCode = 1 } };
+            foreach (ClientApi api in new[] { ClientApi.ERP, ClientApi.Workflow, ClientApi.MainAPI, ClientApi.Attendance })
+                user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)api, ApiUrl = "http://127.0.0.1:8090/" + api, IsActive = true });
+            context.Session["BranchAppConnection"] = Branch;
+            context.Session["LoggedUser"] = user;
+            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
+            HttpContext.Current = context;
+            controller.ControllerContext = new ControllerContext(new RequestContext(new HttpContextWrapper(context), new RouteData()), controller);
+            return controller;
+        }
+
+        private static ApiWorkFlowService Service() => new ApiWorkFlowService(new IntegrationManager(), null);
+
+        private static void Execute(string sql, object values)
+        {
+            using (var connection = new System.Data.SqlClient.SqlConnection(Branch))
+                connection.Execute(sql, values);
+        }
+
+        [Fact]
+        public void ARequestTypeIsSetUpAndATrackSavedForIt_AndTheBranchListsTheTimeRequestTypes()
+        {
+            var name = "Vacation " + Employee;
+            var saved = Open(new RequestTypeApiController(Service())).Save(new ApiRequestTypeModel { RequestTypeId = 11, RequestTypeName = name }).Result;
+            Assert.Equal(true, Member(Assert.IsType<JsonResult>(saved).Data, "Success"));
+
+            var track = Open(new TrackApiController(Service())).Save(new ApiCompleteTrackModel { RequestTypeId = 11, IsDefault = true }).Result;
+            Assert.Equal(true, Member(Assert.IsType<JsonResult>(track).Data, "success"));
+
+            var types = (DataSourceResult)Assert.IsType<JsonResult>(Open(new RequestTypeController()).RequestType_Read(All, null, false)).Data;
+            var ids = types.Data.Cast<RequestTypeModel>().Select(t => t.RequestTypeId).ToList();
+            Assert.Contains(2, ids);
+            Assert.Contains(11, ids);
+        }
+
+        [Fact]
+        public void AVacationRequestIsSavedAndSigned_ItsStatusNamedFromTheRowsAndItsBalanceSummedFromTheMonths()
+        {
+            var vacations = Open(new CombinedVacationsRequestApiController(Service()));
+            var saved = vacations.SaveRequest(new ApiCombinedVacationsRequestModel { EmployeeId = Employee, FromDate = DateTime.Today, ToDate = DateTime.Today.AddDays(2) }).Result;
+            Assert.Equal(true, Member(Assert.IsType<JsonResult>(saved).Data, "Status"));
+
+            var signatures = Open(new CombinedVacationsRequestSignatureApiController(Service()));
+            var refused = signatures.Save(new List<ApiCombinedVacationsRequestSignatureModel> { new ApiCombinedVacationsRequestSignatureModel { Approved = 0 } }, false, false).Result;
+            Assert.Equal(false, Member(Assert.IsType<JsonResult>(refused).Data, "result"));
+            var row = new ApiCombinedVacationsRequestSignatureModel { Approved = 1 };
+            var signed = signatures.Save(new List<ApiCombinedVacationsRequestSignatureModel> { row }, false, false).Result;
+            Assert.Equal(true, Member(Assert.IsType<JsonResult>(signed).Data, "result"));
+            Assert.Equal(1, row.Turn);
+            Assert.Equal(1, row.UserId);
+
+            // The signer's view of the employee's history: the status is named from WF_RequestStatus.
+            Execute("INSERT INTO WF_VacationRequest (EmployeeId, AddDate, FromDate, ToDate, DepartmentApproval) VALUES (@Employee, GETDATE(), GETDATE(), GETDATE(), 1), " +
+                    "(@Employee, GETDATE(), GETDATE(), GETDATE(), 2)", new { Employee });
+            var history = (DataSourceResult)Assert.IsType<JsonResult>(Open(new EmployeeHistoryCommonController(Service()))
+                .EmployeeHistory_Read(All, new HistorySearch { RequestType = 11, HistoryEmployeeId = Employee }, true).Result).Data;
+            Assert.Equal(new[] { "Approved", "Refused" }, history.Data.Cast<EmployeeRequestHistoryModel>().Select(h => h.DepartmentApprovalName).OrderBy(n => n));
+
+            // The monthly balances of a year that closes in December: the opening balance plus each month's due less consumed and discounted.
+            Execute("INSERT INTO EmployeeVacationBalance (EmployeeCode, PYear, Period, PAnnual, DueAnnual, CAnnual, DisAnnual) VALUES " +
+                    "(@Employee, 2026, 1, 10, 2.5, 1, 0), (@Employee, 2026, 2, NULL, 2.5, 3, 0.5), (@Employee, 2025, 12, 99, 2.5, 0, 0)", new { Employee });
+            var repository = new VacationDueRepository(Branch, Languages.English);
+            var balances = repository.GetEmployeeVacationBalances(Employee);
+            Assert.Equal(3, balances.Count);
+            var profile = repository.GetEmployeeVacationBalanceProfile(balances, new DateTime(2026, 2, 15), null, 12, 1, 12);
+            Assert.Equal(10 + 2.5 - 1 + 2.5 - 3 - 0.5, profile.TAnnual);
+        }
+
+        [Fact]
+        public void PermissionAndOvertimeRequestsAreSavedAndSigned_AndTheWaitingSignaturesAreCountedPerSigner()
+        {
+            var permission = Open(new PermissionRequestApiController(Service())).Save(new ApiPermissionRequestModel
+                { EmployeeId = Employee, TimePermissionCode = 1, PermissionsDate = DateTime.Today, TotalMinutes = 60 }).Result;
+            Assert.Equal(true, Member(Assert.IsType<JsonResult>(permission).Data, "status"));
+            var overtime = Open(new OverTimeRequestApiController(Service())).Save(new ApiOverTimeRequestModel { EmployeeId = Employee }).Result;
+            Assert.Equal(true, Member(Assert.IsType<JsonResult>(overtime).Data, "status"));
+
+            var permissionSigned = Open(new PermissionRequestSignatureApiController(Service()))
+                .Save(new List<ApiPermissionRequestSignatureModel> { new ApiPermissionRequestSignatureModel { Approved = 1 } }).Result;
+            Assert.True(Assert.IsType<Tuple<bool, string>>(Assert.IsType<JsonResult>(permissionSigned).Data).Item1);
+
+            // Signatures waiting on the branch: only the signer's own open turn counts (Turn 0, not closed).
+            int signer = Employee;
+            Execute("INSERT INTO WF_OverTimeRequestSignature (OverTimeRequestId, StepNumber, UserCode, Turn, Closed) VALUES " +
+                    "(1, 1, @signer, 0, 0), (1, 2, @signer, 2, 0), (2, 1, @signer, 0, 1), (3, 1, @signer, 1, 0)", new { signer });
+            Assert.Equal(1, new OverTimeRequestSignatureRepository(Branch, Languages.English).GetCountByUser(signer, (int)RequestType.OverTimeRequest));
+            Assert.Equal(0, new PermissionRequestSignatureRepository(Branch, Languages.English).GetCountByUser(signer, (int)RequestType.TimePermissionsRequest));
+        }
+
+        [Fact]
+        public void ASaveWithAnEmptyRequiredFieldIsRefusedAndNothingIsWritten()
+        {
+            var controller = Open(new RequestTypeController());
+            controller.ModelState.AddModelError("RequestTypeName", "required");
+            var before = (DataSourceResult)Assert.IsType<JsonResult>(Open(new RequestTypeController()).RequestType_Read(All, null, false)).Data;
+
+            var refused = Assert.IsType<JsonResult>(controller.Save(new RequestTypeModel { RequestTypeNameEn = "x" + Employee })).Data;
+            Assert.Equal(false, Member(refused, "Success"));
+            var after = (DataSourceResult)Assert.IsType<JsonResult>(Open(new RequestTypeController()).RequestType_Read(All, null, false)).Data;
+            Assert.Equal(before.Total, after.Total);
+
+            var track = Open(new TrackApiController(Service()));
+            track.ModelState.AddModelError("RequestTypeId", "required");
+            Assert.Equal(false, Member(Assert.IsType<JsonResult>(track.Save(new ApiCompleteTrackModel()).Result).Data, "success"));
+        }
+    }
+}
