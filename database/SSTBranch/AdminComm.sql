@@ -293,18 +293,12 @@ SELECT v.Code, v.Name, v.Arabic_Name, 1 FROM (VALUES (1, N'Transaction content',
 WHERE NOT EXISTS (SELECT 1 FROM EmailTemplateType t WHERE t.EmailTemplateTypeCode = v.Code)
 GO
 
--- The mail of an enquiry asked of a user (EmailTemplateCodes.TransactionEnquiry, fields of TransactionFields). EmailTemplate
--- is Root.sql's, which runs after this file on a new database: the template row is added here only when it is there.
+-- The mail of an enquiry asked of a user (EmailTemplateCodes.TransactionEnquiry, fields of TransactionFields); its template
+-- row is in RootData.sql, after Root.sql creates EmailTemplate.
 INSERT INTO EmailTemplateType (EmailTemplateTypeCode, Name, Arabic_Name, IsEditable)
 SELECT 113, N'Transaction enquiry', N'استفسار على معاملة', 1 WHERE NOT EXISTS (SELECT 1 FROM EmailTemplateType WHERE EmailTemplateTypeCode = 113)
 GO
 
-IF OBJECT_ID(N'EmailTemplate', 'U') IS NOT NULL
-INSERT INTO EmailTemplate (EmailTemplateTypeCode, Name, Arabic_Name, Subject, Body, IsDefault)
-SELECT 113, N'Transaction enquiry', N'استفسار على معاملة', N'An enquiry on a transaction',
-    N'<p>@Model.TransactionEncode of @Model.ReleaseAuthority (@Model.TransactionDate, @Model.TransactionKind, @Model.PriorityDegree): @Model.Subject</p>', 1
-WHERE NOT EXISTS (SELECT 1 FROM EmailTemplate WHERE EmailTemplateTypeCode = 113)
-GO
 
 INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode, DescriptionAr, DescriptionEn)
 SELECT v.ConfigKey, v.ConfigValue, 6, v.DescriptionAr, v.DescriptionEn FROM (VALUES
@@ -314,4 +308,15 @@ SELECT v.ConfigKey, v.ConfigValue, 6, v.DescriptionAr, v.DescriptionEn FROM (VAL
     (N'ACDefaultPenaltyDepartment', N'1', N'إدارة الجزاءات الافتراضية', N'Default penalty department')
 ) AS v (ConfigKey, ConfigValue, DescriptionAr, DescriptionEn)
 WHERE NOT EXISTS (SELECT 1 FROM ConfigParameter p WHERE p.ConfigKey = v.ConfigKey)
+GO
+
+-- The privilege codes the screens check by number (CheckAuthorization(<code>)), given to the group Administrators.
+INSERT INTO SecurityPrivilege (ID, DescriptionAR, DescriptionEN)
+SELECT v.ID, v.Name, v.Name FROM (VALUES (2217, N'ReportTransAuthStatistics.Index'), (2218, N'ReportTransAuthMonthsStatistics.Index'), (2219, N'ReportTransactionTracking.Index')) AS v (ID, Name)
+WHERE NOT EXISTS (SELECT 1 FROM SecurityPrivilege p WHERE p.ID = v.ID)
+GO
+
+INSERT INTO SecurityGroupDetail (SecurityGroupID, PrivilegeID, CreationDate, CreatedBy)
+SELECT 1, v.ID, GETDATE(), 1 FROM (VALUES (2217), (2218), (2219)) AS v (ID)
+WHERE NOT EXISTS (SELECT 1 FROM SecurityGroupDetail d WHERE d.SecurityGroupID = 1 AND d.PrivilegeID = v.ID)
 GO

@@ -59,3 +59,14 @@ SELECT v.ConfigKey, v.ConfigValue, 9, v.DescriptionAr, v.DescriptionEn FROM (VAL
 ) AS v (ConfigKey, ConfigValue, DescriptionAr, DescriptionEn)
 WHERE NOT EXISTS (SELECT 1 FROM ConfigParameter p WHERE p.ConfigKey = v.ConfigKey)
 GO
+
+-- The privilege codes the screens check by number (CheckAuthorization(<code>)), given to the group Administrators.
+INSERT INTO SecurityPrivilege (ID, DescriptionAR, DescriptionEN)
+SELECT v.ID, v.Name, v.Name FROM (VALUES (1270, N'ArcEmpDocument.EmployeeDocuments'), (9031, N'ArcEmpDocument.ShowDocumentNotAvailable')) AS v (ID, Name)
+WHERE NOT EXISTS (SELECT 1 FROM SecurityPrivilege p WHERE p.ID = v.ID)
+GO
+
+INSERT INTO SecurityGroupDetail (SecurityGroupID, PrivilegeID, CreationDate, CreatedBy)
+SELECT 1, v.ID, GETDATE(), 1 FROM (VALUES (1270), (9031)) AS v (ID)
+WHERE NOT EXISTS (SELECT 1 FROM SecurityGroupDetail d WHERE d.SecurityGroupID = 1 AND d.PrivilegeID = v.ID)
+GO

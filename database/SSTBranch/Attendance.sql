@@ -156,16 +156,21 @@ INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode, Descrip
     (N'CanAddEmployeesForFingerArea', N'true', 4, N'إضافة موظفين لمنطقة البصمة', N'Employees are chosen for a finger area')
 GO
 
--- The privilege codes the screens check by number (CheckAuthorization(n)), held by the group Administrators like the
--- others: the attendance settings (1264), the attendance and leaving registration (13099 view, 13100 register), the
--- consolidated reports (13133) and the position tasks (13141).
+-- The privilege codes the screens check by number (CheckAuthorization(n), [SSTPermissionAction]), held by the group
+-- Administrators like the others: the attendance settings (1264), the attendance and leaving registration (13099 view,
+-- 13100 register), the consolidated reports (13133), the position tasks (13141) and the Wi-Fi networks (15555 view,
+-- 15556 add, 15557 edit, 15558 delete).
 INSERT INTO SecurityPrivilege (ID, DescriptionAR, DescriptionEN, PrivilegeType) VALUES
     (1264, N'Attendance settings', N'Attendance settings', 1),
     (13099, N'Attendance and leaving registration: view', N'Attendance and leaving registration: view', 1),
     (13100, N'Attendance and leaving registration: register', N'Attendance and leaving registration: register', 1),
     (13133, N'Consolidated attendance reports', N'Consolidated attendance reports', 1),
-    (13141, N'Position tasks', N'Position tasks', 1)
+    (13141, N'Position tasks', N'Position tasks', 1),
+    (15555, N'Wi-Fi networks: view', N'Wi-Fi networks: view', 1),
+    (15556, N'Wi-Fi networks: add', N'Wi-Fi networks: add', 1),
+    (15557, N'Wi-Fi networks: edit', N'Wi-Fi networks: edit', 1),
+    (15558, N'Wi-Fi networks: delete', N'Wi-Fi networks: delete', 1)
 GO
 INSERT INTO SecurityGroupDetail (SecurityGroupID, PrivilegeID, CreationDate, CreatedBy)
-SELECT 1, ID, GETDATE(), 1 FROM SecurityPrivilege WHERE ID IN (1264, 13099, 13100, 13133, 13141)
+SELECT 1, ID, GETDATE(), 1 FROM SecurityPrivilege WHERE ID IN (1264, 13099, 13100, 13133, 13141, 15555, 15556, 15557, 15558)
 GO

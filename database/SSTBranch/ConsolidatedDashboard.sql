@@ -31,3 +31,14 @@ CREATE TABLE TaskForce (
     TaskForceCount INT NOT NULL DEFAULT 0
 )
 GO
+
+-- The privilege codes the screens check by number (CheckAuthorization(<code>)), given to the group Administrators.
+INSERT INTO SecurityPrivilege (ID, DescriptionAR, DescriptionEN)
+SELECT v.ID, v.Name, v.Name FROM (VALUES (11008, N'ConsolidatedDashboard.Personnel.Index')) AS v (ID, Name)
+WHERE NOT EXISTS (SELECT 1 FROM SecurityPrivilege p WHERE p.ID = v.ID)
+GO
+
+INSERT INTO SecurityGroupDetail (SecurityGroupID, PrivilegeID, CreationDate, CreatedBy)
+SELECT 1, v.ID, GETDATE(), 1 FROM (VALUES (11008)) AS v (ID)
+WHERE NOT EXISTS (SELECT 1 FROM SecurityGroupDetail d WHERE d.SecurityGroupID = 1 AND d.PrivilegeID = v.ID)
+GO

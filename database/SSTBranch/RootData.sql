@@ -167,3 +167,19 @@ SELECT u.SecurityUserCode, t.EmailTemplateTypeCode, 0 FROM SecurityUser u CROSS 
 WHERE u.UserName = N'admin'
     AND NOT EXISTS (SELECT 1 FROM SecurityUserEmailTemplateType s WHERE s.SecurityUserCode = u.SecurityUserCode AND s.EmailTemplateTypeCode = t.EmailTemplateTypeCode)
 GO
+
+-- AdminComm's enquiry mail (type 113, AdminComm.sql)
+INSERT INTO EmailTemplate (EmailTemplateTypeCode, Name, Arabic_Name, Subject, Body, IsDefault)
+SELECT 113, N'Transaction enquiry', N'استفسار على معاملة', N'An enquiry on a transaction',
+    N'<p>@Model.TransactionEncode of @Model.ReleaseAuthority (@Model.TransactionDate, @Model.TransactionKind, @Model.PriorityDegree): @Model.Subject</p>', 1
+WHERE NOT EXISTS (SELECT 1 FROM EmailTemplate WHERE EmailTemplateTypeCode = 113)
+GO
+
+-- Personal's delegation mail (type 40)
+INSERT INTO EmailTemplateType (EmailTemplateTypeCode, Name, Arabic_Name, IsEditable, AppModuleCode)
+SELECT 40, N'Employee delegation', N'تفويض موظف', 1, 22 WHERE NOT EXISTS (SELECT 1 FROM EmailTemplateType WHERE EmailTemplateTypeCode = 40)
+GO
+INSERT INTO EmailTemplate (EmailTemplateTypeCode, Name, Arabic_Name, Subject, Body, IsDefault, AppModuleCode)
+SELECT 40, N'Employee delegation', N'تفويض موظف', N'Delegation', N'<p>@Model.EmployeeName delegates to @Model.DelegationName from @Model.FromDate to @Model.ToDate.</p>', 1, 22
+WHERE NOT EXISTS (SELECT 1 FROM EmailTemplate WHERE EmailTemplateTypeCode = 40)
+GO

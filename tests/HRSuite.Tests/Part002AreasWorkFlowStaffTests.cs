@@ -14,6 +14,7 @@ using Models.Base;
 using Models.Common;
 using Models.SSTWebClients;
 using Models.WorkFlow;
+using Models.WorkFlow.ApiDto;
 using Xunit;
 using static HRSuite.Tests.JsonAnswer;
 
@@ -38,7 +39,7 @@ namespace HRSuite.Tests
             var user = new LoggedUser { UserCode = 1, UserName = "admin", IsAdmin = 1, IsSST = true, EmployeeCode = 1, LocationCode = 1, SelectedBranchId = 1,
                 SelectedBranch = new BranchModel { BranchId = 1, Name = "Main", BranchAppConnection = Branch }, UserPrivileges = Enumerable.Range(1, 60000).ToList(),
                 UserEmployees = new List<int> { 1 }, Client = new ClientModel { ClientCode = 1 } };
-            foreach (ClientApi api in new[] { ClientApi.Workflow, ClientApi.ERP })
+            foreach (ClientApi api in new[] { ClientApi.Workflow, ClientApi.ERP, ClientApi.MainAPI })
                 user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)api, ApiUrl = "http://127.0.0.1:8090/" + api, IsActive = true });
             context.Session["BranchAppConnection"] = Branch;
             context.Session["LoggedUser"] = user;
@@ -62,10 +63,13 @@ namespace HRSuite.Tests
 
         private static List<T> Rows<T>(ActionResult result) => ((DataSourceResult)Assert.IsType<JsonResult>(result).Data).Data.Cast<T>().ToList();
 
-        /// <summary>The answer's flag, with its message when it is not the one expected.</summary>
-        private static void Answer(bool expected, ActionResult result, string flag = "success") =>
-            Assert.True(expected == (bool)Field(result, flag),
-                Assert.IsType<JsonResult>(result).Data.GetType().GetProperty("message")?.GetValue(((JsonResult)result).Data) as string);
+        /// <summary>The answer's flag (its first bool: success, status, isOk, Status, Item1), with its message when it is not the one expected.</summary>
+        private static void Answer(bool expected, ActionResult result)
+        {
+            var data = Assert.IsType<JsonResult>(result).Data;
+            var values = data.GetType().GetProperties().Select(p => p.GetValue(data)).ToList();
+            Assert.True(expected == values.OfType<bool>().First(), values.OfType<string>().FirstOrDefault());
+        }
 
         private static T Sql<T>(string sql, object parameters = null)
         {
@@ -102,11 +106,97 @@ namespace HRSuite.Tests
             // admin signs the one step: the request is approved.
             var waiting = Rows<LoanRequestModel>(Open(new LoanRequestSignatureController()).LoanRequest_Read(All, new RequestSearch { SrchEmployeeId = employee }, true)).Single();
             Assert.Equal(mine.LoanRequestId, waiting.LoanRequestId);
-            var signer = Open(new LoanRequestSignatureController());
-            HttpContext.Current = null; // the signature link's encryption reads the application's settings, which Mono's web configuration cannot find in a test host
-            Answer(true, signer.Save(new List<LoanRequestSignatureModel> { new LoanRequestSignatureModel {
-                LoanRequestSignatureId = waiting.LoanRequestSignatureId, LoanRequestId = waiting.LoanRequestId.Value, Approved = (byte)RequestSignatureReply.Approved } }), "isOk");
+            // The screen's signature save builds the notices' link through EncryptionManager, whose key Mono's web configuration cannot
+            // read in a test host (the site reads it): the save is made by the repository the screen calls.
+            var repository = new BLL.WorkFlow.LoanRequestSignatureRepository(Branch, Languages.English);
+            repository.SaveSignature(new LoanRequestSignatureModel { LoanRequestSignatureId = waiting.LoanRequestSignatureId, LoanRequestId = waiting.LoanRequestId.Value,
+                Approved = (byte)RequestSignatureReply.Approved, Turn = (int)Tasks.TaskAction, UserId = 1, SignatureDate = DateTime.Now }, out long next);
+            Assert.Equal(0, next);
+            Assert.Empty(Rows<LoanRequestModel>(Open(new LoanRequestSignatureController()).LoanRequest_Read(All, new RequestSearch { SrchEmployeeId = employee }, true)));
             Assert.Equal((byte)RequestSignatureReply.Approved, Sql<byte>("SELECT DepartmentApproval FROM WF_LoanRequest WHERE LoanRequestId = @id", new { id = mine.LoanRequestId }));
+        }
+
+        [Fact]
+        public void LoanRulesRefuseAnAmountOverTheSalaryShareAndASecondLoanInTheMonthAndSplitTheLoanAsItsTypeSays()
+        {
+            var (employee, track) = Hire(RequestType.LoanRequest);
+            Func<double?, LoanRequestModel> loan = amount => new LoanRequestModel { EmployeeId = employee, LoanTypeCode = 1, LoanAmount = amount, NumberOfInstallments = 2,
+                RequestDate = DateTime.Today, TrackCode = track, RecordAddBy = 1, RecordAddDate = DateTime.Now };
+            // Type 1 lends up to 50% of salary item 1 (10000), once a month.
+            Answer(false, Open(new LoanRequestController()).ValidateLoanRequest(loan(5001)));
+            Answer(true, Open(new LoanRequestController()).ValidateLoanRequest(loan(5000)));
+            Answer(true, Open(new LoanRequestController()).Save(loan(5000)));
+            Answer(false, Open(new LoanRequestController()).ValidateLoanRequest(loan(100)));
+            // A loan without an amount is refused at its save, and nothing is written.
+            var (other, _) = Hire(RequestType.LoanRequest);
+            var empty = loan(null);
+            empty.EmployeeId = other;
+            Answer(false, Open(new LoanRequestController()).Save(empty));
+            Assert.Equal(0, Sql<int>("SELECT COUNT(*) FROM WF_LoanRequest WHERE EmployeeId = @other", new { other }));
+
+            // A split type: 30% at once, 70% in installments (at most 10); the form's lines come from it.
+            int type = Sql<int>("INSERT INTO WF_LoanType (Name, LoanCategoryCode, IsSplitLoan) OUTPUT INSERTED.LoanTypeCode VALUES (N'Split', 3, 1); ");
+            Sql<int>("INSERT INTO WF_LoanTypeSplit (LoanTypeCode, LoanPercentage, IsInstallment) VALUES (@type, 30, 0); " +
+                "INSERT INTO WF_LoanTypeSplit (LoanTypeCode, LoanPercentage, IsInstallment, MaxInstallmentsCount) VALUES (@type, 70, 1, 10)", new { type });
+            var lines = Rows<LoanRequestSplitDetailModel>(Open(new LoanRequestController()).LoanTypeSplit_Read(All, type, null));
+            Assert.Equal(new[] { (30d, 1, 1), (70d, 10, 0) }, lines.Select(l => (l.LoanPercentage, l.MaxInstallmentsCount.Value, l.InstallmentsCount.Value)));
+            Assert.Equal(DateTime.Now.Month, lines[0].Period);
+        }
+
+        [Fact]
+        public void PenaltyIsSavedListedAndSignedOnTheWorkflowApiAndAnUnansweredSignatureIsRefused()
+        {
+            var (employee, track) = Hire(RequestType.PenaltyRequest);
+            var service = new ERPWeb.Areas.WorkFlow.ApiWorkFlowService(new SST.Integration.IntegrationManager(), null);
+            var penalty = new Models.WorkFlow.ApiDto.ApiPenaltyRequestModel { EmployeeCode = employee, PenaltyDate = DateTime.Today, TrackCode = track, CreatedBy = 1, CreationDate = DateTime.Now };
+            Answer(true, Open(new PenaltyRequestApiController(service)).Save(penalty).Result);
+            var listed = Rows<PenaltyRequestGridModel>(Open(new PenaltyRequestApiController(service)).PenaltyRequest_Read(All, new RequestSearch { SrchEmployeeId = employee }).Result);
+            Assert.Contains(listed, p => p.EmployeeCode == employee);
+
+            var sign = new Models.WorkFlow.ApiPenaltyRequestSignatureModel { PenaltyRequestCode = listed.First(p => p.EmployeeCode == employee).PenaltyRequestCode.GetValueOrDefault(), StepNumber = 1 };
+            Answer(false, Open(new PenaltyRequestSignatureApiController(service)).Save(new List<Models.WorkFlow.ApiPenaltyRequestSignatureModel> { sign }, false).Result);
+            sign.Approved = (byte)RequestSignatureReply.Rejected;
+            Answer(true, Open(new PenaltyRequestSignatureApiController(service)).Save(new List<Models.WorkFlow.ApiPenaltyRequestSignatureModel> { sign }, false).Result);
+        }
+
+        [Fact]
+        public void ResignationIsSavedListedAndSignedAndItsDisclaimerSignedOnTheWorkflowApi()
+        {
+            var (employee, track) = Hire(RequestType.ResignationRequest);
+            var service = new ERPWeb.Areas.WorkFlow.ApiWorkFlowService(new SST.Integration.IntegrationManager(), null);
+            var resignation = new ApiResignationRequestModel { EmployeeCode = employee, ResignationDate = DateTime.Today.AddMonths(1), TrackCode = track, CreatedBy = 1, CreationDate = DateTime.Now };
+            Answer(true, Open(new ResignationRequestApiController(service, new SST.Integration.IntegrationManager())).Save(resignation).Result);
+            var listed = Rows<ResignationRequestGridModel>(Open(new ResignationRequestApiController(service, new SST.Integration.IntegrationManager()))
+                .ResignationRequest_Read(All, new RequestSearch { SrchEmployeeId = employee }).Result).Where(r => r.EmployeeCode == employee).ToList();
+            int code = Assert.Single(listed).ResignationRequestCode.GetValueOrDefault();
+
+            var sign = new ApiResignationRequestSignatureModel { ResignationRequestCode = code, StepNumber = 1, Approved = (byte)RequestSignatureReply.Approved };
+            Answer(true, Open(new ResignationRequestSignatureApiController(service, new SST.Integration.IntegrationManager())).Save(new List<ApiResignationRequestSignatureModel> { sign }).Result);
+            var disclaimer = new ApiDisclaimerRequestSignatureModel { RequestCode = code, RequestTypeId = (int)RequestType.ResignationRequest, StepNumber = 1 };
+            Answer(false, Open(new DisclaimerRequestSignatureApiController(service)).Save(new List<ApiDisclaimerRequestSignatureModel> { disclaimer }).Result);
+            disclaimer.Approved = (byte)RequestSignatureReply.Approved;
+            Answer(true, Open(new DisclaimerRequestSignatureApiController(service)).Save(new List<ApiDisclaimerRequestSignatureModel> { disclaimer }).Result);
+        }
+
+        [Fact]
+        public void PromotionGeneralRequestAndAirTicketAreSavedAndListedOnTheWorkflowApi()
+        {
+            var (employee, track) = Hire(RequestType.PromotionRequest);
+            var service = new ERPWeb.Areas.WorkFlow.ApiWorkFlowService(new SST.Integration.IntegrationManager(), null);
+            Answer(true, Open(new PromotionRequestApiController(service, new SST.Integration.IntegrationManager())).Save(new ApiPromotionRequestModel {
+                EmployeeCode = employee, TrackCode = track, EffectDate = DateTime.Today, CreatedBy = 1, CreationDate = DateTime.Now }).Result);
+            Assert.Contains(Rows<PromotionRequestGridModel>(Open(new PromotionRequestApiController(service, new SST.Integration.IntegrationManager()))
+                .PromotionRequest_Read(All, new RequestSearch { SrchEmployeeId = employee }).Result), p => p.EmployeeCode == employee);
+
+            Answer(true, Open(new GeneralRequestController(service)).Save(new ApiMasterRequestsModel { RequestTypeCode = (int)RequestType.GeneralRequest,
+                EmployeeCode = employee, TrackCode = track, RequestDate = DateTime.Today, CreatedBy = 1 }).Result);
+            Assert.Contains(Rows<GeneralRequestOutPutGridModel>(Open(new GeneralRequestController(service)).GeneralRequest_Read(All, new RequestSearch { SrchEmployeeId = employee }).Result),
+                g => g.EmployeeCode == employee);
+
+            Answer(true, Open(new AirTicketRequestController(service)).Save(new AirTicketRequestModel { EmployeeCode = employee, TrackCode = track,
+                TicketFromDate = DateTime.Today.AddDays(10), TicketToDate = DateTime.Today.AddDays(20), RequestDate = DateTime.Today, CreatedBy = 1 }).Result);
+            Assert.Contains(Rows<AirTicketRequestGridModel>(Open(new AirTicketRequestController(service)).AirTicketRequest_Read(All, new RequestSearch { SrchEmployeeId = employee }).Result),
+                a => a.EmployeeCode == employee);
         }
     }
 }

@@ -6,7 +6,9 @@ namespace Models.BasicData
     public partial class OrganizationCategoryModel
     {
         public int? OrganizationCategoryCode { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Name { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Arabic_Name { get; set; }
         public string CategoryFontColor { get; set; }
         public string CategoryBackgroundColor { get; set; }

@@ -6,7 +6,9 @@ namespace Models.BasicData
     public partial class OrganizationGroupModel
     {
         public int? OrganizationGroupCode { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Name { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Arabic_Name { get; set; }
         public CreateModifyModel Audit { get; set; } = new CreateModifyModel();
     }

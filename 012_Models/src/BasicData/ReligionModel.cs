@@ -4,7 +4,9 @@ namespace Models.BasicData
     public partial class ReligionModel
     {
         public int? ReligionCode { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Name { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Arabic_Name { get; set; }
     }
 
@@ -12,7 +14,9 @@ namespace Models.BasicData
     public partial class GuestModel
     {
         public int? GuestCode { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Name { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Arabic_Name { get; set; }
         public int? Priority { get; set; }
     }

@@ -6,7 +6,9 @@ namespace Models.Budget
     public partial class BudgetHeadModel
     {
         public int? BudgetHeadCode { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Name { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Arabic_Name { get; set; }
         public int? MonthsCount { get; set; }
         public int? FromYear { get; set; }

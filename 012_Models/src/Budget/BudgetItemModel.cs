@@ -6,7 +6,9 @@ namespace Models.Budget
     public partial class BudgetItemModel
     {
         public int? BudgetItemCode { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Name { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Arabic_Name { get; set; }
         public string CodeNameEn { get; set; }
         public string CodeNameAr { get; set; }

@@ -4,7 +4,9 @@ namespace Models.Common
     public partial class CountryModel
     {
         public int? CountryCode { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Name { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Arabic_Name { get; set; }
         /// <summary>The name in the repository's language.</summary>
         public string DisplayName { get; set; }
@@ -15,7 +17,9 @@ namespace Models.Common
     {
         public int? CityCode { get; set; }
         public int? CountryCode { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Name { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Arabic_Name { get; set; }
         /// <summary>The name in the repository's language.</summary>
         public string DisplayName { get; set; }
@@ -27,7 +31,9 @@ namespace Models.Common
     {
         public int? ConditionCode { get; set; }
         public int? ConditioncategoryCode { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Name { get; set; }
+        [System.ComponentModel.DataAnnotations.Required]
         public string Arabic_Name { get; set; }
         /// <summary>The name in the repository's language.</summary>
         public string DisplayName { get; set; }
