@@ -26,6 +26,18 @@ SELECT v.Id, v.NameAr, v.NameEn, 1, v.Privilege, 1 FROM (VALUES
 ) AS v (Id, NameAr, NameEn, Privilege)
 WHERE NOT EXISTS (SELECT 1 FROM WF_RequestType r WHERE r.RequestTypeId = v.Id)
 GO
+-- The request types the signature screens read by their own ids (award 12, co/extra-curricular 25, professional
+-- development 64, publication 66, research profile 72, sponsoring 78, capacity building 80; committee and post-graduate
+-- supervision sign under 114 and 62).
+INSERT INTO WF_RequestType (RequestTypeId, RequestTypeName, RequestTypeNameEn, IsApi)
+SELECT v.Id, v.NameAr, v.NameEn, 1 FROM (VALUES
+    (12, N'توقيع طلب جائزة', N'Award request signature'), (25, N'توقيع نشاط مصاحب', N'Co/extra-curricular activity signature'),
+    (64, N'توقيع تطوير مهني', N'Professional development signature'), (66, N'توقيع طلب نشر', N'Publication request signature'),
+    (72, N'توقيع ملف بحثي', N'Research profile signature'), (78, N'توقيع طلب رعاية', N'Sponsoring request signature'),
+    (80, N'توقيع بناء القدرات', N'Capacity building signature')
+) AS v (Id, NameAr, NameEn)
+WHERE NOT EXISTS (SELECT 1 FROM WF_RequestType r WHERE r.RequestTypeId = v.Id)
+GO
 SET IDENTITY_INSERT WF_RequestType OFF
 GO
 
@@ -98,4 +110,44 @@ INSERT INTO SecurityGroupDetail (SecurityGroupID, PrivilegeID, CreationDate, Cre
 SELECT g.SecurityGroupCode, p.ID, GETDATE(), 1 FROM SecurityGroup g CROSS JOIN SecurityPrivilege p
 WHERE g.Name = N'Administrators' AND p.ID IN (3584, 3828, 3841, 3843, 15303, 15326, 15328, 15329, 15330, 15331, 15332, 15333, 15334, 15335, 15336)
     AND NOT EXISTS (SELECT 1 FROM SecurityGroupDetail d WHERE d.SecurityGroupID = g.SecurityGroupCode AND d.PrivilegeID = p.ID)
+GO
+
+-- The mail templates of the academic signatures (Models.Base.AcademicSignatureTemplates 600-626: to the next signer, approved,
+-- rejected, per request kind), read by number when a signature is saved; each tells the request's employee.
+INSERT INTO EmailTemplateType (EmailTemplateTypeCode, Name, Arabic_Name, AppModuleCode)
+SELECT v.Code, v.Name, v.Arabic_Name, 1 FROM (VALUES
+    (600, N'Award request waiting for your signature', N'طلب جائزة بانتظار توقيعك'),
+    (601, N'Award request approved', N'طلب جائزة تمت الموافقة'),
+    (602, N'Award request rejected', N'طلب جائزة مرفوض'),
+    (603, N'Co/extra-curricular activity request waiting for your signature', N'طلب نشاط مصاحب بانتظار توقيعك'),
+    (604, N'Co/extra-curricular activity request approved', N'طلب نشاط مصاحب تمت الموافقة'),
+    (605, N'Co/extra-curricular activity request rejected', N'طلب نشاط مصاحب مرفوض'),
+    (606, N'Committee request waiting for your signature', N'طلب لجنة بانتظار توقيعك'),
+    (607, N'Committee request approved', N'طلب لجنة تمت الموافقة'),
+    (608, N'Committee request rejected', N'طلب لجنة مرفوض'),
+    (609, N'Post-graduate supervision request waiting for your signature', N'طلب إشراف دراسات عليا بانتظار توقيعك'),
+    (610, N'Post-graduate supervision request approved', N'طلب إشراف دراسات عليا تمت الموافقة'),
+    (611, N'Post-graduate supervision request rejected', N'طلب إشراف دراسات عليا مرفوض'),
+    (612, N'Publication request waiting for your signature', N'طلب نشر علمي بانتظار توقيعك'),
+    (613, N'Publication request approved', N'طلب نشر علمي تمت الموافقة'),
+    (614, N'Publication request rejected', N'طلب نشر علمي مرفوض'),
+    (615, N'Research profile request waiting for your signature', N'طلب ملف بحثي بانتظار توقيعك'),
+    (616, N'Research profile request approved', N'طلب ملف بحثي تمت الموافقة'),
+    (617, N'Research profile request rejected', N'طلب ملف بحثي مرفوض'),
+    (618, N'Scientific activity request waiting for your signature', N'طلب نشاط علمي بانتظار توقيعك'),
+    (619, N'Scientific activity request approved', N'طلب نشاط علمي تمت الموافقة'),
+    (620, N'Scientific activity request rejected', N'طلب نشاط علمي مرفوض'),
+    (621, N'Sponsoring request waiting for your signature', N'طلب رعاية بانتظار توقيعك'),
+    (622, N'Sponsoring request approved', N'طلب رعاية تمت الموافقة'),
+    (623, N'Sponsoring request rejected', N'طلب رعاية مرفوض'),
+    (624, N'Capacity building request waiting for your signature', N'طلب بناء القدرات بانتظار توقيعك'),
+    (625, N'Capacity building request approved', N'طلب بناء القدرات تمت الموافقة'),
+    (626, N'Capacity building request rejected', N'طلب بناء القدرات مرفوض')
+) AS v (Code, Name, Arabic_Name)
+WHERE NOT EXISTS (SELECT 1 FROM EmailTemplateType t WHERE t.EmailTemplateTypeCode = v.Code)
+GO
+
+INSERT INTO EmailTemplate (EmailTemplateTypeCode, Name, Arabic_Name, Subject, Body, IsDefault, AppModuleCode)
+SELECT t.EmailTemplateTypeCode, t.Name, t.Arabic_Name, t.Name, N'<p>' + t.Name + N': @Model.EmployeeName</p>', 1, 1 FROM EmailTemplateType t
+WHERE t.EmailTemplateTypeCode BETWEEN 600 AND 626 AND NOT EXISTS (SELECT 1 FROM EmailTemplate e WHERE e.EmailTemplateTypeCode = t.EmailTemplateTypeCode)
 GO

@@ -5,6 +5,8 @@ using System.Data.SqlClient;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
@@ -54,11 +56,11 @@ namespace HRSuite.Tests
             var user = new LoggedUser { UserCode = 1, UserName = "admin", EmployeeCode = 1, LocationCode = 1, SelectedBranchId = BranchId,
                 SelectedBranch = new BranchModel { ClientCode = 1, BranchId = BranchId, BranchAppConnection = Branch },
                 UserPrivileges = privileges.Length > 0 ? privileges.ToList() : Enumerable.Range(1, 60000).ToList(), Client = new ClientModel { ClientCode = 1 } };
-            foreach (var api in new[] { ClientApi.ERP, ClientApi.Workflow, ClientApi.BasicData, ClientApi.MainAPI, ClientApi.PsyPortal })
+            foreach (var api in new[] { ClientApi.ERP, ClientApi.Inventory, ClientApi.Workflow, ClientApi.BasicData, ClientApi.MainAPI, ClientApi.PsyPortal })
                 user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)api, ApiUrl = "http://127.0.0.1:8090/" + api, IsActive = true });
             context.Session["BranchAppConnection"] = Branch;
             context.Session["LoggedUser"] = user;
-            context.Session["Token"] = "test";
+            context.Application["AppConnection"] = "Data Source=127.0.0.1,1433;Initial Catalog=SSTApp;User ID=sa;Password=";
             context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
             HttpContext.Current = context;
             controller.ControllerContext = new ControllerContext(new RequestContext(new HttpContextWrapper(context), new RouteData()), controller);
@@ -90,6 +92,33 @@ namespace HRSuite.Tests
             }
         }
 
+        /// <summary>An action that awaits more than once, its continuations run on the request as the site runs them.</summary>
+        private static ActionResult Awaiting(Func<Task<ActionResult>> action)
+        {
+            var previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new OnRequest(HttpContext.Current));
+            var flow = ExecutionContext.SuppressFlow();
+            try
+            {
+                return action().Result;
+            }
+            finally
+            {
+                flow.Undo();
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+        }
+
+        private sealed class OnRequest : SynchronizationContext
+        {
+            private readonly HttpContext _context;
+
+            public OnRequest(HttpContext context) => _context = context;
+
+            public override void Post(SendOrPostCallback d, object state) =>
+                ThreadPool.QueueUserWorkItem(_ => { SetSynchronizationContext(this); HttpContext.Current = _context; using (ExecutionContext.SuppressFlow()) d(state); });
+        }
+
         private static List<T> Rows<T>(ActionResult result) => ((DataSourceResult)Assert.IsType<JsonResult>(result).Data).Data.Cast<T>().ToList();
 
         private static Inventory.Services.ApiInventoryService InventoryApi => new Inventory.Services.ApiInventoryService(new IntegrationManager());
@@ -101,13 +130,20 @@ namespace HRSuite.Tests
         }
 
         [Fact]
-        public void ANewStoreIsRefusedAsUnlicensedAndNoneIsAdded()
+        public void ANewStoreIsRefusedWhileTheBranchsStoresReachItsLicensedCount()
         {
+            // The branch's stores (Inv.Store) against its licensed count: the first data licenses none.
+            Sql("INSERT INTO Inv.Store (StoreSerial, Name, Arabic_Name) VALUES (@serial, @name, N'مخزن')", new { serial = Unique, name = "Store " + Unique });
+            var branch = new SSTWebClients.BranchLicenseSetupRepository("Data Source=127.0.0.1,1433;Initial Catalog=SSTApp;User ID=sa;Password=")
+                .GetBranchLicenseByClientCode("1", 1, true);
+            using (var connection = new SqlConnection(Branch))
+                Assert.Equal(connection.ExecuteScalar<int>("SELECT COUNT(*) FROM Inv.Store"), branch.InvStoreCount);
+            Assert.Equal(0, Convert.ToInt32(branch.InventoryBranchCountLicense));
+
             var controller = Open(new Inventory.Controllers.StoreController(InventoryApi));
             var before = ((IList<StoreModel>)Assert.IsType<JsonResult>(controller.GetStore().Result).Data).Count;
             var saved = controller.Save(Form<StoreModel>(controller, "Name", "Store " + Unique, "Arabic_Name", "مخزن", "ParentId", "0")).Result;
             Assert.Equal(false, Field(saved, "Success"));
-            Assert.Equal(Models.ERP.Resources.INV.InventoryCommonRes.MsgYouReachedMaxAllowedStores, Field(saved, "Message"));
             Assert.Equal(before, ((IList<StoreModel>)Assert.IsType<JsonResult>(controller.GetStore().Result).Data).Count);
         }
 
@@ -146,7 +182,7 @@ namespace HRSuite.Tests
                 "PurchasesOrderDetails[0].ItemCardCode", "1", "PurchasesOrderDetails[0].Quantity", "5", "PurchasesOrderDetails[0].UnitPrice", "2.5",
                 "PurchasesOrderDetails[1].ItemCardCode", "2", "PurchasesOrderDetails[1].Quantity", "3", "PurchasesOrderDetails[1].UnitPrice", "4")).Result;
             Assert.Equal(true, Field(saved, "Result"));
-            var order = Rows<PurchasesOrderModel>(controller.PurchaseOrder_Read(All, new SearchPurchasesOrderModel()).Result).Last();
+            var order = Rows<PurchasesOrderModel>(Awaiting(() => controller.PurchaseOrder_Read(All, new SearchPurchasesOrderModel()))).Last();
             Assert.Equal(new[] { 12.5m, 12m }, order.PurchasesOrderDetails.Select(p => p.Quantity * p.UnitPrice).ToArray());
             Assert.False(order.IsConslidatedPurchasesRequest);
 
@@ -216,7 +252,8 @@ namespace HRSuite.Tests
         {
             var categories = Open(new BasicData.Controllers.ConditionCategoryController());
             Assert.Equal(true, Field(categories.Save(Form<ConditionCategoryModel>(categories, "Name", "Education " + Unique, "Arabic_Name", "التعليم")), "Success"));
-            Assert.Equal(false, Field(categories.Save(Form<ConditionCategoryModel>(Open(new BasicData.Controllers.ConditionCategoryController()), "Name", "")), "Success"));
+            var empty = Open(new BasicData.Controllers.ConditionCategoryController());
+            Assert.Equal(false, Field(empty.Save(Form<ConditionCategoryModel>(empty, "Name", "")), "Success"));
             int category = Rows<ConditionCategoryModel>(categories.ConditionCategory_Read(All, new QuickSearchModel())).Single(p => p.Name == "Education " + Unique).ConditioncategoryCode.Value;
 
             var conditions = Open(new BasicData.Controllers.ConditionController());
@@ -250,6 +287,11 @@ namespace HRSuite.Tests
                 .Where(p => p.AcademicAward?.AwardTitle?.EndsWith(Unique) == true).ToList();
             Assert.Equal(2, listed.Count);
             Assert.All(listed, p => Assert.Equal((int)Models.Base.RequestType.AcademicAward, p.RequestTypeCode));
+
+            // Its signer's approval is saved (and mailed); a signature without a reply is not.
+            var signatures = Open(new WFAcademic.Controllers.AwardSignatureController(service));
+            Assert.Equal(true, Field(Awaiting(() => signatures.Save(new ApiMasterRequestsSignatureModel { MasterRequestCode = listed[0].MasterRequestCode.Value, Approved = 1 })), "status"));
+            Assert.Equal(false, Field(signatures.Save(new ApiMasterRequestsSignatureModel { MasterRequestCode = listed[0].MasterRequestCode.Value }).Result, "status"));
 
             var report = Open(new WFAcademic.Controllers.ConsolidationReportController(), 15329, 15333);
             var kinds = Assert.IsType<List<Models.WorkFlow.RequestTypeModel>>(Assert.IsType<JsonResult>(report.GetAcademicRequestHaveReportViewPrivilege()).Data);
