@@ -1363,17 +1363,8 @@ def run_script(db, path, ex=None):
     return 1 if failed else 0
 
 
-def create_db(name, fresh):
-    with pg_connect('postgres') as c:
-        exists = c.execute('SELECT 1 FROM pg_database WHERE datname = %s', [name]).fetchone() is not None
-        if exists and not fresh:
-            return 10
-        if exists:
-            c.execute('DROP DATABASE %s WITH (FORCE)' % qident(name))
-        c.execute('CREATE DATABASE %s' % qident(name))
-    with pg_connect(name) as c:
-        names_table(c, name)
-        c.execute('CREATE TABLE IF NOT EXISTS __tds.scripts (file text PRIMARY KEY, ran_at timestamp DEFAULT now())')
+def run_prelude(name):
+    """prelude.sql into the database (every statement of it can run again, so a change reaches existing databases too)."""
     prelude = os.path.join(HERE, 'prelude.sql')
     if os.path.exists(prelude):
         p = subprocess.run(['/usr/lib/postgresql/15/bin/psql', '-X', '-q', '-h', DATA, '-p', str(PG_PORT), '-U',
@@ -1382,6 +1373,21 @@ def create_db(name, fresh):
         for ln in p.stdout.splitlines():
             if 'ERROR' in ln:
                 print('prelude.sql: %s' % ln, file=sys.stderr)
+
+
+def create_db(name, fresh):
+    with pg_connect('postgres') as c:
+        exists = c.execute('SELECT 1 FROM pg_database WHERE datname = %s', [name]).fetchone() is not None
+        if exists and not fresh:
+            run_prelude(name)
+            return 10
+        if exists:
+            c.execute('DROP DATABASE %s WITH (FORCE)' % qident(name))
+        c.execute('CREATE DATABASE %s' % qident(name))
+    with pg_connect(name) as c:
+        names_table(c, name)
+        c.execute('CREATE TABLE IF NOT EXISTS __tds.scripts (file text PRIMARY KEY, ran_at timestamp DEFAULT now())')
+    run_prelude(name)
     print('database %s created' % name)
     log('database %s created' % name)
     return 0
