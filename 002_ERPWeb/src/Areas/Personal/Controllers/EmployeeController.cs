@@ -249,7 +249,6 @@ namespace ERPWeb.Areas.Personal.Controllers
                             #region Resize Image
 
                             System.Drawing.Bitmap result = new System.Drawing.Bitmap(image, new System.Drawing.Size(50, 50));
-                            result.Save(memStream, System.Drawing.Imaging.ImageFormat.Png);
                             System.Drawing.ImageConverter converter = new System.Drawing.ImageConverter();
 
                             btImage = (Byte[])converter.ConvertTo(result, typeof(Byte[]));
