@@ -68,6 +68,8 @@ http {
   scgi_temp_path $run/tmp/scgi;
   uwsgi_temp_path $run/tmp/uwsgi;
   client_max_body_size 50m;
+  # The views send the anti-forgery token as the header __RequestVerificationToken; nginx drops underscored headers by default.
+  underscores_in_headers on;
   server {
     listen 127.0.0.1:$port;
     server_name 127.0.0.1;

@@ -23,10 +23,12 @@ namespace ERPWeb.App_Start
 
             try
             {
-                if (httpContext.Request.Headers["__RequestVerificationToken"] != null)
+                // fastcgi-mono-server, the host here, hands the header on with its underscores turned into dashes.
+                var headerToken = httpContext.Request.Headers["__RequestVerificationToken"] ?? httpContext.Request.Headers["--RequestVerificationToken"];
+                if (headerToken != null)
                 {
                     var cookieToken = httpContext.Request.Cookies[AntiForgeryConfig.CookieName];
-                    AntiForgery.Validate(cookieToken?.Value, httpContext.Request.Headers["__RequestVerificationToken"]);
+                    AntiForgery.Validate(cookieToken?.Value, headerToken);
                 }
                 else
                 {
