@@ -47,7 +47,9 @@ mkdir -p "$run/logs" "$run/tmp"
 
 # The application: fastcgi-mono-server4 on a unix socket in the temp dir.
 export MONO_IOMAP=all
-nohup fastcgi-mono-server4 --applications="/:$site" --socket="unix:$run/fastcgi.sock" \
+# Its own temp dir: ASP.NET compiles pages under it, and copies of a site served side by side must not share that.
+mkdir -p "$run/aspnet"
+TMPDIR="$run/aspnet" nohup fastcgi-mono-server4 --applications="/:$site" --socket="unix:$run/fastcgi.sock" \
   --printlog --loglevels=Standard >"$run/logs/fastcgi.log" 2>&1 &
 echo $! >"$run/fastcgi.pid"
 for _ in $(seq 1 60); do [ -S "$run/fastcgi.sock" ] && break; sleep 0.5; done

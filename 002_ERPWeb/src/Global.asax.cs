@@ -18,6 +18,7 @@ namespace ERPWeb
             AreaRegistration.RegisterAllAreas();
             FilterConfig.RegisterGlobalFilters(GlobalFilters.Filters);
             RouteConfig.RegisterRoutes(RouteTable.Routes);
+            App_Start.ApiSessionRouteHandler.Apply(RouteTable.Routes);
             ModelBinders.Binders.Add(typeof(string), new TrimStringModelBinder());
             UnityConfig.RegisterComponents();
             Application["AppConnection"] = ConfigurationManager.ConnectionStrings["AppConnection"]?.ConnectionString;

@@ -5,6 +5,8 @@ namespace Models.WorkFlow
     /// <summary>The columns of WF_OverTimeSymphonyRequest that the group overtime screens read and write.</summary>
     public partial class OverTimeSymphonyRequestModel
     {
+        /// <summary>The signer's signature row, where the request is read for its signer.</summary>
+        public long? OverTimeRequestSignatureId { get; set; }
         public byte? HRApproval { get; set; }
         public byte? MainType { get; set; }
         public byte DepartmentApproval { get; set; }

@@ -84,3 +84,13 @@ GO
 INSERT INTO [dbo].[Company] ([CompanyCode], [CompanyName])
 SELECT 1, N'HR Suite' WHERE NOT EXISTS (SELECT 1 FROM [dbo].[Company])
 GO
+
+-- The payroll's month closings: the vacation-due mail form starts at the last closed month (NotifPaySlipRepository.GetMaxClosingMonthByConfig).
+IF OBJECT_ID(N'dbo.MonthClosing', N'U') IS NULL
+CREATE TABLE [dbo].[MonthClosing](
+	[PYear] [int] NOT NULL,
+	[Period] [int] NOT NULL,
+	[IsClosed] [bit] NOT NULL DEFAULT 0,
+ CONSTRAINT [PK_MonthClosing] PRIMARY KEY CLUSTERED ([PYear] ASC, [Period] ASC)
+)
+GO

@@ -456,7 +456,8 @@ CREATE TABLE EmployeeEvaluationStatus (
 )
 GO
 
--- The evaluation reports' titles (EmployeeEvaluationCategoryRepository).
+-- A client's own definition of the final appraisal report (EmployeeEvaluationCategoryRepository.GetReportName): none,
+-- so the report services use the definition the screen names (Areas/Appraisal/Reports).
 CREATE TABLE AppraisalReportSetting (
     [AppraisalReportSettingCode] INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [ReportKey] NVARCHAR(100) NULL,
@@ -485,7 +486,7 @@ INSERT INTO EmployeeEvaluationStatus (EmployeeEvaluationStatusCode, Name, Arabic
 GO
 
 INSERT INTO AppraisalReportSetting (ReportKey, ReportName, ReportNameAr) VALUES
-    (N'PerformanceFinalAppraisal', N'Final performance appraisal', N'التقييم النهائي للأداء')
+    (N'PerformanceFinalAppraisal', NULL, NULL)
 GO
 
 -- The area's settings (category 7, Appraisal), read by key by its screens.

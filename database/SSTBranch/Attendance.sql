@@ -147,13 +147,13 @@ GO
 
 -- The settings the attendance screens read by key: where the machine transactions are copied (the table in the payroll
 -- database), the casual employees' period start, whether the sheet marks holidays and days off by itself, whether
--- employees are picked for a finger area.
+-- employees are picked for a finger area (the last three in category 12, the work settings of Attendance/SystemConfig).
 INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode, DescriptionAr, DescriptionEn) VALUES
     (N'SyncSchedule', N'TimeCheckInOutPureData', 6, N'جدول نقل حركات الأجهزة', N'Table the machine transactions are copied to'),
     (N'WFStartPeriodCasual', N'1', 4, N'يوم بداية فترة العمالة المؤقتة', N'First day of the casual employees'' period'),
-    (N'DisplayHolidaysAutomaticInAttendance', N'true', 4, N'عرض العطلات في كشف الحضور', N'Show the holidays on the attendance sheet'),
-    (N'DisplayDayOffAutomaticInAttendance', N'true', 4, N'عرض أيام الراحة في كشف الحضور', N'Show the days off on the attendance sheet'),
-    (N'CanAddEmployeesForFingerArea', N'true', 4, N'إضافة موظفين لمنطقة البصمة', N'Employees are chosen for a finger area')
+    (N'DisplayHolidaysAutomaticInAttendance', N'true', 12, N'عرض العطلات في كشف الحضور', N'Show the holidays on the attendance sheet'),
+    (N'DisplayDayOffAutomaticInAttendance', N'true', 12, N'عرض أيام الراحة في كشف الحضور', N'Show the days off on the attendance sheet'),
+    (N'CanAddEmployeesForFingerArea', N'true', 12, N'إضافة موظفين لمنطقة البصمة', N'Employees are chosen for a finger area')
 GO
 
 -- The privilege codes the screens check by number (CheckAuthorization(n), [SSTPermissionAction]), held by the group
@@ -173,4 +173,9 @@ INSERT INTO SecurityPrivilege (ID, DescriptionAR, DescriptionEN, PrivilegeType) 
 GO
 INSERT INTO SecurityGroupDetail (SecurityGroupID, PrivilegeID, CreationDate, CreatedBy)
 SELECT 1, ID, GETDATE(), 1 FROM SecurityPrivilege WHERE ID IN (1264, 13099, 13100, 13133, 13141, 15555, 15556, 15557, 15558)
+GO
+
+-- The shift the attendance sheet gives a day with no entry (an employee without a default shift works shift 1), counted
+-- as present in the sheet's totals.
+INSERT INTO ShiftType (ShiftCode, Name, Arabic_Name, MYColor) VALUES (1, N'Day shift', N'وردية النهار', 0)
 GO

@@ -42,3 +42,22 @@ INSERT INTO SecurityGroupDetail (SecurityGroupID, PrivilegeID, CreationDate, Cre
 SELECT 1, v.ID, GETDATE(), 1 FROM (VALUES (11008)) AS v (ID)
 WHERE NOT EXISTS (SELECT 1 FROM SecurityGroupDetail d WHERE d.SecurityGroupID = 1 AND d.PrivilegeID = v.ID)
 GO
+
+-- The central lookups every branch shares (BLL.Common.LookupRepository GetCentral...): the codes that the branch's
+-- Division, Department, Section, Position, VacationType and Level rows name in CentralCode.
+CREATE TABLE CentralDivision (CentralDivisionCode NVARCHAR(20) NOT NULL PRIMARY KEY, Name NVARCHAR(200) NULL, Arabic_Name NVARCHAR(200) NULL)
+GO
+CREATE TABLE CentralDepartment (CentralDepartmentCode NVARCHAR(20) NOT NULL PRIMARY KEY, Name NVARCHAR(200) NULL, Arabic_Name NVARCHAR(200) NULL)
+GO
+CREATE TABLE CentralSection (CentralSectionCode NVARCHAR(20) NOT NULL PRIMARY KEY, Name NVARCHAR(200) NULL, Arabic_Name NVARCHAR(200) NULL)
+GO
+CREATE TABLE CentralPosition (CentralPositionCode NVARCHAR(20) NOT NULL PRIMARY KEY, Name NVARCHAR(200) NULL, Arabic_Name NVARCHAR(200) NULL)
+GO
+CREATE TABLE CentralVacationType (CentralVacationCode INT NOT NULL PRIMARY KEY, Name NVARCHAR(200) NULL, Arabic_Name NVARCHAR(200) NULL)
+GO
+CREATE TABLE CentralCareerLevel (CentralCareerLevelCode INT NOT NULL PRIMARY KEY, Name NVARCHAR(200) NULL, Arabic_Name NVARCHAR(200) NULL)
+GO
+CREATE TABLE CentralContract (CentralContractCode INT NOT NULL PRIMARY KEY, Name NVARCHAR(200) NULL, Arabic_Name NVARCHAR(200) NULL)
+GO
+CREATE TABLE CentralSalaryBasis (CentralSalaryBasisCode INT NOT NULL PRIMARY KEY, Name NVARCHAR(200) NULL, Arabic_Name NVARCHAR(200) NULL)
+GO

@@ -115,3 +115,14 @@ GO
 INSERT INTO SecurityGroupDetail (SecurityGroupID, PrivilegeID, CreationDate, CreatedBy)
 SELECT 1, ID, GETDATE(), 1 FROM SecurityPrivilege WHERE ID IN (25039)
 GO
+
+-- The chart of accounts: the currencies screen offers the accounts no other account hangs under
+-- (BLL.Common.LookupRepository.GetAccountsChartNotParentId).
+CREATE TABLE AccountsChart (
+    AccountId INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    AccountCode NVARCHAR(50) NULL,
+    ParentId INT NULL,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL
+)
+GO

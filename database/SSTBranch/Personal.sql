@@ -99,6 +99,12 @@ CREATE TABLE PositionsGroup (
 )
 GO
 
+-- A position's section and group, read by the positions' lists (PositionRepository).
+ALTER TABLE Position ADD SectionCode NVARCHAR(20) NULL
+GO
+ALTER TABLE Position ADD PositionsGroupCode INT NULL
+GO
+
 -- Groups of employees (EmployeeGroupRepositry): a name each, its employees in Employee_EmployeeGroup.
 CREATE TABLE EmployeeGroup (
     EmployeeGroupCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
@@ -227,4 +233,13 @@ INSERT INTO SecurityPrivilege (ID, DescriptionAR, DescriptionEN, PrivilegeType) 
 GO
 INSERT INTO SecurityGroupDetail (SecurityGroupID, PrivilegeID, CreationDate, CreatedBy)
 SELECT 1, ID, GETDATE(), 1 FROM SecurityPrivilege WHERE ID IN (1295, 1296, 2234, 2236, 7040, 7041, 7043, 7044, 7045)
+GO
+
+-- The mails the personnel dashboard's lists send by template code (Models.Base.EmailTemplateCodes): the birthday greeting (38)
+-- and the missed required document notice (54, the missed notifications and the required documents lists). Their default
+-- templates go with the others in RootData.sql (EmailTemplate is made by Root.sql, which runs after this file).
+INSERT INTO EmailTemplateType (EmailTemplateTypeCode, Name, Arabic_Name, IsEditable, AppModuleCode)
+SELECT v.Code, v.Name, v.Arabic_Name, 1, 22 FROM (VALUES (38, N'Employee birthday', N'عيد ميلاد موظف'),
+    (54, N'Missed required document', N'مستند مطلوب ناقص')) AS v (Code, Name, Arabic_Name)
+WHERE NOT EXISTS (SELECT 1 FROM EmailTemplateType t WHERE t.EmailTemplateTypeCode = v.Code)
 GO

@@ -183,3 +183,37 @@ INSERT INTO EmailTemplate (EmailTemplateTypeCode, Name, Arabic_Name, Subject, Bo
 SELECT 40, N'Employee delegation', N'تفويض موظف', N'Delegation', N'<p>@Model.EmployeeName delegates to @Model.DelegationName from @Model.FromDate to @Model.ToDate.</p>', 1, 22
 WHERE NOT EXISTS (SELECT 1 FROM EmailTemplate WHERE EmailTemplateTypeCode = 40)
 GO
+
+-- The personnel dashboard's mails (types 38 and 54, made in Personal.sql) and the expiry notifications' mails (68-81, the
+-- kinds CommonHelper.GetExpiryNotificationsCategories numbers), each with its default template; ExpiryNotificationFields
+-- fills the expiry bodies.
+INSERT INTO EmailTemplateType (EmailTemplateTypeCode, Name, Arabic_Name, IsEditable, AppModuleCode)
+SELECT v.Code, v.Name, v.Arabic_Name, 1, 22 FROM (VALUES
+    (68, N'Probation period ends', N'انتهاء فترة التجربة'), (69, N'Contract expires', N'انتهاء العقد'),
+    (70, N'Personal ID expires', N'انتهاء الهوية'), (71, N'Military certificate expires', N'انتهاء الشهادة العسكرية'),
+    (72, N'Health card expires', N'انتهاء الكرت الصحي'), (73, N'Driving licence expires', N'انتهاء رخصة القيادة'),
+    (74, N'Medical insurance expires', N'انتهاء التأمين الطبي'), (75, N'Rescue certificate expires', N'انتهاء شهادة الإنقاذ'),
+    (76, N'Skill test certificate expires', N'انتهاء شهادة اختبار المهارة'), (77, N'Marine certificate expires', N'انتهاء الشهادة البحرية'),
+    (78, N'Criminal investigation expires', N'انتهاء صحيفة الحالة الجنائية'), (79, N'Work permit expires', N'انتهاء تصريح العمل'),
+    (80, N'Residence expires', N'انتهاء الإقامة'), (81, N'Retirement', N'التقاعد')) AS v (Code, Name, Arabic_Name)
+WHERE NOT EXISTS (SELECT 1 FROM EmailTemplateType t WHERE t.EmailTemplateTypeCode = v.Code)
+GO
+INSERT INTO EmailTemplate (EmailTemplateTypeCode, Name, Arabic_Name, Subject, Body, IsDefault, AppModuleCode)
+SELECT t.EmailTemplateTypeCode, t.Name, t.Arabic_Name, t.Name, N'<p>@Model.EmployeeName (@Model.EmployeeCode): ' + t.Name + N' on @Model.ExpireDate.</p>', 1, 22
+FROM EmailTemplateType t
+WHERE t.EmailTemplateTypeCode BETWEEN 68 AND 81 AND NOT EXISTS (SELECT 1 FROM EmailTemplate e WHERE e.EmailTemplateTypeCode = t.EmailTemplateTypeCode)
+GO
+INSERT INTO EmailTemplate (EmailTemplateTypeCode, Name, Arabic_Name, Subject, Body, IsDefault, AppModuleCode)
+SELECT v.Code, v.Name, v.Arabic_Name, v.Subject, v.Body, 1, 22 FROM (VALUES
+    (38, N'Employee birthday', N'عيد ميلاد موظف', N'Happy birthday', N'<p>Happy birthday, @Model.EmployeeName.</p>'),
+    (54, N'Missed required document', N'مستند مطلوب ناقص', N'A required document is missing',
+        N'<p>@Model.EmployeeName (@Model.EmployeeCode): please hand in your @Model.RequiredDocumentName.</p>')) AS v (Code, Name, Arabic_Name, Subject, Body)
+WHERE NOT EXISTS (SELECT 1 FROM EmailTemplate t WHERE t.EmailTemplateTypeCode = v.Code)
+GO
+
+-- The branch's mail settings (category 1, CommonHelper.GetEmailSettings): the SMTP server on this machine (build/mailftp.sh).
+INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode, DescriptionAr, DescriptionEn)
+SELECT v.ConfigKey, v.ConfigValue, 1, v.ConfigKey, v.ConfigKey FROM (VALUES (N'MailHost', N'127.0.0.1'), (N'FromAddress', N'hr@hrsuite.local'),
+    (N'MailUserName', N'hr@hrsuite.local'), (N'MailPassword', N''), (N'MailPort', N'2525'), (N'MailSenderName', N'HR'), (N'MailIsEnableSSL', N'false')) AS v (ConfigKey, ConfigValue)
+WHERE NOT EXISTS (SELECT 1 FROM ConfigParameter p WHERE p.ConfigKey = v.ConfigKey)
+GO

@@ -28,13 +28,13 @@ WHERE NOT EXISTS (SELECT 1 FROM WF_RequestType r WHERE r.RequestTypeId = v.Id)
 GO
 -- The request types the signature screens read by their own ids (award 12, co/extra-curricular 25, professional
 -- development 64, publication 66, research profile 72, sponsoring 78, capacity building 80; committee and post-graduate
--- supervision sign under 114 and 62).
+-- supervision sign under 114 and 62; the post-graduate supervision form saves under 40).
 INSERT INTO WF_RequestType (RequestTypeId, RequestTypeName, RequestTypeNameEn, IsApi)
 SELECT v.Id, v.NameAr, v.NameEn, 1 FROM (VALUES
     (12, N'توقيع طلب جائزة', N'Award request signature'), (25, N'توقيع نشاط مصاحب', N'Co/extra-curricular activity signature'),
     (64, N'توقيع تطوير مهني', N'Professional development signature'), (66, N'توقيع طلب نشر', N'Publication request signature'),
     (72, N'توقيع ملف بحثي', N'Research profile signature'), (78, N'توقيع طلب رعاية', N'Sponsoring request signature'),
-    (80, N'توقيع بناء القدرات', N'Capacity building signature')
+    (80, N'توقيع بناء القدرات', N'Capacity building signature'), (40, N'طلب إشراف على الدراسات العليا', N'Post-graduate supervision request')
 ) AS v (Id, NameAr, NameEn)
 WHERE NOT EXISTS (SELECT 1 FROM WF_RequestType r WHERE r.RequestTypeId = v.Id)
 GO
@@ -150,4 +150,23 @@ GO
 INSERT INTO EmailTemplate (EmailTemplateTypeCode, Name, Arabic_Name, Subject, Body, IsDefault, AppModuleCode)
 SELECT t.EmailTemplateTypeCode, t.Name, t.Arabic_Name, t.Name, N'<p>' + t.Name + N': @Model.EmployeeName</p>', 1, 1 FROM EmailTemplateType t
 WHERE t.EmailTemplateTypeCode BETWEEN 600 AND 626 AND NOT EXISTS (SELECT 1 FROM EmailTemplate e WHERE e.EmailTemplateTypeCode = t.EmailTemplateTypeCode)
+GO
+
+-- The request forms of research profiles, scientific activities, co/extra-curricular activities, sponsoring, post-graduate
+-- supervision and capacity building open on the requester's own track (no default), read under the ids their controllers
+-- hold (co/extra-curricular 25, post-graduate supervision 40, research profile 72, capacity building 80, the others as
+-- above): those four get a default track too, and the employee of the user admin (EmployeeCode 1) is put on each.
+INSERT INTO WF_Track (TrackName, TrackNameEn, RequestTypeId, IsDefault)
+SELECT N'المسار الافتراضي - ' + v.NameAr, N'Default track - ' + v.NameEn, v.Id, 1 FROM (VALUES
+    (25, N'طلب نشاط مصاحب', N'Co/extra-curricular activity request'), (40, N'طلب إشراف على الدراسات العليا', N'Post-graduate supervision request'),
+    (72, N'اعتماد الملف البحثي', N'Research profile approval'), (80, N'طلب بناء القدرات المؤسسية', N'Institutional capacity building request')
+) AS v (Id, NameAr, NameEn)
+WHERE NOT EXISTS (SELECT 1 FROM WF_Track t WHERE t.RequestTypeId = v.Id AND t.IsDefault = 1)
+GO
+
+INSERT INTO WF_EmployeeTrack (EmployeeCode, RequestTypeId, TrackId)
+SELECT 1, t.RequestTypeId, t.TrackId FROM WF_Track t
+WHERE t.IsDefault = 1 AND t.RequestTypeId IN (1, 8, 25, 40, 62, 72, 76, 80, 101, 104, 105, 106, 107, 114)
+    AND EXISTS (SELECT 1 FROM Employee e WHERE e.EmployeeCode = 1)
+    AND NOT EXISTS (SELECT 1 FROM WF_EmployeeTrack et WHERE et.EmployeeCode = 1 AND et.RequestTypeId = t.RequestTypeId)
 GO

@@ -177,7 +177,7 @@ CREATE TABLE WF_OverTimeRequestFinalSignature (
 GO
 
 CREATE TABLE WF_OverTimeSymphonyRequestSignature (
-    OverTimeSymphonyRequestSignatureId BIGINT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    OverTimeRequestSignatureId BIGINT IDENTITY(1,1) NOT NULL PRIMARY KEY,
     OverTimeRequestId BIGINT NOT NULL,
     StepNumber INT NULL,
     UserCode INT NULL,
@@ -318,4 +318,81 @@ SELECT v.Id, v.NameAr, v.NameEn FROM (VALUES
 WHERE NOT EXISTS (SELECT 1 FROM WF_RequestType r WHERE r.RequestTypeId = v.Id)
 GO
 SET IDENTITY_INSERT WF_RequestType OFF
+GO
+
+-- The privileges the set-up and time screens check by bare number (CheckAuthorization(3545), ...), held by the
+-- Administrators group like every other privilege.
+INSERT INTO SecurityPrivilege (ID, DescriptionAR, DescriptionEN)
+SELECT v.Id, v.Name, v.Name FROM (VALUES
+    (3226, N'WorkFlow.UsersTrackNotification'), (3227, N'WorkFlow.UsersTrackNotification.Save'),
+    (3383, N'WorkFlow.CompensationDayOfRestRequestSignature'), (3545, N'WorkFlow.VacationType'),
+    (15272, N'WorkFlow.TimeSheetRequest'), (15275, N'WorkFlow.TimeSheetRequestSignature'),
+    (15298, N'WorkFlow.MonthlyEffectsRequestReport'), (15300, N'WorkFlow.CompensationAllowanceReport')
+) AS v (Id, Name)
+WHERE NOT EXISTS (SELECT 1 FROM SecurityPrivilege p WHERE p.ID = v.Id)
+GO
+INSERT INTO SecurityGroupDetail (SecurityGroupID, PrivilegeID, CreationDate, CreatedBy)
+SELECT 1, p.ID, GETDATE(), 1 FROM SecurityPrivilege p
+WHERE p.ID IN (3226, 3227, 3383, 3545, 15272, 15275, 15298, 15300)
+  AND NOT EXISTS (SELECT 1 FROM SecurityGroupDetail d WHERE d.SecurityGroupID = 1 AND d.PrivilegeID = p.ID)
+GO
+
+-- The general types (LookupRepository.GetGeneralTypes: the signatures' hand-over screen filters by them).
+IF OBJECT_ID(N'GeneralType', 'U') IS NULL
+CREATE TABLE GeneralType (
+    GeneralTypeCode INT NOT NULL PRIMARY KEY,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL
+)
+GO
+
+-- The employees' overtime request's type (RequestType.EmployeeOvertime), read by its number by its signers' screen.
+SET IDENTITY_INSERT WF_RequestType ON
+GO
+INSERT INTO WF_RequestType (RequestTypeId, RequestTypeName, RequestTypeNameEn)
+SELECT 34, N'طلب عمل إضافي للموظفين', N'Employees overtime request'
+WHERE NOT EXISTS (SELECT 1 FROM WF_RequestType r WHERE r.RequestTypeId = 34)
+GO
+SET IDENTITY_INSERT WF_RequestType OFF
+GO
+
+-- The track's flag for requests over the section's budget (the employees' tracks list shows it).
+IF COL_LENGTH('WF_Track', 'IsOverloadBudget') IS NULL
+ALTER TABLE WF_Track ADD IsOverloadBudget BIT NULL
+GO
+
+-- The set-up and time screens' settings (CommonHelper.GetConfigParameter): off by default, the usual working day and month,
+-- overtime calculated by the first method (OverTimeCalculateMethod.Calc1), no permission type taken for a mission.
+INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode, DescriptionAr, DescriptionEn)
+SELECT k, v, 4, ar, en FROM (VALUES
+    (N'WFCanShowCost', N'false', N'إظهار التكلفة', N'Show the cost'),
+    (N'WFDailyWorkingHours', N'8', N'ساعات العمل اليومية', N'Daily working hours'),
+    (N'WFDisplayReportByFilter', N'false', N'عرض التقرير حسب التصفية', N'Show the report by filter'),
+    (N'WFMethodOFCalculateOvertime', N'36005', N'طريقة حساب العمل الإضافي', N'Overtime calculation method'),
+    (N'WFMonthelyWorkingDays', N'30', N'أيام العمل الشهرية', N'Monthly working days'),
+    (N'WFPermissionMissionNo', N'0', N'نوع استئذان المهمة', N'Time permission type of a mission'),
+    (N'WFWorkByVacationTracks', N'false', N'العمل بمسارات الإجازات', N'Vacations follow their own tracks'),
+    (N'WF_MissionPlaceBandWithLevel', N'false', N'أماكن المهام حسب الدرجة والمستوى', N'Mission places by band and level')
+) AS c (k, v, ar, en) WHERE NOT EXISTS (SELECT 1 FROM ConfigParameter p WHERE p.ConfigKey = c.k)
+GO
+
+-- The signature screen each time request type's notices link to (WorkFlowBaseController.GetSignatureLink).
+UPDATE r SET NotifSignCountAction = N'Index', NotifSignCountController = v.Ctl, NotifSignCountArea = N'WorkFlow'
+FROM WF_RequestType r INNER JOIN (VALUES
+    (2, N'PermissionRequestSignature'), (3, N'OverTimeRequestSignatureApi'), (6, N'FingerPrintRequestSignatureApi'),
+    (11, N'CombinedVacationsRequestSignatureApi'), (18, N'ChangeDayoffRequestSignature'), (20, N'OverTimeRequestFinalSignatureApi'),
+    (21, N'CompensationDayOfRestRequestSignatureApi'), (22, N'CompensationReqFinalDayRestSignatureApi'),
+    (34, N'OverTimeSymphonyRequestSignature'), (55, N'TimeSheetRequestSignature')
+) AS v (Id, Ctl) ON v.Id = r.RequestTypeId
+WHERE r.NotifSignCountController IS NULL
+GO
+
+-- The workflow notices' settings (WorkFlowBaseController.GetSendEmailDataThread): no alternate WhatsApp number,
+-- no vacation attachment in the mail, WhatsApp messages not sent.
+INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode, DescriptionAr, DescriptionEn)
+SELECT k, v, 4, ar, en FROM (VALUES
+    (N'WhatsAppAlternateMobileNumber', N'', N'رقم واتساب بديل', N'Alternate WhatsApp number'),
+    (N'WFVacationRequestAttachment', N'false', N'إرفاق طلب الإجازة بالبريد', N'Attach the vacation request to the mail'),
+    (N'SendWhatsAppMessageSetting', N'0', N'إرسال رسائل واتساب', N'Send WhatsApp messages')
+) AS c (k, v, ar, en) WHERE NOT EXISTS (SELECT 1 FROM ConfigParameter p WHERE p.ConfigKey = c.k)
 GO

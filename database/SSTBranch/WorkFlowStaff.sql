@@ -459,3 +459,131 @@ INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode, Descrip
 SELECT N'RedirectLinkText', N'Open the request', 4, N'نص رابط التوقيع', N'Text of the signature link in the notices'
 WHERE NOT EXISTS (SELECT 1 FROM ConfigParameter WHERE ConfigKey = N'RedirectLinkText')
 GO
+
+-- The privileges these request and signature screens check by number and that no other file gives (the admin group,
+-- SecurityGroupID 1, holds them as it holds the others).
+INSERT INTO SecurityPrivilege (ID, DescriptionAR, DescriptionEN)
+SELECT v.Id, v.Name, v.Name FROM (VALUES
+    (3183, N'WorkFlow.PromotionRequestSignature.Save'), (3218, N'WorkFlow.PenaltyRequestSignature.Save'),
+    (3269, N'WorkFlow.PromotionRequest.FromAppraisal'), (3327, N'WorkFlow.ReplacementEmployee'),
+    (3345, N'WorkFlow.GeneralRequest.Delete'), (3346, N'WorkFlow.GeneralRequest.Cancel'),
+    (3349, N'WorkFlow.GeneralRequestSignature'), (3410, N'WorkFlow.PurchasesRequest'),
+    (3415, N'WorkFlow.PurchasesRequest.Cancel'), (3445, N'WorkFlow.TransferRequestFromDepartmentSignature'),
+    (3479, N'WorkFlow.MonthlyEffectsRequestSignature'), (3480, N'WorkFlow.MonthlyEffectsRequestSignature.Open'),
+    (3481, N'WorkFlow.MonthlyEffectsRequestSignature.Save'), (3994, N'WorkFlow.MonthlyEffectsRequestSignature.AfterClosing'),
+    (15073, N'WorkFlow.NewSectionDepartRequest'), (15097, N'WorkFlow.MedicalInsuranceRegisterRequestSignature'),
+    (15110, N'WorkFlow.ScholarshipRequest'), (15140, N'WorkFlow.PrintBusinessCardRequest'),
+    (15185, N'WorkFlow.MedicalInquiryRequest'), (15198, N'WorkFlow.ReimbursementRequest.Delete'),
+    (15199, N'WorkFlow.ReimbursementRequest.Save'), (15201, N'WorkFlow.ReimbursementRequestSignature'),
+    (15210, N'WorkFlow.HireCandidateRequestSignature'), (15290, N'WorkFlow.ConslidatedPurchasesRequestSignature'),
+    (15311, N'WorkFlow.TargetRequest'), (15340, N'WorkFlow.JobOfferRequestSignature')
+) AS v (Id, Name)
+WHERE NOT EXISTS (SELECT 1 FROM SecurityPrivilege p WHERE p.ID = v.Id)
+GO
+INSERT INTO SecurityGroupDetail (SecurityGroupID, PrivilegeID, CreationDate, CreatedBy)
+SELECT 1, p.ID, GETDATE(), 1 FROM SecurityPrivilege p
+WHERE p.ID IN (3183, 3218, 3269, 3327, 3345, 3346, 3349, 3410, 3415, 3445, 3479, 3480, 3481, 3994, 15073, 15097, 15110,
+               15140, 15185, 15198, 15199, 15201, 15210, 15290, 15311, 15340)
+  AND NOT EXISTS (SELECT 1 FROM SecurityGroupDetail d WHERE d.SecurityGroupID = 1 AND d.PrivilegeID = p.ID)
+GO
+
+-- The relative types (wife, son, ...) the medical insurance and scholarship requests name family members by
+-- (BLL.Common.RelativeTypeRepository).
+IF OBJECT_ID(N'RelativeTypes', 'U') IS NULL
+CREATE TABLE RelativeTypes (
+    RelativeTypeCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Serial NVARCHAR(50) NULL,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL
+)
+GO
+
+-- The settings the introduction letter, new employees and job offer screens read by key (no wait after hiring, all
+-- employees offered as replacements, job offers mailed without a Crystal report).
+INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode, DescriptionAr, DescriptionEn)
+SELECT k, v, 4, ar, en FROM (VALUES
+    (N'WFNumberMonthsAppointment', N'0', N'عدد أشهر التعيين قبل طلب خطاب التعريف', N'Months after hiring before an introduction letter may be asked for'),
+    (N'WFNewEmployeesRequestStaffReplacementsIsActiveOnly', N'false', N'البدلاء من الموظفين النشطين فقط', N'Replacements offered from active employees only'),
+    (N'WFViewReportInCrystal', N'false', N'عرض التقرير بكريستال', N'Job offer report through Crystal Reports')
+) AS v (k, v, ar, en)
+WHERE NOT EXISTS (SELECT 1 FROM ConfigParameter c WHERE c.ConfigKey = v.k)
+GO
+
+-- The resignation reasons the new employees request offers for a replaced employee (BLL.Common.LookupRepository).
+IF OBJECT_ID(N'ResignationReason', 'U') IS NULL
+CREATE TABLE ResignationReason (
+    ResignationReasonCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL
+)
+GO
+
+-- The request forms that read the requester's track from the branch database, themselves or through the web API
+-- stand-in (resignation 7 and its disclaimer 31, loan 9, promotion 10, penalty 13, scholarship and maintenance 46,
+-- manpower budget 47, business cards 48, hire candidate 53, purchases 67, reimbursement 68, requisition forms 71, target
+-- 81, consolidated purchases 115), open on the requester's track or the type's default one: each gets a default track of
+-- one step signed by the user admin, and the employee of the user admin (EmployeeCode 1) is put on the types that take
+-- no default (as WFAcademic.sql does for the academic requests).
+INSERT INTO WF_Track (TrackName, TrackNameEn, RequestTypeId, IsDefault)
+SELECT N'المسار الافتراضي', N'Default track', v.Id, 1 FROM (VALUES (7), (9), (10), (13), (31), (46), (47), (48), (53), (67), (68), (71), (81), (115)) AS v (Id)
+WHERE NOT EXISTS (SELECT 1 FROM WF_Track t WHERE t.RequestTypeId = v.Id AND t.IsDefault = 1)
+GO
+INSERT INTO WF_TrackDetail (TrackId, StepNumber, UserId)
+SELECT t.TrackId, 1, 1 FROM WF_Track t
+WHERE t.IsDefault = 1 AND t.RequestTypeId IN (7, 9, 10, 13, 31, 46, 47, 48, 53, 67, 68, 71, 81, 115)
+    AND NOT EXISTS (SELECT 1 FROM WF_TrackDetail d WHERE d.TrackId = t.TrackId)
+GO
+INSERT INTO WF_EmployeeTrack (EmployeeCode, RequestTypeId, TrackId)
+SELECT 1, t.RequestTypeId, t.TrackId FROM WF_Track t
+WHERE t.IsDefault = 1 AND t.RequestTypeId IN (9, 46, 71, 81)
+    AND EXISTS (SELECT 1 FROM Employee e WHERE e.EmployeeCode = 1)
+    AND NOT EXISTS (SELECT 1 FROM WF_EmployeeTrack et WHERE et.EmployeeCode = 1 AND et.RequestTypeId = t.RequestTypeId)
+GO
+
+-- The inventory lists the requisition form request picks from (BLL.WorkFlow.CommonRepository): customers, units, the
+-- units of each item, each item's default unit and the items' balances per store (only items with a balance are offered).
+IF COL_LENGTH(N'Inv.ItemCard', N'DefaultItemUnitCode') IS NULL
+ALTER TABLE Inv.ItemCard ADD DefaultItemUnitCode INT NULL
+GO
+IF OBJECT_ID(N'Inv.Customer', 'U') IS NULL
+CREATE TABLE Inv.Customer (
+    CustomerCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL
+)
+GO
+IF OBJECT_ID(N'Inv.ItemUnit', 'U') IS NULL
+CREATE TABLE Inv.ItemUnit (
+    ItemUnitCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL
+)
+GO
+IF OBJECT_ID(N'Inv.ItemCardUnit', 'U') IS NULL
+CREATE TABLE Inv.ItemCardUnit (
+    ItemCardCode INT NOT NULL,
+    ItemUnitCode INT NOT NULL,
+    PRIMARY KEY (ItemCardCode, ItemUnitCode)
+)
+GO
+IF OBJECT_ID(N'Inv.ItemStoreBalance', 'U') IS NULL
+CREATE TABLE Inv.ItemStoreBalance (
+    ItemCardCode INT NOT NULL,
+    StoreCode INT NOT NULL,
+    Balance DECIMAL(18, 3) NOT NULL DEFAULT 0,
+    PRIMARY KEY (ItemCardCode, StoreCode)
+)
+GO
+
+-- The new employees (16) and requisition form (71) request types, which their signature screens read by number.
+SET IDENTITY_INSERT WF_RequestType ON
+GO
+INSERT INTO WF_RequestType (RequestTypeId, RequestTypeName, RequestTypeNameEn, NotifSignCountAction, NotifSignCountController, NotifSignCountArea, IsApi)
+SELECT v.Id, v.NameAr, v.NameEn, N'Index', v.Screen, N'WorkFlow', v.IsApi FROM (VALUES
+    (16, N'طلب موظفين جدد', N'New employees request', N'NewEmployeesRequestSignature', 1),
+    (71, N'طلب صرف مواد', N'Requisition form request', N'RequisitionFormRequestSignature', 0)
+) AS v (Id, NameAr, NameEn, Screen, IsApi)
+WHERE NOT EXISTS (SELECT 1 FROM WF_RequestType r WHERE r.RequestTypeId = v.Id)
+GO
+SET IDENTITY_INSERT WF_RequestType OFF
+GO

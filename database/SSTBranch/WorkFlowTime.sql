@@ -226,3 +226,13 @@ CREATE TABLE EmployeeVacationBalance (
     PRIMARY KEY (EmployeeCode, PYear, Period)
 )
 GO
+
+-- The permission types with a track of their own (LookupRepository.GetPermissionTypes: the permission notices name the type).
+IF COL_LENGTH('TimePermissionsType', 'HaveDifferentTrack') IS NULL
+ALTER TABLE TimePermissionsType ADD HaveDifferentTrack BIT NULL
+GO
+
+-- The vacation types that can't be joined with others in one combined request (LookupRepository.GetVacationTypesNotMultiSelect).
+IF COL_LENGTH('VacationType', 'IsMultiSelect') IS NULL
+ALTER TABLE VacationType ADD IsMultiSelect BIT NULL
+GO

@@ -201,8 +201,10 @@ namespace HRSuite.Tests
                 .AuthorityDelegation_Read(All, null, authorities[1].AuthorityCode, null, null)).ToList();
             var saved = mine().Single();
             Assert.Equal(authorities[2].AuthorityCode, saved.DelegatedAuthorityCode);
+            Assert.Equal(false, Field(Open(new AuthorityController()).Delete(authorities[2].AuthorityCode.Value), "Success"));
             Open(new AuthorityDelegationController()).Delete(saved.DelegationCode.Value);
             Assert.Empty(mine());
+            Assert.Equal(true, Field(Open(new AuthorityController()).Delete(authorities[2].AuthorityCode.Value), "Success"));
         }
 
         [Fact]

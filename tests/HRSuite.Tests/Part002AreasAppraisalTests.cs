@@ -125,6 +125,7 @@ namespace HRSuite.Tests
             Assert.Equal(true, Member(Assert.IsType<JsonResult>(Open(new EvaluationPeriodController(new EvaluationTypeAppService())).Save(period())).Data, "success"));
             Assert.Equal(false, Member(Assert.IsType<JsonResult>(Open(new EvaluationPeriodController(new EvaluationTypeAppService())).Save(period())).Data, "success"));
             var periodCode = new EvaluationTypeAppService().GetEvaluationPeriod(type.EvaluationTypeCode.Value, Languages.English, null).Single().EvaluationPeriodCode;
+            Assert.IsType<ViewResult>(Open(new EvaluationPeriodController(new EvaluationTypeAppService())).Save(periodCode));
             Open(new AppraisalCategoryController(new AppraisalCategoryAppService())).Save(new AppraisalCategoryModel { Name = "Evaluated " + Guid.NewGuid().ToString("N"), Arabic_Name = "فئة",
                 AppraisalCategoryTypes = new List<AppraisalCategoryTypeModel> { new AppraisalCategoryTypeModel { CategoryTypeCode = 1 } } });
             int first = new Random().Next(100000, 900000);
@@ -143,6 +144,24 @@ namespace HRSuite.Tests
             var report = new EmployeeEvaluationCategoryRepository(Branch, Languages.English).GetEmployeeEvaluationCategoryReport(type.EvaluationTypeCode.Value, (int)Languages.English,
                 Languages.English, "", null, new List<int> { first, first + 1 }, null);
             Assert.Equal(new[] { 80d, 40d }, report.OrderBy(r => r.EmployeeCode).Select(r => r.ActualPercentage));
+        }
+
+        [Fact]
+        public void ASectionsAppraisalElementsAreSelectedAndClearedAgain()
+        {
+            var category = Sql("INSERT INTO AppraisalCategory (Name, Arabic_Name) VALUES (@name, @name); SELECT CAST(SCOPE_IDENTITY() AS int)", new { name = "Elements " + Guid.NewGuid().ToString("N") });
+            var element = Sql("INSERT INTO AppraisalElement (Name, Arabic_Name, ElementTypeCode) VALUES (@name, @name, 1); SELECT CAST(SCOPE_IDENTITY() AS int)", new { name = "Quality " + Run });
+            Sql("INSERT INTO AppraisalElementCategory (AppraisalElementCode, AppraisalCategoryCode, ElementWeight, SortNumber) VALUES (@element, @category, 50, 1)", new { element, category });
+            Func<DepartmentAppraisalElementController> screen = () => Open(new DepartmentAppraisalElementController(new DepartmentAppraisalElementAppService()));
+            var search = new DepartmentAppraisalElementModel { Year = 2026, AppraisalCategoryCode = category, SectionCode = "1" };
+            foreach (var selected in new[] { true, false })
+            {
+                var details = Rows<DepartmentAppraisalElementDetailModel>(screen().DepartmentAppraisalElement_Read(All, search));
+                details.ForEach(d => d.IsSelected = selected);
+                var model = new DepartmentAppraisalElementModel { Year = 2026, AppraisalCategoryCode = category, SectionCode = "1", DepartmentAppraisalElementDetails = details };
+                Assert.Equal(true, Member(Assert.IsType<JsonResult>(screen().Save(model)).Data, "status"));
+                Assert.Equal(selected, Rows<DepartmentAppraisalElementDetailModel>(screen().DepartmentAppraisalElement_Read(All, search)).Single().IsSelected);
+            }
         }
 
         [Fact]
@@ -167,6 +186,7 @@ namespace HRSuite.Tests
                     new { candidate, job, status, killer });
             var chart = (List<Models.Dashboard.ChartModel>)Assert.IsType<JsonResult>(Open(new RecruitmentDashboardController(new RecDashboardService())).GetAcceptedAndRejectedInJobs(job)).Data;
             Assert.Equal(new[] { 2m, 1m, 0m, 1m }, chart.OrderBy(c => c.FieldCode).Select(c => c.Value));
+            Assert.Equal(2, Rows<RecruitJobCandidatesModel>(Open(new DashboardEvaluationResultController(new RecDashboardService())).DashEvaluationResult_Read(All, 0, 1)).Count(c => c.RecruitJobCode == job));
 
             var profile = Sql("INSERT INTO RecruitEmployee (ForeignerUserCode) VALUES (@candidate); SELECT CAST(SCOPE_IDENTITY() AS int)", new { candidate });
             Func<AppSettings, RecruitEmployeeContactController> contacts = s => Open(new RecruitEmployeeContactController(new RecruitEmployeeContactService(), new RecruitmentLookupService()), s);

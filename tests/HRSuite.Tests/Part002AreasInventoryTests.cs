@@ -56,7 +56,7 @@ namespace HRSuite.Tests
             var user = new LoggedUser { UserCode = 1, UserName = "admin", EmployeeCode = 1, LocationCode = 1, SelectedBranchId = BranchId,
                 SelectedBranch = new BranchModel { ClientCode = 1, BranchId = BranchId, BranchAppConnection = Branch },
                 UserPrivileges = privileges.Length > 0 ? privileges.ToList() : Enumerable.Range(1, 60000).ToList(), Client = new ClientModel { ClientCode = 1 } };
-            foreach (var api in new[] { ClientApi.ERP, ClientApi.Inventory, ClientApi.Workflow, ClientApi.BasicData, ClientApi.MainAPI, ClientApi.PsyPortal })
+            foreach (var api in new[] { ClientApi.ERP, ClientApi.Inventory, ClientApi.Workflow, ClientApi.BasicData, ClientApi.MainAPI, ClientApi.PsyPortal, ClientApi.DistributionService })
                 user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)api, ApiUrl = "http://127.0.0.1:8090/" + api, IsActive = true });
             context.Session["BranchAppConnection"] = Branch;
             context.Session["LoggedUser"] = user;
@@ -185,6 +185,10 @@ namespace HRSuite.Tests
             var order = Rows<PurchasesOrderModel>(Awaiting(() => controller.PurchaseOrder_Read(All, new SearchPurchasesOrderModel()))).Last();
             Assert.Equal(new[] { 12.5m, 12m }, order.PurchasesOrderDetails.Select(p => p.Quantity * p.UnitPrice).ToArray());
             Assert.False(order.IsConslidatedPurchasesRequest);
+            // its signature is kept on the order it names, not as an order of its own
+            var signature = Open(new PUR.Controllers.PurchaseOrderSignatureController(new PUR.Services.ApiServicePUR(new IntegrationManager())));
+            Assert.Equal(true, Field(signature.Save(Form<PurchaseOrderSignatureModel>(signature, "PurchasesOrderCode", order.PurchasesOrderCode.ToString())).Result, "Success"));
+            Assert.Equal(order.PurchasesOrderCode, Rows<PurchasesOrderModel>(Awaiting(() => controller.PurchaseOrder_Read(All, new SearchPurchasesOrderModel()))).Last().PurchasesOrderCode);
 
             var noPrice = controller.SaveDirectPurchasesOrder(Form<PurchasesOrderModel>(controller, "PurchasesOrderDetails[0].ItemCardCode", "1",
                 "PurchasesOrderDetails[0].Quantity", "5", "PurchasesOrderDetails[0].UnitPrice", "")).Result;
@@ -192,6 +196,78 @@ namespace HRSuite.Tests
             var noRequest = controller.Save(Form<PurchasesOrderModel>(controller, "PurchasesOrderDetails[0].ItemCardCode", "1",
                 "PurchasesOrderDetails[0].Quantity", "5", "PurchasesOrderDetails[0].UnitPrice", "3")).Result;
             Assert.Equal(Models.ERP.Resources.PUR.PurchaseRes.MsgConslidatedPurchasesRequestCodeRequired, Field(noRequest, "ErrorMessage"));
+        }
+
+        [Fact]
+        public void AnOrderFromAConsolidatedRequestReopensWithItsLinesAndLocksTheRequestsQuotationsTillItIsDeleted()
+        {
+            var units = Open(new Inventory.Controllers.ItemUnitController(InventoryApi));
+            units.Save(Form<ItemUnitModel>(units, "Name", "Box " + Unique, "Arabic_Name", "علبة")).Wait();
+            int unit = Rows<ItemUnitModel>(units.ItemUnit_Read(All, new QuickSearchModel()).Result).Single(p => p.Name == "Box " + Unique).ItemUnitCode.Value;
+            var cards = Open(new Inventory.Controllers.ItemCardController(InventoryApi));
+            cards.Save(Form<ItemCardModel>(cards, "Name", "Ink " + Unique, "Arabic_Name", "حبر", "ItemCardUnit[0].ItemUnitCode", unit.ToString(), "ItemCardUnit[0].IsDefault", "true")).Wait();
+            int card = Rows<ItemCardModel>(cards.ItemCard_Read(All, new ItemCardSearch()).Result).Single(p => p.Name == "Ink " + Unique).ItemCardCode.Value;
+            var workflow = new ERPWeb.Areas.WorkFlow.ApiWorkFlowService(new IntegrationManager(), null);
+            int request = workflow.AddConslidatedPurchasesRequest(new ApiMasterRequestsModel { ConslidatedPurchasesRequest = new Models.WorkFlow.ConslidatedPurchasesRequestModel
+                { ConslidatedPurchasesRequestDetailNavigations = { new Models.WorkFlow.ConslidatedPurchasesRequestDetailModel { ItemCardCode = card, ItemUnitCode = unit, Quantity = 3 } } } })
+                .Result.Response.MasterRequestCode.Value;
+            string[] lines = { "ItemCardCode", card.ToString(), "ItemUnitCode", unit.ToString(), "Quantity", "3", "UnitPrice", "7" };
+
+            var quotations = Open(new PUR.Controllers.PurchaseQuotationController(new PUR.Services.ApiServicePUR(new IntegrationManager()), workflow, InventoryApi));
+            Assert.Equal("Box " + Unique, Rows<PurchasesQuotationDetailModel>(Awaiting(() => quotations.PurchaseQuotationDetails_Read(All, request, 0, null))).Single().UnitName);
+            Assert.Equal(true, Field(quotations.Save(Form<PurchasesQuotationModel>(quotations, new[] { "ConslidatedPurchasesRequestCode", request.ToString() }
+                .Concat(lines.Select((p, i) => i % 2 == 0 ? "PurchasesQuotationDetails[0]." + p : p)).ToArray())).Result, "success"));
+            var quotation = Rows<PurchasesQuotationModel>(quotations.PurchaseQuotation_Read(All, new SearchPurchasesQuotationModel()).Result).Last();
+            Assert.Equal("Ink " + Unique, Rows<PurchasesQuotationDetailModel>(quotations.PurchaseQuotationDetails_Read(All, request, request, quotation.PurchasesQuotationCode).Result).Single().ItemName);
+            Func<object> editQuotation = () => Field(Awaiting(() => quotations.Save(Form<PurchasesQuotationModel>(quotations, new[] { "PurchasesQuotationCode", quotation.PurchasesQuotationCode.ToString(),
+                "ConslidatedPurchasesRequestCode", request.ToString() }.Concat(lines.Select((p, i) => i % 2 == 0 ? "PurchasesQuotationDetails[0]." + p : p)).ToArray()))), "message");
+
+            var orders = Open(new PUR.Controllers.PurchaseOrderController(new PUR.Services.ApiServicePUR(new IntegrationManager()), workflow, InventoryApi));
+            Assert.Equal(true, Field(Awaiting(() => orders.Save(Form<PurchasesOrderModel>(orders, new[] { "ConslidatedPurchasesRequestCode", request.ToString() }
+                .Concat(lines.Select((p, i) => i % 2 == 0 ? "PurchasesOrderDetails[0]." + p : p)).ToArray()))), "Result"));
+            var order = Rows<PurchasesOrderModel>(Awaiting(() => orders.PurchaseOrder_Read(All, new SearchPurchasesOrderModel()))).Last();
+            var reopened = (PurchasesOrderModel)Assert.IsType<ViewResult>(orders.Save(order.PurchasesOrderCode).Result).Model;
+            Assert.Equal("Ink " + Unique, reopened.PurchasesOrderDetails.Single().ItemCardName);
+            Assert.Equal(21m, Rows<PurchasesOrderDetailModel>(orders.PurchasesOrderDetails_Read(All, order.PurchasesOrderCode, request, request).Result).Sum(p => p.Quantity * p.UnitPrice));
+            Assert.Equal(Models.ERP.Resources.PUR.PurchaseRes.MsgQuotationCannotModified, editQuotation());
+
+            Assert.Equal(true, Field(Awaiting(() => orders.Delete(order.PurchasesOrderCode.Value, request)), "Result"));
+            Assert.Equal(Models.Base.Resources.ValidationMessageRes.SaveSuccess, editQuotation());
+        }
+
+        [Fact]
+        public void PositionsAreTheBranchsPositionTableListedByJobCategoryAndEdited()
+        {
+            int category = 700000 + BranchId % 90000;
+            Sql("INSERT INTO Position (PositionCode, Name, Arabic_Name, JobCategoryCode) VALUES (@code, N'Clerk', N'كاتب', @category)", new { code = "P" + Unique, category });
+            var controller = Open(new BasicData.Controllers.PositionController(new BasicData.ApiBasicDataService(new IntegrationManager())));
+            var branch = ((LoggedUser)HttpContext.Current.Session["LoggedUser"]).SelectedBranch;
+            (branch.ServerName, branch.DatabaseName) = ("127.0.0.1,1433", "SSTBranch");
+            try
+            {
+                Assert.Contains(Rows<Models.BasicData.PositionModel>(controller.Job_Read(All).Result), p => p.PositionCode == "P" + Unique);
+                Assert.Equal(new[] { "P" + Unique }, ((IEnumerable<Models.BasicData.PositionModel>)Assert.IsType<JsonResult>(controller.GetJobsByCategory(category).Result).Data).Select(p => p.PositionCode));
+                Assert.Equal(true, Member(Assert.IsType<JsonResult>(controller.Edit(Form<Models.BasicData.PositionModel>(controller, "PositionCode", "P" + Unique, "Name", "Senior clerk",
+                    "Arabic_Name", "كاتب أول", "JobCategoryCode", category.ToString(), "MinimumSalary", "1000", "MaximumSalary", "2500")).Result).Data, "success"));
+                var edited = (Models.BasicData.PositionModel)Assert.IsType<PartialViewResult>(controller.Edit("P" + Unique).Result).Model;
+                Assert.Equal(("Senior clerk", (decimal?)2500m), (edited.Name, edited.MaximumSalary));
+            }
+            finally
+            {
+                Sql("DELETE FROM Position WHERE PositionCode = @code", new { code = "P" + Unique });
+            }
+        }
+
+        [Fact]
+        public void PaymentTermsAreKeptWithTheirNamesEditedAndDeleted()
+        {
+            var terms = Open(new PUR.Controllers.PaymentTermController(new PUR.Services.ApiServicePUR(new IntegrationManager())));
+            Assert.Equal(true, Field(terms.Save(Form<PaymentTermModel>(terms, "Name", "30 days " + Unique, "Arabic_Name", "30 يوم")).Result, "Success"));
+            var term = Rows<PaymentTermModel>(terms.PaymentTerm_Read(All, new QuickSearchModel()).Result).Single(p => p.Name == "30 days " + Unique);
+            terms.Save(Form<PaymentTermModel>(terms, "PaymentTermCode", term.PaymentTermCode.ToString(), "Name", "60 days " + Unique, "Arabic_Name", "60 يوم")).Wait();
+            Assert.Equal("60 days " + Unique, Rows<PaymentTermModel>(terms.PaymentTerm_Read(All, new QuickSearchModel()).Result).Single(p => p.PaymentTermCode == term.PaymentTermCode).Name);
+            Assert.Equal(true, Field(terms.Delete(term.PaymentTermCode.Value).Result, "Success"));
+            Assert.DoesNotContain(Rows<PaymentTermModel>(terms.PaymentTerm_Read(All, new QuickSearchModel()).Result), p => p.PaymentTermCode == term.PaymentTermCode);
         }
 
         [Fact]

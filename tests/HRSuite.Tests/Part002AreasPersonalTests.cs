@@ -132,6 +132,16 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void EmployeesWorkingHoursAreSavedAndReadBack()
+        {
+            int employee = Hire();
+            var saved = Open(new UpdateEmployeeDataController(), employee).Save(new List<EmployeeModel> { new EmployeeModel { EmployeeCode = employee, AttendWorkingHours = 7.5m } });
+            Assert.Equal(true, Field(saved, "Result"));
+            var read = (EmployeeModel)Open(new EmployeeController(), employee).GetEmployeeById(employee).Data;
+            Assert.Equal(7.5m, read.AttendWorkingHours);
+        }
+
+        [Fact]
         public void ExpiryAndMissedNotificationsComeFromTheEmployeesDates()
         {
             var expires = DateTime.Today.AddDays(10);

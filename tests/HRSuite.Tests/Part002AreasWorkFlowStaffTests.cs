@@ -193,6 +193,13 @@ namespace HRSuite.Tests
             Assert.Contains(Rows<GeneralRequestOutPutGridModel>(Open(new GeneralRequestController(service)).GeneralRequest_Read(All, new RequestSearch { SrchEmployeeId = employee }).Result),
                 g => g.EmployeeCode == employee);
 
+            // the maintenance list shows the request's code and notes (its grid row, like the other master requests' rows)
+            Answer(true, Open(new MaintenanceRequestController(service)).Save(new ApiMasterRequestsModel { EmployeeCode = employee, TrackCode = track,
+                RequestDate = DateTime.Today, CreatedBy = 1, Notes = "maintenance " + employee }).Result);
+            var maintenance = Rows<MaintenancesRequestGridModel>(Open(new MaintenanceRequestController(service)).MaintenanceRequest_Read(All, new RequestSearch { SrchEmployeeId = employee }).Result)
+                .Single(m => m.EmployeeCode == employee);
+            Assert.True(maintenance.MasterRequestCode > 0 && maintenance.Notes == "maintenance " + employee);
+
             Answer(true, Open(new AirTicketRequestController(service)).Save(new AirTicketRequestModel { EmployeeCode = employee, TrackCode = track,
                 TicketFromDate = DateTime.Today.AddDays(10), TicketToDate = DateTime.Today.AddDays(20), RequestDate = DateTime.Today, CreatedBy = 1 }).Result);
             Assert.Contains(Rows<AirTicketRequestGridModel>(Open(new AirTicketRequestController(service)).AirTicketRequest_Read(All, new RequestSearch { SrchEmployeeId = employee }).Result),

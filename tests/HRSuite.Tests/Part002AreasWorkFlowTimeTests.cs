@@ -117,6 +117,8 @@ namespace HRSuite.Tests
             var permission = Open(new PermissionRequestApiController(Service())).Save(new ApiPermissionRequestModel
                 { EmployeeId = Employee, TimePermissionCode = 1, PermissionsDate = DateTime.Today, TotalMinutes = 60 }).Result;
             Assert.Equal(true, Member(Assert.IsType<JsonResult>(permission).Data, "status"));
+            var listed = (DataSourceResult)Assert.IsType<JsonResult>(Open(new PermissionRequestApiController(Service())).PermissionRequest_Read(All, new RequestSearch()).Result).Data;
+            Assert.Contains(listed.Data.Cast<PermissionRequestGridModel>(), p => p.EmployeeId == Employee && p.PermissionRequestId > 0);
             var overtime = Open(new OverTimeRequestApiController(Service())).Save(new ApiOverTimeRequestModel { EmployeeId = Employee }).Result;
             Assert.Equal(true, Member(Assert.IsType<JsonResult>(overtime).Data, "status"));
 
@@ -130,6 +132,29 @@ namespace HRSuite.Tests
                     "(1, 1, @signer, 0, 0), (1, 2, @signer, 2, 0), (2, 1, @signer, 0, 1), (3, 1, @signer, 1, 0)", new { signer });
             Assert.Equal(1, new OverTimeRequestSignatureRepository(Branch, Languages.English).GetCountByUser(signer, (int)RequestType.OverTimeRequest));
             Assert.Equal(0, new PermissionRequestSignatureRepository(Branch, Languages.English).GetCountByUser(signer, (int)RequestType.TimePermissionsRequest));
+        }
+
+        [Fact]
+        public void AWaitingPermissionSignatureIsHandedOverToAnotherSigner()
+        {
+            long request, signature;
+            using (var connection = new System.Data.SqlClient.SqlConnection(Branch))
+            {
+                request = connection.ExecuteScalar<long>("INSERT INTO WF_PermissionRequest (EmployeeId, TimePermissionCode, PermissionsDate, TotalMinutes, MainType, " +
+                    "DepartmentApproval, TrackCode, AddBy, AddDate) VALUES (@Employee, 1, GETDATE(), 60, 0, 0, 1, 1, GETDATE()); SELECT CAST(SCOPE_IDENTITY() AS BIGINT)", new { Employee });
+                signature = connection.ExecuteScalar<long>("INSERT INTO WF_PermissionRequestSignature (PermissionRequestId, StepNumber, UserCode, UserId, Turn, Closed, Approved) " +
+                    "VALUES (@request, 1, 1, 1, 0, 0, 0); SELECT CAST(SCOPE_IDENTITY() AS BIGINT)", new { request });
+            }
+            DataSourceResult Waiting(int user) => (DataSourceResult)Assert.IsType<JsonResult>(Open(new ChangeRequestsSignaturesController())
+                .ChangeRequestsSignatures_Read(All, (int)RequestType.PermissionRequest, 0, user, Employee, null, null)).Data;
+            Assert.Equal(signature, Assert.Single(Waiting(1).Data.Cast<ChangeRequestsSignaturesModel>()).RequestSignatureCode);
+
+            Open(new ChangeRequestsSignaturesController()).SaveRequetsSignatures(2, new List<ChangeRequestsSignaturesModel>
+                { new ChangeRequestsSignaturesModel { RequestTypeCode = (int)RequestType.PermissionRequest, RequestSignatureCode = signature } });
+            Assert.Empty(Waiting(1).Data);
+            Assert.Equal(request, Assert.Single(Waiting(2).Data.Cast<ChangeRequestsSignaturesModel>()).RequestCode);
+            // the signer's own list of permissions to sign follows the hand-over
+            Assert.Equal(1, new PermissionRequestSignatureRepository(Branch, Languages.English).GetPermissionRequestByUser(new RequestSearch { SrchUserId = 2, SrchEmployeeId = Employee }).Count);
         }
 
         [Fact]

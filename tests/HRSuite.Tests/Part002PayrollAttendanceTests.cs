@@ -85,5 +85,32 @@ namespace HRSuite.Tests
             Assert.Equal(false, Field(saved, "success"));
             Assert.Contains("MachineName", (string)Field(saved, "responseText"));
         }
+
+        [Fact]
+        public void ProjectCheckInIsListedEditedAndDeletedByItsIdThroughTheWebApiStandIn()
+        {
+            int employee = 900000 + new System.Random().Next(99999);
+            var user = User();
+            user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.Workflow, ApiUrl = "http://127.0.0.1:8090/Workflow", IsActive = true });
+            FingerPrintInOutProjectController Screen()
+            {
+                var controller = Open(new FingerPrintInOutProjectController(new ApiWorkFlowService(new IntegrationManager(), null)), user);
+                HttpContext.Current.Session["Token"] = "test";
+                return controller;
+            }
+            EmployeeFingerAreaPointModel Listed() => Assert.IsType<DataSourceResult>(Assert.IsType<JsonResult>(Screen().FingerPrintInOutProject_Read(
+                new DataSourceRequest { Page = 1, PageSize = 1000 }, new RequestSearch()).Result).Data).Data.Cast<EmployeeFingerAreaPointModel>()
+                .SingleOrDefault(p => p.EmployeeCode == employee);
+
+            Assert.Equal(true, Field(Screen().Save(new FingerPrintInProjectModel { EmployeeCode = employee, FingerAreaCode = 1 }).Result, "success"));
+            var row = Listed();
+            Assert.NotNull(row.Id);
+            var edited = (FingerPrintInProjectModel)Assert.IsType<ViewResult>(Screen().Save(row.Id).Result).Model;
+            edited.FingerAreaCode = 2;
+            Screen().Save(edited).Wait();
+            Assert.Equal(2, Listed().FingerAreaCode);
+            Assert.Equal(true, Field(Screen().Delete(row.Id.Value).Result, "success"));
+            Assert.Null(Listed());
+        }
     }
 }

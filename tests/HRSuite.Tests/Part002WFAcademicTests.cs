@@ -109,6 +109,22 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void APostGraduateSupervisionRequestOpensOnTheRequestersTrackAndIsSaved()
+        {
+            // The form reads the employee's own track (no default) and the save reads request type 40: both first data.
+            var user = User("http://127.0.0.1:8090/PsyPortal");
+            user.UserCode = 1;
+            user.EmployeeCode = 1;
+            var controller = Open(new PGSupervisionRequestController(new ApiWFAcademicService(new IntegrationManager())), user);
+            HttpContext.Current.Session["BranchAppConnection"] = "Data Source=127.0.0.1,1433;Initial Catalog=SSTBranch;User ID=sa;Password=;MultipleActiveResultSets=true";
+            HttpContext.Current.Application["AppSettings"] = new Models.Base.AppSettings { TimeZoneInfo = System.TimeZoneInfo.Utc };
+            var model = Assert.IsType<ApiMasterRequestsModel>(Assert.IsType<PartialViewResult>(controller.Save((int?)null).Result).Model);
+            Assert.True(model.TrackCode > 0);
+            var saved = controller.Save(model).Result;
+            Assert.True(true.Equals(Field(saved, "status")), (string)Field(saved, "message"));
+        }
+
+        [Fact]
         public void ASignatureWithoutAReplyIsNotSaved()
         {
             var service = new ApiWFAcademicService(new IntegrationManager());

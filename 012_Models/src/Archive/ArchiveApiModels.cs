@@ -37,6 +37,12 @@ namespace Models.Archive
     /// <summary>The arc emp document grid, as the archive API takes and returns it.</summary>
     public partial class ArcEmpDocumentGridModel
     {
+        public int DocumentCode { get; set; }
+        public int EmployeeCode { get; set; }
+        public int? DocumentTypeCode { get; set; }
+        public string FileName { get; set; }
+        public string FileExtension { get; set; }
+        public string FileDescription { get; set; }
     }
 
     /// <summary>The arc emp document search, as the archive API takes and returns it.</summary>
@@ -72,11 +78,19 @@ namespace Models.Archive
     /// <summary>The category grid, as the archive API takes and returns it.</summary>
     public partial class CategoryGridModel
     {
+        public int CategoryCode { get; set; }
+        public string SerialNo { get; set; }
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
+        public int CountryCode { get; set; }
     }
 
     /// <summary>The category list, as the archive API takes and returns it.</summary>
     public partial class CategoryListModel
     {
+        public int CategoryCode { get; set; }
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
     }
 
     /// <summary>The category, as the archive API takes and returns it.</summary>

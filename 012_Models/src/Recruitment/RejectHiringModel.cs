@@ -6,5 +6,7 @@ namespace Models.Recruitment
     public partial class RejectHiringModel
     {
         public int? RejectHiringCode { get; set; }
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
     }
 }

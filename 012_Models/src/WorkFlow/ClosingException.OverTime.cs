@@ -5,6 +5,7 @@ namespace Models.WorkFlow
     /// <summary>A request type whose closing some employees are excepted from.</summary>
     public partial class RequestTypeClosingExceptionModel
     {
+        public int? RequestTypeClosingExceptionId { get; set; }
         public int RequestTypeId { get; set; }
     }
 

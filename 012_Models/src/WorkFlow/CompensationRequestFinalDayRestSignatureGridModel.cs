@@ -7,5 +7,9 @@ namespace Models.WorkFlow
     /// <summary>Compensation Request Final Day Rest Signature Grid Model, as the workflow web API takes and returns it.</summary>
     public partial class CompensationRequestFinalDayRestSignatureGridModel
     {
+        public long? CompensationRequestFinalDayRestSignatureId { get; set; }
+        public long? CompensationRequestForADayOfRestId { get; set; }
+        public int? EmployeeCode { get; set; }
+        public int? Approved { get; set; }
     }
 }

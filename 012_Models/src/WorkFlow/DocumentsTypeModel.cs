@@ -7,5 +7,8 @@ namespace Models.WorkFlow
     /// <summary>Documents Type Model, as the workflow web API takes and returns it.</summary>
     public partial class DocumentsTypeModel
     {
+        public int? DocumentTypeCode { get; set; }
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
     }
 }

@@ -7,5 +7,8 @@ namespace Models.WorkFlow
     /// <summary>Follow Request Air Ticket Out Put Grid Model, as the workflow web API takes and returns it.</summary>
     public partial class FollowRequestAirTicketOutPutGridModel
     {
+        public int? FollowRequestCode { get; set; }
+        public int? EmployeeCode { get; set; }
+        public string AirTicketSerial { get; set; }
     }
 }

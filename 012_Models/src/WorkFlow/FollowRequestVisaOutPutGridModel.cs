@@ -7,5 +7,8 @@ namespace Models.WorkFlow
     /// <summary>Follow Request Visa Out Put Grid Model, as the workflow web API takes and returns it.</summary>
     public partial class FollowRequestVisaOutPutGridModel
     {
+        public int? FollowRequestCode { get; set; }
+        public int? EmployeeCode { get; set; }
+        public string VisaSerial { get; set; }
     }
 }

@@ -8,5 +8,7 @@ namespace Models.WorkFlow
     public partial class OvertimeTypeModel
     {
         public int? OvertimeTypeCode { get; set; }
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
     }
 }

@@ -8,5 +8,7 @@ namespace Models.WorkFlow
     public partial class ScholarshipTypeModel
     {
         public int? ScholarshipTypeCode { get; set; }
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
     }
 }

@@ -8,6 +8,8 @@ namespace Models.WorkFlow
     public partial class SocialCareTypeModel
     {
         public int? SocialCareTypeCode { get; set; }
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
         public List<SocialCareTypeDetialsModel> SocialCareTypeDetialsNavigation { get; set; }
     }
 }

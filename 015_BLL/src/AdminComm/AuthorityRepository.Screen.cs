@@ -82,7 +82,7 @@ namespace BLL.AdminComm
             using (var connection = new SqlConnection(ConnectionString))
             {
                 if (connection.ExecuteScalar<int>("SELECT (SELECT COUNT(1) FROM AC_Transaction WHERE AuthorityCode = @id) + (SELECT COUNT(1) FROM AC_TransactionAuthority WHERE AuthorityCode = @id) + " +
-                    "(SELECT COUNT(1) FROM SecurityUserAuthority WHERE AuthorityCode = @id) + (SELECT COUNT(1) FROM AC_AuthorityDelegation WHERE AuthorityCode = @id OR DelegatedAuthorityCode = @id)", new { id }) > 0)
+                    "(SELECT COUNT(1) FROM SecurityUserAuthority WHERE AuthorityCode = @id) + (SELECT COUNT(1) FROM AC_AuthorityDelegation WHERE RowStatusCode = 1 AND (AuthorityCode = @id OR DelegatedAuthorityCode = @id))", new { id }) > 0)
                 {
                     OperationResult = -1;
                     return;

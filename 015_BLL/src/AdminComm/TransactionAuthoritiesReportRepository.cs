@@ -33,8 +33,8 @@ namespace BLL.AdminComm
         {
             using (var connection = new SqlConnection(ConnectionString))
             {
-                return connection.Query<(int, string, int, int)>("SELECT a.AuthorityCode, " + Name("a") + " AS AuthorityName, MONTH(ta.SendingDate) AS Month, COUNT(1) AS Count " +
-                    "FROM AC_TransactionAuthority ta INNER JOIN Authority a ON a.AuthorityCode = ta.AuthorityCode WHERE YEAR(ta.SendingDate) = @year " +
+                return connection.Query<(int, string, int, int)>("SELECT a.AuthorityCode, " + Name("a") + " AS AuthorityName, ISNULL(MONTH(ta.SendingDate), 0) AS Month, COUNT(ta.AuthorityCode) AS Count " +
+                    "FROM Authority a LEFT JOIN AC_TransactionAuthority ta ON ta.AuthorityCode = a.AuthorityCode AND YEAR(ta.SendingDate) = @year WHERE 1 = 1 " +
                     ((locations?.Count ?? 0) > 0 ? "AND a.LocationCode IN @locations " : "") + ((authorities?.Count ?? 0) > 0 ? "AND a.AuthorityCode IN @authorities " : "") +
                     "GROUP BY a.AuthorityCode, " + Name("a") + ", MONTH(ta.SendingDate)", new { year, locations, authorities }).ToList();
             }

@@ -18,12 +18,11 @@ namespace BLL.AdminComm
 
         protected override string CodeColumn => "TransactionTypeCode";
 
-        /// <summary>-1 given to a group, -2 to a user, -3 used by a track, -4 by an employee's track.</summary>
+        /// <summary>-1 given to a group, -2 to a user, -4 used by an employee's track.</summary>
         protected override (string Table, string Column, int Result)[] UsedBy => new[]
         {
             ("AC_SecurityGroupTransType", "TransactionTypeCode", -1),
             ("AC_SecurityUserTransType", "TransactionTypeCode", -2),
-            ("AC_Track", "TransactionTypeCode", -3),
             ("AC_EmployeeTrack", "TransactionTypeCode", -4)
         };
 

@@ -113,7 +113,8 @@ namespace BLL.Appraisal
                 connection.Open();
                 using (var transaction = connection.BeginTransaction())
                 {
-                    connection.Execute("DELETE FROM DepartmentAppraisalElement WHERE AppraisalCategoryCode = @AppraisalCategoryCode AND [Year] = @Year AND SectionCode IN @sections",
+                    // a selection cleared is a save too: the rows taken away count with those added
+                    rows = connection.Execute("DELETE FROM DepartmentAppraisalElement WHERE AppraisalCategoryCode = @AppraisalCategoryCode AND [Year] = @Year AND SectionCode IN @sections",
                         new { model.AppraisalCategoryCode, model.Year, sections = sections.DefaultIfEmpty("") }, transaction);
                     foreach (var section in sections)
                         foreach (var element in selected)

@@ -34,7 +34,7 @@ namespace BLL.WorkFlow
                 DateTime endDate = beginDate.AddMonths(1).AddDays(-1);
                 bool isArabic = LanguageId == Languages.Arabic;
 
-                string sql = "SELECT e.EmployeeCode, " + (isArabic ? "e.Arabic_Name" : "e.Name") + " AS EmployeeName, " +
+                string sql = "SELECT e.EmployeeCode, " + (isArabic ? "e.Arabic_Name" : "e.English_Name") + " AS EmployeeName, " +
                     (isArabic ? "p.Arabic_Name" : "p.Name") + " AS PositionName, e.SectionCode, e.TimeScheduleTypeCode, e.DefaultShiftCode, " +
                     "e.HiringDate, e.QuitDate AS ResignationDate, t.EmployeeCode AS TimeEmployeeCode, t.MDT, " +
                     "@beginDate AS BeginDate, @endDate AS EndDate, CAST(@year AS smallint) AS PYear, CAST(@month AS tinyint) AS Period, " +

@@ -37,6 +37,20 @@ namespace BLL.WorkFlow
             { RequestType.ResignationRequest, "ResignationRequest" }
         };
 
+        // The time requests' tables are keyed ...Id and name the employee EmployeeId: signature table, its key, the request's
+        // key, the request's table and its date column.
+        private static readonly Dictionary<RequestType, string[]> IdKeyedTables = new Dictionary<RequestType, string[]>
+        {
+            { RequestType.PermissionRequest, new[] { "WF_PermissionRequestSignature", "PermissionRequestSignatureId", "PermissionRequestId", "WF_PermissionRequest", "PermissionsDate" } },
+            { RequestType.OverTimeRequest, new[] { "WF_OverTimeRequestSignature", "OverTimeRequestSignatureId", "OverTimeRequestId", "WF_OverTimeRequest", "RequestDate" } },
+            { RequestType.OvertimeRequestFinal, new[] { "WF_OverTimeRequestFinalSignature", "OverTimeRequestFinalSignatureId", "OverTimeRequestId", "WF_OverTimeRequest", "RequestDate" } },
+            { RequestType.ChangeDayOffRequest, new[] { "WF_ChangeDayoffRequestSignature", "ChangeDayoffRequestSignatureId", "ChangeDayoffRequestId", "WF_ChangeDayoffRequest", "AddDate" } },
+            { RequestType.CombinedVacationsRequest, new[] { "WF_CombinedVacationsRequestSignature", "CombinedVacationsRequestSignatureId", "CombinedVacationsRequestId", "WF_CombinedVacationsRequest", "RequestDate" } },
+            { RequestType.FingerPrintRequest, new[] { "WF_FingerPrintRequestSignature", "FingerPrintRequestSignatureId", "FingerPrintRequestId", "WF_FingerPrintRequest", "AddDate" } },
+            { RequestType.CompensationRequestForADayOfRest, new[] { "WF_CompensationRequestForADayOfRestSignature", "CompensationRequestForADayOfRestSignatureId", "CompensationRequestForADayOfRestId", "WF_CompensationRequestForADayOfRest", "AddDate" } },
+            { RequestType.CompensationRequestFinalDayRest, new[] { "WF_CompensationRequestFinalDayRestSignature", "CompensationRequestFinalDayRestSignatureId", "CompensationRequestForADayOfRestId", "WF_CompensationRequestForADayOfRest", "AddDate" } }
+        };
+
         public ChangeRequestsSignaturesRepository(string connectionString, Languages language) : base(connectionString, language)
         {
         }
@@ -44,7 +58,15 @@ namespace BLL.WorkFlow
         /// <summary>The signature table, its key, its request key, the request table and its type filter for a request type.</summary>
         private static void Tables(int requestTypeCode, out string signatureTable, out string signatureKey, out string requestKey, out string requestTable, out string typeFilter)
         {
-            if (OwnSignatureTables.TryGetValue((RequestType)requestTypeCode, out var name))
+            if (IdKeyedTables.TryGetValue((RequestType)requestTypeCode, out var t))
+            {
+                signatureTable = t[0];
+                signatureKey = t[1];
+                requestKey = t[2];
+                requestTable = "(SELECT " + t[2] + ", EmployeeId AS EmployeeCode, " + t[4] + " AS RequestDate FROM " + t[3] + ")";
+                typeFilter = "1 = 1";
+            }
+            else if (OwnSignatureTables.TryGetValue((RequestType)requestTypeCode, out var name))
             {
                 signatureTable = "WF_" + name + "Signature";
                 signatureKey = name + "SignatureCode";
@@ -109,12 +131,12 @@ namespace BLL.WorkFlow
             Tables(requestTypeCode, out var signatureTable, out var signatureKey, out _, out _, out _);
             var ids = requestsSignatures.Select(p => p.RequestSignatureCode).ToList();
             string set = delegatedUserCode != 0
-                ? "UserCode = @delegatedUserCode"
+                ? "UserCode = @delegatedUserCode" + (IdKeyedTables.ContainsKey((RequestType)requestTypeCode) ? ", UserId = @delegatedUserCode" : "")
                 : "Approved = 0, Closed = 0, SignatureDate = NULL, SignatureDateHijri = NULL";
             using (var connection = new SqlConnection(ConnectionString))
             {
                 OperationResult = connection.Execute(
-                    "UPDATE " + signatureTable + " SET " + set + ", ModifiedBy = @userCode, ModifiedDate = @systemDate WHERE " + signatureKey + " IN @ids",
+                    "UPDATE " + signatureTable + " SET " + set + " WHERE " + signatureKey + " IN @ids",
                     new { delegatedUserCode, userCode, systemDate, ids });
             }
         }

@@ -110,7 +110,7 @@ namespace BLL.WorkFlow
 
         public List<LookupModel> GetFaculties() => LookupList("FacultyCode", "Faculty");
 
-        public List<LookupModel> GetRelativeTypes() => LookupList("RelativeTypeCode", "RelativeType");
+        public List<LookupModel> GetRelativeTypes() => LookupList("RelativeTypeCode", "RelativeTypes");
 
         public List<LookupModel> GetShiftTypesAttendance() => LookupList("ShiftTypeCode", "ShiftType");
 

@@ -86,10 +86,16 @@ namespace WebApi
                             using (var reader = new JsonTextReader(new StringReader(body)) { DateParseHandling = DateParseHandling.None, FloatParseHandling = FloatParseHandling.Decimal })
                                 json = JToken.ReadFrom(reader);
                         string scope = (headers["ClientCode"] ?? "-") + "/" + (headers["BranchId"] ?? "-");
-                        answer = Store.Answer(route, _routes.IdPropertiesOf(route.Family), scope, headers["actionBy"], keys, query, json);
+                        string connectionString = string.IsNullOrEmpty(headers["dbserver"]) || string.IsNullOrEmpty(headers["dbname"]) ? null
+                            : SharedKernel.ConnectionStringData.GetConnectionString(null, headers["dbserver"], headers["dbname"]);
+                        answer = Store.Answer(route, _routes.IdPropertiesOf(route.Family), scope, headers["actionBy"], keys, query, json, connectionString, language);
                         note = route.Family + " " + route.Kind + " " + route.Shape + " " + Describe(answer);
                     }
                 }
+            }
+            catch (ChainRefusal ex)
+            {
+                (status, answer, note) = (409, JsonConvert.SerializeObject(ex.Message), "refused: " + ex.Message);
             }
             catch (Exception ex)
             {

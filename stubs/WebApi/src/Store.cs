@@ -1,6 +1,6 @@
 // Stand-in for the client's web APIs (the product's own backend, ClientApi.*): what the screens sent, kept in memory per
 // client and branch and per family (one API + one controller), and the answers read from it. It holds none of the
-// backend's rules: no approval chain, balance or calculation happens here.
+// backend's rules but the approval chain of the API request screens (Store.ApprovalChain.cs): no balance or calculation happens here.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -11,7 +11,7 @@ using Newtonsoft.Json.Linq;
 
 namespace WebApi
 {
-    public class Store
+    public partial class Store
     {
         private class Item
         {
@@ -29,12 +29,19 @@ namespace WebApi
         private readonly Dictionary<string, Family> _families = new Dictionary<string, Family>(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>The answer to a request of the route, as JSON text (empty: no value, which the caller reads as null, 0 or false).</summary>
-        public string Answer(Route route, string[] ids, string scope, string actionBy, Dictionary<string, string> keys, NameValueCollection query, JToken body)
+        public string Answer(Route route, string[] ids, string scope, string actionBy, Dictionary<string, string> keys, NameValueCollection query, JToken body,
+            string connectionString = null, Models.Base.Languages language = Models.Base.Languages.English)
         {
             lock (_lock)
             {
                 if (!_families.TryGetValue(scope + "|" + route.Family, out var family))
                     _families[scope + "|" + route.Family] = family = new Family();
+                // the approval chain of the API request screens (Store.ApprovalChain.cs), where it answers the route
+                var chained = connectionString == null ? null : AnswerChain(route, ids, scope, actionBy, keys, query, body, connectionString, language);
+                if (chained != null)
+                    return chained;
+                if (AnswerWork(route, ids, scope, keys, query, body, connectionString, language) is string worked)
+                    return worked;
                 string key = keys.Values.FirstOrDefault();
                 switch (route.Kind)
                 {
@@ -62,14 +69,15 @@ namespace WebApi
                 var existing = key != null ? Find(family, ids, null, key) : FindByOwnId(family, ids, data);
                 if (existing != null)
                 {
+                    // a command (a bool-shaped write posting the key and a few fields) leaves the fields it does not carry as they are
                     foreach (var property in data.Properties().ToList())
-                        if (!(IsId(property.Name, ids) && IsEmpty(property.Value)))
+                        if (!((IsId(property.Name, ids) || route.Shape == "bool") && IsEmpty(property.Value)))
                             existing.Data[property.Name] = property.Value.DeepClone();
                     stored.Add(existing.Data);
                     continue;
                 }
                 long id = ++family.LastId;
-                if (IsEmpty(data["Id"]))
+                if (IsEmpty(data["Id"]) && ids.All(n => IsEmpty(Get(data, n))))
                     data["Id"] = id;
                 foreach (var name in ids)
                     if (IsEmpty(Get(data, name)))

@@ -20,7 +20,7 @@ namespace ERPWeb.Areas.Budget
         {
             // The API route is added straight to the route table so Web API controllers under this
             // area answer at Budget/api, alongside the MVC route below.
-            context.Routes.MapHttpRoute("Budget_DefaultApi", "Budget/api/{ controller}/{ id}", new { id = RouteParameter.Optional });
+            context.Routes.MapHttpRoute("Budget_DefaultApi", "Budget/api/{controller}/{id}", new { id = RouteParameter.Optional });
 
             context.MapRoute(
                 "Budget_default",

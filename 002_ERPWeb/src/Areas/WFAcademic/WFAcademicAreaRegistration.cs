@@ -22,7 +22,7 @@ namespace ERPWeb.Areas.WFAcademic
         {
             context.Routes.MapHttpRoute(
               name: "WFAcademic_DefaultApi",
-              routeTemplate: "WFAcademic/api/{ controller}/{ id}",
+              routeTemplate: "WFAcademic/api/{controller}/{id}",
               defaults: new { id = System.Web.Http.RouteParameter.Optional }
               );
 

@@ -1,3 +1,4 @@
+using System.Web.Http;
 using System.Web.Mvc;
 
 namespace ERPWeb.Areas.WorkFlow
@@ -14,6 +15,8 @@ namespace ERPWeb.Areas.WorkFlow
 
         public override void RegisterArea(AreaRegistrationContext context)
         {
+            context.Routes.MapHttpRoute("WorkFlow_DefaultApi", "WorkFlow/api/{controller}/{id}", new { id = System.Web.Http.RouteParameter.Optional });
+
             context.MapRoute(
                 "WorkFlow_default",
                 "WorkFlow/{controller}/{action}/{id}",

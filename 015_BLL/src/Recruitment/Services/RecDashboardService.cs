@@ -29,12 +29,13 @@ namespace BLL.Recruitment.Services
     /// evaluation 1 accepted (EvaluationStatus 1), 2 rejected (2), 3 no action yet (not evaluated), 4 refused by a killer question
     /// (killerQuestion 2, incompatible); stage 1 accepted, 2 rejected (ResultStatus 1/2), 3 no action yet;
     /// offer 1 has an offer, 2 has none (of the accepted); hiring 1 hired, 2 not hired, 3 no action yet (of those with an offer).
+    /// No job (null, or 0 as the dashboard's lists pass it) means every job.
     /// </summary>
     public class RecDashboardService : IRecDashboardService
     {
         private const string Candidates = "SELECT a.ApplyForJobCode, a.ForeignerUserCode, a.RecruitJobCode, a.SubmissionDate, a.EvaluationStatus, a.HaveOffers, a.IsHired, " +
             "{0} AS CandidateName, {1} AS RecruitJobName, f.Email, f.PhoneNumber FROM ApplyForJob a INNER JOIN ForeignerUser f ON f.ForeignerUserCode = a.ForeignerUserCode " +
-            "INNER JOIN RecruitJob j ON j.RecruitJobCode = a.RecruitJobCode WHERE a.IsSubmitted = 1 AND (@recruitJobCode IS NULL OR a.RecruitJobCode = @recruitJobCode) ";
+            "INNER JOIN RecruitJob j ON j.RecruitJobCode = a.RecruitJobCode WHERE a.IsSubmitted = 1 AND (ISNULL(@recruitJobCode, 0) = 0 OR a.RecruitJobCode = @recruitJobCode) ";
 
         private const string EvaluationField = "CASE WHEN a.EvaluationStatus = 1 THEN 1 WHEN a.EvaluationStatus = 2 THEN 2 WHEN a.killerQuestion = 2 THEN 4 ELSE 3 END";
         private const string OfferField = "CASE WHEN a.HaveOffers = 1 THEN 1 ELSE 2 END";
@@ -45,7 +46,7 @@ namespace BLL.Recruitment.Services
         private const string Stages = "FROM JobApplyingStageDetail d INNER JOIN JobApplyingStage s ON s.JobApplyingStageCode = d.JobApplyingStageCode " +
             "INNER JOIN ApplyForJob a ON a.ApplyForJobCode = s.ApplyForJobCode INNER JOIN ForeignerUser f ON f.ForeignerUserCode = a.ForeignerUserCode " +
             "INNER JOIN RecruitJob j ON j.RecruitJobCode = a.RecruitJobCode INNER JOIN PersonalInterviewStages p ON p.PersonalInterviewStageCode = d.PersonalInterviewStageCode " +
-            "WHERE (@recruitJobCode IS NULL OR a.RecruitJobCode = @recruitJobCode) AND d.PersonalInterviewStageCode = @personalInterviewStagesCode ";
+            "WHERE (ISNULL(@recruitJobCode, 0) = 0 OR a.RecruitJobCode = @recruitJobCode) AND d.PersonalInterviewStageCode = @personalInterviewStagesCode ";
 
         private static SqlConnection Open() => new SqlConnection(AppBranchProperties.BranchAppConnection);
 
@@ -82,7 +83,7 @@ namespace BLL.Recruitment.Services
 
         private static string CountBy(string field, string condition) =>
             "SELECT x.FieldCode, COUNT(*) AS Total FROM (SELECT " + field + " AS FieldCode FROM ApplyForJob a WHERE a.IsSubmitted = 1 " +
-            "AND (@recruitJobCode IS NULL OR a.RecruitJobCode = @recruitJobCode) " + condition + ") x GROUP BY x.FieldCode";
+            "AND (ISNULL(@recruitJobCode, 0) = 0 OR a.RecruitJobCode = @recruitJobCode) " + condition + ") x GROUP BY x.FieldCode";
 
         private static List<RecruitJobCandidatesModel> List(Languages language, string field, string condition, int fieldCode, int? recruitJobCode)
         {

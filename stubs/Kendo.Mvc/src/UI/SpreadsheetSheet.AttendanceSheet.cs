@@ -7,8 +7,8 @@ namespace Kendo.Mvc.UI
     public partial class SpreadsheetSheet
     {
         public string Name { get; set; }
-        public List<SpreadsheetSheetRow> Rows { get; set; }
-        public List<SpreadsheetSheetColumn> Columns { get; set; }
+        public List<SpreadsheetSheetRow> Rows { get; set; } = new List<SpreadsheetSheetRow>();
+        public List<SpreadsheetSheetColumn> Columns { get; set; } = new List<SpreadsheetSheetColumn>();
         public int? FrozenRows { get; set; }
     }
 
@@ -17,7 +17,7 @@ namespace Kendo.Mvc.UI
     {
         public int? Index { get; set; }
         public double? Height { get; set; }
-        public List<SpreadsheetSheetRowCell> Cells { get; set; }
+        public List<SpreadsheetSheetRowCell> Cells { get; set; } = new List<SpreadsheetSheetRowCell>();
     }
 
     /// <summary>One cell of a spreadsheet row.</summary>

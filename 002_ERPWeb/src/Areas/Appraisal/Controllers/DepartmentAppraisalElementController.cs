@@ -150,7 +150,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
                 {
                     string remarks = "Updating Department Appraisal Elements";
                     string remarksAr = "تعديل عناصر التقييم للإدارة";
-                    foreach (var newELEMENT in newEntity.DepartmentAppraisalElementDetails)
+                    foreach (var newELEMENT in newEntity?.DepartmentAppraisalElementDetails ?? new List<DepartmentAppraisalElementDetailModel>())
                     {
                         loggingModelLst.Add(new LoggingModel
                         {

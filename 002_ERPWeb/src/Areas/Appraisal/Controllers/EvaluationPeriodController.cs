@@ -62,7 +62,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
 				model = _evaluationTypeAppService.GetEvaluationPeriodById(id.Value);
 				int yearFrom = model.PeriodFromDate.GetValueOrDefault().Year;
 				int yearTo = model.PeriodToDate.GetValueOrDefault().Year;
-				string calendarType = CommonHelper.SelectedBranch.GetAppSettingByKey(ClientKeySetting.CalendarType).ToUpper();
+				string calendarType = (CommonHelper.SelectedBranch.GetAppSettingByKey(ClientKeySetting.CalendarType) ?? "G").ToUpper();
 				if (calendarType != "G")
 				{
 					yearFrom = Convert.ToInt16(model.PeriodFromDateHijri.Substring(0, 4));

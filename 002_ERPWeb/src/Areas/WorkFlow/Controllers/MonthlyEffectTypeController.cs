@@ -41,14 +41,14 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             // Each band is shown as "code - name", with the name in the current language, for
             // example "B2 - Senior".
-            ViewBag.AllBandSalary = result.BandSalary.Select(p => new
+            ViewBag.AllBandSalary = result?.BandSalary?.Select(p => new
             LookupModel()
             {
                 LookupCode = p.BandCode,
                 LookupName = p.BandCode + " - " + (CurrentLanguage == Languages.Arabic ? p.Arabic_Name : p.Name)
             });
 
-            ViewBag.FactorTypes = result.FactorType;
+            ViewBag.FactorTypes = result?.FactorType;
             return View();
         }
 

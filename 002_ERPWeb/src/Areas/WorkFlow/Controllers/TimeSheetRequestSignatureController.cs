@@ -68,7 +68,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             ViewBag.SignatureApprovedCommentMandatory = requestType.SignatureApprovedCommentMandatory;
 
             var response = await _apiWorkFlowService.GetFactorTypeAndBandSalary();
-            ViewBag.FactorTypes = response.Response.FactorType;
+            ViewBag.FactorTypes = response.Response?.FactorType;
             TimeSheetRequestTrackIsOrdered = false;
             if (requestId != null)
                 ViewBag.RequestId = requestId;

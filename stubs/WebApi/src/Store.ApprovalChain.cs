@@ -1,0 +1,408 @@
+// Stand-in for the client's web APIs (the product's own backend, ClientApi.*): its approval chain of the API request
+// screens (the WFAcademic requests of the PsyPortal API, the loan and permission requests of the ERP API), written from their callers.
+// A request saved is given its track (the request's TrackCode, or the employee's / request type's default track of the
+// branch database: WF_Track, WF_TrackDetail, WF_EmployeeTrack, the tables the site's own track screens and mails read) and
+// one signature row per step of it, its signer the step's user or whoever fills its user type for the employee
+// (BLL.WorkFlow.RequestSignatureSteps). On an ordered track the first step has the turn (Turn 0), the others wait
+// (Turn 2); on an unordered one every step has. A reply is taken only from the step's signer on its turn: an approval
+// hands the turn to the next waiting step (its signer's user code is the answer) or, with none left, approves the request
+// (DepartmentApproval 1); any other reply closes the open steps and gives the request that reply (2 refused). A request
+// whose track has no step is approved on its save. A cancel is a request of its own (MainType 1) on the parent's track;
+// its answer names the signers of its first turn. The chain's answers stand before the generic store's (Store.cs).
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Linq;
+using BLL.Personal;
+using BLL.WorkFlow;
+using Models.Base;
+using Models.Personal;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace WebApi
+{
+    /// <summary>A request or reply the backend's rules refuse (answered 409 with the reason).</summary>
+    public class ChainRefusal : Exception
+    {
+        public ChainRefusal(string message) : base(message)
+        {
+        }
+    }
+
+    public partial class Store
+    {
+        /// <summary>The names one API's requests and signatures go by (as its callers read them).</summary>
+        private class Chain
+        {
+            public string Name;
+            public string[] RequestFamilies;
+            public string SignatureFamily;
+            public string RequestId, Signatures, SignatureId, Employee, Creator, RequestType, Navigation;
+            /// <summary>The request type of all the chain's requests, where they carry none.</summary>
+            public int? Type;
+            /// <summary>The properties of a request's details answer (its Navigation holding the request) that hold the request's employee.</summary>
+            public string[] EmployeeHolders = new string[0];
+            /// <summary>The request type a signature screen asks for, to the request type its requests are saved under.</summary>
+            public Dictionary<int, int> SignedAs = new Dictionary<int, int>();
+        }
+
+        private const byte Approved = 1, TurnNow = 0, TurnDone = 1, TurnWaiting = 2;
+
+        private static readonly Chain[] Chains =
+        {
+            new Chain
+            {
+                Name = "PsyPortal",
+                RequestFamilies = new[] { "AcademicAwardRequest", "AcademicCoExtraCurricularActivityRequest", "AcademicCommitteeRequest", "AcademicPGSupervisionRequest",
+                    "AcademicProfDevCommunityServiceRequest", "AcademicPublicationRequest", "AcademicResearchProfileRequest", "AcademicScientificActivityRequest",
+                    "AcademicSponserRequest", "AcademicStructInstCapBuildExpansionRequest" }.Select(p => "PsyPortal/" + p).ToArray(),
+                SignatureFamily = "PsyPortal/MasterRequestsSignatures",
+                RequestId = "MasterRequestCode", Signatures = "WfMasterRequestsSignatures", SignatureId = "MasterRequestSignatureCode",
+                Employee = "EmployeeCode", Creator = "CreatedBy", RequestType = "RequestTypeCode", Navigation = "MasterRequestCodeNavigation",
+                // the WFAcademic signature screens' types (Models.Base.RequestType) and the types their request screens save under
+                SignedAs = new Dictionary<int, int> { [12] = 1, [101] = 25, [62] = 40, [64] = 105, [66] = 106, [8] = 76, [78] = 104, [107] = 80 }
+            },
+            new Chain
+            {
+                Name = "ERP/Loan",
+                RequestFamilies = new[] { "ERP/LoanRequest" },
+                SignatureFamily = "ERP/LoanRequestSignature",
+                RequestId = "LoanRequestId", Signatures = "LoanRequestSignatures", SignatureId = "LoanRequestSignatureId",
+                Employee = "EmployeeId", Creator = "RecordAddBy", RequestType = null, Navigation = "LoanRequest", Type = (int)Models.Base.RequestType.LoanRequest,
+                EmployeeHolders = new[] { "Employee" }
+            },
+            new Chain
+            {
+                Name = "ERP/Permission",
+                RequestFamilies = new[] { "ERP/PermissionRequest" },
+                SignatureFamily = "ERP/PermissionRequestSignature",
+                RequestId = "PermissionRequestId", Signatures = "PermissionRequestSignatures", SignatureId = "PermissionRequestSignatureId",
+                Employee = "EmployeeId", Creator = "AddBy", RequestType = null, Navigation = "PermissionRequestNavigation", Type = (int)Models.Base.RequestType.PermissionRequest,
+                EmployeeHolders = new[] { "EmployeeInfo", "EmployeeInfoNavigation" }
+            },
+            new Chain
+            {
+                Name = "ERP/Resignation", RequestFamilies = new[] { "ERP/ResignationRequest" }, SignatureFamily = "ERP/ResignationRequestSignature",
+                RequestId = "ResignationRequestCode", Signatures = "ResignationRequestSignatures", SignatureId = "ResignationRequestSignatureCode",
+                Employee = "EmployeeCode", Creator = "CreatedBy", Navigation = "ResignationRequest", Type = (int)Models.Base.RequestType.ResignationRequest
+            },
+            new Chain
+            {
+                Name = "Workflow/Penalty", RequestFamilies = new[] { "Workflow/PenaltyRequest" }, SignatureFamily = "Workflow/PenaltyRequestSignature",
+                RequestId = "PenaltyRequestCode", Signatures = "WFPenaltyRequestSignature", SignatureId = "PenaltyRequestSignatureCode",
+                Employee = "EmployeeCode", Creator = "CreatedBy", Navigation = "PenaltyRequestNavigation", Type = (int)Models.Base.RequestType.PenaltyRequest
+            },
+            new Chain
+            {
+                Name = "Workflow/Promotion", RequestFamilies = new[] { "Workflow/PromotionRequest" }, SignatureFamily = "Workflow/PromotionRequestSignature",
+                RequestId = "PromotionRequestCode", Signatures = "PromotionRequestSignatureNavigation", SignatureId = "PromotionRequestSignatureCode",
+                Employee = "EmployeeCode", Creator = "CreatedBy", Navigation = "PromotionRequest", Type = (int)Models.Base.RequestType.PromotionRequest
+            },
+            new Chain
+            {
+                Name = "Workflow/FingerPrint", RequestFamilies = new[] { "Workflow/FingerPrintRequest" }, SignatureFamily = "Workflow/FingerPrintRequestSignature",
+                RequestId = "FingerPrintRequestId", Signatures = "FingerPrintRequestSignature", SignatureId = "FingerPrintRequestSignatureId",
+                Employee = "EmployeeId", Creator = "RecordAddBy", Navigation = "FingerPrintNavigation", Type = (int)Models.Base.RequestType.FingerPrintRequest
+            }
+        };
+
+        private readonly Dictionary<string, long> _chainSerials = new Dictionary<string, long>();
+
+        /// <summary>The chain's answer to the route, or null where the generic store answers.</summary>
+        private string AnswerChain(Route route, string[] ids, string scope, string actionBy, Dictionary<string, string> keys, NameValueCollection query,
+            JToken body, string connectionString, Languages language)
+        {
+            if (string.Equals(route.Family, "ERP/WfEmployeeTrack", StringComparison.OrdinalIgnoreCase) && route.AnswerElement == "ApiTrackModel"
+                && int.TryParse(query["employeeId"], out int employeeId) && int.TryParse(query["requestTypeId"], out int requestTypeId))
+            {
+                // the track a new request of the employee goes on: the employee's own, else the request type's default one
+                var own = new EmployeeTrackRepository(connectionString, language).GetEmployeeTrack(employeeId, requestTypeId);
+                var track = own?.TrackId == null ? null : new TrackRepository(connectionString, language).GetById((int)own.TrackId);
+                return track == null ? string.Empty : JObject.FromObject(track).ToString(Formatting());
+            }
+            var chain = Chains.FirstOrDefault(c => c.RequestFamilies.Contains(route.Family, StringComparer.OrdinalIgnoreCase));
+            if (chain != null && route.Kind == "read" && route.Holder == chain.Navigation && keys.Count > 0)
+                return Details(chain, Requests(chain, scope).FirstOrDefault(p => Same(Get(p, chain.RequestId), keys.Values.First())), connectionString, language);
+            if (chain != null && route.Kind == "write" && body is JArray many && route.AnswerElement == route.BodyElement)
+                return new JArray(many.OfType<JObject>().ToList().Select(p => JObject.Parse(SaveRequest(chain, route, ids, scope, new Dictionary<string, string>(), p, actionBy,
+                    connectionString, language)))).ToString(Formatting());
+            if (chain != null && route.Action != "CancelRequest")
+                return route.Kind == "write" && route.Action.Length == 0 && body is JObject request ? SaveRequest(chain, route, ids, scope, keys, request, actionBy, connectionString, language) : null;
+            chain = chain ?? Chains.FirstOrDefault(c => string.Equals(c.SignatureFamily, route.Family, StringComparison.OrdinalIgnoreCase));
+            if (chain == null)
+                return null;
+            string key = keys.Values.FirstOrDefault();
+            switch (route.Action)
+            {
+                case "SaveSignature":
+                    return Sign(chain, scope, body as JObject, actionBy).ToString();
+                case "GetRequestSignaturesByUser":
+                    return Page(SignaturesOf(chain, scope, body as JObject), body);
+                // a request's signature rows (GetMasterRequestsSignatures/{id}, GetLoanRequestsSignature/{id}, ...)
+                case var action when route.Shape == "list" && key != null && action.Contains("Signature"):
+                    return new JArray(Requests(chain, scope).Where(p => Same(Get(p, chain.RequestId), key)).SelectMany(p => Rows(chain, p)).Select(p => p.DeepClone())).ToString(Formatting());
+                case "GetSignatureById":
+                    return Requests(chain, scope).SelectMany(p => Rows(chain, p)).FirstOrDefault(p => Same(Get(p, chain.SignatureId), key))?.ToString(Formatting()) ?? string.Empty;
+                case "PrepareLoanRequestsSignatures":
+                    return Details(chain, Requests(chain, scope).FirstOrDefault(p => Same(Get(p, chain.RequestId), query["requestId"])), connectionString, language);
+                case "CancelRequest":
+                    var cancel = body as JObject ?? new JObject();
+                    var parentId = (string)Get(cancel, "ParentRequest") ?? query["id"];
+                    var signers = Cancel(chain, scope, parentId, cancel, actionBy, connectionString, language);
+                    return route.Shape == "bool" ? "true" : new JArray(signers.Select(JObject.FromObject)).ToString(Formatting());
+                default:
+                    return null;
+            }
+        }
+
+        /// <summary>A request's details as its signature form reads them: the request, and its employee (branch database).</summary>
+        private static string Details(Chain chain, JObject request, string connectionString, Languages language)
+        {
+            if (request == null)
+                return string.Empty;
+            var employee = new EmployeeRepository(connectionString, language).GetEmpMiniInfo((int?)Get(request, chain.Employee) ?? 0);
+            var answer = new JObject { [chain.Navigation] = request.DeepClone() };
+            foreach (var name in chain.EmployeeHolders)
+                answer[name] = employee == null ? null : JObject.FromObject(employee);
+            return answer.ToString(Formatting());
+        }
+
+        /// <summary>Stores a new or edited request with its track and, where it has none yet, its signature rows; the answer its route's callers read.</summary>
+        private string SaveRequest(Chain chain, Route route, string[] ids, string scope, Dictionary<string, string> keys, JObject data, string actionBy,
+            string connectionString, Languages language)
+        {
+            var family = FamilyOf(scope, route.Family);
+            string key = keys.Values.FirstOrDefault();
+            var existing = key != null ? Find(family, ids, null, key) : FindByOwnId(family, ids, data);
+            if (existing != null && ((bool?)Get(existing.Data, "HaveAnyApproval") ?? false))
+                throw new ChainRefusal("The request has a signature already and cannot be edited");
+            // the backend's own fields of the request are not taken from the screen
+            foreach (var name in new[] { chain.Signatures, "TrackCodeNavigation", "DepartmentApproval", "HaveAnyApproval" })
+                data.Property(PropertyName(data, name))?.Remove();
+            var merged = existing?.Data ?? data;
+            var steps = new List<RequestSignatureStep>();
+            bool newRows = Rows(chain, merged).Count == 0 && !((bool?)Get(merged, "HaveAnyApproval") ?? false);
+            if (newRows)
+                steps = Steps(chain, existing == null ? data : MergedCopy(existing.Data, data), connectionString, language);
+            if (existing == null && IsEmpty(Get(data, chain.RequestId)))
+                data[PropertyName(data, chain.RequestId)] = NextSerial(scope + "|" + chain.Name + "|request", family);
+            Write(route, ids, family, key, data, actionBy);
+            var stored = existing?.Data ?? family.Items.Last().Data;
+            AttachTrack(chain, stored, connectionString, language);
+            if (newRows)
+                MakeRows(chain, scope, stored, steps);
+            var notify = Signers(chain, stored, connectionString, language);
+            switch (route.AnswerElement)
+            {
+                case "EmployeeModel":
+                    return new JArray(notify.Select(JObject.FromObject)).ToString(Formatting());
+                case "MasterRequestPostResponseModel":
+                    return new JObject { ["MasterRequestCode"] = Get(stored, chain.RequestId), ["lstMailAddresses"] = new JArray(notify.Select(JObject.FromObject)) }.ToString(Formatting());
+                default:
+                    return stored.ToString(Formatting());
+            }
+        }
+
+        /// <summary>The signers of the request's track for its employee; a step nobody fills that cannot be skipped refuses the save.</summary>
+        private static List<RequestSignatureStep> Steps(Chain chain, JObject request, string connectionString, Languages language)
+        {
+            int track = TrackCodeOf(chain, request, connectionString, language);
+            int employee = (int?)Get(request, chain.Employee) ?? 0;
+            if (track == 0)
+                throw new ChainRefusal("The request has no track: give the employee or the request type a track first");
+            var steps = RequestSignatureSteps.Build(connectionString, language, track, employee, out bool missingSigner);
+            if (missingSigner)
+                throw new ChainRefusal("A step of track " + track + " has nobody to sign it for employee " + employee);
+            return steps;
+        }
+
+        /// <summary>The request's track: the one it names, else the employee's track of its request type, else the type's default track.</summary>
+        private static int TrackCodeOf(Chain chain, JObject request, string connectionString, Languages language)
+        {
+            int track = (int?)Get(request, "TrackCode") ?? 0;
+            int? type = chain.RequestType == null ? chain.Type : (int?)Get(request, chain.RequestType);
+            int employee = (int?)Get(request, chain.Employee) ?? 0;
+            if (track == 0 && type.HasValue)
+                track = new EmployeeTrackRepository(connectionString, language).GetEmployeeTrack(employee, type.Value)?.TrackId ?? 0;
+            if (track != 0)
+                request[PropertyName(request, "TrackCode")] = track;
+            return track;
+        }
+
+        private static void AttachTrack(Chain chain, JObject request, string connectionString, Languages language)
+        {
+            int track = TrackCodeOf(chain, request, connectionString, language);
+            var model = track == 0 ? null : new TrackRepository(connectionString, language).GetById(track);
+            if (model == null)
+                return;
+            request["TrackCodeNavigation"] = JObject.FromObject(model);
+            request[PropertyName(request, "TrackName")] = language == Languages.Arabic ? model.TrackName : model.TrackNameEn;
+            request[PropertyName(request, "TrackIsOrdered")] = model.IsOrdered;
+        }
+
+        private void MakeRows(Chain chain, string scope, JObject request, List<RequestSignatureStep> steps)
+        {
+            var rows = new JArray();
+            foreach (var step in steps)
+                rows.Add(new JObject
+                {
+                    [chain.SignatureId] = NextSerial(scope + "|" + chain.Name + "|signature", null),
+                    [chain.RequestId] = Get(request, chain.RequestId),
+                    ["RequestTypeCode"] = chain.RequestType == null ? null : Get(request, chain.RequestType),
+                    ["StepNumber"] = step.StepNumber,
+                    ["UserTypeCode"] = step.UserTypeCode,
+                    ["UserId"] = step.UserCode,
+                    ["UserCode"] = step.UserCode,
+                    ["Turn"] = step.Turn,
+                    ["Approved"] = 0,
+                    ["SignatureDate"] = null
+                });
+            request[chain.Signatures] = rows;
+            request["HaveAnyApproval"] = false;
+            request["DepartmentApproval"] = steps.Count == 0 ? Approved : (byte)0;
+        }
+
+        /// <summary>Records a signer's reply on the row whose turn it is; the answer is the next signer's user code, or 0.</summary>
+        private int Sign(Chain chain, string scope, JObject reply, string actionBy)
+        {
+            var signatureId = (string)Get(reply, chain.SignatureId);
+            var request = Requests(chain, scope).FirstOrDefault(p => Rows(chain, p).Any(s => Same(Get(s, chain.SignatureId), signatureId)))
+                ?? throw new ChainRefusal("No signature " + signatureId);
+            var rows = Rows(chain, request);
+            var row = rows.First(s => Same(Get(s, chain.SignatureId), signatureId));
+            byte answer = (byte?)Get(reply, "Approved") ?? 0;
+            int signer = (int?)Get(reply, "UserId") ?? (int.TryParse(actionBy, out int user) ? user : 0);
+            var named = Get(reply, chain.RequestId);
+            if (!IsEmpty(named) && !Same(Get(row, chain.RequestId), named.ToString()))
+                throw new ChainRefusal("Signature " + signatureId + " is not one of request " + named);
+            if (answer == 0)
+                throw new ChainRefusal("No reply chosen");
+            if ((int)row["Turn"] != TurnNow || (int)row["Approved"] != 0)
+                throw new ChainRefusal("It is not the turn of signature " + signatureId);
+            if ((int)row["UserId"] != signer)
+                throw new ChainRefusal("Signature " + signatureId + " is for user " + row["UserId"] + ", not " + signer);
+            foreach (var name in new[] { "SignatureDate", "SignatureDateHijri", "SignatureTime", "SignatureComment", "SignatureCommentInverse" })
+                if (Get(reply, name) != null)
+                    row[name] = Get(reply, name).DeepClone();
+            row["Approved"] = answer;
+            row["Turn"] = TurnDone;
+            request["HaveAnyApproval"] = true;
+            if (answer == Approved)
+            {
+                if (rows.Any(s => (int)s["Turn"] == TurnNow))
+                    return 0;
+                var next = rows.Where(s => (int)s["Turn"] == TurnWaiting).OrderBy(s => (int)s["StepNumber"]).FirstOrDefault();
+                if (next != null)
+                {
+                    next["Turn"] = TurnNow;
+                    return (int)next["UserId"];
+                }
+                request["DepartmentApproval"] = Approved;
+                return 0;
+            }
+            // a refusal (or a return) closes the steps still open and gives the request that reply
+            foreach (var open in rows.Where(s => (int)s["Turn"] != TurnDone))
+                open["Turn"] = TurnDone;
+            request["DepartmentApproval"] = answer;
+            return 0;
+        }
+
+        /// <summary>The rows waiting for the user's reply (SrchUserId), of the requests of the asked type (SrchRequestType), each with its request.</summary>
+        private List<JObject> SignaturesOf(Chain chain, string scope, JObject search)
+        {
+            int user = (int?)Get(search, "SrchUserId") ?? 0;
+            int? type = (int?)Get(search, "SrchRequestType");
+            if (type.HasValue && chain.SignedAs.TryGetValue(type.Value, out int savedAs))
+                type = savedAs;
+            var found = new List<JObject>();
+            foreach (var request in Requests(chain, scope))
+            {
+                if (type.HasValue && chain.RequestType != null && (int?)Get(request, chain.RequestType) != type)
+                    continue;
+                foreach (var row in Rows(chain, request).Where(s => (int)s["UserId"] == user && (int)s["Turn"] == TurnNow && (int)s["Approved"] == 0))
+                {
+                    var item = (JObject)row.DeepClone();
+                    foreach (var property in request.Properties().Where(p => p.Value.Type != JTokenType.Object && p.Value.Type != JTokenType.Array && item.Property(p.Name) == null))
+                        item[property.Name] = property.Value.DeepClone();
+                    var navigation = (JObject)request.DeepClone();
+                    navigation.Remove(chain.Signatures);
+                    item[chain.Navigation] = navigation;
+                    found.Add(item);
+                }
+            }
+            return found;
+        }
+
+        /// <summary>Makes the cancel of a request (MainType 1, on the parent's track); the signers of its first turn.</summary>
+        private List<EmployeeModel> Cancel(Chain chain, string scope, string parentId, JObject cancel, string actionBy, string connectionString, Languages language)
+        {
+            foreach (var name in chain.RequestFamilies)
+            {
+                var family = FamilyOf(scope, name);
+                var parent = family.Items.FirstOrDefault(p => Same(Get(p.Data, chain.RequestId), parentId) && ((int?)Get(p.Data, "MainType") ?? 0) == 0)?.Data;
+                if (parent == null)
+                    continue;
+                if (family.Items.Any(p => Same(Get(p.Data, "ParentRequest"), parentId)))
+                    throw new ChainRefusal("Request " + parentId + " has a cancel already");
+                var request = MergedCopy(parent, new JObject());
+                foreach (var name2 in new[] { chain.Signatures, "TrackCodeNavigation", "ParentRequestNavigation" })
+                    request.Remove(name2);
+                foreach (var property in cancel.Properties().Where(p => !IsEmpty(p.Value)))
+                    request[property.Name] = property.Value.DeepClone();
+                request[chain.RequestId] = NextSerial(scope + "|" + chain.Name + "|request", family);
+                request["MainType"] = 1;
+                request["ParentRequest"] = Get(parent, chain.RequestId);
+                if (IsEmpty(Get(request, chain.Creator)) && int.TryParse(actionBy, out int user))
+                    request[chain.Creator] = user;
+                var navigation = (JObject)parent.DeepClone();
+                navigation.Remove(chain.Signatures);
+                request["ParentRequestNavigation"] = navigation;
+                var steps = Steps(chain, request, connectionString, language);
+                AttachTrack(chain, request, connectionString, language);
+                MakeRows(chain, scope, request, steps);
+                family.Items.Add(new Item { Data = request, Type = family.Items.First(p => p.Data == parent).Type });
+                return Signers(chain, request, connectionString, language);
+            }
+            throw new ChainRefusal("No request " + parentId + " to cancel");
+        }
+
+        /// <summary>The employees whose reply the request waits for (the people to tell of it).</summary>
+        private static List<EmployeeModel> Signers(Chain chain, JObject request, string connectionString, Languages language)
+        {
+            var employees = new EmployeeRepository(connectionString, language);
+            return Rows(chain, request).Where(s => (int)s["Turn"] == TurnNow && (int)s["Approved"] == 0)
+                .Select(s => employees.GetEmployeeByUserType(0, null, (int)s["UserId"]) ?? new EmployeeModel { UserId = (int)s["UserId"] }).ToList();
+        }
+
+        private IEnumerable<JObject> Requests(Chain chain, string scope) =>
+            chain.RequestFamilies.SelectMany(name => FamilyOf(scope, name).Items.Select(p => p.Data)).ToList();
+
+        private static List<JObject> Rows(Chain chain, JObject request) => (Get(request, chain.Signatures) as JArray)?.OfType<JObject>().ToList() ?? new List<JObject>();
+
+        private Family FamilyOf(string scope, string name)
+        {
+            if (!_families.TryGetValue(scope + "|" + name, out var family))
+                _families[scope + "|" + name] = family = new Family();
+            return family;
+        }
+
+        /// <summary>The next id of a serial the chain keeps across the families of one API (its requests, its signatures).</summary>
+        private long NextSerial(string name, Family family)
+        {
+            _chainSerials.TryGetValue(name, out long last);
+            _chainSerials[name] = ++last;
+            if (family != null)
+                family.LastId = Math.Max(family.LastId, last);
+            return last;
+        }
+
+        private static JObject MergedCopy(JObject stored, JObject changes)
+        {
+            var copy = (JObject)stored.DeepClone();
+            foreach (var property in changes.Properties())
+                copy[PropertyName(copy, property.Name)] = property.Value.DeepClone();
+            return copy;
+        }
+    }
+}

@@ -1,0 +1,183 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
+using System.Web.SessionState;
+using Dapper;
+using ERPWeb.Areas.WFAcademic;
+using ERPWeb.Areas.WFAcademic.Controllers;
+using Kendo.Mvc.UI;
+using Models.Base;
+using Models.Common;
+using Models.SSTWebClients;
+using Models.WorkFlow;
+using Models.WorkFlow.AcademicDto;
+using Models.WorkFlow.ApiDto;
+using SST.Integration;
+using Xunit;
+using static HRSuite.Tests.JsonAnswer;
+
+namespace HRSuite.Tests
+{
+    /// <summary>
+    /// The approval chain of 002's API request screens as the web API stand-in (127.0.0.1:8090) answers it: an academic
+    /// award request saved through its controller gets one signature row per step of its track (the branch database's
+    /// WF_Track / WF_TrackDetail on the SQL Server replacement), and the signatures given through the signature
+    /// controller move its status. Each test makes its own track, signed by admin.
+    /// </summary>
+    [Collection("HttpContext")]
+    public class Part002ApprovalChainTests
+    {
+        private const string Branch = "Data Source=127.0.0.1,1433;Initial Catalog=SSTBranch;User ID=sa;Password=;MultipleActiveResultSets=true";
+
+        private static DataSourceRequest All => new DataSourceRequest { Page = 1, PageSize = 100000 };
+
+        private static T Open<T>(T controller) where T : Controller
+        {
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("webchain", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            var user = new LoggedUser { UserCode = 1, UserName = "admin", EmployeeCode = 1, UserPrivileges = Enumerable.Range(1, 60000).ToList(),
+                SelectedBranch = new BranchModel { BranchId = 1, ClientCode = 1, ServerName = "127.0.0.1,1433", DatabaseName = "SSTBranch", BranchAppConnection = Branch },
+                Client = new ClientModel { ClientCode = 1 } };
+            user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.PsyPortal, ApiUrl = "http://127.0.0.1:8090/PsyPortal", IsActive = true });
+            context.Session["BranchAppConnection"] = Branch;
+            context.Session["LoggedUser"] = user;
+            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
+            HttpContext.Current = context;
+            controller.ControllerContext = new ControllerContext(new RequestContext(new HttpContextWrapper(context), new RouteData()), controller);
+            return controller;
+        }
+
+        /// <summary>A new ordered track of the award requests whose steps are all signed by admin (user 1).</summary>
+        private static int Track(int steps)
+        {
+            using (var connection = new SqlConnection(Branch))
+            {
+                int track = connection.ExecuteScalar<int>("INSERT INTO WF_Track (TrackName, TrackNameEn, RequestTypeId, IsOrdered, IsDefault) VALUES (@name, @name, 1, 1, 0); " +
+                    "SELECT CAST(SCOPE_IDENTITY() AS INT)", new { name = "chain " + Guid.NewGuid().ToString("N").Substring(0, 8) });
+                for (int step = 1; step <= steps; step++)
+                    connection.Execute("INSERT INTO WF_TrackDetail (TrackId, StepNumber, UserId, Skippable) VALUES (@track, @step, 1, 0)", new { track, step });
+                return track;
+            }
+        }
+
+        /// <summary>Saves an award request of admin on the track through its controller; its code.</summary>
+        private static int SaveAward(int track)
+        {
+            var title = "award " + Guid.NewGuid().ToString("N");
+            var model = new ApiMasterRequestsModel { EmployeeCode = 1, CreatedBy = 1, RequestDate = DateTime.Today, TrackCode = track, AcademicAward = new AcademicAwardModel { AwardTitle = title } };
+            var saved = Open(new AwardRequestController(Service())).Save(model).Result;
+            Assert.True(true.Equals(Field(saved, "isSuccess")), (string)Field(saved, "message"));
+            var list = Open(new AwardRequestController(Service())).AwardRequest_Read(All, new RequestSearch()).Result;
+            var rows = Assert.IsType<DataSourceResult>(Assert.IsType<JsonResult>(list).Data).Data.Cast<ApiMasterRequestsModel>();
+            return rows.Single(p => p.AcademicAward?.AwardTitle == title).MasterRequestCode.Value;
+        }
+
+        private static ApiWFAcademicService Service() => new ApiWFAcademicService(new IntegrationManager());
+
+        /// <summary>Admin's signature rows waiting for a reply on the request, as the award signature screen lists them.</summary>
+        private static List<ApiMasterRequestsSignatureModel> Waiting(int request)
+        {
+            var list = Open(new AwardSignatureController(Service())).AwardSignature_Read(All, new RequestSearch()).Result;
+            return Assert.IsType<DataSourceResult>(Assert.IsType<JsonResult>(list).Data).Data.Cast<ApiMasterRequestsSignatureModel>().Where(p => p.MasterRequestCode == request).ToList();
+        }
+
+        /// <summary>A reply through the signature controller, whose continuations run on the request as the site runs them.</summary>
+        private static ActionResult Sign(ApiMasterRequestsSignatureModel row, RequestSignatureReply reply)
+        {
+            var controller = Open(new AwardSignatureController(Service()));
+            var previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new OnRequest(HttpContext.Current));
+            var flow = ExecutionContext.SuppressFlow();
+            try
+            {
+                return controller.Save(new ApiMasterRequestsSignatureModel
+                { MasterRequestSignatureCode = row.MasterRequestSignatureCode, MasterRequestCode = row.MasterRequestCode, StepNumber = row.StepNumber, Approved = (byte)reply }).Result;
+            }
+            finally
+            {
+                flow.Undo();
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+        }
+
+        private sealed class OnRequest : SynchronizationContext
+        {
+            private readonly HttpContext _context;
+
+            public OnRequest(HttpContext context) => _context = context;
+
+            public override void Post(SendOrPostCallback d, object state) =>
+                ThreadPool.QueueUserWorkItem(_ => { SetSynchronizationContext(this); HttpContext.Current = _context; using (ExecutionContext.SuppressFlow()) d(state); });
+        }
+
+        private static ApiMasterRequestsModel Stored(int request)
+        {
+            Open(new AwardRequestController(Service()));
+            return Service().GetAwardRequest(request).Result.Response;
+        }
+
+        [Fact]
+        public void AnAwardRequestGetsItsTracksSignatureRowsAndIsApprovedAtItsLastStep()
+        {
+            int request = SaveAward(Track(2));
+            var stored = Stored(request);
+            Assert.Equal(new[] { 1, 2 }, stored.WfMasterRequestsSignatures.Select(p => p.StepNumber).ToArray());
+            Assert.True(stored.TrackCodeNavigation.IsOrdered);
+
+            var first = Assert.Single(Waiting(request));
+            Assert.Equal(1, first.StepNumber);
+            Assert.Equal(true, Field(Sign(first, RequestSignatureReply.Approved), "status"));
+            Assert.Equal((byte?)0, Stored(request).DepartmentApproval);
+            Assert.True(Stored(request).HaveAnyApproval);
+
+            var second = Assert.Single(Waiting(request));
+            Assert.Equal(2, second.StepNumber);
+            Assert.Equal(true, Field(Sign(second, RequestSignatureReply.Approved), "status"));
+            Assert.Equal((byte?)1, Stored(request).DepartmentApproval);
+            Assert.Empty(Waiting(request));
+        }
+
+        [Fact]
+        public void ARefusalEndsTheChainAndALaterStepCannotSignBeforeItsTurn()
+        {
+            int request = SaveAward(Track(2));
+            var rows = Stored(request).WfMasterRequestsSignatures;
+            // the second step is not yet its turn: refused, and nothing moves
+            Assert.Equal(false, Field(Sign(rows[1], RequestSignatureReply.Approved), "status"));
+            Assert.Equal((byte?)0, Stored(request).DepartmentApproval);
+
+            Assert.Equal(true, Field(Sign(Assert.Single(Waiting(request)), RequestSignatureReply.Rejected), "status"));
+            Assert.Equal((byte?)RequestSignatureReply.Rejected, Stored(request).DepartmentApproval);
+            Assert.Empty(Waiting(request));
+            Assert.Equal(false, Field(Sign(rows[1], RequestSignatureReply.Approved), "status"));
+        }
+
+        [Fact]
+        public void ARequestOnATrackWithoutStepsIsApprovedAndItsCancelNamesTheTracksFirstSigner()
+        {
+            Assert.Equal((byte?)1, Stored(SaveAward(Track(0))).DepartmentApproval);
+
+            int request = SaveAward(Track(1));
+            var cancel = new ApiMasterRequestsModel();
+            cancel.CreateFactoryForCancelRequest(request, 1, DateTime.Today, "");
+            Open(new AwardRequestController(Service()));
+            var notify = Service().CancelRequest(cancel).Result;
+            Assert.True(notify.IsSucceded, notify.Message);
+            Assert.Equal(1, Assert.Single(notify.Response).UserId);
+            // the cancel is a request of its own, waiting for the same signer; a second cancel is refused
+            var list = Open(new AwardRequestController(Service())).AwardRequest_Read(All, new RequestSearch()).Result;
+            var made = Assert.IsType<DataSourceResult>(Assert.IsType<JsonResult>(list).Data).Data.Cast<ApiMasterRequestsModel>().Single(p => p.ParentRequest == request);
+            Assert.Equal(1, made.MainType);
+            Assert.Single(Waiting(made.MasterRequestCode.Value));
+            Open(new AwardRequestController(Service()));
+            Assert.False(Service().CancelRequest(cancel).Result.IsSucceded);
+        }
+    }
+}
