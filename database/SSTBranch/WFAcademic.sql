@@ -152,6 +152,50 @@ SELECT t.EmailTemplateTypeCode, t.Name, t.Arabic_Name, t.Name, N'<p>' + t.Name +
 WHERE t.EmailTemplateTypeCode BETWEEN 600 AND 626 AND NOT EXISTS (SELECT 1 FROM EmailTemplate e WHERE e.EmailTemplateTypeCode = t.EmailTemplateTypeCode)
 GO
 
+-- The mails of the academic requests' save and cancel (Models.Base.EmailTemplateCodes, read by number when the request type
+-- sends e-mail notifications): each body names only members every request's fields class fills (EmployeeName, EmployeeCode,
+-- RequestDate, SignatoryName, ReceiverUserNameEn). Type 2 may already be there under another name (AdminComm.sql).
+INSERT INTO EmailTemplateType (EmailTemplateTypeCode, Name, Arabic_Name, AppModuleCode)
+SELECT v.Code, v.Name, v.Arabic_Name, 1 FROM (VALUES
+    (2, N'New sponsoring request', N'طلب رعاية جديد'),
+    (8, N'New academic award request', N'طلب جائزة أكاديمية جديد'),
+    (11, N'Academic award request cancelled', N'إلغاء طلب جائزة أكاديمية'),
+    (16, N'Professional development and community service request cancelled', N'إلغاء طلب تطوير مهني وخدمة مجتمع'),
+    (17, N'Committee request cancelled', N'إلغاء طلب لجنة'),
+    (19, N'Scientific activity request cancelled', N'إلغاء طلب نشاط علمي'),
+    (20, N'New co/extra-curricular activity request', N'طلب نشاط مصاحب جديد'),
+    (21, N'Co/extra-curricular activity request cancelled', N'إلغاء طلب نشاط مصاحب'),
+    (28, N'New committee request', N'طلب لجنة جديد'),
+    (48, N'New professional development and community service request', N'طلب تطوير مهني وخدمة مجتمع جديد'),
+    (63, N'New post-graduate supervision request', N'طلب إشراف دراسات عليا جديد'),
+    (67, N'New scientific activity request', N'طلب نشاط علمي جديد'),
+    (85, N'Sponsoring request cancelled', N'إلغاء طلب رعاية'),
+    (94, N'Research profile request cancelled', N'إلغاء طلب ملف بحثي'),
+    (95, N'New research profile request', N'طلب ملف بحثي جديد'),
+    (107, N'Capacity building request cancelled', N'إلغاء طلب بناء القدرات'),
+    (108, N'New capacity building request', N'طلب بناء القدرات جديد'),
+    (121, N'Publication request cancelled', N'إلغاء طلب نشر علمي'),
+    (122, N'New publication request', N'طلب نشر علمي جديد'),
+    (132, N'Post-graduate supervision request cancelled', N'إلغاء طلب إشراف دراسات عليا')
+) AS v (Code, Name, Arabic_Name)
+WHERE NOT EXISTS (SELECT 1 FROM EmailTemplateType t WHERE t.EmailTemplateTypeCode = v.Code)
+GO
+
+INSERT INTO EmailTemplate (EmailTemplateTypeCode, Name, Arabic_Name, Subject, Body, IsDefault, AppModuleCode)
+SELECT v.Code, v.Name, v.Name, v.Name, N'<p>@Model.ReceiverUserNameEn,</p><p>' + v.Name
+    + N': @Model.EmployeeName (@Model.EmployeeCode), request date @Model.RequestDate, by @Model.SignatoryName.</p>', 1, 1 FROM (VALUES
+    (2, N'New sponsoring request'), (8, N'New academic award request'), (11, N'Academic award request cancelled'),
+    (16, N'Professional development and community service request cancelled'), (17, N'Committee request cancelled'),
+    (19, N'Scientific activity request cancelled'), (20, N'New co/extra-curricular activity request'),
+    (21, N'Co/extra-curricular activity request cancelled'), (28, N'New committee request'),
+    (48, N'New professional development and community service request'), (63, N'New post-graduate supervision request'),
+    (67, N'New scientific activity request'), (85, N'Sponsoring request cancelled'), (94, N'Research profile request cancelled'),
+    (95, N'New research profile request'), (107, N'Capacity building request cancelled'), (108, N'New capacity building request'),
+    (121, N'Publication request cancelled'), (122, N'New publication request'), (132, N'Post-graduate supervision request cancelled')
+) AS v (Code, Name)
+WHERE NOT EXISTS (SELECT 1 FROM EmailTemplate e WHERE e.EmailTemplateTypeCode = v.Code)
+GO
+
 -- The request forms of research profiles, scientific activities, co/extra-curricular activities, sponsoring, post-graduate
 -- supervision and capacity building open on the requester's own track (no default), read under the ids their controllers
 -- hold (co/extra-curricular 25, post-graduate supervision 40, research profile 72, capacity building 80, the others as
@@ -169,4 +213,12 @@ SELECT 1, t.RequestTypeId, t.TrackId FROM WF_Track t
 WHERE t.IsDefault = 1 AND t.RequestTypeId IN (1, 8, 25, 40, 62, 72, 76, 80, 101, 104, 105, 106, 107, 114)
     AND EXISTS (SELECT 1 FROM Employee e WHERE e.EmployeeCode = 1)
     AND NOT EXISTS (SELECT 1 FROM WF_EmployeeTrack et WHERE et.EmployeeCode = 1 AND et.RequestTypeId = t.RequestTypeId)
+GO
+
+-- Each academic default track has one step signed by the user admin (no screen of the site writes a track's steps), so a
+-- request saved goes to admin's signature list instead of being approved on its save.
+INSERT INTO WF_TrackDetail (TrackId, StepNumber, UserId)
+SELECT t.TrackId, 1, 1 FROM WF_Track t
+WHERE t.IsDefault = 1 AND t.RequestTypeId IN (1, 8, 25, 40, 62, 72, 76, 80, 101, 104, 105, 106, 107, 114)
+    AND NOT EXISTS (SELECT 1 FROM WF_TrackDetail d WHERE d.TrackId = t.TrackId)
 GO

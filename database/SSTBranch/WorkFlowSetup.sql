@@ -396,3 +396,25 @@ SELECT k, v, 4, ar, en FROM (VALUES
     (N'SendWhatsAppMessageSetting', N'0', N'إرسال رسائل واتساب', N'Send WhatsApp messages')
 ) AS c (k, v, ar, en) WHERE NOT EXISTS (SELECT 1 FROM ConfigParameter p WHERE p.ConfigKey = c.k)
 GO
+
+-- The time requests whose forms read the requester's track (permission 2, air ticket 4, fingerprint 6, casual 17,
+-- day off change 18, time sheet 55: the add forms take the employee's track or the type's default one, and the web API's
+-- approval chain refuses a request without one) each get a default track of one step signed by the user admin, as the
+-- other request types' default tracks (WorkFlowStaff.sql, WFAcademic.sql). No screen of the site writes a track's steps
+-- (TrackApi's form carries none), so a default track's steps come with the first data.
+INSERT INTO WF_Track (TrackName, TrackNameEn, RequestTypeId, IsDefault)
+SELECT N'المسار الافتراضي', N'Default track', v.Id, 1 FROM (VALUES (2), (4), (6), (17), (18), (55)) AS v (Id)
+WHERE NOT EXISTS (SELECT 1 FROM WF_Track t WHERE t.RequestTypeId = v.Id AND t.IsDefault = 1)
+GO
+INSERT INTO WF_TrackDetail (TrackId, StepNumber, UserId)
+SELECT t.TrackId, 1, 1 FROM WF_Track t
+WHERE t.IsDefault = 1 AND t.RequestTypeId IN (2, 4, 6, 17, 18, 55)
+    AND NOT EXISTS (SELECT 1 FROM WF_TrackDetail d WHERE d.TrackId = t.TrackId)
+GO
+
+-- The last closed payroll period (the payroll closes months; no screen of the site writes Closing): the month before
+-- the database was made. The loan, permission and fingerprint forms start at the month after it (GetMonthsAndYear).
+INSERT INTO Closing (PYear, Period)
+SELECT YEAR(DATEADD(MONTH, -1, GETDATE())), MONTH(DATEADD(MONTH, -1, GETDATE()))
+WHERE NOT EXISTS (SELECT 1 FROM Closing)
+GO

@@ -236,3 +236,23 @@ GO
 IF COL_LENGTH('VacationType', 'IsMultiSelect') IS NULL
 ALTER TABLE VacationType ADD IsMultiSelect BIT NULL
 GO
+
+-- The permission and vacation request reports (ReportPermissionRequestDetails, ReportVacationRequestDetails) read whether a request is closed or canceled.
+IF COL_LENGTH('WF_PermissionRequest', 'Closed') IS NULL
+ALTER TABLE WF_PermissionRequest ADD Closed BIT NOT NULL DEFAULT 0
+GO
+IF COL_LENGTH('WF_CombinedVacationsRequest', 'Closed') IS NULL
+ALTER TABLE WF_CombinedVacationsRequest ADD Closed BIT NOT NULL DEFAULT 0
+GO
+IF COL_LENGTH('WF_CombinedVacationsRequest', 'Canceled') IS NULL
+ALTER TABLE WF_CombinedVacationsRequest ADD Canceled BIT NOT NULL DEFAULT 0
+GO
+
+-- The request reports' settings: the loan report's template (50: with the signatures) and whether the promotion report shows the salary details.
+INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode, DescriptionAr, DescriptionEn)
+SELECT k, v, 4, ar, en FROM (VALUES
+    (N'WFLoanTemplate', N'1', N'نموذج تقرير السلفة', N'Loan report template (50: with the signatures)'),
+    (N'WFPromotionReportDisplaySalaryDetials', N'false', N'عرض تفاصيل الراتب في تقرير الترقية', N'Show the salary details in the promotion report')
+) AS s(k, v, ar, en)
+WHERE NOT EXISTS (SELECT 1 FROM ConfigParameter WHERE ConfigKey = s.k)
+GO

@@ -105,7 +105,7 @@ namespace WebApi
             {
                 user.UserAuthorityLst = security.GetUserAuthorityLst(user.UserCode, user.LocationCode);
                 user.UserAuthorities = security.GetUserAuthoritiesByLocation(user.UserCode, user.LocationCode);
-                user.UserAuthorityCode = user.UserAuthorities?[0].AuthorityCode ?? 0;
+                user.UserAuthorityCode = user.UserAuthorities?.FirstOrDefault()?.AuthorityCode ?? 0;
                 var authorities = new AuthorityRepository(connectionString, language);
                 user.CEOAuthorityCode = authorities.GetAuthorityByLocationAndKind(user.LocationCode, 1);
                 user.ACAuthorityCode = authorities.GetAuthorityByLocationAndKind(user.LocationCode, 2);

@@ -107,7 +107,7 @@ namespace WebApi
 
         private const string PositionColumns = "SELECT PositionCode, Name, Arabic_Name, JobCategoryCode, MinimumSalary, MaximumSalary FROM Position ";
 
-        /// <summary>The positions of the branch database: all, one by its code, those of a job category; a put edits one (or adds it under its code).</summary>
+        /// <summary>The positions of the branch database: all, one by its code, those of a job category; a put edits one.</summary>
         private static string Positions(Route route, Dictionary<string, string> keys, NameValueCollection query, JObject body, string connectionString)
         {
             using (var connection = new SqlConnection(connectionString))
@@ -123,12 +123,9 @@ namespace WebApi
                         MinimumSalary = (decimal?)Get(body, "MinimumSalary"),
                         MaximumSalary = (decimal?)Get(body, "MaximumSalary")
                     };
-                    if (string.IsNullOrEmpty(position.PositionCode))
-                        throw new ChainRefusal("A position needs its code");
                     if (connection.Execute("UPDATE Position SET Name = @Name, Arabic_Name = @Arabic_Name, JobCategoryCode = @JobCategoryCode, MinimumSalary = @MinimumSalary, "
                         + "MaximumSalary = @MaximumSalary WHERE PositionCode = @PositionCode", position) == 0)
-                        connection.Execute("INSERT INTO Position (PositionCode, Name, Arabic_Name, JobCategoryCode, MinimumSalary, MaximumSalary) "
-                            + "VALUES (@PositionCode, @Name, @Arabic_Name, @JobCategoryCode, @MinimumSalary, @MaximumSalary)", position);
+                        throw new ChainRefusal("No position " + position.PositionCode);
                     return Row(connection.Query(PositionColumns + "WHERE PositionCode = @PositionCode", new { position.PositionCode }).Cast<IDictionary<string, object>>().FirstOrDefault());
                 }
                 if (route.Kind != "read")

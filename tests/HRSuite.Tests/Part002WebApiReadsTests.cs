@@ -1,0 +1,212 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
+using System.Web.SessionState;
+using Dapper;
+using ERPWeb.Areas.Meeting;
+using ERPWeb.Areas.Meeting.Controllers;
+using ERPWeb.Areas.WorkFlow;
+using ERPWeb.Areas.WorkFlow.Controllers;
+using Kendo.Mvc.UI;
+using Models.Appraisal;
+using Models.Base;
+using Models.Common;
+using Models.Meeting;
+using BranchModel = Models.Base.BranchModel;
+using Models.SSTWebClients;
+using Models.WorkFlow.ApiDto;
+using SST.Integration;
+using Xunit;
+using static HRSuite.Tests.JsonAnswer;
+
+namespace HRSuite.Tests
+{
+    /// <summary>
+    /// The reads of 002's API screens that the web API stand-in (127.0.0.1:8090) builds from what was stored or from the
+    /// branch database (SSTBranch on the SQL Server replacement): a meeting's own topics and members, the appraisal's section
+    /// relationships, the bonus types read as a list and as a page, the employees' other tracks, and the add forms' combined
+    /// lookups. Through the controllers the screens use, the user admin in the session; values are unique per run.
+    /// </summary>
+    [Collection("HttpContext")]
+    public class Part002WebApiReadsTests
+    {
+        private const string Branch = "Data Source=127.0.0.1,1433;Initial Catalog=SSTBranch;User ID=sa;Password=;MultipleActiveResultSets=true";
+
+        private static readonly string Unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+
+        private static DataSourceRequest All => new DataSourceRequest { Page = 1, PageSize = 100000 };
+
+        /// <summary>The controller with admin signed in; employee null: the add forms then read no track of his.</summary>
+        private static T Open<T>(T controller, int? employee = 1) where T : Controller
+        {
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("webreads", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            var user = new LoggedUser { UserCode = 1, UserName = "admin", IsAdmin = 1, EmployeeCode = employee, LocationCode = 1, SelectedBranchId = 1,
+                SelectedBranch = new BranchModel { BranchId = 1, ClientCode = 1, ServerName = "127.0.0.1,1433", DatabaseName = "SSTBranch", BranchAppConnection = Branch },
+                UserPrivileges = Enumerable.Range(1, 60000).ToList(), UserEmployees = new List<int> { 1 }, Client = new ClientModel { ClientCode = 1 } };
+            foreach (ClientApi api in new[] { ClientApi.ERP, ClientApi.Workflow, ClientApi.MainAPI, ClientApi.Attendance, ClientApi.PMS })
+                user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)api, ApiUrl = "http://127.0.0.1:8090/" + api, IsActive = true });
+            context.Session["BranchAppConnection"] = Branch;
+            context.Session["LoggedUser"] = user;
+            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
+            HttpContext.Current = context;
+            controller.ControllerContext = new ControllerContext(new RequestContext(new HttpContextWrapper(context), new RouteData()), controller);
+            return controller;
+        }
+
+        /// <summary>Runs a controller's action whose awaits go on without the request (as on Mono): each continuation gets the request back, as the site's do.</summary>
+        private static T OnRequest<T>(Func<System.Threading.Tasks.Task<T>> action)
+        {
+            var previous = System.Threading.SynchronizationContext.Current;
+            System.Threading.SynchronizationContext.SetSynchronizationContext(new KeepRequest(HttpContext.Current));
+            var flow = System.Threading.ExecutionContext.SuppressFlow();
+            try
+            {
+                return action().Result;
+            }
+            finally
+            {
+                flow.Undo();
+                System.Threading.SynchronizationContext.SetSynchronizationContext(previous);
+            }
+        }
+
+        private sealed class KeepRequest : System.Threading.SynchronizationContext
+        {
+            private readonly HttpContext _context;
+
+            public KeepRequest(HttpContext context) => _context = context;
+
+            public override void Post(System.Threading.SendOrPostCallback d, object state) => System.Threading.ThreadPool.QueueUserWorkItem(_ =>
+            {
+                SetSynchronizationContext(this);
+                HttpContext.Current = _context;
+                using (System.Threading.ExecutionContext.SuppressFlow())
+                    d(state);
+            });
+        }
+
+        private static ApiWorkFlowService WorkFlow() => new ApiWorkFlowService(new IntegrationManager(), null);
+
+        private static List<T> Rows<T>(ActionResult result) => ((DataSourceResult)Assert.IsType<JsonResult>(result).Data).Data.Cast<T>().ToList();
+
+        private static void Execute(string sql, object values = null)
+        {
+            using (var connection = new SqlConnection(Branch))
+                connection.Execute(sql, values);
+        }
+
+        [Fact]
+        public void ANewMeetingStartsWithNoTopicsOrMembers_AndAStoredMeetingListsOnlyItsOwn()
+        {
+            var service = new ApiMeetingService(new IntegrationManager());
+            Open(new TopicController(service)).Save(new TopicModel { Name = "Topic " + Unique, Arabic_Name = "Topic " + Unique }).Wait();
+            Open(new MemberController(service)).Save(new MemberModel { Name = "Member " + Unique, Arabic_Name = "Member " + Unique }).Wait();
+            int topic = service.GetTopic().Result.Response.Single(p => p.Name == "Topic " + Unique).TopicCode.Value;
+            int member = service.GetMember().Result.Response.Single(p => p.Name == "Member " + Unique).MemberCode.Value;
+
+            var fresh = Open(new MeetingController(service));
+            Assert.IsType<ViewResult>(OnRequest(() => fresh.Save((int?)null)));
+            Assert.Empty(Rows<TopicModel>(fresh.MeetingTopic_Read(All)));
+            Assert.Empty(Rows<MemberModel>(fresh.Member_Read(All)));
+
+            var saved = fresh.Save(new MeetingModel { MeetingDate = DateTime.Today, Notes = "Meeting " + Unique,
+                MeetingTopics = { new MeetingTopicModel { TopicCode = topic } }, MeetingMembers = { new MeetingMemberModel { MemberCode = member } } }).Result;
+            Assert.Equal(true, Member(Assert.IsType<JsonResult>(saved).Data, "Status"));
+            int meeting = service.GetMeeting().Result.Response.Single(p => p.Notes == "Meeting " + Unique).MeetingCode.Value;
+
+            var edit = Open(new MeetingController(service));
+            Assert.IsType<ViewResult>(OnRequest(() => edit.Save(meeting)));
+            Assert.Equal(new[] { topic }, Rows<TopicModel>(edit.MeetingTopic_Read(All)).Select(p => p.TopicCode.Value).ToArray());
+            Assert.Equal(new[] { member }, Rows<MemberModel>(edit.Member_Read(All)).Select(p => p.MemberCode.Value).ToArray());
+        }
+
+        [Fact]
+        public void ADepartmentRelationshipListsTheRelatedDepartmentsSections_SelectedAsSavedAndClearedWhenUnticked()
+        {
+            string division = "V" + Unique, department = "D" + Unique, related = "R" + Unique, section = "S" + Unique, relatedSection = "T" + Unique;
+            Execute("INSERT INTO Division (DivisionCode, Name, LocationCode) VALUES (@division, @division, 1); " +
+                "INSERT INTO Department (DepartmentCode, Name, DivisionCode) VALUES (@department, @department, @division), (@related, @related, @division); " +
+                "INSERT INTO Section (SectionCode, Name, Arabic_Name, DepartmentCode, LocationCode) VALUES (@section, @section, @section, @department, 1), (@relatedSection, @relatedSection, @relatedSection, @related, 1)",
+                new { division, department, related, section, relatedSection });
+            var service = new ERPWeb.Areas.Appraisal.Services.ApiAppraisalService(new IntegrationManager());
+            List<SectionRelationshipModel> Read() => Rows<SectionRelationshipModel>(
+                Open(new ERPWeb.Areas.Appraisal.Controllers.DepartmentRelationshipApiController(service)).SectionRelationship_Read(All, department, related, section).Result);
+            void Save(bool selected) => Open(new ERPWeb.Areas.Appraisal.Controllers.DepartmentRelationshipApiController(service)).Save(
+                new List<SectionRelationshipModel> { new SectionRelationshipModel { SectionCode = section, RelatedSectionCode = relatedSection, IsSelected = selected } }, department, related).Wait();
+
+            Assert.False(Assert.Single(Read()).IsSelected);
+            Save(true);
+            var row = Assert.Single(Read());
+            Assert.Equal((relatedSection, relatedSection, true), (row.RelatedSectionCode, row.RelatedSectionName, row.IsSelected));
+            Assert.Equal(new[] { department }, service.GetRelatedDepartmentLst(related).Result.Response.ToArray());
+            Save(false);
+            Assert.False(Assert.Single(Read()).IsSelected);
+        }
+
+        [Fact]
+        public void ABonusTypeSavedOnWorkFlowIsListedThereAndOnPayrollsPagedList()
+        {
+            var name = "Bonus " + Unique;
+            Open(new BonusTypeController(WorkFlow())).Save(new BonusTypeModel { Name = name, Arabic_Name = name }).Wait();
+            Assert.Contains(Rows<BonusTypeModel>(Open(new BonusTypeController(WorkFlow())).BonusType_Read(All, new QuickSearchModel()).Result), p => p.Name == name);
+            var payroll = Open(new ERPWeb.Areas.Payroll.Controllers.BonusTypeController(new ERPWeb.Areas.Payroll.Services.ApiPayrollService(new IntegrationManager())));
+            Assert.Contains(Rows<BonusTypeModel>(payroll.BonusType_Read(All, new QuickSearchModel()).Result), p => p.Name == name);
+        }
+
+        [Fact]
+        public void AnEmployeesOtherTrackIsSavedFromItsListEditedAndDeleted_AndARowWithoutTrackIsRefused()
+        {
+            int employee = 800000 + new Random().Next(99999), type = 6;
+            int track = new SqlConnection(Branch).ExecuteScalar<int>("SELECT MIN(TrackId) FROM WF_Track"), other = new SqlConnection(Branch).ExecuteScalar<int>("SELECT MAX(TrackId) FROM WF_Track");
+            ActionResult Save(int trackId, bool isAdd) => Open(new OtherEmployeeTrackApiController(WorkFlow())).Save(
+                new List<ApiOtherEmployeeTrackModel> { new ApiOtherEmployeeTrackModel { EmployeeId = employee, RequestTypeId = type, TrackId = trackId } }, 0, isAdd, null, null).Result;
+            List<ApiOtherEmployeeTrackModel> Listed() => Rows<ApiOtherEmployeeTrackModel>(Open(new OtherEmployeeTrackApiController(WorkFlow())).EmployeeTrack_Read(All, null).Result)
+                .Where(p => p.EmployeeId == employee).ToList();
+
+            Assert.Equal(false, Member(Assert.IsType<JsonResult>(Save(-1, true)).Data, "Status"));
+            Assert.Equal(true, Member(Assert.IsType<JsonResult>(Save(track, true)).Data, "Status"));
+            var row = Assert.Single(Listed());
+            Assert.Equal((type, track), (row.RequestTypeId, row.TrackId));
+            Assert.Equal(false, Member(Assert.IsType<JsonResult>(Save(other, true)).Data, "Status"));
+            Assert.Equal(true, Member(Assert.IsType<JsonResult>(Save(other, false)).Data, "Status"));
+            Assert.Equal(other, Assert.Single(Listed()).TrackId);
+            Assert.Equal(true, Member(Assert.IsType<JsonResult>(Open(new OtherEmployeeTrackApiController(WorkFlow())).Delete(row.OtherEmployeeTrackId.Value).Result).Data, "Status"));
+            Assert.Empty(Listed());
+        }
+
+        [Fact]
+        public void TheAddFormsGetTheirLookupsFromTheBranchDatabase_AndTheFingerPrintFormStartsAfterTheLastClosedPeriod()
+        {
+            var casual = Open(new CasualRequestController(WorkFlow()), null);
+            var view = Assert.IsType<ViewResult>(casual.Save((int?)null).Result);
+            var sections = new BLL.Common.SectionRepository(Branch, Languages.English).GetSections(1, null).Select(p => p.SectionCode);
+            Assert.Equal(sections, ((List<LookupModel>)view.ViewBag.Sections).Select(p => p.LookUpCodeStr));
+
+            var mission = Assert.IsType<ViewResult>(Open(new MissionPlaceController(WorkFlow()), null).Save((int?)null).Result);
+            Assert.Equal(new SqlConnection(Branch).Query<int>("SELECT BandCode FROM Basis ORDER BY BandCode"), ((List<LookupModel>)mission.ViewBag.Basis).Select(p => p.LookupCode));
+
+            bool added = new SqlConnection(Branch).ExecuteScalar<int>("SELECT COUNT(1) FROM Closing") == 0;
+            if (added)
+                Execute("INSERT INTO Closing (PYear, Period) VALUES (2000, 1)");
+            try
+            {
+                int year = new SqlConnection(Branch).ExecuteScalar<int>("SELECT MAX(PYear) FROM Closing");
+                int month = new SqlConnection(Branch).ExecuteScalar<int>("SELECT MAX(Period) FROM Closing WHERE PYear = @year", new { year });
+                var form = Assert.IsType<ViewResult>(Open(new FingerPrintRequestApiController(WorkFlow()), null).Save(null, null).Result);
+                Assert.Equal((year, month), (((DateTime)form.ViewBag.MonthStartDate).Year, ((DateTime)form.ViewBag.MonthStartDate).Month));
+            }
+            finally
+            {
+                if (added)
+                    Execute("DELETE FROM Closing WHERE PYear = 2000 AND Period = 1");
+            }
+        }
+    }
+}
