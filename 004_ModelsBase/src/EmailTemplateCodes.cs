@@ -5,7 +5,6 @@ namespace Models.Base
     {
         None = 0,
         Aask = 1,
-        AddAcademicSponserRequest = 2,
         AddOrientation = 3,
         AddOverTimeSymphonyRequest = 4,
         AddSecurityUserEmailTemplate = 5,
@@ -86,6 +85,8 @@ namespace Models.Base
         PermissionRequestFirstApproval = 131,
         PgSupervisionRequesEdit = 132,
         PushEvaluationElementsEmployee = 133,
+        // 2 is AdminComm's transaction reply template type (AC_TransactionTemplate).
+        AddAcademicSponserRequest = 134,
         RecruitmentEvaluation = 82,
         RecruitmentJobCandidateSubmittedAnswers = 83,
         RecruitmentUserEvaluation = 84,

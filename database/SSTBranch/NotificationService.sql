@@ -166,3 +166,33 @@ GO
 
 INSERT INTO EmployeesFlags (EmployeeCode, HeHasNoRightToReceiveVacationsBalancesReport) VALUES (1, 0)
 GO
+
+-- A pay-slip mailing of a payroll month (PYear, Period, its calculation CalculateNumber) for the sections or mail groups
+-- in SectionCode (comma-separated; Status 1 all, 2 sections, 3 groups) or all; one detail row an employee with the net
+-- mailed and whether it was sent (EmailPaySlip screen, BLL.NotificationService.NotifPaySlipRepository).
+CREATE TABLE NotifPaySlip (
+    NotifPaySlipCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    PYear SMALLINT NOT NULL,
+    Period TINYINT NOT NULL,
+    CalculateNumber TINYINT NOT NULL DEFAULT 1,
+    CreatedBy INT NOT NULL,
+    CreationDate DATETIME NOT NULL,
+    ModifiedBy INT NULL,
+    ModificationDate DATETIME NULL,
+    SectionCode NVARCHAR(MAX) NULL,
+    Status TINYINT NULL,
+    EmployeeType TINYINT NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE NotifPaySlipDetail (
+    NotifPaySlipDetailCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    NotifPaySlipCode INT NOT NULL,
+    EmployeeCode INT NOT NULL,
+    EMail NVARCHAR(200) NULL,
+    Net FLOAT NULL,
+    IsSent BIT NOT NULL DEFAULT 0,
+    SentDate DATETIME NULL,
+    Reason NVARCHAR(MAX) NULL
+)
+GO

@@ -154,10 +154,10 @@ GO
 
 -- The mails of the academic requests' save and cancel (Models.Base.EmailTemplateCodes, read by number when the request type
 -- sends e-mail notifications): each body names only members every request's fields class fills (EmployeeName, EmployeeCode,
--- RequestDate, SignatoryName, ReceiverUserNameEn). Type 2 may already be there under another name (AdminComm.sql).
+-- RequestDate, SignatoryName, ReceiverUserNameEn).
 INSERT INTO EmailTemplateType (EmailTemplateTypeCode, Name, Arabic_Name, AppModuleCode)
 SELECT v.Code, v.Name, v.Arabic_Name, 1 FROM (VALUES
-    (2, N'New sponsoring request', N'طلب رعاية جديد'),
+    (134, N'New sponsoring request', N'طلب رعاية جديد'),
     (8, N'New academic award request', N'طلب جائزة أكاديمية جديد'),
     (11, N'Academic award request cancelled', N'إلغاء طلب جائزة أكاديمية'),
     (16, N'Professional development and community service request cancelled', N'إلغاء طلب تطوير مهني وخدمة مجتمع'),
@@ -184,7 +184,7 @@ GO
 INSERT INTO EmailTemplate (EmailTemplateTypeCode, Name, Arabic_Name, Subject, Body, IsDefault, AppModuleCode)
 SELECT v.Code, v.Name, v.Name, v.Name, N'<p>@Model.ReceiverUserNameEn,</p><p>' + v.Name
     + N': @Model.EmployeeName (@Model.EmployeeCode), request date @Model.RequestDate, by @Model.SignatoryName.</p>', 1, 1 FROM (VALUES
-    (2, N'New sponsoring request'), (8, N'New academic award request'), (11, N'Academic award request cancelled'),
+    (134, N'New sponsoring request'), (8, N'New academic award request'), (11, N'Academic award request cancelled'),
     (16, N'Professional development and community service request cancelled'), (17, N'Committee request cancelled'),
     (19, N'Scientific activity request cancelled'), (20, N'New co/extra-curricular activity request'),
     (21, N'Co/extra-curricular activity request cancelled'), (28, N'New committee request'),

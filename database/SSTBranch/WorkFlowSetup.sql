@@ -418,3 +418,12 @@ INSERT INTO Closing (PYear, Period)
 SELECT YEAR(DATEADD(MONTH, -1, GETDATE())), MONTH(DATEADD(MONTH, -1, GETDATE()))
 WHERE NOT EXISTS (SELECT 1 FROM Closing)
 GO
+
+-- The permission statuses the multiple permission requests form offers (LookupRepository.GetPermissionStatuses).
+IF OBJECT_ID(N'PermissionStatus', 'U') IS NULL
+CREATE TABLE PermissionStatus (
+    PermissionStatusCode INT NOT NULL PRIMARY KEY,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL
+)
+GO

@@ -173,5 +173,99 @@ namespace HRSuite.Tests
             track.ModelState.AddModelError("RequestTypeId", "required");
             Assert.Equal(false, Member(Assert.IsType<JsonResult>(track.Save(new ApiCompleteTrackModel()).Result).Data, "success"));
         }
+
+        /// <summary>The permission waiting for admin's signature, as the signer's list shows it.</summary>
+        private static PermissionRequestModel WaitingPermission(string reason)
+        {
+            Execute("INSERT INTO WF_PermissionRequest (EmployeeId, TimePermissionCode, PermissionsDate, TotalMinutes, Reason, MainType, DepartmentApproval, TrackCode, AddBy, AddDate) " +
+                    "VALUES (1, 1, GETDATE(), 45, @reason, 0, 0, 1, 1, GETDATE()); INSERT INTO WF_PermissionRequestSignature (PermissionRequestId, StepNumber, UserCode, UserId, Turn, Closed, Approved) " +
+                    "SELECT PermissionRequestId, 1, 1, 1, 0, 0, 0 FROM WF_PermissionRequest WHERE Reason = @reason", new { reason });
+            var listed = (DataSourceResult)Assert.IsType<JsonResult>(Open(new PermissionRequestSignatureController()).PermissionRequest_Read(All, new RequestSearch(), true)).Data;
+            return Assert.Single(listed.Data.Cast<PermissionRequestModel>(), p => p.Reason == reason);
+        }
+
+        /// <summary>
+        /// The site's folder as its host maps "~/" (the report definitions are read from there, the links made from "/"): an
+        /// application domain of its own, where the signed-in admin's requests reach the controllers.
+        /// </summary>
+        public class Site : MarshalByRefObject
+        {
+            private static T InRequest<T>(T controller) where T : Controller
+            {
+                Open(controller);
+                var session = HttpContext.Current.Session;
+                HttpContext.Current = new HttpContext(new System.Web.Hosting.SimpleWorkerRequest("WorkFlow", "", new StringWriter()));
+                SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer("wftime", new SessionStateItemCollection(),
+                    new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+                foreach (string key in session.Keys)
+                    HttpContext.Current.Session[key] = session[key];
+                controller.ControllerContext = new ControllerContext(new RequestContext(new HttpContextWrapper(HttpContext.Current), new RouteData()), controller);
+                return controller;
+            }
+
+            public string ReportPdf(string report)
+            {
+                InRequest(new PermissionRequestSignatureController());
+                var answer = new ReportPermissionRequestDetailsController().Get(report);
+                return answer.Content.Headers.ContentType.MediaType + " " + System.Text.Encoding.ASCII.GetString(answer.Content.ReadAsByteArrayAsync().Result);
+            }
+
+            /// <summary>The list's Sign link: the ids encrypted by Common/EncryptUrl, then the form it opens.</summary>
+            public long[] SignForm(int signature, long request)
+            {
+                var common = InRequest(new ERPWeb.Controllers.CommonController());
+                common.Url = new UrlHelper(common.ControllerContext.RequestContext, new RouteCollection());
+                var url = (string)Member(((JsonResult)common.EncryptUrl(new Dictionary<string, string> { { "id", signature.ToString() },
+                    { "strRequestId", request.ToString() } }, "PermissionRequestSignature", "WorkFlow")).Data, "url");
+                var query = HttpUtility.ParseQueryString(url.Substring(url.IndexOf('?')));
+                var form = InRequest(new PermissionRequestSignatureController());
+                form.Url = new UrlHelper(form.ControllerContext.RequestContext, new RouteCollection());
+                var model = (PermissionRequestSignatureModel)((ViewResult)form.Save(query["strId"], query["strRequestId"]).Result).Model;
+                return new long[] { model.PermissionRequestSignatureId, model.PermissionRequestId };
+            }
+        }
+
+        private static T InSite<T>(Func<Site, T> job)
+        {
+            string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "002_ERPWeb")) + Path.DirectorySeparatorChar;
+            var domain = AppDomain.CreateDomain("erpweb-wftime-" + Guid.NewGuid().ToString("N"), null,
+                new AppDomainSetup { ApplicationBase = root, PrivateBinPath = "bin", ConfigurationFile = Path.Combine(root, "Web.config") });
+            domain.SetData(".appDomain", "*");
+            domain.SetData(".appPath", root);
+            domain.SetData(".appVPath", "/");
+            domain.SetData(".hostingVirtualPath", "/");
+            domain.SetData(".:!MonoAspNetHostedApp!:.", "yes");
+            try
+            {
+                return job((Site)domain.CreateInstanceFromAndUnwrap(typeof(Site).Assembly.Location, typeof(Site).FullName));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        [Fact]
+        public void APermissionRequestsReportIsThePdfOfItsRow_ThroughTheAreasReportRoute()
+        {
+            var routes = new RouteCollection();
+            new WorkFlowAreaRegistration().RegisterArea(new AreaRegistrationContext("WorkFlow", routes));
+            Assert.Contains(routes.OfType<Route>(), r => r.Url == "WorkFlow/api/{controller}/{id}");
+
+            var request = WaitingPermission("report " + Employee);
+            var pdf = InSite(site => site.ReportPdf("Areas/WorkFlow/Reports/PermissionRequest.trdx?name=" + request.PermissionRequestId));
+            Assert.StartsWith("application/pdf %PDF", pdf);
+            Assert.Contains("Report: Permission request", pdf);
+            Assert.Contains("| " + request.PermissionRequestId + " | 1 |", pdf);
+            Assert.Contains("| 45 | report " + Employee + " |", pdf);
+        }
+
+        [Fact]
+        public void TheSignersListLinkOpensThePermissionSignFormWithItsEncryptedIds()
+        {
+            var request = WaitingPermission("sign " + Employee);
+            var signature = request.PermissionRequestSignatures[0].PermissionRequestSignatureId;
+            Assert.Equal(new long[] { signature, request.PermissionRequestId.Value }, InSite(site => site.SignForm(signature, request.PermissionRequestId.Value)));
+        }
     }
 }

@@ -6,9 +6,12 @@ using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
 using System.Web.SessionState;
+using BLL.Common;
 using ERPWeb.Areas.WFAcademic;
 using ERPWeb.Areas.WFAcademic.Controllers;
+using ERPWeb.Helper;
 using Kendo.Mvc.UI;
+using Models.Base;
 using Models.Base.Resources;
 using Models.Common;
 using Models.SSTWebClients;
@@ -131,6 +134,35 @@ namespace HRSuite.Tests
             var result = Open(new AwardSignatureController(service), User(null)).Save(new ApiMasterRequestsSignatureModel { MasterRequestCode = 5 }).Result;
             Assert.Equal(false, Field(result, "status"));
             Assert.Equal(ValidationMessageRes.SelectAnotherOption, Field(result, "message"));
+        }
+
+        [Fact]
+        public void EachSaveAndCancelMailOfTheAcademicRequestsHasATemplateThatRendersWithItsControllersFields()
+        {
+            // the template each controller reads by number (branch database) and renders with the fields class it fills
+            var sent = new Dictionary<EmailTemplateCodes, object>
+            {
+                [EmailTemplateCodes.ApplyRequestAcceptedInAcademicAwardRequest] = new AwardRequestFields(), [EmailTemplateCodes.CancelAcademicAwardRequest] = new AwardRequestFields(),
+                [EmailTemplateCodes.CoExtraCurricularActivityRequestAdd] = new CoExtraCurricularActivityRequestFields(),
+                [EmailTemplateCodes.CoExtraCurricularActivityRequestCancel] = new CoExtraCurricularActivityRequestFields(),
+                [EmailTemplateCodes.CreateCommitteRequest] = new CommitteeRequestFields(), [EmailTemplateCodes.CancelRequest] = new CommitteeRequestFields(),
+                [EmailTemplateCodes.NewPGSupervisionRequest] = new PgSupervisionRequestFields(), [EmailTemplateCodes.PgSupervisionRequesEdit] = new PgSupervisionRequestFields(),
+                [EmailTemplateCodes.general_request_sendemail] = new ProfDevCommunityServiceFields(), [EmailTemplateCodes.cancelPublicServiceRequest] = new ProfDevCommunityServiceFields(),
+                [EmailTemplateCodes.NsrDecisionPublicationRequest] = new PublicationRequestFields(), [EmailTemplateCodes.NsrCancelDecisionPublicationRequest] = new PublicationRequestFields(),
+                [EmailTemplateCodes.ResearchProfileRequestNewRequestSent] = new AcademicResearchProfileFields(), [EmailTemplateCodes.ResearchProfileRequestCancel] = new AcademicResearchProfileFields(),
+                [EmailTemplateCodes.NewScientificActivityRequest] = new ScientificActivityRequestFields(), [EmailTemplateCodes.CancelScientificActivityRequestAlert] = new ScientificActivityRequestFields(),
+                [EmailTemplateCodes.AddAcademicSponserRequest] = new SponserRequestFields(), [EmailTemplateCodes.RejectAcademicSponserRequest] = new SponserRequestFields(),
+                [EmailTemplateCodes.StructInstCapBuildExpansionRequestSending] = new StructInstCapBuildExpansionRequestFields(),
+                [EmailTemplateCodes.StructInstCapBuildExpansionRequestCanceling] = new StructInstCapBuildExpansionRequestFields()
+            };
+            var templates = new EmailTemplateRepository("Data Source=127.0.0.1,1433;Initial Catalog=SSTBranch;User ID=sa;Password=;MultipleActiveResultSets=true", Languages.English);
+            foreach (var mail in sent)
+            {
+                mail.Value.GetType().GetProperty("EmployeeName").SetValue(mail.Value, "Employee of " + mail.Key);
+                var template = templates.GetEmailTemplate((int)mail.Key, 0);
+                Assert.True(template != null, "no template " + mail.Key);
+                Assert.Contains("Employee of " + mail.Key, template.Body.RazorParse(mail.Value));
+            }
         }
     }
 }

@@ -135,19 +135,27 @@ namespace HRSuite.Tests
                 "INSERT INTO Department (DepartmentCode, Name, DivisionCode) VALUES (@department, @department, @division), (@related, @related, @division); " +
                 "INSERT INTO Section (SectionCode, Name, Arabic_Name, DepartmentCode, LocationCode) VALUES (@section, @section, @section, @department, 1), (@relatedSection, @relatedSection, @relatedSection, @related, 1)",
                 new { division, department, related, section, relatedSection });
-            var service = new ERPWeb.Areas.Appraisal.Services.ApiAppraisalService(new IntegrationManager());
-            List<SectionRelationshipModel> Read() => Rows<SectionRelationshipModel>(
-                Open(new ERPWeb.Areas.Appraisal.Controllers.DepartmentRelationshipApiController(service)).SectionRelationship_Read(All, department, related, section).Result);
-            void Save(bool selected) => Open(new ERPWeb.Areas.Appraisal.Controllers.DepartmentRelationshipApiController(service)).Save(
-                new List<SectionRelationshipModel> { new SectionRelationshipModel { SectionCode = section, RelatedSectionCode = relatedSection, IsSelected = selected } }, department, related).Wait();
+            try
+            {
+                var service = new ERPWeb.Areas.Appraisal.Services.ApiAppraisalService(new IntegrationManager());
+                List<SectionRelationshipModel> Read() => Rows<SectionRelationshipModel>(
+                    Open(new ERPWeb.Areas.Appraisal.Controllers.DepartmentRelationshipApiController(service)).SectionRelationship_Read(All, department, related, section).Result);
+                void Save(bool selected) => Open(new ERPWeb.Areas.Appraisal.Controllers.DepartmentRelationshipApiController(service)).Save(
+                    new List<SectionRelationshipModel> { new SectionRelationshipModel { SectionCode = section, RelatedSectionCode = relatedSection, IsSelected = selected } }, department, related).Wait();
 
-            Assert.False(Assert.Single(Read()).IsSelected);
-            Save(true);
-            var row = Assert.Single(Read());
-            Assert.Equal((relatedSection, relatedSection, true), (row.RelatedSectionCode, row.RelatedSectionName, row.IsSelected));
-            Assert.Equal(new[] { department }, service.GetRelatedDepartmentLst(related).Result.Response.ToArray());
-            Save(false);
-            Assert.False(Assert.Single(Read()).IsSelected);
+                Assert.False(Assert.Single(Read()).IsSelected);
+                Save(true);
+                var row = Assert.Single(Read());
+                Assert.Equal((relatedSection, relatedSection, true), (row.RelatedSectionCode, row.RelatedSectionName, row.IsSelected));
+                Assert.Equal(new[] { department }, service.GetRelatedDepartmentLst(related).Result.Response.ToArray());
+                Save(false);
+                Assert.False(Assert.Single(Read()).IsSelected);
+            }
+            finally
+            {
+                Execute("DELETE FROM Section WHERE SectionCode IN (@section, @relatedSection); DELETE FROM Department WHERE DepartmentCode IN (@department, @related); " +
+                    "DELETE FROM Division WHERE DivisionCode = @division", new { division, department, related, section, relatedSection });
+            }
         }
 
         [Fact]

@@ -1,11 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.IO;
 using System.Net;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
 using System.Web.SessionState;
+using Dapper;
 using ERPWeb.Areas.WorkFlow;
 using ERPWeb.Areas.WorkFlow.Controllers;
 using Models.Base;
@@ -13,6 +17,7 @@ using Models.Base.Resources;
 using Models.Common;
 using Models.SSTWebClients;
 using Models.WorkFlow;
+using Models.WorkFlow.ApiDto;
 using SST.Integration;
 using Xunit;
 
@@ -111,6 +116,100 @@ namespace HRSuite.Tests
                 var data = Assert.IsType<JsonResult>(controller.CheckEmployeesHaveTrack("1", "2", "3", new List<int> { 56 }).Result).Data;
                 Assert.Equal("POST /" + ApiEndPoints.CheckEmployeesHaveTrack, served.Result.Method + " " + served.Result.Path);
                 Assert.Equal(true, Member(data, "isFound"));
+            }
+        }
+
+        private const string Branch = "Data Source=127.0.0.1,1433;Initial Catalog=SSTBranch;User ID=sa;Password=;MultipleActiveResultSets=true";
+
+        /// <summary>The controller opened for admin on the branch database, the client's APIs at the web API stand-in (127.0.0.1:8090), which works on that database.</summary>
+        private static T OpenAdmin<T>(T controller) where T : Controller
+        {
+            var user = new LoggedUser { UserCode = 1, UserName = "admin", EmployeeCode = 1, UserPrivileges = new List<int>(), Client = new ClientModel { ClientCode = 1 },
+                SelectedBranch = new BranchModel { BranchId = 1, ClientCode = 1, ServerName = "127.0.0.1,1433", DatabaseName = "SSTBranch", BranchAppConnection = Branch } };
+            foreach (var api in new[] { ClientApi.Workflow, ClientApi.ERP, ClientApi.Personal, ClientApi.Attendance })
+                user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)api, ApiUrl = "http://127.0.0.1:8090/" + api, IsActive = true });
+            Open(controller, user);
+            HttpContext.Current.Session["BranchAppConnection"] = Branch;
+            return controller;
+        }
+
+        /// <summary>The action's result, its continuations run on the request as the site runs them (HttpContext.Current kept after each await).</summary>
+        private static T OnRequest<T>(Func<Task<T>> action)
+        {
+            var previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new OnTheRequest(HttpContext.Current));
+            var flow = ExecutionContext.SuppressFlow();
+            try
+            {
+                return action().Result;
+            }
+            finally
+            {
+                flow.Undo();
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+        }
+
+        private sealed class OnTheRequest : SynchronizationContext
+        {
+            private readonly HttpContext _context;
+
+            public OnTheRequest(HttpContext context) => _context = context;
+
+            public override void Post(SendOrPostCallback d, object state) =>
+                ThreadPool.QueueUserWorkItem(_ => { SetSynchronizationContext(this); HttpContext.Current = _context; using (ExecutionContext.SuppressFlow()) d(state); });
+        }
+
+        [Fact]
+        public void ARequestTypeOfTheBranchDatabaseIsTheOneTheRequestTypeScreenShowsEditsAndDeletes()
+        {
+            string name = "type " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            using (var connection = new SqlConnection(Branch))
+            {
+                int id = connection.ExecuteScalar<int>("INSERT INTO WF_RequestType (RequestTypeName, RequestTypeNameEn) VALUES (@name, @name); SELECT CAST(SCOPE_IDENTITY() AS INT)", new { name });
+                var shown = (ApiRequestTypeModel)Assert.IsType<ViewResult>(OpenAdmin(new RequestTypeApiController(new ApiWorkFlowService(new IntegrationManager(), null))).Save((int?)id).Result).Model;
+                Assert.Equal(name, shown.RequestTypeName);
+
+                shown.RequestTypeName = name + " edited";
+                shown.SignatureApprovedCommentMandatory = true;
+                var saved = OpenAdmin(new RequestTypeApiController(new ApiWorkFlowService(new IntegrationManager(), null))).Save(shown).Result;
+                Assert.Equal(true, Member(Assert.IsType<JsonResult>(saved).Data, "Success"));
+                Assert.Equal(1, connection.ExecuteScalar<int>("SELECT COUNT(1) FROM WF_RequestType WHERE RequestTypeId = @id AND SignatureApprovedCommentMandatory = 1 " +
+                    "AND (RequestTypeName = @edited OR RequestTypeNameEn = @edited)", new { id, edited = name + " edited" }));
+
+                var deleted = OpenAdmin(new RequestTypeApiController(new ApiWorkFlowService(new IntegrationManager(), null))).Delete(id).Result;
+                Assert.Equal(true, Member(Assert.IsType<JsonResult>(deleted).Data, "Success"));
+                Assert.Equal(0, connection.ExecuteScalar<int>("SELECT COUNT(1) FROM WF_RequestType WHERE RequestTypeId = @id", new { id }));
+            }
+        }
+
+        [Fact]
+        public void ATrackSavedOnTheTrackScreenIsOneOfTheBranchDatabaseAndItsDeleteTakesItsSteps()
+        {
+            int type = 900000 + new Random().Next(99999);
+            var saved = OpenAdmin(new TrackApiController(new ApiWorkFlowService(new IntegrationManager(), null))).Save(new ApiCompleteTrackModel { RequestTypeId = type }).Result;
+            Assert.Equal(true, Member(Assert.IsType<JsonResult>(saved).Data, "success"));
+            using (var connection = new SqlConnection(Branch))
+            {
+                int track = connection.QuerySingle<int>("SELECT TrackId FROM WF_Track WHERE RequestTypeId = @type", new { type });
+                connection.Execute("INSERT INTO WF_TrackDetail (TrackId, StepNumber, UserId) VALUES (@track, 1, 1)", new { track });
+
+                var deleted = OpenAdmin(new TrackApiController(new ApiWorkFlowService(new IntegrationManager(), null))).Delete(track).Result;
+                Assert.Equal(true, Member(Assert.IsType<JsonResult>(deleted).Data, "success"));
+                Assert.Equal(0, connection.ExecuteScalar<int>("SELECT (SELECT COUNT(1) FROM WF_Track WHERE TrackId = @track) + (SELECT COUNT(1) FROM WF_TrackDetail WHERE TrackId = @track)", new { track }));
+            }
+        }
+
+        [Fact]
+        public void AFingerprintRequestFormOpensOnTheTypesDefaultTrackAtTheLastClosedMonth()
+        {
+            var controller = OpenAdmin(new FingerPrintRequestApiController(new ApiWorkFlowService(new IntegrationManager(), null)));
+            var form = Assert.IsType<ViewResult>(OnRequest(() => controller.Save((long?)null, null)));
+            using (var connection = new SqlConnection(Branch))
+            {
+                Assert.Equal(connection.QuerySingle<int>("SELECT TrackId FROM WF_Track WHERE RequestTypeId = 6 AND IsDefault = 1"), ((ApiFingerPrintRequestModel)form.Model).TrackCode);
+                var closed = connection.QueryFirst("SELECT TOP 1 PYear, Period FROM Closing ORDER BY PYear DESC, Period DESC");
+                Assert.Equal(new DateTime((int)closed.PYear, (int)closed.Period, 1), (DateTime)form.ViewBag.MonthStartDate);
             }
         }
     }

@@ -42,7 +42,7 @@ namespace WebApi
                     return chained;
                 if (AnswerWork(route, ids, scope, keys, query, body, connectionString, language) is string worked)
                     return worked;
-                if (AnswerSetup(route, ids, scope, actionBy, keys, body, connectionString, language) is string setUp)
+                if (AnswerSetup(route, ids, scope, actionBy, keys, query, body, connectionString, language) is string setUp)
                     return setUp;
                 if (AnswerLookup(route, scope, keys, query, body, connectionString, language) is string looked)
                     return looked;

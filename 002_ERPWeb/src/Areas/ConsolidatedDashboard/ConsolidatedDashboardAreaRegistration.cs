@@ -1,3 +1,4 @@
+using System.Web.Http;
 using System.Web.Mvc;
 
 namespace ERPWeb.Areas.ConsolidatedDashboard
@@ -14,6 +15,8 @@ namespace ERPWeb.Areas.ConsolidatedDashboard
 
         public override void RegisterArea(AreaRegistrationContext context) 
         {
+            context.Routes.MapHttpRoute("ConsolidatedDashboard_DefaultApi", "ConsolidatedDashboard/api/{controller}/{id}", new { id = System.Web.Http.RouteParameter.Optional });
+
             context.MapRoute(
                 "ConsolidatedDashboard_default",
                 "ConsolidatedDashboard/{controller}/{action}/{id}",

@@ -3,12 +3,11 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using System.Web.Mvc;
+using BLL.Base;
 using OfficeOpenXml;
 using ERPWeb.Areas.WorkFlow;
 using ERPWeb.Controllers;
 using ERPWeb.Helper;
-using ERPWeb.Util;
-using ERPWeb.Util.Classes.Filters;
 using Kendo.Mvc.UI;
 using Models.Common;
 using Models.WorkFlow;
@@ -16,6 +15,8 @@ using SST.Integration.Dto;
 
 namespace ERPWeb.Areas.Attendance.Controllers
 {
+    using Models = global::Models;
+
     /// <summary>
     /// Position tasks live behind the workflow service; this controller only forwards calls and
     /// maps the replies into Kendo and JSON results.

@@ -73,7 +73,7 @@ namespace ERPWeb.Areas.ConsolidatedDashboard.Controllers
                 //get branch
                 var branchRepo = (new BranchRepository(AppConnectionString, ClientCode, CurrentLanguage));
                 var branch = branchRepo.GetById(model.BranchCode);
-                var gpConn = ConnectionStringData.GetConnectionString(null, branch.PayrollServerName, branch.PayrollDataBaseName);
+                var gpConn = ConnectionStringData.GetConnectionString(null, branch.ServerName, branch.DatabaseName);
                 var employeesObj = new EmployeeRepository(gpConn, CurrentLanguage);
                 var emp = employeesObj.GetEmployeeName(model.EmployeeCode);
 

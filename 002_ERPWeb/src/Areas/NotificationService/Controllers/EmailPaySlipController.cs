@@ -17,6 +17,7 @@ using ERPWeb.Models;
 using System.Linq;
 using Models.NotificationService.Resources;
 using BLL.Base;
+using Models.Common;
 
 namespace ERPWeb.Areas.NotificationService.Controllers
 {
