@@ -320,3 +320,43 @@ INSERT INTO SecurityGroupDetail (SecurityGroupID, PrivilegeID, CreationDate, Cre
 SELECT 1, v.ID, GETDATE(), 1 FROM (VALUES (2217), (2218), (2219)) AS v (ID)
 WHERE NOT EXISTS (SELECT 1 FROM SecurityGroupDetail d WHERE d.SecurityGroupID = 1 AND d.PrivilegeID = v.ID)
 GO
+
+-- The incoming transactions' referral (IncomingTransactionController): the released transaction's year and issuing
+-- authority's serial, who last changed it, its steps, the transactions tied to it and the locations that saw it; the
+-- enquiry's Hijri date.
+ALTER TABLE AC_Transaction ADD TransactionYear TINYINT NULL, AuthoritySerial NVARCHAR(50) NULL, ModifiedBy INT NULL, ModificationDate DATETIME NULL, ModificationDateHijri NVARCHAR(20) NULL
+GO
+
+ALTER TABLE AC_TransactionEnquiry ADD CreationDateHijri NVARCHAR(20) NULL
+GO
+
+-- AuthorityReleaseCode: the authority that released (or returned) the transaction; AuthorityExportCode: the one it went to.
+CREATE TABLE AC_TransactionHistory (
+    TransactionHistoryCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    TransactionCode INT NOT NULL,
+    TransactionStatusCode INT NOT NULL,
+    ChangedBy INT NOT NULL,
+    ChangeDate DATETIME NOT NULL,
+    ChangeDateHijri NVARCHAR(20) NULL,
+    Comment NVARCHAR(MAX) NULL,
+    AuthorityReleaseCode INT NULL,
+    AuthorityExportCode INT NULL
+)
+GO
+
+CREATE TABLE AC_TransactionRelated (
+    TransactionRelatedCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    TransactionCode INT NOT NULL,
+    RelatedTransactionCode INT NOT NULL,
+    CreatedBy INT NULL,
+    CreationDate DATETIME NULL,
+    CreationDateHijri NVARCHAR(20) NULL
+)
+GO
+
+CREATE TABLE AC_TransactionLocation (
+    TransactionCode INT NOT NULL,
+    LocationCode INT NOT NULL,
+    PRIMARY KEY (TransactionCode, LocationCode)
+)
+GO

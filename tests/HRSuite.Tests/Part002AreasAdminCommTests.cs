@@ -236,7 +236,7 @@ namespace HRSuite.Tests
             var user = Admin(a[2]);
 
             var archived = Rows<TransactionModel>(Open(new TransactionArchiveController(), user).TransactionArchive_Read(All, new TransactionSearch()));
-            Assert.Equal(new long[] { closed }, archived.Where(t => t.LocationCode == Loc).Select(t => t.TransactionCode));
+            Assert.Equal(new int?[] { closed }, archived.Where(t => t.LocationCode == Loc).Select(t => t.TransactionCode));
 
             var statistics = (List<TransactionStatistic>)Assert.IsType<JsonResult>(Open(new AdminCommDashboardController(), user).GetTransactionsStatistics(office)).Data;
             Assert.Equal(new[] { "1:2", "3:1" }, statistics.Select(s => s.Code + ":" + s.Count));

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
@@ -211,6 +212,28 @@ namespace HRSuite.Tests
                 var closed = connection.QueryFirst("SELECT TOP 1 PYear, Period FROM Closing ORDER BY PYear DESC, Period DESC");
                 Assert.Equal(new DateTime((int)closed.PYear, (int)closed.Period, 1), (DateTime)form.ViewBag.MonthStartDate);
             }
+        }
+
+        [Fact]
+        public void AFingerprintRequestSavedListsItsSignatureWithTheIdsTheSignFormTakesAndItsSignatureApprovesIt()
+        {
+            var day = new DateTime(2000, 1, 1).AddDays(new Random().Next(9000));
+            var saved = OnRequest(() => OpenAdmin(new FingerPrintRequestApiController(new ApiWorkFlowService(new IntegrationManager(), null)))
+                .Save(new ApiFingerPrintRequestModel { EmployeeId = 1, RequestDate = day, RecordAddBy = 1 }));
+            Assert.Equal(true, Member(Assert.IsType<JsonResult>(saved).Data, "Item1"));
+
+            Func<List<FingerPrintRequestSignatureGridModel>> listed = () => ((IEnumerable<FingerPrintRequestSignatureGridModel>)((Kendo.Mvc.UI.DataSourceResult)Assert.IsType<JsonResult>(
+                OnRequest(() => OpenAdmin(new FingerPrintRequestSignatureApiController(new ApiWorkFlowService(new IntegrationManager(), null)))
+                    .FingerPrintRequest_Read(new Kendo.Mvc.UI.DataSourceRequest { Page = 1, PageSize = 1000 }, new RequestSearch(), null))).Data).Data)
+                .Where(p => p.RequestDate == day).ToList();
+            var row = Assert.Single(listed());
+            Assert.True(row.FingerPrintRequestSignatureId > 0 && row.FingerPrintRequestId > 0);
+
+            var signed = OnRequest(() => OpenAdmin(new FingerPrintRequestSignatureApiController(new ApiWorkFlowService(new IntegrationManager(), null))).Save(
+                new List<ApiFingerPrintRequestSignatureModel> { new ApiFingerPrintRequestSignatureModel { FingerPrintRequestSignatureId = row.FingerPrintRequestSignatureId, FingerPrintRequestId = row.FingerPrintRequestId, Approved = 1 } }));
+            Assert.Equal(true, Member(Assert.IsType<JsonResult>(signed).Data, "IsSuccess"));
+            Assert.Empty(listed());
+            Assert.Equal(1, OnRequest(() => new ApiWorkFlowService(new IntegrationManager(), null).GetFingerPrintRequest(row.FingerPrintRequestId)).Response.DepartmentApproval);
         }
     }
 }

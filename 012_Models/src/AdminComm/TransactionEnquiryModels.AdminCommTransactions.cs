@@ -6,7 +6,7 @@ namespace Models.AdminComm
     /// <summary>An enquiry put to an authority on a transaction (table AC_TransactionEnquiry) and its first answer.</summary>
     public partial class TransactionEnquiryModel
     {
-        public int TransactionEnquiryId { get; set; }
+        public int? TransactionEnquiryId { get; set; }
         public int TransactionCode { get; set; }
         public long? TransactionSerial { get; set; }
         public string Subject { get; set; }

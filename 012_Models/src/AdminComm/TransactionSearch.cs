@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Models.AdminComm
 {
     /// <summary>The search of the transaction lists: the user's authorities and location, and the filters of the screen.</summary>
-    public class TransactionSearch
+    public partial class TransactionSearch
     {
         /// <summary>The authorities of the signed-in user: a transaction of, or sent to, one of them is listed.</summary>
         public IEnumerable<int?> MyAuthoritiesIdz { get; set; }

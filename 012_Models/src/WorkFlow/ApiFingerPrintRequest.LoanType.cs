@@ -7,6 +7,7 @@ namespace Models.WorkFlow
     {
         public int EmployeeId { get; set; }
         public int TrackCode { get; set; }
+        public int? FingerPrintTypeCode { get; set; }
         /// <summary>The fingerprint type's name in the screen's language (set by the screen).</summary>
         public string FingerPrintTypeName { get; set; }
         public List<ApiFingerPrintRequestSignatureModel> FingerPrintRequestSignature { get; set; }

@@ -60,5 +60,9 @@ namespace Models.WorkFlow
     {
         public long? VacationRequestId { get; set; }
         public double UnitNumber { get; set; }
+        /// <summary>The signature row a signature list's item stands for (with its step and, for a client's list, its branch).</summary>
+        public int? VacationRequestSignatureId { get; set; }
+        public int? StepNumber { get; set; }
+        public int? BranchId { get; set; }
     }
 }

@@ -33,9 +33,12 @@ namespace BLL.AdminComm
         {
             using (var connection = new SqlConnection(ConnectionString))
             {
-                return connection.QueryFirstOrDefault<TransactionModel>(
+                var model = connection.QueryFirstOrDefault<TransactionModel>(
                     "SELECT TransactionCode, TransactionNo, TransactionSerial, Subject, AuthorityCode, TransactionStatusCode, TransactionDate, IsExternal, LocationCode FROM AC_Transaction WHERE TransactionCode = @transactionCode",
                     new { transactionCode });
+                if (model != null)
+                    model.AuthorityRelease = new AuthorityRepository(ConnectionString, LanguageId).GetById(model.AuthorityCode) ?? new AuthorityModel();
+                return model;
             }
         }
 
@@ -84,6 +87,13 @@ namespace BLL.AdminComm
         {
             using (var connection = new SqlConnection(ConnectionString))
             {
+                if (!model.TransactionEnquiryId.HasValue)
+                {
+                    OperationResult = connection.Execute(
+                        "INSERT INTO AC_TransactionEnquiry (TransactionCode, AuthorityCode, EnquiryContent, Status, PenaltyDepartmentCode, CreatedBy, CreationDate, CreationDateHijri) " +
+                        "VALUES (@TransactionCode, @AuthorityCode, @EnquiryContent, @Status, @PenaltyDepartmentCode, @CreatedBy, @CreationDate, @CreationDateHijri)", model);
+                    return;
+                }
                 OperationResult = connection.Execute(
                     "UPDATE AC_TransactionEnquiry SET Status = @Status, AuthorityUserCode = @AuthorityUserCode, ReplyContent = @ReplyContent, PenaltyDepartmentCode = @PenaltyDepartmentCode, " +
                     "ModifiedBy = @ModifiedBy, ModificationDate = @ModificationDate, ModificationDateHijri = @ModificationDateHijri WHERE TransactionEnquiryId = @TransactionEnquiryId", model);

@@ -62,11 +62,11 @@ namespace BLL.Common
         }
 
         /// <summary>The latest notification about this entity of one of these types, 0 when there is none.</summary>
-        public long GetNotificationCodeByEntityCodeAndType(long entityCode, params int[] notificationTypeCodes)
+        public int GetNotificationCodeByEntityCodeAndType(long entityCode, params int[] notificationTypeCodes)
         {
             using (var connection = new SqlConnection(ConnectionString))
             {
-                return connection.QueryFirstOrDefault<long?>(
+                return connection.QueryFirstOrDefault<int?>(
                     "SELECT MAX(NotificationCode) FROM Notification WHERE EntityCode = @entityCode AND NotificationTypeCode IN @notificationTypeCodes",
                     new { entityCode, notificationTypeCodes }) ?? 0;
             }

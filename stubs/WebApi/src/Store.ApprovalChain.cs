@@ -43,6 +43,8 @@ namespace WebApi
             public int? Type;
             /// <summary>The properties of a request's details answer (its Navigation holding the request) that hold the request's employee.</summary>
             public string[] EmployeeHolders = new string[0];
+            /// <summary>A lookup the details carry beside the request: its holder, the lookup's family and the id both name.</summary>
+            public string[] Lookup;
             /// <summary>The request type a signature screen asks for, to the request type its requests are saved under.</summary>
             public Dictionary<int, int> SignedAs = new Dictionary<int, int>();
         }
@@ -103,7 +105,8 @@ namespace WebApi
             {
                 Name = "Workflow/FingerPrint", RequestFamilies = new[] { "Workflow/FingerPrintRequest" }, SignatureFamily = "Workflow/FingerPrintRequestSignature",
                 RequestId = "FingerPrintRequestId", Signatures = "FingerPrintRequestSignature", SignatureId = "FingerPrintRequestSignatureId",
-                Employee = "EmployeeId", Creator = "RecordAddBy", Navigation = "FingerPrintNavigation", Type = (int)Models.Base.RequestType.FingerPrintRequest
+                Employee = "EmployeeId", Creator = "RecordAddBy", Navigation = "FingerPrintNavigation", Type = (int)Models.Base.RequestType.FingerPrintRequest,
+                EmployeeHolders = new[] { "EmployeeInfo" }, Lookup = new[] { "FingerPrintTypeNavigation", "Workflow/FingerPrintType", "FingerPrintTypeCode" }
             }
         };
 
@@ -123,7 +126,7 @@ namespace WebApi
             }
             var chain = Chains.FirstOrDefault(c => c.RequestFamilies.Contains(route.Family, StringComparer.OrdinalIgnoreCase));
             if (chain != null && route.Kind == "read" && route.Holder == chain.Navigation && keys.Count > 0)
-                return Details(chain, Requests(chain, scope).FirstOrDefault(p => Same(Get(p, chain.RequestId), keys.Values.First())), connectionString, language);
+                return Details(chain, scope, Requests(chain, scope).FirstOrDefault(p => Same(Get(p, chain.RequestId), keys.Values.First())), connectionString, language);
             if (chain != null && route.Kind == "write" && body is JArray many && route.AnswerElement == route.BodyElement)
                 return new JArray(many.OfType<JObject>().ToList().Select(p => JObject.Parse(SaveRequest(chain, route, ids, scope, new Dictionary<string, string>(), p, actionBy,
                     connectionString, language)))).ToString(Formatting());
@@ -145,7 +148,7 @@ namespace WebApi
                 case "GetSignatureById":
                     return Requests(chain, scope).SelectMany(p => Rows(chain, p)).FirstOrDefault(p => Same(Get(p, chain.SignatureId), key))?.ToString(Formatting()) ?? string.Empty;
                 case "PrepareLoanRequestsSignatures":
-                    return Details(chain, Requests(chain, scope).FirstOrDefault(p => Same(Get(p, chain.RequestId), query["requestId"])), connectionString, language);
+                    return Details(chain, scope, Requests(chain, scope).FirstOrDefault(p => Same(Get(p, chain.RequestId), query["requestId"])), connectionString, language);
                 case "CancelRequest":
                     var cancel = body as JObject ?? new JObject();
                     var parentId = (string)Get(cancel, "ParentRequest") ?? query["id"];
@@ -157,7 +160,7 @@ namespace WebApi
         }
 
         /// <summary>A request's details as its signature form reads them: the request, and its employee (branch database).</summary>
-        private static string Details(Chain chain, JObject request, string connectionString, Languages language)
+        private string Details(Chain chain, string scope, JObject request, string connectionString, Languages language)
         {
             if (request == null)
                 return string.Empty;
@@ -165,6 +168,9 @@ namespace WebApi
             var answer = new JObject { [chain.Navigation] = request.DeepClone() };
             foreach (var name in chain.EmployeeHolders)
                 answer[name] = employee == null ? null : JObject.FromObject(employee);
+            if (chain.Lookup != null)
+                answer[chain.Lookup[0]] = FamilyOf(scope, chain.Lookup[1]).Items.Select(p => p.Data)
+                    .FirstOrDefault(p => Same(Get(p, chain.Lookup[2]), Get(request, chain.Lookup[2])?.ToString()))?.DeepClone();
             return answer.ToString(Formatting());
         }
 

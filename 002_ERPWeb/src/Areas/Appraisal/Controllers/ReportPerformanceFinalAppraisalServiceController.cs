@@ -164,7 +164,6 @@ namespace ERPWeb.Areas.Appraisal.Controllers
                 MemoryStream ms = new MemoryStream(bytes);
                 System.Drawing.Image img = System.Drawing.Image.FromStream(ms);
                 Bitmap bitmap = new Bitmap(img, new Size(150, 70));
-                bitmap.Save(ms, ImageFormat.Png);
                 ImageConverter converter = new ImageConverter();
                 byte[] data = (byte[])converter.ConvertTo(bitmap, typeof(byte[]));
 

@@ -208,7 +208,6 @@ namespace ERPWeb.Areas.ConsolidatedDashboard.Controllers
 
                 Bitmap bmp = new Bitmap(image, new Size(150, 70));
 
-                bmp.Save(memoryStream, ImageFormat.Png);
                 ImageConverter converter = new ImageConverter();
                 byte[] bits = (byte[])converter.ConvertTo(bmp, typeof(byte[]));
                 bmp.Dispose();

@@ -101,7 +101,6 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 var memoryStream = new MemoryStream(imageData);
                 Image image = Image.FromStream(memoryStream);
                 Bitmap newImage = new Bitmap(image, new Size(150, 70));
-                newImage.Save(memoryStream, ImageFormat.Png);
 
                 var converter = new ImageConverter();
                 var newImageData = (byte[])converter.ConvertTo(newImage, typeof(byte[]));

@@ -99,7 +99,6 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                 System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(img, new Size(150, 70));
 
-                bmp.Save(ms, ImageFormat.Png);
                 ImageConverter ic = new ImageConverter();
                 byte[] bytes = (byte[])ic.ConvertTo(bmp, typeof(byte[]));
                 bmp.Dispose();

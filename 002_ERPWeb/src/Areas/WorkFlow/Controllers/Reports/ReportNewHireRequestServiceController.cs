@@ -157,7 +157,6 @@ namespace ERPWeb.Areas.WorkFlow.Controllers.Reports
                 MemoryStream ms = new MemoryStream(bytes);
                 Image img = Image.FromStream(ms);
                 Bitmap b = new Bitmap(img, new Size(150, 70));
-                b.Save(ms, ImageFormat.Png);
 
                 ImageConverter converter = new ImageConverter();
                 byte[] resizedImage = (byte[])converter.ConvertTo(b, typeof(byte[]));
