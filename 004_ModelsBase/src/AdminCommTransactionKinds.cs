@@ -18,6 +18,12 @@ namespace Models.Base
         GalvobexCentralized = 1
     }
 
+    /// <summary>Who a transaction feature's mail goes to (the app module code its mail is logged under): the system's users.</summary>
+    public enum NotificationUserType
+    {
+        Users = 1
+    }
+
     /// <summary>The flow a transaction's mail belongs to (the app module code its mail is logged under).</summary>
     public enum TransactionFlow
     {

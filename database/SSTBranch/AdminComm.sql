@@ -360,3 +360,37 @@ CREATE TABLE AC_TransactionLocation (
     PRIMARY KEY (TransactionCode, LocationCode)
 )
 GO
+
+-- The transaction's features: whether a reply is asked of each authority it is sent to, the authorities its image
+-- (a copy for information) went to, and the replies (a referral to the main company is saved as one).
+ALTER TABLE AC_TransactionAuthority ADD NeedReply BIT NOT NULL DEFAULT 0
+GO
+
+ALTER TABLE AC_TransactionHistory ADD TransactionReplyCode INT NULL
+GO
+
+CREATE TABLE AC_TransactionAuthorityImage (
+    TransactionAuthorityImageCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    TransactionCode INT NOT NULL,
+    AuthorityCode INT NOT NULL,
+    LocationCode INT NULL,
+    SendImageDate DATETIME NULL,
+    SendImageBy INT NULL
+)
+GO
+
+-- ReplyStatusCode: Models.AdminComm.TransactionReplyStatus (1 new, 2 referral to the main company).
+CREATE TABLE AC_TransactionReply (
+    TransactionReplyCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    TransactionCode INT NOT NULL,
+    ReplyStatusCode INT NOT NULL,
+    AuthorityCode INT NOT NULL,
+    ExportAuthorityCode INT NULL,
+    ReplyBody NVARCHAR(MAX) NULL,
+    CreatedBy INT NOT NULL,
+    CreationDate DATETIME NULL,
+    CreationDateHijri NVARCHAR(20) NULL,
+    ConfidentialityDegree TINYINT NOT NULL DEFAULT 1,
+    BodyConfidentialityDegree TINYINT NOT NULL DEFAULT 1
+)
+GO

@@ -179,3 +179,26 @@ GO
 -- as present in the sheet's totals.
 INSERT INTO ShiftType (ShiftCode, Name, Arabic_Name, MYColor) VALUES (1, N'Day shift', N'وردية النهار', 0)
 GO
+
+-- The finger area screen (FingerAreaController, BLL.WorkFlow.FingerAreaRepository.Area.cs): an area's serial, codes,
+-- cost center, visibility and audit columns; its projects (FingerAreaProjectDetail) and the employees bound to it
+-- (FingerAreaEmployee); the project code the areas' Excel template names a project by.
+ALTER TABLE FingerArea ADD SerialNo INT NULL, AreaCode NVARCHAR(50) NULL, ShortName NVARCHAR(100) NULL, CostCenter NVARCHAR(20) NULL,
+    IsVisible BIT NOT NULL DEFAULT 1, CreatedBy INT NULL, CreationDate DATETIME NULL, ModifiedBy INT NULL, ModificationDate DATETIME NULL
+GO
+ALTER TABLE FingerAreaProjects ADD ProjectCode NVARCHAR(50) NULL
+GO
+
+CREATE TABLE FingerAreaProjectDetail (
+    FingerAreaProjectDetailCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    FingerAreaCode INT NOT NULL,
+    FingerAreaProjectsCode INT NOT NULL
+)
+GO
+
+CREATE TABLE FingerAreaEmployee (
+    FingerAreaEmployeeCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    FingerAreaCode INT NOT NULL,
+    EmployeeCode INT NOT NULL
+)
+GO

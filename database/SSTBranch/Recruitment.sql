@@ -294,3 +294,166 @@ SELECT g.SecurityGroupCode, p.ID, GETDATE(), 1 FROM SecurityGroup g CROSS JOIN S
 WHERE g.Name = N'Administrators' AND p.ID IN (1234, 1235, 5133, 5134)
     AND NOT EXISTS (SELECT 1 FROM SecurityGroupDetail d WHERE d.SecurityGroupID = g.SecurityGroupCode AND d.PrivilegeID = p.ID)
 GO
+
+-- The online job search and a job's details page (JobSearchController): a job is open while it is online and its last
+-- apply date is not past; its category, role, type and work site; the countries, education statuses and nationalities it
+-- allows (none: every candidate); the fields it shows online; its screening questions (their count decides whether an
+-- application is submitted at once).
+ALTER TABLE RecruitJob ADD [IsOnline] BIT NULL, [LastApplayDate] DATETIME NULL, [JobCategoryCode] INT NULL, [JobRoleCode] INT NULL,
+    [WorkSiteCode] INT NULL, [JobDescription] NVARCHAR(MAX) NULL
+GO
+
+ALTER TABLE ApplyForJob ADD [SubmissionDateHijri] NVARCHAR(50) NULL, [HaveQuestion] BIT NULL
+GO
+
+ALTER TABLE RecruitEmployee ADD [NationalityCode] INT NULL
+GO
+
+ALTER TABLE RecruitEmployeeEducation ADD [EducationStatusCode] INT NULL
+GO
+
+CREATE TABLE JobCategory (
+    [JobCategoryCode] INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [Name] NVARCHAR(200) NULL,
+    [Arabic_Name] NVARCHAR(200) NULL
+)
+GO
+
+CREATE TABLE JobRole (
+    [JobRoleCode] INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [Name] NVARCHAR(200) NULL,
+    [Arabic_Name] NVARCHAR(200) NULL
+)
+GO
+
+CREATE TABLE JobType (
+    [JobTypeCode] INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [Name] NVARCHAR(200) NULL,
+    [Arabic_Name] NVARCHAR(200) NULL
+)
+GO
+
+CREATE TABLE WorkSite (
+    [WorkSiteCode] INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [Name] NVARCHAR(200) NULL,
+    [Arabic_Name] NVARCHAR(200) NULL,
+    [CountryCode] INT NULL,
+    [LocationCode] INT NULL
+)
+GO
+
+IF OBJECT_ID(N'EducationStatus', 'U') IS NULL
+CREATE TABLE EducationStatus (
+    [EducationStatusCode] INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [Name] NVARCHAR(200) NULL,
+    [Arabic_Name] NVARCHAR(200) NULL
+)
+GO
+
+CREATE TABLE RecruitJobCountry (
+    [RecruitJobCountryCode] INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [RecruitJobCode] INT NOT NULL,
+    [CountryCode] INT NOT NULL
+)
+GO
+
+CREATE TABLE RecruitJobEducationStatus (
+    [RecruitJobEducationStatusCode] INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [RecruitJobCode] INT NOT NULL,
+    [EducationStatusCode] INT NOT NULL
+)
+GO
+
+CREATE TABLE RecruitJobNationality (
+    [RecruitJobNationalityCode] INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [RecruitJobCode] INT NOT NULL,
+    [NationalityCode] INT NOT NULL
+)
+GO
+
+CREATE TABLE RecruitJobOnlineColumn (
+    [RecruitJobOnlineColumnCode] INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [RecruitJobCode] INT NOT NULL,
+    [ColumnName] NVARCHAR(200) NULL,
+    [IsDisplayOnline] BIT NULL
+)
+GO
+
+CREATE TABLE RecruitJobQuestion (
+    [RecruitJobQuestionCode] INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [RecruitJobCode] INT NOT NULL,
+    [QuestionTemplateCode] INT NULL,
+    [QuestionGrade] DECIMAL(18,2) NULL,
+    [IsMandatoryQuestion] BIT NOT NULL DEFAULT 0
+)
+GO
+
+-- The profile sections an application checks (JobSearchController.ApplyForJob): each is required only when also displayed.
+INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode, DescriptionAr, DescriptionEn)
+SELECT v.ConfigKey, v.ConfigValue, 1, v.DescriptionAr, v.DescriptionEn FROM (VALUES
+    (N'RecContactInformationRequired', N'false', N'بيانات الاتصال إلزامية', N'Contact information required'),
+    (N'RecContactInformationDisplay', N'true', N'عرض بيانات الاتصال', N'Contact information displayed'),
+    (N'RecPreviousExperienceRequired', N'false', N'الخبرات السابقة إلزامية', N'Previous experience required'),
+    (N'RecPreviousExperienceDisplay', N'true', N'عرض الخبرات السابقة', N'Previous experience displayed'),
+    (N'RecQualificationsInformationRequired', N'false', N'المؤهلات إلزامية', N'Qualifications required'),
+    (N'RecQualificationsInformationDisplay', N'true', N'عرض المؤهلات', N'Qualifications displayed'),
+    (N'RecSkillsInformationRequired', N'false', N'المهارات إلزامية', N'Skills required'),
+    (N'RecSkillsInformationDisplay', N'true', N'عرض المهارات', N'Skills displayed'),
+    (N'RecTrainingInformationRequired', N'false', N'الدورات إلزامية', N'Training required'),
+    (N'RecTrainingInformationDisplay', N'true', N'عرض الدورات', N'Training displayed'),
+    (N'RecCertificatesInformationRequired', N'false', N'الشهادات إلزامية', N'Certificates required'),
+    (N'RecCertificatesInformationDisplay', N'true', N'عرض الشهادات', N'Certificates displayed')
+) AS v (ConfigKey, ConfigValue, DescriptionAr, DescriptionEn)
+WHERE NOT EXISTS (SELECT 1 FROM ConfigParameter p WHERE p.ConfigKey = v.ConfigKey)
+GO
+
+-- A job's screening questions answered by the candidate (JobQuestionAnswerController): the question templates with the
+-- right answer (a choice marked IsCorrect, a number or date range), the answers, the application's total grade, and the
+-- endorsement shown before the answers are submitted.
+ALTER TABLE ApplyForJob ADD [TotalGrade] DECIMAL(18,2) NULL
+GO
+
+ALTER TABLE RecruitJobQuestion ADD [IsKillerQuestion] BIT NULL
+GO
+
+CREATE TABLE QuestionTemplate (
+    [QuestionTemplateCode] INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [Name] NVARCHAR(500) NULL,
+    [Arabic_Name] NVARCHAR(500) NULL,
+    [QuestionTypeCode] INT NULL,
+    [FromNumber] INT NULL,
+    [ToNumber] INT NULL,
+    [FromDate] DATETIME NULL,
+    [ToDate] DATETIME NULL
+)
+GO
+
+CREATE TABLE QuestionTemplateChoice (
+    [QuestionTemplateChoiceCode] INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [QuestionTemplateCode] INT NOT NULL,
+    [Name] NVARCHAR(500) NULL,
+    [Arabic_Name] NVARCHAR(500) NULL,
+    [IsCorrect] BIT NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE RecruitJobQuestionAnswer (
+    [JobQuestionAnswerCode] INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [ForeignerUserCode] INT NOT NULL,
+    [RecruitJobCode] INT NOT NULL,
+    [QuestionTemplateCode] INT NOT NULL,
+    [QuestionTypeCode] INT NULL,
+    [QuestionAnswer] NVARCHAR(MAX) NULL,
+    [IsTrue] BIT NULL,
+    [AnswerGrade] DECIMAL(18,2) NULL
+)
+GO
+
+CREATE TABLE Endorsement (
+    [EndorsementCode] INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [Description] NVARCHAR(MAX) NULL,
+    [Arabic_Description] NVARCHAR(MAX) NULL,
+    [CreationDate] DATETIME NULL,
+    [CreatedBy] INT NULL
+)
+GO

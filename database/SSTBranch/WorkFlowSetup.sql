@@ -427,3 +427,16 @@ CREATE TABLE PermissionStatus (
     Arabic_Name NVARCHAR(200) NULL
 )
 GO
+
+-- The overtime request (3), its final approval (20) and the combined vacation request (11) get a default track of one
+-- step signed by the user admin, as the other time requests above: the web API's approval chain gives their requests
+-- (and an approved overtime request's final approval) the signature rows of that track.
+INSERT INTO WF_Track (TrackName, TrackNameEn, RequestTypeId, IsDefault)
+SELECT N'المسار الافتراضي', N'Default track', v.Id, 1 FROM (VALUES (3), (11), (20)) AS v (Id)
+WHERE NOT EXISTS (SELECT 1 FROM WF_Track t WHERE t.RequestTypeId = v.Id AND t.IsDefault = 1)
+GO
+INSERT INTO WF_TrackDetail (TrackId, StepNumber, UserId)
+SELECT t.TrackId, 1, 1 FROM WF_Track t
+WHERE t.IsDefault = 1 AND t.RequestTypeId IN (3, 11, 20)
+    AND NOT EXISTS (SELECT 1 FROM WF_TrackDetail d WHERE d.TrackId = t.TrackId)
+GO

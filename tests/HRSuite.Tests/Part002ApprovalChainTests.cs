@@ -11,6 +11,8 @@ using System.Web.SessionState;
 using Dapper;
 using ERPWeb.Areas.WFAcademic;
 using ERPWeb.Areas.WFAcademic.Controllers;
+using ERPWeb.Areas.WorkFlow;
+using ERPWeb.Areas.WorkFlow.Controllers;
 using Kendo.Mvc.UI;
 using Models.Base;
 using Models.Common;
@@ -28,7 +30,8 @@ namespace HRSuite.Tests
     /// The approval chain of 002's API request screens as the web API stand-in (127.0.0.1:8090) answers it: an academic
     /// award request saved through its controller gets one signature row per step of its track (the branch database's
     /// WF_Track / WF_TrackDetail on the SQL Server replacement), and the signatures given through the signature
-    /// controller move its status. Each test makes its own track, signed by admin.
+    /// controller move its status. Each test makes its own track, signed by admin; a combined vacation request (Workflow API)
+    /// goes on its type's default track of the first data.
     /// </summary>
     [Collection("HttpContext")]
     public class Part002ApprovalChainTests
@@ -46,6 +49,7 @@ namespace HRSuite.Tests
                 SelectedBranch = new BranchModel { BranchId = 1, ClientCode = 1, ServerName = "127.0.0.1,1433", DatabaseName = "SSTBranch", BranchAppConnection = Branch },
                 Client = new ClientModel { ClientCode = 1 } };
             user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.PsyPortal, ApiUrl = "http://127.0.0.1:8090/PsyPortal", IsActive = true });
+            user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.Workflow, ApiUrl = "http://127.0.0.1:8090/Workflow", IsActive = true });
             context.Session["BranchAppConnection"] = Branch;
             context.Session["LoggedUser"] = user;
             context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
@@ -92,13 +96,18 @@ namespace HRSuite.Tests
         private static ActionResult Sign(ApiMasterRequestsSignatureModel row, RequestSignatureReply reply)
         {
             var controller = Open(new AwardSignatureController(Service()));
+            return OnSite(() => controller.Save(new ApiMasterRequestsSignatureModel
+                { MasterRequestSignatureCode = row.MasterRequestSignatureCode, MasterRequestCode = row.MasterRequestCode, StepNumber = row.StepNumber, Approved = (byte)reply }));
+        }
+
+        private static ActionResult OnSite(Func<System.Threading.Tasks.Task<ActionResult>> call)
+        {
             var previous = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(new OnRequest(HttpContext.Current));
             var flow = ExecutionContext.SuppressFlow();
             try
             {
-                return controller.Save(new ApiMasterRequestsSignatureModel
-                { MasterRequestSignatureCode = row.MasterRequestSignatureCode, MasterRequestCode = row.MasterRequestCode, StepNumber = row.StepNumber, Approved = (byte)reply }).Result;
+                return call().Result;
             }
             finally
             {
@@ -178,6 +187,27 @@ namespace HRSuite.Tests
             Assert.Single(Waiting(made.MasterRequestCode.Value));
             Open(new AwardRequestController(Service()));
             Assert.False(Service().CancelRequest(cancel).Result.IsSucceded);
+        }
+    
+        [Fact]
+        public void ACombinedVacationRequestWaitsForAdminOnItsDefaultTrackAndIsApprovedByHisSignature()
+        {
+            var service = new ApiWorkFlowService(new IntegrationManager(), null);
+            var from = DateTime.Today.AddDays(1).AddSeconds(new Random().Next(1, 86000));
+            var saved = Open(new CombinedVacationsRequestApiController(service)).SaveRequest(new ApiCombinedVacationsRequestModel
+                { EmployeeId = 1, AddDate = DateTime.Today, FromDate = from, ToDate = from.AddDays(2) }).Result;
+            Assert.True(true.Equals(Field(saved, "Status")), (string)Field(saved, "Message"));
+
+            var signatures = new CombinedVacationsRequestSignatureApiController(service);
+            var list = Open(signatures).CombinedVacationsRequest_Read(All, new RequestSearch(), null).Result;
+            var row = Assert.IsType<DataSourceResult>(Assert.IsType<JsonResult>(list).Data).Data.Cast<ApiCombinedVacationsRequestModel>().Single(p => p.FromDate == from);
+            var reply = new List<ApiCombinedVacationsRequestSignatureModel> { new ApiCombinedVacationsRequestSignatureModel
+                { VacationRequestSignatureId = row.VacationRequestSignatureId.Value, UnitNumber = row.UnitNumber, VacationRequestId = row.VacationRequestId.Value, Approved = 1 } };
+            Assert.Equal(true, Field(OnSite(() => Open(signatures).Save(reply, false, false)), "result"));
+            // signed: the request is approved, and the row is no longer its turn
+            var details = Open(new CombinedVacationsRequestApiController(service)).Details((long)row.UnitNumber, null).Result;
+            Assert.Equal((byte?)1, Assert.IsType<ApiCombinedVacationsRequestModel>(Assert.IsType<ViewResult>(details).Model).DepartmentApproval);
+            Assert.Equal(false, Field(OnSite(() => Open(signatures).Save(reply, false, false)), "result"));
         }
     }
 }

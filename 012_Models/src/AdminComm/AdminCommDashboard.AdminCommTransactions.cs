@@ -21,7 +21,9 @@ namespace Models.AdminComm
     /// <summary>The branch's ACMode setting (ConfigParameter "ACMode"): 0 when the administrative communications authority is not used.</summary>
     public enum ACModes
     {
-        Disable = 0
+        Disable = 0,
+        /// <summary>The centralized mode: the transactions pass through the location's AC authority.</summary>
+        DALTATOMode = (int)Models.Base.ModesSettings.GalvobexCentralized
     }
 
     /// <summary>Authority.AuthorityKind (as CommonHelper.GetAuthorityKinds lists them).</summary>

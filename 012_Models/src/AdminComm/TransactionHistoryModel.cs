@@ -15,6 +15,7 @@ namespace Models.AdminComm
         public string Comment { get; set; }
         public int? AuthorityReleaseCode { get; set; }
         public int? AuthorityExportCode { get; set; }
+        public int? TransactionReplyCode { get; set; }
     }
 
     /// <summary>A transaction tied to another (table AC_TransactionRelated).</summary>
@@ -38,6 +39,7 @@ namespace Models.AdminComm
         public int? ActionTypeCode { get; set; }
         public DateTime? SendingDate { get; set; }
         public bool IsReplied { get; set; }
+        public bool NeedReply { get; set; }
     }
 
     /// <summary>The members of a transaction that its referral (release or return to sender) sets.</summary>

@@ -35,6 +35,9 @@ namespace Models.Personal
         public string SrchSectionCode { get; set; }
         public int? SrchGeneralTypeCode { get; set; }
         public int? SrchLevelCode { get; set; }
+        /// <summary>The finger area screen's employees: 1 = those of the area searched (SrchFingerAreaCode), else those to add.</summary>
+        public int? SrchFingerAreaStatus { get; set; }
+        public int? SrchFingerAreaCode { get; set; }
         public bool IsQuickSearch { get; set; }
         public string SrchQuickSearch { get; set; }
         public string Org4 { get; set; }

@@ -7,7 +7,7 @@ namespace Models.WorkFlow
     /// finger area screen adds its members in its own file.</summary>
     public partial class FingerAreaModel
     {
-        public int FingerAreaCode { get; set; }
+        public int? FingerAreaCode { get; set; }
         public string Name { get; set; }
         public string Arabic_Name { get; set; }
         public int? FingerAreaRegionCode { get; set; }

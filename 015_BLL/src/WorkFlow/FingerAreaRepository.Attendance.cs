@@ -9,7 +9,8 @@ namespace BLL.WorkFlow
     /// <summary>The fingerprint areas (table FingerArea) and their corners (table FingerAreaPoint: FingerAreaCode, Longitude, Latitude).</summary>
     public partial class FingerAreaRepository
     {
-        private const string SelectArea = "SELECT FingerAreaCode, Name, Arabic_Name, FingerAreaRegionCode FROM FingerArea ";
+        private const string SelectArea = "SELECT FingerAreaCode, Name, Arabic_Name, FingerAreaRegionCode, SerialNo, AreaCode, ShortName, CostCenter, IsVisible, " +
+            "CreatedBy, CreationDate, ModifiedBy, ModificationDate FROM FingerArea ";
 
         public List<FingerAreaModel> GetAll()
         {
@@ -28,6 +29,9 @@ namespace BLL.WorkFlow
                 if (area != null)
                     area.FingerAreaPoints = connection.Query<FingerAreaPointModel>("SELECT FingerAreaPointCode, FingerAreaCode, Longitude, Latitude FROM FingerAreaPoint " +
                         "WHERE FingerAreaCode = @fingerAreaCode ORDER BY FingerAreaPointCode", new { fingerAreaCode }).ToList();
+                if (area != null)
+                    area.FingerAreaProjectDetails = connection.Query<FingerAreaProjectDetailModel>("SELECT FingerAreaCode, FingerAreaProjectsCode FROM FingerAreaProjectDetail " +
+                        "WHERE FingerAreaCode = @fingerAreaCode ORDER BY FingerAreaProjectDetailCode", new { fingerAreaCode }).ToList();
                 return area;
             }
         }

@@ -1,5 +1,6 @@
 // Stand-in for the client's web APIs (the product's own backend, ClientApi.*): its approval chain of the API request
-// screens (the WFAcademic requests of the PsyPortal API, the loan and permission requests of the ERP API), written from their callers.
+// screens (the WFAcademic requests of the PsyPortal API, the loan and permission requests of the ERP API, the combined vacation
+// requests of the Workflow API, the overtime requests of the Attendance API), written from their callers.
 // A request saved is given its track (the request's TrackCode, or the employee's / request type's default track of the
 // branch database: WF_Track, WF_TrackDetail, WF_EmployeeTrack, the tables the site's own track screens and mails read) and
 // one signature row per step of it, its signer the step's user or whoever fills its user type for the employee
@@ -8,7 +9,10 @@
 // hands the turn to the next waiting step (its signer's user code is the answer) or, with none left, approves the request
 // (DepartmentApproval 1); any other reply closes the open steps and gives the request that reply (2 refused). A request
 // whose track has no step is approved on its save. A cancel is a request of its own (MainType 1) on the parent's track;
-// its answer names the signers of its first turn. The chain's answers stand before the generic store's (Store.cs).
+// its answer names the signers of its first turn. A chain that follows another (the overtime final approval) makes its rows
+// when the other approves the request, on the track of its own request type (FinalApprovalTrackCode), and its answer goes
+// to its own status (HRApproval); a request type without a track has no such step.
+// The chain's answers stand before the generic store's (Store.cs).
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -47,6 +51,13 @@ namespace WebApi
             public string[] Lookup;
             /// <summary>The request type a signature screen asks for, to the request type its requests are saved under.</summary>
             public Dictionary<int, int> SignedAs = new Dictionary<int, int>();
+            /// <summary>The chain whose approval makes this one's rows; the request's property naming its track; the request's status the chain's answer goes to.</summary>
+            public string After, TrackField = "TrackCode", Status = "DepartmentApproval";
+            /// <summary>The read answering the request itself with its employee and request type inside (its signature form's); the lists it always carries.</summary>
+            public string SignDetails;
+            public string[] Lists = new string[0];
+            /// <summary>The property of the details answer holding the signature row whose turn it is.</summary>
+            public string OpenRow;
         }
 
         private const byte Approved = 1, TurnNow = 0, TurnDone = 1, TurnWaiting = 2;
@@ -107,6 +118,29 @@ namespace WebApi
                 RequestId = "FingerPrintRequestId", Signatures = "FingerPrintRequestSignature", SignatureId = "FingerPrintRequestSignatureId",
                 Employee = "EmployeeId", Creator = "RecordAddBy", Navigation = "FingerPrintNavigation", Type = (int)Models.Base.RequestType.FingerPrintRequest,
                 EmployeeHolders = new[] { "EmployeeInfo" }, Lookup = new[] { "FingerPrintTypeNavigation", "Workflow/FingerPrintType", "FingerPrintTypeCode" }
+            },
+            new Chain
+            {
+                // the sign link and the edit name a combined request by its UnitNumber (VacationRequestId is given the same number)
+                Name = "Workflow/CombinedVacations", RequestFamilies = new[] { "Workflow/CombinedVacationsRequest" }, SignatureFamily = "Workflow/CombinedVacationsRequestSignature",
+                RequestId = "UnitNumber", Signatures = "WfVacationRequestSignatures", SignatureId = "VacationRequestSignatureId",
+                Employee = "EmployeeId", Creator = "AddBy", Navigation = "CombinedVacationRequest", Type = (int)Models.Base.RequestType.CombinedVacationsRequest,
+                EmployeeHolders = new[] { "EmployeeInfo" }
+            },
+            new Chain
+            {
+                Name = "Attendance/OverTime", RequestFamilies = new[] { "Attendance/OverTimeRequest" }, SignatureFamily = "Attendance/OverTimeRequestSignature",
+                RequestId = "OverTimeRequestId", Signatures = "WfOverTimeRequestSignatures", SignatureId = "OverTimeRequestSignatureId",
+                Employee = "EmployeeId", Creator = "RecordAddBy", Navigation = "OverTimeRequest", Type = (int)Models.Base.RequestType.OverTimeRequest,
+                EmployeeHolders = new[] { "EmployeeInfo" }, SignDetails = "GetDetailsForSign", Lists = new[] { "OverTimeRequestDetails" }
+            },
+            new Chain
+            {
+                Name = "Attendance/OverTimeFinal", RequestFamilies = new[] { "Attendance/OverTimeRequest" }, SignatureFamily = "Attendance/OverTimeRequestFinalSignature",
+                RequestId = "OverTimeRequestId", Signatures = "WfOverTimeRequestFinalSignatures", SignatureId = "OverTimeRequestFinalSignatureId",
+                Employee = "EmployeeId", Creator = "RecordAddBy", Navigation = "OverTimeRequest", Type = (int)Models.Base.RequestType.OvertimeRequestFinal,
+                EmployeeHolders = new[] { "EmployeeInfo" }, After = "Attendance/OverTime", TrackField = "FinalApprovalTrackCode", Status = "HRApproval",
+                OpenRow = "OverTimeRequestFinalSignature"
             }
         };
 
@@ -125,6 +159,8 @@ namespace WebApi
                 return track == null ? string.Empty : JObject.FromObject(track).ToString(Formatting());
             }
             var chain = Chains.FirstOrDefault(c => c.RequestFamilies.Contains(route.Family, StringComparer.OrdinalIgnoreCase));
+            if (chain != null && route.Kind == "read" && route.Action == chain.SignDetails)
+                return SignDetails(chain, scope, Requests(chain, scope).FirstOrDefault(p => Same(Get(p, chain.RequestId), query["id"])), connectionString, language);
             if (chain != null && route.Kind == "read" && route.Holder == chain.Navigation && keys.Count > 0)
                 return Details(chain, scope, Requests(chain, scope).FirstOrDefault(p => Same(Get(p, chain.RequestId), keys.Values.First())), connectionString, language);
             if (chain != null && route.Kind == "write" && body is JArray many && route.AnswerElement == route.BodyElement)
@@ -139,16 +175,22 @@ namespace WebApi
             switch (route.Action)
             {
                 case "SaveSignature":
-                    return Sign(chain, scope, body as JObject, actionBy).ToString();
+                case "SaveOverTimeFinalSignature":
+                    return Sign(chain, scope, body as JObject, actionBy, connectionString, language).ToString();
                 case "GetRequestSignaturesByUser":
+                case "GetOverTimeRequestFinalSignaturesByUser":
                     return Page(SignaturesOf(chain, scope, body as JObject), body);
                 // a request's signature rows (GetMasterRequestsSignatures/{id}, GetLoanRequestsSignature/{id}, ...)
                 case var action when route.Shape == "list" && key != null && action.Contains("Signature"):
                     return new JArray(Requests(chain, scope).Where(p => Same(Get(p, chain.RequestId), key)).SelectMany(p => Rows(chain, p)).Select(p => p.DeepClone())).ToString(Formatting());
                 case "GetSignatureById":
+                case "GetFinalSignatureById":
                     return Requests(chain, scope).SelectMany(p => Rows(chain, p)).FirstOrDefault(p => Same(Get(p, chain.SignatureId), key))?.ToString(Formatting()) ?? string.Empty;
                 case "PrepareLoanRequestsSignatures":
-                    return Details(chain, scope, Requests(chain, scope).FirstOrDefault(p => Same(Get(p, chain.RequestId), query["requestId"])), connectionString, language);
+                case "PrepareVacationRequestSignature":
+                case "PrepareOverTimeRequestFinalSignature":
+                    var asked = query["requestId"] ?? query["unitNumber"] ?? query["id"];
+                    return Details(chain, scope, Requests(chain, scope).FirstOrDefault(p => Same(Get(p, chain.RequestId), asked)), connectionString, language);
                 case "CancelRequest":
                     var cancel = body as JObject ?? new JObject();
                     var parentId = (string)Get(cancel, "ParentRequest") ?? query["id"];
@@ -171,6 +213,29 @@ namespace WebApi
             if (chain.Lookup != null)
                 answer[chain.Lookup[0]] = FamilyOf(scope, chain.Lookup[1]).Items.Select(p => p.Data)
                     .FirstOrDefault(p => Same(Get(p, chain.Lookup[2]), Get(request, chain.Lookup[2])?.ToString()))?.DeepClone();
+            if (chain.OpenRow != null)
+                answer[chain.OpenRow] = Rows(chain, request).FirstOrDefault(s => (int)s["Turn"] == TurnNow && (int)s["Approved"] == 0)?.DeepClone()
+                    ?? new JObject { [chain.RequestId] = Get(request, chain.RequestId) };
+            return answer.ToString(Formatting());
+        }
+
+        /// <summary>The request as its signature form reads it: with its employee, its request type (branch database) and its lists inside.</summary>
+        private string SignDetails(Chain chain, string scope, JObject request, string connectionString, Languages language)
+        {
+            if (request == null)
+                return string.Empty;
+            var answer = (JObject)request.DeepClone();
+            var employee = new EmployeeRepository(connectionString, language).GetEmpMiniInfo((int?)Get(request, chain.Employee) ?? 0);
+            foreach (var name in chain.EmployeeHolders)
+                answer[name] = employee == null ? null : JObject.FromObject(employee);
+            foreach (var name in chain.Lists.Where(p => !(Get(answer, p) is JArray)))
+                answer[PropertyName(answer, name)] = new JArray();
+            using (var connection = new System.Data.SqlClient.SqlConnection(connectionString))
+            {
+                var type = Dapper.SqlMapper.QueryFirstOrDefault(connection, "SELECT RequestTypeId, RequestTypeName, RequestTypeNameEn, SignatureApprovedCommentMandatory, "
+                    + "SignatureRefusedComentMandatory FROM WF_RequestType WHERE RequestTypeId = @type", new { type = chain.Type }) as IDictionary<string, object>;
+                answer["RequestTypeCodeNavigation"] = type == null ? null : JObject.FromObject(type);
+            }
             return answer.ToString(Formatting());
         }
 
@@ -192,7 +257,11 @@ namespace WebApi
             if (newRows)
                 steps = Steps(chain, existing == null ? data : MergedCopy(existing.Data, data), connectionString, language);
             if (existing == null && IsEmpty(Get(data, chain.RequestId)))
-                data[PropertyName(data, chain.RequestId)] = NextSerial(scope + "|" + chain.Name + "|request", family);
+            {
+                long serial = NextSerial(scope + "|" + chain.Name + "|request", family);
+                foreach (var name in ids.Where(p => IsEmpty(Get(data, p))).Concat(new[] { chain.RequestId }).Distinct(StringComparer.OrdinalIgnoreCase))
+                    data[PropertyName(data, name)] = serial;
+            }
             Write(route, ids, family, key, data, actionBy);
             var stored = existing?.Data ?? family.Items.Last().Data;
             AttachTrack(chain, stored, connectionString, language);
@@ -226,19 +295,21 @@ namespace WebApi
         /// <summary>The request's track: the one it names, else the employee's track of its request type, else the type's default track.</summary>
         private static int TrackCodeOf(Chain chain, JObject request, string connectionString, Languages language)
         {
-            int track = (int?)Get(request, "TrackCode") ?? 0;
+            int track = (int?)Get(request, chain.TrackField) ?? 0;
             int? type = chain.RequestType == null ? chain.Type : (int?)Get(request, chain.RequestType);
             int employee = (int?)Get(request, chain.Employee) ?? 0;
             if (track == 0 && type.HasValue)
                 track = new EmployeeTrackRepository(connectionString, language).GetEmployeeTrack(employee, type.Value)?.TrackId ?? 0;
             if (track != 0)
-                request[PropertyName(request, "TrackCode")] = track;
+                request[PropertyName(request, chain.TrackField)] = track;
             return track;
         }
 
         private static void AttachTrack(Chain chain, JObject request, string connectionString, Languages language)
         {
             int track = TrackCodeOf(chain, request, connectionString, language);
+            if (chain.After != null)
+                return;
             var model = track == 0 ? null : new TrackRepository(connectionString, language).GetById(track);
             if (model == null)
                 return;
@@ -265,12 +336,13 @@ namespace WebApi
                     ["SignatureDate"] = null
                 });
             request[chain.Signatures] = rows;
-            request["HaveAnyApproval"] = false;
-            request["DepartmentApproval"] = steps.Count == 0 ? Approved : (byte)0;
+            if (chain.After == null)
+                request["HaveAnyApproval"] = false;
+            request[chain.Status] = steps.Count == 0 ? Approved : (byte)0;
         }
 
         /// <summary>Records a signer's reply on the row whose turn it is; the answer is the next signer's user code, or 0.</summary>
-        private int Sign(Chain chain, string scope, JObject reply, string actionBy)
+        private int Sign(Chain chain, string scope, JObject reply, string actionBy, string connectionString, Languages language)
         {
             var signatureId = (string)Get(reply, chain.SignatureId);
             var request = Requests(chain, scope).FirstOrDefault(p => Rows(chain, p).Any(s => Same(Get(s, chain.SignatureId), signatureId)))
@@ -304,13 +376,16 @@ namespace WebApi
                     next["Turn"] = TurnNow;
                     return (int)next["UserId"];
                 }
-                request["DepartmentApproval"] = Approved;
+                request[chain.Status] = Approved;
+                // the chains that follow this one's approval (the overtime final approval) get their rows on their own track
+                foreach (var then in Chains.Where(c => c.After == chain.Name && TrackCodeOf(c, request, connectionString, language) != 0))
+                    MakeRows(then, scope, request, Steps(then, request, connectionString, language));
                 return 0;
             }
             // a refusal (or a return) closes the steps still open and gives the request that reply
             foreach (var open in rows.Where(s => (int)s["Turn"] != TurnDone))
                 open["Turn"] = TurnDone;
-            request["DepartmentApproval"] = answer;
+            request[chain.Status] = answer;
             return 0;
         }
 

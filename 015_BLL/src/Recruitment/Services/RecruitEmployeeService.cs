@@ -13,6 +13,7 @@ namespace BLL.Recruitment.Services
         int OperationResult { get; }
         RecruitEmployeeModel GetById(int recruitEmployeeCode, Languages language);
         RecruitEmployeeModel GetRecruitEmployeeByForeignerUser(int foreignerUserCode);
+        bool CheckEmployeeExistByForeignerUser(int foreignerUserCode);
         int SaveAndGetId(RecruitEmployeeModel model);
     }
 
@@ -40,6 +41,8 @@ namespace BLL.Recruitment.Services
             using (var connection = Open())
                 return connection.QueryFirstOrDefault<RecruitEmployeeModel>(Select + "WHERE r.ForeignerUserCode = @foreignerUserCode", new { foreignerUserCode });
         }
+
+        public bool CheckEmployeeExistByForeignerUser(int foreignerUserCode) => GetRecruitEmployeeByForeignerUser(foreignerUserCode) != null;
 
         /// <summary>Adds the foreigner user's profile, or updates it when the user has one; gives its code (0 when nothing was written).</summary>
         public int SaveAndGetId(RecruitEmployeeModel model)

@@ -14,10 +14,12 @@ using ERPWeb.Models;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.AdminComm;
+using Models.AdminComm.Constants;
 using Models.AdminComm.Resources;
 using Models.Base;
 using Models.Base.Resources;
 using Models.Common;
+using TransactionStatus = Models.Base.TransactionStatus;
 
 namespace ERPWeb.Areas.AdminComm.Controllers
 {
@@ -45,7 +47,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
         {
             if (locationCode == null || locationCode.Count == 0)
             {
-                locationCode = new List<byte?> { CurrentUser.LocationCode };
+                locationCode = new List<byte?> { (byte?)CurrentUser.LocationCode };
             }
 
             var transAuthoritiesRepo = new TransactionAuthorityRepository(ConnectionString, CurrentLanguage);

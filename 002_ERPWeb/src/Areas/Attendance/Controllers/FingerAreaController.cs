@@ -15,16 +15,10 @@ using Models.Base;
 using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.Resources;
-using ERPWeb.HelperClasses;
 using Models.Base.Resources;
 using System.IO;
 using OfficeOpenXml;
 using Models.ERP.Resources;
-using PayrollSummaryReport = ERPWeb.HelperClasses.PayrollSummaryReport;
-using TimeSheetReport = ERPWeb.HelperClasses.TimeSheetReport;
-using PayrollDetailsReport = ERPWeb.HelperClasses.PayrollDetailsReport;
-using PayrollTransactions = Models.WorkFlow.PayrollTransactions;
-using PayrollSummaryReportGroupChart = ERPWeb.HelperClasses.PayrollSummaryReportGroupChart;
 using BLL.Personal;
 
 #endregion
@@ -240,7 +234,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
         [HttpGet]
         public ActionResult FingerAreaEmployee()
         {
-            if (!CheckAuthorization(AttendancePrivileges.EmployeeToArea))
+            if (!CheckAuthorization((int)AttendancePrivileges.EmployeeToArea))
                 return View(UnAuthorized);
             TempData["lstSelectedEmployeeToSave"] = null;
             TempData["lstDeletedSelectedEmployee"] = null;
@@ -252,7 +246,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
             return View(fingerAreaEmployees);
         }
 
-        public ActionResult FingerAreaEmployee_Read([DataSourceRequest] DataSourceRequest request, EmployeeSearchModel employeeSearch)
+        public ActionResult FingerAreaEmployee_Read([DataSourceRequest] DataSourceRequest request, EmployeeSearch employeeSearch)
         {
             if (employeeSearch.SrchFingerAreaStatus != 1 && (employeeSearch.SrchDivisionCode != null || employeeSearch.SrchDepartmentCode != null || employeeSearch.SrchSectionCode != null || employeeSearch.EmpCode != null))
             {
@@ -390,7 +384,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
         {
             errorMessage = string.Empty;
             // Validation Logic
-            LookupRepository _LookupRepository = new LookupRepository(ConnectionString, CurrentLanguage);
+            BLL.WorkFlow.LookupRepository _LookupRepository = new BLL.WorkFlow.LookupRepository(ConnectionString, CurrentLanguage);
             var lstCostCenters = _LookupRepository.GetCostCenter();
 
             FingerAreaRepository _FingerareaRepository = new FingerAreaRepository(ConnectionString, CurrentLanguage);
@@ -793,7 +787,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
 
         #region FingerArea/Employee Edit mode
 
-        public ActionResult FingerAreaEmployeeEdit_Read([DataSourceRequest] DataSourceRequest request, EmployeeSearchModel employeeSearch)
+        public ActionResult FingerAreaEmployeeEdit_Read([DataSourceRequest] DataSourceRequest request, EmployeeSearch employeeSearch)
         {
             if (employeeSearch.SrchFingerAreaStatus == 1)
             {

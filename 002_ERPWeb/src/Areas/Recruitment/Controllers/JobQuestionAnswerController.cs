@@ -14,7 +14,7 @@ using Models.Base.Resources;
 using Models.Personal;
 using Models.Recruitment.Resources;
 using SST.Integration;
-using DALTATOWeb.Views.CommonFunction;
+using SSTArchitectureBase.Classes;
 
 namespace ERPWeb.Areas.Recruitment.Controllers
 {

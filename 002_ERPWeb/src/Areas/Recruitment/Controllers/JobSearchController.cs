@@ -359,7 +359,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
                 else
                 {
                     result = false;
-                    msg = Models.Base.Resources.ValidationMessageRes.SaveFailed;
+                    msg = global::Models.Base.Resources.ValidationMessageRes.SaveFailed;
                 }
                 // Mails and notifications only follow a successful save of an application with no
                 // questions; with questions they are left for when the answers are submitted.
@@ -410,9 +410,9 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             {
                 // Any exception is logged and answered with a generic error; steps done before it,
                 // such as the saved application, are not rolled back.
-                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.ERROR, "Save Apply For Job Error", true);
+                LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save Apply For Job Error", true);
             }
-            return Json(new { result = false, msg = Models.Base.Resources.ValidationMessageRes.GeneralError });
+            return Json(new { result = false, msg = global::Models.Base.Resources.ValidationMessageRes.GeneralError });
         }
 
         /// <summary>

@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
+using System.Web.SessionState;
+using Dapper;
+using ERPWeb.Areas.AdminComm.Controllers;
+using ERPWeb.Controllers;
+using Kendo.Mvc.UI;
+using Models.AdminComm;
+using Models.Base;
+using Models.Common;
+using Models.SSTWebClients;
+using Xunit;
+using static HRSuite.Tests.JsonAnswer;
+
+namespace HRSuite.Tests
+{
+    /// <summary>
+    /// 002's AdminComm transaction features on the SQL Server replacement, through TransactionFeatureController with admin holding
+    /// the run's office authority: a transaction closed there goes to the archive; one waiting elsewhere is not closed.
+    /// </summary>
+    [Collection("HttpContext")]
+    public class Part002AdminCommFeatureTests
+    {
+        private const string Branch = "Data Source=127.0.0.1,1433;Initial Catalog=SSTBranch;User ID=sa;Password=;MultipleActiveResultSets=true";
+        private static readonly string Run = Guid.NewGuid().ToString("N").Substring(0, 8);
+        private static readonly int Loc = Sql("SELECT ISNULL(MAX(LocationCode), 0) + 1 FROM Location");
+        private static readonly int Ceo, Office, Other;
+
+        static Part002AdminCommFeatureTests()
+        {
+            Sql("INSERT INTO Location (LocationCode, Name, Arabic_Name) VALUES (@Loc, @Run, @Run)", new { Loc, Run });
+            Ceo = Authority(1);
+            Office = Authority(3);
+            Other = Authority(3);
+        }
+
+        private static int Sql(string sql, object parameters = null)
+        {
+            using (var connection = new SqlConnection(Branch))
+                return connection.ExecuteScalar<int>(sql, parameters);
+        }
+
+        private static int Authority(int kind) =>
+            Sql("INSERT INTO Authority (Name, Arabic_Name, LocationCode, AuthorityKind, AuthoritySerial) VALUES (@name, @name, @Loc, @kind, @Run); SELECT CAST(SCOPE_IDENTITY() AS int)",
+                new { name = kind + " " + Run, Loc, kind, Run });
+
+        private static T Open<T>(T controller) where T : BaseController
+        {
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("feature", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            context.Session["BranchAppConnection"] = Branch;
+            context.Session["LoggedUser"] = new LoggedUser
+            {
+                UserCode = 1, UserName = "admin", EmployeeCode = 1, LocationCode = Loc, UserPrivileges = Enumerable.Range(1, 60000).ToList(), Client = new ClientModel { ClientCode = 1 },
+                SelectedBranch = new BranchModel { BranchId = 1, BranchAppConnection = Branch },
+                UserAuthorities = new List<UserAuthorityModel> { new UserAuthorityModel { AuthorityCode = Office, AuthorityKind = 3, LocationCode = Loc } },
+                UserAuthorityCode = Office, CEOAuthorityCode = Ceo
+            };
+            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
+            HttpContext.Current = context;
+            var request = new RequestContext(new HttpContextWrapper(context), new RouteData());
+            controller.ControllerContext = new ControllerContext(request, controller);
+            controller.Url = new UrlHelper(request, new RouteCollection());
+            return controller;
+        }
+
+        /// <summary>A transaction of the CEO waiting at the authority.</summary>
+        private static int Sent(string subject, int authority) =>
+            Sql("INSERT INTO AC_Transaction (Subject, AuthorityCode, TransactionStatusCode, TransactionDate, IsExternal, LocationCode) VALUES (@subject, @Ceo, 1, GETDATE(), 0, @Loc); " +
+                "DECLARE @code INT = SCOPE_IDENTITY(); INSERT INTO AC_TransactionAuthority (TransactionCode, AuthorityCode, SendingDate) VALUES (@code, @authority, GETDATE()); SELECT @code",
+                new { subject = subject + " " + Run, Ceo, Loc, authority });
+
+        private static List<string> Archived() =>
+            ((IEnumerable<TransactionModel>)((DataSourceResult)Assert.IsType<JsonResult>(Open(new TransactionArchiveController())
+                .TransactionArchive_Read(new DataSourceRequest { Page = 1, PageSize = 1000 }, null)).Data).Data).Select(t => t.Subject).ToList();
+
+        [Fact]
+        public void ATransactionClosedThroughTheFeatureIsInTheArchive()
+        {
+            int code = Sent("closed", Office);
+            Assert.Equal(true, Field(Open(new TransactionFeatureController()).CloseTransaction(code, "done", 1), "result"));
+            Assert.Contains("closed " + Run, Archived());
+            Assert.Equal(1, Sql("SELECT COUNT(1) FROM AC_TransactionHistory WHERE TransactionCode = @code AND TransactionStatusCode = 3 AND Comment = 'done'", new { code }));
+        }
+
+        [Fact]
+        public void ATransactionWaitingAtAnotherAuthorityIsNotClosed()
+        {
+            int code = Sent("elsewhere", Other);
+            Assert.Equal(false, Field(Open(new TransactionFeatureController()).CloseTransaction(code, "no", 1), "result"));
+            Assert.Equal(1, Sql("SELECT TransactionStatusCode FROM AC_Transaction WHERE TransactionCode = @code", new { code }));
+            Assert.DoesNotContain("elsewhere " + Run, Archived());
+        }
+    }
+}

@@ -1,0 +1,146 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
+using System.Web.SessionState;
+using BLL.Recruitment.Services;
+using Dapper;
+using ERPWeb.Areas.Recruitment.Controllers;
+using Kendo.Mvc.UI;
+using Models.Base;
+using Models.Common;
+using Models.Recruitment;
+using Xunit;
+using static HRSuite.Tests.JsonAnswer;
+
+namespace HRSuite.Tests
+{
+    /// <summary>
+    /// The recruitment screens a job seeker (foreigner user) reaches, brought into the build: the online job search and a job's
+    /// details and application, on the branch database of the SQL Server replacement, behind the recruitment licence.
+    /// </summary>
+    [Collection("HttpContext")]
+    public class Part002RecruitmentJobSearchTests
+    {
+        private const string Branch = "Data Source=127.0.0.1,1433;Initial Catalog=SSTBranch;User ID=sa;Password=;MultipleActiveResultSets=true";
+
+        private static int Scalar(string sql, object parameters = null)
+        {
+            using (var connection = new SqlConnection(Branch))
+                return connection.ExecuteScalar<int>(sql, parameters);
+        }
+
+        private static T Open<T>(T controller, int? foreignerUserCode, bool licensed) where T : Controller
+        {
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("jobsearch", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            context.Session["CurrentForeignerSelectedBranch"] = new BranchModel { BranchId = 1, Name = "Main", BranchAppConnection = Branch };
+            context.Session["BranchAppConnection"] = Branch;
+            if (foreignerUserCode.HasValue)
+                context.Session["ForeignerLoggedUser"] = new ForeignerLoggedUser { ForeignerUserCode = foreignerUserCode.Value };
+            var settings = new AppSettings();
+            settings.ModulesLicenses[SystemModules.Recruitment] = licensed;
+            settings.TimeZoneInfo = TimeZoneInfo.Utc;
+            context.Application["AppSettings"] = settings;
+            HttpContext.Current = context;
+            controller.ControllerContext = new ControllerContext(new RequestContext(new HttpContextWrapper(context), new RouteData()), controller);
+            return controller;
+        }
+
+        [Fact]
+        public void AnOpenOnlineJobIsFoundByItsCategoryShownAndAppliedForOnceUnderTheRecruitmentLicence()
+        {
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
+            int category = Scalar("INSERT INTO JobCategory (Name, Arabic_Name) OUTPUT INSERTED.JobCategoryCode VALUES (@name, @name)", new { name = "Cat " + tag });
+            int job = Scalar("INSERT INTO RecruitJob (Name, Arabic_Name, IsOnline, JobCategoryCode, LastApplayDate) OUTPUT INSERTED.RecruitJobCode " +
+                "VALUES (@name, @name, 1, @category, @last)", new { name = "Job " + tag, category, last = DateTime.Today.AddDays(10) });
+            Scalar("INSERT INTO RecruitJob (Name, IsOnline, JobCategoryCode, LastApplayDate) OUTPUT INSERTED.RecruitJobCode VALUES (@name, 1, @category, @last)",
+                new { name = "Closed " + tag, category, last = DateTime.Today.AddDays(-1) });
+            int candidate = Scalar("INSERT INTO ForeignerUser (UserName, Name) OUTPUT INSERTED.ForeignerUserCode VALUES (@name, @name)", new { name = "cand" + tag });
+            Scalar("INSERT INTO RecruitEmployee (ForeignerUserCode, CountryCode) VALUES (@candidate, 1)", new { candidate });
+
+            var unlicensed = Open(new JobSearchController(), null, false);
+            Assert.Equal("Security/UnAuthorizedForeigner", Assert.IsType<ViewResult>(unlicensed.Index(null, null)).ViewName);
+            Assert.Equal("Security/UnAuthorizedForeigner", Assert.IsType<ViewResult>(unlicensed.JobDetails(job)).ViewName);
+
+            var search = Open(new JobSearchController(), null, true);
+            Assert.Equal("", Assert.IsType<ViewResult>(search.Index(null, null)).ViewName);
+            var page = (DataSourceResult)Assert.IsType<JsonResult>(search.JobSearch_Read(new DataSourceRequest { Page = 1, PageSize = 50 },
+                new RecruitOnlineJobSearch { SrchJobCategoryCode = category })).Data;
+            Assert.Equal(new[] { job }, page.Data.Cast<RecruitJobModel>().Select(p => p.RecruitJobCode.Value).ToArray());
+            Assert.Equal("Job " + tag, ((RecruitJobModel)Assert.IsType<ViewResult>(search.JobDetails(job)).Model).DisplayName);
+
+            var apply = Open(new JobSearchController(), candidate, true);
+            Assert.Equal(true, Field(apply.ApplyForJob(new RecruitJobModel { RecruitJobCode = job }), "result"));
+            Assert.Equal(1, Scalar("SELECT COUNT(1) FROM ApplyForJob WHERE ForeignerUserCode = @candidate AND RecruitJobCode = @job AND IsSubmitted = 1", new { candidate, job }));
+            Assert.Equal(false, Field(apply.ApplyForJob(new RecruitJobModel { RecruitJobCode = job }), "result"));
+        }
+
+        [Fact]
+        public void AnApplicationIsRefusedWithoutAProfileOrFromACountryTheJobDoesNotAllow()
+        {
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
+            int job = Scalar("INSERT INTO RecruitJob (Name, IsOnline) OUTPUT INSERTED.RecruitJobCode VALUES (@name, 1)", new { name = "Job " + tag });
+            Scalar("INSERT INTO RecruitJobCountry (RecruitJobCode, CountryCode) VALUES (@job, 2)", new { job });
+            int noProfile = Scalar("INSERT INTO ForeignerUser (UserName) OUTPUT INSERTED.ForeignerUserCode VALUES (@name)", new { name = "np" + tag });
+            int other = Scalar("INSERT INTO ForeignerUser (UserName) OUTPUT INSERTED.ForeignerUserCode VALUES (@name)", new { name = "oc" + tag });
+            Scalar("INSERT INTO RecruitEmployee (ForeignerUserCode, CountryCode) VALUES (@other, 1)", new { other });
+
+            var result = Open(new JobSearchController(), noProfile, true).ApplyForJob(new RecruitJobModel { RecruitJobCode = job });
+            Assert.Equal(Models.Recruitment.Resources.RecruitJobRes.MsgFillYourProfile, Field(result, "msg"));
+            Assert.Equal(1, Field(result, "urlRedirectType"));
+            result = Open(new JobSearchController(), other, true).ApplyForJob(new RecruitJobModel { RecruitJobCode = job });
+            Assert.Equal(Models.Recruitment.Resources.RecruitJobRes.MsgEmployeeCountryNotInCountriesAllowedToApply, Field(result, "msg"));
+            Assert.Equal(0, Scalar("SELECT COUNT(1) FROM ApplyForJob WHERE RecruitJobCode = @job", new { job }));
+        }
+
+        private static JobQuestionAnswerController Answers(int foreignerUserCode, bool licensed) =>
+            Open(new JobQuestionAnswerController(new RecruitJobQuestionService(), new JobQuestionAnswerService(), new ApplyForJobService(), new EndorsementService(),
+                new RecruitJobService()), foreignerUserCode, licensed);
+
+        [Fact]
+        public void ACandidatesAnswersAreCheckedGradedAndSubmittedWithTheApplicationAndAWrongKillerAnswerMarksIt()
+        {
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
+            int job = Scalar("INSERT INTO RecruitJob (Name, IsOnline) OUTPUT INSERTED.RecruitJobCode VALUES (@name, 1)", new { name = "Job " + tag });
+            int closed = Scalar("INSERT INTO QuestionTemplate (Name, QuestionTypeCode) OUTPUT INSERTED.QuestionTemplateCode VALUES (@name, 2)", new { name = "Licence? " + tag });
+            int right = Scalar("INSERT INTO QuestionTemplateChoice (QuestionTemplateCode, Name, IsCorrect) OUTPUT INSERTED.QuestionTemplateChoiceCode VALUES (@closed, N'Yes', 1)", new { closed });
+            int wrong = Scalar("INSERT INTO QuestionTemplateChoice (QuestionTemplateCode, Name, IsCorrect) OUTPUT INSERTED.QuestionTemplateChoiceCode VALUES (@closed, N'No', 0)", new { closed });
+            int years = Scalar("INSERT INTO QuestionTemplate (Name, QuestionTypeCode, FromNumber, ToNumber) OUTPUT INSERTED.QuestionTemplateCode VALUES (@name, 3, 3, 10)", new { name = "Years " + tag });
+            Scalar("INSERT INTO RecruitJobQuestion (RecruitJobCode, QuestionTemplateCode, QuestionGrade, IsMandatoryQuestion, IsKillerQuestion) VALUES (@job, @closed, 4, 1, 1), (@job, @years, 6, 0, 0)",
+                new { job, closed, years });
+            int[] candidates = new int[2];
+            for (int i = 0; i < 2; i++)
+            {
+                candidates[i] = Scalar("INSERT INTO ForeignerUser (UserName) OUTPUT INSERTED.ForeignerUserCode VALUES (@name)", new { name = "qa" + i + tag });
+                Scalar("INSERT INTO RecruitEmployee (ForeignerUserCode) VALUES (@code)", new { code = candidates[i] });
+                Assert.Equal(true, Field(Open(new JobSearchController(), candidates[i], true).ApplyForJob(new RecruitJobModel { RecruitJobCode = job }), "qustionsExist"));
+            }
+
+            Assert.Equal("Security/UnAuthorizedForeigner", Assert.IsType<ViewResult>(Answers(candidates[0], false).Index(job)).ViewName);
+            var questions = (List<RecruitJobQuestionModel>)Assert.IsType<ViewResult>(Answers(candidates[0], true).Index(job)).ViewData["QuestionForRecruitJobAnswer"];
+            Assert.Equal(new[] { closed, years }, questions.Select(q => q.QuestionTemplateCode).ToArray());
+
+            var first = Answers(candidates[0], true);
+            Assert.Equal(false, Field(first.SubmitAnswers(job), "success"));
+            Assert.Equal(true, Field(first.Save(new List<JobQuestionAnswerModel> {
+                new JobQuestionAnswerModel { RecruitJobCode = job, QuestionTemplateCode = closed, QuestionTypeCode = 2, QuestionAnswer = right.ToString(), AnswerGrade = 4 },
+                new JobQuestionAnswerModel { RecruitJobCode = job, QuestionTemplateCode = years, QuestionTypeCode = 3, QuestionAnswer = "12", AnswerGrade = 6 } }), "success"));
+            Assert.Equal(true, Field(first.SubmitAnswers(job), "success"));
+            var second = Answers(candidates[1], true);
+            second.Save(new List<JobQuestionAnswerModel> { new JobQuestionAnswerModel { RecruitJobCode = job, QuestionTemplateCode = closed, QuestionTypeCode = 2, QuestionAnswer = wrong.ToString(), AnswerGrade = 4 } });
+            Assert.Equal(true, Field(second.SubmitAnswers(job), "success"));
+
+            using (var connection = new SqlConnection(Branch))
+            {
+                var rows = connection.Query("SELECT ForeignerUserCode, IsSubmitted, TotalGrade, killerQuestion FROM ApplyForJob WHERE RecruitJobCode = @job ORDER BY ForeignerUserCode", new { job }).ToList();
+                Assert.Equal(new[] { "True 4.00 1", "True 0.00 2" }, rows.Select(r => r.IsSubmitted + " " + ((decimal)r.TotalGrade).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + " " + r.killerQuestion).ToArray());
+            }
+        }
+    }
+}
