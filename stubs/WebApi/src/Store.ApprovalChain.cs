@@ -211,7 +211,7 @@ namespace WebApi
             foreach (var name in chain.EmployeeHolders)
                 answer[name] = employee == null ? null : JObject.FromObject(employee);
             if (chain.Lookup != null)
-                answer[chain.Lookup[0]] = FamilyOf(scope, chain.Lookup[1]).Items.Select(p => p.Data)
+                answer[chain.Lookup[0]] = Items(scope, chain.Lookup[1])
                     .FirstOrDefault(p => Same(Get(p, chain.Lookup[2]), Get(request, chain.Lookup[2])?.ToString()))?.DeepClone();
             if (chain.OpenRow != null)
                 answer[chain.OpenRow] = Rows(chain, request).FirstOrDefault(s => (int)s["Turn"] == TurnNow && (int)s["Approved"] == 0)?.DeepClone()
