@@ -11,6 +11,8 @@ port="${WEBAPI_PORT:-8090}"
 root="$(cd "$(dirname "$0")/.." && pwd)"
 exe="$root/stubs/WebApi/bin/Debug/WebApi.exe"
 run="${TMPDIR:-/tmp}/hrsuite-webapi"
+# a copy on another port keeps its own pid file, so that its start does not stop the one on 8090
+[ "$port" = 8090 ] || run="$run-$port"
 
 running() { [ -f "$run/webapi.pid" ] && kill -0 "$(cat "$run/webapi.pid")" 2>/dev/null; }
 answers() { (exec 3<>"/dev/tcp/127.0.0.1/$port") 2>/dev/null; }
