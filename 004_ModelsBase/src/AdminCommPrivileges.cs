@@ -82,6 +82,7 @@ namespace Models.Base
         ViewTransactionTemplate = 5074,
         ViewUserAuthority = 5075,
         View_ACTrack = 5076,
-        View_ActionType = 5077
+        View_ActionType = 5077,
+        EmployeeTransactionReferral = 5078
     }
 }

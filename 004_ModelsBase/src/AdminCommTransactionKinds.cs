@@ -8,7 +8,9 @@ namespace Models.Base
         Closed = 3,
         ReturnedToSender = 4,
         UpdateRequest = 5,
-        ReferralToMainCompany = 6
+        ReferralToMainCompany = 6,
+        CheckingForClosure = 7,
+        ClosedAndPublished = 8
     }
 
     /// <summary>The branch's ACMode setting (ConfigParameter ACMode; 0: administrative communications off).</summary>

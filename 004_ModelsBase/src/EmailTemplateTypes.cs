@@ -454,6 +454,9 @@ namespace Models.Base
         SalaryAdvanceRequestMovingHr = 446,
         SalaryAdvanceRequestApproveRejectEmp = 447,
         SalaryAdvanceRequestCreateHr = 448,
+        // Added: the mails of the evaluation elements' final approval and of the employee's opinion on the evaluation.
+        ApprovalEvaluationElementsEmployee = 449,
+        ApprovalEvaluationElementsEmployeeDone = 450,
         // Added (block 40001): the mail of a change section/department request returned to its creator.
         ReturnChangeSectionDepartRequestEmp = 40004,
         // Added (block 42001): the notification kinds whose timing/duration choices the notification template type screen narrows.
@@ -483,6 +486,8 @@ namespace Models.Base
         CandidateInterviewRequest = 42024,
         CandidateInterviewDecision = 42025,
         ShortageRequest = 42026,
-        ResumptionReminder = 42027
+        ResumptionReminder = 42027,
+        // Added: what the employees' transactions' mails pass as their kind (EmpTransactionController).
+        Notification = 42028
     }
 }

@@ -32,6 +32,7 @@ namespace Models.Base
         CommitteeRequest = 114,
         CompensationRequestFinalDayRest = 22,
         CompensationRequestForADayOfRest = 21,
+        CompensationRequestForDayOfRest = 21,
         ConslidatedPurchasesRequest = 115,
         DisclaimerRequest = 31,
         DisclaimerRequestSignature = 32,

@@ -13,6 +13,9 @@ namespace Models.Base
         DepartmentManager = 4,
         DivisionManager = 5,
         LocationManager = 6,
-        User = 15
+        User = 15,
+        // The names the signature screens use for the user given by its code.
+        Creator = User,
+        Personnel = User
     }
 }

@@ -13,7 +13,9 @@ namespace Models.SSTWebClients
         BackupAndRestoreDir,
         EmployeePicPath,
         CalendarType,
-        ApplicationPath
+        ApplicationPath,
+        /// <summary>The calendar setting under the name the evaluation type screen reads it by.</summary>
+        Calendars = CalendarType
 
     }
 }

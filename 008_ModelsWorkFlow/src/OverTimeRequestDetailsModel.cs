@@ -3,6 +3,6 @@ namespace Models.WorkFlow
     /// <summary>One day of an overtime request (table WF_OverTimeRequestDetails).</summary>
     public partial class OverTimeRequestDetailsModel
     {
-        public int OverTimeRequestId { get; set; }
+        public long OverTimeRequestId { get; set; }
     }
 }

@@ -3,7 +3,7 @@ namespace Models.WorkFlow
     /// <summary>An overtime request (table WF_OverTimeRequest).</summary>
     public partial class OverTimeRequestModel
     {
-        public int? OverTimeRequestId { get; set; }
+        public long? OverTimeRequestId { get; set; }
 
         public int EmployeeId { get; set; }
 

@@ -4,7 +4,7 @@ namespace Models.WorkFlow
     public partial class OverTimeRequestSignatureModel
     {
         public int OverTimeRequestSignatureId { get; set; }
-        public int OverTimeRequestId { get; set; }
+        public long OverTimeRequestId { get; set; }
         public int StepNumber { get; set; }
     }
 }

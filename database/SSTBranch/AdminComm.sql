@@ -394,3 +394,79 @@ CREATE TABLE AC_TransactionReply (
     BodyConfidentialityDegree TINYINT NOT NULL DEFAULT 1
 )
 GO
+
+-- The decisions screen (DecisionController): a decision's serial per type, year and location (none while a draft), its text, and
+-- the locations (AC_DecisionLocation), authorities (AC_DecisionAuthority) it goes to and its files (AC_DecisionFile).
+ALTER TABLE AC_Decision ADD DecisionSerial NVARCHAR(50) NULL, DecisionYear TINYINT NULL, Details NVARCHAR(MAX) NULL, DecisionDateHijri NVARCHAR(20) NULL, IsDraft BIT NOT NULL DEFAULT 1,
+    CreationDateHijri NVARCHAR(20) NULL, ModifiedBy INT NULL, ModificationDate DATETIME NULL, ModificationDateHijri NVARCHAR(20) NULL
+GO
+
+CREATE TABLE AC_DecisionLocation (
+    DecisionCode INT NOT NULL,
+    LocationCode INT NOT NULL,
+    PRIMARY KEY (DecisionCode, LocationCode)
+)
+GO
+
+CREATE TABLE AC_DecisionAuthority (
+    DecisionCode INT NOT NULL,
+    AuthorityCode INT NOT NULL,
+    PRIMARY KEY (DecisionCode, AuthorityCode)
+)
+GO
+
+CREATE TABLE AC_DecisionFile (
+    DecisionFileCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    DecisionCode INT NOT NULL,
+    FilePath NVARCHAR(500) NOT NULL
+)
+GO
+
+-- The employees' transactions screen (EmpTransactionController): the content (in Details), priority, how it goes on (RoutingType 1
+-- along TrackCode's user types, 2 to the chosen UserTypeCode), its steps (AC_EmpTransactionHistory) and files (AC_EmpTransactionFile).
+ALTER TABLE AC_EmpTransaction ADD TransactionDateHijri NVARCHAR(20) NULL, PriorityDegreeCode INT NULL, RoutingType INT NULL, TrackCode INT NULL, UserTypeCode INT NULL,
+    CreationDate DATETIME NULL, CreationDateHijri NVARCHAR(20) NULL, ModifiedBy INT NULL, ModificationDate DATETIME NULL, ModificationDateHijri NVARCHAR(20) NULL
+GO
+
+CREATE TABLE AC_EmpTransactionHistory (
+    EmpTransactionHistoryCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    EmpTransactionCode INT NOT NULL,
+    EmpTransactionStatusCode INT NOT NULL,
+    FromUserCode INT NOT NULL,
+    ToUserCode INT NULL,
+    ChangeDate DATETIME NOT NULL,
+    ChangeDateHijri NVARCHAR(20) NULL,
+    Comment NVARCHAR(MAX) NULL,
+    StepNumber INT NOT NULL DEFAULT 0,
+    IsRecieved BIT NOT NULL DEFAULT 0,
+    ReceivingDate DATETIME NULL,
+    ReceivingDateHijri NVARCHAR(20) NULL
+)
+GO
+
+CREATE TABLE AC_EmpTransactionFile (
+    EmpTransactionCode INT NOT NULL,
+    FilePath NVARCHAR(500) NOT NULL,
+    PRIMARY KEY (EmpTransactionCode, FilePath)
+)
+GO
+
+INSERT INTO AC_EmpTransactionStatus (TransactionStatusCode, Name, Arabic_Name) VALUES
+    (4, N'Sent on', N'محالة'), (5, N'Update requested', N'مطلوب تعديلها')
+GO
+
+-- The referral of an employee's transaction to the department (EmpTransactionFeatureController): the transaction made from it,
+-- its steps whose comments the department is shown, and the statuses the referral gives (7 checking for closure at the
+-- location's AC, 8 closed and published to the authorities; the employee's one 6).
+ALTER TABLE AC_Transaction ADD CreationDateHijri NVARCHAR(20) NULL, EmpTransactionCode INT NULL
+GO
+
+ALTER TABLE AC_EmpTransactionHistory ADD IsVisible BIT NOT NULL DEFAULT 0
+GO
+
+INSERT INTO AC_TransactionStatus (Name, Arabic_Name, IsVisible) VALUES
+    (N'Checking for closure', N'قيد التدقيق للإغلاق', 1), (N'Closed and published', N'مغلقة ومنشورة', 1)
+GO
+
+INSERT INTO AC_EmpTransactionStatus (TransactionStatusCode, Name, Arabic_Name) VALUES (6, N'Referred to the department', N'محالة للإدارة')
+GO

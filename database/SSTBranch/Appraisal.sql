@@ -535,3 +535,257 @@ SELECT g.SecurityGroupCode, p.ID, GETDATE(), 1 FROM SecurityGroup g CROSS JOIN S
 WHERE g.Name = N'Administrators' AND p.ID IN (1130, 10035, 10036, 10038, 10039, 10040, 10045, 10047, 10048, 10070, 10076, 10143)
     AND NOT EXISTS (SELECT 1 FROM SecurityGroupDetail d WHERE d.SecurityGroupID = g.SecurityGroupCode AND d.PrivilegeID = p.ID)
 GO
+
+-- The evaluation screen (EmployeeEvaluationItemController): an element's evaluation holds the actual value against the
+-- target and the weight; the evaluator's training note, recommended courses and promotion status per category.
+ALTER TABLE EmployeeEvaluationItem ADD ActualValue DECIMAL(18,4) NULL, TargetValue DECIMAL(18,4) NULL, ElementWeight FLOAT NULL,
+    EvaluatedByEmpCode INT NULL, CreatedBy INT NULL, CreationDate DATETIME NULL, CreationDateHijri NVARCHAR(50) NULL,
+    ModifiedBy INT NULL, ModificationDate DATETIME NULL, ModificationDateHijri NVARCHAR(50) NULL
+GO
+
+ALTER TABLE EvaluationItemComment ADD TrainingNote NVARCHAR(MAX) NULL
+GO
+
+CREATE TABLE EvaluationItemCourse (
+    [EvaluationItemCourseCode] INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [EmployeeEvaluationCategoryCode] INT NOT NULL,
+    [EmployeeCode] INT NOT NULL,
+    [EvaluatedByEmpCode] INT NOT NULL,
+    [CourseCode] INT NOT NULL
+)
+GO
+
+CREATE TABLE EvaluationItemPromotionStatus (
+    [EvaluationItemPromotionStatusCode] INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [EmployeeEvaluationCategoryCode] INT NOT NULL,
+    [EmployeeCode] INT NOT NULL,
+    [EvaluatedByEmpCode] INT NOT NULL,
+    [PromotionStatusCode] INT NOT NULL
+)
+GO
+
+-- The appraisal elements' own set-up (AppraisalElementController through BLL.Appraisal.AppraisalElementAppService): who
+-- an element is for (sections, levels with the level's wording, positions, employees) and its audit columns; the
+-- categories' limits on their elements.
+ALTER TABLE AppraisalElement ADD [CreatedBy] INT NULL, [CreationDate] DATETIME NULL, [CreationDateHijri] NVARCHAR(500) NULL,
+    [ModifiedBy] INT NULL, [ModificationDate] DATETIME NULL, [ModificationDateHijri] NVARCHAR(500) NULL
+GO
+
+ALTER TABLE AppraisalCategory ADD [MaxElementsCount] INT NULL, [MinElementsCount] INT NULL, [MaxTargetValueElement] FLOAT NULL,
+    [MinTargetValueElement] FLOAT NULL, [CalculationMethodCode] INT NULL
+GO
+
+CREATE TABLE AppraisalElementSection (
+    [AppraisalElementSectionCode] INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [AppraisalElementCode] INT NULL,
+    [SectionCode] NVARCHAR(500) NULL,
+    [ForAllPosition] BIT NULL
+)
+GO
+
+CREATE TABLE AppraisalElementLevel (
+    [AppraisalElementLevelCode] INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [AppraisalElementCode] INT NULL,
+    [LevelCode] INT NULL,
+    [DescriptionAr] NVARCHAR(2000) NULL,
+    [DescriptionEn] NVARCHAR(2000) NULL
+)
+GO
+
+CREATE TABLE AppraisalElementPosition (
+    [AppraisalElementPositionCode] INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [AppraisalElementCode] INT NULL,
+    [PositionCode] NVARCHAR(500) NULL
+)
+GO
+
+CREATE TABLE AppraisalElementEmployee (
+    [AppraisalElementEmployeeCode] INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [AppraisalElementCode] INT NULL,
+    [EmployeeCode] INT NULL
+)
+GO
+
+-- A department's own categories for a period of an evaluation type (AppraisalCategoryDepartmentController).
+CREATE TABLE DepartmentEvaluation (
+    [DepartmentEvaluationCode] INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [EvaluationTypeCode] INT NULL,
+    [EvaluationPeriodCode] INT NULL,
+    [DepartmentCode] NVARCHAR(500) NULL,
+    [SectionCode] NVARCHAR(500) NULL,
+    [PositionCode] NVARCHAR(500) NULL,
+    [CreatedBy] INT NULL,
+    [CreationDate] DATETIME NULL,
+    [CreationDateHijri] NVARCHAR(500) NULL,
+    [ModifiedBy] INT NULL,
+    [ModificationDate] DATETIME NULL,
+    [ModificationDateHijri] NVARCHAR(500) NULL
+)
+GO
+
+CREATE TABLE DepartmentEvaluationCategory (
+    [DepartmentEvaluationCategoryCode] INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [DepartmentEvaluationCode] INT NULL,
+    [AppraisalCategoryCode] INT NULL,
+    [IsMandatory] BIT NULL,
+    [Percentage] DECIMAL(18,4) NULL
+)
+GO
+
+IF COL_LENGTH('EvaluationTypeCategory', 'IsMandatory') IS NULL
+ALTER TABLE EvaluationTypeCategory ADD [IsMandatory] BIT NULL
+GO
+
+-- The elements approved for a period's employees and the employees' opinions on them, then the final elements
+-- (the evaluation-element screens).
+CREATE TABLE EvaluationTypeElementCategory (
+    [EvaluationTypeElementCategoryCode] INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [EvaluationTypeCode] INT NULL,
+    [EvaluationPeriodCode] INT NULL,
+    [IsSentToEmployees] BIT NULL,
+    [SendToEmployeeDate] DATETIME NULL,
+    [CreatedBy] INT NULL,
+    [CreationDate] DATETIME NULL,
+    [ModifiedBy] INT NULL,
+    [ModificationDate] DATETIME NULL
+)
+GO
+
+CREATE TABLE EvaluationTypeElementCategoryDetail (
+    [EvaluationTypeElementCategoryDetailCode] INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [EvaluationTypeElementCategoryCode] INT NULL,
+    [AppraisalCategoryCode] INT NULL,
+    [AppraisalElementCode] INT NULL
+)
+GO
+
+CREATE TABLE EvaluationTypeEmployeeElement (
+    [EvaluationTypeEmployeeElementCode] INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [EvaluationTypeCode] INT NULL,
+    [EvaluationPeriodCode] INT NULL,
+    [EmployeeCode] INT NULL,
+    [IsSentToManger] BIT NULL,
+    [SendToMangerDate] DATETIME NULL,
+    [IsFinalSentToEmployee] BIT NULL,
+    [FinalSentToEmployeeDate] DATETIME NULL,
+    [ApprovedByTypeCode] INT NULL,
+    [ApprovedByUserCode] INT NULL,
+    [IsEvaluated] BIT NULL,
+    [EvaluatedDate] DATETIME NULL,
+    [EvaluatedByUserCode] INT NULL,
+    [EvaluateApprovedByTypeCode] INT NULL,
+    [EvaluateApprovedByUserCode] INT NULL,
+    [IsFinalEvaluated] BIT NULL,
+    [FinalEvaluateDate] DATETIME NULL,
+    [CreatedBy] INT NULL,
+    [CreationDate] DATETIME NULL,
+    [ModifiedBy] INT NULL,
+    [ModificationDate] DATETIME NULL
+)
+GO
+
+CREATE TABLE EvaluationTypeEmployeeElementDetail (
+    [EvaluationTypeEmployeeElementDetailCode] INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [EvaluationTypeEmployeeElementCode] INT NULL,
+    [AppraisalCategoryCode] INT NULL,
+    [AppraisalElementCode] INT NULL,
+    [TargetValue] INT NULL,
+    [Comment] NVARCHAR(2000) NULL,
+    [IsApproved] BIT NULL
+)
+GO
+
+CREATE TABLE EvaluationTypeEmployeeElementFinalDetail (
+    [FinalDetailCode] INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [EvaluationTypeEmployeeElementCode] INT NULL,
+    [AppraisalCategoryCode] INT NULL,
+    [AppraisalElementCode] INT NULL,
+    [TargetValue] INT NULL,
+    [ActualValue] DECIMAL(18,4) NULL,
+    [NewActualValue] DECIMAL(18,4) NULL,
+    [Comment] NVARCHAR(2000) NULL,
+    [IsApproved] BIT NULL
+)
+GO
+
+-- Whether HR is told too at each stage of the evaluation elements' cycle (none set: nobody else is told).
+CREATE TABLE NotifEvaluationStage (
+    [NotifEvaluationStageCode] INT NOT NULL PRIMARY KEY,
+    [Name] NVARCHAR(500) NULL,
+    [Arabic_Name] NVARCHAR(500) NULL,
+    [IsSendToHr] BIT NULL
+)
+GO
+
+-- The evaluation status screen's flags on an evaluation: Status 1 open to its evaluators again, 0 closed by the
+-- calculation; BlockEvaluate no more changes (EmployeeEvaluationStatusController). The evaluation's result in percent.
+ALTER TABLE EmployeeEvaluation ADD [Status] INT NULL, [BlockEvaluate] BIT NULL, [Percentage] DECIMAL(18,4) NULL
+GO
+
+ALTER TABLE EmployeeEvaluationCategory ADD [ModifiedBy] INT NULL, [ModificationDate] DATETIME NULL
+GO
+
+ALTER TABLE EvaluationTypeCategory ADD [WeightKPI] DECIMAL(18,4) NULL, [WeightCompetency] DECIMAL(18,4) NULL, [AttendancePointSetupCode] INT NULL,
+    [IgnoreHierarchyEvaluation] BIT NULL
+GO
+
+-- A position's level (the appraisal element's positions show it).
+IF COL_LENGTH('Position', 'LevelCode') IS NULL
+ALTER TABLE Position ADD LevelCode INT NULL
+GO
+
+-- The evaluation type's own screen (EvaluationTypeController): whom it evaluates, its setup, its named employees, the
+-- employees allowed to evaluate and the elements its categories are limited to.
+ALTER TABLE EvaluationType ADD [DisplayElementsInGroups] BIT NULL, [LocationCodes] NVARCHAR(MAX) NULL, [DivisionCodes] NVARCHAR(MAX) NULL,
+    [DepartmentCodes] NVARCHAR(MAX) NULL, [SectionCodes] NVARCHAR(MAX) NULL, [PositionCodes] NVARCHAR(MAX) NULL, [LevelCodes] NVARCHAR(MAX) NULL,
+    [CreatedBy] INT NULL, [CreationDate] DATETIME NULL, [CreationDateHijri] NVARCHAR(500) NULL, [ModifiedBy] INT NULL,
+    [ModificationDate] DATETIME NULL, [ModificationDateHijri] NVARCHAR(500) NULL
+GO
+
+CREATE TABLE EvaluationTypeSetup (
+    [EvaluationTypeCode] INT NOT NULL PRIMARY KEY,
+    [SubordinatesPercentage] FLOAT NULL,
+    [ColleaguesOfSameDepartmentPercentage] FLOAT NULL,
+    [ColleaguesOfOtherDepartmentPercentage] FLOAT NULL,
+    [MinStaffEvalBySameDepartmentType] INT NULL,
+    [MinPercentageStaffEvalBySameDepartment] INT NULL,
+    [MinStaffEvalByOtherDepartmentType] INT NULL,
+    [MinPercentageStaffEvalByOtherDepartment] INT NULL,
+    [MaxEvalFromOtherDepartmentType] INT NULL,
+    [MaxEvalFromOtherDepartment] INT NULL,
+    [PlacementGradesMinStaffEvalByOtherDepartment] BIT NULL,
+    [PlacementGradesMinStaffEvalInSameDepartment] BIT NULL,
+    [NotAllowedEvaluateSameEmployeesPreviouslyEvaluated] BIT NULL,
+    [NotAllowedEvaluateSameEmployeeWhoEvaluatedYou] BIT NULL
+)
+GO
+
+IF OBJECT_ID('EvaluationTypeEmployee') IS NULL
+CREATE TABLE EvaluationTypeEmployee (
+    [EvaluationTypeEmployeeCode] INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [EvaluationTypeCode] INT NULL,
+    [EmployeeCode] INT NULL
+)
+GO
+
+CREATE TABLE EvaluationTypeAllowedEvaluate (
+    [EvaluationTypeAllowedEvaluateCode] INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [EvaluationTypeCode] INT NULL,
+    [AppraisalCategoryCode] INT NULL,
+    [EmployeeCode] INT NULL,
+    [IsSupervisor] BIT NULL
+)
+GO
+
+CREATE TABLE EvaluationTypeCategoryElement (
+    [EvaluationTypeCategoryElementCode] INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [EvaluationTypeCode] INT NULL,
+    [AppraisalCategoryCode] INT NULL,
+    [AppraisalElementCode] INT NULL
+)
+GO
+
+-- The evaluation type screen reads these two settings as true/false (Convert.ToBoolean): their first data in words.
+UPDATE ConfigParameter SET ConfigValue = N'false'
+WHERE ConfigKey IN (N'APPrPlacementGradesMinStaffEvalByOtherDepartment', N'APPrPlacementGradesMinStaffEvalInSameDepartment') AND ConfigValue = N'0'
+GO

@@ -70,3 +70,38 @@ INSERT INTO SecurityGroupDetail (SecurityGroupID, PrivilegeID, CreationDate, Cre
 SELECT 1, v.ID, GETDATE(), 1 FROM (VALUES (1270), (9031)) AS v (ID)
 WHERE NOT EXISTS (SELECT 1 FROM SecurityGroupDetail d WHERE d.SecurityGroupID = 1 AND d.PrivilegeID = v.ID)
 GO
+
+-- The users' files archive (UsersFilesArchive): the folders' and files' dates, the files' serial, description and tags,
+-- and the folders shared with security groups (all their users, or the users chosen).
+ALTER TABLE ArchiveFolder ADD CreationDateHijri NVARCHAR(20) NULL, ModificationDate DATETIME NULL, ModificationDateHijri NVARCHAR(20) NULL
+GO
+
+ALTER TABLE ArchiveFile ADD FileSerial NVARCHAR(100) NULL, Description NVARCHAR(1000) NULL, FileDate DATETIME NULL,
+    CreationDateHijri NVARCHAR(20) NULL, ModificationDate DATETIME NULL, ModificationDateHijri NVARCHAR(20) NULL
+GO
+
+CREATE TABLE ArchiveFileTage (
+    FileCode INT NOT NULL,
+    TageCode INT NOT NULL,
+    PRIMARY KEY (FileCode, TageCode)
+)
+GO
+
+CREATE TABLE ArchiveFolderPrivilege (
+    FolderPrivilegeCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    FolderCode INT NOT NULL,
+    UserGroupCode INT NOT NULL,
+    AllUsers BIT NOT NULL DEFAULT 0,
+    CreatedBy INT NULL,
+    CreationDate DATETIME NULL,
+    ModifiedBy INT NULL,
+    ModificationDate DATETIME NULL
+)
+GO
+
+CREATE TABLE ArchiveFolderPrivilegeUser (
+    FolderCode INT NOT NULL,
+    UserGroupCode INT NOT NULL,
+    UserCode INT NOT NULL
+)
+GO

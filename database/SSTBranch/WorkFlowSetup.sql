@@ -440,3 +440,62 @@ SELECT t.TrackId, 1, 1 FROM WF_Track t
 WHERE t.IsDefault = 1 AND t.RequestTypeId IN (3, 11, 20)
     AND NOT EXISTS (SELECT 1 FROM WF_TrackDetail d WHERE d.TrackId = t.TrackId)
 GO
+
+-- The track screen's additional tracks (Track/AddtionalTrack): a request of more than MinDaysCount days (up to
+-- MaxDaysCount) also goes through these steps.
+IF OBJECT_ID(N'WF_TrackMaxDays', 'U') IS NULL
+CREATE TABLE WF_TrackMaxDays (
+    TrackMaxDaysId INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    TrackId INT NOT NULL,
+    MinDaysCount INT NULL,
+    MaxDaysCount INT NULL,
+    CreatedBy INT NULL,
+    CreationDate DATETIME NULL,
+    ModifiedBy INT NULL,
+    ModificationDate DATETIME NULL
+)
+GO
+IF OBJECT_ID(N'WF_TrackMaxDaysDetail', 'U') IS NULL
+CREATE TABLE WF_TrackMaxDaysDetail (
+    TrackMaxDaysDetailId INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    TrackMaxDaysId INT NOT NULL,
+    StepNumber INT NOT NULL,
+    UserTypeId INT NULL,
+    UserId INT NULL,
+    Skippable BIT NOT NULL DEFAULT 0
+)
+GO
+
+-- The permission screen's types (first data: a personal permission and a work mission, no limits) and the setting the
+-- track screen raises when a new default track is added (the employees' cached tracks are read again).
+INSERT INTO TimePermissionsType (TimePermissionTypeCode, Name, Arabic_Name)
+SELECT c, n, a FROM (VALUES (1, N'Personal permission', N'استئذان شخصي'), (2, N'Work mission', N'مهمة عمل')) AS t(c, n, a)
+WHERE NOT EXISTS (SELECT 1 FROM TimePermissionsType WHERE TimePermissionTypeCode = t.c)
+GO
+INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode, DescriptionAr, DescriptionEn)
+SELECT N'SyncEmployeeNow', N'false', 4, N'مزامنة بيانات الموظفين الآن', N'Read the employees'' data again now'
+WHERE NOT EXISTS (SELECT 1 FROM ConfigParameter WHERE ConfigKey = N'SyncEmployeeNow')
+GO
+
+-- The time permission form opens on the signed-in employee's own permission track (it does not fall back to the
+-- default track): admin (employee 1) is on the default one.
+INSERT INTO WF_EmployeeTrack (EmployeeCode, UserId, RequestTypeId, TrackId)
+SELECT 1, 1, t.RequestTypeId, t.TrackId FROM WF_Track t
+WHERE t.RequestTypeId = 2 AND t.IsDefault = 1 AND EXISTS (SELECT 1 FROM Employee WHERE EmployeeCode = 1)
+    AND NOT EXISTS (SELECT 1 FROM WF_EmployeeTrack e WHERE e.EmployeeCode = 1 AND e.RequestTypeId = 2)
+GO
+
+-- The track steps' user types (the values of Models.Base.UserTypes that EmployeeRepository.GetEmployeeByUserType resolves),
+-- which the track screen offers for each step.
+SET IDENTITY_INSERT WF_UserType ON
+GO
+INSERT INTO WF_UserType (UserTypeId, Name, Arabic_Name, HaveEmployee)
+SELECT v.Id, v.Name, v.Arabic_Name, v.HaveEmployee FROM (VALUES
+    (1, N'Employee', N'الموظف', 1), (2, N'Direct manager', N'المدير المباشر', 1), (3, N'Section manager', N'مدير القسم', 1),
+    (4, N'Department manager', N'مدير الإدارة', 1), (5, N'Division manager', N'مدير القطاع', 1), (6, N'Location manager', N'مدير الموقع', 1),
+    (15, N'User', N'مستخدم', 0)
+) AS v (Id, Name, Arabic_Name, HaveEmployee)
+WHERE NOT EXISTS (SELECT 1 FROM WF_UserType t WHERE t.UserTypeId = v.Id)
+GO
+SET IDENTITY_INSERT WF_UserType OFF
+GO

@@ -587,3 +587,130 @@ WHERE NOT EXISTS (SELECT 1 FROM WF_RequestType r WHERE r.RequestTypeId = v.Id)
 GO
 SET IDENTITY_INSERT WF_RequestType OFF
 GO
+
+-- The older promotion and store request screens (PromotionRequestController, StoreRequestController): the store keepers'
+-- signature rows (IsStoreKeeper, signed by issuing the store transaction), a closed store request, the vendors the store
+-- request offers, a default track of one step signed by the user admin for store requests (79), and the employee of the
+-- user admin put on the promotion's default track (the promotion form opens on the employee's own track only).
+IF COL_LENGTH(N'WF_MasterRequestsSignature', N'IsStoreKeeper') IS NULL
+ALTER TABLE WF_MasterRequestsSignature ADD IsStoreKeeper BIT NULL
+GO
+IF COL_LENGTH(N'WF_MasterRequests', N'Closed') IS NULL
+ALTER TABLE WF_MasterRequests ADD Closed BIT NOT NULL DEFAULT 0
+GO
+IF OBJECT_ID(N'Inv.Vendor', 'U') IS NULL
+CREATE TABLE Inv.Vendor (
+    VendorCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL
+)
+GO
+INSERT INTO WF_Track (TrackName, TrackNameEn, RequestTypeId, IsDefault)
+SELECT N'المسار الافتراضي', N'Default track', 79, 1
+WHERE NOT EXISTS (SELECT 1 FROM WF_Track t WHERE t.RequestTypeId = 79 AND t.IsDefault = 1)
+GO
+INSERT INTO WF_TrackDetail (TrackId, StepNumber, UserId)
+SELECT t.TrackId, 1, 1 FROM WF_Track t
+WHERE t.IsDefault = 1 AND t.RequestTypeId = 79 AND NOT EXISTS (SELECT 1 FROM WF_TrackDetail d WHERE d.TrackId = t.TrackId)
+GO
+INSERT INTO WF_EmployeeTrack (EmployeeCode, RequestTypeId, TrackId)
+SELECT 1, t.RequestTypeId, t.TrackId FROM WF_Track t
+WHERE t.IsDefault = 1 AND t.RequestTypeId = 10
+    AND EXISTS (SELECT 1 FROM Employee e WHERE e.EmployeeCode = 1)
+    AND NOT EXISTS (SELECT 1 FROM WF_EmployeeTrack et WHERE et.EmployeeCode = 1 AND et.RequestTypeId = t.RequestTypeId)
+GO
+
+-- The resignation, disclaimer and penalty request screens that read and write the branch database (ResignationRequest,
+-- ResignationRequestSignature, DisclaimerRequestSignature, PenaltyRequest, PenaltyRequestSignature): a disclaimer's rows name
+-- the request type they clear (7 a resignation, 11 a vacation); the penalty request keeps its editor and HR approval; a
+-- nationality is local or foreign (Models.WorkFlow.NationalityType) for the resignation's notice days.
+IF COL_LENGTH(N'WF_DisclaimerRequestSignature', N'RequestTypeId') IS NULL
+ALTER TABLE WF_DisclaimerRequestSignature ADD RequestTypeId INT NOT NULL DEFAULT 7
+GO
+IF COL_LENGTH(N'WF_PenaltyRequest', N'HRApproval') IS NULL
+ALTER TABLE WF_PenaltyRequest ADD HRApproval TINYINT NOT NULL DEFAULT 0, ModifiedBy INT NULL, ModificationDate DATETIME NULL, ModificationDateHijri NVARCHAR(20) NULL
+GO
+IF COL_LENGTH(N'Nationality', N'NationalityType') IS NULL
+ALTER TABLE Nationality ADD NationalityType INT NULL
+GO
+
+-- Their privileges that no other file gives: the disclaimer signature screen (3290 list, 3291 form, 3292 save), the resignation
+-- signature screen (3293 list, 3294 form, 3295 save, 3296 save from the list) and filing a request back-dated (3297).
+INSERT INTO SecurityPrivilege (ID, DescriptionAR, DescriptionEN)
+SELECT v.Id, v.Name, v.Name FROM (VALUES
+    (3290, N'WorkFlow.DisclaimerRequestSignature'), (3291, N'WorkFlow.DisclaimerRequestSignature.Open'),
+    (3292, N'WorkFlow.DisclaimerRequestSignature.Save'), (3293, N'WorkFlow.ResignationRequestSignature'),
+    (3294, N'WorkFlow.ResignationRequestSignature.Open'), (3295, N'WorkFlow.ResignationRequestSignature.Save'),
+    (3296, N'WorkFlow.ResignationRequestSignature.SaveList'), (3297, N'WorkFlow.AddRetroactiveRequest')
+) AS v (Id, Name)
+WHERE NOT EXISTS (SELECT 1 FROM SecurityPrivilege p WHERE p.ID = v.Id)
+GO
+INSERT INTO SecurityGroupDetail (SecurityGroupID, PrivilegeID, CreationDate, CreatedBy)
+SELECT 1, p.ID, GETDATE(), 1 FROM SecurityPrivilege p
+WHERE p.ID BETWEEN 3290 AND 3297 AND NOT EXISTS (SELECT 1 FROM SecurityGroupDetail d WHERE d.SecurityGroupID = 1 AND d.PrivilegeID = p.ID)
+GO
+
+-- A penalty signature is kept only when its type sends notices (PenaltyRequestSignatureController): the penalty request mails
+-- its signers, with the templates these screens read by type (EmailTemplateCodes 15, 97, 104; EmailTemplateEnum 50111-50113;
+-- fields of PenaltyRequestFields and ResignationRequestFields).
+UPDATE WF_RequestType SET SendEmailNotification = 1 WHERE RequestTypeId = 13
+GO
+INSERT INTO EmailTemplate (EmailTemplateTypeCode, Name, Arabic_Name, Subject, Body, IsDefault)
+SELECT v.Code, v.Name, v.Arabic_Name, v.Name, v.Body, 1 FROM (VALUES
+    (15, N'Penalty request cancelled', N'إلغاء طلب جزاء', N'<p>@Model.EmployeeName (@Model.EmployeeCode): the penalty of @Model.PenaltyDate is cancelled. @Model.SignatureLink</p>'),
+    (104, N'Penalty request', N'طلب جزاء', N'<p>@Model.ReceiverUserNameEn: a penalty for @Model.EmployeeName (@Model.EmployeeCode) of @Model.PenaltyDate waits for your signature. @Model.SignatureLink</p>'),
+    (50111, N'Penalty request to sign', N'طلب جزاء للتوقيع', N'<p>@Model.ReceiverUserNameEn: the penalty of @Model.EmployeeName of @Model.PenaltyDate waits for your signature. @Model.SignatureLink</p>'),
+    (50112, N'Penalty request approved', N'اعتماد طلب جزاء', N'<p>@Model.SignatoryName approved the penalty of @Model.EmployeeName of @Model.PenaltyDate.</p>'),
+    (50113, N'Penalty request refused', N'رفض طلب جزاء', N'<p>@Model.SignatoryName refused the penalty of @Model.EmployeeName of @Model.PenaltyDate.</p>'),
+    (97, N'Resignation request cancelled', N'إلغاء طلب استقالة', N'<p>@Model.EmployeeName (@Model.EmployeeCode) cancels the resignation of @Model.ResignationDate. @Model.SignatureLink</p>')
+) AS v (Code, Name, Arabic_Name, Body)
+WHERE NOT EXISTS (SELECT 1 FROM EmailTemplate t WHERE t.EmailTemplateTypeCode = v.Code)
+GO
+
+-- The mails of the older promotion, store and monthly effects request screens (EmailTemplateCodes 13, 39, 61, 64, 87, 89;
+-- fields of PromotionRequestFields, StoreRequestFields and MonthlyEffectsRequestFields).
+INSERT INTO EmailTemplate (EmailTemplateTypeCode, Name, Arabic_Name, Subject, Body, IsDefault)
+SELECT v.Code, v.Name, v.Arabic_Name, v.Name, v.Body, 1 FROM (VALUES
+    (64, N'New promotion request', N'طلب ترقية جديد', N'<p>@Model.ReceiverUserNameEn: the promotion of @Model.EmployeeName waits for your signature. @Model.SignatureLink</p>'),
+    (39, N'Promotion request cancelled', N'إلغاء طلب ترقية', N'<p>@Model.ReceiverUserNameEn: @Model.SignatoryName cancels the promotion of @Model.EmployeeName. @Model.SignatureLink</p>'),
+    (87, N'Request added', N'طلب جديد', N'<p>@Model.ReceiverUserNameEn: the request of @Model.SignatoryName of @Model.RequestDate waits for your signature. @Model.SignatureLink</p>'),
+    (89, N'Request cancelled', N'إلغاء طلب', N'<p>@Model.ReceiverUserNameEn: @Model.SignatoryName cancels the request of @Model.RequestDate. @Model.SignatureLink</p>'),
+    (61, N'New monthly effects request', N'طلب مؤثرات شهرية جديد', N'<p>@Model.ReceiverUserNameEn: the monthly effects of @Model.EmployeeName wait for your signature. @Model.SignatureLink</p>'),
+    (13, N'Monthly effects request cancelled', N'إلغاء طلب مؤثرات شهرية', N'<p>@Model.ReceiverUserNameEn: @Model.SignatoryName cancels the monthly effects of @Model.EmployeeName. @Model.SignatureLink</p>')
+) AS v (Code, Name, Arabic_Name, Body)
+WHERE NOT EXISTS (SELECT 1 FROM EmailTemplate t WHERE t.EmailTemplateTypeCode = v.Code)
+GO
+
+-- The older monthly effects request screen (MonthlyEffectsRequestController): its settings (one amount for all the request's
+-- employees; no change stamp on save), a default track of one step signed by the user admin for monthly effects requests (27),
+-- and the employee of the user admin put on it (the form opens on the employee's own track only).
+INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode, DescriptionAr, DescriptionEn)
+SELECT v.ConfigKey, v.ConfigValue, 4, v.DescriptionAr, v.DescriptionEn FROM (VALUES
+    (N'WF_MonthlyEffectsEmployeesWithDiffAmount', N'false', N'مبلغ مختلف لكل موظف في طلب المؤثرات الشهرية', N'Each employee of a monthly effects request has an amount of its own'),
+    (N'WF_SaveChangeMonthlyEffectsRequest', N'false', N'تسجيل تعديل طلب المؤثرات الشهرية', N'A saved monthly effects request is stamped with the change')
+) AS v (ConfigKey, ConfigValue, DescriptionAr, DescriptionEn)
+WHERE NOT EXISTS (SELECT 1 FROM ConfigParameter p WHERE p.ConfigKey = v.ConfigKey)
+GO
+INSERT INTO WF_Track (TrackName, TrackNameEn, RequestTypeId, IsDefault)
+SELECT N'المسار الافتراضي', N'Default track', 27, 1
+WHERE NOT EXISTS (SELECT 1 FROM WF_Track t WHERE t.RequestTypeId = 27 AND t.IsDefault = 1)
+GO
+INSERT INTO WF_TrackDetail (TrackId, StepNumber, UserId)
+SELECT t.TrackId, 1, 1 FROM WF_Track t
+WHERE t.IsDefault = 1 AND t.RequestTypeId = 27 AND NOT EXISTS (SELECT 1 FROM WF_TrackDetail d WHERE d.TrackId = t.TrackId)
+GO
+INSERT INTO WF_EmployeeTrack (EmployeeCode, RequestTypeId, TrackId)
+SELECT 1, t.RequestTypeId, t.TrackId FROM WF_Track t
+WHERE t.IsDefault = 1 AND t.RequestTypeId = 27
+    AND EXISTS (SELECT 1 FROM Employee e WHERE e.EmployeeCode = 1)
+    AND NOT EXISTS (SELECT 1 FROM WF_EmployeeTrack et WHERE et.EmployeeCode = 1 AND et.RequestTypeId = t.RequestTypeId)
+GO
+
+-- The penalty request form reads the requester's own track only (no default): the employee of the user admin is put on
+-- the penalty type's default track, as on the other types that take no default.
+INSERT INTO WF_EmployeeTrack (EmployeeCode, RequestTypeId, TrackId)
+SELECT 1, t.RequestTypeId, t.TrackId FROM WF_Track t
+WHERE t.IsDefault = 1 AND t.RequestTypeId = 13
+    AND EXISTS (SELECT 1 FROM Employee e WHERE e.EmployeeCode = 1)
+    AND NOT EXISTS (SELECT 1 FROM WF_EmployeeTrack et WHERE et.EmployeeCode = 1 AND et.RequestTypeId = t.RequestTypeId)
+GO

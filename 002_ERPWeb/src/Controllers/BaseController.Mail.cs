@@ -21,6 +21,12 @@ namespace ERPWeb.Controllers
                 .ToList().All(sent => sent);
         }
 
+        /// <summary>Sends the mail as SendMailWithEmbeddedImagesAsync does, logged under the AdminComm module (the decisions' mail names no module).</summary>
+        protected bool SendMailWithEmbeddedImagesAsync(string connectionString, List<MailAddress> to, List<MailAddress> cc, List<Attachment> attachments, string subject, string mailBody, string imagePhysicalPath, string cacheKey, long transactionCode)
+        {
+            return SendMailWithEmbeddedImagesAsync(connectionString, to, cc, attachments, subject, mailBody, imagePhysicalPath, cacheKey, transactionCode, (int)global::Models.Base.AppModule.AdminComm);
+        }
+
         /// <summary>
         /// Sends a random password as SendMailRandomPasswordAsync does; with <paramref name="blindCopy"/> each recipient
         /// gets a mail of their own.

@@ -33,7 +33,8 @@ namespace ERPWeb.Helper
             // The user folder itself is allowed as a result, so an empty relative path points at
             // it.
             if (!fullPath.TrimEnd('\\').Equals(userFolder, StringComparison.OrdinalIgnoreCase)
-                && !fullPath.StartsWith(userFolder + "\\", StringComparison.OrdinalIgnoreCase))
+                && !fullPath.StartsWith(userFolder + "\\", StringComparison.OrdinalIgnoreCase)
+                && !fullPath.StartsWith(userFolder + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
                 throw new UnauthorizedAccessException("The path is outside the user folder.");
 
             return fullPath;

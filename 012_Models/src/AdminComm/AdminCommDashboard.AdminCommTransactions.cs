@@ -23,7 +23,9 @@ namespace Models.AdminComm
     {
         Disable = 0,
         /// <summary>The centralized mode: the transactions pass through the location's AC authority.</summary>
-        DALTATOMode = (int)Models.Base.ModesSettings.GalvobexCentralized
+        DALTATOMode = (int)Models.Base.ModesSettings.GalvobexCentralized,
+        TransactionsReferralToDepartment = DALTATOMode,
+        TransactionsReferralToAdministrationLocationWise = 2
     }
 
     /// <summary>Authority.AuthorityKind (as CommonHelper.GetAuthorityKinds lists them).</summary>

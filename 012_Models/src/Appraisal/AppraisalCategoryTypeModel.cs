@@ -7,6 +7,6 @@ namespace Models.Appraisal
     {
         public int? AppraisalCategoryTypeCode { get; set; }
         public int? AppraisalCategoryCode { get; set; }
-        public int? CategoryTypeCode { get; set; }
+        public int CategoryTypeCode { get; set; }
     }
 }

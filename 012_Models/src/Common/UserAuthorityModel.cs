@@ -7,5 +7,6 @@ namespace Models.Common
         public int AuthorityKind { get; set; }
         public string AuthorityName { get; set; }
         public int? LocationCode { get; set; }
+        public string AuthoritySerial { get; set; }
     }
 }

@@ -1,7 +1,7 @@
 namespace Models.Personal
 {
     /// <summary>A position (job) of the company (table Position) and its salary range.</summary>
-    public class PositionModel
+    public partial class PositionModel
     {
         public string PositionCode { get; set; }
         public string Name { get; set; }

@@ -86,10 +86,10 @@ namespace Models.WorkFlow
         public string AcTimeIn { get; set; }
         public string AcTimeOut { get; set; }
         public string MsgCompensationDependOn { get; set; }
-        public decimal? CompensationDayAfterFactor { get; set; }
-        public decimal? CompensationBalanceAfterFactor { get; set; }
-        public decimal? CompensationMoneyAfterFactor { get; set; }
-        public decimal? CompensationOverTimeAfterFactor { get; set; }
+        public double? CompensationDayAfterFactor { get; set; }
+        public double? CompensationBalanceAfterFactor { get; set; }
+        public double? CompensationMoneyAfterFactor { get; set; }
+        public double? CompensationOverTimeAfterFactor { get; set; }
         public bool FromSaveIndex { get; set; }
         /// <summary>The signer's reply: 0 none yet, else the reply code.</summary>
         public byte Approved { get; set; }
@@ -105,9 +105,9 @@ namespace Models.WorkFlow
     {
         public int CompensationRequestFinalDayRestSignatureId { get; set; }
         public long CompensationRequestForADayOfRestId { get; set; }
-        public decimal? CompensationDayAfterFactor { get; set; }
-        public decimal? CompensationBalanceAfterFactor { get; set; }
-        public decimal? CompensationMoneyAfterFactor { get; set; }
-        public decimal? CompensationOverTimeAfterFactor { get; set; }
+        public double? CompensationDayAfterFactor { get; set; }
+        public double? CompensationBalanceAfterFactor { get; set; }
+        public double? CompensationMoneyAfterFactor { get; set; }
+        public double? CompensationOverTimeAfterFactor { get; set; }
     }
 }

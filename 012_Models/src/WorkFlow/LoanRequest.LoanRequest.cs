@@ -62,12 +62,33 @@ namespace Models.WorkFlow
     /// Other screens append their members here.</summary>
     public enum RequestStatus : byte
     {
-        UnApproved = 0
+        UnApproved = 0,
+        // A time permission's MainType: 0 a request still in its track, 3 a request that cancels an earlier one (CancelRequestNumber).
+        Pending = 0,
+        Cancelled = 3,
+        // A signer's reply as the fingerprint signature mails read it.
+        Approved = 1,
+        Rejected = 2,
+        // The resignation request's MainType: New a request, Cancel a request that cancels an earlier one (as the penalty's 1).
+        New = 0,
+        Cancel = 1
     }
 
     /// <summary>Push notice templates (codes of the mobile notification templates) the request screens send. Block 50001; other screens append.</summary>
     public enum MobileNotificationTemplateCodes
     {
-        WillBeSentForSignature = 50001
+        WillBeSentForSignature = 50001,
+        // The fingerprint and compensation requests' first-signer notices.
+        FingerPrintRequestNotification = 50041,
+        CPRequestNeedApprovalSignNotification = 50042,
+        CPRequestNeedCancelApproveNotification = 50043,
+        // The resignation request's first-signer notices (a new request, a cancel request).
+        AdvanceOrGeneralLoanRequestIsPending = 50061,
+        CancelRequestIsPending = 50062,
+        // The monthly effects request's first-signer notices (a new request, a cancel request).
+        NewRequest = 50081,
+        CancelRequest = 50082,
+        // The new hire request's first-signer notice (the screen casts it to byte).
+        SubmittedRequest = 1
     }
 }

@@ -17,6 +17,8 @@ namespace Models.WorkFlow
     {
         Current = 0,
         Pass = 1,
+        // The resignation signature screen's name for a signed row.
+        Done = 1,
         Pending = 2
     }
 }

@@ -112,7 +112,7 @@ namespace Models.WorkFlow
     public partial class OverTimeSymphonyRequestSignatureModel
     {
         public int OverTimeRequestSignatureId { get; set; }
-        public int OverTimeRequestId { get; set; }
+        public long OverTimeRequestId { get; set; }
         /// <summary>The signatory whose turn the row is.</summary>
         public int UserCode { get; set; }
         public string RequestFileName { get; set; }
@@ -145,7 +145,7 @@ namespace Models.WorkFlow
         /// <summary>The employee code as written in the sheet.</summary>
         public string EmployeeId { get; set; }
         public DateTime RequestDate { get; set; }
-        public int? MinutesCount { get; set; }
+        public double? MinutesCount { get; set; }
         public string ErrorMsg { get; set; }
     }
 }

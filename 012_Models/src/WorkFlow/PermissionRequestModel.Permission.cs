@@ -13,8 +13,8 @@ namespace Models.WorkFlow
         public string TimePermissionName { get; set; }
         public DateTime PermissionsDate { get; set; }
         public string PermissionsDateHijri { get; set; }
-        public DateTime? TimeFrom { get; set; }
-        public DateTime? TimeTo { get; set; }
+        public TimeSpan TimeFrom { get; set; }
+        public TimeSpan TimeTo { get; set; }
         public int? TotalMinutes { get; set; }
         public short PYear { get; set; }
         public byte Period { get; set; }
@@ -30,9 +30,9 @@ namespace Models.WorkFlow
         public List<PermissionRequestSignatureModel> PermissionRequestSignatures { get; set; } = new List<PermissionRequestSignatureModel>();
 
         /// <summary>The start time as the mails show it (HH:mm).</summary>
-        public string TimeFromFormatted => TimeFrom?.ToString("HH:mm");
+        public string TimeFromFormatted => TimeFrom.ToString(@"hh\:mm");
         /// <summary>The end time as the mails show it (HH:mm).</summary>
-        public string TimeToFormatted => TimeTo?.ToString("HH:mm");
+        public string TimeToFormatted => TimeTo.ToString(@"hh\:mm");
     }
 
     /// <summary>One signer's step on a time permission request (table WF_PermissionRequestSignature). Turn: 0 the

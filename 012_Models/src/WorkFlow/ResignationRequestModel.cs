@@ -21,10 +21,11 @@ namespace Models.WorkFlow
         public string Notes { get; set; }
         public int TrackCode { get; set; }
         public string TrackName { get; set; }
-        public int DisclaimerTrackCode { get; set; }
+        public bool TrackIsOrdered { get; set; }
+        public int? DisclaimerTrackCode { get; set; }
         public byte MainType { get; set; }
         public byte DepartmentApproval { get; set; }
-        public byte DisclaimerDepartmentApproval { get; set; }
+        public byte? DisclaimerDepartmentApproval { get; set; }
         public byte HRApproval { get; set; }
         public bool? Closed { get; set; }
         public int? CancelRequestNumber { get; set; }
@@ -57,5 +58,20 @@ namespace Models.WorkFlow
         public DateTime? SignatureDate { get; set; }
         public string SignatureTime { get; set; }
         public string SignatureDateHijri { get; set; }
+    }
+
+    /// <summary>A resignation signature saved by the signature screen, queued for the mails and push notices sent after the batch
+    /// (with the disclaimer's first signers when the approval opened the disclaimer).</summary>
+    public partial class ResignationSendMailThread
+    {
+        public ResignationRequestModel ResignationRequest { get; set; }
+        public ResignationRequestSignatureModel RequestSignatureModel { get; set; }
+        public int NextUserId { get; set; }
+        public int NextSignId { get; set; }
+        public int StepNumber { get; set; }
+        public List<Personal.EmployeeModel> DisclaimerMailingList { get; set; } = new List<Personal.EmployeeModel>();
+        public List<int> UserIdzForDisclaimer { get; set; } = new List<int>();
+        public string SignatureLink { get; set; }
+        public string DisclaimerSignatureLink { get; set; }
     }
 }

@@ -28,13 +28,15 @@ namespace Models.WorkFlow
     public enum RequestMainTypes : byte
     {
         Request = 0,
-        Cancel = 1
+        Cancel = 1,
+        Canceled = Cancel
     }
 
     /// <summary>A master request's DepartmentApproval: 0 while open, 1 approved, 2 refused.</summary>
     public enum RequestDepartmentApproval : byte
     {
         NotApproved = 0,
+        Waiting = 0,
         Approved = 1,
         Refused = 2
     }

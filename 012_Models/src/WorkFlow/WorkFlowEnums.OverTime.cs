@@ -22,7 +22,11 @@ namespace Models.WorkFlow
     /// <summary>A request's DepartmentApproval: Draft = 0 is a new request, not yet approved (DepartmentApproval = 0 in every request screen).</summary>
     public enum DepartmentApproval : byte
     {
-        Draft = 0
+        Draft = 0,
+        // The penalty request's: Null while signing, SendToDepartmentAuthority once its track approves, SendToEmployee once refused.
+        Null = 0,
+        SendToDepartmentAuthority = 1,
+        SendToEmployee = 2
     }
 }
 

@@ -21,9 +21,11 @@ namespace BLL.AdminComm
         private string Select =>
             "SELECT t.EmpTransactionCode, t.EmployeeCode, " + (LanguageId == Languages.Arabic ? "e.Arabic_Name" : "e.English_Name") + " AS EmployeeName, t.TransactionTypeCode, " +
             (LanguageId == Languages.Arabic ? "y.Arabic_Name" : "y.Name") + " AS TransactionTypeName, t.Subject, t.Details, t.TransactionDate, t.TransactionStatusCode, " +
-            (LanguageId == Languages.Arabic ? "s.Arabic_Name" : "s.Name") + " AS TransactionStatusName, t.LocationCode, t.CreatedBy " +
+            (LanguageId == Languages.Arabic ? "s.Arabic_Name" : "s.Name") + " AS TransactionStatusName, t.LocationCode, t.CreatedBy, " +
+            "t.Details AS Body, t.TransactionDateHijri, t.TransactionStatusCode AS EmpTransactionStatusCode, t.PriorityDegreeCode, " + (LanguageId == Languages.Arabic ? "p.Arabic_Name" : "p.Name") +
+            " AS PriorityDegreeName, t.RoutingType, t.TrackCode, t.UserTypeCode, t.CreationDate, t.CreationDateHijri, t.ModifiedBy, t.ModificationDate, t.ModificationDateHijri " +
             "FROM AC_EmpTransaction t LEFT JOIN Employee e ON e.EmployeeCode = t.EmployeeCode LEFT JOIN AC_TransactionType y ON y.TransactionTypeCode = t.TransactionTypeCode " +
-            "LEFT JOIN AC_EmpTransactionStatus s ON s.TransactionStatusCode = t.TransactionStatusCode ";
+            "LEFT JOIN AC_EmpTransactionStatus s ON s.TransactionStatusCode = t.TransactionStatusCode LEFT JOIN AC_PriorityDegree p ON p.PriorityDegreeCode = t.PriorityDegreeCode ";
 
         /// <summary>
         /// The closed employees' transactions of the location whose type the user is given (AC_SecurityUserTransType), filtered by
@@ -47,11 +49,15 @@ namespace BLL.AdminComm
             }, paging);
         }
 
+        /// <summary>The transaction with its files; null when there is none.</summary>
         public EmpTransactionModel GetTransactionDetail(int id)
         {
             using (var connection = new SqlConnection(ConnectionString))
             {
-                return connection.QueryFirstOrDefault<EmpTransactionModel>(Select + "WHERE t.EmpTransactionCode = @id", new { id });
+                var model = connection.QueryFirstOrDefault<EmpTransactionModel>(Select + "WHERE t.EmpTransactionCode = @id", new { id });
+                if (model != null)
+                    model.TransactionFiles = connection.Query<EmpTransactionFileModel>("SELECT EmpTransactionCode, FilePath FROM AC_EmpTransactionFile WHERE EmpTransactionCode = @id ORDER BY FilePath", new { id }).AsList();
+                return model;
             }
         }
 

@@ -14,7 +14,7 @@ namespace BLL.AdminComm.Tracks
     /// The administrative communications' tracks (table AC_Track) and their steps (AC_TrackDetail: the user types, in StepNumber
     /// order, with their names from WF_UserType), with Dapper. A track given to employees (AC_EmployeeTrack) is not deleted.
     /// </summary>
-    public class TrackRepository : BaseRepository, IDisposable
+    public partial class TrackRepository : BaseRepository, IDisposable
     {
         public TrackRepository(string connectionString, Languages language) : base(connectionString, language)
         {

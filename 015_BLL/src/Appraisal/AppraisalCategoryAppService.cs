@@ -8,7 +8,7 @@ using SSTArchitectureBase.Paging;
 
 namespace BLL.Appraisal
 {
-    public interface IAppraisalCategoryAppService
+    public partial interface IAppraisalCategoryAppService
     {
         PagingResult<AppraisalCategoryModel> GetAll(QuickSearchModel search, Languages language, PagingRequest paging);
         AppraisalCategoryModel GetById(int id);
@@ -23,7 +23,7 @@ namespace BLL.Appraisal
     /// The appraisal categories (table AppraisalCategory) with the category types each covers (table
     /// AppraisalCategoryType). A category used by an evaluation type or an element can't be removed.
     /// </summary>
-    public class AppraisalCategoryAppService : AppraisalTableService<AppraisalCategoryModel>, IAppraisalCategoryAppService
+    public partial class AppraisalCategoryAppService : AppraisalTableService<AppraisalCategoryModel>, IAppraisalCategoryAppService
     {
         public AppraisalCategoryAppService() : base("AppraisalCategory", "AppraisalCategoryCode")
         {
@@ -75,8 +75,9 @@ namespace BLL.Appraisal
         }
 
         /// <summary>The categories, all of them (null) or only those calculated automatically or not.</summary>
+        /// <summary>The categories (all, or the calculated or not calculated ones), each with its category types.</summary>
         public List<AppraisalCategoryModel> GetAppraisalCategories(bool? isCalculated) =>
-            isCalculated == null ? GetList() : GetList("ISNULL(IsCalculated, 0) = @isCalculated", new { isCalculated });
+            (isCalculated == null ? GetList() : GetList("ISNULL(IsCalculated, 0) = @isCalculated", new { isCalculated })).Select(c => GetById(c.AppraisalCategoryCode.Value)).ToList();
 
         public List<AppraisalCategoryModel> GetAppraisalCategoriesForManagers() => GetList("IsForManager = 1");
 

@@ -5,7 +5,7 @@ using SSTArchitectureBase.Paging;
 
 namespace BLL.Appraisal
 {
-    public interface IAppraisalElementGroupAppService
+    public partial interface IAppraisalElementGroupAppService
     {
         PagingResult<AppraisalElementGroupModel> GetAll(QuickSearchModel search, Languages language, PagingRequest paging);
         AppraisalElementGroupModel GetById(int id);
@@ -15,7 +15,7 @@ namespace BLL.Appraisal
     }
 
     /// <summary>The groups the appraisal elements are gathered in (table AppraisalElementGroup).</summary>
-    public class AppraisalElementGroupAppService : AppraisalTableService<AppraisalElementGroupModel>, IAppraisalElementGroupAppService
+    public partial class AppraisalElementGroupAppService : AppraisalTableService<AppraisalElementGroupModel>, IAppraisalElementGroupAppService
     {
         public AppraisalElementGroupAppService() : base("AppraisalElementGroup", "AppraisalElementGroupCode")
         {

@@ -5,7 +5,7 @@ using Models.Appraisal;
 
 namespace BLL.Appraisal
 {
-    public interface IDepartmentRelationshipAppService
+    public partial interface IDepartmentRelationshipAppService
     {
         DepartmentRelationshipModel GetByDepartment(string departmentCode, string relatedDepartmentCode);
         int Save(DepartmentRelationshipModel model);
@@ -16,7 +16,7 @@ namespace BLL.Appraisal
     /// Which sections of two departments evaluate each other (table DepartmentRelationship, one row a pair of
     /// departments, and SectionRelationship, one row a pair of their sections). A relationship holds both ways.
     /// </summary>
-    public class DepartmentRelationshipAppService : AppraisalTableService<DepartmentRelationshipModel>, IDepartmentRelationshipAppService
+    public partial class DepartmentRelationshipAppService : AppraisalTableService<DepartmentRelationshipModel>, IDepartmentRelationshipAppService
     {
         public DepartmentRelationshipAppService() : base("DepartmentRelationship", "DepartmentRelationshipCode")
         {

@@ -109,7 +109,7 @@ namespace BLL.Appraisal
             using (var connection = OpenConnection())
             {
                 return connection.Query<EmployeeEvaluationModel>("SELECT ee.EmployeeEvaluationCode, ee.EvaluationTypeCode, ee.EvaluationPeriodCode, ee.EmployeeCode, ee.EvaluatorCode, ee.EvaluationDate, " +
-                    "ee.EmployeeEvaluationStatusCode, ee.DivisionCode, ee.DepartmentCode, ee.SectionCode, " +
+                    "ee.EmployeeEvaluationStatusCode, ee.DivisionCode, ee.DepartmentCode, ee.SectionCode, ISNULL(ee.Status, 0) AS Status, ISNULL(ee.BlockEvaluate, 0) AS BlockEvaluate, " +
                     "(SELECT ISNULL(SUM(ec.ActualPercentage), 0) FROM EmployeeEvaluationCategory ec WHERE ec.EmployeeEvaluationCode = ee.EmployeeEvaluationCode) AS Percentage " +
                     "FROM EmployeeEvaluation ee WHERE ee.EvaluationTypeCode = @evaluationTypeCode AND ee.EvaluationPeriodCode = @evaluationPeriodCode " +
                     "AND (ISNULL(@departmentCode, '') = '' OR ee.DepartmentCode = @departmentCode) AND (ISNULL(@sectionCode, '') = '' OR ee.SectionCode = @sectionCode) " +

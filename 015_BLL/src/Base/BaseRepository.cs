@@ -13,6 +13,12 @@ namespace BLL.Base
 
         protected string ConnectionString { get; private set; }
 
+        /// <summary>The connection string, for the layer's helpers that work on any repository (the track screen's pending-request checks).</summary>
+        internal string Connection => ConnectionString;
+
+        /// <summary>A repository is used only once TransactionScope is mended (see MonoTransactions).</summary>
+        static BaseRepository() => MonoTransactions.Mend();
+
         protected BaseRepository(string connectionString, Languages languageId)
         {
             this.ConnectionString = connectionString;

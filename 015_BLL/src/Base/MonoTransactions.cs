@@ -1,5 +1,7 @@
 using System;
 using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Transactions;
 using HarmonyLib;
@@ -12,26 +14,39 @@ namespace BLL.Base
     /// while it is active. SqlClient keeps such a clone for each connection it enlists and disposes it while the scope
     /// commits or rolls back, so its delegated transaction is asked to roll back once more and TransactionScope.Dispose
     /// throws (TransactionAbortedException, ObjectDisposedException) after the database has committed. As on .NET, disposing
-    /// a clone now leaves the transaction alone. Set up when this assembly is first used; nothing is changed on .NET.
+    /// a clone now leaves the transaction alone. Set up when this assembly is first used; nothing is changed on .NET. Mono
+    /// lets other threads into the assembly while its module initializer runs (their clones would go untracked), so every
+    /// repository waits for the set-up too (BaseRepository's static constructor).
     /// </summary>
     internal static class MonoTransactions
     {
         private static readonly ConditionalWeakTable<Transaction, object> Clones = new ConditionalWeakTable<Transaction, object>();
+        private static readonly object Gate = new object();
+        private static bool mended;
 
         [ModuleInitializer]
         internal static void Mend()
         {
             if (Type.GetType("Mono.Runtime") == null)
                 return;
-            try
+            lock (Gate)
             {
-                var harmony = new Harmony(typeof(MonoTransactions).FullName);
-                harmony.Patch(AccessTools.Constructor(typeof(Transaction), new[] { typeof(Transaction) }), postfix: new HarmonyMethod(typeof(MonoTransactions), nameof(Cloned)));
-                harmony.Patch(AccessTools.Method(typeof(Transaction), nameof(Transaction.Dispose)), prefix: new HarmonyMethod(typeof(MonoTransactions), nameof(Disposing)));
-            }
-            catch (Exception e)
-            {
-                Trace.TraceError("TransactionScope is not mended for Mono: " + e);
+                if (mended)
+                    return;
+                mended = true;
+                try
+                {
+                    var harmony = new Harmony(typeof(MonoTransactions).FullName);
+                    harmony.Patch(AccessTools.Constructor(typeof(Transaction), new[] { typeof(Transaction) }), postfix: new HarmonyMethod(typeof(MonoTransactions), nameof(Cloned)));
+                    harmony.Patch(AccessTools.Method(typeof(Transaction), nameof(Transaction.Dispose)), prefix: new HarmonyMethod(typeof(MonoTransactions), nameof(Disposing)));
+                    foreach (var plain in new[] { new[] { typeof(TransactionScopeOption), typeof(TransactionOptions) }, new[] { typeof(Transaction) }, new[] { typeof(Transaction), typeof(TimeSpan) } })
+                        harmony.Patch(AccessTools.Constructor(typeof(TransactionScope), plain.Concat(new[] { typeof(TransactionScopeAsyncFlowOption) }).ToArray()),
+                            prefix: new HarmonyMethod(typeof(MonoTransactions), nameof(WithoutAsyncFlow)));
+                }
+                catch (Exception e)
+                {
+                    Trace.TraceError("TransactionScope is not mended for Mono: " + e);
+                }
             }
         }
 
@@ -39,6 +54,17 @@ namespace BLL.Base
         private static void Cloned(Transaction __instance) => Clones.Add(__instance, null);
 
         private static bool Disposing(Transaction __instance) => !Clones.TryGetValue(__instance, out _);
+
+        /// <summary>
+        /// Mono's TransactionScope constructors that take a transaction or options with an async-flow option throw
+        /// NotImplementedException: they run the same constructor without the option (the scope's transaction stays on its thread).
+        /// </summary>
+        private static bool WithoutAsyncFlow(TransactionScope __instance, MethodBase __originalMethod, object[] __args)
+        {
+            var types = __originalMethod.GetParameters().Select(p => p.ParameterType).ToArray();
+            AccessTools.Constructor(typeof(TransactionScope), types.Take(types.Length - 1).ToArray()).Invoke(__instance, __args.Take(__args.Length - 1).ToArray());
+            return false;
+        }
     }
 }
 

@@ -48,7 +48,7 @@ namespace BLL.Common
 
         public List<EducationStatusModel> GetEducationStatus() => Lookup<EducationStatusModel>("EducationStatusCode", "EducationStatus");
 
-        public List<ContractModel> GetContracts() => Lookup<ContractModel>("ContractCode", "Contract");
+        public List<ContractModel> GetContracts() => Lookup<ContractModel>("ContractCode, Period", "Contract");
 
         public List<GradeModel> GetGrades() => Lookup<GradeModel>("GradeCode", "Grade");
 

@@ -18,7 +18,7 @@ namespace BLL.Common
     public partial class SecurityRepository
     {
         private string AuthoritySelect =>
-            "SELECT a.AuthorityCode, a.AuthorityKind, " + (LanguageId == Languages.Arabic ? "a.Arabic_Name" : "a.Name") + " AS AuthorityName, a.LocationCode FROM Authority a ";
+            "SELECT a.AuthorityCode, a.AuthorityKind, " + (LanguageId == Languages.Arabic ? "a.Arabic_Name" : "a.Name") + " AS AuthorityName, a.LocationCode, a.AuthoritySerial FROM Authority a ";
 
         /// <summary>True while the user has signed in successfully at most once (the sign-in being made now).</summary>
         public bool IsFirstLogin(string userName)

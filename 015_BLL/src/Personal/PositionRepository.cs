@@ -18,7 +18,7 @@ namespace BLL.Personal
         {
         }
 
-        private const string Select = "SELECT PositionCode, Name, Arabic_Name, MinimumSalary, MaximumSalary FROM Position ";
+        private const string Select = "SELECT PositionCode, Name, Arabic_Name, MinimumSalary, MaximumSalary, LevelCode FROM Position ";
 
         public List<PositionModel> GetAllPositions()
         {

@@ -2,7 +2,7 @@ using Models.Base;
 
 namespace BLL.WorkFlow
 {
-    public class DisclaimerRequestSignatureRepository : WorkFlowSignatureRepositoryBase
+    public partial class DisclaimerRequestSignatureRepository : WorkFlowSignatureRepositoryBase
     {
         public DisclaimerRequestSignatureRepository(string connectionString, Languages language) : base(connectionString, language)
         {

@@ -2,7 +2,7 @@ using Models.Base;
 
 namespace BLL.WorkFlow
 {
-    public partial class MasterRequestsSignatureRepository : WorkFlowSignatureRepositoryBase
+    public partial class MasterRequestsSignatureRepository : MasterRequestsRepository
     {
         public MasterRequestsSignatureRepository(string connectionString, Languages language) : base(connectionString, language)
         {

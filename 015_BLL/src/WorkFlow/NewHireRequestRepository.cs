@@ -22,6 +22,7 @@ namespace BLL.WorkFlow
         private string Select =>
             "SELECT r.NewHireRequestCode, r.EmployeeCode, r.Name, r.Arabic_Name, r.TrackCode, " + (LanguageId == Languages.Arabic ? "t.TrackName" : "t.TrackNameEn") + " AS TrackName, " +
             "r.LocationCode, r.DivisionCode, r.DepartmentCode, r.SectionCode, r.ForeignerUserCode, r.FileName, r.EmployeeImage, r.Closed, " +
+            "r.MainType, r.CancelRequestNumber, r.HRApproval, r.GenderCode, r.Org4Code, r.Org5Code, r.ProjectCode, r.ContractCode, r.ContractDate, r.ContractEndDate, " +
             "r.CreatedBy, r.CreationDate, r.CreationDateHijri, r.ModifiedBy, r.ModificationDate, r.ModificationDateHijri " +
             "FROM WF_NewHireRequest r LEFT JOIN WF_Track t ON t.TrackId = r.TrackCode ";
 

@@ -25,7 +25,7 @@ namespace BLL.WorkFlow
         }
 
         /// <summary>Clears the file of a request whose file was not found when the files were moved to the request's folder.</summary>
-        public void TempUpdateToFixIssues(int overTimeRequestId)
+        public void TempUpdateToFixIssues(long overTimeRequestId)
         {
             using (var connection = new SqlConnection(ConnectionString))
             {

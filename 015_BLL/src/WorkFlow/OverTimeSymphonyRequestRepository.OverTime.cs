@@ -7,7 +7,7 @@ namespace BLL.WorkFlow
 {
     public partial class OverTimeSymphonyRequestRepository
     {
-        public OverTimeSymphonyRequestModel GetById(int overTimeRequestId)
+        public OverTimeSymphonyRequestModel GetById(long overTimeRequestId)
         {
             using (var connection = new SqlConnection(ConnectionString))
             {

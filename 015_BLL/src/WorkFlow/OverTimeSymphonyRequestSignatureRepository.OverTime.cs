@@ -27,7 +27,7 @@ namespace BLL.WorkFlow
             }
         }
 
-        public OverTimeSymphonyRequestModel GetOvertimeSymphonyRequestById(int overTimeRequestId)
+        public OverTimeSymphonyRequestModel GetOvertimeSymphonyRequestById(long overTimeRequestId)
         {
             using (var connection = new SqlConnection(ConnectionString))
             {

@@ -2,7 +2,7 @@ using Models.Base;
 
 namespace BLL.WorkFlow
 {
-    public class ResignationRequestSignatureRepository : WorkFlowSignatureRepositoryBase
+    public partial class ResignationRequestSignatureRepository : WorkFlowSignatureRepositoryBase
     {
         public ResignationRequestSignatureRepository(string connectionString, Languages language) : base(connectionString, language)
         {

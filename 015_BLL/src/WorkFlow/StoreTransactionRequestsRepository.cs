@@ -66,7 +66,7 @@ namespace BLL.WorkFlow
                 request.CreationSecurityUser = connection.QueryFirstOrDefault<SecurityUserModel>(
                     "SELECT * FROM SecurityUser WHERE SecurityUserCode = @CreatedBy", new { request.CreatedBy }) ?? new SecurityUserModel();
                 request.WF_Track = connection.QueryFirstOrDefault<TrackModel>(
-                    "SELECT * FROM WF_Track WHERE TrackCode = @TrackCode", new { request.TrackCode }) ?? new TrackModel();
+                    "SELECT * FROM WF_Track WHERE TrackId = @TrackCode", new { request.TrackCode }) ?? new TrackModel();
                 return request;
             }
         }

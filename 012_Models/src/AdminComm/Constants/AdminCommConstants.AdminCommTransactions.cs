@@ -12,6 +12,7 @@ namespace Models.AdminComm.Constants
         Ceo = 1,
         Ac = 2,
         ACAuthority = 2,
+        Administration = 2,
         Other = 3
     }
 

@@ -28,5 +28,9 @@ namespace Models.AdminComm
 
         [Display(Name = "Body", ResourceType = typeof(TransRepResources))]
         public string Body { get; set; }
+
+        public string TransactionType { get; set; }
+
+        public string EmployeeName { get; set; }
     }
 }

@@ -15,5 +15,7 @@ namespace BLL.Archive.Services
         bool ValidateNameIsExist(TageModel model);
         void Save(TageModel model);
         void Remove(int id);
+        List<string> GetAllTagsName();
+        List<int> AddRangeTages(List<TageModel> tages);
     }
 }

@@ -101,5 +101,26 @@ namespace BLL.Archive.Services
                 OperationResult = connection.Execute("DELETE FROM ArchiveTage WHERE TageCode = @id", new { id });
             }
         }
+
+        /// <summary>Every tag's English and Arabic names, in lower case.</summary>
+        public List<string> GetAllTagsName()
+        {
+            using (var connection = new SqlConnection(AppBranchProperties.BranchAppConnection))
+            {
+                return connection.Query<TageModel>("SELECT Name, Arabic_Name FROM ArchiveTage").SelectMany(t => new[] { t.Name, t.Arabic_Name })
+                    .Where(n => n != null).Select(n => n.ToLower()).Distinct().ToList();
+            }
+        }
+
+        /// <summary>Adds the tags (a tag without an Arabic name takes its name for it); their new codes.</summary>
+        public List<int> AddRangeTages(List<TageModel> tages)
+        {
+            foreach (var tage in tages)
+            {
+                tage.Arabic_Name = string.IsNullOrWhiteSpace(tage.Arabic_Name) ? tage.Name : tage.Arabic_Name;
+                Save(tage);
+            }
+            return tages.Where(t => t.TageCode.HasValue).Select(t => t.TageCode.Value).ToList();
+        }
     }
 }

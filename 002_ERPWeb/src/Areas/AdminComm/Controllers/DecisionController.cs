@@ -12,7 +12,7 @@ using Models.AdminComm.Resources;
 using Models.Base;
 using Models.Base.Resources;
 using ERPWeb.Helper;
-using ERPWeb.Helper.PagingHelper;
+using SSTArchitectureBase.Paging;
 using SSTWebClients;
 using System;
 using System.Collections.Generic;

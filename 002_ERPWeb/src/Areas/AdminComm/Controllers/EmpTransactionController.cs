@@ -22,6 +22,8 @@ namespace ERPWeb.Areas.AdminComm.Controllers
     using BLL.Base;
     using System.Threading;
     using ERPWeb.Helper;
+    using TrackRepository = BLL.AdminComm.Tracks.TrackRepository;
+    using TrackDetailModel = global::Models.WorkFlow.TrackDetailModel;
 
     #endregion
 
@@ -300,7 +302,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
                 {
                     // Get Mailing List for Users who set in Track to Notify
                     SecurityUserRepository repoUsers = new SecurityUserRepository(ConnectionString, CurrentLanguage);
-                    List<SecurityUserModel> usersToNotify = repoUsers.GetUsersByIds(new List<int>() { employee.UserId });
+                    List<SecurityUserModel> usersToNotify = repoUsers.GetUsersByIds(new List<int>() { employee.UserId.GetValueOrDefault() });
                     List<System.Net.Mail.MailAddress> toMailingList = GetToMailingList(usersToNotify, emailTemplate.EmailTemplateTypeCode);
                     if (toMailingList != null && toMailingList.Any())
                     {
@@ -853,7 +855,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
                 {
                     // Get Mailing List for Users who set in Track to Notify
                     SecurityUserRepository repoUsers = new SecurityUserRepository(ConnectionString, CurrentLanguage);
-                    List<SecurityUserModel> usersToNotify = repoUsers.GetUsersByIds(new List<int>() { employee.UserId });
+                    List<SecurityUserModel> usersToNotify = repoUsers.GetUsersByIds(new List<int>() { employee.UserId.GetValueOrDefault() });
                     List<System.Net.Mail.MailAddress> toMailingList = GetToMailingList(usersToNotify, emailTemplate.EmailTemplateTypeCode);
                     if (toMailingList != null && toMailingList.Any())
                     {
@@ -1020,7 +1022,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
                     return Json(new { exception = false, result = false, message = global::Models.AdminComm.Resources.EmpTransactionRes.MsgNotifiedUserNotExist });
                 }
 
-                employeeCode = employee.UserId;
+                employeeCode = employee.UserId.GetValueOrDefault();
             }
             else
             {

@@ -1,4 +1,5 @@
 using BLL.AdminComm;
+using ERPWeb.Controllers;
 using BLL.Base;
 using BLL.Common;
 using ERPWeb.Helper;
@@ -19,6 +20,11 @@ using System.Threading;
 using System.Transactions;
 using System.Web;
 using System.Web.Mvc;
+using ACMode = global::Models.AdminComm.ACModes;
+using AuthorityTypes = global::Models.AdminComm.Constants.AuthorityKinds;
+using AuthorizationCodes = global::Models.Base.AdminCommPrivileges;
+using TransactionStatuses = global::Models.Base.TransactionStatus;
+using EmpTransactionStatuses = global::Models.AdminComm.EmpTransactionStatus;
 
 namespace ERPWeb.Areas.AdminComm.Controllers
 {

@@ -22,6 +22,7 @@ using SSTArchitectureBase.CustomExceptions.ForController;
 
 namespace ERPWeb.Areas.Appraisal.Controllers
 {
+    using Models = global::Models;
     public class AppraisalElementController : BaseController
     {
         private readonly IAppraisalElementAppService _appraisalElementAppService;

@@ -10,6 +10,7 @@ using Models.Personal;
 using ERPWeb.Controllers;
 using ERPWeb.Helper;
 using static ERPWeb.Enums;
+using Permissions = ERPWeb.Enums.Permissions;
 namespace ERPWeb.Areas.Appraisal.Controllers
 {
     /// <summary>

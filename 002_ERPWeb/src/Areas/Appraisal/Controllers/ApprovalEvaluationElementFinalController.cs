@@ -1,7 +1,6 @@
 using ERPWeb.Controllers;
 using Kendo.Mvc.UI;
 using Kendo.Mvc.Extensions;
-using DALTATOWebCommon.Helper;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,7 +8,6 @@ using System.Web;
 using System.Web.Mvc;
 using System.Net.Mail;
 using System.Threading;
-using DALTATOWeb.Controllers.Areas.Main;
 using System.Data.SqlClient;
 using Models.Recruitment;
 using Models.Appraisal;
@@ -24,15 +22,14 @@ using ERPWeb.Helper;
 using Newtonsoft.Json.Linq;
 using System.Net.Http;
 using BLL.Appraisal;
-using ERPWeb.Models.Common;
 using System.Data;
 using BLL.Common;
-using Models.Base.Lookups;
 using BLL.Personal;
 using BLL.Logging;
 
 namespace ERPWeb.Areas.Appraisal.Controllers
 {
+    using Models = global::Models;
     public class ApprovalEvaluationElementFinalController : BaseController
     {
         #region Fields
@@ -102,7 +99,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
             appraisalSearch.SectionCode = emp.SectionCode;
             appraisalSearch.ElementTypeCode = 1;
             appraisalSearch.EvaluationTypeCode = search.EvaluationTypeCode.GetValueOrDefault();
-            appraisalSearch.EvaluationPeriodCode = search.EvaluationTypeCode.GetValueOrDefault();
+            appraisalSearch.EvaluationPeriodCode = search.EvaluationPeriodCode.GetValueOrDefault();
             var appraisalCategoryManagerLst = _evaluationTypeEmployeeElementAppService.GetEvaluationCategoryForManager(search.EvaluationTypeCode.GetValueOrDefault()).ToList();
             appraisalSearch.appraisalCategoryCodesList = new List<int>();
             appraisalSearch.appraisalCategoryCodesList.AddRange(appraisalCategoryManagerLst);

@@ -12,7 +12,6 @@ using Models.Base;
 using Models.Base.Resources;
 using Models.Common;
 using Models.WorkFlow;
-using SST.Integration.Email;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -355,7 +354,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
 
             var modelNotification = new NotificationModel
             {
-                NotificationTypeCode = (long)EmailTemplateCodes.PushEvaluationElementsEmployee,
+                NotificationTypeCode = (int)EmailTemplateCodes.PushEvaluationElementsEmployee,
                 EntityCode = entityCode,
                 Subject = emailTemplate.Subject,
                 Body = emailTemplate.Body,

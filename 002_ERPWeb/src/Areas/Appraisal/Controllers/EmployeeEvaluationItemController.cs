@@ -17,7 +17,6 @@ using Unity.Interception.Utilities;
 using BLL.Common;
 using global::Models.Base;
 using global::Models.Base.Resources;
-using ERPWeb.Extentions;
 using System.Threading;
 using System.Net.Mail;
 using System.Linq.Dynamic;
@@ -894,7 +893,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
 
                 byte? currentLevelCode = null;
                 if ((CurrentUser.EmployeeCode ?? 0) > 0)
-                    currentLevelCode = employeeRepository.GetById((CurrentUser.EmployeeCode ?? 0)).LevelCode;
+                    currentLevelCode = (byte?)employeeRepository.GetById((CurrentUser.EmployeeCode ?? 0)).LevelCode;
 
                 employeeModelLst = employeeRepository.GetAllowedEvaluateByLevelCode(whoEvaluateList, CurrentCountry, currentLevelCode);
             }

@@ -7,6 +7,8 @@ using ERPWeb.Controllers;
 using ERPWeb.Filters;
 using ERPWeb.Helper;
 using Kendo.Mvc.UI;
+using Kendo.Mvc.Extensions;
+using Models.Base.Resources;
 using Models.Appraisal;
 using Models.Appraisal.Resources;
 using Models.Base;

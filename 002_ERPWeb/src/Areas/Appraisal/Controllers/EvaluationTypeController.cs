@@ -18,6 +18,7 @@ using Models.Personal;
 
 namespace ERPWeb.Areas.Appraisal.Controllers
 {
+    using Models = global::Models;
     public class EvaluationTypeController : ERPWeb.Controllers.BaseController
     {
         private readonly IEvaluationTypeAppService _evaluationTypeAppService;
@@ -312,7 +313,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
                 int yearFrom = evaluationPeriodModel.PeriodFromDate.GetValueOrDefault().Year;
                 int yearTo = evaluationPeriodModel.PeriodToDate.GetValueOrDefault().Year;
 
-                var calendarType = CommonHelper.SelectedBranch.GetAppSettingByKey(Models.SSTWebClients.ClientKeySetting.Calendars).ToUpper();
+                var calendarType = (CommonHelper.SelectedBranch.GetAppSettingByKey(Models.SSTWebClients.ClientKeySetting.Calendars) ?? "G").ToUpper();
                 if (calendarType != "G")
                 {
                     yearFrom = Convert.ToInt16(evaluationPeriodModel.PeriodFromDateHijri.Substring(0, 4));

@@ -23,6 +23,7 @@ using rv = Models.Base.Resources.ValidationMessageRes;
 
 namespace ERPWeb.Areas.Archive.Controllers
 {
+    using Models = global::Models;
     public class UsersFilesArchiveController : BaseController
     {
         #region Fields and Constructors

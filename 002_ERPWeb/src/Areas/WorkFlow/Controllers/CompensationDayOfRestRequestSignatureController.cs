@@ -29,6 +29,7 @@ using NodaTime;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     /// <summary>
     /// Approver-side screen for compensation requests for a worked rest day. It lists pending
     /// signatures, saves approve/refuse/return actions, may start the final approval track, and
@@ -583,7 +584,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         if ((request.DepartmentApproval == 1 || request.DepartmentApproval == 2) && creatoreEmployeeEmployee.UserId > 0)
                         {
                             var mailBody6 = MailBody(signatureLink, request, requestSignatureModel.Approved, currEmployee, emp, empRepository, emailTemplateRepo);
-                            SendWorkFlowNotificationToUser(GetClientDateTime(DateTime.UtcNow), (int)request.CompensationRequestForADayOfRestId, mailBody6, creatoreEmployeeEmployee.UserId, dataThread);
+                            SendWorkFlowNotificationToUser(GetClientDateTime(DateTime.UtcNow), (int)request.CompensationRequestForADayOfRestId, mailBody6, creatoreEmployeeEmployee.UserId.GetValueOrDefault(), dataThread);
                         }
                     }
                 }

@@ -18,6 +18,7 @@ using Models.Personal;
 using Models.WorkFlow;
 using System.Configuration;
 using Models.Attendance;
+using Models.Attendance.Shifts;
 using Models.Common;
 using BLL.Common;
 
@@ -686,7 +687,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         {
                             var mailBody = MailBody(signatureLink, request.EmployeeCode, signature.Approved, administrator,
                                                                                                         requestDate, requestCreator, empRepository, emailTemplateRepo);
-                            SendWorkFlowNotificationToUser(GetClientDateTime(DateTime.UtcNow), (int)request.CompensationRequestForADayOfRestId, mailBody, employeeMiniInfo.UserId, dataThread);
+                            SendWorkFlowNotificationToUser(GetClientDateTime(DateTime.UtcNow), (int)request.CompensationRequestForADayOfRestId, mailBody, employeeMiniInfo.UserId.GetValueOrDefault(), dataThread);
                         }
                     }
                 }

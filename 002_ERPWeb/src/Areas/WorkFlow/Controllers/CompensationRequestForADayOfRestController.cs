@@ -507,14 +507,14 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         errorMessage = String.Format(ValidationMessageRes.EmployeeInTrackNotFound, trackDetail.UserTypeName);
                         return false;
                     }
-                    if (delegator != null && (delegator.Active == 0))
+                    if (delegator != null && (delegator.Active == false))
                     {
-                        errorMessage = String.Format(ValidationMessageRes.MsgUserDelegatorNotActive, GetUserName(delegator.UserId), trackDetail.UserTypeName);
+                        errorMessage = String.Format(ValidationMessageRes.MsgUserDelegatorNotActive, GetUserName(delegator.UserId.GetValueOrDefault()), trackDetail.UserTypeName);
                         return false;
                     }
-                    if ((employee.Active == 0))
+                    if ((employee.Active == false))
                     {
-                        errorMessage = String.Format(ValidationMessageRes.MsgUserNotActive, GetUserName(employee.UserId), trackDetail.UserTypeName);
+                        errorMessage = String.Format(ValidationMessageRes.MsgUserNotActive, GetUserName(employee.UserId.GetValueOrDefault()), trackDetail.UserTypeName);
                         return false;
                     }
                     lstMailAddresses.Add((delegator ?? employee));
@@ -523,7 +523,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         var userId = delegator?.UserId ?? employee.UserId;
                         signatures.Add(new CompensationRequestForADayOfRestSignatureModel
                         {
-                            UserId = userId,
+                            UserId = userId.GetValueOrDefault(),
                             StepNumber = trackDetail.StepNumber,
                             Turn = 0,
                             Approved = (byte)CompensationRequestForADayOfRestApprovedStatus.Forwarded,
@@ -546,11 +546,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                 return false;
                             }
 
-                            if ((nextEmployee != null && nextEmployee.Active == 0))
+                            if ((nextEmployee != null && nextEmployee.Active == false))
                             {
                                 if (!trackDetailModel.Skippable)
                                 {
-                                    errorMessage = String.Format(ValidationMessageRes.MsgUserNotActive, GetUserName(nextEmployee.UserId), trackDetailModel.UserTypeName);
+                                    errorMessage = String.Format(ValidationMessageRes.MsgUserNotActive, GetUserName(nextEmployee.UserId.GetValueOrDefault()), trackDetailModel.UserTypeName);
                                     return false;
                                 }
                                 skippableForwardedUsersCount++;
@@ -559,7 +559,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             {
                                 signatures.Add(new CompensationRequestForADayOfRestSignatureModel
                                 {
-                                    UserId = nextEmployee.UserId,
+                                    UserId = nextEmployee.UserId.GetValueOrDefault(),
                                     StepNumber = (trackDetailModel.StepNumber - skippableForwardedUsersCount),
                                     Approved = (byte)CompensationRequestForADayOfRestApprovedStatus.Forwarded,
                                     Turn = 2,
@@ -609,7 +609,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                 var userId = delegator?.UserId ?? employee.UserId;
                                 signatures.Add(new CompensationRequestForADayOfRestSignatureModel
                                 {
-                                    UserId = userId,
+                                    UserId = userId.GetValueOrDefault(),
                                     StepNumber = trackDetailModel.StepNumber - skippableForwardedUsersCount,
                                     Approved = (byte)CompensationRequestForADayOfRestApprovedStatus.Forwarded,
                                     Turn = 0,

@@ -17,6 +17,7 @@ using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.Resources;
 using SSTArchitectureBase.ExtensionMethods;
+using SSTArchitectureBase.Classes;
 using ERPWeb.Helper;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
@@ -486,7 +487,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     {
                         lstFingerPrintRequestSignature.Add(new FingerPrintRequestSignatureModel()
                         {
-                            UserId = row.UserId,
+                            UserId = row.UserId.GetValueOrDefault(),
                             StepNumber = trackDetail.StepNumber,
                             Turn = 0,
                             Approved = (byte)RequestsStatuses.Normal,
@@ -511,7 +512,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             {
                                 lstFingerPrintRequestSignature.Add(new FingerPrintRequestSignatureModel
                                 {
-                                    UserId = otherUser.UserId,
+                                    UserId = otherUser.UserId.GetValueOrDefault(),
                                     StepNumber = otherTrackDetail.StepNumber - skippedEmployee,
                                     Approved = (byte)RequestsStatuses.Normal,
                                     Turn=2,
@@ -565,7 +566,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             {
                                 lstFingerPrintRequestSignature.Add(new FingerPrintRequestSignatureModel()
                                 {
-                                    UserId = row.UserId,
+                                    UserId = row.UserId.GetValueOrDefault(),
                                     StepNumber = trackDetail.StepNumber - skippedEmployee,
                                     Approved = (byte)RequestsStatuses.Normal,
                                     Turn = 0,

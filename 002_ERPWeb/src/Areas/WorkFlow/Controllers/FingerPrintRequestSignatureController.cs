@@ -256,7 +256,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                 requestSendMailModel.NextUserId = nextUserId;
                                 requestSendMailModel.NextSignId = nextSignatureId;
                                 requestSendMailModel.StepNumber = nextStepNumber;
-                                requestSendMailModel.SignatureLink = GetSignatureLink(RequestTypeEnum, request.FingerPrintRequestId.GetValueOrDefault());
+                                requestSendMailModel.SignatureLink = GetSignatureLink((int)RequestTypeEnum, request.FingerPrintRequestId.GetValueOrDefault());
 
                                 fingerPrintSendMailLst.Add(requestSendMailModel);
                             }
@@ -625,7 +625,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         {
                             var RequestTypeEmailTemplate = MailBody(signatureLink, request, requestSignatureModel.Approved,
                                                                                   empPersonnel, empRequestCreator, empRepository, emailTemplateRepo, commonRepositry);
-                            SendWorkFlowNotificationToUser(GetClientDateTime(DateTime.UtcNow), (int)request.FingerPrintRequestId, RequestTypeEmailTemplate, EmpMiniInfo.UserId, dataThread);
+                            SendWorkFlowNotificationToUser(GetClientDateTime(DateTime.UtcNow), (int)request.FingerPrintRequestId, RequestTypeEmailTemplate, EmpMiniInfo.UserId.GetValueOrDefault(), dataThread);
                             
                         }
                     }

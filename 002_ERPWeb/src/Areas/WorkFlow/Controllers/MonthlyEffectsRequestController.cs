@@ -24,6 +24,7 @@ using System.Transactions;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class MonthlyEffectsRequestController : WorkFlowBaseController
     {
         #region Attributes
@@ -289,7 +290,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     if (saveSuccess)
                     {
                         var objRequestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
-                        RequestTypeModel requestTypeModel = objRequestTypeRepository.GetById(model.RequestTypeCode.Value);
+                        RequestTypeModel requestTypeModel = objRequestTypeRepository.GetById(model.RequestTypeCode);
                         var employeeTrackRepository = new EmployeeTrackRepository(ConnectionString, CurrentLanguage);
                         foreach (int employeeCode in employeeCodesChecked)
                         {

@@ -24,6 +24,7 @@ using BLL.Common;
 using SSTArchitectureBase.ExtensionMethods;
 using Microsoft.AspNet.SignalR;
 using Microsoft.AspNet.SignalR.Hubs;
+using DALTATO.Utilities;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
@@ -577,14 +578,14 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         errorMessage = string.Format(ValidationMessageRes.EmployeeInTrackNotFound, trackDetail.UserTypeName);
                         return false;
                     }
-                    if (delegatedUser != null && delegatedUser.Active == 0)
+                    if (delegatedUser != null && delegatedUser.Active == false)
                     {
-                        errorMessage = string.Format(ValidationMessageRes.MsgUserDelegatorNotActive, GetUserName(delegatedUser.UserId), trackDetail.UserTypeName);
+                        errorMessage = string.Format(ValidationMessageRes.MsgUserDelegatorNotActive, GetUserName(delegatedUser.UserId.GetValueOrDefault()), trackDetail.UserTypeName);
                         return false;
                     }
-                    if (user.Active == 0)
+                    if (user.Active == false)
                     {
-                        errorMessage = string.Format(ValidationMessageRes.MsgUserNotActive, GetUserName(user.UserId), trackDetail.UserTypeName);
+                        errorMessage = string.Format(ValidationMessageRes.MsgUserNotActive, GetUserName(user.UserId.GetValueOrDefault()), trackDetail.UserTypeName);
                         return false;
                     }
                     lstMailAddresses.Add(delegatedUser ?? user);
@@ -625,14 +626,14 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                 return false;
                             }
 
-                            if (otherUser != null && otherUser.Active == 0)
+                            if (otherUser != null && otherUser.Active == false)
                             {
                                 if (detail.Skippable)
                                 {
                                     skippedUsers++;
                                     continue;
                                 }
-                                errorMessage = string.Format(ValidationMessageRes.MsgUserNotActive, GetUserName(otherUser.UserId), detail.UserTypeName);
+                                errorMessage = string.Format(ValidationMessageRes.MsgUserNotActive, GetUserName(otherUser.UserId.GetValueOrDefault()), detail.UserTypeName);
                                 return false;
                             }
 
@@ -710,7 +711,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 {
                     var repository = new NewHireRequestSignatureRepository(ConnectionString, CurrentLanguage);
                     repository.AddRange(signatures);
-                    userIdz = signatures.WhereIf(track.IsOrdered, p => p.StepNumber == 1).Select(x => x.UserCode)
+                    userIdz = signatures.WhereIf(track.IsOrdered, p => p.StepNumber == 1).Select(x => x.UserCode.GetValueOrDefault())
                         .Distinct().ToList();
                     return repository.OperationResult > 0;
                 }

@@ -35,6 +35,8 @@ using ERPWeb.Helper;
 using ERPWeb.Hubs;
 using Models.Training;
 using BLL.Archive;
+using OfficeOpenXml;
+using DAL.Base45;
 
 
 
@@ -477,8 +479,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             var requestDateTo = overTimeRequest.RequestDateTo;
                             for (DateTime checkRequestTimeTo = overTimeRequest.RequestDate.GetValueOrDefault(); checkRequestTimeTo <= requestDateTo; checkRequestTimeTo = checkRequestTimeTo.AddDays(1))
                             {
-                                var result = CheckpermissionRequestTimeTo(overTimeRequest, checkRequestTimeTo, employeeCode, isFromListEmp, permissionRequestRepository, ref Message);
-                                if (!result)
+                                var permissionResult = CheckpermissionRequestTimeTo(overTimeRequest, checkRequestTimeTo, employeeCode, isFromListEmp, permissionRequestRepository, ref Message);
+                                if (!permissionResult)
                                     return false;
                             }
                         }
@@ -489,8 +491,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                 Message = string.Format(OverTimeRequestRes.MsgForEmployee, employeeCode) + OverTimeRequestRes.PermissionRequestRequired;
                                 return false;
                             }
-                            var result = CheckpermissionRequestTimeTo(overTimeRequest, overTimeRequest.RequestDate.GetValueOrDefault(), employeeCode, isFromListEmp, permissionRequestRepository, ref Message);
-                            if (!result)
+                            var permissionResult = CheckpermissionRequestTimeTo(overTimeRequest, overTimeRequest.RequestDate.GetValueOrDefault(), employeeCode, isFromListEmp, permissionRequestRepository, ref Message);
+                            if (!permissionResult)
                                 return false;
                         }
                     }
@@ -966,15 +968,15 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         errorMessage = string.Format(ValidationMessageRes.EmployeeInTrackNotFound, trackDetail.UserTypeName);
                         return false;
                     }
-                    if (delegatorFirstOrderedUser != null && delegatorFirstOrderedUser.Active == (int)Models.Personal.Active.NotActive)
+                    if (delegatorFirstOrderedUser != null && delegatorFirstOrderedUser.Active == false)
                     {
-                        errorMessage = string.Format(ValidationMessageRes.MsgUserDelegatorNotActive, GetUserName(delegatorFirstOrderedUser.UserId), trackDetail.UserTypeName);
+                        errorMessage = string.Format(ValidationMessageRes.MsgUserDelegatorNotActive, GetUserName(delegatorFirstOrderedUser.UserId.GetValueOrDefault()), trackDetail.UserTypeName);
                         return false;
                     }
 
-                    if (firstOrderedUser.Active == (int)Models.Personal.Active.NotActive)
+                    if (firstOrderedUser.Active == false)
                     {
-                        errorMessage = string.Format(ValidationMessageRes.MsgUserNotActive, GetUserName(firstOrderedUser.UserId), trackDetail.UserTypeName);
+                        errorMessage = string.Format(ValidationMessageRes.MsgUserNotActive, GetUserName(firstOrderedUser.UserId.GetValueOrDefault()), trackDetail.UserTypeName);
                         return false;
                     }
 
@@ -1008,14 +1010,14 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                 return false;
                             }
 
-                            if (otherUser != null && otherUser.Active == (int)Models.Personal.Active.NotActive)
+                            if (otherUser != null && otherUser.Active == false)
                             {
                                 if (stepDetail.Skippable)
                                 {
                                     duplicateEmployeeCount++;
                                     continue;
                                 }
-                                errorMessage = string.Format(ValidationMessageRes.MsgUserNotActive, GetUserName(otherUser.UserId), stepDetail.UserTypeName);
+                                errorMessage = string.Format(ValidationMessageRes.MsgUserNotActive, GetUserName(otherUser.UserId.GetValueOrDefault()), stepDetail.UserTypeName);
                                 return false;
                             }
 
@@ -1088,7 +1090,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     overTimeRequestSignatureRepository.AddRange(requestSignatures);
 
                     userIdz = requestSignatures.WhereIf(track.IsOrdered, p => p.StepNumber == 1)
-                        .Select(x => x.UserId).Distinct().ToList();
+                        .Select(x => x.UserId.GetValueOrDefault()).Distinct().ToList();
 
                     return (overTimeRequestSignatureRepository.OperationResult > 0);
                 }
@@ -1190,7 +1192,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         overTimeRequestSignatureRepository.AddRange(requestSignatures);
 
                         userIdz = requestSignatures.WhereIf(track.IsOrdered, p => p.StepNumber == 1)
-                           .Select(x => x.UserId).Distinct().ToList();
+                           .Select(x => x.UserId.GetValueOrDefault()).Distinct().ToList();
 
                         return (overTimeRequestSignatureRepository.OperationResult > 0);
                     }
@@ -1297,7 +1299,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 string attFolderPath;
                 var attFilePath = GetWorkFlowPathAttachment(model.FileName, model.OverTimeRequestId.GetValueOrDefault(), RequestType.OverTimeRequest, out attFolderPath);
 
-                AttachmentHelper.SaveRequestFile(attFilePath, attFolderPath, model.FileName, deleteSource: true);
+                AttachmentHelper.SaveRequestFile(attFilePath, attFolderPath, model.FileName);
             }
         }
 

@@ -504,7 +504,7 @@ public class OverTimeRequestSignatureController : WorkFlowBaseController
                     // account.
                     if ((overTimeRequest.DepartmentApproval == (byte)RequestDepartmentApproval.Approved
                         || overTimeRequest.DepartmentApproval == (byte)RequestDepartmentApproval.Refused) && empOverTimeRequest.UserId > 0)
-                        SendWorkFlowNotificationToUser(GetClientDateTime(DateTime.UtcNow), (int)overTimeRequest.OverTimeRequestId, MailBody(signatureLink, overTimeRequest, requestSignatureModel.Approved, currEmp, empDepartmentManager, empRepository, emailTemplateRepo), empOverTimeRequest.UserId, dataThread);
+                        SendWorkFlowNotificationToUser(GetClientDateTime(DateTime.UtcNow), (int)overTimeRequest.OverTimeRequestId, MailBody(signatureLink, overTimeRequest, requestSignatureModel.Approved, currEmp, empDepartmentManager, empRepository, emailTemplateRepo), empOverTimeRequest.UserId.GetValueOrDefault(), dataThread);
 
 
                     // This list is non-empty only when final-approval signatures were created for

@@ -364,15 +364,15 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         return false;
                     }
 
-                    if (delegatedEmployee != null && delegatedEmployee.Active == (byte)0)
+                    if (delegatedEmployee != null && delegatedEmployee.Active == false)
                     {
-                        errorMessage = string.Format(ValidationMessageRes.MsgUserDelegatorNotActive, GetUserName(delegatedEmployee.UserId), trackDetail.UserTypeName);
+                        errorMessage = string.Format(ValidationMessageRes.MsgUserDelegatorNotActive, GetUserName(delegatedEmployee.UserId.GetValueOrDefault()), trackDetail.UserTypeName);
                         return false;
                     }
 
-                    if (employee.Active == (byte)0)
+                    if (employee.Active == false)
                     {
-                        errorMessage = string.Format(ValidationMessageRes.MsgUserNotActive, GetUserName(employee.UserId), trackDetail.UserTypeName);
+                        errorMessage = string.Format(ValidationMessageRes.MsgUserNotActive, GetUserName(employee.UserId.GetValueOrDefault()), trackDetail.UserTypeName);
                         return false;
                     }
 
@@ -381,7 +381,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     if (isAdd || deleteSignatureAndAddInRequestModified)
                     {
                        
-                        int signatureUserId = delegatedEmployee?.UserId ?? employee.UserId;
+                        int? signatureUserId = delegatedEmployee?.UserId ?? employee.UserId;
                         requestSignatures.Add(new OverTimeSymphonyRequestSignatureModel
                         {
                             UserId = signatureUserId,
@@ -410,7 +410,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                 }
                             }
 
-                            if (anotherUser != null && anotherUser.Active == (byte)0)
+                            if (anotherUser != null && anotherUser.Active == false)
                             {
                                 if (trackDetailInner.Skippable)
                                 {
@@ -419,7 +419,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                 }
                                 else
                                 {
-                                    errorMessage = string.Format(ValidationMessageRes.MsgUserNotActive, GetUserName(anotherUser.UserId), trackDetailInner.UserTypeName);
+                                    errorMessage = string.Format(ValidationMessageRes.MsgUserNotActive, GetUserName(anotherUser.UserId.GetValueOrDefault()), trackDetailInner.UserTypeName);
                                     return false;
                                 }
                             }
@@ -475,7 +475,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                         if (isAdd || deleteSignatureAndAddInRequestModified)
                         {                           
-                            int signatureUserId = delegatedEmployee?.UserId ?? employee.UserId;
+                            int? signatureUserId = delegatedEmployee?.UserId ?? employee.UserId;
                             requestSignatures.Add(new OverTimeSymphonyRequestSignatureModel
                             {
                                 UserId = signatureUserId,
@@ -819,7 +819,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 return View(UnAuthorized);
             }
             DateTime currentDate = GetClientDateTime(DateTime.UtcNow);
-            OverTimeRequestAddModel model = new OverTimeRequestAddModel();
+            OverTimeRequestAddingModel model = new OverTimeRequestAddingModel();
 
             model.MainType = (byte)0;
             model.DepartmentApproval = (byte)0;

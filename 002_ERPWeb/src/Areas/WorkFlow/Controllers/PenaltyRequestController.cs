@@ -101,7 +101,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     {
                         var track = repository.GetById(skippableTrack.GetValueOrDefault());
                         model.TrackName = track.TrackName;
-                        model.TrackCode = track.TrackId ?? 0;
+                        model.TrackCode = track.TrackId;
                         ViewBag.SkippableMainTrack = true;
                     }
                     else
@@ -305,10 +305,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
         }
 
-        private string GetUserName(int userId)
+        private string GetUserName(int? userId)
         {
             var repo = new SecurityUserRepository(ConnectionString, CurrentLanguage);
-            return repo.GetById(userId).UserName;
+            return repo.GetById(userId.GetValueOrDefault()).UserName;
         }
 
         private bool SaveRequestSignatures(PenaltyRequestModel model, bool isAdd, ref string errorMessage,
@@ -355,12 +355,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         errorMessage = string.Format(ValidationMessageRes.EmployeeInTrackNotFound, trackDetail.UserTypeName);
                         return false;
                     }
-                    if (delegator != null && delegator.Active == 0)
+                    if (delegator != null && delegator.Active == false)
                     {
                         errorMessage = string.Format(ValidationMessageRes.MsgUserDelegatorNotActive, user.UserId != 0 ? GetUserName(delegator.UserId) : "", trackDetail.UserTypeName);
                         return false;
                     }
-                    if (user.Active == 0)
+                    if (user.Active == false)
                     {
                         errorMessage = string.Format(ValidationMessageRes.MsgUserNotActive, GetUserName(user.UserId), trackDetail.UserTypeName);
                         return false;
@@ -373,7 +373,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                         penaltyRequestSignatures.Add(new PenaltyRequestSignatureModel
                         {
-                            UserCode = currentUserId,
+                            UserCode = currentUserId.GetValueOrDefault(),
                             StepNumber = trackDetail.StepNumber,
                             Turn = 0,
                             Approved = (byte)Common.ApprovedStatus.NotApprovedYet,
@@ -399,7 +399,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                 return false;
                             }
 
-                            if (otherUser != null && otherUser.Active == 0)
+                            if (otherUser != null && otherUser.Active == false)
                             {
                                 if (td.Skippable)
                                 {
@@ -415,7 +415,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             {
                                 penaltyRequestSignatures.Add(new PenaltyRequestSignatureModel
                                 {
-                                    UserCode = otherUser.UserId,
+                                    UserCode = otherUser.UserId.GetValueOrDefault(),
                                     StepNumber = td.StepNumber - skippableSteps,
                                     Approved = (byte)Common.ApprovedStatus.NotApprovedYet,
                                     PenaltyRequestCode = model.PenaltyRequestCode ?? 0,
@@ -476,7 +476,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                             penaltyRequestSignatures.Add(new PenaltyRequestSignatureModel
                             {
-                                UserCode = currentUserId,
+                                UserCode = currentUserId.GetValueOrDefault(),
                                 StepNumber = td.StepNumber - skippableSteps,
                                 Approved = (byte)Common.ApprovedStatus.NotApprovedYet,
                                 PenaltyRequestCode = model.PenaltyRequestCode ?? 0,

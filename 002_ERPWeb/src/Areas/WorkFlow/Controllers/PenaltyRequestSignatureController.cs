@@ -664,7 +664,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         if ((penaltyRequest.DepartmentApproval == (byte)DepartmentApproval.SendToDepartmentAuthority || penaltyRequest.DepartmentApproval == (byte)DepartmentApproval.SendToEmployee) && empMini.UserId > 0)
                         {
                             var message = MailBody(SignatureLink, penaltyRequest, requestSignatureModel.Approved, authEmp, empInfo, _empRepository, _emailTemplateRepo, _commonRepositry);
-                            SendWorkFlowNotificationToUser(GetClientDateTime(DateTime.UtcNow), penaltyRequest.PenaltyRequestCode.Value, message, empMini.UserId, dataThread);
+                            SendWorkFlowNotificationToUser(GetClientDateTime(DateTime.UtcNow), penaltyRequest.PenaltyRequestCode.Value, message, empMini.UserId.GetValueOrDefault(), dataThread);
                         }
                     }
                 }

@@ -569,11 +569,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
         }
 
-        private string GetUserName(int userId)
+        private string GetUserName(int? userId)
         {
             //Get User Info
             SecurityUserRepository securityUserRepository = new SecurityUserRepository(ConnectionString, CurrentLanguage);
-            var userDto = securityUserRepository.GetById(userId);
+            var userDto = securityUserRepository.GetById(userId.GetValueOrDefault());
             return userDto.UserName;
         }
 
@@ -611,12 +611,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         errorMessage = string.Format(ValidationMessageRes.EmployeeInTrackNotFound, trackDetail.UserTypeName);
                         return false;
                     }
-                    if (delegatorEmployee != null && delegatorEmployee.Active == (int)Status.Inactive)
+                    if (delegatorEmployee != null && delegatorEmployee.Active == false)
                     {
                         errorMessage = string.Format(ValidationMessageRes.MsgUserDelegatorNotActive, GetUserName(delegatorEmployee.UserId), trackDetail.UserTypeName);
                         return false;
                     }
-                    if (model.Active == (int)Status.Inactive)
+                    if (model.Active == false)
                     {
                         errorMessage = string.Format(ValidationMessageRes.MsgUserNotActive, GetUserName(model.UserId), trackDetail.UserTypeName);
                         return false;
@@ -628,7 +628,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     if (isAdd || isModified)
                     {
 
-                        int userId = delegatorEmployee?.UserId??model.UserId;
+                        int userId = (delegatorEmployee?.UserId ?? model.UserId).GetValueOrDefault();
                         //First Step   
                         permissionRequestSignaturesList.Add(new PermissionRequestSignatureModel
                         {
@@ -656,7 +656,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                 errorMessage = string.Format(ValidationMessageRes.EmployeeInTrackNotFound, trackDetailModel.UserTypeName);
                                 return false;
                             }
-                            if (otherUser != null && otherUser.Active == (int)Status.Inactive)
+                            if (otherUser != null && otherUser.Active == false)
                             {
                                 if (trackDetailModel.Skippable)
                                 {
@@ -671,7 +671,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             {
                                 permissionRequestSignaturesList.Add(new PermissionRequestSignatureModel
                                 {
-                                    UserId = otherUser.UserId,
+                                    UserId = otherUser.UserId.GetValueOrDefault(),
                                     StepNumber = trackDetailModel.StepNumber - skipNumber,
                                     Approved = (int)AcceptRefuseApproval.Pending,
                                     Turn = (int)RequestTurn.PostponeMode,
@@ -716,7 +716,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         lstMailAddresses.Add(delegatorEmployee ?? userDto);
                         if (isAdd || isModified)
                         {
-                            int userId = delegatorEmployee?.UserId ?? userDto.UserId;
+                            int userId = (delegatorEmployee?.UserId ?? userDto.UserId).GetValueOrDefault();
 
                             permissionRequestSignaturesList.Add(new PermissionRequestSignatureModel
                             {

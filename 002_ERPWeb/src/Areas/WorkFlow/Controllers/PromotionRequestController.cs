@@ -308,7 +308,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 {
                     EmailTemplateModel emailTemplate = GetEmailTemplateForRequest(model, EmailTemplateCodes.NewPromotionRequest, lstMailAddresses);
 
-                    SendMailWithEmbeddedImagesAsync(RequestTypeEnum, model.TrackCode, lstMailAddresses, subject: emailTemplate.Subject, body: emailTemplate.Body, id: (int)model.PromotionRequestCode);
+                    SendMailWithEmbeddedImagesAsync(RequestTypeEnum, model.TrackCode, lstMailAddresses, null, null, emailTemplate.Subject, emailTemplate.Body, (int)model.PromotionRequestCode);
                 }
                 errorMessage = ValidationMessageRes.SaveSuccessWithSendingEmail;
 
@@ -580,15 +580,15 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         return false;
                     }
 
-                    if (firstTrackDelegatorId?.Active == 0)
+                    if (firstTrackDelegatorId?.Active == false)
                     {
-                        errorMessage = string.Format(ValidationMessageRes.MsgUserDelegatorNotActive, GetUserName(firstTrackDelegatorId.UserId), trackDetail.UserTypeName);
+                        errorMessage = string.Format(ValidationMessageRes.MsgUserDelegatorNotActive, GetUserName(firstTrackDelegatorId.UserId.GetValueOrDefault()), trackDetail.UserTypeName);
                         return false;
                     }
 
-                    if (otherUser.Active == 0)
+                    if (otherUser.Active == false)
                     {
-                        errorMessage = string.Format(ValidationMessageRes.MsgUserNotActive, GetUserName(otherUser.UserId), trackDetail.UserTypeName);
+                        errorMessage = string.Format(ValidationMessageRes.MsgUserNotActive, GetUserName(otherUser.UserId.GetValueOrDefault()), trackDetail.UserTypeName);
                         return false;
                     }
 
@@ -621,14 +621,14 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                 return false;
                             }
 
-                            if (otherUser.Active == 0)
+                            if (otherUser.Active == false)
                             {
                                 if (trackDetails.Skippable)
                                 {
                                     skippedTracks++;
                                     continue;
                                 }
-                                errorMessage = string.Format(ValidationMessageRes.MsgUserNotActive, GetUserName(otherUser.UserId), trackDetails.UserTypeName);
+                                errorMessage = string.Format(ValidationMessageRes.MsgUserNotActive, GetUserName(otherUser.UserId.GetValueOrDefault()), trackDetails.UserTypeName);
                                 return false;
                             }
 
@@ -699,7 +699,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 {
                     PromotionRequestSignatureRepository repo = new PromotionRequestSignatureRepository(ConnectionString, CurrentLanguage);
                     repo.AddRange(signatures);
-                    userIdz = signatures.WhereIf(track.IsOrdered, p => p.StepNumber == 1).Select(x => x.UserCode).Distinct().ToList();
+                    userIdz = signatures.WhereIf(track.IsOrdered, p => p.StepNumber == 1).Select(x => x.UserCode.GetValueOrDefault()).Distinct().ToList();
                     return repo.OperationResult > 0;
                 }
                 return true;
@@ -904,7 +904,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 {
                     EmailTemplateModel emailTemplate = GetEmailTemplateForRequest(promotionRequestModel, EmailTemplateCodes.EmployeeCancelPromotionRequest, lstMailAddresses);
 
-                    SendMailWithEmbeddedImagesAsync(RequestTypeEnum, promotionRequestModel.TrackCode, lstMailAddresses, subject: emailTemplate.Subject, body: emailTemplate.Body, id: (int)promotionRequestModel.PromotionRequestCode);
+                    SendMailWithEmbeddedImagesAsync(RequestTypeEnum, promotionRequestModel.TrackCode, lstMailAddresses, null, null, emailTemplate.Subject, emailTemplate.Body, (int)promotionRequestModel.PromotionRequestCode);
                     errorMessage = WFCommonRes.RequestCancelSaveSuccessWithSendingEmail;
                     RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
                     RequestTypeModel requestTypeModel = requestTypeRepository.GetById(RequestTypeInt);
@@ -1131,7 +1131,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             if (!CommonHelper.CheckAuthorization((int)WorkFlowPrivileges.IncreasePromotionAfterAppraisal))
                 return View(UnAuthorized);
             LookupRepository lookuprepo = new LookupRepository(ConnectionString, CurrentLanguage);
-            byte PromotionReasonCode = lookuprepo.GetPromotionResonForApparisal().PromotionReasonCode;
+            byte PromotionReasonCode = (byte)lookuprepo.GetPromotionResonForApparisal().PromotionReasonCode;
             int prmorequestregularTrackCode = promotionCalculatedFromAppraisalModel.TrackCode;
             List<PromotionCalculatedFromAppraisalModel> ListCalculatingAnnualIncreases = promotionCalculatedFromAppraisalModel.ListCalculatingAnnualIncreases;
             bool errormessge = false;

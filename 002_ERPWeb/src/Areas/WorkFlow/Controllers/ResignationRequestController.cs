@@ -23,6 +23,7 @@ using Models.Personal;
 
 namespace ERPWeb.Areas.WorkFlow.Controllers
 {
+    using Models = global::Models;
     public class ResignationRequestController : WorkFlowBaseController
     {
 
@@ -385,10 +386,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             return string.IsNullOrEmpty(model.AttachementFilePath);
         }
-        private string GetUserName(int userId)
+        private string GetUserName(int? userId)
         {
             BLL.Common.SecurityUserRepository _repository = new BLL.Common.SecurityUserRepository(ConnectionString, CurrentLanguage);
-            SecurityUserModel user = _repository.GetById(userId);
+            SecurityUserModel user = _repository.GetById(userId.GetValueOrDefault());
             return user.UserName;
         }
 
@@ -426,13 +427,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         return false;
                     }
 
-                    if ((delegatedUser != null ? delegatedUser.Active : null) == (byte)UserActiveStatus.NotActive)
+                    if ((delegatedUser != null ? delegatedUser.Active : null) == false)
                     {
                         errorMessage = string.Format(
                             Models.Base.Resources.ValidationMessageRes.MsgUserDelegatorNotActive, GetUserName(delegatedUser.UserId), trackDetail.UserTypeName);
                         return false;
                     }
-                    if (user.Active == (byte)UserActiveStatus.NotActive)
+                    if (user.Active == false)
                     {
                         errorMessage = string.Format(
                             Models.Base.Resources.ValidationMessageRes.MsgUserNotActive, GetUserName(user.UserId), trackDetail.UserTypeName);
@@ -444,7 +445,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     {
                         var resignationRequestSignatureModel = new ResignationRequestSignatureModel
                         {
-                            UserCode = delegatedUser?.UserId ?? user.UserId,
+                            UserCode = delegatedUser?.UserId ?? user.UserId.GetValueOrDefault(),
                             StepNumber = trackDetail.StepNumber,
                             ResignationRequestCode = model.ResignationRequestCode ?? 0,
                             UserTypeCode = trackDetail.UserTypeId,
@@ -470,7 +471,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                 return false;
                             }
 
-                            if (otherUser.Active == (byte)UserActiveStatus.NotActive)
+                            if (otherUser.Active == false)
                             {
                                 if (item.Skippable)
                                 {
@@ -485,7 +486,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             {
                                 var ResignationRequestSignatureModel = new ResignationRequestSignatureModel()
                                 {
-                                    UserCode = otherUser.UserId,
+                                    UserCode = otherUser.UserId.GetValueOrDefault(),
                                     StepNumber = item.StepNumber,
                                     Approved = (int)Status.Created,
                                     ResignationRequestCode = model.ResignationRequestCode ?? 0,
@@ -531,7 +532,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         {
                             var resignationRequestSignatureModel = new ResignationRequestSignatureModel
                             {
-                                UserCode = delegatedUser?.UserId ?? user.UserId,
+                                UserCode = delegatedUser?.UserId ?? user.UserId.GetValueOrDefault(),
                                 StepNumber = item.StepNumber,
                                 ResignationRequestCode = model.ResignationRequestCode ?? 0,
                                 UserTypeCode = item.UserTypeId,

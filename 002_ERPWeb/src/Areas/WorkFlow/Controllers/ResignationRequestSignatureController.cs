@@ -636,8 +636,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 									&& employeeModel.UserId > 0)
 									{
 										var templateApprove = MailBody(signatureLink, resignationRequest, model.Approved, currentEmployee, createdEmployee, empRepository, emailTemplateRepo);
-										SendWorkFlowNotificationToUser(GetClientDateTime(DateTime.UtcNow), (long)resignationRequest.ResignationRequestCode,
-										templateApprove, employeeModel.UserId, dataThread);
+										SendWorkFlowNotificationToUser(GetClientDateTime(DateTime.UtcNow), (int)resignationRequest.ResignationRequestCode,
+										templateApprove, employeeModel.UserId.GetValueOrDefault(), dataThread);
 									}
 
 									if (resignationRequestMail.DisclaimerMailingList.Any())

@@ -12,6 +12,9 @@ using Models.ERP.INV;
 using Models.Personal;
 using Models.WorkFlow;
 using Models.WorkFlow.Resources;
+using Models.Base.Resources;
+using Models.ERP.Resources.INV;
+using Kendo.Mvc.Extensions;
 using ERPWeb.Helper;
 using System;
 using System.Collections.Generic;
@@ -234,7 +237,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 return Json(new cl<bool>(false, message));
 
             RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
-            RequestTypeModel requestTypes = requestTypeRepository.GetById(model.RequestTypeCode.Value);
+            RequestTypeModel requestTypes = requestTypeRepository.GetById(model.RequestTypeCode);
             if (requestTypes.SendEmailNotification)
             {
                 ////Send Mail

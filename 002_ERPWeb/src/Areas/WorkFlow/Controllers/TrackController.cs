@@ -85,7 +85,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 track = trackRepository.GetById(id.Value);
                 if (!string.IsNullOrEmpty(track.SendEmailAfterTrackToUserTypes))
                     track.SendEmailToUserTypes = track.SendEmailAfterTrackToUserTypes.Split(',').Select(int.Parse).ToList();
-                track.IsUsedInPendingRequest = CheckTrackUsedInPendingRequest(track.TrackId.GetValueOrDefault(), track.RequestTypeId);
+                track.IsUsedInPendingRequest = CheckTrackUsedInPendingRequest(track.TrackId, track.RequestTypeId);
             }
             else
             {
@@ -166,8 +166,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 TrackRepository trackRepository = new TrackRepository(this.ConnectionString, CurrentLanguage);
 
                 TrackModel oldEntity = null;
-                if (track.TrackId.HasValue && AppSettings.AuditingDataEnabled)
-                    oldEntity = trackRepository.GetTrackById(track.TrackId.GetValueOrDefault());
+                if (track.TrackId > 0 && AppSettings.AuditingDataEnabled)
+                    oldEntity = trackRepository.GetTrackById(track.TrackId);
 
                 #region check all other tracks if deleted
                 if (track.RequestTypeId == (int)PermissionRequestType.Penalty)
@@ -183,7 +183,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 track.SkippSendEmailAfterTrack = true;
 
 
-                if (track.TrackId.HasValue)
+                if (track.TrackId > 0)
                     trackRepository.Edit(track);
                 else
                 {
@@ -218,7 +218,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 }
                 if (status && AppSettings.AuditingDataEnabled)
                 {
-                    LogDataSave(track.TrackId.GetValueOrDefault(), oldEntity);
+                    LogDataSave(track.TrackId, oldEntity);
                 }
                 return Json(new { Status = status, Message = message });
             }

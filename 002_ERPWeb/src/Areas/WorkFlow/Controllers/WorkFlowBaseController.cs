@@ -55,6 +55,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             if ((dataThread?.HasWhatsAppService ?? HasWhatsAppService) && requestTypeModel.AsyncWhatsAppMessage)
                 SendWhatsAppMessage(requestType, trackId, to, emailTemplate.MessageTemplate, transactionCode, dataThread);
         }
+        /// <summary>The older request screens' form: the mail template and the request's id by name, no copies or attachments.</summary>
+        protected void SendRequestNotification(RequestTypeModel requestTypeModel, RequestType requestType, int trackId, List<EmployeeModel> to,
+            List<EmployeeModel> cc = null, List<Attachment> attachments = null, EmailTemplateModel emailTemplateModel = null, long requestId = 0)
+            => SendRequestNotification(requestTypeModel, requestType, trackId, to, cc, attachments, emailTemplateModel, requestId, null);
         protected void SendSignatureNotification(bool isSendEmailNotification, bool isSendWhatsAppMessage, RequestType requestType, int trackId, List<EmployeeModel> to, List<EmployeeModel> cc, List<Attachment> attachments, EmailTemplateModel emailTemplate, long transactionCode
             , SendEmailDataThread dataThread = null)
         {
@@ -165,6 +169,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 commonRepo.SaveWhatsAppNotificationLog(whatsAppNotificationLogDto);
             }
         }
+        /// <summary>The same mail, its parts named as the fingerprint request screen names them.</summary>
+        protected void SendMailWithEmbeddedImagesAsync(RequestType requestType, int trackId, List<EmployeeModel> to, string body, string subject, long moduleId)
+            => SendMailWithEmbeddedImagesAsync(requestType, trackId, to, null, null, subject, body, moduleId);
+
         protected void SendMailWithEmbeddedImagesAsync(RequestType requestType, int trackId, List<EmployeeModel> to, List<EmployeeModel> cc, List<Attachment> attachments, string subject, string mailBody, long transactionCode
             ,SendEmailDataThread dataThread = null)
         {

@@ -1,0 +1,231 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
+using System.Web.SessionState;
+using Dapper;
+using ERPWeb.Areas.WorkFlow;
+using ERPWeb.Areas.WorkFlow.Controllers;
+using Kendo.Mvc.UI;
+using Models.Base;
+using Models.Common;
+using Models.SSTWebClients;
+using Models.WorkFlow;
+using Models.WorkFlow.Resources;
+using SST.Integration;
+using Xunit;
+using static HRSuite.Tests.JsonAnswer;
+
+namespace HRSuite.Tests
+{
+    /// <summary>
+    /// 002's older WorkFlow request screens that keep their rows in the branch database (promotion, store and monthly effects
+    /// requests) on the SQL Server replacement, through their controllers with the user admin in the session: each request is
+    /// filed for an employee of the test's own, on a one-step track admin signs, and signed through its signature screen.
+    /// </summary>
+    [Collection("HttpContext")]
+    public class Part002WorkFlowStaffOlderTests
+    {
+        private const string Branch = "Data Source=127.0.0.1,1433;Initial Catalog=SSTBranch;User ID=sa;Password=;MultipleActiveResultSets=true";
+
+        /// <summary>
+        /// Runs a test's body in an application domain rooted at the site: the signature link is encrypted with the key of the site's
+        /// settings, which this process's System.Web reads only under a host.
+        /// </summary>
+        public class Site : MarshalByRefObject
+        {
+            public void Run(string body)
+            {
+                try
+                {
+                    typeof(Part002WorkFlowStaffOlderTests).GetMethod(body, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+                }
+                catch (TargetInvocationException e)
+                {
+                    throw new Exception(e.InnerException.ToString());
+                }
+            }
+        }
+
+        private static void InSite(string body)
+        {
+            string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "002_ERPWeb")) + Path.DirectorySeparatorChar;
+            var domain = AppDomain.CreateDomain("erpweb-wfstaff2-" + Guid.NewGuid().ToString("N"), null,
+                new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = Path.Combine(root, "Web.config") });
+            domain.SetData(".appDomain", "*");
+            domain.SetData(".appPath", root);
+            domain.SetData(".appVPath", "/");
+            domain.SetData(".hostingVirtualPath", "/");
+            domain.SetData(".:!MonoAspNetHostedApp!:.", "yes");
+            try
+            {
+                ((Site)domain.CreateInstanceFromAndUnwrap(typeof(Site).Assembly.Location, typeof(Site).FullName)).Run(body);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        private static DataSourceRequest All => new DataSourceRequest { Page = 1, PageSize = 100000 };
+
+        private static T Open<T>(T controller) where T : Controller
+        {
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("wfstaff2", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            var user = new LoggedUser { UserCode = 1, UserName = "admin", IsAdmin = 1, IsSST = true, EmployeeCode = 1, LocationCode = 1, SelectedBranchId = 1,
+                SelectedBranch = new BranchModel { BranchId = 1, Name = "Main", BranchAppConnection = Branch }, UserPrivileges = Enumerable.Range(1, 60000).ToList(),
+                UserEmployees = new List<int> { 1 }, Client = new ClientModel { ClientCode = 1 } };
+            context.Session["BranchAppConnection"] = Branch;
+            context.Session["LoggedUser"] = user;
+            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
+            HttpContext.Current = context;
+            var request = new RequestContext(new HttpContextWrapper(context), new RouteData());
+            controller.ControllerContext = new ControllerContext(request, controller);
+            controller.Url = new UrlHelper(request, new RouteCollection());
+            return controller;
+        }
+
+        private static List<T> Rows<T>(ActionResult result) => ((DataSourceResult)Assert.IsType<JsonResult>(result).Data).Data.Cast<T>().ToList();
+
+        /// <summary>The answer's flag (its first bool), with its message when it is not the one expected.</summary>
+        private static void Answer(bool expected, ActionResult result)
+        {
+            var data = Assert.IsType<JsonResult>(result).Data;
+            var values = data.GetType().GetProperties().Select(p => p.GetValue(data)).ToList();
+            Assert.True(expected == values.OfType<bool>().First(), values.OfType<string>().FirstOrDefault());
+        }
+
+        private static T Sql<T>(string sql, object parameters = null)
+        {
+            using (var connection = new SqlConnection(Branch))
+                return connection.ExecuteScalar<T>(sql, parameters);
+        }
+
+        /// <summary>A new employee hired a year ago, on a one-step track (admin signs) of its own for the request type.</summary>
+        private static (int employee, int track) Hire(RequestType requestType)
+        {
+            int employee = Sql<int>("SELECT ISNULL(MAX(EmployeeCode), 0) + 1 FROM Employee");
+            Sql<int>("INSERT INTO Employee (EmployeeCode, English_Name, Arabic_Name, Active, LocationCode, DepartmentCode, SectionCode, HiringDate) " +
+                "VALUES (@employee, @name, N'موظف', 1, 1, N'1', N'1', @hired)", new { employee, name = "Older " + employee, hired = DateTime.Today.AddYears(-1) });
+            int track = Sql<int>("INSERT INTO WF_Track (TrackName, TrackNameEn, RequestTypeId, IsOrdered) OUTPUT INSERTED.TrackId VALUES (N'مسار', @name, @type, 1)",
+                new { name = "Track " + employee, type = (int)requestType });
+            Sql<int>("INSERT INTO WF_TrackDetail (TrackId, StepNumber, UserId) VALUES (@track, 1, 1); " +
+                "INSERT INTO WF_EmployeeTrack (EmployeeCode, RequestTypeId, TrackId) VALUES (@employee, @type, @track)", new { track, employee, type = (int)requestType });
+            return (employee, track);
+        }
+
+        private static PromotionRequestModel Promotion(int employee, int track, DateTime effectDate) => new PromotionRequestModel
+        {
+            EmployeeCode = employee, TrackCode = track, CreatedBy = 1, CreationDate = DateTime.Now, EffectDate = effectDate, PositionCode = "P1", SectionCode = "1",
+            LstPromotionRequestDetail = new List<PromotionRequestDetailModel> { new PromotionRequestDetailModel { BandCode = 1, OldAmount = 10000, NewAmount = 12500 } }
+        };
+
+        [Fact]
+        public void PromotionIsFiledListedSignedAndItsRaiseSummed() => InSite(nameof(PromotionIsFiledListedSignedAndItsRaiseSummedInSite));
+
+        private static void PromotionIsFiledListedSignedAndItsRaiseSummedInSite()
+        {
+            var (employee, track) = Hire(RequestType.PromotionRequest);
+            Answer(true, Open(new PromotionRequestController()).Save(Promotion(employee, track, DateTime.Today)));
+
+            var mine = Rows<PromotionRequestModel>(Open(new PromotionRequestController()).PromotionRequest_Read(All, new RequestSearch { SrchEmployeeId = employee })).Single();
+            var totals = Open(new PromotionRequestController()).GetNewAmountTotal(mine.PromotionRequestCode.Value);
+            Assert.Equal(12500d, Field(totals, "NewAmount"));
+            Assert.Equal(2500d, Field(totals, "DiffAmount"));
+
+            var signature = Sql<int>("SELECT PromotionRequestSignatureCode FROM WF_PromotionRequestSignature WHERE PromotionRequestCode = @id AND UserCode = 1 AND Turn = 0",
+                new { id = mine.PromotionRequestCode });
+            Answer(true, Open(new PromotionRequestSignatureController()).Save(new List<PromotionRequestSignatureModel>
+            {
+                new PromotionRequestSignatureModel { PromotionRequestSignatureCode = signature, PromotionRequestCode = mine.PromotionRequestCode.Value, StepNumber = 1, Approved = 1 }
+            }));
+            Assert.Equal(1, Sql<int>("SELECT DepartmentApproval FROM WF_PromotionRequest WHERE PromotionRequestCode = @id", new { id = mine.PromotionRequestCode }));
+        }
+
+        [Fact]
+        public void APromotionIsRefusedWhileAnotherIsOpenOrWhenItTakesEffectBeforeTheHiring() => InSite(nameof(APromotionIsRefusedWhileAnotherIsOpenOrWhenItTakesEffectBeforeTheHiringInSite));
+
+        private static void APromotionIsRefusedWhileAnotherIsOpenOrWhenItTakesEffectBeforeTheHiringInSite()
+        {
+            var (employee, track) = Hire(RequestType.PromotionRequest);
+            var early = Open(new PromotionRequestController()).Save(Promotion(employee, track, DateTime.Today.AddYears(-2)));
+            Assert.Equal(PromotionRequestRes.MsgPromotionEffectDateNotVaild, Field(early, "errorMessage"));
+
+            Answer(true, Open(new PromotionRequestController()).Save(Promotion(employee, track, DateTime.Today)));
+            var second = Open(new PromotionRequestController()).Save(Promotion(employee, track, DateTime.Today));
+            Assert.Equal(PromotionRequestRes.MsgEmployeeHaveOverlappedRequests, Field(second, "errorMessage"));
+        }
+
+        [Fact]
+        public void StoreRequestIsFiledWithItsLinesAndSigned() => InSite(nameof(StoreRequestIsFiledWithItsLinesAndSignedInSite));
+
+        private static void StoreRequestIsFiledWithItsLinesAndSignedInSite()
+        {
+            var (_, track) = Hire(RequestType.StoreRequest);
+            string notes = "Store " + track;
+            var request = new MasterRequestsModel
+            {
+                TrackCode = track, CreatedBy = 1, CreationDate = DateTime.Now, RequestDate = DateTime.Today, Notes = notes,
+                WF_StoreTransactionRequests = new StoreTransactionRequestsModel
+                {
+                    StoreCode = 1,
+                    WF_StoreTransactionRequestsDetails = new List<StoreTransactionRequestsDetailsModel> { new StoreTransactionRequestsDetailsModel { ItemCode = 5, ItemUnitCode = 1, Quantity = 3 } }
+                }
+            };
+            var saved = Open(new StoreRequestController(new ApiWorkFlowService(new IntegrationManager(), null))).Save(request).Result;
+            Assert.Equal(true, Field(saved, "Status"));
+
+            int code = Sql<int>("SELECT MasterRequestCode FROM WF_MasterRequests WHERE RequestTypeCode = 79 AND Notes = @notes", new { notes });
+            Assert.Equal(3d, Sql<double>("SELECT d.Quantity FROM WF_StoreTransactionRequestsDetails d INNER JOIN WF_StoreTransactionRequests r " +
+                "ON r.StoreTransactionRequestCode = d.StoreTransactionRequestCode WHERE r.MasterRequestCode = @code", new { code }));
+            int signature = Sql<int>("SELECT MasterRequestSignatureCode FROM WF_MasterRequestsSignature WHERE MasterRequestCode = @code AND UserCode = 1 AND Turn = 0", new { code });
+            Answer(true, Open(new StoreRequestSignatureController(new ApiWorkFlowService(new IntegrationManager(), null)))
+                .Save(new MasterRequestsSignatureModel { MasterRequestSignatureCode = signature, MasterRequestCode = code, StepNumber = 1, Approved = 1 }));
+            Assert.Equal(1, Sql<int>("SELECT DepartmentApproval FROM WF_MasterRequests WHERE MasterRequestCode = @code", new { code }));
+        }
+
+        private static MasterRequestsModel MonthlyEffect(int employee, int track, int year, int period) => new MasterRequestsModel
+        {
+            EmployeeCode = employee, TrackCode = track, CreatedBy = 1, CreationDate = DateTime.Now, RequestDate = DateTime.Today,
+            WF_MonthlyEffectsRequest = new MonthlyEffectsRequestModel { MonthlyEffectTypeCode = 1, Amount = 300, PYear = year, Period = period }
+        };
+
+        [Fact]
+        public void MonthlyEffectIsFiledListedAndSigned() => InSite(nameof(MonthlyEffectIsFiledListedAndSignedInSite));
+
+        private static void MonthlyEffectIsFiledListedAndSignedInSite()
+        {
+            var (employee, track) = Hire(RequestType.MonthlyEffectsRequest);
+            Answer(true, Open(new MonthlyEffectsRequestController()).Save(MonthlyEffect(employee, track, DateTime.Today.Year, DateTime.Today.Month)));
+
+            var mine = Rows<MasterRequestsModel>(Open(new MonthlyEffectsRequestController()).MonthlyEffectsRequest_Read(All, new RequestSearch { SrchEmployeeId = employee })).Single();
+            Assert.Equal(300m, Sql<decimal>("SELECT Amount FROM WF_MonthlyEffectsRequest WHERE MasterRequestCode = @id", new { id = mine.MasterRequestCode }));
+            int signature = Sql<int>("SELECT MasterRequestSignatureCode FROM WF_MasterRequestsSignature WHERE MasterRequestCode = @id AND UserCode = 1 AND Turn = 0",
+                new { id = mine.MasterRequestCode });
+            Answer(true, Open(new MonthlyEffectsRequestSignatureController()).Save(new List<MonthlyEffectsRequestSignatureSaveModel>
+            {
+                new MonthlyEffectsRequestSignatureSaveModel { MasterRequestSignatureCode = signature, MasterRequestCode = mine.MasterRequestCode.Value, Approved = 1,
+                    PYear = DateTime.Today.Year, Period = DateTime.Today.Month }
+            }, false));
+            Assert.Equal(1, Sql<int>("SELECT DepartmentApproval FROM WF_MasterRequests WHERE MasterRequestCode = @id", new { id = mine.MasterRequestCode }));
+        }
+
+        [Fact]
+        public void AMonthlyEffectInAClosedMonthIsRefused() => InSite(nameof(AMonthlyEffectInAClosedMonthIsRefusedInSite));
+
+        private static void AMonthlyEffectInAClosedMonthIsRefusedInSite()
+        {
+            var (employee, track) = Hire(RequestType.MonthlyEffectsRequest);
+            var closed = Open(new MonthlyEffectsRequestController()).Save(MonthlyEffect(employee, track, 2000, 1));
+            Assert.Equal(WFCommonRes.MsgCantSelectYearAndPeriodLessThanLastClosing, Field(closed, "Errors"));
+            Assert.Equal(0, Sql<int>("SELECT COUNT(1) FROM WF_MasterRequests WHERE EmployeeCode = @employee", new { employee }));
+        }
+    }
+}
