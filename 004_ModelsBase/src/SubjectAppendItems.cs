@@ -32,6 +32,12 @@ namespace Models.Base
         Arabic_EmployeeLevel = EmployeeNameAr,
         English_EmployeeLevel = EmployeeNameEn,
         // The monthly effects request screen's name for the Arabic name.
-        EmployeeName = EmployeeNameAr
+        EmployeeName = EmployeeNameAr,
+        // The overtime final signature screen's names (it appends the Arabic name, then the English one).
+        Name = EmployeeNameAr,
+        EmployeeCode = EmployeeNameEn,
+        // The vacation type's name (the combined vacation request's mails, block 11001).
+        VacationTypeNameAr = 11007,
+        VacationTypeNameEn = 11008
     }
 }

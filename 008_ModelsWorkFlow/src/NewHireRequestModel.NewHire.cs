@@ -22,7 +22,7 @@ namespace Models.WorkFlow
         /// <summary>The form opens read-only: the user may not edit the request (it has a reply, is a cancel request or is another's).</summary>
         public bool CantEdit { get; set; }
         public List<SalaryDetailModel> SalaryDetails { get; set; } = new List<SalaryDetailModel>();
-        public List<NewHireRequestFileModel> WF_NewHireRequestFiles { get; set; } = new List<NewHireRequestFileModel>();
+        public List<NewHireRequestFileModel> WF_NewHireRequestFiles { get; set; }
     }
 
     /// <summary>A salary item of the new hire (table WF_NewHireRequestSalaryDetail), its local amount also in words.</summary>

@@ -714,3 +714,108 @@ WHERE t.IsDefault = 1 AND t.RequestTypeId = 13
     AND EXISTS (SELECT 1 FROM Employee e WHERE e.EmployeeCode = 1)
     AND NOT EXISTS (SELECT 1 FROM WF_EmployeeTrack et WHERE et.EmployeeCode = 1 AND et.RequestTypeId = t.RequestTypeId)
 GO
+
+-- The new hire request screen (NewHireRequestController): the request's state, gender, units of levels 4/5, project and
+-- contract; its salary items (local amount also in words) and documents by type; the form's lists (contracts with their
+-- length in months, currency rates, document types, tickets, employment status); a default track of one step signed by
+-- the user admin for new hire requests (5); its mails (EmailTemplateCodes 59 cancel, 60 save; fields of NewHireRequestFields).
+IF COL_LENGTH(N'WF_NewHireRequest', N'HRApproval') IS NULL
+ALTER TABLE WF_NewHireRequest ADD CancelRequestNumber INT NULL, HRApproval TINYINT NOT NULL DEFAULT 0, GenderCode TINYINT NOT NULL DEFAULT 1,
+    Org4Code INT NULL, Org5Code NVARCHAR(20) NULL, ProjectCode INT NULL, ContractCode INT NULL, ContractDate DATETIME NULL, ContractEndDate DATETIME NULL
+GO
+IF OBJECT_ID(N'WF_NewHireRequestSalaryDetail', 'U') IS NULL
+CREATE TABLE WF_NewHireRequestSalaryDetail (
+    NewHireRequestSalaryDetailCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    NewHireRequestCode INT NOT NULL,
+    BandCode INT NULL,
+    CurrencyCode INT NULL,
+    Amount DECIMAL(18, 2) NULL,
+    LocalAmount DECIMAL(18, 2) NULL,
+    LocalAmountNumberingAr NVARCHAR(500) NULL,
+    LocalAmountNumberingEn NVARCHAR(500) NULL
+)
+GO
+IF OBJECT_ID(N'WF_NewHireRequestFiles', 'U') IS NULL
+CREATE TABLE WF_NewHireRequestFiles (
+    NewHireRequestFileCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    NewHireRequestCode INT NOT NULL,
+    DocumentsTypeCode INT NOT NULL DEFAULT 0,
+    FileName NVARCHAR(500) NULL
+)
+GO
+IF OBJECT_ID(N'DocumentsType', 'U') IS NULL
+CREATE TABLE DocumentsType (DocumentsTypeCode INT NOT NULL PRIMARY KEY, Name NVARCHAR(200) NULL, Arabic_Name NVARCHAR(200) NULL, IsMandatory BIT NOT NULL DEFAULT 0)
+GO
+IF OBJECT_ID(N'Contract', 'U') IS NULL
+CREATE TABLE Contract (ContractCode INT NOT NULL PRIMARY KEY, Name NVARCHAR(200) NULL, Arabic_Name NVARCHAR(200) NULL, Period INT NOT NULL DEFAULT 0)
+GO
+IF OBJECT_ID(N'CurrencyRate', 'U') IS NULL
+CREATE TABLE CurrencyRate (CurrencyCode INT NOT NULL PRIMARY KEY, Rate DECIMAL(18, 6) NOT NULL DEFAULT 1)
+GO
+IF OBJECT_ID(N'TicketType', 'U') IS NULL
+CREATE TABLE TicketType (TicketTypeCode INT NOT NULL PRIMARY KEY, Name NVARCHAR(200) NULL, Arabic_Name NVARCHAR(200) NULL)
+GO
+IF OBJECT_ID(N'ClassType', 'U') IS NULL
+CREATE TABLE ClassType (ClassTypeCode INT NOT NULL PRIMARY KEY, Name NVARCHAR(200) NULL, Arabic_Name NVARCHAR(200) NULL)
+GO
+IF OBJECT_ID(N'EmploymentStatus', 'U') IS NULL
+CREATE TABLE EmploymentStatus (EmploymentStatusCode INT NOT NULL PRIMARY KEY, Name NVARCHAR(200) NULL, Arabic_Name NVARCHAR(200) NULL)
+GO
+IF OBJECT_ID(N'AirTicketForEveryYear', 'U') IS NULL
+CREATE TABLE AirTicketForEveryYear (AirTicketForEveryYearCode INT NOT NULL PRIMARY KEY, Name NVARCHAR(200) NULL, Arabic_Name NVARCHAR(200) NULL)
+GO
+IF OBJECT_ID(N'TicketReservationType', 'U') IS NULL
+CREATE TABLE TicketReservationType (TicketReservationTypeCode INT NOT NULL PRIMARY KEY, Name NVARCHAR(200) NULL, Arabic_Name NVARCHAR(200) NULL)
+GO
+INSERT INTO Contract (ContractCode, Name, Arabic_Name, Period)
+SELECT v.Code, v.Name, v.Arabic_Name, v.Period FROM (VALUES
+    (1, N'Open-ended', N'غير محدد المدة', 0), (2, N'One year', N'سنة واحدة', 12)
+) AS v (Code, Name, Arabic_Name, Period) WHERE NOT EXISTS (SELECT 1 FROM Contract c WHERE c.ContractCode = v.Code)
+GO
+INSERT INTO DocumentsType (DocumentsTypeCode, Name, Arabic_Name, IsMandatory)
+SELECT v.Code, v.Name, v.Arabic_Name, 0 FROM (VALUES
+    (1, N'Passport copy', N'صورة الجواز'), (2, N'Certificate', N'الشهادة'), (3, N'CV', N'السيرة الذاتية')
+) AS v (Code, Name, Arabic_Name) WHERE NOT EXISTS (SELECT 1 FROM DocumentsType d WHERE d.DocumentsTypeCode = v.Code)
+GO
+INSERT INTO TicketType (TicketTypeCode, Name, Arabic_Name)
+SELECT v.Code, v.Name, v.Arabic_Name FROM (VALUES (1, N'One way', N'ذهاب'), (2, N'Return', N'ذهاب وعودة')) AS v (Code, Name, Arabic_Name)
+WHERE NOT EXISTS (SELECT 1 FROM TicketType t WHERE t.TicketTypeCode = v.Code)
+GO
+INSERT INTO ClassType (ClassTypeCode, Name, Arabic_Name)
+SELECT v.Code, v.Name, v.Arabic_Name FROM (VALUES (1, N'Economy', N'سياحية'), (2, N'Business', N'رجال الأعمال')) AS v (Code, Name, Arabic_Name)
+WHERE NOT EXISTS (SELECT 1 FROM ClassType t WHERE t.ClassTypeCode = v.Code)
+GO
+INSERT INTO EmploymentStatus (EmploymentStatusCode, Name, Arabic_Name)
+SELECT v.Code, v.Name, v.Arabic_Name FROM (VALUES (1, N'Single', N'أعزب'), (2, N'Married', N'متزوج')) AS v (Code, Name, Arabic_Name)
+WHERE NOT EXISTS (SELECT 1 FROM EmploymentStatus t WHERE t.EmploymentStatusCode = v.Code)
+GO
+INSERT INTO AirTicketForEveryYear (AirTicketForEveryYearCode, Name, Arabic_Name)
+SELECT v.Code, v.Name, v.Arabic_Name FROM (VALUES (1, N'Every year', N'كل سنة'), (2, N'Every two years', N'كل سنتين')) AS v (Code, Name, Arabic_Name)
+WHERE NOT EXISTS (SELECT 1 FROM AirTicketForEveryYear t WHERE t.AirTicketForEveryYearCode = v.Code)
+GO
+INSERT INTO TicketReservationType (TicketReservationTypeCode, Name, Arabic_Name)
+SELECT v.Code, v.Name, v.Arabic_Name FROM (VALUES (1, N'By the company', N'عن طريق الشركة'), (2, N'By the employee', N'عن طريق الموظف')) AS v (Code, Name, Arabic_Name)
+WHERE NOT EXISTS (SELECT 1 FROM TicketReservationType t WHERE t.TicketReservationTypeCode = v.Code)
+GO
+INSERT INTO WF_Track (TrackName, TrackNameEn, RequestTypeId, IsDefault)
+SELECT N'المسار الافتراضي', N'Default track', 5, 1
+WHERE NOT EXISTS (SELECT 1 FROM WF_Track t WHERE t.RequestTypeId = 5 AND t.IsDefault = 1)
+GO
+INSERT INTO WF_TrackDetail (TrackId, StepNumber, UserId)
+SELECT t.TrackId, 1, 1 FROM WF_Track t
+WHERE t.IsDefault = 1 AND t.RequestTypeId = 5 AND NOT EXISTS (SELECT 1 FROM WF_TrackDetail d WHERE d.TrackId = t.TrackId)
+GO
+INSERT INTO EmailTemplate (EmailTemplateTypeCode, Name, Arabic_Name, Subject, Body, IsDefault)
+SELECT v.Code, v.Name, v.Arabic_Name, v.Name, v.Body, 1 FROM (VALUES
+    (60, N'New hire request', N'طلب تعيين', N'<p>@Model.ReceiverUserNameEn: the hiring of @Model.Name (@Model.EmployeeCode) waits for your signature. @Model.SignatureLink</p>'),
+    (59, N'New hire request cancelled', N'إلغاء طلب تعيين', N'<p>@Model.ReceiverUserNameEn: @Model.SignatoryName cancels the hiring of @Model.Name (@Model.EmployeeCode). @Model.SignatureLink</p>')
+) AS v (Code, Name, Arabic_Name, Body)
+WHERE NOT EXISTS (SELECT 1 FROM EmailTemplate t WHERE t.EmailTemplateTypeCode = v.Code)
+GO
+INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode, DescriptionAr, DescriptionEn)
+SELECT N'WF_NewHireDisplayInsuranceInfo', N'false', 4, N'عرض التأمين في طلب التعيين', N'New hire shows the insurance tab'
+WHERE NOT EXISTS (SELECT 1 FROM ConfigParameter p WHERE p.ConfigKey = N'WF_NewHireDisplayInsuranceInfo')
+GO
+IF OBJECT_ID(N'ProjectContract', 'U') IS NULL
+CREATE TABLE ProjectContract (ProjectContractCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY, ContractCode INT NOT NULL, ProjectCode INT NULL, Name NVARCHAR(200) NULL, Arabic_Name NVARCHAR(200) NULL)
+GO

@@ -499,3 +499,34 @@ GO
 IF OBJECT_ID(N'Salary_Details', 'V') IS NULL
 EXEC('CREATE VIEW Salary_Details AS SELECT EmployeeCode, BandCode, ItemValue AS Amount FROM EmployeeBasis')
 GO
+
+-- The older overtime final signature screen (OverTimeRequestFinalSignatureController) saves with each reply the actual
+-- minutes (all, or split morning/evening for the mixed type), the type and the attendance's times of the overtime.
+IF COL_LENGTH('WF_OverTimeRequestFinalSignature', 'ActualMinutes') IS NULL
+ALTER TABLE WF_OverTimeRequestFinalSignature ADD ActualMinutes FLOAT NULL, ActualMinutesMorning FLOAT NULL, ActualMinutesEvening FLOAT NULL,
+    OvertimeTypeCode INT NULL, OverTimeFromAttandance NVARCHAR(20) NULL, OverTimeToAttandance NVARCHAR(20) NULL
+GO
+
+-- Its settings: the final figures from the attendance only (off: the smaller of the request's and the attendance's), and
+-- the final hours placed as shift hours (off: the minimum, maximum and shift-hours checks apply).
+INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode, DescriptionAr, DescriptionEn)
+SELECT k, v, 4, ar, en FROM (VALUES
+    (N'WFOvertimeFinalFromTimeAttandanceOnly', N'false', N'الاعتماد النهائي للعمل الإضافي من الحضور فقط', N'Overtime final figures from the attendance only'),
+    (N'WFPlacementOvertimeFinalHoursToShifthours', N'false', N'تحويل ساعات الاعتماد النهائي إلى ساعات وردية', N'Overtime final hours as shift hours')
+) AS c (k, v, ar, en) WHERE NOT EXISTS (SELECT 1 FROM ConfigParameter p WHERE p.ConfigKey = c.k)
+GO
+
+-- The older combined vacation screen's columns (the request's replacement employee, mission place, month, cancelled
+-- request, effect days and times).
+IF COL_LENGTH(N'WF_CombinedVacationsRequest', N'ReplacementEmployeeCode') IS NULL
+ALTER TABLE WF_CombinedVacationsRequest ADD ReplacementEmployeeCode INT NULL, MissionPlaceCode INT NULL, PYear INT NULL, Period INT NULL,
+    CancelRequestNumber BIGINT NULL, AddDateHijri NVARCHAR(20) NULL, EffectDaysCount FLOAT NULL, TimeFrom DATETIME NULL, TimeTo DATETIME NULL
+GO
+
+-- The vacation types' monthly limit and the permission types offered on the vacation request screen.
+IF COL_LENGTH(N'VacationType', N'MaxDaysPerMonth') IS NULL
+ALTER TABLE VacationType ADD MaxDaysPerMonth INT NULL
+GO
+IF COL_LENGTH(N'TimePermissionsType', N'IsShowInVacationsReq') IS NULL
+ALTER TABLE TimePermissionsType ADD IsShowInVacationsReq BIT NOT NULL DEFAULT 0
+GO

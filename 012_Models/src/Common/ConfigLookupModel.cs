@@ -7,5 +7,6 @@ namespace Models.Common
         public string ConfigLookupGroup { get; set; }
         public string ConfigLookupValue { get; set; }
         public string Name { get; set; }
+        public string Arabic_Name { get; set; }
     }
 }

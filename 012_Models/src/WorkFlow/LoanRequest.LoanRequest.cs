@@ -89,6 +89,8 @@ namespace Models.WorkFlow
         NewRequest = 50081,
         CancelRequest = 50082,
         // The new hire request's first-signer notice (the screen casts it to byte).
-        SubmittedRequest = 1
+        SubmittedRequest = 1,
+        // The combined vacation request's first-signer notice.
+        FirstRequestToEmployee = 50111
     }
 }

@@ -162,7 +162,7 @@ namespace Models.WorkFlow
     /// <summary>The columns of table OvertimeType the overtime request screens read.</summary>
     public partial class OvertimeTypeModel
     {
-        public double? Factor { get; set; }
+        public double Factor { get; set; }
         public double? BalanceFactor { get; set; }
         public TimeSpan? FromTime { get; set; }
         public TimeSpan? ToTime { get; set; }

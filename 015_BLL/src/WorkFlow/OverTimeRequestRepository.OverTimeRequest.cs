@@ -96,10 +96,13 @@ namespace BLL.WorkFlow
         /// <summary>Inserts the request and its days; returns its id (OperationResult 1, or 0 when nothing was written).</summary>
         public long Add(OverTimeRequestModel overTimeRequest)
         {
+            // The final (after attendance) approval goes along the employee's track of that type (WFOverTimeFinalRequired).
+            overTimeRequest.FinalApprovalTrackCode = overTimeRequest.FinalApprovalTrackCode ?? new EmployeeTrackRepository(ConnectionString, LanguageId)
+                .GetEmployeeTrack(overTimeRequest.EmployeeId, (int)RequestType.OvertimeRequestFinal)?.TrackId;
             using (var connection = new SqlConnection(ConnectionString))
             {
-                var id = connection.ExecuteScalar<long?>("INSERT INTO WF_OverTimeRequest (" + RequestColumns + ") OUTPUT INSERTED.OverTimeRequestId VALUES (@" +
-                    RequestColumns.Replace(", ", ", @") + ")", overTimeRequest);
+                var id = connection.ExecuteScalar<long?>("INSERT INTO WF_OverTimeRequest (" + RequestColumns + ", FinalApprovalTrackCode) OUTPUT INSERTED.OverTimeRequestId VALUES (@" +
+                    RequestColumns.Replace(", ", ", @") + ", @FinalApprovalTrackCode)", overTimeRequest);
                 OperationResult = id.HasValue ? 1 : 0;
                 if (id.HasValue)
                 {

@@ -64,7 +64,8 @@ namespace BLL.WorkFlow
         {
             using (var connection = new SqlConnection(ConnectionString))
             {
-                int code = connection.ExecuteScalar<int>("INSERT INTO WF_ResignationRequest (" + Columns + ") VALUES (@" + Columns.Replace(", ", ", @") + "); " +
+                int code = connection.ExecuteScalar<int>("INSERT INTO WF_ResignationRequest (" + Columns + ") VALUES (@" + Columns.Replace(", ", ", @")
+                    .Replace("@DisclaimerTrackCode", "ISNULL(@DisclaimerTrackCode, 0)").Replace("@DisclaimerDepartmentApproval", "ISNULL(@DisclaimerDepartmentApproval, 0)") + "); " +
                     "SELECT CAST(SCOPE_IDENTITY() AS int)", model);
                 OperationResult = code > 0 ? 1 : 0;
                 return code;
@@ -77,7 +78,7 @@ namespace BLL.WorkFlow
             {
                 OperationResult = connection.Execute("UPDATE WF_ResignationRequest SET EmployeeCode = @EmployeeCode, ResignationDate = @ResignationDate, " +
                     "ResignationDateHijri = @ResignationDateHijri, PostingDate = @PostingDate, PostingDateHijri = @PostingDateHijri, DisclaimerDate = @DisclaimerDate, " +
-                    "ResignationReasonCode = @ResignationReasonCode, Notes = @Notes, TrackCode = @TrackCode, DisclaimerTrackCode = @DisclaimerTrackCode, " +
+                    "ResignationReasonCode = @ResignationReasonCode, Notes = @Notes, TrackCode = @TrackCode, DisclaimerTrackCode = ISNULL(@DisclaimerTrackCode, 0), " +
                     "AttachementFilePath = @AttachementFilePath, ModifiedBy = @ModifiedBy, ModificationDate = @ModificationDate, ModificationDateHijri = @ModificationDateHijri " +
                     "WHERE ResignationRequestCode = @ResignationRequestCode", model);
             }

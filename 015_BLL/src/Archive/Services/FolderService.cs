@@ -25,6 +25,9 @@ namespace BLL.Archive.Services
             "WHERE p.FolderCode = f.FolderCode AND u.SecurityUserCode = @userCode AND (p.AllUsers = 1 OR EXISTS (SELECT 1 FROM " +
             "ArchiveFolderPrivilegeUser d WHERE d.FolderCode = p.FolderCode AND d.UserGroupCode = p.UserGroupCode AND d.UserCode = @userCode)))";
 
+        /// <summary>The screen's writes run in a TransactionScope: wait for its Mono mend (see BaseRepository).</summary>
+        static FolderService() => BLL.Base.MonoTransactions.Mend();
+
         public int OperationResult { get; private set; }
 
         /// <summary>The files go to the Azure file share when the suite keeps its files there (WFWorkedAzure), else under the branch's archive folder.</summary>

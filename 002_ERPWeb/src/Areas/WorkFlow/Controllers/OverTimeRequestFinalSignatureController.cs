@@ -948,7 +948,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         {
                             var mailBody = MailBody(link, employeeCode, sig.Approved, empRequestOwner, overTimeDate, empRequestAdd, repositoryEmp, repositoryEmailTemplate);
 
-                            SendWorkFlowNotificationToUser(GetClientDateTime(DateTime.UtcNow), (int)overTimeRequest.OverTimeRequestId.Value, mailBody, empInfoRecordAdded.UserId, dataThread);
+                            SendWorkFlowNotificationToUser(GetClientDateTime(DateTime.UtcNow), (int)overTimeRequest.OverTimeRequestId.Value, mailBody, empInfoRecordAdded.UserId.GetValueOrDefault(), dataThread);
                         }
                     }
                 }

@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
+using System.Web.SessionState;
+using Dapper;
+using ERPWeb.Areas.WorkFlow.Controllers;
+using Kendo.Mvc.UI;
+using Models.Base;
+using Models.Common;
+using Models.SSTWebClients;
+using Models.WorkFlow;
+using Models.WorkFlow.Resources;
+using Xunit;
+using static HRSuite.Tests.JsonAnswer;
+
+namespace HRSuite.Tests
+{
+    /// <summary>
+    /// 002's new hire request screen (NewHireRequestController) on the SQL Server replacement, with the user admin in the
+    /// session: a request for an employee code of the test's own, on a one-step track admin signs, signed through
+    /// NewHireRequestSignatureController.
+    /// </summary>
+    [Collection("HttpContext")]
+    public class Part002WorkFlowNewHireTests
+    {
+        private const string Branch = "Data Source=127.0.0.1,1433;Initial Catalog=SSTBranch;User ID=sa;Password=;MultipleActiveResultSets=true";
+
+        /// <summary>Runs a test's body in an application domain rooted at the site (the signature link reads the site's settings).</summary>
+        public class Site : MarshalByRefObject
+        {
+            public void Run(string body)
+            {
+                try
+                {
+                    typeof(Part002WorkFlowNewHireTests).GetMethod(body, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+                }
+                catch (TargetInvocationException e)
+                {
+                    throw new Exception(e.InnerException.ToString());
+                }
+            }
+        }
+
+        private static void InSite(string body)
+        {
+            string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "002_ERPWeb")) + Path.DirectorySeparatorChar;
+            var domain = AppDomain.CreateDomain("erpweb-newhire-" + Guid.NewGuid().ToString("N"), null,
+                new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = Path.Combine(root, "Web.config") });
+            domain.SetData(".appDomain", "*");
+            domain.SetData(".appPath", root);
+            domain.SetData(".appVPath", "/");
+            domain.SetData(".hostingVirtualPath", "/");
+            domain.SetData(".:!MonoAspNetHostedApp!:.", "yes");
+            try
+            {
+                ((Site)domain.CreateInstanceFromAndUnwrap(typeof(Site).Assembly.Location, typeof(Site).FullName)).Run(body);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        private static T Open<T>(T controller) where T : Controller
+        {
+            // a request of the site: the request folder is mapped under the site (Server.MapPath)
+            var context = new HttpContext(new System.Web.Hosting.SimpleWorkerRequest("WorkFlow/NewHireRequest", "", new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("newhire", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            var user = new LoggedUser { UserCode = 1, UserName = "admin", IsAdmin = 1, IsSST = true, EmployeeCode = 1, LocationCode = 1, SelectedBranchId = 1,
+                SelectedBranch = new BranchModel { BranchId = 1, Name = "Main", BranchAppConnection = Branch }, UserPrivileges = Enumerable.Range(1, 60000).ToList(),
+                UserEmployees = new List<int> { 1 }, Client = new ClientModel { ClientCode = 1 } };
+            context.Session["BranchAppConnection"] = Branch;
+            context.Session["LoggedUser"] = user;
+            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
+            HttpContext.Current = context;
+            var request = new RequestContext(new HttpContextWrapper(context), new RouteData());
+            controller.ControllerContext = new ControllerContext(request, controller);
+            controller.Url = new UrlHelper(request, new RouteCollection());
+            return controller;
+        }
+
+        private static void Answer(bool expected, ActionResult result)
+        {
+            var data = Assert.IsType<JsonResult>(result).Data;
+            var values = data.GetType().GetProperties().Select(p => p.GetValue(data)).ToList();
+            Assert.True(expected == values.OfType<bool>().First(), values.OfType<string>().FirstOrDefault());
+        }
+
+        private static T Sql<T>(string sql, object parameters = null)
+        {
+            using (var connection = new SqlConnection(Branch))
+                return connection.ExecuteScalar<T>(sql, parameters);
+        }
+
+        /// <summary>A request for an employee code nobody has, on a one-step track of its own that admin signs.</summary>
+        private static NewHireRequestModel Request()
+        {
+            int employee = Sql<int>("SELECT ISNULL(MAX(c), 0) + 1 FROM (SELECT MAX(EmployeeCode) AS c FROM Employee UNION ALL SELECT MAX(EmployeeCode) FROM WF_NewHireRequest) x");
+            int track = Sql<int>("INSERT INTO WF_Track (TrackName, TrackNameEn, RequestTypeId, IsOrdered) OUTPUT INSERTED.TrackId VALUES (N'مسار', @name, 5, 1)",
+                new { name = "New hire track " + employee });
+            Sql<int>("INSERT INTO WF_TrackDetail (TrackId, StepNumber, UserId) VALUES (@track, 1, 1)", new { track });
+            return new NewHireRequestModel
+            {
+                EmployeeCode = employee, Name = "New hire " + employee, Arabic_Name = "موظف جديد", TrackCode = track, GenderCode = 1, CreatedBy = 1, CreationDate = DateTime.Now,
+                SalaryDetails = new List<SalaryDetailModel> { new SalaryDetailModel { BandCode = 1, Amount = 1500, LocalAmount = 1500 } }
+            };
+        }
+
+        private static int Code(int? employee) =>
+            Sql<int>("SELECT NewHireRequestCode FROM WF_NewHireRequest WHERE EmployeeCode = @employee AND MainType = 0", new { employee });
+
+        [Fact]
+        public void NewHireIsFiledListedSignedCancelledAndItsCancelDeleted() => InSite(nameof(NewHireIsFiledListedSignedCancelledAndItsCancelDeletedInSite));
+
+        private static void NewHireIsFiledListedSignedCancelledAndItsCancelDeletedInSite()
+        {
+            var model = Request();
+            Answer(true, Open(new NewHireRequestController()).Save(model));
+            int code = Code(model.EmployeeCode);
+
+            var listed = (DataSourceResult)Assert.IsType<JsonResult>(Open(new NewHireRequestController())
+                .NewHireRequest_Read(new DataSourceRequest { Page = 1, PageSize = 100000 }, new RequestSearch())).Data;
+            Assert.Contains(listed.Data.Cast<NewHireRequestModel>(), r => r.NewHireRequestCode == code && r.Name == model.Name);
+            Assert.Contains("Thousand", Sql<string>("SELECT LocalAmountNumberingEn FROM WF_NewHireRequestSalaryDetail WHERE NewHireRequestCode = @code", new { code }));
+
+            int signature = Sql<int>("SELECT NewHireRequestSignatureCode FROM WF_NewHireRequestSignature WHERE NewHireRequestCode = @code AND UserCode = 1 AND Turn = 0", new { code });
+            Answer(true, Open(new NewHireRequestSignatureController()).Save(new List<NewHireRequestSignatureModel>
+            {
+                new NewHireRequestSignatureModel { NewHireRequestSignatureCode = signature, NewHireRequestCode = code, StepNumber = 1, Approved = 1 }
+            }));
+            Assert.Equal(1, Sql<int>("SELECT DepartmentApproval FROM WF_NewHireRequest WHERE NewHireRequestCode = @code", new { code }));
+            Answer(false, Open(new NewHireRequestController()).Delete(code));
+
+            Answer(true, Open(new NewHireRequestController()).Cancel(code));
+            int cancel = Sql<int>("SELECT NewHireRequestCode FROM WF_NewHireRequest WHERE CancelRequestNumber = @code AND MainType = 1", new { code });
+            Assert.True(Sql<bool>("SELECT Closed FROM WF_NewHireRequest WHERE NewHireRequestCode = @code", new { code }));
+
+            Answer(true, Open(new NewHireRequestController()).Delete(cancel));
+            Assert.Equal(0, Sql<int>("SELECT COUNT(1) FROM WF_NewHireRequest WHERE NewHireRequestCode = @cancel", new { cancel }));
+            Assert.False(Sql<bool>("SELECT Closed FROM WF_NewHireRequest WHERE NewHireRequestCode = @code", new { code }));
+        }
+
+        [Fact]
+        public void ASecondRequestForTheSameEmployeeCodeIsRefused() => InSite(nameof(ASecondRequestForTheSameEmployeeCodeIsRefusedInSite));
+
+        private static void ASecondRequestForTheSameEmployeeCodeIsRefusedInSite()
+        {
+            var model = Request();
+            Answer(true, Open(new NewHireRequestController()).Save(model));
+            var again = Request();
+            again.EmployeeCode = model.EmployeeCode;
+            var refused = Open(new NewHireRequestController()).Save(again);
+            Assert.Equal(NewHireRequestRes.CannotRepeatedEmpCode, Field(refused, "message"));
+        }
+    }
+}
