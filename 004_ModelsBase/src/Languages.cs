@@ -7,6 +7,9 @@ namespace Models.Base
     public enum Languages
     {
         Arabic = 1,
-        English = 2
+        English = 2,
+        // The combined vacation screens name the languages by their direction.
+        RTL = Arabic,
+        LTR = English
     }
 }

@@ -109,3 +109,14 @@ CREATE TABLE AppModuleBranch (
     PRIMARY KEY (BranchId, AppModuleCode)
 )
 GO
+
+-- The client's general users (the workflow screens' signature links read them from the application database).
+IF OBJECT_ID(N'ClientUser') IS NULL
+CREATE TABLE ClientUser (
+    ClientUserCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    UserName NVARCHAR(100) NULL,
+    Name NVARCHAR(200) NULL,
+    Arabic_Name NVARCHAR(200) NULL,
+    Email NVARCHAR(200) NULL
+)
+GO

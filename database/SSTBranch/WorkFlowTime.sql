@@ -530,3 +530,44 @@ GO
 IF COL_LENGTH(N'TimePermissionsType', N'IsShowInVacationsReq') IS NULL
 ALTER TABLE TimePermissionsType ADD IsShowInVacationsReq BIT NOT NULL DEFAULT 0
 GO
+
+-- The vacation types' switches the vacation request screens read (closed types are not offered).
+IF COL_LENGTH(N'VacationType', N'IsClosed') IS NULL
+ALTER TABLE VacationType ADD IsClosed BIT NULL, ShowInAddEmployees BIT NOT NULL DEFAULT 1, ShowInWorkFlow BIT NOT NULL DEFAULT 1, ShowInVacationTime BIT NOT NULL DEFAULT 1
+GO
+
+-- The older combined vacation screen's settings, and the balance periods the form names (a period setting's value is
+-- the code of its ConfigLookup row).
+IF NOT EXISTS (SELECT 1 FROM ConfigLookup WHERE ConfigLookupCode = 1)
+BEGIN
+SET IDENTITY_INSERT ConfigLookup ON
+INSERT INTO ConfigLookup (ConfigLookupCode, ConfigLookupGroup, ConfigLookupValue, NameAr, NameEn) VALUES (1, N'VacBalanceCalcPeriod', N'1', N'السنة الحالية', N'The current year')
+SET IDENTITY_INSERT ConfigLookup OFF
+END
+GO
+INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode, DescriptionAr, DescriptionEn)
+SELECT k, v, 4, ar, en FROM (VALUES
+    (N'VacDayoffBalanceCalcPeriod', N'1', N'فترة حساب رصيد الراحات', N'Day off balance period'),
+    (N'VacHolidayBalanceCalcPeriod', N'1', N'فترة حساب رصيد الأعياد', N'Holiday balance period'),
+    (N'VacOtherBalanceCalcPeriod', N'1', N'فترة حساب رصيد الإجازات الأخرى', N'Other vacations balance period'),
+    (N'VacCompensationDateRequired', N'false', N'تاريخ التعويض مطلوب', N'Compensation date required'),
+    (N'VacOverlappingVacation', N'false', N'السماح بتداخل الإجازات', N'Allow overlapping vacations'),
+    (N'WFAllowMultipleVacationRequest', N'false', N'تقسيم الإجازة على الراحات والأعياد', N'Split a vacation over days off and holidays'),
+    (N'WFAddSplitDayOffAndHoliday', N'false', N'إضافة الراحات والأعياد عند التقسيم', N'Add days off and holidays when splitting'),
+    (N'WFDiscountDayOffAndHolidayFromAnuual', N'false', N'خصم الراحات والأعياد من السنوية', N'Discount days off and holidays from the annual vacation'),
+    (N'WFDayoffVacationCode', N'2', N'نوع إجازة الراحات', N'Day off vacation type'),
+    (N'WFHolidayVacationCode', N'3', N'نوع إجازة الأعياد', N'Holiday vacation type'),
+    (N'WFReplacementApprove', N'false', N'موافقة الموظف البديل', N'The replacement employee approves'),
+    (N'WFShowAnnualBalance', N'true', N'إظهار رصيد السنوية', N'Show the annual balance'),
+    (N'WFShowDayoffBalance', N'true', N'إظهار رصيد الراحات', N'Show the day off balance'),
+    (N'WFShowHolidayBalance', N'true', N'إظهار رصيد الأعياد', N'Show the holiday balance'),
+    (N'WFVacShowOtherBalance', N'true', N'إظهار رصيد الإجازات الأخرى', N'Show the other vacations balance')
+) AS s(k, v, ar, en)
+WHERE NOT EXISTS (SELECT 1 FROM ConfigParameter WHERE ConfigKey = s.k)
+GO
+
+-- The plainest vacation types (VacationCollectCode: 1 annual, 2 day off, 3 holiday; none for an unpaid vacation).
+INSERT INTO VacationType (VacationCode, Name, Arabic_Name, VacationCollectCode)
+SELECT c, n, a, k FROM (VALUES (1, N'Annual', N'سنوية', 1), (2, N'Day off', N'راحات', 2), (3, N'Holiday', N'أعياد', 3), (8, N'Unpaid', N'بدون راتب', NULL)) AS s(c, n, a, k)
+WHERE NOT EXISTS (SELECT 1 FROM VacationType WHERE VacationCode = s.c)
+GO

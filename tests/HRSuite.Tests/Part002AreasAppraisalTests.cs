@@ -117,7 +117,7 @@ namespace HRSuite.Tests
             Assert.Equal(true, Member(Assert.IsType<JsonResult>(curves().Save(curve)).Data, "result"));
 
             // A one-off evaluation type takes one period; two employees evaluated in it at 80% and 40% (the evaluation screens are kept out).
-            var type = new EvaluationTypeModel { Name = "Yearly " + Run, Arabic_Name = "سنوي" };
+            var type = new EvaluationTypeModel { Name = "Yearly " + Run, Arabic_Name = "سنوي " + Run };
             Open(new EvaluationPeriodController(new EvaluationTypeAppService()));
             new EvaluationTypeAppService().Save(type);
             Func<EvaluationPeriodModel> period = () => new EvaluationPeriodModel { EvaluationTypeCode = type.EvaluationTypeCode, Name = "2026 " + Run, Arabic_Name = "٢٠٢٦",

@@ -2,21 +2,22 @@ namespace Models.WorkFlow
 {
     /// <summary>
     /// Push notice templates (codes of the mobile notification templates) of the disclaimer and combined vacation signature
-    /// screens. The first commit writes no number: block 50071 of MobileNotificationTemplateCodes.
+    /// screens, as int codes (the combined vacation screen assigns them to int fields uncast). The first commit writes no number:
+    /// block 50071 of MobileNotificationTemplateCodes.
     /// </summary>
-    public enum MobileNotificationTemplate
+    public static class MobileNotificationTemplate
     {
-        DisclaimerRequestApprove = 50071,
-        DisclaimerRequestReject = 50072,
-        DisclaimerRequestFinalApprove = 50073,
-        DisclaimerRequestFirstSignCreated = 50074,
-        DisclaimerRequestSignApprove = 50075,
-        DisclaimerRequestSignRejected = 50076,
-        RequestFirstSignCreated = 50077,
-        RequestSignApprove = 50078,
-        RequestSignRejected = 50079,
-        RequestApprove = 50080,
-        RequestRejected = 50081
+        public const int DisclaimerRequestApprove = 50071;
+        public const int DisclaimerRequestReject = 50072;
+        public const int DisclaimerRequestFinalApprove = 50073;
+        public const int DisclaimerRequestFirstSignCreated = 50074;
+        public const int DisclaimerRequestSignApprove = 50075;
+        public const int DisclaimerRequestSignRejected = 50076;
+        public const int RequestFirstSignCreated = 50077;
+        public const int RequestSignApprove = 50078;
+        public const int RequestSignRejected = 50079;
+        public const int RequestApprove = 50080;
+        public const int RequestRejected = 50081;
     }
 
     /// <summary>A disclaimer signer's reply (DisclaimerRequestSignatureModel.Approved), as RequestSignatureReply numbers it.</summary>

@@ -29,14 +29,6 @@ namespace Models.WorkFlow
         public string FileName { get; set; }
     }
 
-    /// <summary>A file attached to a request of any type (table WF_RequestsFiles).</summary>
-    public partial class RequestsFileModel
-    {
-        public long RequestId { get; set; }
-        public int RequestTypeCode { get; set; }
-        public string FileName { get; set; }
-    }
-
     /// <summary>A file attached to a signature step of a request of any type.</summary>
     public partial class RequestSignaturesFileModel
     {

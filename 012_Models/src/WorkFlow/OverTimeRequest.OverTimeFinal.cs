@@ -82,7 +82,10 @@ namespace Models.WorkFlow
     public enum DepartmentApprovals : byte
     {
         Approved = 1,
-        Refused = 2
+        Refused = 2,
+        // The combined vacation screens' names: not signed yet, refused.
+        NotYet = 0,
+        Rejected = Refused
     }
 
     /// <summary>An overtime request's FinalApproval: 1 once its final signatures are laid out and, after the last one, approved; 2 refused.</summary>

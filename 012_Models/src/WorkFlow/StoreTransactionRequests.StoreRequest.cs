@@ -59,6 +59,8 @@ namespace Models.WorkFlow
     /// <summary>User types by which a signer is looked up: User (WF_UserType 15) takes the employee of a user id.</summary>
     public enum EmployeeTypes
     {
-        User = 15
+        User = 15,
+        // The combined vacation screens' name for the user's own employee.
+        HREmployee = User
     }
 }

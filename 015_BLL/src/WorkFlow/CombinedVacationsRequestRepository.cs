@@ -42,12 +42,18 @@ namespace BLL.WorkFlow
             }
         }
 
-        /// <summary>Writes a row's unit number and file back.</summary>
+        /// <summary>Writes a row's unit number and file back; an edited vacation (the filing screen's edit) also its type, dates and days.</summary>
         public void Edit(CombinedVacationsRequestModel model)
         {
             using (var connection = new SqlConnection(ConnectionString))
             {
-                OperationResult = connection.Execute("UPDATE WF_CombinedVacationsRequest SET UnitNumber = @UnitNumber, FileName = @FileName WHERE CombinedVacationsRequestId = @CombinedVacationsRequestId", model);
+                OperationResult = connection.Execute("UPDATE WF_CombinedVacationsRequest SET UnitNumber = @UnitNumber, FileName = @FileName, " +
+                    "VacationTypeId = CASE WHEN @VacationTypeId > 0 THEN @VacationTypeId ELSE VacationTypeId END, FromDate = ISNULL(@FromDate, FromDate), ToDate = ISNULL(@ToDate, ToDate), " +
+                    "FromDateHijri = ISNULL(@FromDateHijri, FromDateHijri), ToDateHijri = ISNULL(@ToDateHijri, ToDateHijri), DaysCount = CASE WHEN @DaysCount > 0 THEN @DaysCount ELSE DaysCount END, " +
+                    "EffectDaysCount = ISNULL(@EffectDaysCount, EffectDaysCount), Reason = ISNULL(@Reason, Reason) " +
+                    "WHERE CombinedVacationsRequestId = ISNULL(@VacationRequestId, @CombinedVacationsRequestId)",
+                    new { model.UnitNumber, model.FileName, model.VacationTypeId, model.FromDate, model.ToDate, model.FromDateHijri, model.ToDateHijri, DaysCount = (int)model.DaysCount,
+                          model.EffectDaysCount, model.Reason, model.VacationRequestId, model.CombinedVacationsRequestId });
             }
         }
 

@@ -1,7 +1,7 @@
 using System.ComponentModel.DataAnnotations;
 using Models.Common.Resources;
 
-namespace Models.Common
+namespace Models.WorkFlow
 {
     /// <summary>
     /// The merge fields of the disclaimer request e-mail templates (@Model.X in the template body).

@@ -216,7 +216,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             ClosingModel closingModel = repo.GetMaxClosingYearMonthByConfig(false);
 
             int pYear = closingModel.PYear;
-            byte closingMonth = closingModel.Period;
+            byte closingMonth = (byte)closingModel.Period;
 
             // لو في تعديل
             if (vacationRequest.VacationRequestId.HasValue)
@@ -1069,7 +1069,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             string signatureLink = string.Empty;
 
             if (clientUserLst != null)
-                signatureLink = GetSignatureLink(RequestTypeInt, vacationRequest.UnitNumber, lstMailAddresses[0].UserId, clientUserLst);
+                signatureLink = GetSignatureLink(RequestTypeInt, vacationRequest.UnitNumber, lstMailAddresses[0].UserId.GetValueOrDefault(), clientUserLst);
             else
                 signatureLink = GetSignatureLink(RequestTypeInt, vacationRequest.UnitNumber);
 
@@ -2138,7 +2138,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 DepartmentNameAr = employee.DepartmentNameAr,
                 SectionName = employee.SectionName,
                 SectionNameAr = employee.SectionNameAr,
-                RequestDate = vacationRequest.AddDate.ToString("yyyy-MM-dd"),
+                RequestDate = vacationRequest.AddDate.GetValueOrDefault().ToString("yyyy-MM-dd"),
                 FromDate = vacationRequest.FromDate.GetValueOrDefault().ToString("yyyy-MM-dd"),
                 ToDate = vacationRequest.ToDate.GetValueOrDefault().ToString("yyyy-MM-dd"),
                 DaysCount = vacationRequest.DaysCount.ToString(),
@@ -2186,7 +2186,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             DeletedRequestFields vacationRequestFields = new DeletedRequestFields()
             {
-                RequestDate = vacationRequest.AddDate.ToString("yyyy-MM-dd"),
+                RequestDate = vacationRequest.AddDate.GetValueOrDefault().ToString("yyyy-MM-dd"),
                 EmployeeCode = vacationRequest.EmployeeId.ToString(),
                 EmployeeName = employee.Name,
                 EmployeeNameAr = employee.Arabic_Name,

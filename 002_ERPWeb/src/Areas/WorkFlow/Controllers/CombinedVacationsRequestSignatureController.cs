@@ -683,7 +683,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             fields.SectionName = employee.SectionName;
             fields.SectionNameAr = employee.SectionNameAr;
             fields.DisclaimerDate = model.DisclaimerSignatureDate.GetValueOrDefault().ToString("yyyy-MM-dd");
-            fields.RequestDate = model.AddDate.ToString("yyyy-MM-dd");
+            fields.RequestDate = model.AddDate.GetValueOrDefault().ToString("yyyy-MM-dd");
             fields.PositionName = employee.PositionName;
             fields.PositionNameAr = employee.PositionNameAr;
             fields.EmployeeCode = employee.EmployeeCode.ToString();
@@ -1158,7 +1158,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             fields.DepartmentNameAr = employee.DepartmentNameAr;
             fields.SectionName = employee.SectionName;
             fields.SectionNameAr = employee.SectionNameAr;
-            fields.RequestDate = vacationRequest.AddDate.ToString("yyyy-MM-dd");
+            fields.RequestDate = vacationRequest.AddDate.GetValueOrDefault().ToString("yyyy-MM-dd");
             fields.DaysCount = vacationRequest.SumDaysCount.ToString();
             fields.FromDate = vacationRequest.FromDate.GetValueOrDefault().ToString("yyyy-MM-dd");
             fields.ToDate = vacationRequest.ToDate.GetValueOrDefault().ToString("yyyy-MM-dd");
