@@ -115,11 +115,17 @@ namespace HRSuite.Tests
             var (employee, track) = Hire();
             // No annual balance in the vacation dues.
             Assert.False(Answer(Open(new CombinedVacationsRequestController()).Save(Request(employee, track, Annual, DateTime.Today.AddDays(30), 2))).result);
+            // With the month's annual balance in the vacation dues, it is taken.
+            var later = DateTime.Today.AddDays(60);
+            Sql<int>("INSERT INTO VacationDue (EmployeeCode, PYear, " + string.Join(", ", Enumerable.Range(1, 12).Select(m => "AnnualBalance" + m)) + ") VALUES (@employee, @year, " +
+                string.Join(", ", Enumerable.Repeat("10", 12)) + ")", new { employee, year = later.Year });
+            var annual = Answer(Open(new CombinedVacationsRequestController()).Save(Request(employee, track, Annual, later, 2)));
+            Assert.True(annual.result, annual.message);
 
             Assert.True(Answer(Open(new CombinedVacationsRequestController()).Save(Request(employee, track, Unpaid, DateTime.Today.AddDays(30), 2))).result);
             var overlap = Answer(Open(new CombinedVacationsRequestController()).Save(Request(employee, track, Unpaid, DateTime.Today.AddDays(31), 2)));
             Assert.False(overlap.result);
-            Assert.Equal(1, Mine(employee).Count);
+            Assert.Equal(2, Mine(employee).Count);
         }
             /// <summary>
         /// The signature screen's save, by the repository it calls with the fields it sets: the save builds its notices' links
