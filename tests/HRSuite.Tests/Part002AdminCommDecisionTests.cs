@@ -67,18 +67,6 @@ namespace HRSuite.Tests
             return controller;
         }
 
-        /// <summary>The request as the site's host has it: the decisions' folder mapped under the temporary folder.</summary>
-        private class Hosted : HttpContextWrapper
-        {
-            public Hosted(HttpContext context) : base(context) { }
-            public override HttpServerUtilityBase Server => new SiteFolder();
-        }
-
-        private class SiteFolder : HttpServerUtilityBase
-        {
-            public override string MapPath(string path) => Path.Combine(Path.GetTempPath(), path.TrimStart('~', '/'));
-        }
-
         private static DecisionModel Issued(string serial) => new DecisionModel
         {
             DecisionTypeCode = Type, DecisionSerial = serial, DecisionYear = 26, Subject = "decision " + Run, DecisionDate = DateTime.Today, LocationCode = Loc,

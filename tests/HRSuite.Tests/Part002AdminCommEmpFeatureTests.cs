@@ -81,17 +81,6 @@ namespace HRSuite.Tests
             return controller;
         }
 
-        private class Hosted : HttpContextWrapper
-        {
-            public Hosted(HttpContext context) : base(context) { }
-            public override HttpServerUtilityBase Server => new SiteFolder();
-        }
-
-        private class SiteFolder : HttpServerUtilityBase
-        {
-            public override string MapPath(string path) => Path.Combine(Path.GetTempPath(), path.TrimStart('~', '/'));
-        }
-
         /// <summary>A new employee's transaction saved on the employees' transactions screen; its code.</summary>
         private static int NewEmpTransaction(string subject)
         {

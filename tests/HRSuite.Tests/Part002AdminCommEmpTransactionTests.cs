@@ -73,18 +73,6 @@ namespace HRSuite.Tests
             return controller;
         }
 
-        /// <summary>The request as the site's host has it: the transactions' folders mapped under the temporary folder.</summary>
-        private class Hosted : HttpContextWrapper
-        {
-            public Hosted(HttpContext context) : base(context) { }
-            public override HttpServerUtilityBase Server => new SiteFolder();
-        }
-
-        private class SiteFolder : HttpServerUtilityBase
-        {
-            public override string MapPath(string path) => Path.Combine(Path.GetTempPath(), path.TrimStart('~', '/'));
-        }
-
         private static EmpTransactionModel Transaction(string subject, EmpTransactionStatus status, RoutingType routing, int? userType = null) => new EmpTransactionModel
         {
             EmployeeCode = Emp, TransactionTypeCode = Type, Subject = subject, Body = "content " + Run, TransactionDate = DateTime.Today, LocationCode = Loc, CreatedBy = 1,

@@ -63,18 +63,6 @@ namespace HRSuite.Tests
             return controller;
         }
 
-        /// <summary>The request as the site's host has it: the branch's folders mapped under the temporary folder.</summary>
-        private class Hosted : HttpContextWrapper
-        {
-            public Hosted(HttpContext context) : base(context) { }
-            public override HttpServerUtilityBase Server => new SiteFolder();
-        }
-
-        private class SiteFolder : HttpServerUtilityBase
-        {
-            public override string MapPath(string path) => Path.Combine(Path.GetTempPath(), path.TrimStart('~', '/'));
-        }
-
         private string UserFolder => Path.Combine(Root, "Archive", User.ToString("0000000"));
 
         private int Folder(string name, int? parent = null)

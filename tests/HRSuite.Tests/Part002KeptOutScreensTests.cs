@@ -79,7 +79,7 @@ namespace HRSuite.Tests
             {
                 var model = new NotifPaySlipModel { PYear = year, Period = 4, CalculateNumber = 1, CreatedBy = 1, CreationDate = DateTime.Now, Status = 2, EmployeeType = 2,
                     ListSectionCode = new List<string> { section } };
-                _ = System.Transactions.TransactionManager.DefaultTimeout; // read before System.Web starts here, as TestProcessStart does for the process
+                TestProcessStart.ReadTransactionSettings(); // before System.Web starts in this domain, as for the process
                 HttpContext.Current = null;
                 HttpRuntime.Cache["keptout"] = Run; // the cache reads its settings once, before a request of no host is current
                 var result = Open(new EmailPaySlipController()).Save(model);

@@ -15,6 +15,7 @@ using Models.Common;
 using Models.SSTWebClients;
 using Models.WorkFlow;
 using Xunit;
+using static HRSuite.Tests.JsonAnswer;
 
 namespace HRSuite.Tests
 {
@@ -55,14 +56,6 @@ namespace HRSuite.Tests
 
             public override string Action(string actionName, string controllerName, object routeValues, string protocol) =>
                 protocol + "://127.0.0.1/" + new RouteValueDictionary(routeValues)["area"] + "/" + controllerName + "/" + actionName;
-        }
-
-        /// <summary>The answer's flag (Value or Status), with its message when it is not the one expected.</summary>
-        private static void Answer(bool expected, ActionResult result)
-        {
-            var data = Assert.IsType<JsonResult>(result).Data;
-            var values = data.GetType().GetProperties().Select(p => p.GetValue(data)).ToList();
-            Assert.True(expected == values.OfType<bool>().First(), values.OfType<string>().FirstOrDefault());
         }
 
         private static List<T> Rows<T>(ActionResult result) => ((DataSourceResult)Assert.IsType<JsonResult>(result).Data).Data.Cast<T>().ToList();

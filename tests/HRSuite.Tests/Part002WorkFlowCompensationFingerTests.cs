@@ -15,6 +15,7 @@ using Models.Common;
 using Models.SSTWebClients;
 using Models.WorkFlow;
 using Xunit;
+using static HRSuite.Tests.JsonAnswer;
 
 namespace HRSuite.Tests
 {
@@ -62,14 +63,6 @@ namespace HRSuite.Tests
             controller.ControllerContext = new ControllerContext(request, controller);
             controller.Url = new UrlHelper(request, new RouteCollection());
             return controller;
-        }
-
-        /// <summary>The answer's flag (its first bool: status, result, Item1, isSuccess), with its message when it is not the one expected.</summary>
-        private static void Answer(bool expected, ActionResult result)
-        {
-            var data = Assert.IsType<JsonResult>(result).Data;
-            var values = data.GetType().GetProperties().Select(p => p.GetValue(data)).ToList();
-            Assert.True(expected == values.OfType<bool>().First(), values.OfType<string>().FirstOrDefault());
         }
 
         private static List<T> Rows<T>(ActionResult result) => ((DataSourceResult)Assert.IsType<JsonResult>(result).Data).Data.Cast<T>().ToList();
@@ -161,26 +154,11 @@ namespace HRSuite.Tests
                 }, true));
         }
 
-        private static void InSite(bool expected, Func<Site, string> job)
+        private static void InSite(bool expected, Func<Site, string> job) => SiteDomain.Run<Site>("erpweb-wftime2", site =>
         {
-            string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "002_ERPWeb")) + Path.DirectorySeparatorChar;
-            var domain = AppDomain.CreateDomain("erpweb-wftime2-" + Guid.NewGuid().ToString("N"), null,
-                new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = Path.Combine(root, "Web.config") });
-            domain.SetData(".appDomain", "*");
-            domain.SetData(".appPath", root);
-            domain.SetData(".appVPath", "/");
-            domain.SetData(".hostingVirtualPath", "/");
-            domain.SetData(".:!MonoAspNetHostedApp!:.", "yes");
-            try
-            {
-                string answer = job((Site)domain.CreateInstanceFromAndUnwrap(typeof(Site).Assembly.Location, typeof(Site).FullName));
-                Assert.True(answer.StartsWith(expected.ToString()), answer);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
-        }
+            string answer = job(site);
+            Assert.True(answer.StartsWith(expected.ToString()), answer);
+        });
 
         [Fact]
         public void ACompensationIsSignedThenFinallyApprovedWithTheLeaveItsAttendanceEarns()

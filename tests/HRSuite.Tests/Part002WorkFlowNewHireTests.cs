@@ -47,25 +47,7 @@ namespace HRSuite.Tests
             }
         }
 
-        private static void InSite(string body)
-        {
-            string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "002_ERPWeb")) + Path.DirectorySeparatorChar;
-            var domain = AppDomain.CreateDomain("erpweb-newhire-" + Guid.NewGuid().ToString("N"), null,
-                new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = Path.Combine(root, "Web.config") });
-            domain.SetData(".appDomain", "*");
-            domain.SetData(".appPath", root);
-            domain.SetData(".appVPath", "/");
-            domain.SetData(".hostingVirtualPath", "/");
-            domain.SetData(".:!MonoAspNetHostedApp!:.", "yes");
-            try
-            {
-                ((Site)domain.CreateInstanceFromAndUnwrap(typeof(Site).Assembly.Location, typeof(Site).FullName)).Run(body);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
-        }
+        private static void InSite(string body) => SiteDomain.Run<Site>("erpweb-newhire", site => site.Run(body));
 
         private static T Open<T>(T controller) where T : Controller
         {
@@ -84,13 +66,6 @@ namespace HRSuite.Tests
             controller.ControllerContext = new ControllerContext(request, controller);
             controller.Url = new UrlHelper(request, new RouteCollection());
             return controller;
-        }
-
-        private static void Answer(bool expected, ActionResult result)
-        {
-            var data = Assert.IsType<JsonResult>(result).Data;
-            var values = data.GetType().GetProperties().Select(p => p.GetValue(data)).ToList();
-            Assert.True(expected == values.OfType<bool>().First(), values.OfType<string>().FirstOrDefault());
         }
 
         private static T Sql<T>(string sql, object parameters = null)

@@ -120,26 +120,11 @@ namespace HRSuite.Tests
             }
         }
 
-        private static void InSite(bool expected, Func<Site, string> job)
+        private static void InSite(bool expected, Func<Site, string> job) => SiteDomain.Run<Site>("erpweb-otfinal", site =>
         {
-            string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "002_ERPWeb")) + Path.DirectorySeparatorChar;
-            var domain = AppDomain.CreateDomain("erpweb-otfinal-" + Guid.NewGuid().ToString("N"), null,
-                new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = Path.Combine(root, "Web.config") });
-            domain.SetData(".appDomain", "*");
-            domain.SetData(".appPath", root);
-            domain.SetData(".appVPath", "/");
-            domain.SetData(".hostingVirtualPath", "/");
-            domain.SetData(".:!MonoAspNetHostedApp!:.", "yes");
-            try
-            {
-                string answer = job((Site)domain.CreateInstanceFromAndUnwrap(typeof(Site).Assembly.Location, typeof(Site).FullName));
-                Assert.True(answer.StartsWith(expected.ToString()), answer);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
-        }
+            string answer = job(site);
+            Assert.True(answer.StartsWith(expected.ToString()), answer);
+        });
 
         [Fact]
         public void TheFinalSignatureTakesTheMinutesOfTheDaysAttendance_AndFinallyApprovesTheRequest()

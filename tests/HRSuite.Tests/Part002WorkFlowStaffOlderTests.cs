@@ -52,25 +52,7 @@ namespace HRSuite.Tests
             }
         }
 
-        private static void InSite(string body)
-        {
-            string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "002_ERPWeb")) + Path.DirectorySeparatorChar;
-            var domain = AppDomain.CreateDomain("erpweb-wfstaff2-" + Guid.NewGuid().ToString("N"), null,
-                new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = Path.Combine(root, "Web.config") });
-            domain.SetData(".appDomain", "*");
-            domain.SetData(".appPath", root);
-            domain.SetData(".appVPath", "/");
-            domain.SetData(".hostingVirtualPath", "/");
-            domain.SetData(".:!MonoAspNetHostedApp!:.", "yes");
-            try
-            {
-                ((Site)domain.CreateInstanceFromAndUnwrap(typeof(Site).Assembly.Location, typeof(Site).FullName)).Run(body);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
-        }
+        private static void InSite(string body) => SiteDomain.Run<Site>("erpweb-wfstaff2", site => site.Run(body));
 
         private static DataSourceRequest All => new DataSourceRequest { Page = 1, PageSize = 100000 };
 
@@ -93,14 +75,6 @@ namespace HRSuite.Tests
         }
 
         private static List<T> Rows<T>(ActionResult result) => ((DataSourceResult)Assert.IsType<JsonResult>(result).Data).Data.Cast<T>().ToList();
-
-        /// <summary>The answer's flag (its first bool), with its message when it is not the one expected.</summary>
-        private static void Answer(bool expected, ActionResult result)
-        {
-            var data = Assert.IsType<JsonResult>(result).Data;
-            var values = data.GetType().GetProperties().Select(p => p.GetValue(data)).ToList();
-            Assert.True(expected == values.OfType<bool>().First(), values.OfType<string>().FirstOrDefault());
-        }
 
         private static T Sql<T>(string sql, object parameters = null)
         {

@@ -74,7 +74,6 @@ namespace BLL.Appraisal
             return base.Remove(id);
         }
 
-        /// <summary>The categories, all of them (null) or only those calculated automatically or not.</summary>
         /// <summary>The categories (all, or the calculated or not calculated ones), each with its category types.</summary>
         public List<AppraisalCategoryModel> GetAppraisalCategories(bool? isCalculated) =>
             (isCalculated == null ? GetList() : GetList("ISNULL(IsCalculated, 0) = @isCalculated", new { isCalculated })).Select(c => GetById(c.AppraisalCategoryCode.Value)).ToList();

@@ -125,8 +125,9 @@ namespace BLL.Appraisal
                         .Split(',').Select(v => v.Trim()).Where(v => v.Length > 0).ToList());
                 var employees = connection.Query("SELECT EmployeeCode, LocationCode, DivisionCode, DepartmentCode, SectionCode, PositionCode, LevelCode FROM Employee WHERE ISNULL(Active, 1) = 1")
                     .Cast<IDictionary<string, object>>().ToList();
-                var chosen = units.Values.Any(v => v.Count > 0) || named.Count > 0
-                    ? employees.Where(e => units.Values.Any(v => v.Count > 0) && units.All(u => u.Value.Count == 0 || u.Value.Contains(Convert.ToString(e[u.Key])))).Select(e => (int)e["EmployeeCode"]).Union(named)
+                var anyUnit = units.Values.Any(v => v.Count > 0);
+                var chosen = anyUnit || named.Count > 0
+                    ? employees.Where(e => anyUnit && units.All(u => u.Value.Count == 0 || u.Value.Contains(Convert.ToString(e[u.Key])))).Select(e => (int)e["EmployeeCode"]).Union(named)
                     : employees.Select(e => (int)e["EmployeeCode"]);
                 return evaluated.Union(chosen).OrderBy(c => c).ToList();
             }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Models.Appraisal;
 using Models.Base;
 
@@ -15,8 +16,9 @@ namespace BLL.Appraisal
         public List<EvaluationPeriodModel> GetOpenEvaluationPeriod(Languages language)
         {
             var periods = Periods(language, "ISNULL(IsClosed, 0) = 0 AND (PeriodFromDate IS NULL OR PeriodFromDate <= GETDATE())", null);
+            var types = GetEvaluationTypeByIdz(periods.Select(p => p.EvaluationTypeCode.GetValueOrDefault()).Distinct().ToList()).ToDictionary(t => t.EvaluationTypeCode.GetValueOrDefault());
             foreach (var period in periods)
-                period.EvaluationTypeName = GetById(period.EvaluationTypeCode.GetValueOrDefault()) is EvaluationTypeModel type
+                period.EvaluationTypeName = types.TryGetValue(period.EvaluationTypeCode.GetValueOrDefault(), out var type)
                     ? (language == Languages.Arabic ? type.Arabic_Name : type.Name) : null;
             return periods;
         }

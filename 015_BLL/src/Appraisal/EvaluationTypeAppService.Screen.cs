@@ -351,7 +351,10 @@ namespace BLL.Appraisal
         }
 
         /// <summary>The type's categories evaluated by presidents (the managers' categories).</summary>
-        public List<EvaluationTypeCategoryModel> GetEvaluationTypePresidentCategories(int evaluationTypeCode, Languages language) =>
-            GetEvaluationTypeCategories(evaluationTypeCode, language).Where(c => new AppraisalCategoryAppService().GetById(c.AppraisalCategoryCode)?.IsForManager == true).ToList();
+        public List<EvaluationTypeCategoryModel> GetEvaluationTypePresidentCategories(int evaluationTypeCode, Languages language)
+        {
+            var managers = new AppraisalCategoryAppService().GetAppraisalCategoriesForManagers().Select(c => c.AppraisalCategoryCode.GetValueOrDefault()).ToList();
+            return GetEvaluationTypeCategories(evaluationTypeCode, language).Where(c => managers.Contains(c.AppraisalCategoryCode)).ToList();
+        }
     }
 }

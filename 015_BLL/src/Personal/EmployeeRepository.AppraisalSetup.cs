@@ -58,11 +58,7 @@ namespace BLL.Personal
             }
             using (var connection = new SqlConnection(ConnectionString))
             {
-                var employees = connection.Query<EmployeeModel>(Select + where + " ORDER BY e.EmployeeCode", parameters).ToList();
-                var generalTypes = connection.Query<(int EmployeeCode, int? GeneralTypeCode)>("SELECT EmployeeCode, GeneralTypeCode FROM Employee WHERE EmployeeCode IN @codes",
-                    new { codes = employees.Select(e => e.EmployeeCode).ToList() }).ToDictionary(e => e.EmployeeCode, e => e.GeneralTypeCode);
-                employees.ForEach(e => e.GeneralTypeCode = generalTypes.TryGetValue(e.EmployeeCode, out var code) ? code : null);
-                return employees;
+                return connection.Query<EmployeeModel>("SELECT e.GeneralTypeCode, " + Select.Substring("SELECT ".Length) + where + " ORDER BY e.EmployeeCode", parameters).ToList();
             }
         }
 

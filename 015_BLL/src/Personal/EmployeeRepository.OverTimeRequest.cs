@@ -50,12 +50,14 @@ namespace BLL.Personal
         }
 
         /// <summary>The employee's days off between the two dates (both counted).</summary>
-        public int GetEmpDayOffCount(DateTime fromDate, DateTime toDate, int employeeCode) =>
-            Enumerable.Range(0, Math.Max(0, (toDate.Date - fromDate.Date).Days + 1)).Count(d => CheckDayOffByTimeSchedule(employeeCode, fromDate.Date.AddDays(d)));
+        public int GetEmpDayOffCount(DateTime fromDate, DateTime toDate, int employeeCode)
+        {
+            var dayoffs = GetDayoffForEmp(employeeCode);
+            return Enumerable.Range(0, Math.Max(0, (toDate.Date - fromDate.Date).Days + 1)).Count(d => dayoffs.Contains((int)fromDate.Date.AddDays(d).DayOfWeek + 1));
+        }
 
         /// <summary>The official holidays between the two dates (both counted).</summary>
-        public int GetEmpHolidayCount(DateTime fromDate, DateTime toDate, int employeeCode) =>
-            Enumerable.Range(0, Math.Max(0, (toDate.Date - fromDate.Date).Days + 1)).Count(d => CheckHoliday(fromDate.Date.AddDays(d)));
+        public int GetEmpHolidayCount(DateTime fromDate, DateTime toDate, int employeeCode) => GetHolidaysForVacation(fromDate, toDate).Count;
 
         /// <summary>The employee's attendance on the day: overtime may be asked for between the time in and the time out.</summary>
         public EmployeeOverTimeShiftModel GetEmployeeOverTimeMinutes(int employeeCode, DateTime date, int startPeriod)

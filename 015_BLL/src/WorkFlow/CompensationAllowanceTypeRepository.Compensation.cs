@@ -56,14 +56,11 @@ namespace BLL.Personal
         /// <summary>The employee's attendance of the day (TimeAttendance): its in and out times and the minutes between them (out past midnight counts on).</summary>
         public EmployeeWorkMinuteDto GetEmployeeWorkMinutes(int employeeCode, DateTime date, int startPeriod)
         {
-            using (var connection = new SqlConnection(ConnectionString))
-            {
-                var dto = connection.QueryFirstOrDefault<EmployeeWorkMinuteDto>("SELECT TimeIn AS AcTimeIn, TimeOut AS AcTimeOut FROM TimeAttendance " +
-                    "WHERE EmployeeCode = @employeeCode AND CAST(AttendanceDate AS date) = @date", new { employeeCode, date = date.Date }) ?? new EmployeeWorkMinuteDto();
-                if (TimeSpan.TryParse(dto.AcTimeIn, out TimeSpan timeIn) && TimeSpan.TryParse(dto.AcTimeOut, out TimeSpan timeOut))
-                    dto.WorkMinutes = (timeOut < timeIn ? timeOut.Add(TimeSpan.FromDays(1)) : timeOut).Subtract(timeIn).TotalMinutes;
-                return dto;
-            }
+            var day = GetEmployeeOverTimeMinutes(employeeCode, date, startPeriod);
+            var dto = new EmployeeWorkMinuteDto { AcTimeIn = day.AcTimeIn, AcTimeOut = day.overTimeTo };
+            if (TimeSpan.TryParse(dto.AcTimeIn, out TimeSpan timeIn) && TimeSpan.TryParse(dto.AcTimeOut, out TimeSpan timeOut))
+                dto.WorkMinutes = (timeOut < timeIn ? timeOut.Add(TimeSpan.FromDays(1)) : timeOut).Subtract(timeIn).TotalMinutes;
+            return dto;
         }
 
         /// <summary>True when the day is off in the employee's attendance calendar: a day off of the time schedule or a holiday.</summary>

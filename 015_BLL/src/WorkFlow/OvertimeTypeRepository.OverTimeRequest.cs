@@ -37,17 +37,8 @@ namespace BLL.WorkFlow
     public partial class CombinedVacationsRequestRepository
     {
         /// <summary>True when the employee has a vacation (not refused) over any day between the two dates (false without dates).</summary>
-        public bool CheckEmpHaveVacationRequestInDate(DateTime fromDate, DateTime toDate, int employeeId)
-        {
-            if (fromDate == default(DateTime))
-                return false;
-            using (var connection = new SqlConnection(ConnectionString))
-            {
-                return connection.ExecuteScalar<int>("SELECT COUNT(1) FROM WF_CombinedVacationsRequest WHERE EmployeeId = @employeeId AND ISNULL(MainType, 0) = 0 " +
-                    "AND ISNULL(DepartmentApproval, 0) <> 2 AND CAST(FromDate AS date) <= @toDate AND CAST(ToDate AS date) >= @fromDate",
-                    new { employeeId, fromDate = fromDate.Date, toDate = toDate.Date }) > 0;
-            }
-        }
+        public bool CheckEmpHaveVacationRequestInDate(DateTime fromDate, DateTime toDate, int employeeId) =>
+            fromDate != default(DateTime) && CheckEmpHaveVacationRequestInDateForResignation(fromDate, toDate, employeeId);
 
         /// <summary>The employee's approved vacation over the dates (its hours, for a vacation by time); null when none.</summary>
         public CombinedVacationsRequestModel CheckIfEmpHaveVacationByTime(int employeeId, DateTime fromDate, DateTime toDate)

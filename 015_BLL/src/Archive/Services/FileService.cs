@@ -42,9 +42,7 @@ namespace BLL.Archive.Services
         public List<FileModel> GetFolderFiles(FileSearch search)
         {
             var sql = Select + "WHERE (@FolderCode IS NULL OR f.FolderCode = @FolderCode) AND (a.UserId = @CreatedBy" +
-                (search.WorkByFolderPrivilege ? " OR EXISTS (SELECT 1 FROM ArchiveFolderPrivilege p INNER JOIN SecurityUser u ON u.SecurityGroupCode = p.UserGroupCode " +
-                    "WHERE p.FolderCode = f.FolderCode AND u.SecurityUserCode = @CreatedBy AND (p.AllUsers = 1 OR EXISTS (SELECT 1 FROM ArchiveFolderPrivilegeUser d " +
-                    "WHERE d.FolderCode = p.FolderCode AND d.UserGroupCode = p.UserGroupCode AND d.UserCode = @CreatedBy)))" : "") + ") " +
+                (search.WorkByFolderPrivilege ? " OR " + FolderService.SharedWithUser : "") + ") " +
                 "AND (@FileName IS NULL OR f.FileName LIKE @FileName) AND (@FileSerial IS NULL OR f.FileSerial = @FileSerial) " +
                 "AND (@TageCode IS NULL OR EXISTS (SELECT 1 FROM ArchiveFileTage t WHERE t.FileCode = f.FileCode AND t.TageCode = @TageCode)) " +
                 "AND (@FromDate IS NULL OR f.FileDate >= @FromDate) AND (@ToDate IS NULL OR f.FileDate <= @ToDate) ORDER BY f.FileCode";
@@ -52,7 +50,7 @@ namespace BLL.Archive.Services
             {
                 return WithTags(connection, connection.Query<FileModel>(sql, new
                 {
-                    search.FolderCode, search.CreatedBy, search.TageCode, search.FromDate, search.ToDate,
+                    search.FolderCode, search.CreatedBy, userCode = search.CreatedBy, search.TageCode, search.FromDate, search.ToDate,
                     FileName = string.IsNullOrWhiteSpace(search.FileName) ? null : "%" + search.FileName.Trim() + "%",
                     FileSerial = string.IsNullOrWhiteSpace(search.FileSerial) ? null : search.FileSerial.Trim()
                 }).ToList());

@@ -20,7 +20,7 @@ namespace BLL.Archive.Services
             "ModificationDateHijri FROM ArchiveFolder ";
 
         /// <summary>A folder shared with the user @userCode: with all the users of his group, or with him.</summary>
-        private const string SharedWithUser =
+        internal const string SharedWithUser =
             "EXISTS (SELECT 1 FROM ArchiveFolderPrivilege p INNER JOIN SecurityUser u ON u.SecurityGroupCode = p.UserGroupCode " +
             "WHERE p.FolderCode = f.FolderCode AND u.SecurityUserCode = @userCode AND (p.AllUsers = 1 OR EXISTS (SELECT 1 FROM " +
             "ArchiveFolderPrivilegeUser d WHERE d.FolderCode = p.FolderCode AND d.UserGroupCode = p.UserGroupCode AND d.UserCode = @userCode)))";
