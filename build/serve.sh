@@ -76,6 +76,9 @@ http {
     listen 127.0.0.1:$port;
     server_name 127.0.0.1;
     root $site;
+    # As ASP.NET's host: App_Data and bin are never served, nor *.config files.
+    location ~* ^/(app_data|bin)(/|\$) { return 404; }
+    location ~* \.config\$ { return 403; }
     location / {
       fastcgi_pass unix:$run/fastcgi.sock;
       include /etc/nginx/fastcgi_params;

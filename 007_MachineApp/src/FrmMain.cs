@@ -87,13 +87,14 @@ namespace MachineApp
             try
             {
                 bool syncAll = FrmDataBaseTransfer.WorkOnDay.Contains(DateTime.Now.Day) && FrmDataBaseTransfer.WorkAtHour.Contains(DateTime.Now.Hour);
+                if (SyncNowMachineRow != null)
+                {
+                    SyncMachine(SyncNowMachineRow, syncAll);
+                    SyncNowMachineRow = null;
+                    return;
+                }
                 foreach (DataGridViewRow machineDataRow in MachineGridView.Rows)
                 {
-                    if (SyncNowMachineRow != null)
-                    {
-                        SyncMachine(SyncNowMachineRow, syncAll);
-                        SyncNowMachineRow = null;
-                    }
                     SyncMachine(machineDataRow, syncAll);
                     e.Result = machineDataRow;
                 }

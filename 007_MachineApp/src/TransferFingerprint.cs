@@ -878,12 +878,12 @@ namespace MachineApp
             string exe_path = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 
 
-            string exe_path1 = exe_path + "\\TransferFingerprintHistory.xml";
+            string exe_path1 = exe_path + "/TransferFingerprintHistory.xml";
             XmlDocument doc = new XmlDocument();
             string PathEntFile = exe_path1;
             if (!File.Exists(exe_path1))
             {
-                XmlTextWriter writer = new XmlTextWriter("TransferFingerprintHistory.xml", System.Text.Encoding.UTF8);
+                XmlTextWriter writer = new XmlTextWriter(exe_path1, System.Text.Encoding.UTF8);
                 XmlDeclaration xdecl = doc.CreateXmlDeclaration("1.0", "UTF-8", "yes");
                 XmlComment xcmt = doc.CreateComment("This is an XML Generated File");
                 // Layout: the root TransferFingerprint holds one Person per transfer with six
@@ -964,7 +964,7 @@ namespace MachineApp
 
 
 
-            exe_path += "\\TransferFingerprintHistory.xml";
+            exe_path += "/TransferFingerprintHistory.xml";
             // Until the first transfer creates the history file, the grid is left unbound.
             if (File.Exists(exe_path))
             {

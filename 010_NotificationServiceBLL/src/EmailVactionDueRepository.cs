@@ -352,17 +352,17 @@ namespace NotificationServiceBLL
                 string query;
                 if (model.Resend)    //Only employees who didn't receive email
                 {
-                    query = "SELECT EmployeeCode, CurrencyCode, EMail, BirthDate,Name,Arabic_Name from [dbo].[Employees] where Active = 1 and email !='' " +
+                    query = "SELECT EmployeeCode, CurrencyCode, EMail, BirthDate,Name,Arabic_Name,EmployeeType from [dbo].[Employees] where Active = 1 and email !='' " +
                                   "and [EmployeeCode] not in (select EmployeeCode from dbo.[EmailVactionDueDetail] where EmailVactionDueCode = @emailVactionDueCode and IsSent = 1)";
                 }
                 else
                 {
-                    query = "SELECT EmployeeCode, CurrencyCode, EMail, BirthDate,Name,Arabic_Name from [dbo].[Employees] where Active = 1 and email !='' ";
+                    query = "SELECT EmployeeCode, CurrencyCode, EMail, BirthDate,Name,Arabic_Name,EmployeeType from [dbo].[Employees] where Active = 1 and email !='' ";
                 }
 
                 lstEmployees = SendEmailVactionDue(model, query);
 
-                string query1= "SELECT EmployeeCode, CurrencyCode, EMail, BirthDate,Name,Arabic_Name from [dbo].[Employees] where Active = 1 " +
+                string query1= "SELECT EmployeeCode, CurrencyCode, EMail, BirthDate,Name,Arabic_Name,EmployeeType from [dbo].[Employees] where Active = 1 " +
                            "and [EmployeeCode] not in (select EmployeeCode from dbo.[EmailVactionDueDetail] where EmailVactionDueCode = @emailVactionDueCode and IsSent = 1)";
 
                 lstEmployees = SendEmailVactionDue(model, query1);

@@ -681,15 +681,13 @@ namespace NotificationServiceBLL
                 // employees who turn exactly 60 on the target date are selected. AddYears maps 29
                 // February onto 28 February in a non-leap year.
                 var realCurrentDate = currentDate.AddYears(-60);
-                // The flag lookup uses the 60-years-earlier date, while SendNotification below
-                // receives the unshifted target date.
                 lstEmployee = connection.Query<int>("SELECT EmployeeCode from [dbo].[Employees] where BirthDate = @date  and [EmployeeCode] not in (select EmployeeCode from EmailNotificationFlag where NotificationTypeCode=@type and NotificationDate=@date)",
                     new { type = EmailTemplateTypes.Retirement, date = realCurrentDate }).ToList();
             }
-            SendNotification(lstEmployee, currentDate, emailTemplateType);
+            SendNotification(lstEmployee, currentDate, emailTemplateType, flagDate: currentDate.AddYears(-60));
         }
 
-        private void SendNotification(List<int> lstEmployeeCode, DateTime currentDate, EmailTemplateTypeModel emailTemplateType, string timeAttendTable = "", byte notificationKind = 0, int? permTypeCode = null)
+        private void SendNotification(List<int> lstEmployeeCode, DateTime currentDate, EmailTemplateTypeModel emailTemplateType, string timeAttendTable = "", byte notificationKind = 0, int? permTypeCode = null, DateTime? flagDate = null)
         {
             var body = emailTemplateType.EmailTemplate.Select(a => a.Body).FirstOrDefault();
             DataTable logoTable = new DataTable();
@@ -776,7 +774,7 @@ namespace NotificationServiceBLL
                         commonRepository.SendMailWithEmbeddedImagesAsync(string.Empty, toAddresses, bccAddresses, ccAddresses, attachments, emailTemplateType.EmailTemplate.Select(a => a.Subject).FirstOrDefault(), newBody,
                             ImagePath, emailTemplateType.SenderUserName,
                          emailTemplateType.SenderFrom, emailTemplateType.SenderPassword, emailTemplateType.SenderName, emailTemplateType.SenderPort.ToString(), emailTemplateType.SenderHostName, empCode,
-                         emailTemplateType.EmailTemplateTypeCode, currentDate, notificationKind, emailTemplateType.EnableAttachment, ReportBirthdatePath, 0, emailTemplateType.EnableSsl);
+                         emailTemplateType.EmailTemplateTypeCode, flagDate ?? currentDate, notificationKind, emailTemplateType.EnableAttachment, ReportBirthdatePath, 0, emailTemplateType.EnableSsl);
                     }
                 }
 

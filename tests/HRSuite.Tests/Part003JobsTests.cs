@@ -127,6 +127,21 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void VacationDueMailToAllEmployeesOfATypeGoesToThoseEmployeesOnly()
+        {
+            int casual = AddEmployee("Casual due"), permanent = AddEmployee("Permanent due");
+            Execute("UPDATE Employees SET EmployeeType = 1 WHERE EmployeeCode = @casual", new { casual });
+            int year = casual / 100;
+
+            InSite(site =>
+            {
+                Assert.Equal("Send vacation due success", site.SendVacationDue(year, null, 0, employeeType: 1, period: 4));
+                Assert.NotNull(WaitFor(() => Mails("Casual due " + casual, "Your vacation balance report").SingleOrDefault()));
+                Assert.Empty(Mails("Permanent due " + permanent, "Your vacation balance report"));
+            });
+        }
+
+        [Fact]
         public void FtpUploadLandsTheZipOnTheFtpServerTheSettingsName()
         {
             string root = Path.Combine(Path.GetTempPath(), "hrsuite-003-ftp-" + NextCode());
@@ -160,11 +175,11 @@ namespace HRSuite.Tests
                 ((DataSourceResult)Assert.IsType<JsonResult>(Screen(new EmailVactionDueController()).EmployeeEmailVactionDue_Read(new DataSourceRequest(), new List<string> { section }, null, null, 2, 2)).Data)
                 .Data.Cast<EmailVactionDueDetailModel>().Select(e => e.EmployeeCode).ToArray();
 
-            /// <summary>The screen's form for a period, by section, with the employee ticked.</summary>
-            public string SendVacationDue(int year, string section, int code) => Answer(Screen(new EmailVactionDueController()).Save(new EmailVactionDueModel
+            /// <summary>The screen's form for a period, by section with the employee ticked, or (no section) for all employees of the type.</summary>
+            public string SendVacationDue(int year, string section, int code, byte employeeType = 2, byte period = 3) => Answer(Screen(new EmailVactionDueController()).Save(new EmailVactionDueModel
             {
-                PYear = year, Period = 3, ConPeriod = 3, CreatedBy = 1, CreationDate = DateTime.Now, Status = 2, EmployeeType = 2,
-                ListSectionCode = new List<string> { section },
+                PYear = year, Period = period, ConPeriod = period, CreatedBy = 1, CreationDate = DateTime.Now, Status = 2, EmployeeType = employeeType,
+                ListSectionCode = section == null ? null : new List<string> { section },
                 LstEmployees = new List<EmailVactionDueDetailModel> { new EmailVactionDueDetailModel { EmployeeCode = code } }
             })).Message;
 
@@ -265,6 +280,7 @@ namespace HRSuite.Tests
             jobs.BirthDay(day);
             jobs.Resignations(day);
             jobs.Retirement(day);
+            jobs.Retirement(day);   // a second run of the day sends nothing again
 
             string name = "Dates " + employee;
             Assert.Contains("ends on 2024-05-20 (direct manager: Omar Haddad)", Assert.Single(Mails(name, "Probation ending")));

@@ -115,6 +115,24 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void TransferScreenCopiesTheTickedUsersInOneSyncAndListsThemInItsHistory()
+        {
+            var dir = Device("10.0.0.12", "user|1201|Ahmed|12|0|True|55501", "tmp|1201|0|1|TEMPLATE-A", "user|1202|Sara|34|0|True|55502");
+            File.WriteAllText(Path.Combine(dir, "10.0.0.13_4370.txt"), "");
+            AttendanceDb.Clear(73);
+            Environment.SetEnvironmentVariable("DISPLAY", AttendanceDb.Display.Value);   // the screen is a form
+
+            var history = AttendanceDb.MachineApp(p =>
+            {
+                p.AddMachine("10.0.0.12", 1);
+                p.AddMachine("10.0.0.13", 2);
+                return p.TransferFingerprintScreen("10.0.0.12", "10.0.0.13", "1201", "1202");
+            }, "GroupCode", "73");
+
+            Assert.Equal(new[] { "10.0.0.12|10.0.0.13|1201|Ahmed", "10.0.0.12|10.0.0.13|1202|Sara" }, history);
+        }
+
+        [Fact]
         public void PullWritesTodaysPunchesOnceAndASecondPullAddsNone()
         {
             string yesterday = DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd");
@@ -309,6 +327,35 @@ namespace HRSuite.Tests
                 .Select(u => string.Join("|", u.EnrollNumber, u.Name, u.CardNumber,
                     string.Join(",", TransferFingerprintFuncation.GetUserInfo(copied, u.EnrollNumber).FingetPrintList.Select(f => f.TmpData))))
                 .ToArray();
+        }
+
+        /// <summary>
+        /// The Transfer fingerprint screen as a user works it (history file of an earlier run removed): both machines
+        /// connected, the users ticked, Sync; the History tab's rows after (a dialog the screen opens is closed).
+        /// </summary>
+        public string[] TransferFingerprintScreen(string fromIp, string toIp, params string[] enrollNumbers)
+        {
+            File.Delete(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TransferFingerprintHistory.xml"));
+            using (var form = new TransferFingerprint())
+            using (var closeDialogs = new System.Windows.Forms.Timer { Interval = 1000 })
+            {
+                closeDialogs.Tick += (sender, e) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.Close());
+                closeDialogs.Start();
+                form.Show();
+                Func<string, Control> find = name => form.Controls.Find(name, true).Single();
+                Action<string> click = name => typeof(TransferFingerprint).GetMethod(name + "_Click", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(form, new object[] { null, EventArgs.Empty });
+                ((ComboBox)find("cBoxMachineFrom")).SelectedValue = fromIp;
+                ((ComboBox)find("cBoxMachineTO")).SelectedValue = toIp;
+                click("btnConnectFrom");
+                click("btnConnectsTo");
+                foreach (DataGridViewRow row in ((DataGridView)find("dataGridInformation")).Rows)
+                    row.Cells["checkBoxColumn"].Value = enrollNumbers.Contains(row.Cells["EnrollNumber"].Value as string);
+                click("btnTransferEmployeeFingerprint");
+                return ((DataGridView)find("GridViewTransferFingerprintHistory")).Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow)
+                    .Select(r => string.Join("|", r.Cells["DeviceIPFrom"].Value, r.Cells["DeviceIPTo"].Value, r.Cells["EnrollNumber"].Value, r.Cells["Name"].Value))
+                    .ToArray();
+            }
         }
 
         /// <summary>
