@@ -330,32 +330,50 @@ namespace HRSuite.Tests
         }
 
         /// <summary>
-        /// The Transfer fingerprint screen as a user works it (history file of an earlier run removed): both machines
-        /// connected, the users ticked, Sync; the History tab's rows after (a dialog the screen opens is closed).
+        /// The program run (Program.Main), Transfer fingerprint opened from its menu and worked as a user does (history
+        /// file of an earlier run removed): both machines connected, the users ticked, Sync; the History tab's rows after.
+        /// A dialog the screen opens is closed; the program is closed at the end.
         /// </summary>
         public string[] TransferFingerprintScreen(string fromIp, string toIp, params string[] enrollNumbers)
         {
             File.Delete(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TransferFingerprintHistory.xml"));
-            using (var form = new TransferFingerprint())
-            using (var closeDialogs = new System.Windows.Forms.Timer { Interval = 1000 })
+            string[] history = null;
+            Exception failure = null;
+            EventHandler idle = null;
+            idle = (sender, e) =>
             {
-                closeDialogs.Tick += (sender, e) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.Close());
-                closeDialogs.Start();
-                form.Show();
-                Func<string, Control> find = name => form.Controls.Find(name, true).Single();
-                Action<string> click = name => typeof(TransferFingerprint).GetMethod(name + "_Click", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .Invoke(form, new object[] { null, EventArgs.Empty });
-                ((ComboBox)find("cBoxMachineFrom")).SelectedValue = fromIp;
-                ((ComboBox)find("cBoxMachineTO")).SelectedValue = toIp;
-                click("btnConnectFrom");
-                click("btnConnectsTo");
-                foreach (DataGridViewRow row in ((DataGridView)find("dataGridInformation")).Rows)
-                    row.Cells["checkBoxColumn"].Value = enrollNumbers.Contains(row.Cells["EnrollNumber"].Value as string);
-                click("btnTransferEmployeeFingerprint");
-                return ((DataGridView)find("GridViewTransferFingerprintHistory")).Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow)
-                    .Select(r => string.Join("|", r.Cells["DeviceIPFrom"].Value, r.Cells["DeviceIPTo"].Value, r.Cells["EnrollNumber"].Value, r.Cells["Name"].Value))
-                    .ToArray();
-            }
+                Application.Idle -= idle;
+                try
+                {
+                    Action<Form, string> click = (form, name) => form.GetType().GetMethod(name + "_Click", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(form, new object[] { null, EventArgs.Empty });
+                    click(Application.OpenForms.OfType<FrmMain>().Single(), "menuTransferFingerprint");
+                    var screen = Application.OpenForms.OfType<TransferFingerprint>().Single();
+                    Func<string, Control> find = name => screen.Controls.Find(name, true).Single();
+                    ((ComboBox)find("cBoxMachineFrom")).SelectedValue = fromIp;
+                    ((ComboBox)find("cBoxMachineTO")).SelectedValue = toIp;
+                    click(screen, "btnConnectFrom");
+                    click(screen, "btnConnectsTo");
+                    foreach (DataGridViewRow row in ((DataGridView)find("dataGridInformation")).Rows)
+                        row.Cells["checkBoxColumn"].Value = enrollNumbers.Contains(row.Cells["EnrollNumber"].Value as string);
+                    var closeDialogs = new System.Windows.Forms.Timer { Interval = 1000 };
+                    closeDialogs.Tick += (s, a) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.Close());
+                    closeDialogs.Start();
+                    click(screen, "btnTransferEmployeeFingerprint");
+                    closeDialogs.Dispose();
+                    history = ((DataGridView)find("GridViewTransferFingerprintHistory")).Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow)
+                        .Select(r => string.Join("|", r.Cells["DeviceIPFrom"].Value, r.Cells["DeviceIPTo"].Value, r.Cells["EnrollNumber"].Value, r.Cells["Name"].Value))
+                        .ToArray();
+                }
+                catch (Exception ex)
+                {
+                    failure = ex;
+                }
+                Application.Exit();
+            };
+            Application.Idle += idle;
+            AppDomain.CurrentDomain.ExecuteAssembly(typeof(FrmMain).Assembly.Location);
+            return failure == null ? history : throw new InvalidOperationException("the screen failed", failure);
         }
 
         /// <summary>
