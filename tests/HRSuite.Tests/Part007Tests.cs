@@ -331,7 +331,8 @@ namespace HRSuite.Tests
 
         /// <summary>
         /// The program run (Program.Main), Transfer fingerprint opened from its menu and worked as a user does (history
-        /// file of an earlier run removed): both machines connected, the users ticked, Sync; the History tab's rows after.
+        /// file of an earlier run removed): both machines connected, the users ticked, Sync (from another working folder);
+        /// the History tab's rows after.
         /// A dialog the screen opens is closed; the program is closed at the end.
         /// </summary>
         public string[] TransferFingerprintScreen(string fromIp, string toIp, params string[] enrollNumbers)
@@ -359,7 +360,11 @@ namespace HRSuite.Tests
                     var closeDialogs = new System.Windows.Forms.Timer { Interval = 1000 };
                     closeDialogs.Tick += (s, a) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.Close());
                     closeDialogs.Start();
+                    // The program started from another folder than its own (as a shortcut's "Start in" may).
+                    string before = Environment.CurrentDirectory;
+                    Environment.CurrentDirectory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "hrsuite-007-" + Guid.NewGuid().ToString("N"))).FullName;
                     click(screen, "btnTransferEmployeeFingerprint");
+                    Environment.CurrentDirectory = before;
                     closeDialogs.Dispose();
                     history = ((DataGridView)find("GridViewTransferFingerprintHistory")).Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow)
                         .Select(r => string.Join("|", r.Cells["DeviceIPFrom"].Value, r.Cells["DeviceIPTo"].Value, r.Cells["EnrollNumber"].Value, r.Cells["Name"].Value))
