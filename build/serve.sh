@@ -76,9 +76,8 @@ http {
     listen 127.0.0.1:$port;
     server_name 127.0.0.1;
     root $site;
-    # As ASP.NET's host: App_Data and bin are never served, nor *.config files.
+    # As ASP.NET's host: App_Data and bin are never served (*.config files the site itself refuses).
     location ~* ^/(app_data|bin)(/|\$) { return 404; }
-    location ~* \.config\$ { return 403; }
     location / {
       fastcgi_pass unix:$run/fastcgi.sock;
       include /etc/nginx/fastcgi_params;

@@ -178,7 +178,7 @@ namespace HRSuite.Tests
             /// <summary>The screen's form for a period, by section with the employee ticked, or (no section) for all employees of the type.</summary>
             public string SendVacationDue(int year, string section, int code, byte employeeType = 2, byte period = 3) => Answer(Screen(new EmailVactionDueController()).Save(new EmailVactionDueModel
             {
-                PYear = year, Period = period, ConPeriod = period, CreatedBy = 1, CreationDate = DateTime.Now, Status = 2, EmployeeType = employeeType,
+                PYear = year, Period = period, ConPeriod = period, CreatedBy = 1, CreationDate = DateTime.Now, Status = (byte)(section == null ? 1 : 2), EmployeeType = employeeType,
                 ListSectionCode = section == null ? null : new List<string> { section },
                 LstEmployees = new List<EmailVactionDueDetailModel> { new EmailVactionDueDetailModel { EmployeeCode = code } }
             })).Message;
