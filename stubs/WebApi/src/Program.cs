@@ -1,5 +1,7 @@
 // Stand-in for the client's web APIs (ClientApi.*: the product's own backend, not in these files) and its Authentication
-// sign-in service. One plain HTTP program on 127.0.0.1 (port 8090, or the first argument): the first segment of a path is
+// sign-in service, and the translator service's translate route (Microsoft Translator v3, /translate?api-version=3.0&from=&to=),
+// which cannot translate: it answers each text it was sent, unchanged, in the v3 shape ([{"translations":[{"text","to"}]}]).
+// One plain HTTP program on 127.0.0.1 (port 8090, or the first argument): the first segment of a path is
 // the API's key name (ERP, Workflow, Personal, ...), as the first data points each client API address at
 // http://127.0.0.1:8090/<KeyName>. Each route of routes.tsv is answered in the shape its caller reads, from what the
 // screens posted and put (Store); the sign-in reads the branch database (SignIn). One access log line per request.
@@ -26,7 +28,7 @@ namespace WebApi
         public static int Main(string[] args)
         {
             int port = args.Length > 0 ? int.Parse(args[0]) : 8090;
-            _routes = RouteTable.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "routes.tsv"));
+            _routes = WebApi.Store.Routes = RouteTable.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "routes.tsv"));
             var listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             listener.Start();
@@ -71,6 +73,16 @@ namespace WebApi
                         (status, answer, note) = (401, "\"Not signed in\"", "refused");
                     else
                         note = "token";
+                }
+                else if (segments.Length == 1 && Is(segments, "translate"))
+                {
+                    // the translator service's v3 translate route: it cannot translate, so each text comes back as it was sent, once per language asked
+                    var to = (query["to"] ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                    answer = new JArray(JArray.Parse(string.IsNullOrWhiteSpace(body) ? "[]" : body).Select(p => new JObject
+                    {
+                        ["translations"] = new JArray(to.Select(t => new JObject { ["text"] = p["text"] ?? p["Text"], ["to"] = t }))
+                    })).ToString(Formatting.None);
+                    note = "translate (texts sent back untranslated)";
                 }
                 else if (headers["Authorization"] != null && !SignIn.IsToken(headers["Authorization"]))
                     (status, answer, note) = (401, "\"Unknown token\"", "unknown token");

@@ -76,6 +76,9 @@ namespace WebApi
             return table;
         }
 
+        /// <summary>The families of the table (API + controller).</summary>
+        public IEnumerable<string> Families => _familyIds.Keys;
+
         /// <summary>The id properties the callers read on the family's items (RequestId, ...Code).</summary>
         public string[] IdPropertiesOf(string family) => _familyIds.TryGetValue(family, out var ids) ? ids : new string[0];
 

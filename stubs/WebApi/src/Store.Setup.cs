@@ -7,7 +7,8 @@
 //   column for (e.g. the monthly closing date, the e-mail escalation set-up) stays with the posted items;
 // - the tracks (Workflow/WfTrack: TrackApi's list, form, save and delete, the tracks a request type offers) are WF_Track's
 //   rows, which the approval chain and the employees' track screens read; a track saved there takes its id from the table.
-//   Its steps (WF_TrackDetail) are not written here: the track model TrackApi posts carries none.
+//   Its steps (WF_TrackDetail) are not written here: the track model TrackApi posts carries none. Its options check
+//   (CheckTrackOptions) is the generic check (Store.cs) on those rows.
 // Its answers stand before the generic store's (Store.cs); null leaves the route to it.
 using System;
 using System.Collections.Generic;
@@ -112,6 +113,8 @@ namespace WebApi
                         else if (connection.Execute("UPDATE WF_Track SET RequestTypeId = @type, IsDefault = @isDefault, SkippSendEmailAfterTrack = @skipMail WHERE TrackId = @id", values) == 0)
                             throw new ChainRefusal("No track " + values.id);
                         return rows("WHERE TrackId = @saved", new { saved }).First().ToString(Formatting());
+                    case "CheckTrackOptions":
+                        return Check(new[] { "TrackId" }, rows("ORDER BY TrackId", null), query, body);
                     case "DeleteTrack":
                         int removed = int.TryParse(key, out int k) ? k : 0;
                         connection.Execute("DELETE FROM WF_TrackDetail WHERE TrackId = @removed", new { removed });

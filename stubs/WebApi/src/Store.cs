@@ -54,12 +54,15 @@ namespace WebApi
                     case "remove":
                         return Remove(route, ids, family, key ?? QueryKey(ids, query));
                     case "read":
-                        return Read(route, ids, family, keys, query, body);
+                        return Read(route, ids, family, keys, query, body, scope);
                     case "action":
-                        return route.Shape == "bool" ? "true" : Read(route, ids, family, keys, query, body);
+                        // an add without a body stores what its query names
+                        if (route.Shape == "bool" && route.Action.StartsWith("Add") && query.Count > 0)
+                            family.Items.Add(new Item { Data = new JObject(query.AllKeys.Where(k => k != null).Select(k => new JProperty(k, query[k]))) { ["Id"] = ++family.LastId }, Type = route.Action });
+                        return route.Shape == "bool" ? "true" : Read(route, ids, family, keys, query, body, scope);
                     default:
-                        // a check: the backend's rules answer it; none are here, so nothing is found
-                        return string.Empty;
+                        // a check answering a message answers from the stored items; the others (yes or no) are the backend's rules: nothing is found
+                        return route.Shape == "string" ? Check(ids, family.Items.Select(p => p.Data), query, body) : string.Empty;
                 }
             }
         }
@@ -68,19 +71,33 @@ namespace WebApi
         {
             var stored = new List<JObject>();
             var objects = body is JArray array ? array.OfType<JObject>() : body is JObject one ? new[] { one } : Enumerable.Empty<JObject>();
-            foreach (var data in objects)
+            foreach (var posted in objects)
             {
+                var data = posted;
                 var existing = key != null ? Find(family, ids, null, key) : FindByOwnId(family, ids, data);
+                // a command (a named action other than an add, edit or save) changes only the fields it carries on the item it names;
+                // a copy stores a copy of it, an add of something else to it stores what was posted
+                bool command = route.Shape == "bool" || route.Action.Length > 0 && !Regex.IsMatch(route.Action, "^(Add|Edit|Save|Update|Insert)");
+                if (existing != null && route.Action.StartsWith("Copy"))
+                    (existing, data) = (null, Merge((JObject)existing.Data.DeepClone(), data, ids, true, true));
+                else if (existing != null && route.Action.StartsWith("Add") && route.Shape == "bool")
+                {
+                    family.Items.Add(new Item { Data = (JObject)data.DeepClone(), Type = route.Action.Substring(3) });
+                    stored.Add(existing.Data);
+                    continue;
+                }
                 if (existing != null)
                 {
-                    // a command (a bool-shaped write posting the key and a few fields) leaves the fields it does not carry as they are
-                    foreach (var property in data.Properties().ToList())
-                        if (!((IsId(property.Name, ids) || route.Shape == "bool") && IsEmpty(property.Value)))
-                            existing.Data[property.Name] = property.Value.DeepClone();
+                    Merge(existing.Data, data, ids, command, false);
+                    if (command)
+                        SetStatus(route, existing.Data, data);
                     stored.Add(existing.Data);
                     continue;
                 }
                 long id = ++family.LastId;
+                if (route.Action.StartsWith("Copy"))
+                    foreach (var name in new[] { "Id" }.Concat(ids).Where(n => Get(data, n) != null))
+                        data[PropertyName(data, name)] = id;
                 if (IsEmpty(data["Id"]) && ids.All(n => IsEmpty(Get(data, n))))
                     data["Id"] = id;
                 foreach (var name in ids)
@@ -119,20 +136,23 @@ namespace WebApi
             return removed.FirstOrDefault()?.Data.ToString(Formatting()) ?? string.Empty;
         }
 
-        private string Read(Route route, string[] ids, Family family, Dictionary<string, string> keys, NameValueCollection query, JToken body)
+        private string Read(Route route, string[] ids, Family family, Dictionary<string, string> keys, NameValueCollection query, JToken body, string scope = null)
         {
             var items = Select(route, family);
             switch (route.Shape)
             {
+                case "list" when IsPrimitive(route.AnswerElement) && keys.Count > 0:
+                    return NamedNumbers(route, items.FirstOrDefault(p => Matches(p, ids, null, keys.Values.First())));
                 case "list":
-                    return new JArray(items.Select(p => p.DeepClone())).ToString(Formatting());
+                    return new JArray(Selected(route, ids, family, scope, keys, query, body).Select(p => p.DeepClone())).ToString(Formatting());
                 case "page":
-                    return Page(items, body);
+                    return Page(Selected(route, ids, family, scope, keys, query, body), body);
                 case "number":
                 case "string":
-                    // the next serial of the family is the id its next item will get; a count, its items
+                    // the next serial of the family is the id its next item will get; a count, its items; else what the action names on the item selected
                     string value = Regex.IsMatch(route.Action, "Serial|Next") ? (family.LastId + 1).ToString(CultureInfo.InvariantCulture)
-                        : Regex.IsMatch(route.Action, "Count") ? items.Count.ToString(CultureInfo.InvariantCulture) : null;
+                        : Regex.IsMatch(route.Action, "Count") ? Selected(route, ids, family, scope, keys, query, body).Count.ToString(CultureInfo.InvariantCulture)
+                        : keys.Count + query.Count > 0 ? NamedNumber(route, Selected(route, ids, family, scope, keys, query, body)) : null;
                     return value == null ? string.Empty : route.Shape == "number" ? value : new JValue(value).ToString(Formatting());
                 case "bool":
                     return string.Empty;
@@ -149,6 +169,56 @@ namespace WebApi
                         return new JObject { [route.Holder] = found?.DeepClone() ?? new JObject() }.ToString(Formatting());
                     return found?.ToString(Formatting()) ?? string.Empty;
             }
+        }
+
+        /// <summary>The posted fields over the item's (ids kept, unless a copy; fields a command does not carry kept).</summary>
+        private static JObject Merge(JObject item, JObject data, string[] ids, bool command, bool copy)
+        {
+            foreach (var property in data.Properties().ToList())
+                if (!((IsId(property.Name, ids) && !copy || command) && (IsEmpty(property.Value) || property.Value is JArray list && list.Count == 0)))
+                    item[PropertyName(item, property.Name)] = property.Value.DeepClone();
+            return item;
+        }
+
+        private static readonly string[][] States = { new[] { "Close", "Open" }, new[] { "Cancel", "UnCancel" }, new[] { "Activate", "Deactivate" }, new[] { "Lock", "Unlock" },
+            new[] { "Publish", "Unpublish" }, new[] { "Calculate", "CancelCalculation" }, new[] { "Approve", "Disapprove" } };
+
+        /// <summary>A state command's flag on the item (Is + participle of its verb) where the posted item does not carry it: set by the verb,
+        /// cleared by its opposite, turned over by an action naming both (OpenCloseBudget, CancelUnCancelBudget).</summary>
+        private static void SetStatus(Route route, JObject item, JObject data)
+        {
+            foreach (var pair in States)
+            {
+                bool set = route.Action.StartsWith(pair[0]) || route.Action.StartsWith(pair[1] + pair[0]), clear = route.Action.StartsWith(pair[1]) && !route.Action.StartsWith(pair[1] + pair[0]);
+                bool both = route.Action.StartsWith(pair[0] + pair[1]) || route.Action.StartsWith(pair[1] + pair[0]);
+                if (!set && !clear)
+                    continue;
+                string flag = "Is" + pair[0] + (pair[0].EndsWith("e") ? "d" : "ed");
+                if (Get(data, flag) != null)
+                    return;
+                item[PropertyName(item, flag)] = both ? !((bool?)(Get(item, flag) as JValue) ?? false) : set;
+                return;
+            }
+        }
+
+        /// <summary>A check: the stored item other than the one its own id names that has every value asked (false and 0 are not asked), if any, refused with its name.</summary>
+        internal static string Check(string[] ids, IEnumerable<JObject> items, NameValueCollection query, JToken body)
+        {
+            var asked = query.AllKeys.Where(k => k != null).Select(k => new KeyValuePair<string, string>(k, query[k]))
+                .Concat((body as JObject)?.Properties().Where(p => p.Value is JValue).Select(p => new KeyValuePair<string, string>(p.Name, p.Value.ToString())) ?? Enumerable.Empty<KeyValuePair<string, string>>())
+                .Where(p => !Regex.IsMatch(p.Value ?? string.Empty, "^(false|0|null|)$", RegexOptions.IgnoreCase)).ToList();
+            // a check with yes-or-no questions asks those answered yes; none: it asks nothing
+            if (query.AllKeys.Any(k => k != null && Regex.IsMatch(query[k] ?? string.Empty, "^(true|false)$", RegexOptions.IgnoreCase))
+                && !asked.Any(p => string.Equals(p.Value, "true", StringComparison.OrdinalIgnoreCase)))
+                return string.Empty;
+            var own = asked.Where(p => ids.Take(1).Contains(p.Key, StringComparer.OrdinalIgnoreCase)).Select(p => p.Value).FirstOrDefault();
+            var criteria = asked.Where(p => !ids.Take(1).Contains(p.Key, StringComparer.OrdinalIgnoreCase) && items.Any(i => Get(i, p.Key) != null)).ToList();
+            if (criteria.Count == 0)
+                return string.Empty;
+            var found = items.FirstOrDefault(i => (own == null || !ids.Take(1).Any(n => Same(Get(i, n), own))) && criteria.All(p => Equal(Get(i, p.Key), p.Value)));
+            if (found == null)
+                return string.Empty;
+            throw new ChainRefusal("Already stored: " + string.Join(", ", ids.Take(1).Select(n => n + " " + Get(found, n)).Concat(criteria.Select(p => p.Key + " " + p.Value))));
         }
 
         /// <summary>The family's items of the read's own type where it holds several types, else all of them.</summary>
