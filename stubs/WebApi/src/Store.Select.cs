@@ -7,7 +7,8 @@
 //   with the answer's (GetQuestionTemplateForRecruitJob, GetPersonalInterviewStagesRecJob), those of the named type.
 // - Each criterion (a path key, a query parameter, a search body's field without its Srch prefix; empty ones left out)
 //   selects: by the items' property of that name; "Have<X>" by whether a stored <X> names the item; a code the items do
-//   not carry (storeCode, itemCardCode) through the stored objects carrying it, by the item's id found within them; a code
+//   not carry (storeCode, itemCardCode) through the stored objects carrying it (under its name, else one ending in it:
+//   TransactionStoreCode), by the item's id found within them; a code
 //   the caller's type carries but the items read do not is the one they are answered for. A criterion that nothing
 //   stored carries is left out. A path key of a list is the code its action names ("ByBudgetHeadCode", or the family
 //   the action starts with: GetDifferentValueConditions -> DifferentValueCode).
@@ -171,8 +172,15 @@ namespace WebApi
         }
 
         /// <summary>The objects within the items (themselves or nested) carrying the property, with the value given (null: any value).</summary>
-        private static IEnumerable<JObject> Nodes(IEnumerable<JObject> items, string name, string value) =>
-            items.SelectMany(p => p.DescendantsAndSelf().OfType<JObject>()).Where(o => Get(o, name) is JToken v && !IsEmpty(v) && (value == null || Equal(v, value)));
+        private static IEnumerable<JObject> Nodes(IEnumerable<JObject> items, string name, string value)
+        {
+            var nodes = items.SelectMany(p => p.DescendantsAndSelf().OfType<JObject>()).ToList();
+            // the code under its own name, else under a qualified one (TransactionStoreCode for StoreCode)
+            Func<JObject, JToken> carried = o => Get(o, name);
+            if (!nodes.Any(o => carried(o) != null))
+                carried = o => o.Properties().FirstOrDefault(p => p.Name.EndsWith(name, StringComparison.OrdinalIgnoreCase))?.Value;
+            return nodes.Where(o => carried(o) is JToken v && !IsEmpty(v) && (value == null || Equal(v, value)));
+        }
 
         /// <summary>Whether the object (or one within it) has the property with the value.</summary>
         private static bool Holds(JObject item, string name, string value) =>
@@ -188,7 +196,22 @@ namespace WebApi
             return Same(stored, value);
         }
 
-        private static readonly Dictionary<string, string[]> TypeProperties = new Dictionary<string, string[]>();
+        private static readonly Dictionary<string, PropertyInfo[]> TypeProperties = new Dictionary<string, PropertyInfo[]>();
+
+        /// <summary>Whether the posted value is one the caller's type sends when nothing was set: null, "", [], or 0 / false of a property that cannot be null.</summary>
+        private static bool Unset(string type, string name, JToken value)
+        {
+            if (value == null || value.Type == JTokenType.Null || value is JArray list && list.Count == 0 || value.Type == JTokenType.String && (string)value == string.Empty)
+                return true;
+            if (!IsEmpty(value) && !(value.Type == JTokenType.Boolean && !(bool)value))
+                return false;
+            PropertiesOf(type);
+            PropertyInfo[] known;
+            lock (TypeProperties)
+                TypeProperties.TryGetValue(type ?? string.Empty, out known);
+            var property = known?.FirstOrDefault(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase));
+            return property == null || property.PropertyType.IsValueType && Nullable.GetUnderlyingType(property.PropertyType) == null;
+        }
 
         /// <summary>The properties of the model type of that name (the site's models), empty where none is known.</summary>
         private static string[] PropertiesOf(string type)
@@ -205,11 +228,11 @@ namespace WebApi
                         catch (Exception) { continue; }
                         foreach (var t in types.Where(t => t.Namespace != null && t.Namespace.StartsWith("Models")))
                             if (!TypeProperties.ContainsKey(t.Name))
-                                TypeProperties[t.Name] = t.GetProperties().Select(p => p.Name).ToArray();
+                                TypeProperties[t.Name] = t.GetProperties();
                     }
-                    TypeProperties[string.Empty] = new string[0];
+                    TypeProperties[string.Empty] = new PropertyInfo[0];
                 }
-                return TypeProperties.TryGetValue(type ?? string.Empty, out var names) ? names : new string[0];
+                return TypeProperties.TryGetValue(type ?? string.Empty, out var properties) ? properties.Select(p => p.Name).ToArray() : new string[0];
             }
         }
 

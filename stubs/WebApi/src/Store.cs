@@ -79,7 +79,7 @@ namespace WebApi
                 // a copy stores a copy of it, an add of something else to it stores what was posted
                 bool command = route.Shape == "bool" || route.Action.Length > 0 && !Regex.IsMatch(route.Action, "^(Add|Edit|Save|Update|Insert)");
                 if (existing != null && route.Action.StartsWith("Copy"))
-                    (existing, data) = (null, Merge((JObject)existing.Data.DeepClone(), data, ids, true, true));
+                    (existing, data) = (null, Merge((JObject)existing.Data.DeepClone(), data, ids, true, true, route.BodyElement));
                 else if (existing != null && route.Action.StartsWith("Add") && route.Shape == "bool")
                 {
                     family.Items.Add(new Item { Data = (JObject)data.DeepClone(), Type = route.Action.Substring(3) });
@@ -88,7 +88,7 @@ namespace WebApi
                 }
                 if (existing != null)
                 {
-                    Merge(existing.Data, data, ids, command, false);
+                    Merge(existing.Data, data, ids, command, false, route.BodyElement);
                     if (command)
                         SetStatus(route, existing.Data, data);
                     stored.Add(existing.Data);
@@ -172,10 +172,10 @@ namespace WebApi
         }
 
         /// <summary>The posted fields over the item's (ids kept, unless a copy; fields a command does not carry kept).</summary>
-        private static JObject Merge(JObject item, JObject data, string[] ids, bool command, bool copy)
+        private static JObject Merge(JObject item, JObject data, string[] ids, bool command, bool copy, string type = null)
         {
             foreach (var property in data.Properties().ToList())
-                if (!((IsId(property.Name, ids) && !copy || command) && (IsEmpty(property.Value) || property.Value is JArray list && list.Count == 0)))
+                if (!(IsId(property.Name, ids) && !copy && IsEmpty(property.Value) || command && Unset(type, property.Name, property.Value)))
                     item[PropertyName(item, property.Name)] = property.Value.DeepClone();
             return item;
         }
