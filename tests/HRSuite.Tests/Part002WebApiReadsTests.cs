@@ -16,6 +16,7 @@ using Kendo.Mvc.UI;
 using Models.Appraisal;
 using Models.Base;
 using Models.Common;
+using Models.ERP.INV;
 using Models.Meeting;
 using BranchModel = Models.Base.BranchModel;
 using Models.SSTWebClients;
@@ -30,7 +31,9 @@ namespace HRSuite.Tests
     /// The reads of 002's API screens that the web API stand-in (127.0.0.1:8090) builds from what was stored or from the
     /// branch database (SSTBranch on the SQL Server replacement): a meeting's own topics and members, the appraisal's section
     /// relationships, the bonus types read as a list and as a page, the employees' other tracks, and the add forms' combined
-    /// lookups. Through the controllers the screens use, the user admin in the session; values are unique per run.
+    /// lookups; an item card's own units and default unit and the cards of the nature searched (the stand-in's one rule of
+    /// selection by key, query and search, in the caller's type). Through the controllers the screens use, the user admin in
+    /// the session; values are unique per run.
     /// </summary>
     [Collection("HttpContext")]
     public class Part002WebApiReadsTests
@@ -187,6 +190,34 @@ namespace HRSuite.Tests
             Assert.Equal(other, Assert.Single(Listed()).TrackId);
             Assert.Equal(true, Member(Assert.IsType<JsonResult>(Open(new OtherEmployeeTrackApiController(WorkFlow())).Delete(row.OtherEmployeeTrackId.Value).Result).Data, "Status"));
             Assert.Empty(Listed());
+        }
+
+        [Fact]
+        public void AnItemCardsUnitsAndDefaultUnitAreItsOwn_AndTheCardSearchListsOnlyTheCardsOfTheNatureAsked()
+        {
+            var inventory = new ERPWeb.Areas.Inventory.Services.ApiInventoryService(new IntegrationManager());
+            var units = Open(new ERPWeb.Areas.Inventory.Controllers.ItemUnitController(inventory));
+            foreach (var name in new[] { "Piece", "Box", "Kilo" })
+                units.Save(new ItemUnitModel { Name = name + Unique, Arabic_Name = name }).Wait();
+            var unit = Rows<ItemUnitModel>(units.ItemUnit_Read(All, new QuickSearchModel()).Result).Where(p => p.Name.EndsWith(Unique))
+                .ToDictionary(p => p.Name.Substring(0, p.Name.Length - Unique.Length), p => p.ItemUnitCode.Value);
+            int nature = 700000 + new Random().Next(99999);
+            var cards = Open(new ERPWeb.Areas.Inventory.Controllers.ItemCardController(inventory));
+            cards.Save(new ItemCardModel { Name = "Pen " + Unique, Arabic_Name = "قلم", NatureItemCode = nature, ItemCardUnit = {
+                new ItemCardUnitModel { ItemUnitCode = unit["Piece"], Factor = 1 }, new ItemCardUnitModel { ItemUnitCode = unit["Box"], Factor = 10, IsDefault = true } } }).Wait();
+            cards.Save(new ItemCardModel { Name = "Rice " + Unique, Arabic_Name = "أرز", NatureItemCode = nature + 1, ItemCardUnit = {
+                new ItemCardUnitModel { ItemUnitCode = unit["Kilo"], Factor = 1, IsDefault = true } } }).Wait();
+            ItemCardModel OfNature(int code) => Assert.Single(((IEnumerable<ItemCardModel>)Assert.IsType<JsonResult>(cards.GetItemCardListSearch(null, null, code, null, null, null, null).Result).Data));
+
+            var pen = OfNature(nature);
+            var rice = OfNature(nature + 1);
+            Assert.EndsWith("Pen " + Unique, pen.Name);
+            Assert.EndsWith("Rice " + Unique, rice.Name);
+            int[] UnitsOf(ItemCardModel card) => ((IEnumerable<ItemUnitModel>)Assert.IsType<JsonResult>(cards.GetItemUnitByCard(card.ItemCardCode).Result).Data).Select(p => p.ItemUnitCode.Value).OrderBy(p => p).ToArray();
+            Assert.Equal(new[] { unit["Piece"], unit["Box"] }.OrderBy(p => p), UnitsOf(pen));
+            Assert.Equal(new[] { unit["Kilo"] }, UnitsOf(rice));
+            Assert.Equal(unit["Box"], Assert.IsType<JsonResult>(cards.GetDefaultItemUnitByCard(pen.ItemCardCode.Value).Result).Data);
+            Assert.Equal(unit["Kilo"], Assert.IsType<JsonResult>(cards.GetDefaultItemUnitByCard(rice.ItemCardCode.Value).Result).Data);
         }
 
         [Fact]

@@ -46,5 +46,20 @@ namespace HRSuite.Tests
             Assert.Equal(12, listed.EmployeeId);
             Assert.Equal(1, listed.VacationRequestId);
         }
+
+        [Fact]
+        public void TheTranslatorAnswersFromTheTranslateServiceTheSiteSettingNames()
+        {
+            string answer = null;
+            SiteDomain.Run<Translating>("erpweb-translator", site => answer = site.Translate("Good morning"));
+            // the stand-in of the translate route cannot translate: the text comes back as sent
+            Assert.Equal("Good morning", answer);
+        }
+
+        /// <summary>The site's translator action, run under the site's Web.config.</summary>
+        public class Translating : MarshalByRefObject
+        {
+            public string Translate(string text) => (string)new ERPWeb.Controllers.TranslatorController().GetTranslator(text, "en", "ar").Result.Data;
+        }
     }
 }

@@ -117,7 +117,9 @@ namespace WebApi
             foreach (var name in query.AllKeys.Where(k => k != null))
                 criteria.Add(new KeyValuePair<string, string>(name, query[name]));
             if (body is JObject search)
-                foreach (var property in search.Properties().Where(p => p.Value is JValue && !Regex.IsMatch(p.Name, "^(IsQuickSearch|SrchQuickSearch|PagingRequest)$")))
+                // a search's 0 and false ask nothing (SrchMainType 0: every kind)
+                foreach (var property in search.Properties().Where(p => p.Value is JValue && !Regex.IsMatch(p.Name, "^(IsQuickSearch|SrchQuickSearch|PagingRequest)$")
+                    && !IsEmpty(p.Value) && !(p.Value.Type == JTokenType.Boolean && !(bool)p.Value)))
                     criteria.Add(new KeyValuePair<string, string>(Regex.Replace(property.Name, "^(Srch|Search)", ""),
                         property.Value.Type == JTokenType.Boolean ? ((bool)property.Value ? "true" : "false") : property.Value.ToString()));
             // empty values, and dates (a search's range, not a value), select nothing
