@@ -10,6 +10,7 @@ namespace Models.Budget
         public string Arabic_Name { get; set; }
         public int? MonthsCount { get; set; }
         public int? BudgetHeadCode { get; set; }
+        public int? BudgetNumericBudgetCode { get; set; }
         public string SectionCode { get; set; }
         public string PositionCode { get; set; }
         public int? EmployeesCount { get; set; }

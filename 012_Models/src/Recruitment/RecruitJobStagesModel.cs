@@ -5,6 +5,6 @@ namespace Models.Recruitment
 {
     public partial class RecruitJobStagesModel
     {
-
+        public int? PersonalInterviewStageCode { get; set; }
     }
 }
