@@ -521,7 +521,8 @@ CREATE TABLE VacationType (
     VacationCollectCode INT NULL,
     ShowInAttendance BIT NOT NULL DEFAULT 1,
     IsAttachedFileMandatory BIT NOT NULL DEFAULT 0,
-    CentralCode NVARCHAR(20) NULL
+    CentralCode NVARCHAR(20) NULL,
+    DisplayInMovements BIT NULL
 )
 GO
 
@@ -529,7 +530,8 @@ CREATE TABLE TimePermissionsType (
     TimePermissionTypeCode TINYINT NOT NULL PRIMARY KEY,
     Name NVARCHAR(200) NULL,
     Arabic_Name NVARCHAR(200) NULL,
-    EffectInAppraisal BIT NOT NULL DEFAULT 0
+    EffectInAppraisal BIT NOT NULL DEFAULT 0,
+    FromPayroll BIT NULL
 )
 GO
 

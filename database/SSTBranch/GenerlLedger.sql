@@ -18,7 +18,8 @@ CREATE TABLE CostCenter (
     IntCostCenterCode INT NOT NULL,
     IntMyFather INT NOT NULL DEFAULT 0,
     Name NVARCHAR(200) NULL,
-    Arabic_Name NVARCHAR(200) NULL
+    Arabic_Name NVARCHAR(200) NULL,
+    ManagerCode INT NULL
 )
 GO
 

@@ -4,5 +4,7 @@ namespace Models.Common
     public class CircularsDecisionTypeModel
     {
         public int? CircularsDecisionTypeCode { get; set; }
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
     }
 }

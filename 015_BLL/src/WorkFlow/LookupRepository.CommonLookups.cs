@@ -103,7 +103,7 @@ namespace BLL.WorkFlow
         {
             using (var connection = new SqlConnection(ConnectionString))
             {
-                return connection.ExecuteScalar<string>("SELECT e." + DisplayName + " FROM CostCenter c INNER JOIN Employee e ON e.EmployeeCode = c.ManagerCode " +
+                return connection.ExecuteScalar<string>("SELECT e." + (LanguageId == Languages.Arabic ? "Arabic_Name" : "English_Name") + " FROM CostCenter c INNER JOIN Employee e ON e.EmployeeCode = c.ManagerCode " +
                     "WHERE CAST(c.CostCenterCode AS nvarchar(20)) = @costCenter", new { costCenter });
             }
         }
