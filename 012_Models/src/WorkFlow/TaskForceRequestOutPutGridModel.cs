@@ -7,5 +7,7 @@ namespace Models.WorkFlow
         public int? EmployeeCode { get; set; }
         public System.DateTime? RequestDate { get; set; }
         public int? MainType { get; set; }
+        /// <summary>The business trip asked for: where to and when.</summary>
+        public TaskForceRequestModel TaskForceRequestNavigations { get; set; }
     }
 }
