@@ -18,8 +18,8 @@ namespace BLL.Common
             {
                 return connection.Query<LookupModel>(
                     "SELECT ROW_NUMBER() OVER (ORDER BY c.TABLE_NAME) AS LookupCode, c.TABLE_NAME AS LookUpCodeStr, c.TABLE_NAME AS LookupName, c.TABLE_NAME AS LookupNameAr " +
-                    "FROM INFORMATION_SCHEMA.COLUMNS c WHERE c.COLUMN_NAME = 'Name' AND EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS a " +
-                    "WHERE a.TABLE_SCHEMA = c.TABLE_SCHEMA AND a.TABLE_NAME = c.TABLE_NAME AND a.COLUMN_NAME = 'Arabic_Name') ORDER BY c.TABLE_NAME").ToList();
+                    "FROM INFORMATION_SCHEMA.COLUMNS c WHERE c.COLUMN_NAME IN ('Name', 'Arabic_Name') GROUP BY c.TABLE_SCHEMA, c.TABLE_NAME " +
+                    "HAVING COUNT(DISTINCT c.COLUMN_NAME) = 2 ORDER BY c.TABLE_NAME").ToList();
             }
         }
     }
