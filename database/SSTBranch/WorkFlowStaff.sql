@@ -205,6 +205,17 @@ CREATE TABLE WF_NewHireRequestSignature (
 )
 GO
 
+-- The new employees requests live in the client's workflow web API; the layout's notice count reads their signatures here.
+CREATE TABLE WF_NewEmployeesRequestSignature (
+    NewEmployeesRequestSignatureCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    NewEmployeesRequestCode INT NOT NULL,
+    StepNumber INT NOT NULL DEFAULT 0,
+    UserCode INT NULL,
+    Turn INT NOT NULL DEFAULT 0,
+    Closed BIT NULL
+)
+GO
+
 CREATE TABLE WF_PenaltyRequest (
     PenaltyRequestCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
     EmployeeCode INT NOT NULL,

@@ -30,7 +30,12 @@ namespace Models.BasicData
         public string Section { get; set; }
         public string SectionName { get; set; }
         public string SectionNameAr { get; set; }
-        public string HiringDate { get; set; }
+        /// <summary>
+        /// The manager's hiring date in the API's text (yyyy-MM-ddTHH:mm:ss); the chart reads it as it would a date, so a node
+        /// without one reads as empty text, not null.
+        /// </summary>
+        public string HiringDate { get => hiringDate ?? ""; set => hiringDate = value; }
+        private string hiringDate;
         public List<OrganizationStructureAndGroupModel> OrganizationStructureAndGroups { get; set; } = new List<OrganizationStructureAndGroupModel>();
         public CreateModifyModel Audit { get; set; } = new CreateModifyModel();
     }

@@ -23,7 +23,7 @@ namespace BLL.AdminComm
             using (var connection = new SqlConnection(ConnectionString))
             {
                 return connection.Query<TransactionModel>(
-                    "SELECT TransactionCode, TransactionNo, Subject, AuthorityCode, TransactionStatusCode FROM AC_Transaction WHERE AuthorityCode IN @AuthorityIds AND TransactionStatusCode <> @Closed",
+                    "SELECT TransactionCode, TransactionNo, Subject, AuthorityCode, TransactionStatusCode, TransactionDate, TransactionDateHijri FROM AC_Transaction WHERE AuthorityCode IN @AuthorityIds AND TransactionStatusCode <> @Closed",
                     new { AuthorityIds = authorityIds, Closed = 3 }).ToList();
             }
         }

@@ -68,8 +68,10 @@ namespace BLL.Common
             using (var connection = new SqlConnection(ConnectionString))
             {
                 int code = connection.ExecuteScalar<int>(
-                    "INSERT INTO Reports (ReportName, ReportNameEn, AppModuleCode, SecurityPrivilegeCode, AllClient, FixedFormulaKey, OtherReportStyles) " +
-                    "VALUES (@ReportName, @ReportNameEn, @AppModuleCode, @SecurityPrivilegeCode, @AllClient, @FixedFormulaKey, @OtherReportStyles); SELECT CAST(SCOPE_IDENTITY() AS int);", model);
+                    "INSERT INTO Reports (ReportName, ReportNameEn, AppModuleCode, SecurityPrivilegeCode, AllClient, FixedFormulaKey, OtherReportStyles, " +
+                    "DependOnFinancialPrivilege, ShowGroup, DefaultTableGroupPrefix, Sortable, ShowMonthAndYear, ShowMonthAndYear2, FixedFormula) " +
+                    "VALUES (@ReportName, @ReportNameEn, @AppModuleCode, @SecurityPrivilegeCode, @AllClient, @FixedFormulaKey, @OtherReportStyles, " +
+                    "@DependOnFinancialPrivilege, @ShowGroup, @DefaultTableGroupPrefix, @Sortable, @ShowMonthAndYear, @ShowMonthAndYear2, @FixedFormula); SELECT CAST(SCOPE_IDENTITY() AS int);", model);
                 OperationResult = code > 0 ? 1 : 0;
                 return code;
             }
@@ -81,7 +83,9 @@ namespace BLL.Common
             {
                 OperationResult = connection.Execute(
                     "UPDATE Reports SET ReportName = @ReportName, ReportNameEn = @ReportNameEn, AppModuleCode = @AppModuleCode, SecurityPrivilegeCode = @SecurityPrivilegeCode, " +
-                    "AllClient = @AllClient, FixedFormulaKey = @FixedFormulaKey, OtherReportStyles = @OtherReportStyles WHERE ReportCode = @ReportCode", model);
+                    "AllClient = @AllClient, FixedFormulaKey = @FixedFormulaKey, OtherReportStyles = @OtherReportStyles, DependOnFinancialPrivilege = @DependOnFinancialPrivilege, " +
+                    "ShowGroup = @ShowGroup, DefaultTableGroupPrefix = @DefaultTableGroupPrefix, Sortable = @Sortable, ShowMonthAndYear = @ShowMonthAndYear, " +
+                    "ShowMonthAndYear2 = @ShowMonthAndYear2, FixedFormula = @FixedFormula WHERE ReportCode = @ReportCode", model);
             }
         }
 

@@ -56,7 +56,7 @@ namespace BLL.Personal
                         model.EmployeeCode,
                         checkTime = at.ToString("yyyy-MM-dd HH:mm:ss"),
                         day = at.Date,
-                        time = at.ToString("HH:mm"),
+                        time = at.ToString("HH:mm:ss"),
                         model.InOut,
                         model.OtherType,
                         model.AddBy,

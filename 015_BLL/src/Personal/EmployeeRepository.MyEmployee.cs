@@ -56,16 +56,15 @@ namespace BLL.Personal
                 new { locationCode, divisionCode });
 
         /// <summary>
-        /// The employees of the list (in the country, active or not, of the department and section when given) that have a task on the date,
-        /// or, with empNotTask, that have none.
+        /// The employees of the list (active or not, of the department and section when given) that have a task on the date,
+        /// or, with empNotTask, that have none; the country code does not change the list.
         /// </summary>
         public List<EmployeeModel> GetEmployeesHaveTasks(List<int> employeeCodes, string country, bool active, string departmentCode, string sectionCode, bool empNotTask, DateTime? taskDate) =>
             QueryList<EmployeeModel>(Select + "WHERE e.EmployeeCode IN @employeeCodes AND ISNULL(e.Active, 0) = @active " +
-                "AND (@country IS NULL OR e.LocationCode IN (SELECT LocationCode FROM Location WHERE CountryCode = @country)) " +
                 "AND (@departmentCode IS NULL OR e.DepartmentCode = @departmentCode) AND (@sectionCode IS NULL OR e.SectionCode = @sectionCode) " +
                 "AND " + (empNotTask ? "NOT " : "") + "EXISTS (SELECT 1 FROM EmployeeTask t WHERE t.EmployeeCode = e.EmployeeCode " +
                 "AND (@taskDate IS NULL OR @taskDate BETWEEN t.StartDate AND ISNULL(t.EndDate, t.StartDate)))",
-                new { employeeCodes, country = string.IsNullOrEmpty(country) ? null : country, active,
+                new { employeeCodes, active,
                     departmentCode = string.IsNullOrEmpty(departmentCode) ? null : departmentCode, sectionCode = string.IsNullOrEmpty(sectionCode) ? null : sectionCode, taskDate });
 
         /// <summary>The employee's team: the active employees of the same section, the employee left out.</summary>

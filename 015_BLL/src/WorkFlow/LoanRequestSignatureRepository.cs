@@ -9,5 +9,7 @@ namespace BLL.WorkFlow
         }
 
         protected override string SignatureTable => "WF_LoanRequestSignature";
+
+        protected override string SignerColumn => "UserId";
     }
 }

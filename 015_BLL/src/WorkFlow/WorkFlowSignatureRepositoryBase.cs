@@ -18,13 +18,16 @@ namespace BLL.WorkFlow
         /// <summary>The signature table of the request type.</summary>
         protected abstract string SignatureTable { get; }
 
+        /// <summary>The signature table's column of the signatory.</summary>
+        protected virtual string SignerColumn => "UserCode";
+
         /// <summary>The signatures waiting for the user: the user's turn and not closed yet.</summary>
         public virtual int GetCountByUser(int userCode, int requestTypeId)
         {
             using (var connection = new SqlConnection(ConnectionString))
             {
                 return connection.ExecuteScalar<int>(
-                    "SELECT COUNT(1) FROM " + SignatureTable + " WHERE UserCode = @UserCode AND Turn = 0 AND ISNULL(Closed, 0) = 0",
+                    "SELECT COUNT(1) FROM " + SignatureTable + " WHERE " + SignerColumn + " = @UserCode AND Turn = 0 AND ISNULL(Closed, 0) = 0",
                     new { UserCode = userCode });
             }
         }
