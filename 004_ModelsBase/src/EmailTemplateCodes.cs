@@ -4,7 +4,8 @@ namespace Models.Base
     public enum EmailTemplateCodes
     {
         None = 0,
-        Aask = 1,
+        // 1 is AdminComm's transaction content template type (AC_TransactionTemplate): the ask takes the first number free in both enums.
+        Aask = 451,
         AddOrientation = 3,
         AddOverTimeSymphonyRequest = 4,
         AddSecurityUserEmailTemplate = 5,
