@@ -49,8 +49,29 @@ INSERT INTO Department (DepartmentCode, Name, Arabic_Name) VALUES (N'1', N'Admin
 GO
 INSERT INTO Section (SectionCode, Name, Arabic_Name, DepartmentCode, LocationCode) VALUES (N'1', N'Administration', N'الإدارة', N'1', 1)
 GO
-INSERT INTO Employee (EmployeeCode, English_Name, Arabic_Name, Active, LocationCode, DepartmentCode, SectionCode)
-VALUES (1, N'Administrator', N'مدير النظام', 1, 1, N'1', N'1')
+-- The positions (the promotion signature reads the employee's position's salary limits; Recruitment and BasicData list
+-- them); the employee holds the first.
+INSERT INTO Position (PositionCode, Name, Arabic_Name, MinimumSalary, MaximumSalary) VALUES
+    (N'1', N'General manager', N'المدير العام', 10000, 40000),
+    (N'2', N'Human resources officer', N'أخصائي موارد بشرية', 5000, 15000),
+    (N'3', N'Accountant', N'محاسب', 5000, 15000)
+GO
+INSERT INTO Employee (EmployeeCode, English_Name, Arabic_Name, Active, LocationCode, DepartmentCode, SectionCode, PositionCode)
+VALUES (1, N'Administrator', N'مدير النظام', 1, 1, N'1', N'1', N'1')
+GO
+
+-- The employee's salary items (the basic salary, band 1, and a housing allowance, both counted in the basic salary with
+-- allowances that the overtime cost and the loan limit read: Basis.SystemEffect) and his annual vacation balance of this
+-- year and the next, 30 days each month (VacationDue, read by month by the vacation requests).
+INSERT INTO Basis (BandCode, Name, Arabic_Name, IsDeduction, SystemEffect) VALUES
+    (1, N'Basic salary', N'الراتب الأساسي', 0, 1),
+    (2, N'Housing allowance', N'بدل السكن', 0, 1)
+GO
+INSERT INTO EmployeeBasis (EmployeeCode, BandCode, ItemValue) VALUES (1, 1, 10000), (1, 2, 2500)
+GO
+INSERT INTO VacationDue (EmployeeCode, PYear, PreviousBalance, YearDue, Consumed, Remaining, AnnualBalance1, AnnualBalance2, AnnualBalance3,
+    AnnualBalance4, AnnualBalance5, AnnualBalance6, AnnualBalance7, AnnualBalance8, AnnualBalance9, AnnualBalance10, AnnualBalance11, AnnualBalance12)
+SELECT 1, YEAR(GETDATE()) + y.n, 0, 30, 0, 30, 30, 30, 30, 30, 30, 30, 30, 30, 30, 30, 30, 30 FROM (VALUES (0), (1)) AS y (n)
 GO
 
 -- The privileges: every value of the privilege enums and classes whose members the screens pass to CheckAuthorization
@@ -1143,6 +1164,17 @@ INSERT INTO SecurityPrivilege (ID, DescriptionAR, DescriptionEN) VALUES
     (52005, N'NavigationMenuItems.Wf_RequisitionFormRequestList', N'NavigationMenuItems.Wf_RequisitionFormRequestList'),
     (56001, N'Actions.ViewAttendanceSheet', N'Actions.ViewAttendanceSheet'),
     (56002, N'Actions.EditAttendanceSheet', N'Actions.EditAttendanceSheet')
+GO
+
+-- The privilege codes screens check as plain numbers outside those enums: saving the user settings (UserSettings + 1), a
+-- vacation request out of the acceptable request dates, the contract renewal request's employees and the salary advance signature's.
+INSERT INTO SecurityPrivilege (ID, DescriptionAR, DescriptionEN)
+SELECT v.ID, v.Name, v.Name FROM (VALUES
+    (11901, N'ActionAuthorization.CreateRequestOutOfAcceptableRequestDate'), (15364, N'WorkFlow.RenewContractRequest: employees'),
+    (15367, N'WorkFlow.RenewContractRequest: save employees'), (15525, N'WorkFlow.SalaryAdvanceRequestSignature: form'),
+    (15526, N'WorkFlow.SalaryAdvanceRequestSignature: save'), (24006, N'SecurityPrivilege.UserSettings: save')
+) AS v (ID, Name)
+WHERE NOT EXISTS (SELECT 1 FROM SecurityPrivilege p WHERE p.ID = v.ID)
 GO
 
 -- The group Administrators holds every privilege; its user admin (password admin123, kept as

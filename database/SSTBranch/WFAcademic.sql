@@ -47,6 +47,14 @@ UPDATE WF_RequestType SET IsMasterRequest = 1, ReportViewPrivilegeId = CASE Requ
 WHERE RequestTypeId IN (1, 8, 62, 76, 101, 104, 105, 106, 107, 114)
 GO
 
+-- Each academic request type is marked as one by a setting of the academic requests category (5) naming it: the settings
+-- screen's academic tab and the Dashboard's academic requests chart take the request types these settings name.
+INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode, RequestTypeId, DescriptionAr, DescriptionEn)
+SELECT N'AcademicRequestType' + CAST(r.RequestTypeId AS NVARCHAR(10)), N'true', 5, r.RequestTypeId, N'طلب أكاديمي: ' + r.RequestTypeName,
+    N'Academic request: ' + r.RequestTypeNameEn FROM WF_RequestType r
+WHERE r.IsMasterRequest = 1 AND NOT EXISTS (SELECT 1 FROM ConfigParameter c WHERE c.ConfigCategoryCode = 5 AND c.RequestTypeId = r.RequestTypeId)
+GO
+
 IF OBJECT_ID(N'WF_Track', 'U') IS NULL
 CREATE TABLE WF_Track (
     TrackId INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
