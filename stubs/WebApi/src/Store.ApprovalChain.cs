@@ -129,6 +129,24 @@ namespace WebApi
             },
             new Chain
             {
+                // the Workflow API's master requests signed on the Personal API's master request signatures: purchases (67) and
+                // the salary advance (100) a follow request files
+                Name = "Workflow/MasterRequests", RequestFamilies = new[] { "ERPReportsApi/PurchasesRequest", "Workflow/SalaryAdvanceRequest" },
+                SignatureFamily = "Personal/MasterRequestsSignatures",
+                RequestId = "MasterRequestCode", Signatures = "WfMasterRequestsSignatures", SignatureId = "MasterRequestSignatureCode",
+                Employee = "EmployeeCode", Creator = "CreatedBy", RequestType = "RequestTypeCode", Navigation = "MasterRequestCodeNavigation"
+            },
+            new Chain
+            {
+                // the transfer requests (23), whose signature screen asks for the type 85
+                Name = "Workflow/ClientMasterRequests", RequestFamilies = new[] { "Workflow/ClientTransferRequest" },
+                SignatureFamily = "Workflow/ClientMasterRequestsSignatures",
+                RequestId = "MasterRequestCode", Signatures = "WfMasterRequestsSignatures", SignatureId = "MasterRequestSignatureCode",
+                Employee = "EmployeeCode", Creator = "CreatedBy", RequestType = "RequestTypeCode", Navigation = "MasterRequestCodeNavigation",
+                SignedAs = new Dictionary<int, int> { [(int)Models.Base.RequestType.TransferRequest] = (int)Models.Base.RequestType.ClientTransferRequest }
+            },
+            new Chain
+            {
                 Name = "Attendance/OverTime", RequestFamilies = new[] { "Attendance/OverTimeRequest" }, SignatureFamily = "Attendance/OverTimeRequestSignature",
                 RequestId = "OverTimeRequestId", Signatures = "WfOverTimeRequestSignatures", SignatureId = "OverTimeRequestSignatureId",
                 Employee = "EmployeeId", Creator = "RecordAddBy", Navigation = "OverTimeRequest", Type = (int)Models.Base.RequestType.OverTimeRequest,
@@ -166,6 +184,22 @@ namespace WebApi
             if (chain != null && route.Kind == "write" && body is JArray many && route.AnswerElement == route.BodyElement)
                 return new JArray(many.OfType<JObject>().ToList().Select(p => JObject.Parse(SaveRequest(chain, route, ids, scope, new Dictionary<string, string>(), p, actionBy,
                     connectionString, language)))).ToString(Formatting());
+            var advances = Chains.First(c => c.Name == "Workflow/MasterRequests");
+            if (string.Equals(route.Family, "Workflow/FollowRequest", StringComparison.OrdinalIgnoreCase) && route.Action == "AddFollowRequestSalaryAdvance" && body is JObject follow)
+            {
+                // the salary advance a follow request files: a master request of type 100 on its track
+                var saved = new Route { Method = route.Method, Segments = new[] { "Workflow", "SalaryAdvanceRequest" }, Family = "Workflow/SalaryAdvanceRequest", Kind = "write",
+                    Shape = "item", AnswerType = "ApiMasterRequestsModel", BodyType = "ApiMasterRequestsModel", IdProperties = new[] { advances.RequestId } };
+                var advance = new JObject { ["EmployeeCode"] = Get(follow, "EmployeeCode"), ["FollowRequestCode"] = Get(follow, "FollowRequestCode"), ["MainType"] = 0,
+                    ["RequestTypeCode"] = (int)Models.Base.RequestType.SalaryAdvanceRequest, ["CreatedBy"] = int.TryParse(actionBy, out int by) ? by : 0, ["RequestDate"] = DateTime.Now };
+                return (string)JObject.Parse(SaveRequest(advances, saved, saved.IdProperties, scope, new Dictionary<string, string>(), advance, actionBy, connectionString, language))[advances.RequestId];
+            }
+            if (string.Equals(route.Family, "Workflow/FollowRequest", StringComparison.OrdinalIgnoreCase) && route.Action == "GetPrepareForSignatureSave")
+            {
+                var asked = Requests(advances, scope).FirstOrDefault(p => Same(Get(p, advances.RequestId), keys.Values.FirstOrDefault() ?? query["id"]));
+                return asked == null ? string.Empty : new JObject { ["MasterRequest"] = asked.DeepClone(), ["EmployeeInfoNavigations"] = JObject.FromObject(
+                    new EmployeeRepository(connectionString, language).GetEmpMiniInfo((int?)Get(asked, advances.Employee) ?? 0) ?? new object()) }.ToString(Formatting());
+            }
             if (chain != null && route.Action != "CancelRequest")
                 return route.Kind == "write" && route.Action.Length == 0 && body is JObject request ? SaveRequest(chain, route, ids, scope, keys, request, actionBy, connectionString, language) : null;
             chain = chain ?? Chains.FirstOrDefault(c => string.Equals(c.SignatureFamily, route.Family, StringComparison.OrdinalIgnoreCase));
@@ -179,7 +213,7 @@ namespace WebApi
                     return Sign(chain, scope, body as JObject, actionBy, connectionString, language).ToString();
                 case "GetRequestSignaturesByUser":
                 case "GetOverTimeRequestFinalSignaturesByUser":
-                    return Page(SignaturesOf(chain, scope, body as JObject), body);
+                    return route.Shape == "list" ? new JArray(SignaturesOf(chain, scope, body as JObject)).ToString(Formatting()) : Page(SignaturesOf(chain, scope, body as JObject), body);
                 // a request's signature rows (GetMasterRequestsSignatures/{id}, GetLoanRequestsSignature/{id}, ...)
                 case var action when route.Shape == "list" && key != null && action.Contains("Signature"):
                     return new JArray(Requests(chain, scope).Where(p => Same(Get(p, chain.RequestId), key)).SelectMany(p => Rows(chain, p)).Select(p => p.DeepClone())).ToString(Formatting());
