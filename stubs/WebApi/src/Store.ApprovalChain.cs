@@ -58,6 +58,8 @@ namespace WebApi
             public string[] Lists = new string[0];
             /// <summary>The property of the details answer holding the signature row whose turn it is.</summary>
             public string OpenRow;
+            /// <summary>The property of a saved request that holds its creator's user (branch database), where its signature form reads it.</summary>
+            public string CreatorNavigation;
         }
 
         private const byte Approved = 1, TurnNow = 0, TurnDone = 1, TurnWaiting = 2;
@@ -134,7 +136,8 @@ namespace WebApi
                 Name = "Workflow/MasterRequests", RequestFamilies = new[] { "ERPReportsApi/PurchasesRequest", "Workflow/SalaryAdvanceRequest" },
                 SignatureFamily = "Personal/MasterRequestsSignatures",
                 RequestId = "MasterRequestCode", Signatures = "WfMasterRequestsSignatures", SignatureId = "MasterRequestSignatureCode",
-                Employee = "EmployeeCode", Creator = "CreatedBy", RequestType = "RequestTypeCode", Navigation = "MasterRequestCodeNavigation"
+                Employee = "EmployeeCode", Creator = "CreatedBy", RequestType = "RequestTypeCode", Navigation = "MasterRequestCodeNavigation",
+                CreatorNavigation = "CreatedByNavigation"
             },
             new Chain
             {
@@ -143,7 +146,8 @@ namespace WebApi
                 SignatureFamily = "Workflow/ClientMasterRequestsSignatures",
                 RequestId = "MasterRequestCode", Signatures = "WfMasterRequestsSignatures", SignatureId = "MasterRequestSignatureCode",
                 Employee = "EmployeeCode", Creator = "CreatedBy", RequestType = "RequestTypeCode", Navigation = "MasterRequestCodeNavigation",
-                SignedAs = new Dictionary<int, int> { [(int)Models.Base.RequestType.TransferRequest] = (int)Models.Base.RequestType.ClientTransferRequest }
+                SignedAs = new Dictionary<int, int> { [(int)Models.Base.RequestType.TransferRequest] = (int)Models.Base.RequestType.ClientTransferRequest },
+                CreatorNavigation = "CreatedByNavigation"
             },
             new Chain
             {
@@ -299,6 +303,10 @@ namespace WebApi
             Write(route, ids, family, key, data, actionBy);
             var stored = existing?.Data ?? family.Items.Last().Data;
             AttachTrack(chain, stored, connectionString, language);
+            if (chain.CreatorNavigation != null)
+                using (var connection = new System.Data.SqlClient.SqlConnection(connectionString))
+                    stored[chain.CreatorNavigation] = JObject.FromObject(Dapper.SqlMapper.QueryFirstOrDefault<Models.Common.SecurityUserModel>(connection,
+                        "SELECT SecurityUserCode, UserName, Name, Arabic_Name, EmployeeCode FROM SecurityUser WHERE SecurityUserCode = @user", new { user = (int?)Get(stored, chain.Creator) ?? 0 }) ?? new Models.Common.SecurityUserModel());
             if (newRows)
                 MakeRows(chain, scope, stored, steps);
             var notify = Signers(chain, stored, connectionString, language);
