@@ -60,10 +60,10 @@ namespace Models.Base
         /// <summary>The branch's own settings, by key.</summary>
         public Dictionary<ClientKeySetting, string> AppSettings { get; set; } = new Dictionary<ClientKeySetting, string>();
 
-        /// <summary>The setting's value, or null when the branch has none under this key.</summary>
+        /// <summary>The setting's value, else the application's setting (appSettings) of that name, or null when neither has one.</summary>
         public string GetAppSettingByKey(ClientKeySetting key)
         {
-            return AppSettings != null && AppSettings.TryGetValue(key, out var value) ? value : null;
+            return AppSettings != null && AppSettings.TryGetValue(key, out var value) ? value : System.Configuration.ConfigurationManager.AppSettings[key.ToString()];
         }
     }
 }

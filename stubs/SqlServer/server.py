@@ -607,6 +607,7 @@ def map_pg_error(e, names, db):
 
 RE_USE = re.compile(r'^\s*USE\s+(?:\[([^\]]+)\]|"([^"]+)"|(\w+))\s*;?\s*$', re.I)
 RE_TX = re.compile(r'^\s*(BEGIN|COMMIT|ROLLBACK)(?:\s+(?:TRAN|TRANSACTION|WORK))?(?:\s+\w+)?\s*;?\s*$', re.I)
+RE_BACKUP = re.compile(r'''^\s*BACKUP\s+DATABASE\s+(?:\[([^\]]+)\]|"?(\w+)"?)\s+TO\s+DISK\s*=\s*N?'?(.+?)'?\s*;?\s*$''', re.I)
 RE_NOCOUNT = re.compile(r'^\s*SET\s+NOCOUNT\s+(ON|OFF)\s*;?\s*$', re.I)
 RE_SETOPT = re.compile(r'^\s*SET\s+(ANSI_\w+|QUOTED_IDENTIFIER|ARITHABORT|ARITHIGNORE|CONCAT_NULL_YIELDS_NULL|'
                        r'NUMERIC_ROUNDABORT|XACT_ABORT|IMPLICIT_TRANSACTIONS|DATEFIRST|DATEFORMAT|LANGUAGE|LOCK_TIMEOUT|'
@@ -919,6 +920,21 @@ class Executor:
         else:
             raise SqlError(50000, 'unknown node %r' % (node,))
 
+    def backup(self, dbname, disk):
+        """BACKUP DATABASE ... TO DISK: the database's dump (pg_dump) written to the file; a relative path (one starting with
+        a backslash too) is taken under the server's own folder backup/, as SQL Server takes it under its backup directory."""
+        found = resolve_db(dbname)
+        if found is None:
+            raise SqlError(911, 'Database \'%s\' does not exist. Make sure that the name is entered correctly.' % dbname)
+        path = disk.replace('\\', '/')
+        if not os.path.isabs(path) or disk.startswith('\\'):
+            path = os.path.join(DATA, 'backup', path.lstrip('/'))
+        os.makedirs(os.path.dirname(path), exist_ok=True)
+        p = subprocess.run(['/usr/lib/postgresql/15/bin/pg_dump', '-h', DATA, '-p', str(PG_PORT), '-U', 'postgres', '-d', found[0], '-f', path],
+                           stdout=subprocess.PIPE, stderr=subprocess.STDOUT, text=True)
+        if p.returncode != 0:
+            raise SqlError(3201, 'Cannot open backup device \'%s\'. %s' % (disk, p.stdout.strip()))
+
     def run_tx(self, action, sink):
         action = action.lower()
         if action.startswith('begin'):
@@ -944,6 +960,11 @@ class Executor:
         m = RE_TX.match(sql)
         if m and (m.group(1).upper() != 'BEGIN' or re.search(r'TRAN', sql, re.I)):
             self.run_tx(m.group(1), sink)
+            return
+        m = RE_BACKUP.match(sql)
+        if m:
+            self.backup(m.group(1) or m.group(2), m.group(3).replace("''", "'"))
+            sink.done(0)
             return
         m = RE_NOCOUNT.match(sql)
         if m:

@@ -1428,7 +1428,9 @@ class Translator:
             return self.exec_(items, x, ctx)
         elif u in ('PRINT', 'RAISERROR', 'DBCC', 'CHECKPOINT', 'WAITFOR', 'DEALLOCATE', 'GRANT', 'DENY', 'REVOKE'):
             return None
-        elif u in ('BACKUP', 'RESTORE'):
+        elif u == 'BACKUP':
+            return Stmt(emit_plain(items), 'other')
+        elif u == 'RESTORE':
             return Stmt('DO $$BEGIN END$$', 'other')
         elif u == 'USE':
             return Stmt(emit_plain(items), 'other')
