@@ -60,10 +60,12 @@ namespace Models.Base
         /// <summary>The branch's own settings, by key.</summary>
         public Dictionary<ClientKeySetting, string> AppSettings { get; set; } = new Dictionary<ClientKeySetting, string>();
 
-        /// <summary>The setting's value, else the application's setting (appSettings) of that name, or null when neither has one.</summary>
+        /// <summary>The setting's value, or null when the branch has none under this key; the backup folder, where the branch has none, is the site's setting (appSettings).</summary>
         public string GetAppSettingByKey(ClientKeySetting key)
         {
-            return AppSettings != null && AppSettings.TryGetValue(key, out var value) ? value : System.Configuration.ConfigurationManager.AppSettings[key.ToString()];
+            if (key == ClientKeySetting.BackupAndRestoreDir && (AppSettings == null || !AppSettings.ContainsKey(key)))
+                return System.Configuration.ConfigurationManager.AppSettings[key.ToString()];
+            return AppSettings != null && AppSettings.TryGetValue(key, out var value) ? value : null;
         }
     }
 }
