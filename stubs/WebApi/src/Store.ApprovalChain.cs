@@ -1,6 +1,7 @@
 // Stand-in for the client's web APIs (the product's own backend, ClientApi.*): its approval chain of the API request
-// screens (the WFAcademic requests of the PsyPortal API, the loan and permission requests of the ERP API, the combined vacation
-// requests of the Workflow API, the overtime requests of the Attendance API), written from their callers.
+// screens (the WFAcademic requests of the PsyPortal API, the loan and permission requests of the ERP API, the combined vacation,
+// transfer, purchases and salary advance requests of the Workflow API, the overtime requests of the Attendance API), written
+// from their callers.
 // A request saved is given its track (the request's TrackCode, or the employee's / request type's default track of the
 // branch database: WF_Track, WF_TrackDetail, WF_EmployeeTrack, the tables the site's own track screens and mails read) and
 // one signature row per step of it, its signer the step's user or whoever fills its user type for the employee
