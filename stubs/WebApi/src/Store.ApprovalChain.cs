@@ -1,7 +1,7 @@
 // Stand-in for the client's web APIs (the product's own backend, ClientApi.*): its approval chain of the API request
 // screens (the WFAcademic requests of the PsyPortal API, the loan and permission requests of the ERP API, the combined vacation,
-// transfer, purchases and salary advance requests of the Workflow API, the overtime requests of the Attendance API), written
-// from their callers.
+// transfer, purchases, business trip and salary advance requests of the Workflow API, the overtime requests of the Attendance
+// API), written from their callers.
 // A request saved is given its track (the request's TrackCode, or the employee's / request type's default track of the
 // branch database: WF_Track, WF_TrackDetail, WF_EmployeeTrack, the tables the site's own track screens and mails read) and
 // one signature row per step of it, its signer the step's user or whoever fills its user type for the employee
@@ -132,9 +132,9 @@ namespace WebApi
             },
             new Chain
             {
-                // the Workflow API's master requests signed on the Personal API's master request signatures: purchases (67) and
-                // the salary advance (100) a follow request files
-                Name = "Workflow/MasterRequests", RequestFamilies = new[] { "ERPReportsApi/PurchasesRequest", "Workflow/SalaryAdvanceRequest" },
+                // the Workflow API's master requests signed on the Personal API's master request signatures: purchases (67),
+                // business trips (82) and the salary advance (100) a follow request files
+                Name = "Workflow/MasterRequests", RequestFamilies = new[] { "ERPReportsApi/PurchasesRequest", "Workflow/TaskForceRequest", "Workflow/SalaryAdvanceRequest" },
                 SignatureFamily = "Personal/MasterRequestsSignatures",
                 RequestId = "MasterRequestCode", Signatures = "WfMasterRequestsSignatures", SignatureId = "MasterRequestSignatureCode",
                 Employee = "EmployeeCode", Creator = "CreatedBy", RequestType = "RequestTypeCode", Navigation = "MasterRequestCodeNavigation",
