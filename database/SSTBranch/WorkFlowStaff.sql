@@ -492,6 +492,53 @@ SELECT t.TrackId, 1, 1 FROM WF_Track t
 WHERE t.IsDefault = 1 AND t.RequestTypeId IN (23, 82, 100) AND NOT EXISTS (SELECT 1 FROM WF_TrackDetail d WHERE d.TrackId = t.TrackId)
 GO
 
+-- The other request types whose signature screens read their type (RequestTypeInt of each screen), each with a default track
+-- of one step signed by the user admin.
+SET IDENTITY_INSERT WF_RequestType ON
+GO
+INSERT INTO WF_RequestType (RequestTypeId, RequestTypeName, RequestTypeNameEn, NotifSignCountAction, NotifSignCountController, NotifSignCountArea, IsApi)
+SELECT v.Id, v.NameAr, v.NameEn, N'Index', v.Screen, N'WorkFlow', 1 FROM (VALUES
+    (14, N'طلب مكافأة', N'Bonus request', N'BonusRequestSignature'),
+    (15, N'طلب نقل إلى فرع', N'Branch transfer request', N'BranchTransferRequestSignature'),
+    (24, N'طلب إجازة', N'Vacation request', N'ClientVacationsRequestSignature'),
+    (33, N'طلب تفويض', N'Delegation request', N'EmployeeDelegationRequestSignature'),
+    (37, N'طلب منطقة بصمة', N'Fingerprint area request', N'FingerAreaEmployeeRequestSignature'),
+    (42, N'طلب تغيير بيانات موظف', N'Change of employee data request', N'ChangeEmployeeDataRequestSignature'),
+    (43, N'طلب سكن', N'Housing request', N'HousingEmployeeRequestSignature'),
+    (44, N'طلب خطاب تعريف', N'Introduction letter request', N'IntroductionLetterRequestSignature'),
+    (45, N'طلب تسجيل في التأمين الطبي', N'Medical insurance registration request', N'MedicalInsuranceRegisterRequestSignature'),
+    (46, N'طلب صيانة', N'Maintenance request', N'MaintenanceRequestSignature'),
+    (47, N'طلب ميزانية قوى عاملة', N'Manpower budget request', N'ManpowerBudgetRequestSignature'),
+    (48, N'طلب طباعة بطاقة عمل', N'Business card printing request', N'PrintBusinessCardRequestSignature'),
+    (53, N'طلب تعيين مرشح', N'Candidate hiring request', N'HireCandidateRequestSignature'),
+    (54, N'طلب وظيفة جديدة', N'New job request', N'NewJobRequestSignature'),
+    (56, N'طلب مشتريات موحد', N'Consolidated purchases request', N'ConslidatedPurchasesRequestSignature'),
+    (59, N'طلب تكليف', N'Assignment request', N'AssignmentRequestSignature'),
+    (60, N'طلب تجديد عقد', N'Contract renewal request', N'RenewContractRequestSignature'),
+    (68, N'طلب تعويض مصروفات', N'Reimbursement request', N'ReimbursementRequestSignature'),
+    (75, N'طلب ابتعاث', N'Scholarship request', N'ScholarshipRequestSignature'),
+    (77, N'طلب رعاية اجتماعية', N'Social care request', N'SocialCareRequestSignature'),
+    (86, N'طلب نقل من إدارة', N'Transfer from department request', N'TransferRequestFromDepartmentSignature'),
+    (88, N'طلب سيارة', N'Vehicle request', N'VehicleRequestSignature'),
+    (109, N'طلب عودة للعمل', N'Back to work request', N'BackToWorkRequestSignature'),
+    (111, N'طلب تغيير قسم أو إدارة', N'Change of section or department request', N'ChangeSectionDepartRequestSignature'),
+    (112, N'طلب ترقية', N'Promotion request', N'ClientPromotionsRequestSignature'),
+    (113, N'طلب انتداب', N'Business trip request', N'ClientTaskForceRequestSignature'),
+    (116, N'طلب قسم أو إدارة جديدة', N'New section or department request', N'NewSectionDepartRequestSignature')
+) AS v (Id, NameAr, NameEn, Screen)
+WHERE NOT EXISTS (SELECT 1 FROM WF_RequestType r WHERE r.RequestTypeId = v.Id)
+GO
+SET IDENTITY_INSERT WF_RequestType OFF
+GO
+INSERT INTO WF_Track (TrackName, TrackNameEn, RequestTypeId, IsDefault)
+SELECT N'المسار الافتراضي', N'Default track', v.Id, 1 FROM (VALUES (14), (15), (24), (33), (37), (42), (43), (44), (45), (46), (47), (48), (53), (54), (56), (59), (60), (68), (75), (77), (86), (88), (109), (111), (112), (113), (116)) AS v (Id)
+WHERE NOT EXISTS (SELECT 1 FROM WF_Track t WHERE t.RequestTypeId = v.Id AND t.IsDefault = 1)
+GO
+INSERT INTO WF_TrackDetail (TrackId, StepNumber, UserId)
+SELECT t.TrackId, 1, 1 FROM WF_Track t
+WHERE t.IsDefault = 1 AND t.RequestTypeId IN (14, 15, 24, 33, 37, 42, 43, 44, 45, 46, 47, 48, 53, 54, 56, 59, 60, 68, 75, 77, 86, 88, 109, 111, 112, 113, 116) AND NOT EXISTS (SELECT 1 FROM WF_TrackDetail d WHERE d.TrackId = t.TrackId)
+GO
+
 INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode, DescriptionAr, DescriptionEn)
 SELECT N'RedirectLinkText', N'Open the request', 4, N'نص رابط التوقيع', N'Text of the signature link in the notices'
 WHERE NOT EXISTS (SELECT 1 FROM ConfigParameter WHERE ConfigKey = N'RedirectLinkText')
