@@ -6,7 +6,6 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
-using System.Web.SessionState;
 using Dapper;
 using ERPWeb.Areas.AdminComm.Controllers;
 using ERPWeb.Models;
@@ -58,11 +57,7 @@ namespace HRSuite.Tests
 
         private static T Open<T>(T controller, int? authorityCode, int authorityKind = 3, int acMode = 0) where T : Controller
         {
-            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
-            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("empfeature", new SessionStateItemCollection(),
-                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
-            context.Session["BranchAppConnection"] = Branch;
-            context.Session["LoggedUser"] = new LoggedUser
+            var user = new LoggedUser
             {
                 UserCode = 1, UserName = "admin", EmployeeCode = Emp, LocationCode = Loc, UserPrivileges = Enumerable.Range(1, 60000).ToList(), ACAuthorityCode = acMode == 0 ? Ac : 0,
                 UserAuthorities = authorityCode.HasValue ? new List<UserAuthorityModel> { new UserAuthorityModel { AuthorityCode = authorityCode.Value, AuthorityKind = authorityKind, AuthoritySerial = "S", LocationCode = Loc } } : null,
@@ -73,12 +68,8 @@ namespace HRSuite.Tests
                     TempArchiveFolder = "empfeature-temp-" + Run + "/"
                 }
             };
-            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc, ACMode = acMode };
-            HttpContext.Current = context;
-            var request = new RequestContext(new Hosted(context), new RouteData());
-            controller.ControllerContext = new ControllerContext(request, controller);
-            controller.Url = new UrlHelper(request, new RouteCollection());
-            return controller;
+            SignedIn.Begin("empfeature", user, Branch, settings: new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc, ACMode = acMode });
+            return SignedIn.Open(controller, new RouteCollection(), new Hosted(HttpContext.Current));
         }
 
         /// <summary>A new employee's transaction saved on the employees' transactions screen; its code.</summary>

@@ -3,8 +3,6 @@ using System.IO;
 using System.Net;
 using System.Web;
 using System.Web.Mvc;
-using System.Web.Routing;
-using System.Web.SessionState;
 using BLL.Housing.Services;
 using ERPWeb.Areas.Meeting;
 using ERPWeb.Areas.Training.Services;
@@ -16,6 +14,7 @@ using Models.SSTWebClients;
 using SST.Integration;
 using Xunit;
 using static HRSuite.Tests.JsonAnswer;
+using static HRSuite.Tests.SignedIn;
 
 namespace HRSuite.Tests
 {
@@ -27,18 +26,6 @@ namespace HRSuite.Tests
     public class Part002AdminCommTests
     {
         private const string UnAuthorized = "Security/UnAuthorized";
-
-        private static T Open<T>(T controller, LoggedUser user) where T : Controller
-        {
-            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
-            var session = new HttpSessionStateContainer("test", new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true,
-                HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
-            SessionStateUtility.AddHttpSessionStateToContext(context, session);
-            context.Session["LoggedUser"] = user;
-            HttpContext.Current = context;
-            controller.ControllerContext = new ControllerContext(new RequestContext(new HttpContextWrapper(context), new RouteData()), controller);
-            return controller;
-        }
 
         private static LoggedUser User(params int[] privileges)
         {

@@ -1,14 +1,12 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Web;
 using System.Web.Mvc;
-using System.Web.Routing;
-using System.Web.SessionState;
 using Models.AdminComm;
 using Models.AdminComm.Constants;
 using Models.Base.Resources;
 using Models.Common;
 using Xunit;
+using static HRSuite.Tests.SignedIn;
 
 namespace HRSuite.Tests
 {
@@ -17,18 +15,6 @@ namespace HRSuite.Tests
     public class Part002AdminCommTransactionTests
     {
         private const string UnAuthorized = "Security/UnAuthorized";
-
-        private static T Open<T>(T controller, LoggedUser user) where T : Controller
-        {
-            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
-            var session = new HttpSessionStateContainer("test", new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true,
-                HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
-            SessionStateUtility.AddHttpSessionStateToContext(context, session);
-            context.Session["LoggedUser"] = user;
-            HttpContext.Current = context;
-            controller.ControllerContext = new ControllerContext(new RequestContext(new HttpContextWrapper(context), new RouteData()), controller);
-            return controller;
-        }
 
         private static LoggedUser User(params int[] privileges) => new LoggedUser { UserCode = 7, UserPrivileges = new List<int>(privileges) };
 

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using System.IO;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
-using System.Web.SessionState;
 using BLL.Appraisal;
 using Dapper;
 using ERPWeb.Areas.Appraisal.Controllers;
@@ -66,26 +64,16 @@ namespace HRSuite.Tests
         /// <summary>The controller in a request whose session holds the branch database and admin, as the employee given (1: the section's manager).</summary>
         private static T Open<T>(T controller, int employeeCode = 1) where T : Controller
         {
-            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
-            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("flow", new SessionStateItemCollection(),
-                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
-            context.Session["BranchAppConnection"] = Branch;
-            context.Session["LoggedUser"] = new LoggedUser
+            var user = new LoggedUser
             {
                 UserCode = 1, UserName = "admin", IsAdmin = 1, EmployeeCode = employeeCode, LocationCode = 1, SelectedBranchId = 1, UserPrivileges = Enumerable.Range(1, 60000).ToList(),
                 SelectedBranch = new BranchModel { BranchId = 1, Name = "Main", BranchAppConnection = Branch }, UserEmployees = new List<int> { 1 }, Client = new ClientModel { ClientCode = 1 }
             };
-            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
-            HttpContext.Current = context;
-            var request = new RequestContext(new HttpContextWrapper(context), new RouteData());
-            controller.ControllerContext = new ControllerContext(request, controller);
-            controller.Url = new UrlHelper(request, new RouteCollection());
-            return controller;
+            SignedIn.Begin("flow", user, Branch);
+            return SignedIn.Open(controller, new RouteCollection());
         }
 
         private static DataSourceRequest All => new DataSourceRequest { Page = 1, PageSize = 1000 };
-
-        private static List<T> Rows<T>(ActionResult result) => ((DataSourceResult)Assert.IsType<JsonResult>(result).Data).Data.Cast<T>().ToList();
 
         private static EmployeeEvaluationItemController Evaluation() => Open(new EmployeeEvaluationItemController(new EmployeeEvaluationAppService(), new EmployeeEvaluationItemAppService(),
             new DepartmentRelationshipAppService(), new DepartmentAppraisalElementAppService(), new EvaluationTypeAppService(), new EmployeePrivilegeAppService(),

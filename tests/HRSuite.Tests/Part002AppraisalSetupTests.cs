@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using System.IO;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
-using System.Web.Routing;
-using System.Web.SessionState;
 using BLL.Appraisal;
 using Dapper;
 using ERPWeb.Areas.Appraisal.Controllers;
@@ -32,22 +29,13 @@ namespace HRSuite.Tests
 
         private static readonly string Run = Guid.NewGuid().ToString("N").Substring(0, 8);
 
-        private static DataSourceRequest All => new DataSourceRequest { Page = 1, PageSize = 100000 };
-
         private static T Open<T>(T controller) where T : Controller
         {
-            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
-            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("appraisal", new SessionStateItemCollection(),
-                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
             var user = new LoggedUser { UserCode = 1, UserName = "admin", IsAdmin = 1, IsSST = true, EmployeeCode = 1, LocationCode = 1, SelectedBranchId = 1,
                 SelectedBranch = new BranchModel { BranchId = 1, Name = "Main", BranchAppConnection = Branch }, UserPrivileges = Enumerable.Range(1, 60000).ToList(),
                 UserEmployees = new List<int> { 1 }, Client = new ClientModel { ClientCode = 1 } };
-            context.Session["BranchAppConnection"] = Branch;
-            context.Session["LoggedUser"] = user;
-            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
-            HttpContext.Current = context;
-            controller.ControllerContext = new ControllerContext(new RequestContext(new HttpContextWrapper(context), new RouteData()), controller);
-            return controller;
+            SignedIn.Begin("appraisal", user, Branch);
+            return SignedIn.Open(controller);
         }
 
         private static int Sql(string sql, object parameters = null)
@@ -55,8 +43,6 @@ namespace HRSuite.Tests
             using (var connection = new SqlConnection(Branch))
                 return connection.ExecuteScalar<int>(sql, parameters);
         }
-
-        private static List<T> Rows<T>(ActionResult result) => ((DataSourceResult)Assert.IsType<JsonResult>(result).Data).Data.Cast<T>().ToList();
 
         private static int Category(string name, bool forManager = false) =>
             Sql("INSERT INTO AppraisalCategory (Name, Arabic_Name, IsCalculated, IsForManager) VALUES (@name, @name, 0, @forManager); SELECT CAST(SCOPE_IDENTITY() AS int)", new { name, forManager });

@@ -1,13 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Web;
 using System.Web.Mvc;
-using System.Web.Routing;
-using System.Web.SessionState;
 using Dapper;
 using ERPWeb.Areas.WFAcademic;
 using ERPWeb.Areas.WFAcademic.Controllers;
@@ -23,6 +19,7 @@ using Models.WorkFlow.ApiDto;
 using SST.Integration;
 using Xunit;
 using static HRSuite.Tests.JsonAnswer;
+using static HRSuite.Tests.OnRequest;
 
 namespace HRSuite.Tests
 {
@@ -38,24 +35,15 @@ namespace HRSuite.Tests
     {
         private const string Branch = "Data Source=127.0.0.1,1433;Initial Catalog=SSTBranch;User ID=sa;Password=;MultipleActiveResultSets=true";
 
-        private static DataSourceRequest All => new DataSourceRequest { Page = 1, PageSize = 100000 };
-
         private static T Open<T>(T controller) where T : Controller
         {
-            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
-            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("webchain", new SessionStateItemCollection(),
-                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
             var user = new LoggedUser { UserCode = 1, UserName = "admin", EmployeeCode = 1, UserPrivileges = Enumerable.Range(1, 60000).ToList(),
                 SelectedBranch = new BranchModel { BranchId = 1, ClientCode = 1, ServerName = "127.0.0.1,1433", DatabaseName = "SSTBranch", BranchAppConnection = Branch },
                 Client = new ClientModel { ClientCode = 1 } };
             user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.PsyPortal, ApiUrl = "http://127.0.0.1:8090/PsyPortal", IsActive = true });
             user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.Workflow, ApiUrl = "http://127.0.0.1:8090/Workflow", IsActive = true });
-            context.Session["BranchAppConnection"] = Branch;
-            context.Session["LoggedUser"] = user;
-            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
-            HttpContext.Current = context;
-            controller.ControllerContext = new ControllerContext(new RequestContext(new HttpContextWrapper(context), new RouteData()), controller);
-            return controller;
+            SignedIn.Begin("webchain", user, Branch);
+            return SignedIn.Open(controller);
         }
 
         /// <summary>A new ordered track of the award requests whose steps are all signed by admin (user 1).</summary>
@@ -98,32 +86,6 @@ namespace HRSuite.Tests
             var controller = Open(new AwardSignatureController(Service()));
             return OnSite(() => controller.Save(new ApiMasterRequestsSignatureModel
                 { MasterRequestSignatureCode = row.MasterRequestSignatureCode, MasterRequestCode = row.MasterRequestCode, StepNumber = row.StepNumber, Approved = (byte)reply }));
-        }
-
-        private static ActionResult OnSite(Func<System.Threading.Tasks.Task<ActionResult>> call)
-        {
-            var previous = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(new OnRequest(HttpContext.Current));
-            var flow = ExecutionContext.SuppressFlow();
-            try
-            {
-                return call().Result;
-            }
-            finally
-            {
-                flow.Undo();
-                SynchronizationContext.SetSynchronizationContext(previous);
-            }
-        }
-
-        private sealed class OnRequest : SynchronizationContext
-        {
-            private readonly HttpContext _context;
-
-            public OnRequest(HttpContext context) => _context = context;
-
-            public override void Post(SendOrPostCallback d, object state) =>
-                ThreadPool.QueueUserWorkItem(_ => { SetSynchronizationContext(this); HttpContext.Current = _context; using (ExecutionContext.SuppressFlow()) d(state); });
         }
 
         private static ApiMasterRequestsModel Stored(int request)

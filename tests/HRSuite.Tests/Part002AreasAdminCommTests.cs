@@ -6,7 +6,6 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
-using System.Web.SessionState;
 using BLL.Archive.Services;
 using Dapper;
 using ERPWeb.Areas.AdminComm.Controllers;
@@ -67,19 +66,10 @@ namespace HRSuite.Tests
         /// <summary>The controller in a request whose session holds the branch and payroll databases and the user (admin by default).</summary>
         private static T Open<T>(T controller, LoggedUser user = null) where T : Controller
         {
-            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
-            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("areas", new SessionStateItemCollection(),
-                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
-            context.Session["BranchAppConnection"] = Branch;
-            context.Session["PayrollAppConnection"] = Payroll;
-            context.Session["LoggedUser"] = user ?? Admin();
-            context.Application["AppConnection"] = App;
-            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
-            HttpContext.Current = context;
-            var request = new RequestContext(new HttpContextWrapper(context), new RouteData());
-            controller.ControllerContext = new ControllerContext(request, controller);
-            controller.Url = new UrlHelper(request, new RouteCollection());
-            return controller;
+            SignedIn.Begin("areas", user ?? Admin(), Branch);
+            HttpContext.Current.Session["PayrollAppConnection"] = Payroll;
+            HttpContext.Current.Application["AppConnection"] = App;
+            return SignedIn.Open(controller, new RouteCollection());
         }
 
         private static LoggedUser Admin(params AuthorityModel[] authorities) => new LoggedUser
@@ -134,8 +124,6 @@ namespace HRSuite.Tests
                 AppDomain.Unload(domain);
             }
         }
-
-        private static List<T> Rows<T>(ActionResult result) => ((DataSourceResult)Assert.IsType<JsonResult>(result).Data).Data.Cast<T>().ToList();
 
         /// <summary>This run's CEO, AC and other authority, saved through the authorities' screen; the other one's department is the run's.</summary>
         private static AuthorityModel[] Authorities()

@@ -3,14 +3,9 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Data.SqlClient;
 using System.Globalization;
-using System.IO;
 using System.Linq;
-using System.Threading;
-using System.Threading.Tasks;
 using System.Web;
 using System.Web.Mvc;
-using System.Web.Routing;
-using System.Web.SessionState;
 using Dapper;
 using Kendo.Mvc.UI;
 using Models.Base;
@@ -28,6 +23,7 @@ using GenerlLedger = ERPWeb.Areas.GenerlLedger;
 using Inventory = ERPWeb.Areas.Inventory;
 using PUR = ERPWeb.Areas.PUR;
 using WFAcademic = ERPWeb.Areas.WFAcademic;
+using static HRSuite.Tests.OnRequest;
 
 namespace HRSuite.Tests
 {
@@ -50,21 +46,14 @@ namespace HRSuite.Tests
 
         private static T Open<T>(T controller, params int[] privileges) where T : Controller
         {
-            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
-            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("inventory", new SessionStateItemCollection(),
-                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
             var user = new LoggedUser { UserCode = 1, UserName = "admin", EmployeeCode = 1, LocationCode = 1, SelectedBranchId = BranchId,
                 SelectedBranch = new BranchModel { ClientCode = 1, BranchId = BranchId, BranchAppConnection = Branch },
                 UserPrivileges = privileges.Length > 0 ? privileges.ToList() : Enumerable.Range(1, 60000).ToList(), Client = new ClientModel { ClientCode = 1 } };
             foreach (var api in new[] { ClientApi.ERP, ClientApi.Inventory, ClientApi.Workflow, ClientApi.BasicData, ClientApi.MainAPI, ClientApi.PsyPortal, ClientApi.DistributionService })
                 user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)api, ApiUrl = "http://127.0.0.1:8090/" + api, IsActive = true });
-            context.Session["BranchAppConnection"] = Branch;
-            context.Session["LoggedUser"] = user;
-            context.Application["AppConnection"] = "Data Source=127.0.0.1,1433;Initial Catalog=SSTApp;User ID=sa;Password=";
-            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
-            HttpContext.Current = context;
-            controller.ControllerContext = new ControllerContext(new RequestContext(new HttpContextWrapper(context), new RouteData()), controller);
-            return controller;
+            SignedIn.Begin("inventory", user, Branch);
+            HttpContext.Current.Application["AppConnection"] = "Data Source=127.0.0.1,1433;Initial Catalog=SSTApp;User ID=sa;Password=";
+            return SignedIn.Open(controller);
         }
 
         /// <summary>The form posted, bound and validated by MVC's binder into the controller's ModelState.</summary>
@@ -91,35 +80,6 @@ namespace HRSuite.Tests
                 HttpContext.Current = current;
             }
         }
-
-        /// <summary>An action that awaits more than once, its continuations run on the request as the site runs them.</summary>
-        private static ActionResult Awaiting(Func<Task<ActionResult>> action)
-        {
-            var previous = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(new OnRequest(HttpContext.Current));
-            var flow = ExecutionContext.SuppressFlow();
-            try
-            {
-                return action().Result;
-            }
-            finally
-            {
-                flow.Undo();
-                SynchronizationContext.SetSynchronizationContext(previous);
-            }
-        }
-
-        private sealed class OnRequest : SynchronizationContext
-        {
-            private readonly HttpContext _context;
-
-            public OnRequest(HttpContext context) => _context = context;
-
-            public override void Post(SendOrPostCallback d, object state) =>
-                ThreadPool.QueueUserWorkItem(_ => { SetSynchronizationContext(this); HttpContext.Current = _context; using (ExecutionContext.SuppressFlow()) d(state); });
-        }
-
-        private static List<T> Rows<T>(ActionResult result) => ((DataSourceResult)Assert.IsType<JsonResult>(result).Data).Data.Cast<T>().ToList();
 
         private static Inventory.Services.ApiInventoryService InventoryApi => new Inventory.Services.ApiInventoryService(new IntegrationManager());
 
@@ -182,13 +142,13 @@ namespace HRSuite.Tests
                 "PurchasesOrderDetails[0].ItemCardCode", "1", "PurchasesOrderDetails[0].Quantity", "5", "PurchasesOrderDetails[0].UnitPrice", "2.5",
                 "PurchasesOrderDetails[1].ItemCardCode", "2", "PurchasesOrderDetails[1].Quantity", "3", "PurchasesOrderDetails[1].UnitPrice", "4")).Result;
             Assert.Equal(true, Field(saved, "Result"));
-            var order = Rows<PurchasesOrderModel>(Awaiting(() => controller.PurchaseOrder_Read(All, new SearchPurchasesOrderModel()))).Last();
+            var order = Rows<PurchasesOrderModel>(OnSite(() => controller.PurchaseOrder_Read(All, new SearchPurchasesOrderModel()))).Last();
             Assert.Equal(new[] { 12.5m, 12m }, order.PurchasesOrderDetails.Select(p => p.Quantity * p.UnitPrice).ToArray());
             Assert.False(order.IsConslidatedPurchasesRequest);
             // its signature is kept on the order it names, not as an order of its own
             var signature = Open(new PUR.Controllers.PurchaseOrderSignatureController(new PUR.Services.ApiServicePUR(new IntegrationManager())));
             Assert.Equal(true, Field(signature.Save(Form<PurchaseOrderSignatureModel>(signature, "PurchasesOrderCode", order.PurchasesOrderCode.ToString())).Result, "Success"));
-            Assert.Equal(order.PurchasesOrderCode, Rows<PurchasesOrderModel>(Awaiting(() => controller.PurchaseOrder_Read(All, new SearchPurchasesOrderModel()))).Last().PurchasesOrderCode);
+            Assert.Equal(order.PurchasesOrderCode, Rows<PurchasesOrderModel>(OnSite(() => controller.PurchaseOrder_Read(All, new SearchPurchasesOrderModel()))).Last().PurchasesOrderCode);
 
             var noPrice = controller.SaveDirectPurchasesOrder(Form<PurchasesOrderModel>(controller, "PurchasesOrderDetails[0].ItemCardCode", "1",
                 "PurchasesOrderDetails[0].Quantity", "5", "PurchasesOrderDetails[0].UnitPrice", "")).Result;
@@ -214,24 +174,24 @@ namespace HRSuite.Tests
             string[] lines = { "ItemCardCode", card.ToString(), "ItemUnitCode", unit.ToString(), "Quantity", "3", "UnitPrice", "7" };
 
             var quotations = Open(new PUR.Controllers.PurchaseQuotationController(new PUR.Services.ApiServicePUR(new IntegrationManager()), workflow, InventoryApi));
-            Assert.Equal("Box " + Unique, Rows<PurchasesQuotationDetailModel>(Awaiting(() => quotations.PurchaseQuotationDetails_Read(All, request, 0, null))).Single().UnitName);
+            Assert.Equal("Box " + Unique, Rows<PurchasesQuotationDetailModel>(OnSite(() => quotations.PurchaseQuotationDetails_Read(All, request, 0, null))).Single().UnitName);
             Assert.Equal(true, Field(quotations.Save(Form<PurchasesQuotationModel>(quotations, new[] { "ConslidatedPurchasesRequestCode", request.ToString() }
                 .Concat(lines.Select((p, i) => i % 2 == 0 ? "PurchasesQuotationDetails[0]." + p : p)).ToArray())).Result, "success"));
             var quotation = Rows<PurchasesQuotationModel>(quotations.PurchaseQuotation_Read(All, new SearchPurchasesQuotationModel()).Result).Last();
             Assert.Equal("Ink " + Unique, Rows<PurchasesQuotationDetailModel>(quotations.PurchaseQuotationDetails_Read(All, request, request, quotation.PurchasesQuotationCode).Result).Single().ItemName);
-            Func<object> editQuotation = () => Field(Awaiting(() => quotations.Save(Form<PurchasesQuotationModel>(quotations, new[] { "PurchasesQuotationCode", quotation.PurchasesQuotationCode.ToString(),
+            Func<object> editQuotation = () => Field(OnSite(() => quotations.Save(Form<PurchasesQuotationModel>(quotations, new[] { "PurchasesQuotationCode", quotation.PurchasesQuotationCode.ToString(),
                 "ConslidatedPurchasesRequestCode", request.ToString() }.Concat(lines.Select((p, i) => i % 2 == 0 ? "PurchasesQuotationDetails[0]." + p : p)).ToArray()))), "message");
 
             var orders = Open(new PUR.Controllers.PurchaseOrderController(new PUR.Services.ApiServicePUR(new IntegrationManager()), workflow, InventoryApi));
-            Assert.Equal(true, Field(Awaiting(() => orders.Save(Form<PurchasesOrderModel>(orders, new[] { "ConslidatedPurchasesRequestCode", request.ToString() }
+            Assert.Equal(true, Field(OnSite(() => orders.Save(Form<PurchasesOrderModel>(orders, new[] { "ConslidatedPurchasesRequestCode", request.ToString() }
                 .Concat(lines.Select((p, i) => i % 2 == 0 ? "PurchasesOrderDetails[0]." + p : p)).ToArray()))), "Result"));
-            var order = Rows<PurchasesOrderModel>(Awaiting(() => orders.PurchaseOrder_Read(All, new SearchPurchasesOrderModel()))).Last();
+            var order = Rows<PurchasesOrderModel>(OnSite(() => orders.PurchaseOrder_Read(All, new SearchPurchasesOrderModel()))).Last();
             var reopened = (PurchasesOrderModel)Assert.IsType<ViewResult>(orders.Save(order.PurchasesOrderCode).Result).Model;
             Assert.Equal("Ink " + Unique, reopened.PurchasesOrderDetails.Single().ItemCardName);
             Assert.Equal(21m, Rows<PurchasesOrderDetailModel>(orders.PurchasesOrderDetails_Read(All, order.PurchasesOrderCode, request, request).Result).Sum(p => p.Quantity * p.UnitPrice));
             Assert.Equal(Models.ERP.Resources.PUR.PurchaseRes.MsgQuotationCannotModified, editQuotation());
 
-            Assert.Equal(true, Field(Awaiting(() => orders.Delete(order.PurchasesOrderCode.Value, request)), "Result"));
+            Assert.Equal(true, Field(OnSite(() => orders.Delete(order.PurchasesOrderCode.Value, request)), "Result"));
             Assert.Equal(Models.Base.Resources.ValidationMessageRes.SaveSuccess, editQuotation());
         }
 
@@ -366,7 +326,7 @@ namespace HRSuite.Tests
 
             // Its signer's approval is saved (and mailed); a signature without a reply is not.
             var signatures = Open(new WFAcademic.Controllers.AwardSignatureController(service));
-            Assert.Equal(true, Field(Awaiting(() => signatures.Save(new ApiMasterRequestsSignatureModel { MasterRequestCode = listed[0].MasterRequestCode.Value, Approved = 1 })), "status"));
+            Assert.Equal(true, Field(OnSite(() => signatures.Save(new ApiMasterRequestsSignatureModel { MasterRequestCode = listed[0].MasterRequestCode.Value, Approved = 1 })), "status"));
             Assert.Equal(false, Field(signatures.Save(new ApiMasterRequestsSignatureModel { MasterRequestCode = listed[0].MasterRequestCode.Value }).Result, "status"));
 
             var report = Open(new WFAcademic.Controllers.ConsolidationReportController(), 15329, 15333);

@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using System.IO;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
-using System.Web.Routing;
-using System.Web.SessionState;
 using BLL.Housing.Services;
 using Dapper;
 using ERPWeb.Areas.Attendance.Controllers;
@@ -44,28 +41,17 @@ namespace HRSuite.Tests
 
         private static readonly string Unique = Guid.NewGuid().ToString("N").Substring(0, 8);
 
-        private static DataSourceRequest All => new DataSourceRequest { Page = 1, PageSize = 100000 };
-
         private static T Open<T>(T controller, params int[] employees) where T : Controller
         {
-            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
-            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("areas17", new SessionStateItemCollection(),
-                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
             var user = new LoggedUser { UserCode = 1, UserName = "admin", IsAdmin = 1, EmployeeCode = 1, LocationCode = 1, SelectedBranchId = 1,
                 SelectedBranch = new BranchModel { BranchId = 1, Name = "Main", BranchAppConnection = Branch }, UserPrivileges = Enumerable.Range(1, 60000).ToList(),
                 UserSections = new List<string> { "1" }, UserEmployees = employees.Concat(new[] { 1 }).ToList(),
                 UserEmployeesFullOption = employees.Concat(new[] { 1 }).ToList(), Client = new ClientModel { ClientCode = 1 } };
             user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.Personal, ApiUrl = "http://127.0.0.1:8090/Personal", IsActive = true });
-            context.Session["BranchAppConnection"] = Branch;
-            context.Session["LoggedUser"] = user;
-            context.Session["Token"] = "test";
-            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
-            HttpContext.Current = context;
-            controller.ControllerContext = new ControllerContext(new RequestContext(new HttpContextWrapper(context), new RouteData()), controller);
-            return controller;
+            SignedIn.Begin("areas17", user, Branch);
+            HttpContext.Current.Session["Token"] = "test";
+            return SignedIn.Open(controller);
         }
-
-        private static List<T> Rows<T>(ActionResult result) => ((DataSourceResult)Assert.IsType<JsonResult>(result).Data).Data.Cast<T>().ToList();
 
         private static T Sql<T>(string sql, object parameters = null)
         {

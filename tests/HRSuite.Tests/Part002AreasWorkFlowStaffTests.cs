@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using System.IO;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
-using System.Web.SessionState;
 using Dapper;
 using ERPWeb.Areas.WorkFlow.Controllers;
 using Kendo.Mvc.UI;
@@ -29,46 +27,17 @@ namespace HRSuite.Tests
     {
         private const string Branch = "Data Source=127.0.0.1,1433;Initial Catalog=SSTBranch;User ID=sa;Password=;MultipleActiveResultSets=true";
 
-        private static DataSourceRequest All => new DataSourceRequest { Page = 1, PageSize = 100000 };
-
         private static T Open<T>(T controller) where T : Controller
         {
-            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
-            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("wfstaff", new SessionStateItemCollection(),
-                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
             var user = new LoggedUser { UserCode = 1, UserName = "admin", IsAdmin = 1, IsSST = true, EmployeeCode = 1, LocationCode = 1, SelectedBranchId = 1,
                 SelectedBranch = new BranchModel { BranchId = 1, Name = "Main", BranchAppConnection = Branch }, UserPrivileges = Enumerable.Range(1, 60000).ToList(),
                 UserEmployees = new List<int> { 1 }, Client = new ClientModel { ClientCode = 1 } };
             foreach (ClientApi api in new[] { ClientApi.Workflow, ClientApi.ERP, ClientApi.MainAPI })
                 user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)api, ApiUrl = "http://127.0.0.1:8090/" + api, IsActive = true });
-            context.Session["BranchAppConnection"] = Branch;
-            context.Session["LoggedUser"] = user;
-            context.Session["Token"] = "test";
-            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
-            HttpContext.Current = context;
-            var request = new RequestContext(new HttpContextWrapper(context), new RouteData());
-            controller.ControllerContext = new ControllerContext(request, controller);
-            controller.Url = new AreaUrl(request);
+            SignedIn.Begin("wfstaff", user, Branch);
+            HttpContext.Current.Session["Token"] = "test";
+            controller.Url = new AreaUrl(SignedIn.Open(controller).ControllerContext.RequestContext);
             return controller;
-        }
-
-        /// <summary>The site's {area}/{controller}/{action} addresses (the test host has no web.config for routing to read).</summary>
-        private class AreaUrl : UrlHelper
-        {
-            public AreaUrl(RequestContext request) : base(request) { }
-
-            public override string Action(string actionName, string controllerName, object routeValues, string protocol) =>
-                protocol + "://127.0.0.1/" + new RouteValueDictionary(routeValues)["area"] + "/" + controllerName + "/" + actionName;
-        }
-
-        private static List<T> Rows<T>(ActionResult result) => ((DataSourceResult)Assert.IsType<JsonResult>(result).Data).Data.Cast<T>().ToList();
-
-        /// <summary>The answer's flag (its first bool: success, status, isOk, Status, Item1), with its message when it is not the one expected.</summary>
-        private static void Answer(bool expected, ActionResult result)
-        {
-            var data = Assert.IsType<JsonResult>(result).Data;
-            var values = data.GetType().GetProperties().Select(p => p.GetValue(data)).ToList();
-            Assert.True(expected == values.OfType<bool>().First(), values.OfType<string>().FirstOrDefault());
         }
 
         private static T Sql<T>(string sql, object parameters = null)

@@ -34,24 +34,15 @@ namespace HRSuite.Tests
 
         private static readonly int Employee = 700000 + new Random().Next(99999);
 
-        private static DataSourceRequest All => new DataSourceRequest { Page = 1, PageSize = 100000 };
-
         private static T Open<T>(T controller) where T : Controller
         {
-            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
-            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("wftime", new SessionStateItemCollection(),
-                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
             var user = new LoggedUser { UserCode = 1, UserName = "admin", IsAdmin = 1, IsSST = true, EmployeeCode = 1, LocationCode = 1, SelectedBranchId = 1,
                 SelectedBranch = new BranchModel { BranchId = 1, Name = "Main", BranchAppConnection = Branch }, UserPrivileges = Enumerable.Range(1, 60000).ToList(),
                 UserEmployees = new List<int> { 1 }, Client = new ClientModel { ClientCode = 1 } };
             foreach (ClientApi api in new[] { ClientApi.ERP, ClientApi.Workflow, ClientApi.MainAPI, ClientApi.Attendance })
                 user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)api, ApiUrl = "http://127.0.0.1:8090/" + api, IsActive = true });
-            context.Session["BranchAppConnection"] = Branch;
-            context.Session["LoggedUser"] = user;
-            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
-            HttpContext.Current = context;
-            controller.ControllerContext = new ControllerContext(new RequestContext(new HttpContextWrapper(context), new RouteData()), controller);
-            return controller;
+            SignedIn.Begin("wftime", user, Branch);
+            return SignedIn.Open(controller);
         }
 
         private static ApiWorkFlowService Service() => new ApiWorkFlowService(new IntegrationManager(), null);

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using System.IO;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
-using System.Web.SessionState;
 using Dapper;
 using ERPWeb.Areas.WorkFlow;
 using ERPWeb.Areas.WorkFlow.Controllers;
@@ -35,25 +33,14 @@ namespace HRSuite.Tests
 
         private static readonly string Run = Guid.NewGuid().ToString("N").Substring(0, 8);
 
-        private static DataSourceRequest All => new DataSourceRequest { Page = 1, PageSize = 100000 };
-
         private static T Open<T>(T controller) where T : Controller
         {
-            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
-            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("circulars", new SessionStateItemCollection(),
-                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
             var user = new LoggedUser { UserCode = 1, UserName = "admin", IsAdmin = 1, EmployeeCode = 1, LocationCode = 1, UserPrivileges = Enumerable.Range(1, 60000).ToList(),
                 SelectedBranch = new BranchModel { BranchId = 1, BranchCode = 1, ClientCode = 1, BranchAppConnection = Branch }, Client = new ClientModel { ClientCode = 1 } };
             user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.ERP, ApiUrl = "http://127.0.0.1:8090/ERP", IsActive = true });
             user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.Workflow, ApiUrl = "http://127.0.0.1:8090/Workflow", IsActive = true });
-            context.Session["BranchAppConnection"] = Branch;
-            context.Session["LoggedUser"] = user;
-            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
-            HttpContext.Current = context;
-            var request = new RequestContext(new HttpContextWrapper(context), new RouteData());
-            controller.ControllerContext = new ControllerContext(request, controller);
-            controller.Url = new UrlHelper(request, new RouteCollection());
-            return controller;
+            SignedIn.Begin("circulars", user, Branch);
+            return SignedIn.Open(controller, new RouteCollection());
         }
 
         private static ApiWorkFlowService Service() => new ApiWorkFlowService(new IntegrationManager(), null);

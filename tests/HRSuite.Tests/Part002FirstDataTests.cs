@@ -4,11 +4,9 @@ using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
-using System.Web.SessionState;
 using Dapper;
 using ERPWeb;
 using ERPWeb.Areas.Dashboard.Controllers;
@@ -25,6 +23,7 @@ using Models.WorkFlow.ClientRequestsDto;
 using SST.Integration;
 using Xunit;
 using static HRSuite.Tests.JsonAnswer;
+using static HRSuite.Tests.OnRequest;
 
 namespace HRSuite.Tests
 {
@@ -40,78 +39,23 @@ namespace HRSuite.Tests
     {
         private const string Branch = "Data Source=127.0.0.1,1433;Initial Catalog=SSTBranch;User ID=sa;Password=;MultipleActiveResultSets=true";
 
-        public class Site : MarshalByRefObject
-        {
-            public void Run(string body)
-            {
-                try
-                {
-                    typeof(Part002FirstDataTests).GetMethod(body, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-                }
-                catch (TargetInvocationException e)
-                {
-                    throw new Exception(e.InnerException.ToString());
-                }
-            }
-        }
-
-        private static void InSite(string body) => SiteDomain.Run<Site>("erpweb-firstdata", site => site.Run(body));
-
-        private static DataSourceRequest All => new DataSourceRequest { Page = 1, PageSize = 100000 };
+        private static void InSite(string body) => SiteDomain.Run("erpweb-firstdata", typeof(Part002FirstDataTests), body);
 
         /// <summary>The controller with admin (employee 1, section 1) in the session and the client's APIs on the stand-in.</summary>
         private static T Open<T>(T controller) where T : Controller
         {
-            var context = new HttpContext(new System.Web.Hosting.SimpleWorkerRequest("Home", "", new StringWriter()));
-            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("firstdata", new SessionStateItemCollection(),
-                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
             var user = new LoggedUser { UserCode = 1, UserName = "admin", IsAdmin = 1, IsSST = true, EmployeeCode = 1, LocationCode = 1, SelectedBranchId = 1,
                 SelectedBranch = new BranchModel { BranchId = 1, ClientCode = 1, Name = "Main", ServerName = "127.0.0.1,1433", DatabaseName = "SSTBranch", BranchAppConnection = Branch },
                 UserPrivileges = Enumerable.Range(1, 60000).ToList(), UserEmployees = new List<int> { 1 }, UserSections = new List<string> { "1" },
                 Client = new ClientModel { ClientCode = 1 } };
             foreach (ClientApi api in Enum.GetValues(typeof(ClientApi)))
                 user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)api, ApiUrl = "http://127.0.0.1:8090/" + api, IsActive = true });
-            context.Session["BranchAppConnection"] = Branch;
-            context.Session["LoggedUser"] = user;
-            context.Application["AppConnection"] = Branch.Replace("SSTBranch", "SSTApp");
-            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
-            HttpContext.Current = context;
-            var request = new RequestContext(new HttpContextWrapper(context), new RouteData());
-            controller.ControllerContext = new ControllerContext(request, controller);
-            controller.Url = new UrlHelper(request, new RouteCollection());
-            return controller;
+            SignedIn.Begin("firstdata", user, Branch, new HttpContext(new System.Web.Hosting.SimpleWorkerRequest("Home", "", new StringWriter())));
+            HttpContext.Current.Application["AppConnection"] = Branch.Replace("SSTBranch", "SSTApp");
+            return SignedIn.Open(controller, new RouteCollection());
         }
 
         private static ApiWorkFlowService Service() => new ApiWorkFlowService(new IntegrationManager(), null);
-
-        /// <summary>An action whose continuations run on the request, as the site runs them.</summary>
-        private static ActionResult OnSite(Func<System.Threading.Tasks.Task<ActionResult>> call)
-        {
-            var previous = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(new OnRequest(HttpContext.Current));
-            var flow = ExecutionContext.SuppressFlow();
-            try
-            {
-                return call().Result;
-            }
-            finally
-            {
-                flow.Undo();
-                SynchronizationContext.SetSynchronizationContext(previous);
-            }
-        }
-
-        private sealed class OnRequest : SynchronizationContext
-        {
-            private readonly HttpContext _context;
-
-            public OnRequest(HttpContext context) => _context = context;
-
-            public override void Post(SendOrPostCallback d, object state) =>
-                ThreadPool.QueueUserWorkItem(_ => { SetSynchronizationContext(this); HttpContext.Current = _context; using (ExecutionContext.SuppressFlow()) d(state); });
-        }
-
-        private static List<T> Rows<T>(ActionResult result) => ((DataSourceResult)Assert.IsType<JsonResult>(result).Data).Data.Cast<T>().ToList();
 
         private static T Sql<T>(string sql, object parameters = null)
         {

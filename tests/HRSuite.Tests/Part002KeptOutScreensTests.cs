@@ -7,7 +7,6 @@ using System.Threading;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
-using System.Web.SessionState;
 using Dapper;
 using ERPWeb.Areas.Attendance.Controllers;
 using ERPWeb.Areas.NotificationService.Controllers;
@@ -38,23 +37,14 @@ namespace HRSuite.Tests
 
         private static T Open<T>(T controller) where T : Controller
         {
-            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
-            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("keptout", new SessionStateItemCollection(),
-                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
             var user = new LoggedUser { UserCode = 1, UserName = "admin", IsAdmin = 1, EmployeeCode = 1, LocationCode = 1, SelectedBranchId = 1,
                 SelectedBranch = new BranchModel { BranchId = 1, Name = "Main", BranchAppConnection = Branch }, UserPrivileges = Enumerable.Range(1, 60000).ToList(),
                 UserEmployees = new List<int> { 1 }, Client = new ClientModel { ClientCode = 1 } };
             user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.Attendance, ApiUrl = "http://127.0.0.1:8090/" + ClientApi.Attendance, IsActive = true });
-            context.Session["BranchAppConnection"] = Branch;
-            context.Session["PayrollAppConnection"] = Payroll;
-            context.Session["LoggedUser"] = user;
-            context.Session["Token"] = "test";
-            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
-            HttpContext.Current = context;
-            var request = new RequestContext(new Hosted(context), new RouteData());
-            controller.ControllerContext = new ControllerContext(request, controller);
-            controller.Url = new UrlHelper(request, new RouteCollection());
-            return controller;
+            SignedIn.Begin("keptout", user, Branch);
+            HttpContext.Current.Session["PayrollAppConnection"] = Payroll;
+            HttpContext.Current.Session["Token"] = "test";
+            return SignedIn.Open(controller, new RouteCollection(), new Hosted(HttpContext.Current));
         }
 
         /// <summary>The request as the site's host has it: paths of the site mapped under the temporary folder.</summary>

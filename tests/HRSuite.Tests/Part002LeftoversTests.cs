@@ -3,8 +3,6 @@ using System.IO;
 using System.Net;
 using System.Web;
 using System.Web.Mvc;
-using System.Web.Routing;
-using System.Web.SessionState;
 using ERPWeb.Areas.Attendance.Controllers;
 using ERPWeb.Areas.WorkFlow;
 using Models.Common;
@@ -13,6 +11,7 @@ using Models.WorkFlow;
 using SST.Integration;
 using Xunit;
 using static HRSuite.Tests.JsonAnswer;
+using static HRSuite.Tests.SignedIn;
 
 namespace HRSuite.Tests
 {
@@ -23,18 +22,6 @@ namespace HRSuite.Tests
     [Collection("HttpContext")]
     public class Part002LeftoversTests
     {
-        private static T Open<T>(T controller, LoggedUser user) where T : Controller
-        {
-            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
-            var session = new HttpSessionStateContainer("test", new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true,
-                HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
-            SessionStateUtility.AddHttpSessionStateToContext(context, session);
-            context.Session["LoggedUser"] = user;
-            HttpContext.Current = context;
-            controller.ControllerContext = new ControllerContext(new RequestContext(new HttpContextWrapper(context), new RouteData()), controller);
-            return controller;
-        }
-
         [Fact]
         public void ACheckInToAProjectIsPostedToTheWorkflowApiAndARefusalIsReported()
         {

@@ -5,11 +5,9 @@ using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Threading;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
-using System.Web.SessionState;
 using BLL.Common;
 using BLL.Personal;
 using Dapper;
@@ -31,6 +29,7 @@ using Models.Training;
 using ERPWeb.Models;
 using SST.Integration;
 using Xunit;
+using static HRSuite.Tests.OnRequest;
 
 namespace HRSuite.Tests
 {
@@ -48,50 +47,13 @@ namespace HRSuite.Tests
 
         private static T Open<T>(Func<T> make, string apiUrl = "http://127.0.0.1:1/", int userCode = 1, List<UserAuthorityModel> authorities = null) where T : Controller
         {
-            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
-            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("mismatch", new SessionStateItemCollection(),
-                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
             var user = new LoggedUser { UserCode = userCode, UserName = "admin", IsAdmin = 1, LocationCode = 1, SelectedBranchId = 1, UserAuthorities = authorities,
                 SelectedBranch = new BranchModel { BranchId = 1, Name = "Main", BranchAppConnection = Branch }, UserPrivileges = Enumerable.Range(1, 60000).ToList(),
                 Client = new ClientModel { ClientCode = 1 } };
             foreach (ClientApi api in Enum.GetValues(typeof(ClientApi)))
                 user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)api, ApiUrl = apiUrl, IsActive = true });
-            context.Session["BranchAppConnection"] = Branch;
-            context.Session["LoggedUser"] = user;
-            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
-            HttpContext.Current = context;
-            var controller = make();
-            var request = new RequestContext(new HttpContextWrapper(context), new RouteData());
-            controller.ControllerContext = new ControllerContext(request, controller);
-            controller.Url = new UrlHelper(request);
-            return controller;
-        }
-
-        /// <summary>Runs an async action with its continuations on the request's context (HttpContext.Current kept after an await).</summary>
-        private static ActionResult OnSite(Func<System.Threading.Tasks.Task<ActionResult>> call)
-        {
-            var previous = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(new OnRequest(HttpContext.Current));
-            var flow = ExecutionContext.SuppressFlow();
-            try
-            {
-                return call().Result;
-            }
-            finally
-            {
-                flow.Undo();
-                SynchronizationContext.SetSynchronizationContext(previous);
-            }
-        }
-
-        private sealed class OnRequest : SynchronizationContext
-        {
-            private readonly HttpContext _context;
-
-            public OnRequest(HttpContext context) => _context = context;
-
-            public override void Post(SendOrPostCallback d, object state) =>
-                ThreadPool.QueueUserWorkItem(_ => { SetSynchronizationContext(this); HttpContext.Current = _context; using (ExecutionContext.SuppressFlow()) d(state); });
+            SignedIn.Begin("mismatch", user, Branch);
+            return SignedIn.Open(make(), RouteTable.Routes);
         }
 
         private static void Execute(string sql, object parameters)

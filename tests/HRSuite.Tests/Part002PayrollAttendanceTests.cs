@@ -4,8 +4,6 @@ using System.Linq;
 using System.Net;
 using System.Web;
 using System.Web.Mvc;
-using System.Web.Routing;
-using System.Web.SessionState;
 using ERPWeb.Areas.Attendance.Controllers;
 using ERPWeb.Areas.Payroll.Controllers;
 using ERPWeb.Areas.WorkFlow;
@@ -18,6 +16,7 @@ using Models.WorkFlow;
 using SST.Integration;
 using Xunit;
 using static HRSuite.Tests.JsonAnswer;
+using static HRSuite.Tests.SignedIn;
 
 namespace HRSuite.Tests
 {
@@ -28,18 +27,6 @@ namespace HRSuite.Tests
     [Collection("HttpContext")]
     public class Part002PayrollAttendanceTests
     {
-        private static T Open<T>(T controller, LoggedUser user) where T : Controller
-        {
-            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
-            var session = new HttpSessionStateContainer("test", new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true,
-                HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
-            SessionStateUtility.AddHttpSessionStateToContext(context, session);
-            context.Session["LoggedUser"] = user;
-            HttpContext.Current = context;
-            controller.ControllerContext = new ControllerContext(new RequestContext(new HttpContextWrapper(context), new RouteData()), controller);
-            return controller;
-        }
-
         private static LoggedUser User(params int[] privileges) =>
             new LoggedUser { UserCode = 7, UserPrivileges = new List<int>(privileges), Client = new ClientModel(), UserSections = new List<string> { "S1" },
                 UserEmployees = new List<int> { 3 }, UserEmployeesFullOption = new List<int> { 3 } };

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Web;
 using System.Web.Mvc;
-using System.Web.Routing;
-using System.Web.SessionState;
 using Models.Base;
 using Models.Common;
 using Models.SSTWebClients;
@@ -17,17 +14,7 @@ namespace HRSuite.Tests
     [Collection("HttpContext")]
     public class Part002PersonalLeftoverTests
     {
-        private static T Open<T>(T controller, params int[] privileges) where T : Controller
-        {
-            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
-            var session = new HttpSessionStateContainer("test", new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true,
-                HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
-            SessionStateUtility.AddHttpSessionStateToContext(context, session);
-            context.Session["LoggedUser"] = new LoggedUser { UserCode = 7, UserPrivileges = new List<int>(privileges), Client = new ClientModel() };
-            HttpContext.Current = context;
-            controller.ControllerContext = new ControllerContext(new RequestContext(new HttpContextWrapper(context), new RouteData()), controller);
-            return controller;
-        }
+        private static T Open<T>(T controller, params int[] privileges) where T : Controller => SignedIn.Open(controller, new LoggedUser { UserCode = 7, UserPrivileges = new List<int>(privileges), Client = new ClientModel() });
 
         [Fact]
         public void NotificationScreensNeedTheirPrivilegeAndOfferTheirCategories()

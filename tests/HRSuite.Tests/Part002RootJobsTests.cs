@@ -13,6 +13,7 @@ using Models.Base.Resources;
 using Models.Common;
 using Models.Common.Resources;
 using Xunit;
+using static HRSuite.Tests.JsonAnswer;
 
 namespace HRSuite.Tests
 {
@@ -65,13 +66,9 @@ namespace HRSuite.Tests
         private static int[] P(params CommonPrivileges[] privileges) => privileges.Select(p => (int)p).ToArray();
 
         /// <summary>The rows of a grid's _Read answer.</summary>
-        private static List<T> Rows<T>(ActionResult result) => ((DataSourceResult)Assert.IsType<JsonResult>(result).Data).Data.Cast<T>().ToList();
-
         private static object Field(ActionResult result, string name) => JsonAnswer.Field(result, name);
 
         private static Tuple<bool, string> Pair(ActionResult result) => (Tuple<bool, string>)Assert.IsType<JsonResult>(result).Data;
-
-        private static DataSourceRequest All => new DataSourceRequest { Page = 1, PageSize = 100000 };
 
         [Fact]
         public void NewsIsSavedEditedAndDeleted()

@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using System.IO;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
-using System.Web.Routing;
-using System.Web.SessionState;
 using Dapper;
 using ERPWeb.Areas.Meeting;
 using ERPWeb.Areas.Meeting.Controllers;
@@ -24,6 +21,7 @@ using Models.WorkFlow.ApiDto;
 using SST.Integration;
 using Xunit;
 using static HRSuite.Tests.JsonAnswer;
+using static HRSuite.Tests.OnRequest;
 
 namespace HRSuite.Tests
 {
@@ -42,62 +40,19 @@ namespace HRSuite.Tests
 
         private static readonly string Unique = Guid.NewGuid().ToString("N").Substring(0, 8);
 
-        private static DataSourceRequest All => new DataSourceRequest { Page = 1, PageSize = 100000 };
-
         /// <summary>The controller with admin signed in; employee null: the add forms then read no track of his.</summary>
         private static T Open<T>(T controller, int? employee = 1) where T : Controller
         {
-            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
-            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("webreads", new SessionStateItemCollection(),
-                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
             var user = new LoggedUser { UserCode = 1, UserName = "admin", IsAdmin = 1, EmployeeCode = employee, LocationCode = 1, SelectedBranchId = 1,
                 SelectedBranch = new BranchModel { BranchId = 1, ClientCode = 1, ServerName = "127.0.0.1,1433", DatabaseName = "SSTBranch", BranchAppConnection = Branch },
                 UserPrivileges = Enumerable.Range(1, 60000).ToList(), UserEmployees = new List<int> { 1 }, Client = new ClientModel { ClientCode = 1 } };
             foreach (ClientApi api in new[] { ClientApi.ERP, ClientApi.Workflow, ClientApi.MainAPI, ClientApi.Attendance, ClientApi.PMS })
                 user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)api, ApiUrl = "http://127.0.0.1:8090/" + api, IsActive = true });
-            context.Session["BranchAppConnection"] = Branch;
-            context.Session["LoggedUser"] = user;
-            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
-            HttpContext.Current = context;
-            controller.ControllerContext = new ControllerContext(new RequestContext(new HttpContextWrapper(context), new RouteData()), controller);
-            return controller;
-        }
-
-        /// <summary>Runs a controller's action whose awaits go on without the request (as on Mono): each continuation gets the request back, as the site's do.</summary>
-        private static T OnRequest<T>(Func<System.Threading.Tasks.Task<T>> action)
-        {
-            var previous = System.Threading.SynchronizationContext.Current;
-            System.Threading.SynchronizationContext.SetSynchronizationContext(new KeepRequest(HttpContext.Current));
-            var flow = System.Threading.ExecutionContext.SuppressFlow();
-            try
-            {
-                return action().Result;
-            }
-            finally
-            {
-                flow.Undo();
-                System.Threading.SynchronizationContext.SetSynchronizationContext(previous);
-            }
-        }
-
-        private sealed class KeepRequest : System.Threading.SynchronizationContext
-        {
-            private readonly HttpContext _context;
-
-            public KeepRequest(HttpContext context) => _context = context;
-
-            public override void Post(System.Threading.SendOrPostCallback d, object state) => System.Threading.ThreadPool.QueueUserWorkItem(_ =>
-            {
-                SetSynchronizationContext(this);
-                HttpContext.Current = _context;
-                using (System.Threading.ExecutionContext.SuppressFlow())
-                    d(state);
-            });
+            SignedIn.Begin("webreads", user, Branch);
+            return SignedIn.Open(controller);
         }
 
         private static ApiWorkFlowService WorkFlow() => new ApiWorkFlowService(new IntegrationManager(), null);
-
-        private static List<T> Rows<T>(ActionResult result) => ((DataSourceResult)Assert.IsType<JsonResult>(result).Data).Data.Cast<T>().ToList();
 
         private static void Execute(string sql, object values = null)
         {
@@ -115,7 +70,7 @@ namespace HRSuite.Tests
             int member = service.GetMember().Result.Response.Single(p => p.Name == "Member " + Unique).MemberCode.Value;
 
             var fresh = Open(new MeetingController(service));
-            Assert.IsType<ViewResult>(OnRequest(() => fresh.Save((int?)null)));
+            Assert.IsType<ViewResult>(OnSite(() => fresh.Save((int?)null)));
             Assert.Empty(Rows<TopicModel>(fresh.MeetingTopic_Read(All)));
             Assert.Empty(Rows<MemberModel>(fresh.Member_Read(All)));
 
@@ -125,7 +80,7 @@ namespace HRSuite.Tests
             int meeting = service.GetMeeting().Result.Response.Single(p => p.Notes == "Meeting " + Unique).MeetingCode.Value;
 
             var edit = Open(new MeetingController(service));
-            Assert.IsType<ViewResult>(OnRequest(() => edit.Save(meeting)));
+            Assert.IsType<ViewResult>(OnSite(() => edit.Save(meeting)));
             Assert.Equal(new[] { topic }, Rows<TopicModel>(edit.MeetingTopic_Read(All)).Select(p => p.TopicCode.Value).ToArray());
             Assert.Equal(new[] { member }, Rows<MemberModel>(edit.Member_Read(All)).Select(p => p.MemberCode.Value).ToArray());
         }

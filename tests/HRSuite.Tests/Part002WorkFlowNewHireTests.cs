@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
-using System.Web.SessionState;
 using Dapper;
 using ERPWeb.Areas.WorkFlow.Controllers;
 using Kendo.Mvc.UI;
@@ -32,40 +30,16 @@ namespace HRSuite.Tests
         private const string Branch = "Data Source=127.0.0.1,1433;Initial Catalog=SSTBranch;User ID=sa;Password=;MultipleActiveResultSets=true";
 
         /// <summary>Runs a test's body in an application domain rooted at the site (the signature link reads the site's settings).</summary>
-        public class Site : MarshalByRefObject
-        {
-            public void Run(string body)
-            {
-                try
-                {
-                    typeof(Part002WorkFlowNewHireTests).GetMethod(body, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-                }
-                catch (TargetInvocationException e)
-                {
-                    throw new Exception(e.InnerException.ToString());
-                }
-            }
-        }
-
-        private static void InSite(string body) => SiteDomain.Run<Site>("erpweb-newhire", site => site.Run(body));
+        private static void InSite(string body) => SiteDomain.Run("erpweb-newhire", typeof(Part002WorkFlowNewHireTests), body);
 
         private static T Open<T>(T controller) where T : Controller
         {
-            // a request of the site: the request folder is mapped under the site (Server.MapPath)
-            var context = new HttpContext(new System.Web.Hosting.SimpleWorkerRequest("WorkFlow/NewHireRequest", "", new StringWriter()));
-            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("newhire", new SessionStateItemCollection(),
-                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
             var user = new LoggedUser { UserCode = 1, UserName = "admin", IsAdmin = 1, IsSST = true, EmployeeCode = 1, LocationCode = 1, SelectedBranchId = 1,
                 SelectedBranch = new BranchModel { BranchId = 1, Name = "Main", BranchAppConnection = Branch }, UserPrivileges = Enumerable.Range(1, 60000).ToList(),
                 UserEmployees = new List<int> { 1 }, Client = new ClientModel { ClientCode = 1 } };
-            context.Session["BranchAppConnection"] = Branch;
-            context.Session["LoggedUser"] = user;
-            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
-            HttpContext.Current = context;
-            var request = new RequestContext(new HttpContextWrapper(context), new RouteData());
-            controller.ControllerContext = new ControllerContext(request, controller);
-            controller.Url = new UrlHelper(request, new RouteCollection());
-            return controller;
+            // a request of the site: the request folder is mapped under the site (Server.MapPath)
+            SignedIn.Begin("newhire", user, Branch, new HttpContext(new System.Web.Hosting.SimpleWorkerRequest("WorkFlow/NewHireRequest", "", new StringWriter())));
+            return SignedIn.Open(controller, new RouteCollection());
         }
 
         private static T Sql<T>(string sql, object parameters = null)

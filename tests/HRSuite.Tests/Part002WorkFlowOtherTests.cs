@@ -4,8 +4,6 @@ using System.Linq;
 using System.Net;
 using System.Web;
 using System.Web.Mvc;
-using System.Web.Routing;
-using System.Web.SessionState;
 using ERPWeb.Areas.WorkFlow;
 using ERPWeb.Areas.WorkFlow.Controllers;
 using ERPWeb.Areas.Personal.Controllers;
@@ -16,6 +14,7 @@ using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using SST.Integration;
 using Xunit;
+using static HRSuite.Tests.SignedIn;
 
 namespace HRSuite.Tests
 {
@@ -26,18 +25,6 @@ namespace HRSuite.Tests
     [Collection("HttpContext")]
     public class Part002WorkFlowOtherTests
     {
-        private static T Open<T>(T controller, LoggedUser user) where T : Controller
-        {
-            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
-            var session = new HttpSessionStateContainer("test", new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true,
-                HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
-            SessionStateUtility.AddHttpSessionStateToContext(context, session);
-            context.Session["LoggedUser"] = user;
-            HttpContext.Current = context;
-            controller.ControllerContext = new ControllerContext(new RequestContext(new HttpContextWrapper(context), new RouteData()), controller);
-            return controller;
-        }
-
         private static LoggedUser User(string apiUrl, params int[] privileges)
         {
             var user = new LoggedUser { UserCode = 7, UserPrivileges = new List<int>(privileges) };

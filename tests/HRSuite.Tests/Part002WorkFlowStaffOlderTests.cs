@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
-using System.Web.SessionState;
 using Dapper;
 using ERPWeb.Areas.WorkFlow;
 using ERPWeb.Areas.WorkFlow.Controllers;
@@ -37,44 +34,16 @@ namespace HRSuite.Tests
         /// Runs a test's body in an application domain rooted at the site: the signature link is encrypted with the key of the site's
         /// settings, which this process's System.Web reads only under a host.
         /// </summary>
-        public class Site : MarshalByRefObject
-        {
-            public void Run(string body)
-            {
-                try
-                {
-                    typeof(Part002WorkFlowStaffOlderTests).GetMethod(body, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-                }
-                catch (TargetInvocationException e)
-                {
-                    throw new Exception(e.InnerException.ToString());
-                }
-            }
-        }
-
-        private static void InSite(string body) => SiteDomain.Run<Site>("erpweb-wfstaff2", site => site.Run(body));
-
-        private static DataSourceRequest All => new DataSourceRequest { Page = 1, PageSize = 100000 };
+        private static void InSite(string body) => SiteDomain.Run("erpweb-wfstaff2", typeof(Part002WorkFlowStaffOlderTests), body);
 
         private static T Open<T>(T controller) where T : Controller
         {
-            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
-            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("wfstaff2", new SessionStateItemCollection(),
-                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
             var user = new LoggedUser { UserCode = 1, UserName = "admin", IsAdmin = 1, IsSST = true, EmployeeCode = 1, LocationCode = 1, SelectedBranchId = 1,
                 SelectedBranch = new BranchModel { BranchId = 1, Name = "Main", BranchAppConnection = Branch }, UserPrivileges = Enumerable.Range(1, 60000).ToList(),
                 UserEmployees = new List<int> { 1 }, Client = new ClientModel { ClientCode = 1 } };
-            context.Session["BranchAppConnection"] = Branch;
-            context.Session["LoggedUser"] = user;
-            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
-            HttpContext.Current = context;
-            var request = new RequestContext(new HttpContextWrapper(context), new RouteData());
-            controller.ControllerContext = new ControllerContext(request, controller);
-            controller.Url = new UrlHelper(request, new RouteCollection());
-            return controller;
+            SignedIn.Begin("wfstaff2", user, Branch);
+            return SignedIn.Open(controller, new RouteCollection());
         }
-
-        private static List<T> Rows<T>(ActionResult result) => ((DataSourceResult)Assert.IsType<JsonResult>(result).Data).Data.Cast<T>().ToList();
 
         private static T Sql<T>(string sql, object parameters = null)
         {

@@ -4,12 +4,8 @@ using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Threading;
-using System.Threading.Tasks;
 using System.Web;
 using System.Web.Mvc;
-using System.Web.Routing;
-using System.Web.SessionState;
 using Dapper;
 using ERPWeb.Areas.WorkFlow;
 using ERPWeb.Areas.WorkFlow.Controllers;
@@ -21,6 +17,7 @@ using Models.WorkFlow;
 using Models.WorkFlow.ApiDto;
 using SST.Integration;
 using Xunit;
+using static HRSuite.Tests.OnRequest;
 
 namespace HRSuite.Tests
 {
@@ -31,18 +28,7 @@ namespace HRSuite.Tests
     [Collection("HttpContext")]
     public class Part002WorkFlowTrackTests
     {
-        private static T Open<T>(T controller, LoggedUser user) where T : Controller
-        {
-            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
-            var session = new HttpSessionStateContainer("test", new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true,
-                HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
-            SessionStateUtility.AddHttpSessionStateToContext(context, session);
-            context.Session["LoggedUser"] = user;
-            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
-            HttpContext.Current = context;
-            controller.ControllerContext = new ControllerContext(new RequestContext(new HttpContextWrapper(context), new RouteData()), controller);
-            return controller;
-        }
+        private static T Open<T>(T controller, LoggedUser user) where T : Controller => SignedIn.Open(controller, user, SignedIn.Utc);
 
         private static LoggedUser User(string apiUrl, params int[] privileges)
         {
@@ -134,33 +120,6 @@ namespace HRSuite.Tests
             return controller;
         }
 
-        /// <summary>The action's result, its continuations run on the request as the site runs them (HttpContext.Current kept after each await).</summary>
-        private static T OnRequest<T>(Func<Task<T>> action)
-        {
-            var previous = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(new OnTheRequest(HttpContext.Current));
-            var flow = ExecutionContext.SuppressFlow();
-            try
-            {
-                return action().Result;
-            }
-            finally
-            {
-                flow.Undo();
-                SynchronizationContext.SetSynchronizationContext(previous);
-            }
-        }
-
-        private sealed class OnTheRequest : SynchronizationContext
-        {
-            private readonly HttpContext _context;
-
-            public OnTheRequest(HttpContext context) => _context = context;
-
-            public override void Post(SendOrPostCallback d, object state) =>
-                ThreadPool.QueueUserWorkItem(_ => { SetSynchronizationContext(this); HttpContext.Current = _context; using (ExecutionContext.SuppressFlow()) d(state); });
-        }
-
         [Fact]
         public void ARequestTypeOfTheBranchDatabaseIsTheOneTheRequestTypeScreenShowsEditsAndDeletes()
         {
@@ -205,7 +164,7 @@ namespace HRSuite.Tests
         public void AFingerprintRequestFormOpensOnTheTypesDefaultTrackAtTheLastClosedMonth()
         {
             var controller = OpenAdmin(new FingerPrintRequestApiController(new ApiWorkFlowService(new IntegrationManager(), null)));
-            var form = Assert.IsType<ViewResult>(OnRequest(() => controller.Save((long?)null, null)));
+            var form = Assert.IsType<ViewResult>(OnSite(() => controller.Save((long?)null, null)));
             using (var connection = new SqlConnection(Branch))
             {
                 Assert.Equal(connection.QuerySingle<int>("SELECT TrackId FROM WF_Track WHERE RequestTypeId = 6 AND IsDefault = 1"), ((ApiFingerPrintRequestModel)form.Model).TrackCode);
@@ -218,22 +177,22 @@ namespace HRSuite.Tests
         public void AFingerprintRequestSavedListsItsSignatureWithTheIdsTheSignFormTakesAndItsSignatureApprovesIt()
         {
             var day = new DateTime(2000, 1, 1).AddDays(new Random().Next(9000));
-            var saved = OnRequest(() => OpenAdmin(new FingerPrintRequestApiController(new ApiWorkFlowService(new IntegrationManager(), null)))
+            var saved = OnSite(() => OpenAdmin(new FingerPrintRequestApiController(new ApiWorkFlowService(new IntegrationManager(), null)))
                 .Save(new ApiFingerPrintRequestModel { EmployeeId = 1, RequestDate = day, RecordAddBy = 1 }));
             Assert.Equal(true, Member(Assert.IsType<JsonResult>(saved).Data, "Item1"));
 
             Func<List<FingerPrintRequestSignatureGridModel>> listed = () => ((IEnumerable<FingerPrintRequestSignatureGridModel>)((Kendo.Mvc.UI.DataSourceResult)Assert.IsType<JsonResult>(
-                OnRequest(() => OpenAdmin(new FingerPrintRequestSignatureApiController(new ApiWorkFlowService(new IntegrationManager(), null)))
+                OnSite(() => OpenAdmin(new FingerPrintRequestSignatureApiController(new ApiWorkFlowService(new IntegrationManager(), null)))
                     .FingerPrintRequest_Read(new Kendo.Mvc.UI.DataSourceRequest { Page = 1, PageSize = 1000 }, new RequestSearch(), null))).Data).Data)
                 .Where(p => p.RequestDate == day).ToList();
             var row = Assert.Single(listed());
             Assert.True(row.FingerPrintRequestSignatureId > 0 && row.FingerPrintRequestId > 0);
 
-            var signed = OnRequest(() => OpenAdmin(new FingerPrintRequestSignatureApiController(new ApiWorkFlowService(new IntegrationManager(), null))).Save(
+            var signed = OnSite(() => OpenAdmin(new FingerPrintRequestSignatureApiController(new ApiWorkFlowService(new IntegrationManager(), null))).Save(
                 new List<ApiFingerPrintRequestSignatureModel> { new ApiFingerPrintRequestSignatureModel { FingerPrintRequestSignatureId = row.FingerPrintRequestSignatureId, FingerPrintRequestId = row.FingerPrintRequestId, Approved = 1 } }));
             Assert.Equal(true, Member(Assert.IsType<JsonResult>(signed).Data, "IsSuccess"));
             Assert.Empty(listed());
-            Assert.Equal(1, OnRequest(() => new ApiWorkFlowService(new IntegrationManager(), null).GetFingerPrintRequest(row.FingerPrintRequestId)).Response.DepartmentApproval);
+            Assert.Equal(1, OnSite(() => new ApiWorkFlowService(new IntegrationManager(), null).GetFingerPrintRequest(row.FingerPrintRequestId)).Response.DepartmentApproval);
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 
 namespace HRSuite.Tests
 {
@@ -27,6 +28,24 @@ namespace HRSuite.Tests
             finally
             {
                 AppDomain.Unload(domain);
+            }
+        }
+
+        /// <summary>Runs a test class's own static method (by name, not public) in the domain.</summary>
+        public static void Run(string name, Type tests, string body) => Run<Method>(name, method => method.Run(tests.AssemblyQualifiedName, body));
+
+        public class Method : MarshalByRefObject
+        {
+            public void Run(string tests, string body)
+            {
+                try
+                {
+                    Type.GetType(tests).GetMethod(body, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+                }
+                catch (TargetInvocationException e)
+                {
+                    throw new Exception(e.InnerException.ToString());
+                }
             }
         }
     }
