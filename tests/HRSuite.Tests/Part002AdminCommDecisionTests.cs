@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using System.IO;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
-using System.Web.SessionState;
 using Dapper;
 using ERPWeb.Areas.AdminComm.Controllers;
 using Kendo.Mvc.UI;
@@ -47,24 +45,16 @@ namespace HRSuite.Tests
 
         private static DecisionController Open()
         {
-            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
-            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("decision", new SessionStateItemCollection(),
-                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
-            context.Session["BranchAppConnection"] = Branch;
-            context.Session["LoggedUser"] = new LoggedUser
+            var user = new LoggedUser
             {
                 UserCode = 1, UserName = "admin", EmployeeCode = 1, LocationCode = Loc, UserPrivileges = Enumerable.Range(1, 60000).ToList(), Client = new ClientModel { ClientCode = 1 },
                 SelectedBranch = new BranchModel { BranchId = 1, BranchAppConnection = Branch, AdminCommDecisionFolder = "decisions-" + Run },
                 UserAuthorities = new List<UserAuthorityModel> { new UserAuthorityModel { AuthorityCode = Office, AuthorityKind = 3, LocationCode = Loc } },
                 UserAuthorityCode = Office
             };
-            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
-            HttpContext.Current = context;
+            SignedIn.Begin("decision", user, Branch);
             var controller = new DecisionController();
-            var request = new RequestContext(new Hosted(context), new RouteData());
-            controller.ControllerContext = new ControllerContext(request, controller);
-            controller.Url = new UrlHelper(request, new RouteCollection());
-            return controller;
+            return SignedIn.Open(controller, new RouteCollection(), new Hosted(HttpContext.Current));
         }
 
         private static DecisionModel Issued(string serial) => new DecisionModel

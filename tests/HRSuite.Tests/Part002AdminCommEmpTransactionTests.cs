@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using System.IO;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
-using System.Web.SessionState;
 using Dapper;
 using ERPWeb.Areas.AdminComm.Controllers;
 using Kendo.Mvc.UI;
@@ -54,23 +52,15 @@ namespace HRSuite.Tests
 
         private static EmpTransactionController Open(int userCode)
         {
-            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
-            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("emptransaction", new SessionStateItemCollection(),
-                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
-            context.Session["BranchAppConnection"] = Branch;
-            context.Session["LoggedUser"] = new LoggedUser
+            var user = new LoggedUser
             {
                 UserCode = userCode, UserName = userCode == 1 ? "admin" : Run, EmployeeCode = Emp, LocationCode = Loc, UserPrivileges = Enumerable.Range(1, 60000).ToList(),
                 Client = new ClientModel { ClientCode = 1 },
                 SelectedBranch = new BranchModel { BranchId = 1, BranchAppConnection = Branch, AdminCommEmpTransactionFolder = "emptransactions-" + Run, TempArchiveFolder = "emptransactions-temp-" + Run }
             };
-            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
-            HttpContext.Current = context;
+            SignedIn.Begin("emptransaction", user, Branch);
             var controller = new EmpTransactionController();
-            var request = new RequestContext(new Hosted(context), new RouteData());
-            controller.ControllerContext = new ControllerContext(request, controller);
-            controller.Url = new UrlHelper(request, new RouteCollection());
-            return controller;
+            return SignedIn.Open(controller, new RouteCollection(), new Hosted(HttpContext.Current));
         }
 
         private static EmpTransactionModel Transaction(string subject, EmpTransactionStatus status, RoutingType routing, int? userType = null) => new EmpTransactionModel

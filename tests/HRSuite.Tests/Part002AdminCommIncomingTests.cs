@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using System.IO;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
-using System.Web.SessionState;
 using Dapper;
 using ERPWeb.Areas.AdminComm.Controllers;
 using Kendo.Mvc.UI;
@@ -54,23 +52,15 @@ namespace HRSuite.Tests
         private static IncomingTransactionController Open()
         {
             var controller = new IncomingTransactionController();
-            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
-            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("incoming", new SessionStateItemCollection(),
-                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
-            context.Session["BranchAppConnection"] = Branch;
-            context.Session["LoggedUser"] = new LoggedUser
+            var user = new LoggedUser
             {
                 UserCode = 1, UserName = "admin", EmployeeCode = 1, LocationCode = Loc, UserPrivileges = Enumerable.Range(1, 60000).ToList(), Client = new ClientModel { ClientCode = 1 },
                 SelectedBranch = new BranchModel { BranchId = 1, BranchAppConnection = Branch },
                 UserAuthorities = new List<UserAuthorityModel> { new UserAuthorityModel { AuthorityCode = Office, AuthorityKind = 3, LocationCode = Loc } },
                 UserAuthorityCode = Office, CEOAuthorityCode = Ceo, ACAuthorityCode = Ac
             };
-            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
-            HttpContext.Current = context;
-            var request = new RequestContext(new HttpContextWrapper(context), new RouteData());
-            controller.ControllerContext = new ControllerContext(request, controller);
-            controller.Url = new UrlHelper(request, new RouteCollection());
-            return controller;
+            SignedIn.Begin("incoming", user, Branch);
+            return SignedIn.Open(controller, new RouteCollection());
         }
 
         /// <summary>A transaction of the CEO sent to the office (answered there or not), with its serial of the year 26.</summary>

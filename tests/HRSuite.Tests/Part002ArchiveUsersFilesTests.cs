@@ -7,7 +7,6 @@ using System.Text;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
-using System.Web.SessionState;
 using BLL.Archive.Services;
 using Dapper;
 using ERPWeb.Areas.Archive.Controllers;
@@ -44,23 +43,15 @@ namespace HRSuite.Tests
 
         private UsersFilesArchiveController Open()
         {
-            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
-            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("usersfiles", new SessionStateItemCollection(),
-                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
-            context.Session["BranchAppConnection"] = Branch;
-            context.Session["LoggedUser"] = new LoggedUser
+            var user = new LoggedUser
             {
                 UserCode = User, UserName = "uf" + Run + User, UserPrivileges = Enumerable.Range(6001, 29).ToList(), Client = new ClientModel { ClientCode = 1 },
                 SelectedBranch = new BranchModel { BranchId = 1, BranchAppConnection = Branch, ArchiveFolder = "uf-" + Run + "/Archive/", TempArchiveFolder = "uf-" + Run + "/Temp/",
                     ArchiveCompressFolder = "uf-" + Run + "/Compress/" }
             };
-            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
-            HttpContext.Current = context;
+            SignedIn.Begin("usersfiles", user, Branch);
             var controller = new UsersFilesArchiveController(new FolderService(), new FileService(), new TageService());
-            var request = new RequestContext(new Hosted(context), new RouteData());
-            controller.ControllerContext = new ControllerContext(request, controller);
-            controller.Url = new UrlHelper(request, new RouteCollection());
-            return controller;
+            return SignedIn.Open(controller, new RouteCollection(), new Hosted(HttpContext.Current));
         }
 
         private string UserFolder => Path.Combine(Root, "Archive", User.ToString("0000000"));

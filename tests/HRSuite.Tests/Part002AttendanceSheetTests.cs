@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
-using System.Web.Routing;
-using System.Web.SessionState;
 using Kendo.Mvc.UI;
 using Models.Base;
 using Models.Common;
@@ -24,17 +21,10 @@ namespace HRSuite.Tests
 
         private static T Open<T>(T controller, params int[] privileges) where T : Controller
         {
-            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
-            var session = new HttpSessionStateContainer("test", new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true,
-                HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
-            SessionStateUtility.AddHttpSessionStateToContext(context, session);
-            context.Session["LoggedUser"] = new LoggedUser { UserCode = 7, UserPrivileges = new List<int>(privileges), Client = new ClientModel(),
+            var user = new LoggedUser { UserCode = 7, UserPrivileges = new List<int>(privileges), Client = new ClientModel(),
                 UserSections = new List<string> { "1" }, UserEmployees = new List<int> { 1 }, SelectedBranch = new BranchModel { BranchId = 1, BranchAppConnection = Branch } };
-            context.Session["BranchAppConnection"] = Branch;
-            context.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
-            HttpContext.Current = context;
-            controller.ControllerContext = new ControllerContext(new RequestContext(new HttpContextWrapper(context), new RouteData()), controller);
-            return controller;
+            SignedIn.Begin("test", user, Branch);
+            return SignedIn.Open(controller);
         }
 
         [Fact]
