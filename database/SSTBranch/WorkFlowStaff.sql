@@ -467,8 +467,8 @@ SET IDENTITY_INSERT WF_RequestType OFF
 GO
 
 -- The transfer (23; its signature screen reads the type 85), purchases (67), business trip (82) and salary advance (100)
--- requests of the workflow web API, each with a default track of one step signed by the user admin (purchases has its own
--- below).
+-- requests of the workflow web API, and the other request types whose signature screens read their type (RequestTypeInt of
+-- each screen), each with a default track of one step signed by the user admin (purchases has its own below).
 SET IDENTITY_INSERT WF_RequestType ON
 GO
 INSERT INTO WF_RequestType (RequestTypeId, RequestTypeName, RequestTypeNameEn, NotifSignCountAction, NotifSignCountController, NotifSignCountArea, IsApi)
@@ -477,27 +477,7 @@ SELECT v.Id, v.NameAr, v.NameEn, N'Index', v.Screen, N'WorkFlow', 1 FROM (VALUES
     (67, N'طلب مشتريات', N'Purchases request', N'PurchasesRequestSignature'),
     (82, N'طلب انتداب', N'Business trip request', N'TaskForceRequestSignature'),
     (85, N'توقيع طلب نقل', N'Transfer request signature', N'ClientTransferRequestSignature'),
-    (100, N'طلب سلفة راتب', N'Salary advance request', N'SalaryAdvanceRequestSignature')
-) AS v (Id, NameAr, NameEn, Screen)
-WHERE NOT EXISTS (SELECT 1 FROM WF_RequestType r WHERE r.RequestTypeId = v.Id)
-GO
-SET IDENTITY_INSERT WF_RequestType OFF
-GO
-INSERT INTO WF_Track (TrackName, TrackNameEn, RequestTypeId, IsDefault)
-SELECT N'المسار الافتراضي', N'Default track', v.Id, 1 FROM (VALUES (23), (82), (100)) AS v (Id)
-WHERE NOT EXISTS (SELECT 1 FROM WF_Track t WHERE t.RequestTypeId = v.Id AND t.IsDefault = 1)
-GO
-INSERT INTO WF_TrackDetail (TrackId, StepNumber, UserId)
-SELECT t.TrackId, 1, 1 FROM WF_Track t
-WHERE t.IsDefault = 1 AND t.RequestTypeId IN (23, 82, 100) AND NOT EXISTS (SELECT 1 FROM WF_TrackDetail d WHERE d.TrackId = t.TrackId)
-GO
-
--- The other request types whose signature screens read their type (RequestTypeInt of each screen), each with a default track
--- of one step signed by the user admin.
-SET IDENTITY_INSERT WF_RequestType ON
-GO
-INSERT INTO WF_RequestType (RequestTypeId, RequestTypeName, RequestTypeNameEn, NotifSignCountAction, NotifSignCountController, NotifSignCountArea, IsApi)
-SELECT v.Id, v.NameAr, v.NameEn, N'Index', v.Screen, N'WorkFlow', 1 FROM (VALUES
+    (100, N'طلب سلفة راتب', N'Salary advance request', N'SalaryAdvanceRequestSignature'),
     (14, N'طلب مكافأة', N'Bonus request', N'BonusRequestSignature'),
     (15, N'طلب نقل إلى فرع', N'Branch transfer request', N'BranchTransferRequestSignature'),
     (24, N'طلب إجازة', N'Vacation request', N'ClientVacationsRequestSignature'),
@@ -531,12 +511,12 @@ GO
 SET IDENTITY_INSERT WF_RequestType OFF
 GO
 INSERT INTO WF_Track (TrackName, TrackNameEn, RequestTypeId, IsDefault)
-SELECT N'المسار الافتراضي', N'Default track', v.Id, 1 FROM (VALUES (14), (15), (24), (33), (37), (42), (43), (44), (45), (46), (47), (48), (53), (54), (56), (59), (60), (68), (75), (77), (86), (88), (109), (111), (112), (113), (116)) AS v (Id)
+SELECT N'المسار الافتراضي', N'Default track', v.Id, 1 FROM (VALUES (23), (82), (100), (14), (15), (24), (33), (37), (42), (43), (44), (45), (46), (47), (48), (53), (54), (56), (59), (60), (68), (75), (77), (86), (88), (109), (111), (112), (113), (116)) AS v (Id)
 WHERE NOT EXISTS (SELECT 1 FROM WF_Track t WHERE t.RequestTypeId = v.Id AND t.IsDefault = 1)
 GO
 INSERT INTO WF_TrackDetail (TrackId, StepNumber, UserId)
 SELECT t.TrackId, 1, 1 FROM WF_Track t
-WHERE t.IsDefault = 1 AND t.RequestTypeId IN (14, 15, 24, 33, 37, 42, 43, 44, 45, 46, 47, 48, 53, 54, 56, 59, 60, 68, 75, 77, 86, 88, 109, 111, 112, 113, 116) AND NOT EXISTS (SELECT 1 FROM WF_TrackDetail d WHERE d.TrackId = t.TrackId)
+WHERE t.IsDefault = 1 AND t.RequestTypeId IN (23, 82, 100, 14, 15, 24, 33, 37, 42, 43, 44, 45, 46, 47, 48, 53, 54, 56, 59, 60, 68, 75, 77, 86, 88, 109, 111, 112, 113, 116) AND NOT EXISTS (SELECT 1 FROM WF_TrackDetail d WHERE d.TrackId = t.TrackId)
 GO
 
 INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode, DescriptionAr, DescriptionEn)
