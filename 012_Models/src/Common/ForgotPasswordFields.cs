@@ -1,3 +1,6 @@
+using System.ComponentModel.DataAnnotations;
+using Models.Common.Resources;
+
 namespace Models.Common
 {
     /// <summary>
@@ -5,8 +8,10 @@ namespace Models.Common
     /// </summary>
     public class ForgotPasswordFields
     {
+        [Display(Name = "UserName", ResourceType = typeof(TransRepResources))]
         public string UserName { get; set; }
 
+        [Display(Name = "VercationCode", ResourceType = typeof(TransRepResources))]
         public string VercationCode { get; set; }
     }
 }

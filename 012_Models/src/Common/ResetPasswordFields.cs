@@ -1,3 +1,6 @@
+using System.ComponentModel.DataAnnotations;
+using Models.Common.Resources;
+
 namespace Models.Common
 {
     /// <summary>
@@ -5,10 +8,13 @@ namespace Models.Common
     /// </summary>
     public class ResetPasswordFields
     {
+        [Display(Name = "CandidateName", ResourceType = typeof(TransRepResources))]
         public string CandidateName { get; set; }
 
+        [Display(Name = "CandidateNameAr", ResourceType = typeof(TransRepResources))]
         public string CandidateNameAr { get; set; }
 
+        [Display(Name = "Password", ResourceType = typeof(TransRepResources))]
         public string Password { get; set; }
     }
 }

@@ -1,3 +1,6 @@
+using System.ComponentModel.DataAnnotations;
+using Models.Common.Resources;
+
 namespace Models.Common
 {
     /// <summary>
@@ -5,10 +8,13 @@ namespace Models.Common
     /// </summary>
     public class SendEmailToUserFields
     {
+        [Display(Name = "UserName", ResourceType = typeof(TransRepResources))]
         public string UserName { get; set; }
 
+        [Display(Name = "UserNameEn", ResourceType = typeof(TransRepResources))]
         public string UserNameEn { get; set; }
 
+        [Display(Name = "UserNameAr", ResourceType = typeof(TransRepResources))]
         public string UserNameAr { get; set; }
     }
 }

@@ -1,3 +1,6 @@
+using System.ComponentModel.DataAnnotations;
+using Models.Common.Resources;
+
 namespace Models.Common
 {
     /// <summary>
@@ -5,12 +8,16 @@ namespace Models.Common
     /// </summary>
     public class SendMailAfterPrivilageFields
     {
+        [Display(Name = "ChangePrivilageByName", ResourceType = typeof(TransRepResources))]
         public string ChangePrivilageByName { get; set; }
 
+        [Display(Name = "ChangePrivilageByNameAr", ResourceType = typeof(TransRepResources))]
         public string ChangePrivilageByNameAr { get; set; }
 
+        [Display(Name = "UserOrGroupName", ResourceType = typeof(TransRepResources))]
         public string UserOrGroupName { get; set; }
 
+        [Display(Name = "UserOrGroupNameAr", ResourceType = typeof(TransRepResources))]
         public string UserOrGroupNameAr { get; set; }
     }
 }
