@@ -287,16 +287,16 @@ INSERT INTO AC_Level (LevelCode, Name, Arabic_Name) VALUES
     (1, N'Normal', N'عادي'), (2, N'Confidential', N'سري'), (3, N'Top secret', N'سري للغاية')
 GO
 
-INSERT INTO EmailTemplateType (EmailTemplateTypeCode, Name, Arabic_Name, IsEditable)
-SELECT v.Code, v.Name, v.Arabic_Name, 1 FROM (VALUES (1, N'Transaction content', N'محتوى المعاملة'), (2, N'Transaction reply', N'الرد على المعاملة'))
+INSERT INTO EmailTemplateType (EmailTemplateTypeCode, Name, Arabic_Name, IsEditable, AppModuleCode)
+SELECT v.Code, v.Name, v.Arabic_Name, 1, 34 FROM (VALUES (1, N'Transaction content', N'محتوى المعاملة'), (2, N'Transaction reply', N'الرد على المعاملة'))
     AS v (Code, Name, Arabic_Name)
 WHERE NOT EXISTS (SELECT 1 FROM EmailTemplateType t WHERE t.EmailTemplateTypeCode = v.Code)
 GO
 
 -- The mail of an enquiry asked of a user (EmailTemplateCodes.TransactionEnquiry, fields of TransactionFields); its template
 -- row is in RootData.sql, after Root.sql creates EmailTemplate.
-INSERT INTO EmailTemplateType (EmailTemplateTypeCode, Name, Arabic_Name, IsEditable)
-SELECT 113, N'Transaction enquiry', N'استفسار على معاملة', 1 WHERE NOT EXISTS (SELECT 1 FROM EmailTemplateType WHERE EmailTemplateTypeCode = 113)
+INSERT INTO EmailTemplateType (EmailTemplateTypeCode, Name, Arabic_Name, IsEditable, AppModuleCode)
+SELECT 113, N'Transaction enquiry', N'استفسار على معاملة', 1, 34 WHERE NOT EXISTS (SELECT 1 FROM EmailTemplateType WHERE EmailTemplateTypeCode = 113)
 GO
 
 

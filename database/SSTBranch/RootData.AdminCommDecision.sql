@@ -1,7 +1,7 @@
 -- The mail of an issued decision (DecisionController; EmailTemplateCodes.DecisionNotification 29; fields of
 -- Models.AdminComm.DecisionFields): after Root.sql creates EmailTemplate; each row once.
-INSERT INTO EmailTemplateType (EmailTemplateTypeCode, Name, Arabic_Name, IsEditable)
-SELECT v.Code, v.Name, v.Arabic_Name, 1 FROM (VALUES
+INSERT INTO EmailTemplateType (EmailTemplateTypeCode, Name, Arabic_Name, IsEditable, AppModuleCode)
+SELECT v.Code, v.Name, v.Arabic_Name, 1, 34 FROM (VALUES
     (29, N'Decision', N'قرار')
 ) AS v (Code, Name, Arabic_Name)
 WHERE NOT EXISTS (SELECT 1 FROM EmailTemplateType t WHERE t.EmailTemplateTypeCode = v.Code)
