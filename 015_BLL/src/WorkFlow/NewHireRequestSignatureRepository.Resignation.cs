@@ -29,17 +29,18 @@ namespace BLL.WorkFlow
             }
         }
 
-        /// <summary>The new-hire requests waiting for the user's signature (the user's turn, not closed), newest first.</summary>
+        /// <summary>The new-hire requests waiting for the user's signature (the user's turn, not closed), newest first, each with its waiting signature.</summary>
         public List<NewHireRequestModel> GetNewHireRequestsByUser(RequestSearch searchModel)
         {
             using (var connection = new SqlConnection(ConnectionString))
             {
-                return connection.Query<NewHireRequestModel>(
-                    "SELECT r.NewHireRequestCode, s.NewHireRequestSignatureCode, r.EmployeeCode, r.Name, r.Arabic_Name, r.TrackCode, r.LocationCode, r.SectionCode, " +
-                    "r.DepartmentApproval, r.CreatedBy, r.CreationDate, r.CreationDateHijri FROM " + SignatureTable + " s " +
+                return connection.Query<NewHireRequestModel, NewHireRequestSignatureModel, NewHireRequestModel>(
+                    "SELECT r.NewHireRequestCode, r.EmployeeCode, r.Name, r.Arabic_Name, r.TrackCode, r.LocationCode, r.SectionCode, " +
+                    "r.DepartmentApproval, r.CreatedBy, r.CreationDate, r.CreationDateHijri, s.NewHireRequestSignatureCode, s.StepNumber FROM " + SignatureTable + " s " +
                     "INNER JOIN WF_NewHireRequest r ON r.NewHireRequestCode = s.NewHireRequestCode " +
                     "WHERE s.UserCode = @SrchUserId AND s.Turn = @current AND ISNULL(s.Closed, 0) = 0 ORDER BY r.CreationDate DESC",
-                    new { searchModel.SrchUserId, current = (byte)Turn.Current }).ToList();
+                    (request, signature) => { request.NewHireRequestSignatures = new List<NewHireRequestSignatureModel> { signature }; return request; },
+                    new { searchModel.SrchUserId, current = (byte)Turn.Current }, splitOn: "NewHireRequestSignatureCode").ToList();
             }
         }
 

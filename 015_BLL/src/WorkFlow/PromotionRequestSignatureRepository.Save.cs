@@ -45,17 +45,18 @@ namespace BLL.WorkFlow
             }
         }
 
-        /// <summary>The promotion requests waiting for the user's signature (the user's turn), newest first.</summary>
+        /// <summary>The promotion requests waiting for the user's signature (the user's turn), newest first, each with its waiting signature.</summary>
         public List<PromotionRequestModel> GetPromotionRequestsByUser(RequestSearch searchModel)
         {
             using (var connection = new SqlConnection(ConnectionString))
             {
-                return connection.Query<PromotionRequestModel>(
+                return connection.Query<PromotionRequestModel, PromotionRequestSignatureModel, PromotionRequestModel>(
                     "SELECT p.PromotionRequestCode, p.EmployeeCode, p.TrackCode, p.MainType, p.DepartmentApproval, p.CreatedBy, p.CreationDate, p.EffectDate, " +
-                    "p.EffectDateHijri, p.PositionCode, p.LevelCode, p.SectionCode, p.LocationCode FROM WF_PromotionRequestSignature s " +
+                    "p.EffectDateHijri, p.PositionCode, p.LevelCode, p.SectionCode, p.LocationCode, s.PromotionRequestSignatureCode, s.StepNumber FROM WF_PromotionRequestSignature s " +
                     "INNER JOIN WF_PromotionRequest p ON p.PromotionRequestCode = s.PromotionRequestCode " +
                     "WHERE s.UserCode = @SrchUserId AND s.Turn = 0 AND (@SrchEmployeeId IS NULL OR p.EmployeeCode = @SrchEmployeeId) ORDER BY p.CreationDate DESC",
-                    new { searchModel.SrchUserId, searchModel.SrchEmployeeId }).ToList();
+                    (request, signature) => { request.PromotionRequestSignatures = new List<PromotionRequestSignatureModel> { signature }; return request; },
+                    new { searchModel.SrchUserId, searchModel.SrchEmployeeId }, splitOn: "PromotionRequestSignatureCode").ToList();
             }
         }
 
