@@ -107,7 +107,8 @@ namespace WebApi
             }
             catch (ChainRefusal ex)
             {
-                (status, answer, note) = (409, JsonConvert.SerializeObject(ex.Message), "refused: " + ex.Message);
+                // a refusal is the plain text the caller shows
+                (status, answer, note) = (ex is NotFound ? 404 : 409, ex.Message, (ex is NotFound ? "not found: " : "refused: ") + ex.Message);
             }
             catch (Exception ex)
             {

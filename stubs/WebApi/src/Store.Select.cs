@@ -45,10 +45,12 @@ namespace WebApi
         private List<JObject> Selected(Route route, string[] ids, Family family, string scope, Dictionary<string, string> keys, NameValueCollection query, JToken body)
         {
             string sourceType = SourceType(route, family, scope);
-            var items = sourceType == null ? Select(route, family)
-                : family.Items.Any(p => p.Type == sourceType) ? family.Items.Where(p => p.Type == sourceType).Select(p => p.Data).ToList()
-                : Others(scope, sourceType);
-            var sourceIds = sourceType == null || family.Items.Any(p => p.Type == sourceType) ? ids : IdsOfType(scope, sourceType);
+            // none of the answer's type stored: the items of the family the answer's type names
+            string source = sourceType == null && !family.Items.Any(p => p.Type == route.AnswerElement) ? NamedFamily(route, ids, scope) : null;
+            var items = sourceType != null ? family.Items.Any(p => p.Type == sourceType) ? family.Items.Where(p => p.Type == sourceType).Select(p => p.Data).ToList() : Others(scope, sourceType)
+                : source != null ? Select(route, _families[scope + "|" + source]) : family.Items.Where(p => p.Type == route.AnswerElement).Select(p => p.Data).ToList();
+            var sourceIds = sourceType != null && !family.Items.Any(p => p.Type == sourceType) ? IdsOfType(scope, sourceType)
+                : source != null && source != route.Family ? Routes?.IdPropertiesOf(source) ?? new string[0] : ids;
             var answerProperties = PropertiesOf(route.AnswerElement);
             var criteria = Criteria(route, ids, keys, query, body, items);
             var made = new Dictionary<string, string>();
@@ -76,6 +78,11 @@ namespace WebApi
                         items = items.Where(p => sourceIds.Any(n => !IsEmpty(Get(p, n)) && carriers.Any(o => Holds(o, n, Get(p, n).ToString())))).ToList();
                 }
             }
+            // a quick search: the items whose names hold its text
+            var quick = body as JObject;
+            if (Equal(Get(quick, "IsQuickSearch"), "true") && Get(quick, "SrchQuickSearch") is JValue text && !IsEmpty(text))
+                items = items.Where(p => p.Properties().Any(n => n.Name.EndsWith("Name", StringComparison.OrdinalIgnoreCase) && n.Value.Type == JTokenType.String
+                    && ((string)n.Value).IndexOf((string)text, StringComparison.OrdinalIgnoreCase) >= 0)).ToList();
             // the action's words naming a property of the items: the items where it is set
             var own = Words(sourceType ?? route.AnswerElement).Concat(Words(route.Family.Split('/').Last())).ToList();
             var words = Words(Regex.Replace(route.Action, "Have[A-Z]\\w*", "")).Where(w => !Prepositions.Contains(w) && !own.Contains(w) && !own.Contains(Singular(w))).ToList();
@@ -115,7 +122,7 @@ namespace WebApi
             if (have.Success)
                 criteria.Add(new KeyValuePair<string, string>(have.Groups[1].Value, "true"));
             foreach (var name in query.AllKeys.Where(k => k != null))
-                criteria.Add(new KeyValuePair<string, string>(name, query[name]));
+                criteria.Add(new KeyValuePair<string, string>(Regex.Replace(name, "^(Srch|Search)", "", RegexOptions.IgnoreCase), query[name]));
             if (body is JObject search)
                 // a search's 0 and false ask nothing (SrchMainType 0: every kind)
                 foreach (var property in search.Properties().Where(p => p.Value is JValue && !Regex.IsMatch(p.Name, "^(IsQuickSearch|SrchQuickSearch|PagingRequest)$")
@@ -151,13 +158,32 @@ namespace WebApi
             var answerWords = Words(answer).Where(w => w != "Model").ToList();
             for (int length = words.Count; length > 0; length--)
             {
-                var named = string.Concat(words.Take(length)) + "Model";
-                if (named != answer && stored.Contains(named) && Words(named).Any(w => w != "Model" && answerWords.Contains(w)))
+                // the action's noun as written and in the singular; one the answer's name starts with is the answer's own type
+                var noun = string.Concat(words.Take(length));
+                var singular = string.Concat(words.Take(length - 1)) + Singular(words[length - 1]);
+                if (answer.StartsWith(noun) || answer.StartsWith(singular))
+                    break;
+                var named = new[] { noun + "Model", singular + "Model" }.FirstOrDefault(stored.Contains);
+                if (named != null && Words(named).Any(w => w != "Model" && answerWords.Contains(w)))
                     return named;
             }
             if (family.Items.Any(p => p.Type == answer) || !family.Items.Any() || !stored.Contains(answer))
                 return null;
             return answer;
+        }
+
+        /// <summary>The family a read's answer type names (every word of its controller's name is one of the type's, or its name is within the type's):
+        /// the one naming most words, then one holding items, then the read's own; the read's own family also where the type carries its key. Null: none.</summary>
+        private string NamedFamily(Route route, string[] ids, string scope)
+        {
+            string answer = route.AnswerElement;
+            var answerWords = Words(answer).Select(w => Singular(w).ToLowerInvariant()).ToList();
+            bool keyed = ids.Length > 0 && PropertiesOf(answer).Contains(ids[0], StringComparer.OrdinalIgnoreCase);
+            return _families.Where(p => p.Key.StartsWith(scope + "|")).Select(p => new { Name = p.Key.Substring(scope.Length + 1), Controller = p.Key.Split('/').Last(), p.Value.Items.Count })
+                .Where(f => f.Name == route.Family && keyed || Words(f.Controller).All(w => answerWords.Contains(Singular(w).ToLowerInvariant()))
+                    || answer.IndexOf(f.Controller, StringComparison.OrdinalIgnoreCase) >= 0)
+                .OrderByDescending(f => Words(f.Controller).Length).ThenByDescending(f => f.Count > 0).ThenByDescending(f => f.Name == route.Family)
+                .Select(f => f.Name).FirstOrDefault();
         }
 
         private List<JObject> Others(string scope, string type) =>
@@ -236,6 +262,17 @@ namespace WebApi
                 }
                 return TypeProperties.TryGetValue(type ?? string.Empty, out var properties) ? properties.Select(p => p.Name).ToArray() : new string[0];
             }
+        }
+
+        /// <summary>The list properties of the model type of that name, with their element types' names (ResidenceTypesNavigation: ResidenceTypeModel).</summary>
+        private static Dictionary<string, string> Lists(string type)
+        {
+            PropertiesOf(type);
+            PropertyInfo[] known;
+            lock (TypeProperties)
+                TypeProperties.TryGetValue(type ?? string.Empty, out known);
+            return (known ?? new PropertyInfo[0]).Where(p => p.PropertyType.IsGenericType && typeof(System.Collections.IEnumerable).IsAssignableFrom(p.PropertyType)
+                && p.PropertyType.GetGenericArguments().Length == 1).ToDictionary(p => p.Name, p => p.PropertyType.GetGenericArguments()[0].Name);
         }
 
         /// <summary>A number a read names on the item it selects: its property named by the action's noun (Code/Id), else that of the line flagged by the noun's first word.</summary>

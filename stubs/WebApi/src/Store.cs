@@ -11,6 +11,14 @@ using Newtonsoft.Json.Linq;
 
 namespace WebApi
 {
+    /// <summary>A command or delete on a key nothing holds (answered 404 with the reason).</summary>
+    public class NotFound : ChainRefusal
+    {
+        public NotFound(string message) : base(message)
+        {
+        }
+    }
+
     public partial class Store
     {
         private class Item
@@ -76,8 +84,10 @@ namespace WebApi
                 var data = posted;
                 var existing = key != null ? Find(family, ids, null, key) : FindByOwnId(family, ids, data);
                 // a command (a named action other than an add, edit or save) changes only the fields it carries on the item it names;
-                // a copy stores a copy of it, an add of something else to it stores what was posted
+                // a copy stores a copy of it, an add of something else to it stores what was posted; a state or copy command on a key nothing holds is not found
                 bool command = route.Shape == "bool" || route.Action.Length > 0 && !Regex.IsMatch(route.Action, "^(Add|Edit|Save|Update|Insert)");
+                if (existing == null && command && (key ?? OwnId(ids, data)) is string named && (route.Action.StartsWith("Copy") || States.Any(p => p.Any(route.Action.StartsWith))))
+                    throw new NotFound("No " + route.Family.Split('/').Last() + " " + named);
                 if (existing != null && route.Action.StartsWith("Copy"))
                     (existing, data) = (null, Merge((JObject)existing.Data.DeepClone(), data, ids, true, true, route.BodyElement));
                 else if (existing != null && route.Action.StartsWith("Add") && route.Shape == "bool")
@@ -95,14 +105,15 @@ namespace WebApi
                     continue;
                 }
                 long id = ++family.LastId;
+                // only the item's key is numbered (of the family's id properties, the one named after its type, else the first it carries)
+                var own = KeyOf(route.BodyElement, ids, data);
                 if (route.Action.StartsWith("Copy"))
-                    foreach (var name in new[] { "Id" }.Concat(ids).Where(n => Get(data, n) != null))
+                    foreach (var name in new[] { "Id", own }.Where(n => n != null && Get(data, n) != null))
                         data[PropertyName(data, name)] = id;
                 if (IsEmpty(data["Id"]) && ids.All(n => IsEmpty(Get(data, n))))
                     data["Id"] = id;
-                foreach (var name in ids)
-                    if (IsEmpty(Get(data, name)))
-                        data[PropertyName(data, name)] = id;
+                if (own != null && IsEmpty(Get(data, own)))
+                    data[PropertyName(data, own)] = id;
                 // the user the request was sent for (its actionBy header) creates the item, where the item names its creator
                 if (data.Property("CreatedBy") != null && IsEmpty(data["CreatedBy"]) && int.TryParse(actionBy, out int user))
                     data["CreatedBy"] = user;
@@ -130,6 +141,8 @@ namespace WebApi
         private string Remove(Route route, string[] ids, Family family, string key)
         {
             var removed = key == null ? new List<Item>() : family.Items.Where(p => Matches(p.Data, ids, null, key)).ToList();
+            if (key != null && removed.Count == 0)
+                throw new NotFound("No " + route.Family.Split('/').Last() + " " + key);
             family.Items.RemoveAll(removed.Contains);
             if (route.Shape == "bool")
                 return removed.Count > 0 ? "true" : "false";
@@ -167,6 +180,9 @@ namespace WebApi
                     // an answer that holds the family's item: the item found, or a new empty one to fill in
                     if (route.Holder.Length > 0)
                         return new JObject { [route.Holder] = found?.DeepClone() ?? new JObject() }.ToString(Formatting());
+                    // an answer asked by no key whose type holds lists: each list from the stored items of its element type
+                    if (found == null && keys.Count == 0 && !query.AllKeys.Any(k => k != null && IsId(k, ids)) && Lists(route.AnswerElement) is var lists && lists.Count > 0)
+                        return new JObject(lists.Select(p => new JProperty(p.Key, new JArray(Others(scope, p.Value).Select(o => o.DeepClone()))))).ToString(Formatting());
                     return found?.ToString(Formatting()) ?? string.Empty;
             }
         }
@@ -249,6 +265,19 @@ namespace WebApi
                     return family.Items.FirstOrDefault(p => Same(Get(p.Data, name), value.ToString()));
             }
             return null;
+        }
+
+        /// <summary>The id a body without a key in its address names (Id or the family's first id property), if any.</summary>
+        private static string OwnId(string[] ids, JObject data) =>
+            new[] { "Id" }.Concat(ids.Take(1)).Select(n => Get(data, n)).Where(v => !IsEmpty(v)).Select(v => v.ToString()).FirstOrDefault();
+
+        /// <summary>The item's key among the family's id properties: the one named after its type (ApiCasualRequestModel: CasualRequestCode) among those it carries, else the first it carries.</summary>
+        private static string KeyOf(string type, string[] ids, JObject data)
+        {
+            var noun = Singular(Regex.Replace(type ?? string.Empty, "Model$", ""));
+            var carried = ids.Where(n => Get(data, n) != null).ToList();
+            return carried.Where(n => noun.EndsWith(Singular(Regex.Replace(n, "(Code|Id|ID)$", "")), StringComparison.OrdinalIgnoreCase)).OrderByDescending(n => n.Length).FirstOrDefault()
+                ?? carried.FirstOrDefault() ?? ids.FirstOrDefault();
         }
 
         /// <summary>Whether the item is the one a key names: by Id, by the family's id properties, or by the property the key is named after.</summary>
