@@ -29,9 +29,9 @@ namespace HRSuite.Tests
     /// The reads of 002's API screens that the web API stand-in (127.0.0.1:8090) builds from what was stored or from the
     /// branch database (SSTBranch on the SQL Server replacement): a meeting's own topics and members, the appraisal's section
     /// relationships, the bonus types read as a list and as a page, the employees' other tracks, and the add forms' combined
-    /// lookups; an item card's own units and default unit and the cards of the nature searched (the stand-in's one rule of
-    /// selection by key, query and search, in the caller's type). Through the controllers the screens use, the user admin in
-    /// the session; values are unique per run.
+    /// lookups; an item card's own units and default unit and the cards of the nature searched, a different value's conditions
+    /// (the stand-in's one rule of selection by key, query and search, in the caller's type). Through the controllers the
+    /// screens use, the user admin in the session; values are unique per run.
     /// </summary>
     [Collection("HttpContext")]
     public class Part002WebApiReadsTests
@@ -173,6 +173,20 @@ namespace HRSuite.Tests
             Assert.Equal(new[] { unit["Kilo"] }, UnitsOf(rice));
             Assert.Equal(unit["Box"], Assert.IsType<JsonResult>(cards.GetDefaultItemUnitByCard(pen.ItemCardCode.Value).Result).Data);
             Assert.Equal(unit["Kilo"], Assert.IsType<JsonResult>(cards.GetDefaultItemUnitByCard(rice.ItemCardCode.Value).Result).Data);
+        }
+
+        [Fact]
+        public void ADifferentValuesConditionsAreListedAsConditions_NotAsTheDifferentValueTheActionNames()
+        {
+            var budget = new ERPWeb.Areas.Budget.ApiBudgetService(new IntegrationManager());
+            var conditions = Open(new ERPWeb.Areas.Budget.Controllers.DifferentValueConditionController(budget));
+            int value = budget.AddDifferentValue(new Models.Budget.DifferentValueModel { Name = "Value " + Unique }).Result.Response.DifferentValueCode.Value;
+            foreach (var name in new[] { "First ", "Second " })
+                Assert.Equal(true, Field(conditions.Save(new Models.Budget.DifferentValueConditionModel { Name = name + Unique, DifferentValueCode = value }).Result, "IsSuccess"));
+
+            var listed = Rows<Models.Budget.DifferentValueConditionModel>(conditions.DifferentValueCondition_Read(All, value).Result);
+            Assert.Equal(new[] { "First " + Unique, "Second " + Unique }, listed.Select(p => p.Name).ToArray());
+            Assert.All(listed, p => Assert.NotNull(p.DifferentValueConditionCode));
         }
 
         [Fact]

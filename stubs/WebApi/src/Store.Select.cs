@@ -45,10 +45,11 @@ namespace WebApi
         private List<JObject> Selected(Route route, string[] ids, Family family, string scope, Dictionary<string, string> keys, NameValueCollection query, JToken body)
         {
             string sourceType = SourceType(route, family, scope);
-            // none of the answer's type stored: the items of the family the answer's type names
-            string source = sourceType == null && !family.Items.Any(p => p.Type == route.AnswerElement) ? NamedFamily(route, ids, scope) : null;
+            // none of the answer's type stored: the items of the family the answer's type names (a number or text: the family's own)
+            bool primitive = IsPrimitive(route.AnswerElement);
+            string source = sourceType == null && !primitive && !family.Items.Any(p => p.Type == route.AnswerElement) ? NamedFamily(route, ids, scope) : null;
             var items = sourceType != null ? family.Items.Any(p => p.Type == sourceType) ? family.Items.Where(p => p.Type == sourceType).Select(p => p.Data).ToList() : Others(scope, sourceType)
-                : source != null ? Select(route, _families[scope + "|" + source]) : family.Items.Where(p => p.Type == route.AnswerElement).Select(p => p.Data).ToList();
+                : source != null ? Select(route, _families[scope + "|" + source]) : primitive ? Select(route, family) : family.Items.Where(p => p.Type == route.AnswerElement).Select(p => p.Data).ToList();
             var sourceIds = sourceType != null && !family.Items.Any(p => p.Type == sourceType) ? IdsOfType(scope, sourceType)
                 : source != null && source != route.Family ? Routes?.IdPropertiesOf(source) ?? new string[0] : ids;
             var answerProperties = PropertiesOf(route.AnswerElement);

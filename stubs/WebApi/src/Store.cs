@@ -271,12 +271,13 @@ namespace WebApi
         private static string OwnId(string[] ids, JObject data) =>
             new[] { "Id" }.Concat(ids.Take(1)).Select(n => Get(data, n)).Where(v => !IsEmpty(v)).Select(v => v.ToString()).FirstOrDefault();
 
-        /// <summary>The item's key among the family's id properties: the one named after its type (ApiCasualRequestModel: CasualRequestCode) among those it carries, else the first it carries.</summary>
+        /// <summary>The item's key among the family's id properties: the one named after its type (ApiCasualRequestModel: CasualRequestCode; ApiCombinedVacationsRequestModel: VacationRequestId) among those it carries, else the first it carries.</summary>
         private static string KeyOf(string type, string[] ids, JObject data)
         {
-            var noun = Singular(Regex.Replace(type ?? string.Empty, "Model$", ""));
+            var noun = string.Concat(Words(Regex.Replace(type ?? string.Empty, "Model$", "")).Select(Singular));
             var carried = ids.Where(n => Get(data, n) != null).ToList();
-            return carried.Where(n => noun.EndsWith(Singular(Regex.Replace(n, "(Code|Id|ID)$", "")), StringComparison.OrdinalIgnoreCase)).OrderByDescending(n => n.Length).FirstOrDefault()
+            return carried.Where(n => noun.EndsWith(string.Concat(Words(Regex.Replace(n, "(Code|Id|ID)$", "")).Select(Singular)), StringComparison.OrdinalIgnoreCase))
+                .OrderByDescending(n => n.Length).FirstOrDefault()
                 ?? carried.FirstOrDefault() ?? ids.FirstOrDefault();
         }
 
