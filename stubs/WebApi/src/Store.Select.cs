@@ -4,7 +4,15 @@
 // and what was stored.
 // - The items read are those of the answer's element type: the family's own, else (a family asked for another type)
 //   those of that type stored by another family of the client; where the action names a stored type that shares a word
-//   with the answer's (GetQuestionTemplateForRecruitJob, GetPersonalInterviewStagesRecJob), those of the named type.
+//   with the answer's (GetQuestionTemplateForRecruitJob, GetPersonalInterviewStagesRecJob), those of the named type, but
+//   only short of the answer's own (GetDifferentValueConditions reads conditions, not the different value). None of the
+//   type stored: the items of the family the type names, of any API and whichever route stored them (the family whose
+//   controller's words are all the type's, the most words first: Workflow/ItemCard reads ERP/ItemCard's cards, a follow
+//   request's salary advance grid the SalaryAdvanceRequest family), the read's own also where the type carries its key
+//   (a grid model); a type no family is named by answers nothing (GetTaskForceDirections).
+// - A quick search (IsQuickSearch, SrchQuickSearch) keeps the items whose names (properties ending in Name) hold its text.
+// - An item answer asked by no key whose type holds lists gets each list from the stored items of its element type
+//   (GetResidenceTypeAndRequestPrints, GetDataForExcelTemplate).
 // - Each criterion (a path key, a query parameter, a search body's field without its Srch prefix; empty ones left out)
 //   selects: by the items' property of that name; "Have<X>" by whether a stored <X> names the item; a code the items do
 //   not carry (storeCode, itemCardCode) through the stored objects carrying it (under its name, else one ending in it:
@@ -173,13 +181,14 @@ namespace WebApi
             return answer;
         }
 
-        /// <summary>The family a read's answer type names (every word of its controller's name is one of the type's, or its name is within the type's):
-        /// the one naming most words, then one holding items, then the read's own; the read's own family also where the type carries its key. Null: none.</summary>
+        /// <summary>The family a read's answer type names (every word of its controller's name is one of the type's, or its name is within the
+        /// type's): the one naming most words, then one holding items, then the read's own; the read's own family also where the type carries
+        /// its key (its first id property, else Id). Null: none.</summary>
         private string NamedFamily(Route route, string[] ids, string scope)
         {
             string answer = route.AnswerElement;
             var answerWords = Words(answer).Select(w => Singular(w).ToLowerInvariant()).ToList();
-            bool keyed = ids.Length > 0 && PropertiesOf(answer).Contains(ids[0], StringComparer.OrdinalIgnoreCase);
+            bool keyed = PropertiesOf(answer).Contains(ids.FirstOrDefault() ?? "Id", StringComparer.OrdinalIgnoreCase);
             return _families.Where(p => p.Key.StartsWith(scope + "|")).Select(p => new { Name = p.Key.Substring(scope.Length + 1), Controller = p.Key.Split('/').Last(), p.Value.Items.Count })
                 .Where(f => f.Name == route.Family && keyed || Words(f.Controller).All(w => answerWords.Contains(Singular(w).ToLowerInvariant()))
                     || answer.IndexOf(f.Controller, StringComparison.OrdinalIgnoreCase) >= 0)

@@ -38,7 +38,11 @@ namespace WebApi
             using (var connection = new SqlConnection(connectionString))
             {
                 if (route.Kind == "remove" && int.TryParse(key, out int removed))
-                    connection.Execute("DELETE FROM WF_RequestType WHERE RequestTypeId = @removed", new { removed });
+                {
+                    bool deleted = connection.Execute("DELETE FROM WF_RequestType WHERE RequestTypeId = @removed", new { removed }) > 0;
+                    SeedRequestTypes(family, connection, language);
+                    return deleted ? "true" : throw new NotFound("No RequestType " + removed);
+                }
                 if (route.Kind == "write" && route.BodyElement == RequestTypeElement && route.Action != "TestSendEmailTo")
                 {
                     var posted = body is JArray array ? array.OfType<JObject>().ToList() : body is JObject one ? new List<JObject> { one } : new List<JObject>();
