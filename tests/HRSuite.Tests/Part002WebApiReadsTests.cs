@@ -29,8 +29,8 @@ namespace HRSuite.Tests
     /// The reads of 002's API screens that the web API stand-in (127.0.0.1:8090) builds from what was stored or from the
     /// branch database (SSTBranch on the SQL Server replacement): a meeting's own topics and members, the appraisal's section
     /// relationships, the bonus types read as a list and as a page, the employees' other tracks, and the add forms' combined
-    /// lookups; an item card's own units and default unit and the cards of the nature searched, a different value's conditions
-    /// (the stand-in's one rule of selection by key, query and search, in the caller's type). Through the controllers the
+    /// lookups; an item card's own units and default unit and the cards of the nature searched, a different value's conditions, the
+    /// combined vacations on the bridge (the stand-in's one rule of selection by key, query and search, in the caller's type). Through the controllers the
     /// screens use, the user admin in the session; values are unique per run.
     /// </summary>
     [Collection("HttpContext")]
@@ -187,6 +187,18 @@ namespace HRSuite.Tests
             var listed = Rows<Models.Budget.DifferentValueConditionModel>(conditions.DifferentValueCondition_Read(All, value).Result);
             Assert.Equal(new[] { "First " + Unique, "Second " + Unique }, listed.Select(p => p.Name).ToArray());
             Assert.All(listed, p => Assert.NotNull(p.DifferentValueConditionCode));
+        }
+
+        [Fact]
+        public void ACombinedVacationFiledFromItsScreenIsListedOnTheBridge()
+        {
+            int employee = 900000 + new Random().Next(99999);
+            var filed = Field(Open(new CombinedVacationsRequestApiController(WorkFlow())).SaveRequest(new Models.WorkFlow.ApiCombinedVacationsRequestModel
+                { EmployeeId = employee, AddDate = DateTime.Today, FromDate = DateTime.Today.AddDays(6), ToDate = DateTime.Today.AddDays(10) }).Result, "Status");
+            Assert.Equal(true, filed);
+
+            var bridge = Rows<Models.WorkFlow.ApiCombinedVacationsRequestModel>(Open(new CombinedVacationsRequestSignatureApiController(WorkFlow())).VacationRequest_ReadBridge(All, new Models.WorkFlow.RequestSearch(), null).Result);
+            Assert.Contains(bridge, p => p.EmployeeId == employee && p.DepartmentApproval == 0);
         }
 
         [Fact]

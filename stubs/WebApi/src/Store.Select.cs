@@ -182,7 +182,7 @@ namespace WebApi
         }
 
         /// <summary>The family a read's answer type names (every word of its controller's name is one of the type's, or its name is within the
-        /// type's): the one naming most words, then one holding items, then the read's own; the read's own family also where the type carries
+        /// type's): the one naming most of the type's words, then one holding items, then the read's own; the read's own family also where the type carries
         /// its key (its first id property, else Id). Null: none.</summary>
         private string NamedFamily(Route route, string[] ids, string scope)
         {
@@ -192,7 +192,7 @@ namespace WebApi
             return _families.Where(p => p.Key.StartsWith(scope + "|")).Select(p => new { Name = p.Key.Substring(scope.Length + 1), Controller = p.Key.Split('/').Last(), p.Value.Items.Count })
                 .Where(f => f.Name == route.Family && keyed || Words(f.Controller).All(w => answerWords.Contains(Singular(w).ToLowerInvariant()))
                     || answer.IndexOf(f.Controller, StringComparison.OrdinalIgnoreCase) >= 0)
-                .OrderByDescending(f => Words(f.Controller).Length).ThenByDescending(f => f.Count > 0).ThenByDescending(f => f.Name == route.Family)
+                .OrderByDescending(f => Words(f.Controller).Count(w => answerWords.Contains(Singular(w).ToLowerInvariant()))).ThenByDescending(f => f.Count > 0).ThenByDescending(f => f.Name == route.Family)
                 .Select(f => f.Name).FirstOrDefault();
         }
 
