@@ -7,7 +7,7 @@
 //   with the answer's (GetQuestionTemplateForRecruitJob, GetPersonalInterviewStagesRecJob), those of the named type, but
 //   only short of the answer's own (GetDifferentValueConditions reads conditions, not the different value). None of the
 //   type stored: the items of the family the type names, of any API and whichever route stored them (the family whose
-//   controller's words are all the type's, the most words first: Workflow/ItemCard reads ERP/ItemCard's cards, a follow
+//   controller's words are all the type's, the one holding most of the type's words first: Workflow/ItemCard reads ERP/ItemCard's cards, a follow
 //   request's salary advance grid the SalaryAdvanceRequest family), the read's own also where the type carries its key
 //   (a grid model); a type no family is named by answers nothing (GetTaskForceDirections).
 // - A quick search (IsQuickSearch, SrchQuickSearch) keeps the items whose names (properties ending in Name) hold its text.
@@ -243,16 +243,15 @@ namespace WebApi
                 return true;
             if (!IsEmpty(value) && !(value.Type == JTokenType.Boolean && !(bool)value))
                 return false;
-            PropertiesOf(type);
-            PropertyInfo[] known;
-            lock (TypeProperties)
-                TypeProperties.TryGetValue(type ?? string.Empty, out known);
-            var property = known?.FirstOrDefault(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase));
+            var property = PropertyInfosOf(type).FirstOrDefault(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase));
             return property == null || property.PropertyType.IsValueType && Nullable.GetUnderlyingType(property.PropertyType) == null;
         }
 
-        /// <summary>The properties of the model type of that name (the site's models), empty where none is known.</summary>
-        private static string[] PropertiesOf(string type)
+        /// <summary>The property names of the model type of that name (the site's models), empty where none is known.</summary>
+        private static string[] PropertiesOf(string type) => PropertyInfosOf(type).Select(p => p.Name).ToArray();
+
+        /// <summary>The properties of the model type of that name (the site's models, read once), empty where none is known.</summary>
+        private static PropertyInfo[] PropertyInfosOf(string type)
         {
             lock (TypeProperties)
             {
@@ -270,18 +269,14 @@ namespace WebApi
                     }
                     TypeProperties[string.Empty] = new PropertyInfo[0];
                 }
-                return TypeProperties.TryGetValue(type ?? string.Empty, out var properties) ? properties.Select(p => p.Name).ToArray() : new string[0];
+                return TypeProperties.TryGetValue(type ?? string.Empty, out var properties) ? properties : new PropertyInfo[0];
             }
         }
 
         /// <summary>The list properties of the model type of that name, with their element types' names (ResidenceTypesNavigation: ResidenceTypeModel).</summary>
         private static Dictionary<string, string> Lists(string type)
         {
-            PropertiesOf(type);
-            PropertyInfo[] known;
-            lock (TypeProperties)
-                TypeProperties.TryGetValue(type ?? string.Empty, out known);
-            return (known ?? new PropertyInfo[0]).Where(p => p.PropertyType.IsGenericType && typeof(System.Collections.IEnumerable).IsAssignableFrom(p.PropertyType)
+            return PropertyInfosOf(type).Where(p => p.PropertyType.IsGenericType && typeof(System.Collections.IEnumerable).IsAssignableFrom(p.PropertyType)
                 && p.PropertyType.GetGenericArguments().Length == 1).ToDictionary(p => p.Name, p => p.PropertyType.GetGenericArguments()[0].Name);
         }
 
