@@ -8,5 +8,7 @@ namespace Models.WorkFlow
     public partial class ApiNewHireRequestModel
     {
         public int? NewHireRequestCode { get; set; }
+        /// <summary>The signature row a signature list's item stands for (the user's waiting one).</summary>
+        public int? NewHireRequestSignatureCode { get; set; }
     }
 }

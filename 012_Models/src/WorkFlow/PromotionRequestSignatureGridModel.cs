@@ -8,5 +8,7 @@ namespace Models.WorkFlow
         public int StepNumber { get; set; }
         public int EmployeeCode { get; set; }
         public byte Approved { get; set; }
+        /// <summary>The client's branch the request was filed in (a client's list).</summary>
+        public int? BranchId { get; set; }
     }
 }
