@@ -148,6 +148,26 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void AResidenceRequestIsFiledOnTheTrackGivenFromTheOtherTracksAddForm_AndItsFormOpensWithNoTrackForATypeWithout()
+        {
+            int employee = 600000 + new Random().Next(99999), residenceType = 700000 + new Random().Next(99999), type = (int)RequestType.ResidenceRequest;
+            int track = new SqlConnection(Branch).ExecuteScalar<int>("SELECT MIN(TrackId) FROM WF_Track");
+            // the Add form lists WF_Track's tracks, whose IsOverloadBudget is null
+            var tracks = Open(new OtherEmployeeTrackApiController(WorkFlow()), employee);
+            Assert.IsType<ViewResult>(OnSite(() => tracks.Save((int?)null)));
+            Assert.Equal(true, Field(tracks.Save(new List<ApiOtherEmployeeTrackModel> { new ApiOtherEmployeeTrackModel { EmployeeId = employee, RequestTypeId = type, OtherCode = residenceType, TrackId = track } },
+                0, true, null, employee).Result, "Status"));
+
+            var residence = Open(new ResidenceRequestController(WorkFlow()), employee);
+            Assert.Null(((ApiMasterRequestsModel)Assert.IsType<PartialViewResult>(OnSite(() => residence.SaveOther(null, residenceType + 1))).Model).TrackName);
+            var form = (ApiMasterRequestsModel)Assert.IsType<PartialViewResult>(OnSite(() => residence.SaveOther(null, residenceType))).Model;
+            Assert.Equal(track, form.TrackCode);
+            form.Notes = "Residence " + Unique;
+            Assert.Equal(true, Field(residence.SaveOther(form).Result, "success"));
+            Assert.Contains(Rows<Models.WorkFlow.ResidenceRequestOutPutGridModel>(residence.ResidenceRequest_Read(All, new Models.WorkFlow.RequestSearch()).Result), p => p.Notes == form.Notes && p.EmployeeCode == employee);
+        }
+
+        [Fact]
         public void AnItemCardsUnitsAndDefaultUnitAreItsOwn_AndTheCardSearchListsOnlyTheCardsOfTheNatureAsked()
         {
             var inventory = new ERPWeb.Areas.Inventory.Services.ApiInventoryService(new IntegrationManager());

@@ -11,7 +11,8 @@
 // - the employees' other tracks (ERP/WfOtherEmployeeTrack) saved from the wrapper the screen posts
 //   (CustomSaveOtherEmployeeTrackModel), by the rules of the branch screen (OtherEmployeeTrackController.Save): each row
 //   for the employee, or for every active employee of the sections given (statusId 0 add, 1 add or replace, 2 add or
-//   fill an empty track), a track -1 meaning none; a request screen reads the employee's row of a type and other code;
+//   fill an empty track), a track -1 meaning none; a request screen reads the employee's row of a type and other code
+//   (none: nothing, as every read of an item nothing holds);
 // - the add forms' combined lookups: the last closed payroll period (Attendance FingerPrintRequest/GetMonthsAndYear,
 //   branch table Closing), the sections, positions and budgets of a casual request, the salary bands and levels of a
 //   mission place, a time sheet request's cost center and lists, the approved vacation requests of an air ticket request,
@@ -57,12 +58,12 @@ namespace WebApi
                 case "ERP/WfOtherEmployeeTrack/DeleteTrack":
                     return OtherTracks(scope).Items.RemoveAll(p => Same(Get(p.Data, "OtherEmployeeTrackId"), key)) > 0 ? "true" : "false";
                 case "ERP/WfOtherEmployeeTrack/GetVacationEmployeeTrack":
-                    return (OtherTrack(scope, query["employeeId"], query["requestTypeId"], query["vacationCode"])?.DeepClone() ?? new JObject()).ToString(Formatting());
+                    return OtherTrack(scope, query["employeeId"], query["requestTypeId"], query["vacationCode"])?.ToString(Formatting()) ?? string.Empty;
                 case "ERP/WfOtherEmployeeTrack/GetOtherEmployeeTrack":
                     var own = OtherTrack(scope, query["employeeId"], query["requestTypeCode"], query["otherCode"]);
-                    return (own == null ? new JObject() : new JObject { ["EmployeeTrackDto"] = new JObject { ["EmployeeTrackId"] = Get(own, "OtherEmployeeTrackId")?.DeepClone(),
+                    return (own == null ? string.Empty : new JObject { ["EmployeeTrackDto"] = new JObject { ["EmployeeTrackId"] = Get(own, "OtherEmployeeTrackId")?.DeepClone(),
                         ["EmployeeCode"] = Get(own, "EmployeeId")?.DeepClone(), ["RequestTypeId"] = Get(own, "RequestTypeId")?.DeepClone(), ["TrackId"] = Get(own, "TrackId")?.DeepClone(),
-                        ["TrackName"] = Get(own, "TrackName")?.DeepClone() } }).ToString(Formatting());
+                        ["TrackName"] = Get(own, "TrackName")?.DeepClone() } }.ToString(Formatting()));
                 case "ERP/WfOtherEmployeeTrack/CheckEmployeesHaveTrack" when connectionString != null:
                     var employees = SectionEmployees(connectionString, (Get(body as JObject, "SectionCode") as JArray)?.Select(p => (string)p).ToList());
                     return OtherTracks(scope).Items.Any(p => employees.Contains((int?)Get(p.Data, "EmployeeId") ?? 0)) ? "true" : "false";
