@@ -13,6 +13,8 @@
 // its answer names the signers of its first turn. A chain that follows another (the overtime final approval) makes its rows
 // when the other approves the request, on the track of its own request type (FinalApprovalTrackCode), and its answer goes
 // to its own status (HRApproval); a request type without a track has no such step.
+// The track a new request goes on is also read before it is filed (an ApiTrackModel, or the request's data holding its
+// TrackCodeNavigation, asked by employee and request type), with the employee (branch database), as are the employees.
 // The chain's answers stand before the generic store's (Store.cs).
 using System;
 using System.Collections.Generic;
@@ -173,14 +175,8 @@ namespace WebApi
         private string AnswerChain(Route route, string[] ids, string scope, string actionBy, Dictionary<string, string> keys, NameValueCollection query,
             JToken body, string connectionString, Languages language)
         {
-            if (string.Equals(route.Family, "ERP/WfEmployeeTrack", StringComparison.OrdinalIgnoreCase) && route.AnswerElement == "ApiTrackModel"
-                && int.TryParse(query["employeeId"], out int employeeId) && int.TryParse(query["requestTypeId"], out int requestTypeId))
-            {
-                // the track a new request of the employee goes on: the employee's own, else the request type's default one
-                var own = new EmployeeTrackRepository(connectionString, language).GetEmployeeTrack(employeeId, requestTypeId);
-                var track = own?.TrackId == null ? null : new TrackRepository(connectionString, language).GetById((int)own.TrackId);
-                return track == null ? string.Empty : JObject.FromObject(track).ToString(Formatting());
-            }
+            if (EmployeeRead(route, keys, query, connectionString, language) is string read)
+                return read;
             var chain = Chains.FirstOrDefault(c => c.RequestFamilies.Contains(route.Family, StringComparer.OrdinalIgnoreCase));
             if (chain != null && route.Kind == "read" && route.Action == chain.SignDetails)
                 return SignDetails(chain, scope, Requests(chain, scope).FirstOrDefault(p => Same(Get(p, chain.RequestId), query["id"])), connectionString, language);
@@ -238,6 +234,34 @@ namespace WebApi
                 default:
                     return null;
             }
+        }
+
+        /// <summary>A read of an employee (EmployeeModel, by its code) or of the track a new request of the employee goes on (asked by employee
+        /// and request type: an ApiTrackModel, or a request's data holding its TrackCodeNavigation, with the employee's code, the employee in
+        /// its parts of the employee's type and, in the family's request part (TransferRequestNavigations), the values it shares with the employee);
+        /// the track is the employee's own, else the request type's default one; none: nothing. Null where the read is another.</summary>
+        private static string EmployeeRead(Route route, Dictionary<string, string> keys, NameValueCollection query, string connectionString, Languages language)
+        {
+            var asked = query["employeeId"] ?? query["employeeCode"] ?? (route.Action.Contains("Employee") ? keys.Values.FirstOrDefault() : null);
+            var parts = PropertyInfosOf(route.AnswerElement);
+            bool holder = parts.Any(p => p.Name == "TrackCodeNavigation"), track = holder || route.AnswerElement == "ApiTrackModel";
+            int type = 0;
+            if (route.Kind != "read" || route.Shape != "item" || !int.TryParse(asked, out int code)
+                || route.AnswerElement != nameof(EmployeeModel) && !(track && int.TryParse(query["requestTypeId"] ?? query["requestTypeCode"], out type)))
+                return null;
+            var employee = new EmployeeRepository(connectionString, language).GetById(code);
+            var values = employee == null ? null : JObject.FromObject(employee);
+            if (!track)
+                return values?.ToString(Formatting()) ?? string.Empty;
+            var own = new EmployeeTrackRepository(connectionString, language).GetEmployeeTrack(code, type);
+            var model = own?.TrackId == null ? null : new TrackRepository(connectionString, language).GetById((int)own.TrackId);
+            if (model == null || !holder)
+                return model == null ? string.Empty : JObject.FromObject(model).ToString(Formatting());
+            var answer = new JObject { ["EmployeeCode"] = code, ["TrackCodeNavigation"] = JObject.FromObject(model) };
+            var request = System.Text.RegularExpressions.Regex.Match(route.Family.Split('/').Last(), "^[A-Za-z]*?Request").Value;
+            foreach (var part in parts.Where(p => values != null && (p.PropertyType.Name == nameof(EmployeeModel) || request.Length > 0 && p.Name.StartsWith(request) && !p.PropertyType.IsGenericType)))
+                answer[part.Name] = part.PropertyType.Name == nameof(EmployeeModel) ? values : new JObject(values.Properties().Where(v => part.PropertyType.GetProperty(v.Name) != null));
+            return answer.ToString(Formatting());
         }
 
         /// <summary>A request's details as its signature form reads them: the request, and its employee (branch database).</summary>

@@ -22,7 +22,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
     {
         #region Constructor
 
-        private const RequestType RequestTypeEnum = RequestType.TransferRequest;
+        private const RequestType RequestTypeEnum = RequestType.TransferRequestFromDepartment;
         private const int RequestTypeInt = (int)RequestTypeEnum;
         private readonly IApiWorkFlowService _apiWFService;
 
