@@ -9,7 +9,8 @@
 //   type stored: the items of the family the type names, of any API and whichever route stored them (the family whose
 //   controller's words are all the type's, the one holding most of the type's words first: Workflow/ItemCard reads ERP/ItemCard's cards, a follow
 //   request's salary advance grid the SalaryAdvanceRequest family), the read's own also where the type carries its key
-//   (a grid model); a type no family is named by answers nothing (GetTaskForceDirections).
+//   (a grid model); a type no family is named by answers nothing (GetTaskForceDirections). Of the read's own family, a noun
+//   that adds words to the family's name keeps the items carrying them (a follow request's visa grid: VisaSerial set).
 // - A quick search (IsQuickSearch, SrchQuickSearch) keeps the items whose names (properties ending in Name) hold its text.
 // - An item answer asked by no key whose type holds lists gets each list from the stored items of its element type
 //   (GetResidenceTypeAndRequestPrints, GetDataForExcelTemplate).
@@ -61,6 +62,11 @@ namespace WebApi
             var sourceIds = sourceType != null && !family.Items.Any(p => p.Type == sourceType) ? IdsOfType(scope, sourceType)
                 : source != null && source != route.Family ? Routes?.IdPropertiesOf(source) ?? new string[0] : ids;
             var answerProperties = PropertiesOf(route.AnswerElement);
+            // a read of its own family whose noun adds words to the family's name (GetFollowRequestVisaSearch: Visa) lists the items carrying them (VisaSerial set)
+            string added = source == route.Family ? AddedNoun(route) : string.Empty;
+            var carrying = answerProperties.Where(n => added.Length > 0 && n.IndexOf(added, StringComparison.OrdinalIgnoreCase) >= 0 && !Regex.IsMatch(n, "(Code|Id|ID)$")).ToList();
+            if (carrying.Count > 0)
+                items = items.Where(p => carrying.Any(n => !IsEmpty(Get(p, n)))).ToList();
             var criteria = Criteria(route, ids, keys, query, body, items);
             var made = new Dictionary<string, string>();
             foreach (var criterion in criteria)
@@ -194,6 +200,17 @@ namespace WebApi
                     || answer.IndexOf(f.Controller, StringComparison.OrdinalIgnoreCase) >= 0)
                 .OrderByDescending(f => Words(f.Controller).Count(w => answerWords.Contains(Singular(w).ToLowerInvariant()))).ThenByDescending(f => f.Count > 0).ThenByDescending(f => f.Name == route.Family)
                 .Select(f => f.Name).FirstOrDefault();
+        }
+
+        /// <summary>The words the answer's noun (the start of the action its type's name starts with) adds to its family's name: FollowRequestVisa of FollowRequest, Visa.</summary>
+        private static string AddedNoun(Route route)
+        {
+            var words = Words(Regex.Replace(route.Action, "^Get(All)?", ""));
+            var family = Words(route.Family.Split('/').Last()).Select(Singular).ToList();
+            for (int length = words.Length; length > 0; length--)
+                if (route.AnswerElement.StartsWith(string.Concat(words.Take(length))) || route.AnswerElement.StartsWith(string.Concat(words.Take(length - 1)) + Singular(words[length - 1])))
+                    return string.Concat(words.Take(length).Where(w => !family.Contains(Singular(w))));
+            return string.Empty;
         }
 
         private List<JObject> Others(string scope, string type) =>

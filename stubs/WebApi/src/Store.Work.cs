@@ -7,7 +7,8 @@
 // - a consolidated purchase request has a purchase order once an order or a comparison was saved from it, and no
 //   longer when its order is deleted or moved to another request (UpdateHasPurchasesOrder); the quotation screen asks
 //   it (GetHasPurchasesOrderForConslidatedPurchasesRequest) before letting a quotation of the request be edited;
-// - the positions (BasicData/Position) are the branch database's Position table, read and edited there.
+// - the positions (BasicData/Position) are the branch database's Position table, read and edited there;
+// - the finger-area projects (Attendance/FingerAreaProject) are the branch table FingerAreaProjects (Store.Tables.cs).
 // Its answers stand before the generic store's (Store.cs); null leaves the route to it.
 using System;
 using System.Collections.Generic;
@@ -45,6 +46,8 @@ namespace WebApi
                     return "true";
                 case "Workflow/ConslidatedPurchasesRequest" when route.Action == "GetHasPurchasesOrderForConslidatedPurchasesRequest":
                     return _hasPurchasesOrder.TryGetValue(scope + "|" + query["conslidatedPurchasesRequestCode"], out bool has) && has ? "true" : "false";
+                case "Attendance/FingerAreaProject":
+                    return connectionString == null ? null : Table(route, ids, scope, keys, body, connectionString, "FingerAreaProjectsModel");
                 case "BasicData/Position":
                     return connectionString == null ? null : Positions(route, keys, query, body as JObject, connectionString);
                 default:

@@ -79,6 +79,9 @@ namespace WebApi
         {
             var stored = new List<JObject>();
             var objects = body is JArray array ? array.OfType<JObject>() : body is JObject one ? new[] { one } : Enumerable.Empty<JObject>();
+            // a body with none of the properties of the family's type (what its own address takes) holds no item of it (ItemCard/ImportFromFile's file): nothing is stored
+            var typed = PropertiesOf(Routes?.Match("POST", route.Family.Split('/'), out _) is Route add && add.Family == route.Family ? add.BodyElement : null);
+            objects = objects.Where(p => typed.Length == 0 || p.Properties().Any(n => typed.Contains(n.Name, StringComparer.OrdinalIgnoreCase))).ToList();
             foreach (var posted in objects)
             {
                 var data = posted;
