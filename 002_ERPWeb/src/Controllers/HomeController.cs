@@ -930,6 +930,8 @@ namespace ERPWeb.Controllers
         public ActionResult GetNetSalary(int? year, int? month, byte? calculateNo, bool? isEffect)
         {
             EmployeeRepository repository = new EmployeeRepository(ConnectionString, CurrentLanguage);
+            if (!repository.CheckSendedNotificationForSalary(year ?? DateTime.Now.Year, month.GetValueOrDefault(1)))
+                return Json(new { result = 0d });
             double result = repository
                 .GetEmployeeResultNet(CurrentEmployeeCode, year ?? DateTime.Now.Year, month.GetValueOrDefault(1), calculateNo.GetValueOrDefault());
             return Json(new { result = result });
