@@ -20,6 +20,7 @@ namespace ERPWeb
             RouteConfig.RegisterRoutes(RouteTable.Routes);
             App_Start.ApiSessionRouteHandler.Apply(RouteTable.Routes);
             ModelBinders.Binders.Add(typeof(string), new TrimStringModelBinder());
+            UnvalidatedFormValueProviderFactory.Apply(ValueProviderFactories.Factories);
             UnityConfig.RegisterComponents();
             Application["AppConnection"] = ConfigurationManager.ConnectionStrings["AppConnection"]?.ConnectionString;
         }
