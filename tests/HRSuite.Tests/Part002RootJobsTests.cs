@@ -43,9 +43,12 @@ namespace HRSuite.Tests
         private static T Open<T>(T controller, params int[] privileges) where T : Controller => Open(() => controller, privileges);
 
         /// <summary>The controller made in the request (for those that read the session when made).</summary>
-        private static T Open<T>(Func<T> make, params int[] privileges) where T : Controller
+        private static T Open<T>(Func<T> make, params int[] privileges) where T : Controller =>
+            Open(make, new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter())), privileges);
+
+        /// <summary>The controller made in the given request.</summary>
+        private static T Open<T>(Func<T> make, HttpContext context, int[] privileges) where T : Controller
         {
-            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
             SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("root", new SessionStateItemCollection(),
                 new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
             context.Session["BranchAppConnection"] = Branch;
@@ -298,6 +301,37 @@ namespace HRSuite.Tests
 
             Assert.True(Pair(Open(new EmailTemplateLevelController(), 1032).Save(new Dictionary<string, string> { { "LevelCode", level } })).Item1);
             Assert.Equal(true, Field(Open(new EmailTemplateController(), privileges).Delete(template.EmailTemplateCode.Value), "success"));
+        }
+
+        [Fact]
+        public void MailTemplateWithInsertedFieldsIsSavedFromTheForm()
+        {
+            var fields = ((IEnumerable<object>)((JsonResult)Open(new EmailTemplateController()).GetDynamicFieldsByType(34)).Data).Select(f => (string)JsonAnswer.Member(f, "value")).ToList();
+            string body = "<p>" + fields[0] + " / " + fields[1] + "</p>";
+            HttpContext.Current = null; // MVC's metadata cache reads its settings from the configuration, outside a request
+            var metadata = ModelMetadataProviders.Current.GetMetadataForType(null, typeof(EmailTemplateModel));
+            var form = "EmailTemplateTypeCode=34&Name=Privileges+" + Run + "&Arabic_Name=x&Subject=Privileges&Body=" + HttpUtility.UrlEncode(body);
+            var controller = Open(() => new EmailTemplateController(), new HttpContext(new Posted(form)), P(CommonPrivileges.Save));
+            Microsoft.Web.Infrastructure.DynamicValidationHelper.ValidationUtility.EnableDynamicValidation(HttpContext.Current); // as MvcHandler does
+            var factories = new ValueProviderFactoryCollection(ValueProviderFactories.Factories.ToList()); // the site's, as its start sets them
+            ERPWeb.UnvalidatedFormValueProviderFactory.Apply(factories);
+            var model = (EmailTemplateModel)new DefaultModelBinder().BindModel(controller.ControllerContext, new ModelBindingContext
+                { ModelMetadata = metadata, ValueProvider = factories.GetValueProvider(controller.ControllerContext) });
+            Assert.Equal(true, Field(controller.Save(model), "success"));
+            Assert.Equal(body, Rows<EmailTemplateModel>(Open(new EmailTemplateController()).EmailTemplate_Read(All, null, 34, null)).Single(m => m.Name == "Privileges " + Run).Body);
+        }
+
+        /// <summary>A form posted to the site.</summary>
+        private class Posted : System.Web.Hosting.SimpleWorkerRequest
+        {
+            private readonly byte[] body;
+            public Posted(string form) : base("EmailTemplate/Save", "", new StringWriter()) { body = System.Text.Encoding.UTF8.GetBytes(form); }
+            public override string GetHttpVerbName() => "POST";
+            public override string GetRawUrl() => "/EmailTemplate/Save";
+            public override string GetKnownRequestHeader(int index) => index == HeaderContentType ? "application/x-www-form-urlencoded"
+                : index == HeaderContentLength ? body.Length.ToString() : base.GetKnownRequestHeader(index);
+            public override byte[] GetPreloadedEntityBody() => body;
+            public override bool IsEntireEntityBodyIsPreloaded() => true;
         }
 
         [Fact]

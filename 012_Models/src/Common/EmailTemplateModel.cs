@@ -12,7 +12,9 @@ namespace Models.Common
         public string Name { get; set; }
         public string Arabic_Name { get; set; }
         public string Subject { get; set; }
+        [System.Web.Mvc.AllowHtml]
         public string Body { get; set; }
+        [System.Web.Mvc.AllowHtml]
         public string Arabic_Body { get; set; }
         /// <summary>The short text of the template, for mobile and WhatsApp messages.</summary>
         public string MessageTemplate { get; set; }

@@ -53,7 +53,7 @@ namespace Models.NotificationService
         public string NotificationTemplateTypeName { get; set; }
         [Required]
         public string Subject { get; set; }
-        [DataType(DataType.MultilineText)]
+        [DataType(DataType.MultilineText), System.Web.Mvc.AllowHtml]
         public string Body { get; set; }
         public bool IsDefault { get; set; }
     }
