@@ -583,18 +583,18 @@ CREATE TABLE ResignationReason (
 GO
 
 -- The request forms that read the requester's track from the branch database, themselves or through the web API
--- stand-in (resignation 7 and its disclaimer 31, loan 9, promotion 10, penalty 13, scholarship and maintenance 46,
+-- stand-in (resignation 7 and its disclaimer 31, loan 9, promotion 10, penalty 13, new employees 16, scholarship and maintenance 46,
 -- manpower budget 47, business cards 48, hire candidate 53, purchases 67, reimbursement 68, requisition forms 71, target
 -- 81, consolidated purchases 115), open on the requester's track or the type's default one: each gets a default track of
 -- one step signed by the user admin, and the employee of the user admin (EmployeeCode 1) is put on the types that take
 -- no default (as WFAcademic.sql does for the academic requests).
 INSERT INTO WF_Track (TrackName, TrackNameEn, RequestTypeId, IsDefault)
-SELECT N'المسار الافتراضي', N'Default track', v.Id, 1 FROM (VALUES (7), (9), (10), (13), (31), (46), (47), (48), (53), (67), (68), (71), (81), (115)) AS v (Id)
+SELECT N'المسار الافتراضي', N'Default track', v.Id, 1 FROM (VALUES (7), (9), (10), (13), (16), (31), (46), (47), (48), (53), (67), (68), (71), (81), (115)) AS v (Id)
 WHERE NOT EXISTS (SELECT 1 FROM WF_Track t WHERE t.RequestTypeId = v.Id AND t.IsDefault = 1)
 GO
 INSERT INTO WF_TrackDetail (TrackId, StepNumber, UserId)
 SELECT t.TrackId, 1, 1 FROM WF_Track t
-WHERE t.IsDefault = 1 AND t.RequestTypeId IN (7, 9, 10, 13, 31, 46, 47, 48, 53, 67, 68, 71, 81, 115)
+WHERE t.IsDefault = 1 AND t.RequestTypeId IN (7, 9, 10, 13, 16, 31, 46, 47, 48, 53, 67, 68, 71, 81, 115)
     AND NOT EXISTS (SELECT 1 FROM WF_TrackDetail d WHERE d.TrackId = t.TrackId)
 GO
 INSERT INTO WF_EmployeeTrack (EmployeeCode, RequestTypeId, TrackId)

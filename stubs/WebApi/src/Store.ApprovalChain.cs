@@ -1,5 +1,5 @@
 // Stand-in for the client's web APIs (the product's own backend, ClientApi.*): its approval chain of the API request
-// screens (the WFAcademic requests of the PsyPortal API, the loan and permission requests of the ERP API, the combined vacation,
+// screens (the WFAcademic requests of the PsyPortal API, the loan, permission, new hire and new employees requests of the ERP API, the combined vacation,
 // transfer, purchases, business trip and salary advance requests of the Workflow API, the overtime requests of the Attendance
 // API), written from their callers.
 // A request saved is given its track (the request's TrackCode, or the employee's / request type's default track of the
@@ -154,6 +154,21 @@ namespace WebApi
             },
             new Chain
             {
+                // the new hire (API) requests (5); their signature form reads the request with the asked signature row's step
+                Name = "ERP/NewHire", RequestFamilies = new[] { "ERP/NewHireRequest" }, SignatureFamily = "ERP/NewHireRequestSignature",
+                RequestId = "NewHireRequestCode", Signatures = "NewHireRequestSignatures", SignatureId = "NewHireRequestSignatureCode",
+                Employee = "EmployeeCode", Creator = "CreatedBy", Navigation = "NewHireRequest", Type = (int)Models.Base.RequestType.NewHireRequest,
+                SignDetails = "GetNewHireRequestForSaveSignature"
+            },
+            new Chain
+            {
+                // the new employees requests (16) of the ERP API, signed on the Workflow API
+                Name = "ERP/NewEmployees", RequestFamilies = new[] { "ERP/NewEmployeesRequest" }, SignatureFamily = "Workflow/NewEmplyeesRequestSignature",
+                RequestId = "NewEmployeesRequestCode", Signatures = "NewEmployeesRequestSignatures", SignatureId = "NewEmployeesRequestSignatureCode",
+                Employee = "EmployeeCode", Creator = "CreatedBy", Navigation = "NewEmployeesRequest", Type = (int)Models.Base.RequestType.C100201_NewEmployee
+            },
+            new Chain
+            {
                 Name = "Attendance/OverTime", RequestFamilies = new[] { "Attendance/OverTimeRequest" }, SignatureFamily = "Attendance/OverTimeRequestSignature",
                 RequestId = "OverTimeRequestId", Signatures = "WfOverTimeRequestSignatures", SignatureId = "OverTimeRequestSignatureId",
                 Employee = "EmployeeId", Creator = "RecordAddBy", Navigation = "OverTimeRequest", Type = (int)Models.Base.RequestType.OverTimeRequest,
@@ -179,7 +194,7 @@ namespace WebApi
                 return read;
             var chain = Chains.FirstOrDefault(c => c.RequestFamilies.Contains(route.Family, StringComparer.OrdinalIgnoreCase));
             if (chain != null && route.Kind == "read" && route.Action == chain.SignDetails)
-                return SignDetails(chain, scope, Requests(chain, scope).FirstOrDefault(p => Same(Get(p, chain.RequestId), query["id"])), connectionString, language);
+                return SignDetails(chain, scope, Requests(chain, scope).FirstOrDefault(p => Same(Get(p, chain.RequestId), query["id"] ?? query[chain.RequestId])), query[chain.SignatureId], connectionString, language);
             if (chain != null && route.Kind == "read" && route.Holder == chain.Navigation && keys.Count > 0)
                 return Details(chain, scope, Requests(chain, scope).FirstOrDefault(p => Same(Get(p, chain.RequestId), keys.Values.First())), connectionString, language);
             if (chain != null && route.Kind == "write" && body is JArray many && route.AnswerElement == route.BodyElement)
@@ -282,12 +297,14 @@ namespace WebApi
             return answer.ToString(Formatting());
         }
 
-        /// <summary>The request as its signature form reads it: with its employee, its request type (branch database) and its lists inside.</summary>
-        private string SignDetails(Chain chain, string scope, JObject request, string connectionString, Languages language)
+        /// <summary>The request as its signature form reads it: with its employee, its request type (branch database) and its lists inside,
+        /// and the asked signature row's and the request type's fields beside the request's (StepNumber, SignatureApprovedCommentMandatory).</summary>
+        private string SignDetails(Chain chain, string scope, JObject request, string signature, string connectionString, Languages language)
         {
             if (request == null)
                 return string.Empty;
             var answer = (JObject)request.DeepClone();
+            var row = Rows(chain, request).FirstOrDefault(s => signature != null && Same(Get(s, chain.SignatureId), signature));
             var employee = new EmployeeRepository(connectionString, language).GetEmpMiniInfo((int?)Get(request, chain.Employee) ?? 0);
             foreach (var name in chain.EmployeeHolders)
                 answer[name] = employee == null ? null : JObject.FromObject(employee);
@@ -298,6 +315,9 @@ namespace WebApi
                 var type = Dapper.SqlMapper.QueryFirstOrDefault(connection, "SELECT RequestTypeId, RequestTypeName, RequestTypeNameEn, SignatureApprovedCommentMandatory, "
                     + "SignatureRefusedComentMandatory FROM WF_RequestType WHERE RequestTypeId = @type", new { type = chain.Type }) as IDictionary<string, object>;
                 answer["RequestTypeCodeNavigation"] = type == null ? null : JObject.FromObject(type);
+                foreach (var property in row == null || type == null ? new JProperty[0] : row.Properties().Concat(JObject.FromObject(type).Properties()).ToArray())
+                    if (Get(answer, property.Name) == null)
+                        answer[property.Name] = property.Value.DeepClone();
             }
             return answer.ToString(Formatting());
         }
@@ -325,7 +345,7 @@ namespace WebApi
                 foreach (var name in ids.Where(p => IsEmpty(Get(data, p))).Concat(new[] { chain.RequestId }).Distinct(StringComparer.OrdinalIgnoreCase))
                     data[PropertyName(data, name)] = serial;
             }
-            Write(route, ids, family, key, data, actionBy);
+            var written = Write(route, ids, family, key, data, actionBy);
             var stored = existing?.Data ?? family.Items.Last().Data;
             AttachTrack(chain, stored, connectionString, language);
             if (chain.CreatorNavigation != null)
@@ -342,7 +362,7 @@ namespace WebApi
                 case "MasterRequestPostResponseModel":
                     return new JObject { ["MasterRequestCode"] = Get(stored, chain.RequestId), ["lstMailAddresses"] = new JArray(notify.Select(JObject.FromObject)) }.ToString(Formatting());
                 default:
-                    return stored.ToString(Formatting());
+                    return route.Shape == "number" ? written : stored.ToString(Formatting());
             }
         }
 

@@ -17,7 +17,8 @@
 // - Each criterion (a path key, a query parameter, a search body's field without its Srch prefix; empty ones left out)
 //   selects: by the items' property of that name; "Have<X>" by whether a stored <X> names the item; a code the items do
 //   not carry (storeCode, itemCardCode) through the stored objects carrying it (under its name, else one ending in it:
-//   TransactionStoreCode), by the item's id found within them; a code
+//   TransactionStoreCode), by the item's id found within them (those of the items' own families, or of families keyed
+//   otherwise: another family's MasterRequestCode names its own request); a code
 //   the caller's type carries but the items read do not is the one they are answered for. A criterion that nothing
 //   stored carries is left out. A path key of a list is the code its action names ("ByBudgetHeadCode", or the family
 //   the action starts with: GetDifferentValueConditions -> DifferentValueCode).
@@ -87,8 +88,8 @@ namespace WebApi
                     // the stored objects carrying the code (the family's own first), and the items whose id is within them
                     var carriers = Nodes(family.Items.Select(p => p.Data), name, value).ToList();
                     if (carriers.Count == 0)
-                        carriers = Nodes(AllItems(scope), name, value).ToList();
-                    bool linked = Nodes(AllItems(scope), name, null).Any(o => items.Any(p => sourceIds.Any(n => !IsEmpty(Get(p, n)) && Holds(o, n, Get(p, n).ToString()))));
+                        carriers = Nodes(Referring(scope, items, sourceIds), name, value).ToList();
+                    bool linked = Nodes(Referring(scope, items, sourceIds), name, null).Any(o => items.Any(p => sourceIds.Any(n => !IsEmpty(Get(p, n)) && Holds(o, n, Get(p, n).ToString()))));
                     if (linked)
                         items = items.Where(p => sourceIds.Any(n => !IsEmpty(Get(p, n)) && carriers.Any(o => Holds(o, n, Get(p, n).ToString())))).ToList();
                 }
@@ -216,8 +217,12 @@ namespace WebApi
         private List<JObject> Others(string scope, string type) =>
             _families.Where(p => p.Key.StartsWith(scope + "|")).SelectMany(p => p.Value.Items).Where(p => p.Type == type).Select(p => p.Data).ToList();
 
-        private IEnumerable<JObject> AllItems(string scope) =>
-            _families.Where(p => p.Key.StartsWith(scope + "|")).SelectMany(p => p.Value.Items).Select(p => p.Data);
+        /// <summary>The stored items that may name the items read by their ids: those of the items' own families and of families keyed otherwise
+        /// (another family's MasterRequestCode, as on its signature rows, names its own request, not one of the items read).</summary>
+        private IEnumerable<JObject> Referring(string scope, List<JObject> items, string[] ids) =>
+            _families.Where(p => p.Key.StartsWith(scope + "|") && (p.Value.Items.Any(i => items.Contains(i.Data))
+                || !(Routes?.IdPropertiesOf(p.Key.Substring(scope.Length + 1)) ?? new string[0]).Intersect(ids, StringComparer.OrdinalIgnoreCase).Any()))
+                .SelectMany(p => p.Value.Items).Select(p => p.Data);
 
         /// <summary>The id properties of the family that stores items of the type.</summary>
         private string[] IdsOfType(string scope, string type)
