@@ -42,6 +42,7 @@ namespace HRSuite.Tests
                 Client = new ClientModel { ClientCode = 1 } };
             user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.PsyPortal, ApiUrl = "http://127.0.0.1:8090/PsyPortal", IsActive = true });
             user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.Workflow, ApiUrl = "http://127.0.0.1:8090/Workflow", IsActive = true });
+            user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.ERP, ApiUrl = "http://127.0.0.1:8090/ERP", IsActive = true });
             SignedIn.Begin("webchain", user, Branch);
             return SignedIn.Open(controller);
         }
@@ -170,6 +171,26 @@ namespace HRSuite.Tests
             var details = Open(new CombinedVacationsRequestApiController(service)).Details((long)row.UnitNumber, null).Result;
             Assert.Equal((byte?)1, Assert.IsType<ApiCombinedVacationsRequestModel>(Assert.IsType<ViewResult>(details).Model).DepartmentApproval);
             Assert.Equal(false, Field(OnSite(() => Open(signatures).Save(reply, false, false)), "result"));
+        }
+
+        [Fact]
+        public void ANewHireRequestWaitsForAdminOnItsDefaultTrackAndIsApprovedByHisSignature()
+        {
+            var service = new ApiWorkFlowService(new IntegrationManager(), null);
+            var born = new DateTime(1990, 1, 1).AddDays(new Random().Next(1, 5000));
+            var saved = Open(new NewHireRequestApiController(service)).SaveRequest(new ApiNewHireRequestModel { BirthDate = born }).Result;
+            Assert.True(true.Equals(Field(saved, "status")), (string)Field(saved, "message"));
+
+            var signatures = new NewHireRequestSignatureApiController(service);
+            var list = Open(signatures).NewHireRequest_Read(All, new RequestSearch(), null).Result;
+            var row = Assert.IsType<DataSourceResult>(Assert.IsType<JsonResult>(list).Data).Data.Cast<ApiNewHireRequestModel>().Single(p => p.BirthDate == born);
+            var reply = new List<ApiNewHireRequestSignatureModel> { new ApiNewHireRequestSignatureModel
+                { NewHireRequestSignatureCode = row.NewHireRequestSignatureCode.Value, NewHireRequestCode = row.NewHireRequestCode.Value, Approved = 1 } };
+            Assert.Equal(true, Field(OnSite(() => Open(signatures).Save(reply)), "Item1"));
+            // signed: its one row is approved and no longer waits for admin
+            Open(signatures);
+            Assert.Equal(1, Assert.Single(service.GetNewHireRequestSignatures(row.NewHireRequestCode.Value).Result.Response).Approved);
+            Assert.Equal(false, Field(OnSite(() => Open(signatures).Save(reply)), "Item1"));
         }
     }
 }
