@@ -42,7 +42,8 @@ GO
 SET IDENTITY_INSERT AppModule OFF
 GO
 
--- One location (the main one), department and section, and the employee of the user admin.
+-- One location (the main one), department and section, the employee of the user admin and two more of his section
+-- (the screens that choose among employees: replacements, group residence requests, a monthly effect's rows).
 INSERT INTO Location (LocationCode, Name, Arabic_Name, IsMain) VALUES (1, N'Main location', N'الموقع الرئيسي', 1)
 GO
 INSERT INTO Department (DepartmentCode, Name, Arabic_Name) VALUES (N'1', N'Administration', N'الإدارة')
@@ -57,7 +58,9 @@ INSERT INTO Position (PositionCode, Name, Arabic_Name, MinimumSalary, MaximumSal
     (N'3', N'Accountant', N'محاسب', 5000, 15000)
 GO
 INSERT INTO Employee (EmployeeCode, English_Name, Arabic_Name, Active, LocationCode, DepartmentCode, SectionCode, PositionCode)
-VALUES (1, N'Administrator', N'مدير النظام', 1, 1, N'1', N'1', N'1')
+VALUES (1, N'Administrator', N'مدير النظام', 1, 1, N'1', N'1', N'1'),
+    (2, N'Human resources officer', N'أخصائي الموارد البشرية', 1, 1, N'1', N'1', N'2'),
+    (3, N'Accountant', N'المحاسب', 1, 1, N'1', N'1', N'3')
 GO
 
 -- The employee's salary items (the basic salary, band 1, and a housing allowance, both counted in the basic salary with

@@ -17,7 +17,7 @@ namespace Models.Appraisal
         public string PeriodFromDateHijri { get; set; }
         public string PeriodToDateHijri { get; set; }
         public bool? IsClosed { get; set; }
-        public List<EvaluationPeriodMonthModel> EvaluationPeriodMonths { get; set; }
+        public List<EvaluationPeriodMonthModel> EvaluationPeriodMonths { get; set; } = new List<EvaluationPeriodMonthModel>();
         public int? CreatedBy { get; set; }
         public DateTime? CreationDate { get; set; }
         public int? ModifiedBy { get; set; }
