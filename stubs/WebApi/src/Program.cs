@@ -4,7 +4,7 @@
 // One plain HTTP program on 127.0.0.1 (port 8090, or the first argument): the first segment of a path is
 // the API's key name (ERP, Workflow, Personal, ...), as the first data points each client API address at
 // http://127.0.0.1:8090/<KeyName>. Each route of routes.tsv is answered in the shape its caller reads, from what the
-// screens posted and put (Store), without the nulls its type cannot hold (Store.Answers.cs); the sign-in reads the branch database (SignIn). One access log line per request.
+// screens posted and put (Store), without the nulls its type cannot hold and with its rows' employee names (Store.Answers.cs); the sign-in reads the branch database (SignIn). One access log line per request.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -100,7 +100,7 @@ namespace WebApi
                         string scope = (headers["ClientCode"] ?? "-") + "/" + (headers["BranchId"] ?? "-");
                         string connectionString = string.IsNullOrEmpty(headers["dbserver"]) || string.IsNullOrEmpty(headers["dbname"]) ? null
                             : SharedKernel.ConnectionStringData.GetConnectionString(null, headers["dbserver"], headers["dbname"]);
-                        answer = WebApi.Store.Shaped(route, Store.Answer(route, _routes.IdPropertiesOf(route.Family), scope, headers["actionBy"], keys, query, json, connectionString, language));
+                        answer = WebApi.Store.Shaped(route, Store.Answer(route, _routes.IdPropertiesOf(route.Family), scope, headers["actionBy"], keys, query, json, connectionString, language), connectionString, language);
                         note = route.Family + " " + route.Kind + " " + route.Shape + " " + Describe(answer);
                     }
                 }

@@ -1,7 +1,9 @@
 // Stand-in for the client's web APIs (the product's own backend, ClientApi.*): every answer shaped as its caller's type
 // reads it (Program.cs sends each answer of the routes through here): a null is not answered for a property of the
 // caller's type that cannot hold one (a bool, a number, a date: WF_Track.IsOverloadBudget read into
-// ApiTrackModel.IsOverloadBudget), at any depth; the property is left out, so the caller keeps its default.
+// ApiTrackModel.IsOverloadBudget), at any depth; the property is left out, so the caller keeps its default. A row of a list
+// whose type has EmployeeName and that names an employee (EmployeeCode, else EmployeeId) the branch database holds gets his
+// name there, in the caller's language (English_Name, or Arabic_Name for an Arabic caller: EmployeeModel.Name).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,13 +11,14 @@ using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Models.Base;
 
 namespace WebApi
 {
     public partial class Store
     {
-        /// <summary>The answer without the nulls its route's answer type cannot hold (unchanged where it holds none).</summary>
-        public static string Shaped(Route route, string answer)
+        /// <summary>The answer without the nulls its route's answer type cannot hold, its rows with their employee's name (unchanged where neither is).</summary>
+        public static string Shaped(Route route, string answer, string connectionString = null, Languages language = Languages.English)
         {
             if (string.IsNullOrEmpty(answer) || answer[0] != '{' && answer[0] != '[')
                 return answer;
@@ -23,7 +26,27 @@ namespace WebApi
             using (var reader = new JsonTextReader(new StringReader(answer)) { DateParseHandling = DateParseHandling.None, FloatParseHandling = FloatParseHandling.Decimal })
                 json = JToken.ReadFrom(reader);
             var items = route.Shape == "page" && json is JObject ? json["Items"] : json;
-            return DropNulls(items, PropertyInfosOf(route.AnswerElement)) ? json.ToString(Formatting()) : answer;
+            bool named = connectionString != null && (route.Shape == "list" || route.Shape == "page") && NameEmployees(items, route.AnswerElement, connectionString, language);
+            return DropNulls(items, PropertyInfosOf(route.AnswerElement)) | named ? json.ToString(Formatting()) : answer;
+        }
+
+        /// <summary>Each row's EmployeeName, where the row type has one: the branch's name of the employee the row names; whether any was given.</summary>
+        private static bool NameEmployees(JToken rows, string type, string connectionString, Languages language)
+        {
+            if (!(rows is JArray list) || !PropertiesOf(type).Contains("EmployeeName", StringComparer.OrdinalIgnoreCase))
+                return false;
+            Func<JObject, int?> code = row => int.TryParse((string)((Get(row, "EmployeeCode") ?? Get(row, "EmployeeId")) as JValue), out int number) ? number : (int?)null;
+            var codes = list.OfType<JObject>().Select(code).Where(p => p.HasValue).Select(p => p.Value).Distinct().ToList();
+            if (codes.Count == 0)
+                return false;
+            var names = new BLL.Personal.EmployeeRepository(connectionString, language).GetByIdz(codes).ToDictionary(p => p.EmployeeCode, p => p.Name);
+            bool named = false;
+            foreach (var row in list.OfType<JObject>().Where(p => code(p) is int employee && names.ContainsKey(employee)))
+            {
+                row[PropertyName(row, "EmployeeName")] = names[code(row).Value];
+                named = true;
+            }
+            return named;
         }
 
         /// <summary>Leaves out the nulls of the value properties that cannot be null, in the item (each item of a list) and its parts; whether any was.</summary>
