@@ -15,6 +15,8 @@
 // to its own status (HRApproval); a request type without a track has no such step.
 // The track a new request goes on is also read before it is filed (an ApiTrackModel, or the request's data holding its
 // TrackCodeNavigation, asked by employee and request type), with the employee (branch database), as are the employees.
+// A follow request's salary advance is a request of the chain (its attachment and file with it); its visa and air ticket are
+// kept each with its own file in the family its type names (Workflow/FollowRequestVisa, Workflow/FollowRequestAirTicket).
 // The chain's answers stand before the generic store's (Store.cs).
 using System;
 using System.Collections.Generic;
@@ -207,9 +209,23 @@ namespace WebApi
                 var saved = new Route { Method = route.Method, Segments = new[] { "Workflow", "SalaryAdvanceRequest" }, Family = "Workflow/SalaryAdvanceRequest", Kind = "write",
                     Shape = "item", AnswerType = "ApiMasterRequestsModel", BodyType = "ApiMasterRequestsModel", IdProperties = new[] { advances.RequestId } };
                 var advance = new JObject { ["EmployeeCode"] = Get(follow, "EmployeeCode"), ["FollowRequestCode"] = Get(follow, "FollowRequestCode"), ["MainType"] = 0,
-                    ["RequestTypeCode"] = (int)Models.Base.RequestType.SalaryAdvanceRequest, ["CreatedBy"] = int.TryParse(actionBy, out int by) ? by : 0, ["RequestDate"] = DateTime.Now };
+                    ["RequestTypeCode"] = (int)Models.Base.RequestType.SalaryAdvanceRequest, ["CreatedBy"] = int.TryParse(actionBy, out int by) ? by : 0, ["RequestDate"] = DateTime.Now,
+                    ["SalaryAdvanceAttachment"] = Get(follow, "SalaryAdvanceAttachment"), ["FileContent"] = Get(follow, "FileContent") };
                 return (string)JObject.Parse(SaveRequest(advances, saved, saved.IdProperties, scope, new Dictionary<string, string>(), advance, actionBy, connectionString, language))[advances.RequestId];
             }
+            if (string.Equals(route.Family, "Workflow/FollowRequest", StringComparison.OrdinalIgnoreCase) && (route.Action == "AddFollowRequestVisa" || route.Action == "AddFollowRequestAirTicket")
+                && body is JObject part)
+            {
+                // the visa and the air ticket a follow request files: each kept with its own file in the family its type names (the visa grid reads
+                // Workflow/FollowRequestVisa, as the salary advance grid reads Workflow/SalaryAdvanceRequest), stored as the follow request's items are
+                var kept = new Route { Method = route.Method, Segments = new[] { "Workflow", route.BodyElement.Replace("Model", "") }, Family = "Workflow/" + route.BodyElement.Replace("Model", ""),
+                    Kind = "write", Shape = route.Shape, AnswerType = route.AnswerType, BodyType = route.BodyType, IdProperties = ids };
+                return Write(kept, ids, FamilyOf(scope, kept.Family), null, part, actionBy);
+            }
+            if (string.Equals(route.Family, "Workflow/FollowRequest", StringComparison.OrdinalIgnoreCase) && route.Action == "GetMasterRequestsSignatures")
+                // the signature rows of the salary advances filed for the follow request
+                return new JArray(Requests(advances, scope).Where(p => Same(Get(p, "FollowRequestCode"), keys.Values.FirstOrDefault())).SelectMany(p => Rows(advances, p))
+                    .Select(p => p.DeepClone())).ToString(Formatting());
             if (string.Equals(route.Family, "Workflow/FollowRequest", StringComparison.OrdinalIgnoreCase) && route.Action == "GetPrepareForSignatureSave")
             {
                 var asked = Requests(advances, scope).FirstOrDefault(p => Same(Get(p, advances.RequestId), keys.Values.FirstOrDefault() ?? query["id"]));

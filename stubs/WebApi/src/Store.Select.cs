@@ -8,9 +8,10 @@
 //   only short of the answer's own (GetDifferentValueConditions reads conditions, not the different value). None of the
 //   type stored: the items of the family the type names, of any API and whichever route stored them (the family whose
 //   controller's words are all the type's, the one holding most of the type's words first: Workflow/ItemCard reads ERP/ItemCard's cards, a follow
-//   request's salary advance grid the SalaryAdvanceRequest family), the read's own also where the type carries its key
+//   request's salary advance grid the SalaryAdvanceRequest family, its visa grid FollowRequestVisa), the read's own also where the type carries its key
 //   (a grid model); a type no family is named by answers nothing (GetTaskForceDirections). Of the read's own family, a noun
-//   that adds words to the family's name keeps the items carrying them (a follow request's visa grid: VisaSerial set).
+//   that adds words to the family's name keeps the items carrying them (a follow request's visa grid: those with
+//   VisaSerial set, none while no visa is kept).
 // - A quick search (IsQuickSearch, SrchQuickSearch) keeps the items whose names (properties ending in Name) hold its text.
 // - An item answer asked by no key whose type holds lists gets each list from the stored items of its element type
 //   (GetResidenceTypeAndRequestPrints, GetDataForExcelTemplate).
