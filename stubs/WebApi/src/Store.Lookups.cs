@@ -11,8 +11,9 @@
 // - the employees' other tracks (ERP/WfOtherEmployeeTrack) saved from the wrapper the screen posts
 //   (CustomSaveOtherEmployeeTrackModel), by the rules of the branch screen (OtherEmployeeTrackController.Save): each row
 //   for the employee, or for every active employee of the sections given (statusId 0 add, 1 add or replace, 2 add or
-//   fill an empty track), a track -1 meaning none; a request screen reads the employee's row of a type and other code
-//   (none: nothing, as every read of an item nothing holds);
+//   fill an empty track), a track -1 meaning none; a request screen reads the employee's track of a type and other code
+//   (GetOtherEmployeeTrack: his row of them, else his track of the type, else the type's default one, WF_Track) with the
+//   employee (EmployeeInfo, branch database), as the approval chain's track reads answer them;
 // - the add forms' combined lookups: the last closed payroll period (Attendance FingerPrintRequest/GetMonthsAndYear,
 //   branch table Closing), the sections, positions and budgets of a casual request, the salary bands and levels of a
 //   mission place, a time sheet request's cost center and lists, the approved vacation requests of an air ticket request,
@@ -59,11 +60,8 @@ namespace WebApi
                     return OtherTracks(scope).Items.RemoveAll(p => Same(Get(p.Data, "OtherEmployeeTrackId"), key)) > 0 ? "true" : "false";
                 case "ERP/WfOtherEmployeeTrack/GetVacationEmployeeTrack":
                     return OtherTrack(scope, query["employeeId"], query["requestTypeId"], query["vacationCode"])?.ToString(Formatting()) ?? string.Empty;
-                case "ERP/WfOtherEmployeeTrack/GetOtherEmployeeTrack":
-                    var own = OtherTrack(scope, query["employeeId"], query["requestTypeCode"], query["otherCode"]);
-                    return (own == null ? string.Empty : new JObject { ["EmployeeTrackDto"] = new JObject { ["EmployeeTrackId"] = Get(own, "OtherEmployeeTrackId")?.DeepClone(),
-                        ["EmployeeCode"] = Get(own, "EmployeeId")?.DeepClone(), ["RequestTypeId"] = Get(own, "RequestTypeId")?.DeepClone(), ["TrackId"] = Get(own, "TrackId")?.DeepClone(),
-                        ["TrackName"] = Get(own, "TrackName")?.DeepClone() } }.ToString(Formatting()));
+                case "ERP/WfOtherEmployeeTrack/GetOtherEmployeeTrack" when connectionString != null:
+                    return EmployeeOtherTrack(scope, query, connectionString, language);
                 case "ERP/WfOtherEmployeeTrack/CheckEmployeesHaveTrack" when connectionString != null:
                     var employees = SectionEmployees(connectionString, (Get(body as JObject, "SectionCode") as JArray)?.Select(p => (string)p).ToList());
                     return OtherTracks(scope).Items.Any(p => employees.Contains((int?)Get(p.Data, "EmployeeId") ?? 0)) ? "true" : "false";
@@ -214,6 +212,25 @@ namespace WebApi
         /// <summary>The employee's row of the request type and other code (a vacation type, a residence type, ...), or null.</summary>
         private JObject OtherTrack(string scope, string employee, string type, string other) => OtherTracks(scope).Items.Select(p => p.Data).FirstOrDefault(p =>
             Same(Get(p, "EmployeeId"), employee) && Same(Get(p, "RequestTypeId"), type) && Same(Get(p, "OtherCode"), other));
+
+        /// <summary>The employee (branch database) and his track of the request type: his own row of the type and other code, else his track of the
+        /// type, else the type's default one (WF_Track); without a track, the employee's code and the type only.</summary>
+        private string EmployeeOtherTrack(string scope, NameValueCollection query, string connectionString, Languages language)
+        {
+            int employee = int.TryParse(query["employeeId"], out int code) ? code : 0, type = int.TryParse(query["requestTypeCode"], out int typeId) ? typeId : 0;
+            var own = OtherTrack(scope, query["employeeId"], query["requestTypeCode"], query["otherCode"]);
+            var track = (int?)Get(own, "TrackId") != null ? null : new BLL.WorkFlow.EmployeeTrackRepository(connectionString, language).GetEmployeeTrack(employee, type);
+            var answer = new JObject { ["EmployeeTrackId"] = track == null ? Get(own, "OtherEmployeeTrackId")?.DeepClone() : track.EmployeeTrackId, ["EmployeeCode"] = employee, ["RequestTypeId"] = type };
+            using (var connection = new SqlConnection(connectionString))
+            {
+                var row = connection.QueryFirstOrDefault(language == Languages.Arabic ? "SELECT TrackId, TrackName, ISNULL(IsOverloadBudget, 0) AS IsOverloadBudget FROM WF_Track WHERE TrackId = @id"
+                    : "SELECT TrackId, ISNULL(TrackNameEn, TrackName) AS TrackName, ISNULL(IsOverloadBudget, 0) AS IsOverloadBudget FROM WF_Track WHERE TrackId = @id",
+                    new { id = (int?)Get(own, "TrackId") ?? track?.TrackId ?? 0 }) as IDictionary<string, object>;
+                answer.Merge(row == null ? new JObject() : JObject.FromObject(row));
+            }
+            var info = new BLL.Personal.EmployeeRepository(connectionString, language).GetById(employee);
+            return new JObject { ["EmployeeTrackDto"] = answer, ["EmployeeInfo"] = info == null ? null : JObject.FromObject(info) }.ToString(Formatting());
+        }
 
         private static string TrackName(string connectionString, int track, Languages language)
         {
