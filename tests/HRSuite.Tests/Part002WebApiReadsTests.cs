@@ -28,8 +28,8 @@ namespace HRSuite.Tests
     /// <summary>
     /// The reads of 002's API screens that the web API stand-in (127.0.0.1:8090) builds from what was stored or from the
     /// branch database (SSTBranch on the SQL Server replacement): a meeting's own topics and members, the appraisal's section
-    /// relationships, the bonus types read as a list and as a page, the employees' other tracks, and the add forms' combined
-    /// lookups; an item card's own units and default unit and the cards of the nature searched, a different value's conditions, the
+    /// relationships, the bonus types read as a list and as a page, the employees' other tracks (and the monthly effects track
+    /// lookups that read them with the employee), and the add forms' combined lookups; an item card's own units and default unit and the cards of the nature searched, a different value's conditions, the
     /// combined vacations on the bridge (the stand-in's one rule of selection by key, query and search, in the caller's type). Through the controllers the
     /// screens use, the user admin in the session; values are unique per run.
     /// </summary>
@@ -165,6 +165,30 @@ namespace HRSuite.Tests
             form.Notes = "Residence " + Unique;
             Assert.Equal(true, Field(residence.SaveOther(form).Result, "success"));
             Assert.Contains(Rows<Models.WorkFlow.ResidenceRequestOutPutGridModel>(residence.ResidenceRequest_Read(All, new Models.WorkFlow.RequestSearch()).Result), p => p.Notes == form.Notes && p.EmployeeCode == employee);
+        }
+
+        [Fact]
+        public void TheMonthlyEffectsTrackLookupsAnswerTheEmployeesOwnTrack_AndTheTypesDefaultOneForAnEmployeeWithout()
+        {
+            int type = (int)RequestType.MonthlyEffectsRequest, effect = 700000 + new Random().Next(99999);
+            int fallback = new SqlConnection(Branch).ExecuteScalar<int>("SELECT TrackId FROM WF_Track WHERE RequestTypeId = @type AND IsDefault = 1", new { type });
+            int own = new SqlConnection(Branch).ExecuteScalar<int>("SELECT MIN(TrackId) FROM WF_Track WHERE TrackId <> @fallback", new { fallback });
+            Assert.NotEqual(0, fallback);
+            // employee 1 is given a track of his own for the monthly effect type from the other tracks' form (an edit: he may have rows already)
+            Assert.Equal(true, Field(Open(new OtherEmployeeTrackApiController(WorkFlow())).Save(new List<ApiOtherEmployeeTrackModel> {
+                new ApiOtherEmployeeTrackModel { EmployeeId = 1, RequestTypeId = type, OtherCode = effect, TrackId = own } }, 0, false, null, 1).Result, "Status"));
+
+            var tracks = Open(new EmployeeTrackApiController(new ERPWeb.Areas.WFAcademic.ApiWFAcademicService(new IntegrationManager()), WorkFlow()));
+            foreach (var (employee, track) in new[] { (1, own), (2, fallback) })
+            {
+                var branch = new BLL.Personal.EmployeeRepository(Branch, Languages.English).GetById(employee);
+                foreach (var answer in new[] { tracks.GetEmpTrackMonthlyEffectsReq(employee, type, effect).Result, tracks.GetEmpTrackAndCostCenterForMonthlyEffectsReq(employee, type, effect).Result })
+                {
+                    Assert.Equal(track, Member(answer.Data, "TrackId"));
+                    Assert.False(string.IsNullOrEmpty((string)Member(answer.Data, "TrackName")));
+                    Assert.Equal((branch.PositionName, branch.CostCenter), ((string)Member(answer.Data, "PositionName"), (string)Member(answer.Data, "CostCenter")));
+                }
+            }
         }
 
         [Fact]
