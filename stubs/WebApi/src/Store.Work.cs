@@ -8,7 +8,8 @@
 //   longer when its order is deleted or moved to another request (UpdateHasPurchasesOrder); the quotation screen asks
 //   it (GetHasPurchasesOrderForConslidatedPurchasesRequest) before letting a quotation of the request be edited;
 // - the positions (BasicData/Position) are the branch database's Position table, read and edited there;
-// - the finger-area projects (Attendance/FingerAreaProject) are the branch table FingerAreaProjects (Store.Tables.cs).
+// - the finger-area projects (Attendance/FingerAreaProject) are the branch table FingerAreaProjects, a job's online columns
+//   (Recruitment/RecruitJob) the table RecruitJobOnlineColumn (Store.Tables.cs).
 // Its answers stand before the generic store's (Store.cs); null leaves the route to it.
 using System;
 using System.Collections.Generic;
@@ -48,6 +49,8 @@ namespace WebApi
                     return _hasPurchasesOrder.TryGetValue(scope + "|" + query["conslidatedPurchasesRequestCode"], out bool has) && has ? "true" : "false";
                 case "Attendance/FingerAreaProject":
                     return connectionString == null ? null : Table(route, ids, scope, keys, body, connectionString, "FingerAreaProjectsModel");
+                case "Recruitment/RecruitJob" when route.BodyElement == "RecruitJobOnlineColumnModel" || route.AnswerElement == "RecruitJobOnlineColumnModel":
+                    return connectionString == null ? null : Table(route, ids, scope, keys, body, connectionString, "RecruitJobOnlineColumnModel");
                 case "BasicData/Position":
                     return connectionString == null ? null : Positions(route, keys, query, body as JObject, connectionString);
                 default:

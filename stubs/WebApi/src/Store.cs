@@ -1,5 +1,6 @@
 // Stand-in for the client's web APIs (the product's own backend, ClientApi.*): what the screens sent, kept in memory per
-// client and branch and per family (one API + one controller), and the answers read from it. It holds none of the
+// client and branch and per family (one API + one controller), and the answers read from it (a list posted of another type
+// than the family's own, naming one of its items, is that parent's whole list, and its read answers it). It holds none of the
 // backend's rules but the approval chain of the API request screens (Store.ApprovalChain.cs): no balance or calculation happens here.
 using System;
 using System.Collections.Generic;
@@ -80,12 +81,16 @@ namespace WebApi
             var stored = new List<JObject>();
             var objects = body is JArray array ? array.OfType<JObject>() : body is JObject one ? new[] { one } : Enumerable.Empty<JObject>();
             // a body with none of the properties of the family's type (what its own address takes) holds no item of it (ItemCard/ImportFromFile's file): nothing is stored
-            var typed = PropertiesOf(Routes?.Match("POST", route.Family.Split('/'), out _) is Route add && add.Family == route.Family ? add.BodyElement : null);
+            var typed = PropertiesOf(OwnType(route.Family));
             objects = objects.Where(p => typed.Length == 0 || p.Properties().Any(n => typed.Contains(n.Name, StringComparer.OrdinalIgnoreCase))).ToList();
+            // a list naming one parent (ParentIds) is its whole list: it takes the place of the parent's items of its type, each posted item kept
+            var parent = body is JArray list ? ParentOf(route, ids, list) : null;
+            if (parent != null)
+                family.Items.RemoveAll(p => p.Type == route.BodyElement && parent.All(n => Same(Get(p.Data, n), Get((JObject)body.First, n).ToString())));
             foreach (var posted in objects)
             {
                 var data = posted;
-                var existing = key != null ? Find(family, ids, null, key) : FindByOwnId(family, ids, data);
+                var existing = parent != null ? null : key != null ? Find(family, ids, null, key) : FindByOwnId(family, ids, data);
                 // a command (a named action other than an add, edit or save) changes only the fields it carries on the item it names;
                 // a copy stores a copy of it, an add of something else to it stores what was posted; a state or copy command on a key nothing holds is not found
                 bool command = route.Shape == "bool" || route.Action.Length > 0 && !Regex.IsMatch(route.Action, "^(Add|Edit|Save|Update|Insert)");
@@ -159,6 +164,8 @@ namespace WebApi
             {
                 case "list" when IsPrimitive(route.AnswerElement) && keys.Count > 0:
                     return NamedNumbers(route, items.FirstOrDefault(p => Matches(p, ids, null, keys.Values.First())));
+                case "list" when Unsaved(route, ids, family, scope, query):
+                    return "[]";
                 case "list":
                     return new JArray(Selected(route, ids, family, scope, keys, query, body).Select(p => p.DeepClone())).ToString(Formatting());
                 case "page":
@@ -240,11 +247,42 @@ namespace WebApi
             throw new ChainRefusal("Already stored: " + string.Join(", ", ids.Take(1).Select(n => n + " " + Get(found, n)).Concat(criteria.Select(p => p.Key + " " + p.Value))));
         }
 
-        /// <summary>The family's items of the read's own type where it holds several types, else all of them.</summary>
+        /// <summary>The family's items of the read's own type where it holds several types, else all of them but the parents' lists (ParentIds).</summary>
         private static List<JObject> Select(Route route, Family family)
         {
             var own = family.Items.Where(p => p.Type == route.AnswerElement).ToList();
-            return (own.Count > 0 ? own : family.Items).Select(p => p.Data).ToList();
+            var ids = Routes?.IdPropertiesOf(route.Family) ?? new string[0];
+            return (own.Count > 0 ? own : family.Items.Where(p => ParentIds(route.Family, p.Type, ids).Length == 0)).Select(p => p.Data).ToList();
+        }
+
+        /// <summary>The type of the family's own items: what its own address takes (null: none).</summary>
+        private static string OwnType(string family) => Routes?.Match("POST", family.Split('/'), out _) is Route add && add.Family == family ? add.BodyElement : null;
+
+        /// <summary>The family's ids an item of the type names its parent by, where the type is another than the family's own and has a code of its
+        /// own beside them (a job's online column: RecruitJobCode; a job applicant's stage: RecruitJobCode and ForeignerUserCode); else none.</summary>
+        private static string[] ParentIds(string family, string type, string[] ids)
+        {
+            var own = OwnType(family);
+            var properties = PropertiesOf(type);
+            var parent = ids.Where(n => properties.Contains(n, StringComparer.OrdinalIgnoreCase)).ToArray();
+            return own == null || own == type || !properties.Any(p => Regex.IsMatch(p, "(Code|Id|ID)$") && !parent.Contains(p, StringComparer.OrdinalIgnoreCase)) ? new string[0] : parent;
+        }
+
+        /// <summary>The parent ids of a posted list whose items all name the same parent, else null.</summary>
+        private static string[] ParentOf(Route route, string[] ids, JArray list)
+        {
+            var parent = ParentIds(route.Family, route.BodyElement, ids);
+            var items = list.OfType<JObject>().ToList();
+            return parent.Length > 0 && items.Count == list.Count && items.Count > 0
+                && items.All(p => parent.All(n => !IsEmpty(Get(p, n)) && Same(Get(p, n), Get(items[0], n).ToString()))) ? parent : null;
+        }
+
+        /// <summary>A parent's list read (its type's ParentIds all asked) where none of its type is stored: nothing, not the parent itself.</summary>
+        private bool Unsaved(Route route, string[] ids, Family family, string scope, NameValueCollection query)
+        {
+            var parent = ParentIds(route.Family, route.AnswerElement, ids);
+            return parent.Length > 0 && parent.All(n => query.AllKeys.Any(k => string.Equals(k, n, StringComparison.OrdinalIgnoreCase) && !string.IsNullOrEmpty(query[k])))
+                && !family.Items.Any(p => p.Type == route.AnswerElement) && SourceType(route, family, scope) == null;
         }
 
         /// <summary>Items and Count, the page asked for by the body's PagingRequest (Page from 1, PageSize; none: all).</summary>
