@@ -251,8 +251,13 @@ namespace WebApi
         private static List<JObject> Select(Route route, Family family)
         {
             var own = family.Items.Where(p => p.Type == route.AnswerElement).ToList();
-            var ids = Routes?.IdPropertiesOf(route.Family) ?? new string[0];
-            return (own.Count > 0 ? own : family.Items.Where(p => ParentIds(route.Family, p.Type, ids).Length == 0)).Select(p => p.Data).ToList();
+            if (own.Count == 0)
+            {
+                var ids = Routes?.IdPropertiesOf(route.Family) ?? new string[0];
+                var lists = family.Items.Select(p => p.Type).Distinct().Where(t => ParentIds(route.Family, t, ids).Length > 0).ToList();
+                own = family.Items.Where(p => !lists.Contains(p.Type)).ToList();
+            }
+            return own.Select(p => p.Data).ToList();
         }
 
         /// <summary>The type of the family's own items: what its own address takes (null: none).</summary>
