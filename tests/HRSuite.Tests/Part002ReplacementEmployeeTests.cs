@@ -29,8 +29,9 @@ namespace HRSuite.Tests
             return SignedIn.Open(controller);
         }
 
+        // the first data's employees of admin's section (other tests add more to it)
         private static List<ReplacementEmployeeModel> SectionEmployees() =>
-            Rows<ReplacementEmployeeModel>(Open(new ReplacementEmployeeController()).SectionEmployee_Read(All, 1, new List<string> { "1" }));
+            Rows<ReplacementEmployeeModel>(Open(new ReplacementEmployeeController()).SectionEmployee_Read(All, 1, new List<string> { "1" })).Where(p => p.EmployeeCode <= 3).ToList();
 
         private static ActionResult Save(bool ticked) =>
             Open(new ReplacementEmployeeController()).SaveReplacementEmployeeSections(SectionEmployees()
@@ -49,7 +50,7 @@ namespace HRSuite.Tests
                 Assert.Equal(new[] { "1" }, (List<string>)Assert.IsType<JsonResult>(Open(new ReplacementEmployeeController()).GetReplacementSections(1)).Data);
 
                 var offered = (List<ReplacementEmployeeModel>)Open(new CommonController()).GetEmployeesReplacement(1, null).Data;
-                Assert.Equal(new[] { 2, 3 }, offered.Select(p => p.EmployeeCode));
+                Assert.Superset(new HashSet<int> { 2, 3 }, new HashSet<int>(offered.Select(p => p.EmployeeCode)));
             }
             finally
             {

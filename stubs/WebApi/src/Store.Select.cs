@@ -60,7 +60,7 @@ namespace WebApi
             bool primitive = IsPrimitive(route.AnswerElement);
             string source = sourceType == null && !primitive && !family.Items.Any(p => p.Type == route.AnswerElement) ? NamedFamily(route, ids, scope) : null;
             var items = sourceType != null ? family.Items.Any(p => p.Type == sourceType) ? family.Items.Where(p => p.Type == sourceType).Select(p => p.Data).ToList() : Others(scope, sourceType)
-                : source != null ? Select(route, _families[scope + "|" + source]) : primitive ? Select(route, family) : family.Items.Where(p => p.Type == route.AnswerElement).Select(p => p.Data).ToList();
+                : source != null ? Select(route, _families[scope + "|" + source], source) : primitive ? Select(route, family) : family.Items.Where(p => p.Type == route.AnswerElement).Select(p => p.Data).ToList();
             var sourceIds = sourceType != null && !family.Items.Any(p => p.Type == sourceType) ? IdsOfType(scope, sourceType)
                 : source != null && source != route.Family ? Routes?.IdPropertiesOf(source) ?? new string[0] : ids;
             var answerProperties = PropertiesOf(route.AnswerElement);

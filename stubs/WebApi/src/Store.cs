@@ -247,14 +247,15 @@ namespace WebApi
             throw new ChainRefusal("Already stored: " + string.Join(", ", ids.Take(1).Select(n => n + " " + Get(found, n)).Concat(criteria.Select(p => p.Key + " " + p.Value))));
         }
 
-        /// <summary>The family's items of the read's own type where it holds several types, else all of them but the parents' lists (ParentIds).</summary>
-        private static List<JObject> Select(Route route, Family family)
+        /// <summary>The family's items of the read's own type where it holds several types, else all of them but the parents' lists (ParentIds)
+        /// of the family (named: another than the read's own).</summary>
+        private static List<JObject> Select(Route route, Family family, string named = null)
         {
             var own = family.Items.Where(p => p.Type == route.AnswerElement).ToList();
             if (own.Count == 0)
             {
-                var ids = Routes?.IdPropertiesOf(route.Family) ?? new string[0];
-                var lists = family.Items.Select(p => p.Type).Distinct().Where(t => ParentIds(route.Family, t, ids).Length > 0).ToList();
+                var ids = Routes?.IdPropertiesOf(named ?? route.Family) ?? new string[0];
+                var lists = family.Items.Select(p => p.Type).Distinct().Where(t => ParentIds(named ?? route.Family, t, ids).Length > 0).ToList();
                 own = family.Items.Where(p => !lists.Contains(p.Type)).ToList();
             }
             return own.Select(p => p.Data).ToList();
