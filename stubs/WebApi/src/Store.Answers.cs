@@ -41,11 +41,12 @@ namespace WebApi
                 return false;
             var names = new BLL.Personal.EmployeeRepository(connectionString, language).GetByIdz(codes).ToDictionary(p => p.EmployeeCode, p => p.Name);
             bool named = false;
-            foreach (var row in list.OfType<JObject>().Where(p => code(p) is int employee && names.ContainsKey(employee)))
-            {
-                row[PropertyName(row, "EmployeeName")] = names[code(row).Value];
-                named = true;
-            }
+            foreach (var row in list.OfType<JObject>())
+                if (code(row) is int employee && names.TryGetValue(employee, out string name))
+                {
+                    row[PropertyName(row, "EmployeeName")] = name;
+                    named = true;
+                }
             return named;
         }
 

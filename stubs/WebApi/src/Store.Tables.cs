@@ -32,10 +32,7 @@ namespace WebApi
                 else if (route.Kind == "write" && route.BodyElement == model && body is JObject item)
                 {
                     code = code ?? (IsEmpty(Get(item, key)) ? null : Get(item, key).ToString());
-                    var values = new DynamicParameters();
-                    var posted = columns.Where(c => Get(item, c) != null).ToList();
-                    foreach (var column in posted)
-                        values.Add(column, (Get(item, column) as JValue)?.Value);
+                    var values = Values(columns, item, out var posted);
                     if (code == null)
                         code = Insert(connection, table, columns, item);
                     else if (int.TryParse(code, out int edited))
@@ -46,11 +43,7 @@ namespace WebApi
                 }
                 else if (route.Kind == "write" && route.BodyElement == model && body is JArray list && ParentOf(route, ids, list) is string[] parent)
                 {
-                    var first = (JObject)list.First;
-                    var owner = new DynamicParameters();
-                    foreach (var column in parent)
-                        owner.Add(column, (Get(first, column) as JValue)?.Value);
-                    connection.Execute("DELETE FROM " + table + " WHERE " + string.Join(" AND ", parent.Select(c => c + " = @" + c)), owner);
+                    connection.Execute("DELETE FROM " + table + " WHERE " + string.Join(" AND ", parent.Select(c => c + " = @" + c)), Values(parent.ToList(), (JObject)list.First, out _));
                     added.AddRange(list.OfType<JObject>().Select(p => Insert(connection, table, columns, p)));
                 }
                 else if (route.Kind != "read")
@@ -68,13 +61,20 @@ namespace WebApi
             }
         }
 
+        /// <summary>The values of the columns the item carries (posted).</summary>
+        private static DynamicParameters Values(List<string> columns, JObject item, out List<string> posted)
+        {
+            var values = new DynamicParameters();
+            posted = columns.Where(c => Get(item, c) != null).ToList();
+            foreach (var column in posted)
+                values.Add(column, (Get(item, column) as JValue)?.Value);
+            return values;
+        }
+
         /// <summary>A new row of the item's columns (those it carries); its key.</summary>
         private static string Insert(SqlConnection connection, string table, List<string> columns, JObject item)
         {
-            var values = new DynamicParameters();
-            var posted = columns.Where(c => Get(item, c) != null).ToList();
-            foreach (var column in posted)
-                values.Add(column, (Get(item, column) as JValue)?.Value);
+            var values = Values(columns, item, out var posted);
             return connection.ExecuteScalar<int>("INSERT INTO " + table + " (" + string.Join(", ", posted) + ") VALUES (" + string.Join(", ", posted.Select(c => "@" + c))
                 + "); SELECT CAST(SCOPE_IDENTITY() AS INT)", values).ToString();
         }

@@ -254,8 +254,9 @@ namespace WebApi
             var own = family.Items.Where(p => p.Type == route.AnswerElement).ToList();
             if (own.Count == 0)
             {
-                var ids = Routes?.IdPropertiesOf(named ?? route.Family) ?? new string[0];
-                var lists = family.Items.Select(p => p.Type).Distinct().Where(t => ParentIds(named ?? route.Family, t, ids).Length > 0).ToList();
+                named = named ?? route.Family;
+                var ids = Routes?.IdPropertiesOf(named) ?? new string[0];
+                var lists = family.Items.Select(p => p.Type).Distinct().Where(t => ParentIds(named, t, ids).Length > 0).ToList();
                 own = family.Items.Where(p => !lists.Contains(p.Type)).ToList();
             }
             return own.Select(p => p.Data).ToList();
