@@ -468,7 +468,9 @@ GO
 
 -- The transfer (23; its signature screen reads the type 85), purchases (67), business trip (82) and salary advance (100)
 -- requests of the workflow web API, and the other request types whose signature screens read their type (RequestTypeInt of
--- each screen), each with a default track of one step signed by the user admin (purchases has its own below).
+-- each screen), and the types the request screens save under (general 19, new job 26, residence 29, financial payment 30,
+-- medical insurance cancel 49, renew contract 69, assignment 108, change employee data 110), each with a default track of
+-- one step signed by the user admin (purchases has its own below).
 SET IDENTITY_INSERT WF_RequestType ON
 GO
 INSERT INTO WF_RequestType (RequestTypeId, RequestTypeName, RequestTypeNameEn, NotifSignCountAction, NotifSignCountController, NotifSignCountArea, IsApi)
@@ -511,12 +513,12 @@ GO
 SET IDENTITY_INSERT WF_RequestType OFF
 GO
 INSERT INTO WF_Track (TrackName, TrackNameEn, RequestTypeId, IsDefault)
-SELECT N'المسار الافتراضي', N'Default track', v.Id, 1 FROM (VALUES (23), (82), (100), (14), (15), (24), (33), (37), (42), (43), (44), (45), (46), (47), (48), (53), (54), (56), (59), (60), (68), (75), (77), (86), (88), (109), (111), (112), (113), (116)) AS v (Id)
+SELECT N'المسار الافتراضي', N'Default track', v.Id, 1 FROM (VALUES (23), (82), (100), (14), (15), (24), (33), (37), (42), (43), (44), (45), (46), (47), (48), (53), (54), (56), (59), (60), (68), (75), (77), (86), (88), (109), (111), (112), (113), (116), (19), (26), (29), (30), (49), (69), (108), (110)) AS v (Id)
 WHERE NOT EXISTS (SELECT 1 FROM WF_Track t WHERE t.RequestTypeId = v.Id AND t.IsDefault = 1)
 GO
 INSERT INTO WF_TrackDetail (TrackId, StepNumber, UserId)
 SELECT t.TrackId, 1, 1 FROM WF_Track t
-WHERE t.IsDefault = 1 AND t.RequestTypeId IN (23, 82, 100, 14, 15, 24, 33, 37, 42, 43, 44, 45, 46, 47, 48, 53, 54, 56, 59, 60, 68, 75, 77, 86, 88, 109, 111, 112, 113, 116) AND NOT EXISTS (SELECT 1 FROM WF_TrackDetail d WHERE d.TrackId = t.TrackId)
+WHERE t.IsDefault = 1 AND t.RequestTypeId IN (23, 82, 100, 14, 15, 24, 33, 37, 42, 43, 44, 45, 46, 47, 48, 53, 54, 56, 59, 60, 68, 75, 77, 86, 88, 109, 111, 112, 113, 116, 19, 26, 29, 30, 49, 69, 108, 110) AND NOT EXISTS (SELECT 1 FROM WF_TrackDetail d WHERE d.TrackId = t.TrackId)
 GO
 
 INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode, DescriptionAr, DescriptionEn)

@@ -136,12 +136,21 @@ namespace WebApi
             },
             new Chain
             {
-                // the Workflow API's master requests signed on the Personal API's master request signatures: purchases (67),
-                // business trips (82) and the salary advance (100) a follow request files
-                Name = "Workflow/MasterRequests", RequestFamilies = new[] { "ERPReportsApi/PurchasesRequest", "Workflow/TaskForceRequest", "Workflow/SalaryAdvanceRequest" },
+                // the master requests signed on the Personal API's master request signatures: purchases (67), business trips (82), the salary
+                // advance (100) a follow request files and the other requests of the same shape, numbered as one
+                Name = "Workflow/MasterRequests", RequestFamilies = new[] { "ERPReportsApi/PurchasesRequest", "Workflow/TaskForceRequest", "Workflow/SalaryAdvanceRequest",
+                    "Workflow/AssignmentRequest", "Workflow/BackToWorkRequest", "Workflow/BonusRequest", "ERP/ChangeEmployeeDataRequest", "Personal/ChangeSectionDepartRequest",
+                    "Workflow/ConslidatedPurchasesRequest", "Workflow/FinancialPaymentHrRequest", "Workflow/FinancialPaymentRequest", "ERP/GeneralRequest",
+                    "Workflow/HireCandidateRequest", "ERP/HousingEmployeeRequest", "Workflow/IntroductionLetterRequest", "ERP/MaintenanceRequest", "Workflow/ManpowerBudgetRequest",
+                    "ERPReportsApi/MedicalInquiryRequest", "Workflow/MedicalInsuranceRequest", "Workflow/MonthlyEffectsRequest", "ERP/NewJobRequest",
+                    "Personal/NewSectionDepartRequest", "ERPReportsApi/PrintBusinessCardRequest", "ERPReportsApi/ReimbursementRequest", "Workflow/RenewContractRequest",
+                    "MainAPI/ResidenceRequest", "Workflow/ScholarshipRequest", "Workflow/SocialCareRequest", "ERPReportsApi/TargetRequest", "ERPReportsApi/TimeSheetRequest",
+                    "Workflow/TransferRequestFromDepartment", "Workflow/VehicleRequest" },
                 SignatureFamily = "Personal/MasterRequestsSignatures",
                 RequestId = "MasterRequestCode", Signatures = "WfMasterRequestsSignatures", SignatureId = "MasterRequestSignatureCode",
                 Employee = "EmployeeCode", Creator = "CreatedBy", RequestType = "RequestTypeCode", Navigation = "MasterRequestCodeNavigation",
+                // the signature screens that ask for another type than their request screens save under
+                SignedAs = new Dictionary<int, int> { [42] = 110, [75] = 46, [111] = 44, [116] = 43, [35] = 31, [54] = 26, [59] = 108, [56] = 115, [60] = 69 },
                 CreatorNavigation = "CreatedByNavigation"
             },
             new Chain
