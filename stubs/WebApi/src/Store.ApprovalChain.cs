@@ -155,8 +155,8 @@ namespace WebApi
             },
             new Chain
             {
-                // the transfer requests (23), whose signature screen asks for the type 85
-                Name = "Workflow/ClientMasterRequests", RequestFamilies = new[] { "Workflow/ClientTransferRequest" },
+                // the transfer requests (23), whose signature screen asks for the type 85, and the client business trips (113)
+                Name = "Workflow/ClientMasterRequests", RequestFamilies = new[] { "Workflow/ClientTransferRequest", "Workflow/ClientTaskForceRequest" },
                 SignatureFamily = "Workflow/ClientMasterRequestsSignatures",
                 RequestId = "MasterRequestCode", Signatures = "WfMasterRequestsSignatures", SignatureId = "MasterRequestSignatureCode",
                 Employee = "EmployeeCode", Creator = "CreatedBy", RequestType = "RequestTypeCode", Navigation = "MasterRequestCodeNavigation",

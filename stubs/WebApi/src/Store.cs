@@ -87,6 +87,9 @@ namespace WebApi
             var parent = body is JArray list ? ParentOf(route, ids, list) : null;
             if (parent != null)
                 family.Items.RemoveAll(p => p.Type == route.BodyElement && parent.All(n => Same(Get(p.Data, n), Get((JObject)body.First, n).ToString())));
+            // a list answered by one item of its type (the contracts shown, those ticked) is the family's whole list of that type
+            else if (body is JArray && route.Shape == "item" && route.AnswerElement == route.BodyElement && route.Action.Length == 0)
+                family.Items.RemoveAll(p => p.Type == route.BodyElement);
             foreach (var posted in objects)
             {
                 var data = posted;
