@@ -28,7 +28,7 @@ namespace HRSuite.Tests
     /// award request saved through its controller gets one signature row per step of its track (the branch database's
     /// WF_Track / WF_TrackDetail on the SQL Server replacement), and the signatures given through the signature
     /// controller move its status. Each test makes its own track, signed by admin; a combined vacation request (Workflow API)
-    /// goes on its type's default track of the first data.
+    /// and a housing request (ERP API, signed on the Personal API) go on their types' default tracks of the first data.
     /// </summary>
     [Collection("HttpContext")]
     public class Part002ApprovalChainTests
@@ -43,6 +43,7 @@ namespace HRSuite.Tests
             user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.PsyPortal, ApiUrl = "http://127.0.0.1:8090/PsyPortal", IsActive = true });
             user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.Workflow, ApiUrl = "http://127.0.0.1:8090/Workflow", IsActive = true });
             user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.ERP, ApiUrl = "http://127.0.0.1:8090/ERP", IsActive = true });
+            user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.Personal, ApiUrl = "http://127.0.0.1:8090/Personal", IsActive = true });
             SignedIn.Begin("webchain", user, Branch);
             return SignedIn.Open(controller);
         }
@@ -191,6 +192,27 @@ namespace HRSuite.Tests
             Open(signatures);
             Assert.Equal(1, Assert.Single(service.GetNewHireRequestSignatures(row.NewHireRequestCode.Value).Result.Response).Approved);
             Assert.Equal(false, Field(OnSite(() => Open(signatures).Save(reply)), "Item1"));
+        }
+
+        [Fact]
+        public void AHousingRequestWaitsForAdminOnItsDefaultTrackAndIsApprovedByHisSignature()
+        {
+            var service = new ApiWorkFlowService(new IntegrationManager(), null);
+            var notes = "housing " + Guid.NewGuid().ToString("N");
+            var saved = OnSite(() => Open(new HousingEmployeeRequestController(service)).Save(new ApiMasterRequestsModel
+                { EmployeeCode = 1, CreatedBy = 1, RequestDate = DateTime.Today, Notes = notes, HousingEmployeeRequestNavigations = new HousingEmployeeRequestModel { HousingDate = DateTime.Today } }));
+            Assert.True(true.Equals(Field(saved, "Item1")), (string)Field(saved, "Item2"));
+
+            var signatures = new HousingEmployeeRequestSignatureController(service);
+            var list = Open(signatures).HousingEmployeeRequestSignature_Read(All, new RequestSearch()).Result;
+            var row = Assert.IsType<DataSourceResult>(Assert.IsType<JsonResult>(list).Data).Data.Cast<ApiMasterRequestsSignatureModel>().Single(p => p.MasterRequestCodeNavigation?.Notes == notes);
+            var reply = new List<ApiMasterRequestsSignatureModel> { new ApiMasterRequestsSignatureModel
+                { MasterRequestSignatureCode = row.MasterRequestSignatureCode, MasterRequestCode = row.MasterRequestCode, StepNumber = row.StepNumber, Approved = 1 } };
+            Assert.Equal(true, Field(OnSite(() => Open(signatures).Save(reply, "B1", "1", "101")), "status"));
+            // signed: the request is approved, and no longer waits for admin
+            Open(signatures);
+            Assert.Equal((byte?)1, service.GetHousingEmployeeRequest(row.MasterRequestCode).Result.Response.DepartmentApproval);
+            Assert.Equal(false, Field(OnSite(() => Open(signatures).Save(reply, "B1", "1", "101")), "status"));
         }
     }
 }
