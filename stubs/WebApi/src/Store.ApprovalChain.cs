@@ -94,6 +94,14 @@ namespace WebApi
             },
             new Chain
             {
+                // the air ticket requests (4) of the main API; their signature form reads the request with its employee and request type
+                Name = "MainAPI/AirTicket", RequestFamilies = new[] { "MainAPI/AirTicketRequest" }, SignatureFamily = "MainAPI/AirTicketRequestSignature",
+                RequestId = "AirTicketRequestCode", Signatures = "AirTicketRequestSignatures", SignatureId = "AirTicketRequestSignatureCode",
+                Employee = "EmployeeCode", Creator = "CreatedBy", Navigation = "AirTicketRequestNavigation", Type = (int)Models.Base.RequestType.AirTicketRequest,
+                EmployeeHolders = new[] { "EmployeeInfo" }
+            },
+            new Chain
+            {
                 Name = "ERP/Permission",
                 RequestFamilies = new[] { "ERP/PermissionRequest" },
                 SignatureFamily = "ERP/PermissionRequestSignature",
@@ -264,7 +272,8 @@ namespace WebApi
                 case "PrepareLoanRequestsSignatures":
                 case "PrepareVacationRequestSignature":
                 case "PrepareOverTimeRequestFinalSignature":
-                    var asked = query["requestId"] ?? query["unitNumber"] ?? query["id"];
+                case "GetAirTicketRequestCustomDetails":
+                    var asked = query["requestId"] ?? query["unitNumber"] ?? query["id"] ?? key;
                     return Details(chain, scope, Requests(chain, scope).FirstOrDefault(p => Same(Get(p, chain.RequestId), asked)), connectionString, language);
                 case "CancelRequest":
                     var cancel = body as JObject ?? new JObject();
@@ -316,6 +325,11 @@ namespace WebApi
             if (chain.Lookup != null)
                 answer[chain.Lookup[0]] = Items(scope, chain.Lookup[1])
                     .FirstOrDefault(p => Same(Get(p, chain.Lookup[2]), Get(request, chain.Lookup[2])?.ToString()))?.DeepClone();
+            // its request type (branch database), with the comments its signature form asks for
+            using (var connection = new System.Data.SqlClient.SqlConnection(connectionString))
+                answer["RequestTypeCodeNavigation"] = Dapper.SqlMapper.QueryFirstOrDefault(connection, "SELECT RequestTypeId, RequestTypeName, RequestTypeNameEn, SignatureApprovedCommentMandatory, "
+                    + "SignatureRefusedComentMandatory FROM WF_RequestType WHERE RequestTypeId = @type", new { type = chain.RequestType == null ? chain.Type : (int?)Get(request, chain.RequestType) })
+                    is IDictionary<string, object> type ? JObject.FromObject(type) : null;
             if (chain.OpenRow != null)
                 answer[chain.OpenRow] = Rows(chain, request).FirstOrDefault(s => (int)s["Turn"] == TurnNow && (int)s["Approved"] == 0)?.DeepClone()
                     ?? new JObject { [chain.RequestId] = Get(request, chain.RequestId) };
