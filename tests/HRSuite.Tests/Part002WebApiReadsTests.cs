@@ -148,7 +148,7 @@ namespace HRSuite.Tests
         }
 
         [Fact]
-        public void AResidenceRequestIsFiledOnTheTrackGivenFromTheOtherTracksAddForm_AndItsFormOpensWithNoTrackForATypeWithout()
+        public void AResidenceRequestIsFiledOnTheTrackGivenFromTheOtherTracksAddForm_AndItsFormOpensOnTheTypesDefaultTrackForATypeWithout()
         {
             int employee = 600000 + new Random().Next(99999), residenceType = 700000 + new Random().Next(99999), type = (int)RequestType.ResidenceRequest;
             int track = new SqlConnection(Branch).ExecuteScalar<int>("SELECT MIN(TrackId) FROM WF_Track");
@@ -159,7 +159,8 @@ namespace HRSuite.Tests
                 0, true, null, employee).Result, "Status"));
 
             var residence = Open(new ResidenceRequestController(WorkFlow()), employee);
-            Assert.Null(((ApiMasterRequestsModel)Assert.IsType<PartialViewResult>(OnSite(() => residence.SaveOther(null, residenceType + 1))).Model).TrackName);
+            Assert.Equal(new SqlConnection(Branch).ExecuteScalar<int>("SELECT TrackId FROM WF_Track WHERE RequestTypeId = @type AND IsDefault = 1", new { type }),
+                ((ApiMasterRequestsModel)Assert.IsType<PartialViewResult>(OnSite(() => residence.SaveOther(null, residenceType + 1))).Model).TrackCode);
             var form = (ApiMasterRequestsModel)Assert.IsType<PartialViewResult>(OnSite(() => residence.SaveOther(null, residenceType))).Model;
             Assert.Equal(track, form.TrackCode);
             form.Notes = "Residence " + Unique;
