@@ -56,8 +56,9 @@ namespace WebApi
             public string[] Lookup;
             /// <summary>The request type a signature screen asks for, to the request type its requests are saved under.</summary>
             public Dictionary<int, int> SignedAs = new Dictionary<int, int>();
-            /// <summary>The chain whose approval makes this one's rows; the request's property naming its track; the request's status the chain's answer goes to.</summary>
-            public string After, TrackField = "TrackCode", Status = "DepartmentApproval";
+            /// <summary>The chain whose approval makes this one's rows; the request's property naming its track; the request's status the chain's answer goes to;
+            /// the request's property holding its track.</summary>
+            public string After, TrackField = "TrackCode", Status = "DepartmentApproval", TrackNavigation = "TrackCodeNavigation";
             /// <summary>The read answering the request itself with its employee and request type inside (its signature form's); the lists it always carries.</summary>
             public string SignDetails;
             public string[] Lists = new string[0];
@@ -118,6 +119,14 @@ namespace WebApi
                 Name = "Workflow/Promotion", RequestFamilies = new[] { "Workflow/PromotionRequest" }, SignatureFamily = "Workflow/PromotionRequestSignature",
                 RequestId = "PromotionRequestCode", Signatures = "PromotionRequestSignatureNavigation", SignatureId = "PromotionRequestSignatureCode",
                 Employee = "EmployeeCode", Creator = "CreatedBy", Navigation = "PromotionRequest", Type = (int)Models.Base.RequestType.PromotionRequest
+            },
+            new Chain
+            {
+                // the day-off change requests (18); their forms read the request's track as WF_Track
+                Name = "Workflow/ChangeDayOff", RequestFamilies = new[] { "Workflow/ChangeDayOffRequest" }, SignatureFamily = "Workflow/ChangeDayOffRequestSignature",
+                RequestId = "ChangeDayoffRequestId", Signatures = "ChangeDayoffRequestSignatureCodeNavigation", SignatureId = "ChangeDayoffRequestSignatureId",
+                Employee = "EmployeeId", Creator = "RecordAddBy", Navigation = "ChangeDayoffRequest", Type = (int)Models.Base.RequestType.ChangeDayOffRequest,
+                TrackNavigation = "WF_Track"
             },
             new Chain
             {
@@ -192,6 +201,15 @@ namespace WebApi
                 Employee = "EmployeeId", Creator = "RecordAddBy", Navigation = "OverTimeRequest", Type = (int)Models.Base.RequestType.OvertimeRequestFinal,
                 EmployeeHolders = new[] { "EmployeeInfo" }, After = "Attendance/OverTime", TrackField = "FinalApprovalTrackCode", Status = "HRApproval",
                 OpenRow = "OverTimeRequestFinalSignature"
+            },
+            new Chain
+            {
+                // the overtime (symphony) requests of the ERP API (59), signed on the Workflow API; their signature form reads the request
+                // with its employee (GetForSaveSignature)
+                Name = "ERP/OverTimeSymphony", RequestFamilies = new[] { "ERP/OverTimeSymphonyRequest" }, SignatureFamily = "Workflow/OverTimeSymphonyRequestSignature",
+                RequestId = "OverTimeRequestId", Signatures = "OverTimeSymphonyRequestSignatures", SignatureId = "OverTimeRequestSignatureId",
+                Employee = "EmployeeId", Creator = "RecordAddBy", Navigation = "OverTimeRequest", Type = (int)Models.Base.RequestType.OverTimeSymphoneyRequest,
+                EmployeeHolders = new[] { "Employee" }
             }
         };
 
@@ -264,6 +282,7 @@ namespace WebApi
                 case "PrepareLoanRequestsSignatures":
                 case "PrepareVacationRequestSignature":
                 case "PrepareOverTimeRequestFinalSignature":
+                case "GetForSaveSignature":
                     var asked = query["requestId"] ?? query["unitNumber"] ?? query["id"];
                     return Details(chain, scope, Requests(chain, scope).FirstOrDefault(p => Same(Get(p, chain.RequestId), asked)), connectionString, language);
                 case "CancelRequest":
@@ -425,7 +444,7 @@ namespace WebApi
             var model = track == 0 ? null : new TrackRepository(connectionString, language).GetById(track);
             if (model == null)
                 return;
-            request["TrackCodeNavigation"] = JObject.FromObject(model);
+            request[chain.TrackNavigation] = JObject.FromObject(model);
             request[PropertyName(request, "TrackName")] = language == Languages.Arabic ? model.TrackName : model.TrackNameEn;
             request[PropertyName(request, "TrackIsOrdered")] = model.IsOrdered;
         }
