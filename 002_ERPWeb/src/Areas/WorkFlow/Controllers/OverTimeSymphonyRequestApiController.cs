@@ -62,7 +62,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> Save(long? id)
         {
             var response = await _apiWfService.GetForSaveOverTimeSymphony(id);
-            var overTimeRequest = response.Response;
+            // a new request (the API answers none without an id): the current user's, dated today
+            var overTimeRequest = response.Response ?? new OverTimeSymphonyRequestModel { RequestDate = GetClientDateTime(DateTime.UtcNow).Date, RecordAddBy = CurrentUser.UserCode, EmployeeId = CurrentUser.EmployeeCode };
             if (Request.IsAjaxRequest())
                 return PartialView(overTimeRequest);
             return View(overTimeRequest);
