@@ -43,6 +43,8 @@ namespace HRSuite.Tests
             user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.PsyPortal, ApiUrl = "http://127.0.0.1:8090/PsyPortal", IsActive = true });
             user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.Workflow, ApiUrl = "http://127.0.0.1:8090/Workflow", IsActive = true });
             user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.ERP, ApiUrl = "http://127.0.0.1:8090/ERP", IsActive = true });
+            user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.ERPReportsApi, ApiUrl = "http://127.0.0.1:8090/ERPReportsApi", IsActive = true });
+            user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.Personal, ApiUrl = "http://127.0.0.1:8090/Personal", IsActive = true });
             SignedIn.Begin("webchain", user, Branch);
             return SignedIn.Open(controller);
         }
@@ -191,6 +193,28 @@ namespace HRSuite.Tests
             Open(signatures);
             Assert.Equal(1, Assert.Single(service.GetNewHireRequestSignatures(row.NewHireRequestCode.Value).Result.Response).Approved);
             Assert.Equal(false, Field(OnSite(() => Open(signatures).Save(reply)), "Item1"));
+        }
+
+        [Fact]
+        public void ATimeSheetRequestIsListedWithItsEmployeeOnItsSignatureScreenAndApprovedByAdminsSignature()
+        {
+            var service = new ApiWorkFlowService(new IntegrationManager(), null);
+            var notes = "time sheet " + Guid.NewGuid().ToString("N");
+            var saved = Open(new TimeSheetRequestController(service)).Save(new ApiMasterRequestsModel
+                { EmployeeCode = 1, CreatedBy = 1, RequestDate = DateTime.Today, TimeSheetAmount = 120, Notes = notes }).Result;
+            Assert.True(true.Equals(Field(saved, "success")), (string)Field(saved, "message"));
+
+            // the signature screen prices the hours with the salary of the request's employee, read inside the request
+            var signatures = new TimeSheetRequestSignatureController(service);
+            var list = OnSite(() => Open(signatures).TimeSheetRequestSignature_Read(All, new RequestSearch()));
+            var row = Assert.IsType<DataSourceResult>(Assert.IsType<JsonResult>(list).Data).Data.Cast<ApiMasterRequestsSignatureModel>()
+                .Single(p => p.MasterRequestCodeNavigation.Notes == notes);
+            Assert.Equal(1, row.MasterRequestCodeNavigation.EmployeeCodeNavigation.EmployeeCode);
+            var reply = new List<ApiMasterRequestsSignatureModel> { new ApiMasterRequestsSignatureModel
+                { MasterRequestSignatureCode = row.MasterRequestSignatureCode, MasterRequestCode = row.MasterRequestCode, StepNumber = row.StepNumber, Approved = 1 } };
+            Assert.Equal(true, Field(OnSite(() => Open(signatures).Save(reply, null)), "status"));
+            Open(signatures);
+            Assert.Equal((byte?)1, service.GetTimeSheetRequest(row.MasterRequestCode).Result.Response.DepartmentApproval);
         }
     }
 }

@@ -377,6 +377,9 @@ namespace WebApi
                 using (var connection = new System.Data.SqlClient.SqlConnection(connectionString))
                     stored[chain.CreatorNavigation] = JObject.FromObject(Dapper.SqlMapper.QueryFirstOrDefault<Models.Common.SecurityUserModel>(connection,
                         "SELECT SecurityUserCode, UserName, Name, Arabic_Name, EmployeeCode FROM SecurityUser WHERE SecurityUserCode = @user", new { user = (int?)Get(stored, chain.Creator) ?? 0 }) ?? new Models.Common.SecurityUserModel());
+            // the request's employee (branch database), where the master requests' signature forms and lists read it inside the request
+            if (chain.CreatorNavigation != null)
+                stored["EmployeeInfo"] = stored["EmployeeCodeNavigation"] = JObject.FromObject(new EmployeeRepository(connectionString, language).GetById((int?)Get(stored, chain.Employee) ?? 0) ?? new EmployeeModel());
             if (newRows)
                 MakeRows(chain, scope, stored, steps);
             var notify = Signers(chain, stored, connectionString, language);
