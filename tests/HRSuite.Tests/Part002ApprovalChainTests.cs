@@ -43,6 +43,7 @@ namespace HRSuite.Tests
             user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.PsyPortal, ApiUrl = "http://127.0.0.1:8090/PsyPortal", IsActive = true });
             user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.Workflow, ApiUrl = "http://127.0.0.1:8090/Workflow", IsActive = true });
             user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.ERP, ApiUrl = "http://127.0.0.1:8090/ERP", IsActive = true });
+            user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.ERPReportsApi, ApiUrl = "http://127.0.0.1:8090/ERPReportsApi", IsActive = true });
             user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.Personal, ApiUrl = "http://127.0.0.1:8090/Personal", IsActive = true });
             SignedIn.Begin("webchain", user, Branch);
             return SignedIn.Open(controller);
@@ -213,6 +214,23 @@ namespace HRSuite.Tests
             Open(signatures);
             Assert.Equal((byte?)1, service.GetHousingEmployeeRequest(row.MasterRequestCode).Result.Response.DepartmentApproval);
             Assert.Equal(false, Field(OnSite(() => Open(signatures).Save(reply, "B1", "1", "101")), "status"));
+        }
+
+        [Fact]
+        public void ATimeSheetRequestIsListedOnItsSignatureScreenWithItsEmployeeInside()
+        {
+            var service = new ApiWorkFlowService(new IntegrationManager(), null);
+            var notes = "time sheet " + Guid.NewGuid().ToString("N");
+            var saved = Open(new TimeSheetRequestController(service)).Save(new ApiMasterRequestsModel
+                { EmployeeCode = 1, CreatedBy = 1, RequestDate = DateTime.Today, TimeSheetAmount = 120, Notes = notes }).Result;
+            Assert.True(true.Equals(Field(saved, "success")), (string)Field(saved, "message"));
+
+            // the signature screen prices the hours with the salary of the request's employee, read inside the request
+            var signatures = new TimeSheetRequestSignatureController(service);
+            var list = OnSite(() => Open(signatures).TimeSheetRequestSignature_Read(All, new RequestSearch()));
+            var row = Assert.IsType<DataSourceResult>(Assert.IsType<JsonResult>(list).Data).Data.Cast<ApiMasterRequestsSignatureModel>()
+                .Single(p => p.MasterRequestCodeNavigation.Notes == notes);
+            Assert.Equal(1, row.MasterRequestCodeNavigation.EmployeeCodeNavigation.EmployeeCode);
         }
     }
 }
