@@ -1,7 +1,8 @@
 // Stand-in for the client's web APIs (the product's own backend, ClientApi.*): its approval chain of the API request
 // screens (the WFAcademic requests of the PsyPortal API, the loan, permission, new hire and new employees requests of the ERP API, the combined vacation,
-// transfer, purchases, business trip and salary advance requests of the Workflow API, the overtime requests of the Attendance
-// API), written from their callers.
+// transfer, purchases, business trip and salary advance requests of the Workflow API and the other master requests signed with
+// them, the air ticket, day-off change and overtime (symphony) requests, the overtime requests of the Attendance API), written
+// from their callers.
 // A request saved is given its track (the request's TrackCode, or the employee's / request type's default track of the
 // branch database: WF_Track, WF_TrackDetail, WF_EmployeeTrack, the tables the site's own track screens and mails read) and
 // one signature row per step of it, its signer the step's user or whoever fills its user type for the employee
