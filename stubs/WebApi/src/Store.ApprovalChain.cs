@@ -268,7 +268,8 @@ namespace WebApi
                 return asked == null ? string.Empty : new JObject { ["MasterRequest"] = asked.DeepClone(), ["EmployeeInfoNavigations"] = JObject.FromObject(
                     new EmployeeRepository(connectionString, language).GetEmpMiniInfo((int?)Get(asked, advances.Employee) ?? 0) ?? new object()) }.ToString(Formatting());
             }
-            if (chain != null && route.Action != "CancelRequest")
+            // a request family's read of a request's signature rows is the chain's (GetAllByOverTimeSymphonyRequestId/{id})
+            if (chain != null && route.Action != "CancelRequest" && !(route.Shape == "list" && route.AnswerElement.Contains("Signature")))
                 return route.Kind == "write" && route.Action.Length == 0 && body is JObject request ? SaveRequest(chain, route, ids, scope, keys, request, actionBy, connectionString, language) : null;
             chain = chain ?? Chains.FirstOrDefault(c => string.Equals(c.SignatureFamily, route.Family, StringComparison.OrdinalIgnoreCase));
             if (chain == null)
@@ -282,8 +283,8 @@ namespace WebApi
                 case "GetRequestSignaturesByUser":
                 case "GetOverTimeRequestFinalSignaturesByUser":
                     return route.Shape == "list" ? new JArray(SignaturesOf(chain, scope, body as JObject)).ToString(Formatting()) : Page(SignaturesOf(chain, scope, body as JObject), body);
-                // a request's signature rows (GetMasterRequestsSignatures/{id}, GetLoanRequestsSignature/{id}, ...)
-                case var action when route.Shape == "list" && key != null && action.Contains("Signature"):
+                // a request's signature rows (GetMasterRequestsSignatures/{id}, GetLoanRequestsSignature/{id}, ..., GetAllByOverTimeSymphonyRequestId/{id})
+                case var action when route.Shape == "list" && key != null && (action + route.AnswerElement).Contains("Signature"):
                     return new JArray(Requests(chain, scope).Where(p => Same(Get(p, chain.RequestId), key)).SelectMany(p => Rows(chain, p)).Select(p => p.DeepClone())).ToString(Formatting());
                 case "GetSignatureById":
                 case "GetFinalSignatureById":
