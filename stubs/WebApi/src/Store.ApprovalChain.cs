@@ -414,6 +414,12 @@ namespace WebApi
             // the request's employee (branch database), where the master requests' signature forms and lists read it inside the request
             if (chain.CreatorNavigation != null)
                 stored["EmployeeInfo"] = stored["EmployeeCodeNavigation"] = JObject.FromObject(new EmployeeRepository(connectionString, language).GetById((int?)Get(stored, chain.Employee) ?? 0) ?? new EmployeeModel());
+            // and its request type (branch database), where their signature forms read it inside the request (the social care request's)
+            if (chain.CreatorNavigation != null)
+                using (var connection = new System.Data.SqlClient.SqlConnection(connectionString))
+                    stored["RequestTypeCodeNavigation"] = Dapper.SqlMapper.QueryFirstOrDefault(connection, "SELECT RequestTypeId, RequestTypeName, RequestTypeNameEn, "
+                        + "SignatureApprovedCommentMandatory, SignatureRefusedComentMandatory FROM WF_RequestType WHERE RequestTypeId = @type", new { type = (int?)Get(stored, chain.RequestType) })
+                        is IDictionary<string, object> type ? JObject.FromObject(type) : null;
             if (newRows)
                 MakeRows(chain, scope, stored, steps);
             var notify = Signers(chain, stored, connectionString, language);
