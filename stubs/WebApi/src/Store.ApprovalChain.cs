@@ -233,6 +233,14 @@ namespace WebApi
             var chain = Chains.FirstOrDefault(c => c.RequestFamilies.Contains(route.Family, StringComparer.OrdinalIgnoreCase));
             if (chain != null && route.Kind == "read" && route.Action == chain.SignDetails)
                 return SignDetails(chain, scope, Requests(chain, scope).FirstOrDefault(p => Same(Get(p, chain.RequestId), query["id"] ?? query[chain.RequestId])), query[chain.SignatureId], connectionString, language);
+            // the reimbursement request's sign form: the request (asked by requestId) in RequestDetails, its employee and its request type's comment rules beside it
+            if (chain != null && route.Kind == "read" && route.Holder == "RequestDetails" && Requests(chain, scope).FirstOrDefault(p => Same(Get(p, chain.RequestId), query["requestId"])) is JObject reimbursement)
+            {
+                var details = new JObject { [route.Holder] = reimbursement.DeepClone(), ["EmployeeInfo"] = Get(reimbursement, "EmployeeInfo")?.DeepClone() };
+                foreach (var rule in (Get(reimbursement, "RequestTypeCodeNavigation") as JObject)?.Properties().Where(p => p.Name.StartsWith("Signature")).ToList() ?? new List<JProperty>())
+                    details[rule.Name] = rule.Value.DeepClone();
+                return details.ToString(Formatting());
+            }
             if (chain != null && route.Kind == "read" && route.Holder == chain.Navigation && keys.Count > 0)
                 return Details(chain, scope, Requests(chain, scope).FirstOrDefault(p => Same(Get(p, chain.RequestId), keys.Values.First())), connectionString, language);
             if (chain != null && route.Kind == "write" && body is JArray many && route.AnswerElement == route.BodyElement)
@@ -268,6 +276,10 @@ namespace WebApi
                 return asked == null ? string.Empty : new JObject { ["MasterRequest"] = asked.DeepClone(), ["EmployeeInfoNavigations"] = JObject.FromObject(
                     new EmployeeRepository(connectionString, language).GetEmpMiniInfo((int?)Get(asked, advances.Employee) ?? 0) ?? new object()) }.ToString(Formatting());
             }
+            // the request's other writes (the target request's update, posted with the request as read before its signature) keep the backend's own fields
+            if (chain != null && route.Kind == "write" && route.Action.Length > 0 && body is JObject changed)
+                foreach (var name in new[] { chain.Signatures, chain.Status, "HaveAnyApproval" })
+                    changed.Property(PropertyName(changed, name))?.Remove();
             if (chain != null && route.Action != "CancelRequest")
                 return route.Kind == "write" && route.Action.Length == 0 && body is JObject request ? SaveRequest(chain, route, ids, scope, keys, request, actionBy, connectionString, language) : null;
             chain = chain ?? Chains.FirstOrDefault(c => string.Equals(c.SignatureFamily, route.Family, StringComparison.OrdinalIgnoreCase));
@@ -414,6 +426,12 @@ namespace WebApi
             // the request's employee (branch database), where the master requests' signature forms and lists read it inside the request
             if (chain.CreatorNavigation != null)
                 stored["EmployeeInfo"] = stored["EmployeeCodeNavigation"] = JObject.FromObject(new EmployeeRepository(connectionString, language).GetById((int?)Get(stored, chain.Employee) ?? 0) ?? new EmployeeModel());
+            // and its request type (branch database), where their signature forms read it inside the request (the social care request's)
+            if (chain.CreatorNavigation != null)
+                using (var connection = new System.Data.SqlClient.SqlConnection(connectionString))
+                    stored["RequestTypeCodeNavigation"] = Dapper.SqlMapper.QueryFirstOrDefault(connection, "SELECT RequestTypeId, RequestTypeName, RequestTypeNameEn, "
+                        + "SignatureApprovedCommentMandatory, SignatureRefusedComentMandatory FROM WF_RequestType WHERE RequestTypeId = @type", new { type = (int?)Get(stored, chain.RequestType) })
+                        is IDictionary<string, object> type ? JObject.FromObject(type) : null;
             if (newRows)
                 MakeRows(chain, scope, stored, steps);
             var notify = Signers(chain, stored, connectionString, language);

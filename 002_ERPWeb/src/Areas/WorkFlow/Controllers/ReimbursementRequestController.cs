@@ -128,6 +128,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             List<int> userIdz = new();
             bool isAdd = !model.MasterRequestCode.HasValue;
             var success = false;
+            model.RequestTypeCode = RequestTypeInt;
 
             // attach master request code
             if (model.ReimbursementRequest.Documents != null)
