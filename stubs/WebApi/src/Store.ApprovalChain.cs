@@ -233,6 +233,14 @@ namespace WebApi
             var chain = Chains.FirstOrDefault(c => c.RequestFamilies.Contains(route.Family, StringComparer.OrdinalIgnoreCase));
             if (chain != null && route.Kind == "read" && route.Action == chain.SignDetails)
                 return SignDetails(chain, scope, Requests(chain, scope).FirstOrDefault(p => Same(Get(p, chain.RequestId), query["id"] ?? query[chain.RequestId])), query[chain.SignatureId], connectionString, language);
+            // the reimbursement request's sign form: the request (asked by requestId) in RequestDetails, its employee and its request type's comment rules beside it
+            if (chain != null && route.Kind == "read" && route.Holder == "RequestDetails" && Requests(chain, scope).FirstOrDefault(p => Same(Get(p, chain.RequestId), query["requestId"])) is JObject reimbursement)
+            {
+                var details = new JObject { [route.Holder] = reimbursement.DeepClone(), ["EmployeeInfo"] = Get(reimbursement, "EmployeeInfo")?.DeepClone() };
+                foreach (var rule in (Get(reimbursement, "RequestTypeCodeNavigation") as JObject)?.Properties().Where(p => p.Name.StartsWith("Signature")).ToList() ?? new List<JProperty>())
+                    details[rule.Name] = rule.Value.DeepClone();
+                return details.ToString(Formatting());
+            }
             if (chain != null && route.Kind == "read" && route.Holder == chain.Navigation && keys.Count > 0)
                 return Details(chain, scope, Requests(chain, scope).FirstOrDefault(p => Same(Get(p, chain.RequestId), keys.Values.First())), connectionString, language);
             if (chain != null && route.Kind == "write" && body is JArray many && route.AnswerElement == route.BodyElement)
@@ -268,6 +276,10 @@ namespace WebApi
                 return asked == null ? string.Empty : new JObject { ["MasterRequest"] = asked.DeepClone(), ["EmployeeInfoNavigations"] = JObject.FromObject(
                     new EmployeeRepository(connectionString, language).GetEmpMiniInfo((int?)Get(asked, advances.Employee) ?? 0) ?? new object()) }.ToString(Formatting());
             }
+            // the request's other writes (the target request's update, posted with the request as read before its signature) keep the backend's own fields
+            if (chain != null && route.Kind == "write" && route.Action.Length > 0 && body is JObject changed)
+                foreach (var name in new[] { chain.Signatures, chain.Status, "HaveAnyApproval" })
+                    changed.Property(PropertyName(changed, name))?.Remove();
             // a request family's read of a request's signature rows is the chain's (GetAllByOverTimeSymphonyRequestId/{id})
             if (chain != null && route.Action != "CancelRequest" && !(route.Shape == "list" && route.AnswerElement.Contains("Signature")))
                 return route.Kind == "write" && route.Action.Length == 0 && body is JObject request ? SaveRequest(chain, route, ids, scope, keys, request, actionBy, connectionString, language) : null;
