@@ -359,10 +359,7 @@ namespace WebApi
                 answer[chain.Lookup[0]] = Items(scope, chain.Lookup[1])
                     .FirstOrDefault(p => Same(Get(p, chain.Lookup[2]), Get(request, chain.Lookup[2])?.ToString()))?.DeepClone();
             // its request type (branch database), with the comments its signature form asks for
-            using (var connection = new System.Data.SqlClient.SqlConnection(connectionString))
-                answer["RequestTypeCodeNavigation"] = Dapper.SqlMapper.QueryFirstOrDefault(connection, "SELECT RequestTypeId, RequestTypeName, RequestTypeNameEn, SignatureApprovedCommentMandatory, "
-                    + "SignatureRefusedComentMandatory FROM WF_RequestType WHERE RequestTypeId = @type", new { type = chain.RequestType == null ? chain.Type : (int?)Get(request, chain.RequestType) })
-                    is IDictionary<string, object> type ? JObject.FromObject(type) : null;
+            answer["RequestTypeCodeNavigation"] = RequestTypeOf(chain.RequestType == null ? chain.Type : (int?)Get(request, chain.RequestType), connectionString);
             if (chain.OpenRow != null)
                 answer[chain.OpenRow] = Rows(chain, request).FirstOrDefault(s => (int)s["Turn"] == TurnNow && (int)s["Approved"] == 0)?.DeepClone()
                     ?? new JObject { [chain.RequestId] = Get(request, chain.RequestId) };
@@ -382,16 +379,20 @@ namespace WebApi
                 answer[name] = employee == null ? null : JObject.FromObject(employee);
             foreach (var name in chain.Lists.Where(p => !(Get(answer, p) is JArray)))
                 answer[PropertyName(answer, name)] = new JArray();
-            using (var connection = new System.Data.SqlClient.SqlConnection(connectionString))
-            {
-                var type = Dapper.SqlMapper.QueryFirstOrDefault(connection, "SELECT RequestTypeId, RequestTypeName, RequestTypeNameEn, SignatureApprovedCommentMandatory, "
-                    + "SignatureRefusedComentMandatory FROM WF_RequestType WHERE RequestTypeId = @type", new { type = chain.Type }) as IDictionary<string, object>;
-                answer["RequestTypeCodeNavigation"] = type == null ? null : JObject.FromObject(type);
-                foreach (var property in row == null || type == null ? new JProperty[0] : row.Properties().Concat(JObject.FromObject(type).Properties()).ToArray())
-                    if (Get(answer, property.Name) == null)
-                        answer[property.Name] = property.Value.DeepClone();
-            }
+            var type = RequestTypeOf(chain.Type, connectionString);
+            answer["RequestTypeCodeNavigation"] = type;
+            foreach (var property in row == null || type == null ? new JProperty[0] : row.Properties().Concat(type.Properties()).ToArray())
+                if (Get(answer, property.Name) == null)
+                    answer[property.Name] = property.Value.DeepClone();
             return answer.ToString(Formatting());
+        }
+
+        /// <summary>A request type of the branch database with the comments its signature forms ask for (WF_RequestType), or null.</summary>
+        private static JObject RequestTypeOf(int? type, string connectionString)
+        {
+            using (var connection = new System.Data.SqlClient.SqlConnection(connectionString))
+                return Dapper.SqlMapper.QueryFirstOrDefault(connection, "SELECT RequestTypeId, RequestTypeName, RequestTypeNameEn, SignatureApprovedCommentMandatory, "
+                    + "SignatureRefusedComentMandatory FROM WF_RequestType WHERE RequestTypeId = @type", new { type }) is IDictionary<string, object> found ? JObject.FromObject(found) : null;
         }
 
         /// <summary>Stores a new or edited request with its track and, where it has none yet, its signature rows; the answer its route's callers read.</summary>
@@ -429,10 +430,7 @@ namespace WebApi
                 stored["EmployeeInfo"] = stored["EmployeeCodeNavigation"] = JObject.FromObject(new EmployeeRepository(connectionString, language).GetById((int?)Get(stored, chain.Employee) ?? 0) ?? new EmployeeModel());
             // and its request type (branch database), where their signature forms read it inside the request (the social care request's)
             if (chain.CreatorNavigation != null)
-                using (var connection = new System.Data.SqlClient.SqlConnection(connectionString))
-                    stored["RequestTypeCodeNavigation"] = Dapper.SqlMapper.QueryFirstOrDefault(connection, "SELECT RequestTypeId, RequestTypeName, RequestTypeNameEn, "
-                        + "SignatureApprovedCommentMandatory, SignatureRefusedComentMandatory FROM WF_RequestType WHERE RequestTypeId = @type", new { type = (int?)Get(stored, chain.RequestType) })
-                        is IDictionary<string, object> type ? JObject.FromObject(type) : null;
+                stored["RequestTypeCodeNavigation"] = RequestTypeOf((int?)Get(stored, chain.RequestType), connectionString);
             if (newRows)
                 MakeRows(chain, scope, stored, steps);
             var notify = Signers(chain, stored, connectionString, language);
