@@ -133,10 +133,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 model.WF_HireCandidateRequest.PositionCode = positionCode;
                 model.WF_HireCandidateRequest.ApplyForJobCode=applyForJobCode.GetValueOrDefault();
 
-                model.WF_HireCandidateRequest.ForeignerUserName = CurrentLanguage == Languages.Arabic ? foreignerUser.Arabic_Name : foreignerUser.Name;
+                // the Add link names no candidate nor position: their names stay empty
+                model.WF_HireCandidateRequest.ForeignerUserName = CurrentLanguage == Languages.Arabic ? foreignerUser?.Arabic_Name : foreignerUser?.Name;
                 model.WF_HireCandidateRequest.PositionName = CurrentLanguage == Languages.Arabic
-                ? position.Arabic_Name
-                : position.Name;
+                ? position?.Arabic_Name
+                : position?.Name;
 
 
 

@@ -99,9 +99,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 ? request.CreatedByNavigation.Arabic_Name
                 : request.CreatedByNavigation.Name;
             var response = await _apiRECService.GetForeignerUserAndDetailsById(request.WF_HireCandidateRequest.ForeignerUserCode);
-            ForeignerUserModel foreignerUser = response.Response.ForeignerUserNavigation;
-            request.WF_HireCandidateRequest.ForeignerUserName = CurrentLanguage == Languages.Arabic ? foreignerUser.Arabic_Name : foreignerUser.Name;
-            ViewBag.CandidateDetials = response.Response.RecruitEmployeeNavigation;
+            // a request filed with no candidate of the recruitment API is signed without the candidate's name and details
+            ForeignerUserModel foreignerUser = response.Response?.ForeignerUserNavigation;
+            request.WF_HireCandidateRequest.ForeignerUserName = CurrentLanguage == Languages.Arabic ? foreignerUser?.Arabic_Name : foreignerUser?.Name;
+            ViewBag.CandidateDetials = response.Response?.RecruitEmployeeNavigation;
             ViewBag.RequestModel = request;
             ViewBag.TrackIsOrdered = request.TrackCodeNavigation.IsOrdered;
             ViewBag.SignatureApprovedCommentMandatory = request.RequestTypeCodeNavigation.SignatureApprovedCommentMandatory;
