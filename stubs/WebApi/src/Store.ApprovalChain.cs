@@ -268,6 +268,10 @@ namespace WebApi
                 return asked == null ? string.Empty : new JObject { ["MasterRequest"] = asked.DeepClone(), ["EmployeeInfoNavigations"] = JObject.FromObject(
                     new EmployeeRepository(connectionString, language).GetEmpMiniInfo((int?)Get(asked, advances.Employee) ?? 0) ?? new object()) }.ToString(Formatting());
             }
+            // a request's sign form details asked by its id (BonusRequestDetailsForSign?signId=&requestId=): the request in RequestDetails, its employee beside it
+            if (chain != null && route.Kind == "read" && route.AnswerElement.EndsWith("DetailsSignModel")
+                && Requests(chain, scope).FirstOrDefault(p => Same(Get(p, chain.RequestId), query["requestId"])) is JObject forSign)
+                return new JObject { ["RequestDetails"] = forSign.DeepClone(), ["EmployeeInfo"] = Get(forSign, "EmployeeInfo")?.DeepClone() }.ToString(Formatting());
             if (chain != null && route.Action != "CancelRequest")
                 return route.Kind == "write" && route.Action.Length == 0 && body is JObject request ? SaveRequest(chain, route, ids, scope, keys, request, actionBy, connectionString, language) : null;
             chain = chain ?? Chains.FirstOrDefault(c => string.Equals(c.SignatureFamily, route.Family, StringComparison.OrdinalIgnoreCase));
@@ -414,6 +418,9 @@ namespace WebApi
             // the request's employee (branch database), where the master requests' signature forms and lists read it inside the request
             if (chain.CreatorNavigation != null)
                 stored["EmployeeInfo"] = stored["EmployeeCodeNavigation"] = JObject.FromObject(new EmployeeRepository(connectionString, language).GetById((int?)Get(stored, chain.Employee) ?? 0) ?? new EmployeeModel());
+            // and its request type (branch database), whose comment flags the signature forms read inside the request
+            if (chain.CreatorNavigation != null)
+                stored["RequestTypeCodeNavigation"] = JObject.Parse(Details(chain, scope, stored, connectionString, language))["RequestTypeCodeNavigation"];
             if (newRows)
                 MakeRows(chain, scope, stored, steps);
             var notify = Signers(chain, stored, connectionString, language);
