@@ -885,3 +885,13 @@ GO
 IF OBJECT_ID(N'ProjectContract', 'U') IS NULL
 CREATE TABLE ProjectContract (ProjectContractCode INT IDENTITY(1,1) NOT NULL PRIMARY KEY, ContractCode INT NOT NULL, ProjectCode INT NULL, Name NVARCHAR(200) NULL, Arabic_Name NVARCHAR(200) NULL)
 GO
+-- The mails of the medical insurance register request's signatures (MedicalInsuranceRegisterRequestSignatureController:
+-- waiting 228, approved 229, refused 230), which every signature sends its requester.
+INSERT INTO EmailTemplate (EmailTemplateTypeCode, Name, Arabic_Name, Subject, Body, IsDefault)
+SELECT v.Code, v.Name, v.Arabic_Name, v.Name, v.Body, 1 FROM (VALUES
+    (228, N'Medical insurance register request', N'طلب تسجيل تأمين طبي', N'<p>@Model.ReceiverUserNameEn: the medical insurance register request of @Model.RequestDate (@Model.MedicalInsuranceRequestStatusEn) waits for your signature.</p>'),
+    (229, N'Medical insurance register request approved', N'اعتماد طلب تسجيل تأمين طبي', N'<p>@Model.ReceiverUserNameEn: @Model.SignatoryName approved the medical insurance register request of @Model.RequestDate (@Model.MedicalInsuranceRequestStatusEn).</p>'),
+    (230, N'Medical insurance register request refused', N'رفض طلب تسجيل تأمين طبي', N'<p>@Model.ReceiverUserNameEn: @Model.SignatoryName refused the medical insurance register request of @Model.RequestDate (@Model.MedicalInsuranceRequestStatusEn).</p>')
+) AS v (Code, Name, Arabic_Name, Body)
+WHERE NOT EXISTS (SELECT 1 FROM EmailTemplate t WHERE t.EmailTemplateTypeCode = v.Code)
+GO

@@ -233,11 +233,13 @@ namespace WebApi
             var chain = Chains.FirstOrDefault(c => c.RequestFamilies.Contains(route.Family, StringComparer.OrdinalIgnoreCase));
             if (chain != null && route.Kind == "read" && route.Action == chain.SignDetails)
                 return SignDetails(chain, scope, Requests(chain, scope).FirstOrDefault(p => Same(Get(p, chain.RequestId), query["id"] ?? query[chain.RequestId])), query[chain.SignatureId], connectionString, language);
-            // the reimbursement request's sign form: the request (asked by requestId) in RequestDetails, its employee and its request type's comment rules beside it
-            if (chain != null && route.Kind == "read" && route.Holder == "RequestDetails" && Requests(chain, scope).FirstOrDefault(p => Same(Get(p, chain.RequestId), query["requestId"])) is JObject reimbursement)
+            // a request's sign form details asked by its id (the reimbursement's GetDetailCustomForSave, BonusRequestDetailsForSign?signId=&requestId=):
+            // the request in RequestDetails, its employee and its request type's comment rules beside it
+            if (chain != null && route.Kind == "read" && route.AnswerElement.EndsWith("DetailsSignModel")
+                && Requests(chain, scope).FirstOrDefault(p => Same(Get(p, chain.RequestId), query["requestId"])) is JObject forSign)
             {
-                var details = new JObject { [route.Holder] = reimbursement.DeepClone(), ["EmployeeInfo"] = Get(reimbursement, "EmployeeInfo")?.DeepClone() };
-                foreach (var rule in (Get(reimbursement, "RequestTypeCodeNavigation") as JObject)?.Properties().Where(p => p.Name.StartsWith("Signature")).ToList() ?? new List<JProperty>())
+                var details = new JObject { ["RequestDetails"] = forSign.DeepClone(), ["EmployeeInfo"] = Get(forSign, "EmployeeInfo")?.DeepClone() };
+                foreach (var rule in (Get(forSign, "RequestTypeCodeNavigation") as JObject)?.Properties().Where(p => p.Name.StartsWith("Signature")).ToList() ?? new List<JProperty>())
                     details[rule.Name] = rule.Value.DeepClone();
                 return details.ToString(Formatting());
             }
@@ -428,7 +430,7 @@ namespace WebApi
             // the request's employee (branch database), where the master requests' signature forms and lists read it inside the request
             if (chain.CreatorNavigation != null)
                 stored["EmployeeInfo"] = stored["EmployeeCodeNavigation"] = JObject.FromObject(new EmployeeRepository(connectionString, language).GetById((int?)Get(stored, chain.Employee) ?? 0) ?? new EmployeeModel());
-            // and its request type (branch database), where their signature forms read it inside the request (the social care request's)
+            // and its request type (branch database), where their signature forms read it inside the request (the social care and hire candidate requests')
             if (chain.CreatorNavigation != null)
                 stored["RequestTypeCodeNavigation"] = RequestTypeOf((int?)Get(stored, chain.RequestType), connectionString);
             if (newRows)
