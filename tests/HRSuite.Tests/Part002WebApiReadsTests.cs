@@ -29,7 +29,7 @@ namespace HRSuite.Tests
     /// The reads of 002's API screens that the web API stand-in (127.0.0.1:8090) builds from what was stored or from the
     /// branch database (SSTBranch on the SQL Server replacement): a meeting's own topics and members, the appraisal's section
     /// relationships, the bonus types read as a list and as a page, the employees' other tracks (and the monthly effects track
-    /// lookups that read them with the employee), and the add forms' combined lookups; an item card's own units and default unit and the cards of the nature searched, a different value's conditions, the
+    /// lookups that read them with the employee), and the add forms' combined lookups; an item card's own units and default unit and the cards of the nature searched (and the card and unit read by key through the workflow API), a different value's conditions, the
     /// combined vacations on the bridge (the stand-in's one rule of selection by key, query and search, in the caller's type). Through the controllers the
     /// screens use, the user admin in the session; values are unique per run.
     /// </summary>
@@ -218,6 +218,20 @@ namespace HRSuite.Tests
             Assert.Equal(new[] { unit["Kilo"] }, UnitsOf(rice));
             Assert.Equal(unit["Box"], Assert.IsType<JsonResult>(cards.GetDefaultItemUnitByCard(pen.ItemCardCode.Value).Result).Data);
             Assert.Equal(unit["Kilo"], Assert.IsType<JsonResult>(cards.GetDefaultItemUnitByCard(rice.ItemCardCode.Value).Result).Data);
+        }
+
+        [Fact]
+        public void AnItemCardAndUnitSavedOnInventoryAreReadByKeyThroughTheWorkFlowApi()
+        {
+            var inventory = new ERPWeb.Areas.Inventory.Services.ApiInventoryService(new IntegrationManager());
+            Open(new ERPWeb.Areas.Inventory.Controllers.ItemUnitController(inventory)).Save(new ItemUnitModel { Name = "Ream " + Unique, Arabic_Name = "رزمة" }).Wait();
+            int unit = inventory.GetItemUnit().Result.Response.Single(p => p.Name == "Ream " + Unique).ItemUnitCode.Value;
+            Open(new ERPWeb.Areas.Inventory.Controllers.ItemCardController(inventory)).Save(new ItemCardModel { Name = "Paper " + Unique, Arabic_Name = "ورق",
+                ItemCardUnit = { new ItemCardUnitModel { ItemUnitCode = unit, Factor = 1, IsDefault = true } } }).Wait();
+            int card = inventory.GetItemCard().Result.Response.Single(p => p.Name == "Paper " + Unique).ItemCardCode.Value;
+
+            Assert.Equal("Paper " + Unique, WorkFlow().GetItemCard(card).Result.Response.Name);
+            Assert.Equal("Ream " + Unique, WorkFlow().GetItemUnit(unit).Result.Response.Name);
         }
 
         [Fact]

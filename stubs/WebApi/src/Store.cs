@@ -184,6 +184,9 @@ namespace WebApi
                     return string.Empty;
                 default:
                     JObject found = null;
+                    // nothing kept by the read's own family: the item of the family its type names, as its list reads them (Workflow/ItemCard/{key}: an Inventory card)
+                    if (family.Items.Count == 0 && NamedFamily(route, ids, scope) is string named)
+                        items = Select(route, _families[scope + "|" + named], named);
                     if (keys.Count > 0)
                         found = items.FirstOrDefault(p => Matches(p, ids, keys.Keys.First(), keys.Values.First()));
                     else if (query.AllKeys.Any(k => k != null && IsId(k, ids)))
