@@ -308,8 +308,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 new PurchasesRequestDetailsModel()
                 {
                     ItemCardCode = item.ItemCardCode,
-                    ItemName = CurrentLanguage == Languages.Arabic ? item.Arabic_Name : item.Name,
-                    UnitName = CurrentLanguage == Languages.Arabic ? itemUnit.Arabic_Name : itemUnit.Name,
+                    ItemName = ViewBag.IsRTL ? item.Arabic_Name : item.Name,
+                    UnitName = ViewBag.IsRTL ? itemUnit.Arabic_Name : itemUnit.Name,
                     Quantity = qty,
                     ItemUnitCode = unitCode
                 });

@@ -37,6 +37,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 {
     public class WorkFlowBaseController : BaseController
     {
+        /// <summary>The request screens' item lines name their items and units in the user's language (ViewBag.IsRTL, as the foreigners' base controller gives it).</summary>
+        protected override void OnActionExecuting(ActionExecutingContext filterContext)
+        {
+            ViewBag.IsRTL = CurrentLanguage == Languages.Arabic;
+            base.OnActionExecuting(filterContext);
+        }
+
         /// <summary>
         /// The client flag is stored encrypted; an empty value means no service, and a decrypted
         /// value that is not "True" or "False" makes Convert.ToBoolean throw.
