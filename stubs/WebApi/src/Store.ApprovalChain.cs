@@ -424,15 +424,15 @@ namespace WebApi
             var stored = existing?.Data ?? family.Items.Last().Data;
             AttachTrack(chain, stored, connectionString, language);
             if (chain.CreatorNavigation != null)
+            {
                 using (var connection = new System.Data.SqlClient.SqlConnection(connectionString))
                     stored[chain.CreatorNavigation] = JObject.FromObject(Dapper.SqlMapper.QueryFirstOrDefault<Models.Common.SecurityUserModel>(connection,
                         "SELECT SecurityUserCode, UserName, Name, Arabic_Name, EmployeeCode FROM SecurityUser WHERE SecurityUserCode = @user", new { user = (int?)Get(stored, chain.Creator) ?? 0 }) ?? new Models.Common.SecurityUserModel());
-            // the request's employee (branch database), where the master requests' signature forms and lists read it inside the request
-            if (chain.CreatorNavigation != null)
+                // the request's employee and its request type (branch database), where the master requests' signature forms and lists read them
+                // inside the request (the time sheet's, the residence's, the social care and hire candidate requests')
                 stored["EmployeeInfo"] = stored["EmployeeCodeNavigation"] = JObject.FromObject(new EmployeeRepository(connectionString, language).GetById((int?)Get(stored, chain.Employee) ?? 0) ?? new EmployeeModel());
-            // and its request type (branch database), where their signature forms read it inside the request (the social care and hire candidate requests')
-            if (chain.CreatorNavigation != null)
                 stored["RequestTypeCodeNavigation"] = RequestTypeOf((int?)Get(stored, chain.RequestType), connectionString);
+            }
             if (newRows)
                 MakeRows(chain, scope, stored, steps);
             var notify = Signers(chain, stored, connectionString, language);
