@@ -28,7 +28,7 @@ namespace HRSuite.Tests
     /// award request saved through its controller gets one signature row per step of its track (the branch database's
     /// WF_Track / WF_TrackDetail on the SQL Server replacement), and the signatures given through the signature
     /// controller move its status. Each test makes its own track, signed by admin; a combined vacation request (Workflow API)
-    /// and a housing request (ERP API, signed on the Personal API) go on their types' default tracks of the first data.
+    /// and a housing and a vehicle request (ERP and Workflow API, signed on the Personal API) go on their types' default tracks of the first data.
     /// </summary>
     [Collection("HttpContext")]
     public class Part002ApprovalChainTests
@@ -214,6 +214,26 @@ namespace HRSuite.Tests
             Open(signatures);
             Assert.Equal((byte?)1, service.GetHousingEmployeeRequest(row.MasterRequestCode).Result.Response.DepartmentApproval);
             Assert.Equal(false, Field(OnSite(() => Open(signatures).Save(reply, "B1", "1", "101")), "status"));
+        }
+
+        [Fact]
+        public void AVehicleRequestSignedWithACostIsReadBackWithThatCost()
+        {
+            var service = new ApiWorkFlowService(new IntegrationManager(), null);
+            var notes = "vehicle " + Guid.NewGuid().ToString("N");
+            var saved = OnSite(() => Open(new VehicleRequestController(service)).Save(new ApiMasterRequestsModel
+                { EmployeeCode = 1, CreatedBy = 1, RequestDate = DateTime.Today, Notes = notes, VehiclesRequestNavigations = new VehiclesRequestModel { FromDate = DateTime.Today, ToDate = DateTime.Today } }));
+            Assert.True(true.Equals(Field(saved, "IsSuccess")), (string)Field(saved, "Message"));
+
+            var signatures = new VehicleRequestSignatureController(service);
+            var list = Open(signatures).VehicleRequest_Read(All, new RequestSearch()).Result;
+            var row = Assert.IsType<DataSourceResult>(Assert.IsType<JsonResult>(list).Data).Data.Cast<ApiMasterRequestsSignatureModel>().Single(p => p.MasterRequestCodeNavigation?.Notes == notes);
+            var reply = new List<ApiMasterRequestsSignatureModel> { new ApiMasterRequestsSignatureModel
+                { MasterRequestSignatureCode = row.MasterRequestSignatureCode, MasterRequestCode = row.MasterRequestCode, StepNumber = row.StepNumber, Approved = 1 } };
+            Assert.Equal(true, Field(OnSite(() => Open(signatures).Save(reply, 1250.5)), "status"));
+            // the cost the signer set is kept on the request's vehicle part
+            Open(signatures);
+            Assert.Equal(1250.5, service.GetVehicleRequest(row.MasterRequestCode).Result.Response.VehiclesRequestNavigations.VehicleCost);
         }
 
         [Fact]

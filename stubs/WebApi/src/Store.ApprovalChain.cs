@@ -13,7 +13,8 @@
 // whose track has no step is approved on its save. A cancel is a request of its own (MainType 1) on the parent's track;
 // its answer names the signers of its first turn. A chain that follows another (the overtime final approval) makes its rows
 // when the other approves the request, on the track of its own request type (FinalApprovalTrackCode), and its answer goes
-// to its own status (HRApproval); a request type without a track has no such step.
+// to its own status (HRApproval); a request type without a track has no such step. What a signer sets (the reply's
+// UpdateRequestExtraProperty: VehicleRequestVehicleCost, SocialCareRequestCost, ...) is kept on the request's part it names.
 // The track a new request goes on is also read before it is filed (an ApiTrackModel, or the request's data holding its
 // TrackCodeNavigation, asked by employee and request type), with the employee (branch database), as are the employees.
 // A follow request's salary advance is a request of the chain (its attachment and file with it); its visa and air ticket are
@@ -531,6 +532,7 @@ namespace WebApi
             foreach (var name in new[] { "SignatureDate", "SignatureDateHijri", "SignatureTime", "SignatureComment", "SignatureCommentInverse" })
                 if (Get(reply, name) != null)
                     row[name] = Get(reply, name).DeepClone();
+            KeepExtra(request, Get(reply, "UpdateRequestExtraProperty") as JObject);
             row["Approved"] = answer;
             row["Turn"] = TurnDone;
             request["HaveAnyApproval"] = true;
@@ -555,6 +557,26 @@ namespace WebApi
                 open["Turn"] = TurnDone;
             request[chain.Status] = answer;
             return 0;
+        }
+
+        /// <summary>Keeps what the signer set (the reply's UpdateRequestExtraProperty) on the request's part it names: a property is the part's
+        /// request name and the member (VehicleRequestVehicleCost: VehiclesRequestNavigations.VehicleCost, SocialCareRequestCost: the social care
+        /// part's Cost); the member is the part model's one the rest of the name ends with (RenewContractCode: ContractCode), else that rest.</summary>
+        private static void KeepExtra(JObject request, JObject extra)
+        {
+            foreach (var property in extra?.Properties().Where(p => p.Value is JValue && !IsEmpty(p.Value)) ?? new JProperty[0])
+            {
+                var named = System.Text.RegularExpressions.Regex.Match(property.Name, "^([A-Za-z]+?)Request([A-Za-z]+)$");
+                var part = named.Success ? typeof(Models.WorkFlow.ApiDto.ApiMasterRequestsModel).GetProperties()
+                    .FirstOrDefault(p => p.Name.StartsWith(named.Groups[1].Value) && p.Name.Contains("Request") && p.PropertyType.IsClass && p.PropertyType != typeof(string)) : null;
+                if (part == null)
+                    continue;
+                var member = part.PropertyType.GetProperties().Select(p => p.Name).Where(p => named.Groups[2].Value.EndsWith(p)).OrderByDescending(p => p.Length).FirstOrDefault()
+                    ?? named.Groups[2].Value;
+                if (!(Get(request, part.Name) is JObject values))
+                    request[PropertyName(request, part.Name)] = values = new JObject();
+                values[PropertyName(values, member)] = property.Value.DeepClone();
+            }
         }
 
         /// <summary>The rows waiting for the user's reply (SrchUserId), of the requests of the asked type (SrchRequestType), each with its request.</summary>
