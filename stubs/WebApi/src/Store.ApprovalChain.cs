@@ -127,7 +127,9 @@ namespace WebApi
             {
                 Name = "Workflow/Promotion", RequestFamilies = new[] { "Workflow/PromotionRequest" }, SignatureFamily = "Workflow/PromotionRequestSignature",
                 RequestId = "PromotionRequestCode", Signatures = "PromotionRequestSignatureNavigation", SignatureId = "PromotionRequestSignatureCode",
-                Employee = "EmployeeCode", Creator = "CreatedBy", Navigation = "PromotionRequest", Type = (int)Models.Base.RequestType.PromotionRequest
+                Employee = "EmployeeCode", Creator = "CreatedBy", Navigation = "PromotionRequest", Type = (int)Models.Base.RequestType.PromotionRequest,
+                // its model names the request's track TrackCodeNavgation
+                EmployeeHolders = new[] { "EmployeeInfo" }, TrackNavigation = "TrackCodeNavgation"
             },
             new Chain
             {
@@ -241,6 +243,18 @@ namespace WebApi
                 var details = new JObject { ["RequestDetails"] = forSign.DeepClone(), ["EmployeeInfo"] = Get(forSign, "EmployeeInfo")?.DeepClone() };
                 foreach (var rule in (Get(forSign, "RequestTypeCodeNavigation") as JObject)?.Properties().Where(p => p.Name.StartsWith("Signature")).ToList() ?? new List<JProperty>())
                     details[rule.Name] = rule.Value.DeepClone();
+                return details.ToString(Formatting());
+            }
+            // a promotion request's details (GetDetails/{id}) also carry the asked position (branch database: Position, its salary range) and the
+            // request type as RequestType, and the request its employee (EmployeesCodeNavgation), where its request and signature forms read them
+            if (chain?.Name == "Workflow/Promotion" && route.Kind == "read" && route.Holder == chain.Navigation && keys.Count > 0
+                && Requests(chain, scope).FirstOrDefault(p => Same(Get(p, chain.RequestId), keys.Values.First())) is JObject promotion)
+            {
+                var details = JObject.Parse(Details(chain, scope, promotion, connectionString, language));
+                var position = new PositionRepository(connectionString, language).GetById((string)Get(promotion, "PositionCode"));
+                details["Position"] = position == null ? null : JObject.FromObject(position);
+                details["RequestType"] = details["RequestTypeCodeNavigation"].DeepClone();
+                details[chain.Navigation]["EmployeesCodeNavgation"] = details["EmployeeInfo"].DeepClone();
                 return details.ToString(Formatting());
             }
             if (chain != null && route.Kind == "read" && route.Holder == chain.Navigation && keys.Count > 0)
