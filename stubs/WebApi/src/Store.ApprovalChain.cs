@@ -121,7 +121,8 @@ namespace WebApi
             {
                 Name = "Workflow/Penalty", RequestFamilies = new[] { "Workflow/PenaltyRequest" }, SignatureFamily = "Workflow/PenaltyRequestSignature",
                 RequestId = "PenaltyRequestCode", Signatures = "WFPenaltyRequestSignature", SignatureId = "PenaltyRequestSignatureCode",
-                Employee = "EmployeeCode", Creator = "CreatedBy", Navigation = "PenaltyRequestNavigation", Type = (int)Models.Base.RequestType.PenaltyRequest
+                Employee = "EmployeeCode", Creator = "CreatedBy", Navigation = "PenaltyRequestNavigation", Type = (int)Models.Base.RequestType.PenaltyRequest,
+                EmployeeHolders = new[] { "EmployeeInfo" }
             },
             new Chain
             {
@@ -242,6 +243,27 @@ namespace WebApi
                 foreach (var rule in (Get(forSign, "RequestTypeCodeNavigation") as JObject)?.Properties().Where(p => p.Name.StartsWith("Signature")).ToList() ?? new List<JProperty>())
                     details[rule.Name] = rule.Value.DeepClone();
                 return details.ToString(Formatting());
+            }
+            // the penalty request's sign form (GetDetailsWithDiscountNav/{id}): its details with the discount it comes to (PenaltyAmountNavigation: the
+            // amount its request screen filed) and its request type's comment rules beside them
+            if (chain != null && route.Kind == "read" && route.AnswerElement == "PenaltyRequestWithDiscountCust"
+                && Requests(chain, scope).FirstOrDefault(p => Same(Get(p, chain.RequestId), keys.Values.FirstOrDefault())) is JObject penalty)
+            {
+                var withDiscount = JObject.Parse(Details(chain, scope, penalty, connectionString, language));
+                withDiscount["PenaltyAmountNavigation"] = new JObject { ["AmountValue"] = Get(penalty, "AmountValue")?.DeepClone() };
+                foreach (var rule in (withDiscount["RequestTypeCodeNavigation"] as JObject)?.Properties().Where(p => p.Name.StartsWith("Signature")).ToList() ?? new List<JProperty>())
+                    withDiscount[rule.Name] = rule.Value.DeepClone();
+                return withDiscount.ToString(Formatting());
+            }
+            // the overtime (symphony) signature screen's details (GetDetails/{id}): the request filed, in OverTimeEmpRequests, with the name of the
+            // section it was filed for (SectionCodeRequest, branch database)
+            if (string.Equals(route.Family, "Workflow/OverTimeSymphonyRequestSignature", StringComparison.OrdinalIgnoreCase) && route.Action == "GetDetails")
+            {
+                var symphony = Chains.First(c => c.Name == "ERP/OverTimeSymphony");
+                var filed = Requests(symphony, scope).FirstOrDefault(p => Same(Get(p, symphony.RequestId), keys.Values.FirstOrDefault()));
+                var section = filed == null ? null : new BLL.Common.SectionRepository(connectionString, language).GetSectionByCode((string)Get(filed, "SectionCodeRequest"));
+                return filed == null ? string.Empty : new JObject { ["OverTimeEmpRequests"] = new JArray(filed.DeepClone()),
+                    ["SectionNameRequest"] = language == Languages.Arabic ? section?.Arabic_Name : section?.Name }.ToString(Formatting());
             }
             if (chain != null && route.Kind == "read" && route.Holder == chain.Navigation && keys.Count > 0)
                 return Details(chain, scope, Requests(chain, scope).FirstOrDefault(p => Same(Get(p, chain.RequestId), keys.Values.First())), connectionString, language);
