@@ -405,6 +405,13 @@ INSERT INTO WF_LoanTypeDetials (LoanTypeCode, LoanDependOnCode, LoanMonthlyStart
 SELECT MIN(LoanTypeCode), 1, 1, 1, 6, 12, 50, N'1' FROM WF_LoanType HAVING COUNT(*) = 1
 GO
 
+-- The HR financial payment types, one of which each line of an HR financial payment request is of (its form's list:
+-- GetFinancialPaymentTypeRelatedForHr).
+INSERT INTO WF_FinancialPaymentType (Name, Arabic_Name)
+SELECT v.Name, v.Arabic_Name FROM (VALUES (N'Housing allowance', N'بدل سكن'), (N'Transportation allowance', N'بدل نقل')) AS v (Name, Arabic_Name)
+WHERE NOT EXISTS (SELECT 1 FROM WF_FinancialPaymentType)
+GO
+
 INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode, DescriptionAr, DescriptionEn)
 SELECT k, v, 4, ar, en FROM (VALUES
     (N'WFSelectLoanRequestDay', N'false', N'طلب السلفة في يوم محدد من الشهر', N'Loans are asked for from a set day of the month'),

@@ -29,7 +29,8 @@ namespace HRSuite.Tests
     /// The reads of 002's API screens that the web API stand-in (127.0.0.1:8090) builds from what was stored or from the
     /// branch database (SSTBranch on the SQL Server replacement): a meeting's own topics and members, the appraisal's section
     /// relationships, the bonus types read as a list and as a page, the employees' other tracks (and the monthly effects track
-    /// lookups that read them with the employee), and the add forms' combined lookups; an item card's own units and default unit and the cards of the nature searched (and the card and unit read by key through the workflow API), a different value's conditions, the
+    /// lookups that read them with the employee), the add forms' combined lookups and the HR financial payment types (a request filed
+    /// with a payment line of one, opened again for edit); an item card's own units and default unit and the cards of the nature searched (and the card and unit read by key through the workflow API), a different value's conditions, the
     /// combined vacations on the bridge (the stand-in's one rule of selection by key, query and search, in the caller's type). Through the controllers the
     /// screens use, the user admin in the session; values are unique per run.
     /// </summary>
@@ -258,6 +259,23 @@ namespace HRSuite.Tests
 
             var bridge = Rows<Models.WorkFlow.ApiCombinedVacationsRequestModel>(Open(new CombinedVacationsRequestSignatureApiController(WorkFlow())).VacationRequest_ReadBridge(All, new Models.WorkFlow.RequestSearch(), null).Result);
             Assert.Contains(bridge, p => p.EmployeeId == employee && p.DepartmentApproval == 0);
+        }
+
+        [Fact]
+        public void AnHrFinancialPaymentRequestFiledWithALineOfAnHrPaymentTypeOpensForEditWithIt()
+        {
+            var form = Assert.IsType<PartialViewResult>(OnSite(() => Open(new FinancialPaymentHrRequestController(WorkFlow())).Save((int?)null)));
+            int type = ((List<Models.WorkFlow.FinancialPaymentTypeModel>)form.ViewBag.FinancialPaymentTypes).First().FinancialPaymentTypeCode.Value;
+            var request = (ApiMasterRequestsModel)form.Model;
+            request.Notes = "Payment " + Unique;
+            request.FinancialPaymentHrRequestNavigations.FinancialPaymentHrRequestDetails.Add(new Models.WorkFlow.FinancialPaymentHrRequestDetailModel { FinancialPaymentTypeCode = type, CostCenterCode = 7 });
+            var controller = Open(new FinancialPaymentHrRequestController(WorkFlow()));
+            Assert.Equal(true, Field(OnSite(() => controller.Save(request)), "status"));
+
+            int code = Rows<Models.WorkFlow.FinancialPaymentHrRequestOutPutGridmodel>(controller.FinancialPaymentHrRequest_Read(All, new Models.WorkFlow.RequestSearch()).Result).Single(p => p.Notes == request.Notes).MasterRequestCode.Value;
+            var edit = (ApiMasterRequestsModel)Assert.IsType<PartialViewResult>(OnSite(() => Open(new FinancialPaymentHrRequestController(WorkFlow())).Save(code))).Model;
+            var line = Assert.Single(edit.FinancialPaymentHrRequestNavigations.FinancialPaymentHrRequestDetails);
+            Assert.Equal((type, 7), (line.FinancialPaymentTypeCode.Value, line.CostCenterCode.Value));
         }
 
         [Fact]

@@ -17,7 +17,9 @@
 // - the add forms' combined lookups: the last closed payroll period (Attendance FingerPrintRequest/GetMonthsAndYear,
 //   branch table Closing), the sections, positions and budgets of a casual request, the salary bands and levels of a
 //   mission place, a time sheet request's cost center and lists, the approved vacation requests of an air ticket request,
-//   a section's and a position's budgeted posts and active employees (BLL.WorkFlow.BudgetRepository, Position.BudgetNumber).
+//   a section's and a position's budgeted posts and active employees (BLL.WorkFlow.BudgetRepository, Position.BudgetNumber);
+// - the HR financial payment types (Attendance FinancialPaymentHrRequest/GetFinancialPaymentTypeRelatedForHr: the HR financial
+//   payment request form's list) are the branch table WF_FinancialPaymentType's rows.
 // Its answers stand before the generic store's (Store.cs); null leaves the route to it.
 using System;
 using System.Collections.Generic;
@@ -80,6 +82,10 @@ namespace WebApi
                     return PositionBudget(query["positionCode"], query["sectionCode"], connectionString);
                 case "MainAPI/AirTicketRequest/GetVacationsAndAirlineEmplyee" when body is JObject search:
                     return ApprovedVacations(scope, search);
+                case "Attendance/FinancialPaymentHrRequest/GetFinancialPaymentTypeRelatedForHr" when connectionString != null:
+                    using (var connection = new SqlConnection(connectionString))
+                        return JArray.FromObject(connection.Query<Models.WorkFlow.FinancialPaymentTypeModel>(
+                            "SELECT FinancialPaymentTypeCode, Name, Arabic_Name FROM WF_FinancialPaymentType ORDER BY FinancialPaymentTypeCode")).ToString(Formatting());
                 default:
                     // a read a caller takes as a page or as a list: a list where the search sends no PagingRequest
                     if (route.Kind == "read" && route.Shape == "page" && route.AnswerType.Contains("List<") && body is JObject paged

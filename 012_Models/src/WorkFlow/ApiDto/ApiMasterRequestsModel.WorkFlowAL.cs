@@ -101,6 +101,7 @@ namespace Models.WorkFlow
     public partial class FinancialPaymentHrRequestDetailModel
     {
         public int MasterRequestCode { get; set; }
+        public int? FinancialPaymentTypeCode { get; set; }
         public int? CostCenterCode { get; set; }
     }
 
