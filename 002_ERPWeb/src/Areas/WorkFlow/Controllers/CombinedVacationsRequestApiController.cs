@@ -418,19 +418,21 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return View("Report");
         }
 
-        public ActionResult ReportSignatures(long unitNumber)
+        public async Task<ActionResult> ReportSignatures(long unitNumber)
         {
             StringBuilder strWhere = new StringBuilder();
             strWhere.AppendLine(string.Format("where [WF_VacationRequest].UnitNumber = {0}", unitNumber));
 
             ViewBag.Filter = strWhere;
+            // the unit's signature rows, which the page lists
+            var signatures = (await _apiWFService.GetCombinedVacationRequestSignatures(unitNumber)).Response;
 
             if (Request.IsAjaxRequest())
             {
-                return PartialView("ReportSignatures");
+                return PartialView("ReportSignatures", signatures);
             }
             else
-                return View("ReportSignatures");
+                return View("ReportSignatures", signatures);
         }
 
         public ActionResult ShowRequstFile(int code, string filePath)
