@@ -1,7 +1,7 @@
 // Stand-in for the client's web APIs (the product's own backend, ClientApi.*): its approval chain of the API request
 // screens (the WFAcademic requests of the PsyPortal API, the loan, permission, new hire and new employees requests of the ERP API, the combined vacation,
 // transfer, purchases, business trip and salary advance requests of the Workflow API and the other master requests signed with
-// them, the air ticket, day-off change and overtime (symphony) requests, the overtime requests of the Attendance API), written
+// them, the air ticket, day-off change and overtime (symphony) requests, the overtime requests of the Attendance API, the casual requests), written
 // from their callers.
 // A request saved is given its track (the request's TrackCode, or the employee's / request type's default track of the
 // branch database: WF_Track, WF_TrackDetail, WF_EmployeeTrack, the tables the site's own track screens and mails read) and
@@ -219,6 +219,13 @@ namespace WebApi
                 RequestId = "OverTimeRequestId", Signatures = "OverTimeSymphonyRequestSignatures", SignatureId = "OverTimeRequestSignatureId",
                 Employee = "EmployeeId", Creator = "RecordAddBy", Navigation = "OverTimeRequest", Type = (int)Models.Base.RequestType.OverTimeSymphoneyRequest,
                 EmployeeHolders = new[] { "Employee" }
+            },
+            new Chain
+            {
+                // the casual workers requests (17) of the main API, a manager's request without an employee; their status lists the rows
+                Name = "MainAPI/Casual", RequestFamilies = new[] { "MainAPI/CasualRequest" }, SignatureFamily = "MainAPI/CasualRequestSignature",
+                RequestId = "CasualRequestCode", Signatures = "CasualRequestSignatures", SignatureId = "CasualRequestSignatureId",
+                Creator = "CreatedBy", Navigation = "CasualRequestNavigation", Type = (int)Models.Base.RequestType.CasualRequest
             }
         };
 
