@@ -51,16 +51,17 @@ GO
 INSERT INTO Section (SectionCode, Name, Arabic_Name, DepartmentCode, LocationCode) VALUES (N'1', N'Administration', N'الإدارة', N'1', 1)
 GO
 -- The positions (the promotion signature reads the employee's position's salary limits; Recruitment and BasicData list
--- them); the employee holds the first.
+-- them); the employee holds the first. His total salary is the sum of his salary items below (the time sheet signature
+-- prices hours, minutes and days from it); the two others have no items.
 INSERT INTO Position (PositionCode, Name, Arabic_Name, MinimumSalary, MaximumSalary) VALUES
     (N'1', N'General manager', N'المدير العام', 10000, 40000),
     (N'2', N'Human resources officer', N'أخصائي موارد بشرية', 5000, 15000),
     (N'3', N'Accountant', N'محاسب', 5000, 15000)
 GO
-INSERT INTO Employee (EmployeeCode, English_Name, Arabic_Name, Active, LocationCode, DepartmentCode, SectionCode, PositionCode)
-VALUES (1, N'Administrator', N'مدير النظام', 1, 1, N'1', N'1', N'1'),
-    (2, N'Human resources officer', N'أخصائي الموارد البشرية', 1, 1, N'1', N'1', N'2'),
-    (3, N'Accountant', N'المحاسب', 1, 1, N'1', N'1', N'3')
+INSERT INTO Employee (EmployeeCode, English_Name, Arabic_Name, Active, LocationCode, DepartmentCode, SectionCode, PositionCode, TotalSalary)
+VALUES (1, N'Administrator', N'مدير النظام', 1, 1, N'1', N'1', N'1', 12500),
+    (2, N'Human resources officer', N'أخصائي الموارد البشرية', 1, 1, N'1', N'1', N'2', NULL),
+    (3, N'Accountant', N'المحاسب', 1, 1, N'1', N'1', N'3', NULL)
 GO
 
 -- The employee's salary items (the basic salary, band 1, and a housing allowance, both counted in the basic salary with

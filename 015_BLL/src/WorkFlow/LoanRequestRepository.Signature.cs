@@ -12,7 +12,7 @@ namespace BLL.WorkFlow
     {
         private string SelectRequest =>
             "SELECT l.LoanRequestId, l.EmployeeId, " + (LanguageId == Languages.Arabic ? "e.Arabic_Name" : "e.English_Name") + " AS EmployeeName, l.LoanTypeCode, " +
-            (LanguageId == Languages.Arabic ? "t.Arabic_Name" : "t.Name") + " AS LoanType, l.LoanAmount, l.NumberOfInstallments, l.Period, l.PYear, l.GuarantorCode, " +
+            (LanguageId == Languages.Arabic ? "t.Arabic_Name" : "t.Name") + " AS LoanType, l.LoanAmount, l.LoanArabicAmount, l.LoanEnglishAmount, l.NumberOfInstallments, l.Period, l.PYear, l.GuarantorCode, " +
             "l.LoanBandCode, l.RequestReason, l.RequestDate, l.RequestDateHijri, l.TrackCode, l.MainType, l.CancelRequestNumber, l.DepartmentApproval, l.HRApproval, " +
             "l.RequesStatus, l.Closed, l.RecordAddBy, l.RecordAddDate, l.AddDateHijri " +
             "FROM WF_LoanRequest l LEFT JOIN Employee e ON e.EmployeeCode = l.EmployeeId LEFT JOIN WF_LoanType t ON t.LoanTypeCode = l.LoanTypeCode ";

@@ -57,6 +57,8 @@ namespace WebApi
             public string[] Lookup;
             /// <summary>The request type a signature screen asks for, to the request type its requests are saved under.</summary>
             public Dictionary<int, int> SignedAs = new Dictionary<int, int>();
+            /// <summary>The request type a signature screen asks for, to the family its request screen saves to (where others save under the same type).</summary>
+            public Dictionary<int, string> SignedFrom = new Dictionary<int, string>();
             /// <summary>The chain whose approval makes this one's rows; the request's property naming its track; the request's status the chain's answer goes to;
             /// the request's property holding its track.</summary>
             public string After, TrackField = "TrackCode", Status = "DepartmentApproval", TrackNavigation = "TrackCodeNavigation";
@@ -169,6 +171,10 @@ namespace WebApi
                 Employee = "EmployeeCode", Creator = "CreatedBy", RequestType = "RequestTypeCode", Navigation = "MasterRequestCodeNavigation",
                 // the signature screens that ask for another type than their request screens save under
                 SignedAs = new Dictionary<int, int> { [42] = 110, [75] = 46, [111] = 44, [116] = 43, [35] = 31, [54] = 26, [59] = 108, [56] = 115, [60] = 69 },
+                // and the families their request screens save to: the only requests they list (maintenance, introduction letter, housing save under 46, 44, 43 too)
+                SignedFrom = new Dictionary<int, string> { [42] = "ERP/ChangeEmployeeDataRequest", [75] = "Workflow/ScholarshipRequest", [111] = "Personal/ChangeSectionDepartRequest",
+                    [116] = "Personal/NewSectionDepartRequest", [35] = "Workflow/FinancialPaymentHrRequest", [54] = "ERP/NewJobRequest", [59] = "Workflow/AssignmentRequest",
+                    [56] = "Workflow/ConslidatedPurchasesRequest", [60] = "Workflow/RenewContractRequest" },
                 CreatorNavigation = "CreatedByNavigation"
             },
             new Chain
@@ -557,15 +563,17 @@ namespace WebApi
             return 0;
         }
 
-        /// <summary>The rows waiting for the user's reply (SrchUserId), of the requests of the asked type (SrchRequestType), each with its request.</summary>
+        /// <summary>The rows waiting for the user's reply (SrchUserId), of the requests of the asked type (SrchRequestType) and, where the chain
+        /// names one for it, of the family that files for it, each with its request.</summary>
         private List<JObject> SignaturesOf(Chain chain, string scope, JObject search)
         {
             int user = (int?)Get(search, "SrchUserId") ?? 0;
             int? type = (int?)Get(search, "SrchRequestType");
+            var requests = type.HasValue && chain.SignedFrom.TryGetValue(type.Value, out string filer) ? FamilyOf(scope, filer).Items.Select(p => p.Data) : Requests(chain, scope);
             if (type.HasValue && chain.SignedAs.TryGetValue(type.Value, out int savedAs))
                 type = savedAs;
             var found = new List<JObject>();
-            foreach (var request in Requests(chain, scope))
+            foreach (var request in requests)
             {
                 if (type.HasValue && chain.RequestType != null && (int?)Get(request, chain.RequestType) != type)
                     continue;
