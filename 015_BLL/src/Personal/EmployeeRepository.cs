@@ -29,7 +29,7 @@ namespace BLL.Personal
             "e.DepartmentCode, d.Name AS DepartmentName, d.Arabic_Name AS DepartmentNameAr, " +
             "e.DivisionCode, " + (LanguageId == Languages.Arabic ? "v.Arabic_Name" : "v.Name") + " AS DivisionName, " +
             "e.LocationCode, " + (LanguageId == Languages.Arabic ? "o.Arabic_Name" : "o.Name") + " AS LocationName, " +
-            "e.DirectManger, m.English_Name AS DirectManagerName, m.Arabic_Name AS DirectManagerNameAr, e.CostCenterCode, e.CurrencyCode, e.AttendWorkingHours, " +
+            "e.DirectManger, m.English_Name AS DirectManagerName, m.Arabic_Name AS DirectManagerNameAr, e.CostCenterCode, e.CurrencyCode, e.AttendWorkingHours, e.TotalSalary, " +
             "u.SecurityUserCode AS UserId, u.UserName, u.UserImage " +
             "FROM Employee e " +
             "LEFT JOIN Level l ON l.LevelCode = e.LevelCode " +
