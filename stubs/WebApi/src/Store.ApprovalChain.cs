@@ -563,12 +563,12 @@ namespace WebApi
             return 0;
         }
 
-        /// <summary>The rows waiting for the user's reply (SrchUserId), of the requests of the asked type (SrchRequestType) and, where the chain
-        /// names one for it, of the family that files for it, each with its request.</summary>
+        /// <summary>The rows waiting for the user's reply (SrchUserId), of the requests of the asked type (SrchRequestType), each with its request.</summary>
         private List<JObject> SignaturesOf(Chain chain, string scope, JObject search)
         {
             int user = (int?)Get(search, "SrchUserId") ?? 0;
             int? type = (int?)Get(search, "SrchRequestType");
+            // an asked type the chain maps lists the requests of the family that files for it only
             var requests = type.HasValue && chain.SignedFrom.TryGetValue(type.Value, out string filer) ? FamilyOf(scope, filer).Items.Select(p => p.Data) : Requests(chain, scope);
             if (type.HasValue && chain.SignedAs.TryGetValue(type.Value, out int savedAs))
                 type = savedAs;
