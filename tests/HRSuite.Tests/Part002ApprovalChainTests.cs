@@ -97,6 +97,14 @@ namespace HRSuite.Tests
             return Service().GetAwardRequest(request).Result.Response;
         }
 
+        /// <summary>The row of the master request of these notes on a signature screen's list.</summary>
+        private static ApiMasterRequestsSignatureModel Listed(ActionResult list, string notes) =>
+            Assert.IsType<DataSourceResult>(Assert.IsType<JsonResult>(list).Data).Data.Cast<ApiMasterRequestsSignatureModel>().Single(p => p.MasterRequestCodeNavigation?.Notes == notes);
+
+        /// <summary>An approval of the row, as a master request's sign form posts it.</summary>
+        private static List<ApiMasterRequestsSignatureModel> Approval(ApiMasterRequestsSignatureModel row) => new List<ApiMasterRequestsSignatureModel> { new ApiMasterRequestsSignatureModel
+            { MasterRequestSignatureCode = row.MasterRequestSignatureCode, MasterRequestCode = row.MasterRequestCode, StepNumber = row.StepNumber, Approved = 1 } };
+
         [Fact]
         public void AnAwardRequestGetsItsTracksSignatureRowsAndIsApprovedAtItsLastStep()
         {
@@ -205,10 +213,8 @@ namespace HRSuite.Tests
             Assert.True(true.Equals(Field(saved, "Item1")), (string)Field(saved, "Item2"));
 
             var signatures = new HousingEmployeeRequestSignatureController(service);
-            var list = Open(signatures).HousingEmployeeRequestSignature_Read(All, new RequestSearch()).Result;
-            var row = Assert.IsType<DataSourceResult>(Assert.IsType<JsonResult>(list).Data).Data.Cast<ApiMasterRequestsSignatureModel>().Single(p => p.MasterRequestCodeNavigation?.Notes == notes);
-            var reply = new List<ApiMasterRequestsSignatureModel> { new ApiMasterRequestsSignatureModel
-                { MasterRequestSignatureCode = row.MasterRequestSignatureCode, MasterRequestCode = row.MasterRequestCode, StepNumber = row.StepNumber, Approved = 1 } };
+            var row = Listed(Open(signatures).HousingEmployeeRequestSignature_Read(All, new RequestSearch()).Result, notes);
+            var reply = Approval(row);
             Assert.Equal(true, Field(OnSite(() => Open(signatures).Save(reply, "B1", "1", "101")), "status"));
             // signed: the request is approved, and no longer waits for admin
             Open(signatures);
@@ -226,10 +232,8 @@ namespace HRSuite.Tests
             Assert.True(true.Equals(Field(saved, "IsSuccess")), (string)Field(saved, "Message"));
 
             var signatures = new VehicleRequestSignatureController(service);
-            var list = Open(signatures).VehicleRequest_Read(All, new RequestSearch()).Result;
-            var row = Assert.IsType<DataSourceResult>(Assert.IsType<JsonResult>(list).Data).Data.Cast<ApiMasterRequestsSignatureModel>().Single(p => p.MasterRequestCodeNavigation?.Notes == notes);
-            var reply = new List<ApiMasterRequestsSignatureModel> { new ApiMasterRequestsSignatureModel
-                { MasterRequestSignatureCode = row.MasterRequestSignatureCode, MasterRequestCode = row.MasterRequestCode, StepNumber = row.StepNumber, Approved = 1 } };
+            var row = Listed(Open(signatures).VehicleRequest_Read(All, new RequestSearch()).Result, notes);
+            var reply = Approval(row);
             Assert.Equal(true, Field(OnSite(() => Open(signatures).Save(reply, 1250.5)), "status"));
             // the cost the signer set is kept on the request's vehicle part
             Open(signatures);
@@ -247,9 +251,7 @@ namespace HRSuite.Tests
 
             // the signature screen prices the hours with the salary of the request's employee, read inside the request
             var signatures = new TimeSheetRequestSignatureController(service);
-            var list = OnSite(() => Open(signatures).TimeSheetRequestSignature_Read(All, new RequestSearch()));
-            var row = Assert.IsType<DataSourceResult>(Assert.IsType<JsonResult>(list).Data).Data.Cast<ApiMasterRequestsSignatureModel>()
-                .Single(p => p.MasterRequestCodeNavigation.Notes == notes);
+            var row = Listed(OnSite(() => Open(signatures).TimeSheetRequestSignature_Read(All, new RequestSearch())), notes);
             Assert.Equal(1, row.MasterRequestCodeNavigation.EmployeeCodeNavigation.EmployeeCode);
         }
     }

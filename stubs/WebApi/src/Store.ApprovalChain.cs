@@ -256,8 +256,7 @@ namespace WebApi
                 && Requests(chain, scope).FirstOrDefault(p => Same(Get(p, chain.RequestId), query["requestId"])) is JObject forSign)
             {
                 var details = new JObject { ["RequestDetails"] = forSign.DeepClone(), ["EmployeeInfo"] = Get(forSign, "EmployeeInfo")?.DeepClone() };
-                foreach (var rule in (Get(forSign, "RequestTypeCodeNavigation") as JObject)?.Properties().Where(p => p.Name.StartsWith("Signature")).ToList() ?? new List<JProperty>())
-                    details[rule.Name] = rule.Value.DeepClone();
+                CopySignatureRules(Get(forSign, "RequestTypeCodeNavigation"), details);
                 return details.ToString(Formatting());
             }
             // a promotion request's details (GetDetails/{id}) also carry the asked position (branch database: Position, its salary range) and the
@@ -279,8 +278,7 @@ namespace WebApi
             {
                 var withDiscount = JObject.Parse(Details(chain, scope, penalty, connectionString, language));
                 withDiscount["PenaltyAmountNavigation"] = new JObject { ["AmountValue"] = Get(penalty, "AmountValue")?.DeepClone() };
-                foreach (var rule in (withDiscount["RequestTypeCodeNavigation"] as JObject)?.Properties().Where(p => p.Name.StartsWith("Signature")).ToList() ?? new List<JProperty>())
-                    withDiscount[rule.Name] = rule.Value.DeepClone();
+                CopySignatureRules(withDiscount["RequestTypeCodeNavigation"], withDiscount);
                 return withDiscount.ToString(Formatting());
             }
             // the overtime (symphony) signature screen's details (GetDetails/{id}): the request filed, in OverTimeEmpRequests, with the name of the
@@ -368,6 +366,13 @@ namespace WebApi
                 default:
                     return null;
             }
+        }
+
+        /// <summary>Puts the request type's comment rules (its Signature... members) beside a sign form's details, where its controller reads them.</summary>
+        private static void CopySignatureRules(JToken requestType, JObject details)
+        {
+            foreach (var rule in (requestType as JObject)?.Properties().Where(p => p.Name.StartsWith("Signature")).ToList() ?? new List<JProperty>())
+                details[rule.Name] = rule.Value.DeepClone();
         }
 
         /// <summary>A read of an employee (EmployeeModel, by its code) or of the track a new request of the employee goes on (asked by employee
