@@ -11,6 +11,15 @@ namespace Models.WorkFlow
     {
         public int EmployeeCode { get; set; }
         public EmployeeModel EmployeeInfo { get; set; }
+        /// <summary>The compensation type asked for (WF_CompensationAllowanceType) and the reason given.</summary>
+        public int? CompensationAllowanceTypeCode { get; set; }
+        public string Reason { get; set; }
+        /// <summary>0 for a request, 1 for a cancel request.</summary>
+        public byte MainType { get; set; }
+        /// <summary>The request's track's outcome (1 approved, 2 refused) and its final approval track's (FinalApprovalTrackCode).</summary>
+        public byte DepartmentApproval { get; set; }
+        public int? FinalApprovalTrackCode { get; set; }
+        public byte FinalApproval { get; set; }
         public int TrackCode { get; set; }
         public string TrackName { get; set; }
         public ApiTrackModel TrackCodeNavigation { get; set; }

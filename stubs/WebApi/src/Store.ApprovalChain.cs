@@ -1,8 +1,8 @@
 // Stand-in for the client's web APIs (the product's own backend, ClientApi.*): its approval chain of the API request
 // screens (the WFAcademic requests of the PsyPortal API, the loan, permission, new hire and new employees requests of the ERP API, the combined vacation,
 // transfer, purchases, business trip and salary advance requests of the Workflow API and the other master requests signed with
-// them, the air ticket, day-off change and overtime (symphony) requests, the overtime requests of the Attendance API, the casual requests), written
-// from their callers.
+// them, the air ticket, day-off change and overtime (symphony) requests, the overtime requests of the Attendance API, the casual requests, the
+// compensation requests for a day of rest), written from their callers.
 // A request saved is given its track (the request's TrackCode, or the employee's / request type's default track of the
 // branch database: WF_Track, WF_TrackDetail, WF_EmployeeTrack, the tables the site's own track screens and mails read) and
 // one signature row per step of it, its signer the step's user or whoever fills its user type for the employee
@@ -11,9 +11,9 @@
 // hands the turn to the next waiting step (its signer's user code is the answer) or, with none left, approves the request
 // (DepartmentApproval 1); any other reply closes the open steps and gives the request that reply (2 refused). A request
 // whose track has no step is approved on its save. A cancel is a request of its own (MainType 1) on the parent's track;
-// its answer names the signers of its first turn. A chain that follows another (the overtime final approval) makes its rows
+// its answer names the signers of its first turn. A chain that follows another (the overtime and compensation final approvals) makes its rows
 // when the other approves the request, on the track of its own request type (FinalApprovalTrackCode), and its answer goes
-// to its own status (HRApproval); a request type without a track has no such step. What a signer sets (the reply's
+// to its own status (HRApproval, the compensation's FinalApproval); a request type without a track has no such step. What a signer sets (the reply's
 // UpdateRequestExtraProperty: VehicleRequestVehicleCost, SocialCareRequestCost, ...) is kept on the request's part it names.
 // The track a new request goes on is also read before it is filed (an ApiTrackModel, or the request's data holding its
 // TrackCodeNavigation, asked by employee and request type), with the employee (branch database), as are the employees.
@@ -223,6 +223,25 @@ namespace WebApi
             },
             new Chain
             {
+                // the compensation requests for a day of rest (21) of the Workflow API; their signature form reads the request (GetDetails/{id}) with its
+                // employee and request type inside
+                Name = "Workflow/CompensationRequestForADayOfRest", RequestFamilies = new[] { "Workflow/CompensationRequestForADayOfRest" },
+                SignatureFamily = "Workflow/CompensationDayOfRestRequestSignature",
+                RequestId = "CompensationRequestForADayOfRestId", Signatures = "CompensationRequestForADayOfRestSignatures", SignatureId = "CompensationRequestForADayOfRestSignatureId",
+                Employee = "EmployeeCode", Creator = "CreatedBy", Navigation = "CompensationRequestForADayOfRest", Type = (int)Models.Base.RequestType.CompensationRequestForADayOfRest,
+                EmployeeHolders = new[] { "EmployeeInfo" }, SignDetails = "GetDetails"
+            },
+            new Chain
+            {
+                // their final approval (22), whose answer is the request's FinalApproval; its sign form reads the signature with its request
+                Name = "Workflow/CompensationRequestFinalDayRest", RequestFamilies = new[] { "Workflow/CompensationRequestForADayOfRest" },
+                SignatureFamily = "Workflow/CompensationRequestFinalDayRestSignature",
+                RequestId = "CompensationRequestForADayOfRestId", Signatures = "CompensationRequestFinalDayRestSignatures", SignatureId = "CompensationRequestFinalDayRestSignatureId",
+                Employee = "EmployeeCode", Creator = "CreatedBy", Navigation = "CompensationRequestForAdayOfRest", Type = (int)Models.Base.RequestType.CompensationRequestFinalDayRest,
+                EmployeeHolders = new[] { "EmployeeInfo" }, After = "Workflow/CompensationRequestForADayOfRest", TrackField = "FinalApprovalTrackCode", Status = "FinalApproval"
+            },
+            new Chain
+            {
                 // the overtime (symphony) requests of the ERP API (59), signed on the Workflow API; their signature form reads the request
                 // with its employee (GetForSaveSignature)
                 Name = "ERP/OverTimeSymphony", RequestFamilies = new[] { "ERP/OverTimeSymphonyRequest" }, SignatureFamily = "Workflow/OverTimeSymphonyRequestSignature",
@@ -249,7 +268,8 @@ namespace WebApi
                 return read;
             var chain = Chains.FirstOrDefault(c => c.RequestFamilies.Contains(route.Family, StringComparer.OrdinalIgnoreCase));
             if (chain != null && route.Kind == "read" && route.Action == chain.SignDetails)
-                return SignDetails(chain, scope, Requests(chain, scope).FirstOrDefault(p => Same(Get(p, chain.RequestId), query["id"] ?? query[chain.RequestId])), query[chain.SignatureId], connectionString, language);
+                return SignDetails(chain, scope, Requests(chain, scope).FirstOrDefault(p => Same(Get(p, chain.RequestId), query["id"] ?? query[chain.RequestId] ?? keys.Values.FirstOrDefault())),
+                    query[chain.SignatureId], route.AnswerElement, connectionString, language);
             // a request's sign form details asked by its id (the reimbursement's GetDetailCustomForSave, BonusRequestDetailsForSign?signId=&requestId=):
             // the request in RequestDetails, its employee and its request type's comment rules beside it
             if (chain != null && route.Kind == "read" && route.AnswerElement.EndsWith("DetailsSignModel")
@@ -341,9 +361,11 @@ namespace WebApi
             {
                 case "SaveSignature":
                 case "SaveOverTimeFinalSignature":
+                case "SaveFinalSignature":
                     return Sign(chain, scope, body as JObject, actionBy, connectionString, language).ToString();
                 case "GetRequestSignaturesByUser":
                 case "GetOverTimeRequestFinalSignaturesByUser":
+                case "GetRequestFinalSignaturesByUser":
                     return route.Shape == "list" ? new JArray(SignaturesOf(chain, scope, body as JObject)).ToString(Formatting()) : Page(SignaturesOf(chain, scope, body as JObject), body);
                 // a request's signature rows (GetMasterRequestsSignatures/{id}, GetLoanRequestsSignature/{id}, ..., GetAllByOverTimeSymphonyRequestId/{id})
                 case var action when route.Shape == "list" && key != null && (action + route.AnswerElement).Contains("Signature"):
@@ -351,6 +373,14 @@ namespace WebApi
                 case "GetSignatureById":
                 case "GetFinalSignatureById":
                     return Requests(chain, scope).SelectMany(p => Rows(chain, p)).FirstOrDefault(p => Same(Get(p, chain.SignatureId), key))?.ToString(Formatting()) ?? string.Empty;
+                // a signature read by its id with its request in the answer's property the route names (GetCompensationRequestFinalSigWithDetails/{id}):
+                // the row's fields beside the request's details
+                case var _ when route.Holder == chain.Navigation && key != null:
+                    var signed = Requests(chain, scope).FirstOrDefault(p => Rows(chain, p).Any(s => Same(Get(s, chain.SignatureId), key)));
+                    var withRequest = signed == null ? null : JObject.Parse(Details(chain, scope, signed, connectionString, language));
+                    foreach (var field in withRequest == null ? new JProperty[0] : Rows(chain, signed).First(s => Same(Get(s, chain.SignatureId), key)).Properties().ToArray())
+                        withRequest[field.Name] = field.Value.DeepClone();
+                    return withRequest?.ToString(Formatting()) ?? string.Empty;
                 case "PrepareLoanRequestsSignatures":
                 case "PrepareVacationRequestSignature":
                 case "PrepareOverTimeRequestFinalSignature":
@@ -425,7 +455,7 @@ namespace WebApi
 
         /// <summary>The request as its signature form reads it: with its employee, its request type (branch database) and its lists inside,
         /// and the asked signature row's and the request type's fields beside the request's (StepNumber, SignatureApprovedCommentMandatory).</summary>
-        private string SignDetails(Chain chain, string scope, JObject request, string signature, string connectionString, Languages language)
+        private string SignDetails(Chain chain, string scope, JObject request, string signature, string answerType, string connectionString, Languages language)
         {
             if (request == null)
                 return string.Empty;
@@ -437,7 +467,8 @@ namespace WebApi
             foreach (var name in chain.Lists.Where(p => !(Get(answer, p) is JArray)))
                 answer[PropertyName(answer, name)] = new JArray();
             var type = RequestTypeOf(chain.Type, connectionString);
-            answer["RequestTypeCodeNavigation"] = type;
+            // under the answer's property of a request type's model (RequestTypeCodeNavigation, the compensation request's RequestType)
+            answer[PropertyInfosOf(answerType).FirstOrDefault(p => p.PropertyType.Name.EndsWith("RequestTypeModel"))?.Name ?? "RequestTypeCodeNavigation"] = type;
             foreach (var property in row == null || type == null ? new JProperty[0] : row.Properties().Concat(type.Properties()).ToArray())
                 if (Get(answer, property.Name) == null)
                     answer[property.Name] = property.Value.DeepClone();
@@ -461,8 +492,10 @@ namespace WebApi
             var existing = key != null ? Find(family, ids, null, key) : FindByOwnId(family, ids, data);
             if (existing != null && ((bool?)Get(existing.Data, "HaveAnyApproval") ?? false))
                 throw new ChainRefusal("The request has a signature already and cannot be edited");
-            // the backend's own fields of the request are not taken from the screen
-            foreach (var name in new[] { chain.Signatures, "TrackCodeNavigation", "DepartmentApproval", "HaveAnyApproval" })
+            // the backend's own fields of the request are not taken from the screen, nor the parts it fills that the screen posts empty (the
+            // compensation request's RequestType, which a search by request type would otherwise find null)
+            foreach (var name in new[] { chain.Signatures, "TrackCodeNavigation", "DepartmentApproval", "HaveAnyApproval" }.Concat(PropertyInfosOf(route.BodyElement)
+                .Where(p => p.PropertyType.IsClass && p.PropertyType != typeof(string) && !p.PropertyType.IsGenericType && Get(data, p.Name)?.Type == JTokenType.Null).Select(p => p.Name)))
                 data.Property(PropertyName(data, name))?.Remove();
             var merged = existing?.Data ?? data;
             var steps = new List<RequestSignatureStep>();
