@@ -187,17 +187,18 @@ namespace WebApi
                     // nothing kept by the read's own family: the item of the family its type names, as its list reads them (Workflow/ItemCard/{key}: an Inventory card)
                     if (family.Items.Count == 0 && NamedFamily(route, ids, scope) is string named)
                         items = Select(route, _families[scope + "|" + named], named);
+                    var asked = IdsAsked(route, ids, query, items);
                     if (keys.Count > 0)
                         found = items.FirstOrDefault(p => Matches(p, ids, keys.Keys.First(), keys.Values.First()));
-                    else if (query.AllKeys.Any(k => k != null && IsId(k, ids)))
-                        found = items.FirstOrDefault(p => query.AllKeys.Where(k => k != null && IsId(k, ids)).All(k => Matches(p, ids, k, query[k])));
+                    else if (asked.Count > 0)
+                        found = items.FirstOrDefault(p => asked.All(a => Matches(p, ids, a.Key, a.Value)));
                     else if (query.Count == 0 && family.Items.Any(p => p.Type == route.AnswerElement))
                         found = family.Items.Last(p => p.Type == route.AnswerElement).Data;
                     // an answer that holds the family's item: the item found, or a new empty one to fill in
                     if (route.Holder.Length > 0)
                         return new JObject { [route.Holder] = found?.DeepClone() ?? new JObject() }.ToString(Formatting());
                     // an answer asked by no key whose type holds lists: each list from the stored items of its element type
-                    if (found == null && keys.Count == 0 && !query.AllKeys.Any(k => k != null && IsId(k, ids)) && Lists(route.AnswerElement) is var lists && lists.Count > 0)
+                    if (found == null && keys.Count == 0 && asked.Count == 0 && Lists(route.AnswerElement) is var lists && lists.Count > 0)
                         return new JObject(lists.Select(p => new JProperty(p.Key, new JArray(Others(scope, p.Value).Select(o => o.DeepClone()))))).ToString(Formatting());
                     return found?.ToString(Formatting()) ?? string.Empty;
             }
@@ -341,6 +342,16 @@ namespace WebApi
             if (name != null && !IsId(name, ids) && item.Properties().Any(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase)))
                 return Same(Get(item, name), key);
             return new[] { "Id" }.Concat(ids).Any(p => Same(Get(item, p), key));
+        }
+
+        /// <summary>The query's values naming the family's ids, by name or by the id's last words (requestCode: CasualRequestCode); where one names the
+        /// items' key (KeyOf), that one alone (locationCode then asks nothing).</summary>
+        private static List<KeyValuePair<string, string>> IdsAsked(Route route, string[] ids, NameValueCollection query, List<JObject> items)
+        {
+            var asked = query.AllKeys.Where(k => k != null).Select(k => new KeyValuePair<string, string>(IsId(k, ids) ? k
+                : ids.FirstOrDefault(n => n.EndsWith(k, StringComparison.OrdinalIgnoreCase)), query[k])).Where(p => p.Key != null).ToList();
+            var key = asked.Where(p => string.Equals(p.Key, KeyOf(OwnType(route.Family), ids, items.FirstOrDefault()), StringComparison.OrdinalIgnoreCase)).ToList();
+            return key.Count > 0 ? key : asked;
         }
 
         private static string QueryKey(string[] ids, NameValueCollection query)
