@@ -175,7 +175,8 @@ namespace WebApi
                 Employee = "EmployeeCode", Creator = "CreatedBy", RequestType = "RequestTypeCode", Navigation = "MasterRequestCodeNavigation",
                 // the signature screens that ask for another type than their request screens save under
                 SignedAs = new Dictionary<int, int> { [42] = 110, [75] = 46, [111] = 44, [116] = 43, [35] = 31, [54] = 26, [59] = 108, [56] = 115, [60] = 69 },
-                // and the families their request screens save to: the only requests they list (maintenance, introduction letter, housing save under 46, 44, 43 too)
+                // and the families their request screens save to: the only requests they list (maintenance, introduction letter, housing save under 46, 44, 43 too,
+                // and their screens list none of these)
                 SignedFrom = new Dictionary<int, string> { [42] = "ERP/ChangeEmployeeDataRequest", [75] = "Workflow/ScholarshipRequest", [111] = "Personal/ChangeSectionDepartRequest",
                     [116] = "Personal/NewSectionDepartRequest", [35] = "Workflow/FinancialPaymentHrRequest", [54] = "ERP/NewJobRequest", [59] = "Workflow/AssignmentRequest",
                     [56] = "Workflow/ConslidatedPurchasesRequest", [60] = "Workflow/RenewContractRequest" },
@@ -638,8 +639,9 @@ namespace WebApi
         {
             int user = (int?)Get(search, "SrchUserId") ?? 0;
             int? type = (int?)Get(search, "SrchRequestType");
-            // an asked type the chain maps lists the requests of the family that files for it only
-            var requests = type.HasValue && chain.SignedFrom.TryGetValue(type.Value, out string filer) ? FamilyOf(scope, filer).Items.Select(p => p.Data) : Requests(chain, scope);
+            // an asked type the chain maps lists the requests of the family that files for it only, another asked type none of those families' requests
+            var families = !type.HasValue ? chain.RequestFamilies : chain.SignedFrom.TryGetValue(type.Value, out string filer) ? new[] { filer } : chain.RequestFamilies.Except(chain.SignedFrom.Values);
+            var requests = families.SelectMany(name => FamilyOf(scope, name).Items.Select(p => p.Data));
             if (type.HasValue && chain.SignedAs.TryGetValue(type.Value, out int savedAs))
                 type = savedAs;
             var found = new List<JObject>();
