@@ -37,7 +37,7 @@ namespace HRSuite.Tests
 
         private static T Open<T>(T controller) where T : Controller
         {
-            var user = new LoggedUser { UserCode = 1, UserName = "admin", EmployeeCode = 1, UserPrivileges = Enumerable.Range(1, 60000).ToList(),
+            var user = new LoggedUser { UserCode = 1, UserName = "admin", EmployeeCode = 1, LocationCode = 1, UserPrivileges = Enumerable.Range(1, 60000).ToList(),
                 SelectedBranch = new BranchModel { BranchId = 1, ClientCode = 1, ServerName = "127.0.0.1,1433", DatabaseName = "SSTBranch", BranchAppConnection = Branch },
                 Client = new ClientModel { ClientCode = 1 } };
             user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.PsyPortal, ApiUrl = "http://127.0.0.1:8090/PsyPortal", IsActive = true });
@@ -45,6 +45,7 @@ namespace HRSuite.Tests
             user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.ERP, ApiUrl = "http://127.0.0.1:8090/ERP", IsActive = true });
             user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.ERPReportsApi, ApiUrl = "http://127.0.0.1:8090/ERPReportsApi", IsActive = true });
             user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.Personal, ApiUrl = "http://127.0.0.1:8090/Personal", IsActive = true });
+            user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.MainAPI, ApiUrl = "http://127.0.0.1:8090/MainAPI", IsActive = true });
             SignedIn.Begin("webchain", user, Branch);
             return SignedIn.Open(controller);
         }
@@ -253,6 +254,44 @@ namespace HRSuite.Tests
             var signatures = new TimeSheetRequestSignatureController(service);
             var row = Listed(OnSite(() => Open(signatures).TimeSheetRequestSignature_Read(All, new RequestSearch())), notes);
             Assert.Equal(1, row.MasterRequestCodeNavigation.EmployeeCodeNavigation.EmployeeCode);
+        }
+
+        [Fact]
+        public void TheMaintenanceSignatureScreenListsNoScholarshipRequestThoughBothAreSavedUnderItsType()
+        {
+            var service = new ApiWorkFlowService(new IntegrationManager(), null);
+            var tag = Guid.NewGuid().ToString("N");
+            var maintenance = OnSite(() => Open(new MaintenanceRequestController(service)).Save(new ApiMasterRequestsModel
+                { EmployeeCode = 1, CreatedBy = 1, RequestDate = DateTime.Today, Notes = "maintenance " + tag }));
+            Assert.True(true.Equals(Field(maintenance, "status")), (string)Field(maintenance, "message"));
+            var scholarship = OnSite(() => Open(new ScholarshipRequestController(service, Service())).Save(new ApiMasterRequestsModel
+                { EmployeeCode = 1, CreatedBy = 1, RequestDate = DateTime.Today, Notes = "scholarship " + tag, ScholarshipRequest = new ScholarshipRequestModel { Year = 2026 } }));
+            Assert.True(true.Equals(Field(scholarship, "success")), (string)Field(scholarship, "message"));
+
+            // the scholarship request (saved under 46 too) is its own screen's (75) to sign
+            var list = Open(new MaintenanceRequestSignatureController(service)).MaintenanceRequest_Read(All, new RequestSearch()).Result;
+            Assert.Equal(new[] { "maintenance " + tag }, Rows<ApiMasterRequestsSignatureModel>(list).Select(p => p.MasterRequestCodeNavigation?.Notes).Where(n => n?.EndsWith(tag) == true));
+        }
+
+        [Fact]
+        public void ACasualRequestsDetailsShowTheRequestAsked()
+        {
+            var service = new ApiWorkFlowService(new IntegrationManager(), null);
+            var from = DateTime.Today.AddSeconds(new Random().Next(1, 86000));
+            foreach (var section in new[] { "1", "2" })
+            {
+                var saved = OnSite(() => Open(new CasualRequestController(service)).Save(new ApiCasualRequestModel
+                    { CreatedBy = 1, MainType = 0, EventDateFrom = from, EventDateTo = from, SectionCode = section }));
+                Assert.True(true.Equals(Field(saved, "status")), (string)Field(saved, "message"));
+            }
+            var rows = Rows<CasualRequestGridDto>(Open(new CasualRequestController(service)).CasualRequest_Read(All, new RequestSearch()).Result).Where(p => p.EventDateFrom == from).ToList();
+            Assert.Equal(2, rows.Count);
+            foreach (var row in rows)
+            {
+                var details = Open(new CasualRequestController(service)).Details(row.CasualRequestCode.Value).Result;
+                var shown = Assert.IsType<ApiCasualRequestModel>(Assert.IsType<ViewResult>(details).Model);
+                Assert.Equal((row.CasualRequestCode, row.SectionCode), (shown.CasualRequestCode, shown.SectionCode));
+            }
         }
     }
 }
