@@ -19,7 +19,8 @@
 //   mission place, a time sheet request's cost center and lists, the approved vacation requests of an air ticket request,
 //   a section's and a position's budgeted posts and active employees (BLL.WorkFlow.BudgetRepository, Position.BudgetNumber);
 // - the HR financial payment types (Attendance FinancialPaymentHrRequest/GetFinancialPaymentTypeRelatedForHr: the HR financial
-//   payment request form's list) are the branch table WF_FinancialPaymentType's rows.
+//   payment request form's list) are the branch table WF_FinancialPaymentType's rows, where the type screen
+//   (Workflow/FinancialPaymentType) lists, adds, edits and deletes them (Store.Tables.cs).
 // Its answers stand before the generic store's (Store.cs); null leaves the route to it.
 using System;
 using System.Collections.Generic;
@@ -40,6 +41,8 @@ namespace WebApi
             string connectionString, Languages language)
         {
             string key = keys.Values.FirstOrDefault();
+            if (connectionString != null && route.Family == "Workflow/FinancialPaymentType")
+                return Table(route, route.IdProperties, scope, keys, body, connectionString, "FinancialPaymentTypeModel", "WF_FinancialPaymentType");
             switch (route.Family + "/" + route.Action)
             {
                 case "ERP/Topic/GetTopicByMeetingCode":
