@@ -427,7 +427,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             else
             {
-                model = new SendEmailSetupModel();
+                model = new SendEmailSetupModel { AutoApprovalRequest = false };
             }
             model.RequestTypeId = requestTypeId;
 
