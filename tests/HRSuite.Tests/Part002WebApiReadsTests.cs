@@ -30,7 +30,7 @@ namespace HRSuite.Tests
     /// branch database (SSTBranch on the SQL Server replacement): a meeting's own topics and members, the appraisal's section
     /// relationships, the bonus types read as a list and as a page, the employees' other tracks (and the monthly effects track
     /// lookups that read them with the employee), the add forms' combined lookups and the HR financial payment types (a request filed
-    /// with a payment line of one, opened again for edit); an item card's own units and default unit and the cards of the nature searched (and the card and unit read by key through the workflow API), a different value's conditions, the
+    /// with a payment line of one, opened again for edit; a type saved on the type screen among them); an item card's own units and default unit and the cards of the nature searched (and the card and unit read by key through the workflow API), a different value's conditions, the
     /// combined vacations on the bridge (the stand-in's one rule of selection by key, query and search, in the caller's type). Through the controllers the
     /// screens use, the user admin in the session; values are unique per run.
     /// </summary>
@@ -276,6 +276,17 @@ namespace HRSuite.Tests
             var edit = (ApiMasterRequestsModel)Assert.IsType<PartialViewResult>(OnSite(() => Open(new FinancialPaymentHrRequestController(WorkFlow())).Save(code))).Model;
             var line = Assert.Single(edit.FinancialPaymentHrRequestNavigations.FinancialPaymentHrRequestDetails);
             Assert.Equal((type, 7), (line.FinancialPaymentTypeCode.Value, line.CostCenterCode.Value));
+        }
+
+        [Fact]
+        public void AFinancialPaymentTypeSavedThroughItsScreensControllerIsAmongTheHrRequestsPaymentTypes()
+        {
+            string name = "Payment type " + Unique;
+            var type = new Models.WorkFlow.FinancialPaymentTypeModel { Name = name, Arabic_Name = name };
+            Assert.Equal(true, Field(OnSite(() => Open(new FinancialPaymentTypeController(WorkFlow())).Save(type)), "Success"));
+
+            var form = Assert.IsType<PartialViewResult>(OnSite(() => Open(new FinancialPaymentHrRequestController(WorkFlow())).Save((int?)null)));
+            Assert.Contains((List<Models.WorkFlow.FinancialPaymentTypeModel>)form.ViewBag.FinancialPaymentTypes, p => p.Name == name);
         }
 
         [Fact]
