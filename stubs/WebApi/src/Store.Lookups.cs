@@ -19,8 +19,9 @@
 //   mission place, a time sheet request's cost center and lists, the approved vacation requests of an air ticket request,
 //   a section's and a position's budgeted posts and active employees (BLL.WorkFlow.BudgetRepository, Position.BudgetNumber);
 // - the HR financial payment types (Attendance FinancialPaymentHrRequest/GetFinancialPaymentTypeRelatedForHr: the HR financial
-//   payment request form's list) are the branch table WF_FinancialPaymentType's rows, where the type screen
-//   (Workflow/FinancialPaymentType) lists, adds, edits and deletes them (Store.Tables.cs).
+//   payment request form's list; Workflow FinancialPaymentHrRequest/GetFinancialPaymentType: its sign form's) are the branch
+//   table WF_FinancialPaymentType's rows, where the type screen (Workflow/FinancialPaymentType) lists, adds, edits and deletes
+//   them (Store.Tables.cs).
 // Its answers stand before the generic store's (Store.cs); null leaves the route to it.
 using System;
 using System.Collections.Generic;
@@ -86,6 +87,7 @@ namespace WebApi
                 case "MainAPI/AirTicketRequest/GetVacationsAndAirlineEmplyee" when body is JObject search:
                     return ApprovedVacations(scope, search);
                 case "Attendance/FinancialPaymentHrRequest/GetFinancialPaymentTypeRelatedForHr" when connectionString != null:
+                case "Workflow/FinancialPaymentHrRequest/GetFinancialPaymentType" when connectionString != null:
                     using (var connection = new SqlConnection(connectionString))
                         return JArray.FromObject(connection.Query<Models.WorkFlow.FinancialPaymentTypeModel>(
                             "SELECT FinancialPaymentTypeCode, Name, Arabic_Name FROM WF_FinancialPaymentType ORDER BY FinancialPaymentTypeCode")).ToString(Formatting());
