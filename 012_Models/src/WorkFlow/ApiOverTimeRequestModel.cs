@@ -8,5 +8,12 @@ namespace Models.WorkFlow
     public partial class ApiOverTimeRequestModel
     {
         public int? OverTimeRequestId { get; set; }
+        // what the request asks, under the branch model's names (OverTimeRequestModel); hours and minutes as the API's list reads them
+        public DateTime? RequestDate { get; set; }
+        public TimeSpan? TimeFrom { get; set; }
+        public TimeSpan? TimeTo { get; set; }
+        public bool IsNextDay { get; set; }
+        public int? HoursCount { get; set; }
+        public int? MinutesCount { get; set; }
     }
 }
