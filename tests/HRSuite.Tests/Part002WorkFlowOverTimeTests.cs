@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Web;
 using System.Web.Mvc;
@@ -14,12 +15,15 @@ using Models.WorkFlow;
 using Newtonsoft.Json.Linq;
 using SST.Integration;
 using Xunit;
+using static HRSuite.Tests.JsonAnswer;
+using static HRSuite.Tests.OnRequest;
 
 namespace HRSuite.Tests
 {
     /// <summary>
     /// The overtime, group overtime and closing exceptions screens, called as MVC calls them with a
-    /// signed-in user in the session; the web API is a listener on 127.0.0.1.
+    /// signed-in user in the session; the web API is a listener on 127.0.0.1, or the web API stand-in (127.0.0.1:8090) with the
+    /// SQL Server replacement where a request is filed.
     /// </summary>
     [Collection("HttpContext")]
     public class Part002WorkFlowOverTimeTests
@@ -100,6 +104,36 @@ namespace HRSuite.Tests
             var data = JObject.FromObject(((JsonResult)controller.Save(model)).Data);
             Assert.False((bool)data["flag"]);
             Assert.Equal(ValidationMessageRes.SelectAnotherOption, (string)data["message"]);
+        }
+
+        [Fact]
+        public void AnOvertimeApiRequestFiledWithADateAndTimesReadsThemBack()
+        {
+            // admin on the branch database and the web API stand-in (127.0.0.1:8090): the request goes on the type's default track
+            const string branch = "Data Source=127.0.0.1,1433;Initial Catalog=SSTBranch;User ID=sa;Password=;MultipleActiveResultSets=true";
+            var user = User(ClientApi.Attendance, "http://127.0.0.1:8090/Attendance");
+            user.UserCode = 1;
+            user.SelectedBranch = new BranchModel { BranchId = 1, BranchAppConnection = branch };
+            OverTimeRequestApiController Controller()
+            {
+                SignedIn.Begin("overtime", user, branch);
+                return SignedIn.Open(new OverTimeRequestApiController(new ApiWorkFlowService(new IntegrationManager(), null)));
+            }
+            int employee = 800000 + new Random().Next(99999);
+            var date = new DateTime(2026, 3, 14).AddDays(employee % 300);
+
+            var saved = OnSite(() => Controller().Save(new ApiOverTimeRequestModel { EmployeeId = employee, RequestDate = date,
+                TimeFrom = new TimeSpan(22, 15, 0), TimeTo = new TimeSpan(1, 0, 0), IsNextDay = true, HoursCount = 2, MinutesCount = 45 }));
+            Assert.Equal(true, Field(saved, "status"));
+
+            var row = Assert.Single(Rows<OverTimeRequestGridModel>(OnSite(() => Controller().OverTimeRequest_Read(All, new RequestSearch()))), r => r.EmployeeId == employee);
+            Assert.Equal(date, row.RequestDate);
+            Assert.Equal(2, row.HoursCount);
+            Assert.Equal(45, row.MinutesCount);
+            var details = (ApiOverTimeRequestModel)Assert.IsType<ViewResult>(OnSite(() => Controller().Details(row.OverTimeRequestId.Value))).Model;
+            Assert.Equal(new TimeSpan(22, 15, 0), details.TimeFrom);
+            Assert.Equal(new TimeSpan(1, 0, 0), details.TimeTo);
+            Assert.True(details.IsNextDay);
         }
     }
 }
