@@ -8,5 +8,7 @@ namespace Models.WorkFlow
     public partial class CompensationAllowanceTypesModel
     {
         public int? CompensationAllowanceTypeCode { get; set; }
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
     }
 }

@@ -4,5 +4,7 @@ namespace Models.WorkFlow
     public partial class LetterAuthorityModel
     {
         public int? LetterAuthorityCode { get; set; }
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
     }
 }

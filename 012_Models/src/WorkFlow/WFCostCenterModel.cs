@@ -8,5 +8,7 @@ namespace Models.WorkFlow
     public partial class WFCostCenterModel
     {
         public int? CostCenterCode { get; set; }
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
     }
 }

@@ -4,5 +4,7 @@ namespace Models.WorkFlow
     public partial class letterTypeModel
     {
         public int? letterTypeCode { get; set; }
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
     }
 }
