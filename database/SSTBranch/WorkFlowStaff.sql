@@ -498,12 +498,13 @@ SELECT v.Id, v.NameAr, v.NameEn, N'Index', v.Screen, N'WorkFlow', 1 FROM (VALUES
     (45, N'طلب تسجيل في التأمين الطبي', N'Medical insurance registration request', N'MedicalInsuranceRegisterRequestSignature'),
     (46, N'طلب صيانة', N'Maintenance request', N'MaintenanceRequestSignature'),
     (47, N'طلب ميزانية قوى عاملة', N'Manpower budget request', N'ManpowerBudgetRequestSignature'),
-    (48, N'طلب طباعة بطاقة عمل', N'Business card printing request', N'PrintBusinessCardRequestSignature'),
+    (48, N'طلب استفسار طبي', N'Medical inquiry request', N'MedicalInquiryRequestSignature'),
     (53, N'طلب تعيين مرشح', N'Candidate hiring request', N'HireCandidateRequestSignature'),
     (54, N'طلب وظيفة جديدة', N'New job request', N'NewJobRequestSignature'),
     (56, N'طلب مشتريات موحد', N'Consolidated purchases request', N'ConslidatedPurchasesRequestSignature'),
     (59, N'طلب تكليف', N'Assignment request', N'AssignmentRequestSignature'),
     (60, N'طلب تجديد عقد', N'Contract renewal request', N'RenewContractRequestSignature'),
+    (63, N'طلب طباعة بطاقة عمل', N'Business card printing request', N'PrintBusinessCardRequestSignature'),
     (68, N'طلب تعويض مصروفات', N'Reimbursement request', N'ReimbursementRequestSignature'),
     (75, N'طلب ابتعاث', N'Scholarship request', N'ScholarshipRequestSignature'),
     (77, N'طلب رعاية اجتماعية', N'Social care request', N'SocialCareRequestSignature'),
@@ -520,12 +521,12 @@ GO
 SET IDENTITY_INSERT WF_RequestType OFF
 GO
 INSERT INTO WF_Track (TrackName, TrackNameEn, RequestTypeId, IsDefault)
-SELECT N'المسار الافتراضي', N'Default track', v.Id, 1 FROM (VALUES (23), (82), (100), (14), (15), (24), (33), (37), (42), (43), (44), (45), (46), (47), (48), (53), (54), (56), (59), (60), (68), (75), (77), (86), (88), (109), (111), (112), (113), (116), (19), (26), (29), (30), (49), (69), (108), (110)) AS v (Id)
+SELECT N'المسار الافتراضي', N'Default track', v.Id, 1 FROM (VALUES (23), (82), (100), (14), (15), (24), (33), (37), (42), (43), (44), (45), (46), (47), (48), (53), (54), (56), (59), (60), (63), (68), (75), (77), (86), (88), (109), (111), (112), (113), (116), (19), (26), (29), (30), (49), (69), (108), (110)) AS v (Id)
 WHERE NOT EXISTS (SELECT 1 FROM WF_Track t WHERE t.RequestTypeId = v.Id AND t.IsDefault = 1)
 GO
 INSERT INTO WF_TrackDetail (TrackId, StepNumber, UserId)
 SELECT t.TrackId, 1, 1 FROM WF_Track t
-WHERE t.IsDefault = 1 AND t.RequestTypeId IN (23, 82, 100, 14, 15, 24, 33, 37, 42, 43, 44, 45, 46, 47, 48, 53, 54, 56, 59, 60, 68, 75, 77, 86, 88, 109, 111, 112, 113, 116, 19, 26, 29, 30, 49, 69, 108, 110) AND NOT EXISTS (SELECT 1 FROM WF_TrackDetail d WHERE d.TrackId = t.TrackId)
+WHERE t.IsDefault = 1 AND t.RequestTypeId IN (23, 82, 100, 14, 15, 24, 33, 37, 42, 43, 44, 45, 46, 47, 48, 53, 54, 56, 59, 60, 63, 68, 75, 77, 86, 88, 109, 111, 112, 113, 116, 19, 26, 29, 30, 49, 69, 108, 110) AND NOT EXISTS (SELECT 1 FROM WF_TrackDetail d WHERE d.TrackId = t.TrackId)
 GO
 
 INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode, DescriptionAr, DescriptionEn)
@@ -593,17 +594,17 @@ GO
 
 -- The request forms that read the requester's track from the branch database, themselves or through the web API
 -- stand-in (resignation 7 and its disclaimer 31, loan 9, promotion 10, penalty 13, new employees 16, scholarship and maintenance 46,
--- manpower budget 47, business cards 48, hire candidate 53, purchases 67, reimbursement 68, requisition forms 71, target
+-- manpower budget 47, hire candidate 53, business cards 63, purchases 67, reimbursement 68, requisition forms 71, target
 -- 81, consolidated purchases 115), open on the requester's track or the type's default one: each gets a default track of
 -- one step signed by the user admin, and the employee of the user admin (EmployeeCode 1) is put on the types that take
 -- no default (as WFAcademic.sql does for the academic requests).
 INSERT INTO WF_Track (TrackName, TrackNameEn, RequestTypeId, IsDefault)
-SELECT N'المسار الافتراضي', N'Default track', v.Id, 1 FROM (VALUES (7), (9), (10), (13), (16), (31), (46), (47), (48), (53), (67), (68), (71), (81), (115)) AS v (Id)
+SELECT N'المسار الافتراضي', N'Default track', v.Id, 1 FROM (VALUES (7), (9), (10), (13), (16), (31), (46), (47), (53), (63), (67), (68), (71), (81), (115)) AS v (Id)
 WHERE NOT EXISTS (SELECT 1 FROM WF_Track t WHERE t.RequestTypeId = v.Id AND t.IsDefault = 1)
 GO
 INSERT INTO WF_TrackDetail (TrackId, StepNumber, UserId)
 SELECT t.TrackId, 1, 1 FROM WF_Track t
-WHERE t.IsDefault = 1 AND t.RequestTypeId IN (7, 9, 10, 13, 16, 31, 46, 47, 48, 53, 67, 68, 71, 81, 115)
+WHERE t.IsDefault = 1 AND t.RequestTypeId IN (7, 9, 10, 13, 16, 31, 46, 47, 53, 63, 67, 68, 71, 81, 115)
     AND NOT EXISTS (SELECT 1 FROM WF_TrackDetail d WHERE d.TrackId = t.TrackId)
 GO
 INSERT INTO WF_EmployeeTrack (EmployeeCode, RequestTypeId, TrackId)

@@ -33,7 +33,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         private readonly IApiWorkFlowService _apiWorkFlowService;
 
         private const RequestType RequestTypeEnum = RequestType.PrintBusinessCardRequest;
-        private const int RequestTypeInt = 48;
+        private const int RequestTypeInt = (int)RequestTypeEnum;
         public PrintBusinessCardRequestController(IApiWorkFlowService apiWorkFlowService)
         {
             _apiWorkFlowService = apiWorkFlowService;

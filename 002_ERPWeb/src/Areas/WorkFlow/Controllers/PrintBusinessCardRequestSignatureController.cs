@@ -23,12 +23,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
     using Models = global::Models;
     public class PrintBusinessCardRequestSignatureController : WorkFlowBaseController
     {
-        /// <summary>
-        /// The enum constant is defined through the int constant, so both always name the same
-        /// request type.
-        /// </summary>
-        private const RequestType RequestTypeEnum = (RequestType)RequestTypeInt;
-        private const int RequestTypeInt = 48;
+        private const RequestType RequestTypeEnum = RequestType.PrintBusinessCardRequest;
+        private const int RequestTypeInt = (int)RequestTypeEnum;
 
         /// <summary>
         /// Peek reads without marking the entry for removal, so the flag survives past the next
