@@ -274,6 +274,23 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void TheBusinessCardSignatureScreenListsItsRequestAndNoMedicalInquiry()
+        {
+            var service = new ApiWorkFlowService(new IntegrationManager(), null);
+            var tag = Guid.NewGuid().ToString("N");
+            var card = OnSite(() => Open(new PrintBusinessCardRequestController(service)).Save(new ApiMasterRequestsModel
+                { EmployeeCode = 1, CreatedBy = 1, RequestDate = DateTime.Today, Notes = "card " + tag }));
+            Assert.True(true.Equals(Field(card, "status")), (string)Field(card, "message"));
+            var inquiry = OnSite(() => Open(new MedicalInquiryRequestController(service)).Save(new ApiMasterRequestsModel
+                { EmployeeCode = 1, CreatedBy = 1, RequestDate = DateTime.Today, Notes = "inquiry " + tag }));
+            Assert.True(true.Equals(Field(inquiry, "IsSuccessful")), (string)Field(inquiry, "message"));
+
+            // the medical inquiry request (48) is its own screen's to sign
+            var list = Open(new PrintBusinessCardRequestSignatureController(service)).PrintBusinessCardRequestSignature_Read(All, new RequestSearch()).Result;
+            Assert.Equal(new[] { "card " + tag }, Rows<ApiMasterRequestsSignatureModel>(list).Select(p => p.MasterRequestCodeNavigation?.Notes).Where(n => n?.EndsWith(tag) == true));
+        }
+
+        [Fact]
         public void ACasualRequestsDetailsShowTheRequestAsked()
         {
             var service = new ApiWorkFlowService(new IntegrationManager(), null);
