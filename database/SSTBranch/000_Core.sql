@@ -729,7 +729,8 @@ CREATE TABLE WF_RequestType (
     SenderUserName NVARCHAR(200) NULL,
     SenderName NVARCHAR(200) NULL,
     SenderPort INT NULL,
-    IsEnableSSL BIT NOT NULL DEFAULT 0
+    IsEnableSSL BIT NOT NULL DEFAULT 0,
+    RequestTypeGroupCode INT NULL
 )
 GO
 

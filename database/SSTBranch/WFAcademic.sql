@@ -91,7 +91,7 @@ CREATE TABLE WF_EmployeeTrack (
     EmployeeCode INT NULL,
     UserId INT NULL,
     RequestTypeId INT NOT NULL,
-    TrackId INT NOT NULL
+    TrackId INT NULL
 )
 GO
 

@@ -31,7 +31,7 @@ CREATE TABLE WF_SendEmailSetup (
     RequestTypeId INT NOT NULL,
     FLevelFromHourCount INT NULL,
     FLevelToHourCount INT NULL,
-    FLevelHoursRepeatReminder INT NULL,
+    FLevelHoursRepeatReminder NVARCHAR(1000) NULL,
     FLevelCC NVARCHAR(1000) NULL,
     FLevelBcc NVARCHAR(1000) NULL,
     ToUpLevelUserTypeCode INT NULL,
@@ -56,7 +56,7 @@ CREATE TABLE WF_OtherEmployeeTrack (
     EmployeeCode INT NULL,
     RequestTypeId INT NOT NULL,
     OtherCode INT NULL,
-    TrackId INT NOT NULL
+    TrackId INT NULL
 )
 GO
 
@@ -354,6 +354,14 @@ SELECT 34, N'طلب عمل إضافي للموظفين', N'Employees overtime re
 WHERE NOT EXISTS (SELECT 1 FROM WF_RequestType r WHERE r.RequestTypeId = 34)
 GO
 SET IDENTITY_INSERT WF_RequestType OFF
+GO
+
+-- Two request type groups the employees' track screens offer: the time requests above and the academic requests (WFAcademic.sql).
+INSERT INTO WF_RequestTypeGroup (RequestTypeGroupCode, Name, Arabic_Name) VALUES (1, N'Time requests', N'طلبات الوقت'), (2, N'Academic requests', N'الطلبات الأكاديمية')
+GO
+UPDATE WF_RequestType SET RequestTypeGroupCode = 1 WHERE RequestTypeId IN (2, 3, 6, 11, 18, 20, 21, 22, 34, 55)
+GO
+UPDATE WF_RequestType SET RequestTypeGroupCode = 2 WHERE IsMasterRequest = 1
 GO
 
 -- The track's flag for requests over the section's budget (the employees' tracks list shows it).

@@ -14,6 +14,12 @@
 //   fill an empty track), a track -1 meaning none; a request screen reads the employee's track of a type and other code
 //   (GetOtherEmployeeTrack: his row of them, else his track of the type, else the type's default one, WF_Track) with the
 //   employee (EmployeeInfo, branch database), as the approval chain's track reads answer them;
+// - the employees' tracks (ERP/WfEmployeeTrack) are WF_EmployeeTrack's rows (Store.Tables.cs: the list, a delete), which the approval chain
+//   files an employee's requests on, saved by the rules of the branch screen (EmployeeTrackController, BLL.WorkFlow.EmployeeTrackRepository):
+//   a save with no track, a new employee who has tracks already and a section with nobody are refused with its messages, a track -1 is none;
+//   by section, each employee the search finds gets the rows (statusId 0 add, 1 add or replace, 2 add or fill an empty track); the save
+//   form and the group's rows list the request types (of the group) with the employee's tracks, the groups of WF_RequestTypeGroup (also
+//   ERP/RequestType GetSubContractGroupsAll), and a request type offers its tracks of WF_Track;
 // - the add forms' combined lookups: the last closed payroll period (Attendance FingerPrintRequest/GetMonthsAndYear,
 //   branch table Closing), the sections, positions and budgets of a casual request, the salary bands and levels of a
 //   mission place, a time sheet request's cost center and lists, the approved vacation requests of an air ticket request,
@@ -30,7 +36,9 @@ using System.Data.SqlClient;
 using System.Linq;
 using BLL.Common;
 using Dapper;
+using Models.AdminComm.Resources;
 using Models.Base;
+using Models.Personal;
 using Newtonsoft.Json.Linq;
 
 namespace WebApi
@@ -44,6 +52,9 @@ namespace WebApi
             string key = keys.Values.FirstOrDefault();
             if (connectionString != null && route.Family == "Workflow/FinancialPaymentType")
                 return Table(route, route.IdProperties, scope, keys, body, connectionString, "FinancialPaymentTypeModel", "WF_FinancialPaymentType");
+            if (connectionString != null && route.Family == "ERP/WfEmployeeTrack")
+                return EmployeeTracks(route, key, query, body, connectionString, language)
+                    ?? Table(route, route.IdProperties, scope, keys, body, connectionString, "ApiEmployeeTrackModel", "WF_EmployeeTrack");
             switch (route.Family + "/" + route.Action)
             {
                 case "ERP/Topic/GetTopicByMeetingCode":
@@ -71,6 +82,8 @@ namespace WebApi
                 case "ERP/WfOtherEmployeeTrack/CheckEmployeesHaveTrack" when connectionString != null:
                     var employees = SectionEmployees(connectionString, (Get(body as JObject, "SectionCode") as JArray)?.Select(p => (string)p).ToList());
                     return OtherTracks(scope).Items.Any(p => employees.Contains((int?)Get(p.Data, "EmployeeId") ?? 0)) ? "true" : "false";
+                case "ERP/RequestType/GetSubContractGroupsAll" when connectionString != null:
+                    return JArray.FromObject(new BLL.WorkFlow.RequestTypeRepository(connectionString, language).GetRequestTypesGroupsAll()).ToString(Formatting());
                 case "Attendance/FingerPrintRequest/GetMonthsAndYear" when connectionString != null:
                     return LastClosing(connectionString, language);
                 case "MainAPI/CasualRequest/GetSectionandPositionsAndBudget" when connectionString != null:
@@ -216,6 +229,86 @@ namespace WebApi
                     old["TrackId"] = track;
                     old["TrackName"] = connectionString == null || track == null ? null : TrackName(connectionString, track.Value, language);
                     results.Add(true);
+                }
+            return results.ToString(Formatting());
+        }
+
+        /// <summary>The employees' tracks by the branch screen's rules (EmployeeTrackController, BLL.WorkFlow.EmployeeTrackRepository); null where
+        /// the rows of WF_EmployeeTrack answer (the list, a delete: Store.Tables.cs).</summary>
+        private static string EmployeeTracks(Route route, string key, NameValueCollection query, JToken body, string connectionString, Languages language)
+        {
+            var tracks = new BLL.WorkFlow.EmployeeTrackRepository(connectionString, language);
+            var search = (Get(body as JObject, "EmpSearch") as JObject)?.ToObject<EmployeeSearch>();
+            switch (route.Action)
+            {
+                case "GetTrackByRequestType":
+                    return JArray.FromObject(tracks.GetLstTrackByRequestType(int.TryParse(key, out int type) ? type : 0)).ToString(Formatting());
+                case "CheckEmployeesHaveTrack" when search != null:
+                    return tracks.AreThereEmployeesAssignedToTracks(search, Get((JObject)body, "RequestTypes")?.ToObject<List<int>>()) ? "true" : "false";
+                case "GetForSave":
+                case "RequestTypesDetails":
+                case "RequestTypesForSectionsDetails":
+                    return EmployeeTracksForSave(query["id"], query["requestTypeGroupCode"], connectionString, language);
+                case "SaveTrack" when body is JArray rows:
+                    return SaveEmployeeTracks(tracks, rows, null, connectionString, language);
+                case "SaveBySection" when search != null:
+                    return SaveEmployeeTracks(tracks, Get((JObject)body, "employeeTracks") as JArray, search, connectionString, language, (int?)Get((JObject)body, "statusId") ?? 0);
+                default:
+                    return null;
+            }
+        }
+
+        /// <summary>The request types (the group's, else every active one), each with the employee's track of it (none: a new employee's), his first
+        /// row, name and organisation, and the request type groups, as the branch screen's Save and RequestTypesDetails show them.</summary>
+        private static string EmployeeTracksForSave(string id, string group, string connectionString, Languages language)
+        {
+            var types = new BLL.WorkFlow.RequestTypeRepository(connectionString, language);
+            int.TryParse(id, out int employee);
+            var own = new BLL.WorkFlow.EmployeeTrackRepository(connectionString, language).GetByEmployeeId(employee);
+            var info = own.Count == 0 ? null : new BLL.Personal.EmployeeRepository(connectionString, language).GetHirarchyEmployeeInfo(employee);
+            return new JObject
+            {
+                ["EmployeeTrack"] = own.Count == 0 ? new JObject() : JObject.FromObject(own[0]),
+                ["EmployeeName"] = language == Languages.Arabic ? info?.Arabic_Name : info?.Name,
+                ["DivisionCode"] = info?.DivisionCode,
+                ["DepartmentCode"] = info?.DepartmentCode,
+                ["SectionCode"] = info?.SectionCode,
+                ["EmployeeTrackDetails"] = new JArray((int.TryParse(group, out int code) ? types.GetAllActiveTypesByGroups(code) : types.GetAllActiveTypes()).Select(t =>
+                    own.FirstOrDefault(p => p.RequestTypeId == t.RequestTypeId) is Models.WorkFlow.EmployeeTrackModel row ? JObject.FromObject(row) : new JObject { ["RequestTypeId"] = t.RequestTypeId })),
+                ["RequestTypesGroups"] = JArray.FromObject(types.GetRequestTypesGroups())
+            }.ToString(Formatting());
+        }
+
+        /// <summary>Saves the tracks posted (a track -1: none) for the employee the rows name, or for each employee the search finds (by section), refused
+        /// when no row has a track, a new employee's (isAdd) when he has tracks already, by section when it finds nobody; a row of a request type is
+        /// added (status 0: an add), else replaced (1: an edit) or given the track where it has none (2). One true per row saved.</summary>
+        private static string SaveEmployeeTracks(BLL.WorkFlow.EmployeeTrackRepository tracks, JArray posted, EmployeeSearch search, string connectionString,
+            Languages language, int status = 0)
+        {
+            var rows = (posted ?? new JArray()).OfType<JObject>().ToList();
+            if (rows.Count == 0 || rows.All(p => (int?)Get(p, "TrackId") == -1))
+                throw new ChainRefusal(EmployeeTrackRes.EnterTrack);
+            var employees = search == null ? new List<int> { (int?)Get(rows[0], "EmployeeCode") ?? 0 }
+                : new BLL.Personal.EmployeeRepository(connectionString, language).GetEmployeesByHierarchy(search).Select(p => p.EmployeeCode).ToList();
+            if (search == null)
+                status = (bool?)Get(rows[0], "isAdd") == true ? 0 : 1;
+            if (search == null && status == 0 && tracks.AreSectionEmployeesAssignedToTrack(employees.Cast<int?>().ToList()))
+                throw new ChainRefusal(EmployeeTrackRes.EmployeeHasTrack);
+            if (employees.Count == 0)
+                throw new ChainRefusal(EmployeeTrackRes.NoEmployeesInSection);
+            var results = new JArray();
+            foreach (int employee in employees)
+                foreach (var row in rows)
+                {
+                    int? track = (int?)Get(row, "TrackId");
+                    var model = new Models.WorkFlow.EmployeeTrackModel { EmployeeCode = employee, RequestTypeId = (int?)Get(row, "RequestTypeId") ?? 0, TrackId = track == -1 ? null : track };
+                    var old = status == 0 ? null : tracks.GetTrackByEmployeeAndRequest(employee, model.RequestTypeId);
+                    bool kept = status == 2 && old?.TrackId != null;
+                    if (old == null)
+                        tracks.Add(model);
+                    else if (!kept)
+                        tracks.Edit(model);
+                    results.Add(kept || tracks.OperationResult > 0);
                 }
             return results.ToString(Formatting());
         }

@@ -3,9 +3,10 @@
 // FingerAreaProjects, which the finger areas' upload checks the projects' codes in; Recruitment/RecruitJob's online columns:
 // RecruitJobOnlineColumnModel, table RecruitJobOnlineColumn, which the job search reads), or in the table given (Workflow/
 // FinancialPaymentType: FinancialPaymentTypeModel, table WF_FinancialPaymentType, whose types the HR financial payment request
-// offers, Store.Lookups.cs): its rows, in the model's columns the table has, are
+// offers; ERP/WfEmployeeTrack: ApiEmployeeTrackModel, table WF_EmployeeTrack, the employees' tracks the approval chain files
+// requests on; Store.Lookups.cs): its rows, in the model's columns the table has, are
 // the family's items of the model for every read (selected and shaped by the generic rule, Store.Select.cs); a save of the model
-// adds a row (its key, the model's name + Code, from the table) or, keyed, edits the columns it carries, a list naming one parent
+// adds a row (its key, the table's first column, from the table) or, keyed, edits the columns it carries, a list naming one parent
 // (Store.cs, ParentOf) takes the place of the parent's rows, and a delete removes the row. Other posts (the projects' file
 // uploads) are left to the generic store. Null leaves the route to it.
 using System;
@@ -22,14 +23,15 @@ namespace WebApi
         /// <summary>The family's rows of the table its model names, written first where the request saves or deletes one; null where the generic store answers.</summary>
         private string Table(Route route, string[] ids, string scope, Dictionary<string, string> keys, JToken body, string connectionString, string model, string table = null)
         {
-            string name = model.Substring(0, model.Length - "Model".Length), key = name + "Code", code = keys.Values.FirstOrDefault();
-            table = table ?? name;
+            string code = keys.Values.FirstOrDefault();
+            table = table ?? model.Substring(0, model.Length - "Model".Length);
             var family = _families[scope + "|" + route.Family];
             using (var connection = new SqlConnection(connectionString))
             {
                 List<string> kept;
                 using (var reader = connection.ExecuteReader("SELECT TOP 0 * FROM " + table))
                     kept = Enumerable.Range(0, reader.FieldCount).Select(reader.GetName).ToList();
+                string key = kept[0];
                 var columns = PropertyInfosOf(model).Where(p => p.Name != key && (p.PropertyType.IsValueType || p.PropertyType == typeof(string))
                     && kept.Contains(p.Name, StringComparer.OrdinalIgnoreCase)).Select(p => p.Name).ToList();
                 int changed = -1;

@@ -360,12 +360,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 var status = response.IsSucceded;
                 var message = response.Message;
 
-                if (lstResults.All(p => p))
+                if (lstResults?.All(p => p) == true)
                 {
                     status = true;
                     message = string.IsNullOrEmpty(message) ? ValidationMessageRes.SaveSuccess : message;
                 }
-                else if (lstResults.Any(p => p))
+                else if (lstResults?.Any(p => p) == true)
                 {
                     status = true;
                     message = string.IsNullOrEmpty(message) ? ValidationMessageRes.SaveSuccessWithErrorinSomeRows : message;
