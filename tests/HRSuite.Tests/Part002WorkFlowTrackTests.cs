@@ -23,7 +23,8 @@ namespace HRSuite.Tests
 {
     /// <summary>
     /// The workflow screens of signature management, air ticket signatures and follow requests of 002, called as MVC calls them
-    /// with a signed-in user in the session; the workflow web API is a listener on 127.0.0.1.
+    /// with a signed-in user in the session; the workflow web API is a listener on 127.0.0.1 or the stand-in (request types, tracks,
+    /// employees' tracks: the branch database's tables the approval chain reads).
     /// </summary>
     [Collection("HttpContext")]
     public class Part002WorkFlowTrackTests
@@ -193,6 +194,21 @@ namespace HRSuite.Tests
             Assert.Equal(true, Member(Assert.IsType<JsonResult>(signed).Data, "IsSuccess"));
             Assert.Empty(listed());
             Assert.Equal(1, OnSite(() => new ApiWorkFlowService(new IntegrationManager(), null).GetFingerPrintRequest(row.FingerPrintRequestId)).Response.DepartmentApproval);
+        }
+
+        [Fact]
+        public void AnEmployeePutOnATrackOnTheApiEmployeeTrackScreenIsOnItForHisNextRequest()
+        {
+            int track;
+            using (var connection = new SqlConnection(Branch))
+                track = connection.ExecuteScalar<int>("INSERT INTO WF_Track (TrackName, TrackNameEn, RequestTypeId, IsOrdered, IsDefault) VALUES (@name, @name, 1, 1, 0); " +
+                    "SELECT CAST(SCOPE_IDENTITY() AS INT)", new { name = "employee track " + Guid.NewGuid().ToString("N").Substring(0, 8) });
+            var tracks = new List<ApiEmployeeTrackModel> { new ApiEmployeeTrackModel { EmployeeCode = 3, RequestTypeId = 1, TrackId = track } };
+
+            var saved = OpenAdmin(new EmployeeTrackApiController(null, new ApiWorkFlowService(new IntegrationManager(), null))).Save(tracks, false, 3).Result;
+
+            Assert.Equal(true, Member(Assert.IsType<JsonResult>(saved).Data, "status"));
+            Assert.Equal(track, new BLL.WorkFlow.EmployeeTrackRepository(Branch, Languages.English).GetEmployeeTrack(3, 1)?.TrackId);
         }
     }
 }
