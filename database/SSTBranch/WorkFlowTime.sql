@@ -301,7 +301,8 @@ CREATE TABLE WF_FingerPrintType (
     Name NVARCHAR(200) NULL,
     Arabic_Name NVARCHAR(200) NULL,
     RequestMaxNumberInMonth INT NULL,
-    RequestMaxNumberPeDay INT NULL
+    RequestMaxNumberPeDay INT NULL,
+    FingerPrintByProject BIT NULL
 )
 GO
 IF OBJECT_ID(N'WF_CompensationAllowanceType', 'U') IS NULL
@@ -318,12 +319,12 @@ CREATE TABLE WF_CompensationAllowanceType (
     DeserveOverTime BIT NOT NULL DEFAULT 0
 )
 GO
--- First data: a fingerprint type (three a month, one a day), a compensation paid as leave by the day (not tied to a
--- vacation type), the factor types (CompensationRequestDayFactorTypes), and default tracks of one step signed by admin
+-- First data: a fingerprint type (three a month, one a day, not a project's), a compensation paid as leave by the day
+-- (not tied to a vacation type), the factor types (CompensationRequestDayFactorTypes), and default tracks of one step signed by admin
 -- for the compensation request (21) and its final approval (22), admin's employee put on the fingerprint track (the
 -- fingerprint form takes no default track).
-INSERT INTO WF_FingerPrintType (Name, Arabic_Name, RequestMaxNumberInMonth, RequestMaxNumberPeDay)
-SELECT N'Forgotten fingerprint', N'نسيان البصمة', 3, 1 WHERE NOT EXISTS (SELECT 1 FROM WF_FingerPrintType)
+INSERT INTO WF_FingerPrintType (Name, Arabic_Name, RequestMaxNumberInMonth, RequestMaxNumberPeDay, FingerPrintByProject)
+SELECT N'Forgotten fingerprint', N'نسيان البصمة', 3, 1, 0 WHERE NOT EXISTS (SELECT 1 FROM WF_FingerPrintType)
 GO
 INSERT INTO WF_CompensationAllowanceType (Name, Arabic_Name, AllowanceType, FactorTypeCode, VacationType, WorkingHourExchangeCode)
 SELECT N'Day of rest leave', N'رصيد عن يوم الراحة', 1, 3, 0, 3 WHERE NOT EXISTS (SELECT 1 FROM WF_CompensationAllowanceType)

@@ -23,7 +23,7 @@ namespace HRSuite.Tests
         private static T Open<T>(T controller) where T : Controller
         {
             var user = new LoggedUser { UserCode = 1, UserName = "admin", IsAdmin = 1, EmployeeCode = 1, LocationCode = 1, UserPrivileges = Enumerable.Range(1, 60000).ToList(),
-                SelectedBranch = new BranchModel { BranchId = 1, BranchCode = 1, ClientCode = 1, BranchAppConnection = Branch }, Client = new ClientModel { ClientCode = 1 } };
+                SelectedBranch = new BranchModel { BranchId = 1, BranchCode = 1, ClientCode = 1, ServerName = "127.0.0.1,1433", DatabaseName = "SSTBranch", BranchAppConnection = Branch }, Client = new ClientModel { ClientCode = 1 } };
             user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.Workflow, ApiUrl = "http://127.0.0.1:8090/Workflow", IsActive = true });
             SignedIn.Begin("workflow-setup", user, Branch);
             return SignedIn.Open(controller, new RouteCollection());
@@ -39,6 +39,20 @@ namespace HRSuite.Tests
                 .Single(c => c.Name == name);
             var form = (WFCostCenterModel)Assert.IsType<ViewResult>(Open(new CostCenterController(new ApiWorkFlowService(new IntegrationManager(), null))).Save(saved.CostCenterCode).Result).Model;
             Assert.Equal("مركز تكلفة", form.Arabic_Name);
+        }
+
+        [Fact]
+        public void AFingerPrintTypeSavedIsTheOneTheRequestReads()
+        {
+            string name = "Fingerprint type " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Answer(true, Open(new FingerPrintTypeController(new ApiWorkFlowService(new IntegrationManager(), null))).Save(
+                new FingerPrintTypeModel { Name = name, Arabic_Name = "نوع بصمة", RequestMaxNumberInMonth = 2, RequestMaxNumberPeDay = 1, FingerPrintByProject = false }).Result);
+
+            var saved = Rows<FingerPrintTypeModel>(Open(new FingerPrintTypeController(new ApiWorkFlowService(new IntegrationManager(), null))).FingerPrintType_Read(All, new QuickSearchModel()).Result)
+                .Single(t => t.Name == name);
+            var read = new BLL.WorkFlow.FingerPrintTypeRepository(Branch, Languages.English).GetById(saved.FingerPrintTypeCode.Value);
+            Assert.Equal(name, read.Name);
+            Assert.Equal(2, read.RequestMaxNumberInMonth);
         }
     }
 }

@@ -27,7 +27,9 @@
 // - the HR financial payment types (Attendance FinancialPaymentHrRequest/GetFinancialPaymentTypeRelatedForHr: the HR financial
 //   payment request form's list; Workflow FinancialPaymentHrRequest/GetFinancialPaymentType: its sign form's) are the branch
 //   table WF_FinancialPaymentType's rows, where the type screen (Workflow/FinancialPaymentType) lists, adds, edits and deletes
-//   them (Store.Tables.cs).
+//   them (Store.Tables.cs); so are the fingerprint types (Workflow/FingerPrintType, WF_FingerPrintType: the fingerprint
+//   request's limits) and the compensation types (Workflow/CompensationAllowanceType, WF_CompensationAllowanceType: the
+//   compensation request's, which its API form reads by its code).
 // Its answers stand before the generic store's (Store.cs); null leaves the route to it.
 using System;
 using System.Collections.Generic;
@@ -45,13 +47,21 @@ namespace WebApi
 {
     public partial class Store
     {
+        /// <summary>The workflow's type families kept in their branch table: the model the type screen saves, the table the request screens read.</summary>
+        private static readonly Dictionary<string, (string Model, string Table)> TypeTables = new Dictionary<string, (string Model, string Table)>
+        {
+            ["Workflow/FinancialPaymentType"] = ("FinancialPaymentTypeModel", "WF_FinancialPaymentType"),
+            ["Workflow/FingerPrintType"] = ("FingerPrintTypeModel", "WF_FingerPrintType"),
+            ["Workflow/CompensationAllowanceType"] = ("CompensationAllowanceTypesModel", "WF_CompensationAllowanceType"),
+        };
+
         /// <summary>The read the backend builds for the route, or null where the generic store answers.</summary>
         private string AnswerLookup(Route route, string scope, Dictionary<string, string> keys, NameValueCollection query, JToken body,
             string connectionString, Languages language)
         {
             string key = keys.Values.FirstOrDefault();
-            if (connectionString != null && route.Family == "Workflow/FinancialPaymentType")
-                return Table(route, route.IdProperties, scope, keys, body, connectionString, "FinancialPaymentTypeModel", "WF_FinancialPaymentType");
+            if (connectionString != null && TypeTables.TryGetValue(route.Family, out var kept))
+                return Table(route, route.IdProperties, scope, keys, body, connectionString, kept.Model, kept.Table);
             if (connectionString != null && route.Family == "ERP/WfEmployeeTrack")
                 return EmployeeTracks(route, key, query, body, connectionString, language)
                     ?? Table(route, route.IdProperties, scope, keys, body, connectionString, "ApiEmployeeTrackModel", "WF_EmployeeTrack");

@@ -3,7 +3,8 @@
 // FingerAreaProjects, which the finger areas' upload checks the projects' codes in; Recruitment/RecruitJob's online columns:
 // RecruitJobOnlineColumnModel, table RecruitJobOnlineColumn, which the job search reads), or in the table given (Workflow/
 // FinancialPaymentType: FinancialPaymentTypeModel, table WF_FinancialPaymentType, whose types the HR financial payment request
-// offers; ERP/WfEmployeeTrack: ApiEmployeeTrackModel, table WF_EmployeeTrack, the employees' tracks the approval chain files
+// offers, and the fingerprint and compensation types, WF_FingerPrintType and WF_CompensationAllowanceType, which their requests
+// read; ERP/WfEmployeeTrack: ApiEmployeeTrackModel, table WF_EmployeeTrack, the employees' tracks the approval chain files
 // requests on; Store.Lookups.cs): its rows, in the model's columns the table has, are
 // the family's items of the model for every read (selected and shaped by the generic rule, Store.Select.cs); a save of the model
 // adds a row (its key, the table's first column, from the table) or, keyed, edits the columns it carries, a list naming one parent
