@@ -444,7 +444,7 @@ namespace WebApi
             foreach (var name in chain.EmployeeHolders)
                 answer[name] = employee == null ? null : JObject.FromObject(employee);
             if (chain.Lookup != null)
-                answer[chain.Lookup[0]] = Items(scope, chain.Lookup[1])
+                answer[chain.Lookup[0]] = (connectionString != null && TypeTables.TryGetValue(chain.Lookup[1], out var kept) ? TableRows(kept.Table, connectionString) : Items(scope, chain.Lookup[1]))
                     .FirstOrDefault(p => Same(Get(p, chain.Lookup[2]), Get(request, chain.Lookup[2])?.ToString()))?.DeepClone();
             // its request type (branch database), with the comments its signature form asks for
             answer["RequestTypeCodeNavigation"] = RequestTypeOf(chain.RequestType == null ? chain.Type : (int?)Get(request, chain.RequestType), connectionString);

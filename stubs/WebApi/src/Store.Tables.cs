@@ -71,6 +71,13 @@ namespace WebApi
             }
         }
 
+        /// <summary>The rows of a branch table (a type the request's details carry, read where no read of its family has been kept yet).</summary>
+        private static List<JObject> TableRows(string table, string connectionString)
+        {
+            using (var connection = new SqlConnection(connectionString))
+                return connection.Query("SELECT * FROM " + table).Cast<IDictionary<string, object>>().Select(p => JObject.FromObject(p)).ToList();
+        }
+
         /// <summary>The values of the columns the item carries (posted).</summary>
         private static DynamicParameters Values(List<string> columns, JObject item, out List<string> posted)
         {
