@@ -27,8 +27,9 @@ namespace HRSuite.Tests
     /// The approval chain of 002's API request screens as the web API stand-in (127.0.0.1:8090) answers it: an academic
     /// award request saved through its controller gets one signature row per step of its track (the branch database's
     /// WF_Track / WF_TrackDetail on the SQL Server replacement), and the signatures given through the signature
-    /// controller move its status. Each test makes its own track, signed by admin; a combined vacation request (Workflow API)
-    /// and a housing and a vehicle request (ERP and Workflow API, signed on the Personal API) go on their types' default tracks of the first data.
+    /// controller move its status. Each test makes its own track, signed by admin; a combined vacation request (Workflow API),
+    /// a compensation request for a day of rest (Workflow API, then its final approval) and a housing and a vehicle request
+    /// (ERP and Workflow API, signed on the Personal API) go on their types' default tracks of the first data.
     /// </summary>
     [Collection("HttpContext")]
     public class Part002ApprovalChainTests
@@ -309,6 +310,36 @@ namespace HRSuite.Tests
                 var shown = Assert.IsType<ApiCasualRequestModel>(Assert.IsType<ViewResult>(details).Model);
                 Assert.Equal((row.CasualRequestCode, row.SectionCode), (shown.CasualRequestCode, shown.SectionCode));
             }
+        }
+
+        [Fact]
+        public void ACompensationRequestForADayOfRestFiledIsListedSignedAndThenFinallySigned()
+        {
+            var service = new ApiWorkFlowService(new IntegrationManager(), null);
+            var day = DateTime.Today.AddDays(10000 + new Random().Next(50000));
+            var filed = Open(new CompensationRequestForADayOfRestApiController(service)).Save(new CompensationRequestForADayOfRestApiModel
+                { EmployeeCode = 1, CreatedBy = 1, RequestDate = day, TrackCode = 0, CompensationAllowanceTypeCode = 1, Reason = "worked the day off" }).Result;
+            Assert.Equal(true, Field(filed, "success"));
+            var request = Rows<CompensationRequestForADayOfRestGridModel>(Open(new CompensationRequestForADayOfRestApiController(service))
+                .CompensationRequestForADayOfRest_Read(All, new RequestSearch()).Result).Single(p => p.RequestDate == day).CompensationRequestForADayOfRestId.Value;
+
+            var waiting = Rows<CompensationRequestForADayOfRestSignatureGridModel>(Open(new CompensationDayOfRestRequestSignatureApiController(service))
+                .CompensationRequestForADayOfRest_Read(All, new RequestSearch(), null).Result).Single(p => p.CompensationRequestForADayOfRestId == request);
+            var signer = Open(new CompensationDayOfRestRequestSignatureApiController(service));
+            Assert.Equal(true, Field(OnSite(() => signer.Save(new List<CompensationRequestForADayOfRestSignatureApiModel> { new CompensationRequestForADayOfRestSignatureApiModel
+                { CompensationRequestForADayOfRestSignatureId = (int)waiting.CompensationRequestForADayOfRestSignatureId, CompensationRequestForADayOfRestId = request, Approved = 1 } })), "success"));
+
+            var final = Rows<CompensationRequestFinalDayRestSignatureGridModel>(Open(new CompensationReqFinalDayRestSignatureApiController(service))
+                .CompensationRequestFinal_Read(All, new RequestSearch(), null).Result).Single(p => p.CompensationRequestForADayOfRestId == request);
+            var finalSigner = Open(new CompensationReqFinalDayRestSignatureApiController(service));
+            Assert.Equal(true, Field(OnSite(() => finalSigner.Save(new List<CompensationRequestFinalDayRestSignatureApiModel> { new CompensationRequestFinalDayRestSignatureApiModel
+                { CompensationRequestFinalDayRestSignatureId = (int)final.CompensationRequestFinalDayRestSignatureId, CompensationRequestForADayOfRestId = request, Approved = 1 } }, false)), "Result"));
+
+            var rows = (List<CompensationRequestFinalDayRestSignatureApiModel>)Assert.IsType<PartialViewResult>(Open(new CompensationRequestForADayOfRestApiController(service))
+                .CompensationRequestFinalForADayOfRestSignatures(request).Result).Model;
+            Assert.Equal((byte)1, Assert.Single(rows).Approved);
+            var details = (CompensationRequestForADayOfRestApiModel)Assert.IsType<ViewResult>(Open(new CompensationRequestForADayOfRestApiController(service)).Details(request).Result).Model;
+            Assert.Equal(new byte[] { 1, 1 }, new[] { details.DepartmentApproval, details.FinalApproval });
         }
     }
 }
