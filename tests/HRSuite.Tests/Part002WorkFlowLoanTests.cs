@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Web;
 using System.Web.Mvc;
@@ -16,6 +17,8 @@ using Models.WorkFlow.Resources;
 using Newtonsoft.Json.Linq;
 using SST.Integration;
 using Xunit;
+using static HRSuite.Tests.JsonAnswer;
+using static HRSuite.Tests.OnRequest;
 
 namespace HRSuite.Tests
 {
@@ -59,6 +62,36 @@ namespace HRSuite.Tests
             var data = JObject.FromObject(result.Data);
             Assert.False((bool)data["Status"]);
             Assert.Equal(ValidationMessageRes.SelectAnotherOption, (string)data["Message"]);
+        }
+
+        [Fact]
+        public void ALoanStepSignedOnTheApiScreenShowsTheDayItWasSignedOnTheRequestsStatus()
+        {
+            // admin (user and employee 1) of the branch database files on his default loan track, whose step he signs; the ERP API
+            // is the web API stand-in (127.0.0.1:8090)
+            const string branch = "Data Source=127.0.0.1,1433;Initial Catalog=SSTBranch;User ID=sa;Password=;MultipleActiveResultSets=true";
+            var user = User("http://127.0.0.1:8090/ERP", (int)WorkFlowPrivileges.EditLoanRequestSignature);
+            user.UserCode = 1;
+            user.EmployeeCode = 1;
+            user.SelectedBranch = new BranchModel { BranchId = 1, ClientCode = 1, ServerName = "127.0.0.1,1433", DatabaseName = "SSTBranch", BranchAppConnection = branch };
+            SignedIn.Begin("loanapi", user, branch);
+
+            var request = SignedIn.Open(new LoanRequestApiController(Service()));
+            var filed = OnSite(() => request.Save(new LoanRequestApiModel { EmployeeId = 1, LoanTypeCode = (int)LoanType.CanLoan, NumberOfInstallments = 3, RequestDate = DateTime.Today, RecordAddBy = 1 }));
+            Assert.Equal(true, Field(filed, "success"));
+            var signatures = SignedIn.Open(new LoanRequestSignatureApiController(Service()));
+            var step = Rows<LoanRequestSignatureGridModel>(OnSite(() => signatures.LoanRequest_Read(All, new RequestSearch(), null))).OrderBy(p => p.LoanRequestId).Last();
+
+            var signature = SignedIn.Open(new LoanRequestSignatureApiController(Service()));
+            var signed = OnSite(() => signature.Save(new List<LoanRequestSignatureApiModel> { new LoanRequestSignatureApiModel
+                { LoanRequestSignatureId = step.LoanRequestSignatureId, LoanRequestId = step.LoanRequestId, StepNumber = step.StepNumber, Approved = (byte)RequestSignatureReply.Approved } }));
+            Assert.Equal(true, Field(signed, "Status"));
+
+            var status = SignedIn.Open(new LoanRequestApiController(Service()));
+            var rows = Assert.IsType<List<LoanRequestSignatureApiModel>>(Assert.IsType<ViewResult>(OnSite(() => status.LoanRequestSignatures(step.LoanRequestId))).Model);
+            var row = rows.Single(p => p.LoanRequestSignatureId == step.LoanRequestSignatureId);
+            Assert.Equal((byte)RequestSignatureReply.Approved, row.Approved);
+            Assert.Equal(DateTime.UtcNow.Date, row.SignatureDate?.Date);
         }
 
         [Fact]

@@ -116,6 +116,7 @@ namespace Models.WorkFlow
         public int StepNumber { get; set; }
         /// <summary>The signer's reply (RequestSignatureReply): 0 none yet.</summary>
         public byte Approved { get; set; }
+        public DateTime? SignatureDate { get; set; }
         public DateTime RecordAddDate { get; set; }
         public string RequestDateHijri { get; set; }
         public List<ApiMasterRequestsFileModel> RequestSignaturesFiles { get; set; } = new List<ApiMasterRequestsFileModel>();

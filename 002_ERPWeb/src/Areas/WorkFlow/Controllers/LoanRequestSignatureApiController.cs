@@ -282,6 +282,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                     if (requestSignatureModel.Approved != (int)RequestSignatureReply.None)
                     {
+                        requestSignatureModel.SignatureDate = GetClientDateTime(DateTime.UtcNow);
                         #region Check SendEmailAfterTrackToUserType with request
 
                         bool status = false;
