@@ -200,15 +200,19 @@ namespace HRSuite.Tests
         public void AnEmployeePutOnATrackOnTheApiEmployeeTrackScreenIsOnItForHisNextRequest()
         {
             int track;
+            string name = "employee track " + Guid.NewGuid().ToString("N").Substring(0, 8);
             using (var connection = new SqlConnection(Branch))
                 track = connection.ExecuteScalar<int>("INSERT INTO WF_Track (TrackName, TrackNameEn, RequestTypeId, IsOrdered, IsDefault) VALUES (@name, @name, 1, 1, 0); " +
-                    "SELECT CAST(SCOPE_IDENTITY() AS INT)", new { name = "employee track " + Guid.NewGuid().ToString("N").Substring(0, 8) });
+                    "SELECT CAST(SCOPE_IDENTITY() AS INT)", new { name });
             var tracks = new List<ApiEmployeeTrackModel> { new ApiEmployeeTrackModel { EmployeeCode = 3, RequestTypeId = 1, TrackId = track } };
 
             var saved = OpenAdmin(new EmployeeTrackApiController(null, new ApiWorkFlowService(new IntegrationManager(), null))).Save(tracks, false, 3).Result;
 
             Assert.Equal(true, Member(Assert.IsType<JsonResult>(saved).Data, "status"));
             Assert.Equal(track, new BLL.WorkFlow.EmployeeTrackRepository(Branch, Languages.English).GetEmployeeTrack(3, 1)?.TrackId);
+            var listed = (IEnumerable<ApiEmployeeTrackModel>)((Kendo.Mvc.UI.DataSourceResult)Assert.IsType<JsonResult>(OnSite(() => OpenAdmin(new EmployeeTrackApiController(null,
+                new ApiWorkFlowService(new IntegrationManager(), null))).EmployeeTrack_Read(new Kendo.Mvc.UI.DataSourceRequest { Page = 1, PageSize = 1000 }, new SerchEmpTrackModel()))).Data).Data;
+            Assert.Contains(listed, p => p.EmployeeCode == 3 && p.TrackId == track && p.TrackName == name);
         }
     }
 }

@@ -15,7 +15,8 @@
 //   (GetOtherEmployeeTrack: his row of them, else his track of the type, else the type's default one, WF_Track) with the
 //   employee (EmployeeInfo, branch database), as the approval chain's track reads answer them;
 // - the employees' tracks (ERP/WfEmployeeTrack) are WF_EmployeeTrack's rows (Store.Tables.cs: the list, a delete), which the approval chain
-//   files an employee's requests on, saved by the rules of the branch screen (EmployeeTrackController, BLL.WorkFlow.EmployeeTrackRepository):
+//   files an employee's requests on, each read naming its track (WF_Track's TrackNameEn, in Arabic TrackName, as the branch list names it),
+//   saved by the rules of the branch screen (EmployeeTrackController, BLL.WorkFlow.EmployeeTrackRepository):
 //   a save with no track, a new employee who has tracks already and a section with nobody are refused with its messages, a track -1 is none;
 //   by section, each employee the search finds gets the rows (statusId 0 add, 1 add or replace, 2 add or fill an empty track); the save
 //   form and the group's rows list the request types (of the group) with the employee's tracks, the groups of WF_RequestTypeGroup (also
@@ -63,8 +64,19 @@ namespace WebApi
             if (connectionString != null && TypeTables.TryGetValue(route.Family, out var kept))
                 return Table(route, route.IdProperties, scope, keys, body, connectionString, kept.Model, kept.Table);
             if (connectionString != null && route.Family == "ERP/WfEmployeeTrack")
-                return EmployeeTracks(route, key, query, body, connectionString, language)
+            {
+                string answer = EmployeeTracks(route, key, query, body, connectionString, language)
                     ?? Table(route, route.IdProperties, scope, keys, body, connectionString, "ApiEmployeeTrackModel", "WF_EmployeeTrack");
+                if (answer == null)
+                    using (var connection = new SqlConnection(connectionString))
+                    {
+                        var names = connection.Query("SELECT TrackId, " + (language == Languages.Arabic ? "TrackName" : "TrackNameEn") + " AS TrackName FROM WF_Track")
+                            .Cast<IDictionary<string, object>>().ToDictionary(p => Convert.ToInt32(p["TrackId"]), p => p["TrackName"] as string);
+                        foreach (var row in _families[scope + "|" + route.Family].Items.Where(p => p.Type == "ApiEmployeeTrackModel"))
+                            row.Data["TrackName"] = (int?)Get(row.Data, "TrackId") is int track && names.TryGetValue(track, out var name) ? name : null;
+                    }
+                return answer;
+            }
             switch (route.Family + "/" + route.Action)
             {
                 case "ERP/Topic/GetTopicByMeetingCode":

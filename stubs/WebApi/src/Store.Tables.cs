@@ -5,7 +5,7 @@
 // FinancialPaymentType: FinancialPaymentTypeModel, table WF_FinancialPaymentType, whose types the HR financial payment request
 // offers, and the fingerprint and compensation types, WF_FingerPrintType and WF_CompensationAllowanceType, which their requests
 // read; ERP/WfEmployeeTrack: ApiEmployeeTrackModel, table WF_EmployeeTrack, the employees' tracks the approval chain files
-// requests on; Store.Lookups.cs): its rows, in the model's columns the table has, are
+// requests on, their track names added by Store.Lookups.cs): its rows, in the model's columns the table has, are
 // the family's items of the model for every read (selected and shaped by the generic rule, Store.Select.cs); a save of the model
 // adds a row (its key, the table's first column, from the table) or, keyed, edits the columns it carries, a list naming one parent
 // (Store.cs, ParentOf) takes the place of the parent's rows, and a delete removes the row. Other posts (the projects' file
