@@ -1049,8 +1049,8 @@ namespace BioMetrixCore
         /// connections elsewhere.
         /// </summary>
         private readonly static string sourceConn = provider.ToLower() == "sql" ? @"data source=" +
-       System.Configuration.ConfigurationManager.AppSettings["SourceServerName"] + ";initial catalog=" + System.Configuration.ConfigurationManager.AppSettings["SourceDatabaseName"] + ";persist security info=True;user id=appuser;password=CHANGE_ME;Connection Timeout=60; MultipleActiveResultSets=True;"
-    + "App=EntityFramework;" : "Provider = Microsoft.ACE.OLEDB.12.0; Data Source = " + AccessPath + " " + AccessPassword;
+       System.Configuration.ConfigurationManager.AppSettings["SourceServerName"] + ";initial catalog=" + System.Configuration.ConfigurationManager.AppSettings["SourceDatabaseName"] + ";persist security info=True;user id=" + UserId + ";password=" + Password + ";Connection Timeout=60; MultipleActiveResultSets=True;"
+    + "App=EntityFramework;" : "Provider = Microsoft.ACE.OLEDB.12.0; Data Source = " + AccessPath + ";" + AccessPassword;
 
         public string DatabaseConnection { get { return System.Configuration.ConfigurationManager.AppSettings["DatabaseConnection"]; } }
         public string ServerNameConnection { get { return System.Configuration.ConfigurationManager.AppSettings["ServerNameConnection"]; } }
@@ -1499,7 +1499,7 @@ namespace BioMetrixCore
                             // SQL Server style 8 converts the time to hh:mi:ss text, matching the
                             // string form used in MyTime.
                             var Query = "select " + EmpCol + " as EmployeeCode," + MachinNoCol + " as MachineNumber," + InOutCol + " as InOut," + MyDateCol + " as MyDate,convert(varchar," + LogTimeCol + ", 8) as MyTime" +
-                          " From " + TableName + " where " + MachinNoCol + "!=" + OvertimeMachineNo.ToString() + " and " + MyDateCol + ">=@mydate  and EmployeeCode in (" + employeeCodes + ")";
+                          " From " + TableName + " where " + MachinNoCol + "!=" + OvertimeMachineNo.ToString() + " and " + MyDateCol + ">=@mydate  and " + EmpCol + " in (" + employeeCodes + ")";
                             lstMachineInfo = db.Query<TimeCheckInOut>(Query, new { mydate = DateTime.Now.Date }).ToList();
 
                         }
@@ -1649,7 +1649,7 @@ namespace BioMetrixCore
                                 string employeeCodes = string.Join(",", EmployeeCodeList);
                                 // Same employee filter as the daily transfer, but over all dates.
                                 var Query = "select " + EmpCol + " as EmployeeCode," + MachinNoCol + " as MachineNumber," + InOutCol + " as InOut," + MyDateCol + " as MyDate,convert(varchar," + LogTimeCol + ", 8) as MyTime" +
-                              " From " + TableName + " where " + MachinNoCol + "!=" + OvertimeMachineNo.ToString() + " And EmployeeCode in (" + employeeCodes + ")";
+                              " From " + TableName + " where " + MachinNoCol + "!=" + OvertimeMachineNo.ToString() + " And " + EmpCol + " in (" + employeeCodes + ")";
                                 lstMachineInfo = db.Query<TimeCheckInOut>(Query).ToList();
                                 CreateInfoFileAndWrite("count is : " + lstMachineInfo.Count.ToString());
 
