@@ -266,6 +266,10 @@ namespace ERPWeb.Areas.AdminComm.Controllers
         {
             try
             {
+                if (!CheckAuthorization((int)Authorization.AC_Authorities) && !CheckAuthorization((int)Authorization.AC_Statistics_Dashboard_Authorities))
+                {
+                    return Json(new List<TransactionStatistic>());
+                }
                 Models.AdminComm.TransactionSearch transactionSearchModel = new Models.AdminComm.TransactionSearch();
                 TransactionRepository repo = new TransactionRepository(ConnectionString,CurrentLanguage);
                 var ceoUserCode = repo.GetCeoUserCode();
