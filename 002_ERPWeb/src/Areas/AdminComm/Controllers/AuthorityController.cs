@@ -34,6 +34,10 @@ namespace ERPWeb.Areas.AdminComm.Controllers
         }
         public ActionResult Authority_Read([DataSourceRequest] DataSourceRequest request)
         {
+            // The incoming transactions screen fills its authorities list from here too.
+            if (!CheckAuthorization((int)AdminCommPrivileges.ViewAuthorities) && !CheckAuthorization((int)global::Models.Base.SystemMenus.AdminCommIncomingTranasction))
+                return View(UnAuthorized);
+
             AuthorityRepository authorityRepository = new AuthorityRepository(ConnectionString, CurrentLanguage);
             PagingResult<AuthorityModel> results = authorityRepository.GetAuthoritySearch
                 (CurrentUser.LocationCode, ConvertDataSourceRequestToPagingRequest(request));
