@@ -23,6 +23,8 @@ namespace ERPWeb.Areas.AdminComm.Controllers
         {
             if (!CheckAuthorization(2117))
                 return View(UnAuthorized);
+            if (CurrentUser.UserAuthorities == null)
+                return View("_ShowMessage", new WindowMessage { Message = ValidationMessageRes.MsgUserAuthorityUndefined });
             var repository = new AuthorityRepository(ConnectionString, CurrentLanguage);
             ViewBag.UserAuthorities = repository.GetAuthoritiesByLocation(CurrentUser.LocationCode);
             ViewBag.Authorities = repository.GetAuthoritiesByLocationOther(CurrentUser.LocationCode);
@@ -105,7 +107,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
         [HttpPost]
         public ActionResult Save(AuthorityDelegationModel model)
         {
-            if (!CheckAuthorization(2120))
+            if (!CheckAuthorization((int)(model.DelegationCode != null ? AdminCommPrivileges.AuthorityDelegation_Edit : AdminCommPrivileges.AuthorityDelegation_Create)))
                 return View(UnAuthorized);
             if (!ModelState.IsValid)
                 return Json(new { Result = false, Message = GetModelError() });
