@@ -37,6 +37,9 @@ namespace ERPWeb.Areas.AdminComm.Controllers
         // Details
         public ActionResult Details(int id)
         {
+            if (!CheckAuthorization(2102))
+                return View(UnAuthorized);
+
             var repository = new EmpTransactionRepository(ConnectionString, CurrentLanguage);
             var result = repository.GetTransactionDetail(id);
             if (Request.IsAjaxRequest())
