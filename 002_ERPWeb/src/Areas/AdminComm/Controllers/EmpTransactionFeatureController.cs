@@ -99,6 +99,10 @@ namespace ERPWeb.Areas.AdminComm.Controllers
 
         public ActionResult EmpTransactionOldAttachments_Read([DataSourceRequest] DataSourceRequest request, int empTransactionCode)
         {
+            if (!CheckAuthorization((int)AuthorizationCodes.EmployeeTransactionReferral))
+            {
+                return View(UnAuthorized);
+            }
             var empTransactionRepo = new EmpTransactionRepository(ConnectionString, CurrentLanguage);
 
             var lstAttachments = empTransactionRepo.GetEmpTransactionAttachments(empTransactionCode);
@@ -108,6 +112,10 @@ namespace ERPWeb.Areas.AdminComm.Controllers
 
         public ActionResult EmpTransactionOldComments_Read([DataSourceRequest] DataSourceRequest request, int empTransactionCode)
         {
+            if (!CheckAuthorization((int)AuthorizationCodes.EmployeeTransactionReferral))
+            {
+                return View(UnAuthorized);
+            }
             var empTransactionRepo = new EmpTransactionRepository(ConnectionString, CurrentLanguage);
 
             var lstComments = empTransactionRepo.GetEmpTransactionComments(empTransactionCode);
@@ -139,6 +147,13 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             if (!ModelState.IsValid)
             {
                 return Json(new { IsSuccess = false, Msg = GetModelError() });
+            }
+
+            if (model.TransactionStatusCode == (int)TransactionStatuses.ClosedAndPublished &&
+                AppSettings.ACMode != (int)ACMode.TransactionsReferralToAdministrationLocationWise &&
+                !(CurrentUser.UserAuthorities?.Any(p => p.AuthorityKind == (byte)AuthorityTypes.Administration) ?? false))
+            {
+                model.TransactionStatusCode = (int)TransactionStatuses.CheckingForClosure;
             }
 
             try
