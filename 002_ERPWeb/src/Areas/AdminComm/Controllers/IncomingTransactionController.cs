@@ -770,17 +770,20 @@ namespace ERPWeb.Areas.AdminComm.Controllers
                 bool isCeo = Convert.ToBoolean(array.ConfigValue);
                 var pendingAuthorities = transactionEnquiriyRepo.GetPendingAuthorities(model.TransactionCode, isCeo);
 
+                bool savedAll = true;
                 foreach (var item in pendingAuthorities)
                 {
                     model.AuthorityCode = item.AuthorityCode.GetValueOrDefault();
                     transactionEnquiriyRepo.SaveTransactionEnquiry(model);
+                    if (transactionEnquiriyRepo.OperationResult <= 0)
+                        savedAll = false;
                 }
 
-                if (transactionEnquiriyRepo.OperationResult > 0)
+                if (savedAll && pendingAuthorities.Any())
                     result = true;
 
                 emailTemplate = GetEmailTemplate(model.TransactionCode, EmailTemplateCodes.AskEmail);
-                var notifiedUsers = GetNotifiedUsers(new List<int> { model.AuthorityCode.GetValueOrDefault() });
+                var notifiedUsers = GetNotifiedUsers(pendingAuthorities.Select(p => p.AuthorityCode.GetValueOrDefault()).ToList());
                 if (notifiedUsers != null)
                 {
                     NotificationModel notification = new NotificationModel
@@ -836,6 +839,10 @@ namespace ERPWeb.Areas.AdminComm.Controllers
         {
             TransactionRepository transactionEnquiriyRepo = new TransactionRepository(ConnectionString, CurrentLanguage);
             var model = transactionEnquiriyRepo.GetTransEnquiryById(transactionEnquiryId);
+
+            if (!CheckAuthorization((int)global::Models.Base.SystemMenus.SendTransEnquiry)
+                && (CurrentUser.UserAuthorities == null || !CurrentUser.UserAuthorities.Any(a => a.AuthorityCode == model.AuthorityCode)))
+                return View(UnAuthorized);
 
             DepartmentRepository departmentRepo = new DepartmentRepository(ConnectionString, CurrentLanguage);
             DepartmentModel departmentByCode = departmentRepo.GetDepartmentByCode(model.PenaltyDepartmentCode);
