@@ -32,6 +32,8 @@ namespace ERPWeb.Areas.AdminComm.Controllers
 		[HttpGet]
 		public ActionResult WriteDataToExcel(string authoritiesCodes, string pYear, string locationCodes)
 		{
+			if (!CheckAuthorization(2218))
+				return View(UnAuthorized);
 			
 			string[] authoritiesArr= authoritiesCodes.Split(',');
 			List<int> authorityCodes = new List<int>();
