@@ -42,6 +42,8 @@ namespace ERPWeb.Areas.AdminComm.Controllers
         [System.Web.Http.HttpGet]
         public ActionResult WriteDataToExcel(string authoritiesCodes, string pYear, string fromMonth, string toMonth, string locationCodes)
         {
+            if (!CheckAuthorization(2217))
+                return View(UnAuthorized);
 
             var authoritiesCOdesList = authoritiesCodes.Split(',');
             List<int> codesList = new List<int>();
@@ -106,13 +108,13 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             ws.Cell("B1").Comment.Style.Size.SetHeight(20);
 
             //Date From
-            ws.Cells("B2").Value = ReportInExelHederRes.from + " " + viwWithMinDateFrom.DateFrom.ToString("dddd, dd MMMM yyyy");
+            ws.Cells("B2").Value = ReportInExelHederRes.from + " " + (viwWithMinDateFrom == null ? "" : viwWithMinDateFrom.DateFrom.ToString("dddd, dd MMMM yyyy"));
             ws.Cells("B2").Style.Font.FontSize = 14;
             ws.Cell("B2").Comment.Style.Size.SetHeight(20);
             ws.Cell("B2").Style.Fill.SetBackgroundColor(XLColor.LightGray);
 
             //Date To
-            ws.Cells("D2").Value = ReportInExelHederRes.To + " " + viwWithMinDateFrom.DateTo.ToString("dddd, dd MMMM yyyy");
+            ws.Cells("D2").Value = ReportInExelHederRes.To + " " + (viwWithMinDateFrom == null ? "" : viwWithMinDateFrom.DateTo.ToString("dddd, dd MMMM yyyy"));
             ws.Cells("D2").Style.Font.FontSize = 14;
             ws.Cell("D2").Style.Fill.SetBackgroundColor(XLColor.LightGray);
 
