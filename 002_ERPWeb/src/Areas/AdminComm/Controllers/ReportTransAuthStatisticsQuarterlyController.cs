@@ -35,6 +35,10 @@ namespace ERPWeb.Areas.AdminComm.Controllers
         [HttpGet]
         public ActionResult WriteDataToExcel(string authoritiesCodes, string pYear, string locationCodes, string months)
         {
+            if (!CheckAuthorization(2130))
+            {
+                return View(UnAuthorized);
+            }
             string[] acIDs = authoritiesCodes.Split(',');
             List<int> transAuthIDs = new List<int>();
             for (int i = 0; i < acIDs.Length - 1; i++)
@@ -95,7 +99,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             sheet1.Cell("A1").Style.Font.FontSize = 18;
             sheet1.Cell("A1").Style.Fill.SetBackgroundColor(XLColor.LightGray);
             sheet1.Cell("A1").Comment.Style.Size.SetHeight(20);
-            sheet1.Cell("B2").Value = ReportInExelHederRes.ForYear + " " + resFirst.SrchYear.ToString();
+            sheet1.Cell("B2").Value = ReportInExelHederRes.ForYear + " " + resFirst?.SrchYear.ToString();
             sheet1.Cell("B2").Style.Alignment.Horizontal = XLAlignmentHorizontalValues.Center;
             sheet1.Cell("B2").Comment.Style.Size.SetHeight(20);
             sheet1.Row(2).Style.Font.FontSize = 16;
@@ -104,9 +108,9 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             sheet1.Cell("A3").Comment.Style.Size.SetHeight(20);
 
             sheet1.Cells("E3").Value = ReportInExelHederRes.AVG;
-            sheet1.Cells("D3").Value = resFirst.TransThirdMonthName;
-            sheet1.Cells("C3").Value = resFirst.TransSecondMonthName;
-            sheet1.Cells("B3").Value = resFirst.TransFirstMonthName;
+            sheet1.Cells("D3").Value = resFirst?.TransThirdMonthName ?? string.Empty;
+            sheet1.Cells("C3").Value = resFirst?.TransSecondMonthName ?? string.Empty;
+            sheet1.Cells("B3").Value = resFirst?.TransFirstMonthName ?? string.Empty;
             sheet1.Cells("A3").Value = ReportInExelHederRes.AuthorityName;
 
             var headerRange = sheet1.Range(sheet1.Cell("A3").Address, sheet1.Cell("E3").Address);
