@@ -35,6 +35,11 @@ namespace ERPWeb.Areas.AdminComm.Controllers
         [HttpGet]
         public ActionResult WriteDataToExcel(string authoritiesCodes, string pYear, string locationCodes, string months)
         {
+            if (!CheckAuthorization(2132))
+            {
+                return View(UnAuthorized);
+            }
+
             string[] acIDs = authoritiesCodes.Split(',');
             List<int> transAuthIDs = new List<int>();
             for (int i = 0; i < acIDs.Length - 1; i++)
@@ -72,7 +77,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
         {
             string excelFileName = ReportInExelHederRes.TransactionAuthoritiesStatisticsByMonth + ".xlsx";
 
-            TransactionAuthoritiesMonthsReportModel resFirst = viewModel.FirstOrDefault();
+            TransactionAuthoritiesMonthsReportModel resFirst = viewModel.FirstOrDefault() ?? new TransactionAuthoritiesMonthsReportModel();
 
             var folderPath = Server.MapPath(CommonHelper.SelectedBranch.TempArchiveFolder + CurrentUserFolderName);
             if (!Directory.Exists(folderPath))
