@@ -35,6 +35,8 @@ namespace ERPWeb.Areas.AdminComm.Controllers
 		public ActionResult WriteDataToExcel(string locationCodes, string authoritiesCodes, string srchTransactionSerial, string srchTransactionStatusCode, string srchIsExternal,
 			string srchTransactionDate, string srchToTransactionDate, string srchPendingOnAuthority)
 		{
+			if (!CheckAuthorization(2219))
+				return View(UnAuthorized);
 			string[] userLocations = locationCodes.Split(',');
 			List<int> intLocations = new List<int>();
 			for (int i = 0; i < userLocations.Length - 1; i++)
