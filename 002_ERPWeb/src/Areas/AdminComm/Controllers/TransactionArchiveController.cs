@@ -49,6 +49,11 @@ namespace ERPWeb.Areas.AdminComm.Controllers
                 search = new TransactionSearch();
             }
 
+            if (!CheckAuthorization((int)AdminCommPrivileges.TransactionArchive))
+            {
+                return View(UnAuthorized);
+            }
+
             search.MyAuthoritiesIdz = CurrentUser.UserAuthorities.Select(p => new int?(p.AuthorityCode));
             search.LocationCode = CurrentUser.LocationCode;
             search.SrchACMode = AppSettings.ACMode;
