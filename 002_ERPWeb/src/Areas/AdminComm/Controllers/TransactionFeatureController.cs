@@ -826,7 +826,11 @@ namespace ERPWeb.Areas.AdminComm.Controllers
                 Body = transaction.Body
             };
 
-            body = body.RazorParse(model);
+            // The posted text is the user's own: its @Model.X fields are filled in as text, never compiled.
+            if (string.IsNullOrEmpty(body))
+                return body;
+            foreach (var field in typeof(TransactionFields).GetProperties().OrderByDescending(p => p.Name.Length))
+                body = body.Replace("@Model." + field.Name, System.Web.HttpUtility.HtmlEncode((string)field.GetValue(model)));
             return body;
         }
 
