@@ -33,6 +33,10 @@ namespace ERPWeb.Areas.AdminComm.Controllers
 
         public ActionResult SecurityUserLevel_Read([DataSourceRequest] DataSourceRequest request, int groupId, int? userId)
         {
+            if (!CheckAuthorization((int)AdminCommPrivileges.UserAdminCommPrivilegeMenu))
+            {
+                return Json(new List<SecurityUserLevelModel>().ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
+            }
             UserAdminCommPrivilegeRepository repo = new UserAdminCommPrivilegeRepository(ConnectionString, CurrentLanguage);
             List<SecurityUserLevelModel> Items = repo.GetUserTypeLevel(groupId, userId);
 
@@ -53,6 +57,10 @@ namespace ERPWeb.Areas.AdminComm.Controllers
 
         public ActionResult SecurityUserExportAuthority_Read([DataSourceRequest] DataSourceRequest request, int groupId, int? userId)
         {
+            if (!CheckAuthorization((int)AdminCommPrivileges.UserAdminCommPrivilegeMenu))
+            {
+                return Json(new List<SecurityUserExportAuthorityModel>().ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
+            }
             UserAdminCommPrivilegeRepository repo = new UserAdminCommPrivilegeRepository(ConnectionString, CurrentLanguage);
             List<SecurityUserExportAuthorityModel> Items = repo.GetUserExportAuthority(groupId, userId, CurrentUser.LocationCode);
 
@@ -67,6 +75,10 @@ namespace ERPWeb.Areas.AdminComm.Controllers
         public ActionResult SaveUserAdminCommPrivilege(int groupId, int? userId, List<SecurityUserLevelModel> userLevelList,
             List<SecurityUserTransTypeModel> userTransTypeLst, List<SecurityUserExportAuthorityModel> userExportAuthorityLst)
         {
+            if (!CheckAuthorization((int)AdminCommPrivileges.UserAdminCommPrivilegeMenu))
+            {
+                return Json(new { Success = false });
+            }
             try
             {
                 List<int> usersList = GetUsers(groupId, userId);
