@@ -55,6 +55,11 @@ namespace ERPWeb.Areas.AdminComm.Controllers
         [HttpPost]
         public ActionResult SaveUserAdminTemplatePrivilege(int groupId, int? userId, List<SecurityUserTemplateModel> userEmailTemplateLst)
         {
+            if (!CheckAuthorization((int)AdminCommPrivileges.UserTemplatePrivilegeMenu))
+            {
+                return Json(new { Success = false });
+            }
+
             try
             {
                 SecurityUserTemplateModel oldUserEmailTemplate = null;
@@ -137,7 +142,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             thread.Start();
         }
 
-        [OutputCache(Duration = 60)]
+        [OutputCache(Duration = 60, Location = System.Web.UI.OutputCacheLocation.Client)]
         public JsonResult GetEmailTemplateByTypeAndUserPrivilege(int? emailTemplateTypeCode)
         {
             SecurityUserTemplateRepository repo = new SecurityUserTemplateRepository(ConnectionString, CurrentLanguage);
