@@ -47,6 +47,10 @@ namespace ERPWeb.Areas.AdminComm.Controllers
         public ActionResult UserAuthorities_Read([DataSourceRequest] DataSourceRequest request,
             UserAuthoritySearch search)
         {
+            if (!CheckAuthorization((int)AdminCommPrivileges.ViewUserAuthority))
+            {
+                return View(UnAuthorized);
+            }
             if (search is null)
                 search = new UserAuthoritySearch();
 
@@ -116,7 +120,10 @@ namespace ERPWeb.Areas.AdminComm.Controllers
         [HttpPost]
         public ActionResult Save(SecurityUserAuthorityModel model)
         {
-            if (!CheckAuthorization((int)AdminCommPrivileges.EditUserAuthority))
+            var savePrivilege = model.SecurityUserAuthorityCode == null
+                ? AdminCommPrivileges.CreateUserAuthority
+                : AdminCommPrivileges.EditUserAuthority;
+            if (!CheckAuthorization((int)savePrivilege))
             {
                 return View(UnAuthorized);
             }
@@ -315,7 +322,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
 
         #region Json
 
-        [OutputCache(Duration = 60)]
+        [OutputCache(Duration = 60, Location = System.Web.UI.OutputCacheLocation.Client)]
         public JsonResult GetAuthorities(byte? locationCode)
         {
             if (locationCode is null)
@@ -325,7 +332,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             return Json(result, JsonRequestBehavior.AllowGet);
         }
 
-        [OutputCache(Duration = 120)]
+        [OutputCache(Duration = 120, Location = System.Web.UI.OutputCacheLocation.Client)]
         public JsonResult GetAuthoritiesUserLocations()
         {
             var srchLocations = new List<int>();
