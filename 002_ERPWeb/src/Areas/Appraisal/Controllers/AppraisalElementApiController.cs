@@ -105,9 +105,9 @@ namespace ERPWeb.Areas.Appraisal.Controllers
             if (lstPositions != null && lstPositions.Any())
             {
                 var positions = lstPositions.Select(p => p.PositionCode).ToList();
-                // lstSections is not null-checked here, so a request with positions but no
-                // sections throws at this line.
-                var sectionCodes = lstSections.Select(p => p.SectionCode).ToList();
+                // A request with positions but no sections sends an empty section list to the
+                // service.
+                var sectionCodes = (lstSections ?? new List<AppraisalElementSectionModel>()).Select(p => p.SectionCode).ToList();
                 var response = await _apiAppraisalService.GetAppraisalElementEmployees(appraisalElementCode, positions.JoinStrings(","), sectionCodes.JoinStrings(","));
 
                 return GetJsonResultFromResponseList(response);
