@@ -45,6 +45,8 @@ namespace ERPWeb.Areas.Appraisal.Controllers
 
         public ActionResult AttendanceEvaluation_Read([DataSourceRequest] DataSourceRequest request, int? evaluationTypeCode, int? evaluationPeriodCode)
         {
+            if (!CheckAuthorization((int)AppraisalPrivileges.ViewAttendanceEvaluation))
+                return View(UnAuthorized);
             if (!evaluationPeriodCode.HasValue || !evaluationTypeCode.HasValue)
             {
                 return Json(new List<TimeAttendanceEvaluationModel>(), JsonRequestBehavior.AllowGet);
