@@ -159,6 +159,9 @@ namespace ERPWeb.Areas.Appraisal.Controllers
 
         public ActionResult GetCurveLevelEvaluation(int evaluationTypeCode, int evaluationPeriod, int curveCode, int searchType, string searchTypeCode, bool isChart = false)
         {
+            if (!CheckAuthorization((int)MenuItems.EmployeeEvaluationCurve))
+                return View(UnAuthorized);
+
             ViewBag.CanSave = true;
 
             EmployeeRepository Repo = new EmployeeRepository(ConnectionString, CurrentLanguage);
@@ -204,7 +207,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
             if (employeeEvaluationCurve != null && (canAddCurve || canAddCurveDepart || canAddCurveDivision || searchType == ((int)EvaluationCureveSearchType.ByHr)))
             {
                 var evaluationCurveDetails = _employeeEvaluationCurveAppService.GetEmployeeEvaluationCurveDetails(employeeEvaluationCurve.EmployeeEvaluationCurveCode.GetValueOrDefault());
-                var evaluationCurveLevel = _curvelevelAppService.GetAllByCodes(evaluationCurveDetails.Select(x => x.AppraisallevelCode).ToList());
+                var evaluationCurveLevel = _curvelevelAppService.GetAllByCodes(_curveTypeAppService.GetCurvedlevels(employeeEvaluationCurve.CurveCode).Select(x => x.AppraisallevelCode).ToList());
 
                 if (searchType == ((int)EvaluationCureveSearchType.BySection))
                 {
@@ -257,7 +260,9 @@ namespace ERPWeb.Areas.Appraisal.Controllers
 
 
                 var differenceCount = employeeEvaluated.Count - lst.Where(x => !x.HandleDifferenceRound).Sum(x => x.MaxEmployeeCount);
-                lst.Where(x => x.HandleDifferenceRound).FirstOrDefault().MaxEmployeeCount = differenceCount;
+                var differenceRoundLevel = lst.Where(x => x.HandleDifferenceRound).FirstOrDefault();
+                if (differenceRoundLevel != null)
+                    differenceRoundLevel.MaxEmployeeCount = differenceCount;
 
 
                 var currentCurveType = _curveTypeAppService.GetById(employeeEvaluationCurve.CurveCode);
@@ -349,7 +354,9 @@ namespace ERPWeb.Areas.Appraisal.Controllers
 
 
                 var differenceCount = employees.Count - lst.Where(x => !x.HandleDifferenceRound).Sum(x => x.MaxEmployeeCount);
-                lst.Where(x => x.HandleDifferenceRound).FirstOrDefault().MaxEmployeeCount = differenceCount;
+                var differenceRoundLevel = lst.Where(x => x.HandleDifferenceRound).FirstOrDefault();
+                if (differenceRoundLevel != null)
+                    differenceRoundLevel.MaxEmployeeCount = differenceCount;
             }
 
 
