@@ -324,7 +324,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
                 foreach (var item in appraisalCategoryCodes)
                 {
                     var appraisalCategory = _appraisalCategoryAppService.GetById(item);
-                    forMangers = appraisalCategory.ForManagers;
+                    forMangers = forMangers || appraisalCategory.ForManagers;
                     if (appraisalCategory.ForManagers && appraisalCategory.MinElementsCount.HasValue)
                     {
                         var elementCount = _appraisalElementAppService.GetAppraisalElementCountByCategoryCode(item, CurrentUser.UserCode);
@@ -475,8 +475,11 @@ namespace ERPWeb.Areas.Appraisal.Controllers
                                {
                                    var evaluationElement = lstEvaluationItem.FirstOrDefault(w => w.AppraisalElementCode == x.AppraisalElementCode);
                                    var lstEvaluationElement = lstEvaluationItem.FirstOrDefault(w => w.AppraisalElementCode == x.AppraisalElementCode);
-                                   x.ActualValue = evaluationElement.ActualValue;
-                                   x.TargetValue = (int?)evaluationElement.TargetValue;
+                                   if (evaluationElement != null)
+                                   {
+                                       x.ActualValue = evaluationElement.ActualValue;
+                                       x.TargetValue = (int?)evaluationElement.TargetValue;
+                                   }
                                    x.IsApproved = true;
                                    x.EvaluationTypeEmployeeElement = null;
 
