@@ -143,6 +143,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
             foreach (var item in lstEmployeeEvaluation)
             {
                 var empEvluationModel = _employeeEvaluationAppService.GetById(item);
+                var oldEntity = AppSettings.AuditingDataEnabled ? _employeeEvaluationAppService.GetById(item) : null;
                 empEvluationModel.ModifiedBy = CurrentUser.UserCode;
                 empEvluationModel.ModificationDate = recordTime;
                 empEvluationModel.ModificationDateHijri = converttedDate;
@@ -153,8 +154,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
                 rowAffected += actionResult;
                 if (actionResult > 0 && AppSettings.AuditingDataEnabled)
                 {
-                    var oldEntity = _employeeEvaluationAppService.GetById(item);
-                    LogDataSave(empEvluationModel, oldEntity);
+                    LogDataSave(oldEntity, empEvluationModel);
 
                 }
             }
