@@ -95,7 +95,7 @@ namespace HRSuite.Tests
         [Fact]
         public void ASupervisorsSectionNeedsEmployeesUnlessItIsWhole()
         {
-            var controller = Open(new EmployeesPrivilegeController(null), User());
+            var controller = Open(new EmployeesPrivilegeController(null), User((int)AppraisalPrivileges.EmployeesPrivilege));
             var sections = new List<SupervisorPrivilegeSectionModel>
             {
                 new SupervisorPrivilegeSectionModel { SectionCode = "01", SectionName = "Sales", AllEmployee = true, IsSelected = true },

@@ -115,6 +115,13 @@ namespace ERPWeb.Areas.Appraisal.Controllers
         public ActionResult SaveUserSections(List<SupervisorPrivilegeSectionModel> supervisorPrivilegeSectionsList,
                                               List<SupervisorPrivilegeEmployeeModel> supervisorPrivilegeEmployeesList, byte locationCode)
         {
+            if (!ERPWeb.Helper.CommonHelper.CheckAuthorization((int)AppraisalPrivileges.EmployeesPrivilege))
+                return Json(new
+                {
+                    success = false,
+                    message = ValidationMessageRes.GeneralError,
+                });
+
             try
             {
                 foreach (var section in supervisorPrivilegeSectionsList)
