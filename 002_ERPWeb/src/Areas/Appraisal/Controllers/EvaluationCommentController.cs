@@ -86,7 +86,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
 
                     if (AppSettings.AuditingDataEnabled)
                     {
-                        oldEntitie = entity;
+                        oldEntitie = _employeeEvaluationItemAppService.GetEvaluationCommentByCode(entitie.EvaluationItemCommentCode.GetValueOrDefault());
                     }
 
                     entity.IsShowForEmployee = entitie.IsShowForEmployee;
