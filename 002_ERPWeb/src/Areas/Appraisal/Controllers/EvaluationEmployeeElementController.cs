@@ -518,6 +518,11 @@ namespace ERPWeb.Areas.Appraisal.Controllers
         [HttpPost]
         public ActionResult SaveEmployeeEvaluation(EvaluationTypeEmployeeElementModel model)
         {
+            if (!CheckAuthorization((int)AppraisalPrivileges.EditApprovalEvaluationElementEmployee))
+            {
+                return View(UnAuthorized);
+            }
+
             try
             {
                 EvaluationTypeEmployeeElementModel oldModel = null;
