@@ -107,7 +107,8 @@ namespace ERPWeb.Areas.Appraisal.Controllers
 				EvaluationTypeModel evaluationType = _evaluationTypeAppService.GetById(evaluationTypeCode);
 
 				int toMonth = CommonHelper.IsHijri ? CommonHelper.GetHijriMonth(model.PeriodToDateHijri) : model.PeriodToDate.GetValueOrDefault().Month;
-				if (toMonth < model.EvaluationPeriodMonths.Select(p => p.Month).Max())
+				int toYear = CommonHelper.IsHijri ? Convert.ToInt16(model.PeriodToDateHijri.Substring(0, 4)) : model.PeriodToDate.GetValueOrDefault().Year;
+				if (toMonth < model.EvaluationPeriodMonths.Where(p => p.Year == toYear).Select(p => p.Month).DefaultIfEmpty(0).Max())
 				{
 					return Json(new { success = false, message = EvaluationTypeRes.MsgEvaluationPeriodToDateMonthLessThanMaxSelectedMonths });
 				}
