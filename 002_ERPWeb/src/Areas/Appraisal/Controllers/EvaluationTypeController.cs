@@ -314,12 +314,12 @@ namespace ERPWeb.Areas.Appraisal.Controllers
                 int yearTo = evaluationPeriodModel.PeriodToDate.GetValueOrDefault().Year;
 
                 var calendarType = (CommonHelper.SelectedBranch.GetAppSettingByKey(Models.SSTWebClients.ClientKeySetting.Calendars) ?? "G").ToUpper();
-                if (calendarType != "G")
+                if (calendarType != "G" && evaluationPeriod != null)
                 {
                     yearFrom = Convert.ToInt16(evaluationPeriodModel.PeriodFromDateHijri.Substring(0, 4));
                     yearTo = Convert.ToInt16(evaluationPeriodModel.PeriodToDateHijri.Substring(0, 4));
                 }
-                ViewBag.PeriodMonthYear = evaluationPeriodModel.EvaluationPeriodMonths.Where(p => p.Year == yearFrom).Select(p => p.Month).ToList();
+                ViewBag.PeriodMonthYear = evaluationPeriodModel.EvaluationPeriodMonths?.Where(p => p.Year == yearFrom).Select(p => p.Month).ToList() ?? (object)"";
                 if (yearFrom != yearTo)
                 {
                     ViewBag.PeriodMonthNextYear = evaluationPeriodModel.EvaluationPeriodMonths.Where(p => p.Year == yearTo).Select(p => p.Month).ToList();
@@ -655,6 +655,9 @@ namespace ERPWeb.Areas.Appraisal.Controllers
         [JsonFilter(Param = "evaluationTypeCategoryElementLst", JsonDataType = typeof(List<EvaluationTypeCategoryElementModel>))]
         public ActionResult EvaluationTypeCategoryElements(List<EvaluationTypeCategoryElementModel> evaluationTypeCategoryElementLst)
         {
+            if (!CommonHelper.CheckAuthorization((int)AppraisalPrivileges.AddEvaluationType) && !CommonHelper.CheckAuthorization((int)AppraisalPrivileges.EditEvaluationType))
+                return View(UnAuthorized);
+
             int result = 0;
 
             try
@@ -996,6 +999,8 @@ namespace ERPWeb.Areas.Appraisal.Controllers
         [HttpPost]
         public ActionResult DeleteEmployeeEvaluation(int employeeCode, int evaluationTypeCode, int appraisalCategoryCode, bool isSupervisor)
         {
+            if (!CommonHelper.CheckAuthorization((int)AppraisalPrivileges.AddEvaluationType) && !CommonHelper.CheckAuthorization((int)AppraisalPrivileges.EditEvaluationType))
+                return View(UnAuthorized);
             try
             {
                 bool success = false;
@@ -1142,7 +1147,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
             return Json(result, JsonRequestBehavior.AllowGet);
         }
 
-        [OutputCache(Duration = 60)]
+        [OutputCache(Duration = 60, Location = System.Web.UI.OutputCacheLocation.Client)]
         public JsonResult GetEvaluationTypesForEvaluatedEmployee()
         {
             var result = _evaluationTypeAppService.GetEvaluationTypesForEvaluatedEmployee(CurrentUser.EmployeeCode.GetValueOrDefault());
@@ -1204,7 +1209,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
             return Json(categoriesResult, JsonRequestBehavior.AllowGet);
         }
 
-        [OutputCache(Duration = 60)]
+        [OutputCache(Duration = 60, Location = System.Web.UI.OutputCacheLocation.Client)]
         public JsonResult GetCategoryTypeByEvaluationType(int evaluationTypeCode)
         {
             var employeeCode = CurrentUser.EmployeeCode;
@@ -1258,7 +1263,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
         }
 
 
-        [OutputCache(Duration = 60)]
+        [OutputCache(Duration = 60, Location = System.Web.UI.OutputCacheLocation.Client)]
         public JsonResult GetCategoryByEvaluationType(int evaluationTypeCode, int? categoryTypeCode)
         {
             var employeeCode = CurrentUser.EmployeeCode.GetValueOrDefault();
