@@ -55,6 +55,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
         public ActionResult UpdateEvaluationData_Read([DataSourceRequest]DataSourceRequest request, PositionsAppraisalElementSrch srch)
         {
 
+            if (!CheckAuthorization((int)AppraisalPrivileges.ViewEvaluationUpdateData)) return View(UnAuthorized);
             if (srch.EvaluationTypeCode == 0 && srch.EvaluationPeriodCode == 0) return Json(new List<EmployeeEvaluationModel>(), JsonRequestBehavior.AllowGet);
             var data = _updateEvaluationDataService.GetUpdateEvaluationData(srch, CurrentLanguage);
             return Json(data.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
@@ -80,7 +81,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
                 List<EmployeeEvaluationModel> newEntityLst = null;
                 if (AppSettings.AuditingDataEnabled)
                 {
-                    newEntityLst = employeeEvaluationLst;
+                    newEntityLst = _employeeEvaluationAppService.GetByIdz(entityLst);
                 }
 
                 employeeEvaluationLst.ForEach(p =>
