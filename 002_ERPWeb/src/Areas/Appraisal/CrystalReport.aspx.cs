@@ -82,7 +82,15 @@ namespace ERPWeb.Areas.Appraisal
             reportName = reportName.Remove(reportName.Length - 4);
 
             ReportDocument cryRpt = GetReportDocument();
-            cryRpt.ExportToHttpResponse(ExportFormatType.ExcelWorkbook, Response, true, reportName);
+            try
+            {
+                cryRpt.ExportToHttpResponse(ExportFormatType.ExcelWorkbook, Response, true, reportName);
+            }
+            finally
+            {
+                cryRpt.Close();
+                cryRpt.Dispose();
+            }
         }
 
         protected void ExportToWord_Click(object sender, ImageClickEventArgs e)
@@ -91,7 +99,15 @@ namespace ERPWeb.Areas.Appraisal
             reportName = reportName.Remove(reportName.Length - 4);
 
             ReportDocument cryRpt = GetReportDocument();
-            cryRpt.ExportToHttpResponse(ExportFormatType.WordForWindows, Response, true, reportName);
+            try
+            {
+                cryRpt.ExportToHttpResponse(ExportFormatType.WordForWindows, Response, true, reportName);
+            }
+            finally
+            {
+                cryRpt.Close();
+                cryRpt.Dispose();
+            }
         }
         #endregion
     }
