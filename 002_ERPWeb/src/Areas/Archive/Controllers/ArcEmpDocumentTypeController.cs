@@ -121,7 +121,7 @@ namespace ERPWeb.Areas.Archive.Controllers
             return Json(new { success = false, msg = ValidationMessageRes.GeneralError });
         }
 
-        [OutputCache(Duration = 60)]
+        [OutputCache(Duration = 60, Location = System.Web.UI.OutputCacheLocation.Client)]
         public async Task<ActionResult> GetArcEmpDocumentType()
         {
             var response = await _apiArchiveService.GetArcEmpDocumentType();
