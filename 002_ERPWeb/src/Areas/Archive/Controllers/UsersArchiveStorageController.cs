@@ -37,6 +37,14 @@ namespace ERPWeb.Areas.Archive.Controllers
 
         public ActionResult UsersArchiveStorage_Read([DataSourceRequest] DataSourceRequest request, string sectionCode)
         {
+            if (!CheckAuthorization((int)ArchivePrivileges.UpdateUserArchiveStorageCapacity))
+            {
+                return View(UnAuthorized);
+            }
+            if (!string.IsNullOrWhiteSpace(sectionCode) && (CurrentUser.UserSections == null || !CurrentUser.UserSections.Contains(sectionCode)))
+            {
+                return View(UnAuthorized);
+            }
             var sections = !string.IsNullOrWhiteSpace(sectionCode) ? new List<string>() { sectionCode } : CurrentUser.UserSections;
             var result = _usersArchiveStorageService.GetEmployeesBySection(sections,CurrentLanguage);
             foreach (var user in result)
