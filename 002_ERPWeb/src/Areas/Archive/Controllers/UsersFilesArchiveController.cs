@@ -556,7 +556,10 @@ namespace ERPWeb.Areas.Archive.Controllers
                 var filesCodes = new List<int?>();
                 List<FileModel> oldFiles = null;
                 if (!isAddMode && AppSettings.AuditingDataEnabled)
+                {
                     filesCodes.AddRange(lstFiles.Select(p => p.FileCode));
+                    oldFiles = _fileService.GetFiles(filesCodes);
+                }
 
                 var clientDateTime = GetClientDateTime(DateTime.UtcNow);
 
@@ -757,7 +760,7 @@ namespace ERPWeb.Areas.Archive.Controllers
         private void SaveFileToFolderNotAzure(FileModel file, int sourceFolderCode, FileModel oldFile = null)
         {
             if (sourceFolderCode != file.FolderCode)
-                _localStorageManagement.MoveFile(Server.MapPath(CommonHelper.CurrentUser.SelectedBranch.ArchiveFolder), sourceFolderCode.ToString(), file.FileName, file.FolderCode.ToString());
+                _localStorageManagement.MoveFile(Server.MapPath(CommonHelper.CurrentUser.SelectedBranch.ArchiveFolder), sourceFolderCode.ToString(), oldFile?.FileName ?? file.FileName, file.FolderCode.ToString());
 
             if (oldFile != null && file.FileName.ToLower() != oldFile.FileName.ToLower())
                 _localStorageManagement.RenameFile(Server.MapPath(CommonHelper.CurrentUser.SelectedBranch.ArchiveFolder), sourceFolderCode == file.FolderCode ? sourceFolderCode.ToString() : file.FolderCode.ToString(), oldFile.FileName, file.FileName);
@@ -766,7 +769,7 @@ namespace ERPWeb.Areas.Archive.Controllers
         private async Task SaveFileToFolderAzure(FileModel file, int sourceFolderCode, FileModel oldFile = null)
         {
             if (sourceFolderCode != file.FolderCode)
-                await _azureStorageManagement.MoveFile(sourceFolderCode.ToString(), file.FileName, file.FolderCode.ToString());
+                await _azureStorageManagement.MoveFile(sourceFolderCode.ToString(), oldFile?.FileName ?? file.FileName, file.FolderCode.ToString());
 
             if (oldFile != null && file.FileName.ToLower() != oldFile.FileName.ToLower())
                 await _azureStorageManagement.RenameFile(file.FolderCode.ToString(), oldFile.FileName, file.FileName);
@@ -915,11 +918,17 @@ namespace ERPWeb.Areas.Archive.Controllers
 
         public async Task<ActionResult> ChangeFolderParent(int folderCode, int newParentCode)
         {
+            if (!CheckAuthorization((int)ArchivePrivileges.EditFolder))
+                return View(UnAuthorized);
+
             if (folderCode == newParentCode)
                 return Json(new { Status = false, Message = re.MsgParentProblem }, JsonRequestBehavior.AllowGet);
 
             var oldFolder = _folderService.GetById(folderCode, CurrentLanguage);
             _folderService.ChangeFolderParent(folderCode, newParentCode);
+
+            if (_folderService.OperationResult <= 0)
+                return Json(new { Status = false, Message = rv.SaveFailed }, JsonRequestBehavior.AllowGet);
 
             if (_isAzureWorked)
                 await SaveFolderDirectoryAzure(folderCode);
@@ -944,9 +953,9 @@ namespace ERPWeb.Areas.Archive.Controllers
             var files = _fileService.GetByFolderCode(folder.FolderCode.GetValueOrDefault());
 
             if (_isAzureWorked)
-                files.ForEach(async p =>
+                files.ForEach(p =>
                 {
-                    var fileContent = await ReadArchiveFileAzure(folderCode, p.FileName);
+                    var fileContent = Task.Run(() => ReadArchiveFileAzure(folderCode, p.FileName)).GetAwaiter().GetResult();
                     var fileStream = new FileStream(directory.FullName + "\\" + p.FileName, FileMode.Create);
                     fileStream.Write(fileContent, 0, fileContent.Length);
                     fileStream.Close();
