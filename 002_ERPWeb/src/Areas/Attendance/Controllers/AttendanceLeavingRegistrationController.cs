@@ -68,6 +68,8 @@ namespace ERPWeb.Areas.Attendance.Controllers
 		[HttpPost]
 		public ActionResult Save(TimeCheckInOutPureDataModel model)
 		{
+			if (!CheckAuthorization(13100))
+				return View(UnAuthorized);
 			if (!ModelState.IsValid)
 				return Json(new
 				{
