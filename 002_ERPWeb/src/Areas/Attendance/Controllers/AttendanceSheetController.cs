@@ -1284,6 +1284,12 @@ namespace ERPWeb.Areas.Attendance.Controllers
 
         public ActionResult Close(List<string> sectionCodes, int year, int month, int? employeeCode, string departmentCode, string divisionCode, bool isCasual)
         {
+            //Check authorization: If the user is not authorized then he is redierected to the unauthorized view.
+            if (!CheckAuthorization((int)Actions.EditAttendanceSheet))
+            {
+                return View(UnAuthorized);
+            }
+
             try
             {
 
@@ -1300,7 +1306,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
 
                 var result = attandanceRepository.GetTimeSheet(selectedSectionCodes, year, month, employeeCode, CurrentUser.UserEmployees, departmentCode, divisionCode, isCasual);
 
-                List<string> resultDistinctStr = result.Select(p => p.SectionCode).ToList();
+                List<string> resultDistinctStr = result.Select(p => p.SectionCode).Distinct().ToList();
 
                 foreach (var sectionCode in resultDistinctStr)
                 {
