@@ -31,6 +31,8 @@ namespace ERPWeb.Areas.Attendance.Controllers
 
         public async Task<ActionResult> EmployeeFingerArea_Read([DataSourceRequest]DataSourceRequest request, int? srchEmployeeId, string srchSection, DateTime? SrcFromDate, DateTime? SrcToDate, string srchDepartment, int? srchFingerAreaCode)
         {
+            if (!CheckAuthorization((int)global::Models.Base.SecurityPrivilegeIDs.ViewEmployeeDistance))
+                return View(UnAuthorized);
 
             WebApiResponse<List<EmployeeFingerAreaPointModel>> response = await _apiWorkFlowService.GetEmployeeFingerAreaPoint(srchEmployeeId, srchSection, SrcFromDate, SrcToDate, srchDepartment, srchFingerAreaCode);
             var result = response.Response;
