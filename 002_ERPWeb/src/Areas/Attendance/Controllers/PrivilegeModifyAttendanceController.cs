@@ -83,6 +83,19 @@ namespace ERPWeb.Areas.Attendance.Controllers
             {
                 AttandanceRepository attendanceRepository = new AttandanceRepository(ConnectionString, CurrentLanguage);
 
+                // Only users the current user may see (by locations, sections and employees) may be saved.
+                SecurityUserRepository securityUserRepo = new SecurityUserRepository(ConnectionString, CurrentLanguage);
+                SecurityUserSearch securityUserSearch = new SecurityUserSearch();
+                securityUserSearch.SrchUserCode = CurrentUser.UserCode;
+                securityUserSearch.SrchLocationCodeList = new List<int>();
+                foreach (UserLocationModel model in CurrentUser.UserLocations)
+                    securityUserSearch.SrchLocationCodeList.Add(model.LocationCode);
+                securityUserSearch.SrchUserSections = CurrentUser.UserSections;
+                securityUserSearch.SrchUserEmployees = CurrentUser.UserEmployees.Cast<int?>().ToList();
+                var visibleUserList = securityUserRepo.GetAllByLocationList(securityUserSearch);
+                if (userModifyAttendanceList.Any(u => !visibleUserList.Any(p => p.SecurityUserCode == u.SecurityUserCode)))
+                    return Json(new { success = false, responseText = Models.Base.Resources.ValidationMessageRes.SaveFailed });
+
                 // Each item is saved on its own, with the creator and client time stamped on it.
                 foreach (UserModifyAttendanceModel item in userModifyAttendanceList)
                 {
