@@ -48,11 +48,11 @@ namespace ERPWeb.Areas.Attendance.Services
             // An empty from-date stays null rather than being formatted, so the parameter is sent
             // without a value.
             if (searchModel.SrchFromDate != null)
-                fromDate = searchModel.SrchFromDate.Value.ToString("MM/dd/yyyy hh:mm:ss");
+                fromDate = searchModel.SrchFromDate.Value.ToString("MM/dd/yyyy HH:mm:ss");
 
             string toDate = null;
             if (searchModel.SrchToDate != null)
-                toDate = searchModel.SrchToDate.Value.ToString("MM/dd/yyyy hh:mm:ss");
+                toDate = searchModel.SrchToDate.Value.ToString("MM/dd/yyyy HH:mm:ss");
 
             // These key names are the query-string names the search endpoint receives, so renaming
             // one changes the request.
