@@ -76,7 +76,7 @@ namespace ERPWeb.Areas.BasicData.Controllers
                 WebApiResponse<GuestModel> response = await _apiBasicDataService.GetGuest((int)id);
                 if (!response.IsSucceded)
                 {
-                    ResponseFailedMessage(response.Message, response.StatusCode);
+                    return ResponseFailedMessage(response.Message, response.StatusCode);
                 }
                 model = response.Response;
             }
