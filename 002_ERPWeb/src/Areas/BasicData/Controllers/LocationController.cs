@@ -153,10 +153,10 @@ namespace ERPWeb.Areas.BasicData.Controllers
             return Json(location, JsonRequestBehavior.AllowGet);
         }
         /// <summary>
-        /// The cache ignores the user, so for 60 seconds another user may receive a list built from
-        /// someone else's location rights.
+        /// The response is cached only in the requesting user's browser, since the list depends on
+        /// that user's location rights.
         /// </summary>
-        [OutputCache(Duration = 60)]
+        [OutputCache(Duration = 60, Location = System.Web.UI.OutputCacheLocation.Client)]
         public JsonResult GetLocationsAccess()
         {
             var locationIds = new List<int>();
