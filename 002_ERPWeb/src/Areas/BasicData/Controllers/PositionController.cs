@@ -185,9 +185,17 @@ namespace ERPWeb.Areas.BasicData.Controllers
         public async Task<ActionResult> SaveJobCondition(List<PositionConditionModel> lstPositionCondition,
             List<int> conditionCategoryIdz)
         {
+            RecruitmentPrivileges privilegeCode = RecruitmentPrivileges.EditAcquisitionRequest;
+            if (!CheckAuthorization((int)privilegeCode))
+            {
+                return View(UnAuthorized);
+            }
+
             try
             {
-                string strConditionCategoryIdz = string.Join(",", conditionCategoryIdz);
+                string strConditionCategoryIdz = conditionCategoryIdz != null
+                    ? string.Join(",", conditionCategoryIdz)
+                    : null;
 
                 
                 WebApiResponse<string> response
