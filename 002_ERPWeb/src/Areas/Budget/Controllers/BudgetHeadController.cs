@@ -104,6 +104,7 @@ namespace ERPWeb.Areas.Budget.Controllers
 
                 // BudgetHeadCode decides between edit and add; a posted form without a code always
                 // creates a new budget.
+                model.Audit = model.BudgetHeadCode.HasValue ? FillAuditProperty() : FillAuditProperty(CreateModifyModel.FillOptions.Creation);
                 var response = (model.BudgetHeadCode.HasValue) ?
                     await _apiBudgetService.EditBudgetHead(model, model.BudgetHeadCode)
                     : await _apiBudgetService.AddBudgetHead(model);
