@@ -84,18 +84,29 @@ namespace ERPWeb.Areas.Budget.Controllers
         {
             try
             {
-                // Save does no audit stamping here; the model is posted with the values the Save
-                // form was given.
+                // Save stamps the audit values here rather than trusting the posted ones.
                 if (!ModelState.IsValid) return Json(new { success = false, message = GetModelError() });
+                DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
 
                 WebApiResponse<BudgetItemCategoryModel> response;
                 // A null BudgetItemCategoryCode means add, and any value means edit that category.
                 if (model.BudgetItemCategoryCode != null)
                 {
+                    WebApiResponse<BudgetItemCategoryModel> current = await _apiBudgetService.GetBudgetItemCategory(model.BudgetItemCategoryCode);
+                    if (!current.IsSucceded) return ResponseFailedMessage<BudgetItemCategoryRes>(current.Message, current.StatusCode);
+                    model.Audit.CreationDate = current.Response.Audit.CreationDate;
+                    model.Audit.CreationDateHijri = current.Response.Audit.CreationDateHijri;
+                    model.Audit.CreatedBy = current.Response.Audit.CreatedBy;
+                    model.Audit.ModificationDate = clientDateTime;
+                    model.Audit.ModificationDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime);
+                    model.Audit.ModifiedBy = CurrentUser.UserCode;
                     response = await _apiBudgetService.EditBudgetItemCategory(model, model.BudgetItemCategoryCode);
                 }
                 else
                 {
+                    model.Audit.CreationDate = clientDateTime;
+                    model.Audit.CreationDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime);
+                    model.Audit.CreatedBy = CurrentUser.UserCode;
                     response = await _apiBudgetService.AddBudgetItemCategory(model);
                 }
                 return response.IsSucceded ? Json(new { success = true, message = ValidationMessageRes.SaveSuccess }) : ResponseFailedMessage<BudgetItemCategoryRes>(response.Message, response.StatusCode); ;
