@@ -107,6 +107,7 @@ namespace ERPWeb.Areas.Budget.Controllers
 
                 // Only calculation way 3 carries an uploaded spreadsheet. For other ways no file
                 // is read and AttachedExcelFileBytes is left as the client sent it.
+                string uploadedFile = null;
                 if (model.CalculatedWayCode == 3)
                 {
                     var baseFolder = Server.MapPath(Helper.CommonHelper.SelectedBranch.TempArchiveFolder + CurrentUserFolderName);
@@ -120,14 +121,16 @@ namespace ERPWeb.Areas.Budget.Controllers
                     {
                         byte[] archivedReport = System.IO.File.ReadAllBytes(sourceFile);
                         model.AttachedExcelFileBytes = archivedReport;
-                        // The temp copy is deleted once its bytes are on the model. The delete
-                        // runs before the service call, so a failed save leaves no file to
-                        // resubmit.
-                        System.IO.File.Delete(sourceFile);
+                        // The temp copy is deleted only after the service saves the item, so a
+                        // failed save leaves the file to resubmit.
+                        uploadedFile = sourceFile;
                     }
                 }
 
                 var response = await _apiBudgetService.EditBudgetItem(model, model.BudgetItemCode);
+
+                if (response.IsSucceded && uploadedFile != null)
+                    System.IO.File.Delete(uploadedFile);
 
                 return response.IsSucceded ?
                     Json(new Tuple<bool, string>(true, Models.Base.Resources.ValidationMessageRes.SaveSuccess)) :
@@ -276,6 +279,7 @@ namespace ERPWeb.Areas.Budget.Controllers
         }
 
         [HttpPost]
+        [SSTAuthorizationActionFilterBefore]
         [JsonFilter(Param = "lstBudgetEmployeeDetail", JsonDataType = typeof(List<BudgetEmployeeDetailModel>))]
         public async Task<ActionResult> SaveManualEditBudgetItems(List<BudgetEmployeeDetailModel> lstBudgetEmployeeDetail)
         {
