@@ -90,6 +90,7 @@ namespace ERPWeb.Areas.ConsolidatedDashboard.Controllers
             }
             return Json(new { success = false, error = ValidationMessageRes.GeneralError });
         }
+        [HttpPost]
         public ActionResult Delete(Nullable<int> id)
         {
             var Privilege = ConsolidatedDashboardPrivileges.DeleteBranchGroup;
