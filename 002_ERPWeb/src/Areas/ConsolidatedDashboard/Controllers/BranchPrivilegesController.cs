@@ -40,6 +40,9 @@ namespace ERPWeb.Areas.ConsolidatedDashboard.Controllers
         {
             try
             {
+                if (!CheckAuthorization((int)ConsolidatedDashboardPrivileges.ViewBranchPrivilege))
+                    return Json(new { saveSuccess = false, });
+
                 var repository = new BLL.ConsolidatedDashboard.SecurityUserBranchRepository(ConnectionString, CurrentLanguage);
 
                 repository.SaveUserBranchs(userBranchsList);
@@ -55,7 +58,7 @@ namespace ERPWeb.Areas.ConsolidatedDashboard.Controllers
             return Json(new { saveSuccess = false, });
         }
 
-        [OutputCache(Duration = 60)]
+        [OutputCache(Duration = 60, Location = System.Web.UI.OutputCacheLocation.Client)]
         public JsonResult GetUserBranches()
         {
             var repository = new BLL.ConsolidatedDashboard.SecurityUserBranchRepository(ConnectionString, CurrentLanguage);
