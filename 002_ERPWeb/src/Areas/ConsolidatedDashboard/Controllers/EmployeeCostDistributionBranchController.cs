@@ -33,6 +33,9 @@ namespace ERPWeb.Areas.ConsolidatedDashboard.Controllers
         }
         public ActionResult EmployeeCostDistributionBranch_Read([DataSourceRequest] DataSourceRequest request, DashboardModelSearch search)
         {
+            if (!CheckAuthorization((int)ConsolidatedDashboardPrivileges.EmployeeCostDistributionBranchPage))
+                return View(UnAuthorized);
+
             search.CountryCode = CurrentCountry;
             EmployeesCostDistributionRepository repo = new EmployeesCostDistributionRepository(AppConnectionString,ConnectionString, ClientCode, CurrentLanguage);
             List<EmployeeDashboardModel> model = repo.GetEmployeeCostDistributionDetails(search);
