@@ -36,6 +36,9 @@ namespace ERPWeb.Areas.ConsolidatedDashboard.Controllers
         }
         public ActionResult EmployeeDistributionBranch_Read([DataSourceRequest] DataSourceRequest request, DashboardModelSearch search)
         {
+            if (!CheckAuthorization((int)ConsolidatedDashboardPrivileges.EmployeeDistributionBranchPage))
+                return View(UnAuthorized);
+
             EmployeeDistributionRepository repo = new EmployeeDistributionRepository(AppConnectionString,ConnectionString, ClientCode, CurrentLanguage);
             List<EmployeeDashboardModel> model = repo.GetEmployeeDistributionDetails(search.BranchCode, search.DivisionCode,
                 search.DepartmentCode, search.SectionCode,
