@@ -33,6 +33,9 @@ namespace ERPWeb.Areas.ConsolidatedDashboard.Controllers
 
         public ActionResult EmployeeSalaryStatistics_Read([DataSourceRequest] DataSourceRequest request,EmployeeSalaryStatisticsSearch search)
         {
+            if (!CheckAuthorization((int)ConsolidatedDashboardPrivileges.EmployeeSalaryStatisticsBranchPage))
+                return View(UnAuthorized);
+
             EmployeeSalaryStatisticsRepository repo = new EmployeeSalaryStatisticsRepository(AppConnectionString, ConnectionString, ClientCode, CurrentLanguage);
             List<EmployeeSalaryStatisticsModel> model = repo.GetStatusEmployeesSalaryDetials(search);
             return Json(model.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
