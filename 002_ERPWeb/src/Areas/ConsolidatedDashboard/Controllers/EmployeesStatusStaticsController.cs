@@ -33,8 +33,9 @@ namespace ERPWeb.Areas.ConsolidatedDashboard.Controllers
             DateTime dtBeginDate;
             if (iStartPeriodTransaction > iDay)
             {
+                DateTime dtPrevMonth = DateTime.Now.AddMonths(-1);
                 dtBeginDate =
-                    new DateTime(DateTime.Now.Year, DateTime.Now.Month, iStartPeriodTransaction).AddMonths(-1);
+                    new DateTime(dtPrevMonth.Year, dtPrevMonth.Month, Math.Min(iStartPeriodTransaction, DateTime.DaysInMonth(dtPrevMonth.Year, dtPrevMonth.Month)));
                 dtEndDate = dtBeginDate.AddMonths(1).AddDays(-1);
             }
             else
