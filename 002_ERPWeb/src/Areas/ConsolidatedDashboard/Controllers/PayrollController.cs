@@ -28,6 +28,10 @@ namespace ERPWeb.Areas.ConsolidatedDashboard.Controllers
         public ActionResult GetEmployeesCostDistributionBranchesStatistics(List<int> srchBranches,string divisionCode,string departmentCode
             ,string sectionCode, string positionCode, int pYear, int? period)
         {
+            if (!CheckAuthorization((int)ScreenSecurity.Payroll))
+            {
+                return Json(new List<ChartModel>());
+            }
             if (srchBranches == null)
             {
                 return Json(new List<ChartModel>());
@@ -58,6 +62,10 @@ namespace ERPWeb.Areas.ConsolidatedDashboard.Controllers
         [HttpPost]
         public ActionResult GetEmployeeSalaryStatistics(EmployeeSalaryStatisticsSearch search)
         {
+            if (!CheckAuthorization((int)ScreenSecurity.Payroll))
+            {
+                return Json(new List<ChartModel>());
+            }
             try
             {
                 var obj = new EmployeeSalaryStatisticsRepository(AppConnectionString, ConnectionString, ClientCode,
