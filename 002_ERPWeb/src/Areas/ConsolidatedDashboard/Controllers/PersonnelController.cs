@@ -28,7 +28,7 @@ namespace ERPWeb.Areas.ConsolidatedDashboard.Controllers
         [HttpPost]
         public ActionResult GetEmployeeDistributionBranchesStatistics(List<int> srchBranches, string divisionCode, string departmentCode, string sectionCode, string positionCode)
         {
-            if (srchBranches == null)
+            if (srchBranches == null || !CheckAuthorization(11008))
                 return Json(new List<ChartModel>());
 
             var employeeDistributionRepository = new EmployeeDistributionRepository(AppConnectionString, ConnectionString, ClientCode, CurrentLanguage);
@@ -44,7 +44,7 @@ namespace ERPWeb.Areas.ConsolidatedDashboard.Controllers
         [HttpPost]
         public ActionResult GetDailyAttandance(List<int> srchBranches, System.DateTime fromAttandanceDate, System.DateTime toAttandanceDate, int vacationTypeCode, int? careerLevelCode)
         {
-            if (srchBranches == null)
+            if (srchBranches == null || !CheckAuthorization(11008))
                 return Json(new List<ChartModel>());
 
             var dailyAttandanceSearch = new DailyAttandanceSearch
@@ -71,7 +71,7 @@ namespace ERPWeb.Areas.ConsolidatedDashboard.Controllers
         [HttpPost]
         public ActionResult GetEmployeeStatistics(List<int> srchBranches, int? employeeStatusId, int period, int year)
         {
-            if (srchBranches == null)
+            if (srchBranches == null || !CheckAuthorization(11008))
                 return Json(new List<ChartModel>());
 
             var employeeStatisticsRepository = new EmployeeStatisticsRepository(AppConnectionString, ConnectionString, ClientCode, CurrentLanguage);
@@ -95,7 +95,7 @@ namespace ERPWeb.Areas.ConsolidatedDashboard.Controllers
         [HttpPost]
         public ActionResult GetExpiryNotificationBranches(List<int> srchBranches, int? expiryNotificationId, System.DateTime fromDate, System.DateTime toDate, int searchType)
         {
-            if (srchBranches == null || !expiryNotificationId.HasValue)
+            if (srchBranches == null || !expiryNotificationId.HasValue || !CheckAuthorization(11008))
                 return Json(new List<ChartModel>());
 
             var expiryNotificationSearch = new ExpiryNotificationSearch
