@@ -209,8 +209,20 @@ namespace ERPWeb.Areas.Housing.Controllers
         }
         public ActionResult EmployeeDetails(int serial)
         {
-            HousingTransactionModel searchModel = new HousingTransactionModel { Serial = serial };
+            if (!CheckAuthorization(8008))
+            {
+                return View(UnAuthorized);
+            }
+            HousingTransactionModel searchModel = new HousingTransactionModel
+            {
+                Serial = serial,
+                SectionCode = string.Join(",", CurrentUser.UserSections),
+            };
             var result = _housingTransactionService.GetById(searchModel, CurrentLanguage);
+            if (result != null && !CurrentUser.UserSections.Contains(result.SectionCode))
+            {
+                return View(UnAuthorized);
+            }
 
 
             return PartialView(result);
