@@ -37,11 +37,19 @@ namespace ERPWeb.Areas.Housing.Controllers
 
         public ActionResult EmployeesHousing_Read([DataSourceRequest]DataSourceRequest request, HousingTransactionModel search)
         {
+            if (!CheckAuthorization((int)HousingPrivileges.Search))
+                return View(UnAuthorized);
+
             //Get employee belong to one of user accessible section to security purpose and to enhance performance
-            if (!search.EmployeeCode.HasValue && string.IsNullOrEmpty(search.SectionCode))
+            var userSections = CurrentUser.UserSections.Select(s => s.ToString()).ToList();
+            if (!string.IsNullOrEmpty(search.SectionCode))
             {
-                search.SectionCode = string.Join(",", CurrentUser.UserSections);
+                var requestedSections = search.SectionCode.Split(',').Select(s => s.Trim()).ToList();
+                userSections = userSections.Where(s => requestedSections.Contains(s)).ToList();
             }
+            if (userSections.Count == 0)
+                return Json(new List<HousingTransactionModel>().ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
+            search.SectionCode = string.Join(",", userSections);
             return Json(_housingTransactionService.GetAll(search, CurrentLanguage).ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
 
