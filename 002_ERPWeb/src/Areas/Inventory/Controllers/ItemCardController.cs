@@ -129,7 +129,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
                 else
                 {
                     var response = await _apiInventoryService.AddItemCard(model);
-                    if (response.IsSucceded)
+                    if (response.IsSucceded && !string.IsNullOrEmpty(itemImage) && !itemImage.Contains("data:image/gif;base64,"))
                     {
                         var imagePath = Server.MapPath(itemImage);
                         if (IsItemImageFile(imagePath) && System.IO.File.Exists(imagePath))
@@ -209,7 +209,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
                 HaveExpireDate = s.HaveExpireDate,
                 Overdraft = s.Overdraft,
                 OverdraftQuantity = s.OverdraftQuantity,
-                DefaultItemUnitCode = s.ItemCardUnit.FirstOrDefault(p => p.IsDefault).ItemUnitCode
+                DefaultItemUnitCode = s.ItemCardUnit.Where(p => p.IsDefault).Select(p => p.ItemUnitCode).FirstOrDefault()
             }).ToList();
             return Json(result.ToArray(), JsonRequestBehavior.AllowGet);
         }
@@ -240,7 +240,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
                 HaveExpireDate = s.HaveExpireDate,
                 Overdraft = s.Overdraft,
                 OverdraftQuantity = s.OverdraftQuantity,
-                DefaultItemUnitCode = s.ItemCardUnit.FirstOrDefault(p => p.IsDefault).ItemUnitCode,
+                DefaultItemUnitCode = s.ItemCardUnit.Where(p => p.IsDefault).Select(p => p.ItemUnitCode).FirstOrDefault(),
                 NatureItemCode=s.NatureItemCode,
             }).ToList();
             return Json(result.ToArray(), JsonRequestBehavior.AllowGet);
