@@ -24,6 +24,8 @@ namespace ERPWeb.Areas.Inventory.Controllers
         }
         public ActionResult GetReportParameters(int? reportCode)
         {
+            if (!base.CheckAuthorization(14201))
+                return View(UnAuthorized);
             ReportsRepository rep = new ReportsRepository(this.ConnectionString, this.CurrentLanguage);
 
             List<ParameterModel> model = rep.GetAllReportParameters(reportCode.GetValueOrDefault());
@@ -31,6 +33,8 @@ namespace ERPWeb.Areas.Inventory.Controllers
         }
         public ActionResult GetItemCardReportSerch(SerchItemCardReportModel serchItemCardReport)
         {
+            if (!base.CheckAuthorization(14201))
+                return View(UnAuthorized);
             StringBuilder filter = new StringBuilder();
             filter.AppendLine("where 1=1");
             if (serchItemCardReport.FromTransactionDate != null)
