@@ -118,7 +118,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
                 var itemunit = itemCardsList.Where(p => p.ItemCardCode == item.ItemCardCode).FirstOrDefault().ItemCardUnit;
 
                 item.ItemCardName = CurrentLanguage == Languages.Arabic ? itemcard.Arabic_Name : itemcard.Name;
-                item.ItemUnitName = CurrentLanguage == Languages.Arabic ? itemunit.FirstOrDefault().ItemUnit.Arabic_Name : itemunit.FirstOrDefault().ItemUnit.Name;
+                item.ItemUnitName = CurrentLanguage == Languages.Arabic ? itemunit.FirstOrDefault(u => u.ItemUnitCode == item.ItemUnitCode).ItemUnit.Arabic_Name : itemunit.FirstOrDefault(u => u.ItemUnitCode == item.ItemUnitCode).ItemUnit.Name;
 
             }
         }
