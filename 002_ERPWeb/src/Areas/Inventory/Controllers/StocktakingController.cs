@@ -56,6 +56,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             return Json(dsResult, JsonRequestBehavior.AllowGet);
         }
 
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.StockTaking_View, (int)SecurityPrivilege.StockTaking_Add, (int)SecurityPrivilege.StockTaking_Edit })]
         public async Task<ActionResult> StocktakingDetail_Read([DataSourceRequest] DataSourceRequest request,
             int? storeCode,
             DateTime stocktakingDate,
@@ -168,6 +169,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             return Json(new AjaxReturnModel<bool, string>(false, ValidationMessageRes.GeneralError));
         }
 
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.StockTaking_View })]
         public async Task<ActionResult> Details(int id)
         {
             WebApiResponse<StocktakingMasterModel> response = await _apiInventoryService.GetStocktaking(id);
