@@ -94,7 +94,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             return Json(StoreTransactionDetailsList.Select(p => p.Value).ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
         [HttpPost]
-        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)SecurityPrivilege.StoreTransactionSignature_Unapprove })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)SecurityPrivilege.StoreTransactionSignature_ForApprove, (int)SecurityPrivilege.StoreTransactionSignature_Approve, (int)SecurityPrivilege.StoreTransactionSignature_Unapprove })]
         public async Task<ActionResult> Save(StoreTransactionSignatureModel model)
         {
             if (!ModelState.IsValid)
