@@ -174,9 +174,9 @@ namespace ERPWeb.Areas.Meeting.Controllers
                 return Json(new { status = false, message = response.Message });
 
             var list = MeetingTopicModelList;
-            // Dictionary.Add throws on a duplicate key, so adding a topic already in the list
-            // fails with an exception instead of returning JSON.
-            list.Add(topicCode, new TopicModel { TopicCode = response.Response.TopicCode, Name = response.Response.Name, Arabic_Name = response.Response.Arabic_Name });
+            // The indexer replaces an entry with the same key, so adding a topic already in the
+            // list keeps a single entry for it.
+            list[topicCode] = new TopicModel { TopicCode = response.Response.TopicCode, Name = response.Response.Name, Arabic_Name = response.Response.Arabic_Name };
 
             // Reassigning stores the list back in TempData. Without this the new topic would be
             // lost on the next read.
@@ -203,8 +203,8 @@ namespace ERPWeb.Areas.Meeting.Controllers
                 return Json(new { status = false, message = response.Message });
 
             var list = MemberModelList;
-            // A member already in the list makes Add throw, as with topics.
-            list.Add(memberCode, new MemberModel { MemberCode = response.Response.MemberCode, Name = response.Response.Name, Arabic_Name = response.Response.Arabic_Name });
+            // A member already in the list is replaced, as with topics.
+            list[memberCode] = new MemberModel { MemberCode = response.Response.MemberCode, Name = response.Response.Name, Arabic_Name = response.Response.Arabic_Name };
 
             // Writes the changed list back to TempData so the next Member_Read sees it.
             MemberModelList = list;
