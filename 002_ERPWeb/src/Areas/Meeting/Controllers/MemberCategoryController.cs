@@ -77,7 +77,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
                     {
                         Result = false,
                         Message = response.Message
-                    });
+                    }, JsonRequestBehavior.AllowGet);
 
                 model = response.Response;
             }
@@ -152,14 +152,14 @@ namespace ERPWeb.Areas.Meeting.Controllers
         public async Task<ActionResult> GetMemberCategory()
         {
             var response = await _apiMeetingService.GetMemberCategory();
-            // This failure Json is sent without AllowGet, so a GET request that fails here does
-            // not receive the message.
+            // This failure Json is sent with AllowGet, so a GET request that fails here still
+            // receives the message.
             if (!response.IsSucceded)
                 return Json(new
                 {
                     Result = false,
                     Message = response.Message
-                });
+                }, JsonRequestBehavior.AllowGet);
 
             return Json(response.Response, JsonRequestBehavior.AllowGet);
         }
