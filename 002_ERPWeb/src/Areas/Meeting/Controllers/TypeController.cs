@@ -75,7 +75,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
                     {
                         Result = false,
                         Message = response.Message
-                    });
+                    }, JsonRequestBehavior.AllowGet);
 
                 model = response.Response;
             }
@@ -146,13 +146,13 @@ namespace ERPWeb.Areas.Meeting.Controllers
         public async Task<ActionResult> GetType()
         {
             var response = await _apiMeetingService.GetType();
-            // A failed GET gets no message here, because this Json is built without AllowGet.
+            // A failed GET gets the message too, because this Json is built with AllowGet.
             if (!response.IsSucceded)
                 return Json(new
                 {
                     Result = false,
                     Message = response.Message
-                });
+                }, JsonRequestBehavior.AllowGet);
 
             return Json(response.Response, JsonRequestBehavior.AllowGet);
         }
@@ -181,7 +181,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
                 {
                     Result = false,
                     Message = response.Message
-                });
+                }, JsonRequestBehavior.AllowGet);
 
             return Json(response.Response, JsonRequestBehavior.AllowGet);
         }
