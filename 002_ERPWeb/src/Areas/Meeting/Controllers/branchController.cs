@@ -55,7 +55,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
             {
                 var response = await _apiMeetingService.GetBranch(id);
                 if (!response.IsSucceded)
-                    return Json(new { status = false, message = response.Message });
+                    return Json(new { status = false, message = response.Message }, JsonRequestBehavior.AllowGet);
                 model = response.Response;
 
             }
@@ -131,7 +131,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
         {
             var response = await _apiMeetingService.GetBranch();
             if (!response.IsSucceded)
-                return Json(new { status = false, message = response.Message });
+                return Json(new { status = false, message = response.Message }, JsonRequestBehavior.AllowGet);
 
             return Json(response.Response, JsonRequestBehavior.AllowGet);
 
