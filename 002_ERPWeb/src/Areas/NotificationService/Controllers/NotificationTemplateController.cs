@@ -119,6 +119,7 @@ namespace ERPWeb.Areas.NotificationService.Controllers
         /// <param name="id"></param>
         /// <returns></returns>
         [HttpPost]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Delete(int id)
         {
             // operation varribles
