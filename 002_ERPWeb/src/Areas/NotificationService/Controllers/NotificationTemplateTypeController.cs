@@ -404,6 +404,7 @@ namespace ERPWeb.Areas.NotificationService.Controllers
 
                     List<HttpResponseMessage> response =
                     await FirebaseNotification.SendNotification(firebaseNotifLst);
+                    sendFirebaseNotif = response.Any(r => r.IsSuccessStatusCode);
 
                 }
                 bool status;
