@@ -36,6 +36,9 @@ namespace ERPWeb.Areas.Payroll.Controllers
             DateTime toDate,
             List<string> promotionReasons)
         {
+            if (!CheckAuthorization((int)DashboardPrivileges.EmployeePromotionStatistics))
+                return View(UnAuthorized);
+
             DashboardModelSearch search = new DashboardModelSearch()
             {
                 FromDate = fromDate,
