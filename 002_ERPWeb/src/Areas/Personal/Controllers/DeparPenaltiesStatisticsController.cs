@@ -32,6 +32,11 @@ namespace ERPWeb.Areas.Personal.Controllers
             [DataSourceRequest] DataSourceRequest request,
             DashboardModelSearch search)
         {
+            if (!CheckAuthorization(7044))
+            {
+                return View(UnAuthorized);
+            }
+
             if (search.PenaltyCodes != null)
                 search.SrcPenaltyCode = string.Join(",", search.PenaltyCodes);
 
