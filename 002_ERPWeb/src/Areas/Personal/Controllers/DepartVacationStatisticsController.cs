@@ -33,6 +33,11 @@ namespace ERPWeb.Areas.Personal.Controllers
             [DataSourceRequest] DataSourceRequest request,
             DashboardModelSearch search)
         {
+            if (!CheckAuthorization(7043))
+            {
+                return View(UnAuthorized);
+            }
+
             if (search.VacationCodes != null)
                 search.SrcVacationCode = string.Join(",", search.VacationCodes);
 
