@@ -32,6 +32,8 @@ namespace ERPWeb.Areas.Personal.Controllers
 
         public ActionResult DailyAttandance_Read([DataSourceRequest] DataSourceRequest request, DailyAttandanceSearch search)
         {
+            if (!CheckAuthorization(7003))
+                return View(UnAuthorized);
             if (string.IsNullOrEmpty(search.SectionCodes))
             {
                 search.SectionCodes = String.Join(",", CurrentUser.UserSections);
