@@ -361,6 +361,14 @@ namespace ERPWeb.Areas.Personal.Controllers
                         _repository.Delete(id);
                         status = true;
                     }
+                    else
+                    {
+                        _repository.Delete(id);
+                        if (_repository.OperationResult >= 0)
+                        {
+                            status = true;
+                        }
+                    }
 
                 }
                 else
