@@ -69,7 +69,7 @@ namespace ERPWeb.Areas.Personal.Controllers
         [HttpPost]
         public ActionResult Save(EmployeeGroupModel model)
         {
-            if (!CommonHelper.CheckAuthorization((int)PersonalPrivileges.EmployeeGroupAdd))
+            if (!CommonHelper.CheckAuthorization((int)(model.EmployeeGroupCode != null ? PersonalPrivileges.EmployeeGroupEdit : PersonalPrivileges.EmployeeGroupAdd)))
                 return View(UnAuthorized);
             if (!ModelState.IsValid)
                 return Json(new { Status = false, Messages = GetModelError() });
