@@ -31,6 +31,11 @@ namespace ERPWeb.Areas.Personal.Controllers
         public ActionResult GetEmployeeQualifications_Read(
             [DataSourceRequest] DataSourceRequest request, int qualificationCode)
         {
+            if (!CheckAuthorization(7045))
+            {
+                return View(UnAuthorized);
+            }
+
             BLL.Dashboard.Personnel.QualificationRepository repo = new BLL.Dashboard.Personnel.QualificationRepository(ConnectionString, CurrentLanguage);
             List<Models.Dashboard.Personnel.EmployeeDashboardModel> data = repo.GetQualifications(qualificationCode);
             return Json(data.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
