@@ -169,9 +169,17 @@ namespace ERPWeb.Areas.Personal.Controllers
 
         public ActionResult GetSectionsApproval([DataSourceRequest] DataSourceRequest request, SectionsApprovalModel search)
         {
-            if (string.IsNullOrEmpty(search.SectionCode))
+            List<string> userSections = CurrentUser.UserSections.Select(s => s.ToString()).ToList();
+            List<string> allowedSections = string.IsNullOrEmpty(search.SectionCode)
+                ? new List<string>()
+                : search.SectionCode.Split(',').Select(c => c.Trim()).Where(c => userSections.Contains(c)).ToList();
+            if (allowedSections.Count == 0)
             {
                 search.SectionCode = string.Join(",", CurrentUser.UserSections);
+            }
+            else
+            {
+                search.SectionCode = string.Join(",", allowedSections);
             }
             SectionsApprovalRepository repository = new SectionsApprovalRepository(ConnectionString
                                                               , CurrentLanguage);
