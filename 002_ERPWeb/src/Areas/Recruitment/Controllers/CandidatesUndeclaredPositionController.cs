@@ -62,6 +62,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         }
 
         [HttpPost]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> ApplyForJob(int recruitEmployeeCode, int recruitJobCode)
         {
             try
