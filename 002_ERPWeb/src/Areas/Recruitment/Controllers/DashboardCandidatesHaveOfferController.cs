@@ -38,6 +38,11 @@ namespace ERPWeb.Areas.Recruitment.Controllers
 
         public ActionResult CandidatesHaveJobOffer_Read([DataSourceRequest] DataSourceRequest request, int? srchRecruitJobCode, int srchFieldCode)
         {
+            bool isAuthorize = CheckAuthorization((int)Menu.CandidatesHaveJobOffer);
+            if (!isAuthorize)
+            {
+                return View(UnAuthorized);
+            }
             List<RecruitJobCandidatesModel> lstRecruitJobCandidates = _recDashboardService.GetCandidateHvaeJobOffer(CurrentLanguage, srchFieldCode, srchRecruitJobCode);
             return Json(lstRecruitJobCandidates.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
