@@ -36,6 +36,11 @@ namespace ERPWeb.Areas.Recruitment.Controllers
 
         public ActionResult CandidatesHired_Read([DataSourceRequest] DataSourceRequest request, int? srchRecruitJobCode, int srchFieldCode)
         {
+            bool isAuthorize = CheckAuthorization((int)Menu.CandidatesHired);
+            if (!isAuthorize)
+            {
+                return View(UnAuthorized);
+            }
             List<RecruitJobCandidatesModel> lstRecruitJobCandidates = _recDashboardService.GetCandidatesHired(CurrentLanguage, srchFieldCode, srchRecruitJobCode);
             return Json(lstRecruitJobCandidates.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
