@@ -32,6 +32,9 @@ namespace ERPWeb.Areas.Recruitment.Controllers
  
         public ActionResult DashEvaluationResult_Read([DataSourceRequest] DataSourceRequest request, int? srchRecruitJobCode, int srchFieldCode)
         {
+            if (!CheckAuthorization((int)RecruitmentPrivileges.ViewApplicantsEvaluationStatisticsinGraphs))
+                return View(UnAuthorized);
+
             List<RecruitJobCandidatesModel> recruitJobCandidatesModels = _recDashboardService.
                 GetCandidateAcceptedAndRejectedInJobs(CurrentLanguage, srchFieldCode, srchRecruitJobCode);
             return Json(recruitJobCandidatesModels.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
