@@ -36,6 +36,9 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         public ActionResult StagesApplayResult_Read([DataSourceRequest] DataSourceRequest request, int? srchRecruitJobCode,
              int srchFieldCode, int srchPersonalInterviewStagesCode)
         {
+            if (!CheckAuthorization((int)RecruitmentPrivileges.ViewStagedApplicantsStatisticsinGraphs))
+                return View(UnAuthorized);
+
             List<CandidateApplyingStagesModel> candidateApplyingStagesModels = _recDashboardService
                 .GetCandidateAcceptedAndRejectedInStage(CurrentLanguage, srchFieldCode,
                 srchRecruitJobCode, srchPersonalInterviewStagesCode);
