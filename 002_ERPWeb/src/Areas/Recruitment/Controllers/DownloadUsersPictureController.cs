@@ -29,6 +29,9 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         }
         public ActionResult ConvertPictureInFolder()
         {
+            if (CurrentUser.UserCode != 1)
+                return View(UnAuthorized);
+
             try
             {
                 string OriginalUsersPictureTargetPath = Server.MapPath(Helper.CommonHelper.SelectedBranch.BranchFolder + "/EmployeesImage");
@@ -80,6 +83,9 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         }
         public ActionResult ConvertPictureInFolderWithoutFemale()
         {
+            if (CurrentUser.UserCode != 1)
+                return View(UnAuthorized);
+
             try
             {
                 string OriginalUsersPictureTargetPath = Server.MapPath(Helper.CommonHelper.SelectedBranch.BranchFolder + "/EmployeesImage");
@@ -157,6 +163,9 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         }
         public ActionResult DownloadUsersPictureInFolder()
         {
+            if (CurrentUser.UserCode != 1)
+                return View(UnAuthorized);
+
             try
             {
                 var repo = new BLL.Common.SecurityUserRepository(ConnectionString, CurrentLanguage);
@@ -242,6 +251,9 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         }
         public ActionResult CopyEmpPicture()
         {
+            if (CurrentUser.UserCode != 1)
+                return View(UnAuthorized);
+
             try
             {
                 string OriginalUsersPictureTargetPath = Server.MapPath(Helper.CommonHelper.SelectedBranch.BranchFolder + "/EmployeesImage");
@@ -267,6 +279,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
                                 Image img = Image.FromFile(file);
                                 Image smallImg = ResizeImage(img, new Size(40, 55));
                                 smallImg.Save(root + "/1.png", ImageFormat.Png);
+                                img.Dispose();
                                 smallImg.Dispose();                              
                             }
                         }
@@ -287,6 +300,9 @@ namespace ERPWeb.Areas.Recruitment.Controllers
 
         public ActionResult CopyArchive()
         {
+            if (CurrentUser.UserCode != 1)
+                return View(UnAuthorized);
+
             try
             {
                 var tblDocumentTypes = DAL.Base45.DapperDataLayer.Query<int?>(ConnectionString, $" SELECT 1 FROM sys.tables t JOIN sys.schemas s ON t.schema_id = s.schema_id WHERE t.name = 'ArcEmp_DocumentTypes' AND s.name = 'dbo'", null).FirstOrDefault();
