@@ -69,6 +69,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
 
         // GET OFFER DETAILS
 
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> GetOfferDetails(int recruitJobCode, int foreignerUserCode, int? jobOfferCode)
         {
             WebApiResponse<JobOfferModel> responseJobOffer = await _apiRecruitmentService.GetOfferDetailsById(jobOfferCode.GetValueOrDefault());
@@ -107,6 +108,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
 
         // HIRE DETAILS
 
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> HireDetails(int recruitJobCode, int foreignerUserCode)
         {
             WebApiResponse<ApplyForJobApiModel> responseApplyForJob = await _apiRecruitmentService.GetByAppliedJob(recruitJobCode, foreignerUserCode);
