@@ -237,6 +237,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         }
 
 
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult InterviewResultReport(int userCode, int recruitJobCode)
         {
             ViewBag.Filter = "where [ForeignerUser].ForeignerUserCode =" + userCode+ " and [Rec_JobApplyingStages].[RecruitJobCode] = "+ recruitJobCode; 
