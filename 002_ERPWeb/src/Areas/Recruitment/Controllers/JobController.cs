@@ -151,6 +151,10 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         [JsonFilter(Param = "lstPositionCondition", JsonDataType = typeof(List<PositionConditionModel>))]
         public ActionResult SaveJobCondition(List<PositionConditionModel> lstPositionCondition)
         {
+            var sr = RecruitmentPrivileges.JobConditionReadWrite;
+            if (!CheckAuthorization((int)sr))
+                return View(UnAuthorized);
+
             ConditionRepository _db = new ConditionRepository(ConnectionString, CurrentLanguage);
             var operationSucceded = _db.SavePositionCondition(lstPositionCondition);
             if (operationSucceded && _db.OperationResult != (int)OperationResult.Failed)
