@@ -157,6 +157,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
                 catch (Exception exc)
                 {
                     BLL.Base.LogInterface.WriteLog(exc.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Save Job Question Answer Error");
+                    return Json(new { success = false, message = ValidationMessageRes.SaveFailed });
                 }
             }
 
