@@ -45,14 +45,15 @@ namespace ERPWeb.Areas.Recruitment.Controllers
 
             using (QRCoder.QRCodeGenerator qrGenerator = new QRCoder.QRCodeGenerator())
             {
-                using (QRCoder.QRCodeData qrCodeData = qrGenerator.CreateQrCode(uriBuilder?.ToString() + linkUrl, QRCoder.QRCodeGenerator.ECCLevel.Q))
+                using (QRCoder.QRCodeData qrCodeData = qrGenerator.CreateQrCode(Uri.IsWellFormedUriString(linkUrl, UriKind.Absolute) ? linkUrl : uriBuilder?.ToString() + linkUrl, QRCoder.QRCodeGenerator.ECCLevel.Q))
                 {
                     using (var qrCode = new QRCoder.QRCode(qrCodeData))
                     {
                         Bitmap qrCodeImage;
                         string logoPath = Server.MapPath(CommonHelper.SelectedBranch.BranchLogo);
                         if (System.IO.File.Exists(logoPath))
-                            qrCodeImage = qrCode.GetGraphic(20, Color.Black, Color.White, ((Bitmap)Image.FromFile(Server.MapPath(CommonHelper.SelectedBranch.BranchLogo))), 15);
+                            using (var logoImage = (Bitmap)Image.FromFile(logoPath))
+                                qrCodeImage = qrCode.GetGraphic(20, Color.Black, Color.White, logoImage, 15);
                         else
                             qrCodeImage = qrCode.GetGraphic(20, Color.Black, Color.White, true);
 
