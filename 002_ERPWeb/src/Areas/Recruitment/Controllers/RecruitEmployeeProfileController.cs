@@ -50,6 +50,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             return PartialView(response);
         }
 
+        [SSTAuthorizationActionFilterBefore]
         public async Task<JsonResult> GetCandidateDetails(int foreignerUserCode)
         {
             var response = await GetCandidateDetailsFromApi(foreignerUserCode);
