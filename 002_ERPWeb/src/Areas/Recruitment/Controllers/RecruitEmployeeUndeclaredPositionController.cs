@@ -54,9 +54,15 @@ namespace ERPWeb.Areas.Recruitment.Controllers
 
         public ActionResult RecruitEmployeeUndeclaredPosition_Read([DataSourceRequest] DataSourceRequest request, int employeeCode)
         {
+            employeeCode = CurrentRecruitEmployeeCode();
             var list = (IEnumerable<RecruitEmployeeUndeclaredPositionModel>)_service.GetAll(CurrentLanguage, employeeCode);
 
             return Json(list.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
+        }
+
+        private int CurrentRecruitEmployeeCode()
+        {
+            return Convert.ToInt32(_recruitEmployee.GetRecruitEmployeeByForeignerUser(CurrentUser.ForeignerUserCode).RecruitEmployeeCode);
         }
 
         public ActionResult Save(int recruitEmployeeCode, int? id)
@@ -91,7 +97,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
 
             RecruitEmployeeUndeclaredPositionModel model = new RecruitEmployeeUndeclaredPositionModel();
             model.PositionCode = positionCode;
-            model.RecruitEmployeeCode = recruitEmployeeCode;
+            model.RecruitEmployeeCode = CurrentRecruitEmployeeCode();
 
             try
             {
@@ -155,6 +161,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
 
             RecruitEmployeeUndeclaredPositionModel oldEntity = null;
 
+            recruitEmployeeCode = CurrentRecruitEmployeeCode();
             var modelFromDB = _service.GetAllRecruitEmployeeUndeclare(positionCode, recruitEmployeeCode);
 
 
