@@ -34,6 +34,11 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         [HttpPost()]
         public ActionResult GetAcceptedAndRejectedInJobs(int? srchRecruitJobCode)
         {
+            if (!CheckAuthorization((int)RecruitmentPrivileges.RecruitmentDashboard))
+            {
+                return Json(new List<ChartModel>());
+            }
+
             try
             {
                 var model = _recDashboardService.GetAcceptedAndRejectedStatistics(this.CurrentLanguage, srchRecruitJobCode);
@@ -50,6 +55,11 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         [HttpPost()]
         public ActionResult GetAcceptedAndRejectedInStage(int? srchRecruitJobCode, int? srchPersonalInterviewStagesCode)
         {
+            if (!CheckAuthorization((int)RecruitmentPrivileges.RecruitmentDashboard))
+            {
+                return Json(new List<ChartModel>());
+            }
+
             try
             {
                 if (!srchRecruitJobCode.HasValue || !srchPersonalInterviewStagesCode.HasValue)
@@ -71,6 +81,11 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         [HttpPost()]
         public ActionResult GetCandidatesHaveOffer(int? srchRecruitJobCode)
         {
+            if (!CheckAuthorization((int)RecruitmentPrivileges.RecruitmentDashboard))
+            {
+                return Json(new List<ChartModel>());
+            }
+
             try
             {
                 var model = _recDashboardService.GetHaveOfferStatistics(this.CurrentLanguage, srchRecruitJobCode);
@@ -87,6 +102,11 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         [HttpPost()]
         public ActionResult GetCandidatesHired(int? srchRecruitJobCode)
         {
+            if (!CheckAuthorization((int)RecruitmentPrivileges.RecruitmentDashboard))
+            {
+                return Json(new List<ChartModel>());
+            }
+
             try
             {
                 var model = _recDashboardService.GetHiredStatistics(this.CurrentLanguage, srchRecruitJobCode);
