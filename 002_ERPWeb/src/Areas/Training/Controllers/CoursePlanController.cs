@@ -95,6 +95,10 @@ namespace ERPWeb.Areas.Training.Controllers
                 string branchName = CurrentUser.SelectedBranch.Name;
 
                 var response = await _apiService.GetCoursePlanById(id.Value, clientCode, branchId, branchName);
+                if (!response.IsSucceded || response.Response == null)
+                {
+                    return ResponseFailedMessage<TrainingCommonRes>(response.Message, response.StatusCode);
+                }
                 if (response.Response.InternalTrainerCode > 0)
                 {
                     response.Response.IsTrainer = (Int32)TraineeType.InternalTrainer;
@@ -308,7 +312,8 @@ namespace ERPWeb.Areas.Training.Controllers
 
             var response = await _apiService.GetById(id, clientCode, branchId, branchName);
         
-            await AddCoursePlanOutLineWithCourse(response.Response.CourseOutLines);
+            if (response.IsSucceded && response.Response != null)
+                await AddCoursePlanOutLineWithCourse(response.Response.CourseOutLines);
             return !response.IsSucceded ?
             ResponseFailedMessage<PMSCommonRes>(response.Message, response.StatusCode) :
             Json(response.Response, JsonRequestBehavior.AllowGet);
@@ -349,7 +354,7 @@ namespace ERPWeb.Areas.Training.Controllers
             CoursePlanOutLineModel model;
             if (id != null)
             {
-                model = CoursePlanOutLineList.Where(p => p.Value.ParentCode == id).Select(coursePlanOutLine => new CoursePlanOutLineModel()
+                model = CoursePlanOutLineList.Where(p => p.Value.CoursePlanOutLineCode == id).Select(coursePlanOutLine => new CoursePlanOutLineModel()
                 {
                     Arabic_Name = coursePlanOutLine.Value.Arabic_Name,
                     Name = coursePlanOutLine.Value.Name,
@@ -528,6 +533,8 @@ namespace ERPWeb.Areas.Training.Controllers
             search.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
 
             var response = await _apiService.CourseMedia_Read(search);
+            if (!response.IsSucceded)
+                return ResponseFailedMessage<TrainingCommonRes>(response.Message, response.StatusCode);
 
            
 
