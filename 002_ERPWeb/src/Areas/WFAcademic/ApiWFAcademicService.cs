@@ -4,6 +4,7 @@ using SST.Integration;
 using SST.Integration.Dto;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Threading.Tasks;
 using ERPWeb.Helper;
 using SSTArchitectureBase.Paging;
@@ -76,7 +77,7 @@ namespace ERPWeb.Areas.WFAcademic
             // The date is sent as preformatted text rather than as a DateTime. The portal then
             // receives exactly the _dateTimeFormat layout, and no serializer default decides it.
             // Any change to the pattern must match what the portal parses for "requestDate".
-            string requestDateStr = requestDate.ToString(_dateTimeFormat);
+            string requestDateStr = requestDate.ToString(_dateTimeFormat, CultureInfo.InvariantCulture);
             // Three query parameters are sent. The date entry must be the string built above so
             // that its layout stays fixed.
             var param = new Dictionary<string, object>
