@@ -199,7 +199,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                 , null);
             string receiverUserNameAr;
             string receiverUserNameEn;
-            if (lstMailAddresses.Count > 1)
+            if (lstMailAddresses.Count != 1)
             {
 
                 receiverUserNameAr = "جميعاً";
