@@ -183,7 +183,12 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             var emailTemplateRepo = new EmailTemplateRepository(ConnectionString, CurrentLanguage);
             var emailTemplate = emailTemplateRepo.GetEmailTemplate((int)emailTemplateCodes, employee.LevelCode.GetValueOrDefault());
             string receiverUserNameAr, receiverUserNameEn;
-            if (lstMailAddresses.Count > 1)
+            if (lstMailAddresses == null || lstMailAddresses.Count == 0)
+            {
+                receiverUserNameAr = string.Empty;
+                receiverUserNameEn = string.Empty;
+            }
+            else if (lstMailAddresses.Count > 1)
             {
                 receiverUserNameAr = "جميعاً";
                 receiverUserNameEn = "All";
