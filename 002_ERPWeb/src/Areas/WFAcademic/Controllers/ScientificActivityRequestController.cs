@@ -120,8 +120,13 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                 return Json(new { IsSucceeded = false, Message = GetModelError() });
             }
 
-            if (model.MasterRequestCode != null && ((model.HaveAnyApproval == false && model.MainType == 0) == false || model.CreatedBy != CurrentUser.UserCode))
-                return Json(new { IsSucceeded = false, Message = WFCommonRes.MsgCantEditRequestHaveAction});
+            if (model.MasterRequestCode != null)
+            {
+                var storedResponse = await _apiWFAcademicService.GetScientificActivity(model.MasterRequestCode.GetValueOrDefault());
+                var storedRequest = storedResponse.Response;
+                if (storedRequest == null || (storedRequest.HaveAnyApproval == false && storedRequest.MainType == 0) == false || storedRequest.CreatedBy != CurrentUser.UserCode)
+                    return Json(new { IsSucceeded = false, Message = WFCommonRes.MsgCantEditRequestHaveAction});
+            }
 
             if (model.WfMasterRequestsFiles != null && model.WfMasterRequestsFiles.Any(p => !IsPlainFileName(p.FileName)))
                 return Json(new { IsSucceeded = false, Message = ValidationMessageRes.GeneralError });
@@ -147,7 +152,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             } 
             if (!response.IsSucceded)
                 return Json(new { IsSucceeded = false, response.Message });
-            toMailingList = response.Response.lstMailAddresses;
+            toMailingList = response.Response.lstMailAddresses ?? new List<EmployeeModel>();
             model.MasterRequestCode = response.Response.MasterRequestCode;
             if (model.WfMasterRequestsFiles?.Any() ?? false)
             {
@@ -204,15 +209,20 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             EmailTemplateModel emailTemplate   = emailTemplateRepo.GetEmailTemplate((int)emailTemplateCodes, employee.LevelCode.GetValueOrDefault(), null);
             string receiverUserNameAr;
             string receiverUserNameEn;
-            if (lstMailAddresses.Count > 1)
+            if (lstMailAddresses != null && lstMailAddresses.Count > 1)
             {
                 receiverUserNameAr = "جميعاً";
                 receiverUserNameEn = "All";
             }
-            else
+            else if (lstMailAddresses != null && lstMailAddresses.Count == 1)
             {
                 receiverUserNameAr = lstMailAddresses[0].Arabic_Name;
                 receiverUserNameEn = lstMailAddresses[0].English_Name;
+            }
+            else
+            {
+                receiverUserNameAr = string.Empty;
+                receiverUserNameEn = string.Empty;
             }
 
             ScientificActivityRequestFields templateFields = new ScientificActivityRequestFields();
@@ -353,7 +363,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                 var ScientificActivityRequest = new ApiMasterRequestsModel();
                 ScientificActivityRequest.CreateFactoryForCancelRequest(id, CurrentUser.UserCode, clientDateTime, clientDateTime.ConvertDateToHijri());
                 var toMailingListsponse = await _apiWFAcademicService.CancelRequest(ScientificActivityRequest);
-                 toMailingList             = toMailingListsponse.Response;
+                 toMailingList             = toMailingListsponse.Response ?? new List<EmployeeModel>();
                 if (toMailingListsponse.IsSucceded)
                 {
                     EmailTemplateModel emailTemplate = await GetEmailTemplateForRequest(model, EmailTemplateCodes.CancelScientificActivityRequestAlert, toMailingList);
