@@ -102,6 +102,10 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                     request.ParentRequestNavigation = null;
                 }
             }
+            if (request == null)
+            {
+                return HttpNotFound();
+            }
             // The signature row is picked by its own code (id), not by the request code. If no row
             // matches, StepNumber falls back to 0.
             ApiMasterRequestsSignatureModel signature = request.WfMasterRequestsSignatures.Where(p => p.MasterRequestSignatureCode == id).FirstOrDefault();
