@@ -19,8 +19,8 @@ namespace ERPWeb.Areas.WFAcademic
             if (!IsPostBack)
             {
                 string reportUrl = "DisplayPrint.aspx?" +
-                    "reportName=" + Request.QueryString["ReportName"] +
-                    "&selectionFormula=" + Request.QueryString["SelectionFormula"];
+                    "reportName=" + HttpUtility.UrlEncode(Request.QueryString["ReportName"]) +
+                    "&selectionFormula=" + HttpUtility.UrlEncode(Request.QueryString["SelectionFormula"]);
                                                              
                 ifrmPrintReport.Attributes.Add("src", reportUrl);
             }
@@ -58,7 +58,15 @@ namespace ERPWeb.Areas.WFAcademic
             ReportName = ReportName.Remove(ReportName.Length - 4);
 
             var rptDoc = GetReportDocument();
-            rptDoc.ExportToHttpResponse(CrystalDecisions.Shared.ExportFormatType.ExcelWorkbook, Response, true, ReportName);
+            try
+            {
+                rptDoc.ExportToHttpResponse(CrystalDecisions.Shared.ExportFormatType.ExcelWorkbook, Response, true, ReportName);
+            }
+            finally
+            {
+                rptDoc.Close();
+                rptDoc.Dispose();
+            }
         }
         protected void ExportToWord_Click(object sender, ImageClickEventArgs e)
         {
@@ -66,7 +74,15 @@ namespace ERPWeb.Areas.WFAcademic
             ReportName = ReportName.Remove(ReportName.Length - 4);
 
             var rptDoc = GetReportDocument();
-            rptDoc.ExportToHttpResponse(CrystalDecisions.Shared.ExportFormatType.WordForWindows, Response, true, ReportName);
+            try
+            {
+                rptDoc.ExportToHttpResponse(CrystalDecisions.Shared.ExportFormatType.WordForWindows, Response, true, ReportName);
+            }
+            finally
+            {
+                rptDoc.Close();
+                rptDoc.Dispose();
+            }
         }
     }
 }
