@@ -136,6 +136,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             bool status = false;
             string message = string.Empty;
             bool anyException = false;
+            bool anySaved = false;
 
             EmployeeRepository empRepository = new(ConnectionString, CurrentLanguage);
 
@@ -173,6 +174,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         message = response.Message;
                         continue;
                     }
+                    anySaved = true;
 
 
                 }
@@ -185,16 +187,14 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
 
 
-            // With a single row, any failure is reported as a failure; the service message is used
-            // when present, otherwise the generic save-failed text.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            // With a single row, or when no row was saved, any failure is reported as a failure; the
+            // service message is used when present, otherwise the generic save-failed text.
+            if (anyException && (lstRequestSignatureModel.Count == 1 || !anySaved))
             {
                 return Json(new { status = false, errorMessage = string.IsNullOrEmpty(message) ? Models.Base.Resources.ValidationMessageRes.SaveFailed : message });
             }
 
-            // Other users are notified whenever at least one row may have been saved, and also
-            // when every row of a multi-row batch failed, because only the single-row case returns
-            // earlier.
+            // Other users are notified whenever at least one row was saved.
             StartWorkFlowHub((RequestType)RequestTypeInt);
 
             // In a batch where some rows failed, the response still reports status true, with a
