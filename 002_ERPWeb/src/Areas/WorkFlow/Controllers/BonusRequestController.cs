@@ -151,7 +151,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             model.TrackName = CurrentLanguage == Languages.Arabic ? result.TrackName : result.TrackNameEn;
                             model.TrackCode = result.TrackId.GetValueOrDefault();
                         }
-                        if (getCostCenterForEmployee)
+                        else
+                            model.TrackCode = 0;
+                        if (getCostCenterForEmployee && result != null)
                             model.CostCenter = result.CostCenter;
 
                         if (model.TrackCode == 0)
@@ -172,6 +174,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         success = response.IsSucceded;
                         message = response.Message;
                     }
+                    if (!success)
+                        return Json(new { success = success, errors = !string.IsNullOrEmpty(response.Message) ? message : ValidationMessageRes.GeneralError });
                 }
 
                 if (!success)
@@ -345,8 +349,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     string errorMessage = string.Empty;
                     List<EmployeeModel> lstMailAddresses = new List<EmployeeModel>();
                     List<int> userIdz = new List<int>();
-                    if (SaveBonusRequest(bonusRequest, ref errorMessage, ref lstMailAddresses, ref userIdz) && AppSettings.AuditingDataEnabled)
-                        LogDataSave(bonusRequest, null);
+                    if (SaveBonusRequest(bonusRequest, ref errorMessage, ref lstMailAddresses, ref userIdz))
+                    {
+                        if (AppSettings.AuditingDataEnabled)
+                            LogDataSave(bonusRequest, null);
+                    }
+                    else
+                        oneInsertingHasError = true;
                 }
 
 
