@@ -156,9 +156,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
             var response = await _apiWorkFlowService.GetBonusTypePenalty(bonusTypeCode);
             var result = response.Response;
-            // Unlike BonusType_Read, a null Response is not replaced with an empty list, so a
-            // missing result reaches ToDataSourceResult as null.
-            return Json(((IEnumerable<BonusTypePenaltyModel>)result).ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
+            // As in BonusType_Read, a null Response is replaced with an empty list, so a
+            // missing result reaches ToDataSourceResult as an empty list.
+            return Json(((IEnumerable<BonusTypePenaltyModel>)result ?? new List<BonusTypePenaltyModel>()).ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
     }
 }
