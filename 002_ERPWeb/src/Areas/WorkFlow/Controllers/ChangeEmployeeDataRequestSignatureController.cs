@@ -48,9 +48,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
             WebApiResponse<ApiRequestTypeModel> requestTypeResponse = await _apiWorkFlowService.GetRequestType(RequestTypeInt);
 
-            // Only a missing response is checked here; a present response is read as holding a
-            // request type.
-            if (requestTypeResponse == null)
+            // A missing response or a response without a request type shows the failure view.
+            if (requestTypeResponse?.Response == null)
                 return View(ApiResponseFailure);
 
             var result = requestTypeResponse.Response;
@@ -89,7 +88,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             ApiMasterRequestsSignatureModel model = ApiMasterRequestsSignatureModel.CreateFactory(id, requestId);
 
             WebApiResponse<ApiMasterRequestsModel> requestresponse = await _apiWorkFlowService.GetChangeEmployeeDataRequest(requestId);
-            ApiMasterRequestsModel request = requestresponse.Response;
+            ApiMasterRequestsModel request = requestresponse?.Response;
+            if (request == null)
+                return View(ApiResponseFailure);
             // Matched on the signature code, not the request code.
             ApiMasterRequestsSignatureModel signature = request.WfMasterRequestsSignatures.FirstOrDefault(p => p.MasterRequestSignatureCode == id);
 
@@ -101,7 +102,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             ViewBag.RequestModel = request;
 
             WebApiResponse<EmployeeModel> employeeResponse = await _apiWorkFlowService.GetEmployeeInfo(request.EmployeeCode.GetValueOrDefault());
-            EmployeeModel employeeInfo = employeeResponse.Response;
+            EmployeeModel employeeInfo = employeeResponse?.Response;
+            if (employeeInfo == null)
+                return View(ApiResponseFailure);
             employeeInfo.UserImage = await GetEmployeeImage(employeeInfo.EmployeeCode);
             ViewBag.EmployeeModel = employeeInfo;
 
