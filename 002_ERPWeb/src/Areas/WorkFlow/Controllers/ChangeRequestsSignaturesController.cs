@@ -37,6 +37,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
         public ActionResult ChangeRequestsSignatures_Read([DataSourceRequest] DataSourceRequest request, int srchRequestTypeCode, int? srchTurn, int? srchUserCode, int? srchEmployeeCode, string srchDepartmentCode, int? srchGeneralTypeCode)
         {
+            if (!CheckAuthorization((int)SystemTasks.ChangeRequestsSignatures))
+                return View(UnAuthorized);
             ChangeRequestsSignaturesRepository repo = new ChangeRequestsSignaturesRepository(ConnectionString, CurrentLanguage);
             List<ChangeRequestsSignaturesModel> changeRequestsSignatures = new List<ChangeRequestsSignaturesModel>();
             if (srchTurn == null || srchUserCode == null)
@@ -210,6 +212,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         [JsonFilter(Param = "lstRequestsSignatures", JsonDataType = typeof(List<ChangeRequestsSignaturesModel>))]
         public ActionResult ChangeRequestToPending(List<ChangeRequestsSignaturesModel> lstRequestsSignatures)
         {
+            if (!CheckAuthorization((int)SystemTasks.ChangeRequestsSignatures))
+                return View(UnAuthorized);
             try
             {
                 var systemDate = GetClientDateTime(DateTime.UtcNow);
