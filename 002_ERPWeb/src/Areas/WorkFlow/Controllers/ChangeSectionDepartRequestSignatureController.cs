@@ -104,8 +104,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 request.ParentRequestNavigation = null;
             }
 
-            // Dereferences request without a null check; if the service returns no request this
-            // line throws, unlike line 92, which tolerates null.
+            // A missing request returns the failure response before the request is read.
+            if (request == null)
+                return View(ApiResponseFailure);
+
             var signature = request.WfMasterRequestsSignatures.FirstOrDefault(p => p.MasterRequestSignatureCode == id);
             // StepNumber falls back to 0 when the signature id is not among the request's
             // signatures.
