@@ -79,12 +79,16 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> Save(ApiClientMasterRequestsModel model)
         {
             var currentClientDateTime = GetClientDateTime(System.DateTime.UtcNow);
-            if (model.MasterRequestCode != null &&
-                (model.HaveAnyApproval || model.MainType != 0 ||
-                 model.CreatedBy != CurrentUser.UserCode))
+            if (model.MasterRequestCode != null)
             {
-                return Json(new Tuple<bool, string>(false,
-                    WFCommonRes.MsgCantEditRequestHaveAction));
+                var storedResponse = await _apiWFService.GetClientTaskForceRequest(model.MasterRequestCode.Value);
+                var storedRequest = storedResponse?.Response;
+                if (storedRequest == null || storedRequest.HaveAnyApproval || storedRequest.MainType != 0 ||
+                    storedRequest.CreatedBy != CurrentUser.UserCode)
+                {
+                    return Json(new Tuple<bool, string>(false,
+                        WFCommonRes.MsgCantEditRequestHaveAction));
+                }
             }
             if (!ModelState.IsValid)
             {
