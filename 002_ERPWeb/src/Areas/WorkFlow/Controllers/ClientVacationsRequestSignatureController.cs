@@ -63,7 +63,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             searchModel.FromCreationDate = searchModel.SrchFromDate;
             searchModel.ToCreationDate = searchModel.SrchToDate;
             searchModel.FromRequestDate = searchModel.SrchRequestFromDate;
-            searchModel.SrchRequestToDate = searchModel.SrchRequestToDate;
+            searchModel.ToRequestDate = searchModel.SrchRequestToDate;
             searchModel.SrchUserId = CurrentUser.UserCode;
             var response = await _apiWFService.GetRequestSignatureByClientUser(searchModel);
             var vacationRequestSignatures = response.Response;
