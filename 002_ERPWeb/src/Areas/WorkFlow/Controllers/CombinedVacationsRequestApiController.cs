@@ -22,6 +22,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net.Mail;
@@ -490,22 +491,22 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             if (searchModel.SrchFromDate.HasValue)
             {
-                strWhere.AppendLine(@"AND [WF_VacationRequest].AddDate >= '" + searchModel.SrchFromDate.GetValueOrDefault().ToString("MM/dd/yyyy") + "'");
+                strWhere.AppendLine(@"AND [WF_VacationRequest].AddDate >= '" + searchModel.SrchFromDate.GetValueOrDefault().ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) + "'");
             }
 
             if (searchModel.SrchToDate.HasValue)
             {
-                strWhere.AppendLine(@"AND [WF_VacationRequest].AddDate <= '" + searchModel.SrchToDate.GetValueOrDefault().ToString("MM/dd/yyyy") + "'");
+                strWhere.AppendLine(@"AND [WF_VacationRequest].AddDate <= '" + searchModel.SrchToDate.GetValueOrDefault().ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) + "'");
             }
 
             if (searchModel.SrchRequestFromDate.HasValue)
             {
-                strWhere.AppendLine(@"AND [WF_VacationRequest].FromDate >= '" + searchModel.SrchRequestFromDate.GetValueOrDefault().ToString("MM/dd/yyyy") + "'");
+                strWhere.AppendLine(@"AND [WF_VacationRequest].FromDate >= '" + searchModel.SrchRequestFromDate.GetValueOrDefault().ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) + "'");
             }
 
             if (searchModel.SrchRequestToDate.HasValue)
             {
-                strWhere.AppendLine(@"AND [WF_VacationRequest].ToDate <= '" + searchModel.SrchRequestToDate.GetValueOrDefault().ToString("MM/dd/yyyy") + "'");
+                strWhere.AppendLine(@"AND [WF_VacationRequest].ToDate <= '" + searchModel.SrchRequestToDate.GetValueOrDefault().ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) + "'");
             }
 
             if (!string.IsNullOrEmpty(searchModel.SrchSection) && int.TryParse(searchModel.SrchSection, out int sectionCode))
@@ -550,7 +551,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             if (searchModel.SrchSalaryAdvanceRequired != null)
             {
                 bool salaryAdvanceRequired = Convert.ToBoolean(searchModel.SrchSalaryAdvanceRequired);
-                strWhere.AppendLine(string.Format("AND [WF_VacationRequest].SalaryAdvanceRequired = {0}", salaryAdvanceRequired));
+                strWhere.AppendLine(string.Format("AND [WF_VacationRequest].SalaryAdvanceRequired = {0}", salaryAdvanceRequired ? 1 : 0));
             }
 
             return strWhere;
