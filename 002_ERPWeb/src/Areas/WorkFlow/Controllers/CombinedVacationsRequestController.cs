@@ -442,6 +442,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                 });
                             }
                             result = SaveVacationRequest(vacationRequest, ref message, isadd, vacationRequestIdz);
+                            if (!result)
+                            {
+                                return Json(new { result = false, message = message + "(" + Models.WorkFlow.Resources.WFCommonRes.EmployeeCodeLabel + ":" + item.ToString() + ")" });
+                            }
                             vacationRequestIdz.Add(vacationRequest.VacationRequestId.GetValueOrDefault());
 
                             vacationRequest.VacationTypeNameList.Add(vacationType.Name);
