@@ -62,7 +62,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             searchModel.FromCreationDate = searchModel.SrchFromDate;
             searchModel.ToCreationDate = searchModel.SrchToDate;
             searchModel.FromRequestDate = searchModel.SrchRequestFromDate;
-            searchModel.SrchRequestToDate = searchModel.SrchRequestToDate;
+            searchModel.ToRequestDate = searchModel.SrchRequestToDate;
             searchModel.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
             searchModel.SrchUserId = CurrentUser.UserCode;
 
