@@ -479,6 +479,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 try
                 {
+                    disclaimerMailingList = new List<EmployeeModel>();
+                    userIdz = new List<int>();
                     bool passedSaveValidation = false;
 
                     passedSaveValidation = validateSaveSignature(requestSignatureModel, ref message);
@@ -1098,15 +1100,15 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         firebaseNotification.NotificationTemplateCode = firebaseNotificationDisclaimer.NotificationTemplateCode = nextNotification;
                         if (combinedVacationSendMail.NextUserId == 0)
                         {
-                            firebaseNotification.NotificationTemplateCode = nextNotification = MobileNotificationTemplate.DisclaimerRequestFirstSignCreated;
+                            firebaseNotificationDisclaimer.NotificationTemplateCode = nextNotification = MobileNotificationTemplate.DisclaimerRequestFirstSignCreated;
                         }
                         else if (combinedVacationSendMail.RequestSignatureModel.Approved == (byte)RecordSignatures.Approve)
                         {
-                            firebaseNotification.NotificationTemplateCode = nextNotification = MobileNotificationTemplate.DisclaimerRequestSignApprove;
+                            firebaseNotificationDisclaimer.NotificationTemplateCode = nextNotification = MobileNotificationTemplate.DisclaimerRequestSignApprove;
                         }
                         else if (combinedVacationSendMail.RequestSignatureModel.Approved == (byte)RecordSignatures.NotApprove)
                         {
-                            firebaseNotification.NotificationTemplateCode = nextNotification = MobileNotificationTemplate.DisclaimerRequestSignRejected;
+                            firebaseNotificationDisclaimer.NotificationTemplateCode = nextNotification = MobileNotificationTemplate.DisclaimerRequestSignRejected;
                         }
                         firebaseNotificationDisclaimer.MobileNotificationTemplateModel = GetNotificationFieldForRequest(combinedVacationSendMail.VacationRequest, firebaseNotificationDisclaimer);
                         firebaseNotificationDisclaimer.FirebaseRequestDataModel = new Models.WorkFlow.FirebaseRequestDataModel
