@@ -250,6 +250,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     int nextUserId = 0;
                     bool result = false;
                     long nextSignId = 0;
+                    UserIdzForFinal = new List<int>();
+                    EmployeeMailingFinalList = new List<EmployeeModel>();
 
                     result = ValidateSaveSignature(model, ref message);
                     if (result)
@@ -310,10 +312,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                 compensationRequestForADayOfRestSendMail.NextUserId = nextUserId;
                                 compensationRequestForADayOfRestSendMail.NextSignId = nextSignId;
                                 compensationRequestForADayOfRestSendMail.StepNumber = stepNumber;
-                                // This flag is only set while result is true, so every queued item
-                                // has it true. Push sending uses it together with
+                                // This flag is true only when this save started final approval.
+                                // Push sending uses it together with
                                 // DepartmentApproval to decide on the final-approval notification.
-                                compensationRequestForADayOfRestSendMail.CompensationforADayofRestFinalRequired = result;
+                                compensationRequestForADayOfRestSendMail.CompensationforADayofRestFinalRequired = request.DepartmentApproval == 1 && request.FinalApprovalTrackCode > 0;
                                 compensationRequestForADayOfRestSendMail.UserIdzForFinal = UserIdzForFinal;
                                 compensationRequestForADayOfRestSendMail.EmployeeMailingFinalList = EmployeeMailingFinalList;
 
@@ -761,8 +763,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             firebaseNotificationFinal.ConnectionString = ConnectionString;
             firebaseNotificationFinal.CurrentLanguage = CurrentLanguage;
             firebaseNotificationFinal.CurrentUserCode = CurrentUser.UserCode;
+            SendEmailDataThread dataThread = GetSendEmailDataThread();
             var thread = new Thread(delegate ()
             {
+                try
+                {
                 // The template code carries over from the previous item when no branch below
                 // matches, for example when the action is a return.
                 int lastNotificationTemplateCode = 0;
@@ -822,7 +827,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                         if (item.NextUserId == 0)
                         {
-                            firebaseNotificationFinal.NotificationTemplateCode = lastNotificationTemplateCode = (int)NotificationTemplateCodes.FinalRequestApprovalComplete;
+                            firebaseNotificationFinal.NotificationTemplateCode = lastNotificationTemplateCode = (int)NotificationTemplateCodes.FinalRequestPending;
                         }
                         else if (item.RequestSignatureModel.Approved == 1)
                         {
@@ -846,6 +851,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         base.SendFirebaseNotification(firebaseNotificationFinal);
                     }
 
+                }
+                }
+                catch (Exception ex)
+                {
+                    LogInterface.WriteLogThread(ex.ToString(), LogInterface.LogCategory.Error, "Error Send Firebase Notification Thread ", dataThread.AppConnectionString, dataThread.BranchId, dataThread.UserCode);
                 }
 
             });
