@@ -149,6 +149,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 catch (Exception ex)
                 {
                     LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save Compensation Request  Final Signature Error");
+                    anyException = true;
+                    message = ValidationMessageRes.SaveFailed;
                 }
             }
             if (anyException && lstCompensationRequestFinalModel.Count == 1)
