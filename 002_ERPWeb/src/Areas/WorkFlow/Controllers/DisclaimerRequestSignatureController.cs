@@ -235,6 +235,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                         var approvedStatus = 0;
                         long signId = 0;
+                        valid = false;
                         using (TransactionScope sc = new TransactionScope(TransactionScopeOption.Required))
                         {
                             approvedStatus = repository.SaveSignature(model, out signId);
@@ -301,12 +302,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                 }
                 
                                 // Firebase Notification
-                                if (rollObj.IsMobile)
+                                if (valid && rollObj.IsMobile)
                                 {
                                     if (model.RequestTypeId == 7)
-                                        SendFirebaseNotification(disclaimerSendMailLst);
+                                        SendFirebaseNotification(disclaimerSendMailLst.GetRange(disclaimerSendMailLst.Count - 1, 1));
                                     if (model.RequestTypeId == 11)
-                                        SendFirebaseNotificationVac(disclaimerSendMailLst);
+                                        SendFirebaseNotificationVac(disclaimerSendMailLst.GetRange(disclaimerSendMailLst.Count - 1, 1));
                                 }
                             }
                         }
