@@ -138,6 +138,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             bool status = false;
             string message = string.Empty;
             bool anyException = false;
+            bool anySaved = false;
             var empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
 
             var trackRepo = new TrackRepository(ConnectionString, CurrentLanguage);
@@ -164,6 +165,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         var response = await _apiWorkFlowService.SaveSignature(model);
                         userId = response.Response;
                         status = response.IsSucceded;
+                        anySaved |= status;
 
                         if (!status)
                         {
@@ -178,7 +180,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 }
             }
 
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
             { 
                 return Json(new { status = false, message = ValidationMessageRes.SaveFailed});
             }
