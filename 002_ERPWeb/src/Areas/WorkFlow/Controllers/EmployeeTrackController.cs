@@ -230,7 +230,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         [HttpPost]
         public ActionResult Save(List<EmployeeTrackModel> employeeTracks, bool isAdd, int employeeCode)
         {
-            if (!CheckAuthorization((int)WorkFlowPrivileges.Add)) return View(UnAuthorized);
+            if (!CheckAuthorization((int)(isAdd ? WorkFlowPrivileges.Add : WorkFlowPrivileges.Modify))) return View(UnAuthorized);
             if (!ModelState.IsValid)
                 return Json(new { success = false, message = GetModelError() });
             EmployeeTrackRepository employeeTrackRepository = new EmployeeTrackRepository(ConnectionString, CurrentLanguage);
@@ -485,7 +485,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             {
                                 EmployeeId = employeeModel.EmployeeCode,
                                 RequestTypeId = employeeTrack.RequestTypeId,
-                                TrackId = employeeTrack.TrackId
+                                TrackId = employeeTrack.TrackId == -1 ? null : employeeTrack.TrackId
                             };
                             bool operationResult = true;
                             EmployeeTrackModel oldEntityTrackByEmployeeAndRequestType = null;
