@@ -183,7 +183,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 }
             }
 
-            if (!status &&  string.IsNullOrEmpty(message))
+            if (!status && !string.IsNullOrEmpty(message))
                 return Json(new { IsSucceed = false, Message = message });
 
             if (anyException && lstRequestSignatureModel.Count == 1)
