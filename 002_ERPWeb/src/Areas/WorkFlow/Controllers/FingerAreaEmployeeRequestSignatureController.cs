@@ -109,6 +109,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             bool status = false;
             string message = string.Empty;
             bool anyException = false;
+            bool anySuccess = false;
 
 
             RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
@@ -140,6 +141,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     {
                         anyException = true;
                     }
+                    else
+                    {
+                        anySuccess = true;
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -148,7 +153,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 }
             }
 
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySuccess)
             {
                 return Json(new { status = false, message = ValidationMessageRes.SaveFailed });
             }
