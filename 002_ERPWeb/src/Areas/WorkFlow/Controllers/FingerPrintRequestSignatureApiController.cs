@@ -115,6 +115,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var status = false;
             var clientDateTime = GetClientDateTime(DateTime.UtcNow);
             var anyException = false;
+            var anySaved = false;
             var message = string.Empty;
             // Approved == 0 means no decision was chosen; one such row rejects the whole batch
             // before anything is saved.
@@ -134,7 +135,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     {
                         var getFingerPrintresponse = await _apiWFService.GetFingerPrintRequest(requestSignatureModel.FingerPrintRequestId);
                         var fingerPrintre = getFingerPrintresponse.Response;
+                        status = true;
                         CheckSendEmailAfterTrackToUserType(fingerPrintre, requestSignatureModel, ref status, ref message);
+                        if (!status) { anyException = true; continue; }
                     }
 
                     // status and message are reassigned here from the save response for every row.
@@ -142,7 +145,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     var result = response.Response;
                     status = response.IsSucceded;
                     message = response.Message;
-                    if (!status) anyException = true;
+                    if (!status) anyException = true; else anySaved = true;
                 }
                 catch (Exception ex) { anyException = true; LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save Fingerprint Request Signature Error"); }
             }
@@ -152,14 +155,14 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             if (anyException && lstRequestSignatureModel.Count == 1)
                 return Json(new { IsSuccess = false, Message = string.IsNullOrEmpty(message) ? ValidationMessageRes.SaveFailed : message });
 
-            // status holds the outcome of the last processed row only, so the hub start and the
-            // reply below depend on that row.
-            if (status) StartWorkFlowHub(RequestTypeEnum);
+            // anySaved records whether at least one row was saved, so the hub start and the
+            // reply below depend on all rows.
+            if (anySaved) StartWorkFlowHub(RequestTypeEnum);
 
-            if (!status)
+            if (!anySaved)
                 return Json(new { IsSuccess = false, Message = string.IsNullOrEmpty(message) ? ValidationMessageRes.SaveFailed : message });
 
-            // The last row succeeded but earlier ones failed, so success is reported with a
+            // Some rows succeeded but others failed, so success is reported with a
             // partial-error message.
             if (anyException)
             {
