@@ -229,6 +229,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         using (TransactionScope scope = new TransactionScope(TransactionScopeOption.Required))
                         {
                             nextUserId = signatureRepository.SaveSignature(dto, out nextSignatureId);
+                            result = signatureRepository.OperationResult > 0;
                             if (signatureRepository.OperationResult > 0)
                             {
                                 result = true;
@@ -427,9 +428,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             firebaseNotification.ConnectionString = ConnectionString;
             firebaseNotification.CurrentLanguage = CurrentLanguage;
             firebaseNotification.CurrentUserCode = CurrentUser.UserCode;
+            SendEmailDataThread dataThread = GetSendEmailDataThread();
 
             Thread thread = new Thread(objData =>
             {
+              try
+              {
                 int lastNotificationTypeCode = 0;
                 foreach (var item in fingerPrintSendMailLst)
                 {
@@ -473,6 +477,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     firebaseNotification.MobileNotificationTemplateModel = GetNotificationFieldForRequest(item.FingerPrintRequest, firebaseNotification);
                     SendFirebaseNotificationSig(firebaseNotification);
                 }
+              }
+              catch (Exception ex)
+              {
+                  LogInterface.WriteLogThread(ex.ToString(), LogInterface.LogCategory.Error, " Error Send Firebase Notification Thread ", dataThread.AppConnectionString, dataThread.BranchId, dataThread.UserCode);
+              }
             });
             // Background threads do not keep the process alive, so unsent notifications can be
             // lost if the application stops.
