@@ -143,7 +143,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     if (requestType.SendEmailNotification)
                     {
                         var getHireCandidateRequestresponse = await _apiWFService.GetHireCandidateRequestDetails(model.MasterRequestCode);
+                        status = true;
                         CheckSendEmailAfterTrackToUserType(getHireCandidateRequestresponse.Response, model, ref status, ref message);
+                        if (!status)
+                        {
+                            anyException = true;
+                            continue;
+                        }
                     }
                     model.SetFactorBeforeSaveSig(clientDateTime, DateUtilities.ConvertDateToHijri(clientDateTime), CurrentUser.UserCode, RequestTypeInt);
                     var response = await _apiWFService.SaveSignature(model);
@@ -207,8 +213,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         var employeeCodeCreatedRequest = employeeRepo.GetEmployeeCodeByUserId(request.CreatedBy);
                         var employeeModel = employeeRepo.GetEmployeeByUserType(employeeCodeCreatedRequest, sendEmailAfterTrackToUserType);
                         // A missing recipient only blocks the save when the track does not allow
-                        // skipping; the status and message set here are read by Save, but the
-                        // signature is still sent to SaveSignature afterwards.
+                        // skipping; the status and message set here are read by Save, which then
+                        // skips this signature instead of sending it to SaveSignature.
                         if (employeeModel == null && !track.SkippSendEmailAfterTrack)
                         {
                             status = false;
