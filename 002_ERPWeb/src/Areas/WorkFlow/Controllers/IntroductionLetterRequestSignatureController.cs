@@ -120,6 +120,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             bool status = false;
             string message = string.Empty;
             bool anyException = false;
+            bool anySaved = false;
             EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
             TrackRepository trackRepo = new TrackRepository(ConnectionString, CurrentLanguage);
             RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
@@ -191,6 +192,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         anyException = true;
                         continue;
                     }
+                    anySaved = true;
                     #endregion save request signature
                 }
                 catch (Exception ex)
@@ -200,9 +202,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     BLL.Base.LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Exception, "Save  Introduction Letter Request Signature Error");
                 }
             }
-            // A single failing row is reported as a failure. In a batch of several, failures still
-            // give status true with the partial-error message, even when every row failed.
-            if (anyException && lstRequestSignatureModel.Count() == 1)
+            // A single failing row, or a batch where every row failed, is reported as a failure. In a
+            // batch of several with some rows saved, failures give status true with the partial-error message.
+            if (anyException && (lstRequestSignatureModel.Count() == 1 || !anySaved))
             {
                 return Json(new { status = false, message = ValidationMessageRes.SaveFailed },
                             JsonRequestBehavior.AllowGet);
