@@ -69,6 +69,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             LoanRequestModel model = repository.GetDetailsById(id);
 
+            if (model.RecordAddBy != CurrentUser.UserCode && model.EmployeeId != CurrentUser.EmployeeCode
+                && !CurrentUser.UserEmployeesFullOption.Contains(model.EmployeeId) && !IsRequestSigner(id))
+                return View(UnAuthorized);
+
             ViewBag.CalculationNumbers = CommonHelper.GetCalculationNumber();
             ViewBag.Months = CommonHelper.GetMonths();
             ViewBag.Years = CommonHelper.GetNextYears(1);
@@ -81,6 +85,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
 
             return View(model);
+        }
+
+        private bool IsRequestSigner(long loanRequestId)
+        {
+            var signatureRepository = new LoanRequestSignatureRepository(ConnectionString, CurrentLanguage);
+            return signatureRepository.GetAllByLoanRequest(loanRequestId).Any(s => s.UserId == CurrentUser.UserCode);
         }
         #endregion
 
@@ -622,6 +632,22 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             bool isAdd = !loanRequest.LoanRequestId.HasValue;
             LoanRequestModel oldEntity = null;
             List<int> userIdz = new List<int>();
+
+            if (!isAdd)
+            {
+                if (loanRequest.DisplayFromSig)
+                {
+                    if (!IsRequestSigner(loanRequest.LoanRequestId.GetValueOrDefault()))
+                        return Json(new { success = false, message = WFCommonRes.MsgCantEditRequestHaveAction });
+                }
+                else
+                {
+                    var existingRequest = new LoanRequestRepository(ConnectionString, CurrentLanguage).GetDetailsById(loanRequest.LoanRequestId.GetValueOrDefault());
+
+                    if (existingRequest.HaveAnyApproval || existingRequest.MainType != 0 || existingRequest.RecordAddBy != CurrentUser.UserCode)
+                        return Json(new { success = false, message = WFCommonRes.MsgCantEditRequestHaveAction });
+                }
+            }
 
 
             var repLoanType = new LoanTypeRepository(ConnectionString, CurrentLanguage);
