@@ -285,7 +285,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         requestSignatureModel.SignatureDate = GetClientDateTime(DateTime.UtcNow);
                         #region Check SendEmailAfterTrackToUserType with request
 
-                        bool status = false;
+                        bool status = true;
                         if (requestType.SendEmailNotification)
                         {
                             WebApiResponse<LoanRequestApiModel> getLoanresponse = await _apiWFService.GetLoanRequest(requestSignatureModel.LoanRequestId);
@@ -294,6 +294,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             // looks at the loan request as currently stored, before this signature
                             // is saved.
                             CheckSendEmailAfterTrackToUserType(request, ref message, empRepository, trackRepo, requestSignatureModel, ref status);
+                            if (!status)
+                            {
+                                anyException = true;
+                                continue;
+                            }
                         }
 
                         #endregion
