@@ -230,16 +230,15 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             using (TransactionScope trans = new TransactionScope(TransactionScopeOption.Required))
                             {
                                 nextUserId = repository.SaveSignature(dto, out nextSignId);
+                                isSuccess = false;
                                 if (repository.OperationResult > 0)
                                 {
                                     isSuccess = true;
+                                    // LoanRequest is reloaded for every saved row, so the queued
+                                    // item carries the current request.
+                                    LoanRequest = loanRequestRepo.GetLoanRequestWithSigById((long)dto.LoanRequestId);
                                     if (requestTypeModel.SendEmailNotification)
                                     {
-                                        // LoanRequest is reloaded only when e-mail notification is
-                                        // on. When it is off, the queued item carries the empty
-                                        // model created before the loop, so its request id and the
-                                        // link fall back to 0.
-                                        LoanRequest = loanRequestRepo.GetLoanRequestWithSigById((long)dto.LoanRequestId);
                                         // On the last step this can turn isSuccess false when a
                                         // required after-track recipient does not exist. That
                                         // rolls back the signature just saved.
@@ -516,10 +515,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         List<LoanRequestSignatureModel> newSignatursList = newRequest.LoanRequestSignatures;
                         foreach (var newEntity in newSignatursList)
                         {
-                            // Single expects exactly one snapshot per signature id. A signature
-                            // added by the save, such as the next approver's, has no snapshot, and
-                            // the exception is logged by the catch below.
-                            LoanRequestSignatureModel oldEntity = oldSignatures.Single(p => p.LoanRequestSignatureId == newEntity.LoanRequestSignatureId);
+                            // Single expects at most one snapshot per signature id. A signature
+                            // added by the save, such as the next approver's, has no snapshot and
+                            // is skipped.
+                            LoanRequestSignatureModel oldEntity = oldSignatures.SingleOrDefault(p => p.LoanRequestSignatureId == newEntity.LoanRequestSignatureId);
+                            if (oldEntity == null)
+                                continue;
                             newEntityLog.Add(new LoggingModel()
                             {
                                 Remarks = " Updating Loan request Signatures ",
@@ -647,8 +648,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             firebaseNotification.CurrentUserCode = CurrentUser.UserCode;
             // One notification object is reused and mutated per item. This works only because the
             // items are sent one after another on this single thread.
+            var dataThread = GetSendEmailDataThread();
             Thread firbaseNotificationThread = new Thread(t =>
             {
+              try
+              {
                 // notificationTemplate carries over between items. A row that is neither final,
                 // approved nor rejected (e.g. returned) reuses the previous item's template, or 0
                 // for the first item.
@@ -684,6 +688,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     firebaseNotification.MobileNotificationTemplateModel = GetNotificationFieldForRequest(lnSendMail.LoanRequest, firebaseNotification);
                     SendFirebaseNotificationSig(firebaseNotification);
                 }
+              }
+              catch (Exception ex)
+              {
+                  LogInterface.WriteLogThread(ex.ToString(), LogInterface.LogCategory.Error,
+                      "Error Send Firebase Notification Thread ", dataThread.AppConnectionString, dataThread.BranchId, dataThread.UserCode);
+              }
             });
             firbaseNotificationThread.IsBackground = true;
             firbaseNotificationThread.Start();
