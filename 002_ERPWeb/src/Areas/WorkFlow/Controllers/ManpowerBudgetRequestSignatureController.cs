@@ -149,6 +149,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             bool status = false;
             string message = string.Empty;
             bool anyException = false;
+            bool anySaved = false;
             var empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
             var trackRepo = new TrackRepository(ConnectionString, CurrentLanguage);
             var requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
@@ -172,6 +173,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     var response = await _apiWorkFlowService.SaveSignature(model);
                     userId = response.Response;
                     status = response.IsSucceded;
+                    anySaved |= status;
 
                     if (!status)
                     {
@@ -191,7 +193,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             // A single failed row is reported as a failure with the service message, or a generic
             // one when the failure was an exception. With several rows, partial failure still
             // returns status true, because the rows that succeeded are already saved.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && (lstRequestSignatureModel.Count == 1 || !anySaved))
             {
                 return Json(new { status = false, message = string.IsNullOrEmpty(message) ? ValidationMessageRes.SaveFailed : message });
             }
