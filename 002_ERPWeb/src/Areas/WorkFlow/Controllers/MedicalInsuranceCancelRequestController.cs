@@ -115,8 +115,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 return Json(new { status = false, message = GetModelError() });
             }
 
-            if (model.MedicalInsuranceRequest.MedicalInsuranceRequestStatusCode == 3 ||
-                model.MedicalInsuranceRequest.MedicalInsuranceRequestStatusCode == 2)
+            if ((model.MedicalInsuranceRequest.MedicalInsuranceRequestStatusCode == 3 ||
+                model.MedicalInsuranceRequest.MedicalInsuranceRequestStatusCode == 2) &&
+                model.MedicalInsuranceRequest.MedicalInsuranceRequestFamilyMembers != null)
             {
                 var idNumerbers = model.MedicalInsuranceRequest.MedicalInsuranceRequestFamilyMembers.Select(p => p.IdNumber).Distinct().Count();
                 var familyMembersCount = model.MedicalInsuranceRequest.MedicalInsuranceRequestFamilyMembers.Count();
@@ -153,7 +154,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 if (model.MedicalInsuranceRequest.MedicalInsuranceRequestStatusCode == 3 ||
                 model.MedicalInsuranceRequest.MedicalInsuranceRequestStatusCode == 2)
                 {
-                    model.MedicalInsuranceRequest.MedicalInsuranceRequestFamilyMembers.ForEach(p => p.MasterRequestCode = model.MasterRequestCode.GetValueOrDefault());
+                    model.MedicalInsuranceRequest.MedicalInsuranceRequestFamilyMembers?.ForEach(p => p.MasterRequestCode = model.MasterRequestCode.GetValueOrDefault());
                 }
                 response = await _apiWFService.EditMedicalInsuranceRequest(model, model.MasterRequestCode);
             }
@@ -268,7 +269,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 ApiMasterRequestsModel MedicalInsuranceRegisterRequest = new ApiMasterRequestsModel();
                 MedicalInsuranceRegisterRequest.CreateFactoryForCancelRequest(id,CurrentUser.UserCode, clientDateTime, ERPWeb.Helper.DateUtilities.ConvertDateToHijri(clientDateTime));
 
-                await _apiWFService.CancelRequest(MedicalInsuranceRegisterRequest);
+                var cancelResponse = await _apiWFService.CancelRequest(MedicalInsuranceRegisterRequest);
+                status = cancelResponse.IsSucceded;
+                message = status ? Resources.WFCommonRes.RequestCancelSaveSuccessWithSendingEmail : cancelResponse.Message;
             }
             catch (Exception ex)
             {
