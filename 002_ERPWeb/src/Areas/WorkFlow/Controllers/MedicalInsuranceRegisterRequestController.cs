@@ -109,7 +109,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 return Json(new { status = false, message = GetModelError() });
             }
             if (model.MedicalInsuranceRequest.MedicalInsuranceRequestStatusCode == 3 || model.MedicalInsuranceRequest.MedicalInsuranceRequestStatusCode == 2)
-                if (model.MedicalInsuranceRequest.MedicalInsuranceRequestFamilyMembers.Select(p => p.IdNumber).Distinct().Count() != model.MedicalInsuranceRequest.MedicalInsuranceRequestFamilyMembers.Count())
+                if (model.MedicalInsuranceRequest.MedicalInsuranceRequestFamilyMembers != null && model.MedicalInsuranceRequest.MedicalInsuranceRequestFamilyMembers.Select(p => p.IdNumber).Distinct().Count() != model.MedicalInsuranceRequest.MedicalInsuranceRequestFamilyMembers.Count())
                 {
                     return Json(new { status = false, message = MedicalInsuranceRegisterRequestRes.MsgCantAddMoreThanFamilyMembersBysameIdNumber });
                 }
@@ -140,7 +140,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 if (model.MedicalInsuranceRequest.MedicalInsuranceRequestStatusCode == 3 || model.MedicalInsuranceRequest.MedicalInsuranceRequestStatusCode == 2)
                 {
-                    model.MedicalInsuranceRequest.MedicalInsuranceRequestFamilyMembers.ForEach(p => p.MasterRequestCode = model.MasterRequestCode.GetValueOrDefault());
+                    model.MedicalInsuranceRequest.MedicalInsuranceRequestFamilyMembers?.ForEach(p => p.MasterRequestCode = model.MasterRequestCode.GetValueOrDefault());
                 }
                 var response = await _apiWFService.EditMedicalInsuranceRequest(model, model.MasterRequestCode);
 
@@ -217,7 +217,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 var MedicalInsuranceRegisterRequest = new ApiMasterRequestsModel();
                 MedicalInsuranceRegisterRequest.CreateFactoryForCancelRequest(id, CurrentUser.UserCode, clientDateTime, DateUtilities.ConvertDateToHijri(clientDateTime));
 
-                await _apiWFService.CancelRequest(MedicalInsuranceRegisterRequest);
+                var cancelResponse = await _apiWFService.CancelRequest(MedicalInsuranceRegisterRequest);
+                status = cancelResponse.IsSucceded;
+                message = status ? WFCommonRes.RequestCancelSaveSuccessWithSendingEmail : cancelResponse.Message;
 
             }
             catch (Exception ex)
