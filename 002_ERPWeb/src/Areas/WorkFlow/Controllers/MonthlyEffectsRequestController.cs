@@ -278,6 +278,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         EmployeeSendEmailModel employeeSendEmail = new EmployeeSendEmailModel();
                         employeeSendEmail.EmployeeCode = model.EmployeeCode.GetValueOrDefault();
                         employeeSendEmail.ToMailingList = lstMailAddresses;
+                        employeeSendEmail.UserIdz = userIdz;
                         employeeSendEmail.RequestId = model.MasterRequestCode.GetValueOrDefault();
                         employeesSendEmails.Add(employeeSendEmail);
 
@@ -306,7 +307,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                 foreach (var MasterRequestsFiles in model.WF_MasterRequestsFiles)
                                 {
                                     AttachmentCounter += 1;
-                                    bool copyFile = AttachmentCounter != model.WF_MasterRequestsFiles.Count;
+                                    bool copyFile = AttachmentCounter != model.WF_MasterRequestsFiles.Count * employeeCodesChecked.Count;
                                     MasterRequestsFiles.MasterRequestCode = (int)objEmployeeSendEmailModel.RequestId;
                                     bool saveAttachment = SaveAttachment(MasterRequestsFiles, copyFile);
                                     if (!saveAttachment)
@@ -315,6 +316,16 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                     }
                                 }
                             }
+
+                        }
+
+                        foreach (int employeeCode in employeeCodesChecked)
+                        {
+                            EmployeeSendEmailModel objEmployeeSendEmailModel = employeesSendEmails.FirstOrDefault(x => x.EmployeeCode == employeeCode);
+                            List<EmployeeModel> lstMailAddresses = objEmployeeSendEmailModel.ToMailingList;
+                            model.MasterRequestCode = (int)objEmployeeSendEmailModel.RequestId;
+                            model.EmployeeCode = employeeCode;
+                            model.TrackCode = employeeTrackRepository.GetEmployeeTrack(employeeCode, RequestTypeInt, false).TrackId.GetValueOrDefault();
 
                             if (requestTypeModel.SendEmailNotification)
                             {
@@ -361,6 +372,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         List<EmployeeModel> lstMailAddresses = objEmployeeSendEmailModel.ToMailingList;
                         #region Firebase Notification
                         model.EmployeeCode = employeeCode;
+                        model.MasterRequestCode = (int)objEmployeeSendEmailModel.RequestId;
+                        model.TrackCode = new EmployeeTrackRepository(ConnectionString, CurrentLanguage).GetEmployeeTrack(employeeCode, RequestTypeInt, false).TrackId.GetValueOrDefault();
                         MasterRequestsSignatureRepository objMasterRequestsSignatureRepository = new MasterRequestsSignatureRepository(ConnectionString, CurrentLanguage);
                         int SignatureIdOfFirstApproval = objMasterRequestsSignatureRepository.GetSignatureIdForNotificationFirstSign(model.MasterRequestCode.GetValueOrDefault());
 
