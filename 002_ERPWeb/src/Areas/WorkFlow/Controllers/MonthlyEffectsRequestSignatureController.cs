@@ -396,7 +396,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 errorMessage = WFCommonRes.SignatureNotPendingYourTurn;
                 return false;
             }
-            else if (signatureModel.UserCode != CurrentUser.UserCode)
+            else if (signatureModel.UserCode != CurrentUser.UserCode || signatureModel.MasterRequestCode != dto.MasterRequestCode)
             {
                 errorMessage = WFCommonRes.SignatureNotPendingInThisUser;
                 return false;
@@ -485,7 +485,6 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                     if (sendEmailAfterTrackToUserTypeUser != null)
                                     {
                                         EmailTemplateModel template1 = MailBody(signatureLink, monthlyRequest, model.Approved, currentEmployee, null, empRepository, emailTemplateRepo, track.EmailAfterTrackTemplateCode);
-                                        sendEmailAfterTrackToUserTypeUser.EMail = track.SendEmailAfterTrack;
                                         SendMail(sendEmailAfterTrackToUserTypeUser, template1, monthlyRequest, dataThread);
                                     }
                                 }
