@@ -86,7 +86,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 MemoryStream ms = new MemoryStream(imageBytes);
                 var image = Image.FromStream(ms);
                 var bmp = new Bitmap(image, new Size(150, 70));
-                bmp.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+                using (MemoryStream outMs = new MemoryStream())
+                {
+                    bmp.Save(outMs, System.Drawing.Imaging.ImageFormat.Png);
+                }
                 ImageConverter converter = new ImageConverter();
                 byte[] logo = ((byte[])converter.ConvertTo(bmp, typeof(byte[])));
                 bmp.Dispose();
