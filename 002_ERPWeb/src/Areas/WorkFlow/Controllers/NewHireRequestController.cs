@@ -722,7 +722,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
 
                 LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save Request Signatures Error", false);
-                DeleteRequestFile(model.NewHireRequestCode);
+                if (isAdd)
+                    DeleteRequestFile(model.NewHireRequestCode);
 
                 errorMessage = ValidationMessageRes.GeneralError;
                 return false;
@@ -792,7 +793,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 string pathSource = Path.Combine(Server.MapPath(string.Format("{0}/{1:000}",
                     CommonHelper.SelectedBranch.WorkFlowFolder, (int)RequestTypeEnum)), model.NewHireRequestCode.GetValueOrDefault().ToString("0000000"));
                 DirectoryInfo info = new DirectoryInfo(pathSource);
-                FileInfo[] files = info.GetFiles();
+                FileInfo[] files = info.Exists ? info.GetFiles() : new FileInfo[0];
                 foreach (FileInfo file in files)
                 {
                     var fileExist = model.WF_NewHireRequestFiles.Where(p => p.FileName == file.Name).Any();
