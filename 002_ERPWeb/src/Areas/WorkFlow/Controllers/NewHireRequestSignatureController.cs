@@ -206,9 +206,16 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     int NextUserId = 0;
                     
                     resultOnBreak = validateSaveSignature(dto, ref validateSaveSignatureErrorMessage);
+                    if (!resultOnBreak)
+                    {
+                        hasErrors = true;
+                        continue;
+                    }
 
                     using (TransactionScope scope = new TransactionScope(TransactionScopeOption.Required))
                     {
+                        resultOnBreak = false;
+                        HireRequestModel = null;
                         NextUserId = requestSignatureRepo.SaveSignature(dto);
 
                         if (requestSignatureRepo.OperationResult > 0)
@@ -362,6 +369,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 
                 foreach (NewHireSendMailThread model in NewHireSendMailLst)
                 {
+                    try
+                    {
                     NewHireRequestModel HireRequestModel = model.NewHireRequest;
                     NewHireRequestSignatureModel signatureModel = model.RequestSignatureModel;
                     string signatureLink = model.SignatureLink;
@@ -436,6 +445,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     }
 
                     #endregion
+                    }
+                    catch (Exception ex)
+                    {
+                        LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Send New Hire Signature Mail Error");
+                    }
                 }
             });
             thread.IsBackground = true;
