@@ -47,7 +47,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var requestTypeResponse = await _apiWorkFlowService.GetRequestType(RequestTypeInt);
             // When the request type cannot be loaded, the failure view is shown instead of the
             // page.
-            if (requestTypeResponse == null) return View(ApiResponseFailure);
+            if (requestTypeResponse == null || requestTypeResponse.Response == null) return View(ApiResponseFailure);
             var requestType = requestTypeResponse.Response;
 
             // The comment-required flags let the view check approve and refuse comments before
