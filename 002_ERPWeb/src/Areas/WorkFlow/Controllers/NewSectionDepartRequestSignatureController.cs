@@ -100,6 +100,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             var getNewSectionDepartresponse = await _apiWorkFlowService.GetNewSectionDepartRequest(model.MasterRequestCode);
             var request = getNewSectionDepartresponse.Response;
+            if (request == null) return View(ApiResponseFailure);
 
             // When MainType is above zero the department data is taken from the parent request,
             // and the parent link is then cleared.
