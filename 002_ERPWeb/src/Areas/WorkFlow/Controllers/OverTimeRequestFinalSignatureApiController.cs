@@ -98,6 +98,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         public async Task<ActionResult> CalculateEmployeesOvertimeFinal_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel, bool? isSearch)
         {
+            if (!CheckAuthorization(ScreenCode.CalculateEmployeesOvertime))
+            {
+                return View(UnAuthorized);
+            }
             searchModel.SrchUserId = CurrentUser.UserCode;
             searchModel.SrchFromDate = searchModel.SrchRequestFromDate;
             searchModel.SrchToDate = searchModel.SrchRequestToDate;
@@ -245,6 +249,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         #region Details
 
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult Details(long id)
         {
             var repo = new OverTimeRequestRepository(ConnectionString, CurrentLanguage);
