@@ -441,7 +441,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                     if (employeePermissionsRequest.IsNextDay)
                     {
-                        var timeTo = new TimeSpan(0, employeePermissionsRequest.TimeTo.Hours + 24, 0, 0);
+                        var timeTo = new TimeSpan(0, employeePermissionsRequest.TimeTo.Hours + 24, employeePermissionsRequest.TimeTo.Minutes, employeePermissionsRequest.TimeTo.Seconds);
                         employeePermissionsRequest.TimeTo = timeTo;
                     }
                     TimeSpan permissionEndingTime = default(TimeSpan);
@@ -750,7 +750,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                 }
 
                                 overTimeRequestAfterSaveSig.MinutesCountAfterFactor = overTimeRequestAfterSaveSig.MinutesCount * factor;
-                                overTimeRequestAfterSaveSig.HoursCount = Math.Round(overTimeRequestAfterSaveSig.MinutesCount / 60);
+                                overTimeRequestAfterSaveSig.HoursCount = overTimeRequestAfterSaveSig.MinutesCount / 60;
                                 overTimeRequestAfterSaveSig.HoursCountAfterFactor = overTimeRequestAfterSaveSig.HoursCount * factor;
 
                                 var basicSalary = repositoryEmployee.GetEmployeeBasicSalary(empId);
@@ -767,6 +767,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             if (((BaseRepository)repositoryOverTimeRequestFinalSignature).OperationResult > 0)
                             {
                                 hasSigantureDecsion = true;
+                            }
+                            else
+                            {
+                                hasSigantureDecsion = false;
                             }
 
                             var repositoryTrack = new TrackRepository(ConnectionString, CurrentLanguage);
