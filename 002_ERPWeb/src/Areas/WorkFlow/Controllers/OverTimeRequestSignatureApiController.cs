@@ -50,7 +50,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var response = await _apiWFService.GetRequestType(RequestTypeInt);
             // Without the request type there are no comment rules to show, so the failure view is
             // returned instead.
-            if (response == null)
+            if (response == null || response.Response == null)
                 return View(ApiResponseFailure);
             var requestType = response.Response;
             ViewBag.SignatureRefusedCommentMandatory = requestType.SignatureRefusedComentMandatory;
@@ -119,6 +119,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> Save(List<ApiOverTimeRequestSignatureModel> lstRequestSignatureModel)
         {
             bool anyException = false;
+            bool anySuccess = false;
             string message = string.Empty;
             // One client time is taken for the whole batch so every signature in it gets the same
             // date, time and Hijri date.
@@ -144,6 +145,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     message = response.Message;
                     if (!status)
                         anyException = true;
+                    else
+                        anySuccess = true;
                 }
                 catch (Exception ex)
                 {
@@ -153,9 +156,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Exception, "Save OverTime Request Signature Error");
                 }
             }
-            // A single-row save that fails reports failure; with several rows any success still
+            // A single-row save that fails, or a batch where no row saved, reports failure; with several rows any success still
             // counts, so the hub is notified and Success is true even if some rows failed.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && (lstRequestSignatureModel.Count == 1 || !anySuccess))
             {
                 return Json(new { Success = false, Message = !string.IsNullOrEmpty(message) ? message : ValidationMessageRes.SaveFailed });
             }
