@@ -190,6 +190,14 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 return View(UnAuthorized);
             }
 
+            if (overTimeRequest.OverTimeRequestId != null)
+            {
+                OverTimeSymphonyRequestRepository requestRepository = new OverTimeSymphonyRequestRepository(ConnectionString, CurrentLanguage);
+                OverTimeSymphonyRequestModel currentRequest = requestRepository.GetDetailsById(overTimeRequest.OverTimeRequestId.GetValueOrDefault());
+                if (currentRequest.HaveAnyApproval == true || currentRequest.MainType != (byte)RequestModifyType.AddOverTime || currentRequest.RecordAddBy != CurrentUser.UserCode)
+                { return Json(new { success = false, message = WFCommonRes.MsgCantEditRequestHaveAction }); }
+            }
+
             string errorMessage = string.Empty;
             bool saved;
             List<EmployeeModel> lstMailAddresses = new List<EmployeeModel>();
@@ -524,7 +532,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             EmployeeModel overTimeRequestCreatorEmployee = employeeRepository.GetEmployeeName(CurrentUser.EmployeeCode.GetValueOrDefault()); // معلومات منشئ الطلب
 
             EmailTemplateRepository emailTemplateRepository = new EmailTemplateRepository(ConnectionString, CurrentLanguage);
-            var emailTemplate = emailTemplateRepository.GetEmailTemplate((int)emailTemplateCodes, overTimeRequestCreatorEmployee.LevelCode.GetValueOrDefault(), null); // قالب الإيميل بناءاً على منشئ الطلب
+            var emailTemplate = emailTemplateRepository.GetEmailTemplate((int)emailTemplateCodes, (overTimeRequestCreatorEmployee?.LevelCode).GetValueOrDefault(), null); // قالب الإيميل بناءاً على منشئ الطلب
 
             string recipientEmployeeNameAr = "";
             string recipientEmployeeNameEn = "";
@@ -564,10 +572,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 switch ((SubjectAppendItems)emailTemplate.SubjectAppendCode)
                 {
                     case SubjectAppendItems.SignatoryNameAr:
-                        appendName = overTimeRequestCreatorEmployee.Arabic_Name;
+                        appendName = overTimeRequestCreatorEmployee != null ? overTimeRequestCreatorEmployee.Arabic_Name : CurrentUser.Arabic_Name;
                         break;
                     case SubjectAppendItems.SignatoryNameEn:
-                        appendName = overTimeRequestCreatorEmployee.English_Name;
+                        appendName = overTimeRequestCreatorEmployee != null ? overTimeRequestCreatorEmployee.English_Name : CurrentUser.Name;
                         break;
                 }
 
@@ -862,6 +870,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         public JsonResult GetEmployeeInfo(int employeeCode)
         {
+            if (!CheckAuthorization((int)WorkFlowPrivileges.RequestOverTimeSymphonyRequest))
+            {
+                return Json(new { success = false }, JsonRequestBehavior.AllowGet);
+            }
             EmployeeRepository employeeRepositry = new EmployeeRepository(ConnectionString, CurrentLanguage);
             var empInformation = employeeRepositry.GetEmployeeInfo(employeeCode);
             var monthelyWorkingDays = Convert.ToInt32(CommonHelper.GetConfigParameter("WFMonthelyWorkingDays").ConfigValue);
@@ -965,7 +977,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     if (TimeRequest.RequestTypeCode == (byte)OverTimeType.Mobilization)
                         overTimeRequest.GenderCode = Convert.ToInt16(string.IsNullOrEmpty(TimeRequest.GenderCode) == true ? 0 : Convert.ToInt16(TimeRequest.GenderCode));
                     else if (TimeRequest.RequestTypeCode == (byte)OverTimeType.Normal)
-                        overTimeRequest.EmployeeId = Convert.ToInt32(string.IsNullOrEmpty(TimeRequest.EmployeeCodeStr) == true ? 0 : Convert.ToInt16(TimeRequest.EmployeeCodeStr));
+                        overTimeRequest.EmployeeId = Convert.ToInt32(string.IsNullOrEmpty(TimeRequest.EmployeeCodeStr) == true ? 0 : Convert.ToInt32(TimeRequest.EmployeeCodeStr));
 
 
                     saved = SaveOverTimeRequest(overTimeRequest, ref errorMessage);
