@@ -414,6 +414,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         /// <returns>Reads the File Content</returns>
         public ActionResult ShowRequstFile(int code, string filePath)
         {
+            if (!this.CheckAuthorization((int)SystemPages.OverTimeSignatureDetails))
+            {
+                return this.View(this.UnAuthorized);
+            }
+
             try
             {
 
@@ -539,11 +544,17 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             var overtimeRequest = overtimeRequestSignatureRepository.GetOvertimeSymphonyRequestById(requestSignatureModel.OverTimeRequestId);
                             // send mail for employee
                             var empUserId = empRepository.GetUserIdByEmployeeCode(overtimeRequest.EmployeeId ?? 0);
+                            var requestTypeRepository = new RequestTypeRepository(this.ConnectionString, this.CurrentLanguage);
+                            var requestType = requestTypeRepository.GetById(RequestTypeInt);
                             var empTo = empRepository.GetEmpMiniInfo(overtimeRequest.EmployeeId ?? 0);
-                            var model = this.MailBody(overtimeRequest, (byte)requestSignatureModel.Approved, employee, empTo);
-                            this.SendMail(empTo, model, overtimeRequest);
+                            EmailTemplateModel model;
+                            if (requestType.SendEmailNotification)
+                            {
+                                model = this.MailBody(overtimeRequest, (byte)requestSignatureModel.Approved, employee, empTo);
+                                this.SendMail(empTo, model, overtimeRequest);
+                            }
 
-                            if (requestSignatureModel.Approved == (byte)RequestState.Refused && empUserId != overtimeRequest.RecordAddBy)
+                            if (requestSignatureModel.Approved == (byte)RequestState.Refused && empUserId != overtimeRequest.RecordAddBy && requestType.SendEmailNotification)
                             {
                                 // send mail for delegation mail
                                 var empDeligateTo = empRepository.GetEmployeeByUserType((int)RequestUserTypes.RequestUser, EmployeeLookupRequestTypeInt, overtimeRequest.RecordAddBy);
@@ -551,7 +562,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                 this.SendMail(empDeligateTo, model, overtimeRequest);
                             }
 
-                            if (empTypeFirstTurn != 0)
+                            if (empTypeFirstTurn != 0 && requestType.SendEmailNotification)
                             {
                                 var empSignature = empRepository.GetEmployeeByUserType((int)RequestUserTypes.RequestUser, EmployeeLookupRequestTypeInt, empTypeFirstTurn);
                                 model = this.MailBody(overtimeRequest, (byte)RequestState.NotComplete, employee, empSignature);
@@ -559,7 +570,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             }
                             else
                             {
-                                if (requestSignatureModel.Approved == (byte)RequestState.Approved && empUserId != overtimeRequest.RecordAddBy)
+                                if (requestSignatureModel.Approved == (byte)RequestState.Approved && empUserId != overtimeRequest.RecordAddBy && requestType.SendEmailNotification)
                                 {
                                     var empDeligateTo = empRepository.GetEmployeeByUserType((int)RequestUserTypes.RequestUser, EmployeeLookupRequestTypeInt, overtimeRequest.RecordAddBy);
                                     model = this.MailBody(overtimeRequest, (byte)requestSignatureModel.Approved, employee, empDeligateTo);
