@@ -352,11 +352,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             obj.StepNumber = stepNumber;
                             obj.SignatureLink = GetSignatureLink(RequestTypeInt, request.PenaltyRequestCode.GetValueOrDefault());
                             penaltySendMailLst.Add(obj);
-                            // This is the only Complete call, so the row commits only when e-mail
-                            // or mobile notification is enabled for the request type and every
-                            // step above succeeded.
-                            transaction.Complete();
                         }
+                        // This is the only Complete call, so the row commits only when every
+                        // step above succeeded.
+                        if (emailNotStatus)
+                            transaction.Complete();
                     }
 
                     if (emailNotStatus == false)
@@ -451,8 +451,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             firebaseNotification.ConnectionString = ConnectionString;
             firebaseNotification.CurrentLanguage = CurrentLanguage;
             firebaseNotification.CurrentUserCode = CurrentUser.UserCode;
+            var dataThread = GetSendEmailDataThread();
             var thread = new System.Threading.Thread((t) =>
             {
+              try
+              {
                 // The template code carries over between rows. A row that has a next signer but is
                 // neither approved nor hard-rejected keeps the previous row's template, or 0 for
                 // the first row.
@@ -500,6 +503,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     SendFirebaseNotificationSig(firebaseNotification);
 
                 }
+              }
+              catch (Exception ex)
+              {
+                  BLL.Base.LogInterface.WriteLogThread(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Error Send Firebase Notification Thread ", dataThread.AppConnectionString, dataThread.BranchId, dataThread.UserCode);
+              }
             });
             thread.IsBackground = true;
 
