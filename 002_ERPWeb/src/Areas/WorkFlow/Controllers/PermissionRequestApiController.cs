@@ -184,7 +184,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             else
             {
                 DateTime currentDateTime = DateTime.UtcNow;
-                DateTime closingDate = new DateTime(closingYear, currentDateTime.Month, currentDateTime.Day);
+                DateTime closingDate = new DateTime(closingYear, currentDateTime.Month, Math.Min(currentDateTime.Day, DateTime.DaysInMonth(closingYear, currentDateTime.Month)));
                 string dateHijri = ERPWeb.Helper.DateUtilities.ConvertDateToHijri(closingDate, 0);
                 int yearHijri = Convert.ToInt32(dateHijri.Substring(0, 4));
 
@@ -244,7 +244,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             DateTime currentDateTime = DateTime.UtcNow;
 
-            DateTime closingDate = new DateTime(closingYear, currentDateTime.Month, currentDateTime.Day);
+            DateTime closingDate = new DateTime(closingYear, currentDateTime.Month, Math.Min(currentDateTime.Day, DateTime.DaysInMonth(closingYear, currentDateTime.Month)));
             string dateHijri = ERPWeb.Helper.DateUtilities.ConvertDateToHijri(closingDate, 0);
             int yearHijri = Convert.ToInt32(dateHijri.Substring(0, 4));
 
@@ -345,6 +345,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var isAdd = !permissionRequest.PermissionRequestId.HasValue;
             var employeeCodeLst = new List<int>();
             var success = false;
+            var anyFailed = false;
             var isForomListEmp = false;
 
             if (!string.IsNullOrEmpty(permissionRequest.EmployeeCodes))
@@ -392,6 +393,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     {
                         permissionRequest.PermissionRequestId = null;
                         permissionRequest.EmployeeId = employeeCode;
+                        var employeeTrackResponse =
+                            await _apiWFService.GetOtherEmployeeTrackFromOtherEmp(employeeCode, (int)RequestType.TimePermissionsRequest
+                            , permissionRequest.TimePermissionCode);
+                        permissionRequest.TrackCode = employeeTrackResponse.Response.EmployeeTrackDto.TrackId.GetValueOrDefault();
                     }
                     if (!string.IsNullOrEmpty(permissionRequest.AttachementFilePath))
                     {
@@ -421,11 +426,15 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                     if (response.IsSucceded)
                     {
-                        success = true;
-                        message = string.IsNullOrEmpty(response.Message) ? ValidationMessageRes.SaveSuccess : response.Message;
+                        if (!anyFailed)
+                        {
+                            success = true;
+                            message = string.IsNullOrEmpty(response.Message) ? ValidationMessageRes.SaveSuccess : response.Message;
+                        }
                     }
                     else
                     {
+                        anyFailed = true;
                         success = false;
                         message = string.IsNullOrEmpty(response.Message) ? ValidationMessageRes.SaveFailed : response.Message;
                     }
