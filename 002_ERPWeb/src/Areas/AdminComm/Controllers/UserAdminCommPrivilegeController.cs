@@ -45,6 +45,10 @@ namespace ERPWeb.Areas.AdminComm.Controllers
 
         public ActionResult SecurityUserTransType_Read([DataSourceRequest] DataSourceRequest request, int groupId, int? userId)
         {
+            if (!CheckAuthorization((int)AdminCommPrivileges.UserAdminCommPrivilegeMenu))
+            {
+                return Json(new List<SecurityUserTransTypeModel>().ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
+            }
             UserAdminCommPrivilegeRepository repo = new UserAdminCommPrivilegeRepository(ConnectionString, CurrentLanguage);
             List<SecurityUserTransTypeModel> Items = repo.GetUserTransType(groupId, userId);
 
