@@ -34,6 +34,10 @@ namespace ERPWeb.Areas.AdminComm.Controllers
 
         public ActionResult SecurityUserTransactionContent_Read([DataSourceRequest] DataSourceRequest request, int groupId, int? userId)
         {
+            if (!CheckAuthorization((int)AdminCommPrivileges.UserTemplatePrivilegeMenu))
+            {
+                return Json(new List<SecurityUserTemplateModel>().ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
+            }
             SecurityUserTemplateRepository repo = new SecurityUserTemplateRepository(ConnectionString, CurrentLanguage);
             List<SecurityUserTemplateModel> Items = repo.GetUserTransactionContent(groupId, userId);
 
@@ -42,6 +46,10 @@ namespace ERPWeb.Areas.AdminComm.Controllers
 
         public ActionResult SecurityUserTransactionReplyContent_Read([DataSourceRequest] DataSourceRequest request, int groupId, int? userId)
         {
+            if (!CheckAuthorization((int)AdminCommPrivileges.UserTemplatePrivilegeMenu))
+            {
+                return Json(new List<SecurityUserTemplateModel>().ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
+            }
             SecurityUserTemplateRepository repo = new SecurityUserTemplateRepository(ConnectionString, CurrentLanguage);
             List<SecurityUserTemplateModel> Items = repo.GetUserReplayContent(groupId, userId);
 
