@@ -521,6 +521,28 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void SqlSourceFiltersEmployeesOnTheConfiguredCodeColumn()
+        {
+            // A source table whose employee column is not named EmployeeCode: EmpCol names it.
+            int[] codes = { 7311 };
+            AttendanceDb.Clear(0, codes);
+            AttendanceDb.Employee(7311);
+            AttendanceDb.SqlSource(7311, 1, "07:40:00", "0");
+            using (var db = new SqlConnection("data source=127.0.0.1;initial catalog=Attendance;user id=sa;password="))
+                db.Execute("IF OBJECT_ID(N'dbo.SSTDataByCode') IS NULL EXEC(N'CREATE VIEW dbo.SSTDataByCode AS SELECT EmployeeCode AS Code, MachineNumber, MyDate, MyTime, InOut FROM SSTData')");
+
+            var stored = AttendanceDb.InProgram("BioMetrixCore.exe.config", (ServiceRun s) =>
+            {
+                s.Start();
+                for (int i = 0; i < 60 && AttendanceDb.Punches(codes).Length == 0; i++)
+                    Thread.Sleep(500);
+                return AttendanceDb.Punches(codes);
+            }, "AttendanceType", "2", "Provider", "sql", "WorkOnDay", "0", "TableName", "SSTDataByCode", "EmpCol", "Code");
+
+            Assert.Equal(new[] { "7311|" + DateTime.Today.ToString("yyyy-MM-dd") + "|07:40:00|0|1" }, stored);
+        }
+
+        [Fact]
         public void SettingsFallBackToTheirDefaultsAndParseTheCodeLists()
         {
             Assert.Equal("2;1;0;3,0;1;False;True", Service(p => p.Settings(),
