@@ -69,7 +69,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
             {
                 var response = await _apiMeetingService.GetMeeting(id);
                 if (!response.IsSucceded)
-                    return Json(new { status = false, message = response.Message });
+                    return Json(new { status = false, message = response.Message }, JsonRequestBehavior.AllowGet);
                 model = response.Response;
                 // A null MeetingCode becomes 0 here, which is the same code used to load the lists
                 // for a new meeting.
@@ -153,7 +153,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
         {
             var response = await _apiMeetingService.GetBranch();
             if (!response.IsSucceded)
-                return Json(new { status = false, message = response.Message });
+                return Json(new { status = false, message = response.Message }, JsonRequestBehavior.AllowGet);
 
             return Json(response.Response, JsonRequestBehavior.AllowGet);
 
@@ -171,7 +171,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
         {
             var response = await _apiMeetingService.GetTopic(topicCode);
             if (!response.IsSucceded)
-                return Json(new { status = false, message = response.Message });
+                return Json(new { status = false, message = response.Message }, JsonRequestBehavior.AllowGet);
 
             var list = MeetingTopicModelList;
             // The indexer replaces an entry with the same key, so adding a topic already in the
@@ -200,7 +200,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
         {
             var response = await _apiMeetingService.GetMember(memberCode);
             if (!response.IsSucceded)
-                return Json(new { status = false, message = response.Message });
+                return Json(new { status = false, message = response.Message }, JsonRequestBehavior.AllowGet);
 
             var list = MemberModelList;
             // A member already in the list is replaced, as with topics.
