@@ -75,7 +75,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
                     {
                         Result = false,
                         Message = response.Message
-                    });
+                    }, JsonRequestBehavior.AllowGet);
 
                 model = response.Response;
             }
@@ -148,13 +148,13 @@ namespace ERPWeb.Areas.Meeting.Controllers
         public async Task<ActionResult> GetMemberType()
         {
             var response = await _apiMeetingService.GetMemberType();
-            // A GET that fails here gets no message, because this Json is built without AllowGet.
+            // A GET that fails here gets the message too, because this Json is built with AllowGet.
             if (!response.IsSucceded)
                 return Json(new
                 {
                     Result = false,
                     Message = response.Message
-                });
+                }, JsonRequestBehavior.AllowGet);
 
             return Json(response.Response, JsonRequestBehavior.AllowGet);
         }
