@@ -52,7 +52,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
             {
                 var response = await _apiMeetingService.GetPlace(id);
                 if (!response.IsSucceded)
-                    return Json(new { status = false, message = response.Message });
+                    return Json(new { status = false, message = response.Message }, JsonRequestBehavior.AllowGet);
                 model = response.Response;
 
             }
@@ -127,7 +127,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
         {
             var response = await _apiMeetingService.GetPlace();
             if (!response.IsSucceded)
-                return Json(new { status = false, message = response.Message });
+                return Json(new { status = false, message = response.Message }, JsonRequestBehavior.AllowGet);
 
             return Json(response.Response, JsonRequestBehavior.AllowGet);
 
