@@ -74,7 +74,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
                     {
                         Result = false,
                         Message = response.Message
-                    });
+                    }, JsonRequestBehavior.AllowGet);
 
 
                 model = response.Response;
@@ -219,7 +219,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
                 {
                     Result = false,
                     Message = response.Message
-                });
+                }, JsonRequestBehavior.AllowGet);
 
             return Json(response.Response, JsonRequestBehavior.AllowGet);
         }
