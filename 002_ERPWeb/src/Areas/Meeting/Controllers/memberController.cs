@@ -53,7 +53,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
             {
                 var response = await _apiMeetingService.GetMember(id);
                 if (!response.IsSucceded)
-                    return Json(new { status = false, message = response.Message });
+                    return Json(new { status = false, message = response.Message }, JsonRequestBehavior.AllowGet);
                 model = response.Response;
 
             }
@@ -133,7 +133,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
         {
             var response = await _apiMeetingService.GetMember();
             if (!response.IsSucceded)
-                return Json(new { status = false, message = response.Message });
+                return Json(new { status = false, message = response.Message }, JsonRequestBehavior.AllowGet);
 
             return Json(response.Response, JsonRequestBehavior.AllowGet);
 
@@ -147,7 +147,7 @@ namespace ERPWeb.Areas.Meeting.Controllers
         {
             var response = await _apiMeetingService.GetAllMeetingSecretaries();
             if (!response.IsSucceded)
-                return Json(new { status = false, message = response.Message });
+                return Json(new { status = false, message = response.Message }, JsonRequestBehavior.AllowGet);
 
             return Json(response.Response, JsonRequestBehavior.AllowGet);
 
