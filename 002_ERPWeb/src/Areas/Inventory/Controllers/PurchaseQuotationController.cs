@@ -188,7 +188,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
 
         /// <summary>
         /// Fills item and unit names in the current language from the fetched item cards. The unit
-        /// name is taken from the first unit listed on the card, not from the line's ItemUnitCode.
+        /// name is that of the line's own ItemUnitCode on the card.
         /// </summary>
         private void SetpurchaseQuotationDetailsPropFromConslidated(List<PurchasesQuotationDetailModel> purchasesQuotationDetailList, IList<ItemCardModel> itemCardsList)
         {
@@ -198,7 +198,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
                 var ItemCardUnit = itemCardsList.Where(p => p.ItemCardCode == item.ItemCardCode).FirstOrDefault().ItemCardUnit;
 
                 item.ItemName = CurrentLanguage == Languages.Arabic ? itemCardsItem.Arabic_Name : itemCardsItem.Name;
-                item.UnitName = CurrentLanguage == Languages.Arabic ? ItemCardUnit.FirstOrDefault().ItemUnit.Arabic_Name : ItemCardUnit.FirstOrDefault().ItemUnit.Name;
+                item.UnitName = CurrentLanguage == Languages.Arabic ? ItemCardUnit.FirstOrDefault(u => u.ItemUnitCode == item.ItemUnitCode).ItemUnit.Arabic_Name : ItemCardUnit.FirstOrDefault(u => u.ItemUnitCode == item.ItemUnitCode).ItemUnit.Name;
             }
         }
 
