@@ -109,7 +109,7 @@ namespace ERPWeb.Areas.PUR.Controllers
                 var itemCard = itemCardsList.Where(p => p.ItemCardCode == item.ItemCardCode).FirstOrDefault();
                 var itemUnitCard = itemCardsList.Where(p => p.ItemCardCode == item.ItemCardCode).FirstOrDefault().ItemCardUnit;
                 item.ItemCardName = CurrentLanguage == Models.Base.Languages.Arabic ? itemCard.Arabic_Name : itemCard.Name;
-                item.ItemUnitName = CurrentLanguage == Models.Base.Languages.Arabic ? itemUnitCard.FirstOrDefault().ItemUnit.Arabic_Name : itemUnitCard.FirstOrDefault().ItemUnit.Name;
+                item.ItemUnitName = CurrentLanguage == Models.Base.Languages.Arabic ? itemUnitCard.FirstOrDefault(u => u.ItemUnitCode == item.ItemUnitCode).ItemUnit.Arabic_Name : itemUnitCard.FirstOrDefault(u => u.ItemUnitCode == item.ItemUnitCode).ItemUnit.Name;
             }
         }
 
