@@ -184,7 +184,7 @@ namespace ERPWeb.Areas.PUR.Controllers
                 var itemCardUnits = itemCardsList.Where(p => p.ItemCardCode == item.ItemCardCode).FirstOrDefault().ItemCardUnit;
 
                 item.ItemName = CurrentLanguage == Languages.Arabic ? itemCard.Arabic_Name : itemCard.Name;
-                item.UnitName = CurrentLanguage == Languages.Arabic ? itemCardUnits.FirstOrDefault().ItemUnit.Arabic_Name : itemCardUnits.FirstOrDefault().ItemUnit.Name;
+                item.UnitName = CurrentLanguage == Languages.Arabic ? itemCardUnits.FirstOrDefault(u => u.ItemUnitCode == item.ItemUnitCode).ItemUnit.Arabic_Name : itemCardUnits.FirstOrDefault(u => u.ItemUnitCode == item.ItemUnitCode).ItemUnit.Name;
 
             }
         }
