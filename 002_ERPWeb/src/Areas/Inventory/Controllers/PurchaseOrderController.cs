@@ -265,8 +265,8 @@ namespace ERPWeb.Areas.Inventory.Controllers
                 ItemCardCode = s.ItemCardCode,
                 Name = s.ItemCardSerial + " - " + s.Name,
                 Arabic_Name = s.ItemCardSerial + " - " + s.Arabic_Name,
-                DefaultItemUnitCode = s.ItemCardUnit.FirstOrDefault(p => p.IsDefault).ItemUnitCode,
-                ItemUnitName = itemUnitResponse.Where(p => p.ItemUnitCode == s.ItemCardUnit.FirstOrDefault(x => x.IsDefault).ItemUnitCode).Select(p => CurrentLanguage == Languages.Arabic ? p.Arabic_Name : p.Name).FirstOrDefault()
+                DefaultItemUnitCode = s.ItemCardUnit.Where(p => p.IsDefault).Select(p => p.ItemUnitCode).FirstOrDefault(),
+                ItemUnitName = itemUnitResponse.Where(p => p.ItemUnitCode == s.ItemCardUnit.Where(x => x.IsDefault).Select(x => x.ItemUnitCode).FirstOrDefault()).Select(p => CurrentLanguage == Languages.Arabic ? p.Arabic_Name : p.Name).FirstOrDefault()
             }).ToList();
 
             ViewBag.ItemCard = result;
