@@ -272,8 +272,8 @@ namespace ERPWeb.Areas.PUR.Controllers
                 ItemCardCode = s.ItemCardCode,
                 Name = s.ItemCardSerial + " - " + s.Name,
                 Arabic_Name = s.ItemCardSerial + " - " + s.Arabic_Name,
-                DefaultItemUnitCode = s.ItemCardUnit.FirstOrDefault(p => p.IsDefault).ItemUnitCode,
-                ItemUnitName = itemUnitResponse.Where(p => p.ItemUnitCode == s.ItemCardUnit.FirstOrDefault(x => x.IsDefault).ItemUnitCode)
+                DefaultItemUnitCode = s.ItemCardUnit.Where(p => p.IsDefault).Select(p => p.ItemUnitCode).FirstOrDefault(),
+                ItemUnitName = itemUnitResponse.Where(p => p.ItemUnitCode == s.ItemCardUnit.Where(x => x.IsDefault).Select(x => x.ItemUnitCode).FirstOrDefault())
                                                .Select(p => CurrentLanguage == Models.Base.Languages.Arabic ? p.Arabic_Name : p.Name).FirstOrDefault()
             }).ToList();
 
