@@ -87,6 +87,20 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void ATopicAddedAgainToAMeetingIsListedOnce()
+        {
+            var service = new ApiMeetingService(new IntegrationManager());
+            Open(new TopicController(service)).Save(new TopicModel { Name = "Again " + Unique, Arabic_Name = "Again " + Unique }).Wait();
+            int topic = service.GetTopic().Result.Response.Single(p => p.Name == "Again " + Unique).TopicCode.Value;
+
+            var meeting = Open(new MeetingController(service));
+            Assert.IsType<ViewResult>(OnSite(() => meeting.Save((int?)null)));
+            foreach (var time in new[] { 1, 2 })
+                Assert.IsType<JsonResult>(meeting.AddMeetingTopic(topic).Result);
+            Assert.Equal(new[] { topic }, Rows<TopicModel>(meeting.MeetingTopic_Read(All)).Select(p => p.TopicCode.Value).ToArray());
+        }
+
+        [Fact]
         public void ADepartmentRelationshipListsTheRelatedDepartmentsSections_SelectedAsSavedAndClearedWhenUnticked()
         {
             string division = "V" + Unique, department = "D" + Unique, related = "R" + Unique, section = "S" + Unique, relatedSection = "T" + Unique;
