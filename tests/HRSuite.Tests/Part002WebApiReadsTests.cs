@@ -236,6 +236,22 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void ACardWithNoDefaultUnitIsListedByTheCardSearch()
+        {
+            var inventory = new ERPWeb.Areas.Inventory.Services.ApiInventoryService(new IntegrationManager());
+            var units = Open(new ERPWeb.Areas.Inventory.Controllers.ItemUnitController(inventory));
+            units.Save(new ItemUnitModel { Name = "Sheet " + Unique, Arabic_Name = "ورقة" }).Wait();
+            int unit = inventory.GetItemUnit().Result.Response.Single(p => p.Name == "Sheet " + Unique).ItemUnitCode.Value;
+            int nature = 700000 + new Random().Next(99999);
+            var cards = Open(new ERPWeb.Areas.Inventory.Controllers.ItemCardController(inventory));
+            cards.Save(new ItemCardModel { Name = "Card " + Unique, Arabic_Name = "بطاقة", NatureItemCode = nature,
+                ItemCardUnit = { new ItemCardUnitModel { ItemUnitCode = unit, Factor = 1 } } }).Wait();
+
+            var listed = Assert.Single((IEnumerable<ItemCardModel>)Assert.IsType<JsonResult>(cards.GetItemCardListSearch(null, null, nature, null, null, null, null).Result).Data);
+            Assert.EndsWith("Card " + Unique, listed.Name);
+        }
+
+        [Fact]
         public void AnItemCardAndUnitSavedOnInventoryAreReadByKeyThroughTheWorkFlowApi()
         {
             var inventory = new ERPWeb.Areas.Inventory.Services.ApiInventoryService(new IntegrationManager());
