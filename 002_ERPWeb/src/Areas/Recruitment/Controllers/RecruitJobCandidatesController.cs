@@ -70,6 +70,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             return View(result);
         }
 
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> GetCandidateDetails(int foreignerUserCode)
         {
             var response = await _apiRecruitmentService.GetCandidateDetails(foreignerUserCode);
