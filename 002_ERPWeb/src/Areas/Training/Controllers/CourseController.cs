@@ -392,10 +392,7 @@ namespace ERPWeb.Areas.Training.Controllers
 
             if (id != null)
             {
-                // With an id this first picks the first child of that node. The lookup below
-                // replaces it with the node itself only when parentCode is empty or null;
-                // otherwise the child is what the form shows.
-                model = CourseOutLineList.Where(p => p.Value.ParentCode == id).Select(courseOutLine => new CourseOutLineModel
+                model = CourseOutLineList.Where(p => p.Value.CourseOutLineCode == id).Select(courseOutLine => new CourseOutLineModel
                 {
                     Arabic_Name = courseOutLine.Value.Arabic_NameTree,
                     Name = courseOutLine.Value.NameTree,
