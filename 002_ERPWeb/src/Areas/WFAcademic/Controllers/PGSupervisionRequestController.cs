@@ -177,7 +177,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
           GetEmailTemplate((int)emailTemplateCodes, levelCode: employee.LevelCode.GetValueOrDefault(), jobTypeCode: null);
 
       string receiverUserNameAr, receiverUserNameEn;
-      if (lstMailAddresses.Count > 1)
+      if (lstMailAddresses.Count != 1)
       {
         receiverUserNameAr = "جميعاً";
         receiverUserNameEn = "All";
