@@ -192,8 +192,8 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
             EmailTemplateModel emailTemplate = emailTemplateRepo.GetEmailTemplate((int)emailTemplateCodes, employee.LevelCode.GetValueOrDefault(), null);
 
-            var receiverUserNameAr = lstMailAddresses.Count > 1 ? "جميعاً" : lstMailAddresses[0].Arabic_Name;
-            var receiverUserNameEn = lstMailAddresses.Count > 1 ? "All" : lstMailAddresses[0].English_Name;
+            var receiverUserNameAr = lstMailAddresses.Count != 1 ? "جميعاً" : lstMailAddresses[0].Arabic_Name;
+            var receiverUserNameEn = lstMailAddresses.Count != 1 ? "All" : lstMailAddresses[0].English_Name;
 
             ProfDevCommunityServiceFields templateFields = new ProfDevCommunityServiceFields();
             if (model.AcademicProfessionalDevelopmentCommunityService.ServiceTypeCode.HasValue)
