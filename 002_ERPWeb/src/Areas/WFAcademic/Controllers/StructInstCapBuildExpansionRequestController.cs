@@ -161,7 +161,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             string receiverUserNameAr;
             string receiverUserNameEn;
 
-            if (lstMailAddresses.Count > 1)
+            if (lstMailAddresses.Count != 1)
             {
                 receiverUserNameAr = "جميعاً";
                 receiverUserNameEn = "All";
