@@ -101,6 +101,10 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                     request.ParentRequestNavigation = null;
                 }
 
+            if (request == null)
+            {
+                return HttpNotFound();
+            }
 
             var signature = request.WfMasterRequestsSignatures.FirstOrDefault(p => p.MasterRequestSignatureCode == id);
             // If no signature on the request matches id, the step number is 0.
