@@ -21,7 +21,7 @@ namespace ERPWeb.Areas.Appraisal
         protected void Page_Load(object sender, EventArgs e)
         {
             if (!IsPostBack)
-                ifrmPrintReport.Attributes.Add("src", "DisplayPrint.aspx?reportName=" + Request.QueryString["ReportName"] + "&selectionFormula=" + Request.QueryString["SelectionFormula"]);
+                ifrmPrintReport.Attributes.Add("src", "DisplayPrint.aspx?reportName=" + HttpUtility.UrlEncode(Request.QueryString["ReportName"]) + "&selectionFormula=" + HttpUtility.UrlEncode(Request.QueryString["SelectionFormula"]));
         }
         #endregion
 
