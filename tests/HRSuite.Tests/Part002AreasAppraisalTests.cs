@@ -212,6 +212,20 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void EditingAnOutlineItemOfACoursePlanOpensThatItem()
+        {
+            Guid parent = Guid.NewGuid(), child = Guid.NewGuid();
+            var controller = Open(new CoursePlanController(null));
+            controller.TempData["CoursePlanOutLineList"] = new Dictionary<Guid, CoursePlanOutLineModel>
+            {
+                [parent] = new CoursePlanOutLineModel { CoursePlanOutLineCode = parent, ParentCode = Guid.Empty, Name = "Basics" },
+                [child] = new CoursePlanOutLineModel { CoursePlanOutLineCode = child, ParentCode = parent, Name = "Hand washing" }
+            };
+            var form = Assert.IsType<PartialViewResult>(controller.SaveCoursePlanOutLine(child, parent).Result);
+            Assert.Equal("Hand washing", Assert.IsType<CoursePlanOutLineModel>(form.Model).Name);
+        }
+
+        [Fact]
         public void MeetingsAreSavedListedAndDeletedThroughTheMeetingApi()
         {
             Func<MeetingController> meetings = () => Open(new MeetingController(new ApiMeetingService(new IntegrationManager())));
