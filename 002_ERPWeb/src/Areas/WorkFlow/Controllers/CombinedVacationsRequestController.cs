@@ -1798,19 +1798,19 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             if (searchModel.SrchFromDate != null)
             {
-                where.AppendLine("AND [WF_VacationRequest].AddDate >= '" + searchModel.SrchFromDate.GetValueOrDefault().ToString("MM/dd/yyyy") + "'");
+                where.AppendLine("AND [WF_VacationRequest].AddDate >= '" + searchModel.SrchFromDate.GetValueOrDefault().ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture) + "'");
             }
             if (searchModel.SrchToDate != null)
             {
-                where.AppendLine("AND [WF_VacationRequest].AddDate <= '" + searchModel.SrchToDate.GetValueOrDefault().ToString("MM/dd/yyyy") + "'");
+                where.AppendLine("AND [WF_VacationRequest].AddDate <= '" + searchModel.SrchToDate.GetValueOrDefault().ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture) + "'");
             }
             if (searchModel.SrchRequestFromDate != null)
             {
-                where.AppendLine("AND [WF_VacationRequest].FromDate >= '" + searchModel.SrchRequestFromDate.GetValueOrDefault().ToString("MM/dd/yyyy") + "'");
+                where.AppendLine("AND [WF_VacationRequest].FromDate >= '" + searchModel.SrchRequestFromDate.GetValueOrDefault().ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture) + "'");
             }
             if (searchModel.SrchRequestToDate != null)
             {
-                where.AppendLine("AND [WF_VacationRequest].ToDate <= '" + searchModel.SrchRequestToDate.GetValueOrDefault().ToString("MM/dd/yyyy") + "'");
+                where.AppendLine("AND [WF_VacationRequest].ToDate <= '" + searchModel.SrchRequestToDate.GetValueOrDefault().ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture) + "'");
             }
             if (!string.IsNullOrEmpty(searchModel.SrchSection))
             {
