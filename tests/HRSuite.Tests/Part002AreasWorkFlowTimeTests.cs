@@ -103,6 +103,18 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void TheVacationReportFilterRunsOnTheBranch_AndKeepsOnlyTheRequestsWithASalaryAdvance()
+        {
+            Execute("INSERT INTO SecurityUserEmployee (SecurityUserCode, EmployeeCode) VALUES (1, @Employee); " +
+                    "INSERT INTO WF_VacationRequest (EmployeeId, AddDate, FromDate, ToDate, SalaryAdvanceRequired) VALUES " +
+                    "(@Employee, GETDATE(), '2031-02-13', '2031-02-14', 1), (@Employee, GETDATE(), '2031-02-13', '2031-02-14', 0)", new { Employee });
+            var where = Open(new CombinedVacationsRequestApiController(Service())).GetVacationRequestFilter(new RequestSearch { SrchEmployeeId = Employee,
+                SrchRequestFromDate = new DateTime(2031, 2, 13), SrchRequestToDate = new DateTime(2031, 2, 14), SrchSalaryAdvanceRequired = true });
+            using (var connection = new System.Data.SqlClient.SqlConnection(Branch))
+                Assert.Equal(1, connection.ExecuteScalar<int>("SELECT COUNT(*) FROM WF_VacationRequest " + where));
+        }
+
+        [Fact]
         public void PermissionAndOvertimeRequestsAreSavedAndSigned_AndTheWaitingSignaturesAreCountedPerSigner()
         {
             var permission = Open(new PermissionRequestApiController(Service())).Save(new ApiPermissionRequestModel
