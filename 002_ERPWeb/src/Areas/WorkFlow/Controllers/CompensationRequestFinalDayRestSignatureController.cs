@@ -193,7 +193,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 
                 if (permission.IsNextDay)
                 {
-                    TimeSpan timeNextDay = new TimeSpan(0 , permission.TimeTo.Hours + 24 , 0, 0);
+                    TimeSpan timeNextDay = new TimeSpan(0 , permission.TimeTo.Hours + 24 , permission.TimeTo.Minutes, permission.TimeTo.Seconds);
                     permission.TimeTo = timeNextDay;
                 }
 
