@@ -147,7 +147,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             else
             {
                 DateTime today = DateTime.UtcNow;
-                DateTime date = new DateTime(closingYear, today.Month, today.Day);
+                DateTime date = new DateTime(closingYear, today.Month, Math.Min(today.Day, DateTime.DaysInMonth(closingYear, today.Month)));
                 string hijriDate = DateUtilities.ConvertDateToHijri(date);
                 int hijriYear = Convert.ToInt32(hijriDate.Substring(0, 4));
                 if (closingMonth == 12)
