@@ -145,5 +145,35 @@ namespace HRSuite.Tests
             // A third penalty of the same kind repeats it for the second time (the refused one does not count).
             Assert.Equal(2, (int)Field(Open(new PenaltyRequestSignatureController()).GetPenaltyRepeat(0, DateTime.Today.AddDays(5), penalty, employee, null, null), "penaltyRepeat"));
         }
+
+        /// <summary>Signs through the screen's save, in a domain that reads the site's Web.config (the notices' link needs its key).</summary>
+        public class PenaltySite : MarshalByRefObject
+        {
+            public string Sign(int signature, int request)
+            {
+                var data = ((JsonResult)Open(new PenaltyRequestSignatureController()).Save(new List<PenaltyRequestSignatureModel> { new PenaltyRequestSignatureModel
+                    { PenaltyRequestSignatureCode = signature, PenaltyRequestCode = request, Approved = (byte)ApprovedType.Approved } }, true)).Data;
+                return data.GetType().GetProperty("Status").GetValue(data) + " " + data.GetType().GetProperty("Message").GetValue(data);
+            }
+        }
+
+        [Fact]
+        public void PenaltySignedInItsTurnThroughTheScreenIsKept()
+        {
+            int employee = Hire(), track = Track(employee, RequestType.PenaltyRequest);
+            byte penalty = (byte)Sql<int>("INSERT INTO PenaltiesList (Name, Arabic_Name) OUTPUT INSERTED.PenaltyCode VALUES (@name, N'جزاء')", new { name = "Penalty " + employee });
+            int code = new BLL.WorkFlow.PenaltyRequestRepository(Branch, Languages.English).Add(new PenaltyRequestModel { EmployeeCode = employee, PenaltyCode = penalty,
+                PenaltyDate = DateTime.Today, DiscountByDay = 1, TrackCode = track, CreatedBy = 1, CreationDate = DateTime.Now });
+            new BLL.WorkFlow.PenaltyRequestSignatureRepository(Branch, Languages.English).AddRange(new List<PenaltyRequestSignatureModel>
+                { new PenaltyRequestSignatureModel { PenaltyRequestCode = code, StepNumber = 1, UserCode = 1, Turn = (int)SignatureTurn.Current } });
+            int signature = Sql<int>("SELECT PenaltyRequestSignatureCode FROM WF_PenaltyRequestSignature WHERE PenaltyRequestCode = @code", new { code });
+
+            // Turn 0 is the signer's turn: the save is taken and kept.
+            string answer = null;
+            SiteDomain.Run<PenaltySite>("erpweb-penalty", site => answer = site.Sign(signature, code));
+            Assert.StartsWith("True", answer);
+            Assert.Equal(1, Sql<int>("SELECT Turn FROM WF_PenaltyRequestSignature WHERE PenaltyRequestSignatureCode = @signature", new { signature }));
+            Assert.Equal(1, Sql<int>("SELECT DepartmentApproval FROM WF_PenaltyRequest WHERE PenaltyRequestCode = @code", new { code }));
+        }
     }
 }
