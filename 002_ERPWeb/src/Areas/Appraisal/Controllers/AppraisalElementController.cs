@@ -679,7 +679,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
             if (lstPositions != null && lstPositions.Any())
             {
                 var lstPositionCodes = lstPositions.Select(p => p.PositionCode).ToList();
-                var lstSectionCodes = lstSections.Select(p => p.SectionCode).ToList();
+                var lstSectionCodes = (lstSections ?? new List<AppraisalElementSectionModel>()).Select(p => p.SectionCode).ToList();
                 var employeeRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
                 var lstEmployees = employeeRepository.GetEmployeesByPositionsAndSections(lstPositionCodes, lstSectionCodes, CurrentCountry);
                 var lstElementEmployee = _appraisalElementAppService.GetAppraisalElementEmployees(appraisalElementCode);
