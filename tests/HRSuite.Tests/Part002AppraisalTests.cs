@@ -93,6 +93,27 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void AnElementsEmployeesWithPositionsButNoSectionsAreReadFromTheApi()
+        {
+            var prefix = LocalApi.FreePrefix();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(prefix);
+                listener.Start();
+                var user = User();
+                user.Client = new ClientModel();
+                user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.PMS, ApiUrl = prefix, IsActive = true });
+                var controller = Open(new AppraisalElementApiController(new ApiAppraisalService(new IntegrationManager())), user);
+
+                var served = LocalApi.ServeOnce(listener, 200, "[{\"EmployeeCode\":4}]");
+                var positions = new List<AppraisalElementPositionModel> { new AppraisalElementPositionModel { PositionCode = "P1" } };
+                var read = controller.AppraisalElementEmployees_Read(new DataSourceRequest(), 3, positions, null).Result;
+                Assert.Equal("GET /AppraisalElement/GetAppraisalElementEmployees", served.Result.Method + " " + served.Result.Path);
+                Assert.Equal(1, Assert.IsType<DataSourceResult>(Assert.IsType<JsonResult>(read).Data).Total);
+            }
+        }
+
+        [Fact]
         public void ASupervisorsSectionNeedsEmployeesUnlessItIsWhole()
         {
             var controller = Open(new EmployeesPrivilegeController(null), User((int)AppraisalPrivileges.EmployeesPrivilege));
