@@ -133,6 +133,20 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void APeriodAcrossTheYearEndIsSavedWithItsMonthsOfBothYears()
+        {
+            var type = new EvaluationTypeModel { Name = "Winter " + Run, Arabic_Name = "شتوي " + Run };
+            Open(new EvaluationPeriodController(new EvaluationTypeAppService()));
+            new EvaluationTypeAppService().Save(type);
+            var period = new EvaluationPeriodModel { EvaluationTypeCode = type.EvaluationTypeCode, Name = "Winter " + Run, Arabic_Name = "شتاء",
+                PeriodFromDate = new DateTime(2026, 11, 1), PeriodToDate = new DateTime(2027, 2, 28),
+                EvaluationPeriodMonths = new[] { (2026, 11), (2026, 12), (2027, 1), (2027, 2) }.Select(m => new EvaluationPeriodMonthModel { Year = m.Item1, Month = m.Item2 }).ToList() };
+            Assert.Equal(true, Member(Assert.IsType<JsonResult>(Open(new EvaluationPeriodController(new EvaluationTypeAppService())).Save(period)).Data, "success"));
+            Assert.Equal(4, Sql("SELECT COUNT(1) FROM EvaluationPeriodMonth m JOIN EvaluationPeriod p ON p.EvaluationPeriodCode = m.EvaluationPeriodCode WHERE p.EvaluationTypeCode = @code",
+                new { code = type.EvaluationTypeCode }));
+        }
+
+        [Fact]
         public void ASectionsAppraisalElementsAreSelectedAndClearedAgain()
         {
             var category = Sql("INSERT INTO AppraisalCategory (Name, Arabic_Name) VALUES (@name, @name); SELECT CAST(SCOPE_IDENTITY() AS int)", new { name = "Elements " + Guid.NewGuid().ToString("N") });
