@@ -116,6 +116,21 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void AFileMovedAndRenamedInOneSaveEndsInTheNewFolderUnderItsNewName()
+        {
+            Sql("INSERT INTO UsersArchiveStorage (UserCode, MaxStorageSize) VALUES (@User, 1)", new { User });
+            int from = Folder("From " + Run), to = Folder("To " + Run);
+            Assert.Equal(true, Field(AddFile(from, "memo.txt", "memo"), "Status"));
+            var file = Assert.Single(Files(from));
+            file.FolderCode = to;
+            file.FileName = "memo-final.txt";
+            Assert.Equal(true, Field(Open().SaveFile(new List<FileModel> { file }, null).Result, "Status"));
+            Assert.Empty(Files(from));
+            Assert.Equal("memo-final.txt", Assert.Single(Files(to)).FileName);
+            Assert.Equal(new[] { "memo-final.txt" }, Directory.GetFiles(Path.Combine(UserFolder, to.ToString())).Select(Path.GetFileName));
+        }
+
+        [Fact]
         public void ARefusedSaveWritesNothing_ANameTwiceInAFolderOrAFileBeyondTheUsersStorage()
         {
             int folder = Folder("Refused " + Run);
