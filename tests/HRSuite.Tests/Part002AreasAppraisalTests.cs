@@ -147,6 +147,21 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void ACurveWithoutARoundingLevelIsShownForASectionNotPlacedYet()
+        {
+            var levels = new[] { (1m, 60m, 30m), (61m, 100m, 70m) }.Select((l, i) => new AppraisallevelModel { Name = "Plain " + i + " " + Run, Arabic_Name = "مستوى",
+                MinValuePercentage = l.Item1, MaxValuePercentage = l.Item2, MaxEmployeePercentage = l.Item3, IncreasePercentage = 0m, IncentivePercentage = 0m }).ToList();
+            foreach (var level in levels)
+                Assert.Equal(true, Member(Assert.IsType<JsonResult>(Open(new CurvelevelController(new CurvelevelAppService(), new CurveAppService())).Save(level)).Data, "Success"));
+            var curve = new CurveModel { Name = "Plain curve " + Run, Arabic_Name = "منحنى", Curvedlevels = levels.Select(l => new CurveDetailModel { AppraisallevelCode = l.AppraisallevelCode.Value }).ToList() };
+            Assert.Equal(true, Member(Assert.IsType<JsonResult>(Open(new CurveTypeController(new CurveAppService(), new CurvelevelAppService())).Save(curve)).Data, "result"));
+
+            var shown = Open(new EmployeeEvaluationCurveController(new CurveAppService(), new CurvelevelAppService(), new EmployeeEvaluationAppService(), new EmployeeEvaluationCurveAppService()))
+                .GetCurveLevelEvaluation(0, 0, curve.CurveCode.Value, (int)EvaluationCureveSearchType.BySection, "1", true);
+            Assert.Equal(2, ((IEnumerable<AppraisallevelEmployeeModel>)Assert.IsType<JsonResult>(shown).Data).Count());
+        }
+
+        [Fact]
         public void ASectionsAppraisalElementsAreSelectedAndClearedAgain()
         {
             var category = Sql("INSERT INTO AppraisalCategory (Name, Arabic_Name) VALUES (@name, @name); SELECT CAST(SCOPE_IDENTITY() AS int)", new { name = "Elements " + Guid.NewGuid().ToString("N") });
