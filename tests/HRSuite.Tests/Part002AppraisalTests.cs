@@ -30,6 +30,15 @@ namespace HRSuite.Tests
             return new LoggedUser { UserCode = 7, UserPrivileges = new List<int>(privileges) };
         }
 
+        /// <summary>A user of a client whose performance (PMS) API is served at the prefix.</summary>
+        private static LoggedUser PmsUser(string prefix, params int[] privileges)
+        {
+            var user = User(privileges);
+            user.Client = new ClientModel();
+            user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.PMS, ApiUrl = prefix, IsActive = true });
+            return user;
+        }
+
         [Fact]
         public void CategoriesAreReadFromThePerformanceApiAndADeleteTheApiRefusesFails()
         {
@@ -38,9 +47,7 @@ namespace HRSuite.Tests
             {
                 listener.Prefixes.Add(prefix);
                 listener.Start();
-                var user = User((int)AppraisalPrivileges.Delete);
-                user.Client = new ClientModel();
-                user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.PMS, ApiUrl = prefix, IsActive = true });
+                var user = PmsUser(prefix, (int)AppraisalPrivileges.Delete);
                 var controller = Open(new AppraisalCategoryApiController(new ApiAppraisalService(new IntegrationManager())), user);
 
                 var served = LocalApi.ServeOnce(listener, 200, "{\"Items\":[{\"AppraisalCategoryCode\":3,\"Name\":\"Skills\"}],\"Count\":9}");
@@ -65,9 +72,7 @@ namespace HRSuite.Tests
             {
                 listener.Prefixes.Add(prefix);
                 listener.Start();
-                var user = User();
-                user.Client = new ClientModel();
-                user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.PMS, ApiUrl = prefix, IsActive = true });
+                var user = PmsUser(prefix);
                 Open(new AppraisalLookupController(null), user);
 
                 var served = LocalApi.ServeOnce(listener, 200, "{\"Items\":[{},{}],\"Count\":2}");
@@ -100,9 +105,7 @@ namespace HRSuite.Tests
             {
                 listener.Prefixes.Add(prefix);
                 listener.Start();
-                var user = User();
-                user.Client = new ClientModel();
-                user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.PMS, ApiUrl = prefix, IsActive = true });
+                var user = PmsUser(prefix);
                 var controller = Open(new AppraisalElementApiController(new ApiAppraisalService(new IntegrationManager())), user);
 
                 var served = LocalApi.ServeOnce(listener, 200, "[{\"EmployeeCode\":4}]");
