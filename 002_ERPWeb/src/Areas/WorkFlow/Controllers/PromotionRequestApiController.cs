@@ -455,6 +455,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 					};
 
                     WebApiResponse<ApiPromotionRequestModel> response = await _apiWFService.AddPromotionRequest(model);
+                    if (!response.IsSucceded) anyException = true;
 				}
 			}
 			catch (Exception)
