@@ -1179,10 +1179,22 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     List<EmployeeModel> lstMailAddresses = new List<EmployeeModel>();
                     bool isAdd = promotionRequestModel.PromotionRequestCode == null;
                     List<int> userIdz = new List<int>();
-                    bool result = SavePromotionRequest(promotionRequestModel, ref errorMessage);
-                    if (result)
+                    bool result;
+                    using (TransactionScope transactionScope = new TransactionScope(TransactionScopeOption.Required))
                     {
-                        result = SaveRequestSignatures(promotionRequestModel, isAdd, ref errorMessage, ref lstMailAddresses, ref userIdz);
+                        result = SavePromotionRequest(promotionRequestModel, ref errorMessage);
+                        if (result)
+                        {
+                            result = SaveRequestSignatures(promotionRequestModel, isAdd, ref errorMessage, ref lstMailAddresses, ref userIdz);
+                        }
+                        if (result)
+                        {
+                            transactionScope.Complete();
+                        }
+                    }
+                    if (!result)
+                    {
+                        errormessge = true;
                     }
                     if (result && AppSettings.AuditingDataEnabled)
                     {
