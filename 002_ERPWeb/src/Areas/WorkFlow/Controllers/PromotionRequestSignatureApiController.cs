@@ -75,7 +75,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             searchModel.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
 
             var response = await _apiWFService.GetPromotionRequestSignaturesByUser (searchModel);
-            var promotionRequestSignaturesList = response.Response;
+            var promotionRequestSignaturesList = response?.Response;
             // A missing result becomes an empty page, so the grid gets an empty data set instead
             // of failing on null.
             promotionRequestSignaturesList ??= new SSTArchitectureBase.Paging.PagingResult<PromotionRequestSignatureGridModel>();
@@ -97,6 +97,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             };
 
             var requestResponse = await _apiWFService.GetPromotionRequestDetails(requestId);
+            if (requestResponse?.Response == null)
+            {
+                return View(ApiResponseFailure);
+            }
             var requestDetails = requestResponse.Response;
             var request = requestDetails.PromotionRequest;
 
