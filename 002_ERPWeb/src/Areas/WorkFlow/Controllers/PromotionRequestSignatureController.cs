@@ -361,8 +361,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             // One model object is changed for each item and passed on one after another on this
             // thread. The values are copied from the request and the user before the thread
             // starts, because the thread runs after the response has been sent.
+            SendEmailDataThread dataThread = GetSendEmailDataThread();
+
             Thread t = new Thread((object obj) =>
             {
+                try
+                {
                 int tempTemplateCode = 0;
                 foreach (PromotionSendMailThread item in promotionSendMailLst)
                 {
@@ -376,8 +380,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     // the cases reuses the previous item's template, or 0 for the first item.
                     firebaseNotification.NotificationTemplateCode = tempTemplateCode;
                     // NextUserId 0 means the workflow has finished, so the employee is sent the
-                    // final approval template whatever this signature's action was.
-                    if (item.NextUserId == 0)
+                    // final approval template unless this signature refused the request.
+                    if (item.NextUserId == 0 && item.RequestSignatureModel.Approved != (byte)RequestSignatureReply.Rejected)
                     {
                         firebaseNotification.NotificationTemplateCode = tempTemplateCode = (int)NotificationTypes.FirebasePromotionRequestApproveSignature;
                     }
@@ -401,6 +405,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     firebaseNotification.SignatureLink = item.SignatureLink;
                     firebaseNotification.MobileNotificationTemplateModel = GetNotificationFieldForRequest(item.PromotionRequest, firebaseNotification);
                     SendFirebaseNotificationSig(firebaseNotification);
+                }
+                }
+                catch (Exception ex)
+                {
+                    LogInterface.WriteLogThread(ex.ToString(), LogInterface.LogCategory.Error, "Error send Firebase Notification Thread ", dataThread.AppConnectionString, dataThread.BranchId, dataThread.UserCode);
                 }
             });
 
