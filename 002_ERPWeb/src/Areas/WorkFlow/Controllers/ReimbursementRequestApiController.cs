@@ -219,6 +219,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         [HttpPost]
         public async Task<ActionResult> Cancel(int id)
         {
+            if (!CheckAuthorization(ReimbursementRequestAuthorization.Create))
+                return View(UnAuthorized);
             string message = string.Empty;
             var clientDateTime = GetClientDateTime(DateTime.UtcNow);
             bool status;
@@ -226,6 +228,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 var getrequestByIdresponse = await _apiWFService.GetReimbursementRequest(id);
                 var model = getrequestByIdresponse.Response;
+                if (model == null || model.CreatedBy != CurrentUser.UserCode)
+                    return View(UnAuthorized);
                 var ReimbursementRequest = new ApiMasterRequestsModel();
                 ReimbursementRequest.CreateFactoryForCancelRequest(id, CurrentUser.UserCode, clientDateTime, DateUtilities.ConvertDateToHijri(clientDateTime));
                 var response = await _apiWFService.CancelRequest(ReimbursementRequest);
