@@ -100,7 +100,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             ViewBag.RequestModel = request;
 
-            if (request != null && request.MainType > 0)
+            if (request != null && request.MainType > 0 && request.ParentRequestNavigation != null)
             {
                 request.ReimbursementRequest = request.ParentRequestNavigation.ReimbursementRequest;
                 request.ParentRequestNavigation = null;
@@ -154,8 +154,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                    var response = await apiWFService.SaveSignature(model);
 
                     int result = response.Response;
-                    status = response.IsSucceded;
-                    if (!status) anyException = true;
+                    if (response.IsSucceded) status = true;
+                    else anyException = true;
                 }
                 catch (Exception ex)
                 {
