@@ -173,9 +173,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     
                     int result = response.Response;
 
-                    status = response.IsSucceded;
+                    status |= response.IsSucceded;
 
-                    if (!status)
+                    if (!response.IsSucceded)
                         anyException = true;
                 }
                 catch (Exception ex)
@@ -186,14 +186,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             }
 
-            // status holds only the last model's outcome, so an earlier row that failed or threw
-            // can still end in success as long as the final row succeeded. An empty list leaves
+            // status is true when at least one model was saved, so a failed or thrown row does
+            // not mark the whole batch as failed. An empty list leaves
             // status false and returns the failure message.
             if (!status)
                 return Json(new Tuple<bool, string>(false, string.IsNullOrEmpty(message) ? ValidationMessageRes.SaveFailed : message));
 
-            // The workflow is notified only when the last save succeeded. A batch whose final row
-            // failed sends no notification, even if earlier rows were saved.
+            // The workflow is notified when at least one save succeeded.
             StartWorkFlowHub((Models.Base.RequestType)RequestTypeInt);
 
             // This runs after the hub is started. The overall result is still success, but the
