@@ -81,9 +81,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             if (id != null)
             {
                 var response = await _apiWFService.GetRenewContractRequest(id.Value);
-                // No success check is made here, so a failed lookup leaves model null and the next
-                // call throws.
-                model = response.Response;
+                // A failed lookup that leaves model null is answered with an error message.
+                model = response?.Response;
+                if (model == null)
+                    return Json(new { success = false, message = response?.Message ?? ValidationMessageRes.GeneralError }, JsonRequestBehavior.AllowGet);
                 model.SetFactoryBeforeEdit(CurrentUser.UserCode, clientDateTime, DateUtilities.ConvertDateToHijri(clientDateTime), CurrentLanguage);
             }
             else
@@ -126,6 +127,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             string message = string.Empty;
             bool isAdd = model.MasterRequestCode == null;
             model.RequestTypeCode = RequestTypeInt;
+            var stagedFiles = new List<string>();
 
             if (model.WfMasterRequestsFiles?.Any() == true)
             {
@@ -142,10 +144,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     {
                         var file = _localStorageManagement.ReadFile(sourceFileName);
                         p.Filebase64 = Convert.ToBase64String(file, 0, file.Length);
-                        // The staged upload is deleted once it is read into Filebase64, so a
-                        // retried save after a backend failure sends the request without that
-                        // file's content.
-                        System.IO.File.Delete(sourceFileName);
+                        // The staged upload is kept until the backend accepts the request, so a
+                        // retried save after a backend failure still finds the file.
+                        stagedFiles.Add(sourceFileName);
                     }
                 });
             }
@@ -162,6 +163,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             if (!response.IsSucceded)
                 return Json(new { success = false, message = response.Message });
+
+            stagedFiles.ForEach(System.IO.File.Delete);
 
             // The code assigned by the backend is copied back, so after an add the model
             // identifies the stored request.
