@@ -42,6 +42,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         [JsonFilter(Param = "replacementEmployeeList", JsonDataType = typeof(List<ReplacementEmployeeModel>))]
         public ActionResult SaveReplacementEmployeeSections(List<ReplacementEmployeeModel> replacementEmployeeList)
         {
+            if (!CheckAuthorization(3327))
+            {
+                return Json(new { success = false });
+            }
             try
             {
                 ReplacementEmployeeRepository replacementEmployeeRepository = new ReplacementEmployeeRepository(ConnectionString, CurrentLanguage);
