@@ -593,6 +593,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         [HttpPost]
         public ActionResult TestSendEmailTo(RequestTypeModel model)
         {
+            if (!CheckAuthorization((int)WorkFlowPrivileges.SaveRequestType))
+                return View(UnAuthorized);
             try
             {
                 string MsgEmail;
