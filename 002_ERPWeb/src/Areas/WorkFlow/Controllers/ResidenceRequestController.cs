@@ -133,7 +133,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 // employee track
                 var responseTrack = await _apiWFService.GetOtherEmployeeTrackFromOtherEmp(item.EmployeeCode, RequestTypeInt, viewModel.ResidenceTypeCode, false);
                 var employeetrackResult = responseTrack.Response!;
-                ApiEmployeeTrackModel empTrackModel = employeetrackResult.EmployeeTrackDto;
+                ApiEmployeeTrackModel empTrackModel = employeetrackResult?.EmployeeTrackDto;
 
                 if (empTrackModel == null)
                     empTrackModel = new ApiEmployeeTrackModel();
@@ -274,7 +274,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 var employeetrackResponse = await _apiWFService.GetOtherEmployeeTrackFromOtherEmp(model.EmployeeCode.GetValueOrDefault(), RequestTypeInt, residenceType.GetValueOrDefault(), false);
                 var employeetrackResult = employeetrackResponse.Response!;
 
-                if (employeetrackResult != null)
+                if (employeetrackResult != null && employeetrackResult.EmployeeTrackDto != null)
                 {
                     model.TrackName = employeetrackResult.EmployeeTrackDto.TrackName;
                     model.TrackCode = employeetrackResult.EmployeeTrackDto.TrackId.GetValueOrDefault();
@@ -465,14 +465,14 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var responseTrack = await _apiWFService.GetOtherEmployeeTrackFromOtherEmp(employeeCode, RequestTypeInt, residenceTypeCode, false);
 
             ApiEmployeeTrackWithExtraDetailModel result = responseTrack.Response!;
-            ApiEmployeeTrackModel empTrackModel = result.EmployeeTrackDto;
-            EmployeeModel empInfoModel = result.EmployeeInfo;
+            ApiEmployeeTrackModel empTrackModel = result?.EmployeeTrackDto ?? new ApiEmployeeTrackModel();
+            EmployeeModel empInfoModel = result?.EmployeeInfo;
             var TrackName = empTrackModel.TrackName;
-            var PositionName = empInfoModel.PositionName;
-            var JoinDate = empInfoModel.HiringDate.GetValueOrDefault().ToString("dd-MM-yyyy");
-            var JoinDateHijri = empInfoModel.HiringDateHijri;
-            var EmployeeNationality = empInfoModel.NationalityName;
-            var EmployeeDivision = empInfoModel.DivisionCode;
+            var PositionName = empInfoModel?.PositionName;
+            var JoinDate = empInfoModel?.HiringDate.GetValueOrDefault().ToString("dd-MM-yyyy");
+            var JoinDateHijri = empInfoModel?.HiringDateHijri;
+            var EmployeeNationality = empInfoModel?.NationalityName;
+            var EmployeeDivision = empInfoModel?.DivisionCode;
             return Json(new
             {
                 TrackCode = empTrackModel.TrackId,
