@@ -133,6 +133,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             // Stays false only when every row saves; a single failed row is enough to change the
             // reply for the whole batch.
             bool anyException = false;
+            bool anySaved = false;
             // Keeps only the last saved row's message, and it is returned to the client only when
             // exactly one row was posted.
             string message = string.Empty;
@@ -172,6 +173,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                         if (!status)
                             anyException = true;
+                        else
+                            anySaved = true;
                     }
                     else
                     {
@@ -192,9 +195,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 }
             }
 
-            // When a single request was posted, its own failure message goes back with status
-            // false and the workflow is not notified.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            // When a single request was posted, or no row was saved, the failure message goes back
+            // with status false and the workflow is not notified.
+            if (anyException && (lstRequestSignatureModel.Count == 1 || !anySaved))
             {
                 return Json(new
                 {
