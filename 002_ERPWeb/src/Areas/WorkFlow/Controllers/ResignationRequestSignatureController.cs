@@ -119,6 +119,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 					bool validate = false;
 					string errorMessage = string.Empty;
 					validate = validateSaveSignature(requestSignatureModel, ref errorMessage);
+					if (!validate)
+						return Json(new { success = false, responseText = errorMessage });
 
 					ResignationRequestSignatureRepository repository = new ResignationRequestSignatureRepository(ConnectionString, CurrentLanguage);
 					List<ResignationRequestSignatureModel> oldSignatures = new List<ResignationRequestSignatureModel>();
@@ -366,7 +368,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 				{
 					if (model.Approved != (byte)Approvel.Pending)
 					{
-						validateSaveSignature(model, ref errorMessage);
+						if (!validateSaveSignature(model, ref errorMessage))
+						{
+							hasFail = true;
+							continue;
+						}
 
 						DateTime dateTime = GetClientDateTime(DateTime.UtcNow);
 						model.SignatureDate = dateTime;
@@ -810,10 +816,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 			firebaseNotificationForDisclaimer.ConnectionString = ConnectionString;
 			firebaseNotificationForDisclaimer.CurrentLanguage = CurrentLanguage;
 			firebaseNotificationForDisclaimer.CurrentUserCode = CurrentUser.UserCode;
+			var dataThread = GetSendEmailDataThread();
 
 			var thread = new System.Threading.Thread(
 						t =>
 						{
+							try
+							{
 							int notificationType = 0;
 							foreach (var resignationRequestMail in resignationSendMailLst)
 							{
@@ -877,6 +886,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 									};
 									base.SendFirebaseNotification(firebaseNotificationForDisclaimer);
 								}
+							}
+							}
+							catch (Exception errInNotification)
+							{
+								LogInterface.WriteLogThread(errInNotification.ToString(), LogInterface.LogCategory.Error,
+									" Error Send Firebase Notification Thread ", dataThread.AppConnectionString,
+									dataThread.BranchId, dataThread.UserCode);
 							}
 						});
 			thread.IsBackground = true;
