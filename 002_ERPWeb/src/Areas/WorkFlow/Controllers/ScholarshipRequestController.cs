@@ -139,6 +139,15 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
+            var storedResponse = await _apiWorkFlowService.GetScholarshipRequest(id);
+            var stored = storedResponse.Response;
+            if (stored == null || stored.HaveAnyApproval || stored.MainType != 0 || stored.CreatedBy != CurrentUser.UserCode)
+                return Json(new
+                {
+                    success = false,
+                    message = Models.WorkFlow.Resources.WFCommonRes.MsgCantEditRequestHaveAction
+                });
+
             bool status;
             string message;
             try
