@@ -230,11 +230,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 userIdz = storeIdzForUser.Response;
             }
 
-            string SignatureLink = GetSignatureLink(RequestTypeInt, model.MasterRequestCode.GetValueOrDefault());
-
             bool success = SaveStoreRequest(model, ref message, ref toMailingList, userIdz);
             if (!success)
                 return Json(new cl<bool>(false, message));
+
+            string SignatureLink = GetSignatureLink(RequestTypeInt, model.MasterRequestCode.GetValueOrDefault());
 
             RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
             RequestTypeModel requestTypes = requestTypeRepository.GetById(model.RequestTypeCode);
@@ -339,7 +339,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             EmployeeRepository employeeRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
             EmployeeModel employee = employeeRepository.GetEmployeeName(CurrentUser.EmployeeCode.GetValueOrDefault());
             EmailTemplateRepository emailTemplateRepo = new EmailTemplateRepository(ConnectionString, CurrentLanguage);
-            EmailTemplateModel emailTemplate = emailTemplateRepo.GetEmailTemplate((int)emailTemplateCodes, employee.LevelCode.GetValueOrDefault());
+            EmailTemplateModel emailTemplate = emailTemplateRepo.GetEmailTemplate((int)emailTemplateCodes, (employee?.LevelCode).GetValueOrDefault());
             string receiverArName, receiverEnName;
             if (lstMailAddresses.Count > 1)
             {
@@ -375,10 +375,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             switch ((SubjectAppendItems)emailTemplate.SubjectAppendCode.Value)
             {
                 case SubjectAppendItems.Arabic_EmployeeLevel:
-                    emplTerm = employee.Arabic_Name;
+                    emplTerm = employee?.Arabic_Name;
                     break;
                 case SubjectAppendItems.English_EmployeeLevel:
-                    emplTerm = employee.English_Name;
+                    emplTerm = employee?.English_Name;
                     break;
             }
             emailTemplate.Subject = emailTemplate.Subject + " " + emplTerm;
