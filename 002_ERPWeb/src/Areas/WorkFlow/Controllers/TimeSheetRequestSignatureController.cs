@@ -147,6 +147,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             var getTimeSheetresponse = await _apiWorkFlowService.GetTimeSheetRequest(model.MasterRequestCode);
             var request = getTimeSheetresponse.Response;
+            if (request == null)
+                return View(ApiResponseFailure);
 
             // For a request with MainType above zero, the details come from the parent request.
             // The parent link is then cleared so that it is not carried into ViewBag.RequestModel.
