@@ -179,6 +179,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [HttpPost]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> AddtionalTrack(TrackMaxDaysModel track)
         {
             if (track.MinDaysCount > track.MaxDaysCount)
@@ -259,6 +260,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
         [HttpPost]
+        [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> DeleteAddtionalTrack(int id)
         {
             try
