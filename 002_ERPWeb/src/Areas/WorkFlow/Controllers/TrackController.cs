@@ -145,7 +145,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
             
             #region check Authorization
-            if (!CheckAuthorization((int)WorkFlowPrivileges.ViewCheckTrackOptions))
+            if (!CheckAuthorization((int)(track.TrackId > 0 ? WorkFlowPrivileges.EditTracks : WorkFlowPrivileges.AddTracks)))
                 return View(UnAuthorized);
             #endregion
             
