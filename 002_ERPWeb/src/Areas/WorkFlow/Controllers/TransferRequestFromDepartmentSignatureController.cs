@@ -183,6 +183,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var status = false;
             string message = string.Empty;
             var anyException = false;
+            var anySaved = false;
             var empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
             var trackRepo = new BLL.WorkFlow.TrackRepository(ConnectionString, CurrentLanguage);
             var requestTypeRepository = new BLL.WorkFlow.RequestTypeRepository(ConnectionString, CurrentLanguage);
@@ -219,6 +220,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             // reflect the last row only. anyException is what records that some
                             // row failed.
                             status = response.IsSucceded;
+                            anySaved |= status;
 
                             if (!status)
                             {
@@ -236,11 +238,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     }
                 }
 
-                // A failure in a single-row save is reported as a failure with the service
-                // message, or a generic one when that is empty. With several rows, any partial
-                // failure still returns status true with a mixed-result message, and the loop
-                // keeps saving the other rows.
-                if (anyException && lstRequestSignatureModel.Count == 1)
+                // A failure in a single-row save, or in every row of a batch, is reported as a
+                // failure with the service message, or a generic one when that is empty. With
+                // several rows, any partial failure still returns status true with a mixed-result
+                // message, and the loop keeps saving the other rows.
+                if (anyException && (lstRequestSignatureModel.Count == 1 || !anySaved))
                 {
                     return Json(new
                     {
@@ -251,8 +253,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 }
                 #region Start WorkFlow
 
-                // Notifications start whenever the batch was not a single failed row, even if
-                // every row of a multi-row batch failed.
+                // Notifications start only when the batch did not fail as a whole.
                 base.StartWorkFlowHub(RequestTypeEnum);
 
                 #endregion
