@@ -33,6 +33,11 @@ public class UsersTrackNotificationController : BaseController
 
     public ActionResult UsersTrackNotification_Read([DataSourceRequest] DataSourceRequest request, int? userId, int? requestTypeId)
     {
+        if (!this.CheckAuthorization(3226))
+        {
+            return this.View(this.UnAuthorized);
+        }
+
         var repo = new UserTrackNotificationRepository(this.ConnectionString, this.CurrentLanguage);
         var data = repo.GetUsersTrackNotification(userId, requestTypeId);
 
