@@ -53,6 +53,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [System.Web.Mvc.HttpPost]
+        [SSTAuthorizationActionFilterBefore]
         [JsonFilter(Param = "VacationTypeList", JsonDataType = typeof(List<VacationTypeSettingModel>))]
         public async Task<ActionResult> Edit(List<VacationTypeSettingModel> VacationTypeList)
         {
