@@ -36,7 +36,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return PartialView("_RequestSignaturesStatus", requestSignatures);
         }
 
-        [OutputCache(Duration = 60)]
+        [OutputCache(NoStore = true, Duration = 0, Location = System.Web.UI.OutputCacheLocation.None)]
         public JsonResult GetTotalSalary(int employeeId)
         {
             if (CurrentUser.UserEmployeesFullOption.Contains(employeeId))
