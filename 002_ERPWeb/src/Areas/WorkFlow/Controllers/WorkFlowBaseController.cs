@@ -150,18 +150,23 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             // captured request context is set again for code that reads it during
                             // the send.
                             System.Web.HttpContext.Current = cxt;
-                            // List.ForEach with an async lambda starts each send without awaiting
-                            // it, so the thread can end before any send or its log row finishes;
-                            // several mobiles are sent at once, not one after another.
-                            toUsersMobiles.ForEach(async mob =>
+                            // Each mobile is sent in turn and waited on, so its log row is written
+                            // before the next send; an exception ends only that one send.
+                            foreach (var mob in toUsersMobiles)
                             {
-                                var response = await WhatsAppNotificationHandler.SendWhatsAppMessage(sendWhatsAppMessageSetting, mob, messageTemplate, clientCode);
-                                // Success is judged only by the lower-cased response text
-                                // containing message":"ok; any other body, including an error
-                                // page, is logged as a failed send.
-                                var whatsAppNotificationLogDto = WhatsAppNotificationLog(transactionCode, actionBy, (int)requestType, mob, response, response.ToLower().Contains("message\":\"ok"));
-                                commonRepo.SaveWhatsAppNotificationLog(whatsAppNotificationLogDto);
-                            });
+                                try
+                                {
+                                    var response = WhatsAppNotificationHandler.SendWhatsAppMessage(sendWhatsAppMessageSetting, mob, messageTemplate, clientCode).GetAwaiter().GetResult();
+                                    // Success is judged only by the lower-cased response text
+                                    // containing message":"ok; any other body, including an error
+                                    // page or no body, is logged as a failed send.
+                                    var whatsAppNotificationLogDto = WhatsAppNotificationLog(transactionCode, actionBy, (int)requestType, mob, response, response != null && response.ToLower().Contains("message\":\"ok"));
+                                    commonRepo.SaveWhatsAppNotificationLog(whatsAppNotificationLogDto);
+                                }
+                                catch (Exception)
+                                {
+                                }
+                            }
                         });
                         t.Start();
                     }
@@ -472,14 +477,14 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             if (searchModel.FromCreationDate != null)
             {
                 // Dates are written as MM/dd/yyyy literals, so SQL Server reads them by its
-                // language settings. A To date has no time part, so with a stored time the upper
-                // bound matches only midnight of that day.
+                // language settings. A To date is used as the start of the following day, so any
+                // stored time on the To day is included.
                 str.AppendLine("AND [WF_MasterRequests].CreationDate >= '" + searchModel.FromCreationDate?.ToString("MM/dd/yyyy") + "'");
             }
 
             if (searchModel.ToCreationDate != null)
             {
-                str.AppendLine("AND [WF_MasterRequests].CreationDate <= '" + searchModel.ToCreationDate?.ToString("MM/dd/yyyy") + "'");
+                str.AppendLine("AND [WF_MasterRequests].CreationDate < '" + searchModel.ToCreationDate?.AddDays(1).ToString("MM/dd/yyyy") + "'");
             }
 
             if (searchModel.FromRequestDate != null)
@@ -489,7 +494,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             if (searchModel.ToRequestDate != null)
             {
-                str.AppendLine("AND [WF_MasterRequests].RequestDate <= '" + searchModel.ToRequestDate?.ToString("MM/dd/yyyy") + "'");
+                str.AppendLine("AND [WF_MasterRequests].RequestDate < '" + searchModel.ToRequestDate?.AddDays(1).ToString("MM/dd/yyyy") + "'");
             }
 
             if (!string.IsNullOrEmpty(searchModel.SrchSection))
@@ -1091,11 +1096,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     });
 
                     notificationDtoLst.Add(notificationDto);
-                    // AddRange runs inside the loop on the growing list, so on the first pass one
-                    // item is passed, then two, and so on; an earlier notification is in every
-                    // later call. The result reflects only the last call.
-                    notificationRepo.AddRange(notificationDtoLst);
                 }
+                // All notifications are added in one call after the loop.
+                if (notificationDtoLst.Any())
+                    notificationRepo.AddRange(notificationDtoLst);
                 // An empty list never calls the repository, so the result depends on
                 // OperationResult's starting value.
                 return notificationRepo.OperationResult > 0;
