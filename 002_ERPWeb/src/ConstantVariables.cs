@@ -265,7 +265,7 @@ namespace ERPWeb
             // The redirect form passes only the properties and the URL. The title and window id go
             // only to the popup form.
             if (isRedirectWindow)
-                button = "<a  data-bs-toggle='tooltip' data-bs-placement='top' data-bs-custom-class='tooltip-primary' title='"+ addTitleValue + "' " + buttonClass + " onclick=\"OpenSaveWindowCommonWithParams(" + properties + ", '" + addUrl + "');\">" + iconClass + "</a>";
+                button = "<a  data-bs-toggle='tooltip' data-bs-placement='top' data-bs-custom-class='tooltip-primary' title='"+ addTitleValue + "' " + buttonClass + " onclick=\"OpenRedirectWindowCommonMultiParams(" + properties + ", '" + addUrl + "','False');\">" + iconClass + "</a>";
             else
                 button = "<a  data-bs-toggle='tooltip' data-bs-placement='top' data-bs-custom-class='tooltip-primary' title='"+ addTitleValue + "' " + buttonClass + " onclick=\"OpenSaveWindowCommonWithParams(" + properties + ", '" + addWindowTitle + "', '" + addUrl + "', '" + windowsId + "');\">" + iconClass + "</a>";
             return button;
@@ -277,15 +277,15 @@ namespace ERPWeb
                                                                               string.Empty;
             string iconClass = addButtonTemplate == AddButtonTemplate.Single ? "<i class=' fa " + cssIconClass + "'></i>" : string.Empty;
 
-            // An empty codeProperty is turned into null before it is written into the template.
-            string code = string.IsNullOrEmpty(codeProperty)? null : codeProperty;
+            // An empty codeProperty is written as a JS null key, so the window opens in add mode.
+            string code = string.IsNullOrEmpty(codeProperty)? "null" : "'#=" + codeProperty + "#'";
             string button = "";
             // In redirect mode, buttonText is not rendered. Only the icon shows, and the title
             // appears as the tooltip.
             if (isRedirectWindow) 
-                button = "<a style='margin: 0px 8px !important'  data-bs-toggle='tooltip' data-bs-placement='top' data-bs-custom-class='tooltip-" + colorClass + "' title='" + addWindowTitle + "' " + buttonClass + " onclick=\"OpenRedirectWindowCommon('#=" + code + "#', '" + addUrl + "');\">" + iconClass + "</a>";
+                button = "<a style='margin: 0px 8px !important'  data-bs-toggle='tooltip' data-bs-placement='top' data-bs-custom-class='tooltip-" + colorClass + "' title='" + addWindowTitle + "' " + buttonClass + " onclick=\"OpenRedirectWindowCommon(" + code + ", '" + addUrl + "');\">" + iconClass + "</a>";
             else
-                button = "<a style='margin: 0px 8px !important' data-bs-toggle='tooltip' data-bs-placement='top' data-bs-custom-class='tooltip-" + colorClass + "' title='" + addWindowTitle + "' " + buttonClass + " onclick=\"OpenSaveWindowCommon('#=" + code + "#', '" + addWindowTitle + "', '" + addUrl + "', '" + windowsId + "');\">" + iconClass + buttonText + "</a>";
+                button = "<a style='margin: 0px 8px !important' data-bs-toggle='tooltip' data-bs-placement='top' data-bs-custom-class='tooltip-" + colorClass + "' title='" + addWindowTitle + "' " + buttonClass + " onclick=\"OpenSaveWindowCommon(" + code + ", '" + addWindowTitle + "', '" + addUrl + "', '" + windowsId + "');\">" + iconClass + buttonText + "</a>";
 
             return button;
         }
