@@ -115,7 +115,7 @@ namespace ERPWeb.Controllers
         [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)EnumSecPriv.SecurityPrivilegeIDs.AcademicPublicationTypes })]
         public async Task<ActionResult> PublicationTypes()
         {
-            if (!CheckAuthorization((int)EnumSecPriv.SecurityPrivilegeIDs.AcademicResearchProfileType)) return View(UnAuthorized);
+            if (!CheckAuthorization((int)EnumSecPriv.SecurityPrivilegeIDs.AcademicPublicationTypes)) return View(UnAuthorized);
 
             var response = await _apiWorkFlowAcademicService.GetAcademicPublicationType();
             return PartialView("_PublicationTypes", response.Response);
@@ -239,6 +239,10 @@ namespace ERPWeb.Controllers
 
         public ActionResult CommitteeRequestGraid(int id, int? employeeCode)
         {
+            if (employeeCode == null)
+            {
+                employeeCode = CurrentUser.EmployeeCode ?? 0;
+            }
             ViewBag.CommitteeType = id;
             ViewBag.EmployeeCode = employeeCode;
             return PartialView("_CommitteeRequestGraid");
