@@ -322,11 +322,11 @@ namespace ERPWeb.Controllers
             var bll = new BackgroundEventRepository(connectionString, CurrentLanguage);
             var entity = bll.GetBackgroundImage(ConnectionString);
             var path = DcRootFolder + "/BackgroundEventFils/" + entity.Code + "/" + entity.FileName;
-            if (!Directory.Exists(Server.MapPath(path)))
-                Directory.CreateDirectory(Server.MapPath(path));
-            if (!Directory.Exists(Server.MapPath(path)))
+            if (!Directory.Exists(Path.GetDirectoryName(Server.MapPath(path))))
+                Directory.CreateDirectory(Path.GetDirectoryName(Server.MapPath(path)));
+            if (!Directory.Exists(Path.GetDirectoryName(Server.MapPath(path))))
             {
-                Directory.CreateDirectory(Server.MapPath(path));
+                Directory.CreateDirectory(Path.GetDirectoryName(Server.MapPath(path)));
             }
             var physicalPath = path;
             if (System.IO.File.Exists(Server.MapPath(physicalPath)))
