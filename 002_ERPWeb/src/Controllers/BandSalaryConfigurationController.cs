@@ -31,6 +31,8 @@ namespace ERPWeb.Controllers
         [Audit]
         public ActionResult BandSalaryConfiguration_Read([DataSourceRequest] DataSourceRequest request, int? systemEffect)
         {
+            if (!CommonHelper.CheckAuthorization((int)Models.Base.Privileges.BandSalaryConfiguration))
+                return View(UnAuthorized);
             BandSalaryConfigurationRepository repository = new BandSalaryConfigurationRepository(ConnectionString, CurrentLanguage);
             var dataSource = repository.GetAll(systemEffect).ToDataSourceResult(request);
             return Json(dataSource, JsonRequestBehavior.AllowGet);
