@@ -97,13 +97,16 @@ namespace ERPWeb.Controllers
                         // affected rows, so an empty module leaves its files in place.
                         if (transactionService.OperationResult > 0)
                         {
-                            // A null branch folder becomes an empty string here, so MapPath
-                            // resolves to the application root; Directory.Exists then finds that
-                            // root.
-                            folderToDelete.Add(Server.MapPath(ERPWeb.Helper.CommonHelper.SelectedBranch.AdminCommDecisionFolder ?? ""));
-                            folderToDelete.Add(Server.MapPath(ERPWeb.Helper.CommonHelper.SelectedBranch.AdminCommEmpTransactionFolder ?? ""));
-                            folderToDelete.Add(Server.MapPath(ERPWeb.Helper.CommonHelper.SelectedBranch.AdminCommTransactionFolder ?? ""));
-                            folderToDelete.Add(Server.MapPath(ERPWeb.Helper.CommonHelper.SelectedBranch.AdminCommTransactionReplyFolder ?? ""));
+                            // A null or empty branch folder is skipped, since an empty path would
+                            // make MapPath resolve to the application root.
+                            if (!string.IsNullOrWhiteSpace(ERPWeb.Helper.CommonHelper.SelectedBranch.AdminCommDecisionFolder))
+                                folderToDelete.Add(Server.MapPath(ERPWeb.Helper.CommonHelper.SelectedBranch.AdminCommDecisionFolder));
+                            if (!string.IsNullOrWhiteSpace(ERPWeb.Helper.CommonHelper.SelectedBranch.AdminCommEmpTransactionFolder))
+                                folderToDelete.Add(Server.MapPath(ERPWeb.Helper.CommonHelper.SelectedBranch.AdminCommEmpTransactionFolder));
+                            if (!string.IsNullOrWhiteSpace(ERPWeb.Helper.CommonHelper.SelectedBranch.AdminCommTransactionFolder))
+                                folderToDelete.Add(Server.MapPath(ERPWeb.Helper.CommonHelper.SelectedBranch.AdminCommTransactionFolder));
+                            if (!string.IsNullOrWhiteSpace(ERPWeb.Helper.CommonHelper.SelectedBranch.AdminCommTransactionReplyFolder))
+                                folderToDelete.Add(Server.MapPath(ERPWeb.Helper.CommonHelper.SelectedBranch.AdminCommTransactionReplyFolder));
 
                             foreach (var folderpath in folderToDelete)
                             {
@@ -386,16 +389,15 @@ namespace ERPWeb.Controllers
                 foreach (var unitNumber in allUnitNumber)
                 {
                     var requestDetails = cvrep.GetVacationsByUnitNumber(unitNumber).ToList();
+                    // This check runs per unit, so all rows of a unit share one new number.
+                    if (unitNumber == loppNo)
+                    {
+                        loppNo++;
+                        continue;
+                    }
                     foreach (var deatil in requestDetails)
                     {
 
-                        // This check runs per row, not per unit, so a unit with several rows
-                        // advances loppNo once for each row and the numbering can skip values.
-                        if (unitNumber == loppNo)
-                        {
-                            loppNo++;
-                            continue;
-                        }
                         if (!string.IsNullOrEmpty(deatil.FileName))
                         {
                             var requestFileName = deatil.FileName;
@@ -417,10 +419,9 @@ namespace ERPWeb.Controllers
                                     Directory.CreateDirectory(srcDirBeforeOldFiles);
                                 System.IO.File.Copy(srcFilePath, destFilePathAfterOldFiles, true);
                                 System.IO.File.Delete(srcFilePath);
-                                // Directory.Delete without recursion throws if the old folder
-                                // still holds other files; the exception reaches TryFixIssues and
-                                // stops the run part-way.
-                                Directory.Delete(srcDir);
+                                // The old folder is removed only once no other files remain in it.
+                                if (!Directory.EnumerateFileSystemEntries(srcDir).Any())
+                                    Directory.Delete(srcDir);
                             }
 
                         }
@@ -428,8 +429,8 @@ namespace ERPWeb.Controllers
                         // move.
                         deatil.UnitNumber = loppNo;
                         cvrep.Edit(deatil);
-                        loppNo++;
                     }
+                    loppNo++;
                 }
             }
         }
