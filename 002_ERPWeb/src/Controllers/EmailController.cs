@@ -27,6 +27,10 @@ namespace ERPWeb.Controllers
         [HttpPost]
         public ActionResult Email_Read([DataSourceRequest] DataSourceRequest request, string srcsection)
         {
+            if (!CheckAuthorization((int)CommonPrivileges.PvViewEmail))
+            {
+                return View(UnAuthorized);
+            }
             var repo = new EmailRepository(ConnectionString, CurrentLanguage);
             var model = repo.GetAll(srcsection);
             return Json(model.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
