@@ -31,6 +31,7 @@ namespace ERPWeb.Controllers
 
         public ActionResult EmployeeCandidacy_Read([DataSourceRequest]DataSourceRequest request, int? srchCandidacySetupCode, string srchSectionCode)
         {
+            if (!CheckAuthorization((int)CommonPrivileges.ViewEmployeeCandidacy)) { return View(UnAuthorized); }
             EmployeeCandidacyRepository repository = new EmployeeCandidacyRepository(ConnectionString, CurrentLanguage);
             var result = repository.GetEmployeeCandidacyDetails(srchCandidacySetupCode, srchSectionCode, ConvertDataSourceRequestToPagingRequest(request));
             return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
@@ -72,7 +73,7 @@ namespace ERPWeb.Controllers
         [HttpPost]
         public ActionResult Save(EmployeeCandidacyModel model)
         {
-            if (!CheckAuthorization((int)CommonPrivileges.EditEmployeeCandidacy))
+            if (!CheckAuthorization((int)(model.EmployeeCandidacyID > 0 ? CommonPrivileges.EditEmployeeCandidacy : CommonPrivileges.AddEmployeeCandidacy)))
             { return View(UnAuthorized); }
             else
             {
