@@ -178,7 +178,7 @@ namespace ERPWeb.Controllers
                         {
                             List<MailAddress> tempTO = new List<MailAddress>();
                             tempTO.Add(to.First());
-                            to = to.Where(m => !m.User.Contains(tempTO.Select(s => (s.User)).FirstOrDefault())).ToList();
+                            to = to.Where(m => !string.Equals(m.Address, tempTO.First().Address, StringComparison.OrdinalIgnoreCase)).ToList();
                             SendMailWithEmbeddedImagesAsync(ConnectionString, tempTO, null, null, emailTemplate.Subject, emailTemplate.Body, Server.MapPath(CommonHelper.SelectedBranch.EmailFilesFolder ?? ""), "EventNotification", model.EventCode.Value, 6, to, false, true);
                         }
                         else
