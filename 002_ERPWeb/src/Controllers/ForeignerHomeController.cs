@@ -73,7 +73,7 @@ namespace ERPWeb.Controllers
 
             string verifyctionText = "";
             model.CapImage = "data:image/png;base64," + Convert.ToBase64String(VerificationTextGenerator(out verifyctionText));
-            model.CapImageText = verifyctionText;
+            Session["ForeignerCaptchaText"] = verifyctionText;
 
             ConfigParameterRepository configRepo = new ConfigParameterRepository(ConnectionString, CurrentLanguage);
             int nameLength = Convert.ToInt32(configRepo.GetById("RecForeignerNameLength").ConfigValue);
@@ -91,7 +91,8 @@ namespace ERPWeb.Controllers
             {
                 string verifyctionText = "";
                 string captchaImage = "data:image/png;base64," + Convert.ToBase64String(VerificationTextGenerator(out verifyctionText));
-                string imageText = verifyctionText;
+                Session["ForeignerCaptchaText"] = verifyctionText;
+                string imageText = "";
                 return Json(new
                 {
                     success = true,
@@ -116,7 +117,8 @@ namespace ERPWeb.Controllers
                 {
                     return View(UnAuthorizedForeigner);
                 }
-                if (model.CaptchaCodeText != model.CapImageText)
+                string expectedCaptcha = Session["ForeignerCaptchaText"] as string;
+                if (string.IsNullOrEmpty(expectedCaptcha) || model.CaptchaCodeText != expectedCaptcha)
                 {
                     return Json(new { success = false, message = SecurityUserRes.MsgInvalidCaptcha });
                 }
@@ -283,6 +285,10 @@ namespace ERPWeb.Controllers
                 return userImage;
             }
             byte[] FileContents = System.IO.File.ReadAllBytes(Server.MapPath(userImage));
+            using (var imageStream = new MemoryStream(FileContents))
+            using (Image.FromStream(imageStream))
+            {
+            }
             return "data:image/gif;base64," + Convert.ToBase64String(FileContents);
         }
 
