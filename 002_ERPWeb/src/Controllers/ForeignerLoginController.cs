@@ -65,6 +65,8 @@ namespace ERPWeb.Controllers
                     {
                     }
                 }
+                if (!login)
+                    Session["CurrentForeignerSelectedBranch"] = null;
 
             }
             if (login == true)
