@@ -71,6 +71,9 @@ namespace ERPWeb.Controllers
 
         public ActionResult GetEmployeesCountByLocation(int chartCode, int year = 0, int month = 0)
         {
+            if (!CommonHelper.CheckAuthorization(1380))
+                return View(UnAuthorized);
+
             try
             {
                 GoogleDashboardRepository googleRepository = new GoogleDashboardRepository(ConnectionString, CurrentLanguage);
@@ -102,6 +105,9 @@ namespace ERPWeb.Controllers
 
         public ActionResult GetMaleFemaleCount(int chartCode, byte locationCode = 0, int year = 0, int month = 0)
         {
+            if (!CommonHelper.CheckAuthorization(1380))
+                return View(UnAuthorized);
+
             try
             {
                 GoogleDashboardRepository googleRepository = new GoogleDashboardRepository(ConnectionString, CurrentLanguage);
@@ -133,6 +139,9 @@ namespace ERPWeb.Controllers
 
         public ActionResult GetEmployeesCountByDivision(int chartCode, byte locationCode = 0, int year = 0, int month = 0)
         {
+            if (!CommonHelper.CheckAuthorization(1380))
+                return View(UnAuthorized);
+
             try
             {
                 GoogleDashboardRepository googleRepository = new GoogleDashboardRepository(ConnectionString, CurrentLanguage);
@@ -164,6 +173,9 @@ namespace ERPWeb.Controllers
 
         public ActionResult GetNewHireAndResignationPerLocation(int chartCode, byte locationCode = 0, int year = 0, int month = 0)
         {
+            if (!CommonHelper.CheckAuthorization(1380))
+                return View(UnAuthorized);
+
             try
             {
                 GoogleDashboardRepository googleRepository = new GoogleDashboardRepository(ConnectionString, CurrentLanguage);
@@ -195,6 +207,9 @@ namespace ERPWeb.Controllers
 
         public ActionResult GetNewHireAndResignationPerMonth(int chartCode, byte locationCode = 0, int year = 0, int month = 0)
         {
+            if (!CommonHelper.CheckAuthorization(1380))
+                return View(UnAuthorized);
+
             try
             {
                 GoogleDashboardRepository googleRepository = new GoogleDashboardRepository(ConnectionString, CurrentLanguage);
@@ -226,6 +241,9 @@ namespace ERPWeb.Controllers
 
         public ActionResult GetTurnOverPerMonth(int chartCode, byte locationCode = 0, int year = 0, int month = 0)
         {
+            if (!CommonHelper.CheckAuthorization(1380))
+                return View(UnAuthorized);
+
             try
             {
                 GoogleDashboardRepository googleRepository = new GoogleDashboardRepository(ConnectionString, CurrentLanguage);
@@ -257,6 +275,9 @@ namespace ERPWeb.Controllers
 
         public ActionResult GetLocationsSalaries(int chartCode, byte locationCode = 0, int year = 0, int month = 0)
         {
+            if (!CommonHelper.CheckAuthorization(1380))
+                return View(UnAuthorized);
+
             try
             {
                 GoogleDashboardRepository googleRepository = new GoogleDashboardRepository(ConnectionString, CurrentLanguage);
@@ -288,6 +309,9 @@ namespace ERPWeb.Controllers
 
         public ActionResult GetNetSalaryPerMonth(int chartCode, byte locationCode = 0, int year = 0, int month = 0)
         {
+            if (!CommonHelper.CheckAuthorization(1380))
+                return View(UnAuthorized);
+
             try
             {
                 GoogleDashboardRepository googleRepository = new GoogleDashboardRepository(ConnectionString, CurrentLanguage);
@@ -319,6 +343,9 @@ namespace ERPWeb.Controllers
 
         public ActionResult GetDivisionsNetSalaries(int chartCode, byte locationCode = 0, int year = 0, int month = 0)
         {
+            if (!CommonHelper.CheckAuthorization(1380))
+                return View(UnAuthorized);
+
             try
             {
                 GoogleDashboardRepository googleRepository = new GoogleDashboardRepository(ConnectionString, CurrentLanguage);
@@ -349,6 +376,9 @@ namespace ERPWeb.Controllers
         }
         public ActionResult GetLocationsNetSalaries(int chartCode, byte locationCode = 0, int year = 0, int month = 0)
         {
+            if (!CommonHelper.CheckAuthorization(1380))
+                return View(UnAuthorized);
+
             try
             {
                 GoogleDashboardRepository googleRepository = new GoogleDashboardRepository(ConnectionString, CurrentLanguage);
@@ -383,6 +413,9 @@ namespace ERPWeb.Controllers
 
         public ActionResult GetHeadcount(byte locationCode = 0, int year = 0, int month = 0)
         {
+            if (!CommonHelper.CheckAuthorization(1380))
+                return View(UnAuthorized);
+
             try
             {
                 var dashboardRepository = new OperationsChartsRepository(ConnectionString, CurrentLanguage);
@@ -402,6 +435,9 @@ namespace ERPWeb.Controllers
 
         public ActionResult GetHrCount(byte locationCode = 0, int year = 0, int month = 0)
         {
+            if (!CommonHelper.CheckAuthorization(1380))
+                return View(UnAuthorized);
+
             try
             {
                 var dashboardRepository = new OperationsChartsRepository(ConnectionString, CurrentLanguage);
@@ -421,6 +457,9 @@ namespace ERPWeb.Controllers
 
         public ActionResult GetHrPrecentage(byte locationCode = 0, int year = 0, int month = 0)
         {
+            if (!CommonHelper.CheckAuthorization(1380))
+                return View(UnAuthorized);
+
             try
             {
                 var dashboardRepository = new OperationsChartsRepository(ConnectionString, CurrentLanguage);
@@ -440,6 +479,9 @@ namespace ERPWeb.Controllers
 
         public ActionResult GetLocationsCount()
         {
+            if (!CommonHelper.CheckAuthorization(1380))
+                return View(UnAuthorized);
+
             try
             {
                 var dashboardRepository = new OperationsChartsRepository(ConnectionString, CurrentLanguage);
@@ -458,6 +500,9 @@ namespace ERPWeb.Controllers
 
         public ActionResult GetTurnover(byte locationCode = 0, int year = 0, int month = 0)
         {
+            if (!CommonHelper.CheckAuthorization(1380))
+                return View(UnAuthorized);
+
             try
             {
                 var dashboardRepository = new OperationsChartsRepository(ConnectionString, CurrentLanguage);
@@ -477,6 +522,9 @@ namespace ERPWeb.Controllers
 
         public ActionResult GetNewHire(byte locationCode = 0, int year = 0, int month = 0)
         {
+            if (!CommonHelper.CheckAuthorization(1380))
+                return View(UnAuthorized);
+
             try
             {
                 var dashboardRepository = new OperationsChartsRepository(ConnectionString, CurrentLanguage);
@@ -496,6 +544,9 @@ namespace ERPWeb.Controllers
 
         public ActionResult GetResignation(byte locationCode = 0, int year = 0, int month = 0)
         {
+            if (!CommonHelper.CheckAuthorization(1380))
+                return View(UnAuthorized);
+
             try
             {
                 var dashboardRepository = new OperationsChartsRepository(ConnectionString, CurrentLanguage);
@@ -515,6 +566,9 @@ namespace ERPWeb.Controllers
        
         public ActionResult GetGrossSalaries(byte locationCode = 0, int year = 0, int month = 0)
         {
+            if (!CommonHelper.CheckAuthorization(1380))
+                return View(UnAuthorized);
+
             try
             {
                 var dashboardRepository = new PayrollChartsRepository(ConnectionString, CurrentLanguage);
@@ -534,6 +588,9 @@ namespace ERPWeb.Controllers
 
         public ActionResult GetNetSalaries(byte locationCode = 0, int year = 0, int month = 0)
         {
+            if (!CommonHelper.CheckAuthorization(1380))
+                return View(UnAuthorized);
+
             try
             {
                 var dashboardRepository = new PayrollChartsRepository(ConnectionString, CurrentLanguage);
@@ -552,6 +609,9 @@ namespace ERPWeb.Controllers
         }
         public ActionResult GetTaxes(byte locationCode = 0, int year = 0, int month = 0)
         {
+            if (!CommonHelper.CheckAuthorization(1380))
+                return View(UnAuthorized);
+
             try
             {
                 var dashboardRepository = new PayrollChartsRepository(ConnectionString, CurrentLanguage);
@@ -570,6 +630,9 @@ namespace ERPWeb.Controllers
         }
         public ActionResult GetSocialInsuranceEmployee(byte locationCode = 0, int year = 0, int month = 0)
         {
+            if (!CommonHelper.CheckAuthorization(1380))
+                return View(UnAuthorized);
+
             try
             {
                 var dashboardRepository = new PayrollChartsRepository(ConnectionString, CurrentLanguage);
@@ -588,6 +651,9 @@ namespace ERPWeb.Controllers
         }
         public ActionResult GetSocialInsuranceCompany(byte locationCode = 0, int year = 0, int month = 0)
         {
+            if (!CommonHelper.CheckAuthorization(1380))
+                return View(UnAuthorized);
+
             try
             {
                 var dashboardRepository = new PayrollChartsRepository(ConnectionString, CurrentLanguage);
