@@ -83,7 +83,7 @@ namespace ERPWeb.Controllers
                 }
             }
 
-            if (empCode != null)
+            if (empCode != null && CurrentUser.UserEmployees.Contains(empCode.GetValueOrDefault()))
             {
                 CurrentEmployeeCode = empCode.GetValueOrDefault();
             }
@@ -192,6 +192,9 @@ namespace ERPWeb.Controllers
         {
             LoggedUser loggedUser = CurrentUser;
             SecurityRepository repository = new SecurityRepository(ConnectionString, CurrentLanguage);
+            var heldAuthorities = repository.GetUserAuthoritiesByLocation(loggedUser.UserCode, loggedUser.LocationCode);
+            if (heldAuthorities == null || !heldAuthorities.Any(a => a.AuthorityCode == authorityCode))
+                return Json(new { ReturnUrl = Request.UrlReferrer });
             loggedUser.UserAuthorities = repository.GetUserAuthority(authorityCode);
             loggedUser.UserAuthorityCode = authorityCode;
             Session["LoggedUser"] = loggedUser;
@@ -325,7 +328,7 @@ namespace ERPWeb.Controllers
                     SecurityUserRepository securityUserRepository = new SecurityUserRepository(ConnectionString, CurrentLanguage);
                     SecurityUserModel securityUser = securityUserRepository.GetById(CurrentUser.UserCode);
                     if (AppSettings.AuditingDataEnabled)
-                        LogChangePasswordSave(securityUser, securityUserBefore);
+                        LogChangePasswordSave(securityUserRepository.GetById(CurrentUser.UserCode), securityUserBefore);
 
                     securityUser.AppConnectionString = this.AppConnectionString;
                     securityUserRepository
@@ -1185,17 +1188,17 @@ namespace ERPWeb.Controllers
                         Directory.CreateDirectory(Server.MapPath(path));
 
                     string filename = path + "/0.Png";
+                    string sourceImage = MapUserImagePath(model.UserImage);
+                    byte[] sourceStream = (sourceImage != null && System.IO.File.Exists(sourceImage)) ? System.IO.File.ReadAllBytes(sourceImage) : null;
 
                     if (System.IO.File.Exists(Server.MapPath(filename)))
                         System.IO.File.Delete(Server.MapPath(filename));
 
                     string imageName = "0.Png";
                     string byte_out = Path.Combine(Server.MapPath(path), imageName);
-                    string sourceImage = MapUserImagePath(model.UserImage);
-                    if (sourceImage != null && System.IO.File.Exists(sourceImage))
+                    if (sourceStream != null)
                     {
-                        byte[] stream = System.IO.File.ReadAllBytes(sourceImage);
-                        System.IO.File.WriteAllBytes(byte_out, stream);
+                        System.IO.File.WriteAllBytes(byte_out, sourceStream);
                     }
                     else
                     {
