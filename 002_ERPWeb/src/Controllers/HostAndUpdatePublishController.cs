@@ -85,6 +85,8 @@ namespace ERPWeb.Controllers
 
                 if (hostedResult)
                 {
+                    try
+                    {
                     var downloadedFilePath = Path.Combine(targetDownload, api.FileName);
                   
                    
@@ -120,11 +122,15 @@ namespace ERPWeb.Controllers
                             subDirectory.Delete(true);
                         }
 
+                    }
+                    finally
+                    {
                     if (isUpdate)
                     {
                         ServerManager serverManager = new ServerManager();
                         Site site = serverManager.Sites.FirstOrDefault(s => s.Name == hostName);
                         site.Start();
+                    }
                     }
                 }
                 if (!string.IsNullOrEmpty(result))
