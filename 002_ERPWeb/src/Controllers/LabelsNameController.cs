@@ -31,6 +31,9 @@ namespace ERPWeb.Controllers
         [Audit]
         public ActionResult LabelsName_Read([DataSourceRequest] DataSourceRequest request)
         {
+            if (!CommonHelper.CheckAuthorization((int)Models.Base.Privileges.LabelsName))
+                return View(UnAuthorized);
+
             LabelsNameRepository labelsNameRepository = new LabelsNameRepository(ConnectionString, CurrentLanguage);
             var dataSource = labelsNameRepository.GetAllLabelsNames().ToDataSourceResult(request);
             return Json(dataSource, JsonRequestBehavior.AllowGet);
@@ -70,6 +73,9 @@ namespace ERPWeb.Controllers
         [HttpPost]
         public ActionResult Save(LabelsNameModel model)
         {
+            if (!CommonHelper.CheckAuthorization((int)Models.Base.Privileges.LabelsName))
+                return View(UnAuthorized);
+
             if (!ModelState.IsValid)
             {
                 return Json(new { result = false, message = GetModelError() });
