@@ -49,6 +49,11 @@ namespace ERPWeb.Controllers
             }
         }
 
+        private bool IsAccessibleEmployee(int employeeCode)
+        {
+            return employeeCode == CurrentEmployeeCode || employeeCode == CurrentUser.EmployeeCode || CurrentUser.UserEmployees.Contains(employeeCode);
+        }
+
         #endregion
 
         [Audit]
@@ -107,6 +112,8 @@ namespace ERPWeb.Controllers
             {
                 vacEmployeeCode = CurrentEmployeeCode;
             }
+            if (!IsAccessibleEmployee(vacEmployeeCode.Value))
+                return Json(ValidationMessageRes.MsgUnauthorizedAccess);
             VacationsBalancesModel balanceModel = GetVacationDetails(vacEmployeeCode ?? 0);
             return Json(balanceModel);
         }
@@ -365,6 +372,8 @@ namespace ERPWeb.Controllers
         [HttpPost]
         public ActionResult GetEmployeeAttendanceInfo(int? year, int? month, int? empCode)
         {
+            if (empCode.HasValue && !IsAccessibleEmployee(empCode.Value))
+                return Json(ValidationMessageRes.MsgUnauthorizedAccess);
             EmployeeRepository employeeRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
             List<TimeAttendanceModel> timeAttendanceList = employeeRepository.GetEmployeeAttendance(empCode.GetValueOrDefault(), year ?? DateTime.Now.Year, month ?? DateTime.Now.Month);
             if (timeAttendanceList.Count == 0)
@@ -639,6 +648,8 @@ namespace ERPWeb.Controllers
             if (!employeeCode.HasValue)
                 return Json(new List<MedicalCareModel>(), JsonRequestBehavior.AllowGet);
             EmployeeRepository employeeRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
+            if (!IsAccessibleEmployee(employeeCode.Value))
+                return Json(ValidationMessageRes.MsgUnauthorizedAccess, JsonRequestBehavior.AllowGet);
             var model = employeeRepository.GetMedicalCareData(employeeCode, medicalTypeCode);
             return Json(model.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
@@ -841,6 +852,8 @@ namespace ERPWeb.Controllers
                 return Json(new List<SalaryItemDetailModel>().ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
             }
             string filterColumn = "Results" + (year ?? DateTime.Now.Year) + (month.HasValue ? month.Value.ToString("00") : "01");
+            if (empcode.HasValue && !IsAccessibleEmployee(empcode.Value))
+                return Json(ValidationMessageRes.MsgUnauthorizedAccess, JsonRequestBehavior.AllowGet);
             List<SalaryItemDetailModel> empSalaryDetailsList = empRepository.GetEmpSalaryDetails(empcode.GetValueOrDefault(), filterColumn, calculateNo ?? 0, iseffect ?? false);
             return Json(empSalaryDetailsList.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
@@ -866,6 +879,7 @@ namespace ERPWeb.Controllers
             return PartialView("_SendSalaryNotification");
         }
 
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPermissions.SendSalarySlip })]
         public ActionResult SendSalaryNotification(int year, int month)
         {
             var repository = new EmployeeRepository(ConnectionString, CurrentLanguage);
@@ -922,26 +936,32 @@ namespace ERPWeb.Controllers
                     // sending payslip
                     var tr = new Thread((p) =>
                     {
-                        employeeNetSalaryList.Where(x => IsValidEmailAddress(x.EMail)).ToList().ForEach((x) =>
+                        try
                         {
-                            var logRes = SendEmail(x, year, month, usercode, emailTemplate, sendPaySlipMailConfig, emailFilesFolder);
-                            if (sendEmailFirstTime)
+                            employeeNetSalaryList.Where(x => IsValidEmailAddress(x.EMail)).ToList().ForEach((x) =>
                             {
-                                repository.SaveEmailPaySlipLog(logRes);
-                            }
-                            else
-                            {
-                                repository.UpdateEmailPaySlipLog(logRes);
-                            }
-                        });
-                        isInitialized = false;
+                                var logRes = SendEmail(x, year, month, usercode, emailTemplate, sendPaySlipMailConfig, emailFilesFolder);
+                                if (sendEmailFirstTime)
+                                {
+                                    repository.SaveEmailPaySlipLog(logRes);
+                                }
+                                else
+                                {
+                                    repository.UpdateEmailPaySlipLog(logRes);
+                                }
+                            });
+                        }
+                        finally
+                        {
+                            isInitialized = false;
+                        }
 
                     })
                     {
                         IsBackground = true
                     };
-                    tr.Start();
                     isInitialized = true;
+                    tr.Start();
                 }
             }
             catch (Exception ex)
@@ -1044,6 +1064,7 @@ namespace ERPWeb.Controllers
             };
         }
 
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPermissions.SendSalarySlip })]
         public ActionResult GetEmailPaySlipLogDate_Read([DataSourceRequest]DataSourceRequest request, int year, int month)
         {
             EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
@@ -1070,6 +1091,8 @@ namespace ERPWeb.Controllers
         public ActionResult GetEmployeeHealthCardData(int? employeeCode)
         {
             EmployeeRepository employeeRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
+            if (employeeCode.HasValue && !IsAccessibleEmployee(employeeCode.Value))
+                return Json(ValidationMessageRes.MsgUnauthorizedAccess);
             HealthCardModel employeeHealthCardModel = employeeRepository.GetEmployeeHealthCard(employeeCode ?? 0);
             if (employeeHealthCardModel == null)
                 employeeHealthCardModel = new HealthCardModel();
@@ -1087,6 +1110,8 @@ namespace ERPWeb.Controllers
         public ActionResult GetEmployeeComprehensiveHealthInsurance(int? employeeCode)
         {
             EmployeeRepository employeeRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
+            if (employeeCode.HasValue && !IsAccessibleEmployee(employeeCode.Value))
+                return Json(ValidationMessageRes.MsgUnauthorizedAccess, JsonRequestBehavior.AllowGet);
             ComprehensiveHealthInsuranceModel comprehensiveHealthModel = employeeRepository.GetComprehensiveHealthInsuranceData(employeeCode ?? 0);
             if (comprehensiveHealthModel == null)
                 comprehensiveHealthModel = new ComprehensiveHealthInsuranceModel();
