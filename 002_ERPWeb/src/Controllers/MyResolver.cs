@@ -28,7 +28,12 @@ namespace ERPWeb.Controllers
                 isSubreport = true;
             }
 
-            string reportPath = Path.Combine(CommonHelper.ApplicationPath, trimmedReportName);
+            string reportPath = Path.GetFullPath(Path.Combine(CommonHelper.ApplicationPath, trimmedReportName));
+            string reportRoot = Path.GetFullPath(CommonHelper.ApplicationPath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            if (!reportPath.StartsWith(reportRoot, StringComparison.OrdinalIgnoreCase))
+            {
+                throw new UnauthorizedAccessException("The requested report is outside the report folder.");
+            }
             Telerik.Reporting.Report reportDefinition;
             using (var fs = new FileStream(reportPath, FileMode.Open, FileAccess.Read))
             {
