@@ -47,7 +47,7 @@ namespace ERPWeb.Controllers
             var employees = new List<EmployeOrientationModel>();
             if (fromHiringDate != null)
             {
-                employees = repository.GetEmployeesFromHiringDate(Convert.ToDateTime(fromHiringDate.Value.ToString("MM/dd/yyyy")), orientationCode, durationDisplayOrientation);
+                employees = repository.GetEmployeesFromHiringDate(fromHiringDate.Value.Date, orientationCode, durationDisplayOrientation);
             }
             return Json(employees.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
@@ -127,6 +127,17 @@ namespace ERPWeb.Controllers
             {
                 var employeeCodes = new List<int>();
                 var orientationFiles = model.OrientationFiles;
+                if (orientationFiles.Count > 0)
+                {
+                    var fileNames = orientationFiles.Select(x => x.FileName).ToList();
+                    var names = fileNames.GroupBy(name => name).Where(group => group.Count() > 1)
+                                     .Select(group => group.Key).ToList();
+                    if (names.Any())
+                    {
+                        return Json(new { success = false, message = ValidationMessageRes.MsgDuplicateFileName });
+                    }
+                }
+
                 if (model.OrientationCode != null)
                 {
                     repository.Edit(model);
@@ -138,13 +149,6 @@ namespace ERPWeb.Controllers
 
                 if (orientationFiles.Count > 0)
                 {
-                    var fileNames = orientationFiles.Select(x => x.FileName).ToList();
-                    var names = fileNames.GroupBy(name => name).Where(group => group.Count() > 1)
-                                     .Select(group => group.Key).ToList();
-                    if (names.Any())
-                    {
-                        return Json(new { success = false, message = ValidationMessageRes.MsgDuplicateFileName });
-                    }
                     SaveFileToDisk(orientationFiles, model.OrientationCode.Value, isEdit);
                 }
                 if (employeeCodes != null && employeeCodes.Count > 0)
