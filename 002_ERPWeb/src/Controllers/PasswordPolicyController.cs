@@ -268,6 +268,7 @@ namespace ERPWeb.Controllers
         /// This returns every policy without a search filter and without paging, for callers that
         /// need the full list.
         /// </summary>
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)CommonPrivileges.Read })]
         public JsonResult GetPasswordPolicies()
         {
             var repository = new PasswordPolicyRepository(ConnectionString, CurrentLanguage);
