@@ -45,6 +45,9 @@ namespace ERPWeb.Controllers
         [HttpPost]
         public ActionResult Save(int securityUserCode, int salaryTypeCode, List<PaySlipPrivilegeLevelsModel> levelsCodeList)
         {
+            if (!CheckAuthorization(15305))
+                return Json(new Tuple<bool, string>(false, ValidationMessageRes.GeneralError));
+
             if (!ModelState.IsValid)
                 return Json(new Tuple<bool, string>(false, GetModelError()));
 
