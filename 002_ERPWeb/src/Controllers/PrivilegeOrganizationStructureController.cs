@@ -48,6 +48,8 @@ namespace ERPWeb.Controllers
         [JsonFilter(Param = "search", JsonDataType = typeof(PrivilegeOrganizationSearch))]
         public ActionResult SaveUserEmployees(List<UserEmployeeOrganizationModel> userEmployeeExcludeInOrgList, List<UserEmployeeOrganizationModel> userEmployeesFromOutOrgList, PrivilegeOrganizationSearch search)
         {
+            if (!CheckAuthorization((int)Models.Base.Privileges.PrivilegeOrganizationStructure))
+                return Json(new { result = false });
             try
             {
                 var userEmployeeRepository = new PrivilegeOrganizationStructureRepository(ConnectionString, CurrentLanguage);
