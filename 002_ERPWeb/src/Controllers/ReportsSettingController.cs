@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Web.Mvc;
+using System.Web.UI;
 using Kendo.Mvc.UI;
 using Kendo.Mvc.Extensions;
 using BLL.Common;
@@ -294,7 +295,7 @@ namespace ERPWeb.Controllers
             t.Start();
         }
 
-        [OutputCache(Duration = 60)]
+        [OutputCache(Duration = 60, Location = OutputCacheLocation.Client)]
         public JsonResult GetReports(int appModuleCode)
         {
             var repo = new ReportsRepository(ConnectionString, CurrentLanguage);
