@@ -139,9 +139,9 @@ namespace ERPWeb.Controllers
                 model.MainLocationCode = locationRepository.GetMainLocation();
                 model.TimeZoneInfo = GetTimeZoneInfo(branch);
                 model.AuditingDataEnabled = true;
+                HttpContext.Application["AppSettings"] = model;
             }
-            catch (Exception) {}
-            finally { HttpContext.Application["AppSettings"] = model; }
+            catch (Exception) { throw; }
         }
 
         public void UpdateClientLicenses(string branchAppConnection, int branchId)
