@@ -109,7 +109,7 @@ namespace ERPWeb.Controllers
         [HttpPost]
         public ActionResult Save(SecurityGroupModel model)
         {
-            if (!CheckAuthorization((int)CommonPrivileges.Security_SecurityGroup_Default))
+            if (!CheckAuthorization((int)(model.SecurityGroupCode.HasValue ? CommonPrivileges.Security_SecurityGroup_Modify : CommonPrivileges.Security_SecurityGroup_Add)))
             {
                 return View(UnAuthorized);
             }
@@ -326,7 +326,7 @@ namespace ERPWeb.Controllers
         /// Gets the securityGroups.
         /// </summary>
         /// <returns>SecurityGroups.</returns>
-        [OutputCache(Duration = 60)]
+        [OutputCache(Duration = 60, Location = System.Web.UI.OutputCacheLocation.None)]
         public JsonResult GetSecurityGroups()
         {
             SecurityGroupRepository repository = new SecurityGroupRepository(ConnectionString, CurrentLanguage);
@@ -349,7 +349,7 @@ namespace ERPWeb.Controllers
             return Json(data, JsonRequestBehavior.AllowGet);
         }
 
-        [OutputCache(Duration = 60)]
+        [OutputCache(Duration = 60, Location = System.Web.UI.OutputCacheLocation.None)]
         public JsonResult GetAuthorities()
         {
             AuthorityRepository repository = new AuthorityRepository(ConnectionString, CurrentLanguage);
