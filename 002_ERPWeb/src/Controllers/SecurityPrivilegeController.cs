@@ -54,6 +54,10 @@ namespace ERPWeb.Controllers
         [HttpPost]
         public ActionResult LoadPrivilegeView(string groups, int? userId, int module = 0)
         {
+            if (!CheckAuthorization(1018))
+            {
+                return View(UnAuthorized);
+            }
             try
             {
                 Session["firstModule"] = module;
