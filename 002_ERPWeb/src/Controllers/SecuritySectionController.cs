@@ -63,6 +63,7 @@ namespace ERPWeb.Controllers
         [JsonFilter(Param = "userEmployeesList", JsonDataType = typeof(List<SecurityUserEmployeeModel>))]
         public ActionResult SaveUserSections(List<SecurityUserSectionModel> userSectionsList, List<SecurityUserEmployeeModel> userEmployeesList, int userCode, List<string> divisionCodes, byte locationCode)
         {
+            if (!CheckAuthorization(1028)) return Json(new { result = false });
             try
             {
                 var objUserSectionRepository = new SecurityUserSectionRepository(ConnectionString, CurrentLanguage);
