@@ -262,7 +262,7 @@ namespace ERPWeb.Controllers
                 #region Save User Image To Files
                 try
                 {
-                    if (!string.IsNullOrEmpty(model.UserImage) && model.EmployeeCode != null)
+                    if (!string.IsNullOrEmpty(model.UserImage) && model.EmployeeCode != null && IsImageFile(model.UserImage))
                     {
                         var photoNewName = Path.GetFileName(model.UserImage);
                         var filePath = Path.GetFullPath(model.UserImage);
@@ -463,7 +463,7 @@ namespace ERPWeb.Controllers
         {
             try
             {
-                if (!string.IsNullOrEmpty(model.UserImage) && model.EmployeeCode == null)
+                if (!string.IsNullOrEmpty(model.UserImage) && model.EmployeeCode == null && IsImageFile(model.UserImage))
                 {
                     var photoNewName = Path.GetFileName(model.UserImage);
                     var filePath = Path.GetFullPath(model.UserImage);
@@ -611,8 +611,19 @@ namespace ERPWeb.Controllers
                 return signaturePhoto;
             }
 
+            if (!IsImageFile(signaturePhoto))
+            {
+                return null;
+            }
+
             var bytes = System.IO.File.ReadAllBytes(Server.MapPath(signaturePhoto));
             return "data:image/gif;base64," + Convert.ToBase64String(bytes);
+        }
+
+        private bool IsImageFile(string path)
+        {
+            var extension = Path.GetExtension(path).ToLowerInvariant();
+            return new[] { ".png", ".jpg", ".jpeg", ".gif", ".bmp" }.Contains(extension);
         }
 
         [HttpPost]
@@ -1057,6 +1068,10 @@ namespace ERPWeb.Controllers
         [HttpPost]
         public ActionResult SaveRestPasswordRandom(string username, string email)
         {
+            if (!CheckAuthorization((int)CommonPrivileges.SecurityUserEdit))
+            {
+                return View(UnAuthorized);
+            }
             string message;
             try
             {
