@@ -54,6 +54,11 @@ namespace ERPWeb.Controllers
         [HttpPost]
         public ActionResult RunQuary(string textquary)
         {
+            if (!CheckAuthorization((int)CommonPrivileges.PvSqlInterface))
+            {
+                return View(UnAuthorized);
+            }
+
             try
             {
                 // validate if its update or delete this need to have where to avoid updating all records
