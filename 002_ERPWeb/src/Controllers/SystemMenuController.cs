@@ -83,7 +83,7 @@ namespace ERPWeb.Controllers
         public ActionResult Save(SystemMenuModel model)
         {
 
-            if (!CheckAuthorization((int)CommonPrivileges.SaveAddSystemMenu))
+            if (!CheckAuthorization((int)(model.SystemMenuCode.HasValue ? CommonPrivileges.SaveEditSystemMenu : CommonPrivileges.SaveAddSystemMenu)))
                 return View(UnAuthorized);
 
             if (!ModelState.IsValid)
@@ -287,7 +287,7 @@ namespace ERPWeb.Controllers
                                 case 1:
                                     name = "View";
                                     arName = "عرض";
-                                    actionName = countSlash > 1 ? model.ControllerName.Split('/')[2] + "_Read" : model.ControllerName.Split('/')[1];
+                                    actionName = countSlash > 1 ? model.ControllerName.Split('/')[2] + "_Read" : model.ControllerName.Split('/')[countSlash];
                                     actionType = 0;
                                     httpMethode = "post";
                                     break;
@@ -393,7 +393,7 @@ namespace ERPWeb.Controllers
                                 {
                                     ID = securityPrivilegeActionCode,
                                     AreaName = area,
-                                    ControllerName = countSlash > 1 ? model.ControllerName.Split('/')[2] : model.ControllerName.Split('/')[1],
+                                    ControllerName = countSlash > 1 ? model.ControllerName.Split('/')[2] : model.ControllerName.Split('/')[countSlash],
                                     ActionName = actionName,
                                     ActionType = actionType,
                                     HTTPMethod = httpMethode,
@@ -420,7 +420,7 @@ namespace ERPWeb.Controllers
                                 {
                                     case 1:
                                         //'Get+//StudentBalances = GetStudentBalancesSearch
-                                        ActionName = "Get" + (countQuest > 1 ? model.ControllerName.Split('/')[2] : model.ControllerName.Split('/')[1]) + "Search";
+                                        ActionName = "Get" + (countQuest > 1 ? model.ControllerName.Split('/')[2] : model.ControllerName.Split('/')[countQuest]) + "Search";
                                         HttpMethod = "post";
                                         securityPrivilegeID = securityPrivilegList[1].ID;
                                         break;
@@ -453,7 +453,7 @@ namespace ERPWeb.Controllers
                                 {
                                     Id = countapendedponint,
                                     AreaName = "",
-                                    ControllerName = countQuest > 1 ? model.ControllerName.Split('/')[2] : model.ControllerName.Split('/')[1],
+                                    ControllerName = countQuest > 1 ? model.ControllerName.Split('/')[2] : model.ControllerName.Split('/')[countQuest],
                                     ActionName = ActionName,
                                     HTTPMethod = HttpMethod,
                                 };
