@@ -56,6 +56,10 @@ namespace ERPWeb.Controllers
         [HttpPost]
         public ActionResult LoadPrivilegeView(string appModules, int module = 0)
         {
+            if (!CheckAuthorization((int)Enums.Permissions.SystemMenuModule_View))
+            {
+                return View(UnAuthorized);
+            }
             try
             {
                 Session["firstModule"] = module;
@@ -82,8 +86,8 @@ namespace ERPWeb.Controllers
             {
                 return Json(new { success = false, title = "Save", message = "Save Group Module Privileges Failed" });
             }
-            var privilegess = privilages.Split(',').ToList();
-            var privilagesResetT = privilagesReset.Split(',').ToList();
+            var privilegess = string.IsNullOrEmpty(privilages) ? new List<string>() : privilages.Split(',').ToList();
+            var privilagesResetT = string.IsNullOrEmpty(privilagesReset) ? new List<string>() : privilagesReset.Split(',').ToList();
             var groupService = new SecurityRepository(ConnectionString, CurrentLanguage);
             var freshDate = GetClientDateTime(DateTime.UtcNow);
             var securityUser = CurrentUser.UserCode;
@@ -135,8 +139,8 @@ namespace ERPWeb.Controllers
             {
                 return Json(new { success = false, title = "Save", message = "Save Group Module Privileges Failed" });
             }
-            var privilegess = privilages.Split(',').ToList();
-            var privilagesResetT = privilagesReset.Split(',').ToList();
+            var privilegess = string.IsNullOrEmpty(privilages) ? new List<string>() : privilages.Split(',').ToList();
+            var privilagesResetT = string.IsNullOrEmpty(privilagesReset) ? new List<string>() : privilagesReset.Split(',').ToList();
             var groupService = new AppModuleRepository(ConnectionString, CurrentLanguage);
             foreach (var privilege in privilagesResetT)
             {
