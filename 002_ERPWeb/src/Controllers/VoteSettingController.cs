@@ -43,7 +43,7 @@ namespace ERPWeb.Controllers
 
         public ActionResult Save(int? id)
         {
-            CommonPrivileges privilege = CommonPrivileges.AddVoteSetting;
+            CommonPrivileges privilege = id != null ? CommonPrivileges.EditVoteSetting : CommonPrivileges.AddVoteSetting;
             if (!CheckAuthorization((int)privilege))
             {
                 return View(UnAuthorized);
@@ -73,7 +73,7 @@ namespace ERPWeb.Controllers
         [HttpPost]
         public ActionResult Save(VoteSettingModel model)
         {
-            if (!CheckAuthorization((int)CommonPrivileges.EditVoteSetting))
+            if (!CheckAuthorization((int)(model.VoteSettingID > 0 ? CommonPrivileges.EditVoteSetting : CommonPrivileges.AddVoteSetting)))
             {
                 return View(UnAuthorized);
             }
