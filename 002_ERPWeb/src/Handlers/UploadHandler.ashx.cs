@@ -48,9 +48,8 @@ namespace ERPWeb.Handlers
             catch (Exception ex)
             {
                 context.Response.StatusCode = 400;
-                context.Response.StatusDescription = ex.Message;
-                string message = string.Format("{1}: {2}{0}{3}{0}{0}",
-                    Environment.NewLine, ex.GetType().Name, ex.Message, ex.StackTrace);
+                context.Response.StatusDescription = "Bad Request";
+                string message = "The upload request could not be processed.";
                 context.Response.Write(message);
             }
         }
