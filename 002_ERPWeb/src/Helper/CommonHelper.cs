@@ -452,7 +452,7 @@ namespace ERPWeb.Helper
         /// <returns> قائمة بصيغ الملفات المسموحة</returns>
         public static string[] GetAllowedOrientationExtensions() => new string[]
         {
-            ".pdf", ".mp4", "PPT", "PPTX"
+            ".pdf", ".mp4", ".ppt", ".pptx"
         };
 
         /// <summary>
