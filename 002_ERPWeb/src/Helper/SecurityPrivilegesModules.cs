@@ -14,9 +14,12 @@ namespace ERPWeb.Helper
         public static List<SystemMenuModel> SystemMenus { get; set; }
 
         public static List<SecurityPrivilegeModel> MenuPrivilages { get; set; }
+        private static readonly object SyncRoot = new object();
         public static List<TreeViewItemModel> GetSysMenuAppModuelItems(int? parentId
             , string imgUrl = "Content/Images/orgItemIcon.png", int? systemMenuId = 0)
         {
+            lock (SyncRoot)
+            {
             var treeviewItems = new List<TreeViewItemModel>();
             SecurityRepository Repository = new SecurityRepository(CommonHelper.BranchAppConnection, Languages.English);
             SystemMenus = Repository.GetAllSystemMenusVIsible();
@@ -39,11 +42,14 @@ namespace ERPWeb.Helper
                 treeviewItems.Add(privilege);
             }
             return treeviewItems;
+            }
 
         }
         public static List<TreeViewItemModel> GetSysMenuPrivilagesItems(int? parentId
             , string imgUrl = "Content/Images/orgItemIcon.png", int? systemMenuId = 0)
         {
+            lock (SyncRoot)
+            {
 
             var treeviewItems = new List<TreeViewItemModel>();
             SecurityRepository Repository = new SecurityRepository(CommonHelper.BranchAppConnection, Languages.English);
@@ -68,6 +74,7 @@ namespace ERPWeb.Helper
             }
             InsertLeafNodesPrivilages(ref treeviewItems, imgUrl);
             return treeviewItems;
+            }
 
 
         }
@@ -114,7 +121,7 @@ namespace ERPWeb.Helper
         {
 
             if (item.Items.Any())
-                return item.Items.All(children => IsChecked(children, privileges));
+                return item.Items.All(children => IsModuelChecked(children, privileges));
             else
             {
                 return privileges.Any(m => m.ID.ToString() == item.Id.Split('-')[1]);
@@ -167,7 +174,8 @@ namespace ERPWeb.Helper
 
 
 
-                leaves.Add(node);
+                else
+                    leaves.Add(node);
             }
         }
     }
