@@ -40,7 +40,7 @@ namespace ERPWeb
                     var offlineUserSessionId = item.Key.Split('_')[1];
                     // Only this user's entry for this very session counts, so other sessions of
                     // the same user stay signed in.
-                    if (offlineUserId == loggedUser.UserCode && item.Value.UserSessionID == offlineUserSessionId)
+                    if (offlineUserId == loggedUser.UserCode && HttpContext.Current.Session.SessionID == offlineUserSessionId)
                     {
                         // The entry is removed and the list saved before the redirect, so the
                         // offline mark is acted on once.
