@@ -138,8 +138,15 @@ namespace NotificationServiceWeb.Controllers
                     HttpContext.Cache["VactionDue_" + sessionId] = "-99";
                     Thread thread = new Thread(delegate(object p)
                     {
-                        repository.SendVactionDue(model);
-                        HttpContext.Cache["VactionDue_" + sessionId] = "1";
+                        try
+                        {
+                            repository.SendVactionDue(model);
+                            HttpContext.Cache["VactionDue_" + sessionId] = "1";
+                        }
+                        catch (Exception)
+                        {
+                            HttpContext.Cache.Remove("VactionDue_" + sessionId);
+                        }
                        
                     });
                     
