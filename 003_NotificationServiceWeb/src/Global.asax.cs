@@ -80,10 +80,10 @@ namespace NotificationServiceWeb
         {
             try
             {
-                if (!string.IsNullOrEmpty(((UserModel)Session["SecurityUser"])?.Lang.Trim()))
+                if (!string.IsNullOrEmpty(((UserModel)Session["SecurityUser"])?.Lang?.Trim()))
                 {
 
-                    var localizationLanguage = ((UserModel)Session["SecurityUser"])?.Lang.Trim() ?? "ar";
+                    var localizationLanguage = ((UserModel)Session["SecurityUser"])?.Lang?.Trim() ?? "ar";
 
                     // Gregorian calendar and day-first dates are forced whatever the language, so
                     // date text has one format across cultures.
@@ -235,6 +235,11 @@ namespace NotificationServiceWeb
             }
             catch (Exception)
             {
+                // Without a session user, any page other than login still goes to login.
+                if (Context.Session != null && Context.Session["SecurityUser"] == null && requestUrl.Segments.Last() != "login")
+                {
+                    LogoutFromApplication(requestUrl.LocalPath, actionName);
+                }
             }
         }
 
