@@ -188,8 +188,8 @@ namespace BLL.Machine.MachineApp
             var result = 0;
             using (IDbConnection connection = new System.Data.SqlClient.SqlConnection(connectionString))
             {
-                var sql = "INSERT INTO dbo.MachineData(MachineNo,IPAddress,PortNo,InVal,OutVal,HavePassword,Password,MachinDirection,IsActive,MachineFunction,MachineName,GroupCode,IsEmployeeFromEmpEX,ApiPort,PathUrlSolutionMachine,UserNameSolution,PasswordSolution,DeviceMachine,SerialDevice)" +
-                    "VALUES(@MachineNo, @IPAddress,@PortNo,@InVal,@OutVal,@HavePassword,@Password,@MachinDirection,@IsActive,@MachineFunction,@MachineName,@GroupCode,@IsEmployeeFromEmpEX,@ApiPort,@PathUrlSolutionMachine,@UserNameSolution,@PasswordSolution,@DeviceMachine,@SerialDevice)";
+                var sql = "INSERT INTO dbo.MachineData(MachineNo,IPAddress,PortNo,InVal,OutVal,HavePassword,Password,MachinDirection,IsActive,IsRealTime,MachineFunction,MachineName,GroupCode,IsEmployeeFromEmpEX,ApiPort,PathUrlSolutionMachine,UserNameSolution,PasswordSolution,DeviceMachine,SerialDevice)" +
+                    "VALUES(@MachineNo, @IPAddress,@PortNo,@InVal,@OutVal,@HavePassword,@Password,@MachinDirection,@IsActive,@IsRealTime,@MachineFunction,@MachineName,@GroupCode,@IsEmployeeFromEmpEX,@ApiPort,@PathUrlSolutionMachine,@UserNameSolution,@PasswordSolution,@DeviceMachine,@SerialDevice)";
                 result = connection.Execute(sql, machineDataModel);
             }
             return result;
@@ -291,6 +291,8 @@ namespace BLL.Machine.MachineApp
                 if (ex.Number == 2627) // Cannot insert duplicate key exception 
                 {
                 }
+                else
+                    throw;
             }
             return result;
         }
@@ -351,6 +353,8 @@ CREATE TABLE [dbo].[MachineData](
                 if (ex.Number == 2627) // Cannot insert duplicate key exception 
                 {
                 }
+                else
+                    throw;
             }
             return result;
         }
