@@ -361,35 +361,47 @@ namespace MachineApp
                 if (!isSourceConnectionValid)
                 {
                     dataBaseSourceDataModel.IsDeviceConnectedSource = false;
-                    machineDataRow.Cells["StatusTextSource"].Value = SetStatusLabelText(Color.Red, dataBaseSourceDataModel);
-                    machineDataRow.Cells["ServerNameSource"].Value = dataBaseSourceDataModel.ServerNameSource;
-                    machineDataRow.Cells["DatabaseNameSource"].Value = dataBaseSourceDataModel.DatabaseNameSource;
-                    machineDataRow.DefaultCellStyle.BackColor = Color.Red;
+                    RunOnUiThread(() =>
+                    {
+                        machineDataRow.Cells["StatusTextSource"].Value = SetStatusLabelText(Color.Red, dataBaseSourceDataModel);
+                        machineDataRow.Cells["ServerNameSource"].Value = dataBaseSourceDataModel.ServerNameSource;
+                        machineDataRow.Cells["DatabaseNameSource"].Value = dataBaseSourceDataModel.DatabaseNameSource;
+                        machineDataRow.DefaultCellStyle.BackColor = Color.Red;
+                    });
                     return; // Return early if the source server is not reachable
                 }
 
                 dataBaseSourceDataModel.IsDeviceConnectedSource = true;
-                machineDataRow.Cells["StatusTextSource"].Value = SetStatusLabelText(Color.Yellow, dataBaseSourceDataModel);
-                machineDataRow.Cells["ServerNameSource"].Value = dataBaseSourceDataModel.ServerNameSource;
-                machineDataRow.Cells["DatabaseNameSource"].Value = dataBaseSourceDataModel.DatabaseNameSource;
-                machineDataRow.DefaultCellStyle.BackColor = Color.Yellow;
+                RunOnUiThread(() =>
+                {
+                    machineDataRow.Cells["StatusTextSource"].Value = SetStatusLabelText(Color.Yellow, dataBaseSourceDataModel);
+                    machineDataRow.Cells["ServerNameSource"].Value = dataBaseSourceDataModel.ServerNameSource;
+                    machineDataRow.Cells["DatabaseNameSource"].Value = dataBaseSourceDataModel.DatabaseNameSource;
+                    machineDataRow.DefaultCellStyle.BackColor = Color.Yellow;
+                });
 
 
                 if (!isDestinationConnectionValid)
                 {
                     dataBaseDataModel.IsDeviceConnected = false;
-                    machineDataRow.Cells["StatusText"].Value = SetStatusLabelText(Color.Red, dataBaseDataModel);
-                    machineDataRow.Cells["ServerName"].Value = dataBaseSourceDataModel.ServerName;
-                    machineDataRow.Cells["DatabaseName"].Value = dataBaseSourceDataModel.DatabaseName;
-                    machineDataRow.DefaultCellStyle.BackColor = Color.Red;
+                    RunOnUiThread(() =>
+                    {
+                        machineDataRow.Cells["StatusText"].Value = SetStatusLabelText(Color.Red, dataBaseDataModel);
+                        machineDataRow.Cells["ServerName"].Value = dataBaseSourceDataModel.ServerName;
+                        machineDataRow.Cells["DatabaseName"].Value = dataBaseSourceDataModel.DatabaseName;
+                        machineDataRow.DefaultCellStyle.BackColor = Color.Red;
+                    });
                     return; // Return early if the destination server is not reachable
                 }
 
                 dataBaseDataModel.IsDeviceConnected = true;
-                machineDataRow.Cells["StatusText"].Value = SetStatusLabelText(Color.Yellow, dataBaseDataModel);
-                machineDataRow.Cells["ServerName"].Value = dataBaseSourceDataModel.ServerName;
-                machineDataRow.Cells["DatabaseName"].Value = dataBaseSourceDataModel.DatabaseName;
-                machineDataRow.DefaultCellStyle.BackColor = Color.Yellow;
+                RunOnUiThread(() =>
+                {
+                    machineDataRow.Cells["StatusText"].Value = SetStatusLabelText(Color.Yellow, dataBaseDataModel);
+                    machineDataRow.Cells["ServerName"].Value = dataBaseSourceDataModel.ServerName;
+                    machineDataRow.Cells["DatabaseName"].Value = dataBaseSourceDataModel.DatabaseName;
+                    machineDataRow.DefaultCellStyle.BackColor = Color.Yellow;
+                });
 
                 #endregion
 
@@ -417,7 +429,7 @@ namespace MachineApp
                             if (lstMachineInfo.Any())
                                 machineDataResult.TotalTransactionTodaySourceCount = lstMachineInfo.Count();
 
-                            machineDataRow.Cells["StatusTextSource"].Value = SetStatusLabelText(Color.GreenYellow, dataBaseDataModel);
+                            RunOnUiThread(() => machineDataRow.Cells["StatusTextSource"].Value = SetStatusLabelText(Color.GreenYellow, dataBaseDataModel));
 
                             #endregion
                         }
@@ -438,7 +450,7 @@ namespace MachineApp
                                + " WHERE MyDate  IS NOT NULL";
 
                         machineDataResult.TotalTransactionCount = db.ExecuteScalar<int>(querytotalTransactionCount);
-                        machineDataRow.Cells["StatusText"].Value = SetStatusLabelText(Color.Yellow, dataBaseDataModel);
+                        RunOnUiThread(() => machineDataRow.Cells["StatusText"].Value = SetStatusLabelText(Color.Yellow, dataBaseDataModel));
 
                         foreach (var Info in lstMachineInfo)
                         {
@@ -477,7 +489,7 @@ namespace MachineApp
                                 if (rowsAffected == 1)
                                 {
                                     machineDataResult.TotalTransactionTodayCount++;
-                                    machineDataRow.Cells["NewAddRow"].Value = machineDataResult.TotalTransactionTodayCount;
+                                    RunOnUiThread(() => machineDataRow.Cells["NewAddRow"].Value = machineDataResult.TotalTransactionTodayCount);
                                     machineDataResult.MachineInfos.Add(Info);
                                     #endregion
                                 }
@@ -504,15 +516,18 @@ namespace MachineApp
                     #region update Last Sync Time
                     if (machineDataResult != null)
                     {
-                        machineDataRow.Cells["NewAddRow"].Value = machineDataResult.TotalTransactionTodayCount;
+                        RunOnUiThread(() => machineDataRow.Cells["NewAddRow"].Value = machineDataResult.TotalTransactionTodayCount);
 
                         if (lstMachineInfo.Count() > 0)
                             lstMachineInfo = machineDataResult.MachineInfos.OrderByDescending(info => info.MyDate).ToList();
                     }
 
-                    machineDataRow.Cells["LastSync"].Value = DateTime.Now;
-                    machineDataRow.Cells["StatusText"].Value = SetStatusLabelText(Color.GreenYellow, dataBaseDataModel);
-                    machineDataRow.DefaultCellStyle.BackColor = Color.GreenYellow;
+                    RunOnUiThread(() =>
+                    {
+                        machineDataRow.Cells["LastSync"].Value = DateTime.Now;
+                        machineDataRow.Cells["StatusText"].Value = SetStatusLabelText(Color.GreenYellow, dataBaseDataModel);
+                        machineDataRow.DefaultCellStyle.BackColor = Color.GreenYellow;
+                    });
                     #endregion
 
                     if (machineDataResult != null)
@@ -540,35 +555,47 @@ namespace MachineApp
                 if (!isSourceConnectionValid)
                 {
                     dataBaseSourceDataModel.IsDeviceConnectedSource = false;
-                    machineDataRow.Cells["StatusTextSource"].Value = SetStatusLabelText(Color.Red, dataBaseSourceDataModel);
-                    machineDataRow.Cells["ServerNameSource"].Value = dataBaseSourceDataModel.ServerNameSource;
-                    machineDataRow.Cells["DatabaseNameSource"].Value = dataBaseSourceDataModel.DatabaseNameSource;
-                    machineDataRow.DefaultCellStyle.BackColor = Color.Red;
+                    RunOnUiThread(() =>
+                    {
+                        machineDataRow.Cells["StatusTextSource"].Value = SetStatusLabelText(Color.Red, dataBaseSourceDataModel);
+                        machineDataRow.Cells["ServerNameSource"].Value = dataBaseSourceDataModel.ServerNameSource;
+                        machineDataRow.Cells["DatabaseNameSource"].Value = dataBaseSourceDataModel.DatabaseNameSource;
+                        machineDataRow.DefaultCellStyle.BackColor = Color.Red;
+                    });
                     return; // Return early if the source server is not reachable
                 }
 
                 dataBaseSourceDataModel.IsDeviceConnectedSource = true;
-                machineDataRow.Cells["StatusTextSource"].Value = SetStatusLabelText(Color.YellowGreen, dataBaseSourceDataModel);
-                machineDataRow.Cells["ServerNameSource"].Value = dataBaseSourceDataModel.ServerNameSource;
-                machineDataRow.Cells["DatabaseNameSource"].Value = dataBaseSourceDataModel.DatabaseNameSource;
-                machineDataRow.DefaultCellStyle.BackColor = Color.YellowGreen;
+                RunOnUiThread(() =>
+                {
+                    machineDataRow.Cells["StatusTextSource"].Value = SetStatusLabelText(Color.YellowGreen, dataBaseSourceDataModel);
+                    machineDataRow.Cells["ServerNameSource"].Value = dataBaseSourceDataModel.ServerNameSource;
+                    machineDataRow.Cells["DatabaseNameSource"].Value = dataBaseSourceDataModel.DatabaseNameSource;
+                    machineDataRow.DefaultCellStyle.BackColor = Color.YellowGreen;
+                });
 
 
                 if (!isDestinationConnectionValid)
                 {
                     dataBaseDataModel.IsDeviceConnected = false;
-                    machineDataRow.Cells["StatusText"].Value = SetStatusLabelText(Color.Red, dataBaseDataModel);
-                    machineDataRow.Cells["ServerName"].Value = dataBaseSourceDataModel.ServerName;
-                    machineDataRow.Cells["DatabaseName"].Value = dataBaseSourceDataModel.DatabaseName;
-                    machineDataRow.DefaultCellStyle.BackColor = Color.Red;
+                    RunOnUiThread(() =>
+                    {
+                        machineDataRow.Cells["StatusText"].Value = SetStatusLabelText(Color.Red, dataBaseDataModel);
+                        machineDataRow.Cells["ServerName"].Value = dataBaseSourceDataModel.ServerName;
+                        machineDataRow.Cells["DatabaseName"].Value = dataBaseSourceDataModel.DatabaseName;
+                        machineDataRow.DefaultCellStyle.BackColor = Color.Red;
+                    });
                     return; // Return early if the destination server is not reachable
                 }
 
                 dataBaseDataModel.IsDeviceConnected = true;
-                machineDataRow.Cells["StatusText"].Value = SetStatusLabelText(Color.YellowGreen, dataBaseDataModel);
-                machineDataRow.Cells["ServerName"].Value = dataBaseSourceDataModel.ServerName;
-                machineDataRow.Cells["DatabaseName"].Value = dataBaseSourceDataModel.DatabaseName;
-                machineDataRow.DefaultCellStyle.BackColor = Color.YellowGreen;
+                RunOnUiThread(() =>
+                {
+                    machineDataRow.Cells["StatusText"].Value = SetStatusLabelText(Color.YellowGreen, dataBaseDataModel);
+                    machineDataRow.Cells["ServerName"].Value = dataBaseSourceDataModel.ServerName;
+                    machineDataRow.Cells["DatabaseName"].Value = dataBaseSourceDataModel.DatabaseName;
+                    machineDataRow.DefaultCellStyle.BackColor = Color.YellowGreen;
+                });
 
                 #endregion
 
@@ -582,7 +609,7 @@ namespace MachineApp
                         Date = Date.Date;
                         using (SqlConnection conn = new SqlConnection(sourceConn))
                         {
-                            machineDataRow.Cells["StatusText"].Value = SetStatusLabelText(Color.YellowGreen, dataBaseDataModel);
+                            RunOnUiThread(() => machineDataRow.Cells["StatusText"].Value = SetStatusLabelText(Color.YellowGreen, dataBaseDataModel));
                             var querytotalTransactionSourceCount = "select COUNT(*) From " + TableName
                                 + " WHERE " + MyDateCol + " IS NOT NULL";
 
@@ -599,7 +626,7 @@ namespace MachineApp
                                 machineDataResult.TotalTransactionTodaySourceCount = lstMachineInfo.Count();
                         }
 
-                        machineDataRow.Cells["StatusTextSource"].Value = SetStatusLabelText(Color.GreenYellow, dataBaseDataModel);
+                        RunOnUiThread(() => machineDataRow.Cells["StatusTextSource"].Value = SetStatusLabelText(Color.GreenYellow, dataBaseDataModel));
 
                         #endregion
 
@@ -619,7 +646,7 @@ namespace MachineApp
                                + " WHERE MyDate  IS NOT NULL";
 
                         machineDataResult.TotalTransactionCount = db.ExecuteScalar<int>(querytotalTransactionCount);
-                        machineDataRow.Cells["StatusText"].Value = SetStatusLabelText(Color.YellowGreen, dataBaseDataModel);
+                        RunOnUiThread(() => machineDataRow.Cells["StatusText"].Value = SetStatusLabelText(Color.YellowGreen, dataBaseDataModel));
                         timeCheckInOutPureData = getDataFromDataBase();
 
                         differences = lstMachineInfo
@@ -663,7 +690,7 @@ namespace MachineApp
                                 {
                                     machineDataResult.TotalTransactionTodayCount++;
                                     machineDataResult.MachineInfos.Add(item);
-                                    machineDataRow.Cells["NewAddRow"].Value = machineDataResult.TotalTransactionTodayCount;
+                                    RunOnUiThread(() => machineDataRow.Cells["NewAddRow"].Value = machineDataResult.TotalTransactionTodayCount);
                                 }
                             }
                             catch (SqlException exception)
@@ -688,15 +715,18 @@ namespace MachineApp
                     #region update Last Sync Time
                     if (machineDataResult != null)
                     {
-                        machineDataRow.Cells["NewAddRow"].Value = machineDataResult.TotalTransactionTodayCount;
+                        RunOnUiThread(() => machineDataRow.Cells["NewAddRow"].Value = machineDataResult.TotalTransactionTodayCount);
 
                         if (lstMachineInfo.Count() > 0)
                             lstMachineInfo = machineDataResult.MachineInfos.OrderByDescending(info => info.MyDate).ToList();
                     }
 
-                    machineDataRow.Cells["LastSync"].Value = DateTime.Now;
-                    machineDataRow.Cells["StatusText"].Value = SetStatusLabelText(Color.GreenYellow, dataBaseDataModel);
-                    machineDataRow.DefaultCellStyle.BackColor = Color.GreenYellow;
+                    RunOnUiThread(() =>
+                    {
+                        machineDataRow.Cells["LastSync"].Value = DateTime.Now;
+                        machineDataRow.Cells["StatusText"].Value = SetStatusLabelText(Color.GreenYellow, dataBaseDataModel);
+                        machineDataRow.DefaultCellStyle.BackColor = Color.GreenYellow;
+                    });
                     #endregion
 
                     if (machineDataResult != null)
@@ -773,6 +803,13 @@ namespace MachineApp
                 dgv.DataSource = null;
                 dgv.DataSource = data;
             }
+        }
+        private void RunOnUiThread(Action action)
+        {
+            if (InvokeRequired)
+                Invoke(action);
+            else
+                action();
         }
         #region db methods
         private static bool CheckConnection(string connectionString)
