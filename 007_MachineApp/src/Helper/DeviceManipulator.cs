@@ -729,9 +729,11 @@ namespace BLL.Machine.Utilities
                                                     , ref idwHour, ref idwMinute))
                 {
                     string logTime = string.Empty;
+                    DateTime dateOnly = DateTime.Today;
                     try
                     {
                         logTime = new DateTime(idwYear, idwMonth, idwDay, idwHour, idwMinute, 0).ToString();
+                        dateOnly = new DateTime(idwYear, idwMonth, idwDay);
                     }
                     catch (Exception)
                     {
@@ -744,7 +746,7 @@ namespace BLL.Machine.Utilities
                         IndRegID = idwEnrollNumber.ToString(),
                         DateTimeRecord = logTime,
                         InOut = idwInOutMode.ToString(),
-                        DateOnlyRecord = new DateTime(idwYear, idwMonth, idwDay)
+                        DateOnlyRecord = dateOnly
                     };
                     lstEnrollData.Add(objInfo);
                 }
