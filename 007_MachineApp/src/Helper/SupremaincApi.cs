@@ -7,6 +7,7 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -28,11 +29,19 @@ namespace MachineApp.Helper
         private static readonly string MonthsCountTransactionBefore = ConfigurationManager.AppSettings["MonthsCountTransactionBefore"];
         private static readonly string TimeZoneCountry = ConfigurationManager.AppSettings["TimeZoneCountry"];
         /// <summary>
-        /// One HttpClient is shared by every instance and call. Each public method clears and
-        /// rewrites its default headers, so concurrent calls on any instance overwrite each other's
-        /// session header.
+        /// One HttpClient is shared by every instance and call. The session header is set on each
+        /// request rather than on the default headers, so concurrent calls keep their own session.
         /// </summary>
         private static readonly HttpClient client = new HttpClient();
+
+        private static Task<HttpResponseMessage> PostWithSession(string url, HttpContent content, string sessionId, bool acceptJson)
+        {
+            var request = new HttpRequestMessage(HttpMethod.Post, url) { Content = content };
+            request.Headers.Add("bs-session-id", sessionId);
+            if (acceptJson)
+                request.Headers.Add("accept", "application/json");
+            return client.SendAsync(request);
+        }
         /// <summary>
         /// Posts {"User":{"login_id","password"}} and treats the call as successful only when the
         /// reply is 2xx and carries a bs-session-id header. That header value is the session token
@@ -104,9 +113,8 @@ namespace MachineApp.Helper
         {
             try
             {
-                // Headers are cleared before login so a previous call's session id and accept
-                // header are not sent twice. Add on a repeated header name would append rather
-                // than replace.
+                // Default headers are cleared before login; the session id and accept header
+                // are set on each request instead.
                 client.DefaultRequestHeaders.Clear();
                 var loginResponse = await SupremaincApiLogin(machineDataModel);
 
@@ -117,8 +125,7 @@ namespace MachineApp.Helper
                     return false;
                 }
 
-                client.DefaultRequestHeaders.Add("bs-session-id", loginResponse.BsSessionId);
-                client.DefaultRequestHeaders.Add("accept", "application/json");
+
 
                 string connectUrl = machineDataModel.PathUrlSolutionMachine.Trim()
                                            + $"/api/devices/{machineDataModel.SerialDevice.Trim()}" + $"/connect";
@@ -131,7 +138,7 @@ namespace MachineApp.Helper
 
                 var content = new StringContent(jsonRequestBody, Encoding.UTF8, "application/json");
 
-                var response = await client.PostAsync(connectUrl, content);
+                var response = await PostWithSession(connectUrl, content, loginResponse.BsSessionId, true);
 
                 if (!response.IsSuccessStatusCode)
                 {
@@ -172,13 +179,11 @@ namespace MachineApp.Helper
                     return machineDataResult;
                 }
 
-                client.DefaultRequestHeaders.Add("bs-session-id", loginResponse.BsSessionId);
-
                 string resourceAddress = machineDataModel.PathUrlSolutionMachine.Trim() + $"/api/events/search";
 
                 // Calculate time range for today
-                string startTime = DateTime.UtcNow.ToString("yyyy-MM-ddT00:00:00Z");
-                string endTime = DateTime.UtcNow.ToString("yyyy-MM-ddT23:59:59Z");
+                string startTime = DateTime.UtcNow.ToString("yyyy-MM-ddT00:00:00Z", CultureInfo.InvariantCulture);
+                string endTime = DateTime.UtcNow.ToString("yyyy-MM-ddT23:59:59Z", CultureInfo.InvariantCulture);
 
 
                 var payload = new
@@ -199,7 +204,7 @@ namespace MachineApp.Helper
                 };
 
                 var sc = new StringContent(JsonConvert.SerializeObject(payload), Encoding.UTF8, "application/json");
-                var httpResponse = await client.PostAsync(resourceAddress, sc);
+                var httpResponse = await PostWithSession(resourceAddress, sc, loginResponse.BsSessionId, false);
 
                 if (httpResponse.IsSuccessStatusCode)
                 {
@@ -262,13 +267,11 @@ namespace MachineApp.Helper
                     return machineDataResult;
                 }
 
-                client.DefaultRequestHeaders.Add("bs-session-id", loginResponse.BsSessionId);
-
                 string resourceAddress = machineDataModel.PathUrlSolutionMachine.Trim() + $"/api/events/search";
 
                 string startTime = DateTime.UtcNow.AddMonths(-int.Parse(MonthsCountTransactionBefore))
-                    .ToString("yyyy-MM-ddT00:00:00Z");
-                string endTime = DateTime.UtcNow.ToString("yyyy-MM-ddT23:59:59Z");
+                    .ToString("yyyy-MM-ddT00:00:00Z", CultureInfo.InvariantCulture);
+                string endTime = DateTime.UtcNow.ToString("yyyy-MM-ddT23:59:59Z", CultureInfo.InvariantCulture);
 
                 var payload = new
                 {
@@ -288,7 +291,7 @@ namespace MachineApp.Helper
                 };
 
                 var sc = new StringContent(JsonConvert.SerializeObject(payload), Encoding.UTF8, "application/json");
-                var httpResponse = await client.PostAsync(resourceAddress, sc);
+                var httpResponse = await PostWithSession(resourceAddress, sc, loginResponse.BsSessionId, false);
 
                 if (httpResponse.IsSuccessStatusCode)
                 {
@@ -347,13 +350,11 @@ namespace MachineApp.Helper
                 if (!loginResponse.Status)
                     return 0;
 
-                client.DefaultRequestHeaders.Add("bs-session-id", loginResponse.BsSessionId);
-
                 string resourceAddress = machineDataModel.PathUrlSolutionMachine.Trim() + $"/api/events/search";
 
                 // 100 years back acts as an open-ended lower bound for "all events".
-                string startTime = DateTime.UtcNow.AddYears(-100).ToString("yyyy-MM-ddT00:00:00Z");
-                string endTime = DateTime.UtcNow.ToString("yyyy-MM-ddT23:59:59Z");
+                string startTime = DateTime.UtcNow.AddYears(-100).ToString("yyyy-MM-ddT00:00:00Z", CultureInfo.InvariantCulture);
+                string endTime = DateTime.UtcNow.ToString("yyyy-MM-ddT23:59:59Z", CultureInfo.InvariantCulture);
 
 
                 var payload = new
@@ -374,7 +375,7 @@ namespace MachineApp.Helper
                 };
 
                 var sc = new StringContent(JsonConvert.SerializeObject(payload), Encoding.UTF8, "application/json");
-                var httpResponse = await client.PostAsync(resourceAddress, sc);
+                var httpResponse = await PostWithSession(resourceAddress, sc, loginResponse.BsSessionId, false);
 
                 if (httpResponse.IsSuccessStatusCode)
                 {
@@ -432,11 +433,11 @@ namespace MachineApp.Helper
                                 string dateTimeString = item.datetime.ToString();
                                 DateTime dateTime;
                                 // DateTime.TryParse with the current culture decides how the
-                                // server's datetime text is read. A string carrying a "Z" or an
-                                // offset parses to local Kind, and ConvertTimeFromUtc then throws
-                                // on the next line unless local time is UTC. That exception ends
-                                // the whole mapping call.
-                                if (DateTime.TryParse(dateTimeString, out dateTime))
+                                // server's datetime text is read. The value is assumed and adjusted
+                                // to UTC, so a string carrying a "Z" or an offset yields UTC Kind
+                                // for ConvertTimeFromUtc on the next line.
+                                if (DateTime.TryParse(dateTimeString, CultureInfo.CurrentCulture,
+                                        DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out dateTime))
                                 {
                                     DateTime dateTimeTimeZoneCountry =
                                         TimeZoneInfo.ConvertTimeFromUtc(dateTime, timeZoneCountry);
