@@ -119,11 +119,11 @@ namespace MachineApp.Helper
                 userInfo.MachineNumber = machineNumber;
                 userInfo.EnrollNumber = sEnrollNumber.ToString();
 
-                // Int32.Parse throws for a non-numeric enrollment id. An empty id leaves
-                // EnrollNumberInt at its default.
-                if (!string.IsNullOrEmpty(userInfo.EnrollNumber))
+                // A non-numeric or empty id leaves EnrollNumberInt at its default.
+                int enrollNumberInt;
+                if (!string.IsNullOrEmpty(userInfo.EnrollNumber) && Int32.TryParse(sEnrollNumber, out enrollNumberInt))
                 {
-                    userInfo.EnrollNumberInt = Int32.Parse(sEnrollNumber.ToString());
+                    userInfo.EnrollNumberInt = enrollNumberInt;
                 }
 
                 userInfo.Name = sName;
@@ -330,8 +330,8 @@ namespace MachineApp.Helper
                         {
                             temFingerPrint.StwEnrollNumber = temFingerPrint.iwEnrollNumber.ToString();
                         }
-                        // Both the user and each kept template are forced to machine number 2, and
-                        // SetUserInfo later passes these values straight to the target calls. A
+                        // Both the user and each kept template are forced to machine number 2;
+                        // SetUserInfo uses its own machineNumber for the target calls. A
                         // user with no template left here keeps its default MachineNumber.
                         userInfo.MachineNumber = 2;
                         temFingerPrint.MachineNumber = 2;
@@ -373,18 +373,18 @@ namespace MachineApp.Helper
                 // null, takes the batched SSR path.
                 if (MachineFuncationTO == 1)//set all  Data use SetUserInfo
                 {
-                    if (objZkeeperTo.SetUserInfo(userInfo.MachineNumber, userInfo.EnrollNumberInt, userInfo.Name, userInfo.Password, userInfo.Privelage, userInfo.Enabled))
+                    if (objZkeeperTo.SetUserInfo(machineNumber, userInfo.EnrollNumberInt, userInfo.Name, userInfo.Password, userInfo.Privelage, userInfo.Enabled))
                     {
                         foreach (var fingetPrint in userInfo.FingetPrintList)
                         {
-                            // These tasks are not awaited, so the method returns before the
-                            // templates are written. Each task waits one second and then writes
-                            // through the same objZkeeperTo.
+                            // Each task is waited for before the next starts, so the templates are
+                            // written one at a time before the method returns. Each task waits one
+                            // second and then writes through the same objZkeeperTo.
                             Task task = Task.Run(() =>
                             {
                                 // insert finger prints in another machine
                                 System.Threading.Thread.Sleep(1000);
-                                if (objZkeeperTo.SetUserTmpStr(fingetPrint.MachineNumber,
+                                if (objZkeeperTo.SetUserTmpStr(machineNumber,
                                                               fingetPrint.iwEnrollNumber,
                                                               fingetPrint.FingerIndex,
                                                               fingetPrint.TmpData))
@@ -392,8 +392,10 @@ namespace MachineApp.Helper
                                 }
 
                             });
+                            task.Wait();
                         }
                     }
+                    objZkeeperTo.EnableDevice(machineNumber, true);
                 }
                 else //set all  Data use SSR_SetUserInfo
                 {
@@ -407,33 +409,38 @@ namespace MachineApp.Helper
                             // user written next.
                             objZkeeperTo.SetStrCardNumber(userInfo.CardNumber);
                         }
-                        if (objZkeeperTo.SSR_SetUserInfo(userInfo.MachineNumber, userInfo.EnrollNumber, userInfo.Name, userInfo.Password, userInfo.Privelage, userInfo.Enabled))
+                        if (objZkeeperTo.SSR_SetUserInfo(machineNumber, userInfo.EnrollNumber, userInfo.Name, userInfo.Password, userInfo.Privelage, userInfo.Enabled))
                         {
-                            bool blSupportPass = objZkeeperTo.IsTFTMachine(userInfo.MachineNumber);
+                            bool blSupportPass = objZkeeperTo.IsTFTMachine(machineNumber);
 
 
                             foreach (var fingetPrint in userInfo.FingetPrintList)
                             {
 
-                                // The template is converted before writing, and strTmp is the
-                                // value passed to every write variant below.
+                                // The template is converted before writing (the original is used
+                                // if conversion fails), and strTmp is the value passed to every
+                                // write variant below.
                                 if (objZkeeperTo.FPTempConvertStr(fingetPrint.TmpData, ref strTmp, ref idwFingerIndex))
-                                {
-
-                                }
-                                // The write variants are tried in order: string id with flag 1,
-                                // then integer id, then SSR string id.
-                                if (objZkeeperTo.SetUserTmpExStr(fingetPrint.MachineNumber, fingetPrint.StwEnrollNumber, fingetPrint.FingerIndex, 1, strTmp))
                                 {
 
                                 }
                                 else
                                 {
-                                    if (objZkeeperTo.SetUserTmpStr(fingetPrint.MachineNumber, fingetPrint.iwEnrollNumber, fingetPrint.FingerIndex, strTmp))
+                                    strTmp = fingetPrint.TmpData;
+                                }
+                                // The write variants are tried in order: string id with flag 1,
+                                // then integer id, then SSR string id.
+                                if (objZkeeperTo.SetUserTmpExStr(machineNumber, fingetPrint.StwEnrollNumber, fingetPrint.FingerIndex, 1, strTmp))
+                                {
+
+                                }
+                                else
+                                {
+                                    if (objZkeeperTo.SetUserTmpStr(machineNumber, fingetPrint.iwEnrollNumber, fingetPrint.FingerIndex, strTmp))
                                     {
 
                                     }
-                                    else if (objZkeeperTo.SSR_SetUserTmpStr(fingetPrint.MachineNumber, fingetPrint.StwEnrollNumber, fingetPrint.FingerIndex, strTmp))
+                                    else if (objZkeeperTo.SSR_SetUserTmpStr(machineNumber, fingetPrint.StwEnrollNumber, fingetPrint.FingerIndex, strTmp))
                                     {
 
                                     }
@@ -444,25 +451,30 @@ namespace MachineApp.Helper
 
                         }
 
-                        // A face is written only when the read found one, which means LengthFace
-                        // is greater than 0.
-                        if (userInfo.LengthFace > 0)
+                        // A face is written only when the read found one as a string template,
+                        // which means LengthFace is greater than 0 and FaceTmpData is set.
+                        if (userInfo.LengthFace > 0 && !string.IsNullOrEmpty(userInfo.FaceTmpData))
                         {
-                            if (objZkeeperTo.SetUserFaceStr(userInfo.MachineNumber, userInfo.EnrollNumber, userInfo.FaceIndex, userInfo.FaceTmpData, userInfo.LengthFace))
+                            if (objZkeeperTo.SetUserFaceStr(machineNumber, userInfo.EnrollNumber, userInfo.FaceIndex, userInfo.FaceTmpData, userInfo.LengthFace))
                             {
 
                             }
                         }
 
                     }
+                    else
+                    {
+                        objZkeeperTo.EnableDevice(machineNumber, true);
+                        return false;
+                    }
                     // RefreshData then has the terminal reload its data, and the device is enabled
                     // again afterwards.
-                    objZkeeperTo.BatchUpdate(userInfo.MachineNumber); //upload all the information to the device
+                    objZkeeperTo.BatchUpdate(machineNumber); //upload all the information to the device
 
-                    objZkeeperTo.RefreshData(userInfo.MachineNumber);
+                    objZkeeperTo.RefreshData(machineNumber);
 
                     
-                    objZkeeperTo.EnableDevice(userInfo.MachineNumber, true);
+                    objZkeeperTo.EnableDevice(machineNumber, true);
                     
 
                 }
