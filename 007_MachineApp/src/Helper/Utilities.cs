@@ -51,8 +51,7 @@ namespace MachineApp.Helper
         }
         /// <summary>
         /// Builds and sends one message to every configured recipient. Any failure, including a
-        /// null recipient list or an invalid address, is swallowed, so callers get no sign that
-        /// nothing was sent.
+        /// null recipient list or an invalid address, is written to the error log.
         /// </summary>
         public static void SendEmail(string masage, string subject)
         {
@@ -76,9 +75,9 @@ namespace MachineApp.Helper
                 smtp.DeliveryMethod = SmtpDeliveryMethod.Network;
                 smtp.Send(mail);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                DeviceHelper.CreateErrorFileAndWritError(ex, " SendEmail:  ");
             }
         }
     }
