@@ -24,7 +24,9 @@ namespace MachineApp
 
             AppConfiguration.SetConnectionString();
             Application.ApplicationExit += new EventHandler(Application_ApplicationExit);
-            Application.Run(new FrmMain());
+            FrmMain mainForm = new FrmMain();
+            timer.SynchronizingObject = mainForm;
+            Application.Run(mainForm);
         }
 
         private static void Application_ApplicationExit(object sender, EventArgs e)
@@ -37,7 +39,7 @@ namespace MachineApp
         }
 
         /// <summary>
-        /// Runs on a thread-pool thread, not the UI thread. A one-minute interval makes it fire
+        /// Runs on the UI thread through the timer's SynchronizingObject. A one-minute interval makes it fire
         /// once within the 00:00 minute, though timer drift could skip or double that minute.
         /// </summary>
         private static void CheckTimeAndRestart(object sender, ElapsedEventArgs e)
@@ -56,9 +58,8 @@ namespace MachineApp
 
                 // Restart the application
                 Application.Restart();
-                // Application.Restart starts the new instance and asks forms to close; Exit(0)
-                // then ends this process at once.
-                Environment.Exit(0); // Close the current instance
+                // Application.Restart closes the forms and starts the new instance; Application.Run
+                // then returns and this process ends normally.
             }
         }
 
