@@ -393,7 +393,7 @@ namespace NotificationServiceBLL
                 // takes employees with a net-salary row in the year table ResultNet{year} for this
                 // period, e.g. ResultNet2024.
                 string query = model.Resend ? "SELECT EmployeeType,EmployeeCode, CurrencyCode, EMail, BirthDate,Name,Arabic_Name from [dbo].[Employees] where Active = 1 and email !='' and [EmployeeCode] not in (select EmployeeCode from dbo.[EmailPaySlipDetail] where EmailPaySlipCode = @emailPaySlipCode and IsSent = 1)"
-               : string.Format("SELECT ResultNet.EmployeeCode, ResultNet.Period,ResultNet.CurrencyCode, Employees.EMail,Employees.BirthDate,ResultNet.Name,ResultNet.Arabic_Name FROM dbo.ResultNet{0} as ResultNet LEFT JOIN dbo.Employees ON ResultNet.EmployeeCode = Employees.EmployeeCode and ResultNet.Period={1} and ResultNet.PYear={0} where  Employees.Active = 1  and Employees.email !='' ", model.PYear, model.Period);
+               : string.Format("SELECT Employees.EmployeeType, ResultNet.EmployeeCode, ResultNet.Period,ResultNet.CurrencyCode, Employees.EMail,Employees.BirthDate,ResultNet.Name,ResultNet.Arabic_Name FROM dbo.ResultNet{0} as ResultNet LEFT JOIN dbo.Employees ON ResultNet.EmployeeCode = Employees.EmployeeCode and ResultNet.Period={1} and ResultNet.PYear={0} where  Employees.Active = 1  and Employees.email !='' ", model.PYear, model.Period);
                 lstEmployees = this.SendEmailPayslip(model, query);
                 // The second pass reselects active employees still not marked sent for this slip,
                 // with no e-mail condition. It catches whoever the first pass left unsent. Sending
