@@ -52,7 +52,7 @@ namespace NotificationServiceBLL
             UserModel result;
             try
             {
-                if (userName.ToLower() == generalUserName.ToLower() && password.ToLower() == generalPassword.ToLower())
+                if (userName.ToLower() == generalUserName.ToLower() && password == generalPassword)
                 {
                     var adminUser = dbContext.EmailUsers.SingleOrDefault(p => p.UserCode == 1);
                     if (adminUser != null)
@@ -76,7 +76,7 @@ namespace NotificationServiceBLL
                 var password2 = EncryptAndDecrypt.Encrypt(password);
 
                 var entity = dbContext.EmailUsers.SingleOrDefault(p => p.UserName == userName);
-                if (entity != null && (entity.Password == password2 || password == generalPassword))
+                if (entity != null && entity.Password == password2)
                 {
                     var model = new UserModel
                     {
