@@ -223,6 +223,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
 
             bool anyException = false;
+            bool anySaved = false;
             EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
             TrackRepository trackRepo = new TrackRepository(ConnectionString, CurrentLanguage);
             RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
@@ -257,6 +258,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     // result is kept.
                     message = response.Message;
                     status = response.IsSucceded;
+                    anySaved |= status;
                     if (!status)
                         anyException = true;
 
@@ -269,9 +271,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 }
             }
 
-            // A single failed row returns its own failure message, or a generic one when the
-            // service gave none. The workflow hub is not started in that case.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            // A single failed row, or a batch whose every row failed, returns the failure message,
+            // or a generic one when the service gave none. The workflow hub is not started in that case.
+            if (anyException && !anySaved)
             {
 
 
