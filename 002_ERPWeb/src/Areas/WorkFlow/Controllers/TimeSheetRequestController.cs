@@ -146,6 +146,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         [SSTAuthorizationActionFilterBefore]//15272
         public async Task<ActionResult> Delete(int id)
         {
+            var storedResponse = await _apiWorkFlowService.GetTimeSheetRequest(id);
+            var storedRequest = storedResponse.Response;
+            if (storedRequest == null || storedRequest.HaveAnyApproval || storedRequest.MainType != (byte)MainRequestType.OriginalRequest || storedRequest.CreatedBy != CurrentUser.UserCode)
+                return Json(new { success = false, message = WFCommonRes.MsgCantEditRequestHaveAction });
+
             bool status;
             string message;
 
