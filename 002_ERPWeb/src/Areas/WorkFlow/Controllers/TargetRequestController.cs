@@ -206,6 +206,15 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Delete(int id)
         {
+            WebApiResponse<ApiMasterRequestsModel> storedResponse = await _apiWorkFlowService.GetTargetRequest(id);
+            var storedRequest = storedResponse?.Response;
+            if (storedRequest == null || !((!storedRequest.HaveAnyApproval && storedRequest.MainType == 0) && (storedRequest.CreatedBy == CurrentUser.UserCode)))
+                return Json(new
+                {
+                    status = false,
+                    message = WFCommonRes.MsgCantEditRequestHaveAction
+                });
+
             var status = false;
             var message = string.Empty;
 
