@@ -121,6 +121,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         [HttpPostAttribute]
         public async Task<ActionResult> Delete(int id)
         {
+            var stored = (await _apiWorkFlowService.GetPrintBusinessCardRequest(key: id)).Response;
+            if (stored == null || stored.HaveAnyApproval || stored.MainType != (byte)MainRequestType.OriginalRequest || stored.CreatedBy != CurrentUser.UserCode)
+                return Json(new { status = false, message = WFCommonRes.MsgCantEditRequestHaveAction });
+
             bool status;
             string message;
             try
