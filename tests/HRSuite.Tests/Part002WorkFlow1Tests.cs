@@ -1,12 +1,16 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Web;
 using System.Web.Mvc;
+using Dapper;
 using ERPWeb.Areas.WorkFlow;
 using ERPWeb.Areas.WorkFlow.Controllers;
+using Models.Base;
 using Models.Common;
 using Models.SSTWebClients;
 using Models.WorkFlow;
@@ -46,6 +50,22 @@ namespace HRSuite.Tests
             string any = controller.GetFilterWfReport(new RequestSearch { RequestNotForEmployee = true }).ToString();
             Assert.DoesNotContain("DepartmentApproval", any);
             Assert.DoesNotContain("SecurityUserEmployee", any);
+        }
+
+        [Fact]
+        public void AWorkflowNoticeToTwoUsersIsStoredOnceForEachOnTheBranchDatabase()
+        {
+            const string branch = "Data Source=127.0.0.1,1433;Initial Catalog=SSTBranch;User ID=sa;Password=;MultipleActiveResultSets=true";
+            int request = 900000000 + new Random().Next(99999999);
+            var controller = Open(new WorkFlowBaseController(), User());
+            var template = new EmailTemplateModel { EmailTemplateTypeCode = 1, Subject = "Request " + request, Body = "Signed" };
+
+            Assert.True(controller.SendWorkFlowNotificationToUser(DateTime.Now, request, template, new List<int> { 1, 2 },
+                new SendEmailDataThread { ConnectionString = branch, CurrentLanguage = Languages.English, UserCode = 1 }));
+
+            using (var connection = new SqlConnection(branch))
+                Assert.Equal(new[] { 1, 2 }, connection.Query<int>("SELECT u.UserCode FROM Notification n INNER JOIN NotificationUser u ON u.NotificationCode = n.NotificationCode " +
+                    "WHERE n.EntityCode = @request ORDER BY u.UserCode", new { request }));
         }
 
         [Fact]
