@@ -92,6 +92,15 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void ATrackIsSavedOnlyWithTheAddOrEditTrackPrivilegeNotTheCheckOptionsOne()
+        {
+            var editor = User("http://127.0.0.1:1/", (int)WorkFlowPrivileges.ViewCheckTrackOptions, (int)WorkFlowPrivileges.EditTracks);
+            Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(Open(new TrackController(), editor).Save(new TrackModel { TrackId = 0 })).ViewName);
+            var adder = User("http://127.0.0.1:1/", (int)WorkFlowPrivileges.ViewCheckTrackOptions, (int)WorkFlowPrivileges.AddTracks);
+            Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(Open(new TrackController(), adder).Save(new TrackModel { TrackId = int.MaxValue })).ViewName);
+        }
+
+        [Fact]
         public void AskingWhetherASectionsEmployeesHaveTracksGoesToTheApi()
         {
             var prefix = LocalApi.FreePrefix();
