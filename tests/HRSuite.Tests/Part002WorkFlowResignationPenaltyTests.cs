@@ -109,6 +109,36 @@ namespace HRSuite.Tests
             Assert.Equal(1, Sql<int>("SELECT DisclaimerDepartmentApproval FROM WF_ResignationRequest WHERE ResignationRequestCode = @ResignationRequestCode", signature));
         }
 
+        /// <summary>Admin signs a resignation step on the signature screen, in the site's application domain.</summary>
+        public class ResignationSite : MarshalByRefObject
+        {
+            public string Sign(int signature, int request)
+            {
+                var data = ((JsonResult)Open(new ResignationRequestSignatureController()).Save(new ResignationRequestSignatureModel
+                    { ResignationRequestSignatureCode = signature, ResignationRequestCode = request, StepNumber = 1, Approved = (byte)Approvel.Approved, SignatureComment = "Agreed" })).Data;
+                return data.GetType().GetProperty("success").GetValue(data) + " " + data.GetType().GetProperty("responseText").GetValue(data);
+            }
+        }
+
+        [Fact]
+        public void AResignationStepOfAnotherUserSignedThroughTheScreenIsRefusedAndNotKept()
+        {
+            int employee = Hire();
+            int reason = Sql<int>("INSERT INTO ResignationReason (Name, Arabic_Name) OUTPUT INSERTED.ResignationReasonCode VALUES (@name, N'سبب')", new { name = "Reason " + employee });
+            Answer(true, Open(new ResignationRequestController()).Save(new ResignationRequestModel { EmployeeCode = employee, ResignationDate = DateTime.Today.AddDays(30),
+                PostingDate = DateTime.Today, ResignationReasonCode = reason, TrackCode = Track(employee, RequestType.ResignationRequest), DisclaimerDepartmentApproval = 0,
+                CreatedBy = 1, CreationDate = DateTime.Now, Notes = "Leaving" }));
+            int request = Sql<int>("SELECT ResignationRequestCode FROM WF_ResignationRequest WHERE EmployeeCode = @employee", new { employee });
+            int signature = Sql<int>("SELECT ResignationRequestSignatureCode FROM WF_ResignationRequestSignature WHERE ResignationRequestCode = @request", new { request });
+            // The step in its turn is user 2's, not admin's.
+            Sql<int>("UPDATE WF_ResignationRequestSignature SET UserCode = 2 WHERE ResignationRequestSignatureCode = @signature", new { signature });
+
+            string answer = null;
+            SiteDomain.Run<ResignationSite>("erpweb-resignation", site => answer = site.Sign(signature, request));
+            Assert.StartsWith("False", answer);
+            Assert.Equal(0, Sql<int>("SELECT COUNT(1) FROM WF_ResignationRequestSignature WHERE ResignationRequestSignatureCode = @signature AND (Approved <> 0 OR Turn <> 0)", new { signature }));
+        }
+
         [Fact]
         public void PenaltyIsSignedWithItsDiscountARefusalClosesTheNextAndTheRepeatCountsTheRest()
         {
