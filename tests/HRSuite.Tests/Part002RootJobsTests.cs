@@ -354,7 +354,7 @@ namespace HRSuite.Tests
         [Fact]
         public void SecurityGroupIsSavedEditedAndDeletedButNotTwiceOnALevelNorWithUsers()
         {
-            var privileges = P(CommonPrivileges.Security_SecurityGroup_Default, CommonPrivileges.Security_SecurityGroup_Delete);
+            var privileges = P(CommonPrivileges.Security_SecurityGroup_Add, CommonPrivileges.Security_SecurityGroup_Modify, CommonPrivileges.Security_SecurityGroup_Delete);
             int generalType = 100000 + new Random().Next(800000);
             Func<SecurityGroupModel> group = () => new SecurityGroupModel { Name = "Auditors " + Run, Arabic_Name = "المراجعون", SecurityLevel = 7, GeneralType = generalType };
             Assert.True(((AjaxResult<bool, string>)Assert.IsType<JsonResult>(Open(new SecurityGroupController(), privileges).Save(group())).Data).Result);
@@ -377,7 +377,7 @@ namespace HRSuite.Tests
         [Fact]
         public void GroupPrivilegesAreGivenAndTakenBack()
         {
-            var privileges = P(CommonPrivileges.Security_SecurityGroup_Default);
+            var privileges = P(CommonPrivileges.Security_SecurityGroup_Add);
             Assert.True(((AjaxResult<bool, string>)((JsonResult)Open(new SecurityGroupController(), privileges)
                 .Save(new SecurityGroupModel { Name = "Clerks " + Run, SecurityLevel = 3, GeneralType = 100000 + new Random().Next(800000) })).Data).Result);
             int group = Rows<SecurityGroupModel>(Open(new SecurityGroupController()).SecurityGroup_Read(All, new QuickSearchModel { IsQuickSearch = true, SrchQuickSearch = "Clerks " + Run }))
