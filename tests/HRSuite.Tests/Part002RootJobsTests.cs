@@ -404,7 +404,7 @@ namespace HRSuite.Tests
 
             var sections = new List<SecurityUserSectionModel> { new SecurityUserSectionModel { SectionCode = "1", IsSelected = true } };
             var employees = new List<SecurityUserEmployeeModel> { new SecurityUserEmployeeModel { EmployeeCode = 1, IsSelected = true, FullOption = true } };
-            Assert.Equal(true, Field(Open(new SecuritySectionController()).SaveUserSections(sections, employees, code, null, 1), "result"));
+            Assert.Equal(true, Field(Open(new SecuritySectionController(), 1028).SaveUserSections(sections, employees, code, null, 1), "result"));
             Assert.True(Rows<SecurityUserSectionModel>(Open(new SecuritySectionController(), 1229).SecuritySection_Read(All, code, null, null, 1)).Single(s => s.SectionCode == "1").IsSelected);
             Assert.True(Rows<SecurityUserEmployeeModel>(Open(new SecuritySectionController()).SecurityEmployee_Read(All, code, sections, 1)).Single(e => e.EmployeeCode == 1).FullOption);
 
