@@ -408,7 +408,7 @@ namespace HRSuite.Tests
             Assert.True(Rows<SecurityUserSectionModel>(Open(new SecuritySectionController(), 1229).SecuritySection_Read(All, code, null, null, 1)).Single(s => s.SectionCode == "1").IsSelected);
             Assert.True(Rows<SecurityUserEmployeeModel>(Open(new SecuritySectionController()).SecurityEmployee_Read(All, code, sections, 1)).Single(e => e.EmployeeCode == 1).FullOption);
 
-            Assert.True(Pair(Open(new PaySlipPrivilegeController()).Save(code, 3, new List<PaySlipPrivilegeLevelsModel> { new PaySlipPrivilegeLevelsModel { LevelCode = 2 } })).Item1);
+            Assert.True(Pair(Open(new PaySlipPrivilegeController(), 15305).Save(code, 3, new List<PaySlipPrivilegeLevelsModel> { new PaySlipPrivilegeLevelsModel { LevelCode = 2 } })).Item1);
             var paySlips = (Tuple<int, List<byte>>)Assert.IsType<JsonResult>(Open(new PaySlipPrivilegeController()).GetPaySlipPrivilegeSelect(code)).Data;
             Assert.Equal(3, paySlips.Item1);
             Assert.Equal(new byte[] { 2 }, paySlips.Item2);
