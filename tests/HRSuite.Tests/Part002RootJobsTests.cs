@@ -475,13 +475,13 @@ namespace HRSuite.Tests
             var columns = (List<SqlInterfaceTabelNameModel>)Assert.IsType<JsonResult>(Open(new SqlInterfaceController()).GetColumName("News")).Data;
             Assert.Equal("NewsCode", columns.First().Name);
 
-            var data = Assert.IsType<PartialViewResult>(Open(new SqlInterfaceController()).RunQuary("SELECT UserName FROM SecurityUser WHERE SecurityUserCode = 1"));
+            var data = Assert.IsType<PartialViewResult>(Open(new SqlInterfaceController(), P(CommonPrivileges.PvSqlInterface)).RunQuary("SELECT UserName FROM SecurityUser WHERE SecurityUserCode = 1"));
             Assert.Equal("_Data", data.ViewName);
             Assert.Equal("admin", ((System.Data.DataTable)data.Model).Rows[0]["UserName"]);
 
             foreach (var everyRow in new[] { "UPDATE News SET Title = N'x'", "delete from News where NewsCode=NewsCode" })
             {
-                var refused = Assert.IsType<PartialViewResult>(Open(new SqlInterfaceController()).RunQuary(everyRow));
+                var refused = Assert.IsType<PartialViewResult>(Open(new SqlInterfaceController(), P(CommonPrivileges.PvSqlInterface)).RunQuary(everyRow));
                 Assert.Equal("_Error", refused.ViewName);
                 Assert.Equal(SqlInterfaceRes.MsgCantRunUpdateQueryWithoutWhere, refused.Model);
             }
