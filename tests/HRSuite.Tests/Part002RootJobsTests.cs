@@ -173,7 +173,7 @@ namespace HRSuite.Tests
             Assert.Equal(true, Field(Open(new EmployeeCandidacyController(), P(CommonPrivileges.EditEmployeeCandidacy)).Save(candidacy()), "Status"));
             Assert.Equal(VotingCandidateRes.ThisEmployeeHaveCandidacyThisMonth, Field(Open(new EmployeeCandidacyController(), P(CommonPrivileges.EditEmployeeCandidacy)).Save(candidacy()), "Message"));
 
-            var secondVote = Open(new VoteSettingController(), P(CommonPrivileges.EditVoteSetting)).Save(new VoteSettingModel
+            var secondVote = Open(new VoteSettingController(), P(CommonPrivileges.AddVoteSetting)).Save(new VoteSettingModel
                 { CandidacySetupCode = round.Item1, Year = round.Item2 + 1, Month = 1, VoteStartDate = DateTime.Today, VoteEndDate = DateTime.Today });
             Assert.Equal(VotingCandidateRes.MsgDuplicateVoteSetting, Field(secondVote, "msg"));
 
@@ -197,7 +197,7 @@ namespace HRSuite.Tests
                 { CandidacyTypeCode = type, AnnualMonthly = 2, Year = year, FromDate = DateTime.Today.AddDays(-1), ToDate = DateTime.Today.AddDays(30) }), "Success"));
             int setup = Rows<CandidacySetupModel>(Open(new CandidacySetupController()).CandidacySetup_Read(All)).Single(s => s.CandidacyTypeCode == type).CandidacySetupCode.Value;
 
-            Assert.Equal(true, Field(Open(new VoteSettingController(), P(CommonPrivileges.EditVoteSetting)).Save(new VoteSettingModel
+            Assert.Equal(true, Field(Open(new VoteSettingController(), P(CommonPrivileges.AddVoteSetting)).Save(new VoteSettingModel
                 { CandidacySetupCode = setup, Year = year, Month = 1, VoteStartDate = DateTime.Today.AddDays(-1), VoteEndDate = DateTime.Today.AddDays(1) }), "success"));
             Assert.Equal(year, Rows<VoteSettingModel>(Open(new VoteSettingController()).VoteSetting_Read(All, setup)).Single().Year);
             return Tuple.Create(setup, year);
