@@ -60,7 +60,7 @@ namespace HRSuite.Tests
         [Fact]
         public void RandomPasswordNeedsAUserNameAndAValidEmail()
         {
-            var controller = InRequest(new SecurityUserController(), User());
+            var controller = InRequest(new SecurityUserController(), User((int)CommonPrivileges.SecurityUserEdit));
 
             Assert.Equal(ValidationMessageRes.MsgUserNameRequired, MessageOf(controller.SaveRestPasswordRandom("", "a@b.c")));
             Assert.Equal(ValidationMessageRes.MsgEmailRequired, MessageOf(controller.SaveRestPasswordRandom("hr", null)));
