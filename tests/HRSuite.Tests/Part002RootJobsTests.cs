@@ -351,6 +351,16 @@ namespace HRSuite.Tests
             Assert.Equal(true, Field(Open(new OrientationController(), P(CommonPrivileges.DeleteOrientation)).Delete(orientation.OrientationCode.Value), "success"));
             Assert.DoesNotContain(Rows<OrientationModel>(Open(new OrientationController()).Orientation_Read(All)), o => o.OrientationCode == orientation.OrientationCode);
         }
+
+        [Fact]
+        public void OrientationWithTwoFilesOfOneNameIsRefusedAndNotStored()
+        {
+            var files = new List<OrientationFileModel> { new OrientationFileModel { FileName = "guide.pdf" }, new OrientationFileModel { FileName = "guide.pdf" } };
+            var refused = Open(new OrientationController(), 1283).Save(new OrientationModel { Name = "Guide " + Run, Arabic_Name = "دليل", DisplayFromHiringDate = DateTime.Today,
+                CreatedBy = 1, CreationDate = DateTime.Now, OrientationFiles = files });
+            Assert.Equal(ValidationMessageRes.MsgDuplicateFileName, Field(refused, "message"));
+            Assert.DoesNotContain(Rows<OrientationModel>(Open(new OrientationController()).Orientation_Read(All)), o => o.Name == "Guide " + Run);
+        }
         [Fact]
         public void SecurityGroupIsSavedEditedAndDeletedButNotTwiceOnALevelNorWithUsers()
         {
