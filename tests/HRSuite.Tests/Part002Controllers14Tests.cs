@@ -58,6 +58,14 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void RandomPasswordIsResetAndMailedOnlyByAUserEditor()
+        {
+            var lister = User((int)CommonPrivileges.SecurityUserList);
+
+            Assert.Equal(UnAuthorized, ((ViewResult)InRequest(new SecurityUserController(), lister).SaveRestPasswordRandom("hr", "hr@example.com")).ViewName);
+        }
+
+        [Fact]
         public void RandomPasswordNeedsAUserNameAndAValidEmail()
         {
             var controller = InRequest(new SecurityUserController(), User((int)CommonPrivileges.SecurityUserEdit));
