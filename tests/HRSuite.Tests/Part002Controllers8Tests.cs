@@ -63,6 +63,14 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void SqlInterfaceRunsNoQueryForAUserWithoutItsPrivilege()
+        {
+            var result = (ViewResult)InRequest(new SqlInterfaceController(), User()).RunQuary("SELECT UserName FROM SecurityUser");
+
+            Assert.Equal(UnAuthorized, result.ViewName);
+        }
+
+        [Fact]
         public void SqlInterfaceRefusesAnUpdateOrDeleteWithoutARealCondition()
         {
             var controller = InRequest(new SqlInterfaceController(), User((int)CommonPrivileges.PvSqlInterface));
