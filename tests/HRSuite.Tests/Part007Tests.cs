@@ -133,6 +133,31 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void TargetUserListKeepsUsersWithALetterInTheirId()
+        {
+            Device("10.0.0.14", "user|1401|Ahmed|12|0|True|55501", "user|A1402|Sara|34|0|True|55502");
+            var target = new zkemkeeper.CZKEM();
+            Assert.True(target.Connect_Net("10.0.0.14", 4370));
+
+            var users = TransferFingerprintFuncation.GetAllUserInfoTO(2, target);
+
+            Assert.Equal(new[] { "1401|1401", "A1402|0" }, users.Select(u => u.EnrollNumber + "|" + u.EnrollNumberInt).ToArray());
+        }
+
+        [Fact]
+        public void ClosingMailThatCannotBeSentIsLoggedAndTheCloseGoesOn()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            string closedPort = ((IPEndPoint)probe.LocalEndpoint).Port.ToString();
+            probe.Stop();
+
+            var logged = AttendanceDb.MachineApp(p => p.CloseStep(), "PortNumber", closedPort);
+
+            Assert.Contains(" SendEmail:", logged);
+        }
+
+        [Fact]
         public void PullWritesTodaysPunchesOnceAndASecondPullAddsNone()
         {
             string yesterday = DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd");
@@ -379,6 +404,20 @@ namespace HRSuite.Tests
             Application.Idle += idle;
             AppDomain.CurrentDomain.ExecuteAssembly(typeof(FrmMain).Assembly.Location);
             return failure == null ? history : throw new InvalidOperationException("the screen failed", failure);
+        }
+
+        /// <summary>
+        /// What the program runs when it closes or restarts (its ApplicationExit handler, the closing mail): what it added
+        /// to its error log meanwhile.
+        /// </summary>
+        public string CloseStep()
+        {
+            string log = AppDomain.CurrentDomain.BaseDirectory + @"\Error\Error" + DeviceHelper.GetIPAddress() + ".txt";
+            string before = File.Exists(log) ? File.ReadAllText(log) : string.Empty;
+            typeof(FrmMain).Assembly.GetType("MachineApp.Program").GetMethod("Application_ApplicationExit", BindingFlags.Static | BindingFlags.NonPublic)
+                .Invoke(null, new object[] { null, EventArgs.Empty });
+            string after = File.Exists(log) ? File.ReadAllText(log) : string.Empty;
+            return after.Substring(before.Length);
         }
 
         /// <summary>
