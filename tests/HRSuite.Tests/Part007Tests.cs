@@ -9,6 +9,7 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using BioMetrixCore;
@@ -155,6 +156,35 @@ namespace HRSuite.Tests
             var logged = AttendanceDb.MachineApp(p => p.CloseStep(), "PortNumber", closedPort);
 
             Assert.Contains(" SendEmail:", logged);
+        }
+
+        [Fact]
+        public void SupremaDayQueryAsksForTodayInGregorianDatesUnderTheSaudiCulture()
+        {
+            var prefix = LocalApi.FreePrefix();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(prefix);
+                listener.Start();
+                var server = Task.Run(() =>
+                {
+                    var login = listener.GetContext();
+                    login.Response.AddHeader("bs-session-id", "s5401");
+                    login.Response.Close();
+                    var search = listener.GetContext();
+                    string body = new StreamReader(search.Request.InputStream).ReadToEnd();
+                    var answer = Encoding.UTF8.GetBytes("{\"EventCollection\":{\"rows\":[]}}");
+                    search.Response.OutputStream.Write(answer, 0, answer.Length);
+                    search.Response.Close();
+                    return body;
+                });
+
+                bool done = AttendanceDb.MachineApp(p => p.SupremaToday(prefix.TrimEnd('/'), "ar-SA"));
+
+                Assert.True(done);
+                string day = DateTime.UtcNow.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
+                Assert.Contains("\"values\":[\"" + day + "T00:00:00Z\",\"" + day + "T23:59:59Z\"]", server.Result);
+            }
         }
 
         [Fact]
@@ -404,6 +434,15 @@ namespace HRSuite.Tests
             Application.Idle += idle;
             AppDomain.CurrentDomain.ExecuteAssembly(typeof(FrmMain).Assembly.Location);
             return failure == null ? history : throw new InvalidOperationException("the screen failed", failure);
+        }
+
+        /// <summary>The day's events asked of a Suprema server (BioStar API at the address) by a program running under the culture.</summary>
+        public bool SupremaToday(string address, string culture)
+        {
+            System.Globalization.CultureInfo.DefaultThreadCurrentCulture = new System.Globalization.CultureInfo(culture);
+            Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo(culture);
+            var machine = new MachineDataModel { PathUrlSolutionMachine = address, UserNameSolution = "admin", PasswordSolution = "secret", SerialDevice = "5401", DeviceMachine = 2 };
+            return new SupremaincApi().GetDataAttendanceTodaySupremainc(machine).Result.IsDone;
         }
 
         /// <summary>
