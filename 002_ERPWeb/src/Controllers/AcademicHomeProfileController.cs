@@ -127,7 +127,7 @@ namespace ERPWeb.Controllers
 
         public async Task<ActionResult> PublicationGraid(int id, int? employeeCode)
         {
-            if (!CheckAuthorization((int)EnumSecPriv.SecurityPrivilegeIDs.AcademicResearchProfileType)) return View(UnAuthorized);
+            if (!CheckAuthorization((int)EnumSecPriv.SecurityPrivilegeIDs.AcademicPublicationTypes)) return View(UnAuthorized);
 
             if (employeeCode == null) employeeCode = CurrentUser.EmployeeCode ?? 0;
             ViewBag.PublicationTypeCode = id;
