@@ -143,7 +143,8 @@ namespace ERPWeb.Controllers
 
                         if (rebootWorkflowDatatRepository.OperationResult > 0)
                         {
-                            folderToDelete.Add(Server.MapPath(ERPWeb.Helper.CommonHelper.SelectedBranch.WorkFlowFolder ?? ""));
+                            if (!string.IsNullOrWhiteSpace(ERPWeb.Helper.CommonHelper.SelectedBranch.WorkFlowFolder))
+                                folderToDelete.Add(Server.MapPath(ERPWeb.Helper.CommonHelper.SelectedBranch.WorkFlowFolder));
 
                             foreach (var folderpath in folderToDelete)
                             {
@@ -168,7 +169,8 @@ namespace ERPWeb.Controllers
                         var appraisalDeleted = _DeleteAppraisalDomainService.DeleteAllAppraisal();
                         if (appraisalDeleted > 0)
                         {
-                            folderToDelete.Add(Server.MapPath(ERPWeb.Helper.CommonHelper.SelectedBranch.AppraisalFolder ?? ""));
+                            if (!string.IsNullOrWhiteSpace(ERPWeb.Helper.CommonHelper.SelectedBranch.AppraisalFolder))
+                                folderToDelete.Add(Server.MapPath(ERPWeb.Helper.CommonHelper.SelectedBranch.AppraisalFolder));
                             foreach (var folderpath in folderToDelete)
                             {
                                 if (Directory.Exists(folderpath.ToString()))
