@@ -67,7 +67,7 @@ namespace HRSuite.Tests
             Assert.Equal(false, Json(result, "Success"));
             Assert.Contains("Name is required", (string)Json(result, "Msg"));
 
-            var candidacy = Open(new EmployeeCandidacyController(), (int)CommonPrivileges.EditEmployeeCandidacy);
+            var candidacy = Open(new EmployeeCandidacyController(), (int)CommonPrivileges.AddEmployeeCandidacy);
             candidacy.ModelState.AddModelError("EmpCode", "Employee is required");
             result = candidacy.Save(new EmployeeCandidacyModel());
             Assert.Equal(false, Json(result, "Status"));

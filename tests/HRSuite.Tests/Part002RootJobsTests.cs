@@ -138,8 +138,8 @@ namespace HRSuite.Tests
 
             var candidacy = new EmployeeCandidacyModel { CandidacySetupCode = round.Item1, SectionCode = "1", EmpCode = "1", Notes = "best of the month",
                 CandidacyQualities = new List<EmployeeCandidacyQualityModel> { new EmployeeCandidacyQualityModel { QualityStandardCode = quality.QualityStandardCode.Value, CompetencyType = 2 } } };
-            Assert.Equal(true, Field(Open(new EmployeeCandidacyController(), P(CommonPrivileges.EditEmployeeCandidacy)).Save(candidacy), "Status"));
-            var candidate = Rows<EmployeeCandidacyModel>(Open(new EmployeeCandidacyController()).EmployeeCandidacy_Read(All, round.Item1, null)).Single();
+            Assert.Equal(true, Field(Open(new EmployeeCandidacyController(), P(CommonPrivileges.AddEmployeeCandidacy)).Save(candidacy), "Status"));
+            var candidate = Rows<EmployeeCandidacyModel>(Open(new EmployeeCandidacyController(), P(CommonPrivileges.ViewEmployeeCandidacy)).EmployeeCandidacy_Read(All, round.Item1, null)).Single();
             Assert.Equal("Administrator", candidate.EmployeeName);
             Assert.Equal("Administration", candidate.SectionName);
             Assert.Equal(2, Rows<EmployeeCandidacyQualityModel>(Open(new EmployeeCandidacyController()).gridCandidacyQuality_Read(All, candidate.EmployeeCandidacyID))
@@ -170,14 +170,14 @@ namespace HRSuite.Tests
             Assert.Equal(CandidacySetupRes.MsgYearAndCandidacyTypeAreExistInOtherCandidacySetup, Field(overlapping, "Msg"));
 
             Func<EmployeeCandidacyModel> candidacy = () => new EmployeeCandidacyModel { CandidacySetupCode = round.Item1, SectionCode = "1", EmpCode = "1" };
-            Assert.Equal(true, Field(Open(new EmployeeCandidacyController(), P(CommonPrivileges.EditEmployeeCandidacy)).Save(candidacy()), "Status"));
-            Assert.Equal(VotingCandidateRes.ThisEmployeeHaveCandidacyThisMonth, Field(Open(new EmployeeCandidacyController(), P(CommonPrivileges.EditEmployeeCandidacy)).Save(candidacy()), "Message"));
+            Assert.Equal(true, Field(Open(new EmployeeCandidacyController(), P(CommonPrivileges.AddEmployeeCandidacy)).Save(candidacy()), "Status"));
+            Assert.Equal(VotingCandidateRes.ThisEmployeeHaveCandidacyThisMonth, Field(Open(new EmployeeCandidacyController(), P(CommonPrivileges.AddEmployeeCandidacy)).Save(candidacy()), "Message"));
 
             var secondVote = Open(new VoteSettingController(), P(CommonPrivileges.AddVoteSetting)).Save(new VoteSettingModel
                 { CandidacySetupCode = round.Item1, Year = round.Item2 + 1, Month = 1, VoteStartDate = DateTime.Today, VoteEndDate = DateTime.Today });
             Assert.Equal(VotingCandidateRes.MsgDuplicateVoteSetting, Field(secondVote, "msg"));
 
-            var candidate = Rows<EmployeeCandidacyModel>(Open(new EmployeeCandidacyController()).EmployeeCandidacy_Read(All, round.Item1, "1")).Single();
+            var candidate = Rows<EmployeeCandidacyModel>(Open(new EmployeeCandidacyController(), P(CommonPrivileges.ViewEmployeeCandidacy)).EmployeeCandidacy_Read(All, round.Item1, "1")).Single();
             Assert.Equal(true, Field(Open(new EmployeeCandidacyController(), P(CommonPrivileges.DeleteEmployeeCandidacy)).Delete(candidate.EmployeeCandidacyID.Value), "Status"));
         }
 
@@ -256,13 +256,13 @@ namespace HRSuite.Tests
         [Fact]
         public void LabelIsRenamed()
         {
-            var label = Rows<LabelsNameModel>(Open(new LabelsNameController()).LabelsName_Read(All)).Single(l => l.LabelKey == "GeneralType");
+            var label = Rows<LabelsNameModel>(Open(new LabelsNameController(), (int)Privileges.LabelsName).LabelsName_Read(All)).Single(l => l.LabelKey == "GeneralType");
             string name = label.Name;
             label.Name = "Staff kind " + Run;
-            Assert.Equal(true, Field(Open(new LabelsNameController()).Save(label), "result"));
-            Assert.Equal("Staff kind " + Run, Rows<LabelsNameModel>(Open(new LabelsNameController()).LabelsName_Read(All)).Single(l => l.LabelKey == "GeneralType").Name);
+            Assert.Equal(true, Field(Open(new LabelsNameController(), (int)Privileges.LabelsName).Save(label), "result"));
+            Assert.Equal("Staff kind " + Run, Rows<LabelsNameModel>(Open(new LabelsNameController(), (int)Privileges.LabelsName).LabelsName_Read(All)).Single(l => l.LabelKey == "GeneralType").Name);
             label.Name = name;
-            Assert.Equal(true, Field(Open(new LabelsNameController()).Save(label), "result"));
+            Assert.Equal(true, Field(Open(new LabelsNameController(), (int)Privileges.LabelsName).Save(label), "result"));
         }
         [Fact]
         public void PushNotificationTemplateIsSavedAndEdited()
@@ -506,7 +506,7 @@ namespace HRSuite.Tests
             var charts = (Models.Dashboard.DashboardCategoryModel)Assert.IsType<PartialViewResult>(Open(() => new GeneralDashboardController(), 1380).DetailsCharts(staff.DashboardCategoryCode, 1, 2026, 1)).Model;
             Assert.Equal(staff.Charts.Count, charts.Charts.Count);
             int locations = new BLL.Common.LocationRepository(Branch, Languages.English).GetLocationsWithCodes().Count;
-            Assert.Equal(locations.ToString("n0"), Assert.IsType<PartialViewResult>(Open(() => new GeneralDashboardController()).GetLocationsCount()).Model);
+            Assert.Equal(locations.ToString("n0"), Assert.IsType<PartialViewResult>(Open(() => new GeneralDashboardController(), 1380).GetLocationsCount()).Model);
         }
 
         [Fact]
@@ -519,11 +519,11 @@ namespace HRSuite.Tests
                 new System.Data.SqlClient.SqlCommand("INSERT INTO Basis (BandCode, Name, Arabic_Name) VALUES (" + band + ", N'Housing', N'السكن')", connection).ExecuteNonQuery();
             }
             Assert.Equal(true, Field(Open(new BandSalaryConfigurationController(), 19002).Save(new List<BasisModel> { new BasisModel { BandCode = band, SystemEffect = true } }), "result"));
-            Assert.Contains(Rows<BasisModel>(Open(new BandSalaryConfigurationController()).BandSalaryConfiguration_Read(All, 1)), b => b.BandCode == band && b.Name == "Housing");
+            Assert.Contains(Rows<BasisModel>(Open(new BandSalaryConfigurationController(), 19001).BandSalaryConfiguration_Read(All, 1)), b => b.BandCode == band && b.Name == "Housing");
 
             string mail = "admin" + Run + "@hrsuite.local";
             Assert.Equal(true, Field(Open(new EmailController(), P(CommonPrivileges.PvEditEmail)).Edit(new List<int> { 1 }, mail), "isSuccess"));
-            Assert.Equal(mail, Rows<Models.Personal.EmployeeEmailModel>(Open(new EmailController()).Email_Read(All, "1")).Single(e => e.EmployeeCode == 1).Email);
+            Assert.Equal(mail, Rows<Models.Personal.EmployeeEmailModel>(Open(new EmailController(), P(CommonPrivileges.PvViewEmail)).Email_Read(All, "1")).Single(e => e.EmployeeCode == 1).Email);
             Open(new EmailController(), P(CommonPrivileges.PvEditEmail)).Edit(new List<int> { 1 }, null);
         }
         [Fact]
