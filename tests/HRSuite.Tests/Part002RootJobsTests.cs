@@ -540,5 +540,36 @@ namespace HRSuite.Tests
             Assert.Equal(true, Field(Open(screen).Delete(added).Result, "success"));
             Assert.DoesNotContain(added, codes());
         }
+
+        [Fact]
+        public void AuthorityIsChangedOnlyToOneTheUserHolds()
+        {
+            int user = NewUser("head" + Run), held, other;
+            using (var connection = new System.Data.SqlClient.SqlConnection(Branch))
+            {
+                connection.Open();
+                Func<string, int> authority = name =>
+                {
+                    var command = new System.Data.SqlClient.SqlCommand("INSERT INTO Authority (Name, Arabic_Name, LocationCode, AuthorityKind) " +
+                        "VALUES (@name, N'جهة', 1, 3); SELECT CAST(SCOPE_IDENTITY() AS int)", connection);
+                    command.Parameters.AddWithValue("@name", name);
+                    return (int)command.ExecuteScalar();
+                };
+                held = authority("Payroll " + Run);
+                other = authority("Audit " + Run);
+                var grant = new System.Data.SqlClient.SqlCommand("INSERT INTO SecurityUserAuthority (SecurityUserCode, AuthorityCode) VALUES (@user, @authority)", connection);
+                grant.Parameters.AddWithValue("@user", user);
+                grant.Parameters.AddWithValue("@authority", held);
+                grant.ExecuteNonQuery();
+            }
+            Func<LoggedUser> signedIn = () => (LoggedUser)HttpContext.Current.Session["LoggedUser"];
+            Func<HomeController> home = () => { var controller = Open(new HomeController()); signedIn().UserCode = user; return controller; };
+
+            home().ChangeAuthority(held);
+            Assert.Equal(held, signedIn().UserAuthorityCode);
+
+            home().ChangeAuthority(other);
+            Assert.Equal(0, signedIn().UserAuthorityCode);
+        }
     }
 }
