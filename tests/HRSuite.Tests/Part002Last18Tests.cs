@@ -60,5 +60,26 @@ namespace HRSuite.Tests
                 Assert.Equal(new int?[] { 3, 4 }, new[] { types[0].AwardTypeCode, types[1].AwardTypeCode });
             }
         }
+
+        [Fact]
+        public void PublicationTypesOpenForAUserHoldingOnlyThePublicationTypesPrivilege()
+        {
+            var prefix = LocalApi.FreePrefix();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(prefix);
+                listener.Start();
+                var served = LocalApi.ServeOnce(listener, 200, "[{\"PublicationTypeCode\":5}]");
+
+                var user = new LoggedUser { UserCode = 7, UserPrivileges = new List<int> { (int)Models.Base.EnumSecPriv.SecurityPrivilegeIDs.AcademicPublicationTypes } };
+                user.Client = new ClientModel();
+                user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.PsyPortal, ApiUrl = prefix, IsActive = true });
+                var result = Assert.IsType<PartialViewResult>(Open(user).PublicationTypes().Result);
+
+                Assert.Equal("GET /AcademicPublicationType", served.Result.Method + " " + served.Result.Path);
+                Assert.Equal("_PublicationTypes", result.ViewName);
+                Assert.Equal(5, Assert.Single(Assert.IsAssignableFrom<IList<AcademicPublicationTypeModel>>(result.Model)).PublicationTypeCode);
+            }
+        }
     }
 }
