@@ -59,6 +59,13 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void VacationBalanceOfAnEmployeeNotTheUsersIsRefused()
+        {
+            var result = (JsonResult)InRequest(User((int)SecurityPermissions.ShowMyVacation)).GetEmployeeVacationBalanceByCode(99);
+            Assert.Equal(ValidationMessageRes.MsgUnauthorizedAccess, result.Data);
+        }
+
+        [Fact]
         public void PaySlipsAreNotSentWhileTheUsersMailIsOffAndAFailedReadGivesTheGeneralError()
         {
             Assert.Equal(MyProfileRes.MsgCantSendEmailSendMailIsOFF, MessageOf(InRequest(User()).SendSalaryNotification(2026, 11)));
