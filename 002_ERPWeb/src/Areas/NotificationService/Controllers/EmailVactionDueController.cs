@@ -201,8 +201,15 @@ namespace ERPWeb.Areas.NotificationService.Controllers
                     CrystalReportThreadModel threadModel = CommonFunctions.GetCrystalReportThreadData();
                     Thread thread = new Thread(delegate ()
                     {
-                        repository.SendVactionDue(model, threadModel);
-                        HttpContext.Cache["VactionDue_" + sessionId] = "1";
+                        try
+                        {
+                            repository.SendVactionDue(model, threadModel);
+                            HttpContext.Cache["VactionDue_" + sessionId] = "1";
+                        }
+                        catch (Exception)
+                        {
+                            HttpContext.Cache.Remove("VactionDue_" + sessionId);
+                        }
                     });
                     thread.IsBackground = true;
                     thread.Start();
