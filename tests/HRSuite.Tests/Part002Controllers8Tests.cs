@@ -133,5 +133,27 @@ namespace HRSuite.Tests
             Assert.False(users["9_s1"].Status);
             Assert.True(users["9_s2"].Status);
         }
+
+        [Fact]
+        public void OfflineMarkSignsOutOnlyTheSessionItNames()
+        {
+            // The user (7) has two sessions: s1, marked offline on the online users screen, and this request's own (h8).
+            var controller = InRequest(new UsersOnlineController(), User());
+            controller.ControllerContext.RouteData.Values["controller"] = "UsersOnline";
+            ERPWeb.Helper.OnlineUsersHelper.SetOnlineUsers(new Dictionary<string, OnlineUsersModel>
+            {
+                { "7_s1", new OnlineUsersModel { SecurityUserCode = 7, UserSessionID = "s1", Status = false } },
+                { "7_h8", new OnlineUsersModel { SecurityUserCode = 7, UserSessionID = "h8", Status = true } }
+            });
+            var action = new ReflectedActionDescriptor(typeof(UsersOnlineController).GetMethod("Index"), "Index", new ReflectedControllerDescriptor(typeof(UsersOnlineController)));
+
+            new ERPWeb.OnlineUsersFilter().OnActionExecuting(new ActionExecutingContext(controller.ControllerContext, action, new Dictionary<string, object>()));
+
+            // This session goes on; the offline mark stays for session s1's own next request.
+            Assert.Null(HttpContext.Current.Response.RedirectLocation);
+            var users = ERPWeb.Helper.OnlineUsersHelper.GetOnlineUsers();
+            Assert.False(users["7_s1"].Status);
+            Assert.True(users["7_h8"].Status);
+        }
     }
 }
