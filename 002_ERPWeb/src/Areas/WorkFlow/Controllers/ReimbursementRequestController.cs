@@ -224,6 +224,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         [SSTAuthorizationActionFilterBefore]
         public async Task<ActionResult> Cancel(int id)
         {
+            if (!(CheckAuthorization(15199))) return View(UnAuthorized);
             string message = string.Empty;
 
             DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
@@ -233,6 +234,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 //get old request
                 var getrequestByIdresponse = await _apiWFService.GetReimbursementRequest(id);
                 ApiMasterRequestsModel model = getrequestByIdresponse.Response;
+                if (model == null || model.CreatedBy != CurrentUser.UserCode) return View(UnAuthorized);
 
                 ApiMasterRequestsModel ReimbursementRequest = new();
 
