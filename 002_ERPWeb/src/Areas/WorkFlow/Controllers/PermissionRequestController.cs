@@ -57,6 +57,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         public ActionResult Details(long id)
         {
+            if (!CheckAuthorization((int)WorkFlowPrivileges.TimePermissionRequestList))
+                return View("Security/UnAuthorized");
             PermissionRequestRepository permissionRequestRepository = new PermissionRequestRepository(ConnectionString, CurrentLanguage);
             var model = permissionRequestRepository.GetDetailsById(id);
             EmployeeRepository employeeRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
@@ -385,7 +387,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                 PermissionRequestModel newEntity = temp.GetByIdForLog(permissionRequest.PermissionRequestId.GetValueOrDefault());
                                 lstNewEntity.Add(newEntity);
                             }
-                            newPermissions.Add(permissionRequest);
+                            newPermissions.Add(new PermissionRequestRepository(ConnectionString, CurrentLanguage).GetById(permissionRequest.PermissionRequestId.GetValueOrDefault()));
                         }
                     }
                     if (result)
