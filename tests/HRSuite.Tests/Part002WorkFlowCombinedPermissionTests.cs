@@ -124,6 +124,37 @@ namespace HRSuite.Tests
             Assert.Equal(0, Sql<int>("SELECT COUNT(1) FROM WF_PermissionRequestSignature s WHERE NOT EXISTS (SELECT 1 FROM WF_PermissionRequest r WHERE r.PermissionRequestId = s.PermissionRequestId)"));
         }
 
+        /// <summary>
+        /// A request filed for two employees at once while the permission type sends mobile notices: each employee's request is
+        /// saved on his own track, and the save answers success (the notices, sent to users with a mobile token, go to none here).
+        /// The save builds its notices' signature link, so it runs in an application domain rooted at the site.
+        /// </summary>
+        [Fact]
+        public void PermissionIsFiledForTwoEmployeesAtOnceWithMobileNoticesOn() =>
+            SiteDomain.Run("erpweb-wftime", typeof(Part002WorkFlowCombinedPermissionTests), nameof(PermissionIsFiledForTwoEmployeesAtOnceWithMobileNoticesOnInSite));
+
+        private static void PermissionIsFiledForTwoEmployeesAtOnceWithMobileNoticesOnInSite()
+        {
+            var (first, firstTrack, type) = Hire();
+            var (second, secondTrack, _) = Hire();
+            Sql<int>("INSERT INTO WF_EmployeeTrack (EmployeeCode, RequestTypeId, TrackId) VALUES (@first, 2, @firstTrack), (@second, 2, @secondTrack)",
+                new { first, firstTrack, second, secondTrack });
+            bool mobile = Sql<bool>("SELECT IsMobile FROM WF_RequestType WHERE RequestTypeId = 2");
+            Sql<int>("UPDATE WF_RequestType SET IsMobile = 1 WHERE RequestTypeId = 2");
+            try
+            {
+                var request = Request(first, firstTrack, type, 9, 60);
+                request.EmployeeCodes = first + "," + second;
+                Answer(true, Open(new PermissionRequestController()).Save(request));
+            }
+            finally
+            {
+                Sql<int>("UPDATE WF_RequestType SET IsMobile = @mobile WHERE RequestTypeId = 2", new { mobile });
+            }
+            foreach (var (employee, track) in new[] { (first, firstTrack), (second, secondTrack) })
+                Assert.Equal(track, Sql<int>("SELECT TrackCode FROM WF_PermissionRequest WHERE EmployeeId = @employee", new { employee }));
+        }
+
         [Fact]
         public void TrackIsWrittenWithItsStepsListedEditedAndDeletedOnceNoEmployeeIsOnIt()
         {
