@@ -778,7 +778,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             return false;
                         }
                         lstMailingListEmployee.Add(new EmployeeSendEmailModel { EmployeeCode = overTimeRequest.EmployeeId, ToMailingList = toEmailsList, RequestId = overTimeRequest.OverTimeRequestId.GetValueOrDefault(), TrackCode = overTimeRequest.TrackCode });
-                        OverTimeRequestModelLst.Add(overTimeRequest);
+                        OverTimeRequestModelLst.Add(overTimeRequestRepository.GetById(overTimeRequest.OverTimeRequestId.GetValueOrDefault()));
                     }
 
                     if (!isFromListEmp || (!wfDisplayOverTimeRequestToDate))
@@ -1715,8 +1715,15 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             var thread = new Thread(delegate (object t)
             {
-                firebaseNotification.MobileNotificationTemplateModel = GetNotificationFieldForRequest(overTimeRequest, firebaseNotification);
-                SendFirebaseNotification(firebaseNotification);
+                try
+                {
+                    firebaseNotification.MobileNotificationTemplateModel = GetNotificationFieldForRequest(overTimeRequest, firebaseNotification);
+                    SendFirebaseNotification(firebaseNotification);
+                }
+                catch (Exception ex)
+                {
+                    LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Error send Firebase Notification Thread ");
+                }
             })
             {
                 IsBackground = true
