@@ -330,6 +330,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             // One flag covers both outcomes: a save the service reports as failed, and an
             // exception. Each row is tried on its own, so one failure does not stop the rest.
             bool anyException = false;
+            bool anySaved = false;
             foreach (var model in lstRequestSignatureModel)
             {
                 try
@@ -343,6 +344,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         WebApiResponse<int> response = await _apiWFAcademicService.SaveSignature(model);
                         userId = response.Response;
                         status = response.IsSucceded;
+                        anySaved |= status;
                         if (status)
                         {
                             EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
@@ -411,9 +413,9 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                     BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Save Award Request Signature Error");
                 }
             }
-            // A one-row batch reports a failure as a plain failure. Larger batches report partial
-            // success even if every row failed. An empty list reports full success.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            // A failure with no row saved is reported as a plain failure. Larger batches with some
+            // rows saved report partial success. An empty list reports full success.
+            if (anyException && !anySaved)
             {
                 return Json(new { status = false, message = ValidationMessageRes.SaveFailed });
             }
