@@ -356,6 +356,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         public async Task<ActionResult> SaveRequestSignatureLst(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {
             var anyException = false;
+            var anySaved = false;
             foreach (ApiMasterRequestsSignatureModel model in lstRequestSignatureModel)
             {
                 // Each row has its own try block, so one failing row is logged and marked, and the
@@ -371,6 +372,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         var response = await _apiWFAcademicService.SaveSignature(model);
                         userId = response.Response;
                         status = response.IsSucceded;
+                        anySaved |= status;
                         if (status)
                         {
                             var empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
@@ -433,7 +435,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             // A single failed row is reported as a plain failure. With several rows, status stays
             // true whenever any row fails, and only the message reports partial errors. Rows with
             // Approved equal to 0 are skipped silently and never count as failures.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
             {
                 return Json(new { status = false, message = ValidationMessageRes.SaveFailed });
             }
