@@ -396,6 +396,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         {
             // One failed row does not stop the loop. Each row is saved and mailed on its own.
             bool anyException = false;
+            bool anySaved = false;
             foreach (var model in lstRequestSignatureModel)
             {
                 try
@@ -412,6 +413,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         var response = await _apiWFAcademicService.SaveSignature(model);
                         userId = response.Response;
                         status = response.IsSucceded;
+                        anySaved |= status;
                         if (status)
                         {
                             EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
@@ -476,7 +478,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             // With one row, any failure gives Status false. With several rows, some failures still
             // give Status true with a partial-success message. For example, 3 rows with 1 failure
             // gives true and SaveSuccessWithErrorinSomeRows. An empty list gives SaveSuccess.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
             {
                 return Json(new
                 {
