@@ -383,6 +383,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             // rest. Rows with Approved equal to zero are skipped and count as neither success nor
             // failure.
             bool anyException = false;
+            bool anySaved = false;
             foreach (var model in lstRequestSignatureModel)
             {
                 try
@@ -397,6 +398,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         var response = await _apiWFAcademicService.SaveSignature(model);
                         userId = response.Response;
                         status = response.IsSucceded;
+                        anySaved |= status;
 
                         if (status)
                         {
@@ -465,7 +467,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             // With a single row, a failure is reported as a plain failure. With several rows, any
             // failure still returns status true and a partial-success message. Example: 3 rows
             // with 1 failing gives SaveSuccessWithErrorinSomeRows.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
             {
                 return Json(new
                 {
