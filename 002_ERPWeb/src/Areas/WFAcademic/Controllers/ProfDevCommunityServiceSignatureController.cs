@@ -316,6 +316,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         public async Task<ActionResult> SaveRequestSignatureLst(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {
             bool anyException = false;
+            bool anySaved = false;
             foreach (ApiMasterRequestsSignatureModel model in lstRequestSignatureModel)
             {
                 try
@@ -331,6 +332,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         var response = await _apiWFAcademicService.SaveSignature(model);
                         userId = response.Response;
                         status = response.IsSucceded;
+                        anySaved |= status;
                         if (status)
                         {
                             EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
@@ -393,7 +395,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
             // One row is reported as a plain failure. In a batch, status stays true so the grid
             // treats the save as done but warns that some rows failed.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
             {
                 return Json(new { status = false, message = ValidationMessageRes.SaveFailed });
             }
