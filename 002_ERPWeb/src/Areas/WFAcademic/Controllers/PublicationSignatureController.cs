@@ -424,6 +424,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         {
             // Set when a save fails or any item throws. The other items are still processed.
             bool anyException = false;
+            bool anySaved = false;
 
             foreach (var model in lstRequestSignatureModel)
             {
@@ -444,6 +445,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         var response = await _apiWFAcademicService.SaveSignature(model);
                         userId = response.Response;
                         status = response.IsSucceded;
+                        anySaved |= status;
 
                         if (status)
                         {
@@ -525,7 +527,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             }
 
             // A one-item batch that fails reports a plain failure.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
                 return Json(new
                 {
                     Status = false,
