@@ -372,6 +372,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         public async Task<ActionResult> SaveRequestSignatureLst(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {
             var anyException = false;
+            var anySaved = false;
 
             // Each row is saved and mailed in its own try, so one failing row does not stop the
             // rest; a row already saved stays saved.
@@ -393,6 +394,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
                         userId = response.Response;
                         status = response.IsSucceded;
+                        anySaved |= status;
 
                         if (status)
                         {
@@ -467,7 +469,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
             // A list of one row comes from a single-row action, so any failure is reported as a
             // plain save failure.
-            if (anyException && lstRequestSignatureModel.Count == 1)// Flag whether call from single row 
+            if (anyException && !anySaved)
             {
                 return Json(new { Status = false, Message = Models.Base.Resources.ValidationMessageRes.SaveFailed });
             }
