@@ -368,6 +368,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             // Each row is saved independently. A failure on one row is recorded and the loop moves
             // on to the next row, so earlier saves are not rolled back.
             bool anyException = false;
+            bool anySaved = false;
             foreach (var model in lstRequestSignatureModel)
             {
                 try
@@ -385,6 +386,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         WebApiResponse<int> response = await _apiWFAcademicService.SaveSignature(model);
                         userId = (int)response.Response;
                         status = response.IsSucceded;
+                        anySaved |= status;
 
                         if (status)
                         {
@@ -452,7 +454,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             // With one row, any failure is reported as a plain failure. With several rows, partial
             // failure still returns status true, with a mixed-result message. An empty list
             // returns SaveSuccess.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
             {
                 return Json(new { status = false, message = Models.Base.Resources.ValidationMessageRes.SaveFailed });
             }
