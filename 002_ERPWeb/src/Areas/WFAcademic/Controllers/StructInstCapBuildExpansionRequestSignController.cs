@@ -379,6 +379,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             // In the batch save, each row is saved and notified inside its own try block. A
             // failing row is logged, and the loop moves on to the next.
             var anyException = false;
+            var anySaved = false;
             foreach (var model in lstRequestSignatureModel)
             {
                 try
@@ -394,6 +395,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         var response = await _apiWFAcademicService.SaveSignature(model);
                         userId = response.Response;
                         status = response.IsSucceded;
+                        anySaved |= status;
                         if (status)
                         {
                             var empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
@@ -470,10 +472,10 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         "Save  Structural and institutional capacity building and expansion Request Signature Error");
                 }
             }
-            // A single-row batch with a failure is reported as a plain failure. Larger batches
-            // report success with a partial-error message, even when every row failed. An empty
-            // list reports plain success.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            // A failure with no row saved is reported as a plain failure. Larger batches with some
+            // rows saved report success with a partial-error message. An empty list reports plain
+            // success.
+            if (anyException && !anySaved)
             {
                 return Json(new Tuple<bool, string>(false, ValidationMessageRes.SaveFailed));
             }
