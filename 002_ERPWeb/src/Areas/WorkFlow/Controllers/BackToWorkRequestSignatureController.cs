@@ -127,6 +127,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {
             bool anyException = false;
+            bool anySaved = false;
             EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
             TrackRepository trackRepo = new TrackRepository(ConnectionString, CurrentLanguage);
             RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
@@ -149,6 +150,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     WebApiResponse<int> response = await _apiWorkFlowService.SaveSignature(model);
                     userId = response.Response;
                     bool status = response.IsSucceded;
+                    anySaved |= status;
 
                     // A false IsSucceded counts as a failed row just like an exception, but is not
                     // logged.
@@ -176,7 +178,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             // With a single row, any failure is reported as an outright save failure and the
             // workflow hub is not notified.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
             {
                 return Json(new Tuple<bool, string>(false, ValidationMessageRes.SaveFailed));
             }
