@@ -146,6 +146,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {
             bool anyException = false;
+            bool anySaved = false;
             bool status = false;
             string message = string.Empty;
 
@@ -174,6 +175,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     model.RequestTypeCode = RequestTypeInt;
                     var response = await _apiWFService.SaveSignature(model);
                     status = response.IsSucceded;
+                    anySaved |= status;
                     message = response.Message;
 
                     if (!status)
@@ -189,7 +191,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             // With a single entry a failure is reported as such, using the service message when
             // there is one. With several entries, status and message hold only the last entry's
             // outcome, so they are not used.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
                 return Json(new { success = false, responseText = string.IsNullOrEmpty(message) ? ValidationMessageRes.SaveFailed : message });
 
             // The hub is notified whenever at least one entry may have been saved, which includes
