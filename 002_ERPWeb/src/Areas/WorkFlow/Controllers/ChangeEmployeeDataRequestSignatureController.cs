@@ -132,6 +132,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {
             bool anyException = false;
+            bool anySaved = false;
             var requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
             var requestTypes = requestTypeRepository.GetById(RequestTypeInt);
             TrackRepository trackRepo = new TrackRepository(ConnectionString, CurrentLanguage);
@@ -156,6 +157,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     int userId = 0;
                     userId = response.Response;
                     status = response.IsSucceded;
+                    anySaved |= status;
                     if (status)
                     {
                         WebApiResponse<ApiMasterRequestsModel> getRequestResponse = await _apiWorkFlowService.GetChangeEmployeeDataRequest(model.MasterRequestCode);
@@ -176,7 +178,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             // A single failed row reports failure; with several rows any failure still reports
             // success, naming the rows that failed, since the others may already be saved.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
             {
                 return Json(new { success = false, message = string.IsNullOrEmpty(message) ? ValidationMessageRes.SaveFailed : message });
             }
