@@ -119,6 +119,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> Save(List<ApiPromotionRequestSignatureModel> lstRequestSignatureModel)
         {
             bool anyException = false;
+            bool anySaved = false;
             string message = string.Empty;
             foreach (var model in lstRequestSignatureModel)
             {
@@ -138,6 +139,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     bool status = false;
                     var response = await _apiWFService.SaveClientPromotionRequestSignature(model);
                     status = response.IsSucceded;
+                    anySaved |= status;
                     if (response.IsSucceded)
                         message = !string.IsNullOrEmpty(response.Message) ? response.Message : ValidationMessageRes.SaveSuccess;
                     else
@@ -152,7 +154,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 }
             }
 
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
             {
                 return Json(new { status = false, message = message });
             }
