@@ -163,6 +163,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             bool status = false;
             string message = string.Empty;
             bool anyException = false;
+            bool anySaved = false;
 
 
             EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
@@ -203,6 +204,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     userId = response.Response;
 
                     status = response.IsSucceded;
+                    anySaved |= status;
                     if (!status)
                     {
                         anyException = true;
@@ -217,9 +219,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
 
 
-            // A single-row batch that failed reports failure and skips the hub notification. Any
-            // larger batch always notifies the hub and reports success, even if every row failed.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            // A batch where no row was saved reports failure and skips the hub notification. A
+            // batch with some rows saved notifies the hub and reports success.
+            if (anyException && !anySaved)
             {
                 return Json(new { status = false, message = ValidationMessageRes.SaveFailed });
             }
