@@ -157,6 +157,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             bool status = false;
             string message = string.Empty;
             bool anyException = false;
+            bool anySaved = false;
 
             var empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
             var trackRepo = new TrackRepository(ConnectionString, CurrentLanguage);
@@ -186,6 +187,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     var response = await _apiWorkFlowService.SaveClientMasterRequestSignature(model);
                     userId = response.Response;
                     status = response.IsSucceded;
+                    anySaved |= status;
 
                     if (!status)
                         anyException = true;
@@ -200,7 +202,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             // A single-row save that failed is reported as a failure. With several rows, one
             // failure does not undo the rows already saved, so the batch is reported as success
             // with a warning.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
             {
                 return Json(new { isSucceded = false, message = ValidationMessageRes.SaveFailed });
             }
