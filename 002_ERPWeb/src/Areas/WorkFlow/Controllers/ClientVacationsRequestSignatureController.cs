@@ -123,6 +123,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> Save(List<ApiCombinedVacationsRequestSignatureModel> lstRequestSignatureModel, bool fromSaveIndex)
         {
             bool anyException = false;
+            bool anySaved = false;
             string message = string.Empty;
             DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
             bool status = false;
@@ -141,6 +142,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     var response = await _apiWFService.SaveClientVacationRequestSignature(model);
 
                     (status, message) = (response.IsSucceded, response.Message);
+                    anySaved |= status;
                     if (!status)
                         anyException = true;
                 }
@@ -151,7 +153,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 }
             }
 
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
             {
                 return Json(new { Status = false, Message = !string.IsNullOrEmpty(message) ? message : Resources.ValidationMessageRes.SaveFailed });
             }
