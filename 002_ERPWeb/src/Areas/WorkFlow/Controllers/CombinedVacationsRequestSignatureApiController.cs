@@ -141,6 +141,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> Save(List<ApiCombinedVacationsRequestSignatureModel> lstRequestSignatureModel, bool fromSaveIndex, bool isFromBridge)
         {
             bool anyException = false;
+            bool anySaved = false;
             string message = string.Empty;
 
             // One timestamp is taken for the whole batch, so every signature saved in one call
@@ -175,6 +176,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     // processed.
                     var response = await _apiWFService.SaveCombinedVacationRequestSignature(model);
                     status = response.IsSucceded;
+                    anySaved |= status;
                     message = response.Message;
 
                     if (!status) anyException = true;
@@ -185,10 +187,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save Combined Vacation Request Signature Error", false);
                 }
             }
-            // A failure is reported as a failed save only when the batch held a single row. For
-            // several rows the save counts as successful as long as the loop finished, even if
-            // every row failed.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            // A failure is reported as a failed save only when no row was saved. For several rows
+            // the save counts as successful as long as at least one row was saved.
+            if (anyException && !anySaved)
             {
                 return Json(new
                 {
