@@ -131,6 +131,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> Save(List<CompensationRequestForADayOfRestSignatureApiModel> lstRequestSignatureModel)
         {
             bool anyException = false;
+            bool anySaved = false;
             string message = string.Empty;
             // Each row is saved independently, so one failing row does not stop the rest; message
             // ends up holding the text from the last saved row.
@@ -165,6 +166,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         else
                             message = !string.IsNullOrEmpty(response.Message) ? response.Message : ValidationMessageRes.SaveFailed;
 
+                        anySaved |= status;
                         if (!status)
                             anyException = true;
                     }
@@ -177,7 +179,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             // A failed single-row save returns the service's own message, and the workflow hub is
             // not notified; with several rows, one failure still counts as a partial success.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
             {
                 return Json(new { success = false, message = message });
             }
