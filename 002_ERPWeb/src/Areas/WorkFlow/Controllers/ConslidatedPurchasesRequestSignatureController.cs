@@ -174,6 +174,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {
             bool anyException = false;
+            bool anySaved = false;
 
             EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
             TrackRepository trackRepo = new TrackRepository(ConnectionString, CurrentLanguage);
@@ -204,6 +205,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     // status and message keep only the last row's outcome, and the reply in the
                     // all-success case is built from them.
                     status = response.IsSucceded;
+                    anySaved |= status;
 
                     if (status)
                         message = ValidationMessageRes.SaveSuccessWithSendingEmail;
@@ -219,7 +221,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             
             // A single failed signature is reported as a plain failure, and the hub is not
             // notified.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
             {
                 return Json(new { status = false, message = ValidationMessageRes.SaveFailed });
             }
