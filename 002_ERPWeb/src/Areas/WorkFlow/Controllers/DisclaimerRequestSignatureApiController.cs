@@ -147,6 +147,7 @@ public class DisclaimerRequestSignatureApiController : WorkFlowBaseController
     public async Task<ActionResult> Save(List<ApiDisclaimerRequestSignatureModel> lstRequestSignatureModel)
     {
         bool anyException = false;
+        bool anySaved = false;
         string message = string.Empty;
         bool status = false;
         // A value of 0 means no decision was chosen. The whole batch is rejected before anything
@@ -209,6 +210,7 @@ public class DisclaimerRequestSignatureApiController : WorkFlowBaseController
                     status = response.IsSucceded;
                 }
 
+                anySaved |= status;
                 if (!status)
                     anyException = true;
             }
@@ -222,7 +224,7 @@ public class DisclaimerRequestSignatureApiController : WorkFlowBaseController
         // With a single row the caller receives the failure message directly. With several rows a
         // partial failure is still reported as status true, together with a message saying some
         // rows failed.
-        if (anyException && lstRequestSignatureModel.Count == 1)
+        if (anyException && !anySaved)
         {
             return Json(new { status = false, message = string.IsNullOrEmpty(message) ? ValidationMessageRes.SaveFailed : message });
         }
