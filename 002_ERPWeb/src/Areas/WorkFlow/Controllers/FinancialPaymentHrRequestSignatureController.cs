@@ -125,6 +125,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
 
             bool anyException = false;
+            bool anySaved = false;
             string message = string.Empty;
 
             if (lstRequestSignatureModel.Any(p => p.Approved == 0))
@@ -161,6 +162,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     WebApiResponse<int> SaveResponse = await _apiWFServies.SaveSignature(model);
                     message = SaveResponse.Message;
 
+                    anySaved |= SaveResponse.IsSucceded;
                     if (!SaveResponse.IsSucceded) anyException = true;
                 }
                 catch (Exception ex)
@@ -169,7 +171,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save Financial Payment HR Request Signature Error");
                 }
             }
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
                 return Json(new { success = false, message = string.IsNullOrEmpty(message) ? ValidationMessageRes.SaveFailed : message });
 
             StartWorkFlowHub((RequestType)RequestTypeInt);
