@@ -134,6 +134,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {
             bool anyException = false;
+            bool anySaved = false;
             string message = string.Empty;
             bool status = false;
 
@@ -170,6 +171,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     var response = await _apiWFService.SaveSignature(model);
 
                     status = response.IsSucceded;
+                    anySaved |= status;
                     message = response.Message;
 
                     if (!status)
@@ -186,7 +188,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             if (!status && !string.IsNullOrEmpty(message))
                 return Json(new { IsSucceed = false, Message = message });
 
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
                 return Json(new { IsSucceed = false, Message = string.IsNullOrEmpty(message) ?
                     ValidationMessageRes.SaveFailed : message });
 
