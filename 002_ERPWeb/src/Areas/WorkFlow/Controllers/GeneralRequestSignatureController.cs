@@ -150,6 +150,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             bool status = false;
             string message = string.Empty;
             bool anyException = false;
+            bool anySaved = false;
 
             EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
             TrackRepository trackRepo = new TrackRepository(ConnectionString, CurrentLanguage);
@@ -178,6 +179,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         userId = response.Response;
                         // Only a failed row sets anyException; a later success never clears it.
                         status = response.IsSucceded;
+                        anySaved |= status;
 
                         if (!status)
                         {
@@ -194,7 +196,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             // A single-row save that fails reports failure and skips the hub; with several rows,
             // any failure still counts as success overall, with a partial-error message.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
             {
                 return Json(new { IsSucceded = false, msg = string.IsNullOrEmpty(message) ? ValidationMessageRes.SaveFailed : message });
             }
