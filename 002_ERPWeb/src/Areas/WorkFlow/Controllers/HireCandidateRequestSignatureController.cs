@@ -115,6 +115,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {
             var anyException = false;
+            var anySaved = false;
             var requestTyperesponse = await _apiWFService.GetRequestType(RequestTypeInt);
             var requestType = requestTyperesponse.Response;
             // An Approved value of 0 means no decision was chosen; the whole batch is refused
@@ -155,6 +156,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     var response = await _apiWFService.SaveSignature(model);
                     userId = response.Response;
                     status = response.IsSucceded;
+                    anySaved |= status;
                     if (!status) anyException = true;
                 }
                 catch (Exception ex)
@@ -168,7 +170,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             // With a single row the failure is reported as such, using the recipient message when
             // one was set. With several rows, partial failure still counts as success so the rows
             // that saved are not hidden.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
             {
                 return Json(new { success = false, responseText = string.IsNullOrEmpty(message) ? ValidationMessageRes.SaveFailed : message });
             }
