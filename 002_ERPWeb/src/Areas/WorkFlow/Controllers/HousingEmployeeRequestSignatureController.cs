@@ -145,6 +145,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 var status = false;
                 var message = string.Empty;
                 var anyException = false;
+                var anySaved = false;
 
                 var empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
                 var trackRepo = new TrackRepository(ConnectionString, CurrentLanguage);
@@ -200,6 +201,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         userId = response.Response;
 
                         status = response.IsSucceded;
+                        anySaved |= status;
 
                         // A failed save is recorded and the loop moves on, so one bad row does not
                         // block the others in the batch.
@@ -220,7 +222,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 }
 
                 //in case all process failed
-                if (anyException && lstRequestSignatureModel.Count == 1)
+                if (anyException && !anySaved)
                 {
                     return Json(new { status = false, errorText = ValidationMessageRes.SaveFailed });
                 }
