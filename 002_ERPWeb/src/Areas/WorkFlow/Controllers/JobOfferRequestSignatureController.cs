@@ -247,6 +247,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {
             bool anyException = false;
+            bool anySaved = false;
 
             EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
             TrackRepository trackRepo = new TrackRepository(ConnectionString, CurrentLanguage);
@@ -274,6 +275,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     WebApiResponse<int> response = await _apiWorkFlowService.SaveSignature(model);
                     userId = response.Response;
                     status = response.IsSucceded;
+                    anySaved |= status;
                     if (status)
                     {
                         WebApiResponse<ApiMasterRequestsModel>
@@ -322,7 +324,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             // With a single row, any failure is reported as a failed save. With several rows, the
             // rows that succeeded stay saved, so the response still reports success with a
             // partial-error message.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
             {
                 return Json(new { status = false, message = string.IsNullOrEmpty(message) ? ValidationMessageRes.SaveFailed : message });
             }
