@@ -235,6 +235,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 return View(UnAuthorized);
 
             bool anyException = false;
+            bool anySaved = false;
             var message = string.Empty;
 
             // check if any row has neither approval nor rejection
@@ -308,6 +309,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         // The status and message of the save call replace anything set above. The
                         // message kept at the end is the one from the last row processed.
                         status = response.IsSucceded;
+                        anySaved |= status;
                         message = response.Message;
                         if (!status)
                             anyException = true;
@@ -325,7 +327,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             // A single-row save reports failure, with the service message when there is one. For
             // multi-row batches, failures are reported below as a partial success.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
             {
                 return Json(new
                 {
