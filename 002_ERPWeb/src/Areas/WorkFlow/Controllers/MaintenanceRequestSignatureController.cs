@@ -139,6 +139,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 return Json(new { Success = false, Msg = ValidationMessageRes.SelectAnotherOption });
 
             bool anyException = false;
+            bool anySaved = false;
             bool status = false;
             string message = string.Empty;
 
@@ -178,6 +179,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         var response = await _apiWorkFlowService.SaveSignature(requestSignatureModel);
                         userId = response.Response;
                         status = response.IsSucceded;
+                        anySaved |= status;
 
                         if (!status)
                             anyException = true;
@@ -194,7 +196,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             // With a single row, any failure is reported as a plain failure; with several rows,
             // partial failure still counts as success below.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
                 return Json(new { Success = false, Msg = string.IsNullOrEmpty(message) ? ValidationMessageRes.SaveFailed : message });
 
             // The hub is notified even when some rows failed, because at least part of a batch may
