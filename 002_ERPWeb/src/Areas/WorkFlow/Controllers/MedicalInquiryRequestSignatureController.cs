@@ -130,6 +130,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {
             bool anyException = false;
+            bool anySaved = false;
 
             EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, this.CurrentLanguage);
             TrackRepository trackRepo = new TrackRepository(ConnectionString, CurrentLanguage);
@@ -196,6 +197,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     var response = await _apiWorkFlowService.SaveSignature(model);
                     userId = response.Response;
                     status = response.IsSucceded;
+                    anySaved |= status;
                     if (status)
                     {
                         EmployeeModel currentEmployee = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, CurrentUser.UserCode);
@@ -222,7 +224,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             // With a single row any failure is reported as a plain failure; with several rows the
             // hub is still started and partial success is reported.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
             {
                 return Json(new { result = false, message = ValidationMessageRes.SaveFailed });
             }
