@@ -175,6 +175,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {
             bool anyException = false;
+            bool anySaved = false;
 
             var empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
 
@@ -240,6 +241,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     WebApiResponse<int> response = await _apiWorkFlowService.SaveSignature(model);
                     userId = response.Response;
                     status = response.IsSucceded;
+                    anySaved |= status;
 
                     if (!status)
                     {
@@ -258,7 +260,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             // With a single row any failure is a plain failure; with several rows the saved ones
             // stand and the result reports partial success.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
             {
                 return Json(new { StatusResult = false, ErrMsg = ValidationMessageRes.SaveFailed });
             }
