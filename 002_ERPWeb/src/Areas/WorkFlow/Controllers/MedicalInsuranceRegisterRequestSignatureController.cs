@@ -221,6 +221,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {
             bool anyException = false;
+            bool anySaved = false;
             EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
             TrackRepository trackRepo = new TrackRepository(ConnectionString, CurrentLanguage);
 
@@ -278,6 +279,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     // further step, so the creator is notified instead.
                     userId = response.Response;
                     status = response.IsSucceded;
+                    anySaved |= status;
                     // A save that reports failure without throwing still marks the batch as partly
                     // failed.
                     if (status)
@@ -376,7 +378,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
             // if all rows failed and it's only one row selected
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
             {
                 return Json(new Tuple<bool, string>(false, ValidationMessageRes.SaveFailed));
             }
