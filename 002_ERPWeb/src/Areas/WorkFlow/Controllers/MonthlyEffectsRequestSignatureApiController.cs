@@ -126,6 +126,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             bool status = false;
             string message = string.Empty;
             bool anyException = false;
+            bool anySaved = false;
 
             EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
             TrackRepository trackRepo = new TrackRepository(ConnectionString, CurrentLanguage);
@@ -191,6 +192,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     // Status and message are overwritten per row, so after the loop they describe
                     // only the last row; anyException is what records whether any row failed.
                     status = response.IsSucceded;
+                    anySaved |= status;
                     if (!status)
                     {
                         anyException = true;
@@ -205,7 +207,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             // A failure is reported as a failure only when exactly one signature was sent; with
             // several, partial failure still returns status true with a mixed-result message, so
             // callers must read the message to learn that some rows failed.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
             {
                 return Json(new { status = false, message = string.IsNullOrEmpty(message) ? ValidationMessageRes.SaveFailed : message });
             }
