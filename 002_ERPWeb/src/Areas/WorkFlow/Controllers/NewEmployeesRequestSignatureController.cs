@@ -90,6 +90,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> Save(List<NewEmployeesRequestSignatureModel> lstRequestSignatureModel)
         {
             bool anyException = false;
+            bool anySaved = false;
             string message = string.Empty;
             var requestTypeResponse = await _apiWorkFlowService.GetRequestType(RequestTypeInt);
             var requestTypes = requestTypeResponse.Response;
@@ -109,6 +110,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     model.SetFactorBeforeSaveSig(currentSignatureDate, currentSignatureDate.ConvertDateToHijri(), CurrentUser.UserCode, RequestTypeInt);
                     var response = await _apiWorkFlowService.SaveNewEmployeesRequestSignature(model);
                     status = response.IsSucceded;
+                    anySaved |= status;
                     if (!status)
                         anyException = true;
                 }
@@ -118,7 +120,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.General, "Save New Employees Request Signature Error");
                 }
             }
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
                 return Json(new Tuple<bool, string>(false, string.IsNullOrEmpty(message) ? ValidationMessageRes.SaveFailed : message));
             StartWorkFlowHub((RequestType)RequestTypeInt);
             if (anyException)
