@@ -84,6 +84,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> Save(List<ApiNewHireRequestSignatureModel> lstRequestSignatureModel)
         {
             bool anyException = false;
+            bool anySaved = false;
             // Every row must have an approval option selected.
             if (lstRequestSignatureModel.Any(p => p.Approved == 0))
                 return Json(new Tuple<bool, string>(false, ValidationMessageRes.SelectAnotherOption));
@@ -104,6 +105,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     var response = await _apiWorkFlowService.SaveNewHireRequestSignature(model);
                     int userId = response.Response;
                     status = response.IsSucceded;
+                    anySaved |= status;
                     if (!status)
                     {
                         message = response.Message;
@@ -117,7 +119,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 }
             }
             // because we pass a list we need to return the response with the message.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
                 return Json(new Tuple<bool, string>(false, string.IsNullOrEmpty(message) ? ValidationMessageRes.SaveFailed : message));
 
             // start the hub here sending the code of RequestType
