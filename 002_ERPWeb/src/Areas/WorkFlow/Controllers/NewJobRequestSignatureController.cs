@@ -122,6 +122,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var message = string.Empty;
             var status = false;
             var anyException = false;
+            var anySaved = false;
 
             var empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
             var trackRepo = new TrackRepository(ConnectionString, CurrentLanguage);
@@ -155,6 +156,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         // Status is overwritten by each row, so only anyException keeps track of
                         // failures from earlier rows.
                         status = response.IsSucceded;
+                        anySaved |= status;
 
                         if (!status) anyException = true;
                     }
@@ -169,7 +171,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             // A single failed row is reported as a plain failure and the workflow hub is not
             // started; with several rows, one failure still counts as partial success.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
             {
                 return Json(new Tuple<bool, string>(false, ValidationMessageRes.SaveFailed));
             }
