@@ -130,6 +130,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {
             var anyException = false;
+            var anySaved = false;
             var empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
             var trackRepo = new TrackRepository(ConnectionString, CurrentLanguage);
             var requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
@@ -154,6 +155,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                     var response = await _apiWorkFlowService.SaveSignature(model);
                     status = response.IsSucceded;
+                    anySaved |= status;
                     if (status)
                     {
                         var currentEmployee = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, CurrentUser.UserCode);
@@ -173,7 +175,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             // A failed single save reports failure. For a batch, the hub is started even if some
             // rows failed, and the answer is still success with a partial-error message.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
             {
                 return Json(new { status = false, message = ValidationMessageRes.SaveFailed });
             }
