@@ -127,6 +127,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers {
         public async Task<ActionResult> Save(List<OverTimeSymphonyRequestSignatureModel> lstRequestSignatureModel)
         {
             var anyException = false;
+            var anySaved = false;
             var status = false;
             var message = string.Empty;
 
@@ -147,6 +148,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers {
                         var result = response.Response;
 
                         status = response.IsSucceded;
+                        anySaved |= status;
                         message = response.Message;
 
                         if (status)
@@ -164,7 +166,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers {
                     LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Exception, "Save Overtime Request Signature Error");
                 }
             }
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
                 return Json(new { status = false, message = ValidationMessageRes.SaveFailed });
             StartWorkFlowHub(RequestType.OverTimeSymphoneyRequest);
             if (anyException)
