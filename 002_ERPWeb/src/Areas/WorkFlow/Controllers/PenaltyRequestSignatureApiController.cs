@@ -98,6 +98,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> Save(List<ApiPenaltyRequestSignatureModel> lstRequestSignatureModel, bool fromSaveIndex)
         {
             bool anyException = false;
+            bool anySaved = false;
             string message = string.Empty;
             DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
             bool status = false;
@@ -114,6 +115,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     item.FromSaveIndex = fromSaveIndex;
                     var reponse = await _apiWFService.SavePenaltyRequestSignature(item);
                     status = reponse.IsSucceded;
+                    anySaved |= status;
                     message = reponse.Message;
                     if (!status)
                         anyException = true;
@@ -124,7 +126,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save Penalty Request Signature Error", false);
                 }
             }
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
             {
                 return Json(new { status = false, message = !string.IsNullOrEmpty(message) ? message : global::Models.Base.Resources.ValidationMessageRes.SaveFailed });
             }
