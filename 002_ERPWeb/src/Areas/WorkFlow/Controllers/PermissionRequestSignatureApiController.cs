@@ -146,6 +146,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> Save(List<ApiPermissionRequestSignatureModel> lstRequestSignatureModel)
         {
             bool anyException = false;
+            bool anySaved = false;
             string message = string.Empty;
             // One client-local time is taken for the whole batch, so every signature in a
             // multi-row save carries the same date, time and Hijri date.
@@ -177,6 +178,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         // only the last request's outcome; anyException is what records an earlier
                         // failure.
                         status = response.IsSucceded;
+                        anySaved |= status;
                         message = response.Message;
                         if (!status)
                             anyException = true;
@@ -193,7 +195,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             // A failed single request reports the failure and its service message; with several
             // requests, partial failures still count as success overall, so the hub is notified
             // and the user sees a mixed-result message.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
             {
                 return Json(new Tuple<bool, string>(false, string.IsNullOrEmpty(message) ? ValidationMessageRes.SaveFailed : message));
             }
