@@ -131,6 +131,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {
             bool anyException = false;
+            bool anySaved = false;
 
             var empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
             var trackRepo = new TrackRepository(ConnectionString, CurrentLanguage);
@@ -206,6 +207,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         var response = await _apiWorkFlowService.SaveSignature(model);
                         userId = response.Response;
                         status = response.IsSucceded;
+                        anySaved |= status;
 
                         if (!status)
                         {
@@ -226,7 +228,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             // With one item, any failure is reported as a plain save failure; with several,
             // partial failures still return result true with a mixed message, and items before a
             // failure stay saved.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
             {
                 return Json(new { result = false, message = ValidationMessageRes.SaveFailed });
             }
