@@ -171,6 +171,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {
             bool anyException = false;
+            bool anySaved = false;
             EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
             TrackRepository trackRepo = new TrackRepository(ConnectionString, CurrentLanguage);
             RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
@@ -197,6 +198,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     var response = await _apiWorkFlowService.SaveSignature(model);
                     userId = response.Response;
                     status = response.IsSucceded;
+                    anySaved |= status;
 
                     if (!status)
                     {
@@ -211,7 +213,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             // A single row that failed is reported as a failure, while a batch with some failures
             // still counts as a success with a warning message.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
             {
                 return Json(new { Result = false, Message = Models.Base.Resources.ValidationMessageRes.SaveFailed });
             }
