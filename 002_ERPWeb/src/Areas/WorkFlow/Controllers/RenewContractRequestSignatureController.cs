@@ -128,6 +128,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var status = false;
             var message = string.Empty;
             var anyException = false;
+            var anySaved = false;
             EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
             TrackRepository trackRepo = new TrackRepository(ConnectionString, CurrentLanguage);
             RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
@@ -164,6 +165,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     var response = await _apiWorkFlowService.SaveSignature(model);
                      userId = response.Response;
                     status = response.IsSucceded;
+                    anySaved |= status;
                     if (!status)
                     {
                         anyException = true;
@@ -177,7 +179,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     WriteLog(ex.ToString(), LogCategory.Exception, "Save  RenewContract Request Signature Error");
                 }
             }
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
             {
                 return Json(new { success = false, message = string.IsNullOrEmpty(message) ? ValidationMessageRes.SaveFailed : message });
             }
