@@ -152,6 +152,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel)
         {
             bool anyException = false;
+            bool anySaved = false;
             string message = string.Empty;
             bool status = false;
 
@@ -195,6 +196,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                     WebApiResponse<int> response = await _apiWFService.SaveSignature(model);
                     status = response.IsSucceded;
+                    anySaved |= status;
                     // status and message are overwritten on each iteration, so after the loop they
                     // reflect only the last row; anyException records whether any row failed.
                     message = response.Message;
@@ -211,7 +213,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             // For a single signature the failure is reported directly with the service message;
             // for a batch, the remaining rows may have saved, so the response still reports
             // success.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
                 return Json(new { data = false, message = string.IsNullOrEmpty(message) ? ValidationMessageRes.SaveFailed : message });
 
             // The hub is started whenever at least one row may have been saved, so other users are
