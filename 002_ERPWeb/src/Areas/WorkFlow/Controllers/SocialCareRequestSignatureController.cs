@@ -118,6 +118,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             bool status = false;
             string message = string.Empty;
             bool anyException = false;
+            bool anySaved = false;
 
             var empRepository = new BLL.Personal.EmployeeRepository(ConnectionString, CurrentLanguage);
             var trackRepo = new BLL.WorkFlow.TrackRepository(ConnectionString, CurrentLanguage);
@@ -183,6 +184,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     // The status of the last saved row is kept, while anyException records any
                     // earlier failure.
                     status = response.IsSucceded;
+                    anySaved |= status;
                     if (!status)
                     {
                         anyException = true;
@@ -199,7 +201,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             // A single failed request reports its own error. In a batch, a partial failure still
             // reports success with a warning, because the rows that did save must still notify the
             // workflow hub.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
             {
                 return Json(new { status = false, message = string.IsNullOrEmpty(message) ? Models.Base.Resources.ValidationMessageRes.SaveFailed : message });
             }
