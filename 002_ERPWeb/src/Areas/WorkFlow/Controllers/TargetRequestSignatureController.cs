@@ -313,6 +313,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel, List<EmployeeTargetModel> lstEmployeeTarget, bool fromSaveIndex)
         {
             Boolean anyException = false;
+            Boolean anySaved = false;
 
             var empRepository = new BLL.Personal.EmployeeRepository(ConnectionString, CurrentLanguage);
             var trackRepo = new BLL.WorkFlow.TrackRepository(ConnectionString, CurrentLanguage);
@@ -344,6 +345,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         });
 
                         await _apiWorkFlowService.UpdateTargetRequest(request);
+                        anySaved = true;
 
                         continue;
                     }
@@ -407,6 +409,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         var response = await _apiWorkFlowService.SaveSignature(model);
                         userId = response.Response;
                         status = response.IsSucceded;
+                        anySaved |= status;
 
                         if (fromSaveIndex && isHaveAnySignatureDone) // Mean if not first signature, see this person is opened before and saved signature, so this need to move see to next signature
                         {
@@ -446,7 +449,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save Target Request Signature Error", false);
                 }
             }
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
             {
                 return Json(new Helper.ApiResponse(false, ValidationMessageRes.SaveFailed));
             }
