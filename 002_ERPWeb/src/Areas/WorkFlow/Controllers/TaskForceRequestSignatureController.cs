@@ -215,6 +215,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             bool status = false;
             string message = string.Empty;
             bool anyException = false;
+            bool anySaved = false;
             EmployeeRepository empRepository = new EmployeeRepository(this.ConnectionString, this.CurrentLanguage);
             TrackRepository trackRepo = new TrackRepository(this.ConnectionString, this.CurrentLanguage);
             RequestTypeRepository requestTypeRepository = new RequestTypeRepository(this.ConnectionString, this.CurrentLanguage);
@@ -245,6 +246,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     // status is overwritten on every row, so after the loop it only reflects the
                     // last row; anyException is what records failures across the batch.
                     status = response.IsSucceded;
+                    anySaved |= status;
                     if (!status)
                     {
 
@@ -264,7 +266,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             // A single-row save reports failure directly and skips the hub notice; a batch
             // notifies the hub even if some rows failed, since others may have been saved.
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
             {
                 return Json(new { status = false, msg = string.IsNullOrEmpty(message) ? ValidationMessageRes.SaveFailed : message });
             }
