@@ -113,6 +113,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var message = string.Empty;
             var status = false;
             var anyException = false;
+            var anySaved = false;
 
 
             EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
@@ -138,6 +139,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                     userId = response.Response;
                     status = response.IsSucceded;
+                    anySaved |= status;
                     if (!status)
                         anyException = true;
 
@@ -148,7 +150,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.WorkFlow, "Save Vehicle Request Signature Error");
                 }
             }
-            if (anyException && lstRequestSignatureModel.Count == 1)
+            if (anyException && !anySaved)
             {
                 return Json(new { status = false, message = ValidationMessageRes.SaveFailed });
             }
