@@ -243,6 +243,24 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void AVehicleBatchWhoseEverySignatureFailsToSaveIsAnsweredAsAFailure()
+        {
+            var service = new ApiWorkFlowService(new IntegrationManager(), null);
+            var notes = "vehicle batch " + Guid.NewGuid().ToString("N");
+            var saved = OnSite(() => Open(new VehicleRequestController(service)).Save(new ApiMasterRequestsModel
+                { EmployeeCode = 1, CreatedBy = 1, RequestDate = DateTime.Today, Notes = notes, VehiclesRequestNavigations = new VehiclesRequestModel { FromDate = DateTime.Today, ToDate = DateTime.Today } }));
+            Assert.True(true.Equals(Field(saved, "IsSuccess")), (string)Field(saved, "Message"));
+
+            var signatures = new VehicleRequestSignatureController(service);
+            var row = Listed(Open(signatures).VehicleRequest_Read(All, new RequestSearch()).Result, notes);
+            var batch = Approval(row).Concat(Approval(row)).ToList();
+            // the first row of the batch is saved and the second, its repeat, is refused: a partial success
+            Assert.Equal(true, Field(OnSite(() => Open(signatures).Save(batch, null)), "status"));
+            // the row is signed now, so the same batch saves nothing and is answered as a failure
+            Assert.Equal(false, Field(OnSite(() => Open(signatures).Save(batch, null)), "status"));
+        }
+
+        [Fact]
         public void ATimeSheetRequestIsListedOnItsSignatureScreenWithItsEmployeeInside()
         {
             var service = new ApiWorkFlowService(new IntegrationManager(), null);
