@@ -93,6 +93,8 @@ namespace ERPWeb.Controllers
         public ActionResult EmployeeVacationWithHijryDate_Read([DataSourceRequest]DataSourceRequest request, int? year,
             int? vacationCode, int? empCode)
         {
+            if (empCode.HasValue && !IsAccessibleEmployee(empCode.Value))
+                return Json(ValidationMessageRes.MsgUnauthorizedAccess, JsonRequestBehavior.AllowGet);
             EmployeeRepository rep = new EmployeeRepository(ConnectionString, CurrentLanguage);
             List<LeaveTransactionModel> listLeaveTransaction = rep.GetEmployeeVacationLeaveTransaction(empCode.GetValueOrDefault(), year, vacationCode);
             return Json(listLeaveTransaction.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
@@ -405,6 +407,8 @@ namespace ERPWeb.Controllers
             }
             else
             {
+                if (empCode.HasValue && !IsAccessibleEmployee(empCode.Value))
+                    return Json(ValidationMessageRes.MsgUnauthorizedAccess, JsonRequestBehavior.AllowGet);
                 employeeAttendanceList = employeeRepository.GetEmployeeAttendance(empCode.GetValueOrDefault(), year ?? DateTime.Now.Year, month ?? DateTime.Now.Month);
             }
             employeeAttendanceList = employeeRepository.EmployeeAttendanceStatus(employeeAttendanceList);
@@ -464,6 +468,8 @@ namespace ERPWeb.Controllers
         [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPermissions.ShowMyLeave })]
         public ActionResult GetBalanceCheck(int? employeeCode, int? year)
         {
+            if (employeeCode.HasValue && !IsAccessibleEmployee(employeeCode.Value))
+                return Json(ValidationMessageRes.MsgUnauthorizedAccess, JsonRequestBehavior.AllowGet);
 
             EmployeeRepository rep = new EmployeeRepository(ConnectionString, CurrentLanguage);
             DateTime endDateOfPeriod = GetClientDateTime(DateTime.UtcNow);
@@ -505,6 +511,8 @@ namespace ERPWeb.Controllers
             {
                 return Json(new List<EmployeesPermissionsView>(), JsonRequestBehavior.AllowGet);
             }
+            if (!IsAccessibleEmployee(employeeCode.Value))
+                return Json(ValidationMessageRes.MsgUnauthorizedAccess, JsonRequestBehavior.AllowGet);
             List<EmployeesPermissionsView> EmployeesPermissions =
                 empRepository.GetEmployeesPermissions(employeeCode, timePermissionTypeCode, year);
             return Json(EmployeesPermissions.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
@@ -586,6 +594,8 @@ namespace ERPWeb.Controllers
             {
                 return Json(new List<EmployeesPromotionsView>(), JsonRequestBehavior.AllowGet);
             }
+            if (!IsAccessibleEmployee(employeeCode.Value))
+                return Json(ValidationMessageRes.MsgUnauthorizedAccess, JsonRequestBehavior.AllowGet);
 
             List<EmployeesPromotionsView> EmployeesPermissions =
                 empRepository.GetEmployeesPromotionView(employeeCode);
@@ -610,6 +620,8 @@ namespace ERPWeb.Controllers
             {
                 return Json(new List<EmployeesQualificationsView>(), JsonRequestBehavior.AllowGet);
             }
+            if (!IsAccessibleEmployee(employeeCode.Value))
+                return Json(ValidationMessageRes.MsgUnauthorizedAccess, JsonRequestBehavior.AllowGet);
 
             List<EmployeesQualificationsView> EmployeesPermissions =
                 empRepository.GetEmployeesQualificationView(employeeCode);
