@@ -281,6 +281,7 @@ namespace ERPWeb.Areas.NotificationService.Controllers
         }
 
         [HttpPost]
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult TestSendEmailTo(NotificationTemplateTypeModel model)
         {
             bool status;
