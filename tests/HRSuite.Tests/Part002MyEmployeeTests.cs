@@ -66,6 +66,15 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void VacationsAttendanceAndPermissionsOfAnEmployeeNotTheUsersAreRefused()
+        {
+            var request = new Kendo.Mvc.UI.DataSourceRequest();
+            Assert.Equal(ValidationMessageRes.MsgUnauthorizedAccess, ((JsonResult)InRequest(User()).EmployeeVacationWithHijryDate_Read(request, 2026, null, 99)).Data);
+            Assert.Equal(ValidationMessageRes.MsgUnauthorizedAccess, ((JsonResult)InRequest(User()).EmployeeAttendance_Read(request, 2026, 11, 99, 0, null, null)).Data);
+            Assert.Equal(ValidationMessageRes.MsgUnauthorizedAccess, ((JsonResult)InRequest(User()).EmployeesPermission_Read(request, 99, null, 2026)).Data);
+        }
+
+        [Fact]
         public void PaySlipsAreNotSentWhileTheUsersMailIsOffAndAFailedReadGivesTheGeneralError()
         {
             Assert.Equal(MyProfileRes.MsgCantSendEmailSendMailIsOFF, MessageOf(InRequest(User()).SendSalaryNotification(2026, 11)));
