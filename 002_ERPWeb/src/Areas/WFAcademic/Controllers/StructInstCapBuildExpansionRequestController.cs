@@ -197,8 +197,8 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             templateFields.PositionName = employee.PositionName;
             templateFields.PositionNameAr = employee.PositionNameAr;
             templateFields.EmployeeCode = employee.EmployeeCode.ToString();
-            templateFields.SignatoryName = currentEmployee.English_Name;
-            templateFields.SignatoryNameAr = currentEmployee.Arabic_Name;
+            templateFields.SignatoryName = currentEmployee?.English_Name;
+            templateFields.SignatoryNameAr = currentEmployee?.Arabic_Name;
             templateFields.ReceiverUserNameAr = receiverUserNameAr;
             templateFields.ReceiverUserNameEn = receiverUserNameEn;
 
