@@ -152,7 +152,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         {
             EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
             EmployeeModel employee = empRepository.GetEmpInfoForEmailTemplate(model.EmployeeCode.Value);
-            EmployeeModel currentEmployee = empRepository.GetEmployeeName(CurrentUser.EmployeeCode.Value);
+            EmployeeModel currentEmployee = empRepository.GetEmployeeName(CurrentUser.EmployeeCode.GetValueOrDefault());
 
             EmailTemplateModel emailTemplate = new EmailTemplateRepository(ConnectionString, CurrentLanguage).GetEmailTemplate((int)emailTemplateCodes, (byte)employee.LevelCode);
 
@@ -209,8 +209,8 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             templateFields.PositionName = employee.PositionName;
             templateFields.PositionNameAr = employee.PositionNameAr;
             templateFields.EmployeeCode = employee.EmployeeCode.ToString();
-            templateFields.SignatoryName = currentEmployee.English_Name;
-            templateFields.SignatoryNameAr = currentEmployee.Arabic_Name;
+            templateFields.SignatoryName = currentEmployee?.English_Name;
+            templateFields.SignatoryNameAr = currentEmployee?.Arabic_Name;
             templateFields.ReceiverUserNameAr = receiverUserNameAr;
             templateFields.ReceiverUserNameEn = receiverUserNameEn;
 
