@@ -1802,7 +1802,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             if (searchModel.SrchToDate != null)
             {
-                where.AppendLine("AND [WF_VacationRequest].AddDate <= '" + searchModel.SrchToDate.GetValueOrDefault().ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture) + "'");
+                where.AppendLine("AND [WF_VacationRequest].AddDate < '" + searchModel.SrchToDate.GetValueOrDefault().AddDays(1).ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture) + "'");
             }
             if (searchModel.SrchRequestFromDate != null)
             {
