@@ -496,7 +496,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             if (searchModel.SrchToDate.HasValue)
             {
-                strWhere.AppendLine(@"AND [WF_VacationRequest].AddDate <= '" + searchModel.SrchToDate.GetValueOrDefault().ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) + "'");
+                strWhere.AppendLine(@"AND [WF_VacationRequest].AddDate < '" + searchModel.SrchToDate.GetValueOrDefault().AddDays(1).ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) + "'");
             }
 
             if (searchModel.SrchRequestFromDate.HasValue)
