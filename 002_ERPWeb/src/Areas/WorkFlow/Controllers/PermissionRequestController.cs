@@ -1111,7 +1111,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             if (searchModel.SrchToDate.HasValue)
             {
-                filter.AppendLine("AND [WF_PermissionRequest].AddDate <= '" + searchModel.SrchToDate.GetValueOrDefault().ToString("MM/dd/yyyy") + "'");
+                filter.AppendLine("AND [WF_PermissionRequest].AddDate < '" + searchModel.SrchToDate.GetValueOrDefault().AddDays(1).ToString("MM/dd/yyyy") + "'");
             }
 
             if (searchModel.SrchRequestFromDate.HasValue)
