@@ -1624,7 +1624,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             if (searchModel.SrchToDate != null)
             {
-                filterString.AppendLine("AND [WF_OverTimeRequest].RecordAddDate <= '" + searchModel.SrchToDate.GetValueOrDefault().ToString("MM/dd/yyyy") + "'");
+                filterString.AppendLine("AND [WF_OverTimeRequest].RecordAddDate < '" + searchModel.SrchToDate.GetValueOrDefault().AddDays(1).ToString("MM/dd/yyyy") + "'");
             }
             if (searchModel.SrchRequestFromDate != null)
             {
