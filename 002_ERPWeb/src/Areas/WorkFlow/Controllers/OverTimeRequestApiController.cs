@@ -376,7 +376,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             if (searchModel.SrchToDate.HasValue)
             {
-                filter.AppendLine("AND [WF_OverTimeRequest].RecordAddDate <= '" + searchModel.SrchToDate.GetValueOrDefault().ToString("MM/dd/yyyy") + "'");
+                filter.AppendLine("AND [WF_OverTimeRequest].RecordAddDate < '" + searchModel.SrchToDate.GetValueOrDefault().AddDays(1).ToString("MM/dd/yyyy") + "'");
             }
 
             if (searchModel.SrchRequestFromDate.HasValue)
