@@ -115,6 +115,19 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void TheVacationReportFilterToToday_KeepsARequestAddedEarlierToday()
+        {
+            // The request is added now, with the time of day; the report asks for requests added up to today.
+            Execute("IF NOT EXISTS (SELECT 1 FROM SecurityUserEmployee WHERE SecurityUserCode = 1 AND EmployeeCode = @Employee) " +
+                    "INSERT INTO SecurityUserEmployee (SecurityUserCode, EmployeeCode) VALUES (1, @Employee); " +
+                    "INSERT INTO WF_VacationRequest (EmployeeId, AddDate, FromDate, ToDate) VALUES (@Employee, GETDATE(), '2031-03-13', '2031-03-13')", new { Employee });
+            var where = Open(new CombinedVacationsRequestApiController(Service())).GetVacationRequestFilter(new RequestSearch { SrchEmployeeId = Employee,
+                SrchFromDate = DateTime.Today, SrchToDate = DateTime.Today, SrchRequestFromDate = new DateTime(2031, 3, 13), SrchRequestToDate = new DateTime(2031, 3, 13) });
+            using (var connection = new System.Data.SqlClient.SqlConnection(Branch))
+                Assert.Equal(1, connection.ExecuteScalar<int>("SELECT COUNT(*) FROM WF_VacationRequest " + where));
+        }
+
+        [Fact]
         public void PermissionAndOvertimeRequestsAreSavedAndSigned_AndTheWaitingSignaturesAreCountedPerSigner()
         {
             var permission = Open(new PermissionRequestApiController(Service())).Save(new ApiPermissionRequestModel
