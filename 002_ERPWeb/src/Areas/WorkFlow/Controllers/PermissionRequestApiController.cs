@@ -584,7 +584,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             if (searchModel.SrchToDate.HasValue)
             {
-                FilterReport.AppendLine($"AND [WF_PermissionRequest].AddDate <= '{searchModel.SrchToDate.GetValueOrDefault().ToString("MM/dd/yyyy")}'");
+                FilterReport.AppendLine($"AND [WF_PermissionRequest].AddDate < '{searchModel.SrchToDate.GetValueOrDefault().AddDays(1).ToString("MM/dd/yyyy")}'");
             }
 
             if (searchModel.SrchRequestFromDate.HasValue)
