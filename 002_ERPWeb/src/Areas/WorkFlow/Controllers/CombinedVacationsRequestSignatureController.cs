@@ -1045,9 +1045,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             firebaseNotificationDisclaimer.CurrentUserCode = CurrentUser.UserCode;
 
             DisclaimerRequestSignatureRepository repositorySignature = new DisclaimerRequestSignatureRepository(ConnectionString, CurrentLanguage);
+            SendEmailDataThread dataThread = GetSendEmailDataThread();
 
             Thread thread = new Thread(new ParameterizedThreadStart((t) =>
             {
+                try
+                {
                 int nextNotification = 0;
                 foreach (CombinedVacationSendMailThread combinedVacationSendMail in combinedVacationSendMailLst)
                 {
@@ -1120,6 +1123,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         };
                         base.SendFirebaseNotification(firebaseNotificationDisclaimer);
                     }
+                }
+                }
+                catch (Exception ex)
+                {
+                    LogInterface.WriteLogThread(ex.ToString(), LogInterface.LogCategory.Error, "Error Send Firebase Notification Thread ", dataThread.AppConnectionString, dataThread.BranchId, dataThread.UserCode);
                 }
             }));
             thread.IsBackground = true;
