@@ -780,8 +780,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     firebaseNotification.TrackCode = item.CompensationRequestForADayOfRest.TrackCode;
                     firebaseNotification.NotificationTemplateCode = lastNotificationTemplateCode;
                     // No next signer means the department track is complete. This is checked
-                    // before the action, so completion wins over approve or refuse.
-                    if (item.NextUserId == 0)
+                    // before the action, so completion wins over approve, but not over refuse.
+                    if (item.NextUserId == 0 && item.RequestSignatureModel.Approved != 2)
                     {
                         firebaseNotification.NotificationTemplateCode = lastNotificationTemplateCode = (int)NotificationTemplateCodes.RequestFinalApprovalComplete;
                     }
