@@ -856,10 +856,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             firebaseNotification.ConnectionString = ConnectionString;
             firebaseNotification.CurrentLanguage = CurrentLanguage;
             firebaseNotification.CurrentUserCode = CurrentUser.UserCode;
+            var dataThread = GetSendEmailDataThread();
             //Mail Thread
             System.Threading.Thread mailThread = new System.Threading.Thread(delegate (object t)
             {
-
+                try
+                {
                 int notificationTemplateCode = 0;
                 foreach (var item in compensationRequestForADayOfRestSendMail)
                 {
@@ -869,7 +871,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     firebaseNotification.RequestDate = item.CompensationRequestForADayOfRest.RequestDate;
                     firebaseNotification.TrackCode = item.CompensationRequestForADayOfRest.FinalApprovalTrackCode ?? 0;
                     firebaseNotification.NotificationTemplateCode = notificationTemplateCode;
-                    if (item.NextUserId == 0)
+                    if (item.NextUserId == 0 && item.RequestSignatureModel.Approved != (byte)SignatureActions.Refuse)
                     {
                         notificationTemplateCode = notificationTemplateCode = firebaseNotification.NotificationTemplateCode = 81;//Final Approval
                     }
@@ -892,6 +894,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     firebaseNotification.SignatureLink = item.SignatureLink;
                     firebaseNotification.MobileNotificationTemplateModel = GetNotificationFieldForRequest(item.SignatureLink, item.CompensationRequestForADayOfRest, firebaseNotification);
                     SendFirebaseNotificationSig(firebaseNotification);
+                }
+                }
+                catch (Exception ex)
+                {
+                    BLL.Base.LogInterface.WriteLogThread(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error,
+                            "Error Send Firebase Notification Thread ", dataThread.AppConnectionString, dataThread.BranchId, dataThread.UserCode);
                 }
             }); 
             //CallThread
