@@ -354,9 +354,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             firebaseNotification.ConnectionString = ConnectionString;
             firebaseNotification.CurrentLanguage = CurrentLanguage;
             firebaseNotification.CurrentUserCode = CurrentUser.UserCode;
+            var dataThread = GetSendEmailDataThread();
 
             Thread bgThread = new Thread(new ParameterizedThreadStart((object t) =>
             {
+                try
+                {
                 int signatoryUserCode = 0;
                 foreach (var item in disclaimerSendMailLst)
                 {
@@ -366,7 +369,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     firebaseNotification.RequestDate = item.resignationRequestModel.CreationDate;
                     firebaseNotification.TrackCode = (int)item.resignationRequestModel.DisclaimerTrackCode;
                     firebaseNotification.NotificationTemplateCode = signatoryUserCode;
-                    if (item.NextUserId == 0)
+                    if (item.NextUserId == 0 && item.RequestSignatureModel.Approved != 2)
                     {
                         firebaseNotification.NotificationTemplateCode = signatoryUserCode = (int)MobileNotificationTemplate.DisclaimerRequestFinalApprove;
                     }
@@ -390,6 +393,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     };
                     firebaseNotification.MobileNotificationTemplateModel = GetNotificationFieldForRequest(item.resignationRequestModel, firebaseNotification);
                     SendFirebaseNotificationSig(firebaseNotification);
+                }
+                }
+                catch (Exception ex)
+                {
+                    LogInterface.WriteLogThread(ex.ToString(), LogInterface.LogCategory.Error, "Error Send Firebase Notification Thread ", dataThread.AppConnectionString, dataThread.BranchId, dataThread.UserCode);
                 }
             }));
             bgThread.IsBackground = true;
@@ -453,9 +461,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             firebaseNotification.ConnectionString = ConnectionString;
             firebaseNotification.CurrentLanguage = CurrentLanguage;
             firebaseNotification.CurrentUserCode = CurrentUser.UserCode;
+            var dataThread = GetSendEmailDataThread();
 
             Thread bgThread = new Thread(new ParameterizedThreadStart((object t) =>
             {
+                try
+                {
                 int signatoryUserCode = 0;
                 foreach (var item in disclaimerSendMailLst)
                 {
@@ -465,7 +476,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     firebaseNotification.RequestDate = item.vacationRequestModel.AddDate;
                     firebaseNotification.TrackCode = (int)item.vacationRequestModel.DisclaimerTrackCode;
                     firebaseNotification.NotificationTemplateCode = signatoryUserCode;
-                    if (item.NextUserId == 0)
+                    if (item.NextUserId == 0 && item.RequestSignatureModel.Approved != 2)
                     {
                         firebaseNotification.NotificationTemplateCode = signatoryUserCode = (int)MobileNotificationTemplate.DisclaimerRequestFinalApprove;
                     }
@@ -479,6 +490,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     }
                     firebaseNotification.MobileNotificationTemplateModel = GetNotificationFieldForRequestVac(item.vacationRequestModel, firebaseNotification);
                     SendFirebaseNotificationSig(firebaseNotification);
+                }
+                }
+                catch (Exception ex)
+                {
+                    LogInterface.WriteLogThread(ex.ToString(), LogInterface.LogCategory.Error, "Error Send Firebase Notification Thread ", dataThread.AppConnectionString, dataThread.BranchId, dataThread.UserCode);
                 }
             }));
             bgThread.IsBackground = true;
