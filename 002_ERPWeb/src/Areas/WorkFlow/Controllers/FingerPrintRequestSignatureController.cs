@@ -448,8 +448,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     // first item.
                     firebaseNotification.NotificationTemplateCode = firebaseNotification.NotificationTemplateCode = lastNotificationTypeCode;
                     // NextUserId 0 means no further signatory, so the request is finished and the
-                    // final-decision template is used.
-                    if (item.NextUserId == 0)
+                    // final-decision template is used, unless this signature refused the request.
+                    if (item.NextUserId == 0 && item.RequestSignatureModel.Approved != 2)
                     {
                         firebaseNotification.NotificationTemplateCode = lastNotificationTypeCode = 17;
                     }
