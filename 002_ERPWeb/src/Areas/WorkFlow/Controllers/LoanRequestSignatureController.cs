@@ -665,7 +665,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     firebaseNotification.RequestDate = lnSendMail.LoanRequest.RequestDate;
                     firebaseNotification.TrackCode = lnSendMail.LoanRequest.TrackCode;
                     firebaseNotification.NotificationTemplateCode = notificationTemplate;
-                    if (lnSendMail.NextUserId == 0)
+                    if (lnSendMail.NextUserId == 0 && lnSendMail.RequestSignatureModel.Approved != (byte)RequestSignatureReply.Rejected)
                     {
                         firebaseNotification.NotificationTemplateCode = notificationTemplate = (int)NotificationTemplate.LoanRequestFinalApproval;
                     }
