@@ -1193,9 +1193,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             firebaseNotification.ConnectionString = ConnectionString;
             firebaseNotification.CurrentLanguage = CurrentLanguage;
             firebaseNotification.CurrentUserCode = CurrentUser.UserCode;
+            var dataThread = GetSendEmailDataThread();
 
             var thread = new Thread(t =>
             {
+                try
+                {
                 var arraySignatureId = 0;
                 foreach (var sendMailThreadModel in overTimeSendMailThread)
                 {
@@ -1206,7 +1209,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     firebaseNotification.TrackCode = sendMailThreadModel.OverTimeRequest.FinalApprovalTrackCode ?? 0;
                     firebaseNotification.NotificationTemplateCode = arraySignatureId;
 
-                    if (sendMailThreadModel.NextUserId == 0)
+                    if (sendMailThreadModel.NextUserId == 0 && sendMailThreadModel.RequestSignatureModel.Approved != (int)ApproveStatuses.Refused)
                     {
                         firebaseNotification.NotificationTemplateCode = (int)MobileNotificationsTemplates.NotificationOfRequestApproved;
                         arraySignatureId = (int)MobileNotificationsTemplates.NotificationOfRequestApproved;
@@ -1240,6 +1243,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     firebaseNotification.MobileNotificationTemplateModel = GetNotificationFieldForRequest(sendMailThreadModel.OverTimeRequest, firebaseNotification);
 
                     SendFirebaseNotificationSig(firebaseNotification);
+                }
+                }
+                catch (Exception ex)
+                {
+                    LogInterface.WriteLogThread(ex.ToString(), LogInterface.LogCategory.Error, "Error Send Firebase Notification Thread ", dataThread.AppConnectionString, dataThread.BranchId, dataThread.UserCode);
                 }
 
 
