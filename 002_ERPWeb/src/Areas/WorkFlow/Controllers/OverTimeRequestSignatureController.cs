@@ -808,8 +808,11 @@ public class OverTimeRequestSignatureController : WorkFlowBaseController
 
         // One notification object is reused for every item, and its fields are overwritten on each
         // pass. The final-approval object is shared the same way.
+        SendEmailDataThread dataThread = GetSendEmailDataThread();
         Thread threadForLog = new Thread(delegate (object t)
         {
+            try
+            {
             int message = 0;
             foreach (var item in overTimeSendMailLst)
             {
@@ -823,9 +826,9 @@ public class OverTimeRequestSignatureController : WorkFlowBaseController
                 // none of the branches below reuses that code, or 0 for the first item.
                 firebaseNotification.NotificationTemplateCode = message;
 
-                // With no next signer the employee is told the outcome. Otherwise an approval goes
-                // to the next signer and a refusal is reported as refused.
-                if (item.NextUserId == 0)
+                // With no next signer the employee is told the outcome, a refusal as refused.
+                // Otherwise an approval goes to the next signer.
+                if (item.NextUserId == 0 && item.RequestSignatureModel.Approved != (byte)RequestActions.Refused)
                 {
                     firebaseNotification.NotificationTemplateCode = message = (byte)MobileNotificationTemplates.NotificationForEmployee;
                 }
@@ -888,6 +891,11 @@ public class OverTimeRequestSignatureController : WorkFlowBaseController
                     SendFirebaseNotification(firebaseNotificationForFinal);
                 }
                 #endregion
+            }
+            }
+            catch (Exception ex)
+            {
+                LogInterface.WriteLogThread(ex.ToString(), LogInterface.LogCategory.Error, "Error Send Firebase Notification Thread ", dataThread.AppConnectionString, dataThread.BranchId, dataThread.UserCode);
             }
 
         });
