@@ -469,8 +469,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     firebaseNotification.TrackCode = penaltySendMail.penaltyRequest.TrackCode;
                     firebaseNotification.NotificationTemplateCode = notificationTemplateCode;
                     // No next signer means the track is finished, so the final approved template
-                    // is used whatever the action was.
-                    if (penaltySendMail.NextUserId == 0)
+                    // is used unless this signature refused the request.
+                    if (penaltySendMail.NextUserId == 0 && penaltySendMail.RequestSignatureModel.Approved != (byte)ApprovedType.HardReject)
                     {
                         firebaseNotification.NotificationTemplateCode = notificationTemplateCode = (int)NotificationTemplateEnum.ApprovedNotification;
                     }
