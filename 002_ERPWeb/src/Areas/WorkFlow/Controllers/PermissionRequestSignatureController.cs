@@ -732,9 +732,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             firebaseNotification.ConnectionString = ConnectionString;
             firebaseNotification.CurrentLanguage = CurrentLanguage;
             firebaseNotification.CurrentUserCode = CurrentUser.UserCode;
+            SendEmailDataThread dataThread = GetSendEmailDataThread();
 
             Thread t1 = new Thread(delegate (object t)
             {
+                try
+                {
                 // templCode carries over between rows. A row whose action matches none of the
                 // branches below reuses the previous row's template, or 0 for the first row.
                 int templCode = 0;
@@ -748,7 +751,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                     firebaseNotification.NotificationTemplateCode = templCode;
                     //==stage
-                    if (psm.NextUserId == 0) //=====end
+                    if (psm.NextUserId == 0 && psm.RequestSignatureModel.Approved != 2) //=====end
                         firebaseNotification.NotificationTemplateCode = templCode = (int)RequestSignatureEmailTemplate.RequestSignatureEndTrackForEmployee;
                     else if (psm.RequestSignatureModel.Approved == 1)
                         firebaseNotification.NotificationTemplateCode = templCode = (int)RequestSignatureEmailTemplate.RequestSignatureApproved;
@@ -767,6 +770,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     firebaseNotification.MobileNotificationTemplateModel = GetNotificationFieldForRequest(psm.PermissionRequest, firebaseNotification);
                     SendFirebaseNotificationSig(firebaseNotification);
 
+                }
+                }
+                catch (Exception ex)
+                {
+                    BLL.Base.LogInterface.WriteLogThread(ex.ToString(), LogInterface.LogCategory.Error, "Error Send Firebase Notification Thread ",
+                                                        dataThread.AppConnectionString, dataThread.BranchId, dataThread.UserCode);
                 }
 
             });
