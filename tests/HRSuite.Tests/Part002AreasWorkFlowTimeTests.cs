@@ -239,6 +239,27 @@ namespace HRSuite.Tests
                 var model = (PermissionRequestSignatureModel)((ViewResult)form.Save(query["strId"], query["strRequestId"]).Result).Model;
                 return new long[] { model.PermissionRequestSignatureId, model.PermissionRequestId };
             }
+
+            /// <summary>
+            /// Refuses the permission on the signer's screen, then waits up to 20 seconds for its mobile notice thread to log the
+            /// error it meets (no notice template is set up here): true once logged.
+            /// </summary>
+            public bool RefuseAndLogTheNoticeThreadsError(int signature, long request)
+            {
+                var started = DateTime.Now.AddSeconds(-1);
+                var form = InRequest(new PermissionRequestSignatureController());
+                form.Url = new UrlHelper(form.ControllerContext.RequestContext, new RouteCollection());
+                form.Save(new List<PermissionRequestSignatureModel> { new PermissionRequestSignatureModel
+                    { PermissionRequestSignatureId = signature, PermissionRequestId = request, Approved = (byte)RequestSignatureReply.Rejected, SignatureComment = "No" } });
+                for (int wait = 0; wait < 100; wait++)
+                {
+                    if (BLL.Base.LogInterface.GetExceptionLog().Any(e => e.Date >= started && e.Title == "Error Send Firebase Notification Thread "
+                                                                         && e.Message.Contains("PermissionRequestSignatureController")))
+                        return true;
+                    System.Threading.Thread.Sleep(200);
+                }
+                return false;
+            }
         }
 
         private static T InSite<T>(Func<Site, T> job)
@@ -282,6 +303,31 @@ namespace HRSuite.Tests
             var request = WaitingPermission("sign " + Employee);
             var signature = request.PermissionRequestSignatures[0].PermissionRequestSignatureId;
             Assert.Equal(new long[] { signature, request.PermissionRequestId.Value }, InSite(site => site.SignForm(signature, request.PermissionRequestId.Value)));
+        }
+
+        /// <summary>
+        /// A refusal signed while permissions send mobile notices: the notice thread's failure (here no notice template) is caught
+        /// and logged, and the web process goes on; the refusal is kept.
+        /// </summary>
+        [Fact]
+        public void APermissionRefusedWithMobileNoticesOnLogsTheNoticeThreadsFailureAndIsKept()
+        {
+            var request = WaitingPermission("refuse " + Employee);
+            var signature = request.PermissionRequestSignatures[0].PermissionRequestSignatureId;
+            bool mobile;
+            using (var connection = new System.Data.SqlClient.SqlConnection(Branch))
+                mobile = connection.ExecuteScalar<bool>("SELECT IsMobile FROM WF_RequestType WHERE RequestTypeId = 2");
+            Execute("UPDATE WF_RequestType SET IsMobile = 1 WHERE RequestTypeId = 2", null);
+            try
+            {
+                Assert.True(InSite(site => site.RefuseAndLogTheNoticeThreadsError(signature, request.PermissionRequestId.Value)));
+            }
+            finally
+            {
+                Execute("UPDATE WF_RequestType SET IsMobile = @mobile WHERE RequestTypeId = 2", new { mobile });
+            }
+            using (var connection = new System.Data.SqlClient.SqlConnection(Branch))
+                Assert.Equal(2, connection.ExecuteScalar<int>("SELECT DepartmentApproval FROM WF_PermissionRequest WHERE PermissionRequestId = @id", new { id = request.PermissionRequestId }));
         }
     }
 }
