@@ -834,7 +834,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 								firebaseNotification.MailingList = resignationRequestMail.DisclaimerMailingList;
 
 								firebaseNotification.NotificationTemplateCode = notificationType;
-								if (resignationRequestMail.NextUserId == 0)
+								if (resignationRequestMail.NextUserId == 0 && resignationRequestMail.RequestSignatureModel.Approved != (byte)Approvel.Reject)
 								{
 									firebaseNotification.NotificationTemplateCode = notificationType = (int)FirebaseNotificationTemplate.ResignationRequestApprovedAll;
 								}
