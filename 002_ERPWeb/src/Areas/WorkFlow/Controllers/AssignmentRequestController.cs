@@ -124,6 +124,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             bool isAdd = model.MasterRequestCode == null;
 
             model.RequestTypeCode = RequestTypeInt;
+            var stagedFiles = new List<string>();
 
 
             if (model.WfMasterRequestsFiles?.Any() == true)
@@ -142,7 +143,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     {
                         byte[] bytes = _localStorageManagement.ReadFile(path);
                         p.Filebase64 = Convert.ToBase64String(bytes);
-                        System.IO.File.Delete(path);
+                        stagedFiles.Add(path);
                     }
                 });
             }
@@ -159,6 +160,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
 
             if (!response.IsSucceded) return Json(new { Status = false, Message = response.Message });
+            stagedFiles.ForEach(System.IO.File.Delete);
 
 
             model.MasterRequestCode = response.Response.MasterRequestCode;
