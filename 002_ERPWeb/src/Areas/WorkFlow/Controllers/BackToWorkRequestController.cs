@@ -110,6 +110,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers {
             List<EmployeeModel> toMailingList = new List<EmployeeModel>();
             bool isAdd = !model.MasterRequestCode.HasValue;
             model.RequestTypeCode = RequestTypeInt;
+            var stagedFiles = new List<string>();
 
             if (model.WfMasterRequestsFiles?.Any() == true)
             {
@@ -123,7 +124,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers {
                     {
                         byte[] bytes = _localStorageManagement.ReadFile(filePath);
                         p.Filebase64 = Convert.ToBase64String(bytes, 0, bytes.Length);
-                        System.IO.File.Delete(filePath);
+                        stagedFiles.Add(filePath);
                     }
                 });
             }
@@ -139,6 +140,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers {
 
             if (!response.IsSucceded)
                 return Json(new Tuple<bool, string>(false, response.Message));
+            stagedFiles.ForEach(System.IO.File.Delete);
 
             message = ValidationMessageRes.SaveSuccessWithSendingEmail;
 
