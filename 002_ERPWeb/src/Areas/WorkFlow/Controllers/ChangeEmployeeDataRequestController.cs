@@ -121,6 +121,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
             model.RequestTypeCode = RequestTypeInt;
+            var stagedFiles = new List<string>();
                         if (!string.IsNullOrEmpty(model.FileName))
             {
                 LocalStorageManagement _localStorageManagement = new LocalStorageManagement();
@@ -130,7 +131,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 {
                     var bytes = _localStorageManagement.ReadFile(sourceFile);
                     model.Filebase64 = Convert.ToBase64String(bytes, 0, bytes.Length);
-                    System.IO.File.Delete(sourceFile);
+                    stagedFiles.Add(sourceFile);
                 }
 
             }
@@ -148,6 +149,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             if (!response.IsSucceded)
                 return Json(new Tuple<bool, string>(false, response.Message), JsonRequestBehavior.AllowGet);
+            stagedFiles.ForEach(System.IO.File.Delete);
 
             if (response.IsSucceded & isAdd) StartWorkFlowHub(RequestTypeEnum);
             message = ValidationMessageRes.SaveSuccessWithSendingEmail;
