@@ -97,6 +97,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             var message = string.Empty;
             model.RequestTypeCode = RequestTypeInt;
+            var stagedFiles = new System.Collections.Generic.List<string>();
             if (model.WfMasterRequestsFiles?.Any() ?? false)
             {
                 var _localStorageManagement = new LocalStorageManagement();
@@ -107,7 +108,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     {
                         var status = _localStorageManagement.ReadFile(path);
                         p.Filebase64 = System.Convert.ToBase64String(status, 0, status.Length);
-                        System.IO.File.Delete(path);
+                        stagedFiles.Add(path);
                     }
                 });
             }
@@ -123,6 +124,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             if (!response.IsSucceded)
                 return Json(new Tuple<bool, string>(false, response.Message));
+            stagedFiles.ForEach(System.IO.File.Delete);
 
             model.MasterRequestCode = response.Response.MasterRequestCode;
             message = Models.Base.Resources.ValidationMessageRes.SaveSuccessWithSendingEmail;
