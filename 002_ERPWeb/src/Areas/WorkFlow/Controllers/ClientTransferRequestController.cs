@@ -99,6 +99,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             bool isAdd = (!model.MasterRequestCode.HasValue);
 
             model.RequestTypeCode = RequestTypeInt;
+            var stagedFiles = new List<string>();
 
             if (model.WfMasterRequestsFiles?.Any() == true)
             {
@@ -112,7 +113,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     {
                         var file = _localStorageManagement.ReadFile(filePath);
                         p.Filebase64 = Convert.ToBase64String(file, 0, file.Length);
-                        System.IO.File.Delete(filePath);
+                        stagedFiles.Add(filePath);
                     }
                 });
             }
@@ -121,6 +122,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             if (!response.IsSucceded)
                 return Json(new Tuple<bool, string>(false, response.Message.ToString()));
+            stagedFiles.ForEach(System.IO.File.Delete);
 
             model.MasterRequestCode = response.Response.MasterRequestCode;
             message = ValidationMessageRes.SaveSuccessWithSendingEmail;
