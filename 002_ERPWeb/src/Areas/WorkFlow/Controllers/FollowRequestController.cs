@@ -211,7 +211,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
             try
             {
-
+                var stagedFiles = new List<string>();
                 // Save Upload Attachement attach
                 if (!string.IsNullOrEmpty(model.VisaAttachment))
                 {
@@ -220,11 +220,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     // catch below turns that into the general error reply.
                     string sourceFile = ResolveTempAttachmentPath(Server.MapPath(ERPWeb.Helper.CommonHelper.SelectedBranch.TempArchiveFolder + CurrentUserFolderName), model.VisaAttachment);
                     var file = new FileInfo(sourceFile);
-                    // The file bytes travel to the API inside the model. The temp file is deleted
-                    // before the API call, so if the call fails, the upload is gone and must be
-                    // uploaded again.
+                    // The file bytes travel to the API inside the model. The temp file is kept
+                    // until the API accepts the record, so a retry after a failed call finds it.
                     model.FileContent = System.IO.File.ReadAllBytes(sourceFile);
-                    System.IO.File.Delete(sourceFile);
+                    stagedFiles.Add(sourceFile);
                 }
 
 
@@ -234,6 +233,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 var message = response.Message;
                 if (status)
                 {
+                    stagedFiles.ForEach(System.IO.File.Delete);
                     status = true;
                     message = ValidationMessageRes.SaveSuccess;
                 }
@@ -257,7 +257,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
             try
             {
-
+                var stagedFiles = new List<string>();
                 // Save Upload Attachement attach
                 if (!string.IsNullOrEmpty(model.AirTicketAttachment))
                 {
@@ -265,10 +265,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     // client-supplied name is confined to this user's folder.
                     string sourceFile = ResolveTempAttachmentPath(Server.MapPath(ERPWeb.Helper.CommonHelper.SelectedBranch.TempArchiveFolder + CurrentUserFolderName), model.AirTicketAttachment);
                     var file = new FileInfo(sourceFile);
-                    // The bytes are read into the model and the temp copy is removed before the
-                    // API call, whatever that call returns.
+                    // The bytes are read into the model and the temp copy is removed once the
+                    // API call succeeds.
                     model.FileContent = System.IO.File.ReadAllBytes(sourceFile);
-                    System.IO.File.Delete(sourceFile);
+                    stagedFiles.Add(sourceFile);
                 }
 
 
@@ -277,6 +277,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 var message = response.Message;
                 if (status)
                 {
+                    stagedFiles.ForEach(System.IO.File.Delete);
                     status = true;
                     message = ValidationMessageRes.SaveSuccess;
                 }
@@ -300,7 +301,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
             try
             {
-
+                var stagedFiles = new List<string>();
                 // Save Upload Attachement attach
                 if (!string.IsNullOrEmpty(model.SalaryAdvanceAttachment))
                 {
@@ -309,7 +310,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     string sourceFile = ResolveTempAttachmentPath(Server.MapPath(ERPWeb.Helper.CommonHelper.SelectedBranch.TempArchiveFolder + CurrentUserFolderName), model.SalaryAdvanceAttachment);
                     var file = new FileInfo(sourceFile);
                     model.FileContent = System.IO.File.ReadAllBytes(sourceFile);
-                    System.IO.File.Delete(sourceFile);
+                    stagedFiles.Add(sourceFile);
                 }
 
 
@@ -322,6 +323,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 // explain the rejection. SaveFailed is used only when the API gives no message.
                 if (status)
                 {
+                    stagedFiles.ForEach(System.IO.File.Delete);
                     status = true;
                     message = ValidationMessageRes.SaveSuccess;
                 }
