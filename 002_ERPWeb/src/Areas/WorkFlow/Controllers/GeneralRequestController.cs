@@ -142,6 +142,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             string message = string.Empty;
 
             model.RequestTypeCode = RequestTypeInt;
+            var stagedFiles = new List<string>();
 
             if (model.WfMasterRequestsFiles?.Any() == true)
             {
@@ -155,7 +156,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         var bytes = _localStorageManagement.ReadFile(localFileUrl);
                         p.Filebase64 =
                             Convert.ToBase64String(bytes, 0, bytes.Length);
-                        System.IO.File.Delete(localFileUrl);
+                        stagedFiles.Add(localFileUrl);
                     }
                 });
             }
@@ -172,6 +173,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             if (!response.IsSucceded)
                 return Json(new Tuple<bool, string>(false, response.Message));
+            stagedFiles.ForEach(System.IO.File.Delete);
 
 
             message = ValidationMessageRes.SaveSuccessWithSendingEmail;
