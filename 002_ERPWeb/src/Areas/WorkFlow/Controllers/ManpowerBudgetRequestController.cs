@@ -110,6 +110,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var message = string.Empty;
             var isAdd = !model.MasterRequestCode.HasValue;
             model.RequestTypeCode = RequestTypeInt;
+            var stagedFiles = new List<string>();
             if (model.WfMasterRequestsFiles?.Any() == true)
             {
                 LocalStorageManagement _localStorageManagement = new LocalStorageManagement();
@@ -120,7 +121,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     {
                         var fileBytes = _localStorageManagement.ReadFile(sourceFile);
                         p.Filebase64 = Convert.ToBase64String(fileBytes, 0, fileBytes.Length);
-                        System.IO.File.Delete(sourceFile);
+                        stagedFiles.Add(sourceFile);
                     }
 
                 });
@@ -137,6 +138,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             if (!response.IsSucceded)
                 return Json(new { success = false, message = response.Message });
+            stagedFiles.ForEach(System.IO.File.Delete);
 
             model.MasterRequestCode = response.Response.MasterRequestCode;
             message = Resources.ValidationMessageRes.SaveSuccessWithSendingEmail;
