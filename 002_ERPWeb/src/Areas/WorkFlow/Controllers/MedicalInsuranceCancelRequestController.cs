@@ -130,6 +130,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 return Json(new { status = false, message = ValidationMessageRes.GeneralError });
             }
+            var stagedFiles = new List<string>();
             if (model.WfMasterRequestsFiles?.Any() == true)
             {
                 LocalStorageManagement _localStorageManagement = new LocalStorageManagement();
@@ -140,7 +141,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     {
                         byte[] attachmentFile = _localStorageManagement.ReadFile(sourceFile);
                         p.Filebase64 = Convert.ToBase64String(attachmentFile, 0, attachmentFile.Length);
-                        System.IO.File.Delete(sourceFile);
+                        stagedFiles.Add(sourceFile);
                     }
                 });
             }
@@ -167,6 +168,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             if (!response.IsSucceded)
                 return Json(new { status = false, message = response.Message });
+            stagedFiles.ForEach(System.IO.File.Delete);
 
             model.MasterRequestCode = response.Response.MasterRequestCode;
 
