@@ -119,6 +119,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             bool isAdd = model.MasterRequestCode == null;
 
             model.RequestTypeCode = RequestTypeInt;
+            var stagedFiles = new List<string>();
 
             if (model.WfMasterRequestsFiles?.Any() == true)
             {
@@ -132,7 +133,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     {
                         byte[] byteImage = _localStorageManagement.ReadFile(filePath);
                         p.Filebase64 = Convert.ToBase64String(byteImage, 0, byteImage.Length);
-                        System.IO.File.Delete(filePath);
+                        stagedFiles.Add(filePath);
                     }
                 });
             }
@@ -159,6 +160,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 toMailingList = response.Response.lstMailAddresses;
                 model.MasterRequestCode = response.Response.MasterRequestCode;
             }
+            stagedFiles.ForEach(System.IO.File.Delete);
 
             if (isAdd)
                 StartWorkFlowHub((RequestType)RequestTypeInt);
