@@ -157,6 +157,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 return this.Json(new { status = false, message = this.GetModelError() });
             }
 
+            var stagedFiles = new List<string>();
             if (!string.IsNullOrEmpty(model.FileName))
             {
                 LocalStorageManagement _localStorageManagement = new LocalStorageManagement();
@@ -166,7 +167,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 {
                     var bytes = _localStorageManagement.ReadFile(sourceFile);
                     model.Filebase64 = Convert.ToBase64String(bytes, 0, bytes.Length);
-                    System.IO.File.Delete(sourceFile);
+                    stagedFiles.Add(sourceFile);
                 }
             }
 
@@ -182,6 +183,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             if (!response.IsSucceded)
                 return this.Json(new { status = false, message = response.Message });
+            stagedFiles.ForEach(System.IO.File.Delete);
 
             model.MasterRequestCode = response.Response.MasterRequestCode;
             message = ValidationMessageRes.SaveSuccessWithSendingEmail;
