@@ -128,6 +128,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             #region Primir Files
             bool success = false;
             if(model.ReimbursementRequest.Documents != null) model.ReimbursementRequest.Documents.ForEach(p => p.MasterRequestCode = model.MasterRequestCode);
+            var stagedFiles = new List<string>();
             if (model.WfMasterRequestsFiles?.Any() == true)
             {
                 var _localStorageManagement = new LocalStorageManagement();
@@ -140,7 +141,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     {
                         var fileBytes = _localStorageManagement.ReadFile(pathAttachment);
                         p.Filebase64 = Convert.ToBase64String(fileBytes, 0, fileBytes.Length);
-                        System.IO.File.Delete(pathAttachment);
+                        stagedFiles.Add(pathAttachment);
                     }
                 });
             }
@@ -171,6 +172,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     success,
                     message = string.IsNullOrEmpty(message) ? Resources.ValidationMessageRes.SaveFailed : message
                 });
+            stagedFiles.ForEach(System.IO.File.Delete);
             return Json(new
             {
                 success,
