@@ -135,6 +135,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 model.ReimbursementRequest.Documents
                     .ForEach(p => p.MasterRequestCode = model.MasterRequestCode);
 
+            var stagedFiles = new List<string>();
             if (model.WfMasterRequestsFiles?.Any() == true)
             {
                 LocalStorageManagement _localStorageManagement = new LocalStorageManagement();
@@ -150,7 +151,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     {
                         var contentFile = _localStorageManagement.ReadFile(sourceFile);
                         p.Filebase64 = Convert.ToBase64String(contentFile, 0, contentFile.Length);
-                        System.IO.File.Delete(sourceFile);
+                        stagedFiles.Add(sourceFile);
                     }
                 });
             }
@@ -177,6 +178,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
 
             if (!success) return Json(new { IsSuccessful = success, message = string.IsNullOrEmpty(message) ? ValidationMessageRes.SaveFailed : message });
+            stagedFiles.ForEach(System.IO.File.Delete);
 
             return Json(new { IsSuccessful = success, message = string.IsNullOrEmpty(message) ? ValidationMessageRes.SaveSuccessWithSendingEmail : message });
         }
