@@ -104,6 +104,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var isAdd = model.MasterRequestCode == null;
 
             model.RequestTypeCode = RequestTypeInt;
+            var stagedFiles = new List<string>();
 
             if (model.WfMasterRequestsFiles != null && model.WfMasterRequestsFiles.Any())
             {
@@ -117,7 +118,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     {
                         byte[] file = _localStorageManagement.ReadFile(sourceFile);
                         p.Filebase64 = Convert.ToBase64String(file, 0, file.Length);
-                        System.IO.File.Delete(sourceFile);
+                        stagedFiles.Add(sourceFile);
                     }
                 });
             }
@@ -133,6 +134,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             if (!response.IsSucceded)
                 return Json(new { success = false, message = response.Message });
+            stagedFiles.ForEach(System.IO.File.Delete);
 
             message = ValidationMessageRes.SaveSuccessWithSendingEmail;
 
