@@ -432,8 +432,8 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
                 }
             }
-            // A single failed row is reported as a plain failure. With several rows, status stays
-            // true whenever any row fails, and only the message reports partial errors. Rows with
+            // A failure with no row saved is reported as a plain failure. With some rows saved,
+            // status stays true and only the message reports partial errors. Rows with
             // Approved equal to 0 are skipped silently and never count as failures.
             if (anyException && !anySaved)
             {

@@ -464,7 +464,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                     LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Database, "Save PGSupervision Request Signature Error");
                 }
             }
-            // With a single row, a failure is reported as a plain failure. With several rows, any
+            // A failure with no row saved is reported as a plain failure. With some rows saved, a
             // failure still returns status true and a partial-success message. Example: 3 rows
             // with 1 failing gives SaveSuccessWithErrorinSomeRows.
             if (anyException && !anySaved)

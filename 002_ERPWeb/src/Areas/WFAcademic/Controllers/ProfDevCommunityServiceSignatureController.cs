@@ -393,8 +393,8 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                 }
             }
 
-            // One row is reported as a plain failure. In a batch, status stays true so the grid
-            // treats the save as done but warns that some rows failed.
+            // A failure with no row saved is reported as a plain failure. With some rows saved,
+            // status stays true so the grid treats the save as done but warns that some rows failed.
             if (anyException && !anySaved)
             {
                 return Json(new { status = false, message = ValidationMessageRes.SaveFailed });

@@ -188,9 +188,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 }
             }
 
-            // With a single entry a failure is reported as such, using the service message when
-            // there is one. With several entries, status and message hold only the last entry's
-            // outcome, so they are not used.
+            // With no entry saved a failure is reported as such, using the last entry's service
+            // message when there is one. With some entries saved, status and message hold only the
+            // last entry's outcome, so they are not used.
             if (anyException && !anySaved)
                 return Json(new { success = false, responseText = string.IsNullOrEmpty(message) ? ValidationMessageRes.SaveFailed : message });
 

@@ -176,8 +176,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save Change Employee Data Request Signature Error");
                 }
             }
-            // A single failed row reports failure; with several rows any failure still reports
-            // success, naming the rows that failed, since the others may already be saved.
+            // A failure with no row saved reports failure; with some rows saved any failure still
+            // reports success, naming the rows that failed.
             if (anyException && !anySaved)
             {
                 return Json(new { success = false, message = string.IsNullOrEmpty(message) ? ValidationMessageRes.SaveFailed : message });

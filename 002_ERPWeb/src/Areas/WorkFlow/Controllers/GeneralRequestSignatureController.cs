@@ -194,7 +194,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Exception, "Save General Request Signature Error", false);
                 }
             }
-            // A single-row save that fails reports failure and skips the hub; with several rows,
+            // A save with no row saved reports failure and skips the hub; with some rows saved,
             // any failure still counts as success overall, with a partial-error message.
             if (anyException && !anySaved)
             {

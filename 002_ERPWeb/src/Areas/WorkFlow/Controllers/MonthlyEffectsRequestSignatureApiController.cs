@@ -204,8 +204,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     BLL.Base.LogInterface.WriteLog(ex.ToString(), BLL.Base.LogInterface.LogCategory.Error, "Save  Monthly Effects Request Signature Error");
                 }
             }
-            // A failure is reported as a failure only when exactly one signature was sent; with
-            // several, partial failure still returns status true with a mixed-result message, so
+            // A failure is reported as a failure only when no signature was saved; with some
+            // saved, partial failure still returns status true with a mixed-result message, so
             // callers must read the message to learn that some rows failed.
             if (anyException && !anySaved)
             {

@@ -210,9 +210,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Error, "Save Residence Request Signature Error");
                 }
             }
-            // For a single signature the failure is reported directly with the service message;
-            // for a batch, the remaining rows may have saved, so the response still reports
-            // success.
+            // With no signature saved the failure is reported directly with the service message;
+            // with some rows saved, the response still reports success.
             if (anyException && !anySaved)
                 return Json(new { data = false, message = string.IsNullOrEmpty(message) ? ValidationMessageRes.SaveFailed : message });
 
