@@ -2435,7 +2435,7 @@ namespace ERPWeb.Controllers
             return content;
         }
 
-        private static string ResolveInsideFolder(string baseFolder, string path)
+        internal static string ResolveInsideFolder(string baseFolder, string path)
         {
             var root = Path.GetFullPath(baseFolder).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
             var fullPath = Path.GetFullPath(Path.Combine(root, path));

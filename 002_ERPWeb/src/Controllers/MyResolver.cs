@@ -28,12 +28,7 @@ namespace ERPWeb.Controllers
                 isSubreport = true;
             }
 
-            string reportPath = Path.GetFullPath(Path.Combine(CommonHelper.ApplicationPath, trimmedReportName));
-            string reportRoot = Path.GetFullPath(CommonHelper.ApplicationPath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
-            if (!reportPath.StartsWith(reportRoot, StringComparison.OrdinalIgnoreCase))
-            {
-                throw new UnauthorizedAccessException("The requested report is outside the report folder.");
-            }
+            string reportPath = CommonController.ResolveInsideFolder(CommonHelper.ApplicationPath, trimmedReportName);
             Telerik.Reporting.Report reportDefinition;
             using (var fs = new FileStream(reportPath, FileMode.Open, FileAccess.Read))
             {

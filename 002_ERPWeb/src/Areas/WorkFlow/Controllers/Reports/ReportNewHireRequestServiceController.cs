@@ -55,12 +55,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers.Reports
                 isRootReport = true;
             }
 
-            string path = Path.GetFullPath(Path.Combine(CommonHelper.ApplicationPath, folderName));
-            string reportRoot = Path.GetFullPath(CommonHelper.ApplicationPath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
-            if (!path.StartsWith(reportRoot, StringComparison.OrdinalIgnoreCase))
-            {
-                throw new UnauthorizedAccessException("The requested report is outside the report folder.");
-            }
+            string path = ERPWeb.Controllers.CommonController.ResolveInsideFolder(CommonHelper.ApplicationPath, folderName);
 
             Report rep;
             using (FileStream sourceStream = new FileStream(path, FileMode.Open, FileAccess.Read))
