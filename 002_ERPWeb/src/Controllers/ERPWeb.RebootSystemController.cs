@@ -75,6 +75,13 @@ namespace ERPWeb.Controllers
             string message;
             bool result = false;
             ArrayList folderToDelete = new ArrayList();
+            // A null or empty branch folder is skipped, since an empty path would make MapPath
+            // resolve to the application root.
+            void AddBranchFolder(string folder)
+            {
+                if (!string.IsNullOrWhiteSpace(folder))
+                    folderToDelete.Add(Server.MapPath(folder));
+            }
             string operationMessage = "";
 
             try
@@ -97,16 +104,10 @@ namespace ERPWeb.Controllers
                         // affected rows, so an empty module leaves its files in place.
                         if (transactionService.OperationResult > 0)
                         {
-                            // A null or empty branch folder is skipped, since an empty path would
-                            // make MapPath resolve to the application root.
-                            if (!string.IsNullOrWhiteSpace(ERPWeb.Helper.CommonHelper.SelectedBranch.AdminCommDecisionFolder))
-                                folderToDelete.Add(Server.MapPath(ERPWeb.Helper.CommonHelper.SelectedBranch.AdminCommDecisionFolder));
-                            if (!string.IsNullOrWhiteSpace(ERPWeb.Helper.CommonHelper.SelectedBranch.AdminCommEmpTransactionFolder))
-                                folderToDelete.Add(Server.MapPath(ERPWeb.Helper.CommonHelper.SelectedBranch.AdminCommEmpTransactionFolder));
-                            if (!string.IsNullOrWhiteSpace(ERPWeb.Helper.CommonHelper.SelectedBranch.AdminCommTransactionFolder))
-                                folderToDelete.Add(Server.MapPath(ERPWeb.Helper.CommonHelper.SelectedBranch.AdminCommTransactionFolder));
-                            if (!string.IsNullOrWhiteSpace(ERPWeb.Helper.CommonHelper.SelectedBranch.AdminCommTransactionReplyFolder))
-                                folderToDelete.Add(Server.MapPath(ERPWeb.Helper.CommonHelper.SelectedBranch.AdminCommTransactionReplyFolder));
+                            AddBranchFolder(ERPWeb.Helper.CommonHelper.SelectedBranch.AdminCommDecisionFolder);
+                            AddBranchFolder(ERPWeb.Helper.CommonHelper.SelectedBranch.AdminCommEmpTransactionFolder);
+                            AddBranchFolder(ERPWeb.Helper.CommonHelper.SelectedBranch.AdminCommTransactionFolder);
+                            AddBranchFolder(ERPWeb.Helper.CommonHelper.SelectedBranch.AdminCommTransactionReplyFolder);
 
                             foreach (var folderpath in folderToDelete)
                             {
@@ -143,8 +144,7 @@ namespace ERPWeb.Controllers
 
                         if (rebootWorkflowDatatRepository.OperationResult > 0)
                         {
-                            if (!string.IsNullOrWhiteSpace(ERPWeb.Helper.CommonHelper.SelectedBranch.WorkFlowFolder))
-                                folderToDelete.Add(Server.MapPath(ERPWeb.Helper.CommonHelper.SelectedBranch.WorkFlowFolder));
+                            AddBranchFolder(ERPWeb.Helper.CommonHelper.SelectedBranch.WorkFlowFolder);
 
                             foreach (var folderpath in folderToDelete)
                             {
@@ -169,8 +169,7 @@ namespace ERPWeb.Controllers
                         var appraisalDeleted = _DeleteAppraisalDomainService.DeleteAllAppraisal();
                         if (appraisalDeleted > 0)
                         {
-                            if (!string.IsNullOrWhiteSpace(ERPWeb.Helper.CommonHelper.SelectedBranch.AppraisalFolder))
-                                folderToDelete.Add(Server.MapPath(ERPWeb.Helper.CommonHelper.SelectedBranch.AppraisalFolder));
+                            AddBranchFolder(ERPWeb.Helper.CommonHelper.SelectedBranch.AppraisalFolder);
                             foreach (var folderpath in folderToDelete)
                             {
                                 if (Directory.Exists(folderpath.ToString()))
