@@ -113,9 +113,6 @@ namespace MachineApp.Helper
         {
             try
             {
-                // Default headers are cleared before login; the session id and accept header
-                // are set on each request instead.
-                client.DefaultRequestHeaders.Clear();
                 var loginResponse = await SupremaincApiLogin(machineDataModel);
 
                 if (!loginResponse.Status)
@@ -167,7 +164,6 @@ namespace MachineApp.Helper
             var machineDataResult = new MachineDataResult();
             try
             {
-                client.DefaultRequestHeaders.Clear();
 
                 LoginResponse loginResponse = await SupremaincApiLogin(machineDataModel);
 
@@ -255,7 +251,6 @@ namespace MachineApp.Helper
             var machineDataResult = new MachineDataResult();
             try
             {
-                client.DefaultRequestHeaders.Clear();
 
                 LoginResponse loginResponse = await SupremaincApiLogin(machineDataModel);
 
@@ -342,7 +337,6 @@ namespace MachineApp.Helper
             int TotalTransactionCount = 0;
             try
             {
-                client.DefaultRequestHeaders.Clear();
 
                 LoginResponse loginResponse = await SupremaincApiLogin(machineDataModel);
 
