@@ -33,25 +33,8 @@ namespace ERPWeb.Areas.Attendance.Controllers
         [SSTAuthorizationActionFilterBefore]
 		public ActionResult PrivilegeModifyAttendance_Read([DataSourceRequest] DataSourceRequest request, SecurityUserSearch securityUserSearch)
 		{
-			SecurityUserRepository securityUserRepo = new SecurityUserRepository(ConnectionString, CurrentLanguage);
 			AttandanceRepository privilegeModifyAttendanceRepo = new AttandanceRepository(ConnectionString, CurrentLanguage);
-			// The list is limited to users the current user may see, by their locations, sections
-			// and employees.
-			securityUserSearch.SrchUserCode = CurrentUser.UserCode;
-			securityUserSearch.SrchLocationCodeList = new List<int>();
-			// With no location chosen, every location of the current user is searched; otherwise
-			// only the chosen one.
-			if (!securityUserSearch.SrchLocationCode.HasValue)
-			{
-				foreach (UserLocationModel model in CurrentUser.UserLocations)
-					securityUserSearch.SrchLocationCodeList.Add(model.LocationCode);
-			}
-			else
-				securityUserSearch.SrchLocationCodeList.Add(securityUserSearch.SrchLocationCode.Value);
-
-			securityUserSearch.SrchUserSections = CurrentUser.UserSections;
-			securityUserSearch.SrchUserEmployees = CurrentUser.UserEmployees.Cast<int?>().ToList();
-			var securityUserList = securityUserRepo.GetAllByLocationList(securityUserSearch);
+			var securityUserList = GetVisibleUsers(securityUserSearch);
 			
 			List<int> securityUserCodeList = securityUserList.Select(p => p.SecurityUserCode.Value).ToList();
 			List<UserModifyAttendanceModel> userModifyAttendanceList = privilegeModifyAttendanceRepo.GetUserModifyAttendance(securityUserCodeList);
@@ -73,6 +56,28 @@ namespace ERPWeb.Areas.Attendance.Controllers
 			return Json(resultData.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
 		}
 
+		private List<SecurityUserModel> GetVisibleUsers(SecurityUserSearch securityUserSearch)
+		{
+			SecurityUserRepository securityUserRepo = new SecurityUserRepository(ConnectionString, CurrentLanguage);
+			// The list is limited to users the current user may see, by their locations, sections
+			// and employees.
+			securityUserSearch.SrchUserCode = CurrentUser.UserCode;
+			securityUserSearch.SrchLocationCodeList = new List<int>();
+			// With no location chosen, every location of the current user is searched; otherwise
+			// only the chosen one.
+			if (!securityUserSearch.SrchLocationCode.HasValue)
+			{
+				foreach (UserLocationModel model in CurrentUser.UserLocations)
+					securityUserSearch.SrchLocationCodeList.Add(model.LocationCode);
+			}
+			else
+				securityUserSearch.SrchLocationCodeList.Add(securityUserSearch.SrchLocationCode.Value);
+
+			securityUserSearch.SrchUserSections = CurrentUser.UserSections;
+			securityUserSearch.SrchUserEmployees = CurrentUser.UserEmployees.Cast<int?>().ToList();
+			return securityUserRepo.GetAllByLocationList(securityUserSearch);
+		}
+
 		#region Save
 
 		[HttpPost]
@@ -84,15 +89,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
                 AttandanceRepository attendanceRepository = new AttandanceRepository(ConnectionString, CurrentLanguage);
 
                 // Only users the current user may see (by locations, sections and employees) may be saved.
-                SecurityUserRepository securityUserRepo = new SecurityUserRepository(ConnectionString, CurrentLanguage);
-                SecurityUserSearch securityUserSearch = new SecurityUserSearch();
-                securityUserSearch.SrchUserCode = CurrentUser.UserCode;
-                securityUserSearch.SrchLocationCodeList = new List<int>();
-                foreach (UserLocationModel model in CurrentUser.UserLocations)
-                    securityUserSearch.SrchLocationCodeList.Add(model.LocationCode);
-                securityUserSearch.SrchUserSections = CurrentUser.UserSections;
-                securityUserSearch.SrchUserEmployees = CurrentUser.UserEmployees.Cast<int?>().ToList();
-                var visibleUserList = securityUserRepo.GetAllByLocationList(securityUserSearch);
+                var visibleUserList = GetVisibleUsers(new SecurityUserSearch());
                 if (userModifyAttendanceList.Any(u => !visibleUserList.Any(p => p.SecurityUserCode == u.SecurityUserCode)))
                     return Json(new { success = false, responseText = Models.Base.Resources.ValidationMessageRes.SaveFailed });
 
