@@ -322,11 +322,12 @@ namespace ERPWeb.Controllers
             var bll = new BackgroundEventRepository(connectionString, CurrentLanguage);
             var entity = bll.GetBackgroundImage(ConnectionString);
             var path = DcRootFolder + "/BackgroundEventFils/" + entity.Code + "/" + entity.FileName;
-            if (!Directory.Exists(Path.GetDirectoryName(Server.MapPath(path))))
-                Directory.CreateDirectory(Path.GetDirectoryName(Server.MapPath(path)));
-            if (!Directory.Exists(Path.GetDirectoryName(Server.MapPath(path))))
+            var folder = Path.GetDirectoryName(Server.MapPath(path));
+            if (!Directory.Exists(folder))
+                Directory.CreateDirectory(folder);
+            if (!Directory.Exists(folder))
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(Server.MapPath(path)));
+                Directory.CreateDirectory(folder);
             }
             var physicalPath = path;
             if (System.IO.File.Exists(Server.MapPath(physicalPath)))
