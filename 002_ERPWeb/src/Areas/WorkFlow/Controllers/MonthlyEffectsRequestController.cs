@@ -296,12 +296,6 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         foreach (int employeeCode in employeeCodesChecked)
                         {
                             EmployeeSendEmailModel objEmployeeSendEmailModel = employeesSendEmails.FirstOrDefault(x => x.EmployeeCode == employeeCode);
-                            List<EmployeeModel> lstMailAddresses = objEmployeeSendEmailModel.ToMailingList;
-                            model.MasterRequestCode = (int)objEmployeeSendEmailModel.RequestId;
-
-                            model.EmployeeCode = employeeCode;
-                            EmployeeTrackModel employeeTrackModel = employeeTrackRepository.GetEmployeeTrack(employeeCode, RequestTypeInt, false);
-                            model.TrackCode = employeeTrackModel.TrackId.GetValueOrDefault();
                             if (model.WF_MasterRequestsFiles?.Any() == true)
                             {
                                 foreach (var MasterRequestsFiles in model.WF_MasterRequestsFiles)
