@@ -115,50 +115,29 @@ namespace HRSuite.Tests
         }
 
         [Fact]
-        public void ACommitteeRequestWithNoOneLeftToMailIsReportedSaved()
-        {
-            // The request type mails on save; the portal stores the request and names no one to mail.
-            const string branch = "Data Source=127.0.0.1,1433;Initial Catalog=SSTBranch;User ID=sa;Password=;MultipleActiveResultSets=true";
-            System.Action<int> mails = on => { using (var connection = new System.Data.SqlClient.SqlConnection(branch)) { connection.Open();
-                new System.Data.SqlClient.SqlCommand("UPDATE WF_RequestType SET SendEmailNotification = " + on + " WHERE RequestTypeId = 114", connection).ExecuteNonQuery(); } };
-            var prefix = LocalApi.FreePrefix();
-            using (var listener = new HttpListener())
-            {
-                listener.Prefixes.Add(prefix);
-                listener.Start();
-                var user = User(prefix);
-                user.EmployeeCode = 1;
-                user.SelectedBranch = new BranchModel { BranchId = 1, Name = "Main", BranchAppConnection = branch };
-                var controller = Open(new CommitteeRequestController(new ApiWFAcademicService(new IntegrationManager())), user);
-                HttpContext.Current.Session["BranchAppConnection"] = branch;
-                var served = LocalApi.ServeOnce(listener, 200, "{\"MasterRequestCode\":5,\"lstMailAddresses\":[]}");
-                mails(1);
-                try
-                {
-                    var saved = OnRequest.OnSite(() => controller.Save(new ApiMasterRequestsModel { EmployeeCode = 1, AcademicCommittee = new AcademicCommitteeModel { Title = "Budget" } }));
-                    Assert.Equal("POST", served.Result.Method);
-                    Assert.Equal(true, Field(saved, "status"));
-                }
-                finally
-                {
-                    mails(0);
-                }
-            }
-        }
+        public void ACommitteeRequestWithNoOneLeftToMailIsReportedSaved() => ACommitteeRequestMailedOnSaveIsReportedSaved(1);
 
         [Fact]
-        public void ACommitteeRequestByAUserWithNoEmployeeRecordIsReportedSaved()
+        public void ACommitteeRequestByAUserWithNoEmployeeRecordIsReportedSaved() => ACommitteeRequestMailedOnSaveIsReportedSaved(null);
+
+        /// <summary>
+        /// The request type mails on save; the portal stores the request and names no one to mail. A user with
+        /// no employee code has no employee record, so the mail has no signatory name.
+        /// </summary>
+        private void ACommitteeRequestMailedOnSaveIsReportedSaved(int? employeeCode)
         {
-            // The request type mails on save; the signed-in user has no employee record, so the mail has no signatory name.
             const string branch = "Data Source=127.0.0.1,1433;Initial Catalog=SSTBranch;User ID=sa;Password=;MultipleActiveResultSets=true";
             System.Action<int> mails = on => { using (var connection = new System.Data.SqlClient.SqlConnection(branch)) { connection.Open();
-                new System.Data.SqlClient.SqlCommand("UPDATE WF_RequestType SET SendEmailNotification = " + on + " WHERE RequestTypeId = 114", connection).ExecuteNonQuery(); } };
+                var command = new System.Data.SqlClient.SqlCommand("UPDATE WF_RequestType SET SendEmailNotification = @on WHERE RequestTypeId = 114", connection);
+                command.Parameters.AddWithValue("@on", on);
+                command.ExecuteNonQuery(); } };
             var prefix = LocalApi.FreePrefix();
             using (var listener = new HttpListener())
             {
                 listener.Prefixes.Add(prefix);
                 listener.Start();
                 var user = User(prefix);
+                user.EmployeeCode = employeeCode;
                 user.SelectedBranch = new BranchModel { BranchId = 1, Name = "Main", BranchAppConnection = branch };
                 var controller = Open(new CommitteeRequestController(new ApiWFAcademicService(new IntegrationManager())), user);
                 HttpContext.Current.Session["BranchAppConnection"] = branch;
