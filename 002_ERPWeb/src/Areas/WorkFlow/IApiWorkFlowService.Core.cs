@@ -12,7 +12,7 @@ using System.Threading.Tasks;
 namespace ERPWeb.Areas.WorkFlow
 {
     using Models = global::Models;
-    /// <summary>The remaining calls of ApiWorkFlowService.cs and .13.cs (inventory, lookups, mission places, monthly effect types, ...).</summary>
+    /// <summary>The remaining calls of ApiWorkFlowService.cs and ApiWorkFlowService.CircularsLettersMissionPlaces.cs (inventory, lookups, mission places, monthly effect types, ...).</summary>
     public partial interface IApiWorkFlowService
     {
         // ApiWorkFlowService.cs
@@ -62,7 +62,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<IList<ScholarshipTypeModel>>> GetScholarshipType();
         Task<WebApiResponse<ScholarshipTypeModel>> GetScholarshipType(object key);
         Task<WebApiResponse<ScholarshipTypeModel>> AddScholarshipType(ScholarshipTypeModel model);
-        // ApiWorkFlowService.13.cs
+        // ApiWorkFlowService.CircularsLettersMissionPlaces.cs
         Task<WebApiResponse<BonusTypeModel>> AddBonusType(BonusTypeModel model);
         Task<WebApiResponse<BonusTypeModel>> EditBonusType(BonusTypeModel model, object key);
         Task<WebApiResponse<bool>> RemoveBonusType(object key);

@@ -20,12 +20,12 @@ using System;
 namespace ERPWeb.Areas.WorkFlow
 {
     using Models = global::Models;
-    /// <summary>The workflow web API calls of ApiWorkFlowService.2-9.</summary>
+    /// <summary>The workflow web API calls of the employees' request screens (medical insurance to monthly effects).</summary>
     public partial interface IApiWorkFlowService
     {
         /// <summary>The API client the calls go through (controllers set its HeaderData for their request type).</summary>
         SST.Integration.IIntegrationManager _integrationManager { get; set; }
-        // ApiWorkFlowService.2.cs
+        // ApiWorkFlowService.InsuranceJobOfferScholarship.cs
         Task<WebApiResponse<ScholarshipTypeModel>> EditScholarshipType(ScholarshipTypeModel model, object key);
         Task<WebApiResponse<bool>> RemoveScholarshipType(object key);
         Task<WebApiResponse<IList<TestTypeModel>>> GetAllTestType();
@@ -76,7 +76,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<ApiMasterRequestsModel>> GetScholarshipRequestDetails(int id);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetScholarshipWithOutSigById(object key);
         Task<WebApiResponse<List<TargetAchievementStatusModel>>> GetAchievementStatus();
-        // ApiWorkFlowService.3.cs
+        // ApiWorkFlowService.TargetReimbursementTimeSheet.cs
         Task<WebApiResponse<List<int>>> GetMeasureCategoryCodesByEmployee(int employeeCode);
         Task<WebApiResponse<PagingResult<TargetRequestOutPutGridModel>>> GetSearchTargetRequest(RequestSearch searchModel);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetTargetRequest(object key);
@@ -125,7 +125,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<bool>> RemoveTimeSheetRequest(object key);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetTimeSheetRequestDetails(int id);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetTimeSheetWithOutSigById(object key);
-        // ApiWorkFlowService.4.cs
+        // ApiWorkFlowService.AssignmentRenewContractVehicle.cs
         Task<WebApiResponse<TimeSheetRequestRelatedDataForSaveModel>> GetTimeSheetReqRelatedDataForSave(int employeeCode);
         Task<WebApiResponse<PagingResult<ConslidatedPurchasesRequestOutPutGridModel>>> GetSearchConslidatedPurchasesRequest(RequestSearch searchModel);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetConslidatedPurchasesRequest(object key);
@@ -172,7 +172,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<MasterRequestPostResponseModel>> EditVehicleRequest(ApiMasterRequestsModel model, object ke);
         Task<WebApiResponse<bool>> RemoveVehicleRequest(object key);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetVehicleRequestDetails(int id);
-        // ApiWorkFlowService.5.cs
+        // ApiWorkFlowService.MaintenanceNewJobHousing.cs
         Task<WebApiResponse<ApiMasterRequestsModel>> GetVehicleWithOutSigById(object key);
         Task<WebApiResponse<PagingResult<MaintenancesRequestGridModel>>> GetSearchMaintenanceRequest(RequestSearch searchModel);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetMaintenanceRequest(object key);
@@ -222,7 +222,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<bool>> CheckHaveAnySignatureDoneAndNotCanceled(int masterRequestCode);
         Task<WebApiResponse<PagingResult<TransferRequestOutPutGridModel>>> GetSearchTransferRequestFromDepartment(RequestSearch searchModel);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetTransferRequestFromDepartment(object key);
-        // ApiWorkFlowService.6.cs
+        // ApiWorkFlowService.TransfersDayOffDelegation.cs
         Task<WebApiResponse<MasterRequestPostResponseModel>> AddTransferRequestFromDepartment(ApiMasterRequestsModel model);
         Task<WebApiResponse<MasterRequestPostResponseModel>> EditTransferRequestFromDepartment(ApiMasterRequestsModel model, object key);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetTransferRequestFromDepartmentWithOutSigById(object key);
@@ -271,7 +271,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<Models.WorkFlow.ChangeDayoffRequestSignatureModel>> GetChangeDayOffRequestSignaturesById(int id);
         Task<WebApiResponse<List<Models.WorkFlow.ChangeDayoffRequestSignatureModel>>> GetChangeDayOffRequestsSignatures(long id);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetEmployeeDelegationRequest(object key);
-        // ApiWorkFlowService.7.cs
+        // ApiWorkFlowService.FinancialPaymentBonusSocialCare.cs
         Task<SST.Integration.Dto.WebApiResponse<ApiMasterRequestsModel>> GetMasterRequestByDelegationId(object key);
         Task<SST.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel>> AddEmployeeDelegationRequest(ApiMasterRequestsModel model);
         Task<SST.Integration.Dto.WebApiResponse<List<ApiMasterRequestsSignatureModel>>> GetMasterRequestsSigsByDelegationId(int delegationId);
@@ -320,7 +320,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<SST.Integration.Dto.WebApiResponse<ApiMasterRequestsModel>> GetSocialCareRequestDetails(int id);
         Task<SST.Integration.Dto.WebApiResponse<SocialCareEmpCheckDataModel>> GetEmpDataBySocialCareTypeCode(int employeeCode, int socialCareTypeCode, int? masterRequestCode, int year);
         Task<SST.Integration.Dto.WebApiResponse<ApiMasterRequestsModel>> GetSocialCareWithOutSigById(object key);
-        // ApiWorkFlowService.8.cs
+        // ApiWorkFlowService.CasualAirTicketResidence.cs
         Task<WebApiResponse<PagingResult<CasualRequestGridDto>>> GetSearchCasualRequest(RequestSearch searchModel);
         Task<WebApiResponse<ApiCasualRequestModel>> CasualRequestGetDetails(long id);
         Task<WebApiResponse<ApiCasualRequestModel>> GetCasualRequest(int id);
@@ -371,7 +371,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<ApiResidenceTypesAndRequestTypeModel>> GetResidenseTypesAndRequestType(int requestId);
         Task<WebApiResponse<List<TypeResidencyFeesModel>>> GetResidenseTypeFees();
         Task<WebApiResponse<ApiResidencyFeesNationalitiesEstablishmentModel>> GetResidencyFeesNationalitiesEstablishmentModel();
-        // ApiWorkFlowService.9.cs
+        // ApiWorkFlowService.TaskForcePromotionMonthlyEffects.cs
         Task<WebApiResponse<PagingResult<TaskForceRequestOutPutGridModel>>> GetSearchTaskForceRequest(RequestSearch searchModel);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetTaskForceRequest(object key);
         Task<WebApiResponse<MasterRequestPostResponseModel>> AddTaskForceRequest(ApiMasterRequestsModel model);

@@ -15,10 +15,10 @@ using System.Threading.Tasks;
 namespace ERPWeb.Areas.WorkFlow
 {
     using Models = global::Models;
-    /// <summary>The workflow web API calls of ApiWorkFlowService.10-19 and .kl (request types, tracks, lookups and the requests of the screens M-Z).</summary>
+    /// <summary>The workflow web API calls of request types, tracks, lookups and the penalty, fingerprint, compensation, resignation, loan, permission, new hire, overtime and vacation requests.</summary>
     public partial interface IApiWorkFlowService
     {
-        // ApiWorkFlowService.10.cs
+        // ApiWorkFlowService.PenaltyFingerPrintCompensation.cs
         Task<WebApiResponse<ApiMasterRequestsModel>> GetMonthlyEffectsWithOutSigById(object key);
         Task<WebApiResponse<List<MonthlyEffectEmployeesModel>>> GetEmployeesMonthlyEffects(List<int> employeeCodes);
         Task<WebApiResponse<PagingResult<PenaltyRequestGridModel>>> GetSearchPenaltyRequest(RequestSearch searchModel);
@@ -66,7 +66,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<PagingResult<CompensationRequestFinalDayRestSignatureGridModel>>> GetCompensationRequestFinalDayRestSignatureByUser(RequestSearch searchModel);
         Task<WebApiResponse<int>> SaveCompensationRequestFinalDayRestSignature(CompensationRequestFinalDayRestSignatureApiModel Model);
         Task<WebApiResponse<CompensationRequestFinalDayRestSignatureApiModel>> GetCompensationRequestFinalSigWithDetails(long id);
-        // ApiWorkFlowService.11.cs
+        // ApiWorkFlowService.ResignationLoanPermission.cs
         Task<WebApiResponse<List<CompensationRequestFinalDayRestSignatureApiModel>>> GetCompensationRequestFinalDayRestSignature(long id);
         Task<WebApiResponse<PagingResult<ResignationRequestGridModel>>> GetSearchResignationRequest(RequestSearch searchModel);
         Task<WebApiResponse<ApiResignationRequestModel>> GetResignationRequest(object key);
@@ -117,7 +117,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<int>> SavePermissionRequestSignature(ApiPermissionRequestSignatureModel Model);
         Task<WebApiResponse<ApiPermissionRequestSignatureModel>> GetPermissionRequestSignaturesById(int id);
         Task<WebApiResponse<List<ApiPermissionRequestSignatureModel>>> GetPermissionRequestSignatures(long id);
-        // ApiWorkFlowService.12.cs
+        // ApiWorkFlowService.LookupsVehicleMaintenanceTypes.cs
         Task<WebApiResponse<List<LookupModel>>> GetLoanPercentFromSalaryType();
         Task<WebApiResponse<List<LookupModel>>> GetMonths();
         Task<WebApiResponse<List<LookupModel>>> GetNextYears(int countNextYear);
@@ -171,7 +171,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<IList<BonusTypeModel>>> GetBonusTypeList();
         Task<WebApiResponse<List<BonusTypeModel>>> BonusType_Read(QuickSearchModel search);
         Task<WebApiResponse<BonusTypeModel>> GetBonusType(object key);
-        // ApiWorkFlowService.14.cs
+        // ApiWorkFlowService.CostCenterPaymentLoanTypes.cs
         Task<WebApiResponse<ResidenceTypeModel>> GetResidenceType(int id);
         Task<WebApiResponse<List<ResidenceTypeModel>>> GetResidenceType_Read(QuickSearchModel search);
         Task<WebApiResponse<ResidenceTypeModel>> AddResidenceType(ResidenceTypeModel model);
@@ -223,7 +223,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<LoanTypeModel>> EditLoanType(LoanTypeModel model, object key);
         Task<WebApiResponse<bool>> RemoveLoanType(object key);
         Task<WebApiResponse<LoanTypeModel>> GetByLoanTypeById(int loanTypeCode);
-        // ApiWorkFlowService.15.cs
+        // ApiWorkFlowService.OvertimeTypesTracks.cs
         Task<WebApiResponse<LoanTypeDetialsModel>> GetLoanTypeDetail(int loanTypeCode);
         Task<WebApiResponse<IList<Models.WorkFlow.LoanTypeModel>>> GetLoanTypes();
         Task<WebApiResponse<IList<Models.Personal.TimePermissionsTypeModel>>> GetPermissionsTypesIsShowInVacations();
@@ -270,7 +270,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<PagingResult<ApiRequestTypeModel>>> RequestType_Read(RequestSearch searchModel);
         Task<WebApiResponse<ApiRequestTypeModel>> GetByIdWithGroups(object key);
         Task<WebApiResponse<ApiRequestTypeModel>> AddRequestType(ApiRequestTypeModel model);
-        // ApiWorkFlowService.16.cs
+        // ApiWorkFlowService.RequestTypesEmployeeTracks.cs
         Task<WebApiResponse<ApiRequestTypeModel>> EditRequestType(ApiRequestTypeModel model, object key);
         Task<WebApiResponse<bool>> RemoveRequestType(object key);
         Task<WebApiResponse<IList<ApiRequestTypeModel>>> GetRequestTypeList();
@@ -317,7 +317,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<KeepingTypesModel>> EditKeepingType(KeepingTypesModel model, object key);
         Task<WebApiResponse<bool>> RemoveKeepingType(object key);
         Task<WebApiResponse<PagingResult<ApiNewHireRequestModel>>> GetSearchNewHireRequest(RequestSearch searchModel);
-        // ApiWorkFlowService.17.cs
+        // ApiWorkFlowService.NewHireUserTracks.cs
         Task<SST.Integration.Dto.WebApiResponse<global::Models.WorkFlow.ApiNewHireRequestModel>> GetNewHireRequest(object key);
         Task<SST.Integration.Dto.WebApiResponse<List<KeepingModel>>> GetNewHireRequestKeeping(int? newHireRequestCode);
         Task<SST.Integration.Dto.WebApiResponse<List<NewHireRequestConditionModel>>> GetNewHirePositionCondition(string positionCode, int? newHireRequestCode);
@@ -364,7 +364,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<SST.Integration.Dto.WebApiResponse<OverTimeRequestAddingModel>> GetForAddOverTimeSymphony();
         Task<SST.Integration.Dto.WebApiResponse<List<OverTimeSymphonyRequestSignatureDetailModel>>> GetAllSigByOverTimeSymphonyRequest(long id);
         Task<SST.Integration.Dto.WebApiResponse<BudgetModel>> GetBudgetDetailsBysectionCode(string sectionCode);
-        // ApiWorkFlowService.18.cs
+        // ApiWorkFlowService.OverTimeSymphonyCombinedVacation.cs
         Task<WebApiResponse<List<EmployeeModel>>> CancelOverTimeSymphonyRequest(long id);
         Task<WebApiResponse<bool>> RemoveOverTimeSymphonyRequest(object key);
         Task<WebApiResponse<double>> GetEmployeeBasicSalary(int employeeCode);
@@ -409,7 +409,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<Models.WorkFlow.ApiDto.ApiMasterRequestsModel>> GetManpowerBudgetRequestWithOutSigById(object key);
         Task<WebApiResponse<List<BudgetPositionModel>>> GetPositionBudgetBySection(string sectionCode, int? masterRequestCode);
         Task<WebApiResponse<IList<VacationTypeModel>>> GetVacationTypeList();
-        // ApiWorkFlowService.19.cs
+        // ApiWorkFlowService.VacationTypesFollowRequests.cs
         Task<WebApiResponse<VacationTypeModel>> GetVacationTypeInfo(byte vacationTypeId);
         Task<WebApiResponse<IList<VacationTypeModel>>> GetAllVacationTypesName();
         Task<WebApiResponse<List<VacationTypeSettingModel>>> GetSearchVacationType(QuickSearchModel searchModel);
@@ -438,7 +438,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<List<RequestTypeClosingExceptionModel>>> GetRequestTypeClosingException_Read(RequestSearch search);
         Task<WebApiResponse<RequestTypeClosingExceptionListModelDto>> AddRequestTypeClosingException(RequestTypeClosingExceptionListModelDto dto);
         Task<WebApiResponse<bool>> RemoveRequestTypeClosingException(object key);
-        // ApiWorkFlowService.kl.cs
+        // ApiWorkFlowService.OverTimePositionTasks.cs
         Task<WebApiResponse<SSTArchitectureBase.Paging.PagingResult<OverTimeRequestGridModel>>> GetSearchOverTimeRequest(RequestSearch searchModel);
         Task<WebApiResponse<ApiOverTimeRequestModel>> GetOverTimeRequest(object key);
         Task<WebApiResponse<ApiOverTimeRequestModel>> AddOverTimeRequest(ApiOverTimeRequestModel model);
