@@ -20,7 +20,7 @@ namespace HRSuite.Tests
     /// signed-in user in the session (no SQL Server here; the circulars' web API is a listener on 127.0.0.1).
     /// </summary>
     [Collection("HttpContext")]
-    public class Part002Controllers12Tests
+    public class Part002ConfigurationCircularsTests
     {
         private static LoggedUser User(bool isSST, params int[] privileges)
         {

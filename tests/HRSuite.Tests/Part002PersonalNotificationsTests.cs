@@ -12,7 +12,7 @@ namespace HRSuite.Tests
 {
     /// <summary>The Personal area's expiry/missed notification screens and personnel dashboard, with a signed-in user in the session (no SQL Server here).</summary>
     [Collection("HttpContext")]
-    public class Part002PersonalLeftoverTests
+    public class Part002PersonalNotificationsTests
     {
         private static T Open<T>(T controller, params int[] privileges) where T : Controller => SignedIn.Open(controller, new LoggedUser { UserCode = 7, UserPrivileges = new List<int>(privileges), Client = new ClientModel() });
 

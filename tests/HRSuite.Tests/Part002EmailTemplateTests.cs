@@ -17,7 +17,7 @@ namespace HRSuite.Tests
     /// The e-mail template screen of 002, called as MVC calls it with a signed-in user in the session (no SQL Server here).
     /// </summary>
     [Collection("HttpContext")]
-    public class Part002Last17Tests
+    public class Part002EmailTemplateTests
     {
         private static EmailTemplateController Open(params int[] privileges)
         {

@@ -22,7 +22,7 @@ namespace HRSuite.Tests
     /// signed-in user in the session; the workflow web API is a listener on 127.0.0.1.
     /// </summary>
     [Collection("HttpContext")]
-    public class Part002WorkFlow5Tests
+    public class Part002WorkFlowLoanTypeFingerPrintTests
     {
         private static T Open<T>(T controller, LoggedUser user) where T : Controller => SignedIn.Open(controller, user, SignedIn.Utc);
 

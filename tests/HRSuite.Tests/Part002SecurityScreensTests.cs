@@ -15,9 +15,9 @@ using Xunit;
 namespace HRSuite.Tests
 {
     /// <summary>
-    /// 002_ERPWeb root controllers (second half): the privilege checks and rules that run before any SQL Server call.
+    /// 002_ERPWeb security screens (quality standards, SQL interface, security settings, privileges, users online): the privilege checks and rules that run before any SQL Server call.
     /// </summary>
-    public class Part002Controllers8Tests
+    public class Part002SecurityScreensTests
     {
         private const string UnAuthorized = "Security/UnAuthorized";
 

@@ -16,11 +16,11 @@ using static HRSuite.Tests.SignedIn;
 namespace HRSuite.Tests
 {
     /// <summary>
-    /// Leftover Attendance/Recruitment screens of 002, called as MVC calls them with a signed-in user in the session (the
+    /// The fingerprint in/out project screen of 002, called as MVC calls it with a signed-in user in the session (the
     /// workflow web API is a listener on 127.0.0.1; no SQL Server here).
     /// </summary>
     [Collection("HttpContext")]
-    public class Part002LeftoversTests
+    public class Part002ProjectCheckInTests
     {
         [Fact]
         public void ACheckInToAProjectIsPostedToTheWorkflowApiAndARefusalIsReported()

@@ -15,7 +15,7 @@ namespace HRSuite.Tests
 {
     /// <summary>The client vacation signature screen of 002's WorkFlow area, called as MVC calls it with a signed-in user.</summary>
     [Collection("HttpContext")]
-    public class Part002WorkFlow6Tests
+    public class Part002WorkFlowClientVacationTests
     {
         private static T Open<T>(T controller, LoggedUser user) where T : Controller => SignedIn.Open(controller, user, SignedIn.Utc);
 

@@ -17,11 +17,11 @@ using static HRSuite.Tests.SignedIn;
 namespace HRSuite.Tests
 {
     /// <summary>
-    /// The workflow set-up screens M-Z of 002 and their web API calls (ApiWorkFlowService.10-19), called as MVC calls
+    /// The workflow set-up screens of 002 (maintenance types, resignation reasons, permission types) and their web API calls, called as MVC calls
     /// them with a signed-in user in the session; the workflow and ERP web APIs are a listener on 127.0.0.1.
     /// </summary>
     [Collection("HttpContext")]
-    public class Part002WorkFlow2Tests
+    public class Part002WorkFlowTypesTests
     {
         private static LoggedUser User(string apiUrl)
         {

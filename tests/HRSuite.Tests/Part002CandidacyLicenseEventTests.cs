@@ -13,11 +13,11 @@ using Xunit;
 namespace HRSuite.Tests
 {
     /// <summary>
-    /// The first half of 002's root controllers, called as MVC calls them, with a signed-in user in the
+    /// The candidacy, company licence, mail, employee filter and event screens of 002, called as MVC calls them, with a signed-in user in the
     /// session and the branch database pointed at a closed port on 127.0.0.1 (no SQL Server here).
     /// </summary>
     [Collection("HttpContext")]
-    public class Part002Controllers7Tests
+    public class Part002CandidacyLicenseEventTests
     {
         private const string NoDatabase = "Data Source=127.0.0.1,1;Initial Catalog=Branch;Integrated Security=False;User ID=sa;Password=x;Connect Timeout=2";
 

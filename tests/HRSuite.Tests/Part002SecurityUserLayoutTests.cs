@@ -14,10 +14,10 @@ using Xunit;
 namespace HRSuite.Tests
 {
     /// <summary>
-    /// 002_ERPWeb root controllers (the last of the first half): the privilege checks and rules that run before any SQL Server call.
+    /// 002_ERPWeb security users screen and shared layout: the privilege checks and rules that run before any SQL Server call.
     /// </summary>
     [Collection("HttpContext")]
-    public class Part002Controllers14Tests
+    public class Part002SecurityUserLayoutTests
     {
         private const string UnAuthorized = "Security/UnAuthorized";
 

@@ -21,11 +21,11 @@ using static HRSuite.Tests.SignedIn;
 namespace HRSuite.Tests
 {
     /// <summary>
-    /// The workflow base controller and the workflow screens A-L of 002 with their web API calls (ApiWorkFlowService.2-9),
+    /// The workflow base controller and the scholarship and fingerprint type screens of 002 with their web API calls,
     /// called as MVC calls them with a signed-in user in the session; the workflow web API is a listener on 127.0.0.1.
     /// </summary>
     [Collection("HttpContext")]
-    public class Part002WorkFlow1Tests
+    public class Part002WorkFlowBaseTests
     {
         private static LoggedUser User(string workflowApi = null)
         {

@@ -20,7 +20,7 @@ namespace HRSuite.Tests
     /// branch database pointed at a closed port on 127.0.0.1 (no SQL Server here).
     /// </summary>
     [Collection("HttpContext")]
-    public class Part002Controllers13Tests
+    public class Part002RebootSystemTests
     {
         private const string NoDatabase = "Data Source=127.0.0.1,1;Initial Catalog=Branch;Integrated Security=False;User ID=sa;Password=x;Connect Timeout=2";
 

@@ -20,7 +20,7 @@ namespace HRSuite.Tests
     /// signed-in user in the session; the academic web API (the client's portal address) is a listener on 127.0.0.1.
     /// </summary>
     [Collection("HttpContext")]
-    public class Part002Last18Tests
+    public class Part002AcademicHomeProfileTests
     {
         private static AcademicHomeProfileController Open(LoggedUser user)
         {

@@ -16,7 +16,7 @@ namespace HRSuite.Tests
 {
     /// <summary>The workflow screens PurchasesRequest and UserRequestTrack of 002, called as MVC calls them with a signed-in user in the session.</summary>
     [Collection("HttpContext")]
-    public class Part002WorkFlow8Tests
+    public class Part002WorkFlowPurchasesUserTrackTests
     {
         private static T Open<T>(T controller, LoggedUser user) where T : Controller => SignedIn.Open(controller, user, SignedIn.Utc);
 

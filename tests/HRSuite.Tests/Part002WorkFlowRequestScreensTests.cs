@@ -18,11 +18,11 @@ using Xunit;
 namespace HRSuite.Tests
 {
     /// <summary>
-    /// The workflow request screens P, S-Z of 002 (requests, their signatures, WFCommon), called as MVC calls them with a
+    /// The workflow request screens of 002 (business cards, social care, vehicles, their signatures, WFCommon), called as MVC calls them with a
     /// signed-in user in the session; the workflow and ERP web APIs are a listener on 127.0.0.1.
     /// </summary>
     [Collection("HttpContext")]
-    public class Part002WorkFlow3Tests
+    public class Part002WorkFlowRequestScreensTests
     {
         private const string UnAuthorized = "Security/UnAuthorized";
 

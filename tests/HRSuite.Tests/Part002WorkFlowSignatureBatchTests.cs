@@ -17,9 +17,9 @@ using Xunit;
 
 namespace HRSuite.Tests
 {
-    /// <summary>The workflow signature screens M, N, O, R of 002 (web API ones), called as MVC calls them.</summary>
+    /// <summary>The new hire and resignation signature screens of 002 (web API ones), called as MVC calls them.</summary>
     [Collection("HttpContext")]
-    public class Part002WorkFlow7Tests
+    public class Part002WorkFlowSignatureBatchTests
     {
         private static T Open<T>(T controller) where T : Controller
         {
