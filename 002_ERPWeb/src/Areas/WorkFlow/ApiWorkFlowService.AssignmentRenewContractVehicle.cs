@@ -264,9 +264,9 @@ namespace ERPWeb.Areas.WorkFlow
 
 
         /// <summary>
-        /// The ke argument is not read. The PUT is addressed by model.MasterRequestCode.
+        /// The key argument is not read. The PUT is addressed by model.MasterRequestCode.
         /// </summary>
-        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditAssignmentRequest(ApiMasterRequestsModel model, object ke)
+        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditAssignmentRequest(ApiMasterRequestsModel model, object key)
         {
             return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.AssignmentRequest, model, model.MasterRequestCode);
         }
@@ -313,9 +313,9 @@ namespace ERPWeb.Areas.WorkFlow
         }
         
         /// <summary>
-        /// As with the other edits, the target comes from model.MasterRequestCode, not from ke.
+        /// As with the other edits, the target comes from model.MasterRequestCode, not from key.
         /// </summary>
-        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditRenewContractRequest(ApiMasterRequestsModel model, object ke)
+        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditRenewContractRequest(ApiMasterRequestsModel model, object key)
         {
             return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.RenewContractRequest, model, model.MasterRequestCode);
         }
@@ -378,10 +378,10 @@ namespace ERPWeb.Areas.WorkFlow
 
 
         /// <summary>
-        /// The ke argument is not read. model.MasterRequestCode selects the vehicle request to
+        /// The key argument is not read. model.MasterRequestCode selects the vehicle request to
         /// update.
         /// </summary>
-        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditVehicleRequest(ApiMasterRequestsModel model, object ke)
+        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditVehicleRequest(ApiMasterRequestsModel model, object key)
         {
             return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.VehicleRequest, model, model.MasterRequestCode);
         }

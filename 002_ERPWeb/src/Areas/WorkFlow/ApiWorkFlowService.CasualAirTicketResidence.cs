@@ -158,10 +158,10 @@ namespace ERPWeb.Areas.WorkFlow
             return await _integrationManager.Post<AirTicketRequestModel, AirTicketRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.MainAPI), ApiEndPoints.AirTicketRequest, model);
         }
 
-        public async Task<WebApiResponse<AirTicketRequestModel>> EditAirTicketRequest(AirTicketRequestModel model, object ke)
+        public async Task<WebApiResponse<AirTicketRequestModel>> EditAirTicketRequest(AirTicketRequestModel model, object key)
         {
             // As with casual requests, the target id always comes from model.AirTicketRequestCode,
-            // and the ke argument is never read.
+            // and the key argument is never read.
             return await _integrationManager.Put<AirTicketRequestModel, AirTicketRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.MainAPI), ApiEndPoints.AirTicketRequest, model, model.AirTicketRequestCode);
         }
 

@@ -87,11 +87,11 @@ namespace ERPWeb.Areas.WorkFlow
         }
 
         /// <summary>
-        /// The key sent with the PUT is model.MasterRequestCode, not the ke argument, so the model
-        /// must already carry the code of the request being edited. Changing ke at a call site has
+        /// The key sent with the PUT is model.MasterRequestCode, not the key argument, so the model
+        /// must already carry the code of the request being edited. Changing key at a call site has
         /// no effect on which request is updated.
         /// </summary>
-        public async Task<SST.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel>> EditFinancialPaymentRequest(ApiMasterRequestsModel model, object ke)
+        public async Task<SST.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel>> EditFinancialPaymentRequest(ApiMasterRequestsModel model, object key)
         {
             return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>
                                 (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.FinancialPaymentRequest, model, model.MasterRequestCode, true);
@@ -185,10 +185,10 @@ namespace ERPWeb.Areas.WorkFlow
         }
 
         /// <summary>
-        /// The PUT key is model.MasterRequestCode, not ke, so a bonus edit needs a model whose
+        /// The PUT key is model.MasterRequestCode, not key, so a bonus edit needs a model whose
         /// MasterRequestCode names the existing request.
         /// </summary>
-        public async Task<SST.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel>> EditBonusRequest(ApiMasterRequestsModel model, object ke)
+        public async Task<SST.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel>> EditBonusRequest(ApiMasterRequestsModel model, object key)
         {
             return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>
                                         (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.BonusRequest, model, model.MasterRequestCode, true);
@@ -269,10 +269,10 @@ namespace ERPWeb.Areas.WorkFlow
         }
 
         /// <summary>
-        /// The HR payment edit also keys the PUT on model.MasterRequestCode rather than ke, so the
+        /// The HR payment edit also keys the PUT on model.MasterRequestCode rather than key, so the
         /// model must carry the code of the request being changed.
         /// </summary>
-        public async Task<SST.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel>> EditFinancialPaymentHRRequest(ApiMasterRequestsModel model, object ke)
+        public async Task<SST.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel>> EditFinancialPaymentHRRequest(ApiMasterRequestsModel model, object key)
         {
             return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>
                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.FinancialPaymentHrRequest, model, model.MasterRequestCode, true);
@@ -414,10 +414,10 @@ namespace ERPWeb.Areas.WorkFlow
         }
 
         /// <summary>
-        /// The social care edit keys the PUT on model.MasterRequestCode rather than ke, so that
+        /// The social care edit keys the PUT on model.MasterRequestCode rather than key, so that
         /// code must be set on the model before calling.
         /// </summary>
-        public async Task<SST.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel>> EditSocialCareRequest(ApiMasterRequestsModel model, object ke)
+        public async Task<SST.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel>> EditSocialCareRequest(ApiMasterRequestsModel model, object key)
         {
             return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>
                                        (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SocialCareRequest, model, model.MasterRequestCode, true);

@@ -138,11 +138,11 @@ namespace ERPWeb.Areas.WorkFlow
             ApiEndPoints.MedicalInsuranceRegisterRequest, model);
         }
         /// <summary>
-        /// The parameter ke is not used. model.MasterRequestCode is the key sent in the PUT, so
+        /// The parameter key is not used. model.MasterRequestCode is the key sent in the PUT, so
         /// callers must populate it before editing.
         /// </summary>
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditMedicalInsuranceRequest
-        (ApiMasterRequestsModel model,object ke)
+        (ApiMasterRequestsModel model,object key)
         {
             return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>
                 (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), 
@@ -227,10 +227,10 @@ namespace ERPWeb.Areas.WorkFlow
             ApiEndPoints.BackToWorkRequest, model);
         }
         /// <summary>
-        /// The ke argument is unused. The PUT key comes from model.MasterRequestCode.
+        /// The key argument is unused. The PUT key comes from model.MasterRequestCode.
         /// </summary>
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditBackToWorkRequest
-        (ApiMasterRequestsModel model,object ke)
+        (ApiMasterRequestsModel model,object key)
         {
             return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>
                 (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), 
@@ -422,10 +422,10 @@ namespace ERPWeb.Areas.WorkFlow
             ApiEndPoints.IntroductionLetterRequest, model);
         }
         /// <summary>
-        /// The ke argument is unused. model.MasterRequestCode selects the record.
+        /// The key argument is unused. model.MasterRequestCode selects the record.
         /// </summary>
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditIntroductionLetterRequest
-        (ApiMasterRequestsModel model, object ke)
+        (ApiMasterRequestsModel model, object key)
         {
             return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>
                 (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), 
@@ -537,10 +537,10 @@ namespace ERPWeb.Areas.WorkFlow
             ApiEndPoints.ScholarshipRequest, model);
         }
         /// <summary>
-        /// The ke argument is unused. model.MasterRequestCode selects the record.
+        /// The key argument is unused. model.MasterRequestCode selects the record.
         /// </summary>
         public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditScholarshipRequest
-        (ApiMasterRequestsModel model, object ke)
+        (ApiMasterRequestsModel model, object key)
         {
             return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>
                 (CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), 

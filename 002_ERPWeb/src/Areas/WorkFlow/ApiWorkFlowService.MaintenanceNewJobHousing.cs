@@ -110,10 +110,10 @@ namespace ERPWeb.Areas.WorkFlow
                 .Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GeneralRequest, model);
         }
         /// <summary>
-        /// The PUT is addressed by model.MasterRequestCode. The ke argument plays no part in the
+        /// The PUT is addressed by model.MasterRequestCode. The key argument plays no part in the
         /// call, so the model must hold the request's code.
         /// </summary>
-        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditGeneralRequest(ApiMasterRequestsModel model, object ke)
+        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditGeneralRequest(ApiMasterRequestsModel model, object key)
         {
             return await _integrationManager
                 .Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GeneralRequest, model, model.MasterRequestCode);

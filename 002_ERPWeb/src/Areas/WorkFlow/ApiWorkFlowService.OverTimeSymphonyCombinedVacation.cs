@@ -401,7 +401,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// The key parameter is ignored; the request is addressed by model.MasterRequestCode, so
         /// the model must carry the code of the record being edited.
         /// </summary>
-        public async Task<WebApiResponse<Models.WorkFlow.ApiDto.MasterRequestPostResponseModel>> EditManpowerBudgetRequest(Models.WorkFlow.ApiDto.ApiMasterRequestsModel model, object ke)
+        public async Task<WebApiResponse<Models.WorkFlow.ApiDto.MasterRequestPostResponseModel>> EditManpowerBudgetRequest(Models.WorkFlow.ApiDto.ApiMasterRequestsModel model, object key)
         {
             var res = await _integrationManager.Put<Models.WorkFlow.ApiDto.ApiMasterRequestsModel, Models.WorkFlow.ApiDto.MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.ManpowerBudgetRequest, model, model.MasterRequestCode);
             return res;

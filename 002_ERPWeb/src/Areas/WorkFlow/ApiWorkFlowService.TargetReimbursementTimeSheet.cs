@@ -56,7 +56,7 @@ namespace ERPWeb.Areas.WorkFlow
             return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPReportsApi), ApiEndPoints.TargetRequest, model);
         }
 
-        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditTargetRequest(ApiMasterRequestsModel model, object ke)
+        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditTargetRequest(ApiMasterRequestsModel model, object key)
         {
             // The key sent with the PUT is always model.MasterRequestCode, not the second
             // argument, so the model must carry the code of the request being edited. The same
@@ -118,7 +118,7 @@ namespace ERPWeb.Areas.WorkFlow
             return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPReportsApi), ApiEndPoints.PrintBusinessCardRequest, model);
         }
 
-        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditPrintBusinessCardRequest(ApiMasterRequestsModel model, object ke)
+        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditPrintBusinessCardRequest(ApiMasterRequestsModel model, object key)
         {
             // As with the other Edit methods, the key comes from model.MasterRequestCode, so
             // callers must fill it in before calling.
@@ -168,7 +168,7 @@ namespace ERPWeb.Areas.WorkFlow
             return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPReportsApi), ApiEndPoints.MedicalInquiryRequest, model);
         }
 
-        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditMedicalInquiryRequest(ApiMasterRequestsModel model, object ke)
+        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditMedicalInquiryRequest(ApiMasterRequestsModel model, object key)
         {
             // The key comes from model.MasterRequestCode, not from the second argument.
             return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPReportsApi), ApiEndPoints.MedicalInquiryRequest, model, model.MasterRequestCode);
@@ -209,7 +209,7 @@ namespace ERPWeb.Areas.WorkFlow
             return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPReportsApi), ApiEndPoints.ReimbursementRequest, model);
         }
 
-        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditReimbursementRequest(ApiMasterRequestsModel model, object ke)
+        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditReimbursementRequest(ApiMasterRequestsModel model, object key)
         {
             // The key comes from model.MasterRequestCode, not from the second argument.
             return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPReportsApi), ApiEndPoints.ReimbursementRequest, model, model.MasterRequestCode);
@@ -337,7 +337,7 @@ namespace ERPWeb.Areas.WorkFlow
             return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPReportsApi), ApiEndPoints.TimeSheetRequest, model);
         }
 
-        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditTimeSheetRequest(ApiMasterRequestsModel model, object ke)
+        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditTimeSheetRequest(ApiMasterRequestsModel model, object key)
         {
             // The key comes from model.MasterRequestCode, not from the second argument.
             return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERPReportsApi), ApiEndPoints.TimeSheetRequest, model, model.MasterRequestCode);

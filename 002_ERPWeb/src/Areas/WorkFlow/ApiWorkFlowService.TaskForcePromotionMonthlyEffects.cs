@@ -43,7 +43,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// The key in the PUT address is model.MasterRequestCode, so that code must be set on the
         /// model for the edit to reach the right request.
         /// </summary>
-        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditTaskForceRequest(ApiMasterRequestsModel model, object ke)
+        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditTaskForceRequest(ApiMasterRequestsModel model, object key)
         {
             return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.TaskForceRequest, model, model.MasterRequestCode);
         }
@@ -110,7 +110,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// The key in the PUT address is model.MasterRequestCode, so that code must be set on the
         /// model.
         /// </summary>
-        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditHireCandidateRequest(ApiMasterRequestsModel model, object ke)
+        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditHireCandidateRequest(ApiMasterRequestsModel model, object key)
         {
             return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.HireCandidateRequest, model, model.MasterRequestCode);
         }
@@ -404,7 +404,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// The key in the PUT address is model.MasterRequestCode, so that code must be set on the
         /// model.
         /// </summary>
-        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditMonthlyEffectsRequest(ApiMasterRequestsModel model, object ke)
+        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditMonthlyEffectsRequest(ApiMasterRequestsModel model, object key)
         {
             return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(Helper.CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow), ApiEndPoints.MonthlyEffectsRequest, model, model.MasterRequestCode);
         }

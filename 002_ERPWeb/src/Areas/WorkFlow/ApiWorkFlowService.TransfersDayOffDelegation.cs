@@ -158,7 +158,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// <summary>
         /// As with department transfers, the resource key is taken from model.MasterRequestCode.
         /// </summary>
-        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditClientTransferRequest(ApiClientMasterRequestsModel model, object ke) =>
+        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditClientTransferRequest(ApiClientMasterRequestsModel model, object key) =>
             await _integrationManager.Put<ApiClientMasterRequestsModel, MasterRequestPostResponseModel>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
@@ -317,7 +317,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// <summary>
         /// The resource key is taken from model.MasterRequestCode, so it must be set on the model.
         /// </summary>
-        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditClientTaskForceRequest(ApiClientMasterRequestsModel model, object ke) =>
+        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditClientTaskForceRequest(ApiClientMasterRequestsModel model, object key) =>
             await _integrationManager.Put<ApiClientMasterRequestsModel, MasterRequestPostResponseModel>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),

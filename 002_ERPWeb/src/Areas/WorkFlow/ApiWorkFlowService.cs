@@ -282,11 +282,11 @@ namespace ERPWeb.Areas.WorkFlow
             return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(url, uri, model, true);
         }
 
-        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditNewSectionDepartRequest(ApiMasterRequestsModel model, object ke)
+        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditNewSectionDepartRequest(ApiMasterRequestsModel model, object key)
         {
             var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Personal);
             var uri = ApiEndPoints.NewSectionDepartRequest;
-            // The PUT key comes from model.MasterRequestCode and the ke argument is not read, so
+            // The PUT key comes from model.MasterRequestCode and the key argument is not read, so
             // callers must set MasterRequestCode on the model before editing.
             return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(url, uri, model, model.MasterRequestCode);
         }
@@ -340,12 +340,12 @@ namespace ERPWeb.Areas.WorkFlow
             return await _integrationManager.Post<ApiMasterRequestsModel, MasterRequestPostResponseModel>(url, uri, model, true);
         }
 
-        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditChangeSectionDepartRequest(ApiMasterRequestsModel model, object ke)
+        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditChangeSectionDepartRequest(ApiMasterRequestsModel model, object key)
         {
             var url = CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Personal);
             var uri = ApiEndPoints.ChangeSectionDepartRequest;
             // As with new section requests, the record edited is the one named by
-            // model.MasterRequestCode, not by the ke argument.
+            // model.MasterRequestCode, not by the key argument.
             return await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(url, uri, model, model.MasterRequestCode);
         }
 

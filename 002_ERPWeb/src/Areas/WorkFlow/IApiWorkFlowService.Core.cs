@@ -39,14 +39,14 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<PagingResult<NewSectionDepartRequestPutPutGridModel>>> GetSearchNewSectionDepartRequest(RequestSearch searchModel);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetNewSectionDepartRequest(object key);
         Task<WebApiResponse<MasterRequestPostResponseModel>> AddNewSectionDepartRequest(ApiMasterRequestsModel model);
-        Task<WebApiResponse<MasterRequestPostResponseModel>> EditNewSectionDepartRequest(ApiMasterRequestsModel model, object ke);
+        Task<WebApiResponse<MasterRequestPostResponseModel>> EditNewSectionDepartRequest(ApiMasterRequestsModel model, object key);
         Task<WebApiResponse<bool>> RemoveNewSectionDepartRequest(object key);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetNewSectionDepartRequestDetails(int id);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetNewSectionDepartWithOutSigById(object key);
         Task<WebApiResponse<PagingResult<ChangeSectionDepartRequestOutPutGridModel>>> GetSearchChangeSectionDepartRequest(RequestSearch searchModel);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetChangeSectionDepartRequest(object key);
         Task<WebApiResponse<MasterRequestPostResponseModel>> AddChangeSectionDepartRequest(ApiMasterRequestsModel model);
-        Task<WebApiResponse<MasterRequestPostResponseModel>> EditChangeSectionDepartRequest(ApiMasterRequestsModel model, object ke);
+        Task<WebApiResponse<MasterRequestPostResponseModel>> EditChangeSectionDepartRequest(ApiMasterRequestsModel model, object key);
         Task<WebApiResponse<bool>> RemoveChangeSectionDepartRequest(object key);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetChangeSectionDepartRequestDetails(int id);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetChangeSectionDepartWithOutSigById(object key);

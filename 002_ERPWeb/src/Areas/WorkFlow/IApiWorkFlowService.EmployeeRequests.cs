@@ -36,7 +36,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<PagingResult<MedicalInsuranceRequestOutPutGridModel>>> GetSearchMedicalInsuranceRequest(RequestSearch searchModel);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetMedicalInsuranceRequest(object key);
         Task<WebApiResponse<MasterRequestPostResponseModel>> AddMedicalInsuranceRequest(ApiMasterRequestsModel model);
-        Task<WebApiResponse<MasterRequestPostResponseModel>> EditMedicalInsuranceRequest(ApiMasterRequestsModel model,object ke);
+        Task<WebApiResponse<MasterRequestPostResponseModel>> EditMedicalInsuranceRequest(ApiMasterRequestsModel model,object key);
         Task<WebApiResponse<bool>> RemoveMedicalInsuranceRequest(object key);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetMedicalInsuranceRequestDetails(int id);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetMedicalInsuranceWithOutSigById(object key);
@@ -44,7 +44,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<PagingResult<BackToWorkRequestGridModel>>> GetSearchBackToWorkRequest(RequestSearch searchModel);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetBackToWorkRequest(object key);
         Task<WebApiResponse<MasterRequestPostResponseModel>> AddBackToWorkRequest(ApiMasterRequestsModel model);
-        Task<WebApiResponse<MasterRequestPostResponseModel>> EditBackToWorkRequest(ApiMasterRequestsModel model,object ke);
+        Task<WebApiResponse<MasterRequestPostResponseModel>> EditBackToWorkRequest(ApiMasterRequestsModel model,object key);
         Task<WebApiResponse<bool>> RemoveBackToWorkRequest(object key);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetBackToWorkRequestDetails(int id);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetBackToWorkWithOutSigById(object key);
@@ -60,7 +60,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<PagingResult<IntroductionletterRequestOutPutGridModel>>> GetSearchIntroductionLetterRequest(RequestSearch searchModel);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetIntroductionLetterRequest(object key);
         Task<WebApiResponse<MasterRequestPostResponseModel>> AddIntroductionLetterRequest(ApiMasterRequestsModel model);
-        Task<WebApiResponse<MasterRequestPostResponseModel>> EditIntroductionLetterRequest(ApiMasterRequestsModel model, object ke);
+        Task<WebApiResponse<MasterRequestPostResponseModel>> EditIntroductionLetterRequest(ApiMasterRequestsModel model, object key);
         Task<WebApiResponse<bool>> RemoveIntroductionLetterRequest(object key);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetIntroductionLetterRequestDetails(int id);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetIntroductionLetterWithOutSigById(object key);
@@ -71,7 +71,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<PagingResult<ApiMasterRequestsModel>>> GetSearchScholarshipRequest(RequestSearch searchModel);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetScholarshipRequest(object key);
         Task<WebApiResponse<MasterRequestPostResponseModel>> AddScholarshipRequest(ApiMasterRequestsModel model);
-        Task<WebApiResponse<MasterRequestPostResponseModel>> EditScholarshipRequest(ApiMasterRequestsModel model, object ke);
+        Task<WebApiResponse<MasterRequestPostResponseModel>> EditScholarshipRequest(ApiMasterRequestsModel model, object key);
         Task<WebApiResponse<bool>> RemoveScholarshipRequest(object key);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetScholarshipRequestDetails(int id);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetScholarshipWithOutSigById(object key);
@@ -81,7 +81,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<PagingResult<TargetRequestOutPutGridModel>>> GetSearchTargetRequest(RequestSearch searchModel);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetTargetRequest(object key);
         Task<WebApiResponse<MasterRequestPostResponseModel>> AddTargetRequest(ApiMasterRequestsModel model);
-        Task<WebApiResponse<MasterRequestPostResponseModel>> EditTargetRequest(ApiMasterRequestsModel model, object ke);
+        Task<WebApiResponse<MasterRequestPostResponseModel>> EditTargetRequest(ApiMasterRequestsModel model, object key);
         Task<WebApiResponse<MasterRequestPostResponseModel>> UpdateTargetRequest(ApiMasterRequestsModel model);
         Task<WebApiResponse<bool>> RemoveTargetRequest(object key);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetTargetRequestDetails(int id);
@@ -89,7 +89,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<PagingResult<WfPrintBusinessCardRequestOutPutGridModel>>> GetSearchPrintBusinessCardRequest(RequestSearch searchModel);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetPrintBusinessCardRequest(object key);
         Task<WebApiResponse<MasterRequestPostResponseModel>> AddPrintBusinessCardRequest(ApiMasterRequestsModel model);
-        Task<WebApiResponse<MasterRequestPostResponseModel>> EditPrintBusinessCardRequest(ApiMasterRequestsModel model, object ke);
+        Task<WebApiResponse<MasterRequestPostResponseModel>> EditPrintBusinessCardRequest(ApiMasterRequestsModel model, object key);
         Task<WebApiResponse<bool>> RemovePrintBusinessCardRequest(object key);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetPrintBusinessCardRequestDetails(int id);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetPrintBusinessCardWithOutSigById(object key);
@@ -97,14 +97,14 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<PagingResult<WfMedicalInquiryRequestOutPutGridModel>>> GetSearchMedicalInquiryRequest(RequestSearch searchModel);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetMedicalInquiryRequest(object key);
         Task<WebApiResponse<MasterRequestPostResponseModel>> AddMedicalInquiryRequest(ApiMasterRequestsModel model);
-        Task<WebApiResponse<MasterRequestPostResponseModel>> EditMedicalInquiryRequest(ApiMasterRequestsModel model, object ke);
+        Task<WebApiResponse<MasterRequestPostResponseModel>> EditMedicalInquiryRequest(ApiMasterRequestsModel model, object key);
         Task<WebApiResponse<bool>> RemoveMedicalInquiryRequest(object key);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetMedicalInquiryRequestDetails(int id);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetMedicalInquiryWithOutSigById(object key);
         Task<WebApiResponse<PagingResult<ReimbursementRequestOutPutGridModel>>> GetSearchReimbursementRequest(RequestSearch searchModel);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetReimbursementRequest(object key);
         Task<WebApiResponse<MasterRequestPostResponseModel>> AddReimbursementRequest(ApiMasterRequestsModel model);
-        Task<WebApiResponse<MasterRequestPostResponseModel>> EditReimbursementRequest(ApiMasterRequestsModel model, object ke);
+        Task<WebApiResponse<MasterRequestPostResponseModel>> EditReimbursementRequest(ApiMasterRequestsModel model, object key);
         Task<WebApiResponse<bool>> RemoveReimbursementRequest(object key);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetReimbursementRequestDetails(int id);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetReimbursementWithOutSigById(object key);
@@ -121,7 +121,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<PagingResult<TimeSheetRequestDetailOutPutGridModel>>> GetSearchTimeSheetRequest(RequestSearch searchModel);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetTimeSheetRequest(object key);
         Task<WebApiResponse<MasterRequestPostResponseModel>> AddTimeSheetRequest(ApiMasterRequestsModel model);
-        Task<WebApiResponse<MasterRequestPostResponseModel>> EditTimeSheetRequest(ApiMasterRequestsModel model, object ke);
+        Task<WebApiResponse<MasterRequestPostResponseModel>> EditTimeSheetRequest(ApiMasterRequestsModel model, object key);
         Task<WebApiResponse<bool>> RemoveTimeSheetRequest(object key);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetTimeSheetRequestDetails(int id);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetTimeSheetWithOutSigById(object key);
@@ -152,7 +152,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<PagingResult<AssignmentRequestOutPutGridModel>>> GetSearchAssignmentRequest(RequestSearch searchModel);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetAssignmentRequest(object key);
         Task<WebApiResponse<MasterRequestPostResponseModel>> AddAssignmentRequest(ApiMasterRequestsModel model);
-        Task<WebApiResponse<MasterRequestPostResponseModel>> EditAssignmentRequest(ApiMasterRequestsModel model, object ke);
+        Task<WebApiResponse<MasterRequestPostResponseModel>> EditAssignmentRequest(ApiMasterRequestsModel model, object key);
         Task<WebApiResponse<bool>> RemoveAssignmentRequest(object key);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetAssignmentRequestDetails(int id);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetAssignmentWithOutSigById(object key);
@@ -160,7 +160,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<PagingResult<RenewContractRequestOutPutGridModel>>> GetSearchRenewContractRequest(RequestSearch searchModel);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetRenewContractRequest(object key);
         Task<WebApiResponse<MasterRequestPostResponseModel>> AddRenewContractRequest(ApiMasterRequestsModel model);
-        Task<WebApiResponse<MasterRequestPostResponseModel>> EditRenewContractRequest(ApiMasterRequestsModel model, object ke);
+        Task<WebApiResponse<MasterRequestPostResponseModel>> EditRenewContractRequest(ApiMasterRequestsModel model, object key);
         Task<WebApiResponse<bool>> RemoveRenewContractRequest(object key);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetRenewContractRequestDetails(int id);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetRenewContractWithOutSigById(object key);
@@ -169,7 +169,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<PagingResult<WfVehiclesRequestGridModel>>> GetSearchVehicleRequest(RequestSearch searchModel);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetVehicleRequest(object key);
         Task<WebApiResponse<MasterRequestPostResponseModel>> AddVehicleRequest(ApiMasterRequestsModel model);
-        Task<WebApiResponse<MasterRequestPostResponseModel>> EditVehicleRequest(ApiMasterRequestsModel model, object ke);
+        Task<WebApiResponse<MasterRequestPostResponseModel>> EditVehicleRequest(ApiMasterRequestsModel model, object key);
         Task<WebApiResponse<bool>> RemoveVehicleRequest(object key);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetVehicleRequestDetails(int id);
         // ApiWorkFlowService.MaintenanceNewJobHousing.cs
@@ -184,7 +184,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<PagingResult<GeneralRequestOutPutGridModel>>> GetSearchGeneralRequest(RequestSearch searchModel);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetGeneralRequest(object key);
         Task<WebApiResponse<MasterRequestPostResponseModel>> AddGeneralRequest(ApiMasterRequestsModel model);
-        Task<WebApiResponse<MasterRequestPostResponseModel>> EditGeneralRequest(ApiMasterRequestsModel model, object ke);
+        Task<WebApiResponse<MasterRequestPostResponseModel>> EditGeneralRequest(ApiMasterRequestsModel model, object key);
         Task<WebApiResponse<bool>> RemoveGeneralRequest(object key);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetGeneralRequestDetails(int id);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetGeneralWithOutSigById(object key);
@@ -235,7 +235,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<List<ApiClientMasterRequestsModel>>> GetSearchClientTransferRequest(Models.WorkFlow.RequestSearch searchModel);
         Task<WebApiResponse<ApiClientMasterRequestsModel>> GetClientTransferRequest(object key);
         Task<WebApiResponse<MasterRequestPostResponseModel>> AddClientTransferRequest(ApiClientMasterRequestsModel model);
-        Task<WebApiResponse<MasterRequestPostResponseModel>> EditClientTransferRequest(ApiClientMasterRequestsModel model, object ke);
+        Task<WebApiResponse<MasterRequestPostResponseModel>> EditClientTransferRequest(ApiClientMasterRequestsModel model, object key);
         Task<WebApiResponse<bool>> RemoveClientTransferRequest(object key);
         Task<WebApiResponse<ApiClientMasterRequestsModel>> GetClientTransferRequestDetails(int id);
         Task<WebApiResponse<ApiClientMasterRequestsModel>> GetClientTransferRequestWithOutSigById(object key);
@@ -248,7 +248,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<List<ApiClientMasterRequestsModel>>> GetSearchClientTaskForceRequest(Models.WorkFlow.RequestSearch searchModel);
         Task<WebApiResponse<ApiClientMasterRequestsModel>> GetClientTaskForceRequest(object key);
         Task<WebApiResponse<MasterRequestPostResponseModel>> AddClientTaskForceRequest(ApiClientMasterRequestsModel model);
-        Task<WebApiResponse<MasterRequestPostResponseModel>> EditClientTaskForceRequest(ApiClientMasterRequestsModel model, object ke);
+        Task<WebApiResponse<MasterRequestPostResponseModel>> EditClientTaskForceRequest(ApiClientMasterRequestsModel model, object key);
         Task<WebApiResponse<bool>> RemoveClientTaskForceRequest(object key);
         Task<WebApiResponse<ApiClientMasterRequestsModel>> GetClientTaskForceRequestDetails(int id);
         Task<WebApiResponse<ApiClientMasterRequestsModel>> GetClientTaskForceRequestWithOutSigById(object key);
@@ -279,7 +279,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<SST.Integration.Dto.WebApiResponse<PagingResult<WfFinancialPaymentRequestOutPutGridModel>>> GetSearchFinancialPaymentRequest(RequestSearch searchModel);
         Task<SST.Integration.Dto.WebApiResponse<ApiMasterRequestsModel>> GetFinancialPaymentRequest(object key);
         Task<SST.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel>> AddFinancialPaymentRequest(ApiMasterRequestsModel model);
-        Task<SST.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel>> EditFinancialPaymentRequest(ApiMasterRequestsModel model, object ke);
+        Task<SST.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel>> EditFinancialPaymentRequest(ApiMasterRequestsModel model, object key);
         Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveFinancialPaymentRequest(object key);
         Task<SST.Integration.Dto.WebApiResponse<ApiMasterRequestsModel>> GetFinancialPaymentRequestDetails(int id);
         Task<SST.Integration.Dto.WebApiResponse<ApiMasterRequestsModel>> GetFinancialPaymentRequestWithOutSigById(object key);
@@ -289,7 +289,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<SST.Integration.Dto.WebApiResponse<PagingResult<BonusRequestOutPutGridModel>>> GetSearchBonusRequest(RequestSearch searchModel);
         Task<SST.Integration.Dto.WebApiResponse<ApiMasterRequestsModel>> GetBonusRequest(object key);
         Task<SST.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel>> AddBonusRequest(ApiMasterRequestsModel model);
-        Task<SST.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel>> EditBonusRequest(ApiMasterRequestsModel model, object ke);
+        Task<SST.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel>> EditBonusRequest(ApiMasterRequestsModel model, object key);
         Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveBonusRequest(object key);
         Task<SST.Integration.Dto.WebApiResponse<ApiMasterRequestsModel>> GetBonusRequestDetails(int id);
         Task<SST.Integration.Dto.WebApiResponse<BonusTypeModel>> GetBonusTypeByCode(int id);
@@ -299,7 +299,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<SST.Integration.Dto.WebApiResponse<PagingResult<FinancialPaymentHrRequestOutPutGridmodel>>> GetSearchFinancialPaymentHRRequest(RequestSearch searchModel);
         Task<SST.Integration.Dto.WebApiResponse<ApiMasterRequestsModel>> GetFinancialPaymentHRRequest(object key);
         Task<SST.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel>> AddFinancialPaymentHRRequest(ApiMasterRequestsModel model);
-        Task<SST.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel>> EditFinancialPaymentHRRequest(ApiMasterRequestsModel model, object ke);
+        Task<SST.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel>> EditFinancialPaymentHRRequest(ApiMasterRequestsModel model, object key);
         Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveFinancialPaymentHRRequest(object key);
         Task<SST.Integration.Dto.WebApiResponse<FinancialPaymentHRReqtCustomDetailsModel>> GetFinancialPaymentHRRequestDetails(int id);
         Task<SST.Integration.Dto.WebApiResponse<ApiMasterRequestsModel>> GetFinancialPaymentHRRequestWithOutSigById(object key);
@@ -315,7 +315,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<SST.Integration.Dto.WebApiResponse<PagingResult<SocialCareRequestOutPutGridModel>>> GetSearchSocialCareRequest(RequestSearch searchModel);
         Task<SST.Integration.Dto.WebApiResponse<ApiMasterRequestsModel>> GetSocialCareRequest(object key);
         Task<SST.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel>> AddSocialCareRequest(ApiMasterRequestsModel model);
-        Task<SST.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel>> EditSocialCareRequest(ApiMasterRequestsModel model, object ke);
+        Task<SST.Integration.Dto.WebApiResponse<MasterRequestPostResponseModel>> EditSocialCareRequest(ApiMasterRequestsModel model, object key);
         Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveSocialCareRequest(object key);
         Task<SST.Integration.Dto.WebApiResponse<ApiMasterRequestsModel>> GetSocialCareRequestDetails(int id);
         Task<SST.Integration.Dto.WebApiResponse<SocialCareEmpCheckDataModel>> GetEmpDataBySocialCareTypeCode(int employeeCode, int socialCareTypeCode, int? masterRequestCode, int year);
@@ -340,7 +340,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<AirTicketOfferModel>> GetAirTicketOffer(int id);
         Task<WebApiResponse<AirTicketOfferModel>> GetAirTicketOfferDetails(int id);
         Task<WebApiResponse<AirTicketRequestModel>> AddAirTicketRequest(AirTicketRequestModel model);
-        Task<WebApiResponse<AirTicketRequestModel>> EditAirTicketRequest(AirTicketRequestModel model, object ke);
+        Task<WebApiResponse<AirTicketRequestModel>> EditAirTicketRequest(AirTicketRequestModel model, object key);
         Task<WebApiResponse<bool>> RemoveAirTicketRequest(object key);
         Task<WebApiResponse<AirTicketRequestModel>> GetAirTicketRequestDetails(int id);
         Task<WebApiResponse<CustomVacationAndAirlineModel>> GetVacationsAndAirlineEmplyee(RequestSearch searchModel);
@@ -375,7 +375,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<PagingResult<TaskForceRequestOutPutGridModel>>> GetSearchTaskForceRequest(RequestSearch searchModel);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetTaskForceRequest(object key);
         Task<WebApiResponse<MasterRequestPostResponseModel>> AddTaskForceRequest(ApiMasterRequestsModel model);
-        Task<WebApiResponse<MasterRequestPostResponseModel>> EditTaskForceRequest(ApiMasterRequestsModel model, object ke);
+        Task<WebApiResponse<MasterRequestPostResponseModel>> EditTaskForceRequest(ApiMasterRequestsModel model, object key);
         Task<WebApiResponse<bool>> RemoveTaskForceRequest(object key);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetTaskForceRequestDetails(int id);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetTaskForceWithOutSigById(object key);
@@ -384,7 +384,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<ApiMasterRequestsModel>> GetHireCandidateRequest(object key);
         Task<WebApiResponse<string>> GetSectionCodeByNewEmployeesRequestCode(int newEmployeesRequestCode);
         Task<WebApiResponse<MasterRequestPostResponseModel>> AddHireCandidateRequest(ApiMasterRequestsModel model);
-        Task<WebApiResponse<MasterRequestPostResponseModel>> EditHireCandidateRequest(ApiMasterRequestsModel model, object ke);
+        Task<WebApiResponse<MasterRequestPostResponseModel>> EditHireCandidateRequest(ApiMasterRequestsModel model, object key);
         Task<WebApiResponse<bool>> RemoveHireCandidateRequest(object key);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetHireCandidateRequestDetails(int id);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetHireCandidateRequestWithOutSigById(object key);
@@ -417,7 +417,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<PagingResult<WfMonthlyEffectsRequestOutPutGridModel>>> GetSearchMonthlyEffectsRequest(RequestSearch searchModel);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetMonthlyEffectsRequest(object key);
         Task<WebApiResponse<MasterRequestPostResponseModel>> AddMonthlyEffectsRequest(ApiMasterRequestsModel model);
-        Task<WebApiResponse<MasterRequestPostResponseModel>> EditMonthlyEffectsRequest(ApiMasterRequestsModel model, object ke);
+        Task<WebApiResponse<MasterRequestPostResponseModel>> EditMonthlyEffectsRequest(ApiMasterRequestsModel model, object key);
         Task<WebApiResponse<bool>> RemoveMonthlyEffectsRequest(object key);
         Task<WebApiResponse<ApiMasterRequestsModel>> GetMonthlyEffectsRequestDetails(int id);
     }

@@ -403,7 +403,7 @@ namespace ERPWeb.Areas.WorkFlow
         Task<WebApiResponse<PagingResult<ManpowerBudgetRequestOutPutGridModel>>> GetManpowerBudgetRequestSearch(RequestSearch searchModel);
         Task<WebApiResponse<Models.WorkFlow.ApiDto.ApiMasterRequestsModel>> GetManpowerBudgetRequest(object key);
         Task<WebApiResponse<Models.WorkFlow.ApiDto.MasterRequestPostResponseModel>> AddManpowerBudgetRequest(Models.WorkFlow.ApiDto.ApiMasterRequestsModel model);
-        Task<WebApiResponse<Models.WorkFlow.ApiDto.MasterRequestPostResponseModel>> EditManpowerBudgetRequest(Models.WorkFlow.ApiDto.ApiMasterRequestsModel model, object ke);
+        Task<WebApiResponse<Models.WorkFlow.ApiDto.MasterRequestPostResponseModel>> EditManpowerBudgetRequest(Models.WorkFlow.ApiDto.ApiMasterRequestsModel model, object key);
         Task<WebApiResponse<bool>> RemoveManpowerBudgetRequest(object key);
         Task<WebApiResponse<Models.WorkFlow.ApiDto.ApiMasterRequestsModel>> GetManpowerBudgetRequestDetails(int id);
         Task<WebApiResponse<Models.WorkFlow.ApiDto.ApiMasterRequestsModel>> GetManpowerBudgetRequestWithOutSigById(object key);
