@@ -21,8 +21,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<SST.Integration.Dto.WebApiResponse<global::Models.WorkFlow.ApiNewHireRequestModel>> GetNewHireRequest(object key)
         {
-            var res = await _integrationManager.Get<ApiNewHireRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.NewHireRequest, key, pIsNetworkCall: true);
-            return res;  
+            return await _integrationManager.Get<ApiNewHireRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.NewHireRequest, key, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<List<KeepingModel>>> GetNewHireRequestKeeping(int? newHireRequestCode)
         {
@@ -71,13 +70,11 @@ namespace ERPWeb.Areas.WorkFlow
         {
             // This uses a separate endpoint from GetNewHireRequest, so the two can return
             // different shapes of the same request.
-            var res = await _integrationManager.Get<ApiNewHireRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetNewHireRequestWithOutSigById, key, pIsNetworkCall: true);
-            return res;
+            return await _integrationManager.Get<ApiNewHireRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetNewHireRequestWithOutSigById, key, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveNewHireRequest(object key)
         {
-            var res = await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.NewHireRequest, key, pIsNetworkCall: true);
-            return res;
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.NewHireRequest, key, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<NewHireRequestCustomDetailsModel>> GetNewHireRequestDetails(int id)
         {
@@ -97,8 +94,7 @@ namespace ERPWeb.Areas.WorkFlow
         {
             // This uses the same endpoint as GetNewHireRequestsSignatures and returns every
             // signature row for the request id.
-            var res = await _integrationManager.Get<List<ApiNewHireRequestSignatureModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetNewHireRequestSignatures, id, pIsNetworkCall: true);
-            return res;
+            return await _integrationManager.Get<List<ApiNewHireRequestSignatureModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetNewHireRequestSignatures, id, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<NewHireRequestPrepareSaveModel>> GetNewHireRequestPrepareSave(int? id, byte locationCode)
         {
@@ -164,8 +160,7 @@ namespace ERPWeb.Areas.WorkFlow
         {
             // The paging settings travel inside the search model, and the result comes back as a
             // PagingResult.
-            var res = await _integrationManager.Post<SerchEmpTrackModel, PagingResult<ApiOtherEmployeeTrackModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetOtherEmployeeTrackSearch, search, pIsNetworkCall: true);
-            return res;
+            return await _integrationManager.Post<SerchEmpTrackModel, PagingResult<ApiOtherEmployeeTrackModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetOtherEmployeeTrackSearch, search, pIsNetworkCall: true);
         }
 
         public async Task<SST.Integration.Dto.WebApiResponse<CustomOtherEmpTrackGetSaveModel>> GetForSaveOtherEmployeeTrack(int? id)
@@ -176,20 +171,17 @@ namespace ERPWeb.Areas.WorkFlow
             {
                 { "id", id}
             };
-            var res = await _integrationManager.Get<CustomOtherEmpTrackGetSaveModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetForSaveOtherEmployeeTrack, filtters, pIsNetworkCall: true);
-            return res;
+            return await _integrationManager.Get<CustomOtherEmpTrackGetSaveModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetForSaveOtherEmployeeTrack, filtters, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<List<bool>>> AddWfOtherEmployeeTrack(CustomSaveOtherEmployeeTrackModel model)
         {
             // The back end answers with a list of booleans rather than a single flag, so callers
             // must read the list.
-            var res = await _integrationManager.Post<CustomSaveOtherEmployeeTrackModel, List<bool>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.SaveTrackOtherEmployeeTrack, model, pIsNetworkCall: true);
-            return res;
+            return await _integrationManager.Post<CustomSaveOtherEmployeeTrackModel, List<bool>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.SaveTrackOtherEmployeeTrack, model, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveOtherEmployeeTrack(object key)
         {
-            var res = await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.DeleteOtherEmployeeTrack, key, pIsNetworkCall: true);
-            return res;
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.DeleteOtherEmployeeTrack, key, pIsNetworkCall: true);
         }
 
         public async Task<SST.Integration.Dto.WebApiResponse<ApiEmployeeTrackWithExtraDetailModel>> GetOtherEmployeeTrackFromOtherEmp(int employeeId, int requestTypeId, int otherCode, bool isOverloadBudget = false)
@@ -221,8 +213,7 @@ namespace ERPWeb.Areas.WorkFlow
         {
             // This is a POST that returns a single flag for the whole employee search, not one
             // flag per employee.
-            var res = await _integrationManager.Post<EmployeeSearch, bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.CheckEmployeesHaveTrackOther, employeeSearch, pIsNetworkCall: true);
-            return res;
+            return await _integrationManager.Post<EmployeeSearch, bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.CheckEmployeesHaveTrackOther, employeeSearch, pIsNetworkCall: true);
         }
 
          
@@ -230,8 +221,7 @@ namespace ERPWeb.Areas.WorkFlow
         public async Task<SST.Integration.Dto.WebApiResponse<List<ApiEmployeeTrackModel>>> GetAllUserTrack(int? userId)
         {
             // The nullable userId is passed as the key itself, not as a named filter.
-            var res = await _integrationManager.Get<List<ApiEmployeeTrackModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetAllUserTrack, userId, pIsNetworkCall: true);
-            return res;
+            return await _integrationManager.Get<List<ApiEmployeeTrackModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetAllUserTrack, userId, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<CustomUserTrackRequestGetSaveModel>> GetForSaveUserRequestTrack(int? id, int userId)
         {
@@ -242,36 +232,30 @@ namespace ERPWeb.Areas.WorkFlow
                 { "id", id},
                 { "userId", userId}
             };
-            var res = await _integrationManager.Get<CustomUserTrackRequestGetSaveModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetForSaveUserRequestTrack, filtters, pIsNetworkCall: true);
-            return res;
+            return await _integrationManager.Get<CustomUserTrackRequestGetSaveModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetForSaveUserRequestTrack, filtters, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<bool>> AddUserRequestTrack(ApiEmployeeTrackModel model)
         {
-            var res = await _integrationManager.Post<ApiEmployeeTrackModel, bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.SaveUserRequestTrack, model, pIsNetworkCall: true);
-            return res;
+            return await _integrationManager.Post<ApiEmployeeTrackModel, bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.SaveUserRequestTrack, model, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<bool>> RemoveUserRequestTrack(object key)
         {
-            var res = await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.DeleteUserRequestTrack, key, pIsNetworkCall: true);
-            return res;
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.DeleteUserRequestTrack, key, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<List<SecurityGroupModel>>> GetAllSecGroups(int userId)
         {
-            var res = await _integrationManager.Get<List<SecurityGroupModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetAllSecGroup, userId, pIsNetworkCall: true);
-            return res;
+            return await _integrationManager.Get<List<SecurityGroupModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetAllSecGroup, userId, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<PagingResult<ApiNewHireRequestModel>>> GetNewHireRequestSignaturesByUser(RequestSearch searchModel)
         {
             // The RequestSearch body carries the paging and filter values, and the result is a
             // paged list of requests.
-            var res = await _integrationManager.Post<RequestSearch, PagingResult<ApiNewHireRequestModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetNewHireRequestSignaturesByUser, searchModel, pIsNetworkCall: true);
-            return res;
+            return await _integrationManager.Post<RequestSearch, PagingResult<ApiNewHireRequestModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetNewHireRequestSignaturesByUser, searchModel, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<int>> SaveNewHireRequestSignature(ApiNewHireRequestSignatureModel Model)
         {
             // The back end returns an int, which the caller gets back inside WebApiResponse.
-            var res = await _integrationManager.Post<ApiNewHireRequestSignatureModel, int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.SaveNewHireRequestSignature, Model, pIsNetworkCall: true);
-            return res;
+            return await _integrationManager.Post<ApiNewHireRequestSignatureModel, int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.SaveNewHireRequestSignature, Model, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<ApiNewHireRequestSignatureModel>> GetNewHireRequestSignaturesById(int id)
         {
@@ -290,27 +274,23 @@ namespace ERPWeb.Areas.WorkFlow
         {
             // The sections to search are carried in the search model, which is sent as the POST
             // body.
-            var res = await _integrationManager.Post<CustomReplacementEmployeeSearchModel, List<ReplacementEmployeeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetReplacementEmployeesBySections, search, pIsNetworkCall: true);
-            return res;
+            return await _integrationManager.Post<CustomReplacementEmployeeSearchModel, List<ReplacementEmployeeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetReplacementEmployeesBySections, search, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<bool>> SaveReplacementEmployee(List<ReplacementEmployeeModel> replacementEmployeeList)
         {
             // The whole replacement list is saved in one request, and a single bool comes back.
-            var res = await _integrationManager.Post<List<ReplacementEmployeeModel>, bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.SaveReplacementEmployee, replacementEmployeeList, pIsNetworkCall: true);
-            return res;
+            return await _integrationManager.Post<List<ReplacementEmployeeModel>, bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.SaveReplacementEmployee, replacementEmployeeList, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<List<string>>> GetReplacementSections(int? employeeCode)
         {
             // The nullable employeeCode is passed as the key, not as a named filter.
-            var res = await _integrationManager.Get<List<string>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetReplacementSections, employeeCode, pIsNetworkCall: true);
-            return res;
+            return await _integrationManager.Get<List<string>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.GetReplacementSections, employeeCode, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<PagingResult<OverTimeSymphonyQueryGridModel>>> GetSearchOverTimeSymphonyRequest(RequestSearch searchModel)
         {
             // This uses the same RequestSearch body type as the new-hire signature search, but a
             // different endpoint.
-            var res = await _integrationManager.Post<RequestSearch, PagingResult<OverTimeSymphonyQueryGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.SearchOverTimeSymphonyRequest, searchModel, pIsNetworkCall: true);
-            return res;
+            return await _integrationManager.Post<RequestSearch, PagingResult<OverTimeSymphonyQueryGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP), ApiEndPoints.SearchOverTimeSymphonyRequest, searchModel, pIsNetworkCall: true);
         }
         public async Task<SST.Integration.Dto.WebApiResponse<OverTimeSymphonyQueryDetailModel>> GetOverTimeSymphonyRequestDetails(long id)
         {

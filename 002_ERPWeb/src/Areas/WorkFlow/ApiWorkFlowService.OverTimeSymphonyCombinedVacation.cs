@@ -31,22 +31,19 @@ namespace ERPWeb.Areas.WorkFlow
             // The body type is OverTimeSymphonyRequestModel but null is sent, so only the type
             // argument matters here; the response is the list of employees returned by the cancel
             // call.
-            var res = await _integrationManager.Post<OverTimeSymphonyRequestModel, List<EmployeeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.CancelOverTimeSymphonyRequest, null, queryParam, true);
-            return res;
+            return await _integrationManager.Post<OverTimeSymphonyRequestModel, List<EmployeeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.CancelOverTimeSymphonyRequest, null, queryParam, true);
         }
 
         public async Task<WebApiResponse<bool>> RemoveOverTimeSymphonyRequest(object key)
         {
             // The key is passed unchanged to Delete; its type must match what the
             // OverTimeSymphonyRequest endpoint expects.
-            var res = await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.OverTimeSymphonyRequest, key);
-            return res;
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.OverTimeSymphonyRequest, key);
         }
 
         public async Task<WebApiResponse<double>> GetEmployeeBasicSalary(int employeeCode)
         {
-            var res = await _integrationManager.Get<double>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetEmployeeBasicSalary, employeeCode);
-            return res;
+            return await _integrationManager.Get<double>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetEmployeeBasicSalary, employeeCode);
         }
 
         #endregion OverTimeSymphonyRequest
@@ -55,14 +52,12 @@ namespace ERPWeb.Areas.WorkFlow
 
         public async Task<WebApiResponse<List<OverTimeSymphonyRequestSignatureGridModel>>> GetOverTimeSymphonyRequestSignaturesByUser(RequestSearch searchModel)
         {
-            var res = await _integrationManager.Post<RequestSearch, List<OverTimeSymphonyRequestSignatureGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetOverTimeSymphonyRequestSignaturesByUser, searchModel);
-            return res;
+            return await _integrationManager.Post<RequestSearch, List<OverTimeSymphonyRequestSignatureGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetOverTimeSymphonyRequestSignaturesByUser, searchModel);
         }
 
         public async Task<WebApiResponse<OverTimeSymphonyRequestSigDetailsCustomModel>> GetDetailsOverTimeSymphonyRequestSignature(long id)
         {
-            var res = await _integrationManager.Get<OverTimeSymphonyRequestSigDetailsCustomModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.OverTimeSymphonyRequestSignatureDetails, id);
-            return res;
+            return await _integrationManager.Get<OverTimeSymphonyRequestSigDetailsCustomModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.OverTimeSymphonyRequestSignatureDetails, id);
         }
 
         public async Task<WebApiResponse<OverTimeSymphonySigGetForSaveModel>> GetForSaveOverTimeSymphonySignature(int? id, int? requestId)
@@ -74,14 +69,12 @@ namespace ERPWeb.Areas.WorkFlow
                 {"id", id},
                 {"requestId", requestId}
             };
-            var res = await _integrationManager.Get<OverTimeSymphonySigGetForSaveModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetForSaveOverTimeSymphonyRequestSignature, queryParam);
-            return res;
+            return await _integrationManager.Get<OverTimeSymphonySigGetForSaveModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetForSaveOverTimeSymphonyRequestSignature, queryParam);
         }
 
         public async Task<WebApiResponse<int>> SaveOverTimeSymphonyRequestSignature(OverTimeSymphonyRequestSignatureModel Model)
         {
-            var res = await _integrationManager.Post<OverTimeSymphonyRequestSignatureModel, int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SaveOverTimeSymphonyRequestSignature, Model);
-            return res;
+            return await _integrationManager.Post<OverTimeSymphonyRequestSignatureModel, int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SaveOverTimeSymphonyRequestSignature, Model);
         }
 
         #endregion OverTimeSymphonyRequestSignature
@@ -90,8 +83,7 @@ namespace ERPWeb.Areas.WorkFlow
 
         public async Task<WebApiResponse<PagingResult<ApiCombinedVacationsRequestModel>>> GetSearchCombinedVacationRequest(RequestSearch searchModel)
         {
-            var res = await _integrationManager.Post<RequestSearch, PagingResult<ApiCombinedVacationsRequestModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SearchVacationsRequest, searchModel);
-            return res;
+            return await _integrationManager.Post<RequestSearch, PagingResult<ApiCombinedVacationsRequestModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SearchVacationsRequest, searchModel);
         }
 
         /// <summary>
@@ -100,14 +92,12 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<ApiCombinedVacationsRequestModel>> GetCombinedVacationRequest(object key)
         {
-            var res = await _integrationManager.Get<ApiCombinedVacationsRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.VacationsRequest, key);
-            return res;
+            return await _integrationManager.Get<ApiCombinedVacationsRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.VacationsRequest, key);
         }
 
         public async Task<WebApiResponse<ApiCombinedVacationsRequestModel>> AddCombinedVacationRequest(ApiCombinedVacationsRequestModel model)
         {
-            var res = await _integrationManager.Post<ApiCombinedVacationsRequestModel, ApiCombinedVacationsRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.VacationsRequest, model);
-            return res;
+            return await _integrationManager.Post<ApiCombinedVacationsRequestModel, ApiCombinedVacationsRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.VacationsRequest, model);
         }
 
         /// <summary>
@@ -115,8 +105,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<ApiCombinedVacationsRequestModel>> EditCombinedVacationRequest(ApiCombinedVacationsRequestModel model, object key)
         {
-            var res = await _integrationManager.Put<ApiCombinedVacationsRequestModel, ApiCombinedVacationsRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.VacationsRequest, model, key);
-            return res;
+            return await _integrationManager.Put<ApiCombinedVacationsRequestModel, ApiCombinedVacationsRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.VacationsRequest, model, key);
         }
 
         #region WF-CombinedVacation-CopyReq
@@ -126,21 +115,18 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<ApiCombinedVacationsRequestModel>>GetCombinedVacationRequestWithOutSigById(object key)
         {
-            var res = await _integrationManager.Get<ApiCombinedVacationsRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetVacationsRequestWithOutSigById, key);
-            return res;
+            return await _integrationManager.Get<ApiCombinedVacationsRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetVacationsRequestWithOutSigById, key);
         }
         #endregion
 
         public async Task<WebApiResponse<bool>> RemoveCombinedVacationRequest(object key)
         {
-            var res = await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.VacationsRequest, key);
-            return res;
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.VacationsRequest, key);
         }
 
         public async Task<WebApiResponse<ApiCombinedVacationsRequestModel>> GetCombinedVacationRequestDetails(long id)
         {
-            var res = await _integrationManager.Get<ApiCombinedVacationsRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.VacationsRequestGetDetails, id);
-            return res;
+            return await _integrationManager.Get<ApiCombinedVacationsRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.VacationsRequestGetDetails, id);
         }
 
         public async Task<WebApiResponse<PrepareVacationRequestModel>> PrepareVacationRequest(long? id, bool showVacationTime, bool addEmployees, bool fromSig)
@@ -154,8 +140,7 @@ namespace ERPWeb.Areas.WorkFlow
                 { "addEmployees", addEmployees },
                 { "fromSig", fromSig }
             };
-            var res = await _integrationManager.Get<PrepareVacationRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.PrepareVacationRequest, queryParam);
-            return res;
+            return await _integrationManager.Get<PrepareVacationRequestModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.PrepareVacationRequest, queryParam);
         }
 
         public async Task<WebApiResponse<bool>> CancelCombinedVacationRequest(long id)
@@ -278,8 +263,7 @@ namespace ERPWeb.Areas.WorkFlow
 
         public async Task<WebApiResponse<List<ApiCombinedVacationsRequestModel>>> GetRequestSignatureByClientUser(RequestSearch searchModel)
         {
-            var res = await _integrationManager.Post<RequestSearch, List<ApiCombinedVacationsRequestModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetRequestSignatureByClientUser, searchModel);
-            return res;
+            return await _integrationManager.Post<RequestSearch, List<ApiCombinedVacationsRequestModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetRequestSignatureByClientUser, searchModel);
         }
 
         public async Task<WebApiResponse<List<ApiCombinedVacationsRequestSignatureModel>>> GetCombinedVacationRequestSignaturesByBranch(long unitNumber, int branchId)
@@ -290,14 +274,12 @@ namespace ERPWeb.Areas.WorkFlow
                 {"unitNumber", unitNumber},
                 {"branchId", branchId}
             };
-            var res = await _integrationManager.Get<List<ApiCombinedVacationsRequestSignatureModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetCombinedVacationRequestSignaturesByBranch, queryParam);
-            return res;
+            return await _integrationManager.Get<List<ApiCombinedVacationsRequestSignatureModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetCombinedVacationRequestSignaturesByBranch, queryParam);
         }
 
         public async Task<WebApiResponse<List<ApiCombinedVacationsRequestModel>>> GetClientVacationSearchHistoryRequest(RequestSearch searchModel)
         {
-            var res = await _integrationManager.Post<RequestSearch, List<ApiCombinedVacationsRequestModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetClientVacationRequestHistory, searchModel);
-            return res;
+            return await _integrationManager.Post<RequestSearch, List<ApiCombinedVacationsRequestModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetClientVacationRequestHistory, searchModel);
         }
 
         /// <summary>
@@ -312,8 +294,7 @@ namespace ERPWeb.Areas.WorkFlow
                 {"unitNumber", unitNumber},
                 {"branchId", branchId}
             };
-            var res = await _integrationManager.Get<PrepareVacationRequestSignatureModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.PrepareClientVacationRequestSignature, queryParam);
-            return res;
+            return await _integrationManager.Get<PrepareVacationRequestSignatureModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.PrepareClientVacationRequestSignature, queryParam);
         }
 
         /// <summary>
@@ -322,20 +303,17 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<int>> SaveClientVacationRequestSignature(ApiCombinedVacationsRequestSignatureModel Model)
         {
-            var res = await _integrationManager.Post<ApiCombinedVacationsRequestSignatureModel, int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SaveClientVacationRequestSignature, Model);
-            return res;
+            return await _integrationManager.Post<ApiCombinedVacationsRequestSignatureModel, int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SaveClientVacationRequestSignature, Model);
         }
 
         public async Task<WebApiResponse<PagingResult<ApiCombinedVacationsRequestModel>>> GetCombinedVacationRequestSignaturesByUser(RequestSearch searchModel)
         {
-            var res = await _integrationManager.Post<RequestSearch, PagingResult<ApiCombinedVacationsRequestModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetCombinedVacationRequestSignaturesByUser, searchModel);
-            return res;
+            return await _integrationManager.Post<RequestSearch, PagingResult<ApiCombinedVacationsRequestModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetCombinedVacationRequestSignaturesByUser, searchModel);
         }
 
         public async Task<WebApiResponse<int>> SaveCombinedVacationRequestSignature(ApiCombinedVacationsRequestSignatureModel Model)
         {
-            var res = await _integrationManager.Post<ApiCombinedVacationsRequestSignatureModel, int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SaveCombinedVacationRequestSignature, Model);
-            return res;
+            return await _integrationManager.Post<ApiCombinedVacationsRequestSignatureModel, int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SaveCombinedVacationRequestSignature, Model);
         }
 
         /// <summary>
@@ -344,14 +322,12 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<ApiCombinedVacationsRequestSignatureModel>> GetCombinedVacationRequestSignaturesById(int id)
         {
-            var res = await _integrationManager.Get<ApiCombinedVacationsRequestSignatureModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetCombinedVacationRequestSignatureById, id);
-            return res;
+            return await _integrationManager.Get<ApiCombinedVacationsRequestSignatureModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetCombinedVacationRequestSignatureById, id);
         }
 
         public async Task<WebApiResponse<List<ApiCombinedVacationsRequestSignatureModel>>> GetCombinedVacationRequestSignatures(long id)
         {
-            var res = await _integrationManager.Get<List<ApiCombinedVacationsRequestSignatureModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetCombinedVacationRequestSignatures, id);
-            return res;
+            return await _integrationManager.Get<List<ApiCombinedVacationsRequestSignatureModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetCombinedVacationRequestSignatures, id);
         }
 
         #endregion CombinedVacationRequestSignature
@@ -371,8 +347,7 @@ namespace ERPWeb.Areas.WorkFlow
                 {"signID", signID},
                 {"unitNumber", unitNumber}
             };
-            var res = await _integrationManager.Get<PrepareVacationRequestSignatureModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.PrepareVacationRequestSignature, queryParam);
-            return res;
+            return await _integrationManager.Get<PrepareVacationRequestSignatureModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.PrepareVacationRequestSignature, queryParam);
         }
 
         #endregion VacationsRequestSignature
@@ -381,20 +356,17 @@ namespace ERPWeb.Areas.WorkFlow
 
         public async Task<WebApiResponse<PagingResult<ManpowerBudgetRequestOutPutGridModel>>> GetManpowerBudgetRequestSearch(RequestSearch searchModel)
         {
-            var res = await _integrationManager.Post<RequestSearch, PagingResult<ManpowerBudgetRequestOutPutGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SearchManpowerBudgetRequest, searchModel);
-            return res;
+            return await _integrationManager.Post<RequestSearch, PagingResult<ManpowerBudgetRequestOutPutGridModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.SearchManpowerBudgetRequest, searchModel);
         }
 
         public async Task<WebApiResponse<Models.WorkFlow.ApiDto.ApiMasterRequestsModel>> GetManpowerBudgetRequest(object key)
         {
-            var res = await _integrationManager.Get<Models.WorkFlow.ApiDto.ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.ManpowerBudgetRequest, key);
-            return res;
+            return await _integrationManager.Get<Models.WorkFlow.ApiDto.ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.ManpowerBudgetRequest, key);
         }
 
         public async Task<WebApiResponse<Models.WorkFlow.ApiDto.MasterRequestPostResponseModel>> AddManpowerBudgetRequest(Models.WorkFlow.ApiDto.ApiMasterRequestsModel model)
         {
-            var res = await _integrationManager.Post<Models.WorkFlow.ApiDto.ApiMasterRequestsModel, Models.WorkFlow.ApiDto.MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.ManpowerBudgetRequest, model);
-            return res;
+            return await _integrationManager.Post<Models.WorkFlow.ApiDto.ApiMasterRequestsModel, Models.WorkFlow.ApiDto.MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.ManpowerBudgetRequest, model);
         }
 
         /// <summary>
@@ -403,20 +375,17 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<Models.WorkFlow.ApiDto.MasterRequestPostResponseModel>> EditManpowerBudgetRequest(Models.WorkFlow.ApiDto.ApiMasterRequestsModel model, object key)
         {
-            var res = await _integrationManager.Put<Models.WorkFlow.ApiDto.ApiMasterRequestsModel, Models.WorkFlow.ApiDto.MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.ManpowerBudgetRequest, model, model.MasterRequestCode);
-            return res;
+            return await _integrationManager.Put<Models.WorkFlow.ApiDto.ApiMasterRequestsModel, Models.WorkFlow.ApiDto.MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.ManpowerBudgetRequest, model, model.MasterRequestCode);
         }
 
         public async Task<WebApiResponse<bool>> RemoveManpowerBudgetRequest(object key)
         {
-            var res = await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.ManpowerBudgetRequest, key);
-            return res;
+            return await _integrationManager.Delete<bool>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.ManpowerBudgetRequest, key);
         }
 
         public async Task<WebApiResponse<Models.WorkFlow.ApiDto.ApiMasterRequestsModel>> GetManpowerBudgetRequestDetails(int id)
         {
-            var res = await _integrationManager.Get<Models.WorkFlow.ApiDto.ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.ManpowerBudgetRequestGetDetails, id);
-            return res;
+            return await _integrationManager.Get<Models.WorkFlow.ApiDto.ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.ManpowerBudgetRequestGetDetails, id);
         }
 
         #region WF-ManpowerBudgetrequest-CopyReq
@@ -426,8 +395,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<Models.WorkFlow.ApiDto.ApiMasterRequestsModel>>GetManpowerBudgetRequestWithOutSigById(object key)
         {
-            var res = await _integrationManager.Get<Models.WorkFlow.ApiDto.ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetManpowerBudgetRequestWithOutSigById, key);
-            return res;
+            return await _integrationManager.Get<Models.WorkFlow.ApiDto.ApiMasterRequestsModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetManpowerBudgetRequestWithOutSigById, key);
         }
         #endregion
 
@@ -442,8 +410,7 @@ namespace ERPWeb.Areas.WorkFlow
                 {"sectionCode", sectionCode},
                 {"masterRequestCode", masterRequestCode }
             };
-            var res = await _integrationManager.Get<List<BudgetPositionModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetPositionBudgetBySection, queryParam);
-            return res;
+            return await _integrationManager.Get<List<BudgetPositionModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetPositionBudgetBySection, queryParam);
         }
 
         #endregion ManpowerBudgetRequest
@@ -454,8 +421,7 @@ namespace ERPWeb.Areas.WorkFlow
         /// </summary>
         public async Task<WebApiResponse<IList<VacationTypeModel>>> GetVacationTypeList()
         {
-            var contextResult = await _integrationManager.Get<IList<VacationTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetVacationTypeInfo);
-            return contextResult;
+            return await _integrationManager.Get<IList<VacationTypeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.Workflow), ApiEndPoints.GetVacationTypeInfo);
         }
     }
 }
