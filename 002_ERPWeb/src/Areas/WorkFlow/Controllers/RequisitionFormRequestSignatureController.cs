@@ -99,8 +99,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 			ViewBag.StoreName = CurrentLanguage == Languages.Arabic ? InvStoreModel.Arabic_Name : InvStoreModel.Name;
 			ViewBag.RequestModel = purchasesRequestModel;
 			RequestTrackIsOrdered = purchasesRequestModel.WF_Track.IsOrdered;
-			RequestTypeRepository repo1 = new RequestTypeRepository(ConnectionString, CurrentLanguage);
-			RequestTypeModel typeModel = repo1.GetById(RequestTypeInt);
+			RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
+			RequestTypeModel typeModel = requestTypeRepository.GetById(RequestTypeInt);
 			ViewBag.SignatureApprovedCommentMandatory = typeModel.SignatureApprovedCommentMandatory;
 			ViewBag.SignatureRefusedComentMandatory = typeModel.SignatureRefusedComentMandatory;
 
@@ -111,8 +111,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 		{
 			if (dto.Approved == 2 && string.IsNullOrEmpty(dto.SignatureComment))
 			{
-				RequestTypeRepository repo1 = new RequestTypeRepository(ConnectionString, CurrentLanguage);
-				bool mandatory = repo1.CheckSignatureRefusedComentMandatory(RequestTypeInt);
+				RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
+				bool mandatory = requestTypeRepository.CheckSignatureRefusedComentMandatory(RequestTypeInt);
 				if (mandatory)
 				{
 					errorMessage = WFCommonRes.MsgSignatureRefusedComentMandatory;
@@ -121,8 +121,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 			}
 			if (dto.Approved == 1 && string.IsNullOrEmpty(dto.SignatureComment))
 			{
-				RequestTypeRepository repo1 = new RequestTypeRepository(ConnectionString, CurrentLanguage);
-				bool mandatory = repo1.CheckSignatureApprovedComentMandatory(RequestTypeInt);
+				RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
+				bool mandatory = requestTypeRepository.CheckSignatureApprovedComentMandatory(RequestTypeInt);
 				if (mandatory)
 				{
 					errorMessage = WFCommonRes.MsgSignatureApprovedComentMandatory;
@@ -192,8 +192,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 				model.SignatureDateHijri = DateUtilities.ConvertDateToHijri(now, 0);
 				model.UserCode = CurrentUser.UserCode;
 				model.Turn = 1; // Done
-				RequestTypeRepository repo1 = new RequestTypeRepository(ConnectionString, CurrentLanguage);
-				RequestTypeModel requestTypeModel = repo1.GetById(RequestTypeInt);
+				RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
+				RequestTypeModel requestTypeModel = requestTypeRepository.GetById(RequestTypeInt);
 				TrackRepository trackRepository = new TrackRepository(ConnectionString, CurrentLanguage);
 				MasterRequestsModel requestModel = repo.GetById(model.MasterRequestCode);
 				int maxStep = requestModel.WF_MasterRequestsSignature.Select(x => x.StepNumber).Max();
@@ -449,8 +449,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 					model.SignatureDateHijri = DateUtilities.ConvertDateToHijri(now, 0);
 					model.UserCode = CurrentUser.UserCode;
 					model.Turn = 1; // Done
-					RequestTypeRepository repo1 = new RequestTypeRepository(ConnectionString, CurrentLanguage);
-					RequestTypeModel requestTypeModel = repo1.GetById(RequestTypeInt);
+					RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
+					RequestTypeModel requestTypeModel = requestTypeRepository.GetById(RequestTypeInt);
 					TrackRepository trackRepository = new TrackRepository(ConnectionString, CurrentLanguage);
 					MasterRequestsModel requestModel = repo.GetById(model.MasterRequestCode);
 					int maxStep = requestModel.WF_MasterRequestsSignature.Select(x => x.StepNumber).Max();
