@@ -296,13 +296,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 					}
 					if (AppSettings.AuditingDataEnabled)
 						LogData(model.MasterRequestCode, oldSignatures, RequestModel.DepartmentApproval);
-					var s1 = Json(new KeyValuePair<bool, string>(true, ValidationMessageRes.SaveSuccessWithSendingEmail));
-					return s1;
+					return Json(new KeyValuePair<bool, string>(true, ValidationMessageRes.SaveSuccessWithSendingEmail));
 				}
 				else
 				{
-					var s1 = Json(new KeyValuePair<bool, string>(false, ValidationMessageRes.SaveFailed));
-					return s1;
+					return Json(new KeyValuePair<bool, string>(false, ValidationMessageRes.SaveFailed));
 				}
 
 			}
