@@ -401,7 +401,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
             SendEmailDataThread dataThread = GetSendEmailDataThread();
 
-            Thread t1 = new Thread(delegate (object t)
+            Thread thread = new Thread(delegate (object t)
             {
                 try
                 {
@@ -480,19 +480,19 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         //refuse
                         if (reqSig.Approved == (int)RequestSignatureReply.Rejected && req.AddBy != userId)
                         {
-                            EmailTemplateModel emailTemplate2 = MailBody(signatureLink, req, reqSig.Approved, supervisorEmployee, reqEmployee, empRepository, emailTemplateRepo,
+                            EmailTemplateModel refusalTemplate = MailBody(signatureLink, req, reqSig.Approved, supervisorEmployee, reqEmployee, empRepository, emailTemplateRepo,
                                                                        commonRepositry);
                             SendSignatureNotification(isSendEmailNotification, isSendWhatsAppMessage, RequestTypeEnum, req.TrackCode, new List<EmployeeModel>() { reqEmployee }, null, null,
-                                                     emailTemplate2, req.PermissionRequestId.GetValueOrDefault(), dataThread);
+                                                     refusalTemplate, req.PermissionRequestId.GetValueOrDefault(), dataThread);
                         }
 
                         //approve and user employee dep
                         if (req.DepartmentApproval == 1 && reqSig.Approved == 1 && req.AddBy != userId)
                         {
-                            EmailTemplateModel emailTemplate3 = MailBody(signatureLink, req, reqSig.Approved, supervisorEmployee, reqEmployee, empRepository, emailTemplateRepo,
+                            EmailTemplateModel approvalTemplate = MailBody(signatureLink, req, reqSig.Approved, supervisorEmployee, reqEmployee, empRepository, emailTemplateRepo,
                                                                         commonRepositry);
                             SendSignatureNotification(isSendEmailNotification, isSendWhatsAppMessage, RequestTypeEnum, req.TrackCode, new List<EmployeeModel>() { reqEmployee }, null, null,
-                                                     emailTemplate3, req.PermissionRequestId.GetValueOrDefault(), dataThread);
+                                                     approvalTemplate, req.PermissionRequestId.GetValueOrDefault(), dataThread);
                         }
 
                         // An in-app notification is added only for employees who have a user
@@ -514,8 +514,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                                         dataThread.AppConnectionString, dataThread.BranchId, dataThread.UserCode);
                 }
             });
-            t1.IsBackground = true;
-            t1.Start();
+            thread.IsBackground = true;
+            thread.Start();
         }
 
         /// <summary>
@@ -531,7 +531,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             // Only requests present in the snapshot are logged, so nothing is logged when auditing
             // is off.
             var permissionRequestIdLst = oldSignatures.Select(x => x.PermissionRequestId).Distinct().ToList();
-            Thread t = new Thread(delegate (object t1)
+            Thread thread = new Thread(delegate (object t)
             {
                 try
                 {
@@ -583,8 +583,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                                logDataThread.AppConnectionString, logDataThread.BranchId, logDataThread.UserCode);
                 }
             });
-            t.IsBackground = true;
-            t.Start();
+            thread.IsBackground = true;
+            thread.Start();
         }
 
         /// <summary>
@@ -734,7 +734,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             firebaseNotification.CurrentUserCode = CurrentUser.UserCode;
             SendEmailDataThread dataThread = GetSendEmailDataThread();
 
-            Thread t1 = new Thread(delegate (object t)
+            Thread thread = new Thread(delegate (object t)
             {
                 try
                 {
@@ -779,8 +779,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 }
 
             });
-            t1.IsBackground = true;
-            t1.Start();
+            thread.IsBackground = true;
+            thread.Start();
         }
 
         /// <summary>
