@@ -1806,7 +1806,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     {
                         return Json(new { success = false, message = errorMessages });
                     }
-                    bool path1 = false;
+                    bool anyRowFailed = false;
                     int totalRows = 0;
                     foreach (var overTimeRequest in overTimeRequestModels)
                     {
@@ -1819,7 +1819,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             ref newEntities, ref errorMessage, overTimeRequestParameter, employeeBasicSalary);
                         if (!operationResult)
                         {
-                            path1 = true;
+                            anyRowFailed = true;
                             OverTimeRequestEmployeeErrorModel error = new OverTimeRequestEmployeeErrorModel();
                             error.EmployeeId = overTimeRequest.EmployeeId.ToString();
                             error.RequestDate = overTimeRequest.RequestDate.GetValueOrDefault();
@@ -1835,7 +1835,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
                     StartWorkFlowHub(RequestType.OverTimeRequest);
-                    return Json(new { success = !path1, message = path1 ? ValidationMessageRes.SaveSuccessWithEmailAndErrorinSomeRows : ValidationMessageRes.SaveSuccess });
+                    return Json(new { success = !anyRowFailed, message = anyRowFailed ? ValidationMessageRes.SaveSuccessWithEmailAndErrorinSomeRows : ValidationMessageRes.SaveSuccess });
                 }
 
             }
