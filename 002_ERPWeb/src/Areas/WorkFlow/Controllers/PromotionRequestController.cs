@@ -164,8 +164,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
             if (empcode == null)
             {
-                List<SalaryItemModel> items2 = new List<SalaryItemModel>();
-                return Json(items2.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
+                List<SalaryItemModel> emptyItems = new List<SalaryItemModel>();
+                return Json(emptyItems.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
             }
 
             //  create promotion
