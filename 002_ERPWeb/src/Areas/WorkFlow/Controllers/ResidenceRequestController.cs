@@ -256,9 +256,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             ApiMasterRequestsModel model;
             if (id != null)
             {
-                var response1 = await _apiWFService.GetResidenceRequest(id);
+                var requestResponse = await _apiWFService.GetResidenceRequest(id);
 
-                model = response1!.Response!;
+                model = requestResponse!.Response!;
 
                 model.SetFactoryBeforeEdit(CurrentUser!.UserCode, clientDateTime, DateUtilities.ConvertDateToHijri(clientDateTime), CurrentLanguage);
 
