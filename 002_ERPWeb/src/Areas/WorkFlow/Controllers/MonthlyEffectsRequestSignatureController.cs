@@ -484,8 +484,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                     EmployeeModel sendEmailAfterTrackToUserTypeUser = empRepository.GetEmployeeByUserType(monthlyRequest.EmployeeCode.GetValueOrDefault(), sendEmailAfterTrackToUserTypeCode);
                                     if (sendEmailAfterTrackToUserTypeUser != null)
                                     {
-                                        EmailTemplateModel template1 = MailBody(signatureLink, monthlyRequest, model.Approved, currentEmployee, null, empRepository, emailTemplateRepo, track.EmailAfterTrackTemplateCode);
-                                        SendMail(sendEmailAfterTrackToUserTypeUser, template1, monthlyRequest, dataThread);
+                                        EmailTemplateModel afterTrackTemplate = MailBody(signatureLink, monthlyRequest, model.Approved, currentEmployee, null, empRepository, emailTemplateRepo, track.EmailAfterTrackTemplateCode);
+                                        SendMail(sendEmailAfterTrackToUserTypeUser, afterTrackTemplate, monthlyRequest, dataThread);
                                     }
                                 }
                             }
