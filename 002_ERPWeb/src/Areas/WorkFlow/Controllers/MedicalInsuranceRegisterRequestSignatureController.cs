@@ -328,8 +328,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                         // The requester is mailed on every successful save, whatever
                         // SendEmailNotification says.
-                        var emailTemplateModel2 = await MailBody(request, model.Approved, currentEmployee, employeeRequest, null);
-                        SendMail(employeeRequest, emailTemplateModel2, request);
+                        var requesterTemplateModel = await MailBody(request, model.Approved, currentEmployee, employeeRequest, null);
+                        SendMail(employeeRequest, requesterTemplateModel, request);
 
                         if (model.Approved == (int)RequestSignatureReply.Rejected)
                         {
