@@ -788,13 +788,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
         protected string GetWorkFlowDestinationPath(double requestCode, RequestType requestType)
         {
-            string path = Path.Combine(Server.MapPath(GetWorkFlowDestinationURL(requestCode, requestType)));
-            return path;
+            return Path.Combine(Server.MapPath(GetWorkFlowDestinationURL(requestCode, requestType)));
         }
         protected string GetWorkFlowDestinationPath(double stepNumber, double requestCode, RequestType requestType)
         {
-            string path = Path.Combine(Server.MapPath(GetWorkFlowDestinationURL(stepNumber, requestCode, requestType)));
-            return path;
+            return Path.Combine(Server.MapPath(GetWorkFlowDestinationURL(stepNumber, requestCode, requestType)));
         }
         protected string GetWorkFlowPathAttachment(string fileName,double requestCode, RequestType requestType, out string sourceFile)
         {
