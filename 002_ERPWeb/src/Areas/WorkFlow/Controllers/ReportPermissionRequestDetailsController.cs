@@ -69,8 +69,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             GetReportImage(viewModel,Languages.Arabic);
 
             reportToRender.DataSource = viewModel;
-            var reportSource = new InstanceReportSource { ReportDocument = reportToRender };
-            return reportSource;
+            return new InstanceReportSource { ReportDocument = reportToRender };
         }
         #endregion
 

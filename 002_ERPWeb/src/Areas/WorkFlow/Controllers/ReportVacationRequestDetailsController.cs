@@ -69,8 +69,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             List<VacationRequestReportModel> viewModel = repo.GetVacationRequestReportDetails(id);
             GetReportImage(viewModel[0], CommonHelper.CurrentLanguage);
             reportToRender.DataSource = viewModel;
-            var reportSource = new InstanceReportSource { ReportDocument = reportToRender };
-            return reportSource;
+            return new InstanceReportSource { ReportDocument = reportToRender };
         }
         #endregion
 
