@@ -867,8 +867,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                 string tempPath = GetWorkFlowPathAttachment(model.FileName, model.MasterRequestCode.GetValueOrDefault(), (RequestType)RequestTypeInt, out path);
 
-                bool saveAttachment = SaveRequestFile(CommonHelper.WorkFlowModuel, RequestTypeInt.ToString("000"), model.MasterRequestCode.GetValueOrDefault().ToString("0000000"), model.FileName, path, tempPath, copyFile);
-                return saveAttachment;
+                return SaveRequestFile(CommonHelper.WorkFlowModuel, RequestTypeInt.ToString("000"), model.MasterRequestCode.GetValueOrDefault().ToString("0000000"), model.FileName, path, tempPath, copyFile);
             }
             else
             {

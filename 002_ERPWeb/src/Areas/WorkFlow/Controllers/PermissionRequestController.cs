@@ -476,8 +476,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 string oldFileName;
                 string newFilePath = GetWorkFlowPathAttachment(model.AttachementFilePath, (double)model.PermissionRequestId.GetValueOrDefault(), (RequestType)RequestTypeInt, out oldFileName);
-                bool successful = SaveRequestFile(CommonHelper.WorkFlowModuel, RequestTypeInt.ToString("000"), model.PermissionRequestId.GetValueOrDefault().ToString("0000000"), model.AttachementFilePath, oldFileName, newFilePath, copyFile, false);
-                return successful;
+                return SaveRequestFile(CommonHelper.WorkFlowModuel, RequestTypeInt.ToString("000"), model.PermissionRequestId.GetValueOrDefault().ToString("0000000"), model.AttachementFilePath, oldFileName, newFilePath, copyFile, false);
             }
             return string.IsNullOrEmpty(model.AttachementFilePath);
         }
