@@ -2183,8 +2183,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             query = query.AppendLine(" inner join [dbo].[Basis] on [dbo].[Basis].[BandCode] = [dbo].Salary_Details.BandCode ");
             query = query.AppendLine(" where  [dbo].[Basis].OutofTotal=0 and [dbo].[Basis].BandCode=1");
 
-            var list = DapperDataLayer.Query<EmployeeBasicSalaryDto>(ConnectionString, query.ToString(), null).ToList();
-            return list;
+            return DapperDataLayer.Query<EmployeeBasicSalaryDto>(ConnectionString, query.ToString(), null).ToList();
         }
 
         #endregion

@@ -184,8 +184,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers {
                 if (!getFileUrl.StartsWith(basePath, StringComparison.OrdinalIgnoreCase))
                     return Content(string.Empty);
                 Response.AppendHeader("content-disposition", "inline; filename=" + filePath);
-                var file = new FileContentResult(System.IO.File.ReadAllBytes(getFileUrl), MimeMapping.GetMimeMapping(filePath));
-                return file;
+                return new FileContentResult(System.IO.File.ReadAllBytes(getFileUrl), MimeMapping.GetMimeMapping(filePath));
             }
             catch (Exception ex)
             {
