@@ -119,7 +119,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             ViewBag.TrackIsOrdered = request.TrackCodeNavigation.IsOrdered;
 
             RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
-            RequestTypeModel requestType = requestTypeRepository.GetById((int)RequestTypeInt);
+            RequestTypeModel requestType = requestTypeRepository.GetById(RequestTypeInt);
 
             ViewBag.SignatureApprovedCommentMandatory = requestType.SignatureApprovedCommentMandatory;
             ViewBag.SignatureRefusedComentMandatory = requestType.SignatureRefusedComentMandatory;
@@ -149,7 +149,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             TrackRepository trackRepo = new TrackRepository(connectionString: ConnectionString, language: CurrentLanguage);
             MaintenancesRequestRepository repository = new MaintenancesRequestRepository(connectionString: ConnectionString, language: CurrentLanguage);
             RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
-            RequestTypeModel requestTypes = requestTypeRepository.GetById((int)RequestTypeInt);
+            RequestTypeModel requestTypes = requestTypeRepository.GetById(RequestTypeInt);
 
             // Previous signature state is loaded only when auditing is enabled; the list stays
             // empty otherwise.

@@ -34,7 +34,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public NewEmployeesRequestSignatureController(IApiWorkFlowService apiWorkFlowService)
         {
             _apiWorkFlowService = apiWorkFlowService;
-            _apiWorkFlowService._integrationManager.HeaderData = HeaderData.CreateHeaderData((int)RequestTypeInt);
+            _apiWorkFlowService._integrationManager.HeaderData = HeaderData.CreateHeaderData(RequestTypeInt);
         }
 
         [Audit]

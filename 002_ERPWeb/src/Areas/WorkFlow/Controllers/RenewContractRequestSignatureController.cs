@@ -72,7 +72,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> RenewContractRequestSignature_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;
-            searchModel.SrchRequestType = (int)RequestTypeInt;
+            searchModel.SrchRequestType = RequestTypeInt;
             searchModel.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
             var response = await _apiWorkFlowService.GetRequestSignaturesByUser(searchModel);
             var RenewContractSignaturesList = response.Response as PagingResult<ApiMasterRequestsSignatureModel>;
@@ -106,7 +106,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
             RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
-            RequestTypeModel requestType = requestTypeRepository.GetById((int)RequestTypeInt);
+            RequestTypeModel requestType = requestTypeRepository.GetById(RequestTypeInt);
             ViewBag.SignatureApprovedCommentMandatory = requestType.SignatureApprovedCommentMandatory;
             ViewBag.SignatureRefusedComentMandatory = requestType.SignatureRefusedComentMandatory;
             ViewBag.IsRecommandOnly = signature?.IsRecommandOnly ?? false;

@@ -303,7 +303,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 var signer = employeeRepository.GetEmployeeByUserType(userType: (int)EmployeeTypes.User, userId: CurrentUser.UserCode);
                 var maxStepNumber = request.WF_MasterRequestsSignature.Select(x => x.StepNumber).Max();
                 var currentStepNumber = request.WF_MasterRequestsSignature.FirstOrDefault(x => x.MasterRequestSignatureCode == model.MasterRequestSignatureCode).StepNumber;
-                var  signatureLink = GetSignatureLink((int)RequestTypeInt, request.MasterRequestCode.GetValueOrDefault());
+                var  signatureLink = GetSignatureLink(RequestTypeInt, request.MasterRequestCode.GetValueOrDefault());
                 
                 if (maxStepNumber == currentStepNumber && requestType.SendEmailNotification)
                 {
@@ -620,7 +620,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     var signer = employeeRepository.GetEmployeeByUserType(userType: (int)EmployeeTypes.User, userId: CurrentUser.UserCode);
                     var maxStepNumber = request.WF_MasterRequestsSignature.Select(x => x.StepNumber).Max();
                     var currentStepNumber = request.WF_MasterRequestsSignature.FirstOrDefault(x => x.MasterRequestSignatureCode == model.MasterRequestSignatureCode).StepNumber;
-                    var signatureLink = GetSignatureLink((int)RequestTypeInt, model.MasterRequestCode);
+                    var signatureLink = GetSignatureLink(RequestTypeInt, model.MasterRequestCode);
 
                     if (maxStepNumber == currentStepNumber && requestType.SendEmailNotification)
                     {
