@@ -129,7 +129,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 {
                     generalRequestTrackList.Add(new OtherEmployeeTrackModel
                     {
-                        TrackId = employeeTrackLst.Where(p => p.OtherCode == item.LookupCode && p.RequestTypeId == 19).Select(p => p.TrackId).FirstOrDefault(),
+                        TrackId = employeeTrackLst.Where(p => p.OtherCode == item.LookupCode && p.RequestTypeId == (int)RequestType.GeneralRequest).Select(p => p.TrackId).FirstOrDefault(),
                         OtherCode = item.LookupCode,
                         GeneralRequestName = CurrentLanguage == Languages.Arabic ? item.Arabic_Name : item.Name
 
@@ -143,7 +143,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 {
                     residenceTrackList.Add(new OtherEmployeeTrackModel
                     {
-                        TrackId = employeeTrackLst.Where(p => p.OtherCode == item.LookupCode && p.RequestTypeId == 29).Select(p => p.TrackId).FirstOrDefault(),
+                        TrackId = employeeTrackLst.Where(p => p.OtherCode == item.LookupCode && p.RequestTypeId == (int)RequestType.ResidenceRequest).Select(p => p.TrackId).FirstOrDefault(),
                         OtherCode = item.LookupCode,
                         GeneralRequestName = CurrentLanguage == Languages.Arabic ? item.Arabic_Name : item.Name
 
@@ -157,7 +157,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 {
                     financialPaymentTrackList.Add(new OtherEmployeeTrackModel
                     {
-                        TrackId = employeeTrackLst.Where(p => p.OtherCode == item.LookupCode && p.RequestTypeId == 30).Select(p => p.TrackId).FirstOrDefault(),
+                        TrackId = employeeTrackLst.Where(p => p.OtherCode == item.LookupCode && p.RequestTypeId == (int)RequestType.FinancialPaymentRequest).Select(p => p.TrackId).FirstOrDefault(),
                         OtherCode = item.LookupCode,
                         GeneralRequestName = CurrentLanguage == Languages.Arabic ? item.Arabic_Name : item.Name
 
@@ -171,7 +171,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 {
                     permissionEmployeeTrackDetails.Add(new OtherEmployeeTrackModel
                     {
-                        TrackId = employeeTrackLst.Where(p => p.OtherCode == item.TimePermissionCode && p.RequestTypeId == 2).Select(p => p.TrackId).FirstOrDefault(),
+                        TrackId = employeeTrackLst.Where(p => p.OtherCode == item.TimePermissionCode && p.RequestTypeId == (int)RequestType.PermissionRequest).Select(p => p.TrackId).FirstOrDefault(),
                         OtherCode = item.TimePermissionCode,
                         PermissionName = CurrentLanguage == Languages.Arabic ? item.Arabic_Name : item.Name
                     });
@@ -184,7 +184,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 {
                     MonthlyEffectTrackDetails.Add(new OtherEmployeeTrackModel
                     {
-                        TrackId = employeeTrackLst.Where(p => p.OtherCode == item.MonthlyEffectTypeCode && p.RequestTypeId == 27).Select(p => p.TrackId).FirstOrDefault(),
+                        TrackId = employeeTrackLst.Where(p => p.OtherCode == item.MonthlyEffectTypeCode && p.RequestTypeId == (int)RequestType.MonthlyEffectsRequest).Select(p => p.TrackId).FirstOrDefault(),
                         OtherCode = item.MonthlyEffectTypeCode,
                         MonthlyEffectTypeName = CurrentLanguage == Languages.Arabic ? item.Arabic_Name : item.Name
                     });
@@ -195,7 +195,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 {
                     TimeSheetTrackDetails.Add(new OtherEmployeeTrackModel
                     {
-                        TrackId = employeeTrackLst.Where(p => p.OtherCode == item.MonthlyEffectTypeCode && p.RequestTypeId == 55).Select(p => p.TrackId).FirstOrDefault(),
+                        TrackId = employeeTrackLst.Where(p => p.OtherCode == item.MonthlyEffectTypeCode && p.RequestTypeId == (int)RequestType.TimeSheetRequest).Select(p => p.TrackId).FirstOrDefault(),
                         OtherCode = item.MonthlyEffectTypeCode,
                         MonthlyEffectTypeName = CurrentLanguage == Languages.Arabic ? item.Arabic_Name : item.Name
                     });
@@ -206,13 +206,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                 var employeeRepo = new EmployeeRepository(ConnectionString, CurrentLanguage);
                 ViewBag.SectionCode = employeeRepo.GetEmployeeSectionCode(employeeTrackModel.EmployeeId ?? 0);
-                var newHireEmployeeTrackLst = employeeTrackLst.Where(p => p.RequestTypeId == 5).Select(p => p.TrackId).FirstOrDefault();
+                var newHireEmployeeTrackLst = employeeTrackLst.Where(p => p.RequestTypeId == (int)RequestType.NewHireRequest).Select(p => p.TrackId).FirstOrDefault();
                 ViewBag.OverloadNewHire = newHireEmployeeTrackLst == null ? "" : newHireEmployeeTrackLst.ToString();
-                var overloadPromotionEmployeeTrackLst = employeeTrackLst.Where(p => p.RequestTypeId == 10).Select(p => p.TrackId).FirstOrDefault();
+                var overloadPromotionEmployeeTrackLst = employeeTrackLst.Where(p => p.RequestTypeId == (int)RequestType.PromotionRequest).Select(p => p.TrackId).FirstOrDefault();
                 ViewBag.OverloadPromotion = overloadPromotionEmployeeTrackLst == null ? "" : overloadPromotionEmployeeTrackLst.ToString();
-                var overtimeHoursEmployeeTrackLst = employeeTrackLst.Where(p => p.RequestTypeId == 3).Select(p => p.TrackId).FirstOrDefault();
+                var overtimeHoursEmployeeTrackLst = employeeTrackLst.Where(p => p.RequestTypeId == (int)RequestType.OverTimeRequest).Select(p => p.TrackId).FirstOrDefault();
                 ViewBag.OverTimeHoursTrack = overtimeHoursEmployeeTrackLst == null ? "" : overtimeHoursEmployeeTrackLst.ToString();
-                var finalOvertimeHoursEmployeeTrackLst = employeeTrackLst.Where(p => p.RequestTypeId == 20).Select(p => p.TrackId).FirstOrDefault();
+                var finalOvertimeHoursEmployeeTrackLst = employeeTrackLst.Where(p => p.RequestTypeId == (int)RequestType.OvertimeRequestFinal).Select(p => p.TrackId).FirstOrDefault();
                 ViewBag.FinalOverTimeHoursTrack = finalOvertimeHoursEmployeeTrackLst == null ? "" : finalOvertimeHoursEmployeeTrackLst.ToString();
 
                 var hierEmployee = employeeRepo.GetHirarchyEmployeeInfo(employeeTrackModel.EmployeeId.GetValueOrDefault());
