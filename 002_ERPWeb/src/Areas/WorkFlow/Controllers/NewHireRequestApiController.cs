@@ -28,7 +28,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
     public class NewHireRequestApiController : WorkFlowBaseController
     {
         private const RequestType RequestTypeEnum = RequestType.NewHireRequest;
-        private const int RequestTypeInt = 5;
+        private const int RequestTypeInt = (int)RequestTypeEnum;
 
         private readonly IApiWorkFlowService _apiWFService;
         public NewHireRequestApiController(IApiWorkFlowService apiWFService)

@@ -29,7 +29,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
     {
 
         private const RequestType RequestTypeEnum = RequestType.PromotionRequest;
-        private const int RequestTypeInt = 10;
+        private const int RequestTypeInt = (int)RequestTypeEnum;
 
         [Audit]
         public ActionResult Index()
