@@ -267,10 +267,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                 }
 
-                if (overtimeEmployee.RequestTypeCode == 2)
+                if (overtimeEmployee.RequestTypeCode == (byte)OverTimeType.Mobilization)
                     overtimeRequestModel.GenderCode = string.IsNullOrEmpty(overtimeEmployee.GenderCode) ? 0 : Convert.ToInt16(overtimeEmployee.GenderCode);
                 else
-                    if (overtimeEmployee.RequestTypeCode == 1)
+                    if (overtimeEmployee.RequestTypeCode == (byte)OverTimeType.Normal)
                     overtimeRequestModel.EmployeeId = string.IsNullOrEmpty(overtimeEmployee.EmployeeCodeStr) ? 0 : Convert.ToInt32(overtimeEmployee.EmployeeCodeStr);
 
                 response = await _apiWfService.AddOverTimeSymphonyRequest(overtimeRequestModel);
