@@ -406,7 +406,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                     #region Send Email To User CreatedBy
 
-                    EmployeeModel employee = empRepository.GetEmployeeByUserType(0, 15, HireRequestModel.CreatedBy);
+                    EmployeeModel employee = empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, HireRequestModel.CreatedBy);
                     EmailTemplateModel MailBodyModel = MailBody(signatureLink, HireRequestModel, signatureModel.Approved, HRbyUserTypeEmp, employee, empRepository, emailTemplateRepo);
 
                     SendMail(employee, MailBodyModel, HireRequestModel.TrackCode, HireRequestModel.NewHireRequestCode.GetValueOrDefault(), dataThread);
@@ -415,7 +415,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     #region Send Email To Next Sequence
                     if (model.NextUserId != 0)
                     {
-                        EmployeeModel HireEmployeeModel = empRepository.GetEmployeeByUserType(0, 15, model.NextUserId);
+                        EmployeeModel HireEmployeeModel = empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, model.NextUserId);
 
                         EmailTemplateModel MailBodyModel2 = MailBody(signatureLink, HireRequestModel, 0, HRbyUserTypeEmp, HireEmployeeModel, empRepository, emailTemplateRepo);
 
@@ -427,7 +427,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     int? HireRequestModelEmployeeUserId = empRepository.GetUserIdByEmployeeCode(HireRequestModel.EmployeeCode.Value);
                     if (signatureModel.Approved == 2 && HireRequestModel.CreatedBy != HireRequestModelEmployeeUserId)
                     {
-                        EmployeeModel HireEmployeeModel = empRepository.GetEmployeeByUserType(0, 15, HireRequestModel.CreatedBy);
+                        EmployeeModel HireEmployeeModel = empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, HireRequestModel.CreatedBy);
                         EmailTemplateModel MailBodyModel2 = MailBody(signatureLink, HireRequestModel, 2, HRbyUserTypeEmp, HireEmployeeModel, empRepository, emailTemplateRepo);
 
                         SendMail(HireEmployeeModel, MailBodyModel2, HireRequestModel.TrackCode, HireRequestModel.NewHireRequestCode.GetValueOrDefault(), dataThread);
@@ -437,7 +437,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     {
                         if (signatureModel.Approved == 1 && HireRequestModel.CreatedBy != HireRequestModelEmployeeUserId)
                         {
-                            EmployeeModel HireEmployeeModel = empRepository.GetEmployeeByUserType(0, 15, HireRequestModel.CreatedBy);
+                            EmployeeModel HireEmployeeModel = empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, HireRequestModel.CreatedBy);
                             EmailTemplateModel MailBodyModel2 = MailBody(signatureLink, HireRequestModel, 1, HRbyUserTypeEmp, HireEmployeeModel, empRepository, emailTemplateRepo);
 
                             SendMail(HireEmployeeModel, MailBodyModel2, HireRequestModel.TrackCode, HireRequestModel.NewHireRequestCode.GetValueOrDefault(), dataThread);

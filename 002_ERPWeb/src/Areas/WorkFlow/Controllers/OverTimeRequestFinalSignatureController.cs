@@ -832,7 +832,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
             if (overTimeRequestAfterSaveSig.FinalApproval == 1 && requestTypes.SendEmailNotification && !string.IsNullOrEmpty(track.SendEmailAfterTrackToUserTypes))
             {
-                var empRequestOwner = empRepository.GetEmployeeByUserType(0, 15, CurrentUser.UserCode);
+                var empRequestOwner = empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, CurrentUser.UserCode);
 
                 var userTypes = track.SendEmailAfterTrackToUserTypes.Split(',').Select(int.Parse).ToList();
                 foreach (var userType in userTypes)
@@ -878,7 +878,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     var repositoryEmp = new EmployeeRepository(dataThread.ConnectionString, dataThread.CurrentLanguage);
                     var repositoryEmailTemplate = new EmailTemplateRepository(dataThread.ConnectionString, dataThread.CurrentLanguage);
 
-                    var empRequestOwner = repositoryEmp.GetEmployeeByUserType(0, 15, dataThread.UserCode);
+                    var empRequestOwner = repositoryEmp.GetEmployeeByUserType(0, (int)UserTypes.User, dataThread.UserCode);
                     var repository = new TrackRepository(dataThread.ConnectionString, dataThread.CurrentLanguage);
                     foreach (var sendMailThreadModel in overTimeSendMailLst)
                     {
@@ -889,7 +889,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         var trackCodeOfOverTimeRequest = overTimeRequest.FinalApprovalTrackCode;
                         var overTimeDate = overTimeRequest.RequestDate.GetValueOrDefault().ToString("yyyy-MM-dd");
                         var addBy = overTimeRequest.RecordAddBy;
-                        var empRequestAdd = repositoryEmp.GetEmployeeByUserType(0, 15, addBy);
+                        var empRequestAdd = repositoryEmp.GetEmployeeByUserType(0, (int)UserTypes.User, addBy);
 
                         if (overTimeRequest.FinalApproval == (int)FinalApproval.InFinalApproval)
                         {
@@ -928,7 +928,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                         if (sendMailThreadModel.NextUserId != 0)
                         {
-                            var empNextSigInRequest = repositoryEmp.GetEmployeeByUserType(0, 15, sendMailThreadModel.NextUserId);
+                            var empNextSigInRequest = repositoryEmp.GetEmployeeByUserType(0, (int)UserTypes.User, sendMailThreadModel.NextUserId);
 
                             var mailNextBody = MailBody(link, employeeCode, (byte)ApproveStatuses.Pending, empRequestOwner, overTimeDate, empNextSigInRequest, repositoryEmp, repositoryEmailTemplate);
                             SendMail(empNextSigInRequest, mailNextBody, trackCodeOfOverTimeRequest ?? 0, sig.OverTimeRequestId, dataThread);
@@ -1260,7 +1260,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
             var repositoryEmp = new EmployeeRepository(firebaseNotification.ConnectionString, firebaseNotification.CurrentLanguage);
             var empRequestOwner = repositoryEmp.GetEmpInfoForEmailTemplate(overTimeRequest.EmployeeId);
-            var empRequestSigOwner = repositoryEmp.GetEmployeeByUserType(0, 15, firebaseNotification.CurrentUserCode);
+            var empRequestSigOwner = repositoryEmp.GetEmployeeByUserType(0, (int)UserTypes.User, firebaseNotification.CurrentUserCode);
             var empRequestEmp = repositoryEmp.GetEmpMiniInfo(overTimeRequest.EmployeeId);
             var repositoryNotificationTemplate = new MobileNotificationTemplateRepository(firebaseNotification.ConnectionString, firebaseNotification.CurrentLanguage);
 
@@ -1269,7 +1269,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             EmployeeModel receiverUser;
             if (firebaseNotification.NextUserId != 0)
             {
-                receiverUser = repositoryEmp.GetEmployeeByUserType(0, 15, firebaseNotification.NextUserId);
+                receiverUser = repositoryEmp.GetEmployeeByUserType(0, (int)UserTypes.User, firebaseNotification.NextUserId);
             }
             else
             {

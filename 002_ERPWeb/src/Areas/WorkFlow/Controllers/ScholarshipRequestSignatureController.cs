@@ -167,7 +167,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             //// تفقد البريد الالكتروني عند اكتمال جميع التواقيع لارسال اشعار للمستخدم المستهدف 
                             if (!string.IsNullOrEmpty(track.SendEmailAfterTrackToUserTypes))
                             {
-                                var currentEmployee = empRepository.GetEmployeeByUserType(0, 15, CurrentUser.UserCode);
+                                var currentEmployee = empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, CurrentUser.UserCode);
 
                                 List<int> SendEmailToUserTypes = track.SendEmailAfterTrackToUserTypes.Split(',').Select(int.Parse).ToList();
                                 foreach (var userType in SendEmailToUserTypes)
