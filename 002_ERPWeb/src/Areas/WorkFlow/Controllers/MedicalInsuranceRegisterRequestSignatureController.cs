@@ -230,7 +230,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             // Approved == 0 means no decision was picked. The whole batch is refused before any
             // row is saved.
-            if (lstRequestSignatureModel.Any(p => p.Approved == 0))
+            if (lstRequestSignatureModel.Any(p => p.Approved == (byte)RequestSignatureReply.None))
                 return Json(new Tuple<bool, string>(false, ValidationMessageRes.SelectAnotherOption));
 
             foreach (var model in lstRequestSignatureModel)

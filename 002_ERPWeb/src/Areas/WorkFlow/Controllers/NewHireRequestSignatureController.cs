@@ -179,7 +179,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             bool hasErrors = false;
             RequestTypeRepository requestTypeRepo = new RequestTypeRepository(ConnectionString, CurrentLanguage);
-            if (lstRequestSignatureModel.Any(p => p.Approved == 0))
+            if (lstRequestSignatureModel.Any(p => p.Approved == (byte)RequestSignatureReply.None))
                 return Json(new Tuple<bool, string>(false, ValidationMessageRes.SelectAnotherOption), JsonRequestBehavior.AllowGet);
 
             List<NewHireRequestSignatureModel>  oldSignatures = new List<NewHireRequestSignatureModel>();
@@ -425,7 +425,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                     #region Send Email When Refused
                     int? HireRequestModelEmployeeUserId = empRepository.GetUserIdByEmployeeCode(HireRequestModel.EmployeeCode.Value);
-                    if (signatureModel.Approved == 2 && HireRequestModel.CreatedBy != HireRequestModelEmployeeUserId)
+                    if (signatureModel.Approved == (byte)RequestSignatureReply.Rejected && HireRequestModel.CreatedBy != HireRequestModelEmployeeUserId)
                     {
                         EmployeeModel HireEmployeeModel = empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, HireRequestModel.CreatedBy);
                         EmailTemplateModel MailBodyModel2 = MailBody(signatureLink, HireRequestModel, 2, HRbyUserTypeEmp, HireEmployeeModel, empRepository, emailTemplateRepo);
@@ -435,7 +435,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                     if (HireRequestModel.DepartmentApproval == 1)
                     {
-                        if (signatureModel.Approved == 1 && HireRequestModel.CreatedBy != HireRequestModelEmployeeUserId)
+                        if (signatureModel.Approved == (byte)RequestSignatureReply.Approved && HireRequestModel.CreatedBy != HireRequestModelEmployeeUserId)
                         {
                             EmployeeModel HireEmployeeModel = empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, HireRequestModel.CreatedBy);
                             EmailTemplateModel MailBodyModel2 = MailBody(signatureLink, HireRequestModel, 1, HRbyUserTypeEmp, HireEmployeeModel, empRepository, emailTemplateRepo);

@@ -173,7 +173,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 errorMessage = Models.WorkFlow.Resources.WFCommonRes.SignatureCommentInverseRequired;
                 return false;
             }
-            else if (dto.Approved == 0)
+            else if (dto.Approved == (byte)RequestSignatureReply.None)
             {
                 errorMessage = Models.WorkFlow.Resources.WFCommonRes.ApprovedActionCantBePending;
                 return false;
@@ -237,7 +237,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             List<PermissionSendMailThread> permissionSendMailLst = new List<PermissionSendMailThread>();
             // If any row is still pending, the whole batch is rejected before anything is written.
-            if (lstRequestSignatureModel.Any(p => p.Approved == 0))
+            if (lstRequestSignatureModel.Any(p => p.Approved == (byte)RequestSignatureReply.None))
             {
                 return Json(new { Errors = false, res = Models.Base.Resources.ValidationMessageRes.SelectAnotherOption });
             }
@@ -247,7 +247,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 try
                 {
                     // Always true after the check above. The loop handles every posted row.
-                    if (requestSignatureModel.Approved != 0)
+                    if (requestSignatureModel.Approved != (byte)RequestSignatureReply.None)
                     {
                         int nextUserId = 0;
                         bool status = false;
@@ -487,7 +487,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         }
 
                         //approve and user employee dep
-                        if (req.DepartmentApproval == 1 && reqSig.Approved == 1 && req.AddBy != userId)
+                        if (req.DepartmentApproval == 1 && reqSig.Approved == (byte)RequestSignatureReply.Approved && req.AddBy != userId)
                         {
                             EmailTemplateModel approvalTemplate = MailBody(signatureLink, req, reqSig.Approved, supervisorEmployee, reqEmployee, empRepository, emailTemplateRepo,
                                                                         commonRepositry);
@@ -751,11 +751,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                     firebaseNotification.NotificationTemplateCode = templCode;
                     //==stage
-                    if (psm.NextUserId == 0 && psm.RequestSignatureModel.Approved != 2) //=====end
+                    if (psm.NextUserId == 0 && psm.RequestSignatureModel.Approved != (byte)RequestSignatureReply.Rejected) //=====end
                         firebaseNotification.NotificationTemplateCode = templCode = (int)RequestSignatureEmailTemplate.RequestSignatureEndTrackForEmployee;
-                    else if (psm.RequestSignatureModel.Approved == 1)
+                    else if (psm.RequestSignatureModel.Approved == (byte)RequestSignatureReply.Approved)
                         firebaseNotification.NotificationTemplateCode = templCode = (int)RequestSignatureEmailTemplate.RequestSignatureApproved;
-                    else if (psm.RequestSignatureModel.Approved == 2)
+                    else if (psm.RequestSignatureModel.Approved == (byte)RequestSignatureReply.Rejected)
                         firebaseNotification.NotificationTemplateCode = templCode = (int)RequestSignatureEmailTemplate.RequestSignatureReject; //Reject
 
                     firebaseNotification.FirebaseRequestDataModel = new FirebaseRequestDataModel

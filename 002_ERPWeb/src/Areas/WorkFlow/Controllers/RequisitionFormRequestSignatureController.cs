@@ -109,7 +109,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 		private bool validateSaveSignature(MasterRequestsSignatureModel dto, ref string errorMessage)
 		{
-			if (dto.Approved == 2 && string.IsNullOrEmpty(dto.SignatureComment))
+			if (dto.Approved == (byte)RequestSignatureReply.Rejected && string.IsNullOrEmpty(dto.SignatureComment))
 			{
 				RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
 				bool mandatory = requestTypeRepository.CheckSignatureRefusedComentMandatory(RequestTypeInt);
@@ -119,7 +119,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 					return false;
 				}
 			}
-			if (dto.Approved == 1 && string.IsNullOrEmpty(dto.SignatureComment))
+			if (dto.Approved == (byte)RequestSignatureReply.Approved && string.IsNullOrEmpty(dto.SignatureComment))
 			{
 				RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
 				bool mandatory = requestTypeRepository.CheckSignatureApprovedComentMandatory(RequestTypeInt);
@@ -131,12 +131,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 			}
 			else
 			{
-				if (dto.Approved == 3 && string.IsNullOrEmpty(dto.SignatureComment))
+				if (dto.Approved == (byte)RequestSignatureReply.Return && string.IsNullOrEmpty(dto.SignatureComment))
 				{
 					errorMessage = WFCommonRes.SignatureCommentInverseRequired;
 					return false;
 				}
-				if (dto.Approved == 0)
+				if (dto.Approved == (byte)RequestSignatureReply.None)
 				{
 					errorMessage = WFCommonRes.ApprovedActionCantBePending;
 					return false;
@@ -169,11 +169,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 		{
 			if (!CommonHelper.CheckAuthorization((int)NavigationMenuItems.Wf_RequisitionFormRequestSignatureSave))
 				return View(UnAuthorized);
-			if (!CommonHelper.CheckAuthorization((int)NavigationMenuItems.Wf_RequisitionFormRequestSignaturesMarkAsPending) && model.Approved == 3 && RequestTrackIsOrdered)
+			if (!CommonHelper.CheckAuthorization((int)NavigationMenuItems.Wf_RequisitionFormRequestSignaturesMarkAsPending) && model.Approved == (byte)RequestSignatureReply.Return && RequestTrackIsOrdered)
 				return View(UnAuthorized);
 			try
 			{
-				if (model.Approved == 0)
+				if (model.Approved == (byte)RequestSignatureReply.None)
 				{
 					return Json(new KeyValuePair<bool, string>(false, ValidationMessageRes.SelectAnotherOption));
 				}
@@ -264,7 +264,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 							}
 						}
 					}
-					if (model.Approved == 2)
+					if (model.Approved == (byte)RequestSignatureReply.Rejected)
 					{
 						if (requestTypeModel.SendEmailNotification)
 						{
@@ -284,7 +284,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 					}
 					else
 					{
-						if (model.Approved == 1)
+						if (model.Approved == (byte)RequestSignatureReply.Approved)
 						{
 							if (requestTypeModel.SendEmailNotification)
 							{
@@ -427,7 +427,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 			{
 				try
 				{
-					if (model.Approved == 0)
+					if (model.Approved == (byte)RequestSignatureReply.None)
 					{
 						continue;
 					}
@@ -490,7 +490,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 						EmailTemplateModel emailTemplate = MailBody(RequestModel, model.Approved, LoginEmployee, RequestEmployee);
 						SendMail(RequestEmployee, emailTemplate, RequestModel);
 
-						if (model.Approved == 2)
+						if (model.Approved == (byte)RequestSignatureReply.Rejected)
 						{
 							EmployeeModel RequestEmployeeModel = empRepo.GetEmployeeByUserType((int)EmployeeCodes.Employee, (int)UserTypes.Employee, RequestModel.CreatedBy);
 							EmailTemplateModel emailTemplateModel = MailBody(RequestModel, model.Approved, LoginEmployee, RequestEmployeeModel);
@@ -505,7 +505,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 						}
 						else
 						{
-							if (model.Approved == 1)
+							if (model.Approved == (byte)RequestSignatureReply.Approved)
 							{
 								EmployeeModel emp = empRepo.GetEmployeeByUserType((int)EmployeeCodes.Employee, (int)UserTypes.Employee, RequestModel.CreatedBy);
 								EmailTemplateModel eTemplate = MailBody(RequestModel, model.Approved, LoginEmployee, emp);
