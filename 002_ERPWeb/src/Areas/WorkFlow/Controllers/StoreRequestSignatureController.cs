@@ -202,7 +202,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         private bool validateSaveSignature(MasterRequestsSignatureModel dto, ref string errorMessage)
         {
-            if (dto.Approved == 2 && String.IsNullOrEmpty(dto.SignatureComment))
+            if (dto.Approved == (byte)ApprovedValues.Refused && String.IsNullOrEmpty(dto.SignatureComment))
             {
                 var requestTypeRepositor = new RequestTypeRepository(ConnectionString, CurrentLanguage);
                 var isComentMandatory =
@@ -213,7 +213,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     return false;
                 }
             }
-            else if (dto.Approved == 1 && String.IsNullOrEmpty(dto.SignatureComment))
+            else if (dto.Approved == (byte)ApprovedValues.Approved && String.IsNullOrEmpty(dto.SignatureComment))
             {
                 var requestTypeRepositor = new RequestTypeRepository(ConnectionString, CurrentLanguage);
                 var isComentMandatory =
