@@ -121,7 +121,7 @@ public class OverTimeRequestSignatureController : WorkFlowBaseController
     bool validateSaveSignature(OverTimeRequestSignatureModel dto, ref string errorMessage)
     {
         // Check if the signature Approval not equal Approved and the Signature Comment is Null or empty and the Signature must be Mandatory when it not approved
-        if (dto.Approved == 2 && string.IsNullOrEmpty(dto.SignatureComment))
+        if (dto.Approved == (byte)RequestActions.Refused && string.IsNullOrEmpty(dto.SignatureComment))
         {
             RequestTypeRepository requestTypeRepo = new RequestTypeRepository(ConnectionString, CurrentLanguage);
             bool requiredComment = requestTypeRepo.CheckSignatureRefusedComentMandatory(RequestTypeInt);
@@ -166,13 +166,13 @@ public class OverTimeRequestSignatureController : WorkFlowBaseController
 
         // Turn 1 means the signature was already taken and Turn 2 means it is not yet this step's
         // turn. Any other Turn value passes, as long as the signature belongs to the current user.
-        if (sigModel.Turn == 1)  // Action Taken 
+        if (sigModel.Turn == (int)TurnStatus.ActionTaken)  // Action Taken 
         {
             errorMessage = WFCommonRes.SignatureActionTaken;
             return false;
         }
         else
-            if (sigModel.Turn == 2) // Not Pending Turn
+            if (sigModel.Turn == (int)OverTimeRequestTurn.Second) // Not Pending Turn
         {
             errorMessage = WFCommonRes.SignatureNotPendingYourTurn;
             return false;
@@ -222,7 +222,7 @@ public class OverTimeRequestSignatureController : WorkFlowBaseController
 
         // One row with no action chosen (Approved == 0) rejects the whole batch before any row is
         // validated or saved.
-        if (lstRequestSignatureModel.Any(p => p.Approved == 0))
+        if (lstRequestSignatureModel.Any(p => p.Approved == (byte)RequestActions.Waiting))
             return Json(new { Id = false, ErrorMessage = ValidationMessageRes.SelectAnotherOption });
 
         foreach (OverTimeRequestSignatureModel dto in lstRequestSignatureModel)
@@ -241,7 +241,7 @@ public class OverTimeRequestSignatureController : WorkFlowBaseController
                 // time zone, before the loop.
                 dto.SignatureDate = currDateTime;
                 dto.SignatureTime = currDateTime.ToString("HH:mm:ss");
-                dto.SignatureDateHijri = DateUtilities.ConvertDateToHijri(currDateTime,0);
+                dto.SignatureDateHijri = DateUtilities.ConvertDateToHijri(currDateTime,(byte)DateTypes.Hijri);
                 dto.Turn = (int)TurnStatus.ActionTaken;
                 dto.UserId = CurrentUser.UserCode;
                 int userIdforNotification = 0;
