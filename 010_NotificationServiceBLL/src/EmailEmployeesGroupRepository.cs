@@ -119,7 +119,7 @@ namespace NotificationServiceBLL
                                             .Select(p => new EmailEmployeesGroupDetailsModel
                                             {
                                                 EmployeeCode = p.EmployeeCode,
-                                                EmployeeName = (int)LanguageId == 1 ? p.Arabic_Name : p.Name,
+                                                EmployeeName = LanguageId == Languages.Arabic ? p.Arabic_Name : p.Name,
                                                 EMail = p.EMail,
                                                 IsSelected = lstGroupEmployeesId.Contains(p.EmployeeCode),
                                             })

@@ -62,9 +62,9 @@ namespace NotificationServiceBLL
                 PYear = p.PYear,
                 Period = p.Period,
                 CalculateNumber = p.CalculateNumber,
-                CreatedByName = (int)LanguageId == (int)Languages.Arabic ? p.CreatedByUser.Arabic_Name : p.CreatedByUser.Name,
+                CreatedByName = LanguageId == Languages.Arabic ? p.CreatedByUser.Arabic_Name : p.CreatedByUser.Name,
                 CreationDate = p.CreationDate,
-                ModifiedByName = (int)LanguageId == (int)Languages.Arabic ? p.ModifiedByUser.Arabic_Name : p.ModifiedByUser.Name,
+                ModifiedByName = LanguageId == Languages.Arabic ? p.ModifiedByUser.Arabic_Name : p.ModifiedByUser.Name,
                 ModificationDate = p.ModificationDate,
                 SectionCode = p.SectionCode,
                 Status = p.Status
@@ -168,7 +168,7 @@ namespace NotificationServiceBLL
                     {
 
                         EmployeeCode = p.EmployeeCode,
-                        EmployeeName = (int)this.LanguageId == (int)Languages.Arabic ? p.Arabic_Name : p.Name,
+                        EmployeeName = this.LanguageId == Languages.Arabic ? p.Arabic_Name : p.Name,
                         EMail = p.EMail == "" ? p.EmailPaySlipDetails.FirstOrDefault(x => x.EmailPaySlipCode == emailPaySlipCode.Value).EMail : p.EMail,
                         IsSent = p.EmailPaySlipDetails.FirstOrDefault(x => x.EmailPaySlipCode == emailPaySlipCode.Value) != null ? p.EmailPaySlipDetails.FirstOrDefault(x => x.EmailPaySlipCode == emailPaySlipCode.Value).IsSent : false,
                         SentDate = p.EmailPaySlipDetails.FirstOrDefault(x => x.EmailPaySlipCode == emailPaySlipCode.Value).SentDate
@@ -191,7 +191,7 @@ namespace NotificationServiceBLL
                         List<EmailPaySlipDetailModel> list = query.Where(w => lstEmpPaySlips.Contains(w.EmployeeCode) && employeeIdz.Contains(w.EmployeeCode) && (w.Active == 1 || w.Active == 3)).Select(p => new EmailPaySlipDetailModel
                         {
                             EmployeeCode = p.EmployeeCode,
-                            EmployeeName = (int)this.LanguageId == (int)Languages.Arabic ? p.Arabic_Name : p.Name,
+                            EmployeeName = this.LanguageId == Languages.Arabic ? p.Arabic_Name : p.Name,
                             EMail = employeeGroup.EMail,
                             IsSent = false,
                             SentDate = null,
@@ -221,7 +221,7 @@ namespace NotificationServiceBLL
                        .Select(p => new EmailPaySlipDetailModel
                        {
                            EmployeeCode = p.EmployeeCode,
-                           EmployeeName = (int)this.LanguageId == (int)Languages.Arabic ? p.Arabic_Name : p.Name,
+                           EmployeeName = this.LanguageId == Languages.Arabic ? p.Arabic_Name : p.Name,
                            EMail = p.EMail,
                            IsSent = false,
                            SentDate = null

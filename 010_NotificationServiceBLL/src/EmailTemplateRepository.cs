@@ -46,7 +46,7 @@ namespace NotificationServiceBLL
                 Name = p.Name, 
                 Arabic_Name = p.Arabic_Name,
                 EmailTemplateTypeCode = p.EmailTemplateTypeCode,
-                EmailTemplateTypeName = (int)LanguageId == 1 ? p.EmailTemplateType.Arabic_Name : p.EmailTemplateType.Name,
+                EmailTemplateTypeName = LanguageId == Languages.Arabic ? p.EmailTemplateType.Arabic_Name : p.EmailTemplateType.Name,
                 Subject = p.Subject, 
                 Body = p.Body, 
                 IsDefault = p.IsDefault
@@ -114,7 +114,7 @@ namespace NotificationServiceBLL
                     .Select(s => new EmailTemplateTypeModel
                     {
                         EmailTemplateTypeCode = s.EmailTemplateTypeCode,
-                        Name = (int)LanguageId == 1 ? s.Arabic_Name : s.Name
+                        Name = LanguageId == Languages.Arabic ? s.Arabic_Name : s.Name
                     })
                     .ToList();
         }
@@ -151,7 +151,7 @@ namespace NotificationServiceBLL
                         select new EmailTemplateModel
                         {
                             EmailTemplateCode = p.EmailTemplateCode,
-                            Name = (int)LanguageId == 2 ? p.Name : p.Arabic_Name,
+                            Name = LanguageId == Languages.English ? p.Name : p.Arabic_Name,
                             EmailTemplateTypeCode = p.EmailTemplateTypeCode
                         }).ToList();
             return list;
@@ -206,7 +206,7 @@ namespace NotificationServiceBLL
                     .Select(s => new LevelModel
                     {
                         LevelCode = s.LevelCode,
-                        Name = (int)LanguageId == 1 ? s.Arabic_Name : s.Name
+                        Name = LanguageId == Languages.Arabic ? s.Arabic_Name : s.Name
                     })
                     .ToList();
         }

@@ -138,7 +138,7 @@ namespace NotificationServiceBLL
             return dbContext.EmailLookups.Where(p => p.LookupCode == lookupType)
                     .Select(s => new EmailLookupModel {
                         LookupDetailCode = s.LookupDetailCode, 
-                        Name = (int)LanguageId == 1 ? s.Arabic_Name : s.Name
+                        Name = LanguageId == Languages.Arabic ? s.Arabic_Name : s.Name
                     })
                     .ToList();
         }
@@ -150,7 +150,7 @@ namespace NotificationServiceBLL
                     .Select(s => new EmailUserTypeModel
                     {
                         UserTypeCode = s.UserTypeCode, 
-                        Name = (int)LanguageId == 1 ? s.Arabic_Name : s.Name
+                        Name = LanguageId == Languages.Arabic ? s.Arabic_Name : s.Name
                     })
                     .ToList();
         }

@@ -70,9 +70,9 @@ namespace NotificationServiceBLL
                     PYear = p.PYear,
                     Period = p.Period,
                     ConPeriod = p.ConPeriod,
-                    CreatedByName = (int)LanguageId == 1 ? p.CreatedByUser.Arabic_Name : p.CreatedByUser.Name,
+                    CreatedByName = LanguageId == Languages.Arabic ? p.CreatedByUser.Arabic_Name : p.CreatedByUser.Name,
                     CreationDate = p.CreationDate,
-                    ModifiedByName = (int)LanguageId == 1 ? p.ModifiedByUser.Arabic_Name : p.ModifiedByUser.Name,
+                    ModifiedByName = LanguageId == Languages.Arabic ? p.ModifiedByUser.Arabic_Name : p.ModifiedByUser.Name,
                     ModificationDate = p.ModificationDate,
                     SectionCode = p.SectionCode,
                     Status = p.Status
