@@ -783,12 +783,12 @@ namespace NotificationServiceBLL
         {
             CommonRepository commonRepository = new CommonRepository(ConnectionString, LanguageId);
 
-            toAddresses.AddRange(emailTemplateType.EmailRecieverDetails.Where(w => w.RecieverType == 1)
+            toAddresses.AddRange(emailTemplateType.EmailRecieverDetails.Where(w => w.RecieverType == (int)RecieverTypes.To)
                    .Select(item => commonRepository.GeEmployeeReciever(item.UserTypeCode, empCode))
                    .Where(employee => employee != null)
                    .Select(employee => new MailAddress(employee.EMail, employee.Arabic_Name)));
 
-            foreach (var item in emailTemplateType.EmailRecieverDetails.Where(w => w.RecieverType == 3))
+            foreach (var item in emailTemplateType.EmailRecieverDetails.Where(w => w.RecieverType == (int)RecieverTypes.Bcc))
             {
                 EmployeeModel employee = commonRepository.GeEmployeeReciever(item.UserTypeCode, empCode);
                 if (employee != null)
@@ -802,7 +802,7 @@ namespace NotificationServiceBLL
                 }
             }
 
-            foreach (var item in emailTemplateType.EmailRecieverDetails.Where(w => w.RecieverType == 2))
+            foreach (var item in emailTemplateType.EmailRecieverDetails.Where(w => w.RecieverType == (int)RecieverTypes.Cc))
             {
                 EmployeeModel employee = commonRepository.GeEmployeeReciever(item.UserTypeCode, empCode);
                 if (employee != null)

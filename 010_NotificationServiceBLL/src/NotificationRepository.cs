@@ -832,7 +832,7 @@ namespace NotificationServiceBLL
                 var empCode = item.EmployeeCode;
                 // CC and BCC recipients are collected across all hires before any manager mail is
                 // sent, so every manager mail carries the combined list.
-                foreach (var emailRecieverDetailModel in emailTemplateType.EmailRecieverDetails.Where(w => w.RecieverType == 3))
+                foreach (var emailRecieverDetailModel in emailTemplateType.EmailRecieverDetails.Where(w => w.RecieverType == (int)RecieverTypes.Bcc))
                 {
                     var employee = commonRepository.GeEmployeeReciever(emailRecieverDetailModel.UserTypeCode, empCode);
                     if (employee != null)
@@ -850,7 +850,7 @@ namespace NotificationServiceBLL
                     }
                 }
 
-                foreach (var emailRecieverDetailModel in emailTemplateType.EmailRecieverDetails.Where(w => w.RecieverType == 2))
+                foreach (var emailRecieverDetailModel in emailTemplateType.EmailRecieverDetails.Where(w => w.RecieverType == (int)RecieverTypes.Cc))
                 {
                     var employee = commonRepository.GeEmployeeReciever(emailRecieverDetailModel.UserTypeCode, empCode);
                     if (employee != null)
@@ -1276,7 +1276,7 @@ namespace NotificationServiceBLL
 
             // ReceiverType 1 fills To, 3 fills BCC and 2 fills CC. Each entry resolves an employee
             // through UserTypeCode relative to empCode.
-            foreach (var emailRecieverDetailModel in emailTemplateType.EmailRecieverDetails.Where(w => w.RecieverType == 1))
+            foreach (var emailRecieverDetailModel in emailTemplateType.EmailRecieverDetails.Where(w => w.RecieverType == (int)RecieverTypes.To))
             {
                 var employee = commonRepository.GeEmployeeReciever(emailRecieverDetailModel.UserTypeCode, empCode);
                 if (employee != null)
@@ -1284,7 +1284,7 @@ namespace NotificationServiceBLL
                     toAddresses.Add(new MailAddress(employee.EMail, employee.Arabic_Name));
                 }
             }
-            foreach (var emailRecieverDetailModel in emailTemplateType.EmailRecieverDetails.Where(w => w.RecieverType == 3))
+            foreach (var emailRecieverDetailModel in emailTemplateType.EmailRecieverDetails.Where(w => w.RecieverType == (int)RecieverTypes.Bcc))
             {
                 var employee = commonRepository.GeEmployeeReciever(emailRecieverDetailModel.UserTypeCode, empCode);
                 if (employee != null)
@@ -1320,7 +1320,7 @@ namespace NotificationServiceBLL
                 }
             }
 
-            foreach (var emailRecieverDetailModel in emailTemplateType.EmailRecieverDetails.Where(w => w.RecieverType == 2))
+            foreach (var emailRecieverDetailModel in emailTemplateType.EmailRecieverDetails.Where(w => w.RecieverType == (int)RecieverTypes.Cc))
             {
                 var employee = commonRepository.GeEmployeeReciever(emailRecieverDetailModel.UserTypeCode, empCode);
                 if (employee != null)
