@@ -695,7 +695,7 @@ namespace NotificationServiceBLL
             {
                 // Logos are loaded only for types 13, 7 and 12, the ones that may build a Crystal
                 // report. For other types logoTable stays an empty table.
-                if (emailTemplateType.EmailTemplateTypeCode == 13 || emailTemplateType.EmailTemplateTypeCode == 7 || emailTemplateType.EmailTemplateTypeCode == 12)
+                if (emailTemplateType.EmailTemplateTypeCode == (int)EmailTemplateTypes.PaySlip || emailTemplateType.EmailTemplateTypeCode == (int)EmailTemplateTypes.ExpiredProbation || emailTemplateType.EmailTemplateTypeCode == (int)EmailTemplateTypes.ContractRenewal)
                 {
                     using (IDbConnection connection = new SqlConnection(_connectionString))
                     {
@@ -714,7 +714,7 @@ namespace NotificationServiceBLL
                 var isSend = true;
                 // Only MissingSignIn (type 1) passes through the shift-time check. Every other
                 // type is always sent.
-                if (emailTemplateType.EmailTemplateTypeCode == 1)
+                if (emailTemplateType.EmailTemplateTypeCode == (int)EmailTemplateTypes.MissingSighnIn)
                 {
                     isSend = IsSendMailForMissingSighnIn(currentDate, timeAttendTable, empCode, emailTemplateType);
                 }
@@ -733,7 +733,7 @@ namespace NotificationServiceBLL
                         // gets the probation report and type 12 the contract report. A null
                         // return, meaning the .rpt file is missing, just sends without an
                         // attachment.
-                        if (emailTemplateType.EnableAttachment && emailTemplateType.EmailTemplateTypeCode == 7)
+                        if (emailTemplateType.EnableAttachment && emailTemplateType.EmailTemplateTypeCode == (int)EmailTemplateTypes.ExpiredProbation)
                         {
                             string companyName;
                             using (IDbConnection connection = new SqlConnection(ConnectionString))
@@ -751,7 +751,7 @@ namespace NotificationServiceBLL
                                 attachments.Add(attachment);
                             }
                         }
-                        else if (emailTemplateType.EnableAttachment && emailTemplateType.EmailTemplateTypeCode == 12)
+                        else if (emailTemplateType.EnableAttachment && emailTemplateType.EmailTemplateTypeCode == (int)EmailTemplateTypes.ContractRenewal)
                         {
                             var attachment = GetContractRenewalReport(empCode, logoTable);
                             if (attachment != null)
@@ -763,7 +763,7 @@ namespace NotificationServiceBLL
                         // For birthdays the report is rendered to an image file under
                         // ReportBirthdatePath instead of being attached. That path is passed to
                         // the mail call below.
-                        if (emailTemplateType.EnableAttachment && emailTemplateType.EmailTemplateTypeCode == 10)
+                        if (emailTemplateType.EnableAttachment && emailTemplateType.EmailTemplateTypeCode == (int)EmailTemplateTypes.BirthDay)
                         {
                             SaveBirthDateFile(empCode);
                         }
