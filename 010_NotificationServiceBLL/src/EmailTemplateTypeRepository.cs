@@ -146,7 +146,7 @@ namespace NotificationServiceBLL
         public List<EmailUserTypeModel> GetEmailUserTypes()
         {
             return dbContext.EmailUserTypes
-                    .Where(p=>p.UserTypeCode != 6)
+                    .Where(p=>p.UserTypeCode != (int)UserTypes.ModuleDistributed)
                     .Select(s => new EmailUserTypeModel
                     {
                         UserTypeCode = s.UserTypeCode, 
