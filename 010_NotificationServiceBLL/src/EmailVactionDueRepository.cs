@@ -139,8 +139,8 @@ namespace NotificationServiceBLL
                 if (status == 3)
                 {
                     List<int> emailEmployeesGroupCodes = new List<int>();
-                    string[] arabicMonths = emailVactionDue.SectionCode.Split(',');
-                    foreach (var item in arabicMonths)
+                    string[] groupCodes = emailVactionDue.SectionCode.Split(',');
+                    foreach (var item in groupCodes)
                     {
                         int code = Convert.ToInt32(item);
                         emailEmployeesGroupCodes.Add(code);
@@ -174,7 +174,7 @@ namespace NotificationServiceBLL
                     var employeeIdz = dbContext.EmailEmployeesGroupDetails.Where(p => emailEmployeeGroupCode == p.EmailEmployeeGroupId)
                                                                              .Select(p => p.EmployeeCode).ToList();
 
-                    List<EmailVactionDueDetailModel> result1 = employees.Where(w => lstEmpVactionDues.Contains(w.EmployeeCode) && employeeIdz.Contains(w.EmployeeCode) &&( w.Active == 1 || w.Active == 3)).Select(p => new EmailVactionDueDetailModel
+                    List<EmailVactionDueDetailModel> groupDetails = employees.Where(w => lstEmpVactionDues.Contains(w.EmployeeCode) && employeeIdz.Contains(w.EmployeeCode) &&( w.Active == 1 || w.Active == 3)).Select(p => new EmailVactionDueDetailModel
                     {
                         EmployeeCode = p.EmployeeCode,
                         EmployeeName = LanguageId == Languages.Arabic ? p.Arabic_Name : p.Name,
@@ -183,7 +183,7 @@ namespace NotificationServiceBLL
                         SentDate = null
                     }).ToList();
 
-                    result.AddRange(result1);
+                    result.AddRange(groupDetails);
 
                 }
                 return result;
@@ -362,10 +362,10 @@ namespace NotificationServiceBLL
 
                 lstEmployees = SendEmailVactionDue(model, query);
 
-                string query1= "SELECT EmployeeCode, CurrencyCode, EMail, BirthDate,Name,Arabic_Name,EmployeeType from [dbo].[Employees] where Active = 1 " +
+                string unsentQuery= "SELECT EmployeeCode, CurrencyCode, EMail, BirthDate,Name,Arabic_Name,EmployeeType from [dbo].[Employees] where Active = 1 " +
                            "and [EmployeeCode] not in (select EmployeeCode from dbo.[EmailVactionDueDetail] where EmailVactionDueCode = @emailVactionDueCode and IsSent = 1)";
 
-                lstEmployees = SendEmailVactionDue(model, query1);
+                lstEmployees = SendEmailVactionDue(model, unsentQuery);
             }
         }
 
@@ -395,10 +395,10 @@ namespace NotificationServiceBLL
                             emailVactionDueCode = model.EmailVactionDueCode,
                             employeeCode = item.EmployeeCode
                         }).FirstOrDefault();
-                        string query1 = result == 0 ? "insert into [dbo].[EmailVactionDueDetail] (EmailVactionDueCode,EmployeeCode,EMail,IsSent) values(@emailVactionDueCode, @employeeCode, @email, 0)"
+                        string detailQuery = result == 0 ? "insert into [dbo].[EmailVactionDueDetail] (EmailVactionDueCode,EmployeeCode,EMail,IsSent) values(@emailVactionDueCode, @employeeCode, @email, 0)"
                                                    : "update [dbo].[EmailVactionDueDetail] set EMail=@email,IsSent=0,SentDate=NULL where EmployeeCode = @employeeCode and EmailVactionDueCode = @emailVactionDueCode";
 
-                        cn.Execute(query1, new
+                        cn.Execute(detailQuery, new
                         {
                             emailVactionDueCode = model.EmailVactionDueCode,
                             employeeCode = item.EmployeeCode,
@@ -539,10 +539,10 @@ namespace NotificationServiceBLL
                             emailVactionDueCode = model.EmailVactionDueCode,
                             employeeCode = item.EmployeeCode
                         }).FirstOrDefault();
-                        string query1 = result == 0 ? "insert into [dbo].[EmailVactionDueDetail] (EmailVactionDueCode,EmployeeCode,EMail,IsSent) values(@emailVactionDueCode, @employeeCode, @email, 0)"
+                        string detailQuery = result == 0 ? "insert into [dbo].[EmailVactionDueDetail] (EmailVactionDueCode,EmployeeCode,EMail,IsSent) values(@emailVactionDueCode, @employeeCode, @email, 0)"
                                                    : "update [dbo].[EmailVactionDueDetail] set EMail=@email,IsSent=0,SentDate=NULL where EmployeeCode = @employeeCode and EmailVactionDueCode = @emailVactionDueCode";
 
-                        cn.Execute(query1, new
+                        cn.Execute(detailQuery, new
                         {
                             emailVactionDueCode = model.EmailVactionDueCode,
                             employeeCode = item.EmployeeCode,
@@ -656,35 +656,35 @@ namespace NotificationServiceBLL
             StringBuilder query = new StringBuilder();
             query.Append("select * from dbo.VacationDue where EmployeeCode = @employeeCode and PYear= @pYear ;");
 
-            using (DataSet ds1 = new DataSet())
+            using (DataSet checkDataSet = new DataSet())
             {
-                SqlDataAdapter sda1 = new SqlDataAdapter(query.ToString(), ConnectionString);
-                sda1.SelectCommand.Parameters.AddWithValue("@employeeCode", employee.EmployeeCode);
-                sda1.SelectCommand.Parameters.AddWithValue("@pYear", (object)model.PYear ?? DBNull.Value);
-                sda1.Fill(ds1);
-                if (ds1.Tables[0].Rows.Count > 0)
+                SqlDataAdapter checkAdapter = new SqlDataAdapter(query.ToString(), ConnectionString);
+                checkAdapter.SelectCommand.Parameters.AddWithValue("@employeeCode", employee.EmployeeCode);
+                checkAdapter.SelectCommand.Parameters.AddWithValue("@pYear", (object)model.PYear ?? DBNull.Value);
+                checkAdapter.Fill(checkDataSet);
+                if (checkDataSet.Tables[0].Rows.Count > 0)
                 {
-                    StringBuilder query1 = new StringBuilder();
-                    query1.Append("select * from dbo.VacationDue  where EmployeeCode = @employeeCode and PYear= @pYear ;");
-                    query1.Append("select * from dbo.Location;");
-                    query1.Append("select * from dbo.EmployeesAndExtend where EmployeeCode = @employeeCode;");
-                    query1.Append("select * from dbo.Employees where EmployeeCode = @employeeCode;");
-                    query1.Append("select * from dbo.Positions;");
-                    query1.Append("select * from dbo.Religion;");
-                    query1.Append("select * from dbo.Divisions;");
-                    query1.Append("select * from dbo.Departments;");
-                    query1.Append("select * from dbo.Sections;");
-                    query1.Append("select * from dbo.GeneralTypes;");
-                    query1.Append("select * from dbo.Levels;");
-                    query1.Append("select * from dbo.CostCenter;");
-                    query1.Append("select * from dbo.VacationCalculationWays;");
-                    query1.Append("select * from dbo.LeaveTransaction where EmployeeCode = @employeeCode and Year(FromDate)=@pYear;");
-                    query1.Append("select * from dbo.VacationType;");
-                    query1.Append("select * from dbo.EmployeeEducationData where EmployeeCode = @employeeCode;");
+                    StringBuilder reportQuery = new StringBuilder();
+                    reportQuery.Append("select * from dbo.VacationDue  where EmployeeCode = @employeeCode and PYear= @pYear ;");
+                    reportQuery.Append("select * from dbo.Location;");
+                    reportQuery.Append("select * from dbo.EmployeesAndExtend where EmployeeCode = @employeeCode;");
+                    reportQuery.Append("select * from dbo.Employees where EmployeeCode = @employeeCode;");
+                    reportQuery.Append("select * from dbo.Positions;");
+                    reportQuery.Append("select * from dbo.Religion;");
+                    reportQuery.Append("select * from dbo.Divisions;");
+                    reportQuery.Append("select * from dbo.Departments;");
+                    reportQuery.Append("select * from dbo.Sections;");
+                    reportQuery.Append("select * from dbo.GeneralTypes;");
+                    reportQuery.Append("select * from dbo.Levels;");
+                    reportQuery.Append("select * from dbo.CostCenter;");
+                    reportQuery.Append("select * from dbo.VacationCalculationWays;");
+                    reportQuery.Append("select * from dbo.LeaveTransaction where EmployeeCode = @employeeCode and Year(FromDate)=@pYear;");
+                    reportQuery.Append("select * from dbo.VacationType;");
+                    reportQuery.Append("select * from dbo.EmployeeEducationData where EmployeeCode = @employeeCode;");
 
                     using (DataSet ds = new DataSet())
                     {
-                        SqlDataAdapter sda = new SqlDataAdapter(query1.ToString(), ConnectionString);
+                        SqlDataAdapter sda = new SqlDataAdapter(reportQuery.ToString(), ConnectionString);
                         sda.SelectCommand.Parameters.AddWithValue("@employeeCode", employee.EmployeeCode);
                         sda.SelectCommand.Parameters.AddWithValue("@pYear", (object)model.PYear ?? DBNull.Value);
                         sda.Fill(ds);
