@@ -61,7 +61,7 @@ namespace NotificationServiceBLL
         public List<EmailVactionDueModel> GetAll()
         {
 
-          List<EmailVactionDueModel> result = dbContext.EmailVactionDue
+          return dbContext.EmailVactionDue
                 .Include(p => p.CreatedByUser)
                 .Include(p => p.ModifiedByUser)
                 .Select(p => new EmailVactionDueModel
@@ -77,13 +77,11 @@ namespace NotificationServiceBLL
                     SectionCode = p.SectionCode,
                     Status = p.Status
                 }).ToList();
-
-            return result;
         }
 
         public EmailVactionDueModel GetById(int id)
         {
-            EmailVactionDueModel result = dbContext.EmailVactionDue.Where(p => p.EmailVactionDueCode == id)
+            return dbContext.EmailVactionDue.Where(p => p.EmailVactionDueCode == id)
                 .Select(p => new EmailVactionDueModel
                 {
                     EmailVactionDueCode = p.EmailVactionDueCode,
@@ -97,15 +95,13 @@ namespace NotificationServiceBLL
                     SectionCode = p.SectionCode,
                     Status = p.Status,
                 }).Single();
-
-            return result;
         }
 
         public List<EmailVactionDueDetailModel> GetEmailVactionDueDetails(int id)
         {
             var list = dbContext.EmailVactionDueDetail.Where(p => p.EmailVactionDueCode == id).Include(p => p.Employees).ToList();
 
-            List<EmailVactionDueDetailModel> result = list.Select((p, i) => new EmailVactionDueDetailModel
+            return list.Select((p, i) => new EmailVactionDueDetailModel
             {
                 EmailVactionDueDetailCode = p.EmailVactionDueDetailCode,
                 EmailVactionDueCode = p.EmailVactionDueCode,
@@ -119,7 +115,6 @@ namespace NotificationServiceBLL
                 Reason=p.Reason
 
             }).ToList();
-            return result;
 
         }
 
@@ -150,7 +145,7 @@ namespace NotificationServiceBLL
                     employees = employees.Where(p => employeeIdz.Contains(p.EmployeeCode));
 
                 }
-                var result1 = employees.Where(w => lstEmpVactionDues.Contains(w.EmployeeCode) && (w.Active == 1 || w.Active == 3)).Select(p => new EmailVactionDueDetailModel
+                return employees.Where(w => lstEmpVactionDues.Contains(w.EmployeeCode) && (w.Active == 1 || w.Active == 3)).Select(p => new EmailVactionDueDetailModel
                 {
                     EmployeeCode = p.EmployeeCode,
                     EmployeeName = LanguageId == Languages.Arabic ? p.Arabic_Name : p.Name,
@@ -158,8 +153,6 @@ namespace NotificationServiceBLL
                     IsSent = (p.EmailVactionDueDetail.FirstOrDefault(x => x.EmailVactionDueCode == emailVactionDueCode.Value) != null ? p.EmailVactionDueDetail.FirstOrDefault(x => x.EmailVactionDueCode == emailVactionDueCode.Value).IsSent : false),
                     SentDate = p.EmailVactionDueDetail.FirstOrDefault(x => x.EmailVactionDueCode == emailVactionDueCode.Value).SentDate
                 }).ToList();
-
-                return result1;
             }
             else if (emailEmployeesGroupId != null)
             {
@@ -201,7 +194,7 @@ namespace NotificationServiceBLL
                 }
                 if (sectionCode != null)
                 {
-                    var result1 = employees.Where(w => lstEmpVactionDues.Contains(w.EmployeeCode) && (w.Active == 1 || w.Active == 3)).Where(p => employeesTypes.Count == 0 || employeesTypes.Contains(p.EmployeeType.Value))
+                    return employees.Where(w => lstEmpVactionDues.Contains(w.EmployeeCode) && (w.Active == 1 || w.Active == 3)).Where(p => employeesTypes.Count == 0 || employeesTypes.Contains(p.EmployeeType.Value))
                                                                .Select(p => new EmailVactionDueDetailModel
                                                                {
                                                                    EmployeeCode = p.EmployeeCode,
@@ -210,7 +203,6 @@ namespace NotificationServiceBLL
                                                                    IsSent = false,
                                                                    SentDate = null
                                                                }).ToList();
-                    return result1;
                 }
                 else
                 {
@@ -729,13 +721,11 @@ namespace NotificationServiceBLL
                             {
                                 string password = employee.BirthDate.Value.Year + employee.EmployeeCode.ToString();
                                 byte[] file = stream.ProtectPDF(password);
-                                System.Net.Mail.Attachment attachment = new System.Net.Mail.Attachment(new MemoryStream(file), fileName, "application/pdf");
-                                return attachment;
+                                return new System.Net.Mail.Attachment(new MemoryStream(file), fileName, "application/pdf");
                             }
                             else
                             {
-                                System.Net.Mail.Attachment attachment = new System.Net.Mail.Attachment(stream, fileName, "application/pdf");
-                                return attachment;
+                                return new System.Net.Mail.Attachment(stream, fileName, "application/pdf");
                             }
                         }
 
