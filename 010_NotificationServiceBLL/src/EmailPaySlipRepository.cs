@@ -523,12 +523,12 @@ namespace NotificationServiceBLL
             // no mail is sent and everyone is marked failed.
             if (attachments.Count > 0)
             {
-                PaySlipFields model2 = new PaySlipFields();
-                model2.SalaryDueMonth = string.Format("{0} - {1}", model.PYear, model.Period);
-                model2.EmployeeName = employeesGroup.GroupName;
-                model2.EmployeeArabicName = employeesGroup.GroupArabic_Name;
-                model2.EmployeeCode = string.Empty;
-                string body = this.RazorParse(emailTemplate.Body, model2);
+                PaySlipFields paySlipFields = new PaySlipFields();
+                paySlipFields.SalaryDueMonth = string.Format("{0} - {1}", model.PYear, model.Period);
+                paySlipFields.EmployeeName = employeesGroup.GroupName;
+                paySlipFields.EmployeeArabicName = employeesGroup.GroupArabic_Name;
+                paySlipFields.EmployeeCode = string.Empty;
+                string body = this.RazorParse(emailTemplate.Body, paySlipFields);
                 x = to.SendMailWithEmbeddedImages(cc, bcc, attachments, emailTemplate.Subject, body, ImagePath,
                  emailTemplateType.SenderUserName
                      , emailTemplateType.SenderFrom
@@ -688,12 +688,12 @@ namespace NotificationServiceBLL
                         this.FillAddressesList(to, emailTemplateType, emp.EmployeeCode, cc, bcc);
                         if (to.Count > 0)
                         {
-                            PaySlipFields model2 = new PaySlipFields();
-                            model2.SalaryDueMonth = string.Format("{0} - {1}", model.PYear, model.Period);
-                            model2.EmployeeName = emp.Name;
-                            model2.EmployeeArabicName = emp.Arabic_Name;
-                            model2.EmployeeCode = emp.EmployeeCode.ToString();
-                            string body = this.RazorParse(emailTemplate.Body, model2);
+                            PaySlipFields paySlipFields = new PaySlipFields();
+                            paySlipFields.SalaryDueMonth = string.Format("{0} - {1}", model.PYear, model.Period);
+                            paySlipFields.EmployeeName = emp.Name;
+                            paySlipFields.EmployeeArabicName = emp.Arabic_Name;
+                            paySlipFields.EmployeeCode = emp.EmployeeCode.ToString();
+                            string body = this.RazorParse(emailTemplate.Body, paySlipFields);
                             List<Attachment> attachments = new List<Attachment>();
                             int LocationCode;
                             using (IDbConnection dbConnection = new SqlConnection(ConnectionString))
@@ -772,12 +772,12 @@ namespace NotificationServiceBLL
             // pending.
             if (to.Count > 0)
             {
-                PaySlipFields model2 = new PaySlipFields();
-                model2.SalaryDueMonth = string.Format("{0} - {1}", model.PYear, model.Period);
-                model2.EmployeeName = groupEmployee.Name;
-                model2.EmployeeArabicName = groupEmployee.Arabic_Name;
-                model2.EmployeeCode = groupEmployee.EmployeeCode.ToString();
-                string body = this.RazorParse(emailTemplate.Body, model2);
+                PaySlipFields paySlipFields = new PaySlipFields();
+                paySlipFields.SalaryDueMonth = string.Format("{0} - {1}", model.PYear, model.Period);
+                paySlipFields.EmployeeName = groupEmployee.Name;
+                paySlipFields.EmployeeArabicName = groupEmployee.Arabic_Name;
+                paySlipFields.EmployeeCode = groupEmployee.EmployeeCode.ToString();
+                string body = this.RazorParse(emailTemplate.Body, paySlipFields);
                 // Only employees whose slip was attached are marked with the outcome.
                 List<EmployeeModel> EmpLst = lstEmployees.Where(x => employeeLstSend.Contains(x.EmployeeCode)).ToList();
                 this.SendMailWithEmbeddedImagesAsync(to, cc, bcc, attachments, emailTemplate.Subject, body,
@@ -841,30 +841,30 @@ namespace NotificationServiceBLL
                 objDACheck.Fill(dataSetCheckResultNet);
                 if (dataSetCheckResultNet.Tables[0].Rows.Count > 0)
                 {
-                    StringBuilder str_sql22 = new StringBuilder();
+                    StringBuilder reportQuery = new StringBuilder();
                     // The report gets every period of the year for this employee. The check above
                     // only confirms that a row exists for the chosen period.
-                    str_sql22.Append(string.Format("select * from dbo.ResultNet{0} as ResultNet where EmployeeCode = {1};", model.PYear, employee.EmployeeCode));
-                    str_sql22.Append("select * from dbo.Currencies;");
-                    str_sql22.Append("select * from dbo.Banks;");
+                    reportQuery.Append(string.Format("select * from dbo.ResultNet{0} as ResultNet where EmployeeCode = {1};", model.PYear, employee.EmployeeCode));
+                    reportQuery.Append("select * from dbo.Currencies;");
+                    reportQuery.Append("select * from dbo.Banks;");
                     // The period is zero-padded into the table name. For example, year 2024 and
                     // period 3 read Results202403.
-                    str_sql22.Append(string.Format("select * from dbo.Results{0}{1} as Results where EmployeeCode = {2} and CalculateNumber = {3};", model.PYear, model.Period.ToString("00"), employee.EmployeeCode, model.CalculateNumber));
-                    str_sql22.Append("select * from dbo.Basis;");
-                    str_sql22.Append("select * from dbo.Basis as Basis_1;");
-                    str_sql22.Append("select * from dbo.Periods;");
-                    str_sql22.Append("select * from dbo.SaveVacations where EmployeeCode = " + employee.EmployeeCode + ";");
-                    str_sql22.Append("select * from dbo.TimeSheet where EmployeeCode = " + employee.EmployeeCode + ";");
-                    str_sql22.Append(string.Format("select * from dbo.SaveAirTicket where EmployeeCode = {0} and PYear = {1} and Period = {2};", employee.EmployeeCode, model.PYear, model.Period.ToString("00")));
-                    str_sql22.Append(string.Format("select * from dbo.SaveIndemnity where EmployeeCode = {0} and PYear = {1} and Period = {2};", employee.EmployeeCode, model.PYear, model.Period.ToString("00")));
-                    str_sql22.Append(string.Format("select * from dbo.ResultNetFinalPaymentAll where EmployeeCode = {0} and PYear = {1} and Period = {2} ;", employee.EmployeeCode, model.PYear, model.Period.ToString("00")));
-                    str_sql22.Append(string.Format("select [CostCenter],[BandCode],[AccountCode] from dbo.CostCenterAndAccountDistribution ;"));
-                    str_sql22.Append(string.Format("select * from dbo.ResultNetExtension where EmployeeCode = {0};", employee.EmployeeCode));
-                    str_sql22.Append(string.Format("select * from dbo.Employees where EmployeeCode = {0};", employee.EmployeeCode));
+                    reportQuery.Append(string.Format("select * from dbo.Results{0}{1} as Results where EmployeeCode = {2} and CalculateNumber = {3};", model.PYear, model.Period.ToString("00"), employee.EmployeeCode, model.CalculateNumber));
+                    reportQuery.Append("select * from dbo.Basis;");
+                    reportQuery.Append("select * from dbo.Basis as Basis_1;");
+                    reportQuery.Append("select * from dbo.Periods;");
+                    reportQuery.Append("select * from dbo.SaveVacations where EmployeeCode = " + employee.EmployeeCode + ";");
+                    reportQuery.Append("select * from dbo.TimeSheet where EmployeeCode = " + employee.EmployeeCode + ";");
+                    reportQuery.Append(string.Format("select * from dbo.SaveAirTicket where EmployeeCode = {0} and PYear = {1} and Period = {2};", employee.EmployeeCode, model.PYear, model.Period.ToString("00")));
+                    reportQuery.Append(string.Format("select * from dbo.SaveIndemnity where EmployeeCode = {0} and PYear = {1} and Period = {2};", employee.EmployeeCode, model.PYear, model.Period.ToString("00")));
+                    reportQuery.Append(string.Format("select * from dbo.ResultNetFinalPaymentAll where EmployeeCode = {0} and PYear = {1} and Period = {2} ;", employee.EmployeeCode, model.PYear, model.Period.ToString("00")));
+                    reportQuery.Append(string.Format("select [CostCenter],[BandCode],[AccountCode] from dbo.CostCenterAndAccountDistribution ;"));
+                    reportQuery.Append(string.Format("select * from dbo.ResultNetExtension where EmployeeCode = {0};", employee.EmployeeCode));
+                    reportQuery.Append(string.Format("select * from dbo.Employees where EmployeeCode = {0};", employee.EmployeeCode));
 
                     using (DataSet DatasetRpt = new DataSet())
                     {
-                        SqlDataAdapter objDA = new SqlDataAdapter(str_sql22.ToString(), this.ConnectionString);
+                        SqlDataAdapter objDA = new SqlDataAdapter(reportQuery.ToString(), this.ConnectionString);
                         objDA.Fill(DatasetRpt);
 
                         // The table indexes follow the order of the statements in the batch above.
@@ -894,13 +894,13 @@ namespace NotificationServiceBLL
 
                         // The report file depends on whether the employee's CurrencyCode is zero.
                         string _RptFileName = employee.CurrencyCode == 0 ? "201.rpt" : "450.rpt";
-                        using (ReportDocument crParameter = new ReportDocument())
+                        using (ReportDocument reportDocument = new ReportDocument())
                         {
                             // reportPhysicalPath is concatenated directly, so it must end with a
                             // path separator.
                             string reportpath = this.ReportPath + ConfigurationManager.AppSettings["Database"] + "\\";
 
-                            crParameter.Load(System.IO.Path.Combine(reportpath, _RptFileName));
+                            reportDocument.Load(System.IO.Path.Combine(reportpath, _RptFileName));
 
                             // SubreportNo gives the count N, and SubreportName1 to SubreportNameN
                             // name the subreports. Each name must exist in the .rpt, or the
@@ -909,19 +909,19 @@ namespace NotificationServiceBLL
                             for (int i = 1; i < subreportsCount + 1; i++)
                             {
                                 string subreportCode = ConfigurationManager.AppSettings["SubreportName" + i.ToString()].ToString();
-                                crParameter.Subreports[subreportCode].SetDataSource(DatasetRpt);
+                                reportDocument.Subreports[subreportCode].SetDataSource(DatasetRpt);
                             }
-                            crParameter.SetDataSource(DatasetRpt);
+                            reportDocument.SetDataSource(DatasetRpt);
                             // The value is wrapped in single quotes so the formula evaluates it as
                             // a string literal.
-                            crParameter.DataDefinition.FormulaFields["Company"].Text = "'" + companyName + "'";
+                            reportDocument.DataDefinition.FormulaFields["Company"].Text = "'" + companyName + "'";
 
-                            System.IO.Stream oStream = crParameter.ExportToStream(ExportFormatType.PortableDocFormat);
+                            System.IO.Stream oStream = reportDocument.ExportToStream(ExportFormatType.PortableDocFormat);
                             // The stream is rewound so that protection or the attachment reads
                             // from the first byte.
                             oStream.Seek(0, System.IO.SeekOrigin.Begin);
-                            crParameter.Close();
-                            crParameter.Dispose();
+                            reportDocument.Close();
+                            reportDocument.Dispose();
                             // The file name is code, "-Name-", two-digit period, then year. For
                             // example, code 1042, period 3 and year 2024 give
                             // "1042-Name-032024.pdf".
