@@ -31,8 +31,7 @@ namespace NotificationServiceBLL
         {
             get
             {
-                string result = ConfigurationManager.AppSettings["imagePhysicalPath"];
-                return result;
+                return ConfigurationManager.AppSettings["imagePhysicalPath"];
             }
         }
 
@@ -40,8 +39,7 @@ namespace NotificationServiceBLL
         {
             get
             {
-                string result = ConfigurationManager.AppSettings["reportPhysicalPath"];
-                return result;
+                return ConfigurationManager.AppSettings["reportPhysicalPath"];
             }
         }
 
@@ -74,7 +72,7 @@ namespace NotificationServiceBLL
         public EmailPaySlipModel GetById(int id)
         {
             // Single throws when the code does not exist.
-            EmailPaySlipModel data = dbContext.EmailPaySlips.Where(p => p.EmailPaySlipCode == id).Select(p => new EmailPaySlipModel()
+            return dbContext.EmailPaySlips.Where(p => p.EmailPaySlipCode == id).Select(p => new EmailPaySlipModel()
             {
                 EmailPaySlipCode = p.EmailPaySlipCode,
                 PYear = p.PYear,
@@ -87,8 +85,6 @@ namespace NotificationServiceBLL
                 SectionCode = p.SectionCode,
                 Status = p.Status
             }).Single();
-
-            return data;
         }
 
         public List<EmailPaySlipDetailModel> GetEmailPaySlipDetails(int id)
