@@ -57,7 +57,7 @@ namespace NotificationServiceBLL
                     var adminUser = dbContext.EmailUsers.SingleOrDefault(p => p.UserCode == 1);
                     if (adminUser != null)
                     {
-                        var model2 = new UserModel
+                        return new UserModel
                         {
                             UserCode = adminUser.UserCode,
                             UserName = adminUser.UserName,
@@ -68,8 +68,6 @@ namespace NotificationServiceBLL
                             EnableSetting = adminUser.EnableSetting,
                             EnablePaySlip = adminUser.EnablePaySlip
                         };
-
-                        return model2;
                     }
                 }
 
@@ -78,7 +76,7 @@ namespace NotificationServiceBLL
                 var entity = dbContext.EmailUsers.SingleOrDefault(p => p.UserName == userName);
                 if (entity != null && entity.Password == password2)
                 {
-                    var model = new UserModel
+                    return new UserModel
                     {
                         UserCode = entity.UserCode,
                         UserName = entity.UserName,
@@ -89,8 +87,6 @@ namespace NotificationServiceBLL
                         EnableSetting = entity.EnableSetting,
                         EnablePaySlip = entity.EnablePaySlip
                     };
-
-                    return model;
                 }
 
                 result = null;
@@ -111,7 +107,7 @@ namespace NotificationServiceBLL
                 var entity = dbContext.EmailUsers.SingleOrDefault(p => p.UserName == userName);
                 if (entity != null)
                 {
-                    var model = new UserModel
+                    return new UserModel
                     {
                         UserCode = entity.UserCode,
                         UserName = entity.UserName,
@@ -122,8 +118,6 @@ namespace NotificationServiceBLL
                         EnableSetting = entity.EnableSetting,
                         EnablePaySlip = entity.EnablePaySlip
                     };
-
-                    return model;
                 }
                 emailUser = null;
             }
@@ -171,9 +165,7 @@ namespace NotificationServiceBLL
         public List<EmailSystemMenuModel> GetSystemMenus()
         {
             var entities = dbContext.EmailSystemMenus.ToList();
-            List<EmailSystemMenuModel> models = Mapper.Map<List<EmailSystemMenu>, List<EmailSystemMenuModel>>(entities);
-
-            return models;
+            return Mapper.Map<List<EmailSystemMenu>, List<EmailSystemMenuModel>>(entities);
         }
 
         public void UpdateUser(UserModel model)
@@ -210,7 +202,7 @@ namespace NotificationServiceBLL
 
         public List<UserModel> GetAllUser()
         {
-            var entity = dbContext.EmailUsers.Select(a => new UserModel
+            return dbContext.EmailUsers.Select(a => new UserModel
             {
                 UserCode = a.UserCode,
                 UserName = a.UserName,
@@ -220,8 +212,6 @@ namespace NotificationServiceBLL
                 EnablePaySlip = a.EnablePaySlip
             })
             .ToList();
-
-            return entity;
         }
 
         public UserModel GetUserById(int id)
@@ -268,8 +258,7 @@ namespace NotificationServiceBLL
         {
             var menu = dbContext.EmailSystemMenus.FirstOrDefault(p => p.ControllerName.ToLower() == controllerName.ToLower());
 
-            EmailSystemMenuModel mappedMenu = Mapper.Map<EmailSystemMenu, EmailSystemMenuModel>(menu);
-            return mappedMenu;
+            return Mapper.Map<EmailSystemMenu, EmailSystemMenuModel>(menu);
         }
 
         #endregion
