@@ -71,10 +71,10 @@ namespace NotificationServiceBLL
                     }
                 }
 
-                var password2 = EncryptAndDecrypt.Encrypt(password);
+                var encryptedPassword = EncryptAndDecrypt.Encrypt(password);
 
                 var entity = dbContext.EmailUsers.SingleOrDefault(p => p.UserName == userName);
-                if (entity != null && entity.Password == password2)
+                if (entity != null && entity.Password == encryptedPassword)
                 {
                     return new UserModel
                     {
