@@ -1003,7 +1003,7 @@ namespace NotificationServiceBLL
                     var empName = connection.Query<string>("SELECT Arabic_Name  from [dbo].[Employees] inner join EmployeesExtend on EmployeesExtend.EmployeeExtendCode=Employees.EmployeeCode where HiringDate = @date and New=1 and ManagerCode=@code", new { code = empCode, date = currentDate }).ToList();
                     // Names are joined with " / " after each one. For example, "A", "B" gives "A /
                     // B / ", and cutting at the last '/' leaves "A / B ".
-                    var allEmp = empName.Aggregate(string.Empty, (current, empName1) => current + (empName1 + " / "));
+                    var allEmp = empName.Aggregate(string.Empty, (current, name) => current + (name + " / "));
                     var spliter = allEmp.LastIndexOf("/", StringComparison.Ordinal);
                     // This needs at least one name. With no rows, LastIndexOf returns -1 and
                     // Substring throws. The rows come from the same HiringDate/New/ManagerCode
