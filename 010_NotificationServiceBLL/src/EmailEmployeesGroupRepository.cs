@@ -112,7 +112,7 @@ namespace NotificationServiceBLL
                 employeesTypes.Add(0);
             }
 
-            var models = dbContext.Employees.Where(p => !lstGroupOldEmployeesId.Contains(p.EmployeeCode))
+            return dbContext.Employees.Where(p => !lstGroupOldEmployeesId.Contains(p.EmployeeCode))
                                             .Where(p => sectionCode.Count == 0 || sectionCode.Contains(p.SectionCode))
                                             .Where(p => p.Active == 1 || p.Active == 3)
                                             .Where(p => employeesTypes.Count == 0 || employeesTypes.Contains(p.EmployeeType.Value))
@@ -124,7 +124,6 @@ namespace NotificationServiceBLL
                                                 IsSelected = lstGroupEmployeesId.Contains(p.EmployeeCode),
                                             })
                                             .ToList();
-            return models;
         }
 
         public List<int> GetEmailGroupEmployees(int emailEmployeesGroupId, List<int> empCodes)

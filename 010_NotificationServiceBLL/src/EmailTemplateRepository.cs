@@ -40,7 +40,7 @@ namespace NotificationServiceBLL
         public List<EmailTemplateModel> GetAll()
         {
             // Language 1 shows the Arabic type name; other values show English.
-            var items = dbContext.EmailTemplates.Include(p => p.EmailTemplateType).Select(p => new EmailTemplateModel
+            return dbContext.EmailTemplates.Include(p => p.EmailTemplateType).Select(p => new EmailTemplateModel
             {
                 EmailTemplateCode = p.EmailTemplateCode,
                 Name = p.Name, 
@@ -51,14 +51,12 @@ namespace NotificationServiceBLL
                 Body = p.Body, 
                 IsDefault = p.IsDefault
             }).ToList();
-
-            return items;
         }
 
         public EmailTemplateModel GetById(int id)
         {
             // Single throws when no template has this code.
-            var item = dbContext.EmailTemplates.Where(p => p.EmailTemplateCode == id)
+            return dbContext.EmailTemplates.Where(p => p.EmailTemplateCode == id)
                 .Select(p => new EmailTemplateModel
                 {
                     EmailTemplateCode = p.EmailTemplateCode,
@@ -69,8 +67,6 @@ namespace NotificationServiceBLL
                     Body = p.Body, 
                     IsDefault = p.IsDefault
                 }).Single();
-            
-            return item;
         }
 
         public int Add(EmailTemplateModel model)
@@ -147,19 +143,18 @@ namespace NotificationServiceBLL
 
         public List<EmailTemplateModel> GetEmailTemplatesDropDown()
         {
-            var list = (from p in dbContext.EmailTemplates
+            return (from p in dbContext.EmailTemplates
                         select new EmailTemplateModel
                         {
                             EmailTemplateCode = p.EmailTemplateCode,
                             Name = LanguageId == Languages.English ? p.Name : p.Arabic_Name,
                             EmailTemplateTypeCode = p.EmailTemplateTypeCode
                         }).ToList();
-            return list;
         }
 
         public List<EmailTemplateLevelModel> GetEmailTemplatesByLevel(byte levelCode)
         {
-            var list = (from p in dbContext.EmailTemplateLevels.Include(p => p.EmailTemplate)
+            return (from p in dbContext.EmailTemplateLevels.Include(p => p.EmailTemplate)
                      where p.LevelCode == levelCode
                       select new EmailTemplateLevelModel
                         {
@@ -169,7 +164,6 @@ namespace NotificationServiceBLL
                             EmailTemplateTypeCode = p.EmailTemplate.EmailTemplateTypeCode
                         }
                 ).ToList();
-            return list;
         }
 
         public void Save(Dictionary<string, string> model)

@@ -43,15 +43,13 @@ namespace NotificationServiceBLL
         public List<EmailTemplateTypeModel> GetAll()
         {
             // IsApply always starts false in this list; nothing here reads the stored setting.
-            var items = dbContext.EmailTemplateTypes.Select(p => new EmailTemplateTypeModel
+            return dbContext.EmailTemplateTypes.Select(p => new EmailTemplateTypeModel
             {
                 EmailTemplateTypeCode = p.EmailTemplateTypeCode,
                 Name = p.Name,
                 Arabic_Name = p.Arabic_Name,
                 IsApply = false
             }).ToList();
-
-            return items;
         }
 
         public EmailTemplateTypeModel GetById(int id)
