@@ -118,8 +118,7 @@ namespace BLL.Machine.MachineApp
         /// </summary>
         public static List<MachineDataModel> GetMachineData(string connectionString)
         {
-            var machineDataModels = DapperDataLayer.Query<MachineDataModel>(connectionString, @"SELECT * FROM MachineData where IsActive=1", null);
-            return machineDataModels ;
+            return DapperDataLayer.Query<MachineDataModel>(connectionString, @"SELECT * FROM MachineData where IsActive=1", null);
         }
 
         /// <summary>
@@ -135,8 +134,7 @@ namespace BLL.Machine.MachineApp
             // e.g. 3,7 becomes "IN (3,7)".
             var groups = string.Join(",", groupCodes);
             var query = $@"SELECT * FROM MachineData WHERE IsActive=1 AND GroupCode IN ({groups})";
-            var machineDataModels = DapperDataLayer.Query<MachineDataModel>(connectionString, query, null);
-            return machineDataModels;
+            return DapperDataLayer.Query<MachineDataModel>(connectionString, query, null);
         }
 
 
@@ -157,13 +155,11 @@ namespace BLL.Machine.MachineApp
         public static MachineDataModel GetMachineData(string connectionString, string iPAddress)
         {
             var parameters = new Dictionary<string, object> { { "IPAddress", iPAddress } };
-            var machineDataModels = DapperDataLayer.Query<MachineDataModel>(connectionString, @"SELECT * FROM MachineData where IsActive=1 and IPAddress=@IPAddress", parameters).FirstOrDefault();
-            return machineDataModels ;
+            return DapperDataLayer.Query<MachineDataModel>(connectionString, @"SELECT * FROM MachineData where IsActive=1 and IPAddress=@IPAddress", parameters).FirstOrDefault();
         }
         public static List<MachineDataModel> GetAllMachineData(string connectionString)
         {
-            var machineDataModels = DapperDataLayer.Query<MachineDataModel>(connectionString, @"SELECT * FROM MachineData ", null);
-            return machineDataModels;
+            return DapperDataLayer.Query<MachineDataModel>(connectionString, @"SELECT * FROM MachineData ", null);
         }
 
 
@@ -250,8 +246,7 @@ namespace BLL.Machine.MachineApp
              
                 using (IDbConnection connection = new System.Data.SqlClient.SqlConnection(connectionString))
                 {
-                int i = connection.Query<int>("select EmployeeCode from dbo.TimeCheckInOutPureData where EmployeeCode=@EmployeeCode and MyDate=@MyDate and MyTime=@MyTime ", new { timeCheckInOutPureDataModel.EmployeeCode,timeCheckInOutPureDataModel.MyDate,timeCheckInOutPureDataModel.MyTime }).Count();
-                return i;
+                return connection.Query<int>("select EmployeeCode from dbo.TimeCheckInOutPureData where EmployeeCode=@EmployeeCode and MyDate=@MyDate and MyTime=@MyTime ", new { timeCheckInOutPureDataModel.EmployeeCode,timeCheckInOutPureDataModel.MyDate,timeCheckInOutPureDataModel.MyTime }).Count();
 
              }
             
@@ -303,10 +298,7 @@ namespace BLL.Machine.MachineApp
         {
             var sql = $"select LocationCode from Employees where EmployeeCode={employeeCode}";
 
-            var model = DapperDataLayer.Query<int>(connectionString, sql, null).FirstOrDefault();
-       
-
-            return model ;
+            return DapperDataLayer.Query<int>(connectionString, sql, null).FirstOrDefault();
         }
 
         /// <summary>
