@@ -145,8 +145,8 @@ namespace BLL.Machine.MachineApp
         public static int GetMachineDataById(string connectionString, string iPAddress)
         {
             var parameters = new Dictionary<string, object> { { "IPAddress", iPAddress } };
-            var machineDataModels = DapperDataLayer.Query<int?>(connectionString, @"SELECT MachineFunction FROM MachineData where IsActive=1 and IPAddress=@IPAddress", parameters).FirstOrDefault();
-            return machineDataModels ?? 0;
+            var machineFunction = DapperDataLayer.Query<int?>(connectionString, @"SELECT MachineFunction FROM MachineData where IsActive=1 and IPAddress=@IPAddress", parameters).FirstOrDefault();
+            return machineFunction ?? 0;
         }
         /// <summary>
         /// Returns null when no active clock has this address; if several match, the first row
