@@ -261,9 +261,7 @@ namespace BLL.Machine
             {
                 StringBuilder sbQueryString = new StringBuilder();
                 
-                var info = cnn.Query<TimeCheckInOutPureDataModel>("SELECT   Employees.Arabic_Name , Employees.Name , TimeCheckInOutPureData.MyDate,TimeCheckInOutPureData.MyTime, Employees.EmployeeCode FROM dbo." + syncScheduleTableName + " AS TimeCheckInOutPureData INNER JOIN Employees ON TimeCheckInOutPureData.EmployeeCode = Employees.EmployeeCode;").ToList ();
-
-                return info;
+                return cnn.Query<TimeCheckInOutPureDataModel>("SELECT   Employees.Arabic_Name , Employees.Name , TimeCheckInOutPureData.MyDate,TimeCheckInOutPureData.MyTime, Employees.EmployeeCode FROM dbo." + syncScheduleTableName + " AS TimeCheckInOutPureData INNER JOIN Employees ON TimeCheckInOutPureData.EmployeeCode = Employees.EmployeeCode;").ToList ();
             }
         }
 
