@@ -71,17 +71,15 @@ namespace MachineApp.Helper
 
         public static int GetMachineDataById(string iPAddress)
         {
-            var result = MachineService.GetMachineDataById(
+            return MachineService.GetMachineDataById(
                 AppConfiguration.AppConnection,
                 iPAddress);
-            return result;
         }
         public static MachineDataModel GetMachineData(string iPAddress)
         {
-            var result = MachineService.GetMachineData(
+            return MachineService.GetMachineData(
                 AppConfiguration.AppConnection,
                 iPAddress);
-            return result;
         }
         /// <summary>
         /// Get Last Machine No 
@@ -89,9 +87,8 @@ namespace MachineApp.Helper
         /// <returns></returns>
         public static int LastMachineNo()
         {
-            var result = MachineService.LastMachineNo(
+            return MachineService.LastMachineNo(
                 AppConfiguration.AppConnection);
-            return result;
         }
         /// <summary>
         /// Add Machine Data
@@ -100,10 +97,9 @@ namespace MachineApp.Helper
         /// <returns></returns>
         public static int AddMachineData(MachineDataModel machineDataModel)
         {
-            var result = MachineService.AddMachineData(
+            return MachineService.AddMachineData(
                 AppConfiguration.AppConnection,
                 machineDataModel);
-            return result;
         }
         /// <summary>
         /// Update Machine Data
@@ -112,10 +108,9 @@ namespace MachineApp.Helper
         /// <returns></returns>
         public static int UpdateMachineData(MachineDataModel machineDataModel)
         {
-            var result = MachineService.UpdateMachineData(
+            return MachineService.UpdateMachineData(
                 AppConfiguration.AppConnection,
                 machineDataModel);
-            return result;
         }
         /// <summary>
         /// Update Machine Data IsRealTime
@@ -124,10 +119,9 @@ namespace MachineApp.Helper
         /// <returns></returns>
         public static int UpdateMachineDataIsRealTime(MachineDataModel machineDataModel)
         {
-            var result = MachineService.UpdateMachineDataIsRealTime(
+            return MachineService.UpdateMachineDataIsRealTime(
                 AppConfiguration.AppConnection,
                 machineDataModel);
-            return result;
         }
 
         /// <summary>
@@ -137,10 +131,9 @@ namespace MachineApp.Helper
         /// <returns></returns>
         public static int DELETEMachineData(int MachineDataCode)
         {
-            var result = MachineService.DELETEMachineData(
+            return MachineService.DELETEMachineData(
                 AppConfiguration.AppConnection,
                  MachineDataCode);
-            return result;
         }
         #endregion
 
@@ -153,20 +146,18 @@ namespace MachineApp.Helper
         /// <returns></returns>
         public static int AddTimeCheckInOutPureData(TimeCheckInOutPureDataModel timeCheckInOutPureDataModel)
         {
-            var result = MachineService.AddTimeCheckInOutPureData(
+            return MachineService.AddTimeCheckInOutPureData(
                 AppConfiguration.AppConnection,
                 timeCheckInOutPureDataModel);
-            return result;
         }
         #endregion Insert Logs
 
         #region
         public static int GetLocationCodeByEmployeeCode(int employeeCode)
         {
-            var result = MachineService.GetLocationCodeByEmployeeCode(
+            return MachineService.GetLocationCodeByEmployeeCode(
                 AppConfiguration.AppConnection,
                 employeeCode);
-            return result;
         }
 
         #endregion
@@ -236,8 +227,7 @@ namespace MachineApp.Helper
 
         public static int CreateTableMachineData()
         {
-            var result = MachineService.CreateTableMachineData(AppConfiguration.AppConnection);
-            return result;
+            return MachineService.CreateTableMachineData(AppConfiguration.AppConnection);
         }
 
     }
