@@ -434,8 +434,7 @@ namespace MachineApp.Helper
         }
         public static string GetSerialDevice(ZkemClient ObjZkeeper, int machineNumber)
         {
-            string strValue = manipulator.GetSerialDevice(ObjZkeeper, machineNumber);
-            return strValue;
+            return manipulator.GetSerialDevice(ObjZkeeper, machineNumber);
         }
 
 	/// <summary>

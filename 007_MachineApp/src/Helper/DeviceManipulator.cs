@@ -985,8 +985,7 @@ namespace BLL.Machine.Utilities
                 using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                 {
                     var result = streamReader.ReadToEnd();
-                    int results = JsonConvert.DeserializeObject<int>(result);
-                    return results;
+                    return JsonConvert.DeserializeObject<int>(result);
                 }
             }
             catch (Exception ex)
