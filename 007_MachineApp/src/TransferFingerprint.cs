@@ -878,19 +878,19 @@ namespace MachineApp
             string exe_path = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 
 
-            string exe_path1 = exe_path + "/TransferFingerprintHistory.xml";
+            string historyFilePath = exe_path + "/TransferFingerprintHistory.xml";
             XmlDocument doc = new XmlDocument();
-            string PathEntFile = exe_path1;
-            if (!File.Exists(exe_path1))
+            string PathEntFile = historyFilePath;
+            if (!File.Exists(historyFilePath))
             {
-                XmlTextWriter writer = new XmlTextWriter(exe_path1, System.Text.Encoding.UTF8);
+                XmlTextWriter writer = new XmlTextWriter(historyFilePath, System.Text.Encoding.UTF8);
                 XmlDeclaration xdecl = doc.CreateXmlDeclaration("1.0", "UTF-8", "yes");
                 XmlComment xcmt = doc.CreateComment("This is an XML Generated File");
                 // Layout: the root TransferFingerprint holds one Person per transfer with six
                 // child elements. LoadHistory relies on their order, which becomes column order 0
                 // to 5.
-                XmlElement XE = doc.CreateElement("TransferFingerprint");
-                XmlElement XE1 = doc.CreateElement("Person");
+                XmlElement XETransferFingerprint = doc.CreateElement("TransferFingerprint");
+                XmlElement XEPerson = doc.CreateElement("Person");
                 XmlElement XEDeviceIPFrom = doc.CreateElement("DeviceIPFrom");
                 XmlElement XEDeviceIPTo = doc.CreateElement("DeviceIPTo");
                 XmlElement XEEnrollNumber = doc.CreateElement("EnrollNumber");
@@ -908,14 +908,14 @@ namespace MachineApp
 
                 doc.AppendChild(xdecl);
                 doc.AppendChild(xcmt);
-                doc.AppendChild(XE);
-                XE.AppendChild(XE1);
-                XE1.AppendChild(XEDeviceIPFrom);
-                XE1.AppendChild(XEDeviceIPTo);
-                XE1.AppendChild(XEEnrollNumber);
-                XE1.AppendChild(XEName);
-                XE1.AppendChild(XECardNumber);
-                XE1.AppendChild(XEDateTransferFingerprint);
+                doc.AppendChild(XETransferFingerprint);
+                XETransferFingerprint.AppendChild(XEPerson);
+                XEPerson.AppendChild(XEDeviceIPFrom);
+                XEPerson.AppendChild(XEDeviceIPTo);
+                XEPerson.AppendChild(XEEnrollNumber);
+                XEPerson.AppendChild(XEName);
+                XEPerson.AppendChild(XECardNumber);
+                XEPerson.AppendChild(XEDateTransferFingerprint);
 
                 doc.Save(writer);
                 writer.Close();
@@ -927,7 +927,7 @@ namespace MachineApp
                 // and save the file back.
                 doc.Load(PathEntFile);
                 XmlElement root = doc.DocumentElement;
-                XmlElement XE1 = doc.CreateElement("Person");
+                XmlElement XEPerson = doc.CreateElement("Person");
                 XmlElement XEDeviceIPFrom = doc.CreateElement("DeviceIPFrom");
                 XmlElement XEDeviceIPTo = doc.CreateElement("DeviceIPTo");
                 XmlElement XEEnrollNumber = doc.CreateElement("EnrollNumber");
@@ -942,13 +942,13 @@ namespace MachineApp
                 XECardNumber.InnerText = acardNumber;
                 XEDateTransferFingerprint.InnerText = DateTime.Now.ToString();
 
-                XE1.AppendChild(XEDeviceIPFrom);
-                XE1.AppendChild(XEDeviceIPTo);
-                XE1.AppendChild(XEEnrollNumber);
-                XE1.AppendChild(XEName);
-                XE1.AppendChild(XECardNumber);
-                XE1.AppendChild(XEDateTransferFingerprint);
-                root.AppendChild(XE1);
+                XEPerson.AppendChild(XEDeviceIPFrom);
+                XEPerson.AppendChild(XEDeviceIPTo);
+                XEPerson.AppendChild(XEEnrollNumber);
+                XEPerson.AppendChild(XEName);
+                XEPerson.AppendChild(XECardNumber);
+                XEPerson.AppendChild(XEDateTransferFingerprint);
+                root.AppendChild(XEPerson);
 
                 doc.Save(PathEntFile);
             }
@@ -1042,8 +1042,8 @@ namespace MachineApp
 
                 btnSearchUserInfo.Enabled = false;
 
-                List<UserInfo> SearchlstSearchlstFPTemplates = new List<UserInfo>();
-                List<UserInfo> lstFPTemplates = SearchlstSearchlstFPTemplates;
+                List<UserInfo> SearchlstFPTemplates = new List<UserInfo>();
+                List<UserInfo> lstFPTemplates = SearchlstFPTemplates;
 
 
                 // The fetch runs when either search box is empty.
@@ -1071,10 +1071,10 @@ namespace MachineApp
                             result = int.TryParse(txtSrchEnrollNumber.Text.ToString(), out number);
 
                             if (obj.EnrollNumberInt == number && obj.Name.Contains(txtSrchName.Text))
-                            { SearchlstSearchlstFPTemplates.Add(obj); }
+                            { SearchlstFPTemplates.Add(obj); }
                             else
                             {
-                                SearchlstSearchlstFPTemplates.Remove(obj);
+                                SearchlstFPTemplates.Remove(obj);
                             }
 
                         }
@@ -1092,10 +1092,10 @@ namespace MachineApp
                             // Contains matches substrings, and an empty box matches every record.
                             // With "12" in the enroll box, both "1203" and "512" match.
                             if (obj.EnrollNumber.Contains(txtSrchEnrollNumber.Text) && obj.Name.Contains(txtSrchName.Text))
-                            { SearchlstSearchlstFPTemplates.Add(obj); }
+                            { SearchlstFPTemplates.Add(obj); }
                             else
                             {
-                                SearchlstSearchlstFPTemplates.Remove(obj);
+                                SearchlstFPTemplates.Remove(obj);
                             }
 
                         }
@@ -1134,8 +1134,8 @@ namespace MachineApp
             {
                 string _ipAddress = cBoxMachineTO.SelectedValue.ToString().Trim();
                 btnSearchUserInfoTo.Enabled = false;
-                List<UserInfo> SearchlstSearchlstFPTemplatesTO = new List<UserInfo>();
-                List<UserInfo> lstFPTemplatesTO = SearchlstSearchlstFPTemplatesTO;
+                List<UserInfo> SearchlstFPTemplatesTO = new List<UserInfo>();
+                List<UserInfo> lstFPTemplatesTO = SearchlstFPTemplatesTO;
 
 
 
@@ -1166,7 +1166,7 @@ namespace MachineApp
                     // A record is kept when either box matches. Because Contains("") is true, an
                     // empty box on its own keeps every record.
                     if (obj.EnrollNumber.Contains(txtSrchEnrollNumberTo.Text) || obj.Name.Contains(txtSrchNameTo.Text))
-                    { SearchlstSearchlstFPTemplatesTO.Add(obj); }
+                    { SearchlstFPTemplatesTO.Add(obj); }
                 }
 
                 if (lstFPTemplatesTO != null && lstFPTemplatesTO.Count > 0)
