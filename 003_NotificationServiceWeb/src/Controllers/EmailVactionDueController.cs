@@ -163,19 +163,19 @@ namespace NotificationServiceWeb.Controllers
             }
             catch (Exception ex)
             {
-                string pythonFileName = System.Configuration.ConfigurationManager.AppSettings["imagePhysicalPath"].ToString();
+                string physicalPath = System.Configuration.ConfigurationManager.AppSettings["imagePhysicalPath"].ToString();
                 
                 System.IO.StreamWriter sw;
                 string messagefileName = "Error" + DateTime.Now.ToString("yyyy-MM-dd") + ".txt";
-                if (!System.IO.File.Exists(pythonFileName + messagefileName))
+                if (!System.IO.File.Exists(physicalPath + messagefileName))
                 {
-                     sw = System.IO.File.CreateText(pythonFileName + messagefileName);
+                     sw = System.IO.File.CreateText(physicalPath + messagefileName);
                      sw.Write("\r\n" + ex + DateTime.Now.ToString() + "\r\n");
                     sw.Close();
                 }
                 else
                 {
-                    sw = new System.IO.StreamWriter(pythonFileName + messagefileName, true);
+                    sw = new System.IO.StreamWriter(physicalPath + messagefileName, true);
                     sw.Write("\r\n" + ex + DateTime.Now.ToString() + "\r\n");
                     sw.Close();
                 }
