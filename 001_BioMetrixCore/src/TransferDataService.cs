@@ -330,10 +330,10 @@ namespace BioMetrixCore
                 // time. The first 10 characters are therefore the date in the dd-MM-yyyy pattern
                 // set above, so the file name takes a form such as Error dd-MM-yyyy.txt with no
                 // separator.
-                string x = getPath + DateTime.Now.AddDays(-n).ToString(dtfi).Substring(0, 10) + ".txt";
+                string oldLogPath = getPath + DateTime.Now.AddDays(-n).ToString(dtfi).Substring(0, 10) + ".txt";
 
-                if (System.IO.File.Exists(System.AppDomain.CurrentDomain.BaseDirectory + x)) 
-                    System.IO.File.Delete(System.AppDomain.CurrentDomain.BaseDirectory + x);
+                if (System.IO.File.Exists(System.AppDomain.CurrentDomain.BaseDirectory + oldLogPath)) 
+                    System.IO.File.Delete(System.AppDomain.CurrentDomain.BaseDirectory + oldLogPath);
             }
             var myPath = getPath + DateTime.Now.ToString(dtfi).Substring(0, 10) + ".txt";
             if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory + myPath))
@@ -366,10 +366,10 @@ namespace BioMetrixCore
             var getPath = "\\Error\\Error";
             for (int n = 7; n < 17; n++)
             {
-                string x = getPath + DateTime.Now.AddDays(-n).ToString(dtfi).Substring(0, 10) + ".txt";
+                string oldLogPath = getPath + DateTime.Now.AddDays(-n).ToString(dtfi).Substring(0, 10) + ".txt";
 
-                if (System.IO.File.Exists(System.AppDomain.CurrentDomain.BaseDirectory + x))
-                    System.IO.File.Delete(System.AppDomain.CurrentDomain.BaseDirectory + x);
+                if (System.IO.File.Exists(System.AppDomain.CurrentDomain.BaseDirectory + oldLogPath))
+                    System.IO.File.Delete(System.AppDomain.CurrentDomain.BaseDirectory + oldLogPath);
             }
             var myPath = getPath + DateTime.Now.ToString(dtfi).Substring(0, 10) + ".txt";
 
@@ -407,10 +407,10 @@ namespace BioMetrixCore
                 var getPath = "\\Info\\Info";
                 for (int n = 7; n < 17; n++)
                 {
-                    string x = getPath + DateTime.Now.AddDays(-n).ToString(dtfi).Substring(0, 10) + ".txt";
+                    string oldLogPath = getPath + DateTime.Now.AddDays(-n).ToString(dtfi).Substring(0, 10) + ".txt";
 
-                    if (System.IO.File.Exists(System.AppDomain.CurrentDomain.BaseDirectory + x))
-                        System.IO.File.Delete(System.AppDomain.CurrentDomain.BaseDirectory + x);
+                    if (System.IO.File.Exists(System.AppDomain.CurrentDomain.BaseDirectory + oldLogPath))
+                        System.IO.File.Delete(System.AppDomain.CurrentDomain.BaseDirectory + oldLogPath);
                 }
                 var myPath = getPath + DateTime.Now.ToString(dtfi).Substring(0, 10) + ".txt";
 
@@ -476,10 +476,10 @@ namespace BioMetrixCore
             var getPath = "\\Info\\Info";
             for (int n = 7; n < 17; n++)
             {
-                string x = getPath + DateTime.Now.AddDays(-n).ToString(dtfi).Substring(0, 10) + ".txt";
+                string oldLogPath = getPath + DateTime.Now.AddDays(-n).ToString(dtfi).Substring(0, 10) + ".txt";
 
-                if (System.IO.File.Exists(System.AppDomain.CurrentDomain.BaseDirectory + x))
-                    System.IO.File.Delete(System.AppDomain.CurrentDomain.BaseDirectory + x);
+                if (System.IO.File.Exists(System.AppDomain.CurrentDomain.BaseDirectory + oldLogPath))
+                    System.IO.File.Delete(System.AppDomain.CurrentDomain.BaseDirectory + oldLogPath);
             }
             var myPath = getPath + DateTime.Now.ToString(dtfi).Substring(0, 10) + ".txt";
 
