@@ -990,8 +990,7 @@ namespace BioMetrixCore
             {
                 // Always the first day of the current month. The closing year and month properties
                 // are not used here.
-                var date = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1);
-                return date;
+                return new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1);
             }
         }
 
