@@ -46,9 +46,7 @@ namespace GoogleDriveUploader
                 default:
                     break;
             }
-            string clientCodeConnectionString = $"defaultEndpointsProtocol={DefaultEndpointsProtocol};accountName={accountName};accountKey={accountKey};endpointSuffix={EndpointSuffix}";
-
-            return clientCodeConnectionString;
+            return $"defaultEndpointsProtocol={DefaultEndpointsProtocol};accountName={accountName};accountKey={accountKey};endpointSuffix={EndpointSuffix}";
         }
 
         private async Task InitializeAsyncEmployeeImage(string NameCompany, dynamic DateTime)
@@ -64,9 +62,7 @@ namespace GoogleDriveUploader
         private async Task<ShareDirectoryClient> GetFolder(string NameCompany, dynamic DateTime)
         {
             await InitializeAsyncEmployeeImage(NameCompany, DateTime);
-            var shareDirectoryEmployeesImage = new ShareDirectoryClient(_azureServicePlanConnectionStringPlan, _clientCodeShareName, $"{NameCompany}/{DateTime}");
-
-            return shareDirectoryEmployeesImage;
+            return new ShareDirectoryClient(_azureServicePlanConnectionStringPlan, _clientCodeShareName, $"{NameCompany}/{DateTime}");
         }
         private async Task<ShareFileClient> GetFile(string fileName, string NameCompany, dynamic DateTime)
         {
@@ -87,8 +83,7 @@ namespace GoogleDriveUploader
         public ShareDirectoryClient GetFolderNotAsync()
         {
             // A null path gives a client for the share root.
-            ShareDirectoryClient shareDirectoryEmployeesImage = new ShareDirectoryClient(_azureServicePlanConnectionStringPlan, _clientCodeShareName, null);
-            return shareDirectoryEmployeesImage;
+            return new ShareDirectoryClient(_azureServicePlanConnectionStringPlan, _clientCodeShareName, null);
         }
         public void DirectoryClient(ShareDirectoryClient directory, TreeNodeCollection addInMe)
         {
@@ -154,8 +149,7 @@ namespace GoogleDriveUploader
         }
         private async Task<ShareDirectoryClient> GetFolder(string fileName)
         {
-            var shareDirectoryEmployeesImage = new ShareDirectoryClient(_azureServicePlanConnectionStringPlan, _clientCodeShareName, fileName ?? "");
-            return shareDirectoryEmployeesImage;
+            return new ShareDirectoryClient(_azureServicePlanConnectionStringPlan, _clientCodeShareName, fileName ?? "");
         }
         private async Task<ShareFileClient> GetFile(string fileName)
         {
