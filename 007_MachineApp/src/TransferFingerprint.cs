@@ -1068,7 +1068,7 @@ namespace MachineApp
                             int number;
 
                             // Use int.TryParse to convert the string  
-                            result = int.TryParse(txtSrchEnrollNumber.Text.ToString(), out number);
+                            result = int.TryParse(txtSrchEnrollNumber.Text, out number);
 
                             if (obj.EnrollNumberInt == number && obj.Name.Contains(txtSrchName.Text))
                             { SearchlstFPTemplates.Add(obj); }
