@@ -54,7 +54,7 @@ namespace Models.WorkFlow.ApiDto
         public void CreateFactoryForCancelRequest(int requestId, int userCode, DateTime requestDate, string requestDateHijri)
         {
             ParentRequest = requestId;
-            MainType = 1;
+            MainType = (byte)MainRequestType.CancelRequest;
             RequestDate = requestDate;
             RequestDateHijri = requestDateHijri;
             CreatedBy = userCode;

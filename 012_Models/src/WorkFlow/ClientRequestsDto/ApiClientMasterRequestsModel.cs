@@ -72,7 +72,7 @@ namespace Models.WorkFlow.ClientRequestsDto
         public void CreateFactoryForCancelRequest(int requestId, int userCode, System.DateTime requestDate, string requestDateHijri, string sectionCode)
         {
             ParentRequest = requestId;
-            MainType = 1;
+            MainType = (byte)MainRequestType.CancelRequest;
             RequestDate = requestDate;
             RequestDateHijri = requestDateHijri;
             CreatedBy = userCode;
