@@ -126,11 +126,11 @@ namespace Models.Base
         VacationRequestRejectNotification = 117,
         WaitingCompensationRequestForADayOfRest = 118,
         SendSalaryNotification = 119,
-        // Medical insurance cancel request mails (the first commit writes no number: block 41001-41099).
+        // Medical insurance cancel request mails (the first commit writes no number).
         MedicalInsuranceCancelRequest = 41013,
         MedicalInsuranceCancelRequestApprove = 41014,
         MedicalInsuranceCancelRequestReject = 41015,
-        // Time permission signature mails: the first commit casts these to byte, so they cannot take block 37001 (237-239).
+        // Time permission signature mails: the first commit casts these to byte (237-239).
         PermissionRequestApprove = 237,
         PermissionRequestReject = 238,
         PermissionRequestReplay = 239

@@ -456,12 +456,12 @@ namespace Models.Base
         SalaryAdvanceRequestMovingHr = 446,
         SalaryAdvanceRequestApproveRejectEmp = 447,
         SalaryAdvanceRequestCreateHr = 448,
-        // Added: the mails of the evaluation elements' final approval and of the employee's opinion on the evaluation.
+        // The mails of the evaluation elements' final approval and of the employee's opinion on the evaluation.
         ApprovalEvaluationElementsEmployee = 449,
         ApprovalEvaluationElementsEmployeeDone = 450,
-        // Added (block 40001): the mail of a change section/department request returned to its creator.
+        // The mail of a change section/department request returned to its creator.
         ReturnChangeSectionDepartRequestEmp = 40004,
-        // Added (block 42001): the notification kinds whose timing/duration choices the notification template type screen narrows.
+        // The notification kinds whose timing/duration choices the notification template type screen narrows.
         PunchIn = 42001,
         PunchOut = 42002,
         AttendanceAlert = 42003,
@@ -489,7 +489,7 @@ namespace Models.Base
         CandidateInterviewDecision = 42025,
         ShortageRequest = 42026,
         ResumptionReminder = 42027,
-        // Added: what the employees' transactions' mails pass as their kind (EmpTransactionController).
+        // What the employees' transactions' mails pass as their kind (EmpTransactionController).
         Notification = 42028
     }
 }

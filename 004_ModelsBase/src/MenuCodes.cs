@@ -2,7 +2,7 @@ namespace Models.Base
 {
     /// <summary>
     /// Menu (screen) and privilege codes of the screens that name them by these enums rather than by SystemMenus
-    /// or CommonPrivileges: each number is the code of the menu or privilege in the security tables (block 27001).
+    /// or CommonPrivileges: each number is the code of the menu or privilege in the security tables.
     /// </summary>
     public enum MenuCodes
     {
@@ -11,14 +11,14 @@ namespace Models.Base
         AddPromotionRequestSignature = 27003
     }
 
-    /// <summary>The common pages' menu codes (block 27101).</summary>
+    /// <summary>The common pages' menu codes.</summary>
     public enum CommonPages
     {
         OrganisationChart = 27101,
         OrganizationGroup = 27102
     }
 
-    /// <summary>The organization structure screen's menu code and its privileges (block 27201).</summary>
+    /// <summary>The organization structure screen's menu code and its privileges.</summary>
     public enum UserMenus
     {
         OrganizationStructure = 27201,

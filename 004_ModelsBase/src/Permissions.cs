@@ -1,6 +1,6 @@
 namespace Models.Base
 {
-    /// <summary>Privilege codes checked by number by the compensation final signature screen (block 36211).</summary>
+    /// <summary>Privilege codes checked by number by the compensation final signature screen.</summary>
     public enum Permissions
     {
         CompensationRequestFinalSignatureIndex = 36211,

@@ -33,7 +33,7 @@ namespace Models.Base
         PurchaseOrderSignatureSave = 22019,
         PurchaseOrderSignatureReOpen = 22020,
         ComparePurchaseQuotationView = 22022,
-        // Added (block 42001): signing a purchase quotation (its Save takes add, edit or this).
+        // Signing a purchase quotation (its Save takes add, edit or this).
         PurchaseQuotationSignature = 42028,
     }
 }

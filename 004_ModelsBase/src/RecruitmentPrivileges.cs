@@ -1,8 +1,7 @@
 namespace Models.Base
 {
     /// <summary>
-    /// Privilege codes: each number is the code of the privilege in the security tables. This module's
-    /// codes sit in the block from 8001.
+    /// Privilege codes: each number is the code of the privilege in the security tables.
     /// </summary>
     public enum RecruitmentPrivileges
     {

@@ -13,7 +13,7 @@ namespace Models.Base
         // Returned to the creator for changes (the change section/department signature mails it).
         Return = 3,
         // Seen by the signer, who sets the verdict on each target and passes it on (target request signature). The first commit
-        // writes no number; a byte cannot take this project's block (41001-), so the next free value.
+        // writes no number, so the next free value.
         Reset = 4
     }
 }

@@ -2,7 +2,7 @@ namespace Models.Base
 {
     public static partial class SecurityPrivilege
     {
-        // The inventory's store privileges and store transaction signatures (block 27501).
+        // The inventory's store privileges and store transaction signatures.
         public const int StoreUserPrivilege_Index = 27501;
         public const int StoreUserPrivilege_Save = 27502;
         public const int StoreTransactionSignature_Index = 27503;

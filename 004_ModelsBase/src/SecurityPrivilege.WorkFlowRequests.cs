@@ -1,6 +1,6 @@
 namespace Models.Base
 {
-    /// <summary>Privilege codes of the WorkFlow request screens P, S-Z (tabs and actions), in the block from 27601.</summary>
+    /// <summary>Privilege codes of the WorkFlow request screens P, S-Z (tabs and actions).</summary>
     public static partial class SecurityPrivilege
     {
         public const int ViewRequests_PrintBusinessCardRequest_TabCurrentRequests = 27601;

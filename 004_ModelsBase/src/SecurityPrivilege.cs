@@ -2,7 +2,7 @@ namespace Models.Base
 {
     /// <summary>
     /// Privilege codes of the employee's own screens (home page, profile tabs, user settings), checked as plain numbers
-    /// (CheckAuthorization(int), SSTPermissionAction). The codes sit in the block from 24001; the save privilege of a
+    /// (CheckAuthorization(int), SSTPermissionAction). The save privilege of a
     /// screen may be the screen's code + 1 (UserSettings).
     /// </summary>
     public static partial class SecurityPrivilege

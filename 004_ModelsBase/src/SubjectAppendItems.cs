@@ -8,10 +8,10 @@ namespace Models.Base
         // The same two as the resignation, disclaimer and penalty request screens name them.
         EmployeeArName = EmployeeNameAr, EmployeeEnName = EmployeeNameEn, FirstName = EmployeeNameAr, FirstNameEn = EmployeeNameEn,
         ArabicName = EmployeeNameAr, EnglishNAme = EmployeeNameEn, ArEmpName = EmployeeNameAr, EnEmpName = EmployeeNameEn,
-        // The time permission type's name (block 37001).
+        // The time permission type's name.
         PermissionTypeNameAr = 37007,
         PermissionTypeNameEn = 37008,
-        // The signatory's name (the group overtime request's mail, block 36001).
+        // The signatory's name (the group overtime request's mail).
         SignatoryNameAr = 36007,
         SignatoryNameEn = 36008,
         // The names the older time permission screen uses for the same items.
@@ -36,7 +36,7 @@ namespace Models.Base
         // The overtime final signature screen's names (it appends the Arabic name, then the English one).
         Name = EmployeeNameAr,
         EmployeeCode = EmployeeNameEn,
-        // The vacation type's name (the combined vacation request's mails, block 11001).
+        // The vacation type's name (the combined vacation request's mails).
         VacationTypeNameAr = 11007,
         VacationTypeNameEn = 11008
     }

@@ -2,7 +2,7 @@ namespace Models.Base
 {
     /// <summary>
     /// Privilege codes the penalty request screens check (each number is the privilege's code in the security tables).
-    /// Nothing else names these codes: they sit in their own block from 38001.
+    /// Nothing else names these codes.
     /// </summary>
     public enum SystemPermissions
     {

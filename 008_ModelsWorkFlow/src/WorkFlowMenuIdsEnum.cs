@@ -1,6 +1,6 @@
 namespace Models.WorkFlow
 {
-    /// <summary>Menu codes of the workflow module's screens that the basic-data area opens (block 27301).</summary>
+    /// <summary>Menu codes of the workflow module's screens that the basic-data area opens.</summary>
     public enum WorkFlowMenuIdsEnum
     {
         AddOrgStructureMenuId = 27301,
