@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace Models.AdminComm
 {
-    /// <summary>Privilege codes the administrative communications dashboard checks (codes in the security tables; block 47001).</summary>
+    /// <summary>Privilege codes the administrative communications dashboard checks (codes in the security tables).</summary>
     public enum Authorization
     {
         VAC_Dashboard = 47001,

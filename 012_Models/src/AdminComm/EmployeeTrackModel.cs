@@ -17,8 +17,7 @@ namespace Models.AdminComm.Tracks
 namespace Models.AdminComm
 {
     /// <summary>
-    /// The user types of a transaction's parties that a track does not offer as a step. No list of the codes is in the tree:
-    /// numbered in block 42001.
+    /// The user types of a transaction's parties that a track does not offer as a step. No list of the codes is in the tree.
     /// </summary>
     public enum UserType
     {

@@ -1,8 +1,7 @@
 namespace Models.ConsolidatedDashboard
 {
     /// <summary>
-    /// Privilege codes of the consolidated dashboard's statistics screens (codes in the security tables; they continue the
-    /// ConsolidatedDashboardPrivileges block of 7001).
+    /// Privilege codes of the consolidated dashboard's statistics screens (codes in the security tables).
     /// </summary>
     public enum ScreenSecurity
     {

@@ -46,7 +46,7 @@ namespace Models.Recruitment
         CandidateRefuse = 4
     }
 
-    /// <summary>The kind of a job-offer parameter's value (RecruitJobOfferParameter.ParameterType); numbered in this project's block.</summary>
+    /// <summary>The kind of a job-offer parameter's value (RecruitJobOfferParameter.ParameterType).</summary>
     public enum JobOfferParametersField
     {
         Money = 39021,

@@ -2,7 +2,7 @@ namespace Models.Security
 {
     /// <summary>
     /// Privilege codes of the tabs of the employee's own file (MyEmployee): each tab's data is served only to a user
-    /// holding its code (SSTPermissionAction). The codes sit in the block from 25001.
+    /// holding its code (SSTPermissionAction).
     /// </summary>
     public enum SecurityPermissions
     {

@@ -128,7 +128,7 @@ namespace Models.WorkFlow
         AllHours = 3
     }
 
-    /// <summary>The fingerprint signature screen's mail templates (codes of EmailTemplate; block 36201).</summary>
+    /// <summary>The fingerprint signature screen's mail templates (codes of EmailTemplate).</summary>
     public enum EmailTemplatesCodes
     {
         FingerPrintRequestSignatures = 36201,

@@ -2,8 +2,7 @@ namespace Models.WorkFlow
 {
     /// <summary>
     /// Push notice templates (codes of the mobile notification templates) of the disclaimer and combined vacation signature
-    /// screens, as int codes (the combined vacation screen assigns them to int fields uncast). The first commit writes no number:
-    /// block 50071 of MobileNotificationTemplateCodes.
+    /// screens, as int codes (the combined vacation screen assigns them to int fields uncast). The first commit writes no number.
     /// </summary>
     public static class MobileNotificationTemplate
     {
@@ -37,7 +36,7 @@ namespace Models.WorkFlow
         Rejected = 2
     }
 
-    /// <summary>The disclaimer signature mails (EmailTemplateTypeCode): the first commit writes no number, block 50091.</summary>
+    /// <summary>The disclaimer signature mails (EmailTemplateTypeCode): the first commit writes no number.</summary>
     public enum EmailTemplateAction
     {
         DisclaimerRequestResignationOperations = 50091,

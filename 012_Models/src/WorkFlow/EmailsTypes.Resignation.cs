@@ -1,6 +1,6 @@
 namespace Models.WorkFlow
 {
-    /// <summary>The e-mail template types of the new-hire signature mails; the first commit numbers none (this project's block 39041+).</summary>
+    /// <summary>The e-mail template types of the new-hire signature mails; the first commit numbers none.</summary>
     public enum EmailsTypes
     {
         NewHireHiringToSignatory = 39041,

@@ -49,7 +49,7 @@ namespace Models.WorkFlow
 
     /// <summary>
     /// WF_LoanTypeDetials.RepeatLoan: NeverRepeat, the same loan type once only; otherwise again only RepeatNumber months/years
-    /// after the last one. Stored in a short column, so not in this helper's 50001 block: 1-3.
+    /// after the last one. Stored in a short column: 1-3.
     /// </summary>
     public enum RepeatLoanModel : short
     {
@@ -74,7 +74,7 @@ namespace Models.WorkFlow
         Cancel = 1
     }
 
-    /// <summary>Push notice templates (codes of the mobile notification templates) the request screens send. Block 50001; other screens append.</summary>
+    /// <summary>Push notice templates (codes of the mobile notification templates) the request screens send; other screens append.</summary>
     public enum MobileNotificationTemplateCodes
     {
         WillBeSentForSignature = 50001,

@@ -32,7 +32,7 @@ namespace Models.WorkFlow
     /// <summary>
     /// A request's DepartmentApproval as the older signature screens name it: Manual is a request still in its track (0, as
     /// DepartmentApproval.Draft), Approved the track's approval (1, as RequestSignatureReply.Approved). Related: nothing in the
-    /// tree writes its number; a byte cannot take this helper's block (38001-), so the next value free after RequestSignatureReply's.
+    /// tree writes its number, so the next value free after RequestSignatureReply's.
     /// </summary>
     public enum TrackApproval : byte
     {
@@ -51,7 +51,7 @@ namespace Models.WorkFlow
         Done = 2
     }
 
-    /// <summary>Push notice templates the loan signature screen sends (codes of the mobile notification templates), block 38001.</summary>
+    /// <summary>Push notice templates the loan signature screen sends (codes of the mobile notification templates).</summary>
     public enum NotificationTemplate
     {
         LoanRequestApproval = 38001,

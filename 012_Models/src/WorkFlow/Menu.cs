@@ -1,6 +1,6 @@
 namespace Models.WorkFlow
 {
-    /// <summary>Menu and privilege codes of workflow screens that the screens name as Menu.&lt;Module&gt;.&lt;Screen&gt; (block 40001).</summary>
+    /// <summary>Menu and privilege codes of workflow screens that the screens name as Menu.&lt;Module&gt;.&lt;Screen&gt;.</summary>
     public static class Menu
     {
         /// <summary>The main menus (the module a screen belongs to).</summary>

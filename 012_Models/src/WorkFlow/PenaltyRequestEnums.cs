@@ -20,7 +20,7 @@ namespace Models.WorkFlow
         YourTurn = 2
     }
 
-    /// <summary>The penalty signature mails (EmailTemplateTypeCode): the first commit writes no number, block 50111.</summary>
+    /// <summary>The penalty signature mails (EmailTemplateTypeCode): the first commit writes no number.</summary>
     public enum EmailTemplateEnum
     {
         NewPenaltyRequest = 50111,
@@ -28,7 +28,7 @@ namespace Models.WorkFlow
         RejectedPenaltyRequest = 50113
     }
 
-    /// <summary>Push notices of the penalty signature screen (mobile notification templates): block 50121.</summary>
+    /// <summary>Push notices of the penalty signature screen (mobile notification templates).</summary>
     public enum NotificationTemplateEnum
     {
         SignatoryNotificationApproved = 50121,

@@ -15,7 +15,7 @@ namespace Models.WorkFlow
         PostponeMode = 2
     }
 
-    /// <summary>Push notice templates of the older request screens (block 50101); other screens append.</summary>
+    /// <summary>Push notice templates of the older request screens; other screens append.</summary>
     public enum NotificationTemplateCodes
     {
         FirstSignature = 50101,

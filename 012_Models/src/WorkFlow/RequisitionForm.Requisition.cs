@@ -1,6 +1,6 @@
 namespace Models.WorkFlow
 {
-    /// <summary>The requisition form screens' privileges (CheckAuthorization codes, block 52001).</summary>
+    /// <summary>The requisition form screens' privileges (CheckAuthorization codes).</summary>
     public enum NavigationMenuItems
     {
         Wf_RequisitionFormRequestSignatureIndex = 52001,
@@ -10,7 +10,7 @@ namespace Models.WorkFlow
         Wf_RequisitionFormRequestList = 52005
     }
 
-    /// <summary>The employee code argument of GetEmployeeByUserType when the employee is found by his user (block 52006).</summary>
+    /// <summary>The employee code argument of GetEmployeeByUserType when the employee is found by his user.</summary>
     public enum EmployeeCodes
     {
         Employee = 52006

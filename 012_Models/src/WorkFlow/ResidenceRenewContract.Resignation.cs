@@ -74,7 +74,7 @@ namespace Models.WorkFlow
         public List<ApiMasterRequestsFileModel> RequestsFiles { get; set; } = new List<ApiMasterRequestsFileModel>();
     }
 
-    /// <summary>Privileges of the workflow screens that the first commit names here and numbers nowhere (this project's block 39001+).</summary>
+    /// <summary>Privileges of the workflow screens that the first commit names here and numbers nowhere.</summary>
     public enum SecurityPrivilegeDefineE
     {
         ChangeResidenceRequestPaymentNo = 39001

@@ -15,7 +15,7 @@ namespace Models.WorkFlow
         Created = 0
     }
 
-    /// <summary>Push notices of the resignation signature screen (mobile notification templates): block 50101.</summary>
+    /// <summary>Push notices of the resignation signature screen (mobile notification templates).</summary>
     public enum FirebaseNotificationTemplate
     {
         ResignationRequestApproved = 50101,

@@ -1,7 +1,7 @@
 namespace Models.WorkFlow
 {
     /// <summary>Privilege codes of the maintenance, medical inquiry/insurance, new section, task force and transfer-from-department
-    /// screens; the first commit writes no number for them, so they sit in this project's block 41001-41099.</summary>
+    /// screens; the first commit writes no number for them.</summary>
     public static partial class ScreenCode
     {
         public const int MaintenanceRequestSignature = 41001;
@@ -15,7 +15,7 @@ namespace Models.WorkFlow
         public const int DelTransferRequestFromDepartment = 41009;
     }
 
-    /// <summary>Privilege codes of the reimbursement request screen (block 41001-41099).</summary>
+    /// <summary>Privilege codes of the reimbursement request screen.</summary>
     public static class ReimbursementRequestAuthorization
     {
         public const int List = 41010;

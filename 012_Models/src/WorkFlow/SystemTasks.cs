@@ -1,6 +1,6 @@
 namespace Models.WorkFlow
 {
-    /// <summary>Privileges of workflow tasks that are not a request screen (block 40001).</summary>
+    /// <summary>Privileges of workflow tasks that are not a request screen.</summary>
     public enum SystemTasks
     {
         ChangeRequestsSignatures = 40005,

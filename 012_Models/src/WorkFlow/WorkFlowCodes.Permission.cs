@@ -1,13 +1,13 @@
 namespace Models.WorkFlow
 {
-    /// <summary>Privilege codes of the vacation screens that name them by this enum (block 37001).</summary>
+    /// <summary>Privilege codes of the vacation screens that name them by this enum.</summary>
     public enum ArabicRequestTypeEnum
     {
         /// <summary>The vacation resumption (back to work) bridge page of the vacation signatures.</summary>
         VacationResumptionRequest = 37001
     }
 
-    /// <summary>Privilege codes of the back to work request signature screen (block 37001).</summary>
+    /// <summary>Privilege codes of the back to work request signature screen.</summary>
     public static class BackToWorkRequestSignaturePages
     {
         public const int SignatureRequest = 37002;
@@ -16,7 +16,7 @@ namespace Models.WorkFlow
 
 namespace Models.WorkFlow
 {
-    /// <summary>Privilege codes of the time permission signature screen (block 37001).</summary>
+    /// <summary>Privilege codes of the time permission signature screen.</summary>
     public enum PermissionAuthorization
     {
         SignaturePermissionRequest = 37003,
@@ -26,7 +26,7 @@ namespace Models.WorkFlow
         MissionPlace = 37006
     }
 
-    /// <summary>The mobile notification templates of a request signature (MobileNotificationTemplate codes, block 37001).</summary>
+    /// <summary>The mobile notification templates of a request signature (MobileNotificationTemplate codes).</summary>
     public enum RequestSignatureEmailTemplate
     {
         RequestSignatureApproved = 37010,

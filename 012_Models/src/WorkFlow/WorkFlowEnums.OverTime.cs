@@ -1,7 +1,7 @@
 namespace Models.WorkFlow
 {
     /// <summary>How a time sheet request is priced (ApiMasterRequestsModel.TimeSheetCalculatedByCode).
-    /// Numbers of this project's own block: the first commit writes none.</summary>
+    /// The first commit writes no number.</summary>
     public enum TimeSheetCalculated
     {
         Amount = 36001,
@@ -33,7 +33,7 @@ namespace Models.WorkFlow
 namespace Models.WorkFlow
 {
     /// <summary>How overtime is calculated (config WFMethodOFCalculateOvertime). CalculateMethod59 counts each request's
-    /// latest final (after attendance) signature. Numbers of this project's own block: the first commit writes none.</summary>
+    /// latest final (after attendance) signature. The first commit writes no number.</summary>
     public enum OverTimeCalculateMethod
     {
         Calc1 = 36005,

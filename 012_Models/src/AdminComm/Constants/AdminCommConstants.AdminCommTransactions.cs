@@ -1,6 +1,6 @@
 namespace Models.AdminComm.Constants
 {
-    /// <summary>Privilege codes of administrative communications screens checked by name (block 47001).</summary>
+    /// <summary>Privilege codes of administrative communications screens checked by name.</summary>
     public enum ScreenCodeKind
     {
         TransactionEnquiryReply = 47012

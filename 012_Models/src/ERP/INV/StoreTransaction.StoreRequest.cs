@@ -42,7 +42,7 @@ namespace Models.ERP.INV
         public bool HaveExpireDate { get; set; }
     }
 
-    /// <summary>Store transaction types the workflow issues (block 49xxx: the code writes no number).</summary>
+    /// <summary>Store transaction types the workflow issues (the code writes no number).</summary>
     public enum TransactionsTypes
     {
         StoreRequestOutput = 49001
