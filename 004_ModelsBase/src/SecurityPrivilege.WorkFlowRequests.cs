@@ -1,6 +1,6 @@
 namespace Models.Base
 {
-    /// <summary>Privilege codes of the WorkFlow request screens P, S-Z (tabs and actions).</summary>
+    /// <summary>Privilege codes of the WorkFlow request screens business cards, scholarships, vehicles, salary advances and purchases (tabs and actions).</summary>
     public static partial class SecurityPrivilege
     {
         public const int ViewRequests_PrintBusinessCardRequest_TabCurrentRequests = 27601;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace Models.WorkFlow
 {
-    /// <summary>The members the workflow screens M-Z read and set.</summary>
+    /// <summary>The members the workflow screens read and set.</summary>
     public partial class ResignationReasonModel
     {
         public bool? HaveDifferentTrack { get; set; }

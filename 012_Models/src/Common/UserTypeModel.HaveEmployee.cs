@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace Models.Common
 {
-    /// <summary>The members the workflow screens M-Z read and set.</summary>
+    /// <summary>The members the workflow screens read and set.</summary>
     public partial class UserTypeModel
     {
         public bool HaveEmployee { get; set; }

@@ -4,7 +4,7 @@ using Models.WorkFlow.ApiDto;
 
 namespace Models.WorkFlow
 {
-    /// <summary>The members the workflow screens M-Z read and set.</summary>
+    /// <summary>The members the workflow screens read and set.</summary>
     public partial class FactorTypeAndBandSalaryModel
     {
         public List<BandSalaryModel> BandSalary { get; set; }

@@ -2,7 +2,7 @@ using System;
 
 namespace Models.WorkFlow
 {
-    // The fields the WorkFlow lookup screens (A-L) set and read on the workflow API's models.
+    // The fields the WorkFlow lookup screens set and read on the workflow API's models.
     public partial class WFCostCenterModel
     {
         public int? CreatedBy { get; set; }

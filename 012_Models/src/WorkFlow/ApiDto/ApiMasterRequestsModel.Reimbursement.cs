@@ -1,6 +1,6 @@
 namespace Models.WorkFlow.ApiDto
 {
-    /// <summary>The request parts of the workflow screens M, N, O, R.</summary>
+    /// <summary>The request parts of the workflow request screens.</summary>
     public partial class ApiMasterRequestsModel
     {
         public ReimbursementRequestModel ReimbursementRequest { get; set; }

@@ -5,7 +5,7 @@ using Models.Personal;
 
 namespace Models.WorkFlow.ApiDto
 {
-    // The master request fields the WorkFlow request screens (A-L) read and set.
+    // The master request fields the WorkFlow request screens read and set.
     public partial class ApiMasterRequestsModel
     {
         public EmployeeModel EmployeeInfo { get; set; }
@@ -53,7 +53,7 @@ namespace Models.WorkFlow.ApiDto
 
 namespace Models.WorkFlow.ApiDto
 {
-    // The request-type parts of a master request that the WorkFlow screens (A-L) use.
+    // The request-type parts of a master request that the WorkFlow screens use.
     public partial class ApiMasterRequestsModel
     {
         public FinancialPaymentRequestModel FinancialPaymentRequestNavigations { get; set; }

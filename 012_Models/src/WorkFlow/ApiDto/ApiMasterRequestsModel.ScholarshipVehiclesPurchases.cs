@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace Models.WorkFlow.ApiDto
 {
-    /// <summary>The request parts of the workflow screens P, S-Z.</summary>
+    /// <summary>The scholarship, social care, vehicle, time sheet and purchases parts of a request.</summary>
     public partial class ApiMasterRequestsModel
     {
         public ScholarshipRequestModel ScholarshipRequest { get; set; }

@@ -1,6 +1,6 @@
 namespace Models.WorkFlow.ApiDto
 {
-    /// <summary>The request parts of the workflow screens M-Z.</summary>
+    /// <summary>The task force and new job parts of a request.</summary>
     public partial class ApiMasterRequestsModel
     {
         public TaskForceRequestModel TaskForceRequestNavigations { get; set; }

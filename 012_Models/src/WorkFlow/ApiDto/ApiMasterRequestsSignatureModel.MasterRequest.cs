@@ -1,6 +1,6 @@
 namespace Models.WorkFlow.ApiDto
 {
-    /// <summary>The signature members the workflow screens M-Z read.</summary>
+    /// <summary>The signature members the workflow screens read.</summary>
     public partial class ApiMasterRequestsSignatureModel
     {
         /// <summary>The signer may only recommend (not approve or refuse).</summary>
