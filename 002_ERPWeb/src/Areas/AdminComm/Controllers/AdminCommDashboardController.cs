@@ -103,7 +103,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
                 }
 
                 List<int> userlocations = new List<int>();
-                userlocations.AddRange(CurrentUser.UserLocations.Select(t => t.LocationCode).Select(dummy => (int)dummy));
+                userlocations.AddRange(CurrentUser.UserLocations.Select(t => t.LocationCode));
                 LocationRepository locRepo = new LocationRepository(ConnectionString,CurrentLanguage);
                 List<LocationModel> userLocationsList = locRepo.GetLocationsAccess(userlocations);
                 ViewBag.UserLocations = userLocationsList;
@@ -171,7 +171,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
                 if (srchUserLocations== null)
                 {
                     srchUserLocations = new List<int>();
-                    srchUserLocations.AddRange(CurrentUser.UserLocations.Select(t=>t.LocationCode).Select(dummy => (int)dummy));
+                    srchUserLocations.AddRange(CurrentUser.UserLocations.Select(t=>t.LocationCode));
                 }
                 ACDashboardRepository repo = new ACDashboardRepository(ConnectionString,CurrentLanguage);
                 List<TransactionStatistic> result = repo.GetTransactionAuthoritiesStatistics(SrcAuthorityCode, fromDate, toDate, srchUserLocations);
@@ -198,7 +198,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
                 if (srchUserLocations == null)
                 {
                     srchUserLocations = new List<int>();
-                    srchUserLocations.AddRange(CurrentUser.UserLocations.Select(t => t.LocationCode).Select(dummy => (int)dummy));
+                    srchUserLocations.AddRange(CurrentUser.UserLocations.Select(t => t.LocationCode));
                 }
                 
                 ACDashboardRepository repo = new ACDashboardRepository(ConnectionString, CurrentLanguage);
@@ -227,7 +227,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
                 if (srchUserLocations == null)
                 {
                     srchUserLocations = new List<int>();
-                    srchUserLocations.AddRange(CurrentUser.UserLocations.Select(t => t.LocationCode).Select(dummy => (int)dummy));
+                    srchUserLocations.AddRange(CurrentUser.UserLocations.Select(t => t.LocationCode));
                 }
 
                 ACDashboardRepository repo = new ACDashboardRepository(ConnectionString, CurrentLanguage);
@@ -248,7 +248,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
                 if (srchUserLocations == null)
                 {
                     srchUserLocations = new List<int>();
-                    srchUserLocations.AddRange(CurrentUser.UserLocations.Select(t => t.LocationCode).Select(dummy => (int)dummy));
+                    srchUserLocations.AddRange(CurrentUser.UserLocations.Select(t => t.LocationCode));
                 }
                 ACDashboardRepository repo = new ACDashboardRepository(ConnectionString,CurrentLanguage);
                 List<ChartModel> result = repo.GetTransactionAuthStatisticsPerMonth(srchPYear,srchUserLocations);

@@ -336,7 +336,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
         public JsonResult GetAuthoritiesUserLocations()
         {
             var srchLocations = new List<int>();
-            srchLocations.AddRange(CurrentUser.UserLocations.Select(t => t.LocationCode).Select(dummy => (int)dummy));
+            srchLocations.AddRange(CurrentUser.UserLocations.Select(t => t.LocationCode));
 
             var userAuthoritiesRepository = new AuthorityRepository(ConnectionString, CurrentLanguage);
             var result = userAuthoritiesRepository.GetAuthoritiesUserLocations(srchLocations);

@@ -34,7 +34,7 @@ namespace ERPWeb.Areas.BasicData.Controllers
             var locationIds = new List<int>();
             // The user's location codes are widened to int because the repository takes a
             // List<int>.
-            locationIds.AddRange(CurrentUser.UserLocations.Select(t => t.LocationCode).Select(dummy => (int)dummy));
+            locationIds.AddRange(CurrentUser.UserLocations.Select(t => t.LocationCode));
             // Kendo's request is converted to the repository paging model, and the paged result is
             // converted back below.
             var locationGrid = locationRes.GetLocationsAccessWithLogo(quickSearch, ConvertDataSourceRequestToPagingRequest(request), locationIds);
@@ -160,7 +160,7 @@ namespace ERPWeb.Areas.BasicData.Controllers
         public JsonResult GetLocationsAccess()
         {
             var locationIds = new List<int>();
-            locationIds.AddRange(CurrentUser.UserLocations.Select(t => t.LocationCode).Select(dummy => (int)dummy));
+            locationIds.AddRange(CurrentUser.UserLocations.Select(t => t.LocationCode));
             LocationRepository locationRepository = new LocationRepository(ConnectionString, CurrentLanguage);
             var location = locationRepository.GetLocationsAccess(locationIds, DropDownTextKinds.Codes);
             return Json(location, JsonRequestBehavior.AllowGet);
