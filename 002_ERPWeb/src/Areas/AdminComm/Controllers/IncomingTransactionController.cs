@@ -218,8 +218,8 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             {
                 if (string.IsNullOrEmpty(model.Comment))
                     return Json(new { Result = false, Message = TransactionRes.CommentRequired });
-                model.TransactionSerial = (int?)null;
-                model.TransactionYear = (byte?)null;
+                model.TransactionSerial = null;
+                model.TransactionYear = null;
                 model.AuthoritySerial = null;
             }
 

@@ -80,7 +80,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
 
 
             ACDashboardRepository dashboardsRepo = new ACDashboardRepository(CommonHelper.BranchAppConnection, language);
-            List<TransactionModel> lstpending = dashboardsRepo.GetTransactionModelsPending(securityUnitOrLoginId, securityDocumentSerial, securityDocumentCode, AppSettings.ACMode, (int)Convert.ToInt16(securityRoleCode), transactionTypeCode, acMode);
+            List<TransactionModel> lstpending = dashboardsRepo.GetTransactionModelsPending(securityUnitOrLoginId, securityDocumentSerial, securityDocumentCode, AppSettings.ACMode, Convert.ToInt16(securityRoleCode), transactionTypeCode, acMode);
 
             reportDoc.DataSource = lstpending;
 

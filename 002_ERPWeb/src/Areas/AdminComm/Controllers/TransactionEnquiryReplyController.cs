@@ -346,7 +346,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
                     _NotificationRepository.UpdateNotificationActionTaken(entityCode, CurrentUser.UserAuthorityCode, (int)NotificationTypeKinds.TransactionEnquiry);
                     if (notifiedUsersCodeList.Count > 0)
                     {
-                        templateModel = GetEmailTemplate((int)transactionEnquiryModel.TransactionCode, EmailTemplateCodes.TransactionEnquiry);
+                        templateModel = GetEmailTemplate(transactionEnquiryModel.TransactionCode, EmailTemplateCodes.TransactionEnquiry);
                       
                         NotificationModel notificationModel = new NotificationModel
                         {
