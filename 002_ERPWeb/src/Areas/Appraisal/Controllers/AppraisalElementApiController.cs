@@ -147,7 +147,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
                 var response = await _apiAppraisalService.GetAppraisalElement(id.GetValueOrDefault());
                 // A failed lookup falls back to an empty model, so the form opens blank rather
                 // than failing.
-                model = response.IsSucceded ? response.Response as AppraisalElementModel : new AppraisalElementModel();
+                model = response.IsSucceded ? response.Response : new AppraisalElementModel();
 
             }
 

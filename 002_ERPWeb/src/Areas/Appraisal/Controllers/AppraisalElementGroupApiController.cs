@@ -73,7 +73,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
 
                 var response = await _apiAppraisalService.GetAppraisalElementGroup(id.GetValueOrDefault());
                 // A failed lookup falls back to an empty model, so the form opens blank.
-                model = response.IsSucceded ? response.Response as AppraisalElementGroupModel : new AppraisalElementGroupModel();                
+                model = response.IsSucceded ? response.Response : new AppraisalElementGroupModel();                
             }
 
             if (Request.IsAjaxRequest())

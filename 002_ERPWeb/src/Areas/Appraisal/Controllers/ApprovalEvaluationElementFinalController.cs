@@ -146,7 +146,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
 
             EvaluationTypeEmployeeElementModel model;
             model = _evaluationTypeEmployeeElementAppService.GetById(id.GetValueOrDefault());
-            model.ModifiedBy = (int?)CurrentUser.UserCode;
+            model.ModifiedBy = CurrentUser.UserCode;
             model.ModificationDate = date;
             model.IsFinalSentToEmployee = true;
             if (Request.IsAjaxRequest())
@@ -183,7 +183,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
                     DateTime date = GetClientDateTime(DateTime.UtcNow);
                     model.FinalSentToEmployeeDate = date;
                     model.ApprovedByTypeCode = 2;
-                    model.ApprovedByUserCode = (int?)CurrentUser.UserCode;
+                    model.ApprovedByUserCode = CurrentUser.UserCode;
                 }
                 var res = _evaluationTypeEmployeeElementAppService.SaveElementFinalDetail(model);
                 bool result = res > 0;

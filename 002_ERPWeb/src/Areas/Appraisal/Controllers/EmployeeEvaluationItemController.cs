@@ -638,7 +638,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
 
                 if (notAllowedEvaluateSameEmployeesPreviouslyEvaluated)
                 {
-                    var isAlreadyEvaluated = _employeeEvaluationAppService.CheckIsEvaluatedBeforByCurrentEmployee(evaluationTypeCode, (int)(CurrentUser.EmployeeCode ?? 0),
+                    var isAlreadyEvaluated = _employeeEvaluationAppService.CheckIsEvaluatedBeforByCurrentEmployee(evaluationTypeCode, CurrentUser.EmployeeCode ?? 0,
                                                                       appraisalCategoryCodes, evaluationPeriodCode, employeeId);
                     if (isAlreadyEvaluated)
                     {
@@ -651,7 +651,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
                 if (notAllowedEvaluateSameEmployeeWhoEvaluatedYou)
                 {
 
-                    var isEvaluatedCurrentEmployee = _employeeEvaluationItemAppService.CheckEmployeeEvaluatedCurrentEmployee(evaluationTypeCode, (int)(CurrentUser.EmployeeCode ?? 0),
+                    var isEvaluatedCurrentEmployee = _employeeEvaluationItemAppService.CheckEmployeeEvaluatedCurrentEmployee(evaluationTypeCode, CurrentUser.EmployeeCode ?? 0,
                                                               appraisalCategoryCodes, evaluationPeriodCode, employeeId);
                     if (isEvaluatedCurrentEmployee)
                     {

@@ -87,7 +87,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
                        .Select(p => p.WeightCompetency).FirstOrDefault(),
                     CalculationMethodCode = appraisalCategoryModel.CalculationMethodCode,
                     IsCalculated = appraisalCategoryModel.IsCalculated,
-                    CategoryTypeCode = (int)appraisalCategoryModel.AppraisalCategoryTypes.Select(p => p.CategoryTypeCode).FirstOrDefault(),
+                    CategoryTypeCode = appraisalCategoryModel.AppraisalCategoryTypes.Select(p => p.CategoryTypeCode).FirstOrDefault(),
                     AttendancePointSetupCode = categories.Where(p => p.AppraisalCategoryCode == appraisalCategoryModel.AppraisalCategoryCode)
                        .Select(p => p.AttendancePointSetupCode).FirstOrDefault(),
                     IgnoreHierarchyEvaluation = categories.Where(p => p.AppraisalCategoryCode == appraisalCategoryModel.AppraisalCategoryCode)
