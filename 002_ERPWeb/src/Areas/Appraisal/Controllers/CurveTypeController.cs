@@ -103,7 +103,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
                 model.CreationDate = clientDateTime;
             }
 
-            return Request.IsAjaxRequest() ? (ActionResult)PartialView(model) : View(model);
+            return Request.IsAjaxRequest() ? PartialView(model) : View(model);
         }
 
         [HttpPost]

@@ -59,7 +59,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
 
             // Ajax requests get only the partial form for a popup window; other requests get the
             // full page.
-            return Request.IsAjaxRequest() ? PartialView(model) : (ActionResult)View(model);
+            return Request.IsAjaxRequest() ? PartialView(model) : View(model);
         }
 
         [HttpPost]

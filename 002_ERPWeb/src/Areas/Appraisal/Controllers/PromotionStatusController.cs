@@ -64,7 +64,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
 				model.CreationDate = currentDateTime;
 			}
 
-            return Request.IsAjaxRequest() ? PartialView(model) : (ActionResult) View(model);
+            return Request.IsAjaxRequest() ? PartialView(model) : View(model);
         }
 
         [HttpPost]

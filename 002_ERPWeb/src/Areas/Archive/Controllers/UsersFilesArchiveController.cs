@@ -158,7 +158,7 @@ namespace ERPWeb.Areas.Archive.Controllers
                 model.CreationDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime);
             }
 
-            return (Request.IsAjaxRequest()) ? PartialView(model) : (ActionResult)View(model);
+            return (Request.IsAjaxRequest()) ? PartialView(model) : View(model);
         }
 
         [HttpPost]
@@ -495,7 +495,7 @@ namespace ERPWeb.Areas.Archive.Controllers
             model.CreationDate = clientDateTime;
             model.CreationDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime);
 
-            return Request.IsAjaxRequest() ? PartialView(model) : (ActionResult)View(model);
+            return Request.IsAjaxRequest() ? PartialView(model) : View(model);
         }
 
         public ActionResult SaveFile(int? id, int folderCode, bool isDirectory, int srcType)
@@ -523,7 +523,7 @@ namespace ERPWeb.Areas.Archive.Controllers
                 model.CreationDateHijri = DateUtilities.ConvertDateToHijri(clientDateTime);
             }
 
-            return (Request.IsAjaxRequest()) ? PartialView(model) : (ActionResult)View(model);
+            return (Request.IsAjaxRequest()) ? PartialView(model) : View(model);
         }
 
         [HttpPost]

@@ -24,7 +24,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
             var workSettings = configPrms?.Where(p => p.IsVisible).ToList();
 
             // Ajax calls get a partial so the settings can load inside an existing page.
-            return Request.IsAjaxRequest() ? PartialView(workSettings) : (ActionResult)View(workSettings);
+            return Request.IsAjaxRequest() ? PartialView(workSettings) : View(workSettings);
         }
 
         [HttpPost]
