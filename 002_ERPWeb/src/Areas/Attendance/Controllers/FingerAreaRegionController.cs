@@ -88,8 +88,8 @@ namespace ERPWeb.Areas.Attendance.Controllers
                     }
                     else//Insert
                     {
-                        FingerArea.CreatedBy = (int)CurrentUser.UserCode;
-                        FingerArea.CreationDate = (DateTime)todayDate;
+                        FingerArea.CreatedBy = CurrentUser.UserCode;
+                        FingerArea.CreationDate = todayDate;
                         FingerArea.FingerAreaRegionCode = fingerAreaRegionRepository.Add(FingerArea);
                     }
 

@@ -80,8 +80,8 @@ namespace ERPWeb.Areas.Attendance.Controllers
                     }
                     else//Insert
                     {
-                        fingerAreaProject.CreatedBy = (int)CurrentUser.UserCode;
-                        fingerAreaProject.CreationDate = (DateTime)todayDate;
+                        fingerAreaProject.CreatedBy = CurrentUser.UserCode;
+                        fingerAreaProject.CreationDate = todayDate;
                         fingerAreaProject.FingerAreaUnitCode = repository.Add(fingerAreaProject);
                     }
 

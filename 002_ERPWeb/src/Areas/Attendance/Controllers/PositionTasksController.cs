@@ -125,7 +125,7 @@ namespace ERPWeb.Areas.Attendance.Controllers
         {
             try
             {
-                var response = await _apiWorkFlowService.RemovePositionTasks((object)id);
+                var response = await _apiWorkFlowService.RemovePositionTasks(id);
                 return response.IsSucceded ? Json(new { success = true, responseText = Models.Base.Resources.ValidationMessageRes.DeleteSuccess }) : ResponseFailedMessage<Models.Base.Resources.ValidationMessageRes>(response.Message, response.StatusCode);
 
                
