@@ -78,7 +78,7 @@ namespace ERPWeb.Areas.ConsolidatedDashboard.Controllers
                 var emp = employeesObj.GetEmployeeName(model.EmployeeCode);
 
                 var emailRepo = new EmailTemplateRepository(ConnectionString, CurrentLanguage);
-                var email = emailRepo.GetEmailTemplate(model.ExpiryNotificationCode, emp.LevelCode ?? (byte)0);
+                var email = emailRepo.GetEmailTemplate(model.ExpiryNotificationCode, emp.LevelCode ?? 0);
                 var messageFields = new ExpiryNotificationFields
                 {
                     EmployeeCode = emp.EmployeeCode.ToString(),
