@@ -67,8 +67,8 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             string param = query.Split('&')[0].Split('=')[1];
             string securityUnitCode = param.Split('+')[0];
             int year = Convert.ToInt32(param.Split('+')[1]);
-            int month = Convert.ToInt32(param.Split('+')[2]);
-            int day= Convert.ToInt32(param.Split('+')[3]); 
+            int fromMonth = Convert.ToInt32(param.Split('+')[2]);
+            int toMonth= Convert.ToInt32(param.Split('+')[3]); 
             string authoritieCode = param.Split('+')[4];
             int reportType = Convert.ToInt32(param.Split('+')[5]);
 
@@ -91,9 +91,9 @@ namespace ERPWeb.Areas.AdminComm.Controllers
                 AuthCodeLst.Add(Convert.ToInt32(AuthCodeList[i]));
             }
 
-            DateTime fromDate = new DateTime(year, month, 1);
-            int numOfDays = DateTime.DaysInMonth(year, day);
-            DateTime toDate = new DateTime(year, day, numOfDays);
+            DateTime fromDate = new DateTime(year, fromMonth, 1);
+            int numOfDays = DateTime.DaysInMonth(year, toMonth);
+            DateTime toDate = new DateTime(year, toMonth, numOfDays);
 
             TransactionAuthoritiesReportRepository _repo1 = new TransactionAuthoritiesReportRepository(CommonHelper.BranchAppConnection, language);
 
