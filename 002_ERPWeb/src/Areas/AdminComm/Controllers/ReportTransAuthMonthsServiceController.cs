@@ -102,20 +102,20 @@ namespace ERPWeb.Areas.AdminComm.Controllers
 
             if(reportType == 1)
             {
-                TransactionAuthoritiesReportRepository _repo1 = new TransactionAuthoritiesReportRepository(CommonHelper.BranchAppConnection, languages);
+                TransactionAuthoritiesReportRepository reportRepository = new TransactionAuthoritiesReportRepository(CommonHelper.BranchAppConnection, languages);
                 
-                var lstpending = _repo1.GetTransactionAuthStatisticsPerMonth(lst, year, AuthCodeLst, 26);
+                var lstpending = reportRepository.GetTransactionAuthStatisticsPerMonth(lst, year, AuthCodeLst, 26);
                 
                 reportDoc.DataSource = lstpending;
             }
 
             if (reportType == 2)
             {
-                TransactionAuthoritiesReportRepository _repo1 = new TransactionAuthoritiesReportRepository(CommonHelper.BranchAppConnection, languages);
+                TransactionAuthoritiesReportRepository reportRepository = new TransactionAuthoritiesReportRepository(CommonHelper.BranchAppConnection, languages);
 
-                var lstpending = _repo1.GetTransactionAuthStatisticsPerMonth(lst, year, AuthCodeLst, 26);
+                var lstpending = reportRepository.GetTransactionAuthStatisticsPerMonth(lst, year, AuthCodeLst, 26);
 
-                var chartResult = _repo1.GetTransactionAuthStatisticMonthChart(lstpending);
+                var chartResult = reportRepository.GetTransactionAuthStatisticMonthChart(lstpending);
 
                 Telerik.Reporting.Graph graph1 = new Telerik.Reporting.Graph();
                 graph1.Name = "graph1";

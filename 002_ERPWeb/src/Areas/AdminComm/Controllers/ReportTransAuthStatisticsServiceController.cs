@@ -95,11 +95,11 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             int numOfDays = DateTime.DaysInMonth(year, toMonth);
             DateTime toDate = new DateTime(year, toMonth, numOfDays);
 
-            TransactionAuthoritiesReportRepository _repo1 = new TransactionAuthoritiesReportRepository(CommonHelper.BranchAppConnection, language);
+            TransactionAuthoritiesReportRepository reportRepository = new TransactionAuthoritiesReportRepository(CommonHelper.BranchAppConnection, language);
 
-            var lstpending1 = _repo1.GetTransactionsStaticsReport(lst, fromDate, toDate, AuthCodeLst, 26);
+            var statistics = reportRepository.GetTransactionsStaticsReport(lst, fromDate, toDate, AuthCodeLst, 26);
 
-            reportDoc.DataSource = lstpending1;
+            reportDoc.DataSource = statistics;
 
             if (reportType == 2)
             {
@@ -108,7 +108,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
                 graph1.Size = new Telerik.Reporting.Drawing.SizeU(Telerik.Reporting.Drawing.Unit.Cm((double)22.0M), Telerik.Reporting.Drawing.Unit.Cm((double)8.0M));
                 graph1.Location = new Telerik.Reporting.Drawing.PointU(Telerik.Reporting.Drawing.Unit.Cm((double)0M), Telerik.Reporting.Drawing.Unit.Cm((double)0.0M));
 
-                graph1.DataSource = lstpending1;
+                graph1.DataSource = statistics;
 
                 GraphGroup categoryGroup1 = new GraphGroup();
                 categoryGroup1.Name = "categoryGroup1";
