@@ -104,7 +104,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             {
                 TransactionAuthoritiesReportRepository reportRepository = new TransactionAuthoritiesReportRepository(CommonHelper.BranchAppConnection, languages);
                 
-                var lstpending = reportRepository.GetTransactionAuthStatisticsPerMonth(lst, year, AuthCodeLst, 26);
+                var lstpending = reportRepository.GetTransactionAuthStatisticsPerMonth(lst, year, AuthCodeLst, (int)Models.Base.SystemTables.Authorities);
                 
                 reportDoc.DataSource = lstpending;
             }
@@ -113,7 +113,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             {
                 TransactionAuthoritiesReportRepository reportRepository = new TransactionAuthoritiesReportRepository(CommonHelper.BranchAppConnection, languages);
 
-                var lstpending = reportRepository.GetTransactionAuthStatisticsPerMonth(lst, year, AuthCodeLst, 26);
+                var lstpending = reportRepository.GetTransactionAuthStatisticsPerMonth(lst, year, AuthCodeLst, (int)Models.Base.SystemTables.Authorities);
 
                 var chartResult = reportRepository.GetTransactionAuthStatisticMonthChart(lstpending);
 

@@ -97,7 +97,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
 
             TransactionAuthoritiesReportRepository reportRepository = new TransactionAuthoritiesReportRepository(CommonHelper.BranchAppConnection, language);
 
-            var statistics = reportRepository.GetTransactionsStaticsReport(lst, fromDate, toDate, AuthCodeLst, 26);
+            var statistics = reportRepository.GetTransactionsStaticsReport(lst, fromDate, toDate, AuthCodeLst, (int)Models.Base.SystemTables.Authorities);
 
             reportDoc.DataSource = statistics;
 
