@@ -49,7 +49,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
 			}
 			
 			TransactionAuthoritiesReportRepository _repo = new TransactionAuthoritiesReportRepository(ConnectionString, CurrentLanguage);
-			List <TransactionAuthoritiesMonthsReportModel> transData = _repo.GetTransactionAuthStatisticsPerMonth(intLocations, Convert.ToInt32(pYear), authorityCodes, 26);
+			List <TransactionAuthoritiesMonthsReportModel> transData = _repo.GetTransactionAuthStatisticsPerMonth(intLocations, Convert.ToInt32(pYear), authorityCodes, (int)SystemTables.Authorities);
 			byte[] excelSheetBytes = ExportExcel(transData);
 			string FileName = ReportInExelHederRes.TransactionAuthoritiesStatisticsByMonth + ".xlsx";
 			return Json(new { FileName = FileName, FileContent = excelSheetBytes }, JsonRequestBehavior.AllowGet);

@@ -63,7 +63,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
 
             TransactionAuthoritiesReportRepository dbTransAuthRepository = new TransactionAuthoritiesReportRepository(ConnectionString, CurrentLanguage);
 
-            List<TransactionAuthoritiesMonthsReportModel> viewModel = dbTransAuthRepository.GetTransactionAuthStatisticsQuarterlyAndSemiAnnually(locCodes, Convert.ToInt32(pYear), transAuthIDs, sugMavoToProcess, 26);
+            List<TransactionAuthoritiesMonthsReportModel> viewModel = dbTransAuthRepository.GetTransactionAuthStatisticsQuarterlyAndSemiAnnually(locCodes, Convert.ToInt32(pYear), transAuthIDs, sugMavoToProcess, (int)SystemTables.Authorities);
 
             byte[] bytes = ExportExcel(viewModel);
 

@@ -107,7 +107,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             // its month count.
             AuthIds.Sort();
             BLL.AdminComm.TransactionAuthoritiesReportRepository transactionAuthoritiesReportRepository = new BLL.AdminComm.TransactionAuthoritiesReportRepository(CommonHelper.BranchAppConnection, ieLanguageIdentifier);
-            List<TransactionAuthoritiesMonthsReportModel> reportmodel = transactionAuthoritiesReportRepository.GetTransactionAuthStatisticsQuarterlyAndSemiAnnually(BranchIds, cc, DepIds, AuthIds, 26);
+            List<TransactionAuthoritiesMonthsReportModel> reportmodel = transactionAuthoritiesReportRepository.GetTransactionAuthStatisticsQuarterlyAndSemiAnnually(BranchIds, cc, DepIds, AuthIds, (int)SystemTables.Authorities);
 
             #region for report
             if (e == 1)
