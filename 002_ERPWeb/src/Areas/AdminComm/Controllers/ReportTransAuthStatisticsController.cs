@@ -60,16 +60,16 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             }
 
 
-            DateTime newDate1 = new DateTime(Convert.ToInt32(pYear), Convert.ToInt32(fromMonth), 1);
+            DateTime fromDate = new DateTime(Convert.ToInt32(pYear), Convert.ToInt32(fromMonth), 1);
 
             var daysMonthOfmonth = DateTime.DaysInMonth(Convert.ToInt32(pYear), Convert.ToInt32(toMonth));
 
-            var newDate2 = new DateTime(Convert.ToInt32(pYear), Convert.ToInt32(toMonth), daysMonthOfmonth);
+            var toDate = new DateTime(Convert.ToInt32(pYear), Convert.ToInt32(toMonth), daysMonthOfmonth);
 
 
             var transactionAuthoritiesReportRepository = new TransactionAuthoritiesReportRepository(ConnectionString, CurrentLanguage);
 
-            List<TransactionAuthoritiesReportModel> dataToDisplay = transactionAuthoritiesReportRepository.GetTransactionsStaticsReport(locationList,newDate1, newDate2, codesList, (int)SystemTables.Authorities);
+            List<TransactionAuthoritiesReportModel> dataToDisplay = transactionAuthoritiesReportRepository.GetTransactionsStaticsReport(locationList,fromDate, toDate, codesList, (int)SystemTables.Authorities);
 
             var result = ExportExcel(dataToDisplay);
 
