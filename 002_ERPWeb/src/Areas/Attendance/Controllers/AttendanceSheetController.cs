@@ -429,12 +429,12 @@ namespace ERPWeb.Areas.Attendance.Controllers
 
                 for (int i = 0; i < monthDaysCount; i++)
                 {
-                    int i2 = i + 1;
+                    int columnIndex = i + 1;
 
-                    string formula = string.Format("FLOOR.MATH({0}*(COUNTIF({1}{2}:{3}{4},\"P\")", 100, alphabet[i2], 2, alphabet[i2], result.Count + 1);
+                    string formula = string.Format("FLOOR.MATH({0}*(COUNTIF({1}{2}:{3}{4},\"P\")", 100, alphabet[columnIndex], 2, alphabet[columnIndex], result.Count + 1);
                     foreach (var shiftCodeItem in shiftTypes)
                     {
-                        formula = formula + string.Format("+COUNTIF({0}{1}:{2}{3},\"{4}\")", alphabet[i2], 2, alphabet[i2], result.Count + 1, shiftCodeItem.ShiftCode);
+                        formula = formula + string.Format("+COUNTIF({0}{1}:{2}{3},\"{4}\")", alphabet[columnIndex], 2, alphabet[columnIndex], result.Count + 1, shiftCodeItem.ShiftCode);
                     }
                     
                     formula = formula + string.Format(")/{0})", countofEmployee);
@@ -469,12 +469,12 @@ namespace ERPWeb.Areas.Attendance.Controllers
 
                 for (int i = 0; i < monthDaysCount; i++)
                 {
-                    int i2 = i + 6;
+                    int columnIndex = i + 6;
 
-                    string formula = string.Format("FLOOR.MATH({0}*(COUNTIF({1}{2}:{3}{4},\"P\")", 100, alphabet[i2], 2, alphabet[i2], result.Count + 1);
+                    string formula = string.Format("FLOOR.MATH({0}*(COUNTIF({1}{2}:{3}{4},\"P\")", 100, alphabet[columnIndex], 2, alphabet[columnIndex], result.Count + 1);
                     foreach (var shiftCodeItem in shiftTypes)
                     {
-                        formula = formula + string.Format("+ COUNTIF({0}{1}:{2}{3},\"{4}\")", alphabet[i2], 2, alphabet[i2], result.Count + 1, shiftCodeItem.ShiftCode);
+                        formula = formula + string.Format("+ COUNTIF({0}{1}:{2}{3},\"{4}\")", alphabet[columnIndex], 2, alphabet[columnIndex], result.Count + 1, shiftCodeItem.ShiftCode);
                     }
                     
                     formula = formula + string.Format(")/{0})", countofEmployee);
@@ -518,15 +518,15 @@ namespace ERPWeb.Areas.Attendance.Controllers
 
                 for (int i = 0; i < monthDaysCount; i++)
                 {
-                    int i2 = i + 1;
+                    int columnIndex = i + 1;
 
-                    string formula = string.Format("COUNTIF({0}{1}:{2}{3},\"P\")", alphabet[i2], 2, alphabet[i2], result.Count + 1);
+                    string formula = string.Format("COUNTIF({0}{1}:{2}{3},\"P\")", alphabet[columnIndex], 2, alphabet[columnIndex], result.Count + 1);
                     foreach (var shiftCodeItem in shiftTypes)
                     {
-                        formula = formula + string.Format("+COUNTIF({0}{1}:{2}{3},\"{4}\")", alphabet[i2], 2, alphabet[i2], result.Count + 1, shiftCodeItem.ShiftCode);
+                        formula = formula + string.Format("+COUNTIF({0}{1}:{2}{3},\"{4}\")", alphabet[columnIndex], 2, alphabet[columnIndex], result.Count + 1, shiftCodeItem.ShiftCode);
                     }
                     
-                    formula = formula + string.Format("+COUNTIF({0}{1}:{2}{3},\"\")", alphabet[i2], 2, alphabet[i2], startRow);
+                    formula = formula + string.Format("+COUNTIF({0}{1}:{2}{3},\"\")", alphabet[columnIndex], 2, alphabet[columnIndex], startRow);
 
                     row.Cells.Add(FillRowFormulaCell(formula, fontSize, backgroundColor, color));
                 }
@@ -559,15 +559,15 @@ namespace ERPWeb.Areas.Attendance.Controllers
 
                 for (int i = 0; i < monthDaysCount; i++)
                 {
-                    int i2 = i + 6;
+                    int columnIndex = i + 6;
 
-                    string formula = string.Format("COUNTIF({0}{1}:{2}{3},\"P\")", alphabet[i2], 2, alphabet[i2], result.Count + 1);
+                    string formula = string.Format("COUNTIF({0}{1}:{2}{3},\"P\")", alphabet[columnIndex], 2, alphabet[columnIndex], result.Count + 1);
                     foreach (var shiftCodeItem in shiftTypes)
                     {
-                        formula = formula + string.Format("+COUNTIF({0}{1}:{2}{3},\"{4}\")", alphabet[i2], 2, alphabet[i2], result.Count + 1, shiftCodeItem.ShiftCode);
+                        formula = formula + string.Format("+COUNTIF({0}{1}:{2}{3},\"{4}\")", alphabet[columnIndex], 2, alphabet[columnIndex], result.Count + 1, shiftCodeItem.ShiftCode);
                     }
 
-                    formula = formula + string.Format("+COUNTIF({0}{1}:{2}{3},\"\")", alphabet[i2], 2, alphabet[i2], startRow);
+                    formula = formula + string.Format("+COUNTIF({0}{1}:{2}{3},\"\")", alphabet[columnIndex], 2, alphabet[columnIndex], startRow);
 
                     row.Cells.Add(FillRowFormulaCell(formula, fontSize, backgroundColor, color));
                 }
