@@ -629,7 +629,6 @@ namespace ERPWeb.Areas.Attendance.Controllers
 
                 for (int i = monthDaysCount - 1; i >= 0; i--)
                 {
-                    int i2 = i + 1;
                     row.Cells.Add(FillRowFormulaCell(countOfEmployee, fontSize, backgroundColor, color));
                 }
 
@@ -661,7 +660,6 @@ namespace ERPWeb.Areas.Attendance.Controllers
 
                 for (int i = 0; i < monthDaysCount; i++)
                 {
-                    int i2 = i + 2;
                     row.Cells.Add(FillRowFormulaCell(countOfEmployee, fontSize, backgroundColor, color));
                 }
             }
