@@ -276,12 +276,12 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             ViewBag.Groups = _SecurityGroupRepository.GetAll();
             SecurityUserTemplateRepository _SecurityUserTemplateRepository = new SecurityUserTemplateRepository(ConnectionString, CurrentLanguage);
 
-            List<SecurityUserTemplateModel> temp = _SecurityUserTemplateRepository.GetSecurityUserListByTemplateCode(transactionTemplateCode, emailTemplateTypeCode);
+            List<SecurityUserTemplateModel> userTemplates = _SecurityUserTemplateRepository.GetSecurityUserListByTemplateCode(transactionTemplateCode, emailTemplateTypeCode);
 
             ViewBag.UserGroups = "";
-            if (temp.Count > 0)
+            if (userTemplates.Count > 0)
             {
-                List<int> users = temp.Select(p => p.SecurityUserCode).ToList();
+                List<int> users = userTemplates.Select(p => p.SecurityUserCode).ToList();
                 ViewBag.UserGroups = _SecurityGroupRepository.GetGroupsBySecurityUserList(users);
             }
             TransactionTemplateRepository _TransactionTemplateRepository = new TransactionTemplateRepository(ConnectionString, CurrentLanguage);
