@@ -627,11 +627,11 @@ namespace ERPWeb.Areas.Attendance.Controllers
                 }
 
 
-                var result2 = excelDataList.Where(x => x.AreaCode == null).ToList();
-                if (result2.Count > 0)
+                var rowsWithoutAreaCode = excelDataList.Where(x => x.AreaCode == null).ToList();
+                if (rowsWithoutAreaCode.Count > 0)
                 {
 
-                    foreach (var item in result2)
+                    foreach (var item in rowsWithoutAreaCode)
                     {
                         var fingerAreaModels = new FingerAreaModel()
                         {
