@@ -347,8 +347,8 @@ namespace ERPWeb.Areas.Appraisal.Controllers
                             return Json(new { success = false, message = AppraisalElementRes.ElementWeightShouldBeLessThanHundredPercentageForCategory });
                     }
                 }
-                bool success2 = false;
-                string message2 = "";
+                bool saveSucceeded = false;
+                string saveMessage = "";
                 foreach (EmployeeEvaluationItemModel model in lstEvaluationItem)
                 {
                     bool isUpdate = model.EmployeeEvaluationItemCode > 0;
@@ -381,16 +381,16 @@ namespace ERPWeb.Areas.Appraisal.Controllers
                     int affectedRecords = _employeeEvaluationItemAppService.Save(model);
                     if (affectedRecords > 0 || (affectedRecords == 0 && isUpdate))
                     {
-                        success2 = true;
-                        message2 = ValidationMessageRes.SaveSuccess;
+                        saveSucceeded = true;
+                        saveMessage = ValidationMessageRes.SaveSuccess;
                     }
                     else
                     {
-                        success2 = false;
-                        message2 = ValidationMessageRes.SaveFailed;
+                        saveSucceeded = false;
+                        saveMessage = ValidationMessageRes.SaveFailed;
                     }
 
-                    if (success2 && AppSettings.AuditingDataEnabled)
+                    if (saveSucceeded && AppSettings.AuditingDataEnabled)
                     {
                         var newEmployeeEvaluationItem = _employeeEvaluationItemAppService.GetById(model.EmployeeEvaluationItemCode ?? 0);
                         LogDataSave(oldEmployeeEvaluationItem, newEmployeeEvaluationItem);
@@ -398,7 +398,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
                     }
                 }
 
-                if (success2)
+                if (saveSucceeded)
                 {
                     var employeeEvaluationCategory = lstEvaluationItem.Select(p => p.EmployeeEvaluationCategoryCode).Distinct().ToList();
 
@@ -500,7 +500,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
 
 
 
-                return Json(new { success = success2, message = message2 });
+                return Json(new { success = saveSucceeded, message = saveMessage });
 
 
 
