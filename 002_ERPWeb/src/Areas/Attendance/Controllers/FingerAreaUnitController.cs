@@ -29,9 +29,9 @@ namespace ERPWeb.Areas.Attendance.Controllers
             FingerAreaProjectRepository FingerAreaProjectRepository = new FingerAreaProjectRepository(this.ConnectionString, this.CurrentLanguage);
             FingerAreaUnitModel fingerAreaProjectModel = new FingerAreaUnitModel();
 
-            FingerAreaProjectsModel fingerAreaProjectModel1 = FingerAreaProjectRepository.GetById(fingerAreaProjectCode);
+            FingerAreaProjectsModel fingerAreaProject = FingerAreaProjectRepository.GetById(fingerAreaProjectCode);
             fingerAreaProjectModel.FingerAreaProjectCode = fingerAreaProjectCode;
-            fingerAreaProjectModel.FingerAreaProjectName = CurrentLanguage == Languages.English ? fingerAreaProjectModel1.Name : fingerAreaProjectModel1.Arabic_Name;
+            fingerAreaProjectModel.FingerAreaProjectName = CurrentLanguage == Languages.English ? fingerAreaProject.Name : fingerAreaProject.Arabic_Name;
 
             if (Request.IsAjaxRequest())
                 return PartialView(fingerAreaProjectModel);
@@ -50,8 +50,8 @@ namespace ERPWeb.Areas.Attendance.Controllers
             if (fingerAreaProject.FingerAreaUnitCode != null && AppSettings.AuditingDataEnabled)
             {
                 //for logging
-                FingerAreaUnitRepository repository1 = new FingerAreaUnitRepository(this.ConnectionString, this.CurrentLanguage);
-                oldEntity = repository1.GetById((int)fingerAreaProject.FingerAreaUnitCode);
+                FingerAreaUnitRepository unitRepository = new FingerAreaUnitRepository(this.ConnectionString, this.CurrentLanguage);
+                oldEntity = unitRepository.GetById((int)fingerAreaProject.FingerAreaUnitCode);
             }
             try
             {
