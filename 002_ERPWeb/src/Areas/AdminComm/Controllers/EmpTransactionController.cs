@@ -1312,8 +1312,8 @@ namespace ERPWeb.Areas.AdminComm.Controllers
                 if (isSuccess)
                 {
                     // Get Mailing List for Users who set in Track to Notify
-                    SecurityUserRepository repository2 = new SecurityUserRepository(ConnectionString, CurrentLanguage);
-                    List<SecurityUserModel> usersToNotify = repository2.GetUsersByIds(new List<int>() { nextUserCode });
+                    SecurityUserRepository usersRepository = new SecurityUserRepository(ConnectionString, CurrentLanguage);
+                    List<SecurityUserModel> usersToNotify = usersRepository.GetUsersByIds(new List<int>() { nextUserCode });
                     List<System.Net.Mail.MailAddress> toMailingList = GetToMailingList(usersToNotify, emailTemplate.EmailTemplateTypeCode);
                     if (toMailingList != null && toMailingList.Any())
                     {
