@@ -736,8 +736,8 @@ namespace ERPWeb.Areas.Attendance.Controllers
                 {
                     if (dsplayHolidays)
                     {
-                        DateTime currentDateTime2 = Convert.ToDateTime(currentDateTime);
-                        bool isHoliday = holidays.Any(p => p.Date == currentDateTime2);
+                        DateTime cellDate = Convert.ToDateTime(currentDateTime);
+                        bool isHoliday = holidays.Any(p => p.Date == cellDate);
                         if (isHoliday)
                         {
                             VacationTypeModel holidayVacationType = vacationTypes.Where(p => p.VacationCode == (int)global::Models.WorkFlow.VacationType.Holiday).FirstOrDefault();
@@ -749,11 +749,11 @@ namespace ERPWeb.Areas.Attendance.Controllers
                     {
                         if (displayDayOff && string.IsNullOrEmpty(dayValue) && item.TimeScheduleTypeCode > 0)
                         {
-                            DateTime currentDateTime2 = Convert.ToDateTime(currentDateTime);
+                            DateTime cellDate = Convert.ToDateTime(currentDateTime);
 
                             var daysOfTimeSchedule = dayOffList.Where(p => p.TimeScheduleTypeCode == item.TimeScheduleTypeCode).FirstOrDefault();
 
-                            DayOfWeek day = currentDateTime2.DayOfWeek;
+                            DayOfWeek day = cellDate.DayOfWeek;
 
                             int dayNUmber = GetDayNo(day.ToString());
 
@@ -833,12 +833,12 @@ namespace ERPWeb.Areas.Attendance.Controllers
 
             int yearMainVal = (currentDay != 1 && currentMonth == 1) ? currentYear - 1 : currentYear;
 
-            DateTime month1 = new DateTime(yearMainVal, monthMainVal, currentDay);
+            DateTime periodStart = new DateTime(yearMainVal, monthMainVal, currentDay);
 
-            DateTime month2 = currentDay == 1 ? new DateTime(currentYear, currentMonth, currentDay).AddMonths(1) : new DateTime(currentYear, currentMonth, currentDay - 1);
+            DateTime periodEnd = currentDay == 1 ? new DateTime(currentYear, currentMonth, currentDay).AddMonths(1) : new DateTime(currentYear, currentMonth, currentDay - 1);
 
             // Disable when outside the allowed modification period
-            if (valueCurrentDateTime >= month1 && month2 >= valueCurrentDateTime && enable && userModifyAttendance != null)
+            if (valueCurrentDateTime >= periodStart && periodEnd >= valueCurrentDateTime && enable && userModifyAttendance != null)
             {
                  if (userModifyAttendance.PeriodAllowedModifiedBeforeTodayDate > 0)
                  {
