@@ -115,15 +115,15 @@ namespace ERPWeb.Areas.Appraisal.Controllers
                                     string newpath = ((Telerik.Reporting.UriReportSource)((SubReport)reportXmlSerializer.Items[i].Items[j]).ReportSource).Uri;
                                     string removepath = reportPath.Split('/')[reportPath.Split('/').Length - 1].ToString();
                                     ((Telerik.Reporting.UriReportSource)((SubReport)reportXmlSerializer.Items[i].Items[j]).ReportSource).Uri = reportPath.Replace(removepath, newpath);
-                                    var reportPath2 = Path.Combine(CommonHelper.ApplicationPath, ((Telerik.Reporting.UriReportSource)((SubReport)reportXmlSerializer.Items[i].Items[j]).ReportSource).Uri);
-                                    Report reportXmlSerializer2;
-                                    using (var fs = new System.IO.FileStream(reportPath2, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+                                    var subReportPath = Path.Combine(CommonHelper.ApplicationPath, ((Telerik.Reporting.UriReportSource)((SubReport)reportXmlSerializer.Items[i].Items[j]).ReportSource).Uri);
+                                    Report subReportDocument;
+                                    using (var fs = new System.IO.FileStream(subReportPath, System.IO.FileMode.Open, System.IO.FileAccess.Read))
                                     {
                                         ReportXmlSerializer xmlSerializer = new ReportXmlSerializer();
-                                        reportXmlSerializer2 = (Report)xmlSerializer.Deserialize(fs);
+                                        subReportDocument = (Report)xmlSerializer.Deserialize(fs);
                                     }
-                                    reportXmlSerializer2.DataSource = finalList;
-                                    ((SubReport)reportXmlSerializer.Items[i].Items[j]).ReportSource = reportXmlSerializer2;
+                                    subReportDocument.DataSource = finalList;
+                                    ((SubReport)reportXmlSerializer.Items[i].Items[j]).ReportSource = subReportDocument;
                                 }
                             }
                         }
