@@ -629,7 +629,7 @@ namespace ERPWeb.Controllers
             return age;
         }
 
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.Contract })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { SecurityPrivilege.Contract })]
         public ActionResult Contract()
         {
             bool showEmployeesSubContracts = Convert.ToBoolean(CommonHelper.GetConfigParameter("ShowEmployeesSubContracts").ConfigValue);
@@ -647,7 +647,7 @@ namespace ERPWeb.Controllers
             }
         }
 
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.EmployeeHealthCard })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { SecurityPrivilege.EmployeeHealthCard })]
         public ActionResult GetEmployeeHealthCard()
         {
             EmployeeRepository repository = new EmployeeRepository(ConnectionString, CurrentLanguage);
@@ -657,7 +657,7 @@ namespace ERPWeb.Controllers
             return PartialView("_EmployeeHealthCard", healthCard);
         }
 
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.EmployeeComprehensiveInsurance })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { SecurityPrivilege.EmployeeComprehensiveInsurance })]
         public ActionResult GetComprehensiveHealthInsuranceData()
         {
             EmployeeRepository repository = new EmployeeRepository(ConnectionString, CurrentLanguage);
@@ -668,7 +668,7 @@ namespace ERPWeb.Controllers
         }
 
 
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.Contract })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { SecurityPrivilege.Contract })]
         public ActionResult EmployeesSubContractsView_Read([DataSourceRequest] DataSourceRequest request)
         {
             EmployeeRepository repository = new EmployeeRepository(ConnectionString, CurrentLanguage);
@@ -676,7 +676,7 @@ namespace ERPWeb.Controllers
             return Json(employeesSubContracts.ToDataSourceResult(request), JsonRequestBehavior.DenyGet);
         }
 
-        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)SecurityPrivilege.EmployeePromotions })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { SecurityPrivilege.EmployeePromotions })]
         public ActionResult Promotion()
         {
             ViewBag.EmployeeCode = CurrentEmployeeCode;
@@ -693,7 +693,7 @@ namespace ERPWeb.Controllers
             return Json(employeesPromotionsData.ToDataSourceResult(request), JsonRequestBehavior.DenyGet);
         }
 
-        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)SecurityPrivilege.EmployeeQualification })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { SecurityPrivilege.EmployeeQualification })]
         public ActionResult Qualification()
         {
             ViewBag.EmployeeCode = CurrentEmployeeCode;
@@ -708,7 +708,7 @@ namespace ERPWeb.Controllers
             return Json(employeesQualificationsData.ToDataSourceResult(request), JsonRequestBehavior.DenyGet);
         }
 
-        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)SecurityPrivilege.EmployeePermissions })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { SecurityPrivilege.EmployeePermissions })]
         public ActionResult Permission()
         {
             string dateHijri = DateUtilities.ConvertDateToHijri(DateTime.UtcNow, 0); ;
@@ -725,7 +725,7 @@ namespace ERPWeb.Controllers
             return Json(employeesPermissionsView.ToDataSourceResult(request), JsonRequestBehavior.DenyGet);
         }
 
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.SalaryInfo })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { SecurityPrivilege.SalaryInfo })]
         public ActionResult SalaryDetails()
         {
             EmployeeRepository repository = new EmployeeRepository(ConnectionString, CurrentLanguage);
@@ -735,7 +735,7 @@ namespace ERPWeb.Controllers
             return PartialView("_SalaryDetails");
         }
 
-        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)SecurityPrivilege.SalarySheet })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { SecurityPrivilege.SalarySheet })]
         public ActionResult MonthlySalary()
         {
             BLL.WorkFlow.CommonRepository commonRepository = new BLL.WorkFlow.CommonRepository(ConnectionString, CurrentLanguage);
@@ -749,7 +749,7 @@ namespace ERPWeb.Controllers
             return PartialView("_MonthlySalary");
         }
 
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.EmployeeSocialInsurance })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { SecurityPrivilege.EmployeeSocialInsurance })]
         public ActionResult SocialInsurance()
         {
             EmployeeRepository repository = new EmployeeRepository(ConnectionString, CurrentLanguage);
@@ -759,7 +759,7 @@ namespace ERPWeb.Controllers
 
         }
 
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.EmployeeHealthInsurance })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { SecurityPrivilege.EmployeeHealthInsurance })]
         public ActionResult GetMedicalInsurance()
         {
             EmployeeRepository repository = new EmployeeRepository(ConnectionString, CurrentLanguage);
@@ -768,7 +768,7 @@ namespace ERPWeb.Controllers
         }
 
         [HttpGet]
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.BalanceCheck })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { SecurityPrivilege.BalanceCheck })]
         public ActionResult GetBalanceCheck(int? year)
         {
             EmployeeRepository repository = new EmployeeRepository(ConnectionString, CurrentLanguage);
@@ -788,7 +788,7 @@ namespace ERPWeb.Controllers
         }
 
         [HttpGet]
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.EmployeeTasks })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { SecurityPrivilege.EmployeeTasks })]
         public ActionResult EmployeeTask()
         {
             if (!CheckAuthorization(SecurityPrivilege.EmployeeTasks))
@@ -799,7 +799,7 @@ namespace ERPWeb.Controllers
             return PartialView("EmployeeTask");
         }
 
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.MyAttendance })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { SecurityPrivilege.MyAttendance })]
         public ActionResult GetMyAttendance()
         {
             ConfigParameterModel startPeriod = CommonHelper.GetConfigParameter("WFStartPeriodTransaction");
@@ -820,7 +820,7 @@ namespace ERPWeb.Controllers
             return PartialView("_MyAttendance", medicalInsuranceData);
         }
 
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.SalaryInfo })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { SecurityPrivilege.SalaryInfo })]
         public ActionResult GetAttendancePureData()
         {
             MyProfileModel data = new MyProfileModel();
@@ -849,7 +849,7 @@ namespace ERPWeb.Controllers
             return Json(employeeAttendancePureData.ToDataSourceResult(request), JsonRequestBehavior.DenyGet);
         }
 
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.MedicalCare })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { SecurityPrivilege.MedicalCare })]
         public ActionResult GetMedicalCareData()
         {
             var data = new MyProfileModel();
@@ -885,7 +885,7 @@ namespace ERPWeb.Controllers
             return PartialView("_Attendance", data);
         }
 
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.AbsenceAndVacation })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { SecurityPrivilege.AbsenceAndVacation })]
         public ActionResult GetVacations()
         {
             int enDate = Convert.ToInt32(CommonHelper.GetConfigParameter("WFMonthOfEndYear").ConfigValue);
@@ -1073,7 +1073,7 @@ namespace ERPWeb.Controllers
 
         #region User Settings
 
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.UserSettings })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { SecurityPrivilege.UserSettings })]
         public ActionResult UserSettings()
         {
             if (!CheckAuthorization(SecurityPrivilege.UserSettings))
@@ -1158,7 +1158,7 @@ namespace ERPWeb.Controllers
             return View(model);
         }
         [HttpPost]
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)((int)SecurityPrivilege.UserSettings + 1) })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { SecurityPrivilege.UserSettings + 1 })]
         public ActionResult UserSettings(UserSettingsModel model)
         {
             if (!ModelState.IsValid)
