@@ -126,7 +126,7 @@ namespace ERPWeb.Controllers
             if (PeriodTransactionStartDay > monthBeginOfTrans)
             {
                 dtNow = DateTime.Now;
-                dtBeginDate = new DateTime(dtNow.Year, DateTime.Now.Month, (int)PeriodTransactionStartDay);
+                dtBeginDate = new DateTime(dtNow.Year, DateTime.Now.Month, PeriodTransactionStartDay);
                 dtBeginDate = dtBeginDate.AddMonths(-1);
                 dtNow = dtBeginDate.AddMonths(1);
                 dtEndDate = dtNow.AddDays(-1);
@@ -136,7 +136,7 @@ namespace ERPWeb.Controllers
                 dtNow = DateTime.Now;
                 var year = dtNow.Year;
                 dtNow = DateTime.Now;
-                dtBeginDate = new DateTime(year, dtNow.Month, (int)PeriodTransactionStartDay);
+                dtBeginDate = new DateTime(year, dtNow.Month, PeriodTransactionStartDay);
                 dtNow = dtBeginDate.AddMonths(1);
                 dtEndDate = dtNow.AddDays(-1);
             }

@@ -401,7 +401,7 @@ namespace ERPWeb.Controllers
                 var closingModel = commonRepository.GetMaxClosingYearMonth();
                 int startDay = Convert.ToInt32(CommonHelper.GetConfigParameter(CommonConfigParameters.WFStartPeriodTransaction).ConfigValue);
 
-                DateTime startDate = new DateTime(closingModel.PYear, (int)closingModel.Period, startDay);
+                DateTime startDate = new DateTime(closingModel.PYear, closingModel.Period, startDay);
                 DateTime endDate = startDate.AddMonths(1).AddDays(-1);
                 employeeAttendanceList = employeeRepository.GetEmployeeAttendanceBySectionAndDate(endDate.Year, endDate.Month, dateList, sections);
             }
@@ -430,7 +430,7 @@ namespace ERPWeb.Controllers
             CommonRepository commonRepository = new CommonRepository(ConnectionString, CurrentLanguage);
             var closingModel = commonRepository.GetMaxClosingYearMonth();
             int startDay = Convert.ToInt32(CommonHelper.GetConfigParameter(CommonConfigParameters.WFStartPeriodTransaction).ConfigValue);
-            DateTime startDate = new DateTime(closingModel.PYear, (int)closingModel.Period, startDay);
+            DateTime startDate = new DateTime(closingModel.PYear, closingModel.Period, startDay);
             DateTime endDate = startDate;
             endDate = endDate.AddMonths(1).AddDays(-1);
             List<DateListModel> dateList = new List<DateListModel>();

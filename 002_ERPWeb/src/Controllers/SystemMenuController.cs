@@ -949,7 +949,7 @@ namespace ERPWeb.Controllers
 
             SecurityRepository securityRepository = new SecurityRepository(ConnectionString, CurrentLanguage);
 
-            List<SecurityPrivilegeModel> list = securityRepository.GetPrivilegeByMenuCode((int)id);
+            List<SecurityPrivilegeModel> list = securityRepository.GetPrivilegeByMenuCode(id);
             ViewBag.SystemMenuCode = id;
 
             if (Request.IsAjaxRequest())
