@@ -61,7 +61,7 @@ namespace ERPWeb.Controllers
             if (employeesModel != null && !string.IsNullOrEmpty(employeesModel.LocationCodes)) locationCodes = employeesModel.LocationCodeLst;
             List<LocationViewModel> detailsViewModel = data.Select(s => new LocationViewModel
             {
-                LocationCode = (int)s.LocationCode,
+                LocationCode = s.LocationCode,
                 LocationName = CurrentLanguage == Languages.English ? s.Name : s.Arabic_Name,
                 IsSelected = locationCodes.Contains(s.LocationCode) ? true : false
             }).ToList();

@@ -60,8 +60,8 @@ namespace ERPWeb.Controllers
 				model = repository.GetById((int)id);
 				model.ModificationDate = currentDate;
 				model.ModificationDateHijri = currentDate.ConvertDateToHijri();
-				model.ModifiedBy = (int?)CurrentUser.UserCode;
-				model.ModifiedBy = (int?)CurrentUser.UserCode;
+				model.ModifiedBy = CurrentUser.UserCode;
+				model.ModifiedBy = CurrentUser.UserCode;
 				model.ModificationDate = currentDate;
 				model.ModificationDateHijri = currentDate.ConvertDateToHijri();
 			}

@@ -940,7 +940,7 @@ namespace ERPWeb.Controllers
             List<SecurityUserModel> securityUsers = new List<SecurityUserModel>();
             if (displayAllEmployees)
             {
-                securityUsers = _securityUserRepository.FindUsersByGroup((int)locationCode, CurrentUser.UserCode, groupCode);
+                securityUsers = _securityUserRepository.FindUsersByGroup(locationCode, CurrentUser.UserCode, groupCode);
             }
             else
             {
@@ -953,7 +953,7 @@ namespace ERPWeb.Controllers
                 {
                     employeeList = _securityUserRepository.GetUserEmployees(CurrentUser.UserCode, locationCode).Cast<int?>().ToList();
                 }
-                securityUsers = _securityUserRepository.FindUsersByGroup((int)locationCode, CurrentUser.UserCode, groupCode, employeeList);
+                securityUsers = _securityUserRepository.FindUsersByGroup(locationCode, CurrentUser.UserCode, groupCode, employeeList);
             }
             return Json(securityUsers, JsonRequestBehavior.AllowGet);
 
