@@ -14,7 +14,7 @@ namespace ERPWeb
             IUnvalidatedValueProvider unvalidatedValueProvider = bindingContext.ValueProvider as IUnvalidatedValueProvider;
             ValueProviderResult valueResult = unvalidatedValueProvider != null ? unvalidatedValueProvider.GetValue(bindingContext.ModelName, !flag) : bindingContext.ValueProvider.GetValue(bindingContext.ModelName);
 
-            string str = valueResult?.AttemptedValue as string;
+            string str = valueResult?.AttemptedValue;
             // Null or whitespace-only values are returned as is, not trimmed; for example "  "
             // stays "  " while " a " becomes "a".
             return string.IsNullOrWhiteSpace(str) ? str : str.Trim();
