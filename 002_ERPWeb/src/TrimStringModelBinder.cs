@@ -10,9 +10,9 @@ namespace ERPWeb
         {
             // Request validation applies only when both the controller and the property's metadata
             // enable it.
-            bool flag = controllerContext.Controller.ValidateRequest && bindingContext.ModelMetadata.RequestValidationEnabled;
+            bool validateRequest = controllerContext.Controller.ValidateRequest && bindingContext.ModelMetadata.RequestValidationEnabled;
             IUnvalidatedValueProvider unvalidatedValueProvider = bindingContext.ValueProvider as IUnvalidatedValueProvider;
-            ValueProviderResult valueResult = unvalidatedValueProvider != null ? unvalidatedValueProvider.GetValue(bindingContext.ModelName, !flag) : bindingContext.ValueProvider.GetValue(bindingContext.ModelName);
+            ValueProviderResult valueResult = unvalidatedValueProvider != null ? unvalidatedValueProvider.GetValue(bindingContext.ModelName, !validateRequest) : bindingContext.ValueProvider.GetValue(bindingContext.ModelName);
 
             string str = valueResult?.AttemptedValue;
             // Null or whitespace-only values are returned as is, not trimmed; for example "  "
