@@ -388,8 +388,8 @@ namespace ERPWeb.Controllers
             if (result.Count == 0)
             {
                 SectionRepository sectionRepository = new SectionRepository(ConnectionString, CurrentLanguage);
-                                List<SecurityUserSectionModel> result2 = sectionRepository.GetEmpSectionManger(CurrentUser.EmployeeCode ?? 0);
-                return Json(result2, JsonRequestBehavior.AllowGet);
+                                List<SecurityUserSectionModel> managerSections = sectionRepository.GetEmpSectionManger(CurrentUser.EmployeeCode ?? 0);
+                return Json(managerSections, JsonRequestBehavior.AllowGet);
             }
             return Json(result, JsonRequestBehavior.AllowGet);
         }
