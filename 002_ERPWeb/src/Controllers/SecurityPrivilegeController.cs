@@ -158,9 +158,9 @@ namespace ERPWeb.Controllers
             List<string> privListPerv = (List<string>)Session["ChangePrivList"];
             if (privListPerv != null)
             {
-                List<string> diffPrevList = privListPerv.Except(pivlist).ToList();
-                List<string> diffPrevList2 = pivlist.Except(privListPerv).ToList();
-                if (diffPrevList.Count > 0 || diffPrevList2.Count > 0)
+                List<string> removedPrivList = privListPerv.Except(pivlist).ToList();
+                List<string> addedPrivList = pivlist.Except(privListPerv).ToList();
+                if (removedPrivList.Count > 0 || addedPrivList.Count > 0)
                 {
                     Checkchange = true;
                 }
@@ -224,13 +224,13 @@ namespace ERPWeb.Controllers
                         {
                             PrimaryKey = Convert.ToInt32(groups);
                         }
-                        MailAddress optMailAddress1 = new MailAddress(EmailTo, "");
+                        MailAddress mailAddress = new MailAddress(EmailTo, "");
 
-                        List<MailAddress> optMailAddresses0 = new List<MailAddress>();
-                        optMailAddresses0.Add(optMailAddress1);
+                        List<MailAddress> toMailAddresses = new List<MailAddress>();
+                        toMailAddresses.Add(mailAddress);
 
-                        if (optMailAddresses0 != null && optMailAddresses0.Any() && CurrentUser.IsSendMail)
-                            isSendMail = SendMailWithEmbeddedImagesAsync(ConnectionString, optMailAddresses0, null, null, emailTemplate.Subject, emailTemplate.Body
+                        if (toMailAddresses != null && toMailAddresses.Any() && CurrentUser.IsSendMail)
+                            isSendMail = SendMailWithEmbeddedImagesAsync(ConnectionString, toMailAddresses, null, null, emailTemplate.Subject, emailTemplate.Body
                                 , Server.MapPath(CommonHelper.SelectedBranch.EmailFilesFolder ?? ""), "ChangePrivilage", PrimaryKey, (int)MandatoryFile.ChangePrivilage);
 
                     }
