@@ -59,9 +59,9 @@ namespace ERPWeb.Controllers
             {
                 //Add Logic ....
                 PaySlipPrivilegeModel paySlipPrivilegeModel = new PaySlipPrivilegeModel();
-                PaySlipPrivilegeModel paySlipPrivilegeModel1 = _PaySlipPrivilegeRepository.GetByUserCode(securityUserCode);
+                PaySlipPrivilegeModel savedPaySlipPrivilege = _PaySlipPrivilegeRepository.GetByUserCode(securityUserCode);
                 int Result;
-                if (paySlipPrivilegeModel1 != null)
+                if (savedPaySlipPrivilege != null)
                 {
                     paySlipPrivilegeModel.SecurityUserCode = securityUserCode;
                     paySlipPrivilegeModel.SalaryTypeCode = salaryTypeCode;
@@ -71,9 +71,9 @@ namespace ERPWeb.Controllers
                     paySlipPrivilegeModel.ModifyDate = GetClientDateTime(DateTime.UtcNow);
                     paySlipPrivilegeModel.ModifyBy = CurrentUser.UserCode;
 
-                    paySlipPrivilegeModel.PaySlipPrivilegeId = paySlipPrivilegeModel1.PaySlipPrivilegeId;
-                    paySlipPrivilegeModel.CreationDate = paySlipPrivilegeModel1.CreationDate;
-                    paySlipPrivilegeModel.CreatedBy = paySlipPrivilegeModel1.CreatedBy;
+                    paySlipPrivilegeModel.PaySlipPrivilegeId = savedPaySlipPrivilege.PaySlipPrivilegeId;
+                    paySlipPrivilegeModel.CreationDate = savedPaySlipPrivilege.CreationDate;
+                    paySlipPrivilegeModel.CreatedBy = savedPaySlipPrivilege.CreatedBy;
 
                     Result = _PaySlipPrivilegeRepository.EditPaySlipPrivilege(paySlipPrivilegeModel);
                 }
