@@ -64,9 +64,9 @@ namespace ERPWeb.Controllers
                 {
                     DirectoryInfo di = new DirectoryInfo(path);
                     FileInfo[] files = di.GetFiles();
-                    foreach (FileInfo file2 in files)
+                    foreach (FileInfo file in files)
                     {
-                        file2.Delete();
+                        file.Delete();
                     }
                 }
                 return Content("");
