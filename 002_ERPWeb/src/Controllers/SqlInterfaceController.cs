@@ -95,8 +95,8 @@ namespace ERPWeb.Controllers
                 con.Open();
 
 
-                SqlConnectionStringBuilder con1 = new SqlConnectionStringBuilder(con.ConnectionString);
-                string dbName = con1.InitialCatalog;
+                SqlConnectionStringBuilder connectionStringBuilder = new SqlConnectionStringBuilder(con.ConnectionString);
+                string dbName = connectionStringBuilder.InitialCatalog;
 
                 sqlcmd = new SqlCommand(textquary, con);
                 sqlcmd.CommandType = CommandType.Text;
