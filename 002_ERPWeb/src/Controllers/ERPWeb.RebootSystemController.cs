@@ -310,7 +310,7 @@ namespace ERPWeb.Controllers
                     string wf = ERPWeb.Helper.CommonHelper.SelectedBranch.WorkFlowFolder;
                     // The rows are fetched once for all unit numbers and then filtered in memory
                     // per unit.
-                    var allVacationsLessThan28335 = cvrep.GetVacationsByUnitNumberLst(allUnitNumber);
+                    var allUnitVacations = cvrep.GetVacationsByUnitNumberLst(allUnitNumber);
                     foreach (var unitNumber in allUnitNumber)
                     {
                         // Units already in sequence keep their number and files; only units after
@@ -327,7 +327,7 @@ namespace ERPWeb.Controllers
                         using (TransactionScope ts = new TransactionScope(TransactionScopeOption.Required))
                         {
 
-                            var requestDetails = allVacationsLessThan28335.Where(x => x.UnitNumber == unitNumber).ToList();
+                            var requestDetails = allUnitVacations.Where(x => x.UnitNumber == unitNumber).ToList();
                             requestDetails.ForEach(x => x.UnitNumber = loppNo);
                             requestDetails.ForEach(x => cvrep.Edit(x));
                             bool sentRequet = false;
