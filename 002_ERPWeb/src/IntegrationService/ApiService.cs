@@ -64,15 +64,13 @@ namespace ERPWeb.IntegrationService
                         webApiResponse.Response = loggedUser;
                         return webApiResponse;
                     }
-                    catch (Exception exception)
+                    catch (Exception)
                     {
-                        Exception ex = exception;
                     }
                 }
             }
-            catch (Exception exception2)
+            catch (Exception)
             {
-                Exception ex2 = exception2;
             }
             return null;
         }
@@ -108,15 +106,13 @@ namespace ERPWeb.IntegrationService
                         webApiResponse.Response = loggedUser;
                         return webApiResponse;
                     }
-                    catch (Exception exception)
+                    catch (Exception)
                     {
-                        Exception ex = exception;
                     }
                 }
             }
-            catch (Exception exception2)
+            catch (Exception)
             {
-                Exception ex2 = exception2;
             }
             return null;
         }
