@@ -101,9 +101,9 @@ namespace ERPWeb.IntegrationService
                     {
                         HttpResponseMessage response = await client.SendAsync(request).ConfigureAwait(continueOnCapturedContext: false);
                         var data = await response.Content.ReadAsStringAsync();
-                        var loggedUser = JsonConvert.DeserializeObject<bool>(data);
+                        var isOk = JsonConvert.DeserializeObject<bool>(data);
                         SST.Integration.Dto.WebApiResponse<bool> webApiResponse = new SST.Integration.Dto.WebApiResponse<bool>() { IsSucceded = response.IsSuccessStatusCode, StatusCode = response.StatusCode };
-                        webApiResponse.Response = loggedUser;
+                        webApiResponse.Response = isOk;
                         return webApiResponse;
                     }
                     catch (Exception)
