@@ -53,7 +53,7 @@ namespace ERPWeb.IntegrationService
                     request.Headers.Add("BranchId", loginUser.SelectedBranch.BranchId.ToString());
                     request.Headers.Add("Culture", "en");
                     System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
-                    System.Net.ServicePointManager.ServerCertificateValidationCallback = (senderX, certificate, chain, sslPolicyErrors) => { return sslPolicyErrors == System.Net.Security.SslPolicyErrors.None; };
+                    System.Net.ServicePointManager.ServerCertificateValidationCallback = (sender, certificate, chain, sslPolicyErrors) => { return sslPolicyErrors == System.Net.Security.SslPolicyErrors.None; };
 
                     try
                     {
@@ -95,7 +95,7 @@ namespace ERPWeb.IntegrationService
                     request.Headers.Add("BranchId", loginUser.SelectedBranch.BranchId.ToString());
                     request.Headers.Add("Culture", "en");
                     System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
-                    System.Net.ServicePointManager.ServerCertificateValidationCallback = (senderX, certificate, chain, sslPolicyErrors) => { return sslPolicyErrors == System.Net.Security.SslPolicyErrors.None; };
+                    System.Net.ServicePointManager.ServerCertificateValidationCallback = (sender, certificate, chain, sslPolicyErrors) => { return sslPolicyErrors == System.Net.Security.SslPolicyErrors.None; };
 
                     try
                     {
