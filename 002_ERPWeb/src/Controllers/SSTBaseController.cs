@@ -113,8 +113,7 @@ namespace ERPWeb.Controllers
         protected DateTime GetClientDateTime(DateTime dateTime)
         {
             TimeZoneInfo timeZoneInfo=AppSettings.TimeZoneInfo;
-            var clientDateTime = TimeZoneInfo.ConvertTime(dateTime, timeZoneInfo);
-            return clientDateTime;
+            return TimeZoneInfo.ConvertTime(dateTime, timeZoneInfo);
         }
 
         protected void GetAppSettings(BranchModel branch)
@@ -423,8 +422,7 @@ namespace ERPWeb.Controllers
             if (string.IsNullOrWhiteSpace(mobileNumber))
                 return false;
 
-            bool result=mobileNumber.StartsWith("+");
-            return result;
+            return mobileNumber.StartsWith("+");
         }
 
         protected List<MailAddress> GetToMailingList(List<SecurityUserModel> users, int emailTemplateCode)
@@ -434,8 +432,7 @@ namespace ERPWeb.Controllers
             List<int?> lstUsersCode = users.Select(p => p.SecurityUserCode).ToList();
             List<int> lstSecurityUserReceiveNotification = userRepo.GetSecurityUseByEmailTemplateType(lstUsersCode, emailTemplateCode);
 
-            List<MailAddress> toMailAddressList = users.Where(p => lstSecurityUserReceiveNotification.Contains(p.SecurityUserCode.GetValueOrDefault()) && IsValidEmailAddress(p.Email)).Select(user => new MailAddress(user.Email, user.Name)).ToList();
-            return toMailAddressList;
+            return users.Where(p => lstSecurityUserReceiveNotification.Contains(p.SecurityUserCode.GetValueOrDefault()) && IsValidEmailAddress(p.Email)).Select(user => new MailAddress(user.Email, user.Name)).ToList();
         }
 
         protected List<MailAddress> GetToMailingList(List<SecurityUserModel> users)
