@@ -236,8 +236,7 @@ namespace ERPWeb.Controllers
             if (termsAndConditionEnable)
             {
                 ForeignerUserRepository foreignerUserRepository = new ForeignerUserRepository(ERPWeb.Helper.CommonHelper.CurrentForeignerSelectedBranch.BranchAppConnection, CurrentLanguage);
-                bool isApproved = foreignerUserRepository.IsApproveTermsAndConditions(loginUser.UserName);
-                return isApproved;
+                return foreignerUserRepository.IsApproveTermsAndConditions(loginUser.UserName);
             }
             return false;
         }

@@ -144,8 +144,7 @@ namespace ERPWeb.Controllers
         private bool CheckIsApproveTermsAndConditions(ForeignerLoggedUser loginUser)
         {
             var repository = new ForeignerUserRepository(ConnectionString, CurrentLanguage);
-           var status = repository.IsApproveTermsAndConditions(loginUser.Email);
-            return status;
+            return repository.IsApproveTermsAndConditions(loginUser.Email);
         }
 
         [AllowAnonymous]
