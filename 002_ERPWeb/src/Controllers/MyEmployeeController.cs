@@ -706,8 +706,7 @@ namespace ERPWeb.Controllers
             var green = (int)((color - red * 0x10000) / 0x100);
             var blue = (int)(color - red * 0x10000 - green * 0x100);
             System.Drawing.Color myColor = System.Drawing.Color.FromArgb(0, blue, green, red);
-            string hex = myColor.R.ToString("X2") + myColor.G.ToString("X2") + myColor.B.ToString("X2");
-            return hex;
+            return myColor.R.ToString("X2") + myColor.G.ToString("X2") + myColor.B.ToString("X2");
         }
 
         public async Task<ActionResult> MyTeamWorkView_Read([DataSourceRequest]DataSourceRequest request)
@@ -1036,8 +1035,7 @@ namespace ERPWeb.Controllers
                     sendSuccess = false;
                 }
 
-                var log = EmailPaySlipLog(model.EMail, model.EmployeeCode, model.Net, month, year, actionBy, errorMessage, sendSuccess);
-                return log;
+                return EmailPaySlipLog(model.EMail, model.EmployeeCode, model.Net, month, year, actionBy, errorMessage, sendSuccess);
             }
             catch (Exception ex)
             {
