@@ -681,9 +681,7 @@ namespace ERPWeb.Controllers
         {
             var commonRepository = new BLL.WorkFlow.CommonRepository(ConnectionString, CurrentLanguage);
             ClosingModel lastClosing = commonRepository.GetMaxClosingYearMonth();
-            var chartDate = new DashboardChartDateRangeModel(year, month, ClosingDate.StartPeriodTransaction, lastClosing.PYear, lastClosing.Period);
-
-            return chartDate;
+            return new DashboardChartDateRangeModel(year, month, ClosingDate.StartPeriodTransaction, lastClosing.PYear, lastClosing.Period);
         }
 
         private static string ReturnBarOrColumnView(DashboardChartModel dashboardChart)

@@ -1038,9 +1038,7 @@ namespace ERPWeb.Controllers
                 int hour = (int)Math.Floor(cFloor);
                 decimal minute = Math.Round(cDouble, 3);
 
-                string result = string.Format("{0:00}:{1:00}", hour, minute);
-
-                return result;
+                return string.Format("{0:00}:{1:00}", hour, minute);
             }
             catch (Exception)
             {
