@@ -192,8 +192,7 @@ namespace ERPWeb.Helper
         /// </summary>
         public static int GetHijriYear(string hijriDate)
         {
-            int hijYear = Convert.ToInt32(hijriDate.Substring(0, 4));
-            return hijYear;
+            return Convert.ToInt32(hijriDate.Substring(0, 4));
         }
         /// <summary>
         /// Reads the two characters at positions 5-6, so the string must carry a one-character
@@ -201,8 +200,7 @@ namespace ERPWeb.Helper
         /// </summary>
         public static int GetHijriMonth(string hijriDate)
         {
-            int hijMonth = Convert.ToInt32(hijriDate.Substring(5, 2));
-            return hijMonth;
+            return Convert.ToInt32(hijriDate.Substring(5, 2));
         }
         /// <summary>
         /// Reads the two characters at positions 8-9. The day must be zero-padded and the string at
@@ -210,8 +208,7 @@ namespace ERPWeb.Helper
         /// </summary>
         public static int GetHijriDay(string hijriDate)
         {
-            int hijDay = Convert.ToInt32(hijriDate.Substring(8, 2));
-            return hijDay;
+            return Convert.ToInt32(hijriDate.Substring(8, 2));
         }
 
         public static IWorkFlowSignatureRepository ResolveIWorkFlowSignatureRepository(RequestType requestType)
@@ -1444,8 +1441,7 @@ namespace ERPWeb.Helper
         public static List<FieldsDataSourceModel> GetFieldsDataSource()
         {
             var lookupRepository = new LookupRepository(CommonHelper.BranchAppConnection, CommonHelper.CurrentLanguage);
-            List<FieldsDataSourceModel> fieldsDataSourceModels = lookupRepository.GetFieldsDataSource();
-            return fieldsDataSourceModels;
+            return lookupRepository.GetFieldsDataSource();
         }
 
         /// <summary></summary>
