@@ -140,9 +140,7 @@ namespace ERPWeb.Helper
             var dir = await GetFolder(directoryName);
 
             // Create the File
-            var file = dir.GetFileClient(fileName);
-
-            return file;
+            return dir.GetFileClient(fileName);
         }
         /// <summary>
         /// The stream is rewound first because its length is used as the file size while the
@@ -222,9 +220,7 @@ namespace ERPWeb.Helper
             var dir = GetFolderNotAsync(directoryName);
 
             // Create the File
-            var file = dir.GetFileClient(fileName);
-
-            return file;
+            return dir.GetFileClient(fileName);
         }
         /// <summary>
         /// The whole stream goes up in one range, so it relies on the stream being positioned at

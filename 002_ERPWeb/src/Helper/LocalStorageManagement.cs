@@ -16,9 +16,7 @@ namespace ERPWeb.Helper
         #region private method
         private DirectoryInfo GetFolder(string modulePath, string directoryName)
         {
-            DirectoryInfo dir = new DirectoryInfo(GetPathInUserFolder(modulePath, directoryName));
-
-            return dir;
+            return new DirectoryInfo(GetPathInUserFolder(modulePath, directoryName));
         }
         /// <summary>
         /// Both paths are normalised before comparing, so ".." parts are resolved. The trailing
@@ -78,9 +76,7 @@ namespace ERPWeb.Helper
         {
             var dir = GetFolder(modulePath, directoryName);
 
-            var file = dir.GetFiles(fileName).FirstOrDefault();
-
-            return file;
+            return dir.GetFiles(fileName).FirstOrDefault();
         }
         /// <summary>
         /// FileMode.Create overwrites an existing file. The target folder must already exist.
