@@ -113,13 +113,13 @@ namespace ERPWeb.Controllers
         public ActionResult CheckChangePrivilege(string privilages)
         {
 
-            var privilegess = privilages.Split(',').ToList();
-            var privileges = (List<string>)Session["ChangePrivList"];
+            var postedPrivileges = privilages.Split(',').ToList();
+            var previousPrivileges = (List<string>)Session["ChangePrivList"];
             var change = false;
 
-            var ex = privileges.Except(privilegess).ToList(); //deleted item
-            var ap = privilegess.Except(privileges).ToList();
-            if (ex.Count > 0 || ap.Count > 0)
+            var removedPrivileges = previousPrivileges.Except(postedPrivileges).ToList(); //deleted item
+            var addedPrivileges = postedPrivileges.Except(previousPrivileges).ToList();
+            if (removedPrivileges.Count > 0 || addedPrivileges.Count > 0)
             {
                 change = true;
             }
