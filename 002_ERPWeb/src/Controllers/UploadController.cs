@@ -195,8 +195,8 @@ namespace ERPWeb.Controllers
             var path = Server.MapPath(CommonHelper.SelectedBranch.TempArchiveFolder + CurrentUserFolderName);
             if (Directory.Exists(path))
             {
-                DirectoryInfo r = new DirectoryInfo(path);
-                foreach (var file in r.GetFiles())
+                DirectoryInfo directory = new DirectoryInfo(path);
+                foreach (var file in directory.GetFiles())
                 {
                     file.Delete();
                 }
