@@ -141,7 +141,7 @@ namespace ERPWeb.Controllers
                 return Json(new { error= true, msg= result });
             }
             catch (Exception ex)
-            { return Json(new { error = false, msg = ex.Message.ToString() }); }
+            { return Json(new { error = false, msg = ex.Message }); }
         }
 
         private void CopyDirectory(string sourceDir,string targetDir)
@@ -259,7 +259,7 @@ namespace ERPWeb.Controllers
             }
             catch (Exception ex)
             {
-                message = "Cant acess IIs. " + ex.Message.ToString();
+                message = "Cant acess IIs. " + ex.Message;
                 return false;
             }
         }

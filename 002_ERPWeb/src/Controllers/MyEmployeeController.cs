@@ -1031,7 +1031,7 @@ namespace ERPWeb.Controllers
                 }
                 catch (Exception e)
                 {
-                    errorMessage = e.Message.ToString();
+                    errorMessage = e.Message;
                     sendSuccess = false;
                 }
 

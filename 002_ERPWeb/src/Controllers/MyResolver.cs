@@ -67,7 +67,7 @@ namespace ERPWeb.Controllers
                                     if (((Telerik.Reporting.ReportItemBase)reportDefinition).Items[i].Items[j].GetType().Name == "SubReport")
                                     {
                                     var uri = ((Telerik.Reporting.UriReportSource)((Telerik.Reporting.SubReport)((Telerik.Reporting.ReportItemBase)reportDefinition).Items[i].Items[j]).ReportSource).Uri;
-                                    var name = trimmedReportName.Split('/')[trimmedReportName.Split('/').Length - 1].ToString();
+                                    var name = trimmedReportName.Split('/')[trimmedReportName.Split('/').Length - 1];
                                     ((Telerik.Reporting.UriReportSource)((Telerik.Reporting.SubReport)((Telerik.Reporting.ReportItemBase)reportDefinition).Items[i].Items[j]).ReportSource).Uri = trimmedReportName.Replace(name, uri);
 
                                     var srReportPath = Path.Combine(CommonHelper.ApplicationPath, ((Telerik.Reporting.UriReportSource)((Telerik.Reporting.SubReport)((Telerik.Reporting.ReportItemBase)reportDefinition).Items[i].Items[j]).ReportSource).Uri);
