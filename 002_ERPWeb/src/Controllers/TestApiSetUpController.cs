@@ -74,7 +74,7 @@ namespace ERPWeb.Controllers
                             item.IsActive = false;
                         }
                     }
-                    else if (item.ApiId == 0)
+                    else if (item.ApiId == (int)ClientApi.Authentication)
                     {
                         try
                         {
@@ -106,7 +106,7 @@ namespace ERPWeb.Controllers
                             item.IsActive = false;
                         }
                     }
-                    else if (item.ApiId == 2)
+                    else if (item.ApiId == (int)ClientApi.BasicData)
                     {
                         try
                         {
@@ -202,7 +202,7 @@ namespace ERPWeb.Controllers
                             item.IsActive = false;
                         }
                     }
-                    else if (item.ApiId == 11)
+                    else if (item.ApiId == (int)ClientApi.Training)
                     {
                         try
                         {
@@ -218,7 +218,7 @@ namespace ERPWeb.Controllers
                             item.IsActive = false;
                         }
                     }
-                    else if (item.ApiId == 12)
+                    else if (item.ApiId == (int)RestUrlCategory.Personal)
                     {
                         try
                         {
