@@ -210,7 +210,7 @@ namespace ERPWeb.Controllers
         public JsonResult GetTransactionStatusesFilterd()
         {
             BLL.AdminComm.LookupRepository lookupRepository = new BLL.AdminComm.LookupRepository(ConnectionString, CurrentLanguage);
-            var res = lookupRepository.GetTransactionStatuses().Where(p=>p.TransactionStatusCode != 2 &&p.TransactionStatusCode != 1 );
+            var res = lookupRepository.GetTransactionStatuses().Where(p=>p.TransactionStatusCode != (int)TransactionStatus.Notified &&p.TransactionStatusCode != (int)TransactionStatus.Released );
             return Json(res, JsonRequestBehavior.AllowGet);
         }
 
@@ -247,7 +247,7 @@ namespace ERPWeb.Controllers
         public JsonResult GetAllUserTypesAndOrgWithoutSpecifiedUser()
         {
             BLL.Common.LookupRepository lookupRepository = new BLL.Common.LookupRepository(ConnectionString, CurrentLanguage);
-            var res = lookupRepository.GetAllUserTypesAndOrg().Where(p=>p.UserTypeCode != 15);
+            var res = lookupRepository.GetAllUserTypesAndOrg().Where(p=>p.UserTypeCode != (int)UserTypes.User);
             return Json(res, JsonRequestBehavior.AllowGet);
         }
 
