@@ -18,7 +18,7 @@ namespace BLL.AdminComm
     {
         private const int H47ClosedStatus = 3;
 
-        private string H47Name(string alias) => LanguageId == Languages.Arabic ? alias + ".Arabic_Name" : alias + ".Name";
+        private string NameColumn(string alias) => LanguageId == Languages.Arabic ? alias + ".Arabic_Name" : alias + ".Name";
 
         /// <summary>The transactions issued by, or sent to, the authority (every authority when null) in the location, counted by status.</summary>
         public List<TransactionStatistic> GetTransactionsStatistics(int? authorityCode, int acMode, int? locationCode)
@@ -26,7 +26,7 @@ namespace BLL.AdminComm
             using (var connection = new SqlConnection(ConnectionString))
             {
                 return connection.Query<TransactionStatistic>(
-                    "SELECT t.TransactionStatusCode AS Code, MAX(" + H47Name("s") + ") AS Name, COUNT(1) AS Count FROM AC_Transaction t " +
+                    "SELECT t.TransactionStatusCode AS Code, MAX(" + NameColumn("s") + ") AS Name, COUNT(1) AS Count FROM AC_Transaction t " +
                     "LEFT JOIN AC_TransactionStatus s ON s.TransactionStatusCode = t.TransactionStatusCode " +
                     "WHERE (@locationCode IS NULL OR t.LocationCode = @locationCode) AND (@authorityCode IS NULL OR t.AuthorityCode = @authorityCode " +
                     "OR EXISTS (SELECT 1 FROM AC_TransactionAuthority ta WHERE ta.TransactionCode = t.TransactionCode AND ta.AuthorityCode = @authorityCode)) " +
