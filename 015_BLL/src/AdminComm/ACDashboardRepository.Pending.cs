@@ -42,7 +42,7 @@ namespace BLL.AdminComm
                     "WHERE t.TransactionStatusCode <> @closed AND ISNULL(ta.IsReplied, 0) = 0 AND (@locationCode IS NULL OR t.LocationCode = @locationCode) AND " + authorityFilter +
                     (pendingOnOneAuthority ? "AND ta.TransactionAuthorityCode = (SELECT MAX(l.TransactionAuthorityCode) FROM AC_TransactionAuthority l WHERE l.TransactionCode = t.TransactionCode) " : "") +
                     "ORDER BY ta.SendingDate",
-                    new { authorityCode, acAuthorityCode, ceoAuthorityCode, locationCode, closed = 3, acMode }).ToList();
+                    new { authorityCode, acAuthorityCode, ceoAuthorityCode, locationCode, closed = ClosedStatus, acMode }).ToList();
             }
         }
     }

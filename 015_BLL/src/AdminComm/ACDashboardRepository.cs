@@ -24,7 +24,7 @@ namespace BLL.AdminComm
             {
                 return connection.Query<TransactionModel>(
                     "SELECT TransactionCode, TransactionNo, Subject, AuthorityCode, TransactionStatusCode, TransactionDate, TransactionDateHijri FROM AC_Transaction WHERE AuthorityCode IN @AuthorityIds AND TransactionStatusCode <> @Closed",
-                    new { AuthorityIds = authorityIds, Closed = 3 }).ToList();
+                    new { AuthorityIds = authorityIds, Closed = ClosedStatus }).ToList();
             }
         }
     }

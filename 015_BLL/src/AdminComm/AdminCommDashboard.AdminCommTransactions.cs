@@ -16,7 +16,7 @@ namespace BLL.AdminComm
     /// <summary>The figures of the administrative communications dashboard (tables AC_Transaction, AC_TransactionAuthority, AC_TransactionStatus, AC_TransactionEnquiry, Authority).</summary>
     public partial class ACDashboardRepository
     {
-        private const int H47ClosedStatus = 3;
+        private const int ClosedStatus = 3;
 
         private string NameColumn(string alias) => LanguageId == Languages.Arabic ? alias + ".Arabic_Name" : alias + ".Name";
 
