@@ -136,7 +136,7 @@ namespace BLL.AdminComm
                 return 0;
             using (var connection = new SqlConnection(ConnectionString))
             {
-                return connection.ExecuteScalar<int>("SELECT COUNT(1) FROM AC_Transaction WHERE AuthorityCode IN @ids AND TransactionStatusCode <> @closed", new { ids, closed = 3 });
+                return connection.ExecuteScalar<int>("SELECT COUNT(1) FROM AC_Transaction WHERE AuthorityCode IN @ids AND TransactionStatusCode <> @closed", new { ids, closed = ClosedStatus });
             }
         }
 
@@ -151,7 +151,7 @@ namespace BLL.AdminComm
                 return connection.ExecuteScalar<int>(
                     "SELECT COUNT(DISTINCT t.TransactionCode) FROM AC_TransactionAuthority ta INNER JOIN AC_Transaction t ON t.TransactionCode = ta.TransactionCode " +
                     "WHERE ta.AuthorityCode IN @ids AND ISNULL(ta.IsReplied, 0) = 0 AND t.TransactionStatusCode <> @closed AND (@locationCode IS NULL OR t.LocationCode = @locationCode)",
-                    new { ids, closed = 3, locationCode = search.LocationCode });
+                    new { ids, closed = ClosedStatus, locationCode = search.LocationCode });
             }
         }
 
