@@ -146,7 +146,7 @@ namespace BLL.WorkFlow
                 foreach (var step in steps)
                     connection.Execute("INSERT INTO WF_OverTimeRequestFinalSignature (OverTimeRequestId, StepNumber, UserId, UserCode, Turn, Approved) " +
                         "VALUES (@OverTimeRequestId, @StepNumber, @UserId, @UserId, @turn, 0)",
-                        new { overTimeRequest.OverTimeRequestId, step.StepNumber, step.UserId, turn = step.StepNumber == first ? 0 : 2 });
+                        new { overTimeRequest.OverTimeRequestId, step.StepNumber, step.UserId, turn = step.StepNumber == first ? (int)Turn.Current : (int)Turn.Pending });
                 connection.Execute("UPDATE WF_OverTimeRequest SET FinalApproval = 1 WHERE OverTimeRequestId = @OverTimeRequestId", overTimeRequest);
                 userIdzForFinal = steps.Where(s => s.StepNumber == first).Select(s => s.UserId).Distinct().ToList();
                 employeeMailingFinalList = connection.Query<EmployeeModel>("SELECT e.* , u.SecurityUserCode AS UserId FROM SecurityUser u INNER JOIN Employee e ON e.EmployeeCode = u.EmployeeCode " +

@@ -36,7 +36,7 @@ namespace BLL.WorkFlow
                 OperationResult = connection.Execute(
                     "INSERT INTO WF_MasterRequestsSignature (MasterRequestCode, StepNumber, UserCode, UserTypeCode, Turn, Approved, IsStoreKeeper) " +
                     "VALUES (@code, @stepNumber, @userCode, @userType, @turn, 0, 1)",
-                    userIdz.Distinct().Select(userCode => new { code, stepNumber, userCode, userType = StoreKeeperUserType, turn = first ? 0 : 2 }));
+                    userIdz.Distinct().Select(userCode => new { code, stepNumber, userCode, userType = StoreKeeperUserType, turn = first ? (int)Turn.Current : (int)Turn.Pending }));
             }
 
             var employeeRepository = new EmployeeRepository(ConnectionString, LanguageId);
