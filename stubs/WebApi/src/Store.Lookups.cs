@@ -143,8 +143,8 @@ namespace WebApi
             return new JArray(Items(scope, familyName).Where(p => codes.Any(c => Same(Get(p, code), c))).Select(p => p.DeepClone())).ToString(Formatting());
         }
 
-        private static bool IsPair(JToken a1, JToken a2, string b1, string b2) =>
-            (Same(a1, b1) && Same(a2, b2)) || (Same(a1, b2) && Same(a2, b1));
+        private static bool IsPair(JToken code, JToken related, string first, string second) =>
+            (Same(code, first) && Same(related, second)) || (Same(code, second) && Same(related, first));
 
         /// <summary>The pair of departments (added the first time), then each section pair dropped and added again when selected.</summary>
         private string SaveRelationship(string scope, JObject model)
@@ -161,11 +161,11 @@ namespace WebApi
             var pairs = (JArray)stored["SectionRelationships"];
             foreach (var section in (Get(model, "SectionRelationships") as JArray ?? new JArray()).OfType<JObject>())
             {
-                string a = (string)Get(section, "SectionCode"), b = (string)Get(section, "RelatedSectionCode");
-                foreach (var old in pairs.OfType<JObject>().Where(p => IsPair(Get(p, "SectionCode"), Get(p, "RelatedSectionCode"), a, b)).ToList())
+                string sectionCode = (string)Get(section, "SectionCode"), relatedSection = (string)Get(section, "RelatedSectionCode");
+                foreach (var old in pairs.OfType<JObject>().Where(p => IsPair(Get(p, "SectionCode"), Get(p, "RelatedSectionCode"), sectionCode, relatedSection)).ToList())
                     old.Remove();
                 if ((bool?)Get(section, "IsSelected") == true)
-                    pairs.Add(new JObject { ["SectionCode"] = a, ["RelatedSectionCode"] = b, ["IsSelected"] = true });
+                    pairs.Add(new JObject { ["SectionCode"] = sectionCode, ["RelatedSectionCode"] = relatedSection, ["IsSelected"] = true });
             }
             return stored.ToString(Formatting());
         }
