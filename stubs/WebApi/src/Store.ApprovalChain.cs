@@ -708,8 +708,8 @@ namespace WebApi
                 if (family.Items.Any(p => Same(Get(p.Data, "ParentRequest"), parentId)))
                     throw new ChainRefusal("Request " + parentId + " has a cancel already");
                 var request = MergedCopy(parent, new JObject());
-                foreach (var name2 in new[] { chain.Signatures, "TrackCodeNavigation", "ParentRequestNavigation" })
-                    request.Remove(name2);
+                foreach (var propertyName in new[] { chain.Signatures, "TrackCodeNavigation", "ParentRequestNavigation" })
+                    request.Remove(propertyName);
                 foreach (var property in cancel.Properties().Where(p => !IsEmpty(p.Value)))
                     request[property.Name] = property.Value.DeepClone();
                 request[chain.RequestId] = NextSerial(scope + "|" + chain.Name + "|request", family);
