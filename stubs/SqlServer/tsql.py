@@ -410,22 +410,22 @@ class X:
         parts = [items[k].v]
         j = k + 1
         while j < n and is_p(items[j], '.'):
-            j2 = j + 1
+            after = j + 1
             empty = 0
-            while j2 < n and is_p(items[j2], '.'):
+            while after < n and is_p(items[after], '.'):
                 empty += 1
-                j2 += 1
-            nx = items[j2] if j2 < n else None
+                after += 1
+            nx = items[after] if after < n else None
             if nx is not None and nx.t in ('q', 'w'):
-                if j2 + 1 < n and items[j2 + 1].t == 'g' and nx.t == 'w' and not empty and \
+                if after + 1 < n and items[after + 1].t == 'g' and nx.t == 'w' and not empty and \
                         nx.u in ('VALUE', 'QUERY', 'EXIST', 'NODES', 'MODIFY'):
                     break
                 parts.extend([''] * empty)
                 parts.append(nx.v)
-                j = j2 + 1
+                j = after + 1
             elif is_p(nx, '*') and not empty:
                 parts.append('*')
-                j = j2 + 1
+                j = after + 1
                 break
             else:
                 break
@@ -736,9 +736,9 @@ class X:
                 not text.startswith('tsql_information_schema'):
             # dbo.fn(...)
             last = items[j - 1]
-            t2, j2 = self.call(last.v.upper(), items, j)
-            out.append(t2)
-            return j2
+            called, after_call = self.call(last.v.upper(), items, j)
+            out.append(called)
+            return after_call
         if j == k + 1 and prev is not None and (prev.t in ('g', 's', 'n', 'v', 'vv', 'q', 'r', 'x') or (
                 prev.t == 'w' and (prev.u not in TSQL_RESERVED or prev.u == 'END') and prev.u not in SYNTAX_WORDS)):
             # an alias with no AS: PostgreSQL needs the AS before some names (year, month, day, ...)
@@ -1018,10 +1018,10 @@ def f_datetrunc(x, args, g):
 
 def f_isnull(x, args, g):
     # a parameter or literal first: its type is not known to PostgreSQL (prelude's isnull would guess boolean)
-    a0 = args[0]
-    if len(a0) == 1 and (a0[0].t in ('v', 's', 'n') or is_w(a0[0], 'NULL')):
-        return 'coalesce(%s, %s)' % (x.seq(a0), x.seq(args[1]))
-    return 'isnull(%s, %s)' % (x.seq(a0), x.seq(args[1]))
+    first = args[0]
+    if len(first) == 1 and (first[0].t in ('v', 's', 'n') or is_w(first[0], 'NULL')):
+        return 'coalesce(%s, %s)' % (x.seq(first), x.seq(args[1]))
+    return 'isnull(%s, %s)' % (x.seq(first), x.seq(args[1]))
 
 
 SERVER_PROPERTIES = {
@@ -1133,13 +1133,13 @@ FUNCS = {
 def stmt_end(items, i):
     """Index just past the statement starting at items[i] (its ';' not included)."""
     n = len(items)
-    k0 = items[i].u if items[i].t == 'w' else None
-    kind = k0
+    first_word = items[i].u if items[i].t == 'w' else None
+    kind = first_word
     seen_values = seen_select = seen_set = main = False
     case = 0
-    if k0 == 'CREATE' and i + 1 < n and is_w(items[i + 1], 'PROC', 'PROCEDURE', 'FUNCTION', 'TRIGGER'):
+    if first_word == 'CREATE' and i + 1 < n and is_w(items[i + 1], 'PROC', 'PROCEDURE', 'FUNCTION', 'TRIGGER'):
         return n
-    if k0 == 'ALTER' and i + 1 < n and is_w(items[i + 1], 'PROC', 'PROCEDURE', 'FUNCTION', 'TRIGGER'):
+    if first_word == 'ALTER' and i + 1 < n and is_w(items[i + 1], 'PROC', 'PROCEDURE', 'FUNCTION', 'TRIGGER'):
         return n
     j = i + 1
     while j < n:
