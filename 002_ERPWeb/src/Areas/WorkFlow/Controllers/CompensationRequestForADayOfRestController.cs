@@ -383,7 +383,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var connectionString = ConnectionString;
             var loggingConnectionString = LoggingConnectionString;
 
-            var t1 = new Thread(t =>
+            var thread = new Thread(t =>
             {
                 var compensationRequestForADayOfRestRepository = new CompensationRequestForADayOfRestRepository(connectionString, CurrentLanguage);
                 var model = compensationRequestForADayOfRestRepository.GetByIdForLogData(compensationRequestForADayOfRestId);
@@ -402,8 +402,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 LogAsync(request, userCode, SystemMenus.CompensationRequestForADayOfRest, new List<LoggingModel>() { loggingModel }, connectionString,
                     loggingConnectionString);
             });
-            t1.IsBackground = true;
-            t1.Start();
+            thread.IsBackground = true;
+            thread.Start();
         }
 
         private void LogDataSaveGeneration(long compensationRequestForADayOfRestId)
@@ -413,7 +413,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var connectionString = ConnectionString;
             var loggingConnectionString = LoggingConnectionString;
 
-            var t1 = new Thread(t =>
+            var thread = new Thread(t =>
             {
                 var compensationRequestForADayOfRestRepository = new CompensationRequestForADayOfRestRepository(connectionString, CurrentLanguage);
                 var securityUserRepository = new SecurityUserRepository(connectionString, CurrentLanguage);
@@ -432,8 +432,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 LogAsync(request, userCode.GetValueOrDefault(), SystemMenus.CompensationRequestForADayOfRest, new List<LoggingModel>() { loggingModel }, connectionString,
                     loggingConnectionString, model.RecordAddDate);
             });
-            t1.IsBackground = true;
-            t1.Start();
+            thread.IsBackground = true;
+            thread.Start();
         }
 
 
@@ -746,7 +746,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var connectionString = ConnectionString;
             var loggingConnectionString = LoggingConnectionString;
 
-            var t1 = new Thread(t =>
+            var thread = new Thread(t =>
             {
                 string remarks = string.Format("Removing Compensation Request For A Day Of Rest for Employee {0}", oldEntity.EmployeeCode);
                 string remarksAr = string.Format("حذف طلب تعويض عن يوم راحه {0}", oldEntity.EmployeeCode);
@@ -786,8 +786,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 LogAsync(request, userCode, SystemMenus.CompensationRequestForADayOfRest, loggingModels, connectionString,
                     loggingConnectionString);
             });
-            t1.IsBackground = true;
-            t1.Start();
+            thread.IsBackground = true;
+            thread.Start();
         }
 
         [HttpPost]
@@ -900,7 +900,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var connectionString = ConnectionString;
             var loggingConnectionString = LoggingConnectionString;
 
-            var t1 = new Thread(t =>
+            var thread = new Thread(t =>
             {
                 var compensationRequestForADayOfRestRepository = new CompensationRequestForADayOfRestRepository(connectionString, CurrentLanguage);
                 var compensationRequestForADayOfRestCancelled = compensationRequestForADayOfRestRepository.GetByIdForLogData(compensationRequestForADayOfRestIdCancelled);
@@ -936,8 +936,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 LogAsync(request, userCode, SystemMenus.CompensationRequestForADayOfRest, loggingModels, connectionString,
                     loggingConnectionString);
             });
-            t1.IsBackground = true;
-            t1.Start();
+            thread.IsBackground = true;
+            thread.Start();
 
 
 
@@ -986,13 +986,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             firebaseNotification.ConnectionString = ConnectionString;
             firebaseNotification.CurrentLanguage = CurrentLanguage;
             firebaseNotification.CurrentEmployeeCode = CurrentUser.EmployeeCode;
-            var t1 = new Thread(t =>
+            var thread = new Thread(t =>
             {
                 firebaseNotification.MobileNotificationTemplateModel = GetNotificationFieldForRequest(compensationRequestForADayOfRest, firebaseNotification);
                 SendFirebaseNotification(firebaseNotification);
             });
-            t1.IsBackground = true;
-            t1.Start();
+            thread.IsBackground = true;
+            thread.Start();
 
         }
 
