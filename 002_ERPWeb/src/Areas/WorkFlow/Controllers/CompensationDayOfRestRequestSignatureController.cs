@@ -538,23 +538,23 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             }
                         }
 
-                        // emp and creatoreEmployeeEmployee are the same lookup; both resolve the
+                        // emp and creatorEmployee are the same lookup; both resolve the
                         // user who created the request.
                         var emp = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Creator, request.RecordAddBy);
 
-                        var creatoreEmployeeEmployee = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Creator, request.RecordAddBy);
+                        var creatorEmployee = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Creator, request.RecordAddBy);
                         // The creator always gets a mail for this action, whatever its outcome.
-                        var mailBody1 = MailBody(signatureLink, request, requestSignatureModel.Approved, currEmployee, creatoreEmployeeEmployee, empRepository, emailTemplateRepo);
+                        var creatorMailBody = MailBody(signatureLink, request, requestSignatureModel.Approved, currEmployee, creatorEmployee, empRepository, emailTemplateRepo);
                         //------------------------------------send mail to creator-----------------------
-                        SendMail(creatoreEmployeeEmployee, mailBody1, request.TrackCode, request.CompensationRequestForADayOfRestId.GetValueOrDefault(), dataThread);
+                        SendMail(creatorEmployee, creatorMailBody, request.TrackCode, request.CompensationRequestForADayOfRestId.GetValueOrDefault(), dataThread);
 
                         // A non-zero next user id means the track continues. That signer gets the
                         // "waiting" template, because 0 is passed as the action.
                         if (item.NextUserId != 0)
                         {
                             var nextEmployee = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Creator, item.NextUserId);
-                            var mailBody2 = MailBody(signatureLink, request, 0, currEmployee, nextEmployee, empRepository, emailTemplateRepo);
-                            SendMail(nextEmployee, mailBody2, request.TrackCode, request.CompensationRequestForADayOfRestId.GetValueOrDefault(), dataThread);
+                            var nextUserMailBody = MailBody(signatureLink, request, 0, currEmployee, nextEmployee, empRepository, emailTemplateRepo);
+                            SendMail(nextEmployee, nextUserMailBody, request.TrackCode, request.CompensationRequestForADayOfRestId.GetValueOrDefault(), dataThread);
                         }
                         var usersInLevel = empRepository.GetUserIdByEmployeeCode(currEmployeeCode);
 
@@ -562,14 +562,14 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         // are not also the employee whose level these users belong to.
                         if (requestSignatureModel.Approved == (int)ApprovalStatus.Reject && request.RecordAddBy != usersInLevel)
                         {
-                            var mailBody3 = MailBody(signatureLink, request, requestSignatureModel.Approved, currEmployee, emp, empRepository, emailTemplateRepo);
-                            SendMail(emp, mailBody3, request.TrackCode, request.CompensationRequestForADayOfRestId.GetValueOrDefault(), dataThread);
+                            var refusalMailBody = MailBody(signatureLink, request, requestSignatureModel.Approved, currEmployee, emp, empRepository, emailTemplateRepo);
+                            SendMail(emp, refusalMailBody, request.TrackCode, request.CompensationRequestForADayOfRestId.GetValueOrDefault(), dataThread);
                         }
 
                         if (request.DepartmentApproval == 1 && requestSignatureModel.Approved == 1 && request.RecordAddBy != usersInLevel)
                         {
-                            var mailBody4 = MailBody(signatureLink, request, requestSignatureModel.Approved, currEmployee, emp, empRepository, emailTemplateRepo);
-                            SendMail(emp, mailBody4, request.TrackCode, request.CompensationRequestForADayOfRestId.GetValueOrDefault(), dataThread);
+                            var approvalMailBody = MailBody(signatureLink, request, requestSignatureModel.Approved, currEmployee, emp, empRepository, emailTemplateRepo);
+                            SendMail(emp, approvalMailBody, request.TrackCode, request.CompensationRequestForADayOfRestId.GetValueOrDefault(), dataThread);
                         }
 
                         // The list is only non-empty when this save opened the final track. Those
@@ -583,10 +583,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         // The in-app notification goes to the creator only once the department
                         // track has ended as approved (1) or refused (2), and only when the
                         // creator has a user account.
-                        if ((request.DepartmentApproval == 1 || request.DepartmentApproval == 2) && creatoreEmployeeEmployee.UserId > 0)
+                        if ((request.DepartmentApproval == 1 || request.DepartmentApproval == 2) && creatorEmployee.UserId > 0)
                         {
-                            var mailBody6 = MailBody(signatureLink, request, requestSignatureModel.Approved, currEmployee, emp, empRepository, emailTemplateRepo);
-                            SendWorkFlowNotificationToUser(GetClientDateTime(DateTime.UtcNow), (int)request.CompensationRequestForADayOfRestId, mailBody6, creatoreEmployeeEmployee.UserId.GetValueOrDefault(), dataThread);
+                            var notificationMailBody = MailBody(signatureLink, request, requestSignatureModel.Approved, currEmployee, emp, empRepository, emailTemplateRepo);
+                            SendWorkFlowNotificationToUser(GetClientDateTime(DateTime.UtcNow), (int)request.CompensationRequestForADayOfRestId, notificationMailBody, creatorEmployee.UserId.GetValueOrDefault(), dataThread);
                         }
                     }
                 }
