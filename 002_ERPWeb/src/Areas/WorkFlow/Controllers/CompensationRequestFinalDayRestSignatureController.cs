@@ -664,9 +664,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         if (item.NextUserId != 0)
                         {
                             EmployeeModel nextEmployee = empRepository.GetEmployeeByUserType(0, (int)EmpUserTypes.Administrator, item.NextUserId);
-                            var mailBody2 = MailBody(signatureLink, employeeCode, (int)SignatureActions.PENDING, administrator,
+                            var nextUserMailBody = MailBody(signatureLink, employeeCode, (int)SignatureActions.PENDING, administrator,
                                                                                                 requestDate, nextEmployee, empRepository, emailTemplateRepo);
-                            SendMail(nextEmployee, mailBody2, actionTrackCode, signature.CompensationRequestForADayOfRestId, dataThread);
+                            SendMail(nextEmployee, nextUserMailBody, actionTrackCode, signature.CompensationRequestForADayOfRestId, dataThread);
                         }
 
                         if (signature.Approved == (byte)SignatureActions.Refuse && request.RecordAddBy != requestCreatorUserCode)
