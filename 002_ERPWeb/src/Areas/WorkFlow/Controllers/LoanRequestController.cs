@@ -353,9 +353,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             #endregion
 
-            var loanRequestRepository1 = new LoanRequestRepository(ConnectionString, CurrentLanguage);
-            var employeeLoanRequests = loanRequestRepository1.GetEmployeeLoanRequests(loanRequest.EmployeeId);
-            var haveOverlappedRequests = loanRequestRepository1.CheckDuplicateLoanRequest(loanRequest, employeeLoanRequests);
+            var loanRequestRepo = new LoanRequestRepository(ConnectionString, CurrentLanguage);
+            var employeeLoanRequests = loanRequestRepo.GetEmployeeLoanRequests(loanRequest.EmployeeId);
+            var haveOverlappedRequests = loanRequestRepo.CheckDuplicateLoanRequest(loanRequest, employeeLoanRequests);
             if (haveOverlappedRequests)
             {
                 return Json(new { success = false, message = LoanRequestRes.MsgEmployeeHaveOverlappedRequests });
@@ -406,12 +406,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 {
                     return Json(new { success = false, message = string.Format(LoanRequestRes.MsgLoansMonthlyStartingFrom, monthlyStartingFrom) });
                 }
-                var monthlyRequestPerMonth = loanRequestRepository1.GetEmployeeLoanMonthlyRequestPerMonth(loanRequest.EmployeeId, loanRequest.RequestDate, loanRequest.LoanRequestId);
+                var monthlyRequestPerMonth = loanRequestRepo.GetEmployeeLoanMonthlyRequestPerMonth(loanRequest.EmployeeId, loanRequest.RequestDate, loanRequest.LoanRequestId);
                 if (monthlyRequestPerMonth >= monthlyNumberPerMonth)
                 {
                     return Json(new { success = false, message = string.Format(LoanRequestRes.MsgLoansMonthlyNumberPerMonth, monthlyNumberPerMonth) });
                 }
-                int monthlyRequestPerYear = loanRequestRepository1.GetEmployeeLoanMonthlyRequestPerYear(loanRequest.EmployeeId, loanRequest.RequestDate);
+                int monthlyRequestPerYear = loanRequestRepo.GetEmployeeLoanMonthlyRequestPerYear(loanRequest.EmployeeId, loanRequest.RequestDate);
                 if (monthlyRequestPerYear >= monthlyNumberPerYear)
                 {
                     return Json(new { success = false, message = string.Format(LoanRequestRes.MsgLoansMonthlyNumberPerYear, monthlyNumberPerYear) });
@@ -468,7 +468,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 var loanAnnuaMaximumExceedAmount = Convert.ToDouble(loanTypeDedtial.LoansAnnuaMaximumExceedAmount);
                 var hasGuarantor = loanTypeDedtial.HasGuarantor;
                 var maximumLoanpercent = loanTypeDedtial.MaximumLoanpercent;
-                var loanAnnualNumberPerYearRequest = loanRequestRepository1.GetEmployeeLoanAnnualRequestPerYear(loanRequest);
+                var loanAnnualNumberPerYearRequest = loanRequestRepo.GetEmployeeLoanAnnualRequestPerYear(loanRequest);
 
                 if (loanAnnualNumberPerYearRequest >= loanAnnualNumberPerYear)
                 {
@@ -551,7 +551,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                 if (loanRequest.GuarantorCode != null && loanTypeDedtial.GuaranteeEmployeeCountYear != null)
                 {
-                    var countOfGuarante = loanRequestRepository1.GetGuaranteeLoanAnnualCountPerYear(loanRequest.GuarantorCode.GetValueOrDefault());
+                    var countOfGuarante = loanRequestRepo.GetGuaranteeLoanAnnualCountPerYear(loanRequest.GuarantorCode.GetValueOrDefault());
 
                     if (countOfGuarante >= loanTypeDedtial.GuaranteeEmployeeCountYear)
                     {
@@ -561,7 +561,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                 if (loanTypeDedtial.NoLoanDuringGuaranteeEmployee)
                 {
-                    bool isGuarante = loanRequestRepository1.EmployeeIsGuarantee(loanRequest.LoanRequestId, loanRequest.EmployeeId, loanRequest.RequestDate);
+                    bool isGuarante = loanRequestRepo.EmployeeIsGuarantee(loanRequest.LoanRequestId, loanRequest.EmployeeId, loanRequest.RequestDate);
 
                     if (isGuarante)
                     {
@@ -571,7 +571,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 if (loanTypeDedtial.RepeatLoan != null)
                 {
                     DateTime? dateToValid;
-                    if (loanRequestRepository1.CheckEmployeeHaveRepeatLoan((int)loanTypeDedtial.RepeatLoan, loanTypeDedtial.RepeatNumber, loanRequest, out dateToValid))
+                    if (loanRequestRepo.CheckEmployeeHaveRepeatLoan((int)loanTypeDedtial.RepeatLoan, loanTypeDedtial.RepeatNumber, loanRequest, out dateToValid))
                     {
                         switch (loanTypeDedtial.RepeatLoan)
                         {
