@@ -242,8 +242,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     }
                 }
                 DateTime toDate;
-                var fromDate1 = CommonFunctions.GetFromToDateByPeriod(fingerPrintRequest.RequestDate, WFStartPeriodTransaction, out toDate);
-                var checkmaximumLimitFingerPrintRequestMonthCount = repo.CheckMaxNumberFingerPrintRequest(fingerPrintRequest, fingerPrintRequestsList, fromDate1, toDate);
+                var fromDate = CommonFunctions.GetFromToDateByPeriod(fingerPrintRequest.RequestDate, WFStartPeriodTransaction, out toDate);
+                var checkmaximumLimitFingerPrintRequestMonthCount = repo.CheckMaxNumberFingerPrintRequest(fingerPrintRequest, fingerPrintRequestsList, fromDate, toDate);
 
                 return checkmaximumLimitFingerPrintRequestMonthCount >= requestMaxNumberPeMonth ? Json(new { status = false, error = FingerPrintRequestRes.MsgFingerPrintRequestMaxNumber }) : Json(new { status = true, error = 0 });
             }
