@@ -134,9 +134,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     if (requestType.SendEmailNotification)
                     {
                         var getFingerPrintresponse = await _apiWFService.GetFingerPrintRequest(requestSignatureModel.FingerPrintRequestId);
-                        var fingerPrintre = getFingerPrintresponse.Response;
+                        var fingerPrintRequest = getFingerPrintresponse.Response;
                         status = true;
-                        CheckSendEmailAfterTrackToUserType(fingerPrintre, requestSignatureModel, ref status, ref message);
+                        CheckSendEmailAfterTrackToUserType(fingerPrintRequest, requestSignatureModel, ref status, ref message);
                         if (!status) { anyException = true; continue; }
                     }
 
