@@ -285,12 +285,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     LocalStorageManagement _localStorageManagement = new LocalStorageManagement();
                     model.WfAirTicketOfferFiles.ForEach(p =>
                     {
-                        string phtPath = GetWorkFlowSourceFileAttachment(p.FilePath);
-                        if (System.IO.File.Exists(phtPath))
+                        string filePath = GetWorkFlowSourceFileAttachment(p.FilePath);
+                        if (System.IO.File.Exists(filePath))
                         {
-                            byte[] filebytes = _localStorageManagement.ReadFile(phtPath);
+                            byte[] filebytes = _localStorageManagement.ReadFile(filePath);
                             p.Filebase64 = Convert.ToBase64String(filebytes, 0, filebytes.Length);
-                            System.IO.File.Delete(phtPath);
+                            System.IO.File.Delete(filePath);
                         }
                     });
                 }

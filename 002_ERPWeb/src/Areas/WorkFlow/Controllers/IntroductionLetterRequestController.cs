@@ -143,10 +143,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 {
                     if (!IsPlainFileName(p.FileName)) return;
 
-                    var FilepPth = GetWorkFlowSourceFileAttachment(p.FileName);
-                    if (System.IO.File.Exists(FilepPth))
+                    var filePath = GetWorkFlowSourceFileAttachment(p.FileName);
+                    if (System.IO.File.Exists(filePath))
                     {
-                        byte[] fileBytes = _localStorageManagement.ReadFile(FilepPth);
+                        byte[] fileBytes = _localStorageManagement.ReadFile(filePath);
                         var fileBase64 = Convert.ToBase64String(fileBytes, 0, fileBytes.Length);
                         var fileExtention = Path.GetExtension(p.FileName);
                         if (string.IsNullOrEmpty(fileBase64) && (fileExtention == ".docx" || fileExtention == ".doc"))
