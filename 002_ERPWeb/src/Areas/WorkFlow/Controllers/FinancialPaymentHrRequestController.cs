@@ -149,7 +149,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 response = await _apiWFService.AddFinancialPaymentHRRequest(model);
             }
 
-            model.ProvideWorkflowAtAnyTime = CheckAuthorization(1132);
+            model.ProvideWorkflowAtAnyTime = CheckAuthorization((int)WorkFlowOperations.ChangeRequestWFAnyTime);
             success = response.IsSucceded;
             if (success)
                 message = string.IsNullOrEmpty(response.Message) ? global::Models.Base.Resources.ValidationMessageRes.SaveSuccess : response.Message;

@@ -159,7 +159,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
             bool success = false;
             string message = string.Empty;
-            model.ProvideWorkflowAtAnyTime = CheckAuthorization(1132);
+            model.ProvideWorkflowAtAnyTime = CheckAuthorization((int)WorkFlowOperations.ChangeRequestWFAnyTime);
 
             if (!ModelState.IsValid)
                 return Json(new { status = false, message = GetModelError() });
