@@ -424,7 +424,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     }
                 }
 
-                var loanMonthlyStartAmount = (double?)loanSalary * loanPercentage / 100;
+                var loanMonthlyStartAmount = loanSalary * loanPercentage / 100;
 
                 if (loanRequest.LoanAmount > loanMonthlyStartAmount)
                 {
@@ -497,12 +497,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     return Json(new { success = false, message = string.Format(LoanRequestRes.MsgLoansAnnuaMaximumExceedSalary, loanAnnuaMaximumExceedAmount) });
                 }
                 var loanPercentFromSalaryTypeCode = loanTypeDedtial.LoanPercentFromSalaryTypeCode;
-                var loanMonthlyStartAmount = (double?)(loanSalary * (double?)maximumLoanpercent) / 100;
+                var loanMonthlyStartAmount = loanSalary * maximumLoanpercent / 100;
 
                 if (loanPercentFromSalaryTypeCode == 2)
                 {
-                    var contractPeriodForThirteenSalary = (double?)(loanSalary * 12);
-                    loanMonthlyStartAmount = (double?)((contractPeriodForThirteenSalary * (double?)maximumLoanpercent) / 100);
+                    var contractPeriodForThirteenSalary = loanSalary * 12;
+                    loanMonthlyStartAmount = (contractPeriodForThirteenSalary * maximumLoanpercent) / 100;
 
                 }
                 else if (loanPercentFromSalaryTypeCode == 3)
@@ -516,9 +516,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     {
                         contractPeriod = loanAnnuaMaximumExceedSalary;
                     }
-                    var contractPeriodForSalary = (double?)(loanSalary * contractPeriod);
+                    var contractPeriodForSalary = loanSalary * contractPeriod;
 
-                    loanMonthlyStartAmount = (double?)((contractPeriodForSalary * (double?)maximumLoanpercent) / 100);
+                    loanMonthlyStartAmount = (contractPeriodForSalary * maximumLoanpercent) / 100;
                 }
 
                 if (loanRequest.LoanAmount > loanMonthlyStartAmount && loanMonthlyStartAmount > 0)
