@@ -35,11 +35,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public ActionResult Index(int? requestId)
         {
             if (!CheckAuthorization((int)WFSystemFunctionCode.DisclaimerRequestSignature_Index)) return View(UnAuthorized);
-            var rollRepo = new RequestTypeRepository(ConnectionString, CurrentLanguage);
-            var rollObj = rollRepo.GetById((int)RequestTypeInt);
+            var requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
+            var requestType = requestTypeRepository.GetById((int)RequestTypeInt);
 
-            ViewBag.SignatureRefusedComentMandatory = rollObj.SignatureRefusedComentMandatory;
-            ViewBag.SignatureApprovedCommentMandatory = rollObj.SignatureApprovedCommentMandatory;
+            ViewBag.SignatureRefusedComentMandatory = requestType.SignatureRefusedComentMandatory;
+            ViewBag.SignatureApprovedCommentMandatory = requestType.SignatureApprovedCommentMandatory;
 
             if (requestId != null)
                 ViewBag.RequestId = requestId;
@@ -193,8 +193,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             bool hasError = false;
             string messageFrom = string.Empty;
 
-            var rollRepo = new RequestTypeRepository(ConnectionString, CurrentLanguage);
-            var rollObj = rollRepo.GetById((int)RequestTypeInt);
+            var requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
+            var requestType = requestTypeRepository.GetById((int)RequestTypeInt);
 
             var repository = new DisclaimerRequestSignatureRepository(ConnectionString, CurrentLanguage);
             var resignationRequestRepository = new ResignationRequestRepository(ConnectionString, CurrentLanguage);
@@ -251,7 +251,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                     vacationsRequestModel = vacationsRequestRepository.GetDetailsById(model.RequestCode);
                                 }
 
-                                if (maxStepNumber == approverStepNumber && rollObj.SendEmailNotification)
+                                if (maxStepNumber == approverStepNumber && requestType.SendEmailNotification)
                                 {
                                     int? TrackCode=0;
                                     int RequestUserCode=0;
@@ -302,7 +302,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                 }
                 
                                 // Firebase Notification
-                                if (valid && rollObj.IsMobile)
+                                if (valid && requestType.IsMobile)
                                 {
                                     if (model.RequestTypeId == 7)
                                         SendFirebaseNotification(disclaimerSendMailLst.GetRange(disclaimerSendMailLst.Count - 1, 1));
@@ -338,7 +338,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 }
             }
 
-            if (rollObj.SendEmailNotification)
+            if (requestType.SendEmailNotification)
                 SendMailInThread(disclaimerSendMailLst);
 
             if (hasError)
