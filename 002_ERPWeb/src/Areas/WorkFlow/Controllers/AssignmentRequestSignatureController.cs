@@ -119,7 +119,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             ViewBag.RequestModel = request;
 
             var requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
-            var requestType = requestTypeRepository.GetById((int)RequestTypeInt);
+            var requestType = requestTypeRepository.GetById(RequestTypeInt);
             ViewBag.SignatureApprovedCommentMandatory = requestType.SignatureApprovedCommentMandatory;
             ViewBag.SignatureRefusedComentMandatory = requestType.SignatureRefusedComentMandatory;
 
@@ -143,7 +143,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             TrackRepository trackRepo = new(ConnectionString, CurrentLanguage);
 
             RequestTypeRepository requestTypeRepository = new(ConnectionString, CurrentLanguage);
-            var requestTypes = requestTypeRepository.GetById((int)RequestTypeInt);
+            var requestTypes = requestTypeRepository.GetById(RequestTypeInt);
 
             // The whole batch is rejected before anything is saved if any row still has Approved
             // equal to 0, so no partial save happens for that case.

@@ -114,7 +114,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             ViewBag.EmployeeModel = employeeInfo;
 
             RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
-            RequestTypeModel requestType = requestTypeRepository.GetById((int)RequestTypeInt);
+            RequestTypeModel requestType = requestTypeRepository.GetById(RequestTypeInt);
 
             ViewBag.SignatureApprovedCommentMandatory = requestType.SignatureApprovedCommentMandatory;
             ViewBag.SignatureRefusedComentMandatory = requestType.SignatureRefusedComentMandatory;
@@ -131,7 +131,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
             TrackRepository trackRepo = new TrackRepository(ConnectionString, CurrentLanguage);
             RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
-            RequestTypeModel requestTypes = requestTypeRepository.GetById((int)RequestTypeInt);
+            RequestTypeModel requestTypes = requestTypeRepository.GetById(RequestTypeInt);
             DateTime clientDateTime = GetClientDateTime(DateTime.UtcNow);
 
             // Rejects the whole batch before any row is saved if one row has no approve/refuse

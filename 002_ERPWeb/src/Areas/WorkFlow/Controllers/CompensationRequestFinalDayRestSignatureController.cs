@@ -415,7 +415,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             dto.SignatureDateHijri = DateUtilities.ConvertDateToHijri(currentDate, 0);
                             dto.UserId = CurrentUser.UserCode;
                             dto.Turn = 1;
-                            var signatureLink = GetSignatureLink((int)RequestTypeInt, dto.CompensationRequestForADayOfRestId);
+                            var signatureLink = GetSignatureLink(RequestTypeInt, dto.CompensationRequestForADayOfRestId);
                             int nextUserId = 0;
                             long nextSignId = 0;
 
@@ -527,7 +527,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             if (dto.Approved == (byte)SignatureActions.Refuse && string.IsNullOrEmpty(dto.SignatureComment))
             {
                 BLL.WorkFlow.RequestTypeRepository requestTypeRep = new BLL.WorkFlow.RequestTypeRepository(ConnectionString, CurrentLanguage);
-                bool signatureRefusedComentMandatory = requestTypeRep.CheckSignatureRefusedComentMandatory((int)RequestTypeInt);
+                bool signatureRefusedComentMandatory = requestTypeRep.CheckSignatureRefusedComentMandatory(RequestTypeInt);
                 if (signatureRefusedComentMandatory)
                 {
                     errorMessage = Models.WorkFlow.Resources.WFCommonRes.MsgSignatureRefusedComentMandatory;
@@ -538,7 +538,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             if (dto.Approved == (byte)SignatureActions.Approve && string.IsNullOrEmpty(dto.SignatureComment))
             {
                 BLL.WorkFlow.RequestTypeRepository requestTypeRep = new BLL.WorkFlow.RequestTypeRepository(ConnectionString, CurrentLanguage);
-                bool signatureApprovedCommentMandatory = requestTypeRep.CheckSignatureApprovedComentMandatory((int)RequestTypeInt);
+                bool signatureApprovedCommentMandatory = requestTypeRep.CheckSignatureApprovedComentMandatory(RequestTypeInt);
                 if (signatureApprovedCommentMandatory)
                 {
                     errorMessage = Models.WorkFlow.Resources.WFCommonRes.MsgSignatureApprovedComentMandatory;
@@ -852,7 +852,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         private void SendFirebaseNotification(List<CompensationRequestFinalDayRestSendMailThread> compensationRequestForADayOfRestSendMail)
         {
             var firebaseNotification = new Models.WorkFlow.FirebaseNotificationCommenModel();
-            firebaseNotification.RequestType = (int)RequestTypeInt;
+            firebaseNotification.RequestType = RequestTypeInt;
             firebaseNotification.ConnectionString = ConnectionString;
             firebaseNotification.CurrentLanguage = CurrentLanguage;
             firebaseNotification.CurrentUserCode = CurrentUser.UserCode;
@@ -889,7 +889,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         SignatureId = item.NextSignId,
                         StepNumber = item.StepNumber,
                         RequestStatus = (item.NextUserId > 0 ? (byte)0 : item.RequestSignatureModel.Approved),
-                        RequestType = (int)RequestTypeInt
+                        RequestType = RequestTypeInt
                     };
                     firebaseNotification.SignatureLink = item.SignatureLink;
                     firebaseNotification.MobileNotificationTemplateModel = GetNotificationFieldForRequest(item.SignatureLink, item.CompensationRequestForADayOfRest, firebaseNotification);

@@ -36,7 +36,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
             if (!CheckAuthorization((int)WFSystemFunctionCode.DisclaimerRequestSignature_Index)) return View(UnAuthorized);
             var requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
-            var requestType = requestTypeRepository.GetById((int)RequestTypeInt);
+            var requestType = requestTypeRepository.GetById(RequestTypeInt);
 
             ViewBag.SignatureRefusedComentMandatory = requestType.SignatureRefusedComentMandatory;
             ViewBag.SignatureApprovedCommentMandatory = requestType.SignatureApprovedCommentMandatory;
@@ -194,7 +194,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             string messageFrom = string.Empty;
 
             var requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
-            var requestType = requestTypeRepository.GetById((int)RequestTypeInt);
+            var requestType = requestTypeRepository.GetById(RequestTypeInt);
 
             var repository = new DisclaimerRequestSignatureRepository(ConnectionString, CurrentLanguage);
             var resignationRequestRepository = new ResignationRequestRepository(ConnectionString, CurrentLanguage);
@@ -296,7 +296,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                     disMailThreadInstance.NextUserId = approvedStatus; //next user Id
                                     disMailThreadInstance.NextSignId = signId;
                                     disMailThreadInstance.StepNumber = stepNumber;
-                                    disMailThreadInstance.SignatureLink = GetSignatureLink((int)RequestTypeInt, model.RequestCode);
+                                    disMailThreadInstance.SignatureLink = GetSignatureLink(RequestTypeInt, model.RequestCode);
                                     disclaimerSendMailLst.Add(disMailThreadInstance);
                                     sc.Complete();
                                 }

@@ -40,7 +40,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public FinancialPaymentHrRequestSignatureController(IApiWorkFlowService apiWFServies, IIntegrationManager integrationManager) : base()
         {
             _apiWFServies = apiWFServies;
-            _apiWFServies._integrationManager.HeaderData = HeaderData.CreateHeaderData((int)RequestTypeInt);
+            _apiWFServies._integrationManager.HeaderData = HeaderData.CreateHeaderData(RequestTypeInt);
         }
         #endregion
 
@@ -184,7 +184,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
             try
             {
-                string serverRootRequestPath = System.IO.Path.Combine(Server.MapPath(string.Format("{0}/{1:000}//", CommonHelper.SelectedBranch.WorkFlowFolder, (int)RequestTypeInt)), code.ToString("0000000"));
+                string serverRootRequestPath = System.IO.Path.Combine(Server.MapPath(string.Format("{0}/{1:000}//", CommonHelper.SelectedBranch.WorkFlowFolder, RequestTypeInt)), code.ToString("0000000"));
                 string filePathCompined = System.IO.Path.GetFullPath(System.IO.Path.Combine(serverRootRequestPath, filePath));
                 string rootFullPath = System.IO.Path.GetFullPath(serverRootRequestPath);
                 if (!rootFullPath.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
