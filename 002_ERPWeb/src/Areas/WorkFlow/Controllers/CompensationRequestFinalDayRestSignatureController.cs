@@ -31,7 +31,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
     {
         // GET: WorkFlow/CompensationRequestFinalDayRestSignature
         const global::Models.Base.RequestType RequestTypeEnum = (global::Models.Base.RequestType)RequestTypeInt;
-        private const int RequestTypeInt = 22;
+        private const int RequestTypeInt = (int)global::Models.Base.RequestType.CompensationRequestFinalDayRest;
 
         #region Index
 

@@ -41,7 +41,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         /// type, or comment rules and notification settings would come from different rows.
         /// </summary>
         private const RequestType RequestTypeEnum = RequestType.FingerPrintRequest;
-        private const int RequestTypeInt = 6;
+        private const int RequestTypeInt = (int)RequestTypeEnum;
 
         #region Index
 
