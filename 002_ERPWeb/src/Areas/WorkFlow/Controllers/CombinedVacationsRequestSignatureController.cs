@@ -450,7 +450,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
             if (!isFromBridge && !CheckAuthorization(3154)) return View(UnAuthorized);
 
-            bool falg = false;
+            bool anyRowFailed = false;
             string message = string.Empty;
             List<model::CombinedVacationsRequestSignatureModel> oldSignatures = new List<model::CombinedVacationsRequestSignatureModel>();
             List<CombinedVacationSendMailThread> combinedVacationSendMailLst = new List<CombinedVacationSendMailThread>();
@@ -504,7 +504,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                 if (passedSaveValidation)
                                 {
                                     passedSaveValidation = false;
-                                    falg = true;
+                                    anyRowFailed = true;
                                     message = resources.CombinedVacationsRequestRes.MsgEmployeeHaveOverlappedLeaveTransaction;
                                 }
                                 else
@@ -590,17 +590,17 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
 
                     }
-                    if (!passedSaveValidation) falg = true;
+                    if (!passedSaveValidation) anyRowFailed = true;
                 }
                 catch (Exception ex)
                 {
-                    falg = true;
+                    anyRowFailed = true;
                     string logType = isFromBridge ? "Save Bridge Vaction Signature Error" : "Save Vacation Request Signature Error";
                     LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Web, logType);
                 }
 
             }
-            if (falg && lstRequestSignatureModel.Count == 1)
+            if (anyRowFailed && lstRequestSignatureModel.Count == 1)
             {
                 return Json(new { Success = false, Message = String.IsNullOrEmpty(message) ? global::Models.Base.Resources.ValidationMessageRes.SaveFailed : message });
             }
@@ -621,7 +621,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     signRepo.UdatetApprovalRequest(mob);
                 }
 
-                if (falg)
+                if (anyRowFailed)
                 {
                     return Json(new { Success = true, Message = global::Models.Base.Resources.ValidationMessageRes.SaveSuccessWithEmailAndErrorinSomeRows });
                 }
