@@ -142,8 +142,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var closingYear = result.ClosingYear;
             var closingMonth = result.ClosingMonth;
             var date = DateTime.UtcNow;
-            var tempdate = new DateTime(closingYear, date.Month, Math.Min(date.Day, DateTime.DaysInMonth(closingYear, date.Month)));
-            var dateHijri = DateUtilities.ConvertDateToHijri(tempdate);
+            var dateInClosingYear = new DateTime(closingYear, date.Month, Math.Min(date.Day, DateTime.DaysInMonth(closingYear, date.Month)));
+            var dateHijri = DateUtilities.ConvertDateToHijri(dateInClosingYear);
             var year = Convert.ToInt32(dateHijri.Substring(0, 4));
             var months = await _apiWFService.GetMonths();
             if (closingMonth == 12)
