@@ -280,9 +280,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     cReport.Close();
                     cReport.Dispose();
 
-                    var Nowname = "VacationRequest.pdf";
-                    Attachment attachment = new Attachment(stream, Nowname, "application/pdf");
-                    return attachment;
+                    var fileName = "VacationRequest.pdf";
+                    return new Attachment(stream, fileName, "application/pdf");
                 }
             }
         }

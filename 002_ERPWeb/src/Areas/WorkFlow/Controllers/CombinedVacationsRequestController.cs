@@ -629,8 +629,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 string extension;
                 string filePath = GetWorkFlowPathAttachment(model.FileName, model.UnitNumber, (RequestType)RequestTypeInt, out extension);
-                bool result = SaveRequestFile(CommonHelper.WorkFlowModuel, RequestTypeInt.ToString("000"), model.UnitNumber.ToString("0000000"), model.FileName, extension, filePath, copyFile, true);
-                return result;
+                return SaveRequestFile(CommonHelper.WorkFlowModuel, RequestTypeInt.ToString("000"), model.UnitNumber.ToString("0000000"), model.FileName, extension, filePath, copyFile, true);
             }
             else
                 return String.IsNullOrEmpty(model.FileName);

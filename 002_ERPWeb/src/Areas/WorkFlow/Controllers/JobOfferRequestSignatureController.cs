@@ -388,8 +388,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             reportDocument.Close();
             reportDocument.Dispose();
             string name = "RecruitmentOffers.pdf";
-            Attachment dataFile = new Attachment(oStream, name, "application/pdf");
-            return dataFile;
+            return new Attachment(oStream, name, "application/pdf");
         }
 
         private static Attachment GetTeleriKReport(int jobOfferCode)
@@ -423,8 +422,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             System.IO.MemoryStream stream = new System.IO.MemoryStream(bytes);
             stream.Position = 0;
 
-            Attachment attachment = new Attachment(stream, report.Name + ".pdf");
-            return attachment;
+            return new Attachment(stream, report.Name + ".pdf");
         }
 
         private List<MailAddress> GetToMailingList(List<int> lstForeignerUser)
