@@ -294,8 +294,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
             DateTime currentDate = ticketFromDate;
             var response = await _apiWFService.GetConsumedAirTicketRequest(employeeCode, currentDate);
-            var model = response.Response;
-            return Json(model, JsonRequestBehavior.AllowGet);
+            return Json(response.Response, JsonRequestBehavior.AllowGet);
         }
 
         public async Task<JsonResult> GetAirLineCodeByEmployee(int employeeCode)

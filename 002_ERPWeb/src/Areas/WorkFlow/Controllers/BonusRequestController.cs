@@ -294,8 +294,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<JsonResult> GetBonusTypes()
         {
             var response = await _apiWFService.GetBonusTypes();
-            var result = response.Response;
-            return Json(result, JsonRequestBehavior.AllowGet);
+            return Json(response.Response, JsonRequestBehavior.AllowGet);
         }
         #endregion
 
@@ -303,8 +302,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<JsonResult> GetBonusTypeByCode(int bonusTypeCode)
         {
             var response = await _apiWFService.GetBonusTypeByCode(bonusTypeCode);
-            var result = response.Response;
-            return Json(result, JsonRequestBehavior.AllowGet);
+            return Json(response.Response, JsonRequestBehavior.AllowGet);
         }
         #endregion
 

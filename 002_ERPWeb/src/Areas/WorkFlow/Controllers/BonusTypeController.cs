@@ -148,8 +148,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<JsonResult> GetBonusTypes()
         {          
             WebApiResponse<IList<BonusTypeModel>> response = await _apiWorkFlowService.GetBonusTypeList();
-            var result = response.Response;
-            return Json(result, JsonRequestBehavior.AllowGet);
+            return Json(response.Response, JsonRequestBehavior.AllowGet);
         }
 
         public async Task<ActionResult> gridPenaltyCategory_Read([DataSourceRequest] DataSourceRequest request, int? bonusTypeCode)

@@ -206,8 +206,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> Details(int id)
         {
             WebApiResponse<ApiClientMasterRequestsModel> response = await _apiWFService.GetClientTransferRequestDetails(id);
-            var model = response.Response;
-            return PartialView(model);
+            return PartialView(response.Response);
         }
         #endregion
     }

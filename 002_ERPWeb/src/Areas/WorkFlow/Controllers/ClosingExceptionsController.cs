@@ -44,8 +44,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> RequestTypeClosingExceptions_Read([DataSourceRequest] DataSourceRequest request, RequestSearch search)
         {
             var response = await _apiWfService.GetRequestTypeClosingException_Read(search);
-            var result = response.Response;
-            return Json(result.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
+            return Json(response.Response.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
 
         [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilegeIDs.CloseRequestsExceptions_Add })]

@@ -38,8 +38,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<ActionResult> CompensationAllowanceType_Read([DataSourceRequest] DataSourceRequest request, QuickSearchModel search)
         {
             var response = await _apiWfService.GetCompensationAllowanceType_Read(search);
-            var result = response.Response;
-            return Json(result.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
+            return Json(response.Response.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
 
         [SSTAuthorizationActionFilterBefore]

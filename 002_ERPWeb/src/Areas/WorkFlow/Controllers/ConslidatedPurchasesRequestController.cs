@@ -372,8 +372,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             WebApiResponse<List<MasterRequestsModel>> response = await _apiWFService.GetConslidatedPurchasesRequests(constConslidatedPurchasesRequestCode);
             if (!response.IsSucceded) return this.ResponseFailedMessage<InventoryCommonRes>(response.Message, response.StatusCode);
 
-            List<MasterRequestsModel> result = response.Response;
-            return Json(result, JsonRequestBehavior.AllowGet);
+            return Json(response.Response, JsonRequestBehavior.AllowGet);
         }
         #endregion
         #endregion

@@ -157,24 +157,21 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<JsonResult> GetCostCenters()
         {          
             WebApiResponse<IList<WFCostCenterModel>> response = await _apiWorkFlowService.GetCostCenterList();
-            var result = response.Response;
-            return Json(result, JsonRequestBehavior.AllowGet);
+            return Json(response.Response, JsonRequestBehavior.AllowGet);
         }
 
         [OutputCache(Duration = 60)]
         public async Task<JsonResult> GetCostCenterEmployee()
         {
             WebApiResponse<IList<WFCostCenterModel>> response = await _apiWorkFlowService.GetCostCenterEmployee();
-            var result = response.Response;
-            return Json(result, JsonRequestBehavior.AllowGet);
+            return Json(response.Response, JsonRequestBehavior.AllowGet);
         }
 
         [OutputCache(Duration = 60)]
         public async Task<JsonResult> GetCostCenterHr()
         {
             WebApiResponse<IList<WFCostCenterModel>> response = await _apiWorkFlowService.GetCostCenterHr();
-            var result = response.Response;
-            return Json(result, JsonRequestBehavior.AllowGet);
+            return Json(response.Response, JsonRequestBehavior.AllowGet);
         }
     }
 }

@@ -34,8 +34,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             QuickSearchModel search)
         {
             var resposne = await _apiWFService.GetDirection_Read(search);
-            var result = resposne.Response;
-            return Json(result.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
+            return Json(resposne.Response.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
         #endregion
 
@@ -142,8 +141,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<JsonResult> GetDirections()
         {
             var response = await _apiWFService.GetDirection();
-            var result = response.Response;
-            return Json(result, JsonRequestBehavior.AllowGet);
+            return Json(response.Response, JsonRequestBehavior.AllowGet);
         }
 
         #endregion

@@ -62,8 +62,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 SavedSearchCriteria = employeeSearch;
 
             var response = await _apiWfService.GetEmployeeTrack_Read(employeeSearch);
-            var result = response.Response;
-            return Json(ConvertPagingResultToDataSourceResult(result), JsonRequestBehavior.AllowGet);
+            return Json(ConvertPagingResultToDataSourceResult(response.Response), JsonRequestBehavior.AllowGet);
         }
 
         public async Task<JsonResult> GetTrackByRequestType(int requestTypeId)

@@ -205,8 +205,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<JsonResult> GetFinancialPaymentTypeRelated(int relatedTo)
         {
             var response = await _apiWfService.GetFinancialPaymentTypeRelated(relatedTo);
-            var result = response.Response;
-            return Json(result, JsonRequestBehavior.AllowGet);
+            return Json(response.Response, JsonRequestBehavior.AllowGet);
         }
     }
         #endregion

@@ -38,8 +38,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
             WebApiResponse<List<GeneralRequestTypeModel>> response =
                 await _apiWfService.GetGeneralRequestType_Read(search);
-            var result = response.Response;
-            return Json(result.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
+            return Json(response.Response.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
 
         [SSTAuthorizationActionFilterBefore]

@@ -175,8 +175,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<JsonResult> GetLetterAuthority()
         {
             var response = await _apiWfService.GetLetterAuthorities();
-            var result = response.Response;
-            return Json(result, JsonRequestBehavior.AllowGet);
+            return Json(response.Response, JsonRequestBehavior.AllowGet);
         }
 
 

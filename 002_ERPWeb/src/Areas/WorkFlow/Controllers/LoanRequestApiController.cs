@@ -312,8 +312,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<JsonResult> LoanRequestIsOverloadBudget(LoanRequestApiModel loanRequest)
         {
             var response = await _apiWFService.LoanRequestIsOverloadBudget(loanRequest);
-            var result = response.Response;
-            return Json(new { message = result }, JsonRequestBehavior.AllowGet);
+            return Json(new { message = response.Response }, JsonRequestBehavior.AllowGet);
         }
         #endregion
     }

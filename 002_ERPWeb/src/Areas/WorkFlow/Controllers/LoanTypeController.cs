@@ -127,8 +127,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<JsonResult> GetLoantype()
         {
             var response = await _apiWorkFlowService.GetLoanTypeList();
-            IList<LoanTypeModel> result = response.Response;
-            return Json(result, JsonRequestBehavior.AllowGet);
+            return Json(response.Response, JsonRequestBehavior.AllowGet);
         }
 
         public async Task<JsonResult> GetLoanTypeDetails(int loanTypeCode)
@@ -150,24 +149,21 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public async Task<JsonResult> GetLoanTypes()
         {
             var response = await _apiWorkFlowService.GetLoanTypes();
-            IList<LoanTypeModel> result = response.Response;
-            return Json(result, JsonRequestBehavior.AllowGet);
+            return Json(response.Response, JsonRequestBehavior.AllowGet);
         }
 
         [OutputCache(Duration = 60)]
         public async Task<JsonResult> GetLoanTypeDetail(int loanTypeCode)
         {
             var response = await _apiWorkFlowService.GetLoanTypeDetail(loanTypeCode);
-            LoanTypeDetialsModel result = response.Response;
-            return Json(result, JsonRequestBehavior.AllowGet);
+            return Json(response.Response, JsonRequestBehavior.AllowGet);
         }
 
         [OutputCache(Duration = 60)]
         public async Task<JsonResult> GetByLoanTypeById(int loanTypeCode)
         {
             var response = await _apiWorkFlowService.GetByLoanTypeById(loanTypeCode);
-            LoanTypeModel result = response.Response;
-            return Json(result, JsonRequestBehavior.AllowGet);
+            return Json(response.Response, JsonRequestBehavior.AllowGet);
         }
     }
 }
