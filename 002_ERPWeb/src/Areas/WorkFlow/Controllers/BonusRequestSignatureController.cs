@@ -79,8 +79,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var response = await _apiWFService.GetRequestSignaturesByUser(searchModel);
             var BonusRequestSignaturesList = response.Response;
 
-            var result = ConvertPagingResultToDataSourceResult(BonusRequestSignaturesList);
-            return Json(result, JsonRequestBehavior.AllowGet);
+            return Json(ConvertPagingResultToDataSourceResult(BonusRequestSignaturesList), JsonRequestBehavior.AllowGet);
         }
 
 

@@ -163,8 +163,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         public ActionResult GridSelectedEmployeesToSave_Read([DataSourceRequest] DataSourceRequest request)
         {
-            List<EmployeeClosingExceptionModel> List = EmployeeClosingExceptionsList;
-            return Json(List.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
+            return Json(EmployeeClosingExceptionsList.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
 
         [HttpPost]

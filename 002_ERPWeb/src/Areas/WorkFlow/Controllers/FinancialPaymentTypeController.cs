@@ -186,8 +186,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
             var response = await _apiWfService.GetFinancialPaymentTypeLst();
 
-            var result = response.Response;
-            return Json(result, JsonRequestBehavior.AllowGet);
+            return Json(response.Response, JsonRequestBehavior.AllowGet);
         } public async Task<JsonResult> GetFinancialPaymentTypeThatHaveDifferentTrack(bool haveDifferentTrack = true)
         {
             var response = await _apiWfService.GetFinancialPaymentTypeThatHaveDifferentTrack(haveDifferentTrack);

@@ -59,8 +59,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             PagingResult<GeneralRequestOutPutGridModel> result = response.Response ?? new PagingResult<GeneralRequestOutPutGridModel>();
 
 
-            var res = ConvertPagingResultToDataSourceResult<GeneralRequestOutPutGridModel>(result);
-            return Json(res, JsonRequestBehavior.AllowGet);
+            return Json(ConvertPagingResultToDataSourceResult<GeneralRequestOutPutGridModel>(result), JsonRequestBehavior.AllowGet);
         }
 
 
