@@ -40,8 +40,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers {
             WebApiResponse<int> response = await _apiWFService.GetRequestTypePrint(RequestTypeInt);
             if (response == null)
                 return View(ApiResponseFailure);
-            int rquestTypeRepoPrint = response.Response;
-            ViewBag.RequestTypeRepoPrint = rquestTypeRepoPrint;
+            ViewBag.RequestTypeRepoPrint = response.Response;
             return View();
         }
 

@@ -51,8 +51,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var response = await _apiWFService.GetRequestTypePrint(RequestTypeInt);
             if (response == null) return View(ApiResponseFailure);
 
-            var rquestTypeRepoPrint = response.Response;
-            ViewBag.RequestTypeRepoPrint = rquestTypeRepoPrint;
+            ViewBag.RequestTypeRepoPrint = response.Response;
 
             return View();
         }
