@@ -46,7 +46,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             // A null service response becomes an empty list, so the grid gets an empty result
             // rather than failing on a null source. Kendo paging, sorting and filtering are then
             // applied here in memory over the whole list.
-            return Json(((IEnumerable<BonusTypeModel>)result).ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
+            return Json(result.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
 
         [SSTAuthorizationActionFilterBefore]

@@ -47,7 +47,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [Audit]
-        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)SecurityPrivilege.Request_BranchTransferRequestSignature })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { SecurityPrivilege.Request_BranchTransferRequestSignature })]
         public async Task<ActionResult> Index(int? requestId)
         {
 
@@ -69,14 +69,14 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 ViewBag.RequestId = requestId;
             }
 
-            if (!CheckAuthorization((int)SecurityPrivilege.Request_BranchTransferRequestSignature))
+            if (!CheckAuthorization(SecurityPrivilege.Request_BranchTransferRequestSignature))
             {
                 return View(UnAuthorized);
             }
             return View();
         }
 
-        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)SecurityPrivilege.Request_BranchTransferRequestSignature })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { SecurityPrivilege.Request_BranchTransferRequestSignature })]
         public async Task<ActionResult> TransferRequestSignature_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
 
@@ -92,7 +92,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(transferRequestSignaturesList.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
 
-        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)SecurityPrivilege.Request_BranchTransferRequestFromDepartmentsSignature })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { SecurityPrivilege.Request_BranchTransferRequestFromDepartmentsSignature })]
         public async Task<ActionResult> Save(string strId, string strRequestId, string strBranchId)
         {
             // All three ids arrive encrypted in the URL and are decrypted and parsed to int; input
@@ -135,7 +135,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         /// many requests at once.
         /// </summary>
         [HttpPost]
-        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)SecurityPrivilege.Request_BranchTransferRequestFromDepartmentsSignature_Save })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { SecurityPrivilege.Request_BranchTransferRequestFromDepartmentsSignature_Save })]
         [JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ApiMasterRequestsSignatureModel>))]
         public async Task<ActionResult> Save(List<ApiMasterRequestsSignatureModel> lstRequestSignatureModel, string costCenter)
 

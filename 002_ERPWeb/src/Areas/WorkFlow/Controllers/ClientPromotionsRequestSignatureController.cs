@@ -34,7 +34,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         }
 
         [Audit]
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)Models.Base.SecurityPrivilege.WorkflowClientPromotionsRequestsSignatures })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { Models.Base.SecurityPrivilege.WorkflowClientPromotionsRequestsSignatures })]
         public async Task<ActionResult> Index(int? requestId)
         {
             var requestTypeResponse = await _apiWFService.GetRequestType(RequestTypeInt);
@@ -52,7 +52,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return View();
         }
 
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)Models.Base.SecurityPrivilege.WorkflowClientPromotionsRequestsSignatures })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { Models.Base.SecurityPrivilege.WorkflowClientPromotionsRequestsSignatures })]
         public async Task<ActionResult> ClientPromotionRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;
@@ -64,7 +64,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return Json(vacationRequestSignatures.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
 
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)Models.Base.SecurityPrivilege.WorkflowClientPromotionsRequestsSignaturesApproval })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { Models.Base.SecurityPrivilege.WorkflowClientPromotionsRequestsSignaturesApproval })]
         public async Task<ActionResult> Save(string strId, string strRequestId, string strBranchId)
         {
             int id = Convert.ToInt32(EncryptionManager.DecryptUrl(strId));
@@ -113,7 +113,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             return View(model);
         }
 
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)Models.Base.SecurityPrivilege.WorkflowClientPromotionsRequestsSignaturesApprovalSave })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { Models.Base.SecurityPrivilege.WorkflowClientPromotionsRequestsSignaturesApprovalSave })]
         [HttpPost]
         [JsonFilter(Param = "lstRequestSignatureModel", JsonDataType = typeof(List<ApiPromotionRequestSignatureModel>))]
         public async Task<ActionResult> Save(List<ApiPromotionRequestSignatureModel> lstRequestSignatureModel)

@@ -198,7 +198,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         public async Task<ActionResult> RequestSignaturesStatus(int id)
         {
-            var response = await _apiWFService.GetClientMasterRequestsSignatures((int)id);
+            var response = await _apiWFService.GetClientMasterRequestsSignatures(id);
             var requestSignatures = response.Response;
             return PartialView("_ClientRequestSignaturesStatus", requestSignatures);
         }

@@ -264,9 +264,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             vacationRequest.ToDate = dtTomorrow;
             vacationRequest.ToDateHijri = DateUtilities.ConvertDateToHijri(dtTomorrow, 0);
             vacationRequest.DaysCount = 1;
-            vacationRequest.MainType = (byte)0;
-            vacationRequest.DepartmentApproval = (byte)0;
-            vacationRequest.HRApproval = (byte)0;
+            vacationRequest.MainType = 0;
+            vacationRequest.DepartmentApproval = 0;
+            vacationRequest.HRApproval = 0;
             vacationRequest.AddBy = CurrentUser.UserCode;
             vacationRequest.AddDate = effectiveDate;
             vacationRequest.AddDateHijri = DateUtilities.ConvertDateToHijri(effectiveDate, 0);
@@ -1579,13 +1579,13 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             #region Handle balances
             if (vacationBalanceSource == (int)VacationCalcSource.CalculateVacationDue)
             {
-                vacationBalance = repository.GetEmployeeVacationDueSeperated(employeeCode, requestDate, requestDateHijri, (int)vacationTypeModel.VacationCollectCode.GetValueOrDefault(), minFromDate, minFromDateHijri, maxToDate, maxToDateHijri);
+                vacationBalance = repository.GetEmployeeVacationDueSeperated(employeeCode, requestDate, requestDateHijri, vacationTypeModel.VacationCollectCode.GetValueOrDefault(), minFromDate, minFromDateHijri, maxToDate, maxToDateHijri);
             }
             else if (vacationBalanceSource == (int)VacationCalcSource.VacationBalances)
             {
                 List<VacationsBalancesModel> balances = repository.GetEmployeeVacationBalances(employeeCode);
                 int monthOfEndYear = Convert.ToInt32(CommonHelper.GetConfigParameter("WFMonthOfEndYear").ConfigValue);
-                vacationBalance = repository.GetEmployeeVacationBalance(balances, requestDate, requestDateHijri, (int)vacationTypeModel.VacationCollectCode.GetValueOrDefault(), minFromDate, minFromDateHijri, maxToDate, maxToDateHijri, monthOfEndYear);
+                vacationBalance = repository.GetEmployeeVacationBalance(balances, requestDate, requestDateHijri, vacationTypeModel.VacationCollectCode.GetValueOrDefault(), minFromDate, minFromDateHijri, maxToDate, maxToDateHijri, monthOfEndYear);
             }
             #endregion
 

@@ -683,7 +683,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         }
 
                         // section approvals: send notification to employee
-                        if (((int)request.DepartmentApproval == (int)RequestDepartmentApprovalTypes.SectionApproval || (int)request.DepartmentApproval == (int)RequestDepartmentApprovalTypes.DepartmentManagerApproval) && dataThread.UserCode > 0)
+                        if ((request.DepartmentApproval == (int)RequestDepartmentApprovalTypes.SectionApproval || request.DepartmentApproval == (int)RequestDepartmentApprovalTypes.DepartmentManagerApproval) && dataThread.UserCode > 0)
                         {
                             var mailBody = MailBody(signatureLink, request.EmployeeCode, signature.Approved, administrator,
                                                                                                         requestDate, requestCreator, empRepository, emailTemplateRepo);

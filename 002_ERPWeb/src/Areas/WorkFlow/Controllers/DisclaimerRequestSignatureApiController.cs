@@ -152,7 +152,7 @@ public class DisclaimerRequestSignatureApiController : WorkFlowBaseController
         bool status = false;
         // A value of 0 means no decision was chosen. The whole batch is rejected before anything
         // is saved, so one undecided row blocks every other row.
-        if (lstRequestSignatureModel.Any(p => p.Approved == (byte)0)) return Json(new { status = false, message = ValidationMessageRes.SelectAnotherOption });
+        if (lstRequestSignatureModel.Any(p => p.Approved == 0)) return Json(new { status = false, message = ValidationMessageRes.SelectAnotherOption });
 
         WebApiResponse<int> response = new();
         foreach (var model in lstRequestSignatureModel)

@@ -314,7 +314,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         if (!valid)
                             hasError = true;
                     }
-                    SaveWorkflowSignatureAttachments(model.RequestSignaturesFiles, (int)approverStepNumber, model.RequestCode, (RequestType)RequestTypeInt);
+                    SaveWorkflowSignatureAttachments(model.RequestSignaturesFiles, approverStepNumber, model.RequestCode, (RequestType)RequestTypeInt);
                 }
                 catch (Exception ex)
                 {
@@ -371,15 +371,15 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     firebaseNotification.NotificationTemplateCode = signatoryUserCode;
                     if (item.NextUserId == 0 && item.RequestSignatureModel.Approved != 2)
                     {
-                        firebaseNotification.NotificationTemplateCode = signatoryUserCode = (int)MobileNotificationTemplate.DisclaimerRequestFinalApprove;
+                        firebaseNotification.NotificationTemplateCode = signatoryUserCode = MobileNotificationTemplate.DisclaimerRequestFinalApprove;
                     }
                     else if (item.RequestSignatureModel.Approved == 1)
                     {
-                        firebaseNotification.NotificationTemplateCode = signatoryUserCode = (int)MobileNotificationTemplate.DisclaimerRequestApprove;
+                        firebaseNotification.NotificationTemplateCode = signatoryUserCode = MobileNotificationTemplate.DisclaimerRequestApprove;
                     }
                     else if (item.RequestSignatureModel.Approved == 2)
                     {
-                        firebaseNotification.NotificationTemplateCode = signatoryUserCode = (int)MobileNotificationTemplate.DisclaimerRequestReject;
+                        firebaseNotification.NotificationTemplateCode = signatoryUserCode = MobileNotificationTemplate.DisclaimerRequestReject;
                     }
 
 
@@ -478,15 +478,15 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     firebaseNotification.NotificationTemplateCode = signatoryUserCode;
                     if (item.NextUserId == 0 && item.RequestSignatureModel.Approved != 2)
                     {
-                        firebaseNotification.NotificationTemplateCode = signatoryUserCode = (int)MobileNotificationTemplate.DisclaimerRequestFinalApprove;
+                        firebaseNotification.NotificationTemplateCode = signatoryUserCode = MobileNotificationTemplate.DisclaimerRequestFinalApprove;
                     }
                     else if (item.RequestSignatureModel.Approved == 1)
                     {
-                        firebaseNotification.NotificationTemplateCode = signatoryUserCode = (int)MobileNotificationTemplate.DisclaimerRequestApprove;
+                        firebaseNotification.NotificationTemplateCode = signatoryUserCode = MobileNotificationTemplate.DisclaimerRequestApprove;
                     }
                     else if (item.RequestSignatureModel.Approved == 2)
                     {
-                        firebaseNotification.NotificationTemplateCode = signatoryUserCode = (int)MobileNotificationTemplate.DisclaimerRequestReject;
+                        firebaseNotification.NotificationTemplateCode = signatoryUserCode = MobileNotificationTemplate.DisclaimerRequestReject;
                     }
                     firebaseNotification.MobileNotificationTemplateModel = GetNotificationFieldForRequestVac(item.vacationRequestModel, firebaseNotification);
                     SendFirebaseNotificationSig(firebaseNotification);

@@ -216,7 +216,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             ViewBag.RequestTypesGroups = result.RequestTypesGroups;
 
             var empTrack = result.EmployeeTrack;
-            return Request.IsAjaxRequest() ? PartialView(empTrack) : (ActionResult)View(empTrack);
+            return Request.IsAjaxRequest() ? PartialView(empTrack) : View(empTrack);
         }
 
         [HttpPost]
@@ -326,7 +326,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var repository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
             var response = await _apiWfService.GetSubContractGroupsAll();
             ViewBag.RequestTypesGroups = response.Response;
-            return Request.IsAjaxRequest() ? PartialView() : (ActionResult)View();
+            return Request.IsAjaxRequest() ? PartialView() : View();
         }
 
         [HttpPost]

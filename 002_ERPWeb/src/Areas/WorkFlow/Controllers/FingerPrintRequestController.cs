@@ -116,7 +116,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     RequestDate = currentDate.Date,
                     MainType = 0,
                     RequestDateHijri = currentDate.ConvertDateToHijri(),
-                    DepartmentApproval = (byte)0,
+                    DepartmentApproval = 0,
                     RecordAddBy = CurrentUser.UserCode,
                     RecordAddDate = currentDate,
                     AddDateHijri = currentDate.ConvertDateToHijri(),

@@ -70,7 +70,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             // Ajax requests get a partial view for a dialog, and others get the full page.
             return Request.IsAjaxRequest() ?
                     PartialView(model) :
-                    (ActionResult)View(model);
+                    View(model);
         }
 
         [HttpPost, SSTAuthorizationActionFilterBefore]

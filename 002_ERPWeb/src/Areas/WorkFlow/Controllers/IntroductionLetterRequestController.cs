@@ -230,7 +230,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
             #region CheckAuthorization
 
-            if (!CheckAuthorization((int)ScreenCode.CancelLetterRequest)) return View(UnAuthorized);
+            if (!CheckAuthorization(ScreenCode.CancelLetterRequest)) return View(UnAuthorized);
 
             #endregion
 

@@ -153,7 +153,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             EmailTemplateRepository emailTemplateRepo = new EmailTemplateRepository(ConnectionString, CurrentLanguage);
 
-            var recruitJob = _recruitJobService.GetById((int)request.JobOfferRequest.RecruitJobCode, CurrentLanguage);
+            var recruitJob = _recruitJobService.GetById(request.JobOfferRequest.RecruitJobCode, CurrentLanguage);
 
             SectionRepository sectionRepository = new SectionRepository(ConnectionString, CurrentLanguage);
 
@@ -190,7 +190,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             JobOfferModel lastOffer = _jobOfferService.GetOfferDetailsById(lastOfferId, CurrentLanguage);
             List<JobOfferDetailModel> jobOfferDetails = new List<JobOfferDetailModel>();
-            List<RecruitJobOfferParameterModel> jobOfferParameters = _recruitJobService.GetJobOfferParameters((int)request.JobOfferRequest.RecruitJobCode, CurrentLanguage);
+            List<RecruitJobOfferParameterModel> jobOfferParameters = _recruitJobService.GetJobOfferParameters(request.JobOfferRequest.RecruitJobCode, CurrentLanguage);
 
             // One detail row is built for each parameter the job currently defines, with its
             // values copied from the last offer when that offer has a matching code. Parameters
@@ -215,7 +215,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             RecruitEmployeeModel candidateNameAndEmail = _jobCandidatesService.GetCandidateNameAndEmail(request.JobOfferRequest.ForeignerUserCode);
             jobOffer.CandidateName = CurrentLanguage == Languages.Arabic ? candidateNameAndEmail.Arabic_Name : candidateNameAndEmail.Name;
             jobOffer.CandidateEmail = candidateNameAndEmail.Email;
-            jobOffer.RecruitJobName = _recruitJobService.GetJobName((int)request.JobOfferRequest.RecruitJobCode, CurrentLanguage);
+            jobOffer.RecruitJobName = _recruitJobService.GetJobName(request.JobOfferRequest.RecruitJobCode, CurrentLanguage);
             ViewBag.IsViewDetails = ListJobOffe.Count > 0;
             // The serial number is read from the service for this candidate and job pair, not from
             // the offers loaded above.
@@ -381,7 +381,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             formulas.UserName = "'" + CommonHelper.CurrentUser.UserName + "'";
             CrystalDecisions.CrystalReports.Engine.ReportDocument reportDocument = CrystalReportHelper.ConfigureCrystalReport(physicalPath.ToString(), sqlstring.ToString(), formulas, "", "", false, false, true);
-            System.IO.Stream oStream = (System.IO.Stream)reportDocument.ExportToStream(ExportFormatType.PortableDocFormat);
+            System.IO.Stream oStream = reportDocument.ExportToStream(ExportFormatType.PortableDocFormat);
             // The stream is rewound so the mail attachment reads the PDF from the start. Closing
             // the document does not touch the exported stream.
             oStream.Seek(0, System.IO.SeekOrigin.Begin);

@@ -479,7 +479,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     return Json(new { success = false, message = string.Format(LoanRequestRes.MsgloansAnnuaNumberOfInstallments, loanAnnuaNumberInstallments) });
 
                 }
-                double? loanAnnuaMaximumExceedSalaryRequest = (double?)(loanSalary * loanAnnuaMaximumExceedSalary);
+                double? loanAnnuaMaximumExceedSalaryRequest = loanSalary * loanAnnuaMaximumExceedSalary;
 
                 if (loanRequest.LoanAmount > loanAnnuaMaximumExceedSalaryRequest)
                 {
@@ -595,7 +595,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 if (loanTypeDedtial.LoanInstallmentsExceedEmployeeContractEnd == false)
                 {
                     DateTime? contractExpireDate = employeeModel.ContractExpireDate != null ? new DateTime(employeeModel.ContractExpireDate.Value.Year, employeeModel.ContractExpireDate.Value.Month, 1) : DateTime.MaxValue; ;
-                    DateTime dateOfFinishLoanInstallment = loanRequest.RequestDate.AddMonths((int)loanRequest.NumberOfInstallments - 1);
+                    DateTime dateOfFinishLoanInstallment = loanRequest.RequestDate.AddMonths(loanRequest.NumberOfInstallments - 1);
                     DateTime loanInstallmentsDate = new DateTime(dateOfFinishLoanInstallment.Year, dateOfFinishLoanInstallment.Month, 1);
                     if (contractExpireDate < loanInstallmentsDate)
                     {
@@ -936,7 +936,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             UserId = userId,
                             StepNumber = trackDetail.StepNumber,
                             Turn = 0,
-                            Approved = (byte)0,
+                            Approved = 0,
                             LoanRequestId = loanRequest.LoanRequestId.GetValueOrDefault(),
                             UserTypeCode = trackDetail.UserTypeId
 
@@ -981,7 +981,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                     UserId = otherUserId,
                                     StepNumber = otherLine.StepNumber - skippedLinesCount,
 
-                                    Approved = (byte)0,
+                                    Approved = 0,
                                     Turn = 2,
                                     LoanRequestId = loanRequest.LoanRequestId.GetValueOrDefault(),
                                     UserTypeCode = otherLine.UserTypeId
@@ -1037,7 +1037,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             {
                                 UserId = userId,
                                 StepNumber = line.StepNumber - skippedLinesCount,
-                                Approved = (byte)0,
+                                Approved = 0,
                                 Turn = 0,
                                 LoanRequestId = loanRequest.LoanRequestId.GetValueOrDefault(),
                                 UserTypeCode = line.UserTypeId
@@ -1112,7 +1112,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         UserId = userId,
                         StepNumber = 0,
                         Turn = 0,
-                        Approved = (byte)0,
+                        Approved = 0,
                         LoanRequestId = loanRequest.LoanRequestId.GetValueOrDefault()
                     });
 
@@ -1145,7 +1145,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                 UserId = employeeOtherTracKType.UserId,
                                 StepNumber = otherLine.StepNumber,
 
-                                Approved = (byte)0,
+                                Approved = 0,
                                 Turn = 2,
                                 LoanRequestId = loanRequest.LoanRequestId.GetValueOrDefault(),
                                 UserTypeCode = otherLine.UserTypeId
@@ -1419,7 +1419,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                 loanRequest.LoanRequestId = null;
 
-                loanRequest.MainType = (byte)1;
+                loanRequest.MainType = 1;
 
                 loanRequest.Closed = false;
                 loanRequest.CancelRequestNumber = id;
@@ -1429,8 +1429,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 loanRequest.AddDateHijri = DateUtilities.ConvertDateToHijri(Today, 0);
                 loanRequest.RecordAddBy = CurrentUser.UserCode;
 
-                loanRequest.DepartmentApproval = (byte)0;
-                loanRequest.HRApproval = (byte)0;
+                loanRequest.DepartmentApproval = 0;
+                loanRequest.HRApproval = 0;
 
                 #region -- Save Signatures --
 

@@ -122,7 +122,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 loanRequest.LoanRequestSplitDetail.ForEach(p => p.DiscountValue = (p.LoanPercentage / 100d) * loanRequest.LoanAmount.GetValueOrDefault());
             }
             EmployeeRepository empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
-            var employeeInfo = empRepository.GetEmployeeInfo((int)loanRequest.EmployeeId);
+            var employeeInfo = empRepository.GetEmployeeInfo(loanRequest.EmployeeId);
             employeeInfo.UserImage = await GetEmployeeImage(employeeInfo.EmployeeCode);
             ViewBag.EmployeeModel = employeeInfo;
             SecurityUserRepository userRepo = new SecurityUserRepository(ConnectionString, CurrentLanguage);
@@ -236,7 +236,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                     isSuccess = true;
                                     // LoanRequest is reloaded for every saved row, so the queued
                                     // item carries the current request.
-                                    LoanRequest = loanRequestRepo.GetLoanRequestWithSigById((long)dto.LoanRequestId);
+                                    LoanRequest = loanRequestRepo.GetLoanRequestWithSigById(dto.LoanRequestId);
                                     if (requestTypeModel.SendEmailNotification)
                                     {
                                         // On the last step this can turn isSuccess false when a

@@ -68,7 +68,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             ViewBag.InstallmentTypes = responseInstallmentTypes.Response;
             ViewBag.CalculationNumbers = responseCalculationNumber.Response;
 
-            return Request.IsAjaxRequest() ? PartialView(loanType) : (ActionResult)View(loanType);
+            return Request.IsAjaxRequest() ? PartialView(loanType) : View(loanType);
         }
 
         [HttpPost]
