@@ -360,7 +360,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 try
                 {
-                int signatoryUserCode = 0;
+                int lastNotificationTemplateCode = 0;
                 foreach (var item in disclaimerSendMailLst)
                 {
                     firebaseNotification.NextUserId = item.NextUserId;
@@ -368,18 +368,18 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     firebaseNotification.EmployeeCode = item.resignationRequestModel.EmployeeCode;
                     firebaseNotification.RequestDate = item.resignationRequestModel.CreationDate;
                     firebaseNotification.TrackCode = (int)item.resignationRequestModel.DisclaimerTrackCode;
-                    firebaseNotification.NotificationTemplateCode = signatoryUserCode;
+                    firebaseNotification.NotificationTemplateCode = lastNotificationTemplateCode;
                     if (item.NextUserId == 0 && item.RequestSignatureModel.Approved != 2)
                     {
-                        firebaseNotification.NotificationTemplateCode = signatoryUserCode = MobileNotificationTemplate.DisclaimerRequestFinalApprove;
+                        firebaseNotification.NotificationTemplateCode = lastNotificationTemplateCode = MobileNotificationTemplate.DisclaimerRequestFinalApprove;
                     }
                     else if (item.RequestSignatureModel.Approved == 1)
                     {
-                        firebaseNotification.NotificationTemplateCode = signatoryUserCode = MobileNotificationTemplate.DisclaimerRequestApprove;
+                        firebaseNotification.NotificationTemplateCode = lastNotificationTemplateCode = MobileNotificationTemplate.DisclaimerRequestApprove;
                     }
                     else if (item.RequestSignatureModel.Approved == 2)
                     {
-                        firebaseNotification.NotificationTemplateCode = signatoryUserCode = MobileNotificationTemplate.DisclaimerRequestReject;
+                        firebaseNotification.NotificationTemplateCode = lastNotificationTemplateCode = MobileNotificationTemplate.DisclaimerRequestReject;
                     }
 
 
@@ -467,7 +467,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 try
                 {
-                int signatoryUserCode = 0;
+                int lastNotificationTemplateCode = 0;
                 foreach (var item in disclaimerSendMailLst)
                 {
                     firebaseNotification.NextUserId = item.NextUserId;
@@ -475,18 +475,18 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     firebaseNotification.EmployeeCode = item.vacationRequestModel.EmployeeId;
                     firebaseNotification.RequestDate = item.vacationRequestModel.AddDate;
                     firebaseNotification.TrackCode = (int)item.vacationRequestModel.DisclaimerTrackCode;
-                    firebaseNotification.NotificationTemplateCode = signatoryUserCode;
+                    firebaseNotification.NotificationTemplateCode = lastNotificationTemplateCode;
                     if (item.NextUserId == 0 && item.RequestSignatureModel.Approved != 2)
                     {
-                        firebaseNotification.NotificationTemplateCode = signatoryUserCode = MobileNotificationTemplate.DisclaimerRequestFinalApprove;
+                        firebaseNotification.NotificationTemplateCode = lastNotificationTemplateCode = MobileNotificationTemplate.DisclaimerRequestFinalApprove;
                     }
                     else if (item.RequestSignatureModel.Approved == 1)
                     {
-                        firebaseNotification.NotificationTemplateCode = signatoryUserCode = MobileNotificationTemplate.DisclaimerRequestApprove;
+                        firebaseNotification.NotificationTemplateCode = lastNotificationTemplateCode = MobileNotificationTemplate.DisclaimerRequestApprove;
                     }
                     else if (item.RequestSignatureModel.Approved == 2)
                     {
-                        firebaseNotification.NotificationTemplateCode = signatoryUserCode = MobileNotificationTemplate.DisclaimerRequestReject;
+                        firebaseNotification.NotificationTemplateCode = lastNotificationTemplateCode = MobileNotificationTemplate.DisclaimerRequestReject;
                     }
                     firebaseNotification.MobileNotificationTemplateModel = GetNotificationFieldForRequestVac(item.vacationRequestModel, firebaseNotification);
                     SendFirebaseNotificationSig(firebaseNotification);
