@@ -1,9 +1,9 @@
 namespace ERPWeb.Areas.WorkFlow
 {
     /// <summary>The store request screen's JSON answer: whether the action succeeded (Status) and the message to show.</summary>
-    public class cl<T>
+    public class StoreRequestResult<T>
     {
-        public cl(T status, string message = null)
+        public StoreRequestResult(T status, string message = null)
         {
             Status = status;
             Message = message;

@@ -190,17 +190,17 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 var request = repository.GetDetails(model.MasterRequestCode.Value);
                 if (request.HaveAnyApproval || request.MainType > 0 || request.CreatedBy != CurrentUser.UserCode)
                 {
-                    return Json(new cl<bool>(false, WFCommonRes.MsgCantEditRequestHaveAction));
+                    return Json(new StoreRequestResult<bool>(false, WFCommonRes.MsgCantEditRequestHaveAction));
                 }
             }
 
             model.ProvideWorkflowAtAnyTime = CheckAuthorization((int)WorkFlowPrivileges.AddRequestWithoutWorkflow);
 
             if (!ModelState.IsValid)
-                return Json(new cl<bool>(false, GetModelError()));
+                return Json(new StoreRequestResult<bool>(false, GetModelError()));
 
             if (StoreRequestDetailsList.Select(p => p.Value).Any(p => p.Quantity <= 0))
-                return Json(new cl<bool>(false, PurchasesRequestRes.MsgNotAllowedToAddItemsWithMinusQuantity));
+                return Json(new StoreRequestResult<bool>(false, PurchasesRequestRes.MsgNotAllowedToAddItemsWithMinusQuantity));
 
             string message = string.Empty;
             List<EmployeeModel> toMailingList = [];
@@ -225,14 +225,14 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 var storeIdzForUser = await _apiWorkFlowService.GetStoreUserIdz(model.WF_StoreTransactionRequests.FromStoreCode.GetValueOrDefault());
                 if (storeIdzForUser.Response.Count == 0)
                 {
-                    return Json(new cl<bool>(false, PurchasesRequestRes.FromStoreCodeShouldBeHaveUserPrivilage));
+                    return Json(new StoreRequestResult<bool>(false, PurchasesRequestRes.FromStoreCodeShouldBeHaveUserPrivilage));
                 }
                 userIdz = storeIdzForUser.Response;
             }
 
             bool success = SaveStoreRequest(model, ref message, ref toMailingList, userIdz);
             if (!success)
-                return Json(new cl<bool>(false, message));
+                return Json(new StoreRequestResult<bool>(false, message));
 
             string SignatureLink = GetSignatureLink(RequestTypeInt, model.MasterRequestCode.GetValueOrDefault());
 
@@ -257,7 +257,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             if (success && isAdd)
                 StartWorkFlowHub(RequestTypeEnum);
 
-            return Json(new cl<bool>(true, message));
+            return Json(new StoreRequestResult<bool>(true, message));
         }
 
         private void LogDataSave(int maintenanceRequestId, MasterRequestsModel oldEntity)
@@ -400,7 +400,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 var request = repository.GetDetails(id);
                 if (request.HaveAnyApproval || request.CreatedBy != CurrentUser.UserCode)
                 {
-                    return Json(new cl<bool>(false, WFCommonRes.MsgCantDeleteRequestHaveAction));
+                    return Json(new StoreRequestResult<bool>(false, WFCommonRes.MsgCantDeleteRequestHaveAction));
                 }
 
                 MasterRequestsModel oldEntity = null;
@@ -432,7 +432,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             if (status)
                 StartWorkFlowHub(RequestTypeEnum);
 
-            return Json(new cl<bool>(status, message));
+            return Json(new StoreRequestResult<bool>(status, message));
         }
 
         private void LogDataDelete(MasterRequestsModel oldEntity)
@@ -519,7 +519,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             if (status)
                 StartWorkFlowHub(RequestTypeEnum);
 
-            return Json(new cl<bool>(status, message));
+            return Json(new StoreRequestResult<bool>(status, message));
         }
 
         private void LogDataCancel(int maintenanceRequestId, int maintenanceRequestIdCancelled)
@@ -726,7 +726,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var havePendingTransaction = searchResponse.Response?.Any(p => p.TransactionStatus == (int)TransactionStatus.Pending);
             if (havePendingTransaction == true)
             {
-                return Json(new cl<bool>(false, PurchasesRequestRes.RequestHavePendingTransaction));
+                return Json(new StoreRequestResult<bool>(false, PurchasesRequestRes.RequestHavePendingTransaction));
             }
 
             string message = string.Empty;
@@ -763,7 +763,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Exception, "Close Store Request Error", false);
             }
 
-            return Json(new cl<bool>(status, message));
+            return Json(new StoreRequestResult<bool>(status, message));
         }
 
         private void LogDataCloseRequest(int requestId, MasterRequestsModel oldEntity)
@@ -796,7 +796,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public ActionResult SetSessionVariable(int masterRequestCode)
         {
             Session["MasterRequestCode"] = masterRequestCode;
-            return Json(new cl<bool>(true));
+            return Json(new StoreRequestResult<bool>(true));
         }
         public async Task<ActionResult> ReceiveStoreTransaction()
         {
@@ -865,14 +865,14 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     }
                 }
 
-                return isSucceded ? Json(new cl<bool>(true, ValidationMessageRes.SaveSuccess))
-                                : Json(new cl<bool>(false, message));
+                return isSucceded ? Json(new StoreRequestResult<bool>(true, ValidationMessageRes.SaveSuccess))
+                                : Json(new StoreRequestResult<bool>(false, message));
             }
             catch (Exception ex)
             {
                 LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Exception, "Save Store Transaction Signature Error", false);
             }
-            return Json(new cl<bool>(false, ValidationMessageRes.GeneralError));
+            return Json(new StoreRequestResult<bool>(false, ValidationMessageRes.GeneralError));
         }
 
         public async Task<ActionResult> SaveRequest(int? id)
@@ -943,17 +943,17 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 var request = repository.GetDetails(model.MasterRequestCode.Value);
                 if (request.HaveAnyApproval || request.MainType > 0 || request.CreatedBy != CurrentUser.UserCode)
                 {
-                    return Json(new cl<bool>(false, WFCommonRes.MsgCantEditRequestHaveAction));
+                    return Json(new StoreRequestResult<bool>(false, WFCommonRes.MsgCantEditRequestHaveAction));
                 }
             }
 
             model.ProvideWorkflowAtAnyTime = CheckAuthorization((int)WorkFlowPrivileges.AddRequestWithoutWorkflow);
 
             if (!ModelState.IsValid)
-                return Json(new cl<bool>(false, GetModelError()));
+                return Json(new StoreRequestResult<bool>(false, GetModelError()));
 
             if (StoreRequestDetailsList.Select(p => p.Value).Any(p => p.Quantity <= 0))
-                return Json(new cl<bool>(false, PurchasesRequestRes.MsgNotAllowedToAddItemsWithMinusQuantity));
+                return Json(new StoreRequestResult<bool>(false, PurchasesRequestRes.MsgNotAllowedToAddItemsWithMinusQuantity));
 
             string message = string.Empty;
             List<EmployeeModel> toMailingList = [];
@@ -978,14 +978,14 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 var storeIdzForUser = await _apiWorkFlowService.GetStoreUserIdz(model.WF_StoreTransactionRequests.FromStoreCode.GetValueOrDefault());
                 if (storeIdzForUser.Response.Count == 0)
                 {
-                    return Json(new cl<bool>(false, PurchasesRequestRes.FromStoreCodeShouldBeHaveUserPrivilage));
+                    return Json(new StoreRequestResult<bool>(false, PurchasesRequestRes.FromStoreCodeShouldBeHaveUserPrivilage));
                 }
                 userIdz = storeIdzForUser.Response;
             }
 
             bool success = SaveStoreRequest(model, ref message, ref toMailingList, userIdz);
             if (!success)
-                return Json(new cl<bool>(false, message));
+                return Json(new StoreRequestResult<bool>(false, message));
 
             string SignatureLink = GetSignatureLink(RequestTypeInt, model.MasterRequestCode.GetValueOrDefault());
 
@@ -1002,7 +1002,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             if (AppSettings.AuditingDataEnabled)
                 LogDataSave(model.MasterRequestCode.GetValueOrDefault(), oldEntity);
 
-            return Json(new cl<bool>(true, message));
+            return Json(new StoreRequestResult<bool>(true, message));
         }
 
         public async Task<ActionResult> StoreRequestItems_Read([DataSourceRequest] DataSourceRequest request, int masterRequestCode, int? srchNatureItemCode, int? srchItemCategoryCode, int? srchItemGroupCode, int? srchItemTypeCode)
