@@ -52,8 +52,8 @@ namespace ERPWeb.Areas.AdminComm.Controllers
     {
         /// <summary>
         /// Expects "&lt;report
-        /// file&gt;?&lt;name&gt;=&lt;l&gt;+&lt;cc&gt;+&lt;f&gt;+&lt;t&gt;+&lt;e&gt;[+&lt;lang&gt;]";
-        /// a missing part throws IndexOutOfRangeException, a non-numeric cc or e throws
+        /// file&gt;?&lt;name&gt;=&lt;branchIds&gt;+&lt;year&gt;+&lt;depIds&gt;+&lt;authIds&gt;+&lt;mode&gt;[+&lt;lang&gt;]";
+        /// a missing part throws IndexOutOfRangeException, a non-numeric year or mode throws
         /// FormatException.
         /// </summary>
         public ReportSource Resolve(string report)
@@ -63,42 +63,42 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             // Rejects any report path that resolves outside the application folder before the file
             // is opened.
             string fullPath = GetPathWithinBase(CommonHelper.ApplicationPath, path);
-            Telerik.Reporting.Report m;
+            Telerik.Reporting.Report reportDocument;
             using (var fs = new FileStream(fullPath, FileMode.Open, FileAccess.Read))
             {
                 var reportPackager = new Telerik.Reporting.XmlSerialization.ReportXmlSerializer();
-                m = (Telerik.Reporting.Report)reportPackager.Deserialize(fs);
+                reportDocument = (Telerik.Reporting.Report)reportPackager.Deserialize(fs);
             }
-            string s;
+            string query;
 
-            s = report.Split('?')[1];
-            string p = s.Split('&')[0].Split('=')[1];
-            string l = p.Split('+')[0];
-            int cc = Convert.ToInt32(p.Split('+')[1]);
-            string f = p.Split('+')[2];
-            string t = p.Split('+')[3];
-            int e = Convert.ToInt32(p.Split('+')[4]);
+            query = report.Split('?')[1];
+            string parameters = query.Split('&')[0].Split('=')[1];
+            string branchIds = parameters.Split('+')[0];
+            int year = Convert.ToInt32(parameters.Split('+')[1]);
+            string depIds = parameters.Split('+')[2];
+            string authIds = parameters.Split('+')[3];
+            int mode = Convert.ToInt32(parameters.Split('+')[4]);
             Languages ieLanguageIdentifier;
             // Mode 1, the table report, takes its language from "_AR" in the path; other modes
             // read a sixth '+' field, where only "AR" gives Arabic.
-            if (e == 1)
+            if (mode == 1)
             {
                 ieLanguageIdentifier = path.Contains("_AR") ? Languages.Arabic : Languages.English;
             }
             else
-                ieLanguageIdentifier = p.Split('+')[5] == "AR" ? Languages.Arabic : Languages.English;
+                ieLanguageIdentifier = parameters.Split('+')[5] == "AR" ? Languages.Arabic : Languages.English;
 
-            string[] strBranchIds = l.Split(',');
+            string[] strBranchIds = branchIds.Split(',');
             List<int> BranchIds = new List<int>();
             // The last item is dropped, so each id list needs a trailing comma: "4,9," gives [4,
             // 9], "4,9" only [4].
             for (int i = 0; i < strBranchIds.Length - 1; i++)
                 BranchIds.Add(Convert.ToInt32(strBranchIds[i]));
-            string[] strDepIds = f.Split(',');
+            string[] strDepIds = depIds.Split(',');
             List<int> DepIds = new List<int>();
             for (int i = 0; i < strDepIds.Length - 1; i++)
                 DepIds.Add(Convert.ToInt32(strDepIds[i]));
-            string[] strAuthIds = t.Split(',');
+            string[] strAuthIds = authIds.Split(',');
             List<int> AuthIds = new List<int>();
             for (int i = 0; i < strAuthIds.Length - 1; i++)
                 AuthIds.Add(Convert.ToInt32(strAuthIds[i]));
@@ -107,16 +107,16 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             // length.
             AuthIds.Sort();
             BLL.AdminComm.TransactionAuthoritiesReportRepository transactionAuthoritiesReportRepository = new BLL.AdminComm.TransactionAuthoritiesReportRepository(CommonHelper.BranchAppConnection, ieLanguageIdentifier);
-            List<TransactionAuthoritiesMonthsReportModel> reportmodel = transactionAuthoritiesReportRepository.GetTransactionAuthStatisticsQuarterlyAndSemiAnnually(BranchIds, cc, DepIds, AuthIds,(int)SystemTables.Authorities);
+            List<TransactionAuthoritiesMonthsReportModel> reportmodel = transactionAuthoritiesReportRepository.GetTransactionAuthStatisticsQuarterlyAndSemiAnnually(BranchIds, year, DepIds, AuthIds,(int)SystemTables.Authorities);
 
             #region for report
-            if (e == 1)
+            if (mode == 1)
             {
-                m.DataSource = reportmodel;
+                reportDocument.DataSource = reportmodel;
             }
             #endregion
             #region for chart
-            if (e == 2)
+            if (mode == 2)
             {
                 // Three selected authorities give CountOfMonths = 3; the number of authorities is
                 // passed as the number of months.
@@ -124,7 +124,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
                 List<TransactionAuthoritiesMonthsReportModel> modelchart = transactionAuthoritiesReportRepository.GetTransactionAuthStatisticQuarterlyAndSemiAnnuallyChart(reportmodel,CountOfMonths);
 
                 #region graphchart
-                Graph g = new Graph()
+                Graph graph = new Graph()
                 {
                     Name = "graph1",
                     Size = new SizeU(Unit.Cm(22), Unit.Cm(8)),
@@ -138,7 +138,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
                     Name = "categoryGroup1",
                     Groupings = { new Grouping("=Fields.MonthName") },
                 };
-                g.CategoryGroups.Add(categoryGroup1);
+                graph.CategoryGroups.Add(categoryGroup1);
 
                 // Separate bar Series
                 GraphGroup seriesGroup1 = new GraphGroup()
@@ -146,7 +146,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
                     Name = "seriesGroup1",
                     Groupings = { new Grouping("=Fields.MonthName") },
                 };
-                g.SeriesGroups.Add(seriesGroup1);
+                graph.SeriesGroups.Add(seriesGroup1);
 
                 // Cartesian coordinate system with two axes - category and numerical
                 GraphAxis XAxis = new GraphAxis
@@ -167,7 +167,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
                     XAxis = XAxis,
                     YAxis = YAxis
                 };
-                g.CoordinateSystems.Add(coordinateSystemStackedBarSeries);
+                graph.CoordinateSystems.Add(coordinateSystemStackedBarSeries);
 
                 BarSeries barSeries = new BarSeries()
                 {
@@ -180,17 +180,17 @@ namespace ERPWeb.Areas.AdminComm.Controllers
                     DataPointLabelOffset = Telerik.Reporting.Drawing.Unit.FromPixels(100, UnitType.Point),
                     ArrangeByAxis = new GraphAxis() { Size = new Unit(20) }
                 };
-                g.Series.Add(barSeries);
-                g.Legend.Style.Visible = false;
+                graph.Series.Add(barSeries);
+                graph.Legend.Style.Visible = false;
                 #endregion
                 // Adds the graph to the third top-level report item; a layout with fewer than
                 // three items throws here.
-                m.Items[2].Items.Add(g);
+                reportDocument.Items[2].Items.Add(graph);
             }
 
 
             #endregion
-            InstanceReportSource instanceReportSource = new InstanceReportSource { ReportDocument = m };
+            InstanceReportSource instanceReportSource = new InstanceReportSource { ReportDocument = reportDocument };
             return instanceReportSource;
         }
 
