@@ -91,16 +91,16 @@ namespace ERPWeb.Areas.Inventory.Controllers
             {
                 switch (sortFoldersBy)
                 {
-                    case 1:
+                    case (int)SortFolderBy.AscendingOrder:
                         lstResult = lstResult.OrderBy(p => p.FolderName).ToList();
                         break;
-                    case 2:
+                    case (int)SortFolderBy.DescendingOrder:
                         lstResult = lstResult.OrderByDescending(p => p.FolderName).ToList();
                         break;
-                    case 3:
+                    case (int)SortFolderBy.ByModificationDateAscending:
                         lstResult = lstResult.OrderBy(p => p.ModificationDate).ToList();
                         break;
-                    case 4:
+                    case (int)SortFolderBy.ByModificationDateDescending:
                         lstResult = lstResult.OrderByDescending(p => p.ModificationDate).ToList();
                         break;
                 }

@@ -296,16 +296,16 @@ namespace ERPWeb.Areas.Training.Controllers
             {
                 switch (sortFoldersBy)
                 {
-                    case 1:
+                    case (int)SortFolderBy.AscendingOrder:
                         model = model.OrderBy(p => p.FolderName).ToList();
                         break;
-                    case 2:
+                    case (int)SortFolderBy.DescendingOrder:
                         model = model.OrderByDescending(p => p.FolderName).ToList();
                         break;
-                    case 3:
+                    case (int)SortFolderBy.ByModificationDateAscending:
                         model = model.OrderBy(p => p.ModificationDate).ToList();
                         break;
-                    case 4:
+                    case (int)SortFolderBy.ByModificationDateDescending:
                         model = model.OrderByDescending(p => p.ModificationDate).ToList();
                         break;
                 }

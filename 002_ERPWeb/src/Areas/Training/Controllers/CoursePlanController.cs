@@ -251,16 +251,16 @@ namespace ERPWeb.Areas.Training.Controllers
             {
                 switch (sortFoldersBy)
                 {
-                    case 1:
+                    case (int)SortFolderBy.AscendingOrder:
                         lst = lst.OrderBy(p => p.FolderName).ToList();
                         break;
-                    case 2:
+                    case (int)SortFolderBy.DescendingOrder:
                         lst = lst.OrderByDescending(p => p.FolderName).ToList();
                         break;
-                    case 3:
+                    case (int)SortFolderBy.ByModificationDateAscending:
                         lst = lst.OrderBy(p => p.ModificationDate).ToList();
                         break;
-                    case 4:
+                    case (int)SortFolderBy.ByModificationDateDescending:
                         lst = lst.OrderByDescending(p => p.ModificationDate).ToList();
                         break;
                 }
