@@ -119,7 +119,7 @@ namespace ERPWeb.Areas.NotificationService.Controllers
                 model.CreationDate = DateTime.Now;
                 model.CreatedBy = CurrentUser.UserCode;
                 model.Status = 1;
-                model.EmployeeType = 2;
+                model.EmployeeType = (byte)Enums.NotifEmployeeTypes.All;
                 short pYear;
                 byte period = repository.GetMaxClosingMonthByConfig(out pYear);
                 model.PYear = pYear;

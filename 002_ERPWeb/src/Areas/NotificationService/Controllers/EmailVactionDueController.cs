@@ -118,7 +118,7 @@ namespace ERPWeb.Areas.NotificationService.Controllers
                 model.CreationDate = DateTime.Now;
                 model.CreatedBy = CurrentUser.UserCode;
                 model.Status = 1;
-                model.EmployeeType = 2;
+                model.EmployeeType = (byte)Enums.NotifEmployeeTypes.All;
                 NotifPaySlipRepository notifPaySlipRepository = new NotifPaySlipRepository(ConnectionString, CurrentLanguage,
                     PayrollAppConnection, "", "");
                 short pYear;
