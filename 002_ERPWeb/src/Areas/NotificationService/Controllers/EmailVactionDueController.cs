@@ -188,8 +188,7 @@ namespace ERPWeb.Areas.NotificationService.Controllers
                         model.SectionCode = string.Empty;
                         foreach (var item in model.ListSectionCode)
                         {
-                            int v1 = Convert.ToInt32(item);
-                            model.GroupCodes.Add(v1);
+                            model.GroupCodes.Add(Convert.ToInt32(item));
                         }
                     }
 
