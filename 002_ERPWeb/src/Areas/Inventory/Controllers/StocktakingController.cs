@@ -28,7 +28,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
 
         #region Stocktaking
         [Audit]
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.StockTaking_View })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { SecurityPrivilege.StockTaking_View })]
         public async Task<ActionResult> Index()
         {
             WebApiResponse<IList<StoreModel>> responseStoreList = await _apiInventoryService.GetStore();
@@ -39,7 +39,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         }
         #endregion Stocktaking
 
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.StockTaking_View })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { SecurityPrivilege.StockTaking_View })]
         public async Task<ActionResult> Stocktaking_Read([DataSourceRequest] DataSourceRequest request, SearchStockTakingModel search)
         {
             search.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
@@ -56,7 +56,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             return Json(dsResult, JsonRequestBehavior.AllowGet);
         }
 
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.StockTaking_View, (int)SecurityPrivilege.StockTaking_Add, (int)SecurityPrivilege.StockTaking_Edit })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { SecurityPrivilege.StockTaking_View, SecurityPrivilege.StockTaking_Add, SecurityPrivilege.StockTaking_Edit })]
         public async Task<ActionResult> StocktakingDetail_Read([DataSourceRequest] DataSourceRequest request,
             int? storeCode,
             DateTime stocktakingDate,
@@ -82,7 +82,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             return Json(dsResult, JsonRequestBehavior.AllowGet);
         }
 
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.StockTaking_Add })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { SecurityPrivilege.StockTaking_Add })]
         public async Task<ActionResult> Save(int? id)
         {
             StocktakingMasterModel model;
@@ -113,7 +113,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         }
 
         [HttpPost]
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.StockTaking_Add, (int)SecurityPrivilege.StockTaking_Edit })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { SecurityPrivilege.StockTaking_Add, SecurityPrivilege.StockTaking_Edit })]
         public async Task<ActionResult> Save(StocktakingMasterModel model)
         {
             if (!ModelState.IsValid)
@@ -152,7 +152,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         }
 
         [HttpPost]
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.StockTaking_Delete })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { SecurityPrivilege.StockTaking_Delete })]
         public async Task<ActionResult> Delete(int id)
         {
             try
@@ -169,7 +169,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             return Json(new AjaxReturnModel<bool, string>(false, ValidationMessageRes.GeneralError));
         }
 
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)SecurityPrivilege.StockTaking_View })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { SecurityPrivilege.StockTaking_View })]
         public async Task<ActionResult> Details(int id)
         {
             WebApiResponse<StocktakingMasterModel> response = await _apiInventoryService.GetStocktaking(id);

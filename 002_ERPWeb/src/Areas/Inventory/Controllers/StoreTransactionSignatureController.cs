@@ -39,7 +39,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         }
 
         [Audit]
-        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)SecurityPrivilege.StoreTransactionSignature_Index })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { SecurityPrivilege.StoreTransactionSignature_Index })]
         public async Task<ActionResult> Index()
         {
             WebApiResponse<IList<TransactionTypeModel>> responseTransactionType = await _apiInventoryService.GetTransactionType();
@@ -50,7 +50,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         }
 
        
-        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)SecurityPrivilege.StoreTransactionSignature_Index })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { SecurityPrivilege.StoreTransactionSignature_Index })]
         public async Task<ActionResult> StoreTransactionSignature_Read([DataSourceRequest] DataSourceRequest request, SearchStoreTransactionModel searchModel)
         {
             searchModel.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
@@ -62,7 +62,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             return ResponseFailedMessage<InventoryCommonRes>(response.Message, response.StatusCode);
         }
 
-        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)SecurityPrivilege.StoreTransactionSignature_ForApprove, (int)SecurityPrivilege.StoreTransactionSignature_Approve })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { SecurityPrivilege.StoreTransactionSignature_ForApprove, SecurityPrivilege.StoreTransactionSignature_Approve })]
         public async Task<ActionResult> Save(int id)
         {
             WebApiResponse<StoreTransactionMasterModel> result = await _apiInventoryService.GetStoreTransaction(id);
@@ -94,7 +94,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             return Json(StoreTransactionDetailsList.Select(p => p.Value).ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
         [HttpPost]
-        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)SecurityPrivilege.StoreTransactionSignature_ForApprove, (int)SecurityPrivilege.StoreTransactionSignature_Approve, (int)SecurityPrivilege.StoreTransactionSignature_Unapprove })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { SecurityPrivilege.StoreTransactionSignature_ForApprove, SecurityPrivilege.StoreTransactionSignature_Approve, SecurityPrivilege.StoreTransactionSignature_Unapprove })]
         public async Task<ActionResult> Save(StoreTransactionSignatureModel model)
         {
             if (!ModelState.IsValid)

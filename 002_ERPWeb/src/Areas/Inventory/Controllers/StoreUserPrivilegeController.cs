@@ -26,7 +26,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
         }
 
         [Audit]
-        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)SecurityPrivilege.StoreUserPrivilege_Index })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { SecurityPrivilege.StoreUserPrivilege_Index })]
         public ActionResult Index()
         {
             SecurityGroupRepository repositorySecurityGroup = new SecurityGroupRepository(ConnectionString, CurrentLanguage);
@@ -34,7 +34,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             return View();
         }
 
-        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)SecurityPrivilege.StoreUserPrivilege_Save })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { SecurityPrivilege.StoreUserPrivilege_Save })]
         [AcceptVerbs(HttpVerbs.Post)]
         [JsonFilter(Param = "storeIdList", JsonDataType = typeof(List<int>))]
         public async Task<ActionResult> Save(List<int> storeIdList, int? userCode)
@@ -73,7 +73,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             return Json(treeStoreIdz.Response, JsonRequestBehavior.AllowGet);
         }
 
-        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { (int)SecurityPrivilege.StoreUserPrivilege_Index })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new[] { SecurityPrivilege.StoreUserPrivilege_Index })]
         public async Task<ActionResult> StoreTree_Read([DataSourceRequest] DataSourceRequest request, int? id, int? userId)
         {
             if (!id.HasValue)
