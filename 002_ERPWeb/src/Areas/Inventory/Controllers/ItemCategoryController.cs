@@ -88,7 +88,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
                 model = new ItemCategoryModel();
             }
 
-            return Request.IsAjaxRequest() ? PartialView(model) : (ActionResult)View(model);
+            return Request.IsAjaxRequest() ? PartialView(model) : View(model);
         }
 
         /// <summary>

@@ -100,7 +100,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
             // Ajax requests get the partial view for a popup. Direct navigation gets the full
             // page.
             return Request.IsAjaxRequest() ?
-                (ActionResult)PartialView(model) :
+                PartialView(model) :
                 View(model);
         }
 
