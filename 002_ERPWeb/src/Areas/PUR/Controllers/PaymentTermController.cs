@@ -87,7 +87,7 @@ namespace ERPWeb.Areas.PUR.Controllers
 
             // Ajax calls get only the partial so the form can be placed in a popup; a direct visit
             // gets the full page.
-            return IsAjaxRequest() ? PartialView(model) : (ActionResult)View(model);
+            return IsAjaxRequest() ? PartialView(model) : View(model);
         }
 
         /// <summary>

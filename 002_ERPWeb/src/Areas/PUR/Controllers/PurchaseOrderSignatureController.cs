@@ -60,7 +60,7 @@ namespace ERPWeb.Areas.PUR.Controllers
                 return Json(new { Success = false, Message = response.Message }, JsonRequestBehavior.AllowGet);
 
             PurchasesOrderModel model = response.Response;
-            return IsAjaxRequest() ? PartialView(model) : (ActionResult)View(model);
+            return IsAjaxRequest() ? PartialView(model) : View(model);
         }
 
         /// <summary>

@@ -88,7 +88,7 @@ namespace ERPWeb.Areas.PUR.Controllers
 
             // The partial view is for popup use from the grid; a direct visit renders the full
             // page.
-            return IsAjaxRequest() ? PartialView(model) : (ActionResult)View(model);
+            return IsAjaxRequest() ? PartialView(model) : View(model);
         }
 
         /// <summary>

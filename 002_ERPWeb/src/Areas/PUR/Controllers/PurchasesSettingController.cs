@@ -49,7 +49,7 @@ namespace ERPWeb.Areas.PUR.Controllers
 
             var model = response.Response;
             // Ajax calls get the partial view for embedding; other requests get the full page.
-            return IsAjaxRequest() ? PartialView(model) : (ActionResult)View(model);
+            return IsAjaxRequest() ? PartialView(model) : View(model);
         }
 
         /// <summary>
