@@ -102,7 +102,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
                     var response = await _apiRecruitmentService.EditJobCategory(model, model.JobCategoryCode);
 
                     return response.IsSucceded
-                        ? (ActionResult)Json(new
+                        ? Json(new
                         {
                             success = true,
                             SuccessMessage = ValidationMessageRes.SaveSuccess
@@ -145,7 +145,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
                 var response = await _apiRecruitmentService.RemoveJobCategory(id);
 
                 return response.IsSucceded
-                    ? (ActionResult)Json(new
+                    ? Json(new
                     {
                         success = true,
                         SuccessMessage = ValidationMessageRes.DeleteSuccess

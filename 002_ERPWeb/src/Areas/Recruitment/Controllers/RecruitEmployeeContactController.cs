@@ -90,7 +90,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             ViewBag.EmployeeCode = employeeCode;
             ViewBag.ContactTypes = _lookupService.GetContactTypes();
 
-            return Request.IsAjaxRequest() ? PartialView() : (ActionResult)View();
+            return Request.IsAjaxRequest() ? PartialView() : View();
         }
 
         /// <summary>
@@ -136,7 +136,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             }
             ViewBag.ContactTypes = _lookupService.GetContactTypes();
 
-            return Request.IsAjaxRequest() ? PartialView(model) : (ActionResult)View(model);
+            return Request.IsAjaxRequest() ? PartialView(model) : View(model);
 
         }
 

@@ -114,7 +114,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
                     var response = await _recruitmentService.EditWorkSite(model, model.WorkSiteCode);
 
                     return response.IsSucceded
-                        ? (ActionResult)Json(new
+                        ? Json(new
                         {
                             success = true,
                             SuccessMessage = ValidationMessageRes.SaveSuccess
@@ -155,7 +155,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
                 var response = await _recruitmentService.RemoveWorkSite(id);
 
                 return response.IsSucceded
-                    ? (ActionResult)Json(new { success = true, SuccessMessage = ValidationMessageRes.DeleteSuccess })
+                    ? Json(new { success = true, SuccessMessage = ValidationMessageRes.DeleteSuccess })
                     : ResponseFailedMessage<CommonRes>(response.Message, response.StatusCode);
             }
             catch (Exception e)
