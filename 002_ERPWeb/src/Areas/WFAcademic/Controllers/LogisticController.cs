@@ -52,7 +52,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                 model = new AcademicLogisticModel();
             }
             // Ajax callers get the partial form, other requests the full page.
-            return Request.IsAjaxRequest() ? (ActionResult)PartialView(model) : View(model);
+            return Request.IsAjaxRequest() ? PartialView(model) : View(model);
         }
 
         [HttpPost]

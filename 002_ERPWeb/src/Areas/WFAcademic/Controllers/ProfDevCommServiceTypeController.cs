@@ -54,7 +54,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             }
             // Ajax callers get the partial form for a popup; other requests get the full page with
             // the same model.
-            return Request.IsAjaxRequest() ? (ActionResult)PartialView(model) : View(model);
+            return Request.IsAjaxRequest() ? PartialView(model) : View(model);
         }
 
         [HttpPost]

@@ -77,13 +77,13 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                 if (model.ResearchProfileTypeCode.HasValue)
                 {
                     var response = await _apiWorkFlowAcademicService.EditAcademicResearchProfileType(model, model.ResearchProfileTypeCode);
-                    return response.IsSucceded ? (ActionResult)Json(new { Success = true, SuccessMessage = ValidationMessageRes.SaveSuccess })
+                    return response.IsSucceded ? Json(new { Success = true, SuccessMessage = ValidationMessageRes.SaveSuccess })
                                 : ResponseFailedMessage<AcademicCommonRes>(response.Message, response.StatusCode);
                 }
                 else
                 {
                     var response = await _apiWorkFlowAcademicService.AddAcademicResearchProfileType(model);
-                    return response.IsSucceded ? (ActionResult)Json(new { Success = true, SuccessMessage = ValidationMessageRes.SaveSuccess })
+                    return response.IsSucceded ? Json(new { Success = true, SuccessMessage = ValidationMessageRes.SaveSuccess })
                                 : ResponseFailedMessage<AcademicCommonRes>(response.Message, response.StatusCode);
                 }
             }
@@ -100,7 +100,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             try
             {
                 var response = await _apiWorkFlowAcademicService.RemoveAcademicResearchProfileType(id);
-                return response.IsSucceded ? (ActionResult)Json(new { Success = true, SuccessMessage = ValidationMessageRes.DeleteSuccess })
+                return response.IsSucceded ? Json(new { Success = true, SuccessMessage = ValidationMessageRes.DeleteSuccess })
                                 : ResponseFailedMessage<AcademicCommonRes>(response.Message, response.StatusCode);
             }
             catch (Exception e)
