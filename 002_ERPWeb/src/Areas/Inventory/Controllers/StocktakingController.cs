@@ -77,7 +77,7 @@ namespace ERPWeb.Areas.Inventory.Controllers
                 return ResponseFailedMessage<InventoryCommonRes>(searchResponse.Message, searchResponse.StatusCode);
             }
 
-            var dsResult = ((IEnumerable)searchResponse.Response).ToDataSourceResult(request);
+            var dsResult = searchResponse.Response.ToDataSourceResult(request);
 
             return Json(dsResult, JsonRequestBehavior.AllowGet);
         }
