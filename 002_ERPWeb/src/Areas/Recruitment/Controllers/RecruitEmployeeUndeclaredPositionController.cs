@@ -47,7 +47,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             RecruitEmployeeModel recruitEmployee = _recruitEmployee.GetRecruitEmployeeByForeignerUser(CurrentUser.ForeignerUserCode);
             ViewBag.RecruitEmployeeCode = recruitEmployee.RecruitEmployeeCode;
             //Only Not Online
-            List<JobModel> modelJob = (List<JobModel>)_jobService.GetNotOnlineJobsByRecruitEmployee(CurrentLanguage, recruitEmployee.RecruitEmployeeCode);
+            List<JobModel> modelJob = _jobService.GetNotOnlineJobsByRecruitEmployee(CurrentLanguage, recruitEmployee.RecruitEmployeeCode);
 
             return View(modelJob);
         }
