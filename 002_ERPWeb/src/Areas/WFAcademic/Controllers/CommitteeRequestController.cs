@@ -54,7 +54,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         public async Task<ActionResult> CommitteeRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;
-            searchModel.SrchMainType = searchModel.SrchMainType ?? (byte)0;
+            searchModel.SrchMainType = searchModel.SrchMainType ?? 0;
             searchModel.SrchRequestType = RequestTypeInt;
             searchModel.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
             var response = await _apiWFAcademicService.GetSearchCommitteeRequest(searchModel);

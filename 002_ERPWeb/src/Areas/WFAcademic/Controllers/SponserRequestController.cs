@@ -55,7 +55,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         public async Task<ActionResult> SponserRequest_Read([DataSourceRequest] DataSourceRequest request, RequestSearch searchModel)
         {
             searchModel.SrchUserId = CurrentUser.UserCode;
-            searchModel.SrchMainType = (byte)(searchModel.SrchMainType ?? 0);
+            searchModel.SrchMainType = searchModel.SrchMainType ?? 0;
             searchModel.SrchRequestType = RequestTypeInt;
             searchModel.PagingRequest = ConvertDataSourceRequestToPagingRequest(request);
 
