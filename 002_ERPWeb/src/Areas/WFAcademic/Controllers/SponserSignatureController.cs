@@ -139,7 +139,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                     // The service returns a user id in the response. A nonzero value is treated
                     // below as the next signer, who gets the "new request" mail. Zero means no
                     // further signer was returned.
-                    int userId = (int)response.Response;
+                    int userId = response.Response;
 
                     bool status = false;
                     string message;
@@ -384,7 +384,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         model.SetFactorBeforeSaveSig(clientDate, hijriDate, CurrentUser.UserCode, RequestTypeInt);
 
                         WebApiResponse<int> response = await _apiWFAcademicService.SaveSignature(model);
-                        userId = (int)response.Response;
+                        userId = response.Response;
                         status = response.IsSucceded;
                         anySaved |= status;
 
