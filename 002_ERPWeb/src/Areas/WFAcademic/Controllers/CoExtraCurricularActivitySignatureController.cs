@@ -153,7 +153,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                     if (response.IsSucceded)
                     {
                         var empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
-                        var currentEmployee = empRepository.GetEmployeeByUserType((Int16)0, (Int16)UserTypes.Employee, CurrentUser.UserCode);
+                        var currentEmployee = empRepository.GetEmployeeByUserType(0, (Int16)UserTypes.Employee, CurrentUser.UserCode);
                         // The request is loaded again after the signature is saved, so the mails
                         // reflect the state after this signature was recorded.
                         var getCoExtraCurricularActivityresponse = await _apiWFAcademicService.GetCoExtraCurricularActivityRequest(model.MasterRequestCode);
@@ -215,7 +215,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         if (model.Approved == (int)RequestSignatureReply.Rejected && userEmployeeCode != request.CreatedBy
                             && requestTypes.SendEmailNotification)
                         {
-                            var creatorUser = empRepository.GetEmployeeByUserType((Int16)0, (Int16)UserTypes.Employee, request.CreatedBy);
+                            var creatorUser = empRepository.GetEmployeeByUserType(0, (Int16)UserTypes.Employee, request.CreatedBy);
                             var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                             SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                         }
@@ -224,7 +224,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         // mail goes to the creator instead.
                         if (userId != 0 && requestTypes.SendEmailNotification)
                         {
-                            var targetEmployee = empRepository.GetEmployeeByUserType((Int16)0, (Int16)UserTypes.Employee, userId);
+                            var targetEmployee = empRepository.GetEmployeeByUserType(0, (Int16)UserTypes.Employee, userId);
                             // The Disabled reply code selects the signature template, which tells
                             // the next signer that a request is waiting for them. It does not mean
                             // the request was disabled.
@@ -236,7 +236,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             if (model.Approved == (int)RequestSignatureReply.Approved && userEmployeeCode != request.CreatedBy
                                 && requestTypes.SendEmailNotification)
                             {
-                                var creatorUser = empRepository.GetEmployeeByUserType((Int16)0, (Int16)UserTypes.Employee, request.CreatedBy);
+                                var creatorUser = empRepository.GetEmployeeByUserType(0, (Int16)UserTypes.Employee, request.CreatedBy);
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                                 SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                             }
@@ -376,7 +376,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         if (status)
                         {
                             var empRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
-                            var currentEmployee = empRepository.GetEmployeeByUserType((Int16)0, (Int16)UserTypes.Employee, CurrentUser.UserCode);
+                            var currentEmployee = empRepository.GetEmployeeByUserType(0, (Int16)UserTypes.Employee, CurrentUser.UserCode);
                             var getRequestResponse = await _apiWFAcademicService.GetCoExtraCurricularActivityRequest(model.MasterRequestCode);
                             ApiMasterRequestsModel request = getRequestResponse.Response;
                             if (request != null && request.MainType > 0)
@@ -388,7 +388,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             // whether or not SendEmailNotification is set for the request type.
                             // This differs from the single Save, which mails the request's
                             // employee and honours that setting.
-                            var employeeRequest = empRepository.GetEmployeeByUserType((Int16)0, (Int16)UserTypes.Employee, request.CreatedBy);
+                            var employeeRequest = empRepository.GetEmployeeByUserType(0, (Int16)UserTypes.Employee, request.CreatedBy);
                             {
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, employeeRequest);
                                 SendMail(employeeRequest, emailTemplateModel, request.TrackCode);
@@ -397,13 +397,13 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             //to request creator if Rejected model
                             if (model.Approved == (int)RequestSignatureReply.Rejected)
                             {
-                                var creatorUser = empRepository.GetEmployeeByUserType((Int16)0, (Int16)UserTypes.Employee, request.CreatedBy);
+                                var creatorUser = empRepository.GetEmployeeByUserType(0, (Int16)UserTypes.Employee, request.CreatedBy);
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                                 SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                             }
                             if (userId != 0)
                             {
-                                var targetEmployee = empRepository.GetEmployeeByUserType((Int16)0, (Int16)UserTypes.Employee, userId);
+                                var targetEmployee = empRepository.GetEmployeeByUserType(0, (Int16)UserTypes.Employee, userId);
                                 var emailTemplateModel = await MailBody(request, (byte)RequestSignatureReply.None, currentEmployee, targetEmployee);
                                 SendMail(targetEmployee, emailTemplateModel, request.TrackCode);
                             }
@@ -411,7 +411,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             {
                                 if (model.Approved == (int)RequestSignatureReply.Approved)
                                 {
-                                    var creatorUser = empRepository.GetEmployeeByUserType((Int16)0, (Int16)UserTypes.Employee, request.CreatedBy);
+                                    var creatorUser = empRepository.GetEmployeeByUserType(0, (Int16)UserTypes.Employee, request.CreatedBy);
                                     var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                                     SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                                 }
