@@ -321,8 +321,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         {
             SecurityUserRepository securityUserRepo = new SecurityUserRepository(CommonHelper.CurrentForeignerSelectedBranch.BranchAppConnection,CurrentLanguage);
             var SecurityUserList = securityUserRepo.GetUsersByIds(lstUser);
-            var toMailAddressList = SecurityUserList.Where(p => IsValidEmailAddress(p.Email)).Select(user => new System.Net.Mail.MailAddress(user.Email, user.Name)).ToList();
-            return toMailAddressList;
+            return SecurityUserList.Where(p => IsValidEmailAddress(p.Email)).Select(user => new System.Net.Mail.MailAddress(user.Email, user.Name)).ToList();
         }
 
         private EmailTemplateModel GetEmailTemplateForEvaluationStage(RecruitJobModel recruitModel,ApplyForJobModel applyForJob,EmailTemplateCodes emailTemplateCodes)
@@ -416,8 +415,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         {
             ForeignerUserRepository foreignerUserRepo = new ForeignerUserRepository(ConnectionString, CurrentLanguage);
             var foreignerUserList = foreignerUserRepo.GetEmailForeignerUser(lstForeignerUser);
-            var toMailAddressList = foreignerUserList.Where(p => IsValidEmailAddress(p.Email)).Select(user => new System.Net.Mail.MailAddress(user.Email, user.Name)).ToList();
-            return toMailAddressList;
+            return foreignerUserList.Where(p => IsValidEmailAddress(p.Email)).Select(user => new System.Net.Mail.MailAddress(user.Email, user.Name)).ToList();
         }
 
         public ActionResult Endorsement(int id)
