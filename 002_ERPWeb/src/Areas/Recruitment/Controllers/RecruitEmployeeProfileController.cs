@@ -39,8 +39,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         private async Task<RecruitEmployeeModel> GetCandidateDetailsFromApi(int foreignerUserCode)
         {
             var response = await apiRecruitmentService.GetCandidateDetails(foreignerUserCode);
-            var result = response.Response;
-            return result;
+            return response.Response;
         }
 
         [SSTAuthorizationActionFilterBefore]
