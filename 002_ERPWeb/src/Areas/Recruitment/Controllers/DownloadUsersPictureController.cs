@@ -358,16 +358,14 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             System.Text.StringBuilder sqlQuery = new System.Text.StringBuilder();
 
             sqlQuery.AppendLine(" select EmployeeCode from dbo.[Employees] ");
-            var empLst = DAL.Base45.DapperDataLayer.Query<int>(ConnectionString, sqlQuery.ToString(), null).ToList();
-            return empLst;
+            return DAL.Base45.DapperDataLayer.Query<int>(ConnectionString, sqlQuery.ToString(), null).ToList();
         }
         private List<DocumentDto> GetExistingDocuments()
         {
             System.Text.StringBuilder sqlQuery = new System.Text.StringBuilder();
 
             sqlQuery.AppendLine(" select DocumentTypeCode,EmployeeCode,FileDescription,FileName,FileExtension From ArcEmp_Documents");
-            var existingDocumentLst = DAL.Base45.DapperDataLayer.Query<DocumentDto>(ConnectionString, sqlQuery.ToString(), null).ToList();
-            return existingDocumentLst;
+            return DAL.Base45.DapperDataLayer.Query<DocumentDto>(ConnectionString, sqlQuery.ToString(), null).ToList();
         }
         private void SaveDocument(string currentPathDocument, string appPath, List<DocumentDto> existingDocumentLst, List<int> empLst)
         {
