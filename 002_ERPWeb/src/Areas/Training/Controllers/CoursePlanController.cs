@@ -409,9 +409,7 @@ namespace ERPWeb.Areas.Training.Controllers
                     }
                     );
             }
-            var result = Json(coursePlanSectionList.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
-
-            return result;
+            return Json(coursePlanSectionList.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
         public ActionResult CoursePlanLevels_Read([DataSourceRequest] DataSourceRequest request, int? coursePlanCode)
         {
@@ -441,9 +439,7 @@ namespace ERPWeb.Areas.Training.Controllers
                     }
                     );
             }
-            var result = Json(coursePlanLevelList.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
-
-            return result;
+            return Json(coursePlanLevelList.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
 
         public ActionResult CoursePlanPositions_Read([DataSourceRequest] DataSourceRequest request, int? coursePlanCode, List<CoursePlanSectionModel> lstSections)
@@ -478,9 +474,7 @@ namespace ERPWeb.Areas.Training.Controllers
                         );
                 }
             }
-            var result = Json(coursePlanPositionList.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
-
-            return result;
+            return Json(coursePlanPositionList.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
 
         public ActionResult CoursePlanEmployees_Read([DataSourceRequest] DataSourceRequest request, int? coursePlanCode, List<CoursePlanSectionModel> lstSections, List<CoursePlanPositionModel> lstPositions, List<CoursePlanLevelModel> lstLevels)
@@ -514,9 +508,7 @@ namespace ERPWeb.Areas.Training.Controllers
                     IsSelected = coursePlanEmployeesList.Any(p => p == employee.EmployeeCode)
                 }).ToList();
             }
-            var result = Json(coursePlanEmployeeList.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
-
-            return result;
+            return Json(coursePlanEmployeeList.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
         }
 
         #region CourseMediaSelection 
