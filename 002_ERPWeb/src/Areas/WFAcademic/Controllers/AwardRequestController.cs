@@ -293,10 +293,10 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
 
 
-                var toMailingListsponse = await _apiWFAcademicService.CancelRequest(AwardRequest);
-                toMailingList = toMailingListsponse.Response;
+                var cancelResponse = await _apiWFAcademicService.CancelRequest(AwardRequest);
+                toMailingList = cancelResponse.Response;
 
-                if (toMailingListsponse.IsSucceded)
+                if (cancelResponse.IsSucceded)
                 {
                     var emailTemplate = await GetEmailTemplateForRequest(model, EmailTemplateCodes.CancelAcademicAwardRequest, toMailingList);
                     SendMailWithEmbeddedImageWFAcademic(RequestTypeEnum, model.TrackCode, toMailingList, null, null, emailTemplate.Subject, emailTemplate.Body);

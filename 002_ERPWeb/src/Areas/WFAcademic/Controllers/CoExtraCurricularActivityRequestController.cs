@@ -318,9 +318,9 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                 CoExtraCurricularActivityRequest.CreateFactoryForCancelRequest(id, CurrentUser.UserCode, clientDateTime, DateUtilities.ConvertDateToHijri(clientDateTime, 0));
 
 
-                var toMailingListsponse = await _apiWFAcademicService.CancelRequest(CoExtraCurricularActivityRequest);
-                toMailingList = toMailingListsponse.Response;
-                if (toMailingListsponse.IsSucceded)
+                var cancelResponse = await _apiWFAcademicService.CancelRequest(CoExtraCurricularActivityRequest);
+                toMailingList = cancelResponse.Response;
+                if (cancelResponse.IsSucceded)
                 {
                     EmailTemplateModel emailTemplate = await GetEmailTemplateForRequest(model, Models.Base.EmailTemplateCodes.CoExtraCurricularActivityRequestCancel, toMailingList);
                     SendMailWithEmbeddedImageWFAcademic((RequestType)RequestTypeInt, model.TrackCode, toMailingList, null, null, emailTemplate.Subject, emailTemplate.Body);

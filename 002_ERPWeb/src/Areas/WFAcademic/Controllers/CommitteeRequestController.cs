@@ -313,9 +313,9 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                 ApiMasterRequestsModel CommitteeRequest = new ApiMasterRequestsModel();
                 CommitteeRequest.CreateFactoryForCancelRequest(id, CurrentUser.UserCode, clientDateTime,
                     DateUtilities.ConvertDateToHijri(clientDateTime).ToString());
-                var toMailingListsponse = await _apiWFAcademicService.CancelRequest(CommitteeRequest);
-                toMailingList = toMailingListsponse.Response;
-                if (toMailingListsponse.IsSucceded)
+                var cancelResponse = await _apiWFAcademicService.CancelRequest(CommitteeRequest);
+                toMailingList = cancelResponse.Response;
+                if (cancelResponse.IsSucceded)
                 {
                     Models.Common.EmailTemplateModel emailTemplate = await GetEmailTemplateForRequest(model, EmailTemplateCodes.CancelRequest, toMailingList);
                     SendMailWithEmbeddedImageWFAcademic((RequestType)RequestTypeInt, model.TrackCode, toMailingList, null, null, emailTemplate.Subject, emailTemplate.Body);

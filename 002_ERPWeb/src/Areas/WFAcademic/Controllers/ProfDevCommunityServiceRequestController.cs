@@ -316,10 +316,10 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                 var ProfDevCommunityServiceRequest = new ApiMasterRequestsModel();
                 ProfDevCommunityServiceRequest.CreateFactoryForCancelRequest(id, CurrentUser.UserCode, clientDateTime, DateUtilities.ConvertDateToHijri(clientDateTime));
 
-                var toMailingListsponse = await this._apiWFAcademicService.CancelRequest(ProfDevCommunityServiceRequest);
-                toMailingList = toMailingListsponse.Response;
+                var cancelResponse = await this._apiWFAcademicService.CancelRequest(ProfDevCommunityServiceRequest);
+                toMailingList = cancelResponse.Response;
 
-                if (toMailingListsponse.IsSucceded)
+                if (cancelResponse.IsSucceded)
                 {
                     EmailTemplateModel emailTemplate = await GetEmailTemplateForRequest(model, EmailTemplateCodes.cancelPublicServiceRequest, toMailingList);
                     SendMailWithEmbeddedImageWFAcademic(RequestType.AcademicProfessionalDevCommunityService, model.TrackCode, toMailingList, null, null, emailTemplate.Subject, emailTemplate.Body);

@@ -303,10 +303,10 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                 ApiMasterRequestsModel PublicationRequest = new ApiMasterRequestsModel();
                 PublicationRequest.CreateFactoryForCancelRequest(id, CurrentUser.UserCode, clientDateTime, clientDateTime.ConvertDateToHijri());
 
-                var toMailingListsponse = await _apiWFAcademicService.CancelRequest(PublicationRequest);
-                toMailingList = toMailingListsponse.Response;
+                var cancelResponse = await _apiWFAcademicService.CancelRequest(PublicationRequest);
+                toMailingList = cancelResponse.Response;
 
-                if (toMailingListsponse.IsSucceded)
+                if (cancelResponse.IsSucceded)
                 {
                     EmailTemplateModel emailTemplate = await GetEmailTemplateForRequest(model, EmailTemplateCodes.NsrCancelDecisionPublicationRequest, toMailingList);
 

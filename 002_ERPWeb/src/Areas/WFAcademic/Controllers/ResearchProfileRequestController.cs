@@ -328,9 +328,9 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
 
 
-                var toMailingListsponse = await _apiWFAcademicService.CancelRequest(researchProfileRequest);
-                toMailingList = toMailingListsponse.Response;
-                if (toMailingListsponse.IsSucceded)
+                var cancelResponse = await _apiWFAcademicService.CancelRequest(researchProfileRequest);
+                toMailingList = cancelResponse.Response;
+                if (cancelResponse.IsSucceded)
                 {
                     EmailTemplateModel emailTemplate = await GetEmailTemplateForRequest(model, EmailTemplateCodes.ResearchProfileRequestCancel, toMailingList);
                     SendMailWithEmbeddedImageWFAcademic(RequestType.ResearchProfileRequest, model.TrackCode, toMailingList, null, null, emailTemplate.Subject, emailTemplate.Body);

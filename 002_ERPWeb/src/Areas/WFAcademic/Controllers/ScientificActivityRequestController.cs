@@ -362,9 +362,9 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
                 var ScientificActivityRequest = new ApiMasterRequestsModel();
                 ScientificActivityRequest.CreateFactoryForCancelRequest(id, CurrentUser.UserCode, clientDateTime, clientDateTime.ConvertDateToHijri());
-                var toMailingListsponse = await _apiWFAcademicService.CancelRequest(ScientificActivityRequest);
-                 toMailingList             = toMailingListsponse.Response ?? new List<EmployeeModel>();
-                if (toMailingListsponse.IsSucceded)
+                var cancelResponse = await _apiWFAcademicService.CancelRequest(ScientificActivityRequest);
+                 toMailingList             = cancelResponse.Response ?? new List<EmployeeModel>();
+                if (cancelResponse.IsSucceded)
                 {
                     EmailTemplateModel emailTemplate = await GetEmailTemplateForRequest(model, EmailTemplateCodes.CancelScientificActivityRequestAlert, toMailingList);
                     SendMailWithEmbeddedImageWFAcademic(RequestType.ScientificActivity, model.TrackCode, toMailingList, null, null, emailTemplate.Subject,

@@ -369,9 +369,9 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                 SponserRequest.CreateFactoryForCancelRequest(id, CurrentUser.UserCode, clientDateTime,
                     DateUtilities.ConvertDateToHijri(clientDateTime, 0));
 
-                var toMailingListsponse = await _apiWFAcademicService.CancelRequest(SponserRequest);
-                toMailingList = toMailingListsponse.Response;
-                if (toMailingListsponse.IsSucceded)
+                var cancelResponse = await _apiWFAcademicService.CancelRequest(SponserRequest);
+                toMailingList = cancelResponse.Response;
+                if (cancelResponse.IsSucceded)
                 {
                     var emailTemplate = await GetEmailTemplateForRequest(model,
                      EmailTemplateCodes.RejectAcademicSponserRequest, toMailingList);

@@ -271,10 +271,10 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                 ApiMasterRequestsModel StructInstCapBuildExpansionRequest = new ApiMasterRequestsModel();
                 StructInstCapBuildExpansionRequest.CreateFactoryForCancelRequest(id, CurrentUser.UserCode, clientDateTime,
                 DateUtilities.ConvertDateToHijri(clientDateTime));
-                var toMailingListsponse = await _apiWFAcademicService.CancelRequest(StructInstCapBuildExpansionRequest);
-                toMailingList = toMailingListsponse.Response;
+                var cancelResponse = await _apiWFAcademicService.CancelRequest(StructInstCapBuildExpansionRequest);
+                toMailingList = cancelResponse.Response;
               
-                if (toMailingListsponse.IsSucceded)
+                if (cancelResponse.IsSucceded)
                 {
                     var emailTemplate = await GetEmailTemplateForRequest(model, EmailTemplateCodes.StructInstCapBuildExpansionRequestCanceling, toMailingList);
                     SendMailWithEmbeddedImageWFAcademic(RequestType.StructInstCapBuildExpansionRequest, model.TrackCode, toMailingList, null, null, emailTemplate.Subject, emailTemplate.Body);
