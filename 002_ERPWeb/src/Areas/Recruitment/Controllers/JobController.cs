@@ -110,8 +110,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
 
         public ActionResult SaveJobCondition(int? id)
         {
-            var sr = RecruitmentPrivileges.JobConditionReadWrite;
-            if (!CheckAuthorization((int)sr))
+            if (!CheckAuthorization((int)RecruitmentPrivileges.JobConditionReadWrite))
                 return View(UnAuthorized);
 
             ConditionModel model;
@@ -151,8 +150,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         [JsonFilter(Param = "lstPositionCondition", JsonDataType = typeof(List<PositionConditionModel>))]
         public ActionResult SaveJobCondition(List<PositionConditionModel> lstPositionCondition)
         {
-            var sr = RecruitmentPrivileges.JobConditionReadWrite;
-            if (!CheckAuthorization((int)sr))
+            if (!CheckAuthorization((int)RecruitmentPrivileges.JobConditionReadWrite))
                 return View(UnAuthorized);
 
             ConditionRepository _db = new ConditionRepository(ConnectionString, CurrentLanguage);
