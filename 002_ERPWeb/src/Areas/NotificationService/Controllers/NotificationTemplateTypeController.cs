@@ -359,10 +359,10 @@ namespace ERPWeb.Areas.NotificationService.Controllers
         public List<UserTokenDto> GetTokenByUserName(string userName)
         {
             StringBuilder queryBuilder = new StringBuilder();
-            using (var _omvcDc = new SqlConnection(ConnectionString))
+            using (var connection = new SqlConnection(ConnectionString))
             {
                 queryBuilder.AppendLine(@"Select SecurityUser.SecurityUserCode,Token,MobileLang from MobileToken inner join SecurityUser on SecurityUser.SecurityUserCode=MobileToken.SecurityUserCode where SecurityUser.UserName=@userName");
-                List<UserTokenDto> token = _omvcDc.Query<UserTokenDto>(queryBuilder.ToString(),
+                List<UserTokenDto> token = connection.Query<UserTokenDto>(queryBuilder.ToString(),
                     new { userName }).ToList();
                 return token;
             }
