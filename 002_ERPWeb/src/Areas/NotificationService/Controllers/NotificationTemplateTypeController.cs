@@ -362,9 +362,8 @@ namespace ERPWeb.Areas.NotificationService.Controllers
             using (var connection = new SqlConnection(ConnectionString))
             {
                 queryBuilder.AppendLine(@"Select SecurityUser.SecurityUserCode,Token,MobileLang from MobileToken inner join SecurityUser on SecurityUser.SecurityUserCode=MobileToken.SecurityUserCode where SecurityUser.UserName=@userName");
-                List<UserTokenDto> token = connection.Query<UserTokenDto>(queryBuilder.ToString(),
+                return connection.Query<UserTokenDto>(queryBuilder.ToString(),
                     new { userName }).ToList();
-                return token;
             }
         }
 
