@@ -178,11 +178,11 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
             if (model.AcademicAward.AwardTypeCode != null)
             {
-                var responseAwardTypeAr = await _apiWFAcademicService.GetAcademicAwardType(model.AcademicAward.AwardTypeCode ?? null);
-                AcademicAwardTypeModel awardTypeEnype = responseAwardTypeAr.Response;
+                var awardTypeResponse = await _apiWFAcademicService.GetAcademicAwardType(model.AcademicAward.AwardTypeCode ?? null);
+                AcademicAwardTypeModel awardType = awardTypeResponse.Response;
 
-                templateFields.AwardTypeAr = awardTypeEnype.Arabic_Name;
-                templateFields.AwardTypeEn = awardTypeEnype.Name;
+                templateFields.AwardTypeAr = awardType.Arabic_Name;
+                templateFields.AwardTypeEn = awardType.Name;
             }
             else
             {

@@ -266,10 +266,10 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             // are empty strings, so the template never renders a null.
             if (model.AcademicAward.AwardTypeCode != null)
             {
-                var responseAwardTypeAr = await _apiWFAcademicService.GetAcademicAwardType(model.AcademicAward.AwardTypeCode);
-                var awardTypeEnype = responseAwardTypeAr.Response;
-                templateFields.AwardTypeAr = awardTypeEnype.Arabic_Name;
-                templateFields.AwardTypeEn = awardTypeEnype.Name;
+                var awardTypeResponse = await _apiWFAcademicService.GetAcademicAwardType(model.AcademicAward.AwardTypeCode);
+                var awardType = awardTypeResponse.Response;
+                templateFields.AwardTypeAr = awardType.Arabic_Name;
+                templateFields.AwardTypeEn = awardType.Name;
             }
             else
             {
