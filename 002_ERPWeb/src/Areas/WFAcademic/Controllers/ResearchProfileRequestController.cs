@@ -106,8 +106,8 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             }
 
 
-            var response2 = await _apiWFAcademicService.GetPublicationsStatistics(CurrentUser.EmployeeCode.GetValueOrDefault());
-            var academicResearchProfileModel = response2.Response;
+            var statisticsResponse = await _apiWFAcademicService.GetPublicationsStatistics(CurrentUser.EmployeeCode.GetValueOrDefault());
+            var academicResearchProfileModel = statisticsResponse.Response;
             if (!id.HasValue)
             {
                 model.AcademicResearchProfile = new AcademicResearchProfileModel();
