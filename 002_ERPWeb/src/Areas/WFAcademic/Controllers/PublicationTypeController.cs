@@ -74,10 +74,10 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                         : ResponseFailedMessage<AcademicCommonRes>(response.Message, response.StatusCode);
                 }
 
-                var response2 = await _apiWorkFlowAcademicService.AddAcademicPublicationType(model);
-                return response2.IsSucceded
+                var addResponse = await _apiWorkFlowAcademicService.AddAcademicPublicationType(model);
+                return addResponse.IsSucceded
                     ? Json(new { Result = true, Message = ValidationMessageRes.SaveSuccess })
-                    : ResponseFailedMessage<AcademicCommonRes>(response2.Message, response2.StatusCode);
+                    : ResponseFailedMessage<AcademicCommonRes>(addResponse.Message, addResponse.StatusCode);
             }
             catch (Exception ex)
             {
