@@ -119,8 +119,8 @@ namespace ERPWeb.Areas.Recruitment.Controllers
 
                     if (questEntity.QuestionTypeCode == (int)QuestionType.MultiChoiceAnswer)
                     {
-                        var numComa = Convert.ToInt32(questEntity.QuestionAnswer);
-                        var isCorrect = _recruitAnswerService.IsMultiChoiceAnswerCorrect(questEntity.QuestionTemplateCode, numComa, questEntity.RecruitJobCode);
+                        var choiceCode = Convert.ToInt32(questEntity.QuestionAnswer);
+                        var isCorrect = _recruitAnswerService.IsMultiChoiceAnswerCorrect(questEntity.QuestionTemplateCode, choiceCode, questEntity.RecruitJobCode);
                         questEntity.IsTrue = isCorrect;
                     }
 
