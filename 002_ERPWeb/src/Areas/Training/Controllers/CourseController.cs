@@ -311,12 +311,12 @@ namespace ERPWeb.Areas.Training.Controllers
                 }
             }
 
-            foreach (var x in model)
+            foreach (var item in model)
             {
                 // Nodes whose parent is Guid.Empty, which is the parent given to new top-level
                 // nodes, always open expanded.
-                if (x.ParentCode == Guid.Empty)
-                    x.expanded = true;
+                if (item.ParentCode == Guid.Empty)
+                    item.expanded = true;
             }
 
             return Json(model, JsonRequestBehavior.AllowGet);
