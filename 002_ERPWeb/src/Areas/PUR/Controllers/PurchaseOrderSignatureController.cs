@@ -39,7 +39,7 @@ namespace ERPWeb.Areas.PUR.Controllers
         /// Display View
         /// </summary>
         [Audit]
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 22017})]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)PurchasePrivileges.PurchaseOrderSignatureView})]
         public ActionResult Index()
         {
             return View();
@@ -49,7 +49,7 @@ namespace ERPWeb.Areas.PUR.Controllers
         /// Add new or edit existing 
         /// </summary>
         [Audit]
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 22018, 22020 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)PurchasePrivileges.PurchaseOrderSignatureStatusAction, (int)PurchasePrivileges.PurchaseOrderSignatureReOpen })]
         public async Task<ActionResult> Save(int id)
         {
 
@@ -68,7 +68,7 @@ namespace ERPWeb.Areas.PUR.Controllers
         /// </summary>
         [Audit]
         [HttpPost]
-        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 22019 })]
+        [SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)PurchasePrivileges.PurchaseOrderSignatureSave })]
         public async Task<ActionResult> Save(PurchaseOrderSignatureModel model)
         {
             // Invalid input is refused before the signer and time are filled in, so no signature
