@@ -33,7 +33,7 @@ namespace ERPWeb.Areas.PUR.Controllers
 		/// </summary>
 		/// <returns></returns>
 		[Audit]
-		[SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 22022 })]
+		[SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)PurchasePrivileges.ComparePurchaseQuotationView })]
 		public ActionResult Index()
 		{
 			return View();
@@ -48,7 +48,7 @@ namespace ERPWeb.Areas.PUR.Controllers
 		/// </summary>
 		/// <param name="request"></param>
 		/// <returns></returns>
-		[SSTPermissionAction(SecurityPrivilegeIDs = new int[] { 22022 })]
+		[SSTPermissionAction(SecurityPrivilegeIDs = new int[] { (int)PurchasePrivileges.ComparePurchaseQuotationView })]
 		public async Task<ActionResult> ComparePurchaseQuotation_Read([DataSourceRequest] DataSourceRequest request, int? id)
 		{
 			if (id != null)
