@@ -281,9 +281,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 ChangeSectionDepartRequest.CreateFactoryForCancelRequest(id, CurrentUser.UserCode, clientDateTime,
                                                                      DateUtilities.ConvertDateToHijri(clientDateTime));
 
-                var toMailingListsponse = await _apiWFService.CancelRequest(ChangeSectionDepartRequest);
-                toMailingList = toMailingListsponse.Response;
-                if (toMailingListsponse.IsSucceded)
+                var cancelResponse = await _apiWFService.CancelRequest(ChangeSectionDepartRequest);
+                toMailingList = cancelResponse.Response;
+                if (cancelResponse.IsSucceded)
                 {
                     message = WFCommonRes.RequestCancelSaveSuccessWithSendingEmail;
                     status = true;

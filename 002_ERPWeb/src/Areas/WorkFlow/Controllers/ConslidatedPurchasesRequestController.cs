@@ -280,10 +280,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 ApiMasterRequestsModel ConslidatedPurchasesRequest = new ApiMasterRequestsModel();
                 ConslidatedPurchasesRequest.CreateFactoryForCancelRequest(id, CurrentUser.UserCode, clientDateTime, clientDateTime.ConvertDateToHijri());
 
-                  WebApiResponse<List<EmployeeModel>> toMailingListsponse = await _apiWFService.CancelRequest(ConslidatedPurchasesRequest);
-                  toMailingList = toMailingListsponse.Response;
+                  WebApiResponse<List<EmployeeModel>> cancelResponse = await _apiWFService.CancelRequest(ConslidatedPurchasesRequest);
+                  toMailingList = cancelResponse.Response;
 
-                  if (toMailingListsponse.IsSucceded)
+                  if (cancelResponse.IsSucceded)
                   {
                     message = Models.WorkFlow.Resources.WFCommonRes.RequestCancelSaveSuccessWithSendingEmail;
                     status = true;

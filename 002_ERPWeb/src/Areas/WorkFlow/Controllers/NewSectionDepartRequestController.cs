@@ -285,9 +285,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 NewSectionDepartRequest.CreateFactoryForCancelRequest(id, CurrentUser.UserCode, clientDateTime,
                                                                      DateUtilities.ConvertDateToHijri(clientDateTime));
 
-                var toMailingListsponse = await _apiWFService.CancelRequest(NewSectionDepartRequest);
-                toMailingList = toMailingListsponse.Response;
-                if (toMailingListsponse.IsSucceded)
+                var cancelResponse = await _apiWFService.CancelRequest(NewSectionDepartRequest);
+                toMailingList = cancelResponse.Response;
+                if (cancelResponse.IsSucceded)
                 {
                     message 
                         = WFCommonRes.RequestCancelSaveSuccessWithSendingEmail;

@@ -231,14 +231,14 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 PurchasesRequest.CreateFactoryForCancelRequest(
                     id, CurrentUser.UserCode, clientDateTime, DateUtilities.ConvertDateToHijri(clientDateTime));
 
-                WebApiResponse<List<EmployeeModel>> toMailingListsponse = await _apiWFService.CancelRequest(PurchasesRequest);
+                WebApiResponse<List<EmployeeModel>> cancelResponse = await _apiWFService.CancelRequest(PurchasesRequest);
                  
-                toMailingList = toMailingListsponse.Response;
+                toMailingList = cancelResponse.Response;
 
-                if (toMailingListsponse.IsSucceded)
+                if (cancelResponse.IsSucceded)
                 {
                     message = WFCommonRes.RequestCancelSaveSuccessWithSendingEmail;
-                    status = toMailingListsponse.IsSucceded;
+                    status = cancelResponse.IsSucceded;
                 }
                 else
                 {

@@ -196,9 +196,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 var model = getrequestByIdresponse.Response;
                 var ScholarshipRequest = new ApiMasterRequestsModel();
                 ScholarshipRequest.CreateFactoryForCancelRequest(id, CurrentUser.UserCode, clientDateTime, DateUtilities.ConvertDateToHijri(clientDateTime));
-                var toMailingListsponse = await _apiWorkFlowService.CancelRequest(ScholarshipRequest);
-                status = toMailingListsponse.IsSucceded;
-                message = toMailingListsponse.Message;
+                var cancelResponse = await _apiWorkFlowService.CancelRequest(ScholarshipRequest);
+                status = cancelResponse.IsSucceded;
+                message = cancelResponse.Message;
             }
             catch (Exception ex)
             {

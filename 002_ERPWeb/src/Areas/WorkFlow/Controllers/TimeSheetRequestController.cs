@@ -202,17 +202,17 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                 TimeSheetRequest.CreateFactoryForCancelRequest(id, CurrentUser.UserCode, clientTime, DateUtilities.ConvertDateToHijri(clientTime)); 
 
-                var toMailingListsponse = await _apiWorkFlowService.CancelRequest(TimeSheetRequest); 
-                toMailingList = toMailingListsponse.Response;
+                var cancelResponse = await _apiWorkFlowService.CancelRequest(TimeSheetRequest); 
+                toMailingList = cancelResponse.Response;
 
-                if (toMailingListsponse.IsSucceded)
+                if (cancelResponse.IsSucceded)
                 {
                     message = WFCommonRes.RequestCancelSaveSuccessWithSendingEmail;
                     status = true;
                 }
                 else
                 {
-                    status = toMailingListsponse.IsSucceded;
+                    status = cancelResponse.IsSucceded;
                     message = ValidationMessageRes.GeneralError;
                 }
             }
