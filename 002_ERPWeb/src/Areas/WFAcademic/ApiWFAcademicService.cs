@@ -1320,7 +1320,7 @@ namespace ERPWeb.Areas.WFAcademic
         /// <summary>
         /// Edit Research Profile
         /// </summary>
-        public async Task<WebApiResponse<List<EmployeeModel>>> EditResearchProfile(ApiMasterRequestsModel model, object ke)
+        public async Task<WebApiResponse<List<EmployeeModel>>> EditResearchProfile(ApiMasterRequestsModel model, object key)
             => await _integrationManager.Put<ApiMasterRequestsModel, List<EmployeeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PsyPortal), ApiEndPoints.AcademicResearchProfile, model, model.MasterRequestCode, true);
 
         /// <summary>
@@ -1433,7 +1433,7 @@ namespace ERPWeb.Areas.WFAcademic
         /// <summary>
         /// Edit Publication
         /// </summary>
-        public async Task<WebApiResponse<List<EmployeeModel>>> EditPublication(ApiMasterRequestsModel model, object ke)
+        public async Task<WebApiResponse<List<EmployeeModel>>> EditPublication(ApiMasterRequestsModel model, object key)
             => await _integrationManager.Put<ApiMasterRequestsModel, List<EmployeeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PsyPortal), ApiEndPoints.AcademicPublication, model, model.MasterRequestCode, true);
 
         /// <summary>
@@ -1492,7 +1492,7 @@ namespace ERPWeb.Areas.WFAcademic
         /// <summary>
         /// Edit ScientificActivity
         /// </summary>
-        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditScientificActivity(ApiMasterRequestsModel model, object ke)
+        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditScientificActivity(ApiMasterRequestsModel model, object key)
             => await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PsyPortal), ApiEndPoints.AcademicScientificActivity, model, model.MasterRequestCode, true);
 
         /// <summary>
@@ -1551,7 +1551,7 @@ namespace ERPWeb.Areas.WFAcademic
         /// <summary>
         /// Edit Committee
         /// </summary>
-        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditCommitteeRequest(ApiMasterRequestsModel model, object ke)
+        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditCommitteeRequest(ApiMasterRequestsModel model, object key)
             => await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PsyPortal), ApiEndPoints.AcademicCommittee, model, model.MasterRequestCode, true);
 
         /// <summary>
@@ -1641,7 +1641,7 @@ namespace ERPWeb.Areas.WFAcademic
         /// <summary>
         /// Edit ProfDevCommunityService
         /// </summary>
-        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditProfDevCommunityService(ApiMasterRequestsModel model, object ke)
+        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditProfDevCommunityService(ApiMasterRequestsModel model, object key)
             => await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PsyPortal), ApiEndPoints.AcademicProfDevCommunityService, model, model.MasterRequestCode, true);
 
         /// <summary>
@@ -1700,7 +1700,7 @@ namespace ERPWeb.Areas.WFAcademic
         /// <summary>
         /// Edit Award
         /// </summary>
-        public async Task<WebApiResponse<List<EmployeeModel>>> EditAwardRequest(ApiMasterRequestsModel model, object ke)
+        public async Task<WebApiResponse<List<EmployeeModel>>> EditAwardRequest(ApiMasterRequestsModel model, object key)
             => await _integrationManager.Put<ApiMasterRequestsModel, List<EmployeeModel>>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PsyPortal), ApiEndPoints.AcademicAward, model, model.MasterRequestCode, true);
 
         /// <summary>
@@ -1758,7 +1758,7 @@ namespace ERPWeb.Areas.WFAcademic
         /// <summary>
         /// Edit Sponser
         /// </summary>
-        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditSponser(ApiMasterRequestsModel model, object ke)
+        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditSponser(ApiMasterRequestsModel model, object key)
             => await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PsyPortal), ApiEndPoints.AcademicSponser, model, model.MasterRequestCode, true);
 
         /// <summary>
@@ -1818,7 +1818,7 @@ namespace ERPWeb.Areas.WFAcademic
         /// <summary>
         /// Edit CoExtraCurricularActivity
         /// </summary>
-        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditCoExtraCurricularActivityRequest(ApiMasterRequestsModel model, object ke)
+        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditCoExtraCurricularActivityRequest(ApiMasterRequestsModel model, object key)
             => await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PsyPortal), ApiEndPoints.AcademicCoExtraCurricularActivity, model, model.MasterRequestCode, true);
 
         /// <summary>
@@ -1877,7 +1877,7 @@ namespace ERPWeb.Areas.WFAcademic
         /// <summary>
         /// Edit PGSupervision
         /// </summary>
-        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditPGSupervision(ApiMasterRequestsModel model, object ke)
+        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditPGSupervision(ApiMasterRequestsModel model, object key)
             => await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PsyPortal), ApiEndPoints.AcademicPGSupervision, model, model.MasterRequestCode, true);
 
         /// <summary>
@@ -1952,7 +1952,7 @@ namespace ERPWeb.Areas.WFAcademic
         /// <summary>
         /// Edit StructInstCapBuildExpansion
         /// </summary>
-        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditStructInstCapBuildExpansionRequest(ApiMasterRequestsModel model, object ke)
+        public async Task<WebApiResponse<MasterRequestPostResponseModel>> EditStructInstCapBuildExpansionRequest(ApiMasterRequestsModel model, object key)
             => await _integrationManager.Put<ApiMasterRequestsModel, MasterRequestPostResponseModel>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.PsyPortal), ApiEndPoints.AcademicStructInstCapBuildExpansion, model, model.MasterRequestCode, true);
 
         /// <summary>
