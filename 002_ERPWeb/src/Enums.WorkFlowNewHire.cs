@@ -4,7 +4,7 @@ namespace ERPWeb
     {
         public static partial class SystemPages
         {
-            // Privilege codes of the new-hire request signature screen; numbers of this project's own block (the first commit writes none).
+            // Privilege codes of the new-hire request signature screen.
             public const int NewHireRequestSignatures = 39031;
             public const int NewHireRequestSignatureDetails = 39032;
             public const int ApproveRejectNewHireRequestSignature = 39033;

@@ -4,7 +4,7 @@ namespace ERPWeb
     {
         public static partial class SystemPages
         {
-            // Privilege codes of the group overtime signature screen; numbers of this project's own block (the first commit writes none).
+            // Privilege codes of the group overtime signature screen.
             public const int OverTimeSignature = 36002;
             public const int OverTimeSignatureDetails = 36003;
             public const int OverTimeApproval = 36004;

@@ -1,7 +1,7 @@
 namespace BLL.Common
 {
     /// <summary>Why a repository refused a delete (its OperationResult, below 0): the row is used by rows that must have it,
-    /// or by other rows (block 40001).</summary>
+    /// or by other rows.</summary>
     public enum OperationResult
     {
         HasMandatoryRelated = -40007,
