@@ -31,7 +31,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             {
                 HostAppId = "Html5DemoApp",
                 Storage = new FileStorage(),
-                ReportResolver = new MyResolver2()
+                ReportResolver = new MyResolverTransactionsPending()
             };
 		}
 
@@ -43,7 +43,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
 		private static readonly ReportServiceConfiguration ConfigurationInstance;
 	}
 
-    public class MyResolver2 : IReportResolver
+    public class MyResolverTransactionsPending : IReportResolver
     {
         protected AppSettings AppSettings { get { return HttpContext.Current.Application["AppSettings"] as AppSettings; } }
 
