@@ -62,11 +62,11 @@ namespace HRSuite.Tests
         }
 
         /// <summary>The controller in a request whose session holds the branch database and admin, as the employee given (1: the section's manager).</summary>
-        private static T Open<T>(T controller, int employeeCode = 1) where T : Controller
+        private static T Open<T>(T controller, int employeeCode = 1, List<int> privileges = null) where T : Controller
         {
             var user = new LoggedUser
             {
-                UserCode = 1, UserName = "admin", IsAdmin = 1, EmployeeCode = employeeCode, LocationCode = 1, SelectedBranchId = 1, UserPrivileges = Enumerable.Range(1, 60000).ToList(),
+                UserCode = 1, UserName = "admin", IsAdmin = 1, EmployeeCode = employeeCode, LocationCode = 1, SelectedBranchId = 1, UserPrivileges = privileges ?? Enumerable.Range(1, 60000).ToList(),
                 SelectedBranch = new BranchModel { BranchId = 1, Name = "Main", BranchAppConnection = Branch }, UserEmployees = new List<int> { 1 }, Client = new ClientModel { ClientCode = 1 }
             };
             SignedIn.Begin("flow", user, Branch);
@@ -96,8 +96,8 @@ namespace HRSuite.Tests
         private static EvaluationEmployeeElementController Opinion() => Open(new EvaluationEmployeeElementController(new EvaluationTypeEmployeeElementAppService(), new EvaluationTypeAppService(),
             new DepartmentAppraisalElementAppService(), new AppraisalCategoryAppService(), new EvaluationTypeElementCategoryAppService()), Employee);
 
-        private static ApprovalEvaluationElementFinalController Final() => Open(new ApprovalEvaluationElementFinalController(new EvaluationTypeEmployeeElementAppService(), new EvaluationTypeAppService(),
-            new DepartmentAppraisalElementAppService(), new EvaluationTypeElementCategoryAppService(), new EmployeeEvaluationAppService(), new EmployeeEvaluationItemAppService()));
+        private static ApprovalEvaluationElementFinalController Final(List<int> privileges = null) => Open(new ApprovalEvaluationElementFinalController(new EvaluationTypeEmployeeElementAppService(), new EvaluationTypeAppService(),
+            new DepartmentAppraisalElementAppService(), new EvaluationTypeElementCategoryAppService(), new EmployeeEvaluationAppService(), new EmployeeEvaluationItemAppService()), 1, privileges);
 
         /// <summary>HR's approval of the period's elements, sent to the employees (made once for the run).</summary>
         private static readonly Lazy<int> Sent = new Lazy<int>(() =>
@@ -178,6 +178,30 @@ namespace HRSuite.Tests
             int code = opinion.EvaluationTypeEmployeeElementCode.Value;
             Assert.Equal(1, Sql("SELECT ApprovedByTypeCode FROM EvaluationTypeEmployeeElement WHERE EvaluationTypeEmployeeElementCode = @code", new { code }));
             Assert.Equal(First, Sql("SELECT AppraisalElementCode FROM EvaluationTypeEmployeeElementFinalDetail WHERE EvaluationTypeEmployeeElementCode = @code", new { code }));
+        }
+
+        [Fact]
+        public void TheFinalEvaluationIsSavedOnlyByAUserWhoMayApproveTheFinalElements()
+        {
+            Sent.Value.ToString();
+            var other = Sql("SELECT ISNULL(MAX(EmployeeCode), 0) + 1 FROM Employee");
+            Sql("INSERT INTO Employee (EmployeeCode, English_Name, Arabic_Name, Active, LocationCode, DepartmentCode, SectionCode, DirectManger) VALUES (@other, @Run, @Run, 1, 1, @department, @section, 1)",
+                new { other, Run, department = "D" + Run, section = "S" + Run });
+            var opinion = new EvaluationTypeEmployeeElementModel { EvaluationTypeCode = Type, EvaluationPeriodCode = Period, EmployeeCode = other, CreatedBy = 1 };
+            opinion.EvaluationTypeEmployeeElementDetails.Add(new EvaluationTypeEmployeeElementDetailModel { AppraisalCategoryCode = Category, AppraisalElementCode = First, TargetValue = 10 });
+            Assert.Equal(true, Field(Open(new EvaluationEmployeeElementController(new EvaluationTypeEmployeeElementAppService(), new EvaluationTypeAppService(),
+                new DepartmentAppraisalElementAppService(), new AppraisalCategoryAppService(), new EvaluationTypeElementCategoryAppService()), other).Save(opinion), "Success"));
+            int code = opinion.EvaluationTypeEmployeeElementCode.Value;
+
+            // the final screen's form posted by a user who may only view the screen
+            var evaluated = Row(code);
+            evaluated.EvaluationTypeEmployeeElementFinalDetails.ForEach(d => d.NewActualValue = 9);
+            var refused = Final(new List<int> { (int)AppraisalPrivileges.ApprovalEvaluationElementsFinalView }).SaveEmployeeFinalEvaluation(evaluated);
+            Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(refused).ViewName);
+            Assert.Equal(0, Sql("SELECT COUNT(1) FROM EvaluationTypeEmployeeElement WHERE EvaluationTypeEmployeeElementCode = @code AND IsFinalEvaluated = 1", new { code }));
+
+            Assert.Equal(true, Field(Final(new List<int> { (int)AppraisalPrivileges.ApprovalEvaluationElementsFinalApprove }).SaveEmployeeFinalEvaluation(Row(code)), "result"));
+            Assert.Equal(1, Sql("SELECT COUNT(1) FROM EvaluationTypeEmployeeElement WHERE EvaluationTypeEmployeeElementCode = @code AND IsFinalEvaluated = 1", new { code }));
         }
 
         /// <summary>The row as the final screen's form posts it back: every field of the row read again.</summary>

@@ -462,6 +462,10 @@ namespace ERPWeb.Areas.Appraisal.Controllers
         [HttpPost]
         public ActionResult SaveEmployeeFinalEvaluation(EvaluationTypeEmployeeElementModel model)
         {
+            if (!CheckAuthorization((int)Models.Base.AppraisalPrivileges.ApprovalEvaluationElementsFinalApprove))
+            {
+                return View(UnAuthorized);
+            }
             try {
                 model.EvaluateApprovedByUserCode = CurrentUser.UserCode;
                 model.IsFinalEvaluated = true;
