@@ -29,10 +29,10 @@ namespace HRSuite.Tests
 
         private static readonly string Run = Guid.NewGuid().ToString("N").Substring(0, 8);
 
-        private static T Open<T>(T controller) where T : Controller
+        private static T Open<T>(T controller, List<int> privileges = null) where T : Controller
         {
             var user = new LoggedUser { UserCode = 1, UserName = "admin", IsAdmin = 1, IsSST = true, EmployeeCode = 1, LocationCode = 1, SelectedBranchId = 1,
-                SelectedBranch = new BranchModel { BranchId = 1, Name = "Main", BranchAppConnection = Branch }, UserPrivileges = Enumerable.Range(1, 60000).ToList(),
+                SelectedBranch = new BranchModel { BranchId = 1, Name = "Main", BranchAppConnection = Branch }, UserPrivileges = privileges ?? Enumerable.Range(1, 60000).ToList(),
                 UserEmployees = new List<int> { 1 }, Client = new ClientModel { ClientCode = 1 } };
             SignedIn.Begin("appraisal", user, Branch);
             return SignedIn.Open(controller);
@@ -174,6 +174,22 @@ namespace HRSuite.Tests
             Assert.Equal(4, closed.EmployeeEvaluationStatusCode);
             Assert.Equal(new[] { notEvaluated }, Rows<EmployeeEvaluationModel>(screen().EmployeeEvaluation_Read(All, true, type.Type, type.Period, false, null, department, null, null))
                 .Select(e => e.EmployeeEvaluationCode.Value));
+        }
+
+        [Fact]
+        public void AnEvaluationsCategoryDetailsAreShownOnlyToAUserOfTheEvaluationStatusScreen()
+        {
+            var kpi = Category("Details " + Run);
+            var evaluation = Evaluation(EvaluationType(kpi), kpi, "C" + Run, false).Evaluation;
+            Func<List<int>, EmployeeEvaluationStatusController> screen = privileges => Open(new EmployeeEvaluationStatusController(new EmployeeEvaluationAppService()), privileges);
+
+            var shown = Assert.IsType<ViewResult>(screen(null).CategoryDetails(evaluation, 1));
+            Assert.Contains(Assert.IsType<List<EmployeeEvaluationCategoryModel>>(shown.Model), c => c.AppraisalCategoryCode == kpi);
+
+            // the screen's own link, opened by a user without the screen's view privilege (10038)
+            var refused = Assert.IsType<ViewResult>(screen(new List<int>()).CategoryDetails(evaluation, 1));
+            Assert.Equal("Security/UnAuthorized", refused.ViewName);
+            Assert.Null(refused.Model);
         }
 
         private static EvaluationTypeController Types() => Open(new EvaluationTypeController(new EvaluationTypeAppService(), new AppraisalCategoryAppService(),

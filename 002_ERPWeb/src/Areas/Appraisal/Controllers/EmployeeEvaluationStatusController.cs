@@ -287,6 +287,10 @@ namespace ERPWeb.Areas.Appraisal.Controllers
         #region Category Details
         public ActionResult CategoryDetails(int employeeEvaluationCode, int employeeCode)
         {
+            if (!CheckAuthorization(10038))
+            {
+                return View(UnAuthorized);
+            }
             var AppraiserData = _employeeEvaluationAppService.GetemployeeEvaluationCategory(employeeEvaluationCode, CurrentLanguage, employeeCode);
 
             var employeeRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
