@@ -23,6 +23,8 @@ namespace Models.Base
     {
         OrganizationStructure = 27201,
         OrganizationStructure_Index = 27202,
-        OrganizationStructure_Delete = 27203
+        OrganizationStructure_Delete = 27203,
+        OrganizationStructure_Add = 27204,
+        OrganizationStructure_Edit = 27205
     }
 }

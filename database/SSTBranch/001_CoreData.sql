@@ -1080,6 +1080,8 @@ INSERT INTO SecurityPrivilege (ID, DescriptionAR, DescriptionEN) VALUES
     (27201, N'UserMenus.OrganizationStructure', N'UserMenus.OrganizationStructure'),
     (27202, N'UserMenus.OrganizationStructure_Index', N'UserMenus.OrganizationStructure_Index'),
     (27203, N'UserMenus.OrganizationStructure_Delete', N'UserMenus.OrganizationStructure_Delete'),
+    (27204, N'UserMenus.OrganizationStructure_Add', N'UserMenus.OrganizationStructure_Add'),
+    (27205, N'UserMenus.OrganizationStructure_Edit', N'UserMenus.OrganizationStructure_Edit'),
     (27401, N'SecurityPrivilegeIDs.INV_ViewItemType', N'SecurityPrivilegeIDs.INV_ViewItemType'),
     (27402, N'SecurityPrivilegeIDs.INV_NewItemType', N'SecurityPrivilegeIDs.INV_NewItemType'),
     (27403, N'SecurityPrivilegeIDs.INV_AddItemType', N'SecurityPrivilegeIDs.INV_AddItemType'),

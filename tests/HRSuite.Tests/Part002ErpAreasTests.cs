@@ -99,7 +99,7 @@ namespace HRSuite.Tests
         [Fact]
         public void OrganizationStructureRefusesItsOwnParentAndOneManagerTwiceInAGroup()
         {
-            SignIn(User(null));
+            SignIn(User(null, (int)UserMenus.OrganizationStructure_Edit, (int)UserMenus.OrganizationStructure_Add));
             var controller = Open(new BasicData.Controllers.OrganizationStructureController(new BasicData.ApiBasicDataService(new IntegrationManager())));
             Assert.Equal(((int)UserMenus.OrganizationStructure).ToString(), HttpContext.Current.Session["CurrentMenuCode"]);
 
@@ -112,6 +112,26 @@ namespace HRSuite.Tests
             model.OrganizationStructureAndGroups.Add(new OrganizationStructureAndGroupModel { ManagerCode = 9, OrganizationGroupCode = 2 });
             var saved = controller.Save(model).Result;
             Assert.Equal(Models.BasicData.Resources.OrganizationStructureRes.MsgOrganizationGroupAndMangerRequired, Value(saved, "message"));
+        }
+
+        [Fact]
+        public void OrganizationStructureIsMovedEditedAndAddedOnlyByAUserWithTheEditOrAddPrivilege()
+        {
+            SignIn(User(null, (int)UserMenus.OrganizationStructure_Index));
+            var controller = Open(new BasicData.Controllers.OrganizationStructureController(new BasicData.ApiBasicDataService(new IntegrationManager())));
+            Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(controller.ChangeFolderParent(5, 3).Result).ViewName);
+            Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(controller.Save(new OrganizationStructureModel { OrganizationStructureId = 5, ParentId = 3 }).Result).ViewName);
+            Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(controller.Save(new OrganizationStructureModel()).Result).ViewName);
+
+            // The add privilege alone adds a node (this one stops at the form's own check) but neither moves nor edits one.
+            SignIn(User(null, (int)UserMenus.OrganizationStructure_Index, (int)UserMenus.OrganizationStructure_Add));
+            controller = Open(new BasicData.Controllers.OrganizationStructureController(new BasicData.ApiBasicDataService(new IntegrationManager())));
+            Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(controller.ChangeFolderParent(5, 3).Result).ViewName);
+            Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(controller.Save(new OrganizationStructureModel { OrganizationStructureId = 5, ParentId = 3 }).Result).ViewName);
+            var model = new OrganizationStructureModel { ParentId = 1 };
+            model.OrganizationStructureAndGroups.Add(new OrganizationStructureAndGroupModel { ManagerCode = 9, OrganizationGroupCode = 2 });
+            model.OrganizationStructureAndGroups.Add(new OrganizationStructureAndGroupModel { ManagerCode = 9, OrganizationGroupCode = 2 });
+            Assert.Equal(Models.BasicData.Resources.OrganizationStructureRes.MsgOrganizationGroupAndMangerRequired, Value(controller.Save(model).Result, "message"));
         }
 
         [Fact]

@@ -38,6 +38,8 @@ namespace ERPWeb.Areas.BasicData.Controllers
 
         public async Task<ActionResult> ChangeFolderParent(int organizationStructureId, int newParentCode)
         {
+            if (!CheckAuthorization((int)UserMenus.OrganizationStructure_Edit))
+                return View(UnAuthorized);
             if (organizationStructureId == newParentCode)
                 return Json(new { status = false, message = OrganizationStructureRes.MsgParentProblem }, JsonRequestBehavior.AllowGet);
 
@@ -219,6 +221,8 @@ namespace ERPWeb.Areas.BasicData.Controllers
         [HttpPost]
         public async Task<ActionResult> Save(OrganizationStructureModel model)
         {
+            if (!CheckAuthorization((int)(model.OrganizationStructureId.HasValue ? UserMenus.OrganizationStructure_Edit : UserMenus.OrganizationStructure_Add)))
+                return View(UnAuthorized);
             try
             {
                 if (!model.ParentId.HasValue)
