@@ -182,6 +182,11 @@ namespace Models.Base
         cityAddRequest = 2175,
         cityEditRequest = 2176,
         citySaveRequest = 2177,
-        cityDeleteRequest = 2178
+        cityDeleteRequest = 2178,
+        CreateHealthIDType = 2179,
+        DeleteHealthIDType = 2180,
+        ReadHealthIDType = 2181,
+        UpdateHealthIDType = 2182,
+        WriteHealthIDType = 2183
     }
 }

@@ -86,6 +86,24 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void HealthIDTypeScreenAsksItsOwnPrivilegesAndNotTheGenderOnes()
+        {
+            var api = new ApiPersonalService(new IntegrationManager());
+            HealthIDTypeController Screen(params PersonalPrivileges[] privileges) =>
+                SignedIn.Open(new HealthIDTypeController(api), new LoggedUser { UserCode = 7, UserPrivileges = privileges.Select(p => (int)p).ToList() });
+            var gender = new[] { PersonalPrivileges.ReadGender, PersonalPrivileges.CreateGender, PersonalPrivileges.UpdateGender, PersonalPrivileges.WriteGender, PersonalPrivileges.DeleteGender };
+
+            Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(Screen(gender).Index()).ViewName);
+            Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(Screen(gender).Save((int?)null).Result).ViewName);
+            Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(Screen(gender).Save(3).Result).ViewName);
+            Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(Screen(gender).Save(new HealthIDTypeModel { Name = "Card", Arabic_Name = "بطاقة" }).Result).ViewName);
+            Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(Screen(gender).Delete(3).Result).ViewName);
+
+            Assert.Equal("", Assert.IsType<ViewResult>(Screen(PersonalPrivileges.ReadHealthIDType).Index()).ViewName);
+            Assert.IsType<HealthIDTypeModel>(Assert.IsType<PartialViewResult>(Screen(PersonalPrivileges.CreateHealthIDType).Save((int?)null).Result).Model);
+        }
+
+        [Fact]
         public void EmployeeGroupIsSavedOnceByNameAndKeepsItsEmployees()
         {
             int employee = Hire();

@@ -56,7 +56,7 @@ namespace ERPWeb.Areas.Personal.Controllers
         [Audit]
         public ActionResult Index()
         {
-            if (!CheckAuthorization((int)PersonalPrivileges.ReadGender))
+            if (!CheckAuthorization((int)PersonalPrivileges.ReadHealthIDType))
                 return View(UnAuthorized);
 
             return View();
@@ -84,8 +84,8 @@ namespace ERPWeb.Areas.Personal.Controllers
         public async Task<ActionResult> Save(int? id)
         {
             PersonalPrivileges privilegeCode = id.HasValue ?
-                              PersonalPrivileges.UpdateGender
-                            : PersonalPrivileges.CreateGender;
+                              PersonalPrivileges.UpdateHealthIDType
+                            : PersonalPrivileges.CreateHealthIDType;
 
             if (!CommonHelper.CheckAuthorization((int)privilegeCode))
                 return View(UnAuthorized);
@@ -109,7 +109,7 @@ namespace ERPWeb.Areas.Personal.Controllers
         [HttpPost]
         public async Task<ActionResult> Save(HealthIDTypeModel model)
         {
-            if (!CommonHelper.CheckAuthorization((int)PersonalPrivileges.WriteGender))
+            if (!CommonHelper.CheckAuthorization((int)PersonalPrivileges.WriteHealthIDType))
                 return View(UnAuthorized);
 
             try
@@ -155,7 +155,7 @@ namespace ERPWeb.Areas.Personal.Controllers
         [HttpPost]
         public async Task<ActionResult> Delete(int id)
         {
-            if (!CommonHelper.CheckAuthorization((int)PersonalPrivileges.DeleteGender))
+            if (!CommonHelper.CheckAuthorization((int)PersonalPrivileges.DeleteHealthIDType))
                 return View(UnAuthorized);
             try
             {
