@@ -142,5 +142,52 @@ namespace HRSuite.Tests
                 Assert.Equal(new[] { "True 4.00 1", "True 0.00 2" }, rows.Select(r => r.IsSubmitted + " " + ((decimal)r.TotalGrade).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + " " + r.killerQuestion).ToArray());
             }
         }
+
+        /// <summary>A job seeker with his profile: his foreigner user code and his profile's RecruitEmployeeCode.</summary>
+        private static (int user, int profile) Applicant(string name)
+        {
+            int user = Scalar("INSERT INTO ForeignerUser (UserName, Name) OUTPUT INSERTED.ForeignerUserCode VALUES (@name, @name)", new { name });
+            return (user, Scalar("INSERT INTO RecruitEmployee (ForeignerUserCode, CountryCode) OUTPUT INSERTED.RecruitEmployeeCode VALUES (@user, 1)", new { user }));
+        }
+
+        private static void Refused(ActionResult result) => Assert.Equal("Security/UnAuthorizedForeigner", Assert.IsType<ViewResult>(result).ViewName);
+
+        [Fact]
+        public void AnApplicantListsEditsAndDeletesOnlyHisOwnEducationAndTraining()
+        {
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var me = Applicant("me" + tag);
+            var other = Applicant("ot" + tag);
+            int myEducation = Scalar("INSERT INTO RecruitEmployeeEducation (RecruitEmployeeCode, TillNow) OUTPUT INSERTED.RecruitEmployeeEducationCode VALUES (@profile, 1)", new { me.profile });
+            int otherEducation = Scalar("INSERT INTO RecruitEmployeeEducation (RecruitEmployeeCode, TillNow) OUTPUT INSERTED.RecruitEmployeeEducationCode VALUES (@profile, 1)", new { other.profile });
+            int myTraining = Scalar("INSERT INTO RecruitEmployeeTraining (RecruitEmployeeCode) OUTPUT INSERTED.RecruitEmployeeTrainingCode VALUES (@profile)", new { me.profile });
+            int otherTraining = Scalar("INSERT INTO RecruitEmployeeTraining (RecruitEmployeeCode) OUTPUT INSERTED.RecruitEmployeeTrainingCode VALUES (@profile)", new { other.profile });
+            Func<RecruitEmployeeEducationController> education = () => Open(new RecruitEmployeeEducationController(new RecruitEmployeeEducationService(), new RecruitEmployeeService()), me.user, true);
+            Func<RecruitEmployeeTrainingController> training = () => Open(new RecruitEmployeeTrainingController(new RecruitEmployeeTrainingService(), new RecruitEmployeeService()), me.user, true);
+
+            Refused(education().Delete(otherEducation));
+            Refused(training().Delete(otherTraining));
+            Assert.Equal(1, Scalar("SELECT COUNT(1) FROM RecruitEmployeeEducation WHERE RecruitEmployeeEducationCode = @otherEducation AND RecruitEmployeeCode = @profile", new { otherEducation, other.profile }));
+            Assert.Equal(1, Scalar("SELECT COUNT(1) FROM RecruitEmployeeTraining WHERE RecruitEmployeeTrainingCode = @otherTraining AND RecruitEmployeeCode = @profile", new { otherTraining, other.profile }));
+
+            // The grids list the signed-in applicant's rows whatever profile code their address names.
+            foreach (int code in new[] { me.profile, other.profile })
+            {
+                Assert.Equal(new[] { myEducation }, Rows<RecruitEmployeeEducationModel>(education().RecruitEmployeeEducation_Read(All, code)).Select(r => r.RecruitEmployeeEducationCode.Value).ToArray());
+                Assert.Equal(new[] { myTraining }, Rows<RecruitEmployeeTrainingModel>(training().RecruitEmployeeTraining_Read(All, code)).Select(r => r.RecruitEmployeeTrainingCode.Value).ToArray());
+            }
+            Assert.Equal("", Assert.IsType<ViewResult>(training().Index(me.profile)).ViewName);
+            Refused(training().Index(other.profile));
+            Refused(education().Index(other.profile));
+            Refused(training().Save(me.profile, otherTraining));
+            Refused(education().Save(me.profile, otherEducation));
+            Refused(training().Save(new RecruitEmployeeTrainingModel { RecruitEmployeeTrainingCode = otherTraining, RecruitEmployeeCode = me.profile }));
+            Refused(education().Save(new RecruitEmployeeEducationModel { RecruitEmployeeEducationCode = otherEducation, RecruitEmployeeCode = me.profile, TillNow = true }));
+
+            Assert.Equal(true, Field(education().Delete(myEducation), "success"));
+            Assert.Equal(true, Field(training().Delete(myTraining), "success"));
+            Assert.Equal(0, Scalar("SELECT COUNT(1) FROM RecruitEmployeeEducation WHERE RecruitEmployeeCode = @profile", new { me.profile }) +
+                Scalar("SELECT COUNT(1) FROM RecruitEmployeeTraining WHERE RecruitEmployeeCode = @profile", new { me.profile }));
+        }
     }
 }

@@ -27,9 +27,17 @@ namespace ERPWeb.Areas.Recruitment.Controllers
     public class RecruitEmployeeEducationController : BaseForeignerController
     {
         private readonly IRecruitEmployeeEducationService _service;
-        public RecruitEmployeeEducationController(IRecruitEmployeeEducationService service)
+        private readonly IRecruitEmployeeService _recruitEmployee;
+        public RecruitEmployeeEducationController(IRecruitEmployeeEducationService service, IRecruitEmployeeService recruitEmployee)
         {
             _service = service;
+            _recruitEmployee = recruitEmployee;
+        }
+
+        /// <summary>The signed-in applicant's own profile code (0 when he has none yet).</summary>
+        private int CurrentRecruitEmployeeCode()
+        {
+            return _recruitEmployee.GetRecruitEmployeeByForeignerUser(CurrentUser.ForeignerUserCode)?.RecruitEmployeeCode ?? 0;
         }
 
 
@@ -40,7 +48,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
 
         public ActionResult Index(int employeeCode)
         {
-            if (!AppSettings.ModulesLicenses[SystemModules.Recruitment] || employeeCode==0)
+            if (!AppSettings.ModulesLicenses[SystemModules.Recruitment] || employeeCode==0 || employeeCode != CurrentRecruitEmployeeCode())
                 return View("Security/UnAuthorizedForeigner");
 
             ViewBag.EmployeeCode = employeeCode;
@@ -58,6 +66,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
 
         public ActionResult RecruitEmployeeEducation_Read([DataSourceRequest] DataSourceRequest request, int employeeCode)
         {
+            employeeCode = CurrentRecruitEmployeeCode();
             var result = _service.GetAll(CurrentLanguage, employeeCode);
 
             return Json(result.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
@@ -79,6 +88,8 @@ namespace ERPWeb.Areas.Recruitment.Controllers
                 model.RecruitEmployeeCode = employeeCode;
 
             }
+            if (model?.RecruitEmployeeCode != CurrentRecruitEmployeeCode())
+                return View("Security/UnAuthorizedForeigner");
 
             var assignsRepository = new CountryRepository(ConnectionString, CurrentLanguage);
             ViewBag.Countries = assignsRepository.GetCountries();
@@ -105,6 +116,10 @@ namespace ERPWeb.Areas.Recruitment.Controllers
 
             if (!model.TillNow && !model.GraduationDate.HasValue)
                 return Json(new { success = false, ErrorMessage = RecruitEmployeeRes.GraduationDateRequired });
+
+            if (model.RecruitEmployeeCode != CurrentRecruitEmployeeCode() || (model.RecruitEmployeeEducationCode.HasValue &&
+                _service.GetById(model.RecruitEmployeeEducationCode.Value, CurrentLanguage)?.RecruitEmployeeCode != model.RecruitEmployeeCode))
+                return View("Security/UnAuthorizedForeigner");
 
             //Check Logging
             bool recordIsForUpdating = model.RecruitEmployeeEducationCode.HasValue;
@@ -229,6 +244,8 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             if (!AppSettings.ModulesLicenses[SystemModules.Recruitment])
                 return View("Security/UnAuthorizedForeigner");
 
+            if (_service.GetById(id, CurrentLanguage)?.RecruitEmployeeCode != CurrentRecruitEmployeeCode())
+                return View("Security/UnAuthorizedForeigner");
 
             RecruitEmployeeEducationModel oldEntity = null;
             if (AppSettings.AuditingDataEnabled)

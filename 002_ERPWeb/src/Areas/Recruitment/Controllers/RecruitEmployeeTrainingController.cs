@@ -25,14 +25,16 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         #region Properties
 
         private readonly IRecruitEmployeeTrainingService _service;
+        private readonly IRecruitEmployeeService _recruitEmployee;
 
         #endregion
 
 
         #region Constructors
-        public RecruitEmployeeTrainingController(IRecruitEmployeeTrainingService service)
+        public RecruitEmployeeTrainingController(IRecruitEmployeeTrainingService service, IRecruitEmployeeService recruitEmployee)
         {
             _service = service;
+            _recruitEmployee = recruitEmployee;
         }
         #endregion
 
@@ -40,7 +42,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         public ActionResult Index(int employeeCode)
         {
             if (!AppSettings.ModulesLicenses[SystemModules.Recruitment] ||
-                  employeeCode == 0)
+                  employeeCode == 0 || employeeCode != CurrentRecruitEmployeeCode())
                 return View("Security/UnAuthorizedForeigner");
 
             ViewBag.EmployeeCode = employeeCode;
@@ -60,9 +62,16 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         }
         public ActionResult RecruitEmployeeTraining_Read([DataSourceRequest] DataSourceRequest request, int employeeCode)
         {
+            employeeCode = CurrentRecruitEmployeeCode();
             var list = (IEnumerable<RecruitEmployeeTrainingModel>)_service.GetAll(CurrentLanguage, employeeCode);
 
             return Json(list.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
+        }
+
+        /// <summary>The signed-in applicant's own profile code (0 when he has none yet).</summary>
+        private int CurrentRecruitEmployeeCode()
+        {
+            return _recruitEmployee.GetRecruitEmployeeByForeignerUser(CurrentUser.ForeignerUserCode)?.RecruitEmployeeCode ?? 0;
         }
 
 
@@ -83,6 +92,8 @@ namespace ERPWeb.Areas.Recruitment.Controllers
                 model.RecruitEmployeeCode = employeeCode;
 
             }
+            if (model?.RecruitEmployeeCode != CurrentRecruitEmployeeCode())
+                return View("Security/UnAuthorizedForeigner");
 
             if (Request.IsAjaxRequest())
                 return PartialView(model);
@@ -99,6 +110,10 @@ namespace ERPWeb.Areas.Recruitment.Controllers
 
             if (!ModelState.IsValid)
                 return Json(new { success = false, message = GetModelError() });
+
+            if (model.RecruitEmployeeCode != CurrentRecruitEmployeeCode() || (model.RecruitEmployeeTrainingCode.HasValue &&
+                _service.GetById(model.RecruitEmployeeTrainingCode.Value, CurrentLanguage)?.RecruitEmployeeCode != model.RecruitEmployeeCode))
+                return View("Security/UnAuthorizedForeigner");
 
             bool isUpdate = model.RecruitEmployeeTrainingCode.HasValue;
 
@@ -216,6 +231,9 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         public ActionResult Delete(int id)
         {
             if (!AppSettings.ModulesLicenses[SystemModules.Recruitment])
+                return View("Security/UnAuthorizedForeigner");
+
+            if (_service.GetById(id, CurrentLanguage)?.RecruitEmployeeCode != CurrentRecruitEmployeeCode())
                 return View("Security/UnAuthorizedForeigner");
 
             RecruitEmployeeTrainingModel oldEntity = null;
