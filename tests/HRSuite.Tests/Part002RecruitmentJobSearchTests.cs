@@ -189,5 +189,36 @@ namespace HRSuite.Tests
             Assert.Equal(0, Scalar("SELECT COUNT(1) FROM RecruitEmployeeEducation WHERE RecruitEmployeeCode = @profile", new { me.profile }) +
                 Scalar("SELECT COUNT(1) FROM RecruitEmployeeTraining WHERE RecruitEmployeeCode = @profile", new { me.profile }));
         }
+
+        [Fact]
+        public void AnApplicantDeletesAndListsOnlyHisOwnCertificatesExperiencesReferencesAndSkills()
+        {
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var me = Applicant("me" + tag);
+            var other = Applicant("ot" + tag);
+            var sections = new (string table, Func<Controller> open, Func<Controller, int, ActionResult> read, Func<Controller, int, ActionResult> delete)[]
+            {
+                ("RecruitEmployeeCertificate", () => new RecruitEmployeeCertificateController(new RecruitEmployeeCertificateService(), new RecruitEmployeeService()),
+                    (c, code) => ((RecruitEmployeeCertificateController)c).RecruitEmployeeCertificate_Read(All, code), (c, id) => ((RecruitEmployeeCertificateController)c).Delete(id)),
+                ("RecruitEmployeeExperiance", () => new RecruitEmployeeExperianceController(new RecruitEmployeeExperianceService(), new JobService(), new CompanySizeService(), new CompanyDomainService(), new RecruitEmployeeService()),
+                    (c, code) => ((RecruitEmployeeExperianceController)c).RecruitEmployeeExperiance_Read(All, code), (c, id) => ((RecruitEmployeeExperianceController)c).Delete(id)),
+                ("RecruitEmployeeReference", () => new RecruitEmployeeReferenceController(new RecruitEmployeeReferenceService(), new RecruitEmployeeService()),
+                    (c, code) => ((RecruitEmployeeReferenceController)c).RecruitEmployeeReference_Read(All, code), (c, id) => ((RecruitEmployeeReferenceController)c).Delete(id)),
+                ("RecruitEmployeeSkill", () => new RecruitEmployeeSkillController(new RecruitEmployeeSkillService(), new RecruitmentLookupService(), new RecruitEmployeeService()),
+                    (c, code) => ((RecruitEmployeeSkillController)c).RecruitEmployeeSkill_Read(All, code), (c, id) => ((RecruitEmployeeSkillController)c).Delete(id)),
+            };
+            foreach (var section in sections)
+            {
+                string insert = "INSERT INTO [" + section.table + "] (RecruitEmployeeCode) OUTPUT INSERTED.[" + section.table + "Code] VALUES (@profile)";
+                int mine = Scalar(insert, new { me.profile });
+                int others = Scalar(insert, new { other.profile });
+
+                Refused(section.delete(Open(section.open(), me.user, true), others));
+                Assert.Equal(1, Scalar("SELECT COUNT(1) FROM [" + section.table + "] WHERE RecruitEmployeeCode = @profile", new { other.profile }));
+                var listed = ((DataSourceResult)Assert.IsType<JsonResult>(section.read(Open(section.open(), me.user, true), other.profile)).Data).Data.Cast<object>().ToList();
+                Assert.Equal(new[] { me.profile }, listed.Select(r => (int)r.GetType().GetProperty("RecruitEmployeeCode").GetValue(r)).ToArray());
+                Answer(true, section.delete(Open(section.open(), me.user, true), mine));
+            }
+        }
     }
 }

@@ -20,17 +20,25 @@ namespace ERPWeb.Areas.Recruitment.Controllers
     public class RecruitEmployeeCertificateController : ERPWeb.Controllers.BaseForeignerController
     {
         private readonly IRecruitEmployeeCertificateService _service;
+        private readonly IRecruitEmployeeService _recruitEmployee;
 
-        public RecruitEmployeeCertificateController(IRecruitEmployeeCertificateService service)
+        public RecruitEmployeeCertificateController(IRecruitEmployeeCertificateService service, IRecruitEmployeeService recruitEmployee)
         {
             _service = service;
+            _recruitEmployee = recruitEmployee;
 
+        }
+
+        /// <summary>The signed-in applicant's own profile code (0 when he has none yet).</summary>
+        private int CurrentRecruitEmployeeCode()
+        {
+            return _recruitEmployee.GetRecruitEmployeeByForeignerUser(CurrentUser.ForeignerUserCode)?.RecruitEmployeeCode ?? 0;
         }
 
         [ForeignerAudit]
         public ActionResult Index(int employeeCode)
         {
-            if (!AppSettings.ModulesLicenses[SystemModules.Recruitment] || employeeCode == 0)
+            if (!AppSettings.ModulesLicenses[SystemModules.Recruitment] || employeeCode == 0 || employeeCode != CurrentRecruitEmployeeCode())
             {
                 return View("Security/UnAuthorizedForeigner");
             }
@@ -52,6 +60,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
 
         public ActionResult RecruitEmployeeCertificate_Read([DataSourceRequest] DataSourceRequest request, int employeeCode)
         {
+            employeeCode = CurrentRecruitEmployeeCode();
             var viewModel = _service.GetAll(CurrentLanguage, employeeCode);
 
             return Json(viewModel.ToDataSourceResult(request));
@@ -77,6 +86,10 @@ namespace ERPWeb.Areas.Recruitment.Controllers
 
 
             }
+            if (model?.RecruitEmployeeCode != CurrentRecruitEmployeeCode())
+            {
+                return View("Security/UnAuthorizedForeigner");
+            }
             if (Request.IsAjaxRequest())
             {
                 return PartialView(model);
@@ -96,6 +109,12 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             if (!ModelState.IsValid)
             {
                 return Json(new { success = false, message = GetModelError() });
+            }
+
+            if (model.RecruitEmployeeCode != CurrentRecruitEmployeeCode() || (model.RecruitEmployeeCertificateCode.HasValue &&
+                _service.GetById(model.RecruitEmployeeCertificateCode.Value, CurrentLanguage)?.RecruitEmployeeCode != model.RecruitEmployeeCode))
+            {
+                return View("Security/UnAuthorizedForeigner");
             }
 
             var isNew = model.RecruitEmployeeCertificateCode.HasValue;
@@ -206,6 +225,11 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         public ActionResult Delete(int id)
         {
             if (!AppSettings.ModulesLicenses[SystemModules.Recruitment])
+            {
+                return View("Security/UnAuthorizedForeigner");
+            }
+
+            if (_service.GetById(id, CurrentLanguage)?.RecruitEmployeeCode != CurrentRecruitEmployeeCode())
             {
                 return View("Security/UnAuthorizedForeigner");
             }

@@ -24,19 +24,27 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         private readonly IJobService _jobService;
         private readonly ICompanyDomainService _companyDomainService;
         private readonly ICompanySizeService _companySizeService;
+        private readonly IRecruitEmployeeService _recruitEmployee;
         public RecruitEmployeeExperianceController(IRecruitEmployeeExperianceService service, IJobService jobService
-         ,ICompanySizeService companySizeService,ICompanyDomainService companyDomainService)
+         ,ICompanySizeService companySizeService,ICompanyDomainService companyDomainService, IRecruitEmployeeService recruitEmployee)
         {
             _companyDomainService = companyDomainService;
             _service = service;
             _jobService = jobService;
             _companySizeService = companySizeService;
+            _recruitEmployee = recruitEmployee;
+        }
+
+        /// <summary>The signed-in applicant's own profile code (0 when he has none yet).</summary>
+        private int CurrentRecruitEmployeeCode()
+        {
+            return _recruitEmployee.GetRecruitEmployeeByForeignerUser(CurrentUser.ForeignerUserCode)?.RecruitEmployeeCode ?? 0;
         }
         // GET: RecruitEmployeeExperiance
         [ForeignerAudit]
         public ActionResult Index(int employeeCode)
         {
-            if (!AppSettings.ModulesLicenses[SystemModules.Recruitment] || employeeCode == 0)
+            if (!AppSettings.ModulesLicenses[SystemModules.Recruitment] || employeeCode == 0 || employeeCode != CurrentRecruitEmployeeCode())
             {
                 return View("Security/UnAuthorizedForeigner");
             }
@@ -52,6 +60,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
 
         public ActionResult RecruitEmployeeExperiance_Read([DataSourceRequest] DataSourceRequest request, int employeeCode)
         {
+            employeeCode = CurrentRecruitEmployeeCode();
             var data = _service.GetAll(CurrentLanguage, employeeCode);
             return Json(data.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
            
@@ -74,6 +83,10 @@ namespace ERPWeb.Areas.Recruitment.Controllers
                 model.RecruitEmployeeCode = employeeCode;
 
             }
+            if (model?.RecruitEmployeeCode != CurrentRecruitEmployeeCode())
+            {
+                return View("Security/UnAuthorizedForeigner");
+            }
 
 
             if (Request.IsAjaxRequest())
@@ -91,6 +104,12 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             if (!ModelState.IsValid)
             {
                 return Json(new { valid = false, msg = GetModelError() });
+            }
+
+            if (model.RecruitEmployeeCode != CurrentRecruitEmployeeCode() || (model.RecruitEmployeeExperianceCode.HasValue &&
+                _service.GetById(model.RecruitEmployeeExperianceCode.Value, CurrentLanguage)?.RecruitEmployeeCode != model.RecruitEmployeeCode))
+            {
+                return View("Security/UnAuthorizedForeigner");
             }
 
             bool isValid = model.RecruitEmployeeExperianceCode.HasValue;
@@ -166,6 +185,11 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         public ActionResult Delete(int id)
         {
             if (!AppSettings.ModulesLicenses[SystemModules.Recruitment])
+            {
+                return View("Security/UnAuthorizedForeigner");
+            }
+
+            if (_service.GetById(id, CurrentLanguage)?.RecruitEmployeeCode != CurrentRecruitEmployeeCode())
             {
                 return View("Security/UnAuthorizedForeigner");
             }

@@ -23,15 +23,23 @@ namespace ERPWeb.Areas.Recruitment.Controllers
     public class RecruitEmployeeReferenceController : BaseForeignerController
     {
         private readonly IRecruitEmployeeReferenceService _service;
-        public RecruitEmployeeReferenceController(IRecruitEmployeeReferenceService service)
+        private readonly IRecruitEmployeeService _recruitEmployee;
+        public RecruitEmployeeReferenceController(IRecruitEmployeeReferenceService service, IRecruitEmployeeService recruitEmployee)
         {
             _service = service;
+            _recruitEmployee = recruitEmployee;
+        }
+
+        /// <summary>The signed-in applicant's own profile code (0 when he has none yet).</summary>
+        private int CurrentRecruitEmployeeCode()
+        {
+            return _recruitEmployee.GetRecruitEmployeeByForeignerUser(CurrentUser.ForeignerUserCode)?.RecruitEmployeeCode ?? 0;
         }
         // GET: RecruitEmployeeReference
         [ForeignerAudit]
         public ActionResult Index(int employeeCode)
         {
-            if (!AppSettings.ModulesLicenses[SystemModules.Recruitment] || employeeCode == 0)
+            if (!AppSettings.ModulesLicenses[SystemModules.Recruitment] || employeeCode == 0 || employeeCode != CurrentRecruitEmployeeCode())
             {
                 return View("Security/UnAuthorizedForeigner");
             }
@@ -47,6 +55,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
 
         public ActionResult RecruitEmployeeReference_Read([DataSourceRequest] DataSourceRequest request, int employeeCode)
         {
+            employeeCode = CurrentRecruitEmployeeCode();
             var data = _service.GetAll(CurrentLanguage, employeeCode);
             return Json(data.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
            
@@ -69,6 +78,10 @@ namespace ERPWeb.Areas.Recruitment.Controllers
                 model.RecruitEmployeeCode = employeeCode;
 
             }
+            if (model?.RecruitEmployeeCode != CurrentRecruitEmployeeCode())
+            {
+                return View("Security/UnAuthorizedForeigner");
+            }
 
 
             if (Request.IsAjaxRequest())
@@ -90,6 +103,12 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             else if (!Regex.IsMatch(model.PhoneNumber, CommonPatternRes.AllPhoneNumber))
             {
                 return Json(new { valid = false, msg = RecruitEmployeeRes.PhoneNumberNotValid });
+            }
+
+            if (model.RecruitEmployeeCode != CurrentRecruitEmployeeCode() || (model.RecruitEmployeeReferenceCode.HasValue &&
+                _service.GetById(model.RecruitEmployeeReferenceCode.Value, CurrentLanguage)?.RecruitEmployeeCode != model.RecruitEmployeeCode))
+            {
+                return View("Security/UnAuthorizedForeigner");
             }
 
             bool isValid = model.RecruitEmployeeReferenceCode.HasValue;
@@ -164,6 +183,11 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         public ActionResult Delete(int id)
         {
             if (!AppSettings.ModulesLicenses[SystemModules.Recruitment])
+            {
+                return View("Security/UnAuthorizedForeigner");
+            }
+
+            if (_service.GetById(id, CurrentLanguage)?.RecruitEmployeeCode != CurrentRecruitEmployeeCode())
             {
                 return View("Security/UnAuthorizedForeigner");
             }

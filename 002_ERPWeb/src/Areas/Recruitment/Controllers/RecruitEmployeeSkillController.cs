@@ -20,17 +20,25 @@ namespace ERPWeb.Areas.Recruitment.Controllers
     {
         private readonly IRecruitEmployeeSkillService _service;
         private readonly IRecruitmentLookupService _lookupService;
+        private readonly IRecruitEmployeeService _recruitEmployee;
 
-        public RecruitEmployeeSkillController(IRecruitEmployeeSkillService service, IRecruitmentLookupService lookupService)
+        public RecruitEmployeeSkillController(IRecruitEmployeeSkillService service, IRecruitmentLookupService lookupService, IRecruitEmployeeService recruitEmployee)
         {
             _service = service;
             _lookupService = lookupService;
+            _recruitEmployee = recruitEmployee;
+        }
+
+        /// <summary>The signed-in applicant's own profile code (0 when he has none yet).</summary>
+        private int CurrentRecruitEmployeeCode()
+        {
+            return _recruitEmployee.GetRecruitEmployeeByForeignerUser(CurrentUser.ForeignerUserCode)?.RecruitEmployeeCode ?? 0;
         }
 
         [ForeignerAudit]
         public ActionResult Index(int employeeCode)
         {
-            if (!AppSettings.ModulesLicenses[SystemModules.Recruitment] || employeeCode == 0)
+            if (!AppSettings.ModulesLicenses[SystemModules.Recruitment] || employeeCode == 0 || employeeCode != CurrentRecruitEmployeeCode())
             {
                 return View("Security/UnAuthorizedForeigner");
             }
@@ -52,6 +60,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
 
         public ActionResult RecruitEmployeeSkill_Read([DataSourceRequest] DataSourceRequest request, int employeeCode)
         {
+            employeeCode = CurrentRecruitEmployeeCode();
             var viewModel = _service.GetAll(CurrentLanguage, employeeCode);
 
             return Json(viewModel.ToDataSourceResult(request));
@@ -75,6 +84,10 @@ namespace ERPWeb.Areas.Recruitment.Controllers
                 model = new RecruitEmployeeSkillModel();
                 model.RecruitEmployeeCode = employeeCode;
             }
+            if (model?.RecruitEmployeeCode != CurrentRecruitEmployeeCode())
+            {
+                return View("Security/UnAuthorizedForeigner");
+            }
 
             if (Request.IsAjaxRequest())
             {
@@ -95,6 +108,12 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             if (!ModelState.IsValid)
             {
                 return Json(new { success = false, message = GetModelError() });
+            }
+
+            if (model.RecruitEmployeeCode != CurrentRecruitEmployeeCode() || (model.RecruitEmployeeSkillCode.HasValue &&
+                _service.GetById(model.RecruitEmployeeSkillCode.Value, CurrentLanguage)?.RecruitEmployeeCode != model.RecruitEmployeeCode))
+            {
+                return View("Security/UnAuthorizedForeigner");
             }
 
             var isNew = model.RecruitEmployeeSkillCode.HasValue;
@@ -164,6 +183,11 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         public ActionResult Delete(int id)
         {
             if (!AppSettings.ModulesLicenses[SystemModules.Recruitment])
+            {
+                return View("Security/UnAuthorizedForeigner");
+            }
+
+            if (_service.GetById(id, CurrentLanguage)?.RecruitEmployeeCode != CurrentRecruitEmployeeCode())
             {
                 return View("Security/UnAuthorizedForeigner");
             }
