@@ -220,5 +220,43 @@ namespace HRSuite.Tests
                 Answer(true, section.delete(Open(section.open(), me.user, true), mine));
             }
         }
+
+        /// <summary>The action's answer as MVC gives it: its action filters first (a filter's answer, when one gives one), then the action.</summary>
+        private static ActionResult AsMvcRuns(Controller controller, string action, Func<ActionResult> call)
+        {
+            var descriptor = new ReflectedActionDescriptor(controller.GetType().GetMethod(action), action, new ReflectedControllerDescriptor(controller.GetType()));
+            var executing = new ActionExecutingContext(controller.ControllerContext, descriptor, new Dictionary<string, object>());
+            foreach (var filter in descriptor.GetFilterAttributes(true).OfType<IActionFilter>())
+            {
+                filter.OnActionExecuting(executing);
+                if (executing.Result != null)
+                    return executing.Result;
+            }
+            return call();
+        }
+
+        [Fact]
+        public void TheBackOfficeCandidateProfilesReferencesAndCvAreForAStaffUserAndSendASignedInApplicantToSignIn()
+        {
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var candidate = Applicant("cv" + tag);
+            Scalar("INSERT INTO RecruitEmployeeReference (RecruitEmployeeCode, PhoneNumber) OUTPUT INSERTED.RecruitEmployeeReferenceCode VALUES (@profile, '0501234567')", new { candidate.profile });
+            var applicant = Applicant("ap" + tag);
+            Func<RecruitEmployeeProfileController> profile = () => Open(new RecruitEmployeeProfileController(new RecruitJobCandidatesService(), new RecruitEmployeeContactService(),
+                new RecruitEmployeeReferenceService(), new ERPWeb.Areas.Recruitment.Services.ApiRecruitmentService(new SST.Integration.IntegrationManager())), applicant.user, true);
+
+            var references = profile();
+            Assert.Equal("~/login/", Assert.IsType<RedirectResult>(AsMvcRuns(references, "RecruitEmployeeReference_Read",
+                () => references.RecruitEmployeeReference_Read(All, candidate.profile))).Url);
+            var cv = profile();
+            Assert.Equal("~/login/", Assert.IsType<RedirectResult>(AsMvcRuns(cv, "ShowCvFile", () => cv.ShowCvFile(candidate.profile, "cv.pdf"))).Url);
+
+            var staff = profile();
+            HttpContext.Current.Session["LoggedUser"] = new LoggedUser { UserCode = 7, UserPrivileges = new List<int>(),
+                SelectedBranch = new BranchModel { BranchId = 1, RecruitmentFolder = "~/Archive/RecruitEmployee/" } };
+            Assert.Equal("0501234567", Rows<RecruitEmployeeReferenceModel>(AsMvcRuns(staff, "RecruitEmployeeReference_Read",
+                () => staff.RecruitEmployeeReference_Read(All, candidate.profile))).Single().PhoneNumber);
+            Assert.EndsWith("cv.pdf", Assert.IsType<FilePathResult>(AsMvcRuns(staff, "ShowCvFile", () => staff.ShowCvFile(candidate.profile, "cv.pdf"))).FileName);
+        }
     }
 }

@@ -76,6 +76,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         #endregion
 
         #region EmployeeReference
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult RecruitEmployeeReference_Read([DataSourceRequest] DataSourceRequest request, int employeeCode)
         {
             var result = _employeeReferenceService.GetAll(CurrentLanguage, employeeCode);
@@ -91,6 +92,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         /// <param name="filePath">The name of the CV file to be retrieved.</param>
         /// <returns>An instance of ActionResult, containing the requested file stream, 
         /// or an empty string if the file is not found or an error occurs.</returns>
+        [SSTAuthorizationActionFilterBefore]
         public ActionResult ShowCvFile(int code, string filePath)
         {
             try
