@@ -10,6 +10,7 @@ using System.Web.SessionState;
 using BLL.Recruitment.Services;
 using Dapper;
 using ERPWeb.Areas.Recruitment.Controllers;
+using ERPWeb.Controllers;
 using Kendo.Mvc.UI;
 using Models.Base;
 using Models.Common;
@@ -219,6 +220,31 @@ namespace HRSuite.Tests
                 Assert.Equal(new[] { me.profile }, listed.Select(r => (int)r.GetType().GetProperty("RecruitEmployeeCode").GetValue(r)).ToArray());
                 Answer(true, section.delete(Open(section.open(), me.user, true), mine));
             }
+        }
+
+        private class PostedFile : HttpPostedFileBase
+        {
+            private readonly string name;
+            public PostedFile(string name) { this.name = name; }
+            public override string FileName => name;
+            public override void SaveAs(string filename) => File.WriteAllText(filename, name);
+        }
+
+        [Fact]
+        public void AnApplicantsUploadKeepsHisCvAndPhotoButRefusesAFileTheSiteWouldRun()
+        {
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var controller = Open(new ForeignerUploadController(), 4242, true);
+            ((BranchModel)HttpContext.Current.Session["CurrentForeignerSelectedBranch"]).TempArchiveFolder = "~/ApplicantUploads" + tag + "/";
+            SignedIn.Open(controller, wrapper: new Hosted(HttpContext.Current));
+            string folder = Path.Combine(Path.GetTempPath(), "ApplicantUploads" + tag, "00004242");
+
+            Assert.Equal("", Assert.IsType<ContentResult>(controller.AsyncSave(new List<HttpPostedFileBase> { new PostedFile("cv.pdf"), new PostedFile("Photo.JPG") })).Content);
+            Assert.Equal(Models.Base.Resources.ValidationMessageRes.MsgInvalidFileType,
+                Assert.IsType<ContentResult>(controller.AsyncSave(new List<HttpPostedFileBase> { new PostedFile("cv.aspx") })).Content);
+
+            Assert.Equal(new[] { "Photo.JPG", "cv.pdf" }, Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(f => f, StringComparer.Ordinal).ToArray());
+            Directory.Delete(Path.Combine(Path.GetTempPath(), "ApplicantUploads" + tag), true);
         }
 
         /// <summary>The action's answer as MVC gives it: its action filters first (a filter's answer, when one gives one), then the action.</summary>

@@ -3,9 +3,11 @@ using ERPWeb.Helper;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Models.Base;
+using Models.Base.Resources;
 using Models.Common;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Transactions;
 using System.Web;
 using System.Web.Mvc;
@@ -16,11 +18,16 @@ namespace ERPWeb.Controllers
     {
         public ActionResult AsyncSave(List<HttpPostedFileBase> files)
         {
+                var lstExtensions = CommonHelper.GetAllowedExtensions();
                 if (files != null)
                 {
                     foreach (HttpPostedFileBase file in files)
                     {
                         string fileName = Path.GetFileName(file.FileName);
+                        if (!lstExtensions.Contains(Path.GetExtension(fileName).ToLower()))
+                        {
+                            return Content(ValidationMessageRes.MsgInvalidFileType);
+                        }
                         string directory=Server.MapPath(CurrentBranchModel.TempArchiveFolder + CurrentUserFolderName);
                         string physicalName = Path.Combine(directory, fileName);
 
