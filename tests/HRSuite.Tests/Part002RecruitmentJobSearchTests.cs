@@ -222,6 +222,21 @@ namespace HRSuite.Tests
             }
         }
 
+        [Fact]
+        public void TheActivationLinkSignsInTheNewApplicantItActivatesButNoAccountAlreadyActive()
+        {
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
+            int fresh = Scalar("INSERT INTO ForeignerUser (UserName, Name, IsActive) OUTPUT INSERTED.ForeignerUserCode VALUES (@name, @name, 0)", new { name = "new" + tag });
+            int active = Scalar("INSERT INTO ForeignerUser (UserName, Name, IsActive) OUTPUT INSERTED.ForeignerUserCode VALUES (@name, @name, 1)", new { name = "old" + tag });
+
+            Open(new ActivateSubscriptionController(), null, true).Save(null, fresh);
+            Assert.Equal(1, Scalar("SELECT COUNT(1) FROM ForeignerUser WHERE ForeignerUserCode = @fresh AND IsActive = 1", new { fresh }));
+            Assert.Equal(fresh, ((ForeignerLoggedUser)HttpContext.Current.Session["ForeignerLoggedUser"]).ForeignerUserCode);
+
+            Open(new ActivateSubscriptionController(), null, true).Save(null, active);
+            Assert.Null(HttpContext.Current.Session["ForeignerLoggedUser"]);
+        }
+
         private class PostedFile : HttpPostedFileBase
         {
             private readonly string name;

@@ -33,7 +33,8 @@ namespace ERPWeb.Controllers
             if (!AppSettings.ModulesLicenses[SystemModules.Recruitment]) { return View("Security/UnAuthorizedForeigner"); }
             ForeignerUserRepository foreignerUserRepository = new ForeignerUserRepository(ConnectionString, CurrentLanguage);
             var foreigner = foreignerUserRepository.GetForeignerById(foreignerUserCode);
-            if (foreigner == null)
+            // the link carries nothing but the user's code: it activates a new account once and signs in no active one
+            if (foreigner == null || foreigner.IsActive)
             {
                 ViewBag.LayoutUrl = "~/Views/Shared/_AnonymousLayoutNew.cshtml";
                 return View();
