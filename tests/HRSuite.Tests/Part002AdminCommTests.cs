@@ -1,9 +1,13 @@
+using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.IO;
 using System.Net;
+using System.Text;
 using System.Web;
 using System.Web.Mvc;
 using BLL.Housing.Services;
+using Dapper;
 using ERPWeb.Areas.Meeting;
 using ERPWeb.Areas.Training.Services;
 using Kendo.Mvc.UI;
@@ -20,12 +24,14 @@ namespace HRSuite.Tests
 {
     /// <summary>
     /// The AdminComm, Meeting, Training, Housing, General and Dashboard areas of 002, called as MVC calls them with a signed-in
-    /// user in the session (no SQL Server here; the meeting and training web APIs are a listener on 127.0.0.1).
+    /// user in the session (the meeting and training web APIs are a listener on 127.0.0.1; only the transactions tracking report
+    /// reads the SQL Server replacement).
     /// </summary>
     [Collection("HttpContext")]
     public class Part002AdminCommTests
     {
         private const string UnAuthorized = "Security/UnAuthorized";
+        private const string Branch = "Data Source=127.0.0.1,1433;Initial Catalog=SSTBranch;User ID=sa;Password=;MultipleActiveResultSets=true";
 
         private static LoggedUser User(params int[] privileges)
         {
@@ -76,6 +82,46 @@ namespace HRSuite.Tests
 
             var chart = Open(new ERPWeb.Areas.Dashboard.Controllers.AcademicRequestsChartController(), User());
             Assert.Equal(UnAuthorized, Assert.IsType<ViewResult>(chart.Index(new Models.Dashboard.DashboardModelSearch())).ViewName);
+        }
+
+        /// <summary>
+        /// The transactions tracking report as its report service gives it, in an application domain rooted at the site (the report
+        /// definition is read from the site's folder): in a location of the test's own, user 7 registered one transaction and user
+        /// 8 another; user 7, asking the report with user 8's code where the screen puts the user, gets his own transaction only,
+        /// as the screen's Excel export gives it.
+        /// </summary>
+        [Fact]
+        public void TheTransactionsTrackingReportListsTheSignedInUsersTransactionsWhicheverUserCodeItIsAskedWith() =>
+            SiteDomain.Run("erpweb-tracking", typeof(Part002AdminCommTests), nameof(TheTransactionsTrackingReportListsTheSignedInUsersTransactionsInSite));
+
+        private static void TheTransactionsTrackingReportListsTheSignedInUsersTransactionsInSite()
+        {
+            int location;
+            using (var connection = new SqlConnection(Branch))
+            {
+                location = connection.ExecuteScalar<int>("SELECT ISNULL(MAX(LocationCode), 0) + 1 FROM Location");
+                connection.Execute("INSERT INTO Location (LocationCode, Name, Arabic_Name) VALUES (@location, @name, @name); " +
+                    "INSERT INTO AC_Transaction (Subject, TransactionStatusCode, TransactionDate, IsExternal, LocationCode, CreatedBy) " +
+                    "VALUES (@mine, 1, GETDATE(), 0, @location, 7), (@theirs, 1, GETDATE(), 0, @location, 8)",
+                    new { location, name = "Tracking " + location, mine = "Mine " + location, theirs = "Theirs " + location });
+            }
+            Begin("tracking", User(), Branch, new HttpContext(new System.Web.Hosting.SimpleWorkerRequest("AdminComm/ReportTransactionTracking", "", new StringWriter())));
+            string folder = "App_Data/Branch1/Temp/" + Guid.NewGuid().ToString("N");
+            Directory.CreateDirectory(HttpContext.Current.Server.MapPath("~/" + folder));
+            File.WriteAllText(HttpContext.Current.Server.MapPath("~/" + folder + "/TransactionsTracking.trdx"), "<Report Name=\"Transactions tracking\" />");
+            try
+            {
+                // locations, issuing authorities, serial, status, kind, from and to dates, authorities waited at, user
+                string query = "name=" + string.Join("+", location + ",", "", "", "0", "0", "", "", "", "8");
+                var answer = new ERPWeb.Areas.AdminComm.Controllers.ReportTransactionTrackingServiceController().Get(folder + "/TransactionsTracking.trdx?" + query);
+                string pdf = Encoding.ASCII.GetString(answer.Content.ReadAsByteArrayAsync().Result);
+                Assert.Contains("Mine " + location, pdf);
+                Assert.DoesNotContain("Theirs " + location, pdf);
+            }
+            finally
+            {
+                Directory.Delete(HttpContext.Current.Server.MapPath("~/" + folder), true);
+            }
         }
 
         [Fact]

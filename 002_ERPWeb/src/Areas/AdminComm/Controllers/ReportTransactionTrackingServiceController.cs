@@ -72,7 +72,7 @@ namespace ERPWeb.Areas.AdminComm.Controllers
             string transactionDateStr = param.Split('+')[5];
             string toTransactionDateStr = param.Split('+')[6];
             string srchOnAuthorityPending = param.Split('+')[7];
-            int srchSecurityUserCode = Convert.ToInt32(param.Split('+')[8]);
+            int srchSecurityUserCode = CommonHelper.CurrentUser.UserCode;
 
             string[] items;
             List<int> lst;
