@@ -1,6 +1,6 @@
 // Stand-in for Progress Telerik Reporting: Telerik.Reporting.Processing. The renderer is the vendor's:
 // this stand-in renders PDF only, as a plain listing of the report's items and the rows of its data
-// source (a SqlDataSource runs its SelectCommand on SQL Server, as the report engine does).
+// source (a SqlDataSource runs its SelectCommand with its parameters on SQL Server, as the report engine does).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -105,7 +105,11 @@ namespace Telerik.Reporting.Processing
             {
                 var table = new DataTable();
                 using (var adapter = new SqlDataAdapter(sql.SelectCommand, sql.ConnectionString))
+                {
+                    foreach (var parameter in sql.Parameters)
+                        adapter.SelectCommand.Parameters.Add(new SqlParameter { ParameterName = parameter.Name, DbType = parameter.DbType, Value = parameter.Value ?? DBNull.Value });
                     adapter.Fill(table);
+                }
                 dataSource = table;
             }
 

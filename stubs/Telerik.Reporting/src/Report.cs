@@ -1,5 +1,6 @@
 // Stand-in for Progress Telerik Reporting: Telerik.Reporting (report definitions and report sources).
 using System.Collections.ObjectModel;
+using System.Data;
 using Telerik.Reporting.Drawing;
 
 namespace Telerik.Reporting
@@ -83,10 +84,38 @@ namespace Telerik.Reporting
 
     public class SqlDataSource
     {
+        public SqlDataSource()
+        {
+            Parameters = new SqlDataSourceParameterCollection();
+        }
+
         public string Name { get; set; }
 
         public string ConnectionString { get; set; }
 
         public string SelectCommand { get; set; }
+
+        /// <summary>The values of the select command's parameters (named @name in it).</summary>
+        public SqlDataSourceParameterCollection Parameters { get; private set; }
+    }
+
+    public class SqlDataSourceParameterCollection : Collection<SqlDataSourceParameter>
+    {
+    }
+
+    public class SqlDataSourceParameter
+    {
+        public SqlDataSourceParameter(string name, DbType dbType, object value)
+        {
+            Name = name;
+            DbType = dbType;
+            Value = value;
+        }
+
+        public string Name { get; set; }
+
+        public DbType DbType { get; set; }
+
+        public object Value { get; set; }
     }
 }
