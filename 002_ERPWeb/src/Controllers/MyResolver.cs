@@ -1,8 +1,10 @@
 using ERPWeb.Helper;
 using System;
+using System.Data;
 using System.IO;
 using System.Linq;
 using System.Security.Principal;
+using System.Text.RegularExpressions;
 using System.Web;
 
 /// <summary>
@@ -27,6 +29,10 @@ namespace ERPWeb.Controllers
                 selectCommandParameters = selectCommandParameters.Split('$')[0];
                 isSubreport = true;
             }
+            // The text after '?' is "<column>=<value>" (a WHERE or AND may lead): the column joins the select command, the value goes as its parameter.
+            var filter = selectCommandParameters.Split('=');
+            if (!string.IsNullOrEmpty(selectCommandParameters) && (filter.Length < 2 || !Regex.IsMatch(filter[0], @"^\s*((where|and)\s+)?[\w.\[\]]+\s*$", RegexOptions.IgnoreCase)))
+                throw new ArgumentException("The report's filter is not a column compared with a value.");
 
             string reportPath = CommonController.ResolveInsideFolder(CommonHelper.ApplicationPath, trimmedReportName);
             Telerik.Reporting.Report reportDefinition;
@@ -43,7 +49,8 @@ namespace ERPWeb.Controllers
             if (!string.IsNullOrEmpty(selectCommandParameters))
             {
                 var selectCommand = ((Telerik.Reporting.SqlDataSource)reportDefinition.DataSource).SelectCommand;
-                ((Telerik.Reporting.SqlDataSource)reportDefinition.DataSource).SelectCommand = selectCommand +selectCommandParameters;
+                ((Telerik.Reporting.SqlDataSource)reportDefinition.DataSource).SelectCommand = selectCommand + filter[0] + "=@FilterValue";
+                ((Telerik.Reporting.SqlDataSource)reportDefinition.DataSource).Parameters.Add(new Telerik.Reporting.SqlDataSourceParameter("@FilterValue", DbType.String, filter[1]));
             }
 
             try
@@ -85,7 +92,8 @@ namespace ERPWeb.Controllers
                                     if (!string.IsNullOrEmpty(selectCommandParameters))
                                     {
                                         var selectCommand = ((Telerik.Reporting.SqlDataSource)reportDefinitionSubReport.DataSource).SelectCommand;
-                                        ((Telerik.Reporting.SqlDataSource)reportDefinitionSubReport.DataSource).SelectCommand = selectCommand + selectCommandParameters;
+                                        ((Telerik.Reporting.SqlDataSource)reportDefinitionSubReport.DataSource).SelectCommand = selectCommand + filter[0] + "=@FilterValue";
+                                        ((Telerik.Reporting.SqlDataSource)reportDefinitionSubReport.DataSource).Parameters.Add(new Telerik.Reporting.SqlDataSourceParameter("@FilterValue", DbType.String, filter[1]));
                                     }
 
                                         (((Telerik.Reporting.ReportItemBase)reportDefinition).Items[i].Items[j] as Telerik.Reporting.SubReport).ReportSource = reportDefinitionSubReport;
