@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
@@ -107,6 +108,43 @@ namespace HRSuite.Tests
             again.EmployeeCode = model.EmployeeCode;
             var refused = Open(new NewHireRequestController()).Save(again);
             Assert.Equal(NewHireRequestRes.CannotRepeatedEmpCode, Field(refused, "message"));
+        }
+
+        /// <summary>
+        /// The new hire report service (ReportNewHireRequestServiceController) on a report of the requests whose select command ends
+        /// in WHERE, with a subreport of its own kind: asked for with "column=value$" after its name, the report and its subreport
+        /// list the filed request holding that value, its name as well as its code.
+        /// </summary>
+        [Fact]
+        public void TheNewHireReportAndItsSubreportListTheRequestHoldingTheValueAskedFor_ANameAsWellAsACode() =>
+            InSite(nameof(TheNewHireReportAndItsSubreportListTheRequestHoldingTheValueAskedForInSite));
+
+        private static void TheNewHireReportAndItsSubreportListTheRequestHoldingTheValueAskedForInSite()
+        {
+            var model = Request();
+            Answer(true, Open(new NewHireRequestController()).Save(model));
+            int code = Code(model.EmployeeCode);
+            string folder = "App_Data/Branch1/Temp/" + Guid.NewGuid().ToString("N");
+            Directory.CreateDirectory(HttpContext.Current.Server.MapPath("~/" + folder));
+            File.WriteAllText(HttpContext.Current.Server.MapPath("~/" + folder + "/NewHires.trdx"), "<Report Name=\"New hires\" DataSource=\"rows\"><DataSources>" +
+                "<SqlDataSource Name=\"rows\" SelectCommand=\"SELECT NewHireRequestCode, Name FROM WF_NewHireRequest WHERE \" /></DataSources><Items><DetailSection Name=\"detail\">" +
+                "<Items><SubReport Name=\"employee\"><ReportSource><UriReportSource Uri=\"NewHireEmployee.trdx\" /></ReportSource></SubReport></Items></DetailSection></Items></Report>");
+            File.WriteAllText(HttpContext.Current.Server.MapPath("~/" + folder + "/NewHireEmployee.trdx"), "<Report Name=\"New hire employee\" DataSource=\"rows\"><DataSources>" +
+                "<SqlDataSource Name=\"rows\" SelectCommand=\"SELECT Name, EmployeeCode FROM WF_NewHireRequest WHERE \" /></DataSources></Report>");
+            try
+            {
+                foreach (var filter in new[] { "NewHireRequestCode=" + code, "Name=" + model.Name })
+                {
+                    var answer = new ERPWeb.Areas.WorkFlow.Controllers.Reports.ReportNewHireRequestServiceController().Get(folder + "/NewHires.trdx?" + filter + "$");
+                    string pdf = Encoding.ASCII.GetString(answer.Content.ReadAsByteArrayAsync().Result);
+                    Assert.Contains(code + " | " + model.Name, pdf);
+                    Assert.Contains(model.Name + " | " + model.EmployeeCode, pdf);
+                }
+            }
+            finally
+            {
+                Directory.Delete(HttpContext.Current.Server.MapPath("~/" + folder), true);
+            }
         }
     }
 }

@@ -1,11 +1,13 @@
 using ERPWeb.Helper;
 using Models.WorkFlow;
 using System;
+using System.Data;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.Http;
 using BLL.WorkFlow;
@@ -54,6 +56,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers.Reports
                 parameters = parameters.Split('$')[0];
                 isRootReport = true;
             }
+            // The text after '?' is "<column>=<value>" (a WHERE or AND may lead): the column joins the select command, the value goes as its parameter.
+            string[] filter = parameters.Split('=');
+            if (!string.IsNullOrEmpty(parameters) && (filter.Length < 2 || !Regex.IsMatch(filter[0], @"^\s*((where|and)\s+)?[\w.\[\]]+\s*$", RegexOptions.IgnoreCase)))
+                throw new ArgumentException("The report's filter is not a column compared with a value.");
 
             string path = ERPWeb.Controllers.CommonController.ResolveInsideFolder(CommonHelper.ApplicationPath, folderName);
 
@@ -68,7 +74,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers.Reports
             if (!string.IsNullOrEmpty(parameters))
             {
                 string selectCommand = (rep.DataSource as SqlDataSource).SelectCommand;
-                (rep.DataSource as SqlDataSource).SelectCommand = selectCommand + parameters;
+                (rep.DataSource as SqlDataSource).SelectCommand = selectCommand + filter[0] + "=@FilterValue";
+                (rep.DataSource as SqlDataSource).Parameters.Add(new SqlDataSourceParameter("@FilterValue", DbType.String, filter[1]));
             }
 
             if (isRootReport)
@@ -118,7 +125,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers.Reports
                                         if (!string.IsNullOrEmpty(parameters))
                                         {
                                             string selectCommand = (rep2.DataSource as SqlDataSource).SelectCommand;
-                                            (rep2.DataSource as SqlDataSource).SelectCommand = selectCommand + parameters;
+                                            (rep2.DataSource as SqlDataSource).SelectCommand = selectCommand + filter[0] + "=@FilterValue";
+                                            (rep2.DataSource as SqlDataSource).Parameters.Add(new SqlDataSourceParameter("@FilterValue", DbType.String, filter[1]));
                                         }
                                     }
 
