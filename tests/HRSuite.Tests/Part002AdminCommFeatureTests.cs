@@ -20,7 +20,8 @@ namespace HRSuite.Tests
 {
     /// <summary>
     /// 002's AdminComm transaction features on the SQL Server replacement, through TransactionFeatureController with admin holding
-    /// the run's office authority: a transaction closed there goes to the archive; one waiting elsewhere is not closed.
+    /// the run's office authority: a transaction closed there goes to the archive; one waiting elsewhere is not closed; a referral
+    /// is taken back only by a user holding the transactions screen's privilege.
     /// </summary>
     [Collection("HttpContext")]
     public class Part002AdminCommFeatureTests
@@ -28,7 +29,7 @@ namespace HRSuite.Tests
         private const string Branch = "Data Source=127.0.0.1,1433;Initial Catalog=SSTBranch;User ID=sa;Password=;MultipleActiveResultSets=true";
         private static readonly string Run = Guid.NewGuid().ToString("N").Substring(0, 8);
         private static readonly int Loc = Sql("SELECT ISNULL(MAX(LocationCode), 0) + 1 FROM Location");
-        private static readonly int Ceo, Office, Other;
+        private static readonly int Ceo, Office, Other, Ac;
 
         static Part002AdminCommFeatureTests()
         {
@@ -36,6 +37,7 @@ namespace HRSuite.Tests
             Ceo = Authority(1);
             Office = Authority(3);
             Other = Authority(3);
+            Ac = Authority(2);
         }
 
         private static int Sql(string sql, object parameters = null)
@@ -48,14 +50,14 @@ namespace HRSuite.Tests
             Sql("INSERT INTO Authority (Name, Arabic_Name, LocationCode, AuthorityKind, AuthoritySerial) VALUES (@name, @name, @Loc, @kind, @Run); SELECT CAST(SCOPE_IDENTITY() AS int)",
                 new { name = kind + " " + Run, Loc, kind, Run });
 
-        private static T Open<T>(T controller) where T : BaseController
+        private static T Open<T>(T controller, List<int> privileges = null) where T : BaseController
         {
             var user = new LoggedUser
             {
-                UserCode = 1, UserName = "admin", EmployeeCode = 1, LocationCode = Loc, UserPrivileges = Enumerable.Range(1, 60000).ToList(), Client = new ClientModel { ClientCode = 1 },
+                UserCode = 1, UserName = "admin", EmployeeCode = 1, LocationCode = Loc, UserPrivileges = privileges ?? Enumerable.Range(1, 60000).ToList(), Client = new ClientModel { ClientCode = 1 },
                 SelectedBranch = new BranchModel { BranchId = 1, BranchAppConnection = Branch },
                 UserAuthorities = new List<UserAuthorityModel> { new UserAuthorityModel { AuthorityCode = Office, AuthorityKind = 3, LocationCode = Loc } },
-                UserAuthorityCode = Office, CEOAuthorityCode = Ceo
+                UserAuthorityCode = Office, CEOAuthorityCode = Ceo, ACAuthorityCode = Ac
             };
             SignedIn.Begin("feature", user, Branch);
             return SignedIn.Open(controller, new RouteCollection());
@@ -87,6 +89,19 @@ namespace HRSuite.Tests
             Assert.Equal(false, Field(Open(new TransactionFeatureController()).CloseTransaction(code, "no", 1), "result"));
             Assert.Equal(1, Sql("SELECT TransactionStatusCode FROM AC_Transaction WHERE TransactionCode = @code", new { code }));
             Assert.DoesNotContain("elsewhere " + Run, Archived());
+        }
+
+        [Fact]
+        public void ARevokeOfAReferralIsRefusedWithoutTheTransactionsScreensPrivilege()
+        {
+            int code = Sent("revoked", Other);
+            var withoutScreen = Enumerable.Range(1, 60000).Where(p => p != (int)AdminCommPrivileges.IncomingTransactions).ToList();
+            Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(Open(new TransactionFeatureController(), withoutScreen).RevokeTransactionReferral(code, 1)).ViewName);
+            Assert.Equal(1, Sql("SELECT COUNT(1) FROM AC_TransactionAuthority WHERE TransactionCode = @code AND AuthorityCode = @Other", new { code, Other }));
+            Assert.Equal(1, Sql("SELECT TransactionStatusCode FROM AC_Transaction WHERE TransactionCode = @code", new { code }));
+
+            // admin holds it: the revoke goes on (its notice's link, built through EncryptionManager, is not built in a test host)
+            Assert.IsType<JsonResult>(Open(new TransactionFeatureController()).RevokeTransactionReferral(code, 1));
         }
     }
 }

@@ -1009,6 +1009,9 @@ namespace ERPWeb.Areas.AdminComm.Controllers
         [HttpPost]
         public ActionResult RevokeTransactionReferral(int id, int transSource)
         {
+            var acModuleCode = transSource == 1 ? AdminCommPrivileges.IncomingTransactions : AdminCommPrivileges.OutgoingTransactions;
+            if (!CheckAuthorization((int)acModuleCode)) return View(UnAuthorized);
+
             var isAcManager = CurrentUser.UserAuthorities.Any(p => p.AuthorityKind == (int)AuthorityKinds.Ac);
             var acCanExportTransaction = Convert.ToBoolean(CommonHelper.GetConfigParameter("AcCanExportTransaction").ConfigValue);
 
