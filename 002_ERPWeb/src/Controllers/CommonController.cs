@@ -1389,14 +1389,14 @@ namespace ERPWeb.Controllers
             return Json(res, JsonRequestBehavior.AllowGet);
         }
 
-        [OutputCache(Duration = 60, VaryByParam = "*")]
+        [OutputCache(Duration = 60, VaryByParam = "*", Location = System.Web.UI.OutputCacheLocation.Client)]
         public JsonResult GetYears()
         {
             var res = CommonHelper.GetYears();
             return Json(res, JsonRequestBehavior.AllowGet);
         }
 
-        [OutputCache(Duration = 60, VaryByParam = "*")]
+        [OutputCache(Duration = 60, VaryByParam = "*", Location = System.Web.UI.OutputCacheLocation.Client)]
         public JsonResult GetYearIfWorkBySeason()
         {
             var res = Convert.ToBoolean(CommonHelper.GetConfigParameter("WorkBySeason").ConfigValue)?CommonHelper.GetYearForWorkBySeason():CommonHelper.GetYears();
@@ -1424,7 +1424,7 @@ namespace ERPWeb.Controllers
             return Json(res, JsonRequestBehavior.AllowGet);
         }
 
-        [OutputCache(Duration = 60, VaryByParam = "*")]
+        [OutputCache(Duration = 60, VaryByParam = "*", Location = System.Web.UI.OutputCacheLocation.Client)]
         public JsonResult GetMonths()
         {
             var res = CommonHelper.GetMonths();
@@ -2686,7 +2686,7 @@ namespace ERPWeb.Controllers
         }
 
 
-        [OutputCache(Duration = 60, VaryByParam = "*")]
+        [OutputCache(Duration = 60, VaryByParam = "*", Location = System.Web.UI.OutputCacheLocation.Client)]
         public JsonResult GetResignedEmployees(string filter)
         {
             EmployeeSearch EmployeeSearch = new EmployeeSearch(true)
@@ -2710,7 +2710,7 @@ namespace ERPWeb.Controllers
             return Json(res, JsonRequestBehavior.AllowGet);
         }
 
-        [OutputCache(Duration = 60, VaryByParam = "*")]
+        [OutputCache(Duration = 60, VaryByParam = "*", Location = System.Web.UI.OutputCacheLocation.Client)]
         public JsonResult GetAllBranchesWithoutSelectedBranch()
         {
             BranchRepository branchRepository = new BranchRepository(AppConnectionString, ClientCode, CurrentLanguage);
