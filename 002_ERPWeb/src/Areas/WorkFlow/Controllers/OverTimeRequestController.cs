@@ -1791,7 +1791,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 var errorMessage = string.Empty;
                 var newEntities = new List<long>();
-                var path = Path.Combine(Server.MapPath(CommonHelper.SelectedBranch.TempArchiveFolder + CurrentUserFolderName), fileName);
+                var path = Path.Combine(Server.MapPath(CommonHelper.SelectedBranch.TempArchiveFolder + CurrentUserFolderName), Path.GetFileName(fileName));
 
                 byte[] bin = System.IO.File.ReadAllBytes(path);
 
