@@ -277,7 +277,7 @@ namespace HRSuite.Tests
         }
 
         [Fact]
-        public void TheBackOfficeCandidateProfilesReferencesAndCvAreForAStaffUserAndSendASignedInApplicantToSignIn()
+        public void TheBackOfficeCandidateProfilesReferencesAndSavedCvAreForAStaffUserAndSendASignedInApplicantToSignIn()
         {
             string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
             var candidate = Applicant("cv" + tag);
@@ -297,7 +297,11 @@ namespace HRSuite.Tests
                 SelectedBranch = new BranchModel { BranchId = 1, RecruitmentFolder = "~/Archive/RecruitEmployee/" } };
             Assert.Equal("0501234567", Rows<RecruitEmployeeReferenceModel>(AsMvcRuns(staff, "RecruitEmployeeReference_Read",
                 () => staff.RecruitEmployeeReference_Read(All, candidate.profile))).Single().PhoneNumber);
-            Assert.EndsWith("cv.pdf", Assert.IsType<FilePathResult>(AsMvcRuns(staff, "ShowCvFile", () => staff.ShowCvFile(candidate.profile, "cv.pdf"))).FileName);
+            SignedIn.Open(staff, wrapper: new Hosted(HttpContext.Current));
+            string saved = Path.Combine(Path.GetTempPath(), "Archive/RecruitEmployee/PersonalData", candidate.profile.ToString("0000000"), "cv.pdf");
+            Directory.CreateDirectory(Path.GetDirectoryName(saved));
+            File.WriteAllText(saved, "cv " + tag);
+            Assert.Equal("cv " + tag, File.ReadAllText(Assert.IsType<FilePathResult>(AsMvcRuns(staff, "ShowCvFile", () => staff.ShowCvFile(candidate.profile, "cv.pdf"))).FileName));
         }
     }
 }

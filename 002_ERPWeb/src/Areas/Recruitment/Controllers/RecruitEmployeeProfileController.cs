@@ -98,7 +98,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             try
             {
                 //create file path
-                var candidateFolder = Path.Combine(CommonHelper.SelectedBranch.RecruitmentFolder + "PersonalData/", code.ToString("0000000"));
+                var candidateFolder = Path.Combine(Server.MapPath(CommonHelper.SelectedBranch.RecruitmentFolder + "PersonalData/"), code.ToString("0000000"));
                 var candidateFilePath = Path.Combine(candidateFolder, filePath);
                 var candidateFolderFull = Path.GetFullPath(candidateFolder).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
                 if (!Path.GetFullPath(candidateFilePath).StartsWith(candidateFolderFull, StringComparison.OrdinalIgnoreCase))
