@@ -204,7 +204,12 @@ namespace HRSuite.Tests
             Assert.Equal(2, Rows<RecruitJobCandidatesModel>(Open(new DashboardEvaluationResultController(new RecDashboardService())).DashEvaluationResult_Read(All, 0, 1)).Count(c => c.RecruitJobCode == job));
 
             var profile = Sql("INSERT INTO RecruitEmployee (ForeignerUserCode) VALUES (@candidate); SELECT CAST(SCOPE_IDENTITY() AS int)", new { candidate });
-            Func<AppSettings, RecruitEmployeeContactController> contacts = s => Open(new RecruitEmployeeContactController(new RecruitEmployeeContactService(), new RecruitmentLookupService()), s);
+            Func<AppSettings, RecruitEmployeeContactController> contacts = s =>
+            {
+                var controller = Open(new RecruitEmployeeContactController(new RecruitEmployeeContactService(), new RecruitmentLookupService(), new RecruitEmployeeService()), s);
+                HttpContext.Current.Session["ForeignerLoggedUser"] = new ForeignerLoggedUser { ForeignerUserCode = candidate };
+                return controller;
+            };
             var unlicensed = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc };
             unlicensed.ModulesLicenses[SystemModules.Recruitment] = false;
             Assert.Equal("Security/UnAuthorizedForeigner", Assert.IsType<ViewResult>(contacts(unlicensed).Index(profile)).ViewName);

@@ -192,7 +192,7 @@ namespace HRSuite.Tests
         }
 
         [Fact]
-        public void AnApplicantDeletesAndListsOnlyHisOwnCertificatesExperiencesReferencesAndSkills()
+        public void AnApplicantDeletesAndListsOnlyHisOwnCertificatesExperiencesReferencesSkillsAndContacts()
         {
             string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
             var me = Applicant("me" + tag);
@@ -207,6 +207,8 @@ namespace HRSuite.Tests
                     (c, code) => ((RecruitEmployeeReferenceController)c).RecruitEmployeeReference_Read(All, code), (c, id) => ((RecruitEmployeeReferenceController)c).Delete(id)),
                 ("RecruitEmployeeSkill", () => new RecruitEmployeeSkillController(new RecruitEmployeeSkillService(), new RecruitmentLookupService(), new RecruitEmployeeService()),
                     (c, code) => ((RecruitEmployeeSkillController)c).RecruitEmployeeSkill_Read(All, code), (c, id) => ((RecruitEmployeeSkillController)c).Delete(id)),
+                ("RecruitEmployeeContact", () => new RecruitEmployeeContactController(new RecruitEmployeeContactService(), new RecruitmentLookupService(), new RecruitEmployeeService()),
+                    (c, code) => ((RecruitEmployeeContactController)c).RecruitEmployeeContact_Read(All, code), (c, id) => ((RecruitEmployeeContactController)c).Delete(id)),
             };
             foreach (var section in sections)
             {

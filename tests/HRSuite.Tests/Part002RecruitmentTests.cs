@@ -91,7 +91,7 @@ namespace HRSuite.Tests
         [Fact]
         public void ACandidatesContactIsCheckedAsAPhoneNumberOrAnEmailUnderTheRecruitmentLicence()
         {
-            var controller = Open(new RecruitEmployeeContactController(new RecruitEmployeeContactService(), new RecruitmentLookupService()), User());
+            var controller = Open(new RecruitEmployeeContactController(new RecruitEmployeeContactService(), new RecruitmentLookupService(), new RecruitEmployeeService()), User());
             var settings = new AppSettings();
             settings.ModulesLicenses[SystemModules.Recruitment] = false;
             HttpContext.Current.Application["AppSettings"] = settings;

@@ -34,6 +34,10 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         /// The lookup service
         /// </summary>
         private readonly IRecruitmentLookupService _lookupService;
+        /// <summary>
+        /// The applicants' profiles service
+        /// </summary>
+        private readonly IRecruitEmployeeService _recruitEmployee;
         #endregion
 
         #region Constructors
@@ -43,11 +47,19 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         /// </summary>
         /// <param name="service">RecruitEmployeeContactService</param>
         /// <param name="lookupService">RecruitmentLookupService</param>
-        public RecruitEmployeeContactController(IRecruitEmployeeContactService service, IRecruitmentLookupService lookupService)
+        /// <param name="recruitEmployee">RecruitEmployeeService</param>
+        public RecruitEmployeeContactController(IRecruitEmployeeContactService service, IRecruitmentLookupService lookupService, IRecruitEmployeeService recruitEmployee)
         {
             _service = service;
             _lookupService = lookupService;
+            _recruitEmployee = recruitEmployee;
 
+        }
+
+        /// <summary>The signed-in applicant's own profile code (0 when he has none yet).</summary>
+        private int CurrentRecruitEmployeeCode()
+        {
+            return _recruitEmployee.GetRecruitEmployeeByForeignerUser(CurrentUser.ForeignerUserCode)?.RecruitEmployeeCode ?? 0;
         }
 
         #endregion
@@ -65,7 +77,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         [ForeignerAudit]
         public ActionResult Index(int employeeCode)
         {
-            if (!AppSettings.ModulesLicenses[global::Models.Base.SystemModules.Recruitment] || employeeCode == 0)
+            if (!AppSettings.ModulesLicenses[global::Models.Base.SystemModules.Recruitment] || employeeCode == 0 || employeeCode != CurrentRecruitEmployeeCode())
                 return View("Security/UnAuthorizedForeigner");
 
             List<RecruitEmployeeContactModel> List = new List<RecruitEmployeeContactModel>();
@@ -101,7 +113,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         /// <returns>Json data</returns>
         public ActionResult RecruitEmployeeContact_Read([DataSourceRequest] DataSourceRequest request, int employeeCode)
         {
-
+            employeeCode = CurrentRecruitEmployeeCode();
             var result = _service.GetAll(CurrentLanguage, employeeCode);
 
             return Json(result.ToDataSourceResult(request), JsonRequestBehavior.AllowGet);
@@ -134,6 +146,8 @@ namespace ERPWeb.Areas.Recruitment.Controllers
                 model = new RecruitEmployeeContactModel();
                 model.RecruitEmployeeCode = employeeCode;
             }
+            if (model?.RecruitEmployeeCode != CurrentRecruitEmployeeCode())
+                return View("Security/UnAuthorizedForeigner");
             ViewBag.ContactTypes = _lookupService.GetContactTypes();
 
             return Request.IsAjaxRequest() ? PartialView(model) : View(model);
@@ -157,6 +171,10 @@ namespace ERPWeb.Areas.Recruitment.Controllers
                 return Json(new { result = false, msg = ValidationMessageRes.NumberInvalid });
             else if (model.ContactTypeCode == 4 && !Regex.IsMatch(model.ContactValue, CommonPatternRes.Email))
                 return Json(new { result = false, msg = ValidationMessageRes.EmailInvalid });
+
+            if (model.RecruitEmployeeCode != CurrentRecruitEmployeeCode() || (model.RecruitEmployeeContactCode.HasValue &&
+                _service.GetById(model.RecruitEmployeeContactCode.Value, CurrentLanguage)?.RecruitEmployeeCode != model.RecruitEmployeeCode))
+                return View("Security/UnAuthorizedForeigner");
 
             bool isEdit = model.RecruitEmployeeContactCode != null;
             RecruitEmployeeContactModel oldRecord = null;
@@ -242,6 +260,9 @@ namespace ERPWeb.Areas.Recruitment.Controllers
         public ActionResult Delete(int id)
         {
             if (!AppSettings.ModulesLicenses[global::Models.Base.SystemModules.Recruitment])
+                return View("Security/UnAuthorizedForeigner");
+
+            if (_service.GetById(id, CurrentLanguage)?.RecruitEmployeeCode != CurrentRecruitEmployeeCode())
                 return View("Security/UnAuthorizedForeigner");
 
             RecruitEmployeeContactModel oldRecord = null;
