@@ -164,18 +164,24 @@ namespace HRSuite.Tests
             Assert.Equal(4m, Elements().Single(i => i.AppraisalElementCode == First).ActualValue);
         }
 
-        [Fact]
-        public void AnEmployeeWhoAgreesToEveryElementMakesThemFinalAtOnce()
+        /// <summary>A new employee of the run's section (under the given direct manager) whose own opinion agrees to the first element: its row's code.</summary>
+        private static int AgreedByANewEmployee(int? manager)
         {
             Sent.Value.ToString();
             var other = Sql("SELECT ISNULL(MAX(EmployeeCode), 0) + 1 FROM Employee");
-            Sql("INSERT INTO Employee (EmployeeCode, English_Name, Arabic_Name, Active, LocationCode, DepartmentCode, SectionCode) VALUES (@other, @Run, @Run, 1, 1, @department, @section)",
-                new { other, Run, department = "D" + Run, section = "S" + Run });
+            Sql("INSERT INTO Employee (EmployeeCode, English_Name, Arabic_Name, Active, LocationCode, DepartmentCode, SectionCode, DirectManger) VALUES (@other, @Run, @Run, 1, 1, @department, @section, @manager)",
+                new { other, Run, department = "D" + Run, section = "S" + Run, manager });
             var opinion = new EvaluationTypeEmployeeElementModel { EvaluationTypeCode = Type, EvaluationPeriodCode = Period, EmployeeCode = other, CreatedBy = 1 };
             opinion.EvaluationTypeEmployeeElementDetails.Add(new EvaluationTypeEmployeeElementDetailModel { AppraisalCategoryCode = Category, AppraisalElementCode = First, TargetValue = 10 });
             Assert.Equal(true, Field(Open(new EvaluationEmployeeElementController(new EvaluationTypeEmployeeElementAppService(), new EvaluationTypeAppService(),
                 new DepartmentAppraisalElementAppService(), new AppraisalCategoryAppService(), new EvaluationTypeElementCategoryAppService()), other).Save(opinion), "Success"));
-            int code = opinion.EvaluationTypeEmployeeElementCode.Value;
+            return opinion.EvaluationTypeEmployeeElementCode.Value;
+        }
+
+        [Fact]
+        public void AnEmployeeWhoAgreesToEveryElementMakesThemFinalAtOnce()
+        {
+            int code = AgreedByANewEmployee(null);
             Assert.Equal(1, Sql("SELECT ApprovedByTypeCode FROM EvaluationTypeEmployeeElement WHERE EvaluationTypeEmployeeElementCode = @code", new { code }));
             Assert.Equal(First, Sql("SELECT AppraisalElementCode FROM EvaluationTypeEmployeeElementFinalDetail WHERE EvaluationTypeEmployeeElementCode = @code", new { code }));
         }
@@ -183,15 +189,7 @@ namespace HRSuite.Tests
         [Fact]
         public void TheFinalEvaluationIsSavedOnlyByAUserWhoMayApproveTheFinalElements()
         {
-            Sent.Value.ToString();
-            var other = Sql("SELECT ISNULL(MAX(EmployeeCode), 0) + 1 FROM Employee");
-            Sql("INSERT INTO Employee (EmployeeCode, English_Name, Arabic_Name, Active, LocationCode, DepartmentCode, SectionCode, DirectManger) VALUES (@other, @Run, @Run, 1, 1, @department, @section, 1)",
-                new { other, Run, department = "D" + Run, section = "S" + Run });
-            var opinion = new EvaluationTypeEmployeeElementModel { EvaluationTypeCode = Type, EvaluationPeriodCode = Period, EmployeeCode = other, CreatedBy = 1 };
-            opinion.EvaluationTypeEmployeeElementDetails.Add(new EvaluationTypeEmployeeElementDetailModel { AppraisalCategoryCode = Category, AppraisalElementCode = First, TargetValue = 10 });
-            Assert.Equal(true, Field(Open(new EvaluationEmployeeElementController(new EvaluationTypeEmployeeElementAppService(), new EvaluationTypeAppService(),
-                new DepartmentAppraisalElementAppService(), new AppraisalCategoryAppService(), new EvaluationTypeElementCategoryAppService()), other).Save(opinion), "Success"));
-            int code = opinion.EvaluationTypeEmployeeElementCode.Value;
+            int code = AgreedByANewEmployee(1);
 
             // the final screen's form posted by a user who may only view the screen
             var evaluated = Row(code);
