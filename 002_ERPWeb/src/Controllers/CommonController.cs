@@ -2435,6 +2435,16 @@ namespace ERPWeb.Controllers
             return content;
         }
 
+        /// <summary>A report's filter, the text after '?': "<column>=<value>" (a WHERE or AND may lead), split at '='; the column joins
+        /// the select command and the value goes as its parameter, so any other text is refused.</summary>
+        internal static string[] ReportFilter(string text)
+        {
+            string[] filter = text.Split('=');
+            if (!string.IsNullOrEmpty(text) && (filter.Length < 2 || !System.Text.RegularExpressions.Regex.IsMatch(filter[0], @"^\s*((where|and)\s+)?[\w.\[\]]+\s*$", System.Text.RegularExpressions.RegexOptions.IgnoreCase)))
+                throw new ArgumentException("The report's filter is not a column compared with a value.");
+            return filter;
+        }
+
         internal static string ResolveInsideFolder(string baseFolder, string path)
         {
             var root = Path.GetFullPath(baseFolder).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;

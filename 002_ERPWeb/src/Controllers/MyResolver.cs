@@ -4,7 +4,6 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Security.Principal;
-using System.Text.RegularExpressions;
 using System.Web;
 
 /// <summary>
@@ -29,10 +28,7 @@ namespace ERPWeb.Controllers
                 selectCommandParameters = selectCommandParameters.Split('$')[0];
                 isSubreport = true;
             }
-            // The text after '?' is "<column>=<value>" (a WHERE or AND may lead): the column joins the select command, the value goes as its parameter.
-            var filter = selectCommandParameters.Split('=');
-            if (!string.IsNullOrEmpty(selectCommandParameters) && (filter.Length < 2 || !Regex.IsMatch(filter[0], @"^\s*((where|and)\s+)?[\w.\[\]]+\s*$", RegexOptions.IgnoreCase)))
-                throw new ArgumentException("The report's filter is not a column compared with a value.");
+            var filter = CommonController.ReportFilter(selectCommandParameters);
 
             string reportPath = CommonController.ResolveInsideFolder(CommonHelper.ApplicationPath, trimmedReportName);
             Telerik.Reporting.Report reportDefinition;

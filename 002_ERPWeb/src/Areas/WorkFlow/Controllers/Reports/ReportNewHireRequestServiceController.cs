@@ -7,7 +7,6 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
-using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.Http;
 using BLL.WorkFlow;
@@ -56,10 +55,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers.Reports
                 parameters = parameters.Split('$')[0];
                 isRootReport = true;
             }
-            // The text after '?' is "<column>=<value>" (a WHERE or AND may lead): the column joins the select command, the value goes as its parameter.
-            string[] filter = parameters.Split('=');
-            if (!string.IsNullOrEmpty(parameters) && (filter.Length < 2 || !Regex.IsMatch(filter[0], @"^\s*((where|and)\s+)?[\w.\[\]]+\s*$", RegexOptions.IgnoreCase)))
-                throw new ArgumentException("The report's filter is not a column compared with a value.");
+            string[] filter = ERPWeb.Controllers.CommonController.ReportFilter(parameters);
 
             string path = ERPWeb.Controllers.CommonController.ResolveInsideFolder(CommonHelper.ApplicationPath, folderName);
 
