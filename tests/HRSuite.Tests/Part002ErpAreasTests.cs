@@ -219,6 +219,27 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void ACountrysCitiesAndAPaymentVouchersDatedSerialAreAskedOnTheirOwnRoutes()
+        {
+            var prefix = LocalApi.FreePrefix();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(prefix);
+                listener.Start();
+                var served = LocalApi.ServeOnce(listener, 200, "[{\"CityCode\":1,\"CountryCode\":3},{\"CityCode\":2,\"CountryCode\":3}]");
+                SignIn(User(prefix));
+                var cities = new BasicData.ApiBasicDataService(new IntegrationManager()).GetCitiesByCountry(3).Result;
+                Assert.Equal("GET /City/GetAllCitiesByCountryCode/3", served.Result.Method + " " + served.Result.Path);
+                Assert.Equal(2, cities.Response.Count);
+
+                served = LocalApi.ServeOnce(listener, 200, "\"7\"");
+                var serial = new GenerlLedger.Services.ApiGenerlLedgerService(new IntegrationManager()).GetVoucherPaymentSerial(new DateTime(2024, 3, 1)).Result;
+                Assert.Equal("GET /VoucherPayment/GetVoucherPaymentSerial", served.Result.Method + " " + served.Result.Path);
+                Assert.Equal("7", serial.Response);
+            }
+        }
+
+        [Fact]
         public void ItemTypesComeOneLevelAtATimeSortedAsAsked()
         {
             var prefix = LocalApi.FreePrefix();

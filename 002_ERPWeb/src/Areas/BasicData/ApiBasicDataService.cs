@@ -306,10 +306,10 @@ namespace ERPWeb.Areas.BasicData
         {
             SST.Integration.Dto.WebApiResponse<IList<CityModel>> result = null;
 
-            // Uses the plain City endpoint with countryCode in the key position but expects a list
-            // back. Whether the server returns a list there is decided on the service side.
+            // The cities of the country, read from the CityByCountryCode endpoint with countryCode as
+            // the key segment.
             result = await _integrationManager.Get<IList<CityModel>>(
-                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.City, countryCode);
+                CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.BasicData), ApiEndPoints.CityByCountryCode, countryCode);
 
             return result;
         }

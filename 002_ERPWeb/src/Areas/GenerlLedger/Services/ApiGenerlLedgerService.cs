@@ -1336,13 +1336,13 @@ namespace ERPWeb.Areas.GenerlLedger.Services
             await _integrationManager.Get<int>(CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
                  ApiEndPoints.GetVoucherPaymentSerial, addTokenToHeaders: true);
         /// <summary>
-        /// Date-based serial overload. The request goes to ApiEndPoints.GetVoucherReceiptSerial,
+        /// Date-based serial overload. The request goes to ApiEndPoints.GetVoucherPaymentSerial,
         /// sending the date under "financialYearDate".
         /// </summary>
         public async Task<WebApiResponse<string>> GetVoucherPaymentSerial(DateTime? voucherReceiptDate) =>
            await _integrationManager.Get<string>(
                CommonHelper.CurrentUser.Client.GetApiByKey(ClientApi.ERP),
-               ApiEndPoints.GetVoucherReceiptSerial, new Dictionary<string, object> { { "financialYearDate", voucherReceiptDate?.ToString(_dateTimeFormat) } },
+               ApiEndPoints.GetVoucherPaymentSerial, new Dictionary<string, object> { { "financialYearDate", voucherReceiptDate?.ToString(_dateTimeFormat) } },
                addTokenToHeaders: true);
         #endregion
 
