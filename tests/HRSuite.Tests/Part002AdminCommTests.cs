@@ -172,6 +172,29 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void TopicsAndMembersAddedToAMeetingAreSavedWithIt()
+        {
+            var prefix = LocalApi.FreePrefix();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(prefix);
+                listener.Start();
+                var controller = Open(new ERPWeb.Areas.Meeting.Controllers.MeetingController(new ApiMeetingService(new IntegrationManager())), ApiUser(ClientApi.ERP, prefix));
+                var served = LocalApi.ServeOnce(listener, 200, "{\"TopicCode\":1,\"Name\":\"Budget\"}");
+                controller.AddMeetingTopic(1).Wait();
+                served = LocalApi.ServeOnce(listener, 200, "{\"MemberCode\":2,\"Name\":\"Ali\"}");
+                controller.AddMeetingMember(2).Wait();
+                served = LocalApi.ServeOnce(listener, 200, "{\"MeetingCode\":5}");
+                var model = new MeetingModel { MeetingCode = 5 };
+                Assert.Equal(true, Field(controller.Save(model).Result, "Status"));
+
+                Assert.Equal("PUT /Meeting/5", served.Result.Method + " " + served.Result.Path);
+                Assert.Equal(new[] { 1 }, model.MeetingTopics.ConvertAll(p => p.TopicCode).ToArray());
+                Assert.Equal(new[] { 2 }, model.MeetingMembers.ConvertAll(p => p.MemberCode).ToArray());
+            }
+        }
+
+        [Fact]
         public void PuttingACoursePlanOnHoldIsSentToTheTrainingApi()
         {
             var prefix = LocalApi.FreePrefix();

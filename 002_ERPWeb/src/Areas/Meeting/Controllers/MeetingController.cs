@@ -105,6 +105,9 @@ namespace ERPWeb.Areas.Meeting.Controllers
             }
             try
             {
+                // The topics and members listed in TempData go with the meeting, besides those posted.
+                model.MeetingTopics.AddRange(MeetingTopicModelList.Keys.Where(p => !model.MeetingTopics.Any(t => t.TopicCode == p)).Select(p => new MeetingTopicModel { TopicCode = p }).ToList());
+                model.MeetingMembers.AddRange(MemberModelList.Keys.Where(p => !model.MeetingMembers.Any(m => m.MemberCode == p)).Select(p => new MeetingMemberModel { MemberCode = p }).ToList());
                 // A MeetingCode present means edit, absent means add. The client decides which by
                 // posting the code or not.
                 if (model.MeetingCode.HasValue)
