@@ -8,7 +8,8 @@ namespace Models.Base
     {
         Religions = 27001,
         PromotionRequestSignature = 27002,
-        AddPromotionRequestSignature = 27003
+        AddPromotionRequestSignature = 27003,
+        BackUp = 27004
     }
 
     /// <summary>The common pages' menu codes.</summary>

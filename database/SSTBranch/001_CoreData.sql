@@ -1082,6 +1082,7 @@ INSERT INTO SecurityPrivilege (ID, DescriptionAR, DescriptionEN) VALUES
     (27001, N'MenuCodes.Religions', N'MenuCodes.Religions'),
     (27002, N'MenuCodes.PromotionRequestSignature', N'MenuCodes.PromotionRequestSignature'),
     (27003, N'MenuCodes.AddPromotionRequestSignature', N'MenuCodes.AddPromotionRequestSignature'),
+    (27004, N'MenuCodes.BackUp', N'MenuCodes.BackUp'),
     (27201, N'UserMenus.OrganizationStructure', N'UserMenus.OrganizationStructure'),
     (27202, N'UserMenus.OrganizationStructure_Index', N'UserMenus.OrganizationStructure_Index'),
     (27203, N'UserMenus.OrganizationStructure_Delete', N'UserMenus.OrganizationStructure_Delete'),

@@ -251,6 +251,19 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void BackUpNeedsTheBackUpPrivilege() => InSite(nameof(BackUpNeedsTheBackUpPrivilegeInSite));
+
+        private static void BackUpNeedsTheBackUpPrivilegeInSite()
+        {
+            string folder = Path.Combine(Environment.GetEnvironmentVariable("HRSUITE_SQLDATA") ?? Path.Combine(Path.GetTempPath(), "hrsuite-sqlserver"), "backup", "App_Data", "Backup");
+            var before = Directory.Exists(folder) ? Directory.GetFiles(folder, "SSTBranch*.Bak") : new string[0];
+            var controller = Open(new BackUpController());
+            ((LoggedUser)HttpContext.Current.Session["LoggedUser"]).UserPrivileges.Remove((int)MenuCodes.BackUp);
+            Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(controller.BackUpAction()).ViewName);
+            Assert.Empty((Directory.Exists(folder) ? Directory.GetFiles(folder, "SSTBranch*.Bak") : new string[0]).Except(before));
+        }
+
+        [Fact]
         public void ReportFiltersListTheReportsStylesOfTheLanguagesFolder() => InSite(nameof(ReportFiltersListTheReportsStylesOfTheLanguagesFolderInSite));
 
         private static void ReportFiltersListTheReportsStylesOfTheLanguagesFolderInSite()

@@ -35,6 +35,11 @@ namespace ERPWeb.Controllers
         /// <returns></returns>
         public ActionResult BackUpAction()
         {
+            if (!CheckAuthorization((int)MenuCodes.BackUp))
+            {
+                return View(UnAuthorized);
+            }
+
             try
             {
                 var backUpPath = CommonHelper.SelectedBranch.GetAppSettingByKey(Models.SSTWebClients.ClientKeySetting.BackupAndRestoreDir);
