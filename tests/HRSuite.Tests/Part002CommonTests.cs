@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Web;
@@ -7,6 +8,7 @@ using System.Web.Routing;
 using ERPWeb.Controllers;
 using Models.Base;
 using Models.Common;
+using Models.Personal;
 using Xunit;
 
 namespace HRSuite.Tests
@@ -36,6 +38,19 @@ namespace HRSuite.Tests
             string hijri = (string)controller.ConvertGregorainToHijriDate("03/11/2024").Data;
             Assert.Equal("1445/09/01", hijri);
             Assert.Equal("03/11/2024", (string)controller.ConvertHijriToGregorainDate(hijri).Data);
+        }
+
+        /// <summary>Another user's employee (admin's, employee 1) is read only by a user who holds that employee among his own.</summary>
+        [Fact]
+        public void AnotherUsersEmployeeIsReadOnlyByAUserHoldingThatEmployee()
+        {
+            Func<int, List<EmployeeModel>> read = employee =>
+            {
+                SignedIn.Begin("common", new LoggedUser { UserCode = 7, EmployeeCode = 2, UserEmployees = new List<int> { employee } }, Branch);
+                return (List<EmployeeModel>)SignedIn.Open(new CommonController()).GetCurrentUser(1).Data;
+            };
+            Assert.Empty(read(2));
+            Assert.Equal(1, Assert.Single(read(1)).EmployeeCode);
         }
 
         /// <summary>

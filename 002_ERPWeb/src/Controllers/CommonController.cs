@@ -1009,11 +1009,11 @@ namespace ERPWeb.Controllers
 
             BLL.Personal.EmployeeRepository _EmployeeRepository = new BLL.Personal.EmployeeRepository(ConnectionString, CurrentLanguage);
 
-            bool hasEmpPrivilege = _EmployeeRepository.CheckEmployeePrivilageRequest(currentUserCode, CurrentUser.EmployeeCode ?? 0, CurrentUser.UserEmployees, CurrentCountry, true);
+            bool hasEmpPrivilege = _EmployeeRepository.CheckEmployeePrivilageRequest(CurrentUser.UserCode, CurrentUser.EmployeeCode ?? 0, CurrentUser.UserEmployees, CurrentCountry, true);
             if (!hasEmpPrivilege)
                 return Json(new List<EmployeeModel>(), JsonRequestBehavior.AllowGet);
 
-            var res = _EmployeeRepository.GetCurrentUser(currentUserCode);
+            var res = _EmployeeRepository.GetCurrentUser(currentUserCode).Where(p => currentUserCode == CurrentUser.UserCode || CurrentUser.UserEmployees.Contains(p.EmployeeCode)).ToList();
             return Json(res, JsonRequestBehavior.AllowGet);
         }
         public JsonResult GetUserByCode(int? userCode)
