@@ -61,7 +61,7 @@ namespace ERPWeb.Helper
                 //with choosing dependcy the employees in this report, take from the employee privilage 
                 bool dependOnWorkForce = false;
 
-                if (String.IsNullOrEmpty(queryString.ReportCode)) dependOnWorkForce = CheckIsFinancialReport(queryString.ReportName); ;
+                if (String.IsNullOrEmpty(queryString.ReportCode)) dependOnWorkForce = financialReport = CheckIsFinancialReport(queryString.ReportName);
 
                 int? empCode;
                 formulaField.Cond = GetDisplayCondtion(queryString.SelectionFormula, langId, out empCode);
