@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
+using System.IO;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
@@ -269,6 +270,32 @@ namespace HRSuite.Tests
             Assert.Equal(true, Field(screen().Save(new List<EmployeeEvaluationModel> { update }), "Success"));
             Assert.Equal(0, Sql("SELECT COUNT(1) FROM EmployeeEvaluationItem WHERE EmployeeEvaluationCode = @code", new { code = listed.EmployeeEvaluationCode }));
             Assert.Empty(Rows<EmployeeEvaluationModel>(screen().UpdateEvaluationData_Read(All, new PositionsAppraisalElementSrch { EvaluationTypeCode = Type, EvaluationPeriodCode = Period, EmployeeIdNull = moved })));
+        }
+
+        /// <summary>
+        /// The final appraisal report the report settings name is read from the area's Reports folder of the site (in an application
+        /// domain rooted at the site), whatever the process's working folder.
+        /// </summary>
+        [Fact]
+        public void TheFinalAppraisalReportNamedInTheSettingsIsReadFromTheSitesReportsFolder() =>
+            SiteDomain.Run("erpweb-appraisal-report", typeof(Part002AppraisalFlowTests), nameof(TheFinalAppraisalReportNamedInTheSettingsIsReadInSite));
+
+        private static void TheFinalAppraisalReportNamedInTheSettingsIsReadInSite()
+        {
+            var user = new LoggedUser { UserCode = 1, SelectedBranch = new BranchModel { BranchId = 1, DatabaseName = "SSTBranch", BranchAppConnection = Branch } };
+            SignedIn.Begin("report", user, Branch, new HttpContext(new System.Web.Hosting.SimpleWorkerRequest("Reports", "", new StringWriter())));
+            string current = Environment.CurrentDirectory;
+            Sql("UPDATE AppraisalReportSetting SET ReportName = N'PerformanceFinalAppraisal.trdx' WHERE ReportKey = N'PerformanceFinalAppraisal'");
+            Environment.CurrentDirectory = Path.GetTempPath();
+            try
+            {
+                Assert.IsType<Telerik.Reporting.InstanceReportSource>(new ResolverPerformanceFinalAppraisalService().Resolve("PerformanceFinalAppraisal.trdx?p=2+0+0+0"));
+            }
+            finally
+            {
+                Environment.CurrentDirectory = current;
+                Sql("UPDATE AppraisalReportSetting SET ReportName = NULL WHERE ReportKey = N'PerformanceFinalAppraisal'");
+            }
         }
     }
 }

@@ -53,7 +53,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
             if (!string.IsNullOrEmpty(reportName))
             {
                 reportPath = $"Areas/Appraisal/Reports/{reportName}";
-                if (!File.Exists(reportPath))
+                if (!File.Exists(Path.Combine(CommonHelper.ApplicationPath, reportPath)))
                 {
                     string databasename = CommonHelper.SelectedBranch.DatabaseName;
                     reportPath = $"Areas/Appraisal/Reports/Custom/{databasename}/{reportName}";
