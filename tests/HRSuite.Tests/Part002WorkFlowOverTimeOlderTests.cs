@@ -132,6 +132,27 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void AnEmployeesHourlyRateIsSentOnlyToAUserWhoMaySeeHisCost()
+        {
+            // admin's session holds no employee of full option: employee 1's rate is not sent
+            Assert.Null(Field(Open(new OverTimeRequestController()).GetEmployeeInfo(1), "OneHourSalary"));
+            Assert.Null(Field(Open(new OverTimeRequestController()).GetEmployeeTrackOverTimeHoursCount(1), "OneHourSalary"));
+            Sql("UPDATE ConfigParameter SET ConfigValue = N'true' WHERE ConfigKey = N'WFCanShowCost'");
+            try
+            {
+                // with the cost shown and employee 1 of full option, his 12500 a month over 30 days of 8 hours
+                var controller = Open(new OverTimeRequestController());
+                ((LoggedUser)HttpContext.Current.Session["LoggedUser"]).UserEmployeesFullOption.Add(1);
+                Assert.Equal(12500.0 / 30 / 8, Field(controller.GetEmployeeInfo(1), "OneHourSalary"));
+                Assert.Equal(12500.0 / 30 / 8, Field(controller.GetEmployeeTrackOverTimeHoursCount(1), "OneHourSalary"));
+            }
+            finally
+            {
+                Sql("UPDATE ConfigParameter SET ConfigValue = N'false' WHERE ConfigKey = N'WFCanShowCost'");
+            }
+        }
+
+        [Fact]
         public void AGroupOvertimeRequestIsFiledForTheSignatureScreen_AndTheEmployeeIsNotAskedForTwiceThatDay()
         {
             var day = Day.AddDays(3);

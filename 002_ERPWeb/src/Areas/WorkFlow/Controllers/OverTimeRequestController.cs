@@ -1563,7 +1563,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 data = sectionCode,
                 TrackCode = employeeTrack.TrackId,
                 TrackName = employeeTrack.TrackName,
-                OneHourSalary = oneHourSalary,
+                OneHourSalary = canShowCost ? oneHourSalary : (double?)null,
                 CanEditTrackCode = employeeTrack.IsOverloadBudget,
                 CostCenter = costCenter,
                 CanShowCost = canShowCost
@@ -1589,7 +1589,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             {
                 data = employeeTrack.TrackId,
                 TrackName = employeeTrack.TrackName,
-                OneHourSalary = oneHourSalary,
+                OneHourSalary = CurrentUser.UserEmployeesFullOption.Contains(employeeId) && Convert.ToBoolean(Helper.CommonHelper.GetConfigParameter("WFCanShowCost").ConfigValue) ? oneHourSalary : (double?)null,
                 IsOverloadBudget = employeeTrack.IsOverloadBudget,
                 SectionCode = sectionCode
             }, JsonRequestBehavior.AllowGet);
