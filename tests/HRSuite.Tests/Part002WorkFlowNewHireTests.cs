@@ -8,6 +8,7 @@ using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
 using Dapper;
+using ERPWeb.Areas.WorkFlow;
 using ERPWeb.Areas.WorkFlow.Controllers;
 using Kendo.Mvc.UI;
 using Models.Base;
@@ -15,8 +16,10 @@ using Models.Common;
 using Models.SSTWebClients;
 using Models.WorkFlow;
 using Models.WorkFlow.Resources;
+using SST.Integration;
 using Xunit;
 using static HRSuite.Tests.JsonAnswer;
+using static HRSuite.Tests.OnRequest;
 
 namespace HRSuite.Tests
 {
@@ -108,6 +111,26 @@ namespace HRSuite.Tests
             again.EmployeeCode = model.EmployeeCode;
             var refused = Open(new NewHireRequestController()).Save(again);
             Assert.Equal(NewHireRequestRes.CannotRepeatedEmpCode, Field(refused, "message"));
+        }
+
+        /// <summary>
+        /// A new employees request (the ERP web API's, signed on the Workflow API's: the stand-in on 127.0.0.1:8090) filed through its
+        /// screen on a one-step track admin signs: the request's signature list is its own one row.
+        /// </summary>
+        [Fact]
+        public void ANewEmployeesRequestsSignatureListIsItsOwn()
+        {
+            int number = new Random().Next(1000, int.MaxValue);
+            int track = Sql<int>("INSERT INTO WF_Track (TrackName, TrackNameEn, RequestTypeId, IsOrdered) OUTPUT INSERTED.TrackId VALUES (N'مسار', @name, 16, 1)",
+                new { name = "New employees track " + number });
+            Sql<int>("INSERT INTO WF_TrackDetail (TrackId, StepNumber, UserId) VALUES (@track, 1, 1)", new { track });
+            var service = new ApiWorkFlowService(new IntegrationManager(), null);
+            var screen = Open(new NewEmployeesRequestController(service));
+            foreach (var api in new[] { ClientApi.ERP, ClientApi.Workflow })
+                ((LoggedUser)HttpContext.Current.Session["LoggedUser"]).Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)api, ApiUrl = "http://127.0.0.1:8090/" + api, IsActive = true });
+            Answer(true, OnSite(() => screen.Save(new NewEmployeesRequestModel { RequiredNumber = number, RequestDate = DateTime.Today, TrackCode = track, CreatedBy = 1 })));
+            int code = Rows<NewEmployeesRequestGridModel>(screen.NewEmployeesRequest_Read(All, new RequestSearch()).Result).Single(p => p.RequiredNumber == number).NewEmployeesRequestCode.Value;
+            Assert.Equal(code, Assert.Single(service.GetNewEmployeesRequestsSignatures(code).Result.Response).NewEmployeesRequestCode);
         }
 
         /// <summary>

@@ -420,7 +420,7 @@ namespace ERPWeb.Areas.WorkFlow
             await _integrationManager.Get<List<Models.WorkFlow.NewEmployeesRequestSignatureModel>>
             (
                 client: CommonHelper.CurrentUser.Client.GetApiByKey(Models.SSTWebClients.ClientApi.Workflow),
-                endpoint: ApiEndPoints.GetClientMasterRequestsSignatures,
+                endpoint: ApiEndPoints.GetNewEmployeesRequestSignatures,
                 key: id
             );
 
