@@ -91,6 +91,24 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void AnEmployeesOvertimeTrackAndHoursAreAskedOfTheirOwnAttendanceApiAction()
+        {
+            var prefix = LocalApi.FreePrefix();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(prefix);
+                listener.Start();
+                var served = LocalApi.ServeOnce(listener, 200, "{\"TrackId\":6,\"TrackName\":\"Overload\",\"IsOverloadBudget\":true}");
+                var controller = Open(new OverTimeRequestApiController(new ApiWorkFlowService(new IntegrationManager(), null)), User(ClientApi.Attendance, prefix));
+
+                var data = JObject.FromObject(((JsonResult)controller.GetEmployeeTrackOverTimeHoursCount(12).Result).Data);
+
+                Assert.Equal("GET /OverTimeRequest/GetEmployeeTrackOverTimeHoursCount/12", served.Result.Method + " " + served.Result.Path);
+                Assert.Equal(6, (int)data["TrackId"]);
+            }
+        }
+
+        [Fact]
         public void AGroupOvertimeSignatureNeedsTheApprovalPrivilegeAndAReply()
         {
             var refusedUser = Open(new OverTimeSymphonyRequestSignatureController(), User());
