@@ -98,13 +98,17 @@ namespace HRSuite.Tests
             {
                 listener.Prefixes.Add(prefix);
                 listener.Start();
-                var served = LocalApi.ServeOnce(listener, 200, "{\"TrackId\":6,\"TrackName\":\"Overload\",\"IsOverloadBudget\":true}");
+                var served = LocalApi.ServeOnce(listener, 200, "{\"TrackId\":6,\"TrackName\":\"Overload\",\"IsOverloadBudget\":true,\"SalaryForHour\":52.5}");
                 var controller = Open(new OverTimeRequestApiController(new ApiWorkFlowService(new IntegrationManager(), null)), User(ClientApi.Attendance, prefix));
 
                 var data = JObject.FromObject(((JsonResult)controller.GetEmployeeTrackOverTimeHoursCount(12).Result).Data);
 
                 Assert.Equal("GET /OverTimeRequest/GetEmployeeTrackOverTimeHoursCount/12", served.Result.Method + " " + served.Result.Path);
                 Assert.Equal(6, (int)data["TrackId"]);
+                // employee 12's hourly cost goes to no user who may not see his cost
+                Assert.Equal(JTokenType.Null, data["SalaryForHour"].Type);
+                served = LocalApi.ServeOnce(listener, 200, "{\"TrackId\":6,\"SalaryForHour\":52.5}");
+                Assert.Equal(JTokenType.Null, JObject.FromObject(((JsonResult)controller.GetEmployeeInfo(12).Result).Data)["costForHour"].Type);
             }
         }
 

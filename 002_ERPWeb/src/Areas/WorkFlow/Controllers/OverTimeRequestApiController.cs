@@ -311,7 +311,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             // the WFCanShowCost config flag is true. Both conditions must hold.
             var canShowCost = CurrentUser.UserEmployeesFullOption.Contains(employeeCode) && Convert.ToBoolean(CommonHelper.GetConfigParameter("WFCanShowCost").ConfigValue);
 
-            return Json(new { workingGroup = result.EmpSections, TrackId = result.TrackId, TrackName = result.TrackName, costForHour = result.SalaryForHour, result.IsOverloadBudget, result.EmpCostCenter, canShowCost }, JsonRequestBehavior.AllowGet);
+            return Json(new { workingGroup = result.EmpSections, TrackId = result.TrackId, TrackName = result.TrackName, costForHour = canShowCost ? result.SalaryForHour : null, result.IsOverloadBudget, result.EmpCostCenter, canShowCost }, JsonRequestBehavior.AllowGet);
         }
         public async Task<JsonResult> GetEmployeeTrackOverTimeHoursCount(int employeeId)
         {
@@ -319,7 +319,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             var result = response.Response;
 
-            return Json(new { result.TrackId, result.TrackName, result.IsOverloadBudget, result.SalaryForHour, result.EmpSections }, JsonRequestBehavior.AllowGet);
+            return Json(new { result.TrackId, result.TrackName, result.IsOverloadBudget, SalaryForHour = CurrentUser.UserEmployeesFullOption.Contains(employeeId) && Convert.ToBoolean(CommonHelper.GetConfigParameter("WFCanShowCost").ConfigValue) ? result.SalaryForHour : null, result.EmpSections }, JsonRequestBehavior.AllowGet);
         }
         #endregion
 
