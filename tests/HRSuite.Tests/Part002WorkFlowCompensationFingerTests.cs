@@ -21,7 +21,7 @@ namespace HRSuite.Tests
     /// 002's older fingerprint and compensation (day of rest) request screens on the SQL Server replacement, signed in as admin:
     /// a request of an employee of the run is filed on its type's default track (one step signed by admin), found in admin's
     /// signature list and signed to its status; a compensation then goes through its final approval, whose amounts come from
-    /// the day's attendance.
+    /// the day's attendance. A request's details show to admin, who filed or signs it, and not to another user.
     /// </summary>
     [Collection("HttpContext")]
     public class Part002WorkFlowCompensationFingerTests
@@ -46,9 +46,10 @@ namespace HRSuite.Tests
 
         private static int DefaultTrack(RequestType type) => Sql<int>("SELECT TrackId FROM WF_Track WHERE RequestTypeId = @type AND IsDefault = 1", new { type = (int)type });
 
-        private static T Open<T>(T controller) where T : Controller
+        /// <summary>The controller with admin (by default) or another user of all privileges signed in.</summary>
+        private static T Open<T>(T controller, int userCode = 1) where T : Controller
         {
-            var user = new LoggedUser { UserCode = 1, UserName = "admin", IsAdmin = 1, EmployeeCode = 1, LocationCode = 1, SelectedBranchId = 1,
+            var user = new LoggedUser { UserCode = userCode, UserName = "admin", IsAdmin = 1, EmployeeCode = userCode, LocationCode = 1, SelectedBranchId = 1,
                 SelectedBranch = new BranchModel { BranchId = 1, Name = "Main", BranchAppConnection = Branch }, UserPrivileges = Enumerable.Range(1, 60000).ToList(),
                 UserEmployees = new List<int> { 1 }, Client = new ClientModel { ClientCode = 1 } };
             SignedIn.Begin("wftime2", user, Branch);
@@ -96,6 +97,21 @@ namespace HRSuite.Tests
             var waiting = WaitingFingerprint(employee);
             Answer(true, SignFingerprint(waiting, SignatureActions.Refuse));
             Assert.Equal(2, Sql<int>("SELECT DepartmentApproval FROM WF_FingerPrintRequest WHERE FingerPrintRequestId = @id", new { id = waiting.FingerPrintRequestId }));
+        }
+
+        [Fact]
+        public void AFingerprintRequestShowsItsDetailsAndSignaturesToItsOwnerOnly()
+        {
+            int employee = NewEmployee();
+            Answer(true, Open(new FingerPrintRequestController()).Save(Fingerprint(employee, new TimeSpan(8, 5, 0))));
+            long id = Sql<long>("SELECT FingerPrintRequestId FROM WF_FingerPrintRequest WHERE EmployeeId = @employee", new { employee });
+
+            var details = Assert.IsType<ViewResult>(Open(new FingerPrintRequestController()).Details(id));
+            Assert.Equal(employee, Assert.IsType<FingerPrintRequestModel>(details.Model).EmployeeId);
+            Assert.NotEmpty(Assert.IsType<List<FingerPrintRequestSignatureModel>>(Assert.IsType<ViewResult>(Open(new FingerPrintRequestController()).FingerPrintRequestSignatures(id)).Model));
+            // User 2 neither added the request nor is its employee or has him among his employees.
+            Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(Open(new FingerPrintRequestController(), 2).Details(id)).ViewName);
+            Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(Open(new FingerPrintRequestController(), 2).FingerPrintRequestSignatures(id)).ViewName);
         }
 
         /// <summary>A day of rest compensated as leave by the day at 1.5 (the first data's compensation type), the day at least a week ahead.</summary>

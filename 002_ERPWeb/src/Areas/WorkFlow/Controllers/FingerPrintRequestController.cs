@@ -58,18 +58,30 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         {
             var repo = new FingerPrintRequestRepository(ConnectionString, CurrentLanguage);
             FingerPrintRequestModel fingerprintrequestmodel = repo.GetDetailsById(id);
+            if (!CheckAuthorization((int)WorkFlowPrivileges.ShowFingerPrintRequest) || IsOthersRequest(fingerprintrequestmodel))
+            {
+                return View(UnAuthorized);
+            }
             if (Request.IsAjaxRequest())
                 return PartialView(fingerprintrequestmodel);
             return View(fingerprintrequestmodel);
         }
         public ActionResult FingerPrintRequestSignatures(long id)
         {
+            if (!CheckAuthorization((int)WorkFlowPrivileges.ShowFingerPrintRequest) || IsOthersRequest(new FingerPrintRequestRepository(ConnectionString, CurrentLanguage).GetById(id)))
+            {
+                return View(UnAuthorized);
+            }
             var repo = new FingerPrintRequestSignatureRepository(ConnectionString, CurrentLanguage);
             var data = repo.GetAllByFingerPrintRequest(id);
             if (Request.IsAjaxRequest())
                 return PartialView(data);
             return View(data);
         }
+
+        /// <summary>A request neither added by the user nor made for his own employee or one of his employees.</summary>
+        private bool IsOthersRequest(FingerPrintRequestModel request) => request != null && request.RecordAddBy != CurrentUser.UserCode
+            && request.EmployeeId != CurrentUser.EmployeeCode && !CurrentUser.UserEmployeesFullOption.Contains(request.EmployeeId);
 
         public ActionResult Save(long? id)
         {
