@@ -187,6 +187,20 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void ACompensationShowsItsDetailsOnTheFinalSignatureScreenToItsFinalSignerOnly()
+        {
+            int employee = NewEmployee();
+            var waiting = FiledCompensation(employee, DateTime.Today.AddDays(7 + new Random().Next(300)));
+            InSite(true, site => site.Sign(waiting.CompensationRequestForADayOfRestSignatureId, waiting.CompensationRequestForADayOfRestId.Value, (byte)SignatureActions.Approve));
+
+            long id = waiting.CompensationRequestForADayOfRestId.Value;
+            var details = Assert.IsType<ViewResult>(Open(new CompensationRequestFinalDayRestSignatureController()).Details(id));
+            Assert.Equal(employee, Assert.IsType<CompensationRequestForADayOfRestModel>(details.Model).EmployeeCode);
+            // User 2 has no final signature on the request.
+            Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(Open(new CompensationRequestFinalDayRestSignatureController(), 2).Details(id)).ViewName);
+        }
+
+        [Fact]
         public void ASecondCompensationOfTheDayIsRefusedAndARefusedOneGetsNoFinalApproval()
         {
             int employee = NewEmployee();

@@ -832,6 +832,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         public ActionResult Details(long id)
         {
+            if (!CheckAuthorization((int)global::Models.Base.Permissions.CompensationRequestFinalSignatureIndex) ||
+                !new CompensationRequestFinalDayRestSignatureRepository(ConnectionString, CurrentLanguage).GetAllFinalByRequestIdz(new List<long> { id }).Any(s => s.UserId == CurrentUser.UserCode))
+            {
+                return View(UnAuthorized);
+            }
+
             CompensationRequestForADayOfRestRepository repo = new CompensationRequestForADayOfRestRepository(ConnectionString, CurrentLanguage);
             CompensationRequestForADayOfRestModel request = repo.GetDetailsById(id);
 
