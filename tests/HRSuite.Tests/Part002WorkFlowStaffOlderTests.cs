@@ -11,6 +11,7 @@ using ERPWeb.Areas.WorkFlow.Controllers;
 using Kendo.Mvc.UI;
 using Models.Base;
 using Models.Common;
+using Models.ERP.INV;
 using Models.SSTWebClients;
 using Models.WorkFlow;
 using Models.WorkFlow.Resources;
@@ -36,9 +37,10 @@ namespace HRSuite.Tests
         /// </summary>
         private static void InSite(string body) => SiteDomain.Run("erpweb-wfstaff2", typeof(Part002WorkFlowStaffOlderTests), body);
 
-        private static T Open<T>(T controller) where T : Controller
+        /// <summary>The controller with admin (by default) or another user of all privileges signed in.</summary>
+        private static T Open<T>(T controller, int userCode = 1) where T : Controller
         {
-            var user = new LoggedUser { UserCode = 1, UserName = "admin", IsAdmin = 1, IsSST = true, EmployeeCode = 1, LocationCode = 1, SelectedBranchId = 1,
+            var user = new LoggedUser { UserCode = userCode, UserName = "admin", IsAdmin = 1, IsSST = true, EmployeeCode = 1, LocationCode = 1, SelectedBranchId = 1,
                 SelectedBranch = new BranchModel { BranchId = 1, Name = "Main", BranchAppConnection = Branch }, UserPrivileges = Enumerable.Range(1, 60000).ToList(),
                 UserEmployees = new List<int> { 1 }, Client = new ClientModel { ClientCode = 1 } };
             SignedIn.Begin("wfstaff2", user, Branch);
@@ -111,6 +113,38 @@ namespace HRSuite.Tests
 
         private static void StoreRequestIsFiledWithItsLinesAndSignedInSite()
         {
+            var (code, signature) = FileStoreRequest();
+            Answer(true, Open(new StoreRequestSignatureController(new ApiWorkFlowService(new IntegrationManager(), null)))
+                .Save(new MasterRequestsSignatureModel { MasterRequestSignatureCode = signature, MasterRequestCode = code, StepNumber = 1, Approved = 1 }));
+            Assert.Equal(1, Sql<int>("SELECT DepartmentApproval FROM WF_MasterRequests WHERE MasterRequestCode = @code", new { code }));
+        }
+
+        [Fact]
+        public void AStoreRequestsItemsAreIssuedByItsSignerOnly() => InSite(nameof(AStoreRequestsItemsAreIssuedByItsSignerOnlyInSite));
+
+        private static void AStoreRequestsItemsAreIssuedByItsSignerOnlyInSite()
+        {
+            var (code, signature) = FileStoreRequest();
+            var issue = new StoreTransactionMasterModel { MasterRequestSignatureCode = signature, MasterRequestCode = code,
+                StoreTransactionDetails = new List<StoreTransactionDetailModel> { new StoreTransactionDetailModel { ItemCode = 5, UnitCode = 1, Quantity = 3 } } };
+            string supplied = "SELECT ISNULL(d.QuantitySupplied, 0) FROM WF_StoreTransactionRequestsDetails d INNER JOIN WF_StoreTransactionRequests r " +
+                "ON r.StoreTransactionRequestCode = d.StoreTransactionRequestCode WHERE r.MasterRequestCode = @code";
+
+            // User 2 issues on admin's signature: nothing is supplied and the request stays unapproved.
+            var refused = Open(new StoreRequestSignatureController(new ApiWorkFlowService(new IntegrationManager(), null)), 2).StoreTransaction(issue).Result;
+            Assert.Equal(WFCommonRes.SignatureNotPendingInThisUser, Field(refused, "Message"));
+            Assert.Equal(0d, Sql<double>(supplied, new { code }));
+            Assert.Equal(0, Sql<int>("SELECT ISNULL(DepartmentApproval, 0) FROM WF_MasterRequests WHERE MasterRequestCode = @code", new { code }));
+
+            // Admin, its signer, issues the three asked: they are supplied and the request approved.
+            Open(new StoreRequestSignatureController(new ApiWorkFlowService(new IntegrationManager(), null))).StoreTransaction(issue).Wait();
+            Assert.Equal(3d, Sql<double>(supplied, new { code }));
+            Assert.Equal(1, Sql<int>("SELECT DepartmentApproval FROM WF_MasterRequests WHERE MasterRequestCode = @code", new { code }));
+        }
+
+        /// <summary>A store request of three of item 5 filed on a one-step track admin signs; its code and admin's signature.</summary>
+        private static (int code, int signature) FileStoreRequest()
+        {
             var (_, track) = Hire(RequestType.StoreRequest);
             string notes = "Store " + track;
             var request = new MasterRequestsModel
@@ -128,10 +162,7 @@ namespace HRSuite.Tests
             int code = Sql<int>("SELECT MasterRequestCode FROM WF_MasterRequests WHERE RequestTypeCode = 79 AND Notes = @notes", new { notes });
             Assert.Equal(3d, Sql<double>("SELECT d.Quantity FROM WF_StoreTransactionRequestsDetails d INNER JOIN WF_StoreTransactionRequests r " +
                 "ON r.StoreTransactionRequestCode = d.StoreTransactionRequestCode WHERE r.MasterRequestCode = @code", new { code }));
-            int signature = Sql<int>("SELECT MasterRequestSignatureCode FROM WF_MasterRequestsSignature WHERE MasterRequestCode = @code AND UserCode = 1 AND Turn = 0", new { code });
-            Answer(true, Open(new StoreRequestSignatureController(new ApiWorkFlowService(new IntegrationManager(), null)))
-                .Save(new MasterRequestsSignatureModel { MasterRequestSignatureCode = signature, MasterRequestCode = code, StepNumber = 1, Approved = 1 }));
-            Assert.Equal(1, Sql<int>("SELECT DepartmentApproval FROM WF_MasterRequests WHERE MasterRequestCode = @code", new { code }));
+            return (code, Sql<int>("SELECT MasterRequestSignatureCode FROM WF_MasterRequestsSignature WHERE MasterRequestCode = @code AND UserCode = 1 AND Turn = 0", new { code }));
         }
 
         private static MasterRequestsModel MonthlyEffect(int employee, int track, int year, int period) => new MasterRequestsModel

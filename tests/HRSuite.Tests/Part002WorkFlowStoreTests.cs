@@ -52,6 +52,13 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void AStoreIssueNeedsItsPrivilege()
+        {
+            var refused = Open().StoreTransaction(new StoreTransactionMasterModel { MasterRequestSignatureCode = 4, MasterRequestCode = 2 }).Result;
+            Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(refused).ViewName);
+        }
+
+        [Fact]
         public void TheSameItemUnitAndExpiryAddedTwiceMakesOneLineWithBothQuantities()
         {
             var controller = Open();

@@ -837,6 +837,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         [HttpPost]
         public async Task<ActionResult> StoreTransaction(StoreTransactionMasterModel model)
         {
+            if (!CommonHelper.CheckAuthorization((int) SystemMenus.Store_Request_Closure_Save))
+                return View(UnAuthorized);
             if (!ModelState.IsValid)
                 return Json(new AjaxResult<bool, string>(false, GetModelError()));
             try
@@ -849,6 +851,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     oldSignatures.AddRange(repository.GetAll(model.MasterRequestCode.GetValueOrDefault()));
 
                 var signatureModel = repository.GetSignaturesById(model.MasterRequestSignatureCode);
+                if (signatureModel.UserCode != CurrentUser.UserCode || signatureModel.MasterRequestCode != model.MasterRequestCode)
+                    return Json(new AjaxResult<bool, string>(false, WFCommonRes.SignatureNotPendingInThisUser));
                 var date = GetClientDateTime(DateTime.UtcNow);
 
                 signatureModel.SignatureDate = date;
