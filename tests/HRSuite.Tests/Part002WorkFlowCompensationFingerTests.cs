@@ -21,7 +21,7 @@ namespace HRSuite.Tests
     /// 002's older fingerprint and compensation (day of rest) request screens on the SQL Server replacement, signed in as admin:
     /// a request of an employee of the run is filed on its type's default track (one step signed by admin), found in admin's
     /// signature list and signed to its status; a compensation then goes through its final approval, whose amounts come from
-    /// the day's attendance. A request's details show to admin, who filed or signs it, and not to another user.
+    /// the day's attendance. A request's details and signatures show to admin, who filed or signs it, and not to another user.
     /// </summary>
     [Collection("HttpContext")]
     public class Part002WorkFlowCompensationFingerTests
@@ -198,6 +198,19 @@ namespace HRSuite.Tests
             Assert.Equal(employee, Assert.IsType<CompensationRequestForADayOfRestModel>(details.Model).EmployeeCode);
             // User 2 has no final signature on the request.
             Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(Open(new CompensationRequestFinalDayRestSignatureController(), 2).Details(id)).ViewName);
+        }
+
+        [Fact]
+        public void ACompensationShowsItsDetailsAndSignaturesToItsOwnerOnly()
+        {
+            long id = FiledCompensation(NewEmployee(), DateTime.Today.AddDays(7 + new Random().Next(300))).CompensationRequestForADayOfRestId.Value;
+            Assert.IsType<CompensationRequestForADayOfRestModel>(Assert.IsType<ViewResult>(Open(new CompensationRequestForADayOfRestController()).Details(id)).Model);
+            Assert.NotEmpty(Assert.IsType<List<CompensationRequestForADayOfRestSignatureModel>>(
+                Assert.IsType<ViewResult>(Open(new CompensationRequestForADayOfRestController()).CompensationRequestForADayOfRestSignatures(id)).Model));
+            Assert.IsType<PartialViewResult>(Open(new CompensationRequestForADayOfRestController()).CompensationRequestFinalForADayOfRestSignatures(id));
+            // User 2 neither added the request nor is its employee or has him among his employees.
+            foreach (var action in new Func<CompensationRequestForADayOfRestController, ActionResult>[] { c => c.Details(id), c => c.CompensationRequestForADayOfRestSignatures(id), c => c.CompensationRequestFinalForADayOfRestSignatures(id) })
+                Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(action(Open(new CompensationRequestForADayOfRestController(), 2))).ViewName);
         }
 
         [Fact]

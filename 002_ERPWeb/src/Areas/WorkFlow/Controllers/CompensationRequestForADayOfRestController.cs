@@ -64,6 +64,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var compensationRequestForADayOfRestRepository = new CompensationRequestForADayOfRestRepository(ConnectionString, CurrentLanguage);
 
             var compensationRequestForADayOfRest = compensationRequestForADayOfRestRepository.GetDetailsById(id);
+            if (!CheckAuthorization((int)WorkFlowPrivileges.AccessCompensationRequestPrivilege) || IsOthersRequest(compensationRequestForADayOfRest))
+            {
+                return View(UnAuthorized);
+            }
             if (Request.IsAjaxRequest())
                 return PartialView(compensationRequestForADayOfRest);
 
@@ -72,6 +76,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         public ActionResult CompensationRequestForADayOfRestSignatures(long id)
         {
+            if (!CheckAuthorization((int)WorkFlowPrivileges.AccessCompensationRequestPrivilege) || IsOthersRequest(new CompensationRequestForADayOfRestRepository(ConnectionString, CurrentLanguage).GetById(id)))
+            {
+                return View(UnAuthorized);
+            }
             var compensationRequestForADayOfRestSignatureRepository = new CompensationRequestForADayOfRestSignatureRepository(ConnectionString, CurrentLanguage);
 
             var compensationRequestForADayOfRestSignature = compensationRequestForADayOfRestSignatureRepository.GetAllByCompensationRequest(id);
@@ -84,6 +92,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         public ActionResult CompensationRequestFinalForADayOfRestSignatures(long id)
         {
+            if (!CheckAuthorization((int)WorkFlowPrivileges.AccessCompensationRequestPrivilege) || IsOthersRequest(new CompensationRequestForADayOfRestRepository(ConnectionString, CurrentLanguage).GetById(id)))
+            {
+                return View(UnAuthorized);
+            }
             var compensationRequestForADayOfRestSignatureRepository = new CompensationRequestForADayOfRestSignatureRepository(ConnectionString, CurrentLanguage);
 
             var compensationRequestForADayOfRestSignature = compensationRequestForADayOfRestSignatureRepository.GetAllByCompensationRequestFinal(id);
@@ -93,6 +105,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
             return PartialView("CompensationRequestFinalForADayOfRestSignatures", compensationRequestForADayOfRestSignature);
         }
+
+        /// <summary>A request neither added by the user nor made for his own employee or one of his employees.</summary>
+        private bool IsOthersRequest(CompensationRequestForADayOfRestModel request) => request != null && request.RecordAddBy != CurrentUser.UserCode
+            && request.EmployeeCode != CurrentUser.EmployeeCode && !CurrentUser.UserEmployeesFullOption.Contains(request.EmployeeCode);
 
         public ActionResult Save(long? id)
         {
