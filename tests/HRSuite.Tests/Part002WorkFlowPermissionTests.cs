@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.Web;
 using System.Web.Mvc;
+using Dapper;
 using ERPWeb.Areas.WorkFlow.Controllers;
 using Models.Base;
 using Models.Common;
@@ -13,7 +15,7 @@ namespace HRSuite.Tests
 {
     /// <summary>
     /// The workflow permission, fingerprint and monthly effects screens of 002, called as MVC calls them with a signed-in user in
-    /// the session.
+    /// the session; a permission's signatures are read from the branch database of the SQL Server replacement.
     /// </summary>
     [Collection("HttpContext")]
     public class Part002WorkFlowPermissionTests
@@ -32,6 +34,22 @@ namespace HRSuite.Tests
             var rows = new List<MonthlyEffectsRequestSignatureSaveModel> { new MonthlyEffectsRequestSignatureSaveModel { MasterRequestSignatureCode = 3, MasterRequestCode = 9, Approved = 1 } };
             var save = Open(new MonthlyEffectsRequestSignatureController(), 3479, 3480).Save(rows, true);
             Assert.Equal("Security/UnAuthorized", Assert.IsType<ViewResult>(save).ViewName);
+        }
+
+        [Fact]
+        public void APermissionsSignaturesShowToTheUserWhoAddedItAndNotToAnother()
+        {
+            const string branch = "Data Source=127.0.0.1,1433;Initial Catalog=SSTBranch;User ID=sa;Password=;MultipleActiveResultSets=true";
+            long id;
+            using (var connection = new SqlConnection(branch))
+                id = connection.ExecuteScalar<long>("INSERT INTO WF_PermissionRequest (EmployeeId, TimePermissionCode, PermissionsDate, TotalMinutes, MainType, DepartmentApproval, TrackCode, AddBy, AddDate) " +
+                    "VALUES (1, 1, GETDATE(), 45, 0, 0, 1, 1, GETDATE()); SELECT CAST(SCOPE_IDENTITY() AS BIGINT)");
+            // Added by user 1; user 2 is neither its employee nor has him among his employees.
+            foreach (var (user, view) in new[] { (1, ""), (2, "Security/UnAuthorized") })
+            {
+                SignedIn.Begin("permission", new LoggedUser { UserCode = user, UserPrivileges = new List<int> { (int)WorkFlowPrivileges.TimePermissionRequestList }, Client = new ClientModel() }, branch);
+                Assert.Equal(view, Assert.IsType<ViewResult>(SignedIn.Open(new PermissionRequestController()).PermissionRequestSignatures(id)).ViewName);
+            }
         }
     }
 }

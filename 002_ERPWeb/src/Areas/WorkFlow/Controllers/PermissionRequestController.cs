@@ -70,6 +70,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         public ActionResult PermissionRequestSignatures(long id)
         {
+            var request = new PermissionRequestRepository(ConnectionString, CurrentLanguage).GetById(id);
+            if (!CheckAuthorization((int)WorkFlowPrivileges.TimePermissionRequestList) || request != null && request.AddBy != CurrentUser.UserCode
+                && request.EmployeeId != CurrentUser.EmployeeCode && !CurrentUser.UserEmployeesFullOption.Contains(request.EmployeeId))
+                return View("Security/UnAuthorized");
             PermissionRequestSignatureRepository permissionRequestSignatureRepository =
                 new PermissionRequestSignatureRepository(ConnectionString, CurrentLanguage);
             var model = permissionRequestSignatureRepository.GetAllByPermissionRequest(id);
