@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Web;
 using System.Web.Mvc;
+using Dapper;
 using ERPWeb.Areas.WorkFlow;
 using ERPWeb.Areas.WorkFlow.Controllers;
 using Models.Base;
@@ -92,6 +94,24 @@ namespace HRSuite.Tests
             var row = rows.Single(p => p.LoanRequestSignatureId == step.LoanRequestSignatureId);
             Assert.Equal((byte)RequestSignatureReply.Approved, row.Approved);
             Assert.Equal(DateTime.UtcNow.Date, row.SignatureDate?.Date);
+        }
+
+        [Fact]
+        public void ALoansSignaturesShowToTheUserWhoAddedItAndNotToAnother()
+        {
+            const string branch = "Data Source=127.0.0.1,1433;Initial Catalog=SSTBranch;User ID=sa;Password=;MultipleActiveResultSets=true";
+            long id;
+            using (var connection = new SqlConnection(branch))
+                id = connection.ExecuteScalar<long>("INSERT INTO WF_LoanRequest (EmployeeId, LoanAmount, NumberOfInstallments, RequestDate, RecordAddBy, RecordAddDate) " +
+                    "VALUES (1, 900, 3, GETDATE(), 1, GETDATE()); SELECT CAST(SCOPE_IDENTITY() AS BIGINT)");
+            // Added by user 1; user 2 is neither its employee, nor has him among his employees, nor signs it.
+            foreach (var (code, view) in new[] { (1, ""), (2, "Security/UnAuthorized") })
+            {
+                var user = User(null, (int)WorkFlowPrivileges.LoanRequestView);
+                user.UserCode = code;
+                SignedIn.Begin("loan", user, branch);
+                Assert.Equal(view, Assert.IsType<ViewResult>(SignedIn.Open(new LoanRequestController()).LoanRequestSignatures(id)).ViewName);
+            }
         }
 
         [Fact]

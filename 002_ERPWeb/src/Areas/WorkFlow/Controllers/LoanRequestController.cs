@@ -97,6 +97,11 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         #region -- LoanRequestSignatures --
         public ActionResult LoanRequestSignatures(long id)
         {
+            var request = new LoanRequestRepository(ConnectionString, CurrentLanguage).GetById(id);
+            if (!CheckAuthorization((int)WorkFlowPrivileges.LoanRequestView) || request != null && request.RecordAddBy != CurrentUser.UserCode && request.EmployeeId != CurrentUser.EmployeeCode
+                && !CurrentUser.UserEmployeesFullOption.Contains(request.EmployeeId) && !IsRequestSigner(id))
+                return View(UnAuthorized);
+
             var repository = new LoanRequestSignatureRepository(ConnectionString, CurrentLanguage);
 
             List<LoanRequestSignatureModel> listResult = repository.GetAllByLoanRequest(id);
