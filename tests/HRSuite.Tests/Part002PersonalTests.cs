@@ -134,6 +134,24 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void AnEditedHolidayDaySendsTheHijriDateOfItsNewDay()
+        {
+            var prefix = LocalApi.FreePrefix();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(prefix);
+                listener.Start();
+                var served = Serve(listener, "{\"Serial\":4}");
+                var day = new DateTime(2026, 3, 20);
+                var model = new HolidaysMapModel { Serial = 4, DayDate = day, DayDateHijri = "1447/01/01", Name = "Eid" };
+                Open(new PersonalControllers.HolidaysMapController(new ApiPersonalService(new IntegrationManager())), User(prefix, 4022)).Save(model).Wait();
+
+                Assert.Equal("PUT /HolidaysMap/4", served.Result.Method + " " + served.Result.Path);
+                Assert.Equal(ERPWeb.Helper.DateUtilities.ConvertDateToHijri(day), Newtonsoft.Json.JsonConvert.DeserializeObject<HolidaysMapModel>(served.Result.Body).DayDateHijri);
+            }
+        }
+
+        [Fact]
         public void WorkSettingsOpenOnlyForASystemUser()
         {
             var result = Open(new AttendanceControllers.SystemConfigController(), User("http://127.0.0.1:1/", 1264)).Index();

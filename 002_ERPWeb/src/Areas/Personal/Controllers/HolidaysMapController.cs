@@ -118,6 +118,7 @@ namespace ERPWeb.Areas.Personal.Controllers
 
             try
             {
+                model.DayDateHijri = DateUtilities.ConvertDateToHijri(model.DayDate.Value,0);
                 if (model.Serial.HasValue)
 
                 {
@@ -126,7 +127,6 @@ namespace ERPWeb.Areas.Personal.Controllers
                         : ResponseFailedMessage(response.Message, response.StatusCode);
 
                 }
-                model.DayDateHijri = DateUtilities.ConvertDateToHijri(model.DayDate.Value,0);
 
 
                 WebApiResponse<HolidaysMapModel> addResponse = await _apiPersonalService.AddHolidaysMap(model);
