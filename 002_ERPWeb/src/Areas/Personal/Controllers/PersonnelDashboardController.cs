@@ -230,7 +230,8 @@ namespace ERPWeb.Areas.Personal.Controllers
             try
             {
                 PenaltiesTypesSearch search = new PenaltiesTypesSearch();
-                
+                search.FromDate = fromPenaltyTypeDate;
+                search.ToDate = toPenaltyTypeDate;
                 if (srchDepartment != null)
                 {
                     search.SrchDepartment = string.Join(",", srchDepartment);
