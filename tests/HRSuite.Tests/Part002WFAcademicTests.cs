@@ -157,6 +157,51 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void TheSaveAndSignatureMailsOfACommunityServiceRequestNameItsPartnerFromThePartners()
+        {
+            const string branch = "Data Source=127.0.0.1,1433;Initial Catalog=SSTBranch;User ID=sa;Password=;MultipleActiveResultSets=true";
+            System.Action<int> mails = on => { using (var connection = new System.Data.SqlClient.SqlConnection(branch)) { connection.Open();
+                var command = new System.Data.SqlClient.SqlCommand("UPDATE WF_RequestType SET SendEmailNotification = @on WHERE RequestTypeId IN (64, 105)", connection);
+                command.Parameters.AddWithValue("@on", on);
+                command.ExecuteNonQuery(); } };
+            var prefix = LocalApi.FreePrefix();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(prefix);
+                listener.Start();
+                var user = User(prefix);
+                user.EmployeeCode = 1;
+                user.SelectedBranch = new BranchModel { BranchId = 1, Name = "Main", BranchAppConnection = branch };
+                var controller = Open(new ProfDevCommunityServiceRequestController(new ApiWFAcademicService(new IntegrationManager())), user);
+                HttpContext.Current.Session["BranchAppConnection"] = branch;
+                var partner = System.Threading.Tasks.Task.Run(async () => { await LocalApi.ServeOnce(listener, 200, "{\"MasterRequestCode\":5,\"lstMailAddresses\":[]}");
+                    return await LocalApi.ServeOnce(listener, 200, "{\"PartnerCode\":3,\"Name\":\"Partner\",\"Arabic_Name\":\"Partner\"}"); });
+                mails(1);
+                try
+                {
+                    var saved = OnRequest.OnSite(() => controller.Save(new ApiMasterRequestsModel { EmployeeCode = 1,
+                        AcademicProfessionalDevelopmentCommunityService = new AcademicProfessionalDevelopmentCommunityServiceModel { PartnerCode = 3 } }));
+                    Assert.Equal(true, Field(saved, "success"));
+                    Assert.Equal("GET /AcademicPartener/3", partner.Result.Method + " " + partner.Result.Path);
+
+                    // a signature mails the requester about the same request
+                    partner = System.Threading.Tasks.Task.Run(async () => { await LocalApi.ServeOnce(listener, 200, "0");
+                        await LocalApi.ServeOnce(listener, 200, "{\"MasterRequestCode\":5,\"EmployeeCode\":1,\"AcademicProfessionalDevelopmentCommunityService\":{\"PartnerCode\":3}}");
+                        return await LocalApi.ServeOnce(listener, 200, "{\"PartnerCode\":3,\"Name\":\"Partner\",\"Arabic_Name\":\"Partner\"}"); });
+                    var signature = Open(new ProfDevCommunityServiceSignatureController(new ApiWFAcademicService(new IntegrationManager())), user, Utc);
+                    HttpContext.Current.Session["BranchAppConnection"] = branch;
+                    var signed = OnRequest.OnSite(() => signature.Save(new ApiMasterRequestsSignatureModel { MasterRequestCode = 5, Approved = (byte)RequestSignatureReply.Approved }));
+                    Assert.True(partner.Wait(20000), (string)Field(signed, "message"));
+                    Assert.Equal("GET /AcademicPartener/3", partner.Result.Method + " " + partner.Result.Path);
+                }
+                finally
+                {
+                    mails(0);
+                }
+            }
+        }
+
+        [Fact]
         public void ASignatureWithoutAReplyIsNotSaved()
         {
             var service = new ApiWFAcademicService(new IntegrationManager());

@@ -211,7 +211,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
             if (model.AcademicProfessionalDevelopmentCommunityService.PartnerCode.HasValue)
             {
-                var responsePartner = await _apiWFAcademicService.GetAcademicProfDevCommServiceType(model.AcademicProfessionalDevelopmentCommunityService.PartnerCode);
+                var responsePartner = await _apiWFAcademicService.GetAcademicPartener(model.AcademicProfessionalDevelopmentCommunityService.PartnerCode);
                 var partner = responsePartner.Response;
                 templateFields.PartnerAr = partner.Arabic_Name;
                 templateFields.PartnerEn = partner.Name;

@@ -261,7 +261,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             }
             if (model.AcademicProfessionalDevelopmentCommunityService.PartnerCode != null)
             {
-                WebApiResponse<AcademicProfDevCommServiceTypeModel> responsePartner = await _apiWFAcademicService.GetAcademicProfDevCommServiceType(model.AcademicProfessionalDevelopmentCommunityService.PartnerCode);
+                WebApiResponse<AcademicPartenerModel> responsePartner = await _apiWFAcademicService.GetAcademicPartener(model.AcademicProfessionalDevelopmentCommunityService.PartnerCode);
                 var partner = responsePartner.Response;
                 templateFields.PartnerAr = partner.Arabic_Name;
                 templateFields.PartnerEn = partner.Name;
