@@ -298,8 +298,8 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
             EmailTemplateRepository emailTemplateRepo = new EmailTemplateRepository(ConnectionString, CurrentLanguage);
             var emailTemplate = new EmailTemplateModel();
 
-            // Only Return, Approve and Reject choose a stored template. Any other value keeps the
-            // newly created empty model.
+            // Only None (the next signatory's mail), Approved and Rejected choose a stored template.
+            // Any other value keeps the newly created empty model.
             switch (emptype)
             {
                 case (byte)RequestSignatureReply.None:
