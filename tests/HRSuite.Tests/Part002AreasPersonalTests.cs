@@ -230,5 +230,17 @@ namespace HRSuite.Tests
             Assert.Equal(first, Assert.Single(housed).EmployeeCode);
             Assert.Equal(0, new HousingLookupService().GetStaffRooms(null, room).Single().Capacity - housed.Count);
         }
+
+        [Fact]
+        public void ThePenaltyTypeChartCountsThePenaltiesOfTheDatesAsked()
+        {
+            int employee = Hire();
+            int penalty = Sql<int>("INSERT INTO PenaltiesList (Name, Arabic_Name) VALUES (@name, N'جزاء'); SELECT CAST(SCOPE_IDENTITY() AS INT)", new { name = "Penalty " + Unique });
+            foreach (var day in new[] { new DateTime(2024, 3, 10), new DateTime(2025, 3, 10) })
+                Sql<int>("INSERT INTO EmployeePenalty (EmployeeCode, PenaltyCode, PenaltyDate) VALUES (@employee, @penalty, @day)", new { employee, penalty, day });
+
+            var chart = (List<ChartModel>)((JsonResult)Open(new PersonnelDashboardController()).GetPenaltyType(new DateTime(2025, 1, 1), new DateTime(2025, 12, 31), null)).Data;
+            Assert.Equal(1, chart.Single(c => c.FieldCode == penalty).Value);
+        }
     }
 }

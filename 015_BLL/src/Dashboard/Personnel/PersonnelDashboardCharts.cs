@@ -206,15 +206,15 @@ namespace BLL.Dashboard.Personnel
 
     public partial class DepartmentStatisticsRepository
     {
-        /// <summary>The penalties of the departments picked (every department when none) by penalty.</summary>
+        /// <summary>The penalties of the period in the departments picked (every department when none) by penalty.</summary>
         public List<ChartModel> GetPenaltyTypeForDepartment(PenaltiesTypesSearch search)
         {
             var departments = PersonnelCodes.Strings(search.SrchDepartment);
             return PersonnelChart.Query(ConnectionString,
                 "SELECT l.PenaltyCode AS FieldCode, " + Name("l") + " AS FieldName, COUNT(*) AS Value " +
                 "FROM EmployeePenalty p INNER JOIN Employee e ON e.EmployeeCode = p.EmployeeCode INNER JOIN PenaltiesList l ON l.PenaltyCode = p.PenaltyCode " +
-                "WHERE 1 = 1" + (departments.Count > 0 ? " AND e.DepartmentCode IN @departments" : "") +
-                " GROUP BY l.PenaltyCode, " + Name("l") + " ORDER BY Value DESC", new { departments });
+                "WHERE p.PenaltyDate BETWEEN @fromDate AND @toDate" + (departments.Count > 0 ? " AND e.DepartmentCode IN @departments" : "") +
+                " GROUP BY l.PenaltyCode, " + Name("l") + " ORDER BY Value DESC", new { departments, fromDate = search.FromDate, toDate = search.ToDate });
         }
 
         /// <summary>The vacation days of the period (of the vacation types picked; every type when none) by department.</summary>
