@@ -37,7 +37,7 @@ namespace HRSuite.Tests
         }
 
         [Fact]
-        public void APermissionsSignaturesShowToTheUserWhoAddedItAndNotToAnother()
+        public void APermissionsDetailsAndSignaturesShowToTheUserWhoAddedItAndNotToAnother()
         {
             const string branch = "Data Source=127.0.0.1,1433;Initial Catalog=SSTBranch;User ID=sa;Password=;MultipleActiveResultSets=true";
             long id;
@@ -49,6 +49,7 @@ namespace HRSuite.Tests
             {
                 SignedIn.Begin("permission", new LoggedUser { UserCode = user, UserPrivileges = new List<int> { (int)WorkFlowPrivileges.TimePermissionRequestList }, Client = new ClientModel() }, branch);
                 Assert.Equal(view, Assert.IsType<ViewResult>(SignedIn.Open(new PermissionRequestController()).PermissionRequestSignatures(id)).ViewName);
+                Assert.Equal(view, Assert.IsType<ViewResult>(SignedIn.Open(new PermissionRequestController()).Details(id)).ViewName);
             }
         }
     }

@@ -61,6 +61,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 return View("Security/UnAuthorized");
             PermissionRequestRepository permissionRequestRepository = new PermissionRequestRepository(ConnectionString, CurrentLanguage);
             var model = permissionRequestRepository.GetDetailsById(id);
+            if (model != null && model.AddBy != CurrentUser.UserCode && model.EmployeeId != CurrentUser.EmployeeCode && !CurrentUser.UserEmployeesFullOption.Contains(model.EmployeeId))
+                return View("Security/UnAuthorized");
             EmployeeRepository employeeRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
             ViewBag.EmployeeModel = employeeRepository.GetEmployeeInfo(model.EmployeeId);
             if (Request.IsAjaxRequest())
