@@ -5,6 +5,7 @@ using System.Net;
 using System.Web;
 using System.Web.Mvc;
 using BLL.Common;
+using Dapper;
 using ERPWeb.Areas.WFAcademic;
 using ERPWeb.Areas.WFAcademic.Controllers;
 using ERPWeb.Helper;
@@ -127,10 +128,7 @@ namespace HRSuite.Tests
         private void ACommitteeRequestMailedOnSaveIsReportedSaved(int? employeeCode)
         {
             const string branch = "Data Source=127.0.0.1,1433;Initial Catalog=SSTBranch;User ID=sa;Password=;MultipleActiveResultSets=true";
-            System.Action<int> mails = on => { using (var connection = new System.Data.SqlClient.SqlConnection(branch)) { connection.Open();
-                var command = new System.Data.SqlClient.SqlCommand("UPDATE WF_RequestType SET SendEmailNotification = @on WHERE RequestTypeId = 114", connection);
-                command.Parameters.AddWithValue("@on", on);
-                command.ExecuteNonQuery(); } };
+            System.Action<int> mails = on => Mails(branch, on, 114);
             var prefix = LocalApi.FreePrefix();
             using (var listener = new HttpListener())
             {
@@ -156,14 +154,18 @@ namespace HRSuite.Tests
             }
         }
 
+        /// <summary>Turns the mails of the request types given on (1) or off (0).</summary>
+        private static void Mails(string branch, int on, params int[] requestTypes)
+        {
+            using (var connection = new System.Data.SqlClient.SqlConnection(branch))
+                connection.Execute("UPDATE WF_RequestType SET SendEmailNotification = @on WHERE RequestTypeId IN @requestTypes", new { on, requestTypes });
+        }
+
         [Fact]
         public void TheSaveAndSignatureMailsOfACommunityServiceRequestNameItsPartnerFromThePartners()
         {
             const string branch = "Data Source=127.0.0.1,1433;Initial Catalog=SSTBranch;User ID=sa;Password=;MultipleActiveResultSets=true";
-            System.Action<int> mails = on => { using (var connection = new System.Data.SqlClient.SqlConnection(branch)) { connection.Open();
-                var command = new System.Data.SqlClient.SqlCommand("UPDATE WF_RequestType SET SendEmailNotification = @on WHERE RequestTypeId IN (64, 105)", connection);
-                command.Parameters.AddWithValue("@on", on);
-                command.ExecuteNonQuery(); } };
+            System.Action<int> mails = on => Mails(branch, on, 64, 105);
             var prefix = LocalApi.FreePrefix();
             using (var listener = new HttpListener())
             {
