@@ -61,7 +61,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 return View("Security/UnAuthorized");
             PermissionRequestRepository permissionRequestRepository = new PermissionRequestRepository(ConnectionString, CurrentLanguage);
             var model = permissionRequestRepository.GetDetailsById(id);
-            if (model != null && model.AddBy != CurrentUser.UserCode && model.EmployeeId != CurrentUser.EmployeeCode && !CurrentUser.UserEmployeesFullOption.Contains(model.EmployeeId))
+            if (IsOthersRequest(model))
                 return View("Security/UnAuthorized");
             EmployeeRepository employeeRepository = new EmployeeRepository(ConnectionString, CurrentLanguage);
             ViewBag.EmployeeModel = employeeRepository.GetEmployeeInfo(model.EmployeeId);
@@ -72,9 +72,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
         public ActionResult PermissionRequestSignatures(long id)
         {
-            var request = new PermissionRequestRepository(ConnectionString, CurrentLanguage).GetById(id);
-            if (!CheckAuthorization((int)WorkFlowPrivileges.TimePermissionRequestList) || request != null && request.AddBy != CurrentUser.UserCode
-                && request.EmployeeId != CurrentUser.EmployeeCode && !CurrentUser.UserEmployeesFullOption.Contains(request.EmployeeId))
+            if (!CheckAuthorization((int)WorkFlowPrivileges.TimePermissionRequestList) || IsOthersRequest(new PermissionRequestRepository(ConnectionString, CurrentLanguage).GetById(id)))
                 return View("Security/UnAuthorized");
             PermissionRequestSignatureRepository permissionRequestSignatureRepository =
                 new PermissionRequestSignatureRepository(ConnectionString, CurrentLanguage);
@@ -83,6 +81,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 return PartialView(model);
             return View(model);
         }
+
+        /// <summary>A request neither added by the user nor made for his own employee or one of his employees.</summary>
+        private bool IsOthersRequest(PermissionRequestModel request) => request != null && request.AddBy != CurrentUser.UserCode
+            && request.EmployeeId != CurrentUser.EmployeeCode && !CurrentUser.UserEmployeesFullOption.Contains(request.EmployeeId);
 
         public ActionResult Save(long? id, bool addEmployees = false, byte? permissionTypeCode = null)
         {
