@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Net;
+using System.Threading;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
@@ -236,6 +238,31 @@ namespace HRSuite.Tests
                 var serial = new GenerlLedger.Services.ApiGenerlLedgerService(new IntegrationManager()).GetVoucherPaymentSerial(new DateTime(2024, 3, 1)).Result;
                 Assert.Equal("GET /VoucherPayment/GetVoucherPaymentSerial", served.Result.Method + " " + served.Result.Path);
                 Assert.Equal("7", serial.Response);
+            }
+        }
+
+        /// <summary>The organisation structure's build is sent its date in the invariant culture, under a Hijri thread culture too.</summary>
+        [Fact]
+        public void TheOrganizationStructuresBuildIsSentItsGregorianDateUnderAHijriCulture()
+        {
+            var prefix = LocalApi.FreePrefix();
+            var culture = Thread.CurrentThread.CurrentCulture;
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(prefix);
+                listener.Start();
+                var served = LocalApi.ServeOnce(listener, 200, "true");
+                SignIn(User(prefix));
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("ar-SA");
+                try
+                {
+                    new BasicData.ApiBasicDataService(new IntegrationManager()).SaveAddOrgStructure(7, "20/08/1445", new DateTime(2024, 3, 1, 9, 5, 0), true, TimeSpan.FromSeconds(30)).Wait();
+                }
+                finally
+                {
+                    Thread.CurrentThread.CurrentCulture = culture;
+                }
+                Assert.Contains("&date=" + Uri.EscapeDataString("03/01/2024 09:05:00") + "&", served.Result.Url);
             }
         }
 

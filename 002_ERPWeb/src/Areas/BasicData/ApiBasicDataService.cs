@@ -790,13 +790,12 @@ namespace ERPWeb.Areas.BasicData
         {
             SST.Integration.Dto.WebApiResponse<bool> result = null;
 
-            // All four values travel in the query string. The date goes through
-            // DateTime.ToString(), so the text the server receives follows the current thread's
-            // culture.
+            // All four values travel in the query string. The date is written there in the
+            // invariant culture, whatever the current thread's culture and calendar.
             var query = new Dictionary<string, object>() {
                 {"userCode",userCode},
                 {"dateHij",dateHij},
-                {"date",date.ToString()},
+                {"date",date.ToString(System.Globalization.CultureInfo.InvariantCulture)},
                 {"isLocationManadatory",isLocationManadatory}
             };
 
