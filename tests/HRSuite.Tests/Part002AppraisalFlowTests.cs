@@ -297,5 +297,19 @@ namespace HRSuite.Tests
                 Sql("UPDATE AppraisalReportSetting SET ReportName = NULL WHERE ReportKey = N'PerformanceFinalAppraisal'");
             }
         }
+
+        /// <summary>The final appraisal report of an employee not yet evaluated in the period opens with no rows.</summary>
+        [Fact]
+        public void TheFinalAppraisalReportOfAnEmployeeWithNoEvaluationInThePeriodIsEmpty() =>
+            SiteDomain.Run("erpweb-appraisal-empty-report", typeof(Part002AppraisalFlowTests), nameof(TheFinalAppraisalReportOfAnEmployeeWithNoEvaluationIsEmptyInSite));
+
+        private static void TheFinalAppraisalReportOfAnEmployeeWithNoEvaluationIsEmptyInSite()
+        {
+            var user = new LoggedUser { UserCode = 1, SelectedBranch = new BranchModel { BranchId = 1, DatabaseName = "SSTBranch", BranchAppConnection = Branch } };
+            SignedIn.Begin("report", user, Branch, new HttpContext(new System.Web.Hosting.SimpleWorkerRequest("Reports", "", new StringWriter())));
+            var source = new ResolverPerformanceFinalAppraisalService().Resolve($"Areas/Appraisal/Reports/PerformanceFinalAppraisal.trdx?p=2+{Type}+{Period}+{Employee}");
+            Assert.Empty(Assert.IsAssignableFrom<IEnumerable<Models.Dashboard.Appraisal.EmployeeEvaluationCategoryReport>>(
+                ((Telerik.Reporting.Report)Assert.IsType<Telerik.Reporting.InstanceReportSource>(source).ReportDocument).DataSource));
+        }
     }
 }

@@ -75,7 +75,8 @@ namespace ERPWeb.Areas.Appraisal.Controllers
             if (sectionGoalCode != 0 && langId != 0)
             {   
                var viewModel = dashboardRepository.GetPerformanceFinalAppraisalReport(sectionGoalCode, langId, Languages.Arabic, periodCode, employeeSectionId);
-               GetReportImage(viewModel[0], CommonHelper.CurrentLanguage);
+               if (viewModel.Count > 0)
+                   GetReportImage(viewModel[0], CommonHelper.CurrentLanguage);
                List<EmployeeEvaluationCategoryReport> finalList = new(); 
                var groupByCategory = viewModel.GroupBy(x => x.AppraisalCategoryCode).ToList();
                foreach (var item in groupByCategory)
@@ -98,8 +99,11 @@ namespace ERPWeb.Areas.Appraisal.Controllers
                    finalList.Add(obj);
                }
 
-                finalList[0].TotalActualPercentage = finalList.Select(x=> x.ActualPercentage).Sum();
-                viewModel[0].TotalActualPercentage = finalList.Select(x => x.ActualPercentage).Sum();
+                if (finalList.Count > 0)
+                {
+                    finalList[0].TotalActualPercentage = finalList.Select(x=> x.ActualPercentage).Sum();
+                    viewModel[0].TotalActualPercentage = finalList.Select(x => x.ActualPercentage).Sum();
+                }
                 reportXmlSerializer.DataSource = viewModel;
                
                 try
