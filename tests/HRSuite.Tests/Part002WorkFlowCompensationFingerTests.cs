@@ -156,6 +156,16 @@ namespace HRSuite.Tests
                     new CompensationRequestFinalDayRestSignatureModel { CompensationRequestFinalDayRestSignatureId = signatureId, CompensationRequestForADayOfRestId = requestId,
                         Approved = (byte)SignatureActions.Approve, SignatureComment = Run }
                 }, true));
+
+            /// <summary>The final signature as its own form saves it, with the days after the factor the signer gives.</summary>
+            public string SignFinalWithDays(int signatureId, long requestId, double days) =>
+                Flag(Open(new CompensationRequestFinalDayRestSignatureController()).Save(new List<CompensationRequestFinalDayRestSignatureModel>
+                {
+                    new CompensationRequestFinalDayRestSignatureModel { CompensationRequestFinalDayRestSignatureId = signatureId, CompensationRequestForADayOfRestId = requestId,
+                        Approved = (byte)SignatureActions.Approve, SignatureComment = Run, CompensationDayAfterFactor = days }
+                }, false));
+
+            public string Cancel(long requestId) => Flag(Open(new CompensationRequestForADayOfRestController()).Cancel(requestId));
         }
 
         private static void InSite(bool expected, Func<Site, string> job) => SiteDomain.Run<Site>("erpweb-wftime2", site =>
@@ -184,6 +194,36 @@ namespace HRSuite.Tests
             // 6 of 8 hours at 1.5 days a day.
             Assert.Equal(1.125, Sql<double>("SELECT CompensationDayAfterFactor FROM WF_CompensationRequestFinalDayRestSignature WHERE CompensationRequestFinalDayRestSignatureId = @sid",
                 new { sid = final.CompensationRequestFinalDayRestSignatureId }), 3);
+        }
+
+        [Fact]
+        public void AFinalSignatureThatCannotBeSavedIsNeitherSavedNorAnsweredAsSaved()
+        {
+            long id = FiledCompensation(NewEmployee(), DateTime.Today.AddDays(7 + new Random().Next(300))).CompensationRequestForADayOfRestId.Value;
+            // No such final signature.
+            InSite(false, site => site.SignFinal(int.MaxValue, id));
+
+            // The first final signer gave 1.5 days; the second, admin, gives none.
+            Sql<int>("INSERT INTO WF_CompensationRequestFinalDayRestSignature (CompensationRequestForADayOfRestId, StepNumber, UserId, UserCode, Turn, Approved, Closed, CompensationDayAfterFactor) " +
+                     "VALUES (@id, 1, 2, 2, 1, 1, 1, 1.5)", new { id });
+            int second = Sql<int>("INSERT INTO WF_CompensationRequestFinalDayRestSignature (CompensationRequestForADayOfRestId, StepNumber, UserId, UserCode, Turn, Approved, Closed) " +
+                                  "VALUES (@id, 2, 1, 1, 0, 0, 0); SELECT CAST(SCOPE_IDENTITY() AS INT)", new { id });
+            InSite(false, site => site.SignFinalWithDays(second, id, 0));
+            Assert.Equal(0, Sql<int>("SELECT Approved FROM WF_CompensationRequestFinalDayRestSignature WHERE CompensationRequestFinalDayRestSignatureId = @second", new { second }));
+        }
+
+        [Fact]
+        public void ACompensationCancelledOnATypeNotSentToMobilesIsAnsweredWithItsMessage()
+        {
+            long id = FiledCompensation(NewEmployee(), DateTime.Today.AddDays(7 + new Random().Next(300))).CompensationRequestForADayOfRestId.Value;
+            // The type's IsMobile is off in the first data.
+            InSite(true, site =>
+            {
+                string answer = site.Cancel(id);
+                Assert.NotEqual("True ", answer);
+                return answer;
+            });
+            Assert.Equal(1, Sql<int>("SELECT COUNT(1) FROM WF_CompensationRequestForADayOfRest WHERE CancelRequestNumber = @id", new { id }));
         }
 
         [Fact]

@@ -406,6 +406,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                     {
                                         isError = true;
                                         errorMessage = Models.WorkFlow.Resources.CompensationRequestForADayOfRestRes.MsgCompensationDayAfterFactorValidation;
+                                        continue;
                                     }
                                 }
                             }
@@ -488,6 +489,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                 catch (Exception ex)
                 {
+                    isError = true;
                     LogInterface.WriteLog(ex.ToString(), LogInterface.LogCategory.Web, "Save Compensation Request  Final Signature Error", false);
                 }
 

@@ -885,16 +885,16 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         };
 
                         SendFirebaseNotification(compensationRequestForADayOfRest, mobileNotification);
+                    }
 
-                        EmailTemplateModel emailTemplate = GetEmailTemplateForRequest(compensationRequestForADayOfRest, EmailTemplateCodes.CancelCompensationRequestForADayOfRestEmail, lstMailAddresses);
-                        SendMailWithEmbeddedImagesAsync(RequestType.CompensationRequestForADayOfRest, compensationRequestForADayOfRest.TrackCode, lstMailAddresses, null, null,
-                            emailTemplate.Subject, emailTemplate.Body
-                            , compensationRequestForADayOfRest.CompensationRequestForADayOfRestId.GetValueOrDefault());
-                        message = WFCommonRes.RequestCancelSaveSuccessWithSendingEmail;
-                        if (AppSettings.AuditingDataEnabled)
-                        {
-                            LogDataCancel(id, compensationRequestForADayOfRest.CompensationRequestForADayOfRestId.GetValueOrDefault());
-                        }
+                    EmailTemplateModel emailTemplate = GetEmailTemplateForRequest(compensationRequestForADayOfRest, EmailTemplateCodes.CancelCompensationRequestForADayOfRestEmail, lstMailAddresses);
+                    SendMailWithEmbeddedImagesAsync(RequestType.CompensationRequestForADayOfRest, compensationRequestForADayOfRest.TrackCode, lstMailAddresses, null, null,
+                        emailTemplate.Subject, emailTemplate.Body
+                        , compensationRequestForADayOfRest.CompensationRequestForADayOfRestId.GetValueOrDefault());
+                    message = WFCommonRes.RequestCancelSaveSuccessWithSendingEmail;
+                    if (AppSettings.AuditingDataEnabled)
+                    {
+                        LogDataCancel(id, compensationRequestForADayOfRest.CompensationRequestForADayOfRestId.GetValueOrDefault());
                     }
                 }
             }
