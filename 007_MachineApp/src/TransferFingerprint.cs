@@ -417,6 +417,7 @@ namespace MachineApp
                         ShowStatusBar("The device is switched off", true);
                         DisplayEmptyFrom();
                         btnConnectFrom.Text = "Connect";
+                        isDeviceConnectedFrom = false;
                         ToggleControlsFrom(false);
 
                         break;
@@ -444,6 +445,7 @@ namespace MachineApp
                         ShowStatusBar("The device is switched off", true);
                         DisplayEmptyTO();
                         btnConnectsTo.Text = "Connect";
+                        isDeviceConnectedTo = false;
                         ToggleControlsTo(false);
 
                         break;

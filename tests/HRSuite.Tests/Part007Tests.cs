@@ -134,6 +134,24 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void TransferScreenConnectsAgainInOneClickAfterADeviceIsSwitchedOff()
+        {
+            var dir = Device("10.0.0.16", "user|1601|Ahmed|12|0|True|55501");
+            File.WriteAllText(Path.Combine(dir, "10.0.0.17_4370.txt"), "");
+            AttendanceDb.Clear(74);
+            Environment.SetEnvironmentVariable("DISPLAY", AttendanceDb.Display.Value);   // the screen is a form
+
+            var buttons = AttendanceDb.MachineApp(p =>
+            {
+                p.AddMachine("10.0.0.16", 1);
+                p.AddMachine("10.0.0.17", 2);
+                return p.TransferScreenReconnect("10.0.0.16", "10.0.0.17");
+            }, "GroupCode", "74");
+
+            Assert.Equal(new[] { "Disconnect", "Disconnect" }, buttons);
+        }
+
+        [Fact]
         public void TargetUserListKeepsUsersWithALetterInTheirId()
         {
             Device("10.0.0.14", "user|1401|Ahmed|12|0|True|55501", "user|A1402|Sara|34|0|True|55502");
@@ -434,6 +452,47 @@ namespace HRSuite.Tests
             Application.Idle += idle;
             AppDomain.CurrentDomain.ExecuteAssembly(typeof(FrmMain).Assembly.Location);
             return failure == null ? history : throw new InvalidOperationException("the screen failed", failure);
+        }
+
+        /// <summary>
+        /// The program run, Transfer fingerprint opened from its menu with both machines connected, each then reported
+        /// switched off by its client (the "Disconnected" event the client raises on the screen), and Connect clicked once
+        /// on each: the buttons' texts after. The program is closed at the end.
+        /// </summary>
+        public string[] TransferScreenReconnect(string fromIp, string toIp)
+        {
+            string[] buttons = null;
+            Exception failure = null;
+            EventHandler idle = null;
+            idle = (sender, e) =>
+            {
+                Application.Idle -= idle;
+                try
+                {
+                    Action<Form, string, object[]> call = (form, name, args) => form.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, args);
+                    var click = new object[] { null, EventArgs.Empty };
+                    call(Application.OpenForms.OfType<FrmMain>().Single(), "menuTransferFingerprint_Click", click);
+                    var screen = Application.OpenForms.OfType<TransferFingerprint>().Single();
+                    Func<string, Control> find = name => screen.Controls.Find(name, true).Single();
+                    ((ComboBox)find("cBoxMachineFrom")).SelectedValue = fromIp;
+                    ((ComboBox)find("cBoxMachineTO")).SelectedValue = toIp;
+                    call(screen, "btnConnectFrom_Click", click);
+                    call(screen, "btnConnectsTo_Click", click);
+                    call(screen, "RaiseDeviceEventFrom", new object[] { screen.objZkeeperFrom, "Disconnected" });
+                    call(screen, "RaiseDeviceEventTo", new object[] { screen.objZkeeperTo, "Disconnected" });
+                    call(screen, "btnConnectFrom_Click", click);
+                    call(screen, "btnConnectsTo_Click", click);
+                    buttons = new[] { find("btnConnectFrom").Text, find("btnConnectsTo").Text };
+                }
+                catch (Exception ex)
+                {
+                    failure = ex;
+                }
+                Application.Exit();
+            };
+            Application.Idle += idle;
+            AppDomain.CurrentDomain.ExecuteAssembly(typeof(FrmMain).Assembly.Location);
+            return failure == null ? buttons : throw new InvalidOperationException("the screen failed", failure);
         }
 
         /// <summary>The day's events asked of a Suprema server (BioStar API at the address) by a program running under the culture.</summary>
