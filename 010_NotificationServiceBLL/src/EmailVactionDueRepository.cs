@@ -322,7 +322,7 @@ namespace NotificationServiceBLL
                     }
 
                 }
-                SendNotification(lstEmployees, model);
+                SendNotification(lstEmployees.Where(p => lstEmpVactionDues.Contains(p.EmployeeCode)).ToList(), model);
             }
             else if (model.GroupCodes.Count > 0)
             {

@@ -142,6 +142,23 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void VacationDueResentToASectionSkipsItsEmployeesWithNoRightToTheReport()
+        {
+            int barred = AddEmployee("Barred due"), entitled = AddEmployee("Entitled due");
+            string section = "S" + entitled;
+            int year = entitled / 100;
+            Execute("UPDATE Employees SET SectionCode = @section WHERE EmployeeCode IN (@barred, @entitled)", new { section, barred, entitled });
+            Execute("UPDATE EmployeesFlags SET HeHasNoRightToReceiveVacationsBalancesReport = 1 WHERE EmployeeCode = @barred", new { barred });
+
+            InSite(site =>
+            {
+                Assert.Equal("Send vacation due success", site.SendVacationDue(year, section, entitled, period: 5, resend: true));
+                Assert.NotNull(WaitFor(() => Mails("Entitled due " + entitled, "Your vacation balance report").SingleOrDefault()));
+                Assert.Empty(Mails("Barred due " + barred, "Your vacation balance report"));
+            });
+        }
+
+        [Fact]
         public void FtpUploadLandsTheZipOnTheFtpServerTheSettingsName()
         {
             string root = Path.Combine(Path.GetTempPath(), "hrsuite-003-ftp-" + NextCode());
@@ -175,10 +192,13 @@ namespace HRSuite.Tests
                 ((DataSourceResult)Assert.IsType<JsonResult>(Screen(new EmailVactionDueController()).EmployeeEmailVactionDue_Read(new DataSourceRequest(), new List<string> { section }, null, null, 2, 2)).Data)
                 .Data.Cast<EmailVactionDueDetailModel>().Select(e => e.EmployeeCode).ToArray();
 
-            /// <summary>The screen's form for a period, by section with the employee ticked, or (no section) for all employees of the type.</summary>
-            public string SendVacationDue(int year, string section, int code, byte employeeType = 2, byte period = 3) => Answer(Screen(new EmailVactionDueController()).Save(new EmailVactionDueModel
+            /// <summary>
+            /// The screen's form for a period, by section with the employee ticked, or (no section) for all employees of the type;
+            /// with resend ticked, to those not yet sent to.
+            /// </summary>
+            public string SendVacationDue(int year, string section, int code, byte employeeType = 2, byte period = 3, bool resend = false) => Answer(Screen(new EmailVactionDueController()).Save(new EmailVactionDueModel
             {
-                PYear = year, Period = period, ConPeriod = period, CreatedBy = 1, CreationDate = DateTime.Now, Status = (byte)(section == null ? 1 : 2), EmployeeType = employeeType,
+                PYear = year, Period = period, ConPeriod = period, CreatedBy = 1, CreationDate = DateTime.Now, Status = (byte)(section == null ? 1 : 2), EmployeeType = employeeType, Resend = resend,
                 ListSectionCode = section == null ? null : new List<string> { section },
                 LstEmployees = new List<EmailVactionDueDetailModel> { new EmailVactionDueDetailModel { EmployeeCode = code } }
             })).Message;
