@@ -223,5 +223,27 @@ namespace HRSuite.Tests
                 new ApiWorkFlowService(new IntegrationManager(), null))).EmployeeTrack_Read(new Kendo.Mvc.UI.DataSourceRequest { Page = 1, PageSize = 1000 }, new SerchEmpTrackModel()))).Data).Data;
             Assert.Contains(listed, p => p.EmployeeCode == 3 && p.TrackId == track && p.TrackName == name);
         }
+
+        [Fact]
+        public void AnEmployeesVacationRowOnTheOtherTrackScreenShowsHisVacationTrackNotAnotherTypesOfTheSameCode()
+        {
+            using (var connection = new SqlConnection(Branch))
+            {
+                int permission = connection.ExecuteScalar<int>("INSERT INTO WF_Track (TrackName, TrackNameEn, RequestTypeId, IsOrdered, IsDefault) VALUES (N'p', N'p', 2, 1, 0); SELECT CAST(SCOPE_IDENTITY() AS INT)");
+                int vacation = connection.ExecuteScalar<int>("INSERT INTO WF_Track (TrackName, TrackNameEn, RequestTypeId, IsOrdered, IsDefault) VALUES (N'v', N'v', 11, 1, 0); SELECT CAST(SCOPE_IDENTITY() AS INT)");
+                connection.Execute("INSERT INTO WF_OtherEmployeeTrack (EmployeeCode, RequestTypeId, OtherCode, TrackId) VALUES (2, 2, 1, @permission), (2, 11, 1, @vacation)", new { permission, vacation });
+                try
+                {
+                    var controller = OpenAdmin(new OtherEmployeeTrackController());
+                    ((LoggedUser)HttpContext.Current.Session["LoggedUser"]).UserPrivileges.Add((int)WorkFlowPrivileges.EditEmployeeTrack);
+                    var form = Assert.IsType<ViewResult>(controller.Save((int?)2));
+                    Assert.Equal(vacation, ((List<OtherEmployeeTrackModel>)form.ViewBag.employeeTrackDetails).Single(p => p.OtherCode == 1).TrackId);
+                }
+                finally
+                {
+                    connection.Execute("DELETE FROM WF_OtherEmployeeTrack WHERE EmployeeCode = 2");
+                }
+            }
+        }
     }
 }

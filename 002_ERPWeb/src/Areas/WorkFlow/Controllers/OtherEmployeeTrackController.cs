@@ -116,7 +116,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 {
                     vacationTrackList.Add(new OtherEmployeeTrackModel
                     {
-                        TrackId = employeeTrackLst.Where(p => p.OtherCode == item.VacationCode).Select(p => p.TrackId).FirstOrDefault(),
+                        TrackId = employeeTrackLst.Where(p => p.OtherCode == item.VacationCode && p.RequestTypeId == (int)RequestType.CombinedVacationsRequest).Select(p => p.TrackId).FirstOrDefault(),
                         OtherCode = item.VacationCode,
                         VacationName = CurrentLanguage == Languages.Arabic ? item.Arabic_Name : item.Name
                     });
