@@ -91,6 +91,26 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void AGroupOvertimeForTwoEmployeesWhoseFirstSaveFailsIsNotReportedSaved()
+        {
+            var prefix = LocalApi.FreePrefix();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(prefix);
+                listener.Start();
+                var first = LocalApi.ServeOnce(listener, 500, "\"Error\"");
+                first.ContinueWith(_ => LocalApi.ServeOnce(listener, 200, "{}"));
+                var controller = Open(new OverTimeSymphonyRequestApiController(new ApiWorkFlowService(new IntegrationManager(), null)), User(ClientApi.ERP, prefix));
+                var employees = new[] { "2", "3" }.Select(code => new OverTimeSymphonyRequestEmployeeModel { EmployeeCodeStr = code, RequestDate = new DateTime(2026, 3, 14) }).ToList();
+
+                var data = JObject.FromObject(((JsonResult)OnSite(() => controller.Add(new OverTimeRequestAddingModel { OvertimeRequestEmployees = employees }))).Data);
+
+                Assert.Equal("POST", first.Result.Method);
+                Assert.False((bool)data["success"]);
+            }
+        }
+
+        [Fact]
         public void AnEmployeesOvertimeTrackAndHoursAreAskedOfTheirOwnAttendanceApiAction()
         {
             var prefix = LocalApi.FreePrefix();

@@ -280,6 +280,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     message = string.IsNullOrEmpty(response.Message) ? Models.Base.Resources.ValidationMessageRes.SaveSuccess : response.Message;
                 else
                     message = string.IsNullOrEmpty(response.Message) ? Models.Base.Resources.ValidationMessageRes.GeneralError : response.Message;
+                if (!success)
+                    break;
 
             }
 
