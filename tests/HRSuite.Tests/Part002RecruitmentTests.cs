@@ -72,6 +72,25 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void AnInvitationTheRecruitmentApiRefusesIsReportedAsAFailure()
+        {
+            var prefix = LocalApi.FreePrefix();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(prefix);
+                listener.Start();
+                var served = LocalApi.ServeOnce(listener, 500, "\"Error\"");
+
+                var controller = Open(new CandidateInvitationController(new ApiRecruitmentService(new IntegrationManager()), null, null, null, null), User(prefix));
+                controller.Url = new UrlHelper(controller.ControllerContext.RequestContext, new System.Web.Routing.RouteCollection());
+                var result = controller.SendInvitation(new JobApplyingStageDetailModel()).Result;
+
+                Assert.Equal("POST /CandidateInvitation/PostSendInvitation", served.Result.Method + " " + served.Result.Path);
+                Assert.Equal(false, Field(result, "Success"));
+            }
+        }
+
+        [Fact]
         public void AnInterviewResultWithoutInvitationNeedsAResultStatus()
         {
             var controller = Open(new InterviewResultController(new ApiRecruitmentService(new IntegrationManager())), User());

@@ -73,7 +73,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
             {
                 model.NotificationUrl = Url.Action("Index", "InterviewResult", new { area = "Recruitment" });
                 var response = await _apiRecruitmentService.PostSendInvitation(model);
-                return Json(new { success = true, message = Models.Base.Resources.ValidationMessageRes.SaveSuccess });
+                return response.IsSucceded ? Json(new { success = true, message = Models.Base.Resources.ValidationMessageRes.SaveSuccess }) : ResponseFailedMessage<CandidateApplyingStagesRes>(response.Message, response.StatusCode);
             }
             catch (Exception ex)
             {
