@@ -203,6 +203,58 @@ namespace HRSuite.Tests
             }
         }
 
+        /// <summary>
+        /// A committee signature refused in the list's bulk save mails the decision once to the requesting employee and once to
+        /// the user who filed the request for him (the request type's mail goes to the local mail server; the send maps the
+        /// branch's mail folder, so it runs in an application domain rooted at the site).
+        /// </summary>
+        [Fact]
+        public void ACommitteeSignatureRefusedInTheListMailsTheRequesterAndTheCreatorOnceEach() =>
+            SiteDomain.Run("erpweb-committee", typeof(Part002WFAcademicTests), nameof(ACommitteeSignatureRefusedInTheListMailsTheRequesterAndTheCreatorOnceEachInSite));
+
+        private static void ACommitteeSignatureRefusedInTheListMailsTheRequesterAndTheCreatorOnceEachInSite()
+        {
+            const string branch = "Data Source=127.0.0.1,1433;Initial Catalog=SSTBranch;User ID=sa;Password=;MultipleActiveResultSets=true";
+            string run = System.Guid.NewGuid().ToString("N").Substring(0, 8), requesterMail = "r" + run + "@hrsuite.local", creatorMail = "c" + run + "@hrsuite.local";
+            int requester, creator;
+            using (var connection = new System.Data.SqlClient.SqlConnection(branch))
+            {
+                requester = connection.ExecuteScalar<int>("SELECT ISNULL(MAX(EmployeeCode), 0) + 1 FROM Employee");
+                connection.Execute("INSERT INTO Employee (EmployeeCode, English_Name, Arabic_Name, Active, EMail) VALUES (@requester, @run, @run, 1, @requesterMail)", new { requester, run, requesterMail });
+                creator = connection.ExecuteScalar<int>("INSERT INTO SecurityUser (UserName, Name, Email) OUTPUT INSERTED.SecurityUserCode VALUES (@run, @run, @creatorMail)", new { run, creatorMail });
+                connection.Execute("UPDATE WF_RequestType SET SenderHostName = N'127.0.0.1', SenderPort = 2525, SenderFrom = N'hr@hrsuite.local' WHERE RequestTypeId = 114");
+            }
+            var prefix = LocalApi.FreePrefix();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(prefix);
+                listener.Start();
+                var user = User(prefix);
+                user.IsSendMail = true;
+                user.SelectedBranch = new BranchModel { BranchId = 1, Name = "Main", BranchAppConnection = branch, EmailFilesFolder = "~/App_Data/Branch1/EmailFiles/" };
+                SignedIn.Begin("committee", user, branch);
+                var controller = SignedIn.Open(new CommitteeSignatureController(new ApiWFAcademicService(new IntegrationManager())));
+                System.Threading.Tasks.Task.Run(async () => { await LocalApi.ServeOnce(listener, 200, "0");
+                    return await LocalApi.ServeOnce(listener, 200, "{\"MasterRequestCode\":5,\"EmployeeCode\":" + requester + ",\"CreatedBy\":" + creator + ",\"TrackCode\":1,\"AcademicCommittee\":{\"Title\":\"Budget\"}}"); });
+                try
+                {
+                    var saved = OnRequest.OnSite(() => controller.SaveRequestSignatureLst(new List<ApiMasterRequestsSignatureModel>
+                        { new ApiMasterRequestsSignatureModel { MasterRequestCode = 5, Approved = (byte)RequestSignatureReply.Rejected } }));
+                    Assert.Equal(ValidationMessageRes.SaveSuccess, Field(saved, "Message"));
+                    string mailDir = Path.Combine(System.Environment.GetEnvironmentVariable("TMPDIR") ?? "/tmp", "hrsuite-mail");
+                    System.Func<string, int> mailsTo = address => Directory.GetFiles(mailDir).Count(f => File.ReadAllText(f).Contains(address));
+                    for (int i = 0; i < 50 && (mailsTo(requesterMail) == 0 || mailsTo(creatorMail) == 0); i++)
+                        System.Threading.Thread.Sleep(200);
+                    Assert.Equal((1, 1), (mailsTo(requesterMail), mailsTo(creatorMail)));
+                }
+                finally
+                {
+                    using (var connection = new System.Data.SqlClient.SqlConnection(branch))
+                        connection.Execute("UPDATE WF_RequestType SET SenderHostName = NULL, SenderPort = NULL, SenderFrom = NULL WHERE RequestTypeId = 114");
+                }
+            }
+        }
+
         [Fact]
         public void ASignatureWithoutAReplyIsNotSaved()
         {

@@ -429,16 +429,18 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                                 }
 
 
-                            // In the bulk path, the first mail goes to the creator's user. None of
-                            // these mails check the request type's SendEmailNotification setting,
-                            // and none compare the creator with the requester.
-                            var employeeRequest = empRepository.GetEmployeeByUserType((int)UserTypes.All, (int)UserTypes.Employee, request.CreatedBy);
+                            // In the bulk path, the first mail goes to the requesting employee, and
+                            // the creator is told separately only when the creator is not the
+                            // requester. None of these mails check the request type's
+                            // SendEmailNotification setting.
+                            var userEmployeeCode = empRepository.GetUserIdByEmployeeCode(request.EmployeeCode.GetValueOrDefault());
+                            var employeeRequest = empRepository.GetEmpMiniInfo(request.EmployeeCode.GetValueOrDefault());
                             {
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, employeeRequest);
                                 SendMail(employeeRequest, emailTemplateModel, request.TrackCode);
                             }
 
-                            if (model.Approved == (byte)RequestSignatureReply.Rejected)
+                            if (model.Approved == (byte)RequestSignatureReply.Rejected && userEmployeeCode != request.CreatedBy)
                             {
                                 var creatorUser = empRepository.GetEmployeeByUserType((int)UserTypes.All, (int)UserTypes.Employee, request.CreatedBy);
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
@@ -453,7 +455,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             }
                             else
                             {
-                                if (model.Approved == (byte)RequestSignatureReply.Approved)
+                                if (model.Approved == (byte)RequestSignatureReply.Approved && userEmployeeCode != request.CreatedBy)
                                 {
                                     var creatorUser = empRepository.GetEmployeeByUserType((int)UserTypes.All, (int)UserTypes.Employee, request.CreatedBy);
                                     var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
