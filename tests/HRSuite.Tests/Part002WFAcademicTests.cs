@@ -241,7 +241,7 @@ namespace HRSuite.Tests
                     var saved = OnRequest.OnSite(() => controller.SaveRequestSignatureLst(new List<ApiMasterRequestsSignatureModel>
                         { new ApiMasterRequestsSignatureModel { MasterRequestCode = 5, Approved = (byte)RequestSignatureReply.Rejected } }));
                     Assert.Equal(ValidationMessageRes.SaveSuccess, Field(saved, "Message"));
-                    string mailDir = Path.Combine(System.Environment.GetEnvironmentVariable("TMPDIR") ?? "/tmp", "hrsuite-mail");
+                    string mailDir = Path.Combine(Path.GetTempPath(), "hrsuite-mail");
                     System.Func<string, int> mailsTo = address => Directory.GetFiles(mailDir).Count(f => File.ReadAllText(f).Contains(address));
                     for (int i = 0; i < 50 && (mailsTo(requesterMail) == 0 || mailsTo(creatorMail) == 0); i++)
                         System.Threading.Thread.Sleep(200);
