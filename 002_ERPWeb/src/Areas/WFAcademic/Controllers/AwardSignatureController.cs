@@ -360,8 +360,9 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                                 request.ParentRequestNavigation = null;
                             }
 
-                            //Send Email to Creator Employee
-                            var employeeRequest = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, request.CreatedBy);
+                            //Send Email to Request Employee
+                            var userEmployeeCode = empRepository.GetUserIdByEmployeeCode(request.EmployeeCode.GetValueOrDefault());
+                            var employeeRequest = empRepository.GetEmpMiniInfo(request.EmployeeCode.GetValueOrDefault());
                             {
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, employeeRequest);
 
@@ -370,7 +371,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
 
                             // send to creator if there signatory user is reject
-                            if (model.Approved == (byte)RequestSignatureReply.Rejected)
+                            if (model.Approved == (byte)RequestSignatureReply.Rejected && request.CreatedBy != userEmployeeCode)
                             {
                                 var creatorUser = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, request.CreatedBy);
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
@@ -393,7 +394,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             }
                             else
                             {
-                                if (model.Approved == (byte)RequestSignatureReply.Approved)
+                                if (model.Approved == (byte)RequestSignatureReply.Approved && request.CreatedBy != userEmployeeCode)
                                 {
                                     var creatorUser = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, request.CreatedBy);
                                     var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);

@@ -384,18 +384,18 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                                 request.AcademicCoExtraCurricularActivity = request.ParentRequestNavigation.AcademicCoExtraCurricularActivity;
                                 request.ParentRequestNavigation = null;
                             }
-                            // In batch mode the first mail always goes to the request creator,
+                            // In batch mode the first mail always goes to the request's employee,
                             // whether or not SendEmailNotification is set for the request type.
-                            // This differs from the single Save, which mails the request's
-                            // employee and honours that setting.
-                            var employeeRequest = empRepository.GetEmployeeByUserType(0, (Int16)UserTypes.Employee, request.CreatedBy);
+                            // This differs from the single Save, which honours that setting.
+                            int? userEmployeeCode = empRepository.GetUserIdByEmployeeCode(request.EmployeeCode ?? 0);
+                            var employeeRequest = empRepository.GetEmpMiniInfo(request.EmployeeCode ?? 0);
                             {
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, employeeRequest);
                                 SendMail(employeeRequest, emailTemplateModel, request.TrackCode);
                             }
 
                             //to request creator if Rejected model
-                            if (model.Approved == (int)RequestSignatureReply.Rejected)
+                            if (model.Approved == (int)RequestSignatureReply.Rejected && userEmployeeCode != request.CreatedBy)
                             {
                                 var creatorUser = empRepository.GetEmployeeByUserType(0, (Int16)UserTypes.Employee, request.CreatedBy);
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
@@ -409,7 +409,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             }
                             else
                             {
-                                if (model.Approved == (int)RequestSignatureReply.Approved)
+                                if (model.Approved == (int)RequestSignatureReply.Approved && userEmployeeCode != request.CreatedBy)
                                 {
                                     var creatorUser = empRepository.GetEmployeeByUserType(0, (Int16)UserTypes.Employee, request.CreatedBy);
                                     var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);

@@ -413,20 +413,20 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                                 request.AcademicPgsupervision = request.ParentRequestNavigation.AcademicPgsupervision;
                                 request.ParentRequestNavigation = null;
                             }
-                            // In bulk mode the first mail always goes to the creator's user,
-                            // unlike the single save, and it is sent without checking the request
-                            // type's SendEmailNotification setting.
-                            EmployeeModel employeeRequest = empRepository.GetEmployeeByUserType(0, (byte)UserTypes.User, request.CreatedBy);
+                            // In bulk mode the first mail goes to the requesting employee, as in
+                            // the single save, but it is sent without checking the request type's
+                            // SendEmailNotification setting.
+                            int? userEmployeeCode = empRepository.GetUserIdByEmployeeCode(request.EmployeeCode ?? 0);
+                            EmployeeModel employeeRequest = empRepository.GetEmpMiniInfo(request.EmployeeCode ?? 0);
 
                             {
                                 EmailTemplateModel emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, employeeRequest);
                                 SendMail(employeeRequest, emailTemplateModel, request.TrackCode);
                             }
 
-                            // In bulk mode a rejection also mails the creator here, with no check
-                            // against the requester's own user, so the creator can get the
-                            // rejection twice.
-                            if (model.Approved == (byte)RequestSignatureReply.Rejected)
+                            // In bulk mode a rejection also mails the creator here, only when
+                            // they are not the requester's own user, as in the single save.
+                            if (model.Approved == (byte)RequestSignatureReply.Rejected && !(userEmployeeCode is not null && request.CreatedBy == userEmployeeCode))
                             {
                                 EmployeeModel creatorUser = empRepository.GetEmployeeByUserType(0, (byte)UserTypes.User, request.CreatedBy);
 
@@ -443,7 +443,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             }
                             else
                             {
-                                if (model.Approved == (byte)RequestSignatureReply.Approved)
+                                if (model.Approved == (byte)RequestSignatureReply.Approved && !(userEmployeeCode is not null && request.CreatedBy == userEmployeeCode))
                                 {
                                     EmployeeModel creatorUser = empRepository.GetEmployeeByUserType(0, (byte)UserTypes.User, request.CreatedBy);
 

@@ -347,16 +347,17 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                                 // the service detail on the request.
                                 request.ParentRequestNavigation = null;
                             }
-                            // The batch path always mails the creator, whatever
+                            // The batch path always mails the requester, whatever
                             // SendEmailNotification says, and on a Return the creator gets a
-                            // second mail below.
-                            EmployeeModel employeeCreator = empRepository.GetEmployeeByUserType((int)UserTypes.Employee, (byte)UserTypes.Employee, request.CreatedBy);
+                            // separate mail below when the creator is not the requester.
+                            var userEmployeeCode = empRepository.GetUserIdByEmployeeCode(request.EmployeeCode ?? 0);
+                            EmployeeModel employeeRequest = empRepository.GetEmpMiniInfo(request.EmployeeCode ?? 0);
                             {
-                                var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, employeeCreator);
-                                SendMail(employeeCreator, emailTemplateModel, request.TrackCode);
+                                var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, employeeRequest);
+                                SendMail(employeeRequest, emailTemplateModel, request.TrackCode);
                             }
 
-                            if (model.Approved == (byte)RequestSignatureReply.Rejected)
+                            if (model.Approved == (byte)RequestSignatureReply.Rejected && request.CreatedBy != userEmployeeCode)
                             {
                                 EmployeeModel creatorUser = empRepository.GetEmployeeByUserType((int)UserTypes.Employee, (byte)UserTypes.Employee, request.CreatedBy);
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
@@ -371,7 +372,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                                 var emailTemplateModel = await MailBody(request, (byte)RequestSignatureReply.None, currentEmployee, targetEmployee);
                                 SendMail(targetEmployee, emailTemplateModel, request.TrackCode);
                             }
-                            else if (model.Approved == (byte)RequestSignatureReply.Approved)
+                            else if (model.Approved == (byte)RequestSignatureReply.Approved && request.CreatedBy != userEmployeeCode)
                             {
                                 EmployeeModel creatorUser = empRepository.GetEmployeeByUserType((int)UserTypes.Employee, (byte)UserTypes.Employee, request.CreatedBy);
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);

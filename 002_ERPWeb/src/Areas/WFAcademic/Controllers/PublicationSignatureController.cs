@@ -463,12 +463,11 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                                 request.ParentRequestNavigation = null;
                             }
 
-                            // In the batch path, the "employee" mail goes to the request creator
-                            // looked up by CreatedBy, and no SendEmailNotification or self-check
-                            // applies.
-                            EmployeeModel employeeRequest = empRepository.GetEmployeeByUserType(0,
-                            (int)UserTypes.Employee,
-                            request.CreatedBy);
+                            // In the batch path, the employee mail goes to the requesting
+                            // employee, and no SendEmailNotification check applies.
+                            var userEmployeeCode = empRepository.GetUserIdByEmployeeCode(request.EmployeeCode.GetValueOrDefault());
+                            EmployeeModel employeeRequest =
+                                empRepository.GetEmpMiniInfo(request.EmployeeCode.GetValueOrDefault());
 
                             //Mail To Employee 
                             {
@@ -478,7 +477,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             }
 
                             //Mail To Creator User
-                            if (model.Approved == 2)
+                            if (model.Approved == 2 && !(userEmployeeCode.HasValue && (request.CreatedBy == userEmployeeCode)))
                             {
                                 EmployeeModel creatorUser = empRepository.GetEmployeeByUserType(0,
                                     (int)UserTypes.Employee,
@@ -500,7 +499,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             }
                             else
                             {
-                                if (model.Approved == 1)
+                                if (model.Approved == 1 && !(userEmployeeCode.HasValue && (request.CreatedBy == userEmployeeCode)))
                                 {
                                     EmployeeModel creatorUser = empRepository.GetEmployeeByUserType(0,
                                         (int)UserTypes.Employee,

@@ -415,18 +415,18 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                                 request.ParentRequestNavigation = null;
                             }
 
-                            // In bulk mode the creator always gets a mail, without the
-                            // SendEmailNotification check or the requester-equals-creator check
-                            // used by the single save.
-                            var employeeRequest = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, request.CreatedBy);
+                            // In bulk mode the requester always gets a mail, without the
+                            // SendEmailNotification check used by the single save.
+                            int? userEmployeeCode = empRepository.GetUserIdByEmployeeCode(request.EmployeeCode.GetValueOrDefault());
+                            var employeeRequest = empRepository.GetEmpMiniInfo(request.EmployeeCode.GetValueOrDefault());
                             var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, employeeRequest);
 
                             SendMail(employeeRequest, emailTemplateModel, request.TrackCode);
 
                             #region Send Email to Requester's Manager in case Request Rejected
-                            // On rejection the creator is mailed a second time with the same
-                            // template.
-                            if (model.Approved == 2)
+                            // On rejection the creator is mailed with the same template, unless
+                            // the creator is the requester's own user, who was mailed above.
+                            if (model.Approved == 2 && !(userEmployeeCode.HasValue && request.CreatedBy == userEmployeeCode.Value))
                             {
                                 var creatorUser = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, request.CreatedBy);
                                 emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
@@ -445,7 +445,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             else
                             {
                                 #region Send Email to Requester's Manager in case Request Approved
-                                if (model.Approved == 1)
+                                if (model.Approved == 1 && !(userEmployeeCode.HasValue && request.CreatedBy == userEmployeeCode.Value))
                                 {
                                     var creatorUser = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, request.CreatedBy);
                                     emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);

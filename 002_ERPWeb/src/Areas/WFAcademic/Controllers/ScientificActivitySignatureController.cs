@@ -407,14 +407,15 @@
                                     request.ParentRequestNavigation = null;
                                 }
                                 // sending email to request owner
-                                var employeeRequest = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, request.CreatedBy);
+                                var userEmployeeCode = empRepository.GetUserIdByEmployeeCode(request.EmployeeCode.GetValueOrDefault());
+                                var employeeRequest = empRepository.GetEmpMiniInfo(request.EmployeeCode.GetValueOrDefault());
                                 {
                                     var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, employeeRequest);
                                     SendMail(employeeRequest, emailTemplateModel, request.TrackCode);
                                 }
 
                                 // Sending email when response is Reject Request.
-                                if (model.Approved == (int)RequestSignatureReply.Rejected)
+                                if (model.Approved == (int)RequestSignatureReply.Rejected && ((userEmployeeCode.HasValue && request.CreatedBy != userEmployeeCode.Value) || (!userEmployeeCode.HasValue)))
                                 {
                                     var creatorUser =
                                         empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, request.CreatedBy);
@@ -430,7 +431,7 @@
                                     SendMail(targetEmployee, emailTemplateModel, request.TrackCode);
                                 }
                                 // sending email to creator user when create a request
-                                else if (model.Approved == (int)RequestSignatureReply.Approved)
+                                else if (model.Approved == (int)RequestSignatureReply.Approved && ((userEmployeeCode.HasValue && request.CreatedBy != userEmployeeCode.Value) || (!userEmployeeCode.HasValue)))
                                 {
                                     var creatorUser =
                                         empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, request.CreatedBy);

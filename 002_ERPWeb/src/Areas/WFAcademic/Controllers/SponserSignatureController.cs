@@ -403,20 +403,19 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                                     request.ParentRequestNavigation = null;
                                 }
                             }
-                            // In bulk mode the requester mail goes to the creator's user account,
-                            // not to the requesting employee, and it is sent without checking
-                            // SendEmailNotification.
-                            EmployeeModel employeeRequest = empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, request.CreatedBy, "", "");
+                            // In bulk mode the requester mail goes to the requesting employee, and
+                            // it is sent without checking SendEmailNotification.
+                            int? userEmployeeCode = empRepository.GetUserIdByEmployeeCode(request.EmployeeCode.GetValueOrDefault());
+                            EmployeeModel employeeRequest = empRepository.GetEmpMiniInfo(request.EmployeeCode.GetValueOrDefault());
                             #region Send Email Notification
                             {
                                 EmailTemplateModel emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, employeeRequest);
                                 SendMail(employeeRequest, emailTemplateModel, request.TrackCode);
                             }
-                            // Unlike the single save, bulk mode sends these creator mails without
-                            // comparing the creator to the requester and without checking the
-                            // notification setting. On a rejection the creator can therefore
-                            // receive two mails.
-                            if (model.Approved == 2)
+                            // As in the single save, these creator mails go only when the
+                            // creator's account differs from the requester's, but unlike it,
+                            // bulk mode does not check the notification setting.
+                            if (model.Approved == 2 && userEmployeeCode != null && request.CreatedBy != userEmployeeCode)
                             {
                                 EmployeeModel creatorUser = empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, request.CreatedBy, "", "");
                                 EmailTemplateModel emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
@@ -430,7 +429,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             }
                             else
                             {
-                                if (model.Approved == 1)
+                                if (model.Approved == 1 && userEmployeeCode != null && request.CreatedBy != userEmployeeCode)
                                 {
                                     EmployeeModel creatorUser = empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, request.CreatedBy, "", "");
                                     EmailTemplateModel emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);

@@ -414,18 +414,21 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                                 request.ParentRequestNavigation = null;
                             }
 
-                            // Here the requester mail goes to the creator's account, and none of
+                            // Here the requester mail goes to the request employee, and none of
                             // the mails in this loop check SendEmailNotification or the
                             // department-approval recipients.
-                            var employeeRequest = empRepository.GetEmployeeByUserType(0,
-                                (int)UserTypes.Employee, request.CreatedBy);
+                            var userEmployeeCode =
+                                empRepository.GetUserIdByEmployeeCode(request.EmployeeCode.GetValueOrDefault());
+                            var employeeRequest =
+                                empRepository.GetEmpMiniInfo(request.EmployeeCode.GetValueOrDefault());
                             {
                                 var emailTemplateModel =
                                     await MailBody(request, model.Approved, currentEmployee, employeeRequest);
                                 SendMail(employeeRequest, emailTemplateModel, request.TrackCode);
                             }
 
-                            if (model.Approved == (byte)RequestSignatureReply.Rejected)
+                            if (model.Approved == (byte)RequestSignatureReply.Rejected &&
+                                !(userEmployeeCode.HasValue && request.CreatedBy == userEmployeeCode))
                             {
                                 var creatorUser = empRepository.GetEmployeeByUserType(0,
                                     (int)UserTypes.Employee, request.CreatedBy);
@@ -446,7 +449,8 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             }
                             else
                             {
-                                if (model.Approved == (byte)RequestSignatureReply.Approved)
+                                if (model.Approved == (byte)RequestSignatureReply.Approved &&
+                                    !(userEmployeeCode.HasValue && request.CreatedBy == userEmployeeCode))
                                 {
                                     var creatorUser = empRepository.GetEmployeeByUserType(0,
                                         (int)UserTypes.Employee, request.CreatedBy);
