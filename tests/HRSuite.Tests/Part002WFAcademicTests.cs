@@ -204,15 +204,36 @@ namespace HRSuite.Tests
         }
 
         /// <summary>
-        /// A committee signature refused in the list's bulk save mails the decision once to the requesting employee and once to
-        /// the user who filed the request for him (the request type's mail goes to the local mail server; the send maps the
-        /// branch's mail folder, so it runs in an application domain rooted at the site).
+        /// A signature refused in an academic signature list's bulk save mails the decision once to the requesting employee and
+        /// once to the user who filed the request for him (the request type's mail goes to the local mail server; the send maps
+        /// the branch's mail folder, so it runs in an application domain rooted at the site). The portal answers the save, the
+        /// request with the screen's own part, then the lookup each mail of some screens makes. The community service list is
+        /// not here: its signature mails read templates 192-194, which the branch database does not hold.
         /// </summary>
-        [Fact]
-        public void ACommitteeSignatureRefusedInTheListMailsTheRequesterAndTheCreatorOnceEach() =>
-            SiteDomain.Run("erpweb-committee", typeof(Part002WFAcademicTests), nameof(ACommitteeSignatureRefusedInTheListMailsTheRequesterAndTheCreatorOnceEachInSite));
+        [Theory]
+        [InlineData(typeof(CommitteeSignatureController), 114, "\"AcademicCommittee\":{\"Title\":\"Budget\"}", null)]
+        [InlineData(typeof(AwardSignatureController), 12, "\"AcademicAward\":{}", null)]
+        [InlineData(typeof(CoExtraCurricularActivitySignatureController), 101, "\"AcademicCoExtraCurricularActivity\":{\"LogisticCodeNavigation\":{},\"SemesterCodeNavigation\":{}}", null)]
+        [InlineData(typeof(PGSupervisionSignatureController), 62, "\"AcademicPgsupervision\":{}", null)]
+        [InlineData(typeof(PublicationSignatureController), 66, "\"AcademicPublication\":{}", null)]
+        [InlineData(typeof(ResearchProfileSignatureController), 72, "\"AcademicResearchProfile\":{}", "{\"Name\":\"Profile\"}")]
+        [InlineData(typeof(ScientificActivitySignatureController), 8, "\"AcademicScientificActivity\":{}", null)]
+        [InlineData(typeof(SponserSignatureController), 78, "\"AcademicSponser\":{}", null)]
+        [InlineData(typeof(StructInstCapBuildExpansionRequestSignController), 107, "\"AcademicStructInstCapBuildExpansion\":{}",
+            "{\"AcademicStructInstCapBuildExpansion\":{\"ActivityTypeCodeNavigation\":{},\"AuthorizationCodeNavigation\":{},\"ExpansionItemCodeNavigation\":{}}}")]
+        public void AnAcademicSignatureRefusedInTheListMailsTheRequesterAndTheCreatorOnceEach(System.Type screen, int requestType, string part, string lookup) =>
+            SiteDomain.Run<ListSignature>("erpweb-" + screen.Name, list => list.Refuse(screen.AssemblyQualifiedName, requestType, part, lookup));
 
-        private static void ACommitteeSignatureRefusedInTheListMailsTheRequesterAndTheCreatorOnceEachInSite()
+        public class ListSignature : System.MarshalByRefObject
+        {
+            public void Refuse(string screen, int requestType, string part, string lookup)
+            {
+                try { RefuseInSite(System.Type.GetType(screen), requestType, part, lookup); }
+                catch (System.Exception e) { throw new System.Exception(e.ToString()); }
+            }
+        }
+
+        private static void RefuseInSite(System.Type screen, int requestType, string part, string lookup)
         {
             const string branch = "Data Source=127.0.0.1,1433;Initial Catalog=SSTBranch;User ID=sa;Password=;MultipleActiveResultSets=true";
             string run = System.Guid.NewGuid().ToString("N").Substring(0, 8), requesterMail = "r" + run + "@hrsuite.local", creatorMail = "c" + run + "@hrsuite.local";
@@ -221,8 +242,9 @@ namespace HRSuite.Tests
             {
                 requester = connection.ExecuteScalar<int>("SELECT ISNULL(MAX(EmployeeCode), 0) + 1 FROM Employee");
                 connection.Execute("INSERT INTO Employee (EmployeeCode, English_Name, Arabic_Name, Active, EMail) VALUES (@requester, @run, @run, 1, @requesterMail)", new { requester, run, requesterMail });
+                connection.Execute("INSERT INTO SecurityUser (UserName, Name, EmployeeCode) VALUES (@user, @run, @requester)", new { user = "r" + run, run, requester });
                 creator = connection.ExecuteScalar<int>("INSERT INTO SecurityUser (UserName, Name, Email) OUTPUT INSERTED.SecurityUserCode VALUES (@run, @run, @creatorMail)", new { run, creatorMail });
-                connection.Execute("UPDATE WF_RequestType SET SenderHostName = N'127.0.0.1', SenderPort = 2525, SenderFrom = N'hr@hrsuite.local' WHERE RequestTypeId = 114");
+                connection.Execute("UPDATE WF_RequestType SET SenderHostName = N'127.0.0.1', SenderPort = 2525, SenderFrom = N'hr@hrsuite.local' WHERE RequestTypeId = @requestType", new { requestType });
             }
             var prefix = LocalApi.FreePrefix();
             using (var listener = new HttpListener())
@@ -232,16 +254,19 @@ namespace HRSuite.Tests
                 var user = User(prefix);
                 user.IsSendMail = true;
                 user.SelectedBranch = new BranchModel { BranchId = 1, Name = "Main", BranchAppConnection = branch, EmailFilesFolder = "~/App_Data/Branch1/EmailFiles/" };
-                SignedIn.Begin("committee", user, branch);
-                var controller = SignedIn.Open(new CommitteeSignatureController(new ApiWFAcademicService(new IntegrationManager())));
+                SignedIn.Begin("list-signature", user, branch);
+                var controller = SignedIn.Open((Controller)System.Activator.CreateInstance(screen, new ApiWFAcademicService(new IntegrationManager())));
                 System.Threading.Tasks.Task.Run(async () => { await LocalApi.ServeOnce(listener, 200, "0");
-                    return await LocalApi.ServeOnce(listener, 200, "{\"MasterRequestCode\":5,\"EmployeeCode\":" + requester + ",\"CreatedBy\":" + creator + ",\"TrackCode\":1,\"AcademicCommittee\":{\"Title\":\"Budget\"}}"); });
+                    await LocalApi.ServeOnce(listener, 200, "{\"MasterRequestCode\":5,\"EmployeeCode\":" + requester + ",\"CreatedBy\":" + creator + ",\"TrackCode\":1," + part + "}");
+                    for (int i = 0; lookup != null && i < 2; i++)
+                        await LocalApi.ServeOnce(listener, 200, lookup); });
                 try
                 {
-                    var saved = OnRequest.OnSite(() => controller.SaveRequestSignatureLst(new List<ApiMasterRequestsSignatureModel>
-                        { new ApiMasterRequestsSignatureModel { MasterRequestCode = 5, Approved = (byte)RequestSignatureReply.Rejected } }));
-                    Assert.Equal(ValidationMessageRes.SaveSuccess, Field(saved, "Message"));
-                    string mailDir = Path.Combine(Path.GetTempPath(), "hrsuite-mail");
+                    var saved = OnRequest.OnSite(() => (System.Threading.Tasks.Task<ActionResult>)screen.GetMethod("SaveRequestSignatureLst").Invoke(controller, new object[] { new List<ApiMasterRequestsSignatureModel>
+                        { new ApiMasterRequestsSignatureModel { MasterRequestCode = 5, Approved = (byte)RequestSignatureReply.Rejected } } }));
+                    var answer = Assert.IsType<JsonResult>(saved).Data;
+                    Assert.Equal(ValidationMessageRes.SaveSuccess, answer.GetType().GetProperties().Select(p => p.GetValue(answer)).OfType<string>().First());
+                    string mailDir = Path.Combine(System.Environment.GetEnvironmentVariable("TMPDIR") ?? "/tmp", "hrsuite-mail");
                     System.Func<string, int> mailsTo = address => Directory.GetFiles(mailDir).Count(f => File.ReadAllText(f).Contains(address));
                     for (int i = 0; i < 50 && (mailsTo(requesterMail) == 0 || mailsTo(creatorMail) == 0); i++)
                         System.Threading.Thread.Sleep(200);
@@ -250,7 +275,7 @@ namespace HRSuite.Tests
                 finally
                 {
                     using (var connection = new System.Data.SqlClient.SqlConnection(branch))
-                        connection.Execute("UPDATE WF_RequestType SET SenderHostName = NULL, SenderPort = NULL, SenderFrom = NULL WHERE RequestTypeId = 114");
+                        connection.Execute("UPDATE WF_RequestType SET SenderHostName = NULL, SenderPort = NULL, SenderFrom = NULL WHERE RequestTypeId = @requestType", new { requestType });
                 }
             }
         }
