@@ -27,7 +27,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 {
     public class ClientTransferRequestSignatureController : WorkFlowBaseController
     {
-        const RequestType RequestTypeEnum = RequestType.TransferRequest;
+        const RequestType RequestTypeEnum = RequestType.ClientTransferRequest;
         const int RequestTypeInt = (int)RequestTypeEnum;
 
         private readonly IApiWorkFlowService _apiWorkFlowService;
@@ -59,7 +59,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
         public ClientTransferRequestSignatureController(IApiWorkFlowService apiWFService)
         {
             _apiWorkFlowService = apiWFService;
-            // The integration header carries the transfer request type for every call this service
+            // The integration header carries the client transfer request type for every call this service
             // makes from this controller.
             _apiWorkFlowService._integrationManager.HeaderData = SST.Integration.Dto.HeaderData.CreateHeaderData(RequestTypeInt);
         }
@@ -208,7 +208,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             }
             // Connected clients are notified whenever at least one row may have been saved. This
             // is skipped only on the single-row failure path above.
-            StartWorkFlowHub(RequestType.TransferRequest);
+            StartWorkFlowHub(RequestTypeEnum);
             if (anyException)
             {
                 return Json(new { isSucceded = true, message = ValidationMessageRes.SaveSuccessWithEmailAndErrorinSomeRows });
