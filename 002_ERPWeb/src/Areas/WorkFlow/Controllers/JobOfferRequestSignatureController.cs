@@ -282,10 +282,6 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             result = await _apiWorkFlowService.GetJobOfferRequestByMasterCode(
                                 model.MasterRequestCode);
                         ApiMasterRequestsModel masterRequest = result.Response;
-                        // Cancellation runs only after the signature was saved and uses the
-                        // request as read back afterwards. A missing JobOfferCode falls back to 0.
-                        if (model.Approved == (int)RequestSignatureReply.Rejected)
-                            _jobOfferService.CancelJobOffer(masterRequest.JobOfferRequest.JobOfferCode.GetValueOrDefault(), CurrentLanguage, (byte)JobOfferStatus.CandidateRefuse);
    
                         EmployeeModel currentEmployee = empRepository.GetEmployeeByUserType(
                             0, (byte)UserTypes.DirectManager, CurrentUser.UserCode);
@@ -298,6 +294,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             masterRequest.JobOfferRequest = masterRequest.ParentRequestNavigation.JobOfferRequest;
                             masterRequest.ParentRequestNavigation = null;
                         }
+                        // Cancellation runs only after the signature was saved and uses the
+                        // request as read back afterwards. A missing JobOfferCode falls back to 0.
+                        if (model.Approved == (int)RequestSignatureReply.Rejected)
+                            _jobOfferService.CancelJobOffer(masterRequest.JobOfferRequest.JobOfferCode.GetValueOrDefault(), CurrentLanguage, (byte)JobOfferStatus.CandidateRefuse);
                         JobOfferModel jobOffer = _jobOfferService.GetById(masterRequest.JobOfferRequest.JobOfferCode.GetValueOrDefault(), CurrentLanguage);
                         List<MailAddress> mailingList = GetToMailingList(new List<int>() { masterRequest.JobOfferRequest.ForeignerUserCode });
                         // The offer is emailed only once DepartmentApproval is 1 and the candidate
@@ -480,12 +480,12 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 {
                     param.ParameterName = param.ParameterName.Replace(c, string.Empty);
                 }
-                // A Money parameter is replaced with the parameter name and the currency name, not
-                // with its amount. ParameterValue2 holds the currency code and must convert to
+                // A Money parameter is replaced with its amount and the currency name.
+                // ParameterValue2 holds the currency code and must convert to
                 // Int16, otherwise Convert throws and the whole body fails.
                 if (param.ParameterType == (int)JobOfferParametersField.Money)
                 {
-                    var currencyName = param.ParameterName + " " + currenies.Where(p => p.CurrencyCode == Convert.ToInt16(param.ParameterValue2)).Select(p => p.Name).FirstOrDefault();
+                    var currencyName = param.ParameterValue + " " + currenies.Where(p => p.CurrencyCode == Convert.ToInt16(param.ParameterValue2)).Select(p => p.Name).FirstOrDefault();
                     var replacementKey = "@Model." + param.ParameterName.Replace(" ", "");
                     text = text.Replace(replacementKey, currencyName);
                 }
