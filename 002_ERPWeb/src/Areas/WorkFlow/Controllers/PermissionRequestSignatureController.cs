@@ -284,9 +284,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                                 if (permissionRequestSignatureRepository.OperationResult > 0)
                                 {
                                     status = true;
+                                    permissionRequest = permissionRequestRepository.GetById(requestSignatureModel.PermissionRequestId);
                                     if (requType.SendEmailNotification)
                                     {
-                                        permissionRequest = permissionRequestRepository.GetById(requestSignatureModel.PermissionRequestId);
                                         // This may set status to false. The whole save for this
                                         // row then rolls back, because a required after-track
                                         // recipient is missing.
