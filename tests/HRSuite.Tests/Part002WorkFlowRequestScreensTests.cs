@@ -77,6 +77,22 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void TheClientTransferSignatureListAsksForTheClientTransferRequestType()
+        {
+            var prefix = LocalApi.FreePrefix();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(prefix);
+                listener.Start();
+                var served = LocalApi.ServeOnce(listener, 200, "{\"RequestTypeId\":23,\"SignatureRefusedComentMandatory\":true}");
+                var controller = Open(new ClientTransferRequestSignatureController(Service()), User(prefix));
+                Assert.IsType<ViewResult>(controller.Index(null).Result);
+                Assert.Equal("GET /RequestType/23", served.Result.Method + " " + served.Result.Path);
+                Assert.Equal("23", served.Result.Headers["RequestType"]);
+            }
+        }
+
+        [Fact]
         public void PositionBudgetShowsWhatIsLeftAndNothingWhenTheActualIsUnknown()
         {
             var prefix = LocalApi.FreePrefix();
