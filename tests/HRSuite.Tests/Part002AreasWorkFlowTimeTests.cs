@@ -260,6 +260,30 @@ namespace HRSuite.Tests
                 }
                 return false;
             }
+
+            /// <summary>
+            /// Refuses the permission on the signer's screen as a user whose mails are sent, then waits up to 20 seconds for
+            /// the local mail server to catch a mail to the address: its text, or null.
+            /// </summary>
+            public string RefuseAndReadTheMailTo(int signature, long request, string address)
+            {
+                var form = InRequest(new PermissionRequestSignatureController());
+                var user = (LoggedUser)HttpContext.Current.Session["LoggedUser"];
+                user.IsSendMail = true;
+                user.SelectedBranch.EmailFilesFolder = "~/App_Data/Branch1/EmailFiles/";
+                form.Url = new UrlHelper(form.ControllerContext.RequestContext, new RouteCollection());
+                form.Save(new List<PermissionRequestSignatureModel> { new PermissionRequestSignatureModel
+                    { PermissionRequestSignatureId = signature, PermissionRequestId = request, Approved = (byte)RequestSignatureReply.Rejected, SignatureComment = "No" } });
+                string mailDir = Path.Combine(Environment.GetEnvironmentVariable("TMPDIR") ?? "/tmp", "hrsuite-mail");
+                for (int wait = 0; wait < 100; wait++)
+                {
+                    string mail = Directory.Exists(mailDir) ? Directory.GetFiles(mailDir).Select(File.ReadAllText).FirstOrDefault(m => m.Contains(address)) : null;
+                    if (mail != null)
+                        return mail;
+                    System.Threading.Thread.Sleep(200);
+                }
+                return null;
+            }
         }
 
         private static T InSite<T>(Func<Site, T> job)
@@ -328,6 +352,40 @@ namespace HRSuite.Tests
             }
             using (var connection = new System.Data.SqlClient.SqlConnection(Branch))
                 Assert.Equal(2, connection.ExecuteScalar<int>("SELECT DepartmentApproval FROM WF_PermissionRequest WHERE PermissionRequestId = @id", new { id = request.PermissionRequestId }));
+        }
+
+        /// <summary>
+        /// A permission refused while permissions send e-mail notices: the mail job finds the request's permission type by the
+        /// code the request holds, and the employee the request is for gets the mail naming it.
+        /// </summary>
+        [Fact]
+        public void APermissionRefusedWithEmailNoticesOnMailsItsEmployeeNamingThePermissionType()
+        {
+            string address = "permission" + Employee + "@hrsuite.local";
+            long request;
+            int signature;
+            using (var connection = new System.Data.SqlClient.SqlConnection(Branch))
+            {
+                int employee = connection.ExecuteScalar<int>("SELECT ISNULL(MAX(EmployeeCode), 0) + 1 FROM Employee");
+                connection.Execute("INSERT INTO Employee (EmployeeCode, English_Name, Arabic_Name, Active, EMail) VALUES (@employee, N'Mailed', N'Mailed', 1, @address); " +
+                    "INSERT INTO SecurityUser (UserName, Name, EmployeeCode, RecieveEmailNotifications) VALUES (@address, N'Mailed', @employee, 1); " +
+                    "INSERT INTO EmailTemplate (EmailTemplateTypeCode, Name, Subject, Body, IsDefault) SELECT c, N'Permission signed', N'Permission signed', " +
+                    "N'<p>@Model.EmployeeName: @Model.PermissionTypeName</p>', 1 FROM (VALUES (237), (238), (239)) AS t(c) " +
+                    "WHERE NOT EXISTS (SELECT 1 FROM EmailTemplate WHERE EmailTemplateTypeCode = t.c)", new { employee, address });
+                request = connection.ExecuteScalar<long>("INSERT INTO WF_PermissionRequest (EmployeeId, TimePermissionCode, PermissionsDate, TotalMinutes, MainType, " +
+                    "DepartmentApproval, TrackCode, AddBy, AddDate) VALUES (@employee, 1, GETDATE(), 60, 0, 0, 1, 1, GETDATE()); SELECT CAST(SCOPE_IDENTITY() AS BIGINT)", new { employee });
+                signature = connection.ExecuteScalar<int>("INSERT INTO WF_PermissionRequestSignature (PermissionRequestId, StepNumber, UserCode, UserId, Turn, Closed, Approved) " +
+                    "VALUES (@request, 1, 1, 1, 0, 0, 0); SELECT CAST(SCOPE_IDENTITY() AS INT)", new { request });
+            }
+            Execute("UPDATE WF_RequestType SET SendEmailNotification = 1, SenderHostName = N'127.0.0.1', SenderPort = 2525, SenderFrom = N'hr@hrsuite.local' WHERE RequestTypeId = 2", null);
+            try
+            {
+                Assert.Contains("Mailed: Personal permission", InSite(site => site.RefuseAndReadTheMailTo(signature, request, address)));
+            }
+            finally
+            {
+                Execute("UPDATE WF_RequestType SET SendEmailNotification = 0, SenderHostName = NULL, SenderPort = NULL, SenderFrom = NULL WHERE RequestTypeId = 2", null);
+            }
         }
     }
 }

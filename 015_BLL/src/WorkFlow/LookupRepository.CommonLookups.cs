@@ -65,7 +65,8 @@ namespace BLL.WorkFlow
 
         /// <summary>The time permission types; with haveDifferentTrack only those that go through a track of their own.</summary>
         public List<TimePermissionsTypeModel> GetPermissionTypes(bool haveDifferentTrack) =>
-            Lookup<TimePermissionsTypeModel>("TimePermissionTypeCode", "TimePermissionsType", "(@haveDifferentTrack = 0 OR HaveDifferentTrack = 1)", new { haveDifferentTrack });
+            Lookup<TimePermissionsTypeModel>("TimePermissionTypeCode", "TimePermissionsType", "(@haveDifferentTrack = 0 OR HaveDifferentTrack = 1)", new { haveDifferentTrack },
+                ", TimePermissionTypeCode AS TimePermissionCode");
 
         public TimePermissionsTypeModel GetPermissionType(int timePermissionCode) =>
             Lookup<TimePermissionsTypeModel>("TimePermissionTypeCode", "TimePermissionsType", "TimePermissionTypeCode = @timePermissionCode", new { timePermissionCode }).FirstOrDefault();
