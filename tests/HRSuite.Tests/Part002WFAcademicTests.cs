@@ -211,29 +211,40 @@ namespace HRSuite.Tests
         /// not here: its signature mails read templates 192-194, which the branch database does not hold.
         /// </summary>
         [Theory]
-        [InlineData(typeof(CommitteeSignatureController), 114, "\"AcademicCommittee\":{\"Title\":\"Budget\"}", null)]
-        [InlineData(typeof(AwardSignatureController), 12, "\"AcademicAward\":{}", null)]
-        [InlineData(typeof(CoExtraCurricularActivitySignatureController), 101, "\"AcademicCoExtraCurricularActivity\":{\"LogisticCodeNavigation\":{},\"SemesterCodeNavigation\":{}}", null)]
-        [InlineData(typeof(PGSupervisionSignatureController), 62, "\"AcademicPgsupervision\":{}", null)]
-        [InlineData(typeof(PublicationSignatureController), 66, "\"AcademicPublication\":{}", null)]
-        [InlineData(typeof(ResearchProfileSignatureController), 72, "\"AcademicResearchProfile\":{}", "{\"Name\":\"Profile\"}")]
-        [InlineData(typeof(ScientificActivitySignatureController), 8, "\"AcademicScientificActivity\":{}", null)]
-        [InlineData(typeof(SponserSignatureController), 78, "\"AcademicSponser\":{}", null)]
-        [InlineData(typeof(StructInstCapBuildExpansionRequestSignController), 107, "\"AcademicStructInstCapBuildExpansion\":{}",
-            "{\"AcademicStructInstCapBuildExpansion\":{\"ActivityTypeCodeNavigation\":{},\"AuthorizationCodeNavigation\":{},\"ExpansionItemCodeNavigation\":{}}}")]
+        [MemberData(nameof(SignatureLists))]
         public void AnAcademicSignatureRefusedInTheListMailsTheRequesterAndTheCreatorOnceEach(System.Type screen, int requestType, string part, string lookup) =>
-            SiteDomain.Run<ListSignature>("erpweb-" + screen.Name, list => list.Refuse(screen.AssemblyQualifiedName, requestType, part, lookup));
+            SiteDomain.Run<ListSignature>("erpweb-" + screen.Name, list => list.Refuse(screen.AssemblyQualifiedName, requestType, part, lookup, true));
+
+        /// <summary>With the request type's e-mail notices off, the list's bulk save mails the requester nothing, as the single save.</summary>
+        [Theory]
+        [MemberData(nameof(SignatureLists))]
+        public void AnAcademicSignatureRefusedInTheListMailsNotTheRequesterWhenItsRequestTypeSendsNoMail(System.Type screen, int requestType, string part, string lookup) =>
+            SiteDomain.Run<ListSignature>("erpweb-" + screen.Name, list => list.Refuse(screen.AssemblyQualifiedName, requestType, part, lookup, false));
+
+        public static IEnumerable<object[]> SignatureLists => new[]
+        {
+            new object[] { typeof(CommitteeSignatureController), 114, "\"AcademicCommittee\":{\"Title\":\"Budget\"}", null },
+            new object[] { typeof(AwardSignatureController), 12, "\"AcademicAward\":{}", null },
+            new object[] { typeof(CoExtraCurricularActivitySignatureController), 101, "\"AcademicCoExtraCurricularActivity\":{\"LogisticCodeNavigation\":{},\"SemesterCodeNavigation\":{}}", null },
+            new object[] { typeof(PGSupervisionSignatureController), 62, "\"AcademicPgsupervision\":{}", null },
+            new object[] { typeof(PublicationSignatureController), 66, "\"AcademicPublication\":{}", null },
+            new object[] { typeof(ResearchProfileSignatureController), 72, "\"AcademicResearchProfile\":{}", "{\"Name\":\"Profile\"}" },
+            new object[] { typeof(ScientificActivitySignatureController), 8, "\"AcademicScientificActivity\":{}", null },
+            new object[] { typeof(SponserSignatureController), 78, "\"AcademicSponser\":{}", null },
+            new object[] { typeof(StructInstCapBuildExpansionRequestSignController), 107, "\"AcademicStructInstCapBuildExpansion\":{}",
+                "{\"AcademicStructInstCapBuildExpansion\":{\"ActivityTypeCodeNavigation\":{},\"AuthorizationCodeNavigation\":{},\"ExpansionItemCodeNavigation\":{}}}" }
+        };
 
         public class ListSignature : System.MarshalByRefObject
         {
-            public void Refuse(string screen, int requestType, string part, string lookup)
+            public void Refuse(string screen, int requestType, string part, string lookup, bool mails)
             {
-                try { RefuseInSite(System.Type.GetType(screen), requestType, part, lookup); }
+                try { RefuseInSite(System.Type.GetType(screen), requestType, part, lookup, mails); }
                 catch (System.Exception e) { throw new System.Exception(e.ToString()); }
             }
         }
 
-        private static void RefuseInSite(System.Type screen, int requestType, string part, string lookup)
+        private static void RefuseInSite(System.Type screen, int requestType, string part, string lookup, bool mails)
         {
             const string branch = "Data Source=127.0.0.1,1433;Initial Catalog=SSTBranch;User ID=sa;Password=;MultipleActiveResultSets=true";
             string run = System.Guid.NewGuid().ToString("N").Substring(0, 8), requesterMail = "r" + run + "@hrsuite.local", creatorMail = "c" + run + "@hrsuite.local";
@@ -244,7 +255,7 @@ namespace HRSuite.Tests
                 connection.Execute("INSERT INTO Employee (EmployeeCode, English_Name, Arabic_Name, Active, EMail) VALUES (@requester, @run, @run, 1, @requesterMail)", new { requester, run, requesterMail });
                 connection.Execute("INSERT INTO SecurityUser (UserName, Name, EmployeeCode) VALUES (@user, @run, @requester)", new { user = "r" + run, run, requester });
                 creator = connection.ExecuteScalar<int>("INSERT INTO SecurityUser (UserName, Name, Email) OUTPUT INSERTED.SecurityUserCode VALUES (@run, @run, @creatorMail)", new { run, creatorMail });
-                connection.Execute("UPDATE WF_RequestType SET SenderHostName = N'127.0.0.1', SenderPort = 2525, SenderFrom = N'hr@hrsuite.local' WHERE RequestTypeId = @requestType", new { requestType });
+                connection.Execute("UPDATE WF_RequestType SET SenderHostName = N'127.0.0.1', SenderPort = 2525, SenderFrom = N'hr@hrsuite.local', SendEmailNotification = @mails WHERE RequestTypeId = @requestType", new { requestType, mails });
             }
             var prefix = LocalApi.FreePrefix();
             using (var listener = new HttpListener())
@@ -268,14 +279,17 @@ namespace HRSuite.Tests
                     Assert.Equal(ValidationMessageRes.SaveSuccess, answer.GetType().GetProperties().Select(p => p.GetValue(answer)).OfType<string>().First());
                     string mailDir = Path.Combine(System.Environment.GetEnvironmentVariable("TMPDIR") ?? "/tmp", "hrsuite-mail");
                     System.Func<string, int> mailsTo = address => Directory.GetFiles(mailDir).Count(f => File.ReadAllText(f).Contains(address));
-                    for (int i = 0; i < 50 && (mailsTo(requesterMail) == 0 || mailsTo(creatorMail) == 0); i++)
+                    for (int i = 0; i < (mails ? 50 : 10) && (mailsTo(requesterMail) == 0 || mailsTo(creatorMail) == 0); i++)
                         System.Threading.Thread.Sleep(200);
-                    Assert.Equal((1, 1), (mailsTo(requesterMail), mailsTo(creatorMail)));
+                    if (mails)
+                        Assert.Equal((1, 1), (mailsTo(requesterMail), mailsTo(creatorMail)));
+                    else
+                        Assert.Equal(0, mailsTo(requesterMail));
                 }
                 finally
                 {
                     using (var connection = new System.Data.SqlClient.SqlConnection(branch))
-                        connection.Execute("UPDATE WF_RequestType SET SenderHostName = NULL, SenderPort = NULL, SenderFrom = NULL WHERE RequestTypeId = @requestType", new { requestType });
+                        connection.Execute("UPDATE WF_RequestType SET SenderHostName = NULL, SenderPort = NULL, SenderFrom = NULL, SendEmailNotification = 0 WHERE RequestTypeId = @requestType", new { requestType });
                 }
             }
         }

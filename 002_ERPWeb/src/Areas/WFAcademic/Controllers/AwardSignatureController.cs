@@ -353,6 +353,8 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             // returns the new updated request with all req signatures...
                             var getRequestResponse = await _apiWFAcademicService.GetAwardRequest(model.MasterRequestCode);
                             var request = getRequestResponse.Response;
+                            RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
+                            RequestTypeModel requestTypes = requestTypeRepository.GetById(RequestTypeInt);
 
                             if (request != null && request.MainType > 0)
                             {
@@ -363,6 +365,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             //Send Email to Request Employee
                             var userEmployeeCode = empRepository.GetUserIdByEmployeeCode(request.EmployeeCode.GetValueOrDefault());
                             var employeeRequest = empRepository.GetEmpMiniInfo(request.EmployeeCode.GetValueOrDefault());
+                            if (requestTypes.SendEmailNotification)
                             {
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, employeeRequest);
 

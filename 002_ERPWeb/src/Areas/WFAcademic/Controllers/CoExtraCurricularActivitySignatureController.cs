@@ -379,29 +379,32 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             var currentEmployee = empRepository.GetEmployeeByUserType(0, (Int16)UserTypes.Employee, CurrentUser.UserCode);
                             var getRequestResponse = await _apiWFAcademicService.GetCoExtraCurricularActivityRequest(model.MasterRequestCode);
                             ApiMasterRequestsModel request = getRequestResponse.Response;
+                            var requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
+                            var requestTypes = requestTypeRepository.GetById(RequestTypeInt);
                             if (request != null && request.MainType > 0)
                             {
                                 request.AcademicCoExtraCurricularActivity = request.ParentRequestNavigation.AcademicCoExtraCurricularActivity;
                                 request.ParentRequestNavigation = null;
                             }
-                            // In batch mode the first mail always goes to the request's employee,
-                            // whether or not SendEmailNotification is set for the request type.
-                            // This differs from the single Save, which honours that setting.
+                            // In batch mode the first mail goes to the request's employee when
+                            // SendEmailNotification is set for the request type, as in the single
+                            // Save.
                             int? userEmployeeCode = empRepository.GetUserIdByEmployeeCode(request.EmployeeCode ?? 0);
                             var employeeRequest = empRepository.GetEmpMiniInfo(request.EmployeeCode ?? 0);
+                            if (requestTypes.SendEmailNotification)
                             {
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, employeeRequest);
                                 SendMail(employeeRequest, emailTemplateModel, request.TrackCode);
                             }
 
                             //to request creator if Rejected model
-                            if (model.Approved == (int)RequestSignatureReply.Rejected && userEmployeeCode != request.CreatedBy)
+                            if (model.Approved == (int)RequestSignatureReply.Rejected && userEmployeeCode != request.CreatedBy && requestTypes.SendEmailNotification)
                             {
                                 var creatorUser = empRepository.GetEmployeeByUserType(0, (Int16)UserTypes.Employee, request.CreatedBy);
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                                 SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                             }
-                            if (userId != 0)
+                            if (userId != 0 && requestTypes.SendEmailNotification)
                             {
                                 var targetEmployee = empRepository.GetEmployeeByUserType(0, (Int16)UserTypes.Employee, userId);
                                 var emailTemplateModel = await MailBody(request, (byte)RequestSignatureReply.None, currentEmployee, targetEmployee);
@@ -409,7 +412,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             }
                             else
                             {
-                                if (model.Approved == (int)RequestSignatureReply.Approved && userEmployeeCode != request.CreatedBy)
+                                if (model.Approved == (int)RequestSignatureReply.Approved && userEmployeeCode != request.CreatedBy && requestTypes.SendEmailNotification)
                                 {
                                     var creatorUser = empRepository.GetEmployeeByUserType(0, (Int16)UserTypes.Employee, request.CreatedBy);
                                     var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);

@@ -421,6 +421,8 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
                             var getRequestResponse = await _apiWFAcademicService.GetCommitteeRequest(model.MasterRequestCode!);
                             var request = getRequestResponse.Response;
+                            RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
+                            var requestTypes = requestTypeRepository.GetById(RequestTypeInt);
                             if (request != null)
                                 if (request.MainType > 0)
                                 {
@@ -431,23 +433,24 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
                             // In the bulk path, the first mail goes to the requesting employee, and
                             // the creator is told separately only when the creator is not the
-                            // requester. None of these mails check the request type's
-                            // SendEmailNotification setting.
+                            // requester. As in the single save, each mail goes only when the request
+                            // type's SendEmailNotification setting is on.
                             var userEmployeeCode = empRepository.GetUserIdByEmployeeCode(request.EmployeeCode.GetValueOrDefault());
                             var employeeRequest = empRepository.GetEmpMiniInfo(request.EmployeeCode.GetValueOrDefault());
+                            if (requestTypes.SendEmailNotification)
                             {
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, employeeRequest);
                                 SendMail(employeeRequest, emailTemplateModel, request.TrackCode);
                             }
 
-                            if (model.Approved == (byte)RequestSignatureReply.Rejected && userEmployeeCode != request.CreatedBy)
+                            if (model.Approved == (byte)RequestSignatureReply.Rejected && userEmployeeCode != request.CreatedBy && requestTypes.SendEmailNotification)
                             {
                                 var creatorUser = empRepository.GetEmployeeByUserType((int)UserTypes.All, (int)UserTypes.Employee, request.CreatedBy);
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                                 SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                             }
 
-                            if (userId != 0)
+                            if (userId != 0 && requestTypes.SendEmailNotification)
                             {
                                 var targetEmployee = empRepository.GetEmployeeByUserType((int)UserTypes.All, (int)UserTypes.Employee, userId);
                                 var emailTemplateModel = await MailBody(request, (byte)RequestSignatureReply.None, currentEmployee, targetEmployee);
@@ -455,7 +458,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             }
                             else
                             {
-                                if (model.Approved == (byte)RequestSignatureReply.Approved && userEmployeeCode != request.CreatedBy)
+                                if (model.Approved == (byte)RequestSignatureReply.Approved && userEmployeeCode != request.CreatedBy && requestTypes.SendEmailNotification)
                                 {
                                     var creatorUser = empRepository.GetEmployeeByUserType((int)UserTypes.All, (int)UserTypes.Employee, request.CreatedBy);
                                     var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);

@@ -407,6 +407,8 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
                             var getRequestResponse = await _apiWFAcademicService.GetPGSupervision(model.MasterRequestCode);
                             ApiMasterRequestsModel request = getRequestResponse.Response;
+                            RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
+                            RequestTypeModel requestTypes = requestTypeRepository.GetById(RequestTypeInt);
 
                             if (request != null && request.MainType > 0)
                             {
@@ -414,11 +416,12 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                                 request.ParentRequestNavigation = null;
                             }
                             // In bulk mode the first mail goes to the requesting employee, as in
-                            // the single save, but it is sent without checking the request type's
-                            // SendEmailNotification setting.
+                            // the single save, and only when the request type's
+                            // SendEmailNotification setting is on.
                             int? userEmployeeCode = empRepository.GetUserIdByEmployeeCode(request.EmployeeCode ?? 0);
                             EmployeeModel employeeRequest = empRepository.GetEmpMiniInfo(request.EmployeeCode ?? 0);
 
+                            if (requestTypes.SendEmailNotification)
                             {
                                 EmailTemplateModel emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, employeeRequest);
                                 SendMail(employeeRequest, emailTemplateModel, request.TrackCode);
@@ -426,7 +429,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
                             // In bulk mode a rejection also mails the creator here, only when
                             // they are not the requester's own user, as in the single save.
-                            if (model.Approved == (byte)RequestSignatureReply.Rejected && !(userEmployeeCode is not null && request.CreatedBy == userEmployeeCode))
+                            if (model.Approved == (byte)RequestSignatureReply.Rejected && !(userEmployeeCode is not null && request.CreatedBy == userEmployeeCode) && requestTypes.SendEmailNotification)
                             {
                                 EmployeeModel creatorUser = empRepository.GetEmployeeByUserType(0, (byte)UserTypes.User, request.CreatedBy);
 
@@ -434,7 +437,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                                 SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                             }
 
-                            if (userId != 0)
+                            if (userId != 0 && requestTypes.SendEmailNotification)
                             {
                                 EmployeeModel targetEmployee = empRepository.GetEmployeeByUserType(0, (byte)UserTypes.User, userId);
 
@@ -443,7 +446,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             }
                             else
                             {
-                                if (model.Approved == (byte)RequestSignatureReply.Approved && !(userEmployeeCode is not null && request.CreatedBy == userEmployeeCode))
+                                if (model.Approved == (byte)RequestSignatureReply.Approved && !(userEmployeeCode is not null && request.CreatedBy == userEmployeeCode) && requestTypes.SendEmailNotification)
                                 {
                                     EmployeeModel creatorUser = empRepository.GetEmployeeByUserType(0, (byte)UserTypes.User, request.CreatedBy);
 

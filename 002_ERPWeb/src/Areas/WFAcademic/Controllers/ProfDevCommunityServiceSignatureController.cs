@@ -340,6 +340,8 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
                             var getHrRequestResponse = await _apiWFAcademicService.GetProfDevCommunityService(model.MasterRequestCode);
                             var request = getHrRequestResponse.Response;
+                            RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
+                            RequestTypeModel requestTypes = requestTypeRepository.GetById(RequestTypeInt);
                             if (request != null && request.MainType > 0)
                             {
                                 request.AcademicProfessionalDevelopmentCommunityService = request.ParentRequestNavigation.AcademicProfessionalDevelopmentCommunityService;
@@ -347,24 +349,25 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                                 // the service detail on the request.
                                 request.ParentRequestNavigation = null;
                             }
-                            // The batch path always mails the requester, whatever
-                            // SendEmailNotification says, and on a Return the creator gets a
+                            // The batch path mails the requester when SendEmailNotification is set,
+                            // as the single save, and on a Return the creator gets a
                             // separate mail below when the creator is not the requester.
                             var userEmployeeCode = empRepository.GetUserIdByEmployeeCode(request.EmployeeCode ?? 0);
                             EmployeeModel employeeRequest = empRepository.GetEmpMiniInfo(request.EmployeeCode ?? 0);
+                            if (requestTypes.SendEmailNotification)
                             {
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, employeeRequest);
                                 SendMail(employeeRequest, emailTemplateModel, request.TrackCode);
                             }
 
-                            if (model.Approved == (byte)RequestSignatureReply.Rejected && request.CreatedBy != userEmployeeCode)
+                            if (model.Approved == (byte)RequestSignatureReply.Rejected && request.CreatedBy != userEmployeeCode && requestTypes.SendEmailNotification)
                             {
                                 EmployeeModel creatorUser = empRepository.GetEmployeeByUserType((int)UserTypes.Employee, (byte)UserTypes.Employee, request.CreatedBy);
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                                 SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                             }
 
-                            if (userId != 0)
+                            if (userId != 0 && requestTypes.SendEmailNotification)
                             {
                                 EmployeeModel targetEmployee = empRepository.GetEmployeeByUserType((int)UserTypes.Employee, (byte)UserTypes.Employee, userId);
                                 // Unlike the single Save, the batch sends the next signer the
@@ -372,7 +375,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                                 var emailTemplateModel = await MailBody(request, (byte)RequestSignatureReply.None, currentEmployee, targetEmployee);
                                 SendMail(targetEmployee, emailTemplateModel, request.TrackCode);
                             }
-                            else if (model.Approved == (byte)RequestSignatureReply.Approved && request.CreatedBy != userEmployeeCode)
+                            else if (model.Approved == (byte)RequestSignatureReply.Approved && request.CreatedBy != userEmployeeCode && requestTypes.SendEmailNotification)
                             {
                                 EmployeeModel creatorUser = empRepository.GetEmployeeByUserType((int)UserTypes.Employee, (byte)UserTypes.Employee, request.CreatedBy);
                                 var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);

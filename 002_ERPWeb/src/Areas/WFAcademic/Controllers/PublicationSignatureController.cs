@@ -456,6 +456,9 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
                             var getRequestResponse = await _apiWFAcademicService.GetPublication(model.MasterRequestCode);
                             var request = getRequestResponse.Response;
+                            RequestTypeRepository requestTypeRepository =
+                                new RequestTypeRepository(ConnectionString, CurrentLanguage);
+                            RequestTypeModel requestTypes = requestTypeRepository.GetById(RequestTypeInt);
 
                             if (request != null && request.MainType > 0)
                             {
@@ -464,12 +467,14 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             }
 
                             // In the batch path, the employee mail goes to the requesting
-                            // employee, and no SendEmailNotification check applies.
+                            // employee, and every mail depends on SendEmailNotification, as in
+                            // the single save.
                             var userEmployeeCode = empRepository.GetUserIdByEmployeeCode(request.EmployeeCode.GetValueOrDefault());
                             EmployeeModel employeeRequest =
                                 empRepository.GetEmpMiniInfo(request.EmployeeCode.GetValueOrDefault());
 
                             //Mail To Employee 
+                            if (requestTypes.SendEmailNotification)
                             {
                                 EmailTemplateModel emailTemplateModel = await
                                     MailBody(request, model.Approved, currentEmployee, employeeRequest);
@@ -477,7 +482,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             }
 
                             //Mail To Creator User
-                            if (model.Approved == 2 && !(userEmployeeCode.HasValue && (request.CreatedBy == userEmployeeCode)))
+                            if (model.Approved == 2 && !(userEmployeeCode.HasValue && (request.CreatedBy == userEmployeeCode)) && requestTypes.SendEmailNotification)
                             {
                                 EmployeeModel creatorUser = empRepository.GetEmployeeByUserType(0,
                                     (int)UserTypes.Employee,
@@ -489,7 +494,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
                             // As in the single save: a next signatory gets the signatory template,
                             // otherwise an approval notifies the creator.
-                            if (userId != 0)
+                            if (userId != 0 && requestTypes.SendEmailNotification)
                             {
                                 EmployeeModel targetEmployee =
                                     empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, userId);
@@ -499,7 +504,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             }
                             else
                             {
-                                if (model.Approved == 1 && !(userEmployeeCode.HasValue && (request.CreatedBy == userEmployeeCode)))
+                                if (model.Approved == 1 && !(userEmployeeCode.HasValue && (request.CreatedBy == userEmployeeCode)) && requestTypes.SendEmailNotification)
                                 {
                                     EmployeeModel creatorUser = empRepository.GetEmployeeByUserType(0,
                                         (int)UserTypes.Employee,

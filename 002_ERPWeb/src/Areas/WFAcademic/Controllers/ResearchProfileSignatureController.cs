@@ -404,6 +404,8 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
                             var getRequestResponse = await _apiWFAcademicService.GetResearchProfile(model.MasterRequestCode);
                             var request = getRequestResponse.Response;
+                            var requestTypeRepository = new BLL.WorkFlow.RequestTypeRepository(ConnectionString, CurrentLanguage);
+                            var requestTypes = requestTypeRepository.GetById(RequestTypeInt);
 
 
                             // Must run before MailBody, which reads
@@ -415,18 +417,22 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                                 request.ParentRequestNavigation = null;
                             }
 
-                            // In bulk mode the requester always gets a mail, without the
+                            // In bulk mode the requester gets a mail under the same
                             // SendEmailNotification check used by the single save.
                             int? userEmployeeCode = empRepository.GetUserIdByEmployeeCode(request.EmployeeCode.GetValueOrDefault());
                             var employeeRequest = empRepository.GetEmpMiniInfo(request.EmployeeCode.GetValueOrDefault());
-                            var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, employeeRequest);
+                            EmailTemplateModel emailTemplateModel;
+                            if (requestTypes.SendEmailNotification)
+                            {
+                                emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, employeeRequest);
 
-                            SendMail(employeeRequest, emailTemplateModel, request.TrackCode);
+                                SendMail(employeeRequest, emailTemplateModel, request.TrackCode);
+                            }
 
                             #region Send Email to Requester's Manager in case Request Rejected
                             // On rejection the creator is mailed with the same template, unless
                             // the creator is the requester's own user, who was mailed above.
-                            if (model.Approved == 2 && !(userEmployeeCode.HasValue && request.CreatedBy == userEmployeeCode.Value))
+                            if (model.Approved == 2 && !(userEmployeeCode.HasValue && request.CreatedBy == userEmployeeCode.Value) && requestTypes.SendEmailNotification)
                             {
                                 var creatorUser = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, request.CreatedBy);
                                 emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
@@ -436,7 +442,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
                             // A forwarded row mails the forward target instead of the approval
                             // mail to the creator.
-                            if (userId != 0)
+                            if (userId != 0 && requestTypes.SendEmailNotification)
                             {
                                 var targetEmployee = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, userId);
                                 emailTemplateModel = await MailBody(request, 0, currentEmployee, targetEmployee);
@@ -445,7 +451,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             else
                             {
                                 #region Send Email to Requester's Manager in case Request Approved
-                                if (model.Approved == 1 && !(userEmployeeCode.HasValue && request.CreatedBy == userEmployeeCode.Value))
+                                if (model.Approved == 1 && !(userEmployeeCode.HasValue && request.CreatedBy == userEmployeeCode.Value) && requestTypes.SendEmailNotification)
                                 {
                                     var creatorUser = empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, request.CreatedBy);
                                     emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);

@@ -401,6 +401,8 @@
                                 //call API to get current request
                                 var getRequestResponse = await _apiWFAcademicService.GetScientificActivity(model.MasterRequestCode);
                                 var request = getRequestResponse.Response;
+                                var requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
+                                var requestTypes = requestTypeRepository.GetById(RequestTypeInt);
                                 if (request != null && request.MainType > 0)
                                 {
                                     request.AcademicScientificActivity = request.ParentRequestNavigation.AcademicScientificActivity;
@@ -409,13 +411,14 @@
                                 // sending email to request owner
                                 var userEmployeeCode = empRepository.GetUserIdByEmployeeCode(request.EmployeeCode.GetValueOrDefault());
                                 var employeeRequest = empRepository.GetEmpMiniInfo(request.EmployeeCode.GetValueOrDefault());
+                                if (requestTypes.SendEmailNotification)
                                 {
                                     var emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, employeeRequest);
                                     SendMail(employeeRequest, emailTemplateModel, request.TrackCode);
                                 }
 
                                 // Sending email when response is Reject Request.
-                                if (model.Approved == (int)RequestSignatureReply.Rejected && ((userEmployeeCode.HasValue && request.CreatedBy != userEmployeeCode.Value) || (!userEmployeeCode.HasValue)))
+                                if (model.Approved == (int)RequestSignatureReply.Rejected && requestTypes.SendEmailNotification && ((userEmployeeCode.HasValue && request.CreatedBy != userEmployeeCode.Value) || (!userEmployeeCode.HasValue)))
                                 {
                                     var creatorUser =
                                         empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, request.CreatedBy);
@@ -423,7 +426,7 @@
                                     SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                                 }
                                 // sending email with next step information to the next expected user
-                                if (userId != 0)
+                                if (userId != 0 && requestTypes.SendEmailNotification)
                                 {
                                     var targetEmployee =
                                         empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, userId);
@@ -431,7 +434,7 @@
                                     SendMail(targetEmployee, emailTemplateModel, request.TrackCode);
                                 }
                                 // sending email to creator user when create a request
-                                else if (model.Approved == (int)RequestSignatureReply.Approved && ((userEmployeeCode.HasValue && request.CreatedBy != userEmployeeCode.Value) || (!userEmployeeCode.HasValue)))
+                                else if (model.Approved == (int)RequestSignatureReply.Approved && requestTypes.SendEmailNotification && ((userEmployeeCode.HasValue && request.CreatedBy != userEmployeeCode.Value) || (!userEmployeeCode.HasValue)))
                                 {
                                     var creatorUser =
                                         empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, request.CreatedBy);

@@ -395,6 +395,8 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
                             WebApiResponse<ApiMasterRequestsModel> getRequestResponse = await _apiWFAcademicService.GetSponser(model.MasterRequestCode);
                             ApiMasterRequestsModel request = getRequestResponse.Response;
+                            RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
+                            RequestTypeModel requestTypes = requestTypeRepository.GetById(RequestTypeInt);
                             if (request != null)
                             {
                                 if (request.MainType > 0)
@@ -404,24 +406,25 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                                 }
                             }
                             // In bulk mode the requester mail goes to the requesting employee, and
-                            // it is sent without checking SendEmailNotification.
+                            // only when SendEmailNotification is set, as in the single save.
                             int? userEmployeeCode = empRepository.GetUserIdByEmployeeCode(request.EmployeeCode.GetValueOrDefault());
                             EmployeeModel employeeRequest = empRepository.GetEmpMiniInfo(request.EmployeeCode.GetValueOrDefault());
                             #region Send Email Notification
+                            if (requestTypes.SendEmailNotification)
                             {
                                 EmailTemplateModel emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, employeeRequest);
                                 SendMail(employeeRequest, emailTemplateModel, request.TrackCode);
                             }
                             // As in the single save, these creator mails go only when the
-                            // creator's account differs from the requester's, but unlike it,
-                            // bulk mode does not check the notification setting.
-                            if (model.Approved == 2 && userEmployeeCode != null && request.CreatedBy != userEmployeeCode)
+                            // creator's account differs from the requester's and the
+                            // notification setting is on.
+                            if (model.Approved == 2 && userEmployeeCode != null && request.CreatedBy != userEmployeeCode && requestTypes.SendEmailNotification)
                             {
                                 EmployeeModel creatorUser = empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, request.CreatedBy, "", "");
                                 EmailTemplateModel emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);
                                 SendMail(creatorUser, emailTemplateModel, request.TrackCode);
                             }
-                            if (userId != 0)
+                            if (userId != 0 && requestTypes.SendEmailNotification)
                             {
                                 EmployeeModel targetEmployee = empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, userId, "", "");
                                 EmailTemplateModel emailTemplateModel = await MailBody(request, 0, currentEmployee, targetEmployee);
@@ -429,7 +432,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             }
                             else
                             {
-                                if (model.Approved == 1 && userEmployeeCode != null && request.CreatedBy != userEmployeeCode)
+                                if (model.Approved == 1 && userEmployeeCode != null && request.CreatedBy != userEmployeeCode && requestTypes.SendEmailNotification)
                                 {
                                     EmployeeModel creatorUser = empRepository.GetEmployeeByUserType(0, (int)UserTypes.User, request.CreatedBy, "", "");
                                     EmailTemplateModel emailTemplateModel = await MailBody(request, model.Approved, currentEmployee, creatorUser);

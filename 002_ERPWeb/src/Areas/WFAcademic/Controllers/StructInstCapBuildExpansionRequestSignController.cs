@@ -405,6 +405,8 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             var getRequestResponse =
                                 await _apiWFAcademicService.GetStructInstCapBuildExpansionRequest(model.MasterRequestCode);
                             var request = getRequestResponse.Response;
+                            RequestTypeRepository requestTypeRepository = new RequestTypeRepository(ConnectionString, CurrentLanguage);
+                            var requestTypes = requestTypeRepository.GetById(RequestTypeInt);
                             if (request != null && request.MainType > 0)
                             {
                                 // Same parent-to-child copy, needed before MailBody reads the
@@ -414,13 +416,14 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                                 request.ParentRequestNavigation = null;
                             }
 
-                            // Here the requester mail goes to the request employee, and none of
-                            // the mails in this loop check SendEmailNotification or the
-                            // department-approval recipients.
+                            // Here the requester mail goes to the request employee, the mails in
+                            // this loop check SendEmailNotification as the single save does, and
+                            // none go to the department-approval recipients.
                             var userEmployeeCode =
                                 empRepository.GetUserIdByEmployeeCode(request.EmployeeCode.GetValueOrDefault());
                             var employeeRequest =
                                 empRepository.GetEmpMiniInfo(request.EmployeeCode.GetValueOrDefault());
+                            if (requestTypes.SendEmailNotification)
                             {
                                 var emailTemplateModel =
                                     await MailBody(request, model.Approved, currentEmployee, employeeRequest);
@@ -428,7 +431,8 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             }
 
                             if (model.Approved == (byte)RequestSignatureReply.Rejected &&
-                                !(userEmployeeCode.HasValue && request.CreatedBy == userEmployeeCode))
+                                !(userEmployeeCode.HasValue && request.CreatedBy == userEmployeeCode) &&
+                                requestTypes.SendEmailNotification)
                             {
                                 var creatorUser = empRepository.GetEmployeeByUserType(0,
                                     (int)UserTypes.Employee, request.CreatedBy);
@@ -439,7 +443,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
 
                             // With a next signatory, that person is notified. Without one, an
                             // approval is reported to the creator instead.
-                            if (userId != 0)
+                            if (userId != 0 && requestTypes.SendEmailNotification)
                             {
                                 var targetEmployee =
                                     empRepository.GetEmployeeByUserType(0, (int)UserTypes.Employee, userId);
@@ -450,7 +454,8 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             else
                             {
                                 if (model.Approved == (byte)RequestSignatureReply.Approved &&
-                                    !(userEmployeeCode.HasValue && request.CreatedBy == userEmployeeCode))
+                                    !(userEmployeeCode.HasValue && request.CreatedBy == userEmployeeCode) &&
+                                    requestTypes.SendEmailNotification)
                                 {
                                     var creatorUser = empRepository.GetEmployeeByUserType(0,
                                         (int)UserTypes.Employee, request.CreatedBy);
