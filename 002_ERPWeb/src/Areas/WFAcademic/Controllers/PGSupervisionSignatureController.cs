@@ -220,7 +220,7 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
                             EmployeeModel targetEmployee = empRepository.GetEmployeeByUserType(0, (byte)UserTypes.User, userId);
 
                             // Passes 0 as the template type, so the next signatory's mail uses the
-                            // Reject template lookup in MailBody whatever the decision was.
+                            // pending-signature template in MailBody whatever the decision was.
                             EmailTemplateModel emailTemplateModel = await MailBody(request, 0, currentEmployee, targetEmployee);
                             SendMail(targetEmployee, emailTemplateModel, request.TrackCode);
                         }
@@ -280,9 +280,9 @@ namespace ERPWeb.Areas.WFAcademic.Controllers
         }
 
         /// <summary>
-        /// Builds the localized subject and body. emptype 0, 1 and 2 select the Reject, Ok and
-        /// Cancel templates for the requester's level. Any other value leaves an empty template,
-        /// whose null Body would fail at RazorParse.
+        /// Builds the localized subject and body. emptype 0, 1 and 2 select the pending-signature,
+        /// approved and rejected templates for the requester's level. Any other value leaves an
+        /// empty template, whose null Body would fail at RazorParse.
         /// </summary>
         private async Task<EmailTemplateModel> MailBody(ApiMasterRequestsModel model, byte emptype, EmployeeModel signatoryEmployee, EmployeeModel receiverUser = null)
         {
