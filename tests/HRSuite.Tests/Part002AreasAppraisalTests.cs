@@ -64,6 +64,13 @@ namespace HRSuite.Tests
             return controller;
         }
 
+        /// <summary>The site's content addresses as written (the test host has no application path to put them under).</summary>
+        private class ContentUrl : UrlHelper
+        {
+            public ContentUrl(System.Web.Routing.RequestContext request) : base(request) { }
+            public override string Content(string contentPath) => contentPath;
+        }
+
         private static int Sql(string sql, object parameters = null)
         {
             using (var connection = new SqlConnection(Branch))
@@ -159,6 +166,32 @@ namespace HRSuite.Tests
             var shown = Open(new EmployeeEvaluationCurveController(new CurveAppService(), new CurvelevelAppService(), new EmployeeEvaluationAppService(), new EmployeeEvaluationCurveAppService()))
                 .GetCurveLevelEvaluation(0, 0, curve.CurveCode.Value, (int)EvaluationCureveSearchType.BySection, "1", true);
             Assert.Equal(2, ((IEnumerable<AppraisallevelEmployeeModel>)Assert.IsType<JsonResult>(shown).Data).Count());
+        }
+
+        [Fact]
+        public void AnEmployeeEvaluatedAtALevelsMaximumIsPlacedInThatLevel()
+        {
+            var levels = new[] { (1m, 60m, 30m), (61m, 100m, 70m) }.Select((l, i) => new AppraisallevelModel { Name = "Edge " + i + " " + Run, Arabic_Name = "مستوى",
+                MinValuePercentage = l.Item1, MaxValuePercentage = l.Item2, MaxEmployeePercentage = l.Item3, IncreasePercentage = 0m, IncentivePercentage = 0m }).ToList();
+            foreach (var level in levels)
+                Assert.Equal(true, Member(Assert.IsType<JsonResult>(Open(new CurvelevelController(new CurvelevelAppService(), new CurveAppService())).Save(level)).Data, "Success"));
+            var curve = new CurveModel { Name = "Edge curve " + Run, Arabic_Name = "منحنى", Curvedlevels = levels.Select(l => new CurveDetailModel { AppraisallevelCode = l.AppraisallevelCode.Value }).ToList() };
+            Assert.Equal(true, Member(Assert.IsType<JsonResult>(Open(new CurveTypeController(new CurveAppService(), new CurvelevelAppService())).Save(curve)).Data, "result"));
+
+            // Two employees of a section of their own, evaluated at 60% and 100%: each level's maximum.
+            int first = new Random().Next(100000, 900000);
+            foreach (var (employee, percentage) in new[] { (first, 60m), (first + 1, 100m) })
+            {
+                Sql("INSERT INTO Employee (EmployeeCode, English_Name, Arabic_Name, LocationCode, SectionCode) VALUES (@employee, @name, @name, 1, @Run)", new { employee, name = "Edge " + Run, Run });
+                var evaluation = Sql("INSERT INTO EmployeeEvaluation (EvaluationTypeCode, EvaluationPeriodCode, EmployeeCode) VALUES (@first, @first, @employee); SELECT CAST(SCOPE_IDENTITY() AS int)", new { first, employee });
+                Sql("INSERT INTO EmployeeEvaluationCategory (EmployeeEvaluationCode, ActualPercentage) VALUES (@evaluation, @percentage)", new { evaluation, percentage });
+            }
+
+            var controller = SignedIn.Open(Open(new EmployeeEvaluationCurveController(new CurveAppService(), new CurvelevelAppService(), new EmployeeEvaluationAppService(), new EmployeeEvaluationCurveAppService())),
+                wrapper: new Hosted(HttpContext.Current));
+            controller.Url = new ContentUrl(controller.ControllerContext.RequestContext);
+            var shown = (IEnumerable<AppraisallevelEmployeeModel>)Assert.IsType<JsonResult>(controller.GetCurveLevelEvaluation(first, first, curve.CurveCode.Value, (int)EvaluationCureveSearchType.BySection, Run, true)).Data;
+            Assert.Equal(new[] { first.ToString(), (first + 1).ToString() }, shown.OrderBy(l => l.MinValuePercentage).Select(l => string.Join(" ", l.Employee.Select(e => e.Values.Split(',')[0]))));
         }
 
         [Fact]

@@ -337,7 +337,7 @@ namespace ERPWeb.Areas.Appraisal.Controllers
                     MaxEmployeePercentage = x.MaxEmployeePercentage,
                     Symbol = x.Symbol,
                     MaxEmployeeCount = (int)((x.MaxEmployeePercentage * employees.Count) / 100),
-                    Employee = employeeEvaluation.Where(h => h.Percentage >= x.MinValuePercentage && h.Percentage < x.MaxValuePercentage)
+                    Employee = employeeEvaluation.Where(h => h.Percentage >= x.MinValuePercentage && h.Percentage <= x.MaxValuePercentage)
                             .Select(p => new EmployeeCurveModel
                             {
                                 Values = p.EmployeeCode.ToString() + "," +
