@@ -293,6 +293,23 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void RemovingACourseOutlineNodeRemovesItsChildrenToo()
+        {
+            Guid parent = Guid.NewGuid(), child = Guid.NewGuid(), grandchild = Guid.NewGuid(), other = Guid.NewGuid();
+            var controller = Open(new CourseController(null));
+            var outline = new Dictionary<Guid, CourseOutLineModel>
+            {
+                [parent] = new CourseOutLineModel { CourseOutLineCode = parent, ParentCode = Guid.Empty, Name = "Basics" },
+                [child] = new CourseOutLineModel { CourseOutLineCode = child, ParentCode = parent, Name = "Hand washing" },
+                [grandchild] = new CourseOutLineModel { CourseOutLineCode = grandchild, ParentCode = child, Name = "Soap" },
+                [other] = new CourseOutLineModel { CourseOutLineCode = other, ParentCode = Guid.Empty, Name = "Fire" }
+            };
+            controller.TempData["CourseOutLineList"] = outline;
+            controller.RemoveCourseOutLine(parent);
+            Assert.Equal(new[] { other }, outline.Keys);
+        }
+
+        [Fact]
         public void MeetingsAreSavedListedAndDeletedThroughTheMeetingApi()
         {
             Func<MeetingController> meetings = () => Open(new MeetingController(new ApiMeetingService(new IntegrationManager())));

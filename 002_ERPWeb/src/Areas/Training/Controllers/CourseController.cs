@@ -342,10 +342,12 @@ namespace ERPWeb.Areas.Training.Controllers
         }
         public JsonResult RemoveCourseOutLine(Guid courseOutLineCode)
         {
-            // Removes only the node itself; its children stay stored with a parent code that no
-            // longer exists, so they stop appearing in the tree.
+            // Removes the node with its children and theirs, so none stays stored with a parent
+            // code that no longer exists.
             if (CourseOutLineList.ContainsKey(courseOutLineCode))
                 CourseOutLineList.Remove(courseOutLineCode);
+            foreach (var child in CourseOutLineList.Where(p => p.Value.ParentCode == courseOutLineCode).Select(p => p.Key).ToList())
+                RemoveCourseOutLine(child);
 
             return Json(true, JsonRequestBehavior.AllowGet);
 
