@@ -54,6 +54,25 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void TheMaxOrderNumberOfAParameterGroupIsAskedOfTheApiByGroup()
+        {
+            var prefix = LocalApi.FreePrefix();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(prefix);
+                listener.Start();
+                var served = LocalApi.ServeOnce(listener, 200, "4");
+
+                var controller = Open(new JobOfferParameterController(new ApiRecruitmentService(new IntegrationManager())), User(prefix));
+                var result = controller.GetMaxOrderNo(3).Result;
+
+                Assert.Equal("GET /JobOfferParameter/GetMaxOrderNo", served.Result.Method + " " + served.Result.Path);
+                Assert.Contains("jobOfferParameterGroupCode=3", served.Result.Url);
+                Assert.Equal(4, result.Data);
+            }
+        }
+
+        [Fact]
         public void SavesRefuseAnInvalidFormBeforeCallingTheApi()
         {
             // No recruitment API in the client: a call would fail, so the answers below come from the controllers' own rules.

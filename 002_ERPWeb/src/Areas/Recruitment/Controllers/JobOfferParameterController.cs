@@ -126,7 +126,7 @@ namespace ERPWeb.Areas.Recruitment.Controllers
 
         public async Task<JsonResult> GetMaxOrderNo(int jobOfferParameterGroupCode)
         {
-            var response = await _apiRecruitmentService.GetJobOfferParameters(jobOfferParameterGroupCode);
+            var response = await _apiRecruitmentService.GetMaxOrderNo(jobOfferParameterGroupCode);
             var maxTotalGrade = response.Response;
             return Json(maxTotalGrade, JsonRequestBehavior.AllowGet);
         }
