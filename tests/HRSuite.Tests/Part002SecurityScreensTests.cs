@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
@@ -17,9 +18,12 @@ namespace HRSuite.Tests
     /// <summary>
     /// 002_ERPWeb security screens (quality standards, SQL interface, security settings, privileges, users online): the privilege checks and rules that run before any SQL Server call.
     /// </summary>
+    [Collection("HttpContext")]
     public class Part002SecurityScreensTests
     {
         private const string UnAuthorized = "Security/UnAuthorized";
+
+        private const string Branch = "Data Source=127.0.0.1,1433;Initial Catalog=SSTBranch;User ID=sa;Password=;MultipleActiveResultSets=true";
 
         /// <summary>
         /// Puts the controller in a request of its own whose session holds the user (none when null), as the
@@ -104,6 +108,29 @@ namespace HRSuite.Tests
             Assert.False((bool)((JsonResult)controller.CheckChangePrivilege("42,41,12-40")).Data);
             Assert.True((bool)((JsonResult)controller.CheckChangePrivilege("12-40,41")).Data);
             Assert.True((bool)((JsonResult)controller.CheckChangePrivilege("12-40,41,42,43")).Data);
+        }
+
+        [Fact]
+        public void PrivilegesAreSavedWithEveryBoxTickedAndWithEveryBoxUnticked()
+        {
+            // The screen posts an empty list (bound as null) for the boxes left unticked, or for the ticked ones; the changes are audited.
+            int group;
+            using (var connection = new System.Data.SqlClient.SqlConnection(Branch))
+                group = Dapper.SqlMapper.ExecuteScalar<int>(connection, "INSERT INTO SecurityGroup (Name, Arabic_Name, SecurityLevel) VALUES ('Clerks', 'Clerks', 3); SELECT CAST(SCOPE_IDENTITY() AS int)");
+            Func<SecurityPrivilegeController> screen = () =>
+            {
+                var controller = InRequest(new SecurityPrivilegeController(), User(1019));
+                HttpContext.Current.Session["BranchAppConnection"] = Branch;
+                HttpContext.Current.Application["AppSettings"] = new AppSettings { TimeZoneInfo = TimeZoneInfo.Utc, AuditingDataEnabled = true };
+                return controller;
+            };
+            Func<List<int>> granted = () => new BLL.Common.SecurityRepository(Branch, Languages.English).GetSecurityGroupPrivileges(group).Select(p => p.ID).OrderBy(p => p).ToList();
+
+            Assert.Equal(true, JsonAnswer.Field(screen().Save(group.ToString(), "1019,1074", null, null), "success"));
+            Assert.Equal(new[] { 1019, 1074 }, granted());
+            Assert.Equal(true, JsonAnswer.Field(screen().Save(group.ToString(), null, "1019,1074", null), "success"));
+            Assert.Empty(granted());
+            Assert.Equal(true, JsonAnswer.Field(screen().Save(group.ToString(), null, "1019,1074", null), "success"));
         }
 
         [Fact]

@@ -99,8 +99,8 @@ namespace ERPWeb.Controllers
                 if (groups != null)
                 {
 
-                    List<string> privList = (privilages.Split(',')).ToList();
-                    List<string> resetList = (privilagesReset.Split(',')).ToList();
+                    List<string> privList = (privilages ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+                    List<string> resetList = (privilagesReset ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
                     DateTime transDate = GetClientDateTime(DateTime.UtcNow);
                     int userCode = CurrentUser.UserCode;
                     var securityRepo = new SecurityRepository(ConnectionString, CurrentLanguage);
@@ -154,7 +154,7 @@ namespace ERPWeb.Controllers
         public ActionResult CheckChangePrivilege(string privilages)
         {
             bool Checkchange = false;
-            List<string> pivlist = (privilages.Split(',')).ToList();
+            List<string> pivlist = (privilages ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
             List<string> privListPerv = (List<string>)Session["ChangePrivList"];
             if (privListPerv != null)
             {
@@ -183,8 +183,8 @@ namespace ERPWeb.Controllers
             {
                 if (groups != null)
                 {
-                    List<string> privList = (privilages.Split(',')).ToList();
-                    List<string> resetList = (privilagesReset.Split(',')).ToList();
+                    List<string> privList = (privilages ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+                    List<string> resetList = (privilagesReset ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
                     var securityRepo = new SecurityRepository(ConnectionString, CurrentLanguage);
                     DateTime transDate = GetClientDateTime(DateTime.UtcNow);
 
@@ -345,8 +345,9 @@ namespace ERPWeb.Controllers
             var loggingConnectionString = LoggingConnectionString;
 
             List<LoggingModel> logs = new List<LoggingModel>();
+            if (newEntityLst.Count == 0 && oldEntityLst.Count == 0) return;
             var securityGroupRepo = new SecurityGroupRepository(connectionString, CurrentLanguage);
-            var curruntPrivilageGroup = securityGroupRepo.GetById(newEntityLst[0].SecurityGroupID);
+            var curruntPrivilageGroup = securityGroupRepo.GetById(newEntityLst.Concat(oldEntityLst).First().SecurityGroupID);
             var groupName = CurrentLanguage == Languages.Arabic ? curruntPrivilageGroup.Arabic_Name : curruntPrivilageGroup.Name;
             newEntityLst.ForEach(x => x.GroupName = groupName);
             oldEntityLst.ForEach(x => x.GroupName = groupName);
@@ -394,8 +395,9 @@ namespace ERPWeb.Controllers
             var loggingConnectionString = LoggingConnectionString;
 
             List<LoggingModel> logs = new List<LoggingModel>();
+            if (newEntityLst.Count == 0 && oldEntityLst.Count == 0) return;
             var securityUserRepo = new SecurityUserRepository(connectionString, CurrentLanguage);
-            var currentUser = securityUserRepo.GetById(newEntityLst[0].SecurityUserID);
+            var currentUser = securityUserRepo.GetById(newEntityLst.Concat(oldEntityLst).First().SecurityUserID);
             var userName = currentUser.UserName;
             newEntityLst.ForEach(x => x.UserName = userName);
             oldEntityLst.ForEach(x => x.UserName = userName);
@@ -439,7 +441,7 @@ namespace ERPWeb.Controllers
         public ActionResult ChangePrivilege(string privilages)
         {
 
-            List<string> listPriv = (privilages.Split(',')).ToList();
+            List<string> listPriv = (privilages ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
             Session["ChangePrivList"] = listPriv;
 
             return Json(true);
