@@ -1101,7 +1101,7 @@ namespace ERPWeb.Controllers
                                                                           Convert.ToByte(configParam)
                                                                           );
             
-            EmployeeSearch.DepartmentCode = EmployeeSearch.SectionCode = EmployeeSearch.DivisionCode = new List<string>();
+            EmployeeSearch.DepartmentCode = new List<string>(); EmployeeSearch.SectionCode = new List<string>(); EmployeeSearch.DivisionCode = new List<string>();
             bool searchByLocation = false;
             if (Convert.ToByte(configParam) == 56)
                 EmployeeSearch.DivisionCode.Add(SelectedCode);
