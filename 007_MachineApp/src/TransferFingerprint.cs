@@ -782,10 +782,11 @@ namespace MachineApp
             DialogResult dialogResult = MessageBox.Show("Do you wish to restart the device now ??", "Restart Device", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
             if (dialogResult == DialogResult.Yes)
             {
-                // This relies on objZkeeperTo being set. The button is enabled by
-                // ToggleControlsTo(true), which runs after a successful connect, and disabled
+                // The restart goes through the CZKEM connection the target's user search opened
+                // after the connect (the search disconnects objZkeeperTo). The button is enabled
+                // by ToggleControlsTo(true), which runs after a successful connect, and disabled
                 // again on disconnect.
-                if (objZkeeperTo.RestartDevice(2))
+                if (objZkeeperToInfo.RestartDevice(2))
                     ShowStatusBar("The device is being restarted, Please wait...", true);
                 else
                     ShowStatusBar("Operation failed,please try again", false);

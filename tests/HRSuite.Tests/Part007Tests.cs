@@ -152,6 +152,22 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void TransferScreenRestartsTheTargetItHasJustConnected()
+        {
+            Device("10.0.0.18", "user|1801|Ahmed|12|0|True|55501");
+            AttendanceDb.Clear(75);
+            Environment.SetEnvironmentVariable("DISPLAY", AttendanceDb.Display.Value);   // the screen is a form
+
+            var status = AttendanceDb.MachineApp(p =>
+            {
+                p.AddMachine("10.0.0.18", 1);
+                return p.TransferScreenRestartTarget("10.0.0.18");
+            }, "GroupCode", "75");
+
+            Assert.Equal("The device is being restarted, Please wait...", status);
+        }
+
+        [Fact]
         public void TargetUserListKeepsUsersWithALetterInTheirId()
         {
             Device("10.0.0.14", "user|1401|Ahmed|12|0|True|55501", "user|A1402|Sara|34|0|True|55502");
@@ -493,6 +509,45 @@ namespace HRSuite.Tests
             Application.Idle += idle;
             AppDomain.CurrentDomain.ExecuteAssembly(typeof(FrmMain).Assembly.Location);
             return failure == null ? buttons : throw new InvalidOperationException("the screen failed", failure);
+        }
+
+        /// <summary>
+        /// The program run, Transfer fingerprint opened from its menu, the target machine connected and its Restart clicked
+        /// (the question answered Yes): the status line after. The program is closed at the end.
+        /// </summary>
+        public string TransferScreenRestartTarget(string toIp)
+        {
+            string status = null;
+            Exception failure = null;
+            EventHandler idle = null;
+            idle = (sender, e) =>
+            {
+                Application.Idle -= idle;
+                try
+                {
+                    Action<Form, string> click = (form, name) => form.GetType().GetMethod(name + "_Click", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(form, new object[] { null, EventArgs.Empty });
+                    click(Application.OpenForms.OfType<FrmMain>().Single(), "menuTransferFingerprint");
+                    var screen = Application.OpenForms.OfType<TransferFingerprint>().Single();
+                    Func<string, Control> find = name => screen.Controls.Find(name, true).Single();
+                    ((ComboBox)find("cBoxMachineTO")).SelectedValue = toIp;
+                    click(screen, "btnConnectsTo");
+                    var answerYes = new System.Windows.Forms.Timer { Interval = 1000 };
+                    answerYes.Tick += (s, a) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.DialogResult = DialogResult.Yes);
+                    answerYes.Start();
+                    click(screen, "btnRestartDeviceTo");
+                    answerYes.Dispose();
+                    status = find("lblStatus").Text;
+                }
+                catch (Exception ex)
+                {
+                    failure = ex;
+                }
+                Application.Exit();
+            };
+            Application.Idle += idle;
+            AppDomain.CurrentDomain.ExecuteAssembly(typeof(FrmMain).Assembly.Location);
+            return failure == null ? status : throw new InvalidOperationException("the screen failed", failure);
         }
 
         /// <summary>The day's events asked of a Suprema server (BioStar API at the address) by a program running under the culture.</summary>
