@@ -267,7 +267,8 @@ namespace NotificationServiceBLL
             {
                 if (model.Resend)
                 {
-                    lstEmployees = dbContext.Employees.Where(p => model.SectionCode.Contains(p.SectionCode))
+                    string[] sectionCodes = model.SectionCode.Split(',');
+                    lstEmployees = dbContext.Employees.Where(p => sectionCodes.Contains(p.SectionCode))
                         .Where(p => employeesTypes.Count == 0 || employeesTypes.Contains(p.EmployeeType.Value)).Select(p => new EmployeeModel
                         {
                             EmployeeCode = p.EmployeeCode,
@@ -421,7 +422,7 @@ namespace NotificationServiceBLL
 
         private void SendNotificationGroup(List<EmployeeModel> lstEmployees, EmailVactionDueModel model, EmailEmployeesGroupModel employeesGroup)
         {
-            EmailTemplateType emailTemplateType = dbContext.EmailTemplateTypes
+            EmailTemplateType emailTemplateType = dbContext.EmailTemplateTypes.AsNoTracking()
                                                            .Include(p => p.EmailTemplates)
                                                            .Include(p => p.EmailRecieverDetails)
                                                            .Single(p => p.EmailTemplateTypeCode == (int)EmailTemplateTypes.EmailVactionDue);
@@ -447,6 +448,7 @@ namespace NotificationServiceBLL
             toAddresses.Add(new System.Net.Mail.MailAddress(employeesGroup.EMail, employeesGroup.GroupArabic_Name));
 
             List<Attachment> attachments = new List<Attachment>();
+            Dictionary<int, string> reportErrors = new Dictionary<int, string>();
             foreach (EmployeeModel employee in lstEmployees)
             {
                 try
@@ -466,7 +468,7 @@ namespace NotificationServiceBLL
                         attachments.Add(attachment);
                     }
                 }
-                catch(Exception) { }
+                catch(Exception ex) { reportErrors[employee.EmployeeCode] = ex.Message; }
             }
             
             VactionDueFields vactionDueFields = new VactionDueFields();
@@ -493,7 +495,8 @@ namespace NotificationServiceBLL
             foreach (var item in lstEmployees)
             {
                 item.EMail = employeesGroup.EMail;
-                UpdateEmailVactionDueDetail(item, model.EmailVactionDueCode.GetValueOrDefault(), issent, errorMessage);
+                bool reportFailed = reportErrors.ContainsKey(item.EmployeeCode);
+                UpdateEmailVactionDueDetail(item, model.EmailVactionDueCode.GetValueOrDefault(), issent && !reportFailed, reportFailed ? reportErrors[item.EmployeeCode] : errorMessage);
             }
         }
 
@@ -566,7 +569,7 @@ namespace NotificationServiceBLL
         }
         private void SendNotification(List<EmployeeModel> lstEmployees, EmailVactionDueModel model)
         {
-            EmailTemplateType emailTemplateType = dbContext.EmailTemplateTypes
+            EmailTemplateType emailTemplateType = dbContext.EmailTemplateTypes.AsNoTracking()
                                                             .Include(p => p.EmailTemplates)
                                                             .Include(p => p.EmailRecieverDetails)
                                                             .Single(p => p.EmailTemplateTypeCode == (int)EmailTemplateTypes.EmailVactionDue);

@@ -6,6 +6,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Web.Configuration;
@@ -159,6 +160,68 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void VacationDueResentToASectionLeavesOutASectionWhoseCodeIsPartOfItsCode()
+        {
+            int chosen = AddEmployee("Chosen due"), other = AddEmployee("Other due");
+            string section = "S" + chosen;
+            int year = chosen / 100;
+            Execute("UPDATE Employees SET SectionCode = @code WHERE EmployeeCode = @chosen", new { code = section + "0", chosen });
+            Execute("UPDATE Employees SET SectionCode = @section WHERE EmployeeCode = @other", new { section, other });
+
+            InSite(site =>
+            {
+                Assert.Equal("Send vacation due success", site.SendVacationDue(year, section + "0", chosen, period: 6, resend: true));
+                Assert.NotNull(WaitFor(() => Mails("Chosen due " + chosen, "Your vacation balance report").SingleOrDefault()));
+            });
+            // The send lists its employees before it mails the first.
+            Assert.Equal(new[] { chosen }, VacationDueDetails(year, 6).Select(d => d.EmployeeCode));
+        }
+
+        [Fact]
+        public void VacationDueMailToSeveralGroupsSignsInWithTheStoredPasswordEachTime()
+        {
+            int first = AddEmployee("First group due"), second = AddEmployee("Second group due");
+            int year = first / 100;
+            string password = "q3Jc9vW2kXz8TfL0aN5pR7sY1uE4hG6iD2mB9oC0xKw=";   // as "openssl rand -base64 32" makes them
+            var logins = new List<string>();
+            var server = LoginMailServer(logins);
+            Execute("UPDATE EmailTemplateTypes SET SenderPort = @port, SenderUserName = 'hr', SenderPassword = @stored, HaveUserAccount = 1 WHERE EmailTemplateTypeCode = 27",
+                new { port = ((IPEndPoint)server.LocalEndpoint).Port, stored = EncryptAndDecrypt.Encrypt(password) });
+            try
+            {
+                InSite(site =>
+                {
+                    Assert.Equal("Send vacation due success", site.SendVacationDueToGroups(year, 7, false, new[] { AddGroup(first), AddGroup(second) }, first, second));
+                    Assert.True(WaitFor(() => VacationDueDetails(year, 7).Count(d => d.SentDate != null) == 2));
+                });
+            }
+            finally
+            {
+                Execute("UPDATE EmailTemplateTypes SET SenderPort = 2525, SenderUserName = '', SenderPassword = '', HaveUserAccount = 0 WHERE EmailTemplateTypeCode = 27", null);
+                server.Stop();
+            }
+            Assert.Equal(new[] { password, password }, logins);
+        }
+
+        [Fact]
+        public void VacationDueGroupMailLeavesAnEmployeeWhoseReportFailedUnsent()
+        {
+            int dated = AddEmployee("Dated due"), undated = AddEmployee("Undated due");
+            int year = dated / 100;
+            Execute("UPDATE Employees SET BirthDate = NULL WHERE EmployeeCode = @undated", new { undated });
+            foreach (int code in new[] { dated, undated })
+                Execute("INSERT INTO VacationDue (EmployeeCode, PYear, AnnualBalance12) VALUES (@code, @year, 19)", new { code, year });
+
+            InSite(site =>
+            {
+                // A password-protected report takes the birth year: the employee without one gets none.
+                Assert.Equal("Send vacation due success", site.SendVacationDueToGroups(year, 8, true, new[] { AddGroup(dated, undated) }, dated, undated));
+                Assert.True(WaitFor(() => VacationDueDetails(year, 8).Count(d => d.SentDate != null) == 2));
+            });
+            Assert.Equal(new[] { dated + " True", undated + " False" }, VacationDueDetails(year, 8).OrderBy(d => d.EmployeeCode).Select(d => d.EmployeeCode + " " + d.IsSent));
+        }
+
+        [Fact]
         public void FtpUploadLandsTheZipOnTheFtpServerTheSettingsName()
         {
             string root = Path.Combine(Path.GetTempPath(), "hrsuite-003-ftp-" + NextCode());
@@ -201,6 +264,14 @@ namespace HRSuite.Tests
                 PYear = year, Period = period, ConPeriod = period, CreatedBy = 1, CreationDate = DateTime.Now, Status = (byte)(section == null ? 1 : 2), EmployeeType = employeeType, Resend = resend,
                 ListSectionCode = section == null ? null : new List<string> { section },
                 LstEmployees = new List<EmailVactionDueDetailModel> { new EmailVactionDueDetailModel { EmployeeCode = code } }
+            })).Message;
+
+            /// <summary>The screen's form for a period by groups (3), their employees ticked; the reports password-protected or not.</summary>
+            public string SendVacationDueToGroups(int year, byte period, bool protect, int[] groups, params int[] codes) => Answer(Screen(new EmailVactionDueController()).Save(new EmailVactionDueModel
+            {
+                PYear = year, Period = period, ConPeriod = period, CreatedBy = 1, CreationDate = DateTime.Now, Status = 3, EmployeeType = 2, PasswordProtection = protect,
+                ListSectionCode = groups.Select(g => g.ToString()).ToList(),
+                LstEmployees = codes.Select(c => new EmailVactionDueDetailModel { EmployeeCode = c }).ToList()
             })).Message;
 
             public bool[] VacationDueSent(int id) =>
@@ -383,6 +454,73 @@ namespace HRSuite.Tests
             Execute("INSERT INTO EmployeesExtend (EmployeeExtendCode, ManagerCode, OutOfTimePenaltiesActions) VALUES (@code, @manager, 0)", new { code, manager });
             Execute("INSERT INTO EmployeesFlags (EmployeeCode, HeHasNoRightToReceiveVacationsBalancesReport) VALUES (@code, 0)", new { code });
             return code;
+        }
+
+        /// <summary>A mail group of the employees, with an address of its own.</summary>
+        private static int AddGroup(params int[] codes)
+        {
+            int group = Query<int>("INSERT INTO EmailEmployeesGroup (GroupName, GroupArabic_Name, EMail) VALUES (@name, @name, @mail); SELECT CAST(SCOPE_IDENTITY() AS int)",
+                new { name = "Group " + codes[0], mail = "g" + codes[0] + "@hrsuite.local" }).Single();
+            foreach (int code in codes)
+                Execute("INSERT INTO EmailEmployeesGroupDetails (EmailEmployeeGroupId, EmployeeCode) VALUES (@group, @code)", new { group, code });
+            return group;
+        }
+
+        private static List<EmailVactionDueDetailModel> VacationDueDetails(int year, int period) =>
+            Query<EmailVactionDueDetailModel>("SELECT EmployeeCode, IsSent, SentDate FROM EmailVactionDueDetail WHERE EmailVactionDueCode IN " +
+                "(SELECT EmailVactionDueCode FROM EmailVactionDue WHERE PYear = @year AND Period = @period)", new { year, period });
+
+        /// <summary>
+        /// A mail server on 127.0.0.1 that asks for a login (AUTH LOGIN) and takes every mail; the passwords it is given go
+        /// into logins.
+        /// </summary>
+        private static TcpListener LoginMailServer(List<string> logins)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        using (var client = listener.AcceptTcpClient())
+                        {
+                            var reader = new StreamReader(client.GetStream());
+                            var writer = new StreamWriter(client.GetStream()) { AutoFlush = true, NewLine = "\r\n" };
+                            writer.WriteLine("220 ready");
+                            for (string line = reader.ReadLine(); line != null && !line.StartsWith("QUIT"); line = reader.ReadLine())
+                            {
+                                if (line.StartsWith("EHLO"))
+                                    writer.Write("250-ready\r\n250 AUTH LOGIN\r\n");
+                                else if (line.StartsWith("AUTH LOGIN"))
+                                {
+                                    writer.WriteLine("334 VXNlcm5hbWU6");
+                                    reader.ReadLine();
+                                    writer.WriteLine("334 UGFzc3dvcmQ6");
+                                    lock (logins)
+                                        logins.Add(System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(reader.ReadLine())));
+                                    writer.WriteLine("235 ok");
+                                }
+                                else if (line == "DATA")
+                                {
+                                    writer.WriteLine("354 go on");
+                                    while (reader.ReadLine() != ".") { }
+                                    writer.WriteLine("250 ok");
+                                }
+                                else
+                                    writer.WriteLine("250 ok");
+                            }
+                            writer.WriteLine("221 bye");
+                        }
+                    }
+                }
+                catch (Exception)
+                {
+                    // Stopped.
+                }
+            }) { IsBackground = true }.Start();
+            return listener;
         }
 
         private static void Execute(string sql, object parameters)
