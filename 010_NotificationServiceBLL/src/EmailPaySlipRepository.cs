@@ -295,15 +295,16 @@ namespace NotificationServiceBLL
             }
             List<EmployeeModel> lstEmployees;
 
-            // SectionCode is a single string here, and each employee's section code is matched as
-            // a substring of it.
+            // SectionCode is a single string here, the chosen section codes joined by commas, and
+            // each employee's section code is matched against its parts.
             if (!string.IsNullOrEmpty(model.SectionCode))
             {
                 // A resend takes everyone in the sections. Otherwise only the employees listed in
                 // the model are taken.
                 if (model.Resend)
                 {
-                    lstEmployees = dbContext.Employees.Where(p => model.SectionCode.Contains(p.SectionCode))
+                    string[] sectionCodes = model.SectionCode.Split(',');
+                    lstEmployees = dbContext.Employees.Where(p => sectionCodes.Contains(p.SectionCode))
                         .Where(p => employeesTypes.Count == 0 || employeesTypes.Contains(p.EmployeeType.Value))
                         .Select(p => new EmployeeModel
                         {
@@ -465,7 +466,7 @@ namespace NotificationServiceBLL
         private void SendNotificationGroup(List<EmployeeModel> lstEmployees, EmailPaySlipModel model, EmailEmployeesGroupModel employeesGroup)
         {
             // Exactly one payslip template type must exist, and its first template is used.
-            EmailTemplateType emailTemplateType = this.dbContext.EmailTemplateTypes.Include(p => p.EmailTemplates).Include(p => p.EmailRecieverDetails).Single(p => p.EmailTemplateTypeCode == (byte)EmailTemplateTypes.PaySlip);
+            EmailTemplateType emailTemplateType = this.dbContext.EmailTemplateTypes.AsNoTracking().Include(p => p.EmailTemplates).Include(p => p.EmailRecieverDetails).Single(p => p.EmailTemplateTypeCode == (byte)EmailTemplateTypes.PaySlip);
             EmailTemplate emailTemplate = emailTemplateType.EmailTemplates.First();
             if (emailTemplateType.HaveUserAccount)
             {
@@ -487,10 +488,11 @@ namespace NotificationServiceBLL
             to.Add(new System.Net.Mail.MailAddress(employeesGroup.EMail, employeesGroup.GroupArabic_Name));
 
             List<Attachment> attachments = new List<Attachment>();
+            Dictionary<int, string> slipErrors = new Dictionary<int, string>();
             foreach (EmployeeModel emp in lstEmployees)
             {
                 // A failure for one employee drops only that employee's slip, and the group mail
-                // still goes out with the rest.
+                // still goes out with the rest; that employee is marked failed with its error.
                 try
                 {
                     int LocationCode;
@@ -509,8 +511,9 @@ namespace NotificationServiceBLL
                         attachments.Add(attachment);
                     }
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    slipErrors[emp.EmployeeCode] = e.Message;
                 }
             }
             bool x = false;
@@ -544,12 +547,13 @@ namespace NotificationServiceBLL
                 reason = string.IsNullOrEmpty(reason) ? "There are error in send mail......" : reason;
                 issent = false;
             }
-            // Every member gets the same outcome and reason, and the group address is recorded on
-            // the detail row.
+            // Every member whose slip was made gets the same outcome and reason, and the group
+            // address is recorded on the detail row.
             foreach (EmployeeModel employee in lstEmployees)
             {
                 employee.EMail = employeesGroup.EMail;
-                this.UpdateEmailPaySlipDetail(employee, model.EmailPaySlipCode.GetValueOrDefault(), issent, reason);
+                bool slipFailed = slipErrors.ContainsKey(employee.EmployeeCode);
+                this.UpdateEmailPaySlipDetail(employee, model.EmailPaySlipCode.GetValueOrDefault(), issent && !slipFailed, slipFailed ? slipErrors[employee.EmployeeCode] : reason);
             }
         }
 
@@ -615,7 +619,7 @@ namespace NotificationServiceBLL
 
         private void SendNotification(List<EmployeeModel> lstEmployees, EmailPaySlipModel model)
         {
-            EmailTemplateType emailTemplateType = this.dbContext.EmailTemplateTypes.Include(p => p.EmailTemplates).Include(p => p.EmailRecieverDetails).Single(p => p.EmailTemplateTypeCode == (byte)EmailTemplateTypes.PaySlip);
+            EmailTemplateType emailTemplateType = this.dbContext.EmailTemplateTypes.AsNoTracking().Include(p => p.EmailTemplates).Include(p => p.EmailRecieverDetails).Single(p => p.EmailTemplateTypeCode == (byte)EmailTemplateTypes.PaySlip);
             EmailTemplate emailTemplate = emailTemplateType.EmailTemplates.First();
             if (emailTemplateType.HaveUserAccount)
             {
