@@ -202,6 +202,7 @@ namespace BLL.NotificationService
                         var fields = new VactionDueFields { VactionDueMonth = $"{model.PYear} - {model.Period}", EmployeeCode = string.Empty };
                         SetEmployeeName(fields, (string)group.GroupName, (string)group.GroupArabic_Name);
                         var attachments = new List<Attachment>();
+                        var reportErrors = new Dictionary<int, string>();
                         foreach (var employee in employees)
                         {
                             try
@@ -210,13 +211,15 @@ namespace BLL.NotificationService
                                 if (attachment != null)
                                     attachments.Add(attachment);
                             }
-                            catch (Exception)
+                            catch (Exception ex)
                             {
+                                reportErrors[employee.EmployeeCode] = ex.Message;
                             }
                         }
                         string error;
                         bool sent = SendMail((string)group.EMail, (string)group.GroupArabic_Name, fields, attachments, out error);
-                        employees.ForEach(p => UpdateDetail(connection, code, p.EmployeeCode, sent, error));
+                        employees.ForEach(p => UpdateDetail(connection, code, p.EmployeeCode, sent && !reportErrors.ContainsKey(p.EmployeeCode),
+                            reportErrors.ContainsKey(p.EmployeeCode) ? reportErrors[p.EmployeeCode] : error));
                     }
                     return;
                 }
