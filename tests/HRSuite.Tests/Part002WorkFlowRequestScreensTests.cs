@@ -93,6 +93,22 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void TheDepartmentTransferScreenSearchesUnderTheFromDepartmentRequestType()
+        {
+            var prefix = LocalApi.FreePrefix();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(prefix);
+                listener.Start();
+                var served = LocalApi.ServeOnce(listener, 200, "{\"Items\":[],\"Count\":0}");
+                var controller = Open(new TransferRequestFromDepartmentController(Service()), User(prefix));
+                Assert.IsType<JsonResult>(controller.TransferRequest_Read(new Kendo.Mvc.UI.DataSourceRequest { Page = 1, PageSize = 10 }, new RequestSearch()).Result);
+                Assert.Equal("POST /TransferRequestFromDepartment/SearchTransferRequestFromDepartment", served.Result.Method + " " + served.Result.Path);
+                Assert.Equal(((int)RequestType.TransferRequestFromDepartment).ToString(), served.Result.Headers["RequestType"]);
+            }
+        }
+
+        [Fact]
         public void PositionBudgetShowsWhatIsLeftAndNothingWhenTheActualIsUnknown()
         {
             var prefix = LocalApi.FreePrefix();
