@@ -2,9 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
+using System.Reflection;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
+using BLL.Common;
+using BLL.Personal;
 using Dapper;
 using ERPWeb.Areas.WorkFlow.Controllers;
 using Kendo.Mvc.UI;
@@ -194,6 +197,19 @@ namespace HRSuite.Tests
             // 6 of 8 hours at 1.5 days a day.
             Assert.Equal(1.125, Sql<double>("SELECT CompensationDayAfterFactor FROM WF_CompensationRequestFinalDayRestSignature WHERE CompensationRequestFinalDayRestSignatureId = @sid",
                 new { sid = final.CompensationRequestFinalDayRestSignatureId }), 3);
+        }
+
+        [Fact]
+        public void AReturnedCompensationIsMailedWithTheWaitingTemplateAsTheOtherScreensDo()
+        {
+            var request = Compensation(1, DateTime.Today);
+            var mailBody = typeof(CompensationDayOfRestRequestSignatureController).GetMethod("MailBody", BindingFlags.Instance | BindingFlags.NonPublic);
+            Func<byte, EmailTemplateModel> mail = reply => (EmailTemplateModel)mailBody.Invoke(Open(new CompensationDayOfRestRequestSignatureController()), new object[]
+                { "link", request, reply, null, null, new EmployeeRepository(Branch, Languages.English), new EmailTemplateRepository(Branch, Languages.English), null });
+
+            var returned = mail((byte)SignatureActions.Inverse);
+            Assert.Equal(mail((byte)SignatureActions.PENDING).Subject, returned.Subject);
+            Assert.Contains("link", returned.Body);
         }
 
         [Fact]

@@ -683,9 +683,9 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             thread.Start();
         }
         /// <summary>
-        /// Picks the template from the action value: waiting (0), approved or refused. The
-        /// after-track template code, when given, replaces that choice. Template level and subject
-        /// name always come from the request creator.
+        /// Picks the template from the action value: waiting (0, and any other such as a return),
+        /// approved or refused. The after-track template code, when given, replaces that choice.
+        /// Template level and subject name always come from the request creator.
         /// </summary>
         private EmailTemplateModel MailBody(string signatureLink, CompensationRequestForADayOfRestModel requestModel, byte emptype, EmployeeModel signatoryEmployee, EmployeeModel receiverUser, EmployeeRepository empRepository, EmailTemplateRepository emailTemplateRepo, int? afterTrackEmailTemplateCode = null)
         {
@@ -694,6 +694,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             switch (emptype)
             {
                 case (byte)UserTypesMsg.Waiting:
+                default:
                     body = emailTemplateRepo.GetEmailTemplate((int)EmailTemplateCodes.WaitingCompensationRequestForADayOfRest, employeeData.LevelCode ?? 0);
                     break;
                 case (byte)UserTypesMsg.Approved:
