@@ -168,6 +168,15 @@ namespace HRSuite.Tests
                         Approved = (byte)SignatureActions.Approve, SignatureComment = Run, CompensationDayAfterFactor = days }
                 }, false));
 
+            /// <summary>The final signature approved in a batch whose second row has no reply chosen.</summary>
+            public string SignFinalBesideARowWithNoReply(int signatureId, long requestId) =>
+                Flag(Open(new CompensationRequestFinalDayRestSignatureController()).Save(new List<CompensationRequestFinalDayRestSignatureModel>
+                {
+                    new CompensationRequestFinalDayRestSignatureModel { CompensationRequestFinalDayRestSignatureId = signatureId, CompensationRequestForADayOfRestId = requestId,
+                        Approved = (byte)SignatureActions.Approve, SignatureComment = Run },
+                    new CompensationRequestFinalDayRestSignatureModel { CompensationRequestFinalDayRestSignatureId = int.MaxValue, CompensationRequestForADayOfRestId = requestId }
+                }, true));
+
             public string Cancel(long requestId) => Flag(Open(new CompensationRequestForADayOfRestController()).Cancel(requestId));
         }
 
@@ -197,6 +206,19 @@ namespace HRSuite.Tests
             // 6 of 8 hours at 1.5 days a day.
             Assert.Equal(1.125, Sql<double>("SELECT CompensationDayAfterFactor FROM WF_CompensationRequestFinalDayRestSignature WHERE CompensationRequestFinalDayRestSignatureId = @sid",
                 new { sid = final.CompensationRequestFinalDayRestSignatureId }), 3);
+        }
+
+        [Fact]
+        public void AFinalSignatureSavedBesideARowWithNoReplyIsAnsweredAsSavedWithErrorsInSomeRows()
+        {
+            var waiting = FiledCompensation(NewEmployee(), DateTime.Today.AddDays(7 + new Random().Next(300)));
+            long id = waiting.CompensationRequestForADayOfRestId.Value;
+            InSite(true, site => site.Sign(waiting.CompensationRequestForADayOfRestSignatureId, id, (byte)SignatureActions.Approve));
+            var final = Rows<CompensationRequestFinalDayRestSignatureModel>(Open(new CompensationRequestFinalDayRestSignatureController())
+                .CompensationRequestFinal_Read(All, new RequestSearch(), true)).Single(r => r.CompensationRequestForADayOfRestId == id);
+
+            InSite(true, site => site.SignFinalBesideARowWithNoReply(final.CompensationRequestFinalDayRestSignatureId, id));
+            Assert.Equal(1, Sql<int>("SELECT FinalApproval FROM WF_CompensationRequestForADayOfRest WHERE CompensationRequestForADayOfRestId = @id", new { id }));
         }
 
         [Fact]

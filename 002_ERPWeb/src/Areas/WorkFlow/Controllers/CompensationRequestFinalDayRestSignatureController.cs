@@ -483,7 +483,8 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     }
                     else
                     {
-                        return Json(new { isSuccess = false, error = Models.Base.Resources.ValidationMessageRes.SelectAnotherOption });
+                        isError = true;
+                        errorMessage = Models.Base.Resources.ValidationMessageRes.SelectAnotherOption;
                     }
                 }
 
