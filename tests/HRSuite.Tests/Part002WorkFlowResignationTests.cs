@@ -134,6 +134,22 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void TheJobOfferSignatureListIsEmptyWhenTheApiAnswersNoPage()
+        {
+            var prefix = LocalApi.FreePrefix();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(prefix);
+                listener.Start();
+                var served = LocalApi.ServeOnce(listener, 200, "null");
+                var result = Open(JobOfferSignatures(), prefix).JobOfferRequestSignature_Read(new Kendo.Mvc.UI.DataSourceRequest(), new RequestSearch()).Result;
+
+                Assert.Equal("POST /MasterRequestsSignatures/GetRequestSignaturesByUser", served.Result.Method + " " + served.Result.Path);
+                Assert.Equal(0, Assert.IsType<Kendo.Mvc.UI.DataSourceResult>(Assert.IsType<JsonResult>(result).Data).Total);
+            }
+        }
+
+        [Fact]
         public void ARefusedFollowUpJobOfferRequestCancelsTheOfferHeldOnItsParent()
         {
             int offer = Insert("INSERT INTO Rec_JobOffer (ForeignerUserCode, RecruitJobCode, OfferStatus) VALUES (0, 0, @status)", new { status = (byte)JobOfferStatus.Published });

@@ -87,15 +87,15 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                 await _apiWorkFlowService.GetRequestSignaturesByUser(searchModel);
             PagingResult<ApiMasterRequestsSignatureModel> JObOfferRequestSignatureList = response.Response;
 
+            if (JObOfferRequestSignatureList == null)
+                JObOfferRequestSignatureList = new PagingResult<ApiMasterRequestsSignatureModel>();
+
             // Each row's candidate name is looked up from the foreigner record, which is one
             // lookup per row on the page.
             foreach (var item in JObOfferRequestSignatureList.Items.ToList())
             {
                 item.MasterRequestCodeNavigation.JobOfferRequest.CandidateName = foreignerUserRepository.GetForeignerById(item.MasterRequestCodeNavigation.JobOfferRequest.ForeignerUserCode).Arabic_Name;
             }
-
-            if (JObOfferRequestSignatureList == null)
-                JObOfferRequestSignatureList = new PagingResult<ApiMasterRequestsSignatureModel>();
 
             return(Json(ConvertPagingResultToDataSourceResult(JObOfferRequestSignatureList),
                 JsonRequestBehavior.AllowGet));
