@@ -76,5 +76,18 @@ namespace HRSuite.Tests
             lines = Assert.IsType<DataSourceResult>(Assert.IsType<JsonResult>(controller.StoreTransactionDetails_Read(new DataSourceRequest())).Data).Data.Cast<StoreTransactionDetailModel>().ToList();
             Assert.Equal(6, lines.Single().ItemCode);
         }
+
+        [Fact]
+        public void ALineAddedAfterTheFirstOfTwoWasRemovedIsKept()
+        {
+            var controller = Open();
+            controller.AddStoreTransactionDetails(new StoreTransactionDetailModel { ItemCode = 5, UnitCode = 2, Quantity = 3, StoreTransactionDetail = new StoreTransactionDetailModel() });
+            controller.AddStoreTransactionDetails(new StoreTransactionDetailModel { ItemCode = 6, UnitCode = 2, Quantity = 1, StoreTransactionDetail = new StoreTransactionDetailModel() });
+            controller.RemoveStoreTransactionDetail(5, 2);
+            controller.AddStoreTransactionDetails(new StoreTransactionDetailModel { ItemCode = 7, UnitCode = 2, Quantity = 2, StoreTransactionDetail = new StoreTransactionDetailModel() });
+
+            var lines = Assert.IsType<DataSourceResult>(Assert.IsType<JsonResult>(controller.StoreTransactionDetails_Read(new DataSourceRequest())).Data).Data.Cast<StoreTransactionDetailModel>();
+            Assert.Equal(new[] { 6, 7 }, lines.Select(p => p.ItemCode).OrderBy(p => p));
+        }
     }
 }

@@ -908,7 +908,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             else
             {
                 var detailsList = StoreTransactionDetailsList;
-                detailsList.Add(StoreTransactionDetailsList.Count + 1, new StoreTransactionDetailModel
+                detailsList.Add(detailsList.Keys.DefaultIfEmpty().Max() + 1, new StoreTransactionDetailModel
                 {
                     ItemCode = model.ItemCode,
                     UnitCode = model.UnitCode,
