@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Reflection;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
@@ -9,6 +12,8 @@ using System.Web.SessionState;
 using ERPWeb.Areas.WorkFlow;
 using ERPWeb.Areas.WorkFlow.Controllers;
 using Kendo.Mvc.UI;
+using BLL.Common;
+using Dapper;
 using Models.Base;
 using Models.Base.Resources;
 using Models.Common;
@@ -20,10 +25,25 @@ using Xunit;
 
 namespace HRSuite.Tests
 {
-    /// <summary>The store request signature screen of 002, called as MVC calls it with a signed-in user in the session.</summary>
+    /// <summary>
+    /// The store request signature screen of 002, called as MVC calls it with a signed-in user in the session; the workflow web API
+    /// is a listener on 127.0.0.1.
+    /// </summary>
     [Collection("HttpContext")]
     public class Part002WorkFlowStoreTests
     {
+        private const string Branch = "Data Source=127.0.0.1,1433;Initial Catalog=SSTBranch;User ID=sa;Password=;MultipleActiveResultSets=true";
+
+        /// <summary>The controller on the branch database, its workflow API at apiUrl.</summary>
+        private static StoreRequestSignatureController Open(string apiUrl, params int[] privileges)
+        {
+            var controller = Open(privileges);
+            var user = (LoggedUser)HttpContext.Current.Session["LoggedUser"];
+            user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.Workflow, ApiUrl = apiUrl, IsActive = true });
+            HttpContext.Current.Session["BranchAppConnection"] = Branch;
+            return controller;
+        }
+
         private static StoreRequestSignatureController Open(params int[] privileges)
         {
             var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
@@ -88,6 +108,26 @@ namespace HRSuite.Tests
 
             var lines = Assert.IsType<DataSourceResult>(Assert.IsType<JsonResult>(controller.StoreTransactionDetails_Read(new DataSourceRequest())).Data).Data.Cast<StoreTransactionDetailModel>();
             Assert.Equal(new[] { 6, 7 }, lines.Select(p => p.ItemCode).OrderBy(p => p));
+        }
+
+        [Fact]
+        public void AnApprovalIsMailedWithTheApprovedTemplateAndARefusalWithTheRejectedOne()
+        {
+            using (var connection = new SqlConnection(Branch))
+                connection.Execute("INSERT INTO EmailTemplate (EmailTemplateTypeCode, Name, Subject, Body, IsDefault) SELECT c, s, s, N'<p>@Model.RequestDate</p>', 1 " +
+                    "FROM (VALUES (@approved, N'Store request approved'), (@onHold, N'Store request on hold'), (@rejected, N'Store request rejected')) AS t(c, s) " +
+                    "WHERE NOT EXISTS (SELECT 1 FROM EmailTemplate WHERE EmailTemplateTypeCode = t.c)",
+                    new { approved = (int)EmailTemplateCodes.TrainingRequestApproved, onHold = (int)EmailTemplateCodes.TrainingRequestOnHold, rejected = (int)EmailTemplateCodes.TrainingRequestRejected });
+            var controller = Open("http://127.0.0.1:9/");
+            var templates = new EmailTemplateRepository(Branch, Languages.English);
+            var level = new BLL.Personal.EmployeeRepository(Branch, Languages.English).GetEmployeeByUserType(userType: (int)EmployeeTypes.User, userId: 1).LevelCode.GetValueOrDefault();
+            var mailBody = typeof(StoreRequestSignatureController).GetMethod("MailBody", BindingFlags.Instance | BindingFlags.NonPublic);
+            var request = new MasterRequestsModel { MasterRequestCode = 1, CreatedBy = 1, RequestDate = DateTime.Today };
+
+            var approved = (EmailTemplateModel)mailBody.Invoke(controller, new object[] { "", request, (byte)ApprovedValues.Approved, null, null, null });
+            var refused = (EmailTemplateModel)mailBody.Invoke(controller, new object[] { "", request, (byte)ApprovedValues.Refused, null, null, null });
+            Assert.Equal(templates.GetEmailTemplate((int)EmailTemplateCodes.TrainingRequestApproved, level).Subject, approved.Subject);
+            Assert.Equal(templates.GetEmailTemplate((int)EmailTemplateCodes.TrainingRequestRejected, level).Subject, refused.Subject);
         }
     }
 }

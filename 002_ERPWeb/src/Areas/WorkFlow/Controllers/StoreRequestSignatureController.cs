@@ -517,10 +517,10 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
             var emailTemplateCode = EmailTemplateCodes.TrainingRequestApproved;
             switch (emptype)
             {
-                case 1:
+                case 2:
                     emailTemplateCode = EmailTemplateCodes.TrainingRequestRejected;
                     break;
-                case 2:
+                case 3:
                     emailTemplateCode = EmailTemplateCodes.TrainingRequestOnHold;
                     break;
             }
