@@ -129,5 +129,51 @@ namespace HRSuite.Tests
             Assert.Equal(templates.GetEmailTemplate((int)EmailTemplateCodes.TrainingRequestApproved, level).Subject, approved.Subject);
             Assert.Equal(templates.GetEmailTemplate((int)EmailTemplateCodes.TrainingRequestRejected, level).Subject, refused.Subject);
         }
+
+        [Fact]
+        public void AStoreIssueTheApiRefusesLeavesTheSuppliedQuantitiesAndTheSignatureUnsaved()
+        {
+            int request, signature;
+            using (var connection = new SqlConnection(Branch))
+            {
+                request = connection.ExecuteScalar<int>("INSERT INTO WF_MasterRequests (RequestTypeCode, TrackCode, CreatedBy, RequestDate) VALUES (@type, 1, 1, GETDATE()); " +
+                    "SELECT CAST(SCOPE_IDENTITY() AS INT)", new { type = (int)RequestType.StoreRequest });
+                int store = connection.ExecuteScalar<int>("INSERT INTO WF_StoreTransactionRequests (MasterRequestCode, StoreCode, FromStoreCode) VALUES (@request, 1, 2); " +
+                    "SELECT CAST(SCOPE_IDENTITY() AS INT)", new { request });
+                connection.Execute("INSERT INTO WF_StoreTransactionRequestsDetails (StoreTransactionRequestCode, ItemCode, ItemUnitCode, Quantity) VALUES (@store, 5, 2, 4)", new { store });
+                signature = connection.ExecuteScalar<int>("INSERT INTO WF_MasterRequestsSignature (MasterRequestCode, StepNumber, UserCode, Turn, Approved, IsStoreKeeper) " +
+                    "VALUES (@request, 1, 7, 0, 0, 1); SELECT CAST(SCOPE_IDENTITY() AS INT)", new { request });
+            }
+
+            var prefix = LocalApi.FreePrefix();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(prefix);
+                listener.Start();
+                var served = LocalApi.ServeOnce(listener, 400, "{\"Message\":\"NotEnoughBalance\"}");
+                var model = new StoreTransactionMasterModel { MasterRequestCode = request, MasterRequestSignatureCode = signature };
+                model.StoreTransactionDetails.Add(new StoreTransactionDetailModel { ItemCode = 5, UnitCode = 2, Quantity = 4 });
+                var answer = Assert.IsType<JsonResult>(Open(prefix, (int)SystemMenus.Store_Request_Closure_Save).StoreTransaction(model).Result).Data;
+
+                Assert.Equal("POST /StoreTransaction", served.Result.Method + " " + served.Result.Path);
+                Assert.False(Assert.IsType<AjaxResult<bool, string>>(answer).Result);
+                Assert.Null(Supplied(request));
+                using (var connection = new SqlConnection(Branch))
+                    Assert.Equal(0, connection.ExecuteScalar<int>("SELECT Approved FROM WF_MasterRequestsSignature WHERE MasterRequestSignatureCode = @signature", new { signature }));
+
+                // issued again, the API taking it: the quantities and the signature are kept
+                served = LocalApi.ServeOnce(listener, 200, "{\"StoreTransactionMasterSerial\":12}");
+                answer = Assert.IsType<JsonResult>(Open(prefix, (int)SystemMenus.Store_Request_Closure_Save).StoreTransaction(model).Result).Data;
+                Assert.True(Assert.IsType<AjaxResult<bool, string>>(answer).Result);
+                Assert.Equal(4, Supplied(request));
+            }
+        }
+
+        private static double? Supplied(int request)
+        {
+            using (var connection = new SqlConnection(Branch))
+                return connection.ExecuteScalar<double?>("SELECT d.QuantitySupplied FROM WF_StoreTransactionRequestsDetails d INNER JOIN WF_StoreTransactionRequests s " +
+                    "ON s.StoreTransactionRequestCode = d.StoreTransactionRequestCode WHERE s.MasterRequestCode = @request", new { request });
+        }
     }
 }

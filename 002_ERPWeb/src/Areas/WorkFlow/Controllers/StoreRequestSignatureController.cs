@@ -870,17 +870,19 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                             p.QuantitySupplied = (p.QuantitySupplied ?? 0) + item.Quantity);
                 }
 
-                repository.SaveStoreUserSignature(signatureModel, StoreTransactionDetail);
-
                 if (model.StoreTransactionMasterCode != null)
                 {
                     var response = await _apiWorkFlowService.EditStoreTransaction(model,model.StoreTransactionMasterCode);
+                    if (response.IsSucceded)
+                        repository.SaveStoreUserSignature(signatureModel, StoreTransactionDetail);
                     return response.IsSucceded ? Json(new AjaxResult<bool, string>(true, ValidationMessageRes.SaveSuccess))
                         : this.ResponseFailedMessage<StoreTransactionRes>(response.Message, response.StatusCode);
                 }
                 else
                 {
                     var response = await _apiWorkFlowService.AddStoreTransaction(model);
+                    if (response.IsSucceded)
+                        repository.SaveStoreUserSignature(signatureModel, StoreTransactionDetail);
                     var serialNo = response.Response.StoreTransactionMasterSerial;
                     return response.IsSucceded ? Json(new AjaxResult<bool, string>(true, string.Format(StoreTransactionRes.SaveSuccessWithSerial,serialNo)))
                         : this.ResponseFailedMessage<StoreTransactionRes>(response.Message, response.StatusCode);
