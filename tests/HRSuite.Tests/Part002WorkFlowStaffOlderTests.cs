@@ -43,6 +43,7 @@ namespace HRSuite.Tests
             var user = new LoggedUser { UserCode = userCode, UserName = "admin", IsAdmin = 1, IsSST = true, EmployeeCode = 1, LocationCode = 1, SelectedBranchId = 1,
                 SelectedBranch = new BranchModel { BranchId = 1, Name = "Main", BranchAppConnection = Branch }, UserPrivileges = Enumerable.Range(1, 60000).ToList(),
                 UserEmployees = new List<int> { 1 }, Client = new ClientModel { ClientCode = 1 } };
+            user.Client.ClientApis.Add(new ClientAPIModel { ApiId = (int)ClientApi.Workflow, ApiUrl = "http://127.0.0.1:8090/Workflow", IsActive = true });
             SignedIn.Begin("wfstaff2", user, Branch);
             return SignedIn.Open(controller, new RouteCollection());
         }
