@@ -307,6 +307,18 @@ namespace HRSuite.Tests
             controller.TempData["CourseOutLineList"] = outline;
             controller.RemoveCourseOutLine(parent);
             Assert.Equal(new[] { other }, outline.Keys);
+
+            // The course plan screen's outline is removed the same way.
+            var plan = Open(new CoursePlanController(null));
+            var planOutline = new Dictionary<Guid, CoursePlanOutLineModel>
+            {
+                [parent] = new CoursePlanOutLineModel { CoursePlanOutLineCode = parent, ParentCode = Guid.Empty },
+                [child] = new CoursePlanOutLineModel { CoursePlanOutLineCode = child, ParentCode = parent },
+                [other] = new CoursePlanOutLineModel { CoursePlanOutLineCode = other, ParentCode = Guid.Empty }
+            };
+            plan.TempData["CoursePlanOutLineList"] = planOutline;
+            plan.RemoveCoursePlanOutLine(parent);
+            Assert.Equal(new[] { other }, planOutline.Keys);
         }
 
         [Fact]

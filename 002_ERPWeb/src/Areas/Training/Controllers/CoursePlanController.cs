@@ -322,6 +322,8 @@ namespace ERPWeb.Areas.Training.Controllers
         {
             if (CoursePlanOutLineList.ContainsKey(coursePlanOutLineCode))
                 CoursePlanOutLineList.Remove(coursePlanOutLineCode);
+            foreach (var child in CoursePlanOutLineList.Where(p => p.Value.ParentCode == coursePlanOutLineCode).Select(p => p.Key).ToList())
+                RemoveCoursePlanOutLine(child);
             return Json(true, JsonRequestBehavior.AllowGet);
         }
 
