@@ -12,6 +12,7 @@ using Models.Base;
 using Models.Common;
 using Models.SSTWebClients;
 using Models.WorkFlow;
+using Models.WorkFlow.Resources;
 using Xunit;
 using static HRSuite.Tests.JsonAnswer;
 
@@ -149,6 +150,32 @@ namespace HRSuite.Tests
             finally
             {
                 Sql("UPDATE ConfigParameter SET ConfigValue = N'false' WHERE ConfigKey = N'WFCanShowCost'");
+            }
+        }
+
+        [Fact]
+        public void RequestsKeptToTheOpenPeriodMayFallOnItsFirstAndLastDays()
+        {
+            // an employee of no request, so that only the period's check can refuse the days
+            var periods = new BLL.WorkFlow.OvertimeTypeRepository(Branch, Languages.English);
+            int year = periods.GetClosingYear();
+            var first = new DateTime(year, periods.GetClosingMonth(year), Sql("SELECT ConfigValue FROM ConfigParameter WHERE ConfigKey = N'WFStartPeriodTransaction'"));
+            Func<DateTime, ActionResult> validate = day =>
+            {
+                var form = Filled(day, "17:00", "18:00");
+                form.EmployeeId = 800000 + new Random().Next(99999);
+                return Open(new OverTimeRequestController()).ValidateOverTimeRequest(form);
+            };
+            Sql("UPDATE ConfigParameter SET ConfigValue = N'true' WHERE ConfigKey = N'WFDependsOnTheMonthOfClosure'");
+            try
+            {
+                Assert.Equal(WFCommonRes.MsgRequestDateNotValid, Field(validate(first.AddDays(-1)), "message"));
+                Assert.Equal(true, Field(validate(first), "success"));
+                Assert.Equal(true, Field(validate(first.AddMonths(1).AddDays(-1)), "success"));
+            }
+            finally
+            {
+                Sql("UPDATE ConfigParameter SET ConfigValue = N'false' WHERE ConfigKey = N'WFDependsOnTheMonthOfClosure'");
             }
         }
 

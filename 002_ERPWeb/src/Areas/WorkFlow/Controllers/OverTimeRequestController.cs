@@ -357,7 +357,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
 
                 DateTime MaxDatea = new DateTime(closingYear, closingMonth, startPeriod).AddMonths(1).AddDays(-1).Date;
                 var WFDependsOnTheMonthOfClosure = Convert.ToBoolean(Helper.CommonHelper.GetConfigParameter("WFDependsOnTheMonthOfClosure").ConfigValue);
-                var DateInPeriod = MinDatea < overTimeRequest.RequestDate.GetValueOrDefault() && overTimeRequest.RequestDate.GetValueOrDefault() < MaxDatea;
+                var DateInPeriod = MinDatea <= overTimeRequest.RequestDate.GetValueOrDefault() && overTimeRequest.RequestDate.GetValueOrDefault() <= MaxDatea;
                 if (WFDependsOnTheMonthOfClosure == true && DateInPeriod != true)
                 {
                     Message = WFCommonRes.MsgRequestDateNotValid;
