@@ -180,6 +180,31 @@ namespace HRSuite.Tests
         }
 
         [Fact]
+        public void ARequestFromThePeriodsStartDayOnIsFiledInTheNextMonthsPeriod()
+        {
+            // With WFStartPeriodTransaction 21 the 21st is in the next month's payroll period and the 20th in its own; with the
+            // start day 1 every day is in its own month's.
+            var month = new DateTime(Day.Year, Day.Month, 1).AddMonths(3);
+            Func<DateTime, int> filed = day =>
+            {
+                Assert.Equal(true, Field(Open(new OverTimeRequestController()).Save(Filled(day, "17:00", "18:00")), "success"));
+                return Sql("SELECT PYear * 100 + Period FROM WF_OverTimeRequest WHERE OverTimeRequestId = " +
+                    "(SELECT MAX(OverTimeRequestId) FROM WF_OverTimeRequest WHERE EmployeeId = 1 AND RequestDate = @day)", new { day });
+            };
+            Assert.Equal(month.Year * 100 + month.Month, filed(month.AddDays(14)));
+            Sql("UPDATE ConfigParameter SET ConfigValue = N'21' WHERE ConfigKey = N'WFStartPeriodTransaction'");
+            try
+            {
+                Assert.Equal(month.Year * 100 + month.Month, filed(month.AddDays(19)));
+                Assert.Equal(month.AddMonths(1).Year * 100 + month.AddMonths(1).Month, filed(month.AddDays(20)));
+            }
+            finally
+            {
+                Sql("UPDATE ConfigParameter SET ConfigValue = N'1' WHERE ConfigKey = N'WFStartPeriodTransaction'");
+            }
+        }
+
+        [Fact]
         public void AGroupOvertimeRequestIsFiledForTheSignatureScreen_AndTheEmployeeIsNotAskedForTwiceThatDay()
         {
             var day = Day.AddDays(3);

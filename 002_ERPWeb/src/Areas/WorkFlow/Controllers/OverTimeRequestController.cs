@@ -890,7 +890,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     var requestDate = overTimeRequest.RequestDate.GetValueOrDefault();
                     overTimeRequest.PYear = ((short)requestDate.Year);
                     overTimeRequest.Period = ((byte)requestDate.Month);
-                    if (requestDate.Day > startPeriod)
+                    if (requestDate.Day >= startPeriod && startPeriod != 1)
                     {
                         overTimeRequest.PYear = ((short)requestDate.AddMonths(1).Year);
                         overTimeRequest.Period = ((byte)requestDate.AddMonths(1).Month);
