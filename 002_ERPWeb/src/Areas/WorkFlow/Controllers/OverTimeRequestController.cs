@@ -838,7 +838,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                         TrackCode = requestModel.TrackCode,
                         MailingList = mailingListEmployee.ToMailingList,
                         NotificationTemplateCode = 5,
-                        SignatureLink = GetSignatureLink((int)RequestType.OverTimeRequest, overTimeRequest.OverTimeRequestId.GetValueOrDefault()),
+                        SignatureLink = GetSignatureLink((int)RequestType.OverTimeRequest, mailingListEmployee.RequestId),
                         FirebaseRequestDataModel = new FirebaseRequestDataModel()
                         {
                             RequestId = requestModel.OverTimeRequestId.GetValueOrDefault(),
