@@ -2092,7 +2092,7 @@ namespace ERPWeb.Areas.WorkFlow.Controllers
                     if (isOverloadBudget && overTimeRequest.HoursCount > overTimeParameter.WFOverTimeHoursCountForChangeTrack)
                     {
                         if (overTimeRequest.TrackCode == 0)
-                            overTimeRequest.TrackCode = otherEmployeeTrackRepository.GetEmployeeTrackOverLoadBudget(overTimeRequest.EmployeeId, (int)RequestType.OverTimeRequest).EmployeeTrackId.GetValueOrDefault();
+                            overTimeRequest.TrackCode = otherEmployeeTrackRepository.GetEmployeeTrackOverLoadBudget(overTimeRequest.EmployeeId, (int)RequestType.OverTimeRequest).TrackId.GetValueOrDefault();
                     }
                 }
                 else
