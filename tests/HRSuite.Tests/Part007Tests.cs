@@ -427,47 +427,27 @@ namespace HRSuite.Tests
         public string[] TransferFingerprintScreen(string fromIp, string toIp, params string[] enrollNumbers)
         {
             File.Delete(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TransferFingerprintHistory.xml"));
-            string[] history = null;
-            Exception failure = null;
-            EventHandler idle = null;
-            idle = (sender, e) =>
+            return OnTransferScreen((screen, find) =>
             {
-                Application.Idle -= idle;
-                try
-                {
-                    Action<Form, string> click = (form, name) => form.GetType().GetMethod(name + "_Click", BindingFlags.Instance | BindingFlags.NonPublic)
-                        .Invoke(form, new object[] { null, EventArgs.Empty });
-                    click(Application.OpenForms.OfType<FrmMain>().Single(), "menuTransferFingerprint");
-                    var screen = Application.OpenForms.OfType<TransferFingerprint>().Single();
-                    Func<string, Control> find = name => screen.Controls.Find(name, true).Single();
-                    ((ComboBox)find("cBoxMachineFrom")).SelectedValue = fromIp;
-                    ((ComboBox)find("cBoxMachineTO")).SelectedValue = toIp;
-                    click(screen, "btnConnectFrom");
-                    click(screen, "btnConnectsTo");
-                    foreach (DataGridViewRow row in ((DataGridView)find("dataGridInformation")).Rows)
-                        row.Cells["checkBoxColumn"].Value = enrollNumbers.Contains(row.Cells["EnrollNumber"].Value as string);
-                    var closeDialogs = new System.Windows.Forms.Timer { Interval = 1000 };
-                    closeDialogs.Tick += (s, a) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.Close());
-                    closeDialogs.Start();
-                    // The program started from another folder than its own (as a shortcut's "Start in" may).
-                    string before = Environment.CurrentDirectory;
-                    Environment.CurrentDirectory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "hrsuite-007-" + Guid.NewGuid().ToString("N"))).FullName;
-                    click(screen, "btnTransferEmployeeFingerprint");
-                    Environment.CurrentDirectory = before;
-                    closeDialogs.Dispose();
-                    history = ((DataGridView)find("GridViewTransferFingerprintHistory")).Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow)
-                        .Select(r => string.Join("|", r.Cells["DeviceIPFrom"].Value, r.Cells["DeviceIPTo"].Value, r.Cells["EnrollNumber"].Value, r.Cells["Name"].Value))
-                        .ToArray();
-                }
-                catch (Exception ex)
-                {
-                    failure = ex;
-                }
-                Application.Exit();
-            };
-            Application.Idle += idle;
-            AppDomain.CurrentDomain.ExecuteAssembly(typeof(FrmMain).Assembly.Location);
-            return failure == null ? history : throw new InvalidOperationException("the screen failed", failure);
+                ((ComboBox)find("cBoxMachineFrom")).SelectedValue = fromIp;
+                ((ComboBox)find("cBoxMachineTO")).SelectedValue = toIp;
+                Click(screen, "btnConnectFrom");
+                Click(screen, "btnConnectsTo");
+                foreach (DataGridViewRow row in ((DataGridView)find("dataGridInformation")).Rows)
+                    row.Cells["checkBoxColumn"].Value = enrollNumbers.Contains(row.Cells["EnrollNumber"].Value as string);
+                var closeDialogs = new System.Windows.Forms.Timer { Interval = 1000 };
+                closeDialogs.Tick += (s, a) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.Close());
+                closeDialogs.Start();
+                // The program started from another folder than its own (as a shortcut's "Start in" may).
+                string before = Environment.CurrentDirectory;
+                Environment.CurrentDirectory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "hrsuite-007-" + Guid.NewGuid().ToString("N"))).FullName;
+                Click(screen, "btnTransferEmployeeFingerprint");
+                Environment.CurrentDirectory = before;
+                closeDialogs.Dispose();
+                return ((DataGridView)find("GridViewTransferFingerprintHistory")).Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow)
+                    .Select(r => string.Join("|", r.Cells["DeviceIPFrom"].Value, r.Cells["DeviceIPTo"].Value, r.Cells["EnrollNumber"].Value, r.Cells["Name"].Value))
+                    .ToArray();
+            });
         }
 
         /// <summary>
@@ -475,49 +455,42 @@ namespace HRSuite.Tests
         /// switched off by its client (the "Disconnected" event the client raises on the screen), and Connect clicked once
         /// on each: the buttons' texts after. The program is closed at the end.
         /// </summary>
-        public string[] TransferScreenReconnect(string fromIp, string toIp)
+        public string[] TransferScreenReconnect(string fromIp, string toIp) => OnTransferScreen((screen, find) =>
         {
-            string[] buttons = null;
-            Exception failure = null;
-            EventHandler idle = null;
-            idle = (sender, e) =>
-            {
-                Application.Idle -= idle;
-                try
-                {
-                    Action<Form, string, object[]> call = (form, name, args) => form.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, args);
-                    var click = new object[] { null, EventArgs.Empty };
-                    call(Application.OpenForms.OfType<FrmMain>().Single(), "menuTransferFingerprint_Click", click);
-                    var screen = Application.OpenForms.OfType<TransferFingerprint>().Single();
-                    Func<string, Control> find = name => screen.Controls.Find(name, true).Single();
-                    ((ComboBox)find("cBoxMachineFrom")).SelectedValue = fromIp;
-                    ((ComboBox)find("cBoxMachineTO")).SelectedValue = toIp;
-                    call(screen, "btnConnectFrom_Click", click);
-                    call(screen, "btnConnectsTo_Click", click);
-                    call(screen, "RaiseDeviceEventFrom", new object[] { screen.objZkeeperFrom, "Disconnected" });
-                    call(screen, "RaiseDeviceEventTo", new object[] { screen.objZkeeperTo, "Disconnected" });
-                    call(screen, "btnConnectFrom_Click", click);
-                    call(screen, "btnConnectsTo_Click", click);
-                    buttons = new[] { find("btnConnectFrom").Text, find("btnConnectsTo").Text };
-                }
-                catch (Exception ex)
-                {
-                    failure = ex;
-                }
-                Application.Exit();
-            };
-            Application.Idle += idle;
-            AppDomain.CurrentDomain.ExecuteAssembly(typeof(FrmMain).Assembly.Location);
-            return failure == null ? buttons : throw new InvalidOperationException("the screen failed", failure);
-        }
+            ((ComboBox)find("cBoxMachineFrom")).SelectedValue = fromIp;
+            ((ComboBox)find("cBoxMachineTO")).SelectedValue = toIp;
+            Click(screen, "btnConnectFrom");
+            Click(screen, "btnConnectsTo");
+            Call(screen, "RaiseDeviceEventFrom", screen.objZkeeperFrom, "Disconnected");
+            Call(screen, "RaiseDeviceEventTo", screen.objZkeeperTo, "Disconnected");
+            Click(screen, "btnConnectFrom");
+            Click(screen, "btnConnectsTo");
+            return new[] { find("btnConnectFrom").Text, find("btnConnectsTo").Text };
+        });
 
         /// <summary>
         /// The program run, Transfer fingerprint opened from its menu, the target machine connected and its Restart clicked
         /// (the question answered Yes): the status line after. The program is closed at the end.
         /// </summary>
-        public string TransferScreenRestartTarget(string toIp)
+        public string TransferScreenRestartTarget(string toIp) => OnTransferScreen((screen, find) =>
         {
-            string status = null;
+            ((ComboBox)find("cBoxMachineTO")).SelectedValue = toIp;
+            Click(screen, "btnConnectsTo");
+            var answerYes = new System.Windows.Forms.Timer { Interval = 1000 };
+            answerYes.Tick += (s, a) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.DialogResult = DialogResult.Yes);
+            answerYes.Start();
+            Click(screen, "btnRestartDeviceTo");
+            answerYes.Dispose();
+            return find("lblStatus").Text;
+        });
+
+        /// <summary>
+        /// The program run (Program.Main) and Transfer fingerprint opened from its menu; work is done on the screen (find:
+        /// its control of the name) once the program is idle, and its answer given back. The program is closed at the end.
+        /// </summary>
+        private static T OnTransferScreen<T>(Func<TransferFingerprint, Func<string, Control>, T> work)
+        {
+            T answer = default(T);
             Exception failure = null;
             EventHandler idle = null;
             idle = (sender, e) =>
@@ -525,19 +498,9 @@ namespace HRSuite.Tests
                 Application.Idle -= idle;
                 try
                 {
-                    Action<Form, string> click = (form, name) => form.GetType().GetMethod(name + "_Click", BindingFlags.Instance | BindingFlags.NonPublic)
-                        .Invoke(form, new object[] { null, EventArgs.Empty });
-                    click(Application.OpenForms.OfType<FrmMain>().Single(), "menuTransferFingerprint");
+                    Click(Application.OpenForms.OfType<FrmMain>().Single(), "menuTransferFingerprint");
                     var screen = Application.OpenForms.OfType<TransferFingerprint>().Single();
-                    Func<string, Control> find = name => screen.Controls.Find(name, true).Single();
-                    ((ComboBox)find("cBoxMachineTO")).SelectedValue = toIp;
-                    click(screen, "btnConnectsTo");
-                    var answerYes = new System.Windows.Forms.Timer { Interval = 1000 };
-                    answerYes.Tick += (s, a) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.DialogResult = DialogResult.Yes);
-                    answerYes.Start();
-                    click(screen, "btnRestartDeviceTo");
-                    answerYes.Dispose();
-                    status = find("lblStatus").Text;
+                    answer = work(screen, name => screen.Controls.Find(name, true).Single());
                 }
                 catch (Exception ex)
                 {
@@ -547,8 +510,14 @@ namespace HRSuite.Tests
             };
             Application.Idle += idle;
             AppDomain.CurrentDomain.ExecuteAssembly(typeof(FrmMain).Assembly.Location);
-            return failure == null ? status : throw new InvalidOperationException("the screen failed", failure);
+            return failure == null ? answer : throw new InvalidOperationException("the screen failed", failure);
         }
+
+        /// <summary>The form's handler of a click on the named control, called as a click calls it.</summary>
+        private static void Click(Form form, string name) => Call(form, name + "_Click", null, EventArgs.Empty);
+
+        private static void Call(Form form, string method, params object[] args) =>
+            form.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, args);
 
         /// <summary>The day's events asked of a Suprema server (BioStar API at the address) by a program running under the culture.</summary>
         public bool SupremaToday(string address, string culture)
