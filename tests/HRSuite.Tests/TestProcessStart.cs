@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.CompilerServices;
 using System.Transactions;
 
@@ -18,5 +19,13 @@ namespace HRSuite.Tests
         /// </summary>
         [ModuleInitializer]
         internal static void ReadTransactionSettings() => _ = TransactionManager.DefaultTimeout;
+
+        /// <summary>
+        /// Creates one application domain before the tests run side by side: under Mono, the first domains made at once
+        /// from the runner's domain race to marshal the process's first domain, and one may get a reference without its
+        /// type (NullReferenceException in AppDomain.CreateDomain).
+        /// </summary>
+        [ModuleInitializer]
+        internal static void ReachTheFirstDomain() => AppDomain.Unload(AppDomain.CreateDomain("first-domain"));
     }
 }
